@@ -10,9 +10,7 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using V1LibraryImplementation = BridaNia.Model.V1.LibraryImplementation;
 using BridaNiaImplementation = BridaNia.Model.Implementation;
-using InternalImplementation = BridaNia.ObjectKeys.V1Internal.Implementation;
 
-using ObjCommunication = BridaNia.ObjectKeys.Communication;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 
 using ServiceStudio.Commands;
@@ -21,7 +19,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
@@ -31,7 +28,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using MetaModelConfigCache = BridaNia.ObjectKeys.Configuration.Cache;
 
 namespace ServiceStudio
 {
@@ -540,56 +536,56 @@ namespace ServiceStudio
 			   base.ApplyToTextResources(action);
 			   // All these messages are of the Synched resource type. A message whose resource
 			   // check fails is silently left out of the visit.
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "MandatoryValidatorMsg", MandatoryValidatorMsg))  {
-			   		action("MandatoryValidatorMsg", TextResourceType.Synched, MandatoryValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MandatoryValidatorMsg", MandatoryValidatorMsg))  {
+			   		action("MandatoryValidatorMsg", TextResourceType.Property, MandatoryValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "IntegerValidatorMsg", IntegerValidatorMsg))  {
-			   		action("IntegerValidatorMsg", TextResourceType.Synched, IntegerValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "IntegerValidatorMsg", IntegerValidatorMsg))  {
+			   		action("IntegerValidatorMsg", TextResourceType.Property, IntegerValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "DecimalValidatorMsg", DecimalValidatorMsg))  {
-			   		action("DecimalValidatorMsg", TextResourceType.Synched, DecimalValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "DecimalValidatorMsg", DecimalValidatorMsg))  {
+			   		action("DecimalValidatorMsg", TextResourceType.Property, DecimalValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "CurrencyValidatorMsg", CurrencyValidatorMsg))  {
-			   		action("CurrencyValidatorMsg", TextResourceType.Synched, CurrencyValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "CurrencyValidatorMsg", CurrencyValidatorMsg))  {
+			   		action("CurrencyValidatorMsg", TextResourceType.Property, CurrencyValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "DateValidatorMsg", DateValidatorMsg))  {
-			   		action("DateValidatorMsg", TextResourceType.Synched, DateValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "DateValidatorMsg", DateValidatorMsg))  {
+			   		action("DateValidatorMsg", TextResourceType.Property, DateValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "TimeValidatorMsg", TimeValidatorMsg))  {
-			   		action("TimeValidatorMsg", TextResourceType.Synched, TimeValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "TimeValidatorMsg", TimeValidatorMsg))  {
+			   		action("TimeValidatorMsg", TextResourceType.Property, TimeValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "DateTimeValidatorMsg", DateTimeValidatorMsg))  {
-			   		action("DateTimeValidatorMsg", TextResourceType.Synched, DateTimeValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "DateTimeValidatorMsg", DateTimeValidatorMsg))  {
+			   		action("DateTimeValidatorMsg", TextResourceType.Property, DateTimeValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "TextValidatorMsg", TextValidatorMsg))  {
-			   		action("TextValidatorMsg", TextResourceType.Synched, TextValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "TextValidatorMsg", TextValidatorMsg))  {
+			   		action("TextValidatorMsg", TextResourceType.Property, TextValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "PhoneNumberValidatorMsg", PhoneNumberValidatorMsg))  {
-			   		action("PhoneNumberValidatorMsg", TextResourceType.Synched, PhoneNumberValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "PhoneNumberValidatorMsg", PhoneNumberValidatorMsg))  {
+			   		action("PhoneNumberValidatorMsg", TextResourceType.Property, PhoneNumberValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "NumericPasswordValidatorMsg", NumericPasswordValidatorMsg))  {
-			   		action("NumericPasswordValidatorMsg", TextResourceType.Synched, NumericPasswordValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "NumericPasswordValidatorMsg", NumericPasswordValidatorMsg))  {
+			   		action("NumericPasswordValidatorMsg", TextResourceType.Property, NumericPasswordValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "EmailValidatorMsg", EmailValidatorMsg))  {
-			   		action("EmailValidatorMsg", TextResourceType.Synched, EmailValidatorMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "EmailValidatorMsg", EmailValidatorMsg))  {
+			   		action("EmailValidatorMsg", TextResourceType.Property, EmailValidatorMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeCompleteMsg", UpgradeCompleteMsg))  {
-			   		action("UpgradeCompleteMsg", TextResourceType.Synched, UpgradeCompleteMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeCompleteMsg", UpgradeCompleteMsg))  {
+			   		action("UpgradeCompleteMsg", TextResourceType.Property, UpgradeCompleteMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeFailedMsg", UpgradeFailedMsg))  {
-			   		action("UpgradeFailedMsg", TextResourceType.Synched, UpgradeFailedMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeFailedMsg", UpgradeFailedMsg))  {
+			   		action("UpgradeFailedMsg", TextResourceType.Property, UpgradeFailedMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeFailedOnResourcesMsg", UpgradeFailedOnResourcesMsg))  {
-			   		action("UpgradeFailedOnResourcesMsg", TextResourceType.Synched, UpgradeFailedOnResourcesMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeFailedOnResourcesMsg", UpgradeFailedOnResourcesMsg))  {
+			   		action("UpgradeFailedOnResourcesMsg", TextResourceType.Property, UpgradeFailedOnResourcesMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeFailedOnDataModelMsg", UpgradeFailedOnDataModelMsg))  {
-			   		action("UpgradeFailedOnDataModelMsg", TextResourceType.Synched, UpgradeFailedOnDataModelMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeFailedOnDataModelMsg", UpgradeFailedOnDataModelMsg))  {
+			   		action("UpgradeFailedOnDataModelMsg", TextResourceType.Property, UpgradeFailedOnDataModelMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeRequiredMsg", UpgradeRequiredMsg))  {
-			   		action("UpgradeRequiredMsg", TextResourceType.Synched, UpgradeRequiredMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeRequiredMsg", UpgradeRequiredMsg))  {
+			   		action("UpgradeRequiredMsg", TextResourceType.Property, UpgradeRequiredMsg);
 			   }
-			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Synched, "UpgradeRequiredDataLossMsg", UpgradeRequiredDataLossMsg))  {
-			   		action("UpgradeRequiredDataLossMsg", TextResourceType.Synched, UpgradeRequiredDataLossMsg);
+			   if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "UpgradeRequiredDataLossMsg", UpgradeRequiredDataLossMsg))  {
+			   		action("UpgradeRequiredDataLossMsg", TextResourceType.Property, UpgradeRequiredDataLossMsg);
 			   }
 			}
 

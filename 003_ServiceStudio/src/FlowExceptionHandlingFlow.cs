@@ -27,6 +27,8 @@ namespace ServiceStudio
 
 			public sealed partial class FlowExceptionHandlingFlow : NRFlows.AbstractClientExceptionHandlingFlow, BridaNia.Model.UI.IOnExceptionAction, global::BridaNia.Model.UI.IOnExceptionActionSignature
 			{
+				private bool _public;
+				private IEnumerable<PropertyDescriptor> properties;
 				#region BridaNia.Model.UI.IOnExceptionAction
 
 				string global::BridaNia.Model.UI.IOnExceptionAction.CreatedBy

@@ -308,17 +308,17 @@ namespace ServiceStudio
             /// </summary>
             public static readonly IDictionary<BinaryOperator, Func<TypeKind, TypeKind, TypeKind>> BinaryOperation = new Dictionary<BinaryOperator, Func<TypeKind, TypeKind, TypeKind>>
             {
-                { BinaryOperator.AndAlso, AndOrTable },
-                { BinaryOperator.Equal,  EqTable },
-                { BinaryOperator.Greater,  ComparatorTable },
-                { BinaryOperator.GreaterEqual,  ComparatorTable },
-                { BinaryOperator.Less,  ComparatorTable },
+                { BinaryOperator.And, AndOrTable },
+                { BinaryOperator.Eq,  EqTable },
+                { BinaryOperator.GT,  ComparatorTable },
+                { BinaryOperator.GE,  ComparatorTable },
+                { BinaryOperator.LT,  ComparatorTable },
                 { BinaryOperator.Like,  LikeTable },
-                { BinaryOperator.LessEqual,  ComparatorTable },
-                { BinaryOperator.NotEqual, EqTable },
-                { BinaryOperator.OrElse, AndOrTable },
+                { BinaryOperator.LE,  ComparatorTable },
+                { BinaryOperator.NEq, EqTable },
+                { BinaryOperator.Or, AndOrTable },
                 { BinaryOperator.Plus, PlusTable },
-                { BinaryOperator.Mult, MinusMulTable },
+                { BinaryOperator.Mul, MinusMulTable },
                 { BinaryOperator.Minus, MinusMulTable },
                 { BinaryOperator.Div, DivTable }
             };

@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Metadata;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Concurrency;

@@ -45,6 +45,7 @@ namespace ServiceStudio
             {
                 public sealed partial class Kind: AbstractTopLevelWidgetKind<Placeholder.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
                 {
+                    private static readonly Icon _icon;
                     public override string TagName {
                         get {
                             return "WebWidgets.Placeholder";

@@ -13,7 +13,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
-using DependenciesAggregatorNS = ServiceStudio.PluginAPI.Refactoring.DependenciesAggregator;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;

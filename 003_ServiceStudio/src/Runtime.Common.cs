@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model;
 using BridaNia.Model.DependenciesProviders;
-using BridaNia.Model.Implementation.Applications;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using BridaNia.Model.Presenter;
 using BridaNia.Model.V1.Internal;
@@ -88,6 +87,13 @@ namespace ServiceStudio
         public abstract ShowMessageResult ShowMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, params IMessageRichContent[] richContentParams);
         public abstract ShowMessageResult ShowMessage(IBaseTopLevelPresenter topLevelPresenter, bool selectTopLevelPresenter, MessageDefinition messageDefinition, params IMessageRichContent[] richContentParams);
         public abstract ShowMessageResult ShowBootstrapFromExcelMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition msg, string entityName, List<Triplet<string, Pair<string, bool>, string>> mapping);
+        public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, ESpace eSpace, Uri? url = null, string? urlText = null);
+        public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageId messageId, ESpace eSpace, Uri? url = null, string? urlText = null, params string[] parameters);
+        public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageId messageId, ESpace eSpace, params string[] parameters);
+        public abstract void ShowPlatformServerErrorSubmitFeedback(ESpace espace, IEnumerable<BridaNia.RuntimeCommon.MessageDefinition> serverMessages, IBaseTopLevelPresenter topLevelPresenter);
+        public abstract bool ShowPickerFor(IBaseAggregatorPresenter aggregatorPresenter, AbstractObject obj, PropertyDescriptor prop, bool disableCommandComplete);
+        public abstract global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider? GetServerCommunicationsProvider(ESpace eSpace);
+        public abstract ESpace GetTemplatesESpace();
         public abstract int? SelectOption<T>(IBaseTopLevelPresenter topLevelPresenter, T[] options, MessageId messageId, params string[] parameters);
 
         #endregion
@@ -1091,6 +1097,11 @@ namespace ServiceStudio
 
         #region Technical Debt
         public abstract IEnumerable<IBaseAggregatorPresenter> GetAllAggregators();
+
+        /// <summary>
+        /// The aggregator (module editor) in which eSpace is open; null when it is not open in any.
+        /// </summary>
+        public abstract IBaseAggregatorPresenter? GetAggregator(ESpace eSpace);
         public abstract IEnumerable<IBaseTopLevelPresenter> GetAllBaseTopLevelPresenters();
 
         public abstract global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider? GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter? aggregator = null);
@@ -1108,6 +1119,13 @@ namespace ServiceStudio
         /// </summary>
         public virtual string GetDeveloperId(ESpace eSpace) => GetAggregator(eSpace)!.DeveloperId;
         public abstract void SkipUserStateSaveIn(Action action);
+
+        /// <summary>
+        /// User state is kept per user outside the module file: these read and write the value of
+        /// the user-state property of obj.
+        /// </summary>
+        public abstract string? GetUserState(AbstractObject obj, string property);
+        public abstract void SetUserState(AbstractObject obj, string property, string value);
 
         #endregion
 

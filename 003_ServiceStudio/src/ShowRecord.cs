@@ -23,6 +23,34 @@ namespace ServiceStudio
 		{
 			public sealed partial class ShowRecord : AbstractSingleRecordTable, ISingleRecordTable, IAbstractSingleRecordTable, IAbstractServerWebWidget, IShowRecord, IRecordCompositeWidget, IReferer, IObjectWithTypeDependentOnRecordDefinition, IWidgetWithDataSource
 			{
+				private static readonly Func<ShowRecord, string> _styleGetter;
+				private static readonly Func<ShowRecord, string> _defaultCaptionStyleGetter;
+				private static readonly Func<ShowRecord, string> _defaultValueStyleGetter;
+				private static readonly Func<ShowRecord, AbstractRecord> _typeGetter;
+				private static readonly Func<ShowRecord, AbstractEntity> _masterEntityGetter;
+				private static readonly Func<ShowRecord, ISSSequence<ShowRecordRow>> _rowsGetter;
+				private static readonly Func<ShowRecord, AbstractExpression> _sourceRecordGetter;
+				private static readonly Action<ShowRecord, string> _styleSetter;
+				private static readonly Action<ShowRecord, string> _defaultCaptionStyleSetter;
+				private static readonly Action<ShowRecord, string> _defaultValueStyleSetter;
+				private static readonly Action<ShowRecord, AbstractRecord> _typeSetter;
+				private static readonly Action<ShowRecord, AbstractEntity> _masterEntitySetter;
+				private static readonly Action<ShowRecord, ISSSequence<ShowRecordRow>> _rowsSetter;
+				private static readonly Action<ShowRecord, AbstractExpression> _sourceRecordSetter;
+				public static readonly PropertyMetadata SourceRecordPropertyMetadata;
+				public static readonly PropertyMetadata StylePropertyMetadata;
+				public static readonly PropertyMetadata DefaultCaptionStylePropertyMetadata;
+				public static readonly PropertyMetadata DefaultValueStylePropertyMetadata;
+				public static readonly PropertyMetadata TypePropertyMetadata;
+				public static readonly PropertyMetadata MasterEntityPropertyMetadata;
+				public static readonly CollectionMetadata RowsCollectionMetadata;
+				public static readonly CollectionMetadata SourceRecordCollectionMetadata;
+				public static readonly WidgetSourceRecordPropertyDescriptor<ShowRecord> SourceRecordPropertyDescriptor;
+				public static readonly StylePropertyDescriptor<ShowRecord> StylePropertyDescriptor;
+				public static readonly StylePropertyDescriptor<ShowRecord> DefaultCaptionStylePropertyDescriptor;
+				public static readonly StylePropertyDescriptor<ShowRecord> DefaultValueStylePropertyDescriptor;
+				public static readonly ModelObjectPropertyDescriptor<ShowRecord, AbstractRecord> TypePropertyDescriptor;
+				public static readonly ModelObjectPropertyDescriptor<ShowRecord, AbstractEntity> MasterEntityPropertyDescriptor;
 				/// <summary>
 				/// Fills in only the styles that are still null, so values already present are
 				/// kept.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using BridaNia.Model.DependenciesProviders;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio {
     /// <summary>

@@ -7,6 +7,10 @@ namespace ServiceStudio.PluginAPI
     {
         ChangingProperty,
         ImportingObject,
-        MergingObject
+        MergingObject,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Merge = 3,
+        Import = 4,
+        ModelHandling = 5,
     }
 }

@@ -34,6 +34,25 @@ namespace BridaNia.Model.Plugins
         EntityTextIdentifier,
         EntityLongIdentifier,
         Any,
-        InputParameterReference
+        InputParameterReference,
+        // Used by ServiceStudio.Framework (003) (PluginExtensions, CustomWidget, CustomProperty); added at the end so that the numbers above keep their values.
+        AudioFile,
+        Binded,
+        Double,
+        Entity,
+        Enumeration,
+        File,
+        Html,
+        Icon,
+        Identifier,
+        Image,
+        Json,
+        Open,
+        Record,
+        RecordList,
+        Text,
+        TextHeading,
+        VideoFile,
+        Web
     }
 }

@@ -12,6 +12,15 @@ namespace BridaNia.Model.Plugins
         CrossDevice,
         MobileLibrary,
         ReactiveLibrary,
-        WebResponsiveLibrary
+        WebResponsiveLibrary,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Gold = 17,
+        Silver = 18,
+        Bronze = 19,
+        Platinum = 20,
+        Copper = 21,
+        Diamond = 22,
+        Steel = 23,
+        None = 11,
     }
 }

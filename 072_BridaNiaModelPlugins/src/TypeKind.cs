@@ -29,6 +29,24 @@ namespace BridaNia.Model.Plugins
         Number = Decimal,
         Entity = List + 1,
         User,
-        Record
+        Record,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Structure = 22,
+        ListRecord = 23,
+        IntegerIdentifier = 24,
+        LongIntegerIdentifier = 25,
+        TextIdentifier = 26,
+        StaticRecord = 27,
+        WebReference = 28,
+        NullType = 29,
+        Password = 30,
+        Void = 31,
+        Html = 32,
+        Web = 33,
+        Json = 34,
+        Identifier = 35,
+        Double = 36,
+        Open = 37,
+        Undefined = 38,
     }
 }

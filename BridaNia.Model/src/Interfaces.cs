@@ -48,6 +48,10 @@ namespace BridaNia.Model {
         bool Value { get; set; }
     }
 
+    public partial interface IDateTimeMetadata : IMetadata {
+        DateTime Value { get; set; }
+    }
+
     public partial interface IConnector : IObject {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
@@ -108,54 +112,54 @@ namespace BridaNia.Model {
         IUserException CreateUserException(string name = null, IKey key = null);
         IWebFlow CreateWebFlow(string name = null, IKey key = null);
         IWebTheme CreateWebTheme(string name = null, IKey key = null);
-        CreatedByTool CreatedByTool { get; }
+        CreatedByTool CreatedByTool { get; set; }
         IBasicType CurrencyType { get; }
-        BridaNia.MetaModel.Enumerations.DBMSType DBMS { get; }
+        BridaNia.MetaModel.Enumerations.DBMSType DBMS { get; set; }
         ISystemException DatabaseException { get; }
         IBasicType DateTimeType { get; }
         IBasicType DateType { get; }
         IBasicType DecimalType { get; }
-        SMSDeliveryReport DefaultDeliveryReport { get; }
-        IMobileThemeSignature DefaultMobileTheme { get; }
-        SMSEncoding DefaultSMSEncoding { get; }
-        SMSSlot DefaultSMSSlot { get; }
-        IUIFlowNodeSignature DefaultScreen { get; }
-        TransitionType DefaultTransition { get; }
-        IWebThemeSignature DefaultWebTheme { get; }
+        SMSDeliveryReport DefaultDeliveryReport { get; set; }
+        IMobileThemeSignature DefaultMobileTheme { get; set; }
+        SMSEncoding DefaultSMSEncoding { get; set; }
+        SMSSlot DefaultSMSSlot { get; set; }
+        IUIFlowNodeSignature DefaultScreen { get; set; }
+        TransitionType DefaultTransition { get; set; }
+        IWebThemeSignature DefaultWebTheme { get; set; }
         IEnumerable<IObjectSignature> DeserializeInto(byte[] objects, IObjectSignature target);
         IBasicType EmailType { get; }
         IEnumerable<IEntity> Entities { get; }
-        string ExtensibilityConfigurations { get; }
+        string ExtensibilityConfigurations { get; set; }
         IEnumerable<IFolder> Folders { get; }
         IEnumerable<IMetadata> GetInitialMetadataFor<T>();
         IAnonymousStructure GetOrCreateAnonymousStructure(IEnumerable<Tuple<string, ITypeSignature>> attributes);
         IAnonymousStructure GetOrCreateAnonymousStructure(params Tuple<string, ITypeSignature>[] attributes);
         IListType GetOrCreateListType(ITypeSignature elementType);
         ILocale GetOrCreateLocale(Culture culture);
-        IOnExceptionAction GlobalExceptionHandler { get; }
+        IOnExceptionAction GlobalExceptionHandler { get; set; }
         byte[] Icon { get; set; }
         IEnumerable<IImage> Images { get; }
         IBasicType IntegerIdentifierType { get; }
         IBasicType IntegerType { get; }
         IEnumerable<IIntegration> Integrations { get; }
-        string InvalidCurrency { get; }
-        string InvalidDate { get; }
-        string InvalidDateTime { get; }
-        string InvalidDecimal { get; }
-        string InvalidEmail { get; }
-        string InvalidInteger { get; }
+        string InvalidCurrency { get; set; }
+        string InvalidDate { get; set; }
+        string InvalidDateTime { get; set; }
+        string InvalidDecimal { get; set; }
+        string InvalidEmail { get; set; }
+        string InvalidInteger { get; set; }
         ISystemException InvalidLoginException { get; }
-        string InvalidNumericPassword { get; }
-        string InvalidPhone { get; }
-        string InvalidText { get; }
-        string InvalidTime { get; }
+        string InvalidNumericPassword { get; set; }
+        string InvalidPhone { get; set; }
+        string InvalidText { get; set; }
+        string InvalidTime { get; set; }
         bool IsAllowed(BridaNia.MetaModel.Enumerations.ModuleOperations operations, string secretKey);
-        bool IsInIsolated { get; }
-        bool IsMultiTenant { get; }
+        bool IsInIsolated { get; set; }
+        bool IsMultiTenant { get; set; }
         bool IsTemplateBundle { get; set; }
-        bool IsUserProvider { get; }
-        JQueryVersion JQueryVersion { get; }
-        string JavaScript { get; }
+        bool IsUserProvider { get; set; }
+        JQueryVersion JQueryVersion { get; set; }
+        string JavaScript { get; set; }
         SegmentationKind Kind { get; }
         IEnumerable<IListType> ListTypes { get; }
         void LoadTextResources(string path);
@@ -163,7 +167,7 @@ namespace BridaNia.Model {
         void Lock(string secretKey, BridaNia.MetaModel.Enumerations.ModuleOperations forbiddenOperations);
         IBasicType LongIntegerIdentifierType { get; }
         IBasicType LongIntegerType { get; }
-        string MandatoryInput { get; }
+        string MandatoryInput { get; set; }
         IEnumerable<IObjectSignature> Merge(IEnumerable<IObjectSignature> objects, Dictionary<IObjectSignature, MergeOption> options, IEnumerable<(IObjectSignature, IObjectSignature)> pairings);
         ISequence<IMetadata> Metadata { get; }
         IEnumerable<IMobileFlow> MobileFlows { get; }
@@ -194,11 +198,12 @@ namespace BridaNia.Model {
         ISystemException SecurityException { get; }
         byte[] Serialize(IEnumerable<IObjectSignature> objects);
         IEnumerable<IServerAction> ServerActions { get; }
+        int? ServerRequestTimeout { get; set; }
         IEnumerable<IServiceAction> ServiceActions { get; }
         IEnumerable<ISessionVariable> SessionVariables { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ISiteProperty> SiteProperties { get; }
-        IUIFlowNodeSignature SplashScreen { get; }
+        IUIFlowNodeSignature SplashScreen { get; set; }
         IEnumerable<IStructure> Structures { get; }
         IBasicType TextIdentifierType { get; }
         IEnumerable<ITextResource> TextResources { get; }
@@ -207,27 +212,27 @@ namespace BridaNia.Model {
         IBasicType TimeType { get; }
         IEnumerable<ITimer> Timers { get; }
         void Unlock(string secretKey);
-        string UpgradeComplete { get; }
-        string UpgradeFailed { get; }
-        string UpgradeFailedOnDataModel { get; }
-        string UpgradeFailedOnResources { get; }
-        string UpgradeRequired { get; }
-        string UpgradeRequiredWithDataLoss { get; }
-        bool UseCookies { get; }
-        bool UseDefaultThemeExceptionHandler { get; }
+        string UpgradeComplete { get; set; }
+        string UpgradeFailed { get; set; }
+        string UpgradeFailedOnDataModel { get; set; }
+        string UpgradeFailedOnResources { get; set; }
+        string UpgradeRequired { get; set; }
+        string UpgradeRequiredWithDataLoss { get; set; }
+        bool UseCookies { get; set; }
+        bool UseDefaultThemeExceptionHandler { get; set; }
         ISystemException UserException { get; }
         IEnumerable<IUserException> UserExceptions { get; }
         bool UsesCache { get; }
         IEnumerable<IWebFlow> WebFlows { get; }
-        WebScreenRenderingMode WebScreenRenderingMode { get; }
-        string WebServicesNamespace { get; }
+        WebScreenRenderingMode WebScreenRenderingMode { get; set; }
+        string WebServicesNamespace { get; set; }
         IEnumerable<IWebTheme> WebThemes { get; }
     }
 
     public partial interface IExpression : IObject {
         IExpressionElement Root { get; }
         void SubstituteAndSimplify(Dictionary<IObjectSignature, object> substitutions);
-        string Text { get; }
+        string Text { get; set; }
         ITypeSignature Type { get; }
     }
 
@@ -235,7 +240,7 @@ namespace BridaNia.Model {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         ISequence<IMetadata> Metadata { get; }
-        new string Property { get; }
+        new string Property { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         void SetValue(string value);
         IEnumerable<ITextResource> TextResources { get; }
@@ -283,6 +288,15 @@ namespace BridaNia.Model {
     }
 
     public partial interface IFolder : IFolderSignature {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
+        new IEnumerable<IObject> Entries { get; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
+        ISequence<IMetadata> Metadata { get; }
     }
 
     public partial interface IFolderSignature : IObjectSignature {
@@ -294,7 +308,7 @@ namespace BridaNia.Model {
         DateTime LastMergedDate { get; }
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string Name { get; set; }
         ESpaceTreeFolder ParentFolder { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -302,8 +316,8 @@ namespace BridaNia.Model {
     }
 
     public partial interface IInputParameter : IInputParameterSignature, BridaNia.Model.IParameter {
-        new string Description { get; }
-        new bool IsMandatory { get; }
+        new string Description { get; set; }
+        new bool IsMandatory { get; set; }
         void SetDefaultValue(string value);
     }
 
@@ -316,16 +330,16 @@ namespace BridaNia.Model {
     public partial interface ILocalVariable : IObject {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        ITypeSignature DataType { get; }
+        string CreatedBy { get; set; }
+        ITypeSignature DataType { get; set; }
         IExpression DefaultValue { get; }
-        string Description { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string Description { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetDefaultValue(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -393,7 +407,7 @@ namespace BridaNia.Model {
     }
 
     public partial interface IRecordLiteralField : IObject {
-        IAttributeSignature Attribute { get; }
+        IAttributeSignature Attribute { get; set; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         ISequence<IMetadata> Metadata { get; }
@@ -453,14 +467,18 @@ namespace BridaNia.Model {
         int? Value { get; set; }
     }
 
-    public partial interface ITextResource : IObject {
+    public partial interface ITextResource {
         void Delete();
         string Id { get; }
         TranslationBehavior TranslationBehavior { get; }
         IEnumerable<ITranslation> Translations { get; }
     }
 
-    public partial interface ITranslation : IObject {
+    public partial interface ITranslation {
+        Culture Culture { get; }
+        void Delete();
+        ITextResource Parent { get; }
+        string Value { get; set; }
     }
 
     public partial interface IValidationMessage {

@@ -14,6 +14,10 @@ namespace BridaNia.MetaModel.Enumerations
         All = 0,
         MySQL = 1,
         Oracle = 2,
-        SqlServer = 3
+        SqlServer = 3,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Undefined = 4,
+        None = 5,
+        BridaNia = 6
     }
 }

@@ -29,6 +29,12 @@ namespace BridaNia.MetaModel.Enumerations
                 return "Oracle";
             case DBMSType.SqlServer:
                 return "SqlServer";
+            case DBMSType.Undefined:
+                return "Undefined";
+            case DBMSType.None:
+                return "None";
+            case DBMSType.BridaNia:
+                return "BridaNia";
             default:
                 throw new InvalidOperationException("There's a case missing in this switch: " + value.ToString());
             }

@@ -7,6 +7,10 @@ namespace BridaNia.MetaModel.Enumerations
     {
         V11,
         V12,
-        All
+        All,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        O12 = 3,
+        PlatformServerTechPreview2 = 4,
+        PlatformServerTechPreview1 = 5,
     }
 }

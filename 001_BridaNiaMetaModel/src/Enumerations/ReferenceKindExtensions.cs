@@ -28,6 +28,20 @@ namespace BridaNia.MetaModel.Enumerations
                 return "Unknown";
             case ReferenceKind.StaticEntity:
                 return "StaticEntity";
+            case ReferenceKind.Dependent:
+                return "Dependent";
+            case ReferenceKind.PRODUCTION:
+                return "PRODUCTION";
+            case ReferenceKind.Dynamic:
+                return "Dynamic";
+            case ReferenceKind.Inner:
+                return "Inner";
+            case ReferenceKind.Implicit:
+                return "Implicit";
+            case ReferenceKind.API:
+                return "API";
+            case ReferenceKind.Database:
+                return "Database";
             default:
                 throw new InvalidOperationException("There's a case missing in this switch: " + value.ToString());
             }

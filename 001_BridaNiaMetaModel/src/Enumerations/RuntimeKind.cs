@@ -56,6 +56,41 @@ namespace BridaNia.MetaModel.Enumerations
         /// <summary>
         /// Not a runtime: the element takes the runtime from its application's setting. A bit of its own.
         /// </summary>
-        UseApplicationSetting = 1L << 7
+        UseApplicationSetting = 1L << 7,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        CSFlow = 1L << 8,
+        DownloadNode = 1L << 9,
+        EmailScreen = 1L << 10,
+        ExecuteClientAction = 1L << 11,
+        Channel = 1L << 12,
+        SMS = 1L << 13,
+        Interface = 1L << 14,
+        ReferenceWebFlow = 1L << 15,
+        ReferenceWebScreen = 1L << 16,
+        Web = 1L << 17,
+        DotNet = 1L << 18,
+        SendEmail = 1L << 19,
+        TriggerEvent = 1L << 20,
+        ESPACE_INTERNAL = 1L << 21,
+        ExtensionLogic = 1L << 22,
+        RecordListToExcel = 1L << 23,
+        PlatformDependent = 1L << 24,
+        REFERENCEPROCESS = 1L << 25,
+        ServiceStudioServiceActionReferenced = 1L << 26,
+        UI_WEB = 1L << 27,
+        Phone = 1L << 28,
+        Server = 1L << 29,
+        Tablet = 1L << 30,
+        Traditional = 1L << 31,
+        TV = 1L << 32,
+        Watch = 1L << 33,
+        SMSDestination = 1L << 34,
+        ServerVersion = 1L << 35,
+        Theme = 1L << 36,
+        Timer = 1L << 37,
+        MobileUIFlow = 1L << 38,
+        ScreenFlow = 1L << 39,
+        ServerOnly = 1L << 40,
+        WebBlock = 1L << 41,
     }
 }

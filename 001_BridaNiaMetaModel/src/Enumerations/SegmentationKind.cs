@@ -30,6 +30,20 @@ namespace BridaNia.MetaModel.Enumerations
         /// <summary>
         /// The kind of an extension, and of a reference to something that is no module.
         /// </summary>
-        BridaNia
+        BridaNia,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Unsecured = 13,
+        RegularModule = 14,
+        Normal = 15,
+        Backoffice = 16,
+        Gold = 17,
+        Silver = 18,
+        Bronze = 19,
+        Platinum = 20,
+        Copper = 21,
+        Diamond = 22,
+        Steel = 23,
+        ActionsLibraries = 24,
+        SYSTEM = 25,
     }
 }

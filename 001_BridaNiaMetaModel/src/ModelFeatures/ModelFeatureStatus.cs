@@ -21,6 +21,8 @@ namespace BridaNia.MetaModel.ModelFeatures
         /// <summary>
         /// Another name for Undefined: the status of a feature whose definition sets none.
         /// </summary>
-        Unknown = Undefined
+        Unknown = Undefined,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Release = 9,
     }
 }

@@ -15,7 +15,6 @@ using ServiceStudio.Common.WeakReferences;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework.Messages;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 
@@ -556,7 +555,7 @@ namespace ServiceStudio.Commands
             const string operationName = nameof(InnerEndCommand);
             try
             {
-                CommandLogger.Log(LogLevel.Info, $"Enter - {nameof(InnerEndCommand)} ({operationName})");
+                CommandLogger.Log(LogLevel.Information, $"Enter - {nameof(InnerEndCommand)} ({operationName})");
 
                 CommandsTraceSwitch.StartOperation(operationName);
 
@@ -589,7 +588,7 @@ namespace ServiceStudio.Commands
             finally
             {
                 CommandsTraceSwitch.EndOperation(operationName);
-                CommandLogger.Log(LogLevel.Info, $"Exit - {nameof(InnerEndCommand)} ({operationName})");
+                CommandLogger.Log(LogLevel.Information, $"Exit - {nameof(InnerEndCommand)} ({operationName})");
             }
         }
 
@@ -995,12 +994,12 @@ namespace ServiceStudio.Commands
             // These are used in matched exit and enter pairs around callbacks; Monitor.Exit throws
             // if the thread does not hold the lock.
             Monitor.Enter(typeof(Command));
-            CommandLogger.Log(LogLevel.Info, $"Enter - Command Lock ({operationName})");
+            CommandLogger.Log(LogLevel.Information, $"Enter - Command Lock ({operationName})");
         }
 
         public static void ExitCriticalSection(string operationName)
         {
-            CommandLogger.Log(LogLevel.Info, $"Exit - Command Lock ({operationName})");
+            CommandLogger.Log(LogLevel.Information, $"Exit - Command Lock ({operationName})");
             Monitor.Exit(typeof(Command));
         }
 

@@ -98,7 +98,7 @@ namespace ServiceStudio.Commands
                 // Assumes the presenter is an IEditorPresenter; any other presenter makes the cast
                 // throw.
                 var editedObject = ((IEditorPresenter)targetPresenter).ObjectInEdition;
-                return editedObject is IWebWidgetOwner && CommandAppliesTo(editedObject);
+                return editedObject is global::ServiceStudio.Model.Interfaces.IWebWidgetOwner && CommandAppliesTo(editedObject);
             }
         }
 
@@ -112,7 +112,7 @@ namespace ServiceStudio.Commands
 
             protected override bool InnerAppliesTo(NoSelectionCommandTarget target, IPresenter targetPresenter)
             {
-                return target.ObjectInEdition is IWebWidgetOwner && CommandAppliesTo(target.ObjectInEdition);
+                return target.ObjectInEdition is global::ServiceStudio.Model.Interfaces.IWebWidgetOwner && CommandAppliesTo(target.ObjectInEdition);
             }
 
             /// <summary>

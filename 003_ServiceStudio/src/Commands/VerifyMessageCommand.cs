@@ -5,6 +5,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Commands;
 

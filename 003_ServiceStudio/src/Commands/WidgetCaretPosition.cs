@@ -9,7 +9,7 @@ namespace ServiceStudio.Commands;
 /// <summary>
 /// Paste position just before or after a visible widget whose parent is a top-level widget parent.
 /// </summary>
-public sealed class WidgetCaretPosition : IPasteTarget
+public sealed class WidgetCaretPosition : IPasteTarget, ICommandTarget, IImportTarget
 {
     public IWidgetCommandTarget WidgetCommandTarget => Target;
 
@@ -33,6 +33,6 @@ public sealed class WidgetCaretPosition : IPasteTarget
     /// Imports land in the widget's parent, with no specific collections.
     /// </summary>
     AbstractObject IImportTarget.Object => Widget.GetParent();
-    IEnumerable<CollectionMetadata> IImportTarget.Collections => Enumerable.Empty<CollectionMetadata>();
+    IEnumerable<CollectionMetadata> IImportTarget.Collections => global::System.Linq.Enumerable.Empty<CollectionMetadata>();
     ESpace ICommandTarget.OwnerESpace => Target.OwnerESpace;
 }

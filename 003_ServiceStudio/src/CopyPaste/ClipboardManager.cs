@@ -360,7 +360,7 @@ namespace ServiceStudio.CopyPaste
             private readonly Queue<IAnonymousType> anonymousTypesQueue = new Queue<IAnonymousType>();
         }
 
-        private sealed partial class Serializer : BaseXmlSerializer
+        internal sealed partial class Serializer : BaseXmlSerializer
         {
             public Serializer(AbstractObject objToSerialize, 
                               Action<AbstractObject, IDictionary<string,IImportAdditionalData>> addToObjectsInClipboard,

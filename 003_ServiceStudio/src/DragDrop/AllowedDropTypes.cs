@@ -23,7 +23,12 @@ namespace ServiceStudio.DragDrop
     {
         Handled,
         Continue,
-        Forbidden
+        Forbidden,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Rejected = 3,
+        Disallow = 4,
+        Force = 5,
+        StopHandled = 6,
     }
 
     /// <summary>
@@ -38,7 +43,9 @@ namespace ServiceStudio.DragDrop
         LinkCreate = 4,
         LinkUpdate = 5,
         Replace = 6,
-        Any = 7
+        Any = 7,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Undefined = 8,
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.UserSettings;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.DragDrop
 {

@@ -67,7 +67,7 @@ namespace ServiceStudio.DragDrop
                     var result = HandleForType(dropTargetType, dropTarget, dropTargetRelativeLocation, dropParameters);
                     if (result != null)
                     {
-                        DropHandlerLogger.Log(LogLevel.Info, "DragDrop - Successful Drop", () => new TelemetryParameters
+                        DropHandlerLogger.Log(LogLevel.Information, "DragDrop - Successful Drop", () => new TelemetryParameters
                         {
                             { "DropType", result.Feedback.DropType.ToString() },
                             { "NewOrUpdatedObjectKinds", string.Join(", ", result.NewOrUpdatedObjectKinds.Select((k)=> k.BaseTagName).Distinct()) },
@@ -122,14 +122,14 @@ namespace ServiceStudio.DragDrop
             // warning in telemetry, instead of a handler call.
             if (sourceObj != null && !sourceObj.IsLoaded)
             {
-                DropHandlerLogger.Log(LogLevel.Warn, "DragDrop Assertion Failed - ObjectBeingDragged", () => new TelemetryParameters { { "ObjectBeingDragged", sourceObj.ToLogInfo() } });
+                DropHandlerLogger.Log(LogLevel.Warning, "DragDrop Assertion Failed - ObjectBeingDragged", () => new TelemetryParameters { { "ObjectBeingDragged", sourceObj.ToLogInfo() } });
                 return null;
             }
 
             var targetObj = dropTarget as AbstractObject;
             if (targetObj != null && !targetObj.IsLoaded)
             {
-                DropHandlerLogger.Log(LogLevel.Warn, "DragDrop Assertion Failed - DropTarget", () => new TelemetryParameters { { "DropTarget", targetObj.ToLogInfo() } });
+                DropHandlerLogger.Log(LogLevel.Warning, "DragDrop Assertion Failed - DropTarget", () => new TelemetryParameters { { "DropTarget", targetObj.ToLogInfo() } });
                 return null;
             }
 
@@ -145,7 +145,7 @@ namespace ServiceStudio.DragDrop
             // drop.
             if (dropResult != null && !IsDropValid(dropResult.Feedback.DropType, dropParameters.AllowedDropTypes))
             {
-                DropHandlerLogger.Log(LogLevel.Warn, "DragDrop Assertion Failed - Invalid DropType", () => new TelemetryParameters { { "DropType", dropResult.Feedback.DropType }, { "AllowedDropTypes", dropParameters.AllowedDropTypes } });
+                DropHandlerLogger.Log(LogLevel.Warning, "DragDrop Assertion Failed - Invalid DropType", () => new TelemetryParameters { { "DropType", dropResult.Feedback.DropType }, { "AllowedDropTypes", dropParameters.AllowedDropTypes } });
                 return null;
             }
 

@@ -9,8 +9,8 @@ using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Resources;
 using ServiceStudio.UserSettings;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.DragDrop
 {
@@ -97,7 +97,7 @@ namespace ServiceStudio.DragDrop
 				return recordable.After + ":" + childPath;
 			}
 
-			protected override BeforeOrAfterChildDropTargetRelativeLocation Decode(AbstractObject owner, IPresenter forPresenter, string recorded)
+			protected override BeforeOrAfterChildDropTargetRelativeLocation Decode(AbstractObject owner, global::ServiceStudio.Presenter.IPresenter forPresenter, string recorded)
 			{
 				// The split is at the first colon, so the path itself may contain colons.
 				string after = recorded.Substring(0, recorded.IndexOf(':'));

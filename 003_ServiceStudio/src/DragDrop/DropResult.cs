@@ -3,6 +3,7 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.DragDrop
 {

@@ -40,7 +40,7 @@ namespace ServiceStudio.DragDrop {
         }
 
         [DoNotObfuscate]
-        private class RecordableSerializer: AutoRegistryRecordableSerializer<RecordableSerializer, OverDropTargetRelativeLocation> {
+        internal class RecordableSerializer: AutoRegistryRecordableSerializer<RecordableSerializer, OverDropTargetRelativeLocation> {
             protected override string Encode(OverDropTargetRelativeLocation recordable) {
                 // This is a fixed marker. Decode ignores the recorded text, so any value replays
                 // as over-target.

@@ -55,7 +55,7 @@ namespace ServiceStudio.EditData
 			var hasIdentifier = entity.GetIdentifier() != null;
 			// Multitenant counts only when the tenant identifier is shown; Inherit is treated like
 			// Yes.
-			var isMultitenant = (entity.IsMultitenant == BooleanWithInheritance.Yes || entity.IsMultitenant == BooleanWithInheritance.Inherit) && entity.ShowTenantIdentifier;
+			var isMultitenant = (entity.IsMultitenant == BooleanWithInheritance.Yes || entity.IsMultitenant == BooleanWithInheritance.Inherited) && entity.ShowTenantIdentifier;
 
 			// Editing needs an identifier and excludes client, reference, static, multitenant and
 			// process-synthetic entities.

@@ -31,6 +31,8 @@ namespace ServiceStudio.Expressions
     /// </summary>
     public abstract partial class AbstractExpression : AbstractObject, ILCSAtomSequence, IExpression, BridaNia.Model.IExpression, IPropertyObject
     {
+        protected BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
+        private bool isInsideScript; // whether the parent is inside a script action flow
         #region Expression flows
 
         /// <summary>
@@ -153,6 +155,38 @@ namespace ServiceStudio.Expressions
         }
 
         public abstract AbstractExpressionKind AbstractExpressionKind { get; }
+
+        /// <summary>
+        /// The expression's text as written in the model.
+        /// </summary>
+        public abstract string GetText();
+
+        /// <summary>
+        /// The type the expression evaluates to; null when it cannot be known (e.g. not parsed).
+        /// </summary>
+        public abstract ExpressionTypeReference Type { get; }
+
+        /// <summary>
+        /// True when the expression denotes something that can be assigned to.
+        /// </summary>
+        public abstract bool IsAVariable { get; }
+
+        /// <summary>
+        /// The root of the parsed element tree; null for expressions with no element tree.
+        /// </summary>
+        public abstract ExpressionElement RootExpressionElement { get; }
+
+        public abstract bool ContainsReferenceToObject(AbstractObject obj);
+
+        /// <summary>
+        /// Takes the content of another expression of the same kind; mapper maps the foreign
+        /// objects it refers to into this module.
+        /// </summary>
+        protected abstract void MergeWith(AbstractExpression other, Func<IReferer, AbstractObject, AbstractObject> mapper);
+
+        protected abstract IEnumerable<LCSAtom> InnerGetAtoms(LCSStringMinimumDetailLevel detailLevel);
+
+        internal abstract void NormalizeNewLines();
 
         public sealed override AbstractObjectKind AbstractObjectKind => AbstractExpressionKind;
 

@@ -24,6 +24,13 @@ namespace ServiceStudio.Expressions
     public abstract partial class AbstractObjectExpression : AbstractExpression, IIntermediateObject,
         IObjectWithPropertiesReferedByName
     {
+        protected abstract void HandleTypeChange();
+        private AbstractType _expressionType;
+        private PreviousValue _previousExpressionTypeValue;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         internal AbstractObjectExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
             : base(parent, associatedProperty)
         {

@@ -13,6 +13,7 @@ namespace ServiceStudio.Expressions
 {
 	public abstract partial class ExpressionElementReference : IBinding
 	{
+        public abstract global::ServiceStudio.Expressions.ExpressionElementReference GetMappedReference(global::ServiceStudio.Expressions.ParsedExpression newOwnerExpression, global::System.Func<global::ServiceStudio.Model.Interfaces.IReferer, global::ServiceStudio.Model.AbstractObject, global::ServiceStudio.Model.AbstractObject> mapper);
 		public abstract ExpressionElementReferenceType Type { get; }
 		public abstract string DisplayValue { get; }
 		public abstract LCSAtom AsLCSAtom { get; }

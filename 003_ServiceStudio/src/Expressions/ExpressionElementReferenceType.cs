@@ -3,5 +3,10 @@ namespace ServiceStudio.Expressions
 	/// <summary>
 	/// How an expression refers to an element: by the object itself, by name, or not validly.
 	/// </summary>
-	public enum ExpressionElementReferenceType { AbstractObject, Name, Invalid }
+	public enum ExpressionElementReferenceType { AbstractObject, Name, Invalid,
+ // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+ Object = 3,
+ ByName = 4,
+ Unknown = 5,
+ }
 }

@@ -175,7 +175,7 @@ namespace ServiceStudio.Expressions
 		/// </summary>
 		private sealed class Reader : BaseXElementXmlDeserializer
 		{
-			public override Type LoadReference<Type>(IReferer referer, IPropertyMetadata referenceProperty)
+			public override Type LoadReference<Type>(global::ServiceStudio.Model.Interfaces.IReferer referer, global::BridaNia.MetaModel.IPropertyMetadata referenceProperty)
 			{
 				return default(Type);
 			}
@@ -189,7 +189,7 @@ namespace ServiceStudio.Expressions
 			/// <summary>
 			/// HasName is derived as "Yes" only when an ArgName is present, and null otherwise.
 			/// </summary>
-			protected override string InnerGetAttributeString(IPropertyMetadata property)
+			protected override string InnerGetAttributeString(global::BridaNia.MetaModel.IPropertyMetadata property)
 			{
 				if(property == ExpressionProperties.HasName)
 				{

@@ -13,7 +13,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ConditionDescriptionType = ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor.ConditionDescriptionType;
 using System.Linq;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
@@ -25,6 +24,10 @@ namespace ServiceStudio.Expressions
     /// </summary>
     public sealed class ListLiteralExpression : AbstractObjectExpression, IParent<ListLiteralItem>
     {
+        public static readonly CollectionMetadata ItemsCollectionMetadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public ListLiteralExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
             : base(parent, associatedProperty)
         {
@@ -316,7 +319,7 @@ namespace ServiceStudio.Expressions
 
             // The order is merged only when the match does not skip the Items property. ChildMoved
             // is raised only if MergeOrderWith reports a change.
-            if (!Match.SkipProperty((ushort)ChildCollectionIndex.Items) &&
+            if (!Match.SkipProperty((ushort)CollectionIndex.Items) &&
                 Items != null &&
                 Items.MergeOrderWith(match.Items))
             {
@@ -341,7 +344,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case ChildCollectionIndex.Items:
+                case CollectionIndex.Items:
                     // Only ListLiteralItem children are accepted, and only when that kind also
                     // allows this expression as its parent.
                     return childKind == AbstractObjectKind<ListLiteralItem.Kind>.Instance &&
@@ -355,7 +358,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case ChildCollectionIndex.Items:
+                case CollectionIndex.Items:
                     return _items;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -366,7 +369,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case ChildCollectionIndex.Items:
+                case CollectionIndex.Items:
                     // Which assertion runs depends on a feature flag. With the flag off, the
                     // collection must still be read-only at load time. With it on, it may also be
                     // writable when this collection index may hold system objects.
@@ -412,7 +415,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case ChildCollectionIndex.Items:
+                case CollectionIndex.Items:
                     return Items.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -476,7 +479,7 @@ namespace ServiceStudio.Expressions
 
         static ListLiteralExpression()
         {
-            ItemsCollectionMetadata = new CollectionMetadata(ChildCollectionIndex.Items, null, false, false, true, false, false, false, false, null, "All", false, typeof(ListLiteralItem.Kind), false, false, false, false, true, false, false, false, false, false);
+            ItemsCollectionMetadata = new CollectionMetadata(CollectionIndex.Items, null, false, false, true, false, false, false, false, null, "All", false, typeof(ListLiteralItem.Kind), false, false, false, false, true, false, false, false, false, false);
         }
 
         private ListLiteralExpression(ObjectKey key) : base(key)
@@ -510,7 +513,7 @@ namespace ServiceStudio.Expressions
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(ItemsCollectionMetadata))
             {
-                loader.LoadChildren(this, ChildCollectionIndex.Items);
+                loader.LoadChildren(this, CollectionIndex.Items);
             }
         }
         #endregion

@@ -25,6 +25,10 @@ namespace ServiceStudio.Expressions
     /// </summary> 
     public sealed class NotParsedExpression : AbstractExpression, IExpression
     {
+        // The text as the user wrote it, and why it could not be parsed.
+        private string text;
+        private ExpressionErrorData error;
+
         #region Constructors
 
         internal NotParsedExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty) : base(parent, associatedProperty) { }

@@ -9,6 +9,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
 
 #endregion
 
@@ -129,7 +130,7 @@ namespace ServiceStudio.Expressions {
 			}
 		}
 
-		IObjectSignature IObjectBinding.Object {
+		global::BridaNia.Model.IObjectSignature IObjectBinding.Object {
 			get { return referedObject; }
 		}
 		

@@ -34,6 +34,7 @@ namespace ServiceStudio.Expressions
 {
     public sealed partial class ParsedExpression : AbstractExpression, IObjectWithPropertiesReferedByName, IReferer, ITrackableObject
     {
+        private bool _rebindIsPending;
         #region Clone
 
         internal ParsedExpression(AbstractObject parent, PropertyDescriptors.IExpressionPropertyDescriptor associatedProperty) : base(parent, associatedProperty)
@@ -1367,10 +1368,10 @@ namespace ServiceStudio.Expressions
 
             // A negative number such as -5 parses as MinusSign applied to 5, so it is unwrapped
             // here to return -5 rather than null.
-            return (RootExpressionElement as UnaryOperation)?.Operator == UnaryOperator.MinusSign
+            return (RootExpressionElement as UnaryOperation)?.Operator == UnaryOperator.Minus
                    && (RootExpressionElement as UnaryOperation)?.UnaryParameter is IntegerLiteral
                        ? -(RootExpressionElement as UnaryOperation).UnaryParameter.AsLongLiteral()
-                       : (RootExpressionElement as UnaryOperation)?.Operator == UnaryOperator.MinusSign
+                       : (RootExpressionElement as UnaryOperation)?.Operator == UnaryOperator.Minus
                        && (RootExpressionElement as UnaryOperation)?.UnaryParameter is DecimalLiteral
                            ? -(RootExpressionElement as UnaryOperation).UnaryParameter.AsDecimalLiteral()
                            : (RootExpressionElement as Literal)?.ActualValue;
@@ -1596,7 +1597,7 @@ namespace ServiceStudio.Expressions
 
                 switch (unOp.Operator)
                 {
-                    case UnaryOperator.MinusSign:
+                    case UnaryOperator.Minus:
                         // Folds a negation of a numeric literal into a single literal: -(5)
                         // becomes the literal -5. The operand's type is kept as it was.
                         result = unaryParameter is IntegerLiteral i
@@ -1641,10 +1642,10 @@ namespace ServiceStudio.Expressions
         /// </summary>
         private static Dictionary<BinaryOperator, BinaryOperationEvaluator> BinaryOperationEvaluators = new Dictionary<BinaryOperator, BinaryOperationEvaluator>
         {
-            {BinaryOperator.OpAdd, new ArithmeticOpEvaluator {LongOp = (a, b) => a + b, DecimalOp = (a, b) => a + b, TextOp = (a, b) => a + b}},
-            {BinaryOperator.OpSub, new ArithmeticOpEvaluator {LongOp = (a, b) => a - b, DecimalOp = (a, b) => a - b}},
-            {BinaryOperator.OpMul, new ArithmeticOpEvaluator {LongOp = (a, b) => a * b, DecimalOp = (a, b) => a * b}},
-            {BinaryOperator.OpDiv, new ArithmeticOpEvaluator {DecimalOp = (a, b) => a / b}},
+            {BinaryOperator.Plus, new ArithmeticOpEvaluator {LongOp = (a, b) => a + b, DecimalOp = (a, b) => a + b, TextOp = (a, b) => a + b}},
+            {BinaryOperator.Minus, new ArithmeticOpEvaluator {LongOp = (a, b) => a - b, DecimalOp = (a, b) => a - b}},
+            {BinaryOperator.Mul, new ArithmeticOpEvaluator {LongOp = (a, b) => a * b, DecimalOp = (a, b) => a * b}},
+            {BinaryOperator.Div, new ArithmeticOpEvaluator {DecimalOp = (a, b) => a / b}},
             {BinaryOperator.And, new RelationalOpEvaluator
                                  {
                                      BoolOp = (a, b) => a & b,
@@ -1656,11 +1657,11 @@ namespace ServiceStudio.Expressions
                                     SpecificRules = (a, b) => a is BooleanLiteral ? (a.AsBooleanLiteral().Value ? a : b) : (b is BooleanLiteral ? (b.AsBooleanLiteral().Value ? b : a) : null)
                                 }},
             {BinaryOperator.Eq, new RelationalOpEvaluator {BoolOp = (a, b) => a == b, LongOp = (a, b) => a == b, DecimalOp = (a, b) => a == b, TextOp = (a, b) => a == b}},
-            {BinaryOperator.NotEq, new RelationalOpEvaluator {BoolOp = (a, b) => a != b, LongOp = (a, b) => a != b, DecimalOp = (a, b) => a != b, TextOp = (a, b) => a != b}},
-            {BinaryOperator.Lt, new RelationalOpEvaluator {LongOp = (a, b) => a < b, DecimalOp = (a, b) => a < b}},
-            {BinaryOperator.Lte, new RelationalOpEvaluator {LongOp = (a, b) => a <= b, DecimalOp = (a, b) => a <= b}},
-            {BinaryOperator.Gt, new RelationalOpEvaluator {LongOp = (a, b) => a > b, DecimalOp = (a, b) => a > b}},
-            {BinaryOperator.Gte, new RelationalOpEvaluator {LongOp = (a, b) => a >= b, DecimalOp = (a, b) => a >= b}}
+            {BinaryOperator.NEq, new RelationalOpEvaluator {BoolOp = (a, b) => a != b, LongOp = (a, b) => a != b, DecimalOp = (a, b) => a != b, TextOp = (a, b) => a != b}},
+            {BinaryOperator.LT, new RelationalOpEvaluator {LongOp = (a, b) => a < b, DecimalOp = (a, b) => a < b}},
+            {BinaryOperator.LE, new RelationalOpEvaluator {LongOp = (a, b) => a <= b, DecimalOp = (a, b) => a <= b}},
+            {BinaryOperator.GT, new RelationalOpEvaluator {LongOp = (a, b) => a > b, DecimalOp = (a, b) => a > b}},
+            {BinaryOperator.GE, new RelationalOpEvaluator {LongOp = (a, b) => a >= b, DecimalOp = (a, b) => a >= b}}
         };
 
         private ExpressionElement SubstituteAndSimplify(CallFunction callExpr, Dictionary<AbstractVariable, object> substitutions)

@@ -72,7 +72,7 @@ namespace ServiceStudio.Expressions
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(FieldsCollectionMetadata))
 			{
-				loader.LoadChildren(this, CollectionIndex.ExpressionRecordLiteralExpressionFields);
+				loader.LoadChildren(this, CollectionIndex.Fields);
 			}
 		}
 
@@ -92,7 +92,7 @@ namespace ServiceStudio.Expressions
 			{
 				if (specificProperties == null)
 				{
-					specificProperties = new List<IPropertyDescriptor>() { new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExpressionRecordLiteralExpressionFields, "Fields") };
+					specificProperties = new List<IPropertyDescriptor>() { new ChildrenWrapperPropertyDescriptor(CollectionIndex.Fields, "Fields") };
 				}
 				return specificProperties;
 			}
@@ -142,7 +142,7 @@ namespace ServiceStudio.Expressions
 			// Assumes the merge match always pairs this object with another
 			// RecordLiteralExpression, since the cast would fail otherwise.
 			RecordLiteralExpression matchObject = (RecordLiteralExpression)this.Match.ForeignObject;
-			if (!this.Match.SkipProperty(CollectionIndex.ExpressionRecordLiteralExpressionFields))
+			if (!this.Match.SkipProperty(CollectionIndex.Fields))
 			{
 				// Listeners are told about the reorder only when merging actually changed the
 				// order.
@@ -180,7 +180,7 @@ namespace ServiceStudio.Expressions
 		
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{
-			if (collectionIndex == CollectionIndex.ExpressionRecordLiteralExpressionFields)
+			if (collectionIndex == CollectionIndex.Fields)
 			{
                 // The placeholder sequence must be read-only here. When the feature flag is on,
                 // collections that may hold system objects are exempt.

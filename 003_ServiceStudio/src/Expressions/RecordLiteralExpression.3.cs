@@ -314,7 +314,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.RecordLiteralExpressionFields: return ReferenceEquals(childKind, AbstractObjectKind<RecordLiteralField.Kind>.Instance) && childKind.IsAllowedIn(this);
+                case CollectionIndex.Fields: return ReferenceEquals(childKind, AbstractObjectKind<RecordLiteralField.Kind>.Instance) && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
         }
@@ -323,7 +323,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.RecordLiteralExpressionFields: return _fields;
+                case CollectionIndex.Fields: return _fields;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
@@ -332,7 +332,7 @@ namespace ServiceStudio.Expressions
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.RecordLiteralExpressionFields: return Fields.IsEmpty();
+                case CollectionIndex.Fields: return Fields.IsEmpty();
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
@@ -368,7 +368,7 @@ namespace ServiceStudio.Expressions
 
             // One shared metadata instance identifies the fields collection for saving, loading,
             // undo, merging and property display.
-            FieldsCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordLiteralExpressionFields, null, false, false, true, false, false, false, false, null, "All", false, typeof(RecordLiteralField.Kind), false, false, false, false, true, false, false, false, false, false);
+            FieldsCollectionMetadata = new CollectionMetadata(CollectionIndex.Fields, null, false, false, true, false, false, false, false, null, "All", false, typeof(RecordLiteralField.Kind), false, false, false, false, true, false, false, false, false, false);
         }
 
         public override void SaveChildren(IXmlSerializer saver)

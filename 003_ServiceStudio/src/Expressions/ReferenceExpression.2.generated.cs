@@ -27,6 +27,10 @@ namespace ServiceStudio.Expressions
 {
     public sealed partial class ReferenceExpression
     {
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Constructors
 
 		private ReferenceExpression(BridaNia.ObjectKeys.ObjectKey key)

@@ -31,6 +31,7 @@ namespace ServiceStudio.Expressions
     // EXPRB466
     public sealed partial class ReferenceExpression : AbstractExpression, IReferenceElement
     {
+        private ExpressionTypeReference _type;
         #region Constructors
 
         // We can't have a public constructor. However, the metamodel requires one so that it can instanciate elements.

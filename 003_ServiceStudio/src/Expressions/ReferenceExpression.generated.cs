@@ -41,7 +41,7 @@ namespace ServiceStudio.Expressions
 			/// </summary>
 			public override bool IsAllowedIn(AbstractObject parent)
             {
-                return base.IsAllowedIn(parent) && parent is IReferenceElement;
+                return base.IsAllowedIn(parent) && parent is global::ServiceStudio.Model.Interfaces.IReferenceElement;
             }
        
 

@@ -20,6 +20,7 @@ namespace ServiceStudio.Expressions
 {
 	public sealed partial class ReferenceExpression
 	{
+        private string _text;
         #region Specific Properties
 		
 		#region Text

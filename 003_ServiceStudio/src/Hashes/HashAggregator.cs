@@ -5,6 +5,7 @@ using ServiceStudio.Serialization;
 using BridaNia.MetaModel;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Plugins;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Hashes
 {

@@ -13,6 +13,16 @@ namespace ServiceStudio.Hashes
         Compilation = 1 << 1,
         CompilationInterface = 1 << 2,
         Debugger = 1 << 3,
-        All = General | Compilation | CompilationInterface | Debugger
+        All = General | Compilation | CompilationInterface | Debugger,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        FlowSignature = 1 << 4,
+        FullSignature = 1 << 5,
+        CompatibilitySignature = 1 << 6,
+        CompatibilityInterface = 1 << 7,
+        Mobile = 1 << 8,
+        Database = 1 << 9,
+        WindowsExecutable = 1 << 10,
+        Extension = 1 << 11,
+        ESpaceStructure = 1 << 12,
     }
 }

@@ -12,6 +12,7 @@ namespace ServiceStudio.Hashes {
         private bool isUnique = false;
         private string valueCache;
         private bool isOwnKey = false;
+        private readonly AbstractObject obj;
 
         public AbstractObject Obj {
             get {

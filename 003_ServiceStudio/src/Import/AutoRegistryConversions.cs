@@ -1,4 +1,5 @@
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Import
 {

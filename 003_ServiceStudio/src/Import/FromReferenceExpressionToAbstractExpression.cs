@@ -2,6 +2,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using System;
 using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Import;
 

@@ -3,7 +3,6 @@ namespace ServiceStudio.Import
     using System;
     using System.Collections.Generic;
 
-    using BridaNia.C5;
 
     using ServiceStudio.Model;
 

@@ -8,6 +8,11 @@ namespace ServiceStudio.Import
     /// </summary>
     public interface IImportTarget
     {
+        /// <summary>
+        /// The object that receives the imported elements.
+        /// </summary>
+        AbstractObject Object { get; }
+
         IEnumerable<CollectionMetadata> Collections { get; }
     }
 }

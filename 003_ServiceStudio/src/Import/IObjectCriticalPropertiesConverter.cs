@@ -13,6 +13,7 @@ namespace ServiceStudio.Import
         /// Sets a property straight to the given value instead of mapping it from the source.
         /// </summary>
         void ForcePropertyValue(IPropertyMetadata property, object value);
+        void LoadDefaultData(ServiceStudio.Model.AbstractObject obj);
         void MapProperty(IPropertyMetadata targetProperty, IPropertyMetadata sourceProperty);
     }
 }

@@ -3,7 +3,7 @@ namespace ServiceStudio.Import
     using System.Collections.Generic;
     using System.Xml.Linq;
 
-    using BridaNia.C5;
+    using C5;
     using BridaNia.RuntimeCommon;
 
     internal static class ImportAdditionalDataConfiguration

@@ -239,7 +239,7 @@ namespace ServiceStudio.Import {
       return true;
     }
 
-    public static AbstractObject GetTopLevelReferenceOrReferenceElementOnImport(IReferer referer, AbstractObjectIdentifier originallyReferedObjectIdentifier, IImporter importer) {
+    public static AbstractObject GetTopLevelReferenceOrReferenceElementOnImport(this IReferer referer, AbstractObjectIdentifier originallyReferedObjectIdentifier, IImporter importer) {
       // Links always refer to the internal name. That is why we ignore this additional step of renaming the reference for link referers
 
       if (referer is AbstractLink) {
@@ -305,7 +305,7 @@ namespace ServiceStudio.Import {
       return true;
     }
 
-    public static AbstractObject GetTopLevelReferenceOrReferenceElementOnImport(IReferer referer, AbstractObjectIdentifier originallyReferedObjectIdentifier, bool directReference, IImporter importer, bool isEntityIdentifier) {
+    public static AbstractObject GetTopLevelReferenceOrReferenceElementOnImport(this IReferer referer, AbstractObjectIdentifier originallyReferedObjectIdentifier, bool directReference, IImporter importer, bool isEntityIdentifier) {
       AbstractObject originallyReferedObject = originallyReferedObjectIdentifier.TryGetAbstractObject();
       if (originallyReferedObject == null) {
         return null;

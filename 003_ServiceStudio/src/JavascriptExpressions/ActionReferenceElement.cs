@@ -4,7 +4,6 @@ using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using System;
-using ServiceStudio.Resources;
 
 namespace ServiceStudio.JavascriptExpressions
 {

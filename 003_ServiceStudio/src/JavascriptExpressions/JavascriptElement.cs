@@ -8,6 +8,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.JavascriptExpressions
 {
@@ -44,6 +45,10 @@ namespace ServiceStudio.JavascriptExpressions
         public abstract string TagName { get; }
 
         public abstract string Text { get; }
+
+        public abstract JavascriptElement CreateClone(Func<AbstractObject, AbstractObject> mapper);
+
+        private JavascriptExpression owner;
 
         internal JavascriptElement(JavascriptExpression owner)
         {

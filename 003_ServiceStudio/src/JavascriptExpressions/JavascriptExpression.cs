@@ -13,7 +13,6 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -30,6 +29,7 @@ namespace ServiceStudio.JavascriptExpressions
 {
     public sealed partial class JavascriptExpression : AbstractObject, ILCSAtomSequence, IPropertyObject, IObjectWithPropertiesReferedByName, IReferer
     {
+        private BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
         internal JavascriptExpression(AbstractObject parent, JavascriptExpressionPropertyDescriptor associatedProperty) : base(parent, js => ((JavascriptExpression)js).associatedProperty = associatedProperty.CollectionIndex)
         {
         }

@@ -71,7 +71,7 @@ namespace ServiceStudio.JavascriptExpressions
 							// Actions are matched by exact name; more than one match is only
 							// flagged in debug builds.
 							IAction[] actions = jsNode.GetAvailableActions().Where(act => act.AsAbstractObject.Name == referedElement).ToArray();
-							DebugExtensions.MustBeTrue(actions.Count() <= 1, "Was not expecting more than one action with the same name.");
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(actions.Count() <= 1, "Was not expecting more than one action with the same name.");
 							AbstractObject action = actions.SingleOrDefault().AsAbstractObject();
 
 							jsElements.Add(new ActionReferenceElement(referedElement, action == null ? null : action));
@@ -85,7 +85,7 @@ namespace ServiceStudio.JavascriptExpressions
 								// Roles are looked up in the owning module, excluding system
 								// roles.
 								AbstractRole[] roles = jsNode.OwnerESpace.AllRolesExcludingSystem.Where(r => r.Name == referedElement).ToArray();
-								DebugExtensions.MustBeTrue(roles.Count() <= 1, "Was not expecting more than one role with the same name.");
+								global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(roles.Count() <= 1, "Was not expecting more than one role with the same name.");
 								AbstractObject role = roles.SingleOrDefault().AsAbstractObject();
 
 								jsElements.Add(new RoleReferenceElement(referedElement, role == null ? null : role));

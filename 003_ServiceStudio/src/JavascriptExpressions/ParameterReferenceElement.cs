@@ -4,7 +4,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 
 using JetBrains.Annotations;
-using ServiceStudio.Resources;
 
 namespace ServiceStudio.JavascriptExpressions
 {

@@ -18,6 +18,8 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.LightweightExpressions {
 	public abstract partial class AbstractLightweightExpression : AbstractObject, ILCSAtomSequence, IPropertyObject, IExpression {
+		protected BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
+        public abstract global::ServiceStudio.LightweightExpressions.AbstractLightweightExpressionKind AbstractLightweightExpressionKind { get; }
 
 		/// <summary>
 		/// The property's collection index is stored through the callback passed to the base

@@ -8,7 +8,6 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UndoUtils = ServiceStudio.Undo.Utils;
 
 namespace ServiceStudio.LightweightExpressions
 {
@@ -72,7 +71,7 @@ namespace ServiceStudio.LightweightExpressions
             {
                 // Last() throws when there is no direct reference child; the atom uses the last
                 // reference's object.
-                ObjectElementReference referenceElement = ChildrenElements.OfType<LightweightReferenceElement>().Last().Reference as ObjectElementReference;
+                global::ServiceStudio.Expressions.ObjectElementReference referenceElement = ChildrenElements.OfType<LightweightReferenceElement>().Last().Reference as global::ServiceStudio.Expressions.ObjectElementReference;
                 return referenceElement != null ? new LCSAtom(Text, referenceElement.ReferedObject) : new LCSAtom(Text, null);
             }
         }

@@ -10,6 +10,7 @@ using ServiceStudio.Model;
 namespace ServiceStudio.LightweightExpressions {
     public abstract partial class LightweightElement : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable {
         private IObjectIdentifier id;
+        private LightweightExpression owner;
 
         internal LightweightElement(LightweightExpression owner) {
             this.owner = owner;
@@ -70,6 +71,8 @@ namespace ServiceStudio.LightweightExpressions {
         #region Serialization
 
         public abstract string TagName { get; }
+
+        public abstract LightweightElement CreateClone(Func<AbstractObject, AbstractObject> mapper);
 
         // Undo
         public virtual void Serialize(IBinarySerializer writer) {

@@ -63,6 +63,14 @@ namespace ServiceStudio.LightweightExpressions {
         }
         #region Fields that have some functions
 
+        private IList<LightweightElement> lightweightElements;
+        // Bound references by the key of the referred object; unbound ones by name.
+        private Dictionary<BridaNia.ObjectKeys.ObjectKey, HashSet<LightweightReferenceElement>> references;
+        private Dictionary<string, HashSet<LightweightReferenceElement>> invalidReferences;
+
+        private static readonly Func<LightweightExpression, IList<LightweightElement>> LightweightElementsGetter;
+        private static readonly Action<LightweightExpression, IList<LightweightElement>> LightweightElementsSetter;
+
         static LightweightExpression() {
             // The getter and setter are used by ChangeElements to record undo. The setter
             // deliberately skips referer tracking.

@@ -4,6 +4,7 @@ using ServiceStudio.Merge.LCS;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.LightweightExpressions {
     public class TextElement : LightweightElement {

@@ -5,7 +5,6 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Merge
 {
-    using Model = Model.Implementation;
 
     using System;
     using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 using System.Linq;
 using ServiceStudio.Hashes;

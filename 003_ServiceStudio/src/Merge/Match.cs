@@ -50,6 +50,11 @@ namespace ServiceStudio.Merge
 
         private Match parent;
 
+        // The matched objects of the local, foreign and base modules; any of them may be null.
+        private AbstractObject localObj;
+        private readonly AbstractObject foreignObj;
+        private readonly AbstractObject baseObj;
+
         private MatchTree tree;
         public MatchTree Tree => tree;
 

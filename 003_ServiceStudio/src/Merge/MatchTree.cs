@@ -132,7 +132,7 @@ namespace ServiceStudio.Merge{
 
         public void SaveMergeStatusForElement(Match match, MergeUnitCheck check, bool checkDependencies, bool checkAllChildren)
         {
-            Logger.Log(LogLevel.Info, "[MatchTree.SaveMergeStatusForElement]",
+            Logger.Log(LogLevel.Information, "[MatchTree.SaveMergeStatusForElement]",
                 () => new TelemetryParameters()
                 {
                     { "localObject", match.LocalObject?.ToLogInfo() },
@@ -377,14 +377,14 @@ namespace ServiceStudio.Merge{
         {
             if (!CanMerge)
             {
-                Logger.Log(LogLevel.Info, "[MatchTree.Merge] Cannot merge");
+                Logger.Log(LogLevel.Information, "[MatchTree.Merge] Cannot merge");
                 return;
             }
 
             // CanMerge is cleared before the steps run, so a second call returns early even if
             // this merge fails partway through.
             CanMerge = false;
-            Logger.Log(LogLevel.Info, "[MatchTree.Merge] Merge start");
+            Logger.Log(LogLevel.Information, "[MatchTree.Merge] Merge start");
             BeforeMerge?.Invoke();
 
             // If a step throws, the deletions queued for acknowledgement would otherwise be left
@@ -466,7 +466,7 @@ namespace ServiceStudio.Merge{
             // CanRegisterActionForBeforeRefreshState return false.
             Do(MergeStep.BeforeRefreshState, () =>
                 {
-                    Logger.Log(LogLevel.Info, $"[MatchTree.Merge] onBeforeRefreshState start with size {onBeforeRefreshState.Count}");
+                    Logger.Log(LogLevel.Information, $"[MatchTree.Merge] onBeforeRefreshState start with size {onBeforeRefreshState.Count}");
 
                     onBeforeRefreshState.ToList().Apply(action => action());
                     onBeforeRefreshState = null;
@@ -507,7 +507,7 @@ namespace ServiceStudio.Merge{
                 MarkESpaceMergedWithForeign();
             }
 
-            Logger.Log(LogLevel.Info, "[MatchTree.Merge] Merge end");
+            Logger.Log(LogLevel.Information, "[MatchTree.Merge] Merge end");
         }
 
         // deletions queued for acknowledgement are lost when a merge aborts,
@@ -611,7 +611,7 @@ namespace ServiceStudio.Merge{
 
         public void MarkESpaceMergedWithForeign()
         {
-            Logger.Log(LogLevel.Info, "[MatchTree.MarkESpaceMergedWithForeign] MarkESpaceMergedWithForeign");
+            Logger.Log(LogLevel.Information, "[MatchTree.MarkESpaceMergedWithForeign] MarkESpaceMergedWithForeign");
 
             foreach (var match in Roots)
             {
@@ -628,9 +628,9 @@ namespace ServiceStudio.Merge{
             try
             {
                 MergeStep = step;
-                Logger.Log(LogLevel.Info, $"[MatchTree.Do] Merge step started ({step})");
+                Logger.Log(LogLevel.Information, $"[MatchTree.Do] Merge step started ({step})");
                 operation();
-                Logger.Log(LogLevel.Info, $"[MatchTree.Do] Merge step ended ({step})");
+                Logger.Log(LogLevel.Information, $"[MatchTree.Do] Merge step ended ({step})");
             }
             catch (Exception e)
             {

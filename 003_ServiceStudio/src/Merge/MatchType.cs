@@ -8,6 +8,11 @@ namespace ServiceStudio.Merge
         InBothESpaces,
         InLocalESpaceOnly,
         InForeignESpaceOnly,
-        InBaseESpaceOnly
+        InBaseESpaceOnly,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        None = 4,
+        Match = 5,
+        Normal = 6,
+        NotInBaseESpace = 7,
     }
 }

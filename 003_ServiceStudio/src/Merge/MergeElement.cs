@@ -6,6 +6,7 @@ namespace ServiceStudio.Merge
 {
 	public abstract partial class MergeElement : ICommandTarget
 	{
+        internal abstract global::ServiceStudio.Model.ESpace GetOwnerESpace();
 		public abstract bool IsMergeUnit { get; }
 		public abstract bool IsHiddenMergeUnit { get; }
 		public abstract bool IsReferenceMergeUnit { get; }

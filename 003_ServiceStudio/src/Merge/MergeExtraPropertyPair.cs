@@ -78,7 +78,7 @@ namespace ServiceStudio.Merge
 
 		internal override IEnumerable<LCSAtom> GetLCSSequence(MergeSource source, LCSStringMinimumDetailLevel detailLevel)
 		{
-            DebugExtensions.MustBeTrue(this.CanBeComparedWithLCS);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this.CanBeComparedWithLCS);
 
 			yield return new LCSAtom(GetDisplayValue(source), (string)GetValue(source));
 		}

@@ -15,7 +15,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using MergeAction = ServiceStudio.Framework.Merge.MergeAction;
 using MergeActionExtension = ServiceStudio.Framework.Merge.MergeActionExtension;
 using BridaNia.MetaModel.Enumerations;
-using SensitivityEnums = ServiceStudio.Model.ModelEnums.SensitivityEnums;
 
 namespace ServiceStudio.Merge
 {

@@ -593,7 +593,7 @@ namespace ServiceStudio.Merge
 
         #endregion
 
-        public bool IsCreatedByProperty => Property != null && Property.PropertyType == PropertyType.CREATED_BY;
+        public bool IsCreatedByProperty => Property != null && Property.PropertyType == PropertyType.CreatedBy;
 
         internal override ESpace GetOwnerESpace()
         {

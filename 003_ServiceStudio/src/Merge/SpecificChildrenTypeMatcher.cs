@@ -2,9 +2,12 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Collections;
 
 namespace ServiceStudio.Merge {
-	internal abstract partial class SpecificChildrenTypeMatcher<ParentType, ChildrenType> : IChildrenMatcher
+	internal abstract partial class SpecificChildrenTypeMatcher<ParentType, ChildrenType> : global::ServiceStudio.Model.Interfaces.IChildrenMatcher
 		where ParentType : AbstractObject
 		where ChildrenType : AbstractObject {
+
+		/// <summary>Fills the local-to-foreign lookup table; called once, on the first match.</summary>
+		protected abstract void Init();
 
 		protected SpecificChildrenTypeMatcher(ParentType sourceObj, ParentType targetObj) {
 			tree = sourceObj.MatchTree;

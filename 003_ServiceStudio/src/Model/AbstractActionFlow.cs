@@ -3,7 +3,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;

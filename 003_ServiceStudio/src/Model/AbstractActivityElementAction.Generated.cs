@@ -5,7 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
@@ -24,10 +24,18 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using Key = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
 using ErrorManagement = ServiceStudio.ErrorManagement.ErrorManagement; using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; using Versions = ServiceStudio.Model.Nodes.Versions; using Processes = ServiceStudio.Model.Nodes.Processes; using P = ServiceStudio.Model.Nodes.Processes; using UIFormats = ServiceStudio.Model.Nodes.SystemStructures.UI;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractActivityElementAction : AbstractElementActionSignature, IActionSignature, BridaNia.Model.IFlowSignature, IInputParametersProvider, IParent<Variables.SyntheticInputParameter>
     {
+        private ISSSequence<Variables.SyntheticInputParameter> _syntheticInputParameters;
+        private static readonly Func<AbstractActivityElementAction, ISSSequence<Variables.SyntheticInputParameter>> _syntheticInputParametersGetter;
+        private static readonly Action<AbstractActivityElementAction, ISSSequence<Variables.SyntheticInputParameter>> _syntheticInputParametersSetter;
+        public static readonly CollectionMetadata SyntheticInputParametersCollectionMetadata;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         #region Generated Code
         protected class AbstractActivityElementActionScopeCache : AbstractElementActionSignature.AbstractElementActionSignatureScopeCache
         {
@@ -251,23 +259,23 @@ namespace ServiceStudio.Model
                 this.ReferersOfType<Expressions.ParsedExpression>().Apply(expr => expr.Rebind(null));
         }
 
-        protected override List<IPropertyDescriptor> SpecificPropertyCollection
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
         {
             get
             {
                 // Built once per instance and then reused.
                 if (specificProperties == null)
                 {
-                    specificProperties = new List<IPropertyDescriptor>
+                    specificProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                     {
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex, "SyntheticInputParameters")
+                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex, "SyntheticInputParameters")
                     };
                 }
                 return specificProperties;
             }
         }
 
-        protected override List<IPropertyDescriptor> PropertyCollection
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection
         {
             get
             {
@@ -277,11 +285,11 @@ namespace ServiceStudio.Model
                 {
                     if (inheritedProperties == null)
                     {
-                        inheritedProperties = new List<IPropertyDescriptor>();
+                        inheritedProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>();
                     }
                     if (propertyCollection == null)
                     {
-                        propertyCollection = new List<IPropertyDescriptor>();
+                        propertyCollection = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>();
                         propertyCollection.AddRange(inheritedProperties);
                         propertyCollection.AddRange(SpecificPropertyCollection);
                         // The order is customized once, after inherited and specific properties

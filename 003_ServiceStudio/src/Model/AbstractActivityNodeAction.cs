@@ -2,7 +2,6 @@ using static ServiceStudio.Model.Nodes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Exceptions;

@@ -13,7 +13,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
-using ModelExtensions = ServiceStudio.Commands.ModelExtensions;
 
 
 namespace ServiceStudio.Model
@@ -98,7 +97,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The default comes from the instance's TypeDefaultValue, so it can differ per object.
             /// </summary>
-            private static object GetTypeDefaultValue (IObject obj) {return ((AbstractActivityOutput)obj).TypeDefaultValue;}
+            private static object GetTypeDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return ((AbstractActivityOutput)obj).TypeDefaultValue;}
             public static readonly PropertyMetadata<AbstractConstantDBType, AbstractActivityOutput, AbstractConstantDBType> TypePropertyMetadata = new PropertyMetadata<AbstractConstantDBType, AbstractActivityOutput, AbstractConstantDBType>
             (
                 (Variables.AbstractActivityOutput o) => {return (Variables.AbstractActivityOutput.TypePropertyMetadata);},
@@ -107,7 +106,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Previous type value defaults to null.
             /// </summary>
-            private static object GetPreviousTypeValueDefaultValue (IObject obj) {return null;}
+            private static object GetPreviousTypeValueDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return null;}
             /// <summary>
             /// This is the only one of the three descriptors whose second-to-last flag is true,
             /// unlike Type and ActivityInput.
@@ -120,7 +119,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The nullable ActivityInputType default is boxed to object for the metadata callback.
             /// </summary>
-            private static object GetActivityInputDefaultValue (IObject obj) {return (Object)((AbstractActivityOutput)obj).ActivityInputDefaultValue;}
+            private static object GetActivityInputDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return (Object)((AbstractActivityOutput)obj).ActivityInputDefaultValue;}
             public static readonly PropertyMetadata<ActivityInputType, AbstractActivityOutput, ActivityInputType?> ActivityInputPropertyMetadata = new PropertyMetadata<ActivityInputType, AbstractActivityOutput, ActivityInputType?>
             (
                 (Variables.AbstractActivityOutput o) => {return (Variables.AbstractActivityOutput.ActivityInputPropertyMetadata);},

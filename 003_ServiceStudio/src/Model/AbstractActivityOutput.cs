@@ -28,7 +28,14 @@ using ActivityInputType = BridaNia.Model.Implementation.Enumerations.ActivityInp
 namespace ServiceStudio.Model {
   public static partial class Variables {
 
-    public abstract partial class AbstractActivityOutput : Variables.AbstractOutputParameter, BridaNiaModel.Processes.IActivityOutputParameterSignature, IInputParameter, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName {
+    public abstract partial class AbstractActivityOutput : Variables.AbstractOutputParameter, BridaNiaModel.Processes.IActivityOutputParameterSignature, IInputParameter, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, BridaNiaModel.IParameterSignature {
+      public static readonly TypePropertyDescriptor<AbstractActivityOutput, AbstractConstantDBType> TypePropertyDescriptor;
+      public static readonly PreviousValuePropertyDescriptor<AbstractActivityOutput> PreviousTypeValuePropertyDescriptor;
+      public static readonly EnumPropertyDescriptor<AbstractActivityOutput, ActivityInputType> ActivityInputPropertyDescriptor;
+      private IEnumerable<PropertyDescriptor> properties;
+      private List<IPropertyDescriptor> specificProperties;
+      private List<IPropertyDescriptor> inheritedProperties;
+      private List<IPropertyDescriptor> propertyCollection;
 
       static AbstractActivityOutput()
       {

@@ -20,6 +20,7 @@ namespace ServiceStudio.Model
 	public static partial class WebWidgetEvents
 	{
 		public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent, IReferer {
+        public abstract global::ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEventKind AbstractAjaxEventKind { get; }
 			protected class AbstractAjaxEventScopeCache : AbstractBuiltinWebWidgetEventScopeCache {
 				private AbstractAjaxEvent Owner => (AbstractAjaxEvent)owner;
 

@@ -23,6 +23,24 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	public abstract partial class AbstractAttribute : AbstractObject, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IAttribute , BridaNia.Model.Types.IAttributeSignature, IRecordField, ITreeElementWithTypeHierarchy, IObjectWithTypeProperty, IObjectWithDefaultValue, IObjectWithDescription
 	{
+        public static readonly PropertyMetadata DescriptionPropertyMetadataDefault;
+        protected abstract global::ServiceStudio.Model.PropertyDescriptors.ITypePropertyDescriptor AttributeTypePropertyDescriptor { get; }
+        protected abstract global::ServiceStudio.Model.PropertyMetadata AttributeTypePropertyMetadata { get; }
+        public abstract global::ServiceStudio.Model.AbstractType AttributeType { get; set; }
+        public abstract global::ServiceStudio.Model.PreviousValue AttributePreviousType { get; }
+		public static readonly PropertyMetadata LengthPropertyMetadata;
+		public static readonly PropertyMetadata DecimalsPropertyMetadata;
+		public static readonly PropertyMetadata IsMandatoryPropertyMetadata;
+		public static readonly PropertyMetadata DefaultValuePropertyMetadata;
+		public static readonly DescriptionPropertyDescriptor<AbstractAttribute> DescriptionPropertyDescriptor;
+		public static readonly AttributeLengthPropertyDescriptor LengthPropertyDescriptor;
+		public static readonly AttributeDecimalsPropertyDescriptor DecimalsPropertyDescriptor;
+		public static readonly BooleanPropertyDescriptor<AbstractAttribute> IsMandatoryPropertyDescriptor;
+		public static readonly DefaultValuePropertyDescriptor<AbstractAttribute> DefaultValuePropertyDescriptor;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region IAttributeSignature
 
 		/// <summary>
@@ -65,6 +83,14 @@ namespace ServiceStudio.Model
 			get
 			{
 				return this.IsMandatory;
+			}
+		}
+
+		BridaNia.Model.Types.ITypeSignature BridaNia.Model.Types.IAttributeSignature.DataType
+		{
+			get
+			{
+				return this.AttributeType;
 			}
 		}
 		#endregion
@@ -721,28 +747,28 @@ namespace ServiceStudio.Model
 			 );
 
 			DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<AbstractAttribute>(
-			  new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.txtDescription, "Description", "Description", null, null, false, false, false, true, true, true, false, (x) => null, null)
+			  new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, (x) => null, null)
 			, (o) => o.GetDescriptionPropertyMetadata()
 			 , (obj) => { return obj.Description; }
 			 , (obj, val) => { obj.Description = val; }
 			);
 
-			LengthPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.AttributeLengthPropertyDescriptor(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.intLength, "Length", "Length", null, null, false, false, false, true, true, true, false, (x) => null, null)
+			LengthPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.AttributeLengthPropertyDescriptor(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AttributeLength, "Length", "Length", null, null, false, false, false, true, true, true, false, (x) => null, null)
 				, (o) => LengthPropertyMetadata
 				, (obj) => { return obj.Length; }
 				, null
 				, null
-				, BridaNia.Model.Implementation.CollectionIndex.AttributeLength
+				, BridaNia.Model.Implementation.CollectionIndex.Length
 				, LengthPropertyMetadata
 				 );
 			LengthPropertyDescriptor.RequiredDefaultMinValue = 0;
 
-			DecimalsPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.AttributeDecimalsPropertyDescriptor(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.intDecimals, "Decimals", "Decimals", null, null, false, false, false, true, true, true, false, (x) => null, null)
+			DecimalsPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.AttributeDecimalsPropertyDescriptor(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AttributeDecimals, "Decimals", "Decimals", null, null, false, false, false, true, true, true, false, (x) => null, null)
 				, (o) => DecimalsPropertyMetadata
 				, (obj) => { return obj.Decimals; }
 				, null
 				, null
-				, BridaNia.Model.Implementation.CollectionIndex.AttributeDecimals
+				, BridaNia.Model.Implementation.CollectionIndex.Decimals
 				, DecimalsPropertyMetadata
 				 );
 			DecimalsPropertyDescriptor.RequiredDefaultMinValue = 0;
@@ -751,7 +777,7 @@ namespace ServiceStudio.Model
 			DecimalsPropertyDescriptor.RequiredDefaultMaxValue = 8;
 
 			IsMandatoryPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<AbstractAttribute>(
-			  new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.booleanIsMandatory, "IsMandatory", "Is Mandatory", null, null, false, false, false, true, true, false, false, (x) => false, null)
+			  new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsMandatory", "Is Mandatory", null, null, false, false, false, true, true, false, false, (x) => false, null)
 			, (o) => IsMandatoryPropertyMetadata
 			 , (obj) => { return obj.IsMandatory; }
 			 , (obj, val) => { obj.IsMandatory = val; }
@@ -762,7 +788,7 @@ namespace ServiceStudio.Model
 				, (obj) => { return obj.DefaultValue; }
 				, null
 				, null
-				, BridaNia.Model.Implementation.CollectionIndex.AttributeDefaultValue
+				, BridaNia.Model.Implementation.CollectionIndex.DefaultValue
 				, DefaultValuePropertyMetadata
 				 );
 
@@ -830,8 +856,8 @@ namespace ServiceStudio.Model
 
 		#region Expression Handling
 
-		private static readonly CollectionMetadata LengthCollectionMetadata = new CollectionMetadata(
-			 BridaNia.Model.Implementation.CollectionIndex.AttributeLength,
+		public static readonly CollectionMetadata LengthCollectionMetadata = new CollectionMetadata(
+			 BridaNia.Model.Implementation.CollectionIndex.Length,
 			 "Length",
 			 false, /*skipOnExport*/
 			 false, /*isReference*/
@@ -867,8 +893,8 @@ namespace ServiceStudio.Model
 			AbstractExpression.SetExpression(this, LengthPropertyDescriptor, value);
 		}
 
-		private static readonly CollectionMetadata DecimalsCollectionMetadata = new CollectionMetadata(
-			 BridaNia.Model.Implementation.CollectionIndex.AttributeDecimals,
+		public static readonly CollectionMetadata DecimalsCollectionMetadata = new CollectionMetadata(
+			 BridaNia.Model.Implementation.CollectionIndex.Decimals,
 			 "Decimals",
 			 false, /*skipOnExport*/
 			 false, /*isReference*/
@@ -904,8 +930,8 @@ namespace ServiceStudio.Model
 			AbstractExpression.SetExpression(this, DecimalsPropertyDescriptor, value);
 		}
 
-		private static readonly CollectionMetadata DefaultValueCollectionMetadata = new CollectionMetadata(
-			 BridaNia.Model.Implementation.CollectionIndex.AttributeDefaultValue,
+		public static readonly CollectionMetadata DefaultValueCollectionMetadata = new CollectionMetadata(
+			 BridaNia.Model.Implementation.CollectionIndex.DefaultValue,
 			 "DefaultValue",
 			 false, /*skipOnExport*/
 			 false, /*isReference*/
@@ -1292,9 +1318,9 @@ namespace ServiceStudio.Model
 			base.ApplyToTextResources(action);
 			// Only Length and Decimals are visited for text resources. DefaultValue is not
 			// translatable in its metadata.
-			if (Length != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Any, "Length", Length))
+			if (Length != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Length", Length))
 				Length.ApplyToTextResources(action);
-			if (Decimals != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Any, "Decimals", Decimals))
+			if (Decimals != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Decimals", Decimals))
 				Decimals.ApplyToTextResources(action);
 		}
 		#endregion

@@ -23,6 +23,10 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractAttributeValue : AbstractObject, IIntermediateObject
     {
+        public abstract global::ServiceStudio.Model.AbstractAttribute GetAttribute();
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetAttributePropertyDescriptor();
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetValuePropertyDescriptor();
+        public abstract global::ServiceStudio.Model.PropertyMetadata GetAttributePropertyMetadata();
         bool IIntermediateObject.ContributesWithProperties(bool forceShowHiddenProperties) { return false; }
 
         /// <summary>

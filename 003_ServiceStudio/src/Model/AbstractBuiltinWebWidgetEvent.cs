@@ -25,11 +25,19 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 
 namespace ServiceStudio.Model
 {
 	public abstract partial class AbstractBuiltinWebWidgetEvent : AbstractObject, IBuiltinEvent, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, IIntermediateObjectWithCommands, IIntermediateObject, IObjectThatTriggersEvent, IParent<AbstractMetadata> {
+        protected abstract global::ServiceStudio.Model.Interfaces.IWebDestination DestinationValue { get; }
+        public abstract bool IsAjax { get; }
+		private ISSSequence<AbstractMetadata> _metadata;
+		private static readonly Func<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataGetter;
+		private static readonly Action<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataSetter;
+		public static readonly CollectionMetadata MetadataCollectionMetadata;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 
 		#region ScopeCache
 		

@@ -22,6 +22,13 @@ namespace ServiceStudio.Model {
 
 	public static partial class WebWidgets {
 		public abstract partial class AbstractCell : AbstractServerWebWidget, IAbstractCell {
+			public static readonly NamePropertyDescriptor<AbstractCell> NamePropertyDescriptor;
+			public static readonly NonGridSizePropertyDescriptor<AbstractCell> HeightPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<AbstractCell, VerticalAlignment> VerticalAlignmentPropertyDescriptor;
+			public static readonly StylePropertyDescriptor<AbstractCell> StylePropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			private void InitializeDefaultValues() {
 				// Only an Unknown alignment is replaced, so a value already set is kept; a new
 				// cell thus starts with VerticalAlignmentDefaultValue.
@@ -155,10 +162,10 @@ namespace ServiceStudio.Model {
 			protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
-					loader.LoadChildren(this, CollectionIndexes.AbstractCell.ChildWidgets);
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ChildWidgets);
 				}
 				if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
-					loader.LoadChildren(this, CollectionIndexes.AbstractCell.ExtendedProperties);
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
 				}
 			}
 
@@ -207,8 +214,8 @@ namespace ServiceStudio.Model {
 
 
 
-			public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndexes.AbstractCell.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
-			public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndexes.AbstractCell.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
 			static AbstractCell() {
 				System.Func<AbstractCell, string> getName = (obj) => obj.Name;
@@ -424,10 +431,10 @@ namespace ServiceStudio.Model {
 							VerticalAlignmentPropertyDescriptor,
 							StylePropertyDescriptor,
 							new ChildrenWrapperPropertyDescriptor(
-								CollectionIndexes.AbstractCell.ChildWidgets,
+								BridaNia.Model.Implementation.CollectionIndex.ChildWidgets,
 								"ChildWidgets"),
 							new ChildrenWrapperPropertyDescriptor(
-								CollectionIndexes.AbstractCell.ExtendedProperties,
+								BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties,
 								"ExtendedProperties")
 						};
 					}

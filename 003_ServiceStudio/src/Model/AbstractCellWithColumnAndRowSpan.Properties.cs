@@ -7,6 +7,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractCellWithColumnAndRowSpan
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Holds only the properties this class adds; PropertyCollection combines them with the
             /// inherited list.

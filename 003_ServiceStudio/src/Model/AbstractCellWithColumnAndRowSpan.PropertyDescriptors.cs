@@ -14,6 +14,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractCellWithColumnAndRowSpan
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Property Definitions
 
             /// <summary>

@@ -5,7 +5,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
 using SkiaSharp;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -7,6 +7,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractCellWithColumnSpan
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected override List<IPropertyDescriptor> SpecificPropertyCollection
             {
                 get

@@ -14,6 +14,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractCellWithColumnSpan
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Property Definitions
 
             private void SetColumnSpan(int? value, SetReason reason = SetReason.PropertyChanged)

@@ -87,6 +87,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractSystemClientAction
         {
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Implementation of IFlow
             /// <summary>
             /// The IFlow members below forward to the class's own properties, so writes through the

@@ -6,7 +6,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
-using BridaNia.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
@@ -14,18 +13,14 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 #if SS_CLOUD
 #else
-using ServiceStudio.Plugins;
 #endif
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using NRProvider = ServiceStudio.Model.Providers.NRProvider;
 using Hashes = ServiceStudio.Hashes.HashType;
 
 namespace ServiceStudio.Model
 {
-    using AccessTypes = TestCases.AccessTypes;
     using ExpKind = Expressions.AbstractExpressionKind;
-    using ObjKind = Kinds.AbstractObjectKind;
 
     public static partial class NRFlows
     {

@@ -27,8 +27,11 @@ namespace ServiceStudio.Model
 {
 	public static partial class NRFlows
 	{
-		public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow, IClientActionFlowWithChildJsController, IClientActionFlow, IClientAction, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction, IDraggableObject, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
+		public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow, IClientActionFlowWithChildJsController, IClientActionFlow, IClientAction, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction, IDraggableObject, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDescription, IObjectWithWritableName
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 
 			public override void SaveChildren(IXmlSerializer saver)
 			{
@@ -158,7 +161,7 @@ namespace ServiceStudio.Model
 				// Screen has variable tmp1. User action has two IP's (int i, j). Expression: tmp1 = UA(i=1, j=2).
 				// User changes the IP's order. UA(i=1, j=2) should be now UA(j=1, i=2)
 				if (reason == UpdateReason.ChildMoved && 
-					ReferenceEquals(collection, this.InputParametersCollectionMetadata)) 
+					ReferenceEquals(collection, InputParametersCollectionMetadata)) 
 				{
 					foreach (ParsedExpression expr in this.ReferersOfType<ParsedExpression>())
 						expr.Rebind();
@@ -339,8 +342,8 @@ namespace ServiceStudio.Model
 							ImagePropertyDescriptor,
 							IsAsyncPropertyDescriptor,
 							IsAsyncOverridePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(InputParametersCollectionIndex, nameof(Abstract.AbstractClientActionFlow.InputParameters)),
-							new ChildrenWrapperPropertyDescriptor(OutputParametersCollectionIndex, nameof(Abstract.AbstractClientActionFlow.OutputParameters))
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, nameof(Abstract.AbstractClientActionFlow.InputParameters)),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, nameof(Abstract.AbstractClientActionFlow.OutputParameters))
 						};
 					}
 					return specificProperties;
@@ -562,11 +565,11 @@ namespace ServiceStudio.Model
             {
                 var isAsyncOverride = this.IsAsyncOverride;
                 switch (isAsyncOverride) {
-                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.UnspecifiedInheritsConfiguration:
+                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited:
                         return AsyncActionExtensions.RecalculateIsAsyncAction(this);
-                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.False:
+                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.No:
                         return false;
-                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.True:
+                    case global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Yes:
                         return true;
                 }
                 // This is reached only if BooleanWithInheritance gains a value that none of the
@@ -585,7 +588,7 @@ namespace ServiceStudio.Model
             {
                 // Only an explicit True counts as async by definition. An inherited value does
                 // not.
-                get { return IsAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.True; }
+                get { return IsAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Yes; }
             }
 
 			public static void ConvertToAbstractReferenceClientAction(AbstractReferenceClientAction obj, IObjectConverter converter)
@@ -595,11 +598,11 @@ namespace ServiceStudio.Model
 				// Only an explicit True or False is copied to IsAsync. For
 				// UnspecifiedInheritsConfiguration, the converted object keeps whatever IsAsync
 				// value it already had.
-				if (isAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.True)
+				if (isAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Yes)
 				{
 					obj.IsAsync = true;
 				}
-				else if (isAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.False)
+				else if (isAsyncOverride == global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.No)
 				{
 					obj.IsAsync = false;
 				}
@@ -616,7 +619,7 @@ namespace ServiceStudio.Model
 					// so that callers recompute their own async state.
 					if (!OwnerESpace.IsServiceCenter && !Runtime.Instance.RunningUnitTests)
 					{
-						IsAsyncOverride = global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.UnspecifiedInheritsConfiguration;
+						IsAsyncOverride = global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited;
 					}
 					this.RecursivelyInvalidateIsAsync();
 				}

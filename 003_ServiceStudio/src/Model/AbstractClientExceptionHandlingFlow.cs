@@ -7,14 +7,11 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Base;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using Enumerations = ServiceStudio.PluginAPI.Model.NRActions.Enumerations;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using ModelInterfaces = ServiceStudio.Model.Interfaces;
 
@@ -83,6 +80,7 @@ namespace ServiceStudio.Model
     public static partial class NRFlows{
         public abstract partial class AbstractClientExceptionHandlingFlow : Flows.AbstractExceptionHandlingFlow, ServiceStudio.Model.Interfaces.IClientActionFlow, ServiceStudio.Model.Interfaces.IClientAction, ServiceStudio.Model.Interfaces.IAction, ServiceStudio.Model.Interfaces.ICallable, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IActionFlow, ServiceStudio.Model.Interfaces.IObjectWithCustomLocalsScopeFolder, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ModelInterfaces.IAsyncAction
     {
+		private IEnumerable<PropertyDescriptor> properties;
 		#region IsAsync
 
 		/// <summary>
@@ -307,11 +305,11 @@ namespace ServiceStudio.Model
 		{
 			// Replaces _INHERIT with the default so that a value is stored on every instance. The
 			// default is itself _INHERIT, so the set changes nothing here.
-			if (this.IsAsyncOverride == BooleanWithInheritance._INHERIT)//placing the set, asures that for every instance of this property a value is stored if the value is _INHERIT
+			if (this.IsAsyncOverride == BooleanWithInheritance.Inherited)//placing the set, asures that for every instance of this property a value is stored if the value is _INHERIT
 				this.IsAsyncOverride = this.IsAsyncOverrideDefaultValue;
 		}
 
-		public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance._INHERIT; } }
+		public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance.Inherited; } }
 
 		#region Constructors and Serialization
 		protected AbstractClientExceptionHandlingFlow(ServiceStudio.Model.Base.AbstractObject parent, string name)

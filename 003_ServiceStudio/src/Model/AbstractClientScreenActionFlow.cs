@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
-using BridaNia.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.DragDrop;
@@ -27,7 +26,7 @@ namespace ServiceStudio.Model
             IReferedByName,
             IAsyncAction,
             IObjectWithCustomizableCollectionMetadataVisibility,
-            IObjectWithCustomToolOrder
+            IObjectWithCustomToolOrder, IAction
         {
             public void CustomizeToolsOrder(System.Collections.Generic.List<IDraggableKind> entries, Func<IDraggableKind, ObjKind> kindGetter)
             {
@@ -49,7 +48,7 @@ namespace ServiceStudio.Model
             /// Only an explicit On counts as async by definition; any other override value yields
             /// false here.
             /// </summary>
-            bool IAsyncAction.IsAsyncByDefinition => (IsAsyncOverride == BooleanWithInheritance.On);
+            bool IAsyncAction.IsAsyncByDefinition => (IsAsyncOverride == BooleanWithInheritance.Yes);
 
             ISSSequence<Variables.LocalVariable> IAction.LocalVariables => LocalVariables;
         }

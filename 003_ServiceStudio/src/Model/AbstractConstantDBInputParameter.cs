@@ -11,7 +11,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 
 using ServiceStudio.Commands;
-using ModelExtensions = ServiceStudio.Commands.ModelExtensions;
 
 
 namespace ServiceStudio.Model
@@ -88,7 +87,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Description defaults to null, not to an empty string.
             /// </summary>
-            private static object GetDescriptionDefaultValue (IObject obj) {return null;}
+            private static object GetDescriptionDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return null;}
             /// <summary>
             /// Description is grouped under the Values attribute, while Type and PreviousType are
             /// grouped under DBData.
@@ -101,7 +100,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The default comes from the instance's TypeDefaultValue, so it can differ per object.
             /// </summary>
-            private static object GetTypeDefaultValue (IObject obj) {return ((AbstractConstantDBInputParameter)obj).TypeDefaultValue;}
+            private static object GetTypeDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return ((AbstractConstantDBInputParameter)obj).TypeDefaultValue;}
             /// <summary>
             /// Declared with new, so it hides the base input parameter's TypePropertyMetadata; code
             /// referring to this class gets this descriptor instead.
@@ -111,7 +110,7 @@ namespace ServiceStudio.Model
                 (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.TypePropertyMetadata);},
                 null, false, false, true, nameof(Resources.DBTypeProperty_Name), GetTypeValue, SetTypeValue, GetTypeDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, false, false
             );
-            private static object GetPreviousTypeValueDefaultValue (IObject obj) {return null;}
+            private static object GetPreviousTypeValueDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return null;}
             /// <summary>
             /// This is the only one of the three descriptors whose second-to-last flag is true,
             /// unlike Description and Type.

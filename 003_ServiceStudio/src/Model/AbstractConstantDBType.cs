@@ -18,7 +18,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 
 namespace ServiceStudio.Model {
 	/// <summary>

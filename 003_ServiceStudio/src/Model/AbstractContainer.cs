@@ -71,7 +71,7 @@ namespace ServiceStudio.Model {
           private IEnumerable<ServiceStudio.Scope.ScopeEntry> GetRuntimeProperties() {
             // Only one runtime property is exposed, named "Id" and typed as an entity; each
             // enumeration yields a new entry whose parent is this entry.
-            yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, BridaNia.RuntimeCommon.TypeKind.ENTITY);
+            yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Entity);
           }
         }
         }

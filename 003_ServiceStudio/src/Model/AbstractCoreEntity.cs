@@ -10,13 +10,11 @@ using System.Collections.Generic;
 
 using C5;
 
-using ServiceStudio.Metadata;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
@@ -56,6 +54,10 @@ namespace ServiceStudio.Model {
         IParent<StaticRecord>,
         BridaNia.Model.Types.IRecordType
         {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         /// <summary>
         /// This class represents the various scope entries used to cache every

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using C5;
 using ServiceStudio.Undo;
@@ -14,7 +13,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
-using DataType = ServiceStudio.Model.Expressions.DataType;
 
 namespace ServiceStudio.Model
 {

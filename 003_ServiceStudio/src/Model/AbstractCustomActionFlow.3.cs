@@ -51,6 +51,10 @@ namespace ServiceStudio.Model
       IObjectWithDescription,
       IObjectWithWritableName
     {
+      private ISSSequence<CustomProperty> _customProperties;
+      private ISSSequence<Variables.CustomActionInput> _inputParameters;
+      private ISSSequence<Variables.CustomActionOutput> _outputParameters;
+      private ISSSequence<ExtendedProperty> _extendedProperties;
       #region IModelObject
 
       #endregion

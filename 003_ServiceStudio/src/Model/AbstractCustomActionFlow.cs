@@ -14,11 +14,9 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Serialization;
-using ServiceStudio.Undo.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataActionDescriptors = ServiceStudio.Model.ServerSideLogic.DataActionDescriptors;
 using Nodes = ServiceStudio.Model.Nodes;
 using NRNodes = ServiceStudio.Model.NodeRendering.Nodes;
 using ProcessNodes = ServiceStudio.Model.ProcessLogic.Nodes;
@@ -49,6 +47,9 @@ namespace ServiceStudio.Model
 
         #endregion
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Plugin-specific refresh runs before the base refresh, so by the time base state is
             /// recomputed the custom properties already match the descriptor; without a descriptor
@@ -201,10 +202,10 @@ namespace ServiceStudio.Model
                             NamePropertyDescriptor,
                             DescriptionPropertyDescriptor,
                             CustomObjectImplKeyPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomPropertiesCollection, "CustomProperties"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParametersCollection, "InputParameters"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParametersCollection, "OutputParameters"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedPropertiesCollection, "ExtendedProperties")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
                     }
 
@@ -248,9 +249,9 @@ namespace ServiceStudio.Model
             {
                 base.InvalidateDependentsOnPropertyOrCollectionChange(metadata);
 
-                if (metadata == this.CustomPropertiesCollectionMetadata)
+                if (metadata == CustomPropertiesCollectionMetadata)
                     this.GetDirectChildrenOfType<CustomProperty>().Apply(o => o.InvalidateSelfVerifyCache());
-                else if (metadata == this.NamePropertyMetadata)
+                else if (metadata == NamePropertyMetadata)
                 {
                     this.GetDirectChildrenOfType<Nodes.AbstractContentNode>().Apply(o => o.InvalidateHashes(HashType.Compilation | HashType.Debugger));
                     this.GetDirectChildrenOfType<Nodes.AbstractContentNode>().Apply(o => o.InvalidateHashes(HashType.CompilationInterface));

@@ -20,6 +20,11 @@ namespace ServiceStudio.Model {
     /// Role for an event.
     /// </summary>
     public abstract partial class AbstractCustomEvent: AbstractActionSignature, IObjectWithDescription, IObjectWithWritableName {
+        protected abstract global::ServiceStudio.Model.CollectionMetadata InputCollectionMetadata { get; }
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         /// <summary>
         /// Parameter changes are pushed to provider arguments on every input collection update

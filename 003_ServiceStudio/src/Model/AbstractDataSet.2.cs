@@ -21,6 +21,7 @@ namespace ServiceStudio.Model{
 	using ServiceStudio.WeakReferences;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
+	using BridaNia.RuntimeCommon;
 	
 	
 	public static partial class Nodes {
@@ -28,6 +29,9 @@ namespace ServiceStudio.Model{
 		#pragma warning disable 108
 		
 		public abstract partial class AbstractDataSet : AbstractQuery, BridaNia.Model.Logic.Aggregates.Full.IFullAggregate, BridaNia.Model.Logic.Aggregates.Database.IDatabaseAggregate {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Property metadata
 			#region Property backing fields and initialization
 
@@ -59,7 +63,7 @@ namespace ServiceStudio.Model{
 		        (obj, val) => obj._table = val;
 		
 		    public static readonly CollectionMetadata 
-		        TableCollectionMetadata = new CollectionMetadata(CollectionIndex.AggregateNodes_AbstractDataSet_Table, "Table", false, false, true, true, false, false, false, null, "All", false, typeof(DataTable.Kind), false, false, false, false, false, false, false, false, true, false);
+		        TableCollectionMetadata = new CollectionMetadata(CollectionIndex.Table, "Table", false, false, true, true, false, false, false, null, "All", false, typeof(DataTable.Kind), false, false, false, false, false, false, false, false, true, false);
 			#pragma warning restore 1591
 			#endregion
 
@@ -73,7 +77,7 @@ namespace ServiceStudio.Model{
 		        (obj, val) => obj._implicitParameters = val;
 		
 		    public static readonly CollectionMetadata 
-		        ImplicitParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters, "ImplicitParameters", false, false, true, false, false, false, false, null, "All", false, typeof(DataSetImplicitParameter.Kind), false, false, false, false, false, false, false, false, true, false);
+		        ImplicitParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ImplicitParameters, "ImplicitParameters", false, false, true, false, false, false, false, null, "All", false, typeof(DataSetImplicitParameter.Kind), false, false, false, false, false, false, false, false, true, false);
 			#pragma warning restore 1591
 			#endregion
 		    #endregion
@@ -89,7 +93,7 @@ namespace ServiceStudio.Model{
 		        (obj, val) => obj._startIndex = val;
 		
 		    public static readonly CollectionMetadata 
-		        StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.AggregateNodes_AbstractDataSet_StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+		        StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 			#pragma warning restore 1591
 			#endregion
 			#endregion
@@ -127,7 +131,7 @@ namespace ServiceStudio.Model{
 		                (string) null, (string) null, false, false, false, true, true, true, false,
 		                obj => null,
                         ServiceStudio.ModelFeatures.ModelFeatures.AggregateStartIndex),
-		            o => StartIndexPropertyMetadata, obj => obj.StartIndex, null, null, CollectionIndex.AggregateNodes_AbstractDataSet_StartIndex, StartIndexPropertyMetadata, false );
+		            o => StartIndexPropertyMetadata, obj => obj.StartIndex, null, null, CollectionIndex.StartIndex, StartIndexPropertyMetadata, false );
 
 		    #pragma warning restore 1591, 628
 		    #endregion
@@ -295,10 +299,10 @@ namespace ServiceStudio.Model{
 					loader.LoadChildren(this, StartIndexPropertyDescriptor.CollectionIndex);
 				}
                 if (loader.ShouldLoad(TableCollectionMetadata)) {
-					loader.LoadChildren(this, CollectionIndex.AggregateNodes_AbstractDataSet_Table);
+					loader.LoadChildren(this, CollectionIndex.Table);
 				}
                 if (loader.ShouldLoad(ImplicitParametersCollectionMetadata)) {
-					loader.LoadChildren(this, CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters);
+					loader.LoadChildren(this, CollectionIndex.ImplicitParameters);
 				}
             }
 
@@ -385,7 +389,7 @@ namespace ServiceStudio.Model{
 				base.ApplyToTextResources(action);
 				// Text resources of the start index are visited only when it exists and the object
 				// kind reports error-message resources for it.
-				if (StartIndex != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ErrorMessage, "StartIndex", this.StartIndex)) {
+				if (StartIndex != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "StartIndex", this.StartIndex)) {
 					StartIndex.ApplyToTextResources(action);
 				}
 			}
@@ -404,8 +408,8 @@ namespace ServiceStudio.Model{
                     if (specificProperties == null)
                     {
                         specificProperties = new List<IPropertyDescriptor> { IsClientSidePropertyDescriptor, StartIndexPropertyDescriptor,
-					            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AggregateNodes_AbstractDataSet_Table, "Table"),
-					            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters, "ImplicitParameters"),
+					            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Table, "Table"),
+					            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ImplicitParameters, "ImplicitParameters"),
 					};
 					}
 					return specificProperties;
@@ -469,17 +473,18 @@ namespace ServiceStudio.Model {
         {
 			
 			abstract partial class AbstractDataSet : IParent<DataSetImplicitParameter>, IParent<DataTable> {
+	            private AbstractExpression _startIndex;
 			    #region Parenting
 			    #pragma warning disable 1591
 			    
 	            public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, ServiceStudio.Model.AbstractObjectKind childKind)
 	            {					
 					switch(collectionIndex) {
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_Table:
+                        case CollectionIndex.Table:
                             // Table accepts only the DataTable kind. The kind must also agree to
                             // be placed under this node.
                             return (childKind == AbstractDataTableKind<DataTable.Kind>.Instance && childKind.IsAllowedIn(this));
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters:
+                        case CollectionIndex.ImplicitParameters:
                             return (childKind == ServiceStudio.Model.AbstractObjectKind<DataSetImplicitParameter.Kind>.Instance && childKind.IsAllowedIn(this));
 	
 					    default:
@@ -495,11 +500,11 @@ namespace ServiceStudio.Model {
 	
 				protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {					
 					switch(collectionIndex) {
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_Table:
+                        case CollectionIndex.Table:
                             // The single Table child is wrapped as a sequence, presumably empty
                             // when there is no table.
                             return Collections.ToSSSequence(_table);
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters:
+                        case CollectionIndex.ImplicitParameters:
                             return _implicitParameters;
 	
 					    default:
@@ -518,8 +523,8 @@ namespace ServiceStudio.Model {
 				internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
 				    switch (collectionIndex) {
 
-				        case CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters:
-                            DebugExtensions.MustBeTrue(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _implicitParameters.IsReadOnly : _implicitParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+				        case CollectionIndex.ImplicitParameters:
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _implicitParameters.IsReadOnly : _implicitParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                             // With nothing cached, a new sequence is sized to the loaded count.
                             // Otherwise the cached system items are kept and the size grows to
                             // match. For example, 2 cached and 3 loaded gives a capacity of 5.
@@ -532,7 +537,7 @@ namespace ServiceStudio.Model {
                                 // Only items from the system structure may be present before
                                 // loading. The cached items are copied in first, so they come
                                 // before the loaded ones.
-                                DebugExtensions.MustBeTrue(_implicitParameters.All(x => x.FromSystemStructure));
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_implicitParameters.All(x => x.FromSystemStructure));
                                 var cachedItems = _implicitParameters;
                                 _implicitParameters = Collections.CreateSSSequence<DataSetImplicitParameter>(this, ImplicitParametersCollectionMetadata, capacity + cachedItems.Count);
                                 _implicitParameters.AddAll(cachedItems);
@@ -548,9 +553,9 @@ namespace ServiceStudio.Model {
 				public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 					switch(collectionIndex) {
 
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_Table:
+                        case CollectionIndex.Table:
                             return Table == null;
-                        case CollectionIndex.AggregateNodes_AbstractDataSet_ImplicitParameters:
+                        case CollectionIndex.ImplicitParameters:
                             return Collections.IsEmpty(ImplicitParameters);
 	
 					    default:
@@ -569,7 +574,7 @@ namespace ServiceStudio.Model {
                     // see the change. Only one table is allowed, and debug builds check that none
                     // is already set.
                     OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                        DebugExtensions.MustNotBeSet(Table);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Table);
                         Table = child;
                     });
                     OnAfterChildAdded(child);
@@ -581,7 +586,7 @@ namespace ServiceStudio.Model {
                     // always -1.
                     var indexInParent = -1;
                     OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>  {
-                        DebugExtensions.MustBeSet(Table);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Table);
                         Table = null;
                     });
                     OnCollectionUpdate(TableCollectionMetadata, UpdateReason.ChildDeleted);
@@ -694,7 +699,7 @@ namespace ServiceStudio.Model {
                     if (child.AssociatedProperty.AsPropertyDescriptor == StartIndexPropertyDescriptor) {
                         // Only one start-index expression may exist. It is set through the
                         // property path, and child-added handling runs after that.
-                        DebugExtensions.MustNotBeSet(StartIndex);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(StartIndex);
                         SetStartIndex(child, SetReason.PropertyChanged);
                         OnAfterChildAdded(child);
                     }
@@ -703,7 +708,7 @@ namespace ServiceStudio.Model {
 
                 protected override void RemoveExpression(AbstractExpression child) {
                     if (child.AssociatedProperty.AsPropertyDescriptor == StartIndexPropertyDescriptor) {
-                        DebugExtensions.MustBeSet(StartIndex);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(StartIndex);
                         SetStartIndex((AbstractExpression) null, SetReason.PropertyChanged);
                     }
                     else { base.RemoveExpression(child); }

@@ -32,6 +32,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Expressions;
 using ModelExtensions = BridaNia.Model.Presenter.ModelExtensions;
+using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model
 {
@@ -41,7 +42,7 @@ namespace ServiceStudio.Model
     {
         #region AbstractDataSet
         public abstract partial class AbstractDataSet : AbstractQuery, 
-            IAggregate, // from logic model
+            global::BridaNia.Model.Logic.Aggregates.IAggregate, // from logic model
                 IFullAggregate,
                     IDatabaseAggregate
         {
@@ -314,7 +315,7 @@ namespace ServiceStudio.Model
                     RefreshImplicitParameters();
                 }
 
-                if (wasSet(StartIndexPropertyMetadata) && reason == RefreshReason.PropertyChanged)
+                if (wasSet(StartIndexPropertyMetadata) && reason == RefreshReason.ChangedProperty)
                 {
                     // When StartIndex is missing or fails verification, refresh queries receive an
                     // empty string instead of the invalid text.
@@ -333,7 +334,7 @@ namespace ServiceStudio.Model
                 // it verifies without messages. Otherwise the refresh queries keep their current
                 // value.
                 if (OwnerESpace.ESpaceType.IsReactive()
-                    && wasSet(MaxRecordsPropertyMetadata) && reason == RefreshReason.PropertyChanged)
+                    && wasSet(MaxRecordsPropertyMetadata) && reason == RefreshReason.ChangedProperty)
                 {
                     if (MaxRecords != null && !MaxRecords.Verify().Any())
                     {
@@ -830,7 +831,7 @@ namespace ServiceStudio.Model
                 var binaryOp = expr.RootExpressionElement as BinaryOperation;
                 // Only the Equal operator identifies a row. Comparisons such as greater-than can
                 // match many rows.
-                if (binaryOp != null && binaryOp.Operator.Equals(BinaryOperator.Equal))
+                if (binaryOp != null && binaryOp.Operator.Equals(BinaryOperator.Eq))
                 {
                     if (IsUniqueIdentifier(binaryOp.LeftSide, entity, entityUniqueAttributes) 
                         || IsUniqueIdentifier(binaryOp.RightSide, entity, entityUniqueAttributes))

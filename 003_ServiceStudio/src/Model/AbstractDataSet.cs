@@ -17,6 +17,7 @@ using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.Model.Types;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -5,21 +5,26 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Attributes;
 
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Attributes;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractDataTable : AbstractObject, ISSChildrenProvider<AbstractMetadata>
+    public abstract partial class AbstractDataTable : AbstractObject, ISSChildrenProvider<AbstractMetadata>, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<AbstractDataTable, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<AbstractDataTable, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         #region Public Properties
 
         public abstract AbstractDataTableKind AbstractDataTableKind { get; }
@@ -153,7 +158,7 @@ namespace ServiceStudio.Model
         }
 
         #region IParent<AbstractMetadata> Methods
-        void IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoading)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoading)
         {
             // The add runs inside the scope-cache wrapper so cached scopes see the change;
             // isLazyLoading is passed through to it.
@@ -171,7 +176,7 @@ namespace ServiceStudio.Model
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child)
         {
             // The index is taken before removal because it is passed to OnAfterChildRemoved after
             // the child is gone; a child not in the collection fails the check here.
@@ -187,7 +192,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
@@ -195,12 +200,12 @@ namespace ServiceStudio.Model
             OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
+        CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
         {
             return MetadataCollectionMetadata;
         }
 
-        ISSCollection<AbstractMetadata> IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
+        ISSCollection<AbstractMetadata> global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
         {
             return Metadata;
         }

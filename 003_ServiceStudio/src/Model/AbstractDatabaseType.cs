@@ -24,6 +24,10 @@ namespace ServiceStudio.Model {
     public abstract partial class AbstractDatabaseType : AbstractURLSerializableType,
         IParent<AbstractMetadata>,
         BridaNia.Model.Types.IType {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region Interface (IParent)
         /// <summary>
@@ -117,7 +121,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.AbstractDatabaseType_Metadata,
+            CollectionIndex.Metadata,
             null,
             false,
             false,
@@ -193,7 +197,7 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                 loader.LoadChildren(this, CollectionIndex.AbstractDatabaseType_Metadata);
+                 loader.LoadChildren(this, CollectionIndex.Metadata);
 
         }
 
@@ -213,7 +217,7 @@ namespace ServiceStudio.Model {
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor>() {
                 new ChildrenWrapperPropertyDescriptor(
-                    CollectionIndex.AbstractDatabaseType_Metadata,
+                    CollectionIndex.Metadata,
                     "Metadata")
                     };
                 }
@@ -249,7 +253,7 @@ namespace ServiceStudio.Model {
             // The matched foreign object is assumed to be of the same type, so the cast holds
             // during merge.
             AbstractDatabaseType foreignType = (AbstractDatabaseType)Match.ForeignObject;
-            if (!Match.SkipProperty(CollectionIndex.AbstractDatabaseType_Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata)) {
                 if (Metadata != null){
                     // ChildMoved is raised only when merging actually changed the order, so an
                     // unchanged sequence raises no update.
@@ -261,7 +265,7 @@ namespace ServiceStudio.Model {
         }
 
          public override bool AcceptsKindInCollection (BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind){
-                if (collectionIndex == CollectionIndex.AbstractDatabaseType_Metadata){
+                if (collectionIndex == CollectionIndex.Metadata){
                 // A metadata kind is accepted only if it is also allowed under this particular
                 // owner.
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -271,7 +275,7 @@ namespace ServiceStudio.Model {
 
 
         protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == CollectionIndex.AbstractDatabaseType_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Returns the raw field even when it is still the empty placeholder sequence.
                 return _metadata;
             }
@@ -280,7 +284,7 @@ namespace ServiceStudio.Model {
 
 
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == CollectionIndex.AbstractDatabaseType_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Before loading, the existing collection must be read-only. When the feature flag
                 // is set, a collection that may contain system objects is also accepted.
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -308,7 +312,7 @@ namespace ServiceStudio.Model {
         }
 
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-            if (collectionIndex == CollectionIndex.AbstractDatabaseType_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);

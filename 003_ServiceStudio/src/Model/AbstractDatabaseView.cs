@@ -23,7 +23,14 @@ using BridaNia.MetaModel;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 namespace ServiceStudio.Model {
-		public abstract partial class AbstractDatabaseView: AbstractObject, IObjectWithDescription {
+		public abstract partial class AbstractDatabaseView: AbstractObject, IObjectWithDescription, IObjectWithModelFolder, IObjectWithWritableName {
+		private string _name;
+		private string _description;
+		private AbstractModelFolder _folder;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		protected class AbstractDatabaseViewScopeCache: AbstractObjectScopeCache	{
 			private AbstractDatabaseView Owner {
 				get	{

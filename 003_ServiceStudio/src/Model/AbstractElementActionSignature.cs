@@ -16,13 +16,27 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Expressions;
 using static ServiceStudio.Model.TypeConversion;
-using ServiceStudio.Metadata;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter> {
+	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter> {
+		private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+		private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private static readonly Func<AbstractElementActionSignature, ISSSequence<Variables.GenericInputParameter>> _inputParametersGetter;
+		private static readonly Func<AbstractElementActionSignature, ISSSequence<Variables.GenericOutputParameter>> _outputParametersGetter;
+		private static readonly Func<AbstractElementActionSignature, ISSSequence<AbstractMetadata>> _metadataGetter;
+		private static readonly Action<AbstractElementActionSignature, ISSSequence<Variables.GenericInputParameter>> _inputParametersSetter;
+		private static readonly Action<AbstractElementActionSignature, ISSSequence<Variables.GenericOutputParameter>> _outputParametersSetter;
+		private static readonly Action<AbstractElementActionSignature, ISSSequence<AbstractMetadata>> _metadataSetter;
+		public static readonly CollectionMetadata InputParametersCollectionMetadata;
+		public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+		public static readonly CollectionMetadata MetadataCollectionMetadata;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		protected AbstractElementActionSignature(AbstractObject parent)
 				: base(parent) {
 			_inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
@@ -105,10 +119,10 @@ namespace ServiceStudio.Model {
 		override protected void InnerLoadChildren(IXmlDeserializer loader) {
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(InputParametersCollectionMetadata)) {
-				loader.LoadChildren(this, CollectionIndex.AbstractElementActionSignatureInputParameters);
+				loader.LoadChildren(this, CollectionIndex.InputParameters);
 			}
 			if (loader.ShouldLoad(OutputParametersCollectionMetadata)) {
-				loader.LoadChildren(this, CollectionIndex.AbstractElementActionSignatureOutputParameters);
+				loader.LoadChildren(this, CollectionIndex.OutputParameters);
 			}
 			if (loader.ShouldLoad(MetadataCollectionMetadata)) {
 				loader.LoadChildren(this, CollectionIndex.Metadata);
@@ -220,12 +234,12 @@ namespace ServiceStudio.Model {
 			// directly. Each collection is reordered only when the match does not skip it. A
 			// ChildMoved update is raised only when MergeOrderWith reports a change.
 			var foreignObject = (AbstractElementActionSignature)Match.ForeignObject;
-			if (!Match.SkipProperty(CollectionIndex.AbstractElementActionSignatureInputParameters)
+			if (!Match.SkipProperty(CollectionIndex.InputParameters)
 					&& InputParameters != null
 					&& InputParameters.MergeOrderWith(foreignObject.InputParameters)) {
 				OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
 			}
-			if (!Match.SkipProperty(CollectionIndex.AbstractElementActionSignatureOutputParameters)
+			if (!Match.SkipProperty(CollectionIndex.OutputParameters)
 					&& OutputParameters != null
 					&& OutputParameters.MergeOrderWith(foreignObject.OutputParameters)) {
 				OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved);
@@ -272,10 +286,10 @@ namespace ServiceStudio.Model {
 		static AbstractElementActionSignature() {
 			_inputParametersGetter = delegate (AbstractElementActionSignature obj) { return obj._inputParameters; };
 			_inputParametersSetter = delegate (AbstractElementActionSignature obj, ISSSequence<Variables.GenericInputParameter> val) { obj._inputParameters = val; };
-			InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractElementActionSignatureInputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+			InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 			_outputParametersGetter = delegate (AbstractElementActionSignature obj) { return obj._outputParameters; };
 			_outputParametersSetter = delegate (AbstractElementActionSignature obj, ISSSequence<Variables.GenericOutputParameter> val) { obj._outputParameters = val; };
-			OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractElementActionSignatureOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+			OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
 			_metadataGetter = delegate (AbstractElementActionSignature obj) { return obj._metadata; };
 			_metadataSetter = delegate (AbstractElementActionSignature obj, ISSSequence<AbstractMetadata> val) { obj._metadata = val; };
 			MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
@@ -433,9 +447,9 @@ namespace ServiceStudio.Model {
 		/// this parent.
 		/// </summary>
 		override public bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-			if (collectionIndex == CollectionIndex.AbstractElementActionSignatureInputParameters) {
+			if (collectionIndex == CollectionIndex.InputParameters) {
 				return childKind == Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-			} else if (collectionIndex == CollectionIndex.AbstractElementActionSignatureOutputParameters) {
+			} else if (collectionIndex == CollectionIndex.OutputParameters) {
 				return childKind == Variables.AbstractGenericOutputParameterKind<Variables.GenericOutputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
 			} else if (collectionIndex == CollectionIndex.Metadata) {
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -449,9 +463,9 @@ namespace ServiceStudio.Model {
 		/// initialization.
 		/// </summary>
 		override protected ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-			if (collectionIndex == CollectionIndex.AbstractElementActionSignatureInputParameters) {
+			if (collectionIndex == CollectionIndex.InputParameters) {
 				return _inputParameters;
-			} else if (collectionIndex == CollectionIndex.AbstractElementActionSignatureOutputParameters) {
+			} else if (collectionIndex == CollectionIndex.OutputParameters) {
 				return _outputParameters;
 			} else if (collectionIndex == CollectionIndex.Metadata) {
 				return _metadata;
@@ -461,7 +475,7 @@ namespace ServiceStudio.Model {
 		}
 
 		override internal void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == CollectionIndex.AbstractElementActionSignatureInputParameters) {
+			if (collectionIndex == CollectionIndex.InputParameters) {
 				// Before loading, the collection must still be the shared empty placeholder or
 				// another read-only sequence. Under the feature flag, a collection whose index may
 				// hold system objects is also accepted.
@@ -486,7 +500,7 @@ namespace ServiceStudio.Model {
 					_inputParameters = Collections.CreateSSSequence<Variables.GenericInputParameter>(this, InputParametersCollectionMetadata, capacity + copy.Count);
 					_inputParameters.AddAll(copy);
 				}
-			} else if (collectionIndex == CollectionIndex.AbstractElementActionSignatureOutputParameters) {
+			} else if (collectionIndex == CollectionIndex.OutputParameters) {
 				if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 					_outputParameters.IsReadOnly.MustBeTrue();
 				} else {
@@ -524,9 +538,9 @@ namespace ServiceStudio.Model {
 		}
 
 		override public bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if (collectionIndex == CollectionIndex.AbstractElementActionSignatureInputParameters) {
+			if (collectionIndex == CollectionIndex.InputParameters) {
 				return InputParameters.IsEmpty();
-			} else if (collectionIndex == CollectionIndex.AbstractElementActionSignatureOutputParameters) {
+			} else if (collectionIndex == CollectionIndex.OutputParameters) {
 				return OutputParameters.IsEmpty();
 			} else if (collectionIndex == CollectionIndex.Metadata) {
 				return Metadata.IsEmpty();
@@ -551,8 +565,8 @@ namespace ServiceStudio.Model {
 				// This list is built lazily on first access and reused afterwards.
 				if (specificProperties == null) {
 					specificProperties = new List<IPropertyDescriptor>() {
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractElementActionSignatureInputParameters, "InputParameters"),
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractElementActionSignatureOutputParameters, "OutputParameters"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
 						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 					};
 				}

@@ -36,7 +36,6 @@ using System.Runtime.CompilerServices;
 using static ServiceStudio.ExpressionParser.ExpressionUnaryOperators;
 using ServiceStudio.PluginAPI.Commands;
 using ActionType = ServiceStudio.Model.EntityActions.ActionType;
-using ServiceStudio.FeatureManagement;
 using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Presenter;
@@ -56,6 +55,68 @@ namespace ServiceStudio.Model
         IStructureType,
         IObjectWithInheritedIsMultitenant
     {
+        public static readonly PropertyMetadata ShowTenantIdentifierPropertyMetadataDefault;
+        public abstract global::ServiceStudio.Model.AbstractAttribute GetIdentifier();
+        public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetIsActive();
+        public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetLabel();
+        public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetOrderBy();
+        public abstract global::ServiceStudio.Model.AbstractSampleRecord GetSampleRecord();
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor IdentifierAttributePropertyDescriptor { get; }
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityAttribute> EntityAttributes { get; }
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityIndex> GetEntityIndices();
+        public abstract void CreateSampleRecord();
+        private static readonly Func<AbstractEntity, bool> _isStaticEntityGetter;
+        private static readonly Func<AbstractEntity, UpdateEntityBehaviorType> _updateBehaviorGetter;
+        private static readonly Func<AbstractEntity, bool> _exposeProcessEventsGetter;
+        private static readonly Func<AbstractEntity, BooleanWithInheritance> _isMultitenantGetter;
+        private static readonly Func<AbstractEntity, bool> _showTenantIdentifierGetter;
+        private static readonly Func<AbstractEntity, bool> _useTranslationsGetter;
+        private static readonly Func<AbstractEntity, bool> _exposeReadOnlyGetter;
+        private static readonly Func<AbstractEntity, string> _prettyNameGetter;
+        private static readonly Func<AbstractEntity, string> _prettyNamePluralGetter;
+        private static readonly Func<AbstractEntity, bool> _isClientEntityGetter;
+        private static readonly Func<AbstractEntity, bool> _isRestrictedInQueriesGetter;
+        private static readonly Func<AbstractEntity, AbstractNode> _viewDataGetter;
+        private static readonly Func<AbstractEntity, ISSCollection<AbstractEntityAction>> _entityActionsGetter;
+        private static readonly Func<AbstractEntity, EntityIdentifierType> _identifierTypeGetter;
+        private static readonly Action<AbstractEntity, bool> _isStaticEntitySetter;
+        private static readonly Action<AbstractEntity, UpdateEntityBehaviorType> _updateBehaviorSetter;
+        private static readonly Action<AbstractEntity, bool> _exposeProcessEventsSetter;
+        private static readonly Action<AbstractEntity, BooleanWithInheritance> _isMultitenantSetter;
+        private static readonly Action<AbstractEntity, bool> _showTenantIdentifierSetter;
+        private static readonly Action<AbstractEntity, bool> _useTranslationsSetter;
+        private static readonly Action<AbstractEntity, bool> _exposeReadOnlySetter;
+        private static readonly Action<AbstractEntity, string> _prettyNameSetter;
+        private static readonly Action<AbstractEntity, string> _prettyNamePluralSetter;
+        private static readonly Action<AbstractEntity, bool> _isClientEntitySetter;
+        private static readonly Action<AbstractEntity, bool> _isRestrictedInQueriesSetter;
+        private static readonly Action<AbstractEntity, AbstractNode> _viewDataSetter;
+        private static readonly Action<AbstractEntity, ISSCollection<AbstractEntityAction>> _entityActionsSetter;
+        private static readonly Action<AbstractEntity, EntityIdentifierType> _identifierTypeSetter;
+        public static readonly PropertyMetadata IsStaticEntityPropertyMetadata;
+        public static readonly PropertyMetadata UpdateBehaviorPropertyMetadata;
+        public static readonly PropertyMetadata ExposeProcessEventsPropertyMetadata;
+        public static readonly PropertyMetadata IsMultitenantPropertyMetadata;
+        public static readonly PropertyMetadata UseTranslationsPropertyMetadata;
+        public static readonly PropertyMetadata ExposeReadOnlyPropertyMetadata;
+        public static readonly PropertyMetadata PrettyNamePropertyMetadata;
+        public static readonly PropertyMetadata PrettyNamePluralPropertyMetadata;
+        public static readonly PropertyMetadata IsClientEntityPropertyMetadata;
+        public static readonly PropertyMetadata IsRestrictedInQueriesPropertyMetadata;
+        public static readonly CollectionMetadata ViewDataCollectionMetadata;
+        public static readonly CollectionMetadata EntityActionsCollectionMetadata;
+        public static readonly CollectionMetadata IdentifierTypeCollectionMetadata;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> IsStaticEntityPropertyDescriptor;
+        public static readonly EnumPropertyDescriptor<AbstractEntity, UpdateEntityBehaviorType> UpdateBehaviorPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> ExposeProcessEventsPropertyDescriptor;
+        public static readonly EnumPropertyDescriptor<AbstractEntity, BooleanWithInheritance> IsMultitenantPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> ShowTenantIdentifierPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> UseTranslationsPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> ExposeReadOnlyPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractEntity> PrettyNamePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractEntity> PrettyNamePluralPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> IsClientEntityPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractEntity> IsRestrictedInQueriesPropertyDescriptor;
         static AbstractEntity()
         {
             _isStaticEntityGetter = obj => obj._isStaticEntity;
@@ -287,7 +348,7 @@ namespace ServiceStudio.Model
                 isInternal: false
             );
             IdentifierTypeCollectionMetadata = new CollectionMetadata(
-                collectionIndex: CollectionIndex.EntityIdentifierType,
+                collectionIndex: CollectionIndex.IdentifierType,
                 tag: "EntityIdentifierType",
                 isPrivateSet: false,
                 unloadChildren: false,
@@ -783,7 +844,7 @@ namespace ServiceStudio.Model
             if (loader.ShouldLoad(EntityActionsCollectionMetadata))
                 loader.LoadChildren(this, CollectionIndex.EntityActions);
             if (loader.ShouldLoad(IdentifierTypeCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.EntityIdentifierType);
+                loader.LoadChildren(this, CollectionIndex.IdentifierType);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -1702,6 +1763,24 @@ namespace ServiceStudio.Model
 
     partial class AbstractEntity : IParent<AbstractEntityAction>, IParent<AbstractNode>, IParent<EntityIdentifierType>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private ISSCollection<AbstractEntityAction> _entityActions;
+        private UpdateEntityBehaviorType _updateBehavior;
+        private bool _exposeProcessEvents;
+        private BooleanWithInheritance _isMultitenant;
+        private bool _showTenantIdentifier;
+        private bool _useTranslations;
+        private bool _exposeReadOnly;
+        private string _prettyName;
+        private string _prettyNamePlural;
+        private bool _isRestrictedInQueries;
+        private bool _isStaticEntity;
+        private bool _isClientEntity;
+        private AbstractNode _viewData;
+        private EntityIdentifierType _identifierType;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         /// <summary>
         /// Subclasses may return other metadata; every save, load, merge and event path uses this
         /// accessor, never the default field directly.
@@ -2156,7 +2235,7 @@ namespace ServiceStudio.Model
                     return childKind is AbstractEntityActionKind && childKind.IsAllowedIn(this);
                 default:
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
-                case CollectionIndex.EntityIdentifierType:
+                case CollectionIndex.IdentifierType:
                     return ReferenceEquals(childKind, EntityIdentifierType.Kind.Instance) && childKind.IsAllowedIn(this);
                 case CollectionIndex.ViewData:
                     return childKind is AbstractNodeKind && childKind.IsAllowedIn(this);
@@ -2171,7 +2250,7 @@ namespace ServiceStudio.Model
                     return _entityActions;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
-                case CollectionIndex.EntityIdentifierType:
+                case CollectionIndex.IdentifierType:
                     // The single child slot is exposed as a sequence of zero or one element.
                     return _identifierType.ToSSSequence();
                 case CollectionIndex.ViewData:
@@ -2226,7 +2305,7 @@ namespace ServiceStudio.Model
                     return Collections.IsEmpty(this.EntityActions);
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
-                case CollectionIndex.EntityIdentifierType:
+                case CollectionIndex.IdentifierType:
                     return IdentifierType == null;
                 case CollectionIndex.ViewData:
                     return ViewData == null;
@@ -2421,7 +2500,7 @@ namespace ServiceStudio.Model
                         IsRestrictedInQueriesPropertyDescriptor,
                         new ChildrenWrapperPropertyDescriptor(CollectionIndex.ViewData, "ViewData"),
                         new ChildrenWrapperPropertyDescriptor(CollectionIndex.EntityActions, "EntityActions"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.EntityIdentifierType, "IdentifierType")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.IdentifierType, "IdentifierType")
                     };
                 }
                 return specificProperties;

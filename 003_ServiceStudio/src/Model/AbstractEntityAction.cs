@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public abstract class AbstractEntityAction : AbstractElementActionSignature,
                                                  BridaNia.Model.Logic.IEntityActionSignature,
-                                                 IAsyncAction
+                                                 IAsyncAction, BridaNia.Model.IFlowSignature, BridaNia.Model.Logic.IActionSignature
     {
         #region Public Interfaces
 

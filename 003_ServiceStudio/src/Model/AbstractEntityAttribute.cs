@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Flows;
-using Links;
 using Newtonsoft.Json;
 using Nodes;
 using BridaNia.FrameworkExtensions;
@@ -44,12 +43,54 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using WebWidgets;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractEntityAttribute : AbstractAttribute, IAttributeSignature, IEntityAttributeSignature, IDataSourceAttribute, IReferedByName, IObjectWithTypeProperty, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer
+    public abstract partial class AbstractEntityAttribute : AbstractAttribute, IAttributeSignature, IEntityAttributeSignature, IDataSourceAttribute, IReferedByName, IObjectWithTypeProperty, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer, IStructureField
     {
+        public abstract bool IsTenantIdAttribute { get; }
+        private string _name;
+        private string _label;
+        private AbstractDatabaseType _type;
+        private PreviousValue _previousTypeValue;
+        private AutoNumber _isAutoNumber;
+        private DeleteRule _deleteRule;
+        private string _databaseName;
+        private string _originalType;
+        private static readonly Func<AbstractEntityAttribute, string> _nameGetter;
+        private static readonly Func<AbstractEntityAttribute, string> _labelGetter;
+        private static readonly Func<AbstractEntityAttribute, AbstractDatabaseType> _typeGetter;
+        private static readonly Func<AbstractEntityAttribute, PreviousValue> _previousTypeValueGetter;
+        private static readonly Func<AbstractEntityAttribute, AutoNumber> _isAutoNumberGetter;
+        private static readonly Func<AbstractEntityAttribute, DeleteRule> _deleteRuleGetter;
+        private static readonly Func<AbstractEntityAttribute, string> _databaseNameGetter;
+        private static readonly Func<AbstractEntityAttribute, string> _originalTypeGetter;
+        private static readonly Action<AbstractEntityAttribute, string> _nameSetter;
+        private static readonly Action<AbstractEntityAttribute, string> _labelSetter;
+        private static readonly Action<AbstractEntityAttribute, AbstractDatabaseType> _typeSetter;
+        private static readonly Action<AbstractEntityAttribute, PreviousValue> _previousTypeValueSetter;
+        private static readonly Action<AbstractEntityAttribute, AutoNumber> _isAutoNumberSetter;
+        private static readonly Action<AbstractEntityAttribute, DeleteRule> _deleteRuleSetter;
+        private static readonly Action<AbstractEntityAttribute, string> _databaseNameSetter;
+        private static readonly Action<AbstractEntityAttribute, string> _originalTypeSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata LabelPropertyMetadata;
+        public static readonly PropertyMetadata TypePropertyMetadata;
+        public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+        public static readonly PropertyMetadata IsAutoNumberPropertyMetadata;
+        public static readonly PropertyMetadata DeleteRulePropertyMetadata;
+        public static readonly PropertyMetadata DatabaseNamePropertyMetadata;
+        public static readonly PropertyMetadata OriginalTypePropertyMetadata;
+        public static readonly StringPropertyDescriptor<AbstractEntityAttribute> LabelPropertyDescriptor;
+        public static readonly PreviousValuePropertyDescriptor<AbstractEntityAttribute> PreviousTypeValuePropertyDescriptor;
+        public static readonly AutoNumberPropertyDescriptor<AbstractEntityAttribute> IsAutoNumberPropertyDescriptor;
+        public static readonly EnumPropertyDescriptor<AbstractEntityAttribute, DeleteRule> DeleteRulePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractEntityAttribute> DatabaseNamePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractEntityAttribute> OriginalTypePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region Protected Methods
 
@@ -116,7 +157,7 @@ namespace ServiceStudio.Model
 
         String IEntityAttributeSignature.OriginalType { get => OriginalType; }
 
-        protected override PropertyMetadata GetNamePropertyMetadata()
+        public override PropertyMetadata GetNamePropertyMetadata()
         {
             return NamePropertyMetadata;
         }
@@ -204,7 +245,7 @@ namespace ServiceStudio.Model
             }
 
             // Hidden references count only when includeHiddenEntities is true.
-            return (reference != null && reference.Parent.ReferenceKind == ReferenceKind.ExternalLogic)
+            return (reference != null && reference.Parent.ReferenceKind == ReferenceKind.Extension)
                   || (includeHiddenEntities && reference.Hidden);
         }
 
@@ -334,7 +375,7 @@ namespace ServiceStudio.Model
                 }
 
                 this.ReferersOfType<AbstractStaticRecordAttributeValue>().Apply(attributeValue => attributeValue.InvalidateSelfVerifyCache());
-                this.ReferersOfType<ParsedExpression>().Where(expr => expr.GetParent() is Input).Apply(expr => expr.InvalidateSelfVerifyCache());
+                this.ReferersOfType<ParsedExpression>().Where(expr => expr.GetParent() is global::ServiceStudio.Model.WebWidgets.Input).Apply(expr => expr.InvalidateSelfVerifyCache());
                 // A failure updating the record literal types is handled silently so it does not
                 // abort the refresh.
                 ExecutionExtensions.ExecuteWithSilentErrorHandling(Safe.Action(() => GetParent().ReferersOfType<RecordLiteralExpression>().ToList().Apply(x => x.UpdateExpressionType(true))), "AbstractEntityAttribute - RefreshState - UpdateExpressionType", default(ExceptionType), null, null);
@@ -347,10 +388,10 @@ namespace ServiceStudio.Model
 
             if (wasSet(DeleteRulePropertyMetadata))
             {
-                this.ReferersOfType<Relationship>().Apply(rel => rel.ForceViewRefresh());
+                this.ReferersOfType<global::ServiceStudio.Model.Links.Relationship>().Apply(rel => rel.ForceViewRefresh());
             }
 
-            GetParent().ReferersOfType<DiagramEntity>().Apply(de => de.ForceViewRefresh());
+            GetParent().ReferersOfType<global::ServiceStudio.Model.Nodes.DiagramEntity>().Apply(de => de.ForceViewRefresh());
         }
         #endregion
 
@@ -511,7 +552,7 @@ namespace ServiceStudio.Model
         {
             base.OnTypeChanged(reason);
 
-            if (!IsReadOnly && reason == RefreshReason.PropertyChanged)
+            if (!IsReadOnly && reason == RefreshReason.ChangedProperty)
             {
                 SetDecimalsAndLength(true);
             }
@@ -526,7 +567,7 @@ namespace ServiceStudio.Model
             else
             {
                 // Referencing other than Entities (e.g. the Runtime Definitions) uses only 'Do Nothing'
-                if (reason == RefreshReason.PropertyChanged && IsReferenceToExternalEntity(true))
+                if (reason == RefreshReason.ChangedProperty && IsReferenceToExternalEntity(true))
                     DeleteRule = DeleteRule.DoNothing;
                 else if (IsReferenceToRuntimeDefinitionsEntity() && !ModelFeatures.ModelFeatures.CanBeUsedInServer(ModelFeatures.ModelFeatures.DeleteRuleOnSystemReferences, OwnerESpace))
                     DeleteRule = DeleteRule.DoNothing;
@@ -712,7 +753,7 @@ namespace ServiceStudio.Model
             if (prop == OriginalTypePropertyDescriptor || prop == DatabaseNamePropertyDescriptor)
             {
                 //If isn't external entity attribute, then it isn't visible
-                if (!(this.GetParent() is ReferenceEntity && (this.GetParent() as ReferenceEntity).Parent.ReferenceKind == ReferenceKind.ExternalLogic))
+                if (!(this.GetParent() is ReferenceEntity && (this.GetParent() as ReferenceEntity).Parent.ReferenceKind == ReferenceKind.Extension))
                     return false;
             }
 
@@ -1230,7 +1271,7 @@ namespace ServiceStudio.Model
         /// Identifier types allowed by InnerVerify; any other underlying type on the entity's
         /// identifier raises InvalidPrimaryKey_BadType.
         /// </summary>
-        protected static readonly HashSet<global::BridaNia.RuntimeCommon.TypeKind> ValidIdentifierTypes =
+        protected internal static readonly HashSet<global::BridaNia.RuntimeCommon.TypeKind> ValidIdentifierTypes =
             new HashSet<TypeKind>
                                         {
                                             TypeKind.Integer,
@@ -1246,9 +1287,9 @@ namespace ServiceStudio.Model
 
         #region Icon handling
 
-        private static readonly Icon EntityKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityKeyAttribute.ico".ToIcon();
-        private static readonly Icon EntityRefAttributeIcon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico".ToIcon();
-        private static readonly Icon EntityRefKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityRefKeyAttribute.ico".ToIcon();
+        internal static readonly Icon EntityKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityKeyAttribute.ico".ToIcon();
+        internal static readonly Icon EntityRefAttributeIcon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico".ToIcon();
+        internal static readonly Icon EntityRefKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityRefKeyAttribute.ico".ToIcon();
         #endregion
 
 

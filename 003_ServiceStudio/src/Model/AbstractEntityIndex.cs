@@ -14,6 +14,21 @@ namespace ServiceStudio.Model
 
   public abstract partial class AbstractEntityIndex : AbstractObject, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName
   {
+        public static readonly PropertyMetadata NamePropertyMetadataDefault;
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityIndexAttribute> GetIndexAttributes();
+        public abstract global::ServiceStudio.Model.AbstractEntityIndexKind AbstractEntityIndexKind { get; }
+    private string _name;
+    private string _description;
+    private bool _unique;
+    public static readonly PropertyMetadata DescriptionPropertyMetadata;
+    public static readonly PropertyMetadata UniquePropertyMetadata;
+    public static readonly PropertyDescriptors.NamePropertyDescriptor<AbstractEntityIndex> NamePropertyDescriptor;
+    public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<AbstractEntityIndex> DescriptionPropertyDescriptor;
+    public static readonly PropertyDescriptors.BooleanPropertyDescriptor<AbstractEntityIndex> UniquePropertyDescriptor;
+    private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
     internal override void InnerVerify(System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
     {
       base.InnerVerify(addMessage);
@@ -98,7 +113,7 @@ namespace ServiceStudio.Model
     /// Determines how Name property is saved/loaded. It will only be virtual fot @Element.
     /// </summary>
     /// <returns>Name propertyMetadata</returns>
-    public virtual PropertyMetadata GetNamePropertyMetadata()
+    public override PropertyMetadata GetNamePropertyMetadata()
     {
       return NamePropertyMetadataDefault;
     }

@@ -11,6 +11,8 @@ namespace ServiceStudio.Model
 
   public abstract partial class AbstractEntityIndexAttribute : AbstractObject, ServiceStudio.Model.Interfaces.IIntermediateObject
   {
+        public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetAttribute();
+        public abstract global::ServiceStudio.Model.AbstractEntityIndexAttributeKind AbstractEntityIndexAttributeKind { get; }
     bool IIntermediateObject.ContributesWithProperties(bool forceShowHiddenProperties) { return true; }
 
     protected override ServiceStudio.Hashes.MergeId InnerGetMergeId()

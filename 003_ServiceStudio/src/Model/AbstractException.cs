@@ -26,6 +26,13 @@ using ServiceStudio.Merge;
 namespace ServiceStudio.Model {
 
     public abstract partial class AbstractException : AbstractObject, BridaNia.Model.Logic.IException, IObjectWithModelFolder, IParent<AbstractMetadata> {
+        public abstract global::ServiceStudio.Model.AbstractExceptionKind AbstractExceptionKind { get; }
+        private AbstractModelFolder _folder;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
         // Explicit BridaNia.Model.Logic.IException.Metadata implementation
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.Logic.IException.Metadata {
@@ -215,9 +222,9 @@ namespace ServiceStudio.Model {
                 // When the feature is on, a writable collection is accepted if this index may hold
                 // system objects; otherwise it must still be read-only here.
                 if( FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                    DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                 } else {
-                    DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                 }
                 // An empty sequence, including the shared empty one set by the constructors, is
                 // replaced by a fresh sequence sized for the entries about to be loaded.
@@ -227,7 +234,7 @@ namespace ServiceStudio.Model {
                     // A non-empty sequence here may hold only system-structure entries; they are
                     // kept in front and the capacity grows by their count, e.g. 3 to load plus 2
                     // existing gives capacity 5.
-                    DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                     var prevSequence = _metadata;
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>( this, MetadataCollectionMetadata, capacity + prevSequence.Count);
                     _metadata.AddAll(prevSequence);
@@ -262,7 +269,7 @@ namespace ServiceStudio.Model {
                     
                     // Add is expected to succeed; a false result is a broken invariant checked in
                     // debug builds.
-                    DebugExtensions.AndCheckResult(this.Metadata.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Metadata.Add(child));
                 });
 
             OnAfterChildAdded(child);
@@ -273,7 +280,7 @@ namespace ServiceStudio.Model {
 
             // The index is taken before removal because OnAfterChildRemoved needs the position the
             // child had.
-            int indexInParent = DebugExtensions.AndCheckResult( this.Metadata.IndexOf(child ));
+            int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult( this.Metadata.IndexOf(child ));
 
             OwnerESpace.DoModelChangeAffectingScopeCaches(
                 false,
@@ -348,7 +355,7 @@ namespace ServiceStudio.Model {
         #region Property descriptor for property "Metadata"
 
 
-        private static readonly CollectionMetadata MetadataCollectionMetadata =
+        public static readonly CollectionMetadata MetadataCollectionMetadata =
             new CollectionMetadata(
                     CollectionIndex.Metadata,
                     null,                       // CSharpPropertyName
@@ -538,7 +545,7 @@ namespace ServiceStudio.Model {
 
             // Cleanup writes the field without recording a change, so it must only run while
             // change tracking is off.
-            DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
             
             if(_folder != null && ReferenceEquals( previousObject, _folder)) {
                 // The old folder's referer list is not updated here; the generic reference

@@ -10,14 +10,11 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Interfaces;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ProcessNodes = ServiceStudio.Model.ProcessLogic.Nodes;
 using Nodes = ServiceStudio.Model.Nodes;
-using NRNodes = ServiceStudio.Model.NodeRendering.Nodes;
 
 namespace ServiceStudio.Model
 {
@@ -25,6 +22,12 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractExceptionHandlingFlow : AbstractStandaloneActionFlow, IDownloadAndOpenTarget, IExceptionHandler, IObjectWithDescription, IObjectWithWritableName
         {
+            private string _name;
+            private string _description;
+            private IEnumerable<PropertyDescriptor> properties;
+            private List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Properties
 
             /// <summary>

@@ -18,14 +18,8 @@ using C5;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Merge;
 using Action = System.Action;
-using Enum = ServiceStudio.Model.Enum;
-using Flow = ServiceStudio.Model.Flow;
 using IParent = ServiceStudio.Model.Interfaces.IParent;
-using Directory = ServiceStudio.Model.Directory;
-using Process = ServiceStudio.Model.Process;
 using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
-using Local = ServiceStudio.Model.Local;
-using Output = ServiceStudio.Model.Output;
 using Argument = ServiceStudio.Model.Argument;
 using NRFlows = ServiceStudio.NRModel.Flows;
 

@@ -29,8 +29,13 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public abstract partial class AbstractExecuteAction : AbstractNode, IDownloadAndOpenTarget, IArgumentParametersConsumer, ITypeSuggestionsProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName
+        public abstract partial class AbstractExecuteAction : AbstractNode, IDownloadAndOpenTarget, IArgumentParametersConsumer, ITypeSuggestionsProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IInputParametersConsumer
         {
+            private bool refreshingName; // set while the name is being refreshed
+            private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region IArgumentParametersConsumer Implementation
 
             PropertyDescriptor IArgumentParametersConsumer<IInputParameter>.ParametersProviderPropertyDescriptor => ActionPropertyDescriptor;
@@ -114,25 +119,25 @@ namespace ServiceStudio.Model
             {
                 base.CallEventsForMergedProperties(wasSet);
 
-                if (wasSet(this.NamePropertyMetadata))
+                if (wasSet(NamePropertyMetadata))
                 {
-                    OnPropertyUpdate(this.NamePropertyMetadata);
+                    OnPropertyUpdate(NamePropertyMetadata);
                 }
-                if (wasSet(this.ActionPropertyMetadata))
+                if (wasSet(ActionPropertyMetadata))
                 {
-                    OnPropertyUpdate(this.ActionPropertyMetadata);
+                    OnPropertyUpdate(ActionPropertyMetadata);
                 }
-                if (wasSet(this.PreviousActionValuePropertyMetadata))
+                if (wasSet(PreviousActionValuePropertyMetadata))
                 {
-                    OnPropertyUpdate(this.PreviousActionValuePropertyMetadata);
+                    OnPropertyUpdate(PreviousActionValuePropertyMetadata);
                 }
-                if (wasSet(this.CustomNamePropertyMetadata))
+                if (wasSet(CustomNamePropertyMetadata))
                 {
-                    OnPropertyUpdate(this.CustomNamePropertyMetadata);
+                    OnPropertyUpdate(CustomNamePropertyMetadata);
                 }
-                if (wasSet(this.CustomNameIsSuffixPropertyMetadata))
+                if (wasSet(CustomNameIsSuffixPropertyMetadata))
                 {
-                    OnPropertyUpdate(this.CustomNameIsSuffixPropertyMetadata);
+                    OnPropertyUpdate(CustomNameIsSuffixPropertyMetadata);
                 }
             }
 
@@ -144,25 +149,25 @@ namespace ServiceStudio.Model
 
                 // The previous value is merged before the name and action, because both the name
                 // prefix and the action fallback below read PreviousActionValue.
-                if (Match.SkipProperty(this.PreviousActionValuePropertyMetadata))
+                if (Match.SkipProperty(PreviousActionValuePropertyMetadata))
                 {
-                    skippedProperties.Add(this.PreviousActionValuePropertyMetadata);
+                    skippedProperties.Add(PreviousActionValuePropertyMetadata);
                 }
                 else
                 {
                     SetPreviousActionValue(executeAction.PreviousActionValue, SetReason.Merge);
                 }
-                if (Match.SkipProperty(this.NamePropertyMetadata))
+                if (Match.SkipProperty(NamePropertyMetadata))
                 {
-                    skippedProperties.Add(this.NamePropertyMetadata);
+                    skippedProperties.Add(NamePropertyMetadata);
                 }
                 else
                 {
                     this.SetName(executeAction.Name, SetReason.Merge);
                 }
-                if (Match.SkipProperty(this.ActionPropertyMetadata))
+                if (Match.SkipProperty(ActionPropertyMetadata))
                 {
-                    skippedProperties.Add(this.ActionPropertyMetadata);
+                    skippedProperties.Add(ActionPropertyMetadata);
                 }
                 else
                 {
@@ -190,17 +195,17 @@ namespace ServiceStudio.Model
                     // leaves the local node unbound rather than pointing at a foreign object.
                     this.SetAction(matchedAction, SetReason.Merge);
                 }
-                if (Match.SkipProperty(this.CustomNamePropertyMetadata))
+                if (Match.SkipProperty(CustomNamePropertyMetadata))
                 {
-                    skippedProperties.Add(this.CustomNamePropertyMetadata);
+                    skippedProperties.Add(CustomNamePropertyMetadata);
                 }
                 else
                 {
                     this.SetCustomName(executeAction.CustomName, SetReason.Merge);
                 }
-                if (Match.SkipProperty(this.CustomNameIsSuffixPropertyMetadata))
+                if (Match.SkipProperty(CustomNameIsSuffixPropertyMetadata))
                 {
-                    skippedProperties.Add(this.CustomNameIsSuffixPropertyMetadata);
+                    skippedProperties.Add(CustomNameIsSuffixPropertyMetadata);
                 }
                 else
                 {
@@ -376,7 +381,7 @@ namespace ServiceStudio.Model
                     RefreshName();
                 }
 
-                if (wasSet(this.CustomNamePropertyMetadata) || wasSet(this.CustomNameIsSuffixPropertyMetadata))
+                if (wasSet(CustomNamePropertyMetadata) || wasSet(CustomNameIsSuffixPropertyMetadata))
                 {
                     // The caller's value of settingNameCacheProperties is saved and restored, so
                     // nested refreshes keep the outer state. It is not restored in finally, so an
@@ -387,7 +392,7 @@ namespace ServiceStudio.Model
                     this.settingNameCacheProperties = settingNameCacheProperties;
                 }
 
-                if (wasSet(this.ActionPropertyMetadata))
+                if (wasSet(ActionPropertyMetadata))
                 {
                     if (Action != null)
                     {
@@ -422,7 +427,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                if (wasSet(this.NamePropertyMetadata))
+                if (wasSet(NamePropertyMetadata))
                 {
                     RefreshNameCacheProperties();
                 }
@@ -431,7 +436,7 @@ namespace ServiceStudio.Model
                 // synchronization follows it because it depends on the newly set Action.
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 
-                if (wasSet(this.ActionPropertyMetadata))
+                if (wasSet(ActionPropertyMetadata))
                 {
                     this.SynchronizeArguments();
                 }
@@ -508,8 +513,8 @@ namespace ServiceStudio.Model
                             ActionPropertyDescriptor,
                             CustomNamePropertyDescriptor,
                             CustomNameIsSuffixPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ArgumentCollectionIndex, "Arguments"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractElementMetadataCollectionIndex, "Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                         };
                     }
                     return specificProperties;
@@ -711,7 +716,7 @@ namespace ServiceStudio.Model
             {
                 base.RefreshState(reason, wasSet, additionalDataGetter);
 
-                if (wasSet(this.ActionPropertyMetadata))
+                if (wasSet(ActionPropertyMetadata))
                 {
                     if (Action != null)
                     {

@@ -8,8 +8,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -25,6 +23,12 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractExtendedProperty : AbstractObject, IPropertyThatCanAffectPreview, ServiceStudio.PluginAPI.Model.IExtendedProperty, IIntermediateObject
     {
+        private string _attributeName;
+        private AbstractExpression _value;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         bool IIntermediateObject.ContributesWithProperties(bool forceShowHiddenProperties)
         {
             // Extended properties always expose their properties through the intermediate-object
@@ -557,7 +561,7 @@ namespace ServiceStudio.Model
 
             // Text resources are visited only when a value exists and the kind reports translation
             // resources for "Value".
-            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.TranslationAndNonTranslation, "Value", Value))
+            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value))
                 Value.ApplyToTextResources(action);
         }
         #endregion

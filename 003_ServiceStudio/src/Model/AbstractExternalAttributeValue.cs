@@ -13,11 +13,21 @@ using ServiceStudio.Import;
 using ServiceStudio.Verify;
 
 using BridaNia.Model.Implementation;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractExternalAttributeValue : AbstractAttributeValue, Interfaces.IParent<AbstractMetadata>
     {
+        public abstract global::ServiceStudio.Model.AbstractExternalAttributeValueKind AbstractExternalAttributeValueKind { get; }
+        private ISSSequence<AbstractMetadata> _metadata;
+        private AbstractAttribute _attribute;
+        private int _index;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region External Attribute Value Properties, Descriptors and Fields
 
 
@@ -322,7 +332,7 @@ namespace ServiceStudio.Model
 
             AbstractExternalAttributeValue other = (AbstractExternalAttributeValue)Match.ForeignObject;
 
-            if (!Match.SkipProperty(MetadataCollectionMetadata.ChildCollectionIndex))
+            if (!Match.SkipProperty(MetadataCollectionMetadata.Index))
             {
                 if (this.Metadata != null && this.Metadata.MergeOrderWith(other.Metadata))
                 {
@@ -713,7 +723,7 @@ namespace ServiceStudio.Model
                     {
                         AttributePropertyDescriptor,
                         IndexPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(MetadataCollectionMetadata.ChildCollectionIndex, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(MetadataCollectionMetadata.Index, "Metadata")
                     };
                 }
                 return specificProperties;

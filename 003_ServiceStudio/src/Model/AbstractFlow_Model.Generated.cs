@@ -38,6 +38,29 @@ namespace ServiceStudio.Model {
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
     using IObjectSignature = BridaNia.Model.IObjectSignature;
     public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IParent<AbstractMetadata>, IParent<AbstractNode> {
+        private bool _userReadOnlySessionsInScreens;
+        private ISSCollection<AbstractNode> _nodesShownInESpaceTree;
+        private ISSCollection<AbstractNode> _nodesNotShownInESpaceTree;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private bool _nodesShownInESpaceTreeIsLoaded;
+        private bool _nodesNotShownInESpaceTreeIsLoaded;
+        private static readonly Func<AbstractFlow, bool> _userReadOnlySessionsInScreensGetter;
+        private static readonly Func<AbstractFlow, ISSCollection<AbstractNode>> _nodesShownInESpaceTreeGetter;
+        private static readonly Func<AbstractFlow, ISSCollection<AbstractNode>> _nodesNotShownInESpaceTreeGetter;
+        private static readonly Func<AbstractFlow, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<AbstractFlow, bool> _userReadOnlySessionsInScreensSetter;
+        private static readonly Action<AbstractFlow, ISSCollection<AbstractNode>> _nodesShownInESpaceTreeSetter;
+        private static readonly Action<AbstractFlow, ISSCollection<AbstractNode>> _nodesNotShownInESpaceTreeSetter;
+        private static readonly Action<AbstractFlow, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata UserReadOnlySessionsInScreensPropertyMetadata;
+        public static readonly CollectionMetadata NodesShownInESpaceTreeCollectionMetadata;
+        public static readonly CollectionMetadata NodesNotShownInESpaceTreeCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly BooleanPropertyDescriptor<AbstractFlow> UserReadOnlySessionsInScreensPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Factory hook so subclasses can supply a verifier with extra per-node checks; InnerVerify
         /// calls it once per verification pass.
@@ -236,7 +259,7 @@ namespace ServiceStudio.Model {
                 case CollectionIndex.NodesNotShownInESpaceTree: {
                     return childKind is AbstractNodeKind && childKind.IsAllowedIn(this);
                 }
-                case CollectionIndex.AbstractFlow_Metadata: {
+                case CollectionIndex.Metadata: {
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 }
                 default: {
@@ -259,7 +282,7 @@ namespace ServiceStudio.Model {
                         EnsureCacheableCollectionIsLoaded(() => _nodesNotShownInESpaceTree, CollectionIndex.NodesNotShownInESpaceTree, ref _nodesNotShownInESpaceTreeIsLoaded);
                     return _nodesNotShownInESpaceTree;
                 }
-                case CollectionIndex.AbstractFlow_Metadata: {
+                case CollectionIndex.Metadata: {
                     return _metadata;
                 }
                 default: {
@@ -308,7 +331,7 @@ namespace ServiceStudio.Model {
                     }
                     break;
                 }
-                case CollectionIndex.AbstractFlow_Metadata: {
+                case CollectionIndex.Metadata: {
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _metadata.IsReadOnly.MustBeTrue();
                     else (_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();
@@ -340,7 +363,7 @@ namespace ServiceStudio.Model {
                 case CollectionIndex.NodesNotShownInESpaceTree: {
                     return !CacheableCollectionHasChildren(() => _nodesNotShownInESpaceTree, CollectionIndex.NodesNotShownInESpaceTree);
                 }
-                case CollectionIndex.AbstractFlow_Metadata: {
+                case CollectionIndex.Metadata: {
                     return Metadata.IsEmpty<AbstractMetadata>();
                 }
                 default: {
@@ -568,7 +591,7 @@ namespace ServiceStudio.Model {
                 ignoreGenerationInReferenceAnalysis: false
             );
             MetadataCollectionMetadata = new CollectionMetadata(
-                collectionIndex: CollectionIndex.AbstractFlow_Metadata,
+                collectionIndex: CollectionIndex.Metadata,
                 nameInModel: null,
                 persistent: false,
                 isCacheable: false,
@@ -798,7 +821,7 @@ namespace ServiceStudio.Model {
                         UserReadOnlySessionsInScreensPropertyDescriptor,
                         new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.NodesShownInESpaceTree, "NodesShownInESpaceTree"),
                         new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.NodesNotShownInESpaceTree, "NodesNotShownInESpaceTree"),
-                        new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.AbstractFlow_Metadata, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

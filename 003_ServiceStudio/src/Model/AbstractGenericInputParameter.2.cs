@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
     using static Metadata;
     using Serialization;
     using Undo;
-    using Utils;
 
     public static partial class Variables
     {

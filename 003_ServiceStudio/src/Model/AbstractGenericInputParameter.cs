@@ -33,6 +33,25 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractGenericInputParameter : AbstractInputParameter, IInputParameterSignature, IObjectWithTypeProperty, IObjectWithDescription
         {
+            public static readonly PropertyMetadata DescriptionPropertyMetadataDefault;
+            private string _description;
+            private AbstractType _type;
+            private PreviousValue _previousTypeValue;
+            private static readonly Func<AbstractGenericInputParameter, string> _descriptionGetter;
+            private static readonly Func<AbstractGenericInputParameter, AbstractType> _typeGetter;
+            private static readonly Func<AbstractGenericInputParameter, PreviousValue> _previousTypeValueGetter;
+            private static readonly Action<AbstractGenericInputParameter, string> _descriptionSetter;
+            private static readonly Action<AbstractGenericInputParameter, AbstractType> _typeSetter;
+            private static readonly Action<AbstractGenericInputParameter, PreviousValue> _previousTypeValueSetter;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly DescriptionPropertyDescriptor<AbstractGenericInputParameter> DescriptionPropertyDescriptor;
+            public static readonly TypePropertyDescriptor<AbstractGenericInputParameter, AbstractType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractGenericInputParameter> PreviousTypeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Abstract Parameter
             public abstract AbstractGenericInputParameterKind AbstractGenericInputParameterKind { get; }
 

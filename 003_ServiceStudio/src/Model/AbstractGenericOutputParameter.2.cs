@@ -29,6 +29,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractGenericOutputParameter : AbstractOutputParameter, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region IGenericType Members
 
             public override PropertyDescriptor GetPropertyByName(string name)
@@ -627,8 +630,9 @@ namespace ServiceStudio.Model
             #endregion
         }
 
-        public abstract partial class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameter, BridaNia.Model.IInputParameterSignature
+        public abstract partial class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameter, BridaNia.Model.IInputParameterSignature, BridaNia.Model.IParameterSignature
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region IParameterSignature implementatiion
             string BridaNia.Model.IParameterSignature.Name { get { return Name; } }
             #endregion

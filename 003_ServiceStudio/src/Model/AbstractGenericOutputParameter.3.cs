@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using Interfaces;
     using static Metadata;
     using Serialization;
-    using Utils;
 
 public static partial class Variables
     {

@@ -23,8 +23,11 @@ namespace ServiceStudio.Model
     public static partial class Variables
     {
 
-        public abstract partial class AbstractGenericOutputParameter : AbstractOutputParameter, IOutputParameterSignature
+        public abstract partial class AbstractGenericOutputParameter : AbstractOutputParameter, IOutputParameterSignature, IParameterSignature
         {
+            private AbstractType _type;
+            private PreviousValue _previousTypeValue;
+            private IEnumerable<PropertyDescriptor> properties;
             ITypeSignature IParameterSignature.DataType => Type;
             #region Abstract Parameter
             public abstract AbstractGenericOutputParameterKind AbstractGenericOutputParameterKind { get; }

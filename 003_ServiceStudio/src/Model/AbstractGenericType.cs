@@ -30,7 +30,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.Serialization;
 
 
-using BridaNia.Internal.Common;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
@@ -50,7 +49,8 @@ namespace ServiceStudio.Model {
 	/// Generic type carrying a numeric index and a sequence of metadata children; it is undoable,
 	/// mergeable and saved in binary and XML.
 	/// </summary>
-	public abstract class AbstractGenericType: AbstractType, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata> {
+	public abstract class AbstractGenericType: AbstractType, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, BridaNia.Model.Types.IType {
+        public abstract global::ServiceStudio.Model.AbstractGenericTypeKind AbstractGenericTypeKind { get; }
 		private int _genericIndex;
 		private ISSSequence<AbstractMetadata> _metadata;
 		private static PropertyDescriptor[] properties;
@@ -87,7 +87,7 @@ namespace ServiceStudio.Model {
 		/// </summary>
 		static readonly Func<AbstractGenericType, int> _genericIndexGetter = obj => obj._genericIndex;
 		static readonly Action<AbstractGenericType, int> _genericIndexSetter = (obj, val) => obj._genericIndex = val;
-		static readonly PropertyMetadata GenericIndexPropertyMetadata = new PropertyMetadata("GenericIndex", "",
+		public static readonly PropertyMetadata GenericIndexPropertyMetadata = new PropertyMetadata("GenericIndex", "",
 			false, string.Empty, true, false, false, false, false, false, false, false,
 			false, false, false, false, false, false, null);
 		/// <summary>
@@ -130,7 +130,7 @@ namespace ServiceStudio.Model {
 				// The list is built once and shared by every instance of the type.
 				if(properties == null) {
 					properties = base.Properties.Concat(new PropertyDescriptor[] {
-							this.GenericIndexPropertyDescriptor,
+							GenericIndexPropertyDescriptor,
 						}).ToArray();
 				}
 				return properties;
@@ -148,11 +148,11 @@ namespace ServiceStudio.Model {
 		}
 		static readonly Func<AbstractGenericType, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 		static readonly Action<AbstractGenericType, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-		static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata,
+		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata,
 			propertyMetadata: null, isSetterModifiesModelElement: false, skipOnMerge: false, propagateDelete: true, setPreventsDelete: false,
 			propagateConfirmationRequired: false, lazyLoad: false, addCollectionToConventionsContext: false, owner: null, name: "All", allowCycles: false,
 			ownerKind: typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
-		static readonly IntegerPropertyDescriptor<AbstractGenericType> GenericIndexPropertyDescriptor = new IntegerPropertyDescriptor<AbstractGenericType>(
+		public static readonly IntegerPropertyDescriptor<AbstractGenericType> GenericIndexPropertyDescriptor = new IntegerPropertyDescriptor<AbstractGenericType>(
 			new PropertyDescriptorInfo(PropertyType.Integer, "GenericIndex", "GenericIndex", (string)null, (string)null, true, false, false, true, true, false, false,
 				obj => 0, (ModelFeature)null),
 			o => GenericIndexPropertyMetadata, obj => obj.GenericIndex, null);
@@ -433,8 +433,8 @@ namespace ServiceStudio.Model {
 			base.InnerAddModelFeaturesUsages(addUsage);
 			// Any child whose kind carries no feature, or a feature other than elements metadata,
 			// counts as a use of the elements metadata feature.
-			if (this.Metadata.Any(c => (c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature !=  ModelFeatures.ElementsMetadata))) {
-				addUsage(ModelFeatures.ElementsMetadata, (PropertyDescriptor)null);
+			if (this.Metadata.Any(c => (c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature !=  global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata))) {
+				addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, (PropertyDescriptor)null);
 			}
 	
 

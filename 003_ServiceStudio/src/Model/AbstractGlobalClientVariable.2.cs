@@ -40,8 +40,8 @@ namespace ServiceStudio.Model {
                 base.InnerAddModelFeaturesUsages(addUsage);
                 // Adds usage of the ElementsMetadata model feature to all client variables created since the ModelFeature was enabled
                 // However, if it's already set by being in a .oap that has such a model feature, there's no need to add it
-                if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ModelFeatures.ElementsMetadata)) {
-                    addUsage(ModelFeatures.ElementsMetadata, null);
+                if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata)) {
+                    addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
                 }
             }
 
@@ -95,6 +95,15 @@ namespace ServiceStudio.Model {
         ///   from another global variable, and it has properties inherited from both a variable and a model element.
         /// </summary>
         public abstract partial class AbstractGlobalVariable : AbstractVariable, IParent<AbstractMetadata> {
+            private string _description;
+            private AbstractExpression _defaultValue;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             public abstract AbstractGlobalVariableKind AbstractGlobalVariableKind { get; }
 
             public sealed override AbstractVariableKind AbstractVariableKind {

@@ -8,6 +8,41 @@ using ServiceStudio.Model.Interfaces;
 namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public abstract partial class AbstractGlobalClientVariable : AbstractVariable, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithDefaultValue, ServiceStudio.Model.Interfaces.IObjectWithDescription {
+			private static readonly Func<AbstractGlobalClientVariable, string> _descriptionGetter;
+			private static readonly Func<AbstractGlobalClientVariable, string> _createdByGetter;
+			private static readonly Func<AbstractGlobalClientVariable, string> _lastModifiedByGetter;
+			private static readonly Func<AbstractGlobalClientVariable, DateTime> _lastModifiedDateGetter;
+			private static readonly Func<AbstractGlobalClientVariable, string> _lastMergedByGetter;
+			private static readonly Func<AbstractGlobalClientVariable, DateTime> _lastMergedDateGetter;
+			private static readonly Func<AbstractGlobalClientVariable, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Func<AbstractGlobalClientVariable, Expressions.AbstractExpression?> _defaultValueGetter;
+			private static readonly Action<AbstractGlobalClientVariable, string> _descriptionSetter;
+			private static readonly Action<AbstractGlobalClientVariable, string> _createdBySetter;
+			private static readonly Action<AbstractGlobalClientVariable, string> _lastModifiedBySetter;
+			private static readonly Action<AbstractGlobalClientVariable, DateTime> _lastModifiedDateSetter;
+			private static readonly Action<AbstractGlobalClientVariable, string> _lastMergedBySetter;
+			private static readonly Action<AbstractGlobalClientVariable, DateTime> _lastMergedDateSetter;
+			private static readonly Action<AbstractGlobalClientVariable, ISSSequence<AbstractMetadata>> _metadataSetter;
+			private static readonly Action<AbstractGlobalClientVariable, Expressions.AbstractExpression?> _defaultValueSetter;
+			public static readonly PropertyMetadata DescriptionPropertyMetadata;
+			public static readonly PropertyMetadata DefaultValuePropertyMetadata;
+			public static readonly PropertyMetadata CreatedByPropertyMetadata;
+			public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+			public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+			public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+			public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+			public static readonly CollectionMetadata MetadataCollectionMetadata;
+			public static readonly CollectionMetadata DefaultValueCollectionMetadata;
+			public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<AbstractGlobalClientVariable> DescriptionPropertyDescriptor;
+			public static readonly PropertyDescriptors.SiteOrSessionDefaultValuePropertyDescriptor<AbstractGlobalClientVariable> DefaultValuePropertyDescriptor;
+			public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable> CreatedByPropertyDescriptor;
+			public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable> LastModifiedByPropertyDescriptor;
+			public static readonly PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable> LastModifiedDatePropertyDescriptor;
+			public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable> LastMergedByPropertyDescriptor;
+			public static readonly PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable> LastMergedDatePropertyDescriptor;
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// The first group of delegates reads and writes the backing fields directly. The later
 			/// getter and setter delegates go through the public properties instead.

@@ -65,6 +65,20 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractNonBuiltinRuntimeProperty : AbstractVariableWithoutStorage, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IReferer, IWatchable
         {
+            private AbstractConstantDBType _type;
+            private PreviousValue _previousTypeValue;
+            private static readonly Func<AbstractNonBuiltinRuntimeProperty, AbstractConstantDBType> _typeGetter;
+            private static readonly Func<AbstractNonBuiltinRuntimeProperty, PreviousValue> _previousTypeValueGetter;
+            private static readonly Action<AbstractNonBuiltinRuntimeProperty, AbstractConstantDBType> _typeSetter;
+            private static readonly Action<AbstractNonBuiltinRuntimeProperty, PreviousValue> _previousTypeValueSetter;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly TypePropertyDescriptor<AbstractNonBuiltinRuntimeProperty, AbstractConstantDBType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractNonBuiltinRuntimeProperty> PreviousTypeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public sealed override AbstractVariableWithoutStorageKind AbstractVariableWithoutStorageKind => this.AbstractNonBuiltinRuntimePropertyKind;
 
             /// <summary>

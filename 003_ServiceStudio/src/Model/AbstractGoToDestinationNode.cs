@@ -39,6 +39,10 @@ namespace ServiceStudio.Model
             IInputParametersProvider,
             IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected AbstractGoToDestinationNode(AbstractEntity parent) : this((IParent<AbstractNode>)parent) { }
             protected AbstractGoToDestinationNode(AbstractFlow parent) : this((IParent<AbstractNode>)parent) { }
             protected AbstractGoToDestinationNode(NRNodes.AbstractWebInteractiveContentNode parent) : this((IParent<AbstractNode>)parent) { }
@@ -132,7 +136,7 @@ namespace ServiceStudio.Model
             }
 #endregion            
 
-            static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata( CollectionIndices.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof( AbstractMetadataKind ), false, true, false, false, true, false, false, false, false, false );
+            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata( BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof( AbstractMetadataKind ), false, true, false, false, true, false, false, false, false, false );
 
             private static readonly Func<AbstractGoToDestinationNode, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly Action<AbstractGoToDestinationNode, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
@@ -143,7 +147,7 @@ namespace ServiceStudio.Model
                 var _match = (AbstractGoToDestinationNode) Match.ForeignObject;
                 // Reorders the metadata to match the foreign side unless the merge skips this
                 // collection. A collection update is raised only when the order actually changed.
-                if ( !Match.SkipProperty( CollectionIndices.Metadata ) && Metadata != null && Metadata.MergeOrderWith( _match.Metadata ) ) OnCollectionUpdate( MetadataCollectionMetadata, UpdateReason.ChildMoved );
+                if ( !Match.SkipProperty( BridaNia.Model.Implementation.CollectionIndex.Metadata ) && Metadata != null && Metadata.MergeOrderWith( _match.Metadata ) ) OnCollectionUpdate( MetadataCollectionMetadata, UpdateReason.ChildMoved );
             }
 
             #region InnerElementsContainer
@@ -152,7 +156,7 @@ namespace ServiceStudio.Model
             {
                 // Only metadata kinds are accepted here, and only when the kind itself allows this
                 // node as a parent.
-                if ( collectionIndex == CollectionIndices.Metadata ) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                if ( collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata ) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
@@ -161,13 +165,13 @@ namespace ServiceStudio.Model
             #region IKeyOwner
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects=true)
             {
-                if ( collectionIndex == CollectionIndices.Metadata ) return _metadata;
+                if ( collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata ) return _metadata;
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndices.Metadata)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 {
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -206,7 +210,7 @@ namespace ServiceStudio.Model
             #region IParent<Metadata>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == CollectionIndices.Metadata) return Metadata.IsEmpty();
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) return Metadata.IsEmpty();
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
 
@@ -280,7 +284,7 @@ namespace ServiceStudio.Model
             protected override void InnerLoadChildren( IXmlDeserializer loader )
             {
                 base.InnerLoadChildren( loader );
-                if ( loader.ShouldLoad( MetadataCollectionMetadata ) ) loader.LoadChildren( this, CollectionIndices.Metadata );
+                if ( loader.ShouldLoad( MetadataCollectionMetadata ) ) loader.LoadChildren( this, BridaNia.Model.Implementation.CollectionIndex.Metadata );
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -296,7 +300,7 @@ namespace ServiceStudio.Model
             #region Property Descriptors
 		    protected override List<IPropertyDescriptor> SpecificPropertyCollection => specificProperties ?? ( specificProperties = new List<IPropertyDescriptor>
 		                                                                                                                       {
-		                                                                                                                           new ChildrenWrapperPropertyDescriptor( CollectionIndices.Metadata, "Metadata" )
+		                                                                                                                           new ChildrenWrapperPropertyDescriptor( BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata" )
 		                                                                                                                       } );
 
 		    protected override List<IPropertyDescriptor> PropertyCollection {

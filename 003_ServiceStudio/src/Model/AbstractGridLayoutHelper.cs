@@ -14,7 +14,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
-using WebWidgets;
 
 namespace ServiceStudio.Model
 {
@@ -596,7 +595,7 @@ namespace ServiceStudio.Model
                      || (widget is Model.Interfaces.WebWidgetInterfaces.ITable)
                      || (widget is Model.Interfaces.WebWidgetInterfaces.ITableRecords)
                      || (widget is Model.Interfaces.WebWidgetInterfaces.IAbstractSingleRecordTable)
-                     || (widget is AbstractWebBlockInstance));
+                     || (widget is global::ServiceStudio.Model.WebWidgets.AbstractWebBlockInstance));
         }
 
         /// <summary>
@@ -901,7 +900,7 @@ namespace ServiceStudio.Model
         {
             double gutterWidth = this.GetOwnerGutterWidth(gridWidth);
             double columnWidth = this.GetOwnerColumnWidth(gridWidth);
-            var isSingleRecordCell = this.widget is AbstractSingleRecordCell;
+            var isSingleRecordCell = this.widget is global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordCell;
             // A single-record cell counts one gutter per column. Other widgets count one fewer,
             // matching the td and div width rules in the stylesheet. With 60/20 and 3 cols, a cell
             // is 240 and any other widget is 220.
@@ -950,7 +949,7 @@ namespace ServiceStudio.Model
             }
 
             // Intelli-warp - Set the caption size only if it is a single record caption
-            if (this.widget is AbstractSingleRecordTable widgetAsAbstractSingleRecordTable)
+            if (this.widget is global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordTable widgetAsAbstractSingleRecordTable)
             {
                 // A single-record table's caption width is always reset to the default for 140px
                 // on init.
@@ -1325,7 +1324,7 @@ namespace ServiceStudio.Model
             return IsWidthFillParent(this.WidgetAsGridChildWidget);
         }
         
-        public bool SupportsWidthInCols => IsInsideGrid() && Dimension.Width.IsSetIn(WidgetAsGridChildWidget.SupportedGridDimensions) && (WidgetAsGridChildWidget is not AbstractSingleRecordCell cell || cell.Type != SingleRecordCellType.Caption);
+        public bool SupportsWidthInCols => IsInsideGrid() && Dimension.Width.IsSetIn(WidgetAsGridChildWidget.SupportedGridDimensions) && (WidgetAsGridChildWidget is not global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordCell cell || cell.Type != SingleRecordCellType.Caption);
         
         protected bool IsWidthFillParent(IGridChildWidget widget)
         {

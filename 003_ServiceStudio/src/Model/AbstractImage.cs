@@ -36,6 +36,19 @@ using BridaNia.MetaModel.Enumerations;
 namespace ServiceStudio.Model {
 
 	public abstract partial class AbstractImage : AbstractObject, IImage, IReferedInScope, IPasteTarget, IImportTarget, IDropTarget, IDraggableObject, IObjectWithURL, IObjectReferredInLightweightExpressions, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IImageSignature {
+		private string _name;
+		private string _description;
+		private int _width;
+		private int _height;
+		private string _runtimePath;
+		private string _originalFilename;
+		private string _originalFormat;
+		private AbstractModelFolder _folder;
+		private bool _runtimePathValueIsValid;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 
 		#region IImageSignature
 
@@ -46,7 +59,7 @@ namespace ServiceStudio.Model {
 		ImageFormat IImageSignature.OriginalFormat => ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out var imageFormat) ? imageFormat : ImageFormat.None;
 		string IImageSignature.CreatedBy => throw new NotSupportedException();
 		string IImageSignature.Description => Description;
-		IFolderSignature IImageSignature.Folder => Folder;
+		global::BridaNia.Model.IFolderSignature IImageSignature.Folder => Folder;
 		int IImageSignature.Height => Height;
 		byte[] IImageSignature.ImageContent => Binary;
 		string IImageSignature.LastMergedBy => throw new NotSupportedException();
@@ -283,7 +296,7 @@ namespace ServiceStudio.Model {
 
 		#region Public API
 
-		public virtual PropertyMetadata GetNamePropertyMetadata() {
+		public override PropertyMetadata GetNamePropertyMetadata() {
 			return NamePropertyMetadataDefault;
 		}
 
@@ -664,7 +677,7 @@ namespace ServiceStudio.Model {
 		/// <summary>
 		/// Keys are lowercased enum names, built once on first use.
 		/// </summary>
-		private static readonly Lazy<Dictionary<string, ImageFormat>> ImageFormatNameToImageFormat = new Lazy<Dictionary<string, ImageFormat>>(() => Enum.GetValues(typeof(ImageFormat)).Cast<ImageFormat>().ToDictionary(v => v.ToString().ToLower(), v => v));
+		internal static readonly Lazy<Dictionary<string, ImageFormat>> ImageFormatNameToImageFormat = new Lazy<Dictionary<string, ImageFormat>>(() => Enum.GetValues(typeof(ImageFormat)).Cast<ImageFormat>().ToDictionary(v => v.ToString().ToLower(), v => v));
 
 		#endregion
 

@@ -5,7 +5,6 @@ using System.Text;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.DataStructures;
 using ServiceStudio.Serialization;
 
 using BridaNia.Model.UI.Web.Widgets;
@@ -19,6 +18,40 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, Interfaces.IWidgetWithVariables
         {
+            private static readonly System.Func<AbstractInput, Expressions.AbstractExpression> _variableGetter;
+            private static readonly System.Func<AbstractInput, Expressions.AbstractExpression> _mandatoryGetter;
+            private static readonly System.Func<AbstractInput, string> _nameGetter;
+            private static readonly System.Func<AbstractInput, string> _widthGetter;
+            private static readonly System.Func<AbstractInput, string> _marginLeftGetter;
+            private static readonly System.Func<AbstractInput, string> _marginTopGetter;
+            private static readonly System.Func<AbstractInput, EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly System.Func<AbstractInput, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly System.Action<AbstractInput, Expressions.AbstractExpression> _variableSetter;
+            private static readonly System.Action<AbstractInput, Expressions.AbstractExpression> _mandatorySetter;
+            private static readonly System.Action<AbstractInput, string> _nameSetter;
+            private static readonly System.Action<AbstractInput, string> _widthSetter;
+            private static readonly System.Action<AbstractInput, string> _marginLeftSetter;
+            private static readonly System.Action<AbstractInput, string> _marginTopSetter;
+            private static readonly System.Action<AbstractInput, EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly System.Action<AbstractInput, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata VariablePropertyMetadata;
+            public static readonly PropertyMetadata MandatoryPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly CollectionMetadata VariableCollectionMetadata;
+            public static readonly CollectionMetadata MandatoryCollectionMetadata;
+            public static readonly NamePropertyDescriptor<AbstractInput> NamePropertyDescriptor;
+            public static readonly VariableExpressionPropertyDescriptor<AbstractInput> VariablePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<AbstractInput> MandatoryPropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<AbstractInput> WidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<AbstractInput> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<AbstractInput> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<AbstractInput, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<AbstractInput, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
             /// <summary>
             /// Metadata objects are created before the descriptors below, because the descriptors
             /// capture them by reference; reordering would pass null.
@@ -83,14 +116,14 @@ namespace ServiceStudio.Model
 
                 //----- Collections Metadata -----
                 VariableCollectionMetadata = new CollectionMetadata(
-                              BridaNia.Model.Implementation.CollectionIndex.AbstractInputVariable,
+                              BridaNia.Model.Implementation.CollectionIndex.Variable,
                               "Variable", false, false, false, true, false, false, false, null,
                               null, false,
                               typeof(ServiceStudio.Expressions.AbstractExpressionKind),
                               false, false, false, false, true, false, false, false, false, false
                           );
                 MandatoryCollectionMetadata = new CollectionMetadata(
-                             BridaNia.Model.Implementation.CollectionIndex.AbstractInputMandatory,
+                             BridaNia.Model.Implementation.CollectionIndex.Mandatory,
                              "Mandatory", false, false, false, true, false, false, false, null,
                              null, false,
                              typeof(ServiceStudio.Expressions.AbstractExpressionKind),
@@ -120,7 +153,7 @@ namespace ServiceStudio.Model
                     (AbstractInput obj) => { return obj.Variable; },
                     null,
                     null,
-                    BridaNia.Model.Implementation.CollectionIndex.AbstractInputVariable,
+                    BridaNia.Model.Implementation.CollectionIndex.Variable,
                     VariablePropertyMetadata
                 );
 
@@ -135,7 +168,7 @@ namespace ServiceStudio.Model
                     (AbstractInput obj) => { return obj.Mandatory; },
                     null,
                     null,
-                    BridaNia.Model.Implementation.CollectionIndex.AbstractInputMandatory,
+                    BridaNia.Model.Implementation.CollectionIndex.Mandatory,
                     MandatoryPropertyMetadata,
                     false
                 );

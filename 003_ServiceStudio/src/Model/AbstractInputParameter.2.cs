@@ -3,7 +3,6 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Actions;
     using Commands;
     using CopyPaste;
     using DragDrop;
@@ -20,11 +19,9 @@ namespace ServiceStudio.Model
     using PluginAPI.DragDrop;
     using Properties;
     using Serialization;
-    using Services;
     using Settings;
     using Telemetry;
     using Undo;
-    using Utils;
     using WeakReferences;
     using AbstractAction = NRActions.AbstractAction;
 
@@ -161,13 +158,13 @@ namespace ServiceStudio.Model
             private bool _isMandatory;
             // Changing IsMandatory invalidates the compilation-interface hash, because
             // mandatory-ness is part of the parameter's interface.
-            private static readonly PropertyMetadata<bool,Variables.AbstractInputParameter> IsMandatoryPropertyMetadata = new PropertyMetadata<bool,Variables.AbstractInputParameter>(nameof(IsMandatory), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj.IsMandatory, ( @obj,  @val) => obj.IsMandatory = val), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj._isMandatory, ( @obj,  @val) => obj._isMandatory = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature, MetadataType.ofPlatformType(typeof(bool)),  @obj=>((Variables.AbstractInputParameter)obj).IsMandatoryDefaultValue, @o=>Variables.AbstractInputParameter.IsMandatoryPropertyMetadata, PropertyMetadata<bool,Variables.AbstractInputParameter>.None,6207746483530413695L, @o=>o.InvalidateHashes(HashType.CompilationInterface));
+            public static readonly PropertyMetadata<bool,Variables.AbstractInputParameter> IsMandatoryPropertyMetadata = new PropertyMetadata<bool,Variables.AbstractInputParameter>(nameof(IsMandatory), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj.IsMandatory, ( @obj,  @val) => obj.IsMandatory = val), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj._isMandatory, ( @obj,  @val) => obj._isMandatory = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature, MetadataType.ofPlatformType(typeof(bool)),  @obj=>((Variables.AbstractInputParameter)obj).IsMandatoryDefaultValue, @o=>Variables.AbstractInputParameter.IsMandatoryPropertyMetadata, PropertyMetadata<bool,Variables.AbstractInputParameter>.None,6207746483530413695L, @o=>o.InvalidateHashes(HashType.CompilationInterface));
             #endregion
 
             #region LambdaParameterType
             private AbstractType _lambdaParameterType;
             // The default value is null, so a parameter starts with no lambda parameter type.
-            private static readonly PropertyMetadata<AbstractType,Variables.AbstractInputParameter> LambdaParameterTypePropertyMetadata = new PropertyMetadata<AbstractType,Variables.AbstractInputParameter>(nameof(LambdaParameterType), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj.LambdaParameterType, ( @obj,  @val) => obj.LambdaParameterType = val), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj._lambdaParameterType, ( @obj,  @val) => obj._lambdaParameterType = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature,  new MetadataTypeReferenceType(typeof(ServiceStudio.Model.AbstractType)),  @obj=>null, @o=>Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata, PropertyMetadata<AbstractType,Variables.AbstractInputParameter>.None,6271420318928098568L);
+            public static readonly PropertyMetadata<AbstractType,Variables.AbstractInputParameter> LambdaParameterTypePropertyMetadata = new PropertyMetadata<AbstractType,Variables.AbstractInputParameter>(nameof(LambdaParameterType), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj.LambdaParameterType, ( @obj,  @val) => obj.LambdaParameterType = val), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj._lambdaParameterType, ( @obj,  @val) => obj._lambdaParameterType = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature,  new MetadataTypeReferenceType(typeof(ServiceStudio.Model.AbstractType)),  @obj=>null, @o=>Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata, PropertyMetadata<AbstractType,Variables.AbstractInputParameter>.None,6271420318928098568L);
             #endregion
 
             #region PreviousLambdaParameterTypeValue

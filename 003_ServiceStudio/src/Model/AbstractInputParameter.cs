@@ -29,6 +29,18 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameterSignature, IInputParameter, IWatchable, IInputOrOutputParameter, IObjectWithPropertiesReferedByName, IObjectWithTypeProperty, ServiceStudio.PluginAPI.Model.IInputParameter, IDraggableModelObject<ServiceStudio.PluginAPI.Model.IInputParameter>
         {
+            private static readonly Func<AbstractInputParameter, bool> _isMandatoryGetter;
+            private static readonly Func<AbstractInputParameter, AbstractType> _lambdaParameterTypeGetter;
+            private static readonly Func<AbstractInputParameter, PreviousValue> _previousLambdaParameterTypeValueGetter;
+            private static readonly Action<AbstractInputParameter, bool> _isMandatorySetter;
+            private static readonly Action<AbstractInputParameter, AbstractType> _lambdaParameterTypeSetter;
+            private static readonly Action<AbstractInputParameter, PreviousValue> _previousLambdaParameterTypeValueSetter;
+            public static readonly BooleanPropertyDescriptor<AbstractInputParameter> IsMandatoryPropertyDescriptor;
+            public static readonly ReferedByNamePropertyDescriptor<AbstractInputParameter, AbstractType> LambdaParameterTypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractInputParameter> PreviousLambdaParameterTypeValuePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Static constructor
 
             static AbstractInputParameter()
@@ -671,7 +683,7 @@ namespace ServiceStudio.Model
                     {
                         // Track to make sure we are not forcing it too many times (that would impact performance).
                         Logger.Log(
-                            ServiceStudio.Common.Observability.LogLevel.Info,
+                            ServiceStudio.Common.Observability.LogLevel.Information,
                             "Forced type conversion refresh for merged parameter type change",
                             () => new TelemetryParameters { { "object", this }, { "argumentCount", forcedRefreshes } });
                     }

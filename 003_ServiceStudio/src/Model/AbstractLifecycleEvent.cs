@@ -7,6 +7,8 @@ using ServiceStudio.Model.PropertyDescriptors;
 namespace ServiceStudio.Model {
     public static partial class NREvents {
         public abstract partial class AbstractLifecycleEvent {
+            private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
 
             #region Properties
             /// <summary>

@@ -24,7 +24,6 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -58,6 +57,13 @@ namespace ServiceStudio.Model {
     ///</summary>
     public abstract partial class AbstractLink : AbstractObject, IConnector, IActionConnector, IProcessConnector, IIgnoredInMultipleSelection, IReferer, IParent
     {
+        public static readonly PropertyDescriptor<AbstractLink, AbstractNode> TargetNodePropertyDescriptor; // assigned nowhere in the first commit
+        private ISSSequence<AbstractMetadata> _metadata;
+        private AbstractNode _targetNode;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         protected AbstractLink(BridaNia.ObjectKeys.ObjectKey key) : base(key)
         {
             //Cannot do an Enumerable.Empty as it breaks the cast to SSSequence
@@ -452,7 +458,7 @@ namespace ServiceStudio.Model {
             base.MergeSequencesOrder();
 
             var foreignObject = (AbstractLink)Match.ForeignObject;
-            if (!Match.SkipProperty(CollectionIndices.AbstractLink_Elements)
+            if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Elements)
                 && this.Metadata != null
                 && this.Metadata.MergeOrderWith(foreignObject.Metadata))
             {
@@ -462,7 +468,7 @@ namespace ServiceStudio.Model {
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndices.AbstractLink_Elements)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Elements)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -472,7 +478,7 @@ namespace ServiceStudio.Model {
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndices.AbstractLink_Elements)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Elements)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -480,7 +486,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndices.AbstractLink_Elements)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Elements)
             {
                 // Before loading, the collection must still be the read-only placeholder, or, when
                 // the feature flag is on, one that may hold system objects.
@@ -522,7 +528,7 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndices.AbstractLink_Elements)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Elements)
             {
                 return Collections.IsEmpty(this.Metadata);
             }
@@ -588,7 +594,7 @@ namespace ServiceStudio.Model {
         static readonly Func<AbstractLink, ISSSequence<AbstractMetadata>> _metadataGetter = (AbstractLink obj) => obj._metadata;
         static readonly Action<AbstractLink, ISSSequence<AbstractMetadata>> _metadataSetter = (AbstractLink obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
         // The meta information for this collection, used by runtime to get to this metadata
-        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(index: CollectionIndices.AbstractLink_Elements,
+        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(index: BridaNia.Model.Implementation.CollectionIndex.Elements,
                                                 rawName: null,
                                                 acceptsOnlySimpleConcept: false,
                                                 containsDisplaySetting: false,
@@ -672,7 +678,7 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndices.AbstractLink_Elements);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Elements);
             }
         }
 
@@ -842,7 +848,7 @@ namespace ServiceStudio.Model {
                 {
                     specificProperties = new System.Collections.Generic.List<IPropertyDescriptor> {
                             TargetNodePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(index: CollectionIndices.AbstractLink_Elements, name: "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(index: BridaNia.Model.Implementation.CollectionIndex.Elements, name: "Metadata")
                         };
                 }
                 return specificProperties;

@@ -4,14 +4,12 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Attributes;
 
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Attributes;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
 
@@ -19,6 +17,19 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractLocalizedImage : AbstractObject
     {
+        private string _originalFormat;
+        private static readonly Func<AbstractLocalizedImage, string> _originalFormatGetter;
+        private static readonly Func<AbstractLocalizedImage, byte[]> _binaryGetter;
+        private static readonly Action<AbstractLocalizedImage, string> _originalFormatSetter;
+        private static readonly Action<AbstractLocalizedImage, byte[]> _binarySetter;
+        public static readonly PropertyMetadata OriginalFormatPropertyMetadata;
+        public static readonly PropertyMetadata BinaryPropertyMetadata;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractLocalizedImage> OriginalFormatPropertyDescriptor;
+        public static readonly PropertyDescriptors.BinaryPropertyDescriptor<AbstractLocalizedImage> BinaryPropertyDescriptor;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         #region Public Properties
 
         public abstract AbstractLocalizedImageKind AbstractLocalizedImageKind { get; }

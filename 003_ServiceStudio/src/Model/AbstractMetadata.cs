@@ -11,6 +11,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {

@@ -34,7 +34,14 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {
-    public abstract partial class AbstractModelFolder : AbstractObject, IFolderSignature {
+    public abstract partial class AbstractModelFolder : AbstractObject, IFolderSignature, Interfaces.IObjectWithDescription, Interfaces.IObjectWithWritableName {
+        private string _name;
+        private string _description;
+        private EnumsConstants.ESpaceTreeFolder _eSpaceTreeFolder;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region IFolderSignature
 

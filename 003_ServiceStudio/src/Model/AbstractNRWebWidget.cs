@@ -18,9 +18,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using TestNodes;
 using BridaNia.RuntimeCommon;
-using ExpressionParser;
 
 namespace ServiceStudio.Model
 {
@@ -28,7 +26,7 @@ namespace ServiceStudio.Model
     /// This is the abstract class for widgets defined in the NR base class
     /// For widgets defined in HWF use AbstractWebWidget directly.
     /// </summary>
-    public abstract partial class AbstractNRWebWidget
+    public abstract partial class AbstractNRWebWidget : AbstractWebWidget, global::BridaNia.Model.UI.IWidget
     {
         #region IWidget Implementations
 
@@ -140,7 +138,7 @@ namespace ServiceStudio.Model
                 get { return (AbstractNRWebWidget)OwnerObject; }
             }
 
-            public AbstractNRWebWidgetScopeEntry(ScopeEntry parent, AbstractObject context, AbstractNRWebWidget owner)
+            public AbstractNRWebWidgetScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractNRWebWidget owner)
                 : base(parent, context, owner)
             {
             }

@@ -6,11 +6,9 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -24,6 +22,20 @@ public static partial class ProcessNodes
     /// <summary>Represents a generic named node in the Service Studio model.</summary>
     public abstract partial class AbstractNamedProcessActivity : AbstractProcessActivity, BridaNia.Model.IFlowNode, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithDescription
     {
+        private string _description;
+        private string _label;
+        private static readonly Func<AbstractNamedProcessActivity, string> _descriptionGetter;
+        private static readonly Func<AbstractNamedProcessActivity, string> _labelGetter;
+        private static readonly Action<AbstractNamedProcessActivity, string> _descriptionSetter;
+        private static readonly Action<AbstractNamedProcessActivity, string> _labelSetter;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata LabelPropertyMetadata;
+        public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<AbstractNamedProcessActivity> DescriptionPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractNamedProcessActivity> LabelPropertyDescriptor;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata { get => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }
         IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
         T BridaNia.Model.IFlowNode.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
@@ -309,12 +321,12 @@ public static partial class ProcessNodes
         /// Only Label is offered as a translatable resource; Description is never passed to the
         /// action.
         /// </summary>
-        internal override void ApplyToTextResources(VisitTextResource action)
+        internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action)
         {
             base.ApplyToTextResources(action);
-            if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Manual, LabelPropertyMetadata.Name, Label))
+            if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, LabelPropertyMetadata.Name, Label))
             {
-                action(LabelPropertyMetadata.Name, BridaNia.Model.Implementation.TextResourceType.Manual, Label);
+                action(LabelPropertyMetadata.Name, BridaNia.Model.Implementation.TextResourceType.Property, Label);
             }
         }
             

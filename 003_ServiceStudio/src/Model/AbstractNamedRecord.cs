@@ -21,10 +21,8 @@ using BridaNia.RuntimeCommon;
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
 using BridaNia.Model;
 using BridaNia.Model.Types;
-using ExpressionParser;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Enumerations;
-using TestNodes;
 
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.ObjectKeys;
@@ -32,8 +30,13 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractNamedRecord : IDataSource, IReferedByName, IObjectWithDescription
+    public abstract partial class AbstractNamedRecord : AbstractRecord, IDataSource, IReferedByName, IObjectWithDescription
     {
+        public abstract bool IsAllowedInJoins { get; }
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.Interfaces.IDataSourceAttribute> PreviewableAttributes { get; }
+        private string _description;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         /// <summary>
         /// After an attribute is added, asserts and test input parameters that refer to this record
         /// refresh their attribute values, and on add or delete the SQL of advanced queries using
@@ -44,7 +47,7 @@ namespace ServiceStudio.Model
         {
             base.OnAfterCollectionUpdate(collection, reason);
 
-            if (reason == UpdateReason.ChildCreated && collection == GetAttributesCollectionMetadata()) { this.ReferersOfType<DataAssert>().Apply(assert => assert.RefreshAttributeValues()); }
+            if (reason == UpdateReason.ChildCreated && collection == GetAttributesCollectionMetadata()) { this.ReferersOfType<global::ServiceStudio.Model.TestNodes.DataAssert>().Apply(assert => assert.RefreshAttributeValues()); }
             if (reason == UpdateReason.ChildCreated && collection == GetAttributesCollectionMetadata()) { this.ReferersOfType<IInputParameterWithTestValue>().Where(param => (param as IObject).AsAbstractObject.GetParent() is ITestableObject).Apply(param => param.RefreshTestAttributeValues()); }
 
 
@@ -256,7 +259,7 @@ namespace ServiceStudio.Model
         public static readonly DescriptionPropertyDescriptor<AbstractNamedRecord> DescriptionPropertyDescriptor =
             new DescriptionPropertyDescriptor<AbstractNamedRecord>(
                 new PropertyDescriptorInfo(
-                    PropertyType.String,                    
+                    BridaNia.MetaModel.Enumerations.PropertyType.String,                    
                     "Description",
                     "Description",
                     null,

@@ -27,6 +27,13 @@ using IFlowNode = BridaNia.Model.IFlowNode;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractNode : AbstractObject, IFlowNode, INode, IParent<AbstractLink> {
+        protected virtual global::ServiceStudio.Model.CollectionMetadata GetWidgetsCollectionMetadata() => null;
+        public virtual global::ServiceStudio.Model.HtmlModel.CombinedWebStyleSheet ApplicableStyleSheet => null;
+        public virtual global::System.Collections.Generic.IEnumerable<string> GetPreviousNames() => global::System.Linq.Enumerable.Empty<string>();
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region IFlowNode API implementation
 
@@ -565,6 +572,7 @@ namespace ServiceStudio.Model {
         }
 
         protected class AbstractNodeScopeEntry : AbstractObjectScopeEntry {
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Scope.ScopeEntry> EnumerateChildren() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Scope.ScopeEntry>();
             private AbstractNode Owner {
                 get { return (AbstractNode)OwnerObject; }
             }
@@ -628,7 +636,7 @@ namespace ServiceStudio.Model {
 
         public static readonly IntegerPropertyDescriptor<AbstractNode> XPropertyDescriptor = new IntegerPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: PropertyType.Generic,
+                                        type: BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "X",
                                         displayName: "Horizontal Position",
                                         displayNameForDeveloper: default,
@@ -698,7 +706,7 @@ namespace ServiceStudio.Model {
 
         public static readonly IntegerPropertyDescriptor<AbstractNode> YPropertyDescriptor = new IntegerPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: PropertyType.Generic,
+                                        type: BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "Y",
                                         displayName: "Vertical Position",
                                         displayNameForDeveloper: default,
@@ -762,7 +770,7 @@ namespace ServiceStudio.Model {
         #region IsDisabledPropertyDescriptor
         public static readonly BooleanPropertyDescriptor<AbstractNode> IsDisabledPropertyDescriptor = new BooleanPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: PropertyType.UserVisible,
+                                        type: BridaNia.MetaModel.Enumerations.PropertyType.UserVisible,
                                         name: "IsDisabled",
                                         displayName: "IsDisabled",
                                         displayNameForDeveloper: default,
@@ -1002,6 +1010,14 @@ namespace ServiceStudio.Model {
             : this((IParent<AbstractNode>)parent) { }
 
         protected AbstractNode(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
+            _links = Collections.EmptyCollection<AbstractLink>();
+        }
+
+        protected AbstractNode(IParent<AbstractNode> parent) : base(parent.AsAbstractObject) {
+            _links = Collections.EmptyCollection<AbstractLink>();
+        }
+
+        protected internal AbstractNode(IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key) : base(parent.AsAbstractObject, key) {
             _links = Collections.EmptyCollection<AbstractLink>();
         }
 

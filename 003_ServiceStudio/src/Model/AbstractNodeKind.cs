@@ -2,12 +2,10 @@ using static global::ServiceStudio.Model.Flows;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Flows;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using System;
 using System.Linq;
-using Constants = ServiceStudio.Common.Constants;
 using ServiceStudio.Common.FeatureManagement;
 
 
@@ -19,6 +17,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public abstract class AbstractNodeKind : AbstractObjectKind, IDraggableKind, IDraggableObject
     {
+        public virtual string FriendlyName => null;
         /// <summary>
         /// A zero out-link limit means the node cannot start links. The default of 1 allows one
         /// outgoing link.

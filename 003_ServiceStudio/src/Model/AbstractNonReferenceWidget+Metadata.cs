@@ -18,12 +18,18 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using PropertyDescriptorCollection = System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor>;
     using BuiltInPropertyInfoDictionary = System.Collections.Generic.IDictionary<BridaNia.Model.IObjectSignature, ServiceStudio.ModelExtensions.Frontend.BuiltInPropertyInfo>;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Merge;
     
     
     /// <summary>
     /// Description of AbstractNonReferenceWidget.
     /// </summary>
     public abstract partial class AbstractNonReferenceWidget : AbstractWidget, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata> {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         
         /// <remarks>
         /// Returns the Sequence of 'Metadata'
@@ -70,7 +76,7 @@ namespace ServiceStudio.Model {
             return base.AcceptsKindInCollection(collectionIndex, childKind);
         }
 
-        protected override BridaNia.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
+        protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             if (((ushort)(collectionIndex)) == 398) {
                 return  _metadata;
             }
@@ -80,12 +86,12 @@ namespace ServiceStudio.Model {
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
             if (((ushort)(collectionIndex)) == 398) {
                 if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) 
-                { DebugExtensions.MustBeTrue((this._metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()));} else { DebugExtensions.MustBeTrue(this._metadata.IsReadOnly); }
+                { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((this._metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()));} else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.IsReadOnly); }
                 if (_metadata.IsEmpty()) {
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                 }
                 else {
-                    DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                     ISSSequence<AbstractMetadata> tempCollection = _metadata;
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + tempCollection.Count);
                     _metadata.AddAll(tempCollection);

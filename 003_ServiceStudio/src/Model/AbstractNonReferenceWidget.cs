@@ -26,6 +26,7 @@ namespace ServiceStudio.Model {
     /// Description of AbstractNonReferenceWidget.
     /// </summary>
     public abstract partial class AbstractNonReferenceWidget : AbstractWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
+        public abstract global::ServiceStudio.Model.AbstractNonReferenceWidgetKind AbstractNonReferenceWidgetKind { get; }
         /// <summary>Returns the type of this concept element</summary>
         public sealed override AbstractWidgetKind AbstractWidgetKind {
             get {

@@ -1,7 +1,6 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Shortcuts;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
@@ -30,7 +29,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Shortcuts;
 	using ServiceStudio.Undo;
 	using ServiceStudio.WeakReferences;
 	using System.Diagnostics.CodeAnalysis;

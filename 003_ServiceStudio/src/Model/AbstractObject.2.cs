@@ -495,7 +495,7 @@ namespace ServiceStudio.Model
 
             if (AbstractObjectKind.StoresTextResources)
             {
-                loader.LoadChildren(this, TranslationsCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.TextResources);
             }
         }
 

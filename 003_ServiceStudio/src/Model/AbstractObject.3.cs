@@ -1,16 +1,12 @@
 using System.Collections.Generic;
 using System;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelEvents;
 using ServiceStudio.ModelFeatures;
@@ -62,7 +58,7 @@ namespace ServiceStudio.Model
 
             if (this is IExecuteActionTarget)
             {
-                var referers = ReferersOfType<AbstractExecuteAction>();
+                var referers = ReferersOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>();
 
                 referers.Apply(executeAction =>
                 {
@@ -236,7 +232,7 @@ namespace ServiceStudio.Model
                 // A zombie referer inside a TypeConversion is logged and ignored rather than
                 // registered. The assertion just below still applies to every other zombie
                 // referer.
-                Logger.Log(LogLevel.Info, "IsZombie silent crash", () => new TelemetryParameters{{"object", this}});
+                Logger.Log(LogLevel.Information, "IsZombie silent crash", () => new TelemetryParameters{{"object", this}});
                 return;
             }
 
@@ -684,7 +680,7 @@ namespace ServiceStudio.Model
         {
             if (!NeedsVerifyCache || verifyCache == null)
             {
-                return Enumerable.Empty<VerifyMessage>();
+                return global::System.Linq.Enumerable.Empty<VerifyMessage>();
             }
 
             verifyCache.Refresh(this);
@@ -701,7 +697,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public IEnumerable<VerifyMessage> GetVisibleSelfVerifyMessages(IBaseAggregatorPresenter aggregator)
         {
-            var messages = Enumerable.Empty<VerifyMessage>();
+            var messages = global::System.Linq.Enumerable.Empty<VerifyMessage>();
 
             // With no storing objects, NeedsVerifyCache is false, so the VerifyCache property is
             // not read.

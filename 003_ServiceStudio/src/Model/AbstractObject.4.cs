@@ -20,7 +20,8 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IComparable, ServiceStudio.Framework.Recorder.IRecordable, ServiceStudio.Common.Observability.ILoggable, IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget
     {
-        internal void OnCollectionUpdate(CollectionMetadata metadata, UpdateReason reason, Metadata originalChangeMetadataForChildUpdatedReason, AbstractObject originalChangeMetadataOwnerForChildUpdatedReason, bool ignoreChangeTracking)
+        private CollectionMetadata _collectionMetadata;
+        internal void OnCollectionUpdate(CollectionMetadata metadata, UpdateReason reason, Metadata originalChangeMetadata = null, AbstractObject originalChangeMetadataOwner = null, bool ignoreChangeTracking = false)
         {
             // Loading, importing, zombie and system objects, and objects built during system
             // structure creation, are never tracked.
@@ -39,8 +40,8 @@ namespace ServiceStudio.Model
                 // A ChildUpdated reason always carries both the originating metadata and its
                 // owner. No other reason carries either. Property changes go through
                 // OnPropertyUpdate instead.
-                DebugExtensions.MustBeEqualTo((reason == UpdateReason.ChildUpdated), (originalChangeMetadataForChildUpdatedReason != null));
-                DebugExtensions.MustBeEqualTo((reason == UpdateReason.ChildUpdated), (originalChangeMetadataOwnerForChildUpdatedReason != null));
+                DebugExtensions.MustBeEqualTo((reason == UpdateReason.ChildUpdated), (originalChangeMetadata != null));
+                DebugExtensions.MustBeEqualTo((reason == UpdateReason.ChildUpdated), (originalChangeMetadataOwner != null));
                 DebugExtensions.MustNotBeEqualTo(reason, UpdateReason.PropertyChanged);
                 if (metadata.IsCacheable)
                 {
@@ -64,7 +65,7 @@ namespace ServiceStudio.Model
                         parent.IncreaseChildCollectionsViewGeneration();
                     }
                 }
-                InnerOnUpdate(metadata, reason, originalChangeMetadataForChildUpdatedReason, originalChangeMetadataOwnerForChildUpdatedReason, () =>
+                InnerOnUpdate(metadata, reason, originalChangeMetadata, originalChangeMetadataOwner, () =>
                 {
                     OnAfterCollectionUpdate(metadata, reason);
                 }, ignoreChangeTracking);
@@ -763,7 +764,7 @@ namespace ServiceStudio.Model
                 return _collectionMetadata;
             }
         }
-        public void InvalidateSelfVerifyCache()
+        public virtual void InvalidateSelfVerifyCache()
         {
             if (!IsZombie && !SkipValidation && !ownerESpace.IsCreatingSystemStructures)
             {

@@ -61,6 +61,7 @@ namespace ServiceStudio.Model {
 			IObjectWithProxyForTelemetry,
 			IObjectCommandTarget, IParent<AbstractExpression>, IParent<TextResources>
 	{
+		private bool _isZombie;
 
 		#region ISSSerializable Region
 		public ISSCollection GetChildCollectionIfLoaded(CollectionIndex collectionIndex) {
@@ -461,7 +462,7 @@ namespace ServiceStudio.Model {
 		}
 		
 		public virtual bool ValidateExpressionExtra(IExpressionPropertyDescriptor exprProperty, ExpressionTypeReference expressionType,
-													ExpressionElements.ExpressionElement rootExpressionElement, Action<VerifyMessage> addMessage) {
+													global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement rootExpressionElement, Action<VerifyMessage> addMessage) {
 			return true;
 		}
 		#endregion ExpressionCompletion

@@ -29,7 +29,7 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Common.Observability;
 
 namespace ServiceStudio.Model {
-    public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IComparable, IRecordable, ILoggable, IObjectWithProxyForTelemetry, IObjectCommandTarget {
+    public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IComparable, IRecordable, ILoggable, IObjectWithProxyForTelemetry, IObjectCommandTarget, IModelObject {
         public static string NameClash(AbstractObject obj, string name) {
             // Names read from a file or import are kept as given. Clash resolution would rename
             // stored elements.
@@ -395,7 +395,7 @@ namespace ServiceStudio.Model {
             var resourcesOrderAndDefaultValues = new Dictionary<string, TextResource>();
             var oldDefaultLangValues = new Dictionary<TextResource, String>();
             parent.ApplyToTextResources((name, type, defaultValue) => {
-                if (type.IsOneOf(TextResourceType.LiteralText, TextResourceType.LiteralTranslatable)) {
+                if (type.IsOneOf(TextResourceType.ExpressionTextLiteral, TextResourceType.JavaScriptTextLiteral)) {
                     TextResource oldResource = parent.GetTextResource(name);
                     // A null value records that the slot existed but had no resource. Such names
                     // are then not treated as new afterwards.
@@ -410,7 +410,7 @@ namespace ServiceStudio.Model {
 
             Dictionary<string, TextResource> newResourcesByName = new Dictionary<string, TextResource>();
             parent.ApplyToTextResources((name, type, defaultValue) => {
-                if (type.IsOneOf(TextResourceType.LiteralText, TextResourceType.LiteralTranslatable)) {
+                if (type.IsOneOf(TextResourceType.ExpressionTextLiteral, TextResourceType.JavaScriptTextLiteral)) {
                     TextResource newResource = parent.GetTextResource(name);
                     newResourcesByName.Add(name, newResource);
                 }

@@ -25,7 +25,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.ModelFeatures.ModelFeatures;
-using OI = BridaNia.Internal.Db.BridaniaIds;
 using constants = BridaNia.Model.Implementation.Constants;
 using FeaturesProvider = ServiceStudio.Common.FeatureManagement.FeaturesProvider;
 
@@ -363,7 +362,7 @@ namespace ServiceStudio.Model
         /// Loading without importing counts as loading; importing counts as not loading, so imports
         /// still take the model locks.
         /// </summary>
-        private bool IsLoading => isLoadingOrImporting && !isImporting;
+        internal bool IsLoading => isLoadingOrImporting && !isImporting;
 
         /// <summary>
         /// The feature flag picks the locking mechanism. It has to read the same value here and in
@@ -570,7 +569,7 @@ namespace ServiceStudio.Model
         /// </summary>
         private static readonly Func<AbstractObject, TextResources> _textResourcesGetter = obj => obj._textResources;
         private static readonly Action<AbstractObject, TextResources> _textResourcesSetter = (obj, val) => obj._textResources = val;
-        private static readonly CollectionMetadata TextResourcesCollectionMetadata = new CollectionMetadata(CollectionIndex.AI_TextResources, null, false, false, false, true, false, false, false, null, "All", false, typeof(TextResources.Kind),
+        public static readonly CollectionMetadata TextResourcesCollectionMetadata = new CollectionMetadata(CollectionIndex.TextResources, null, false, false, false, true, false, false, false, null, "All", false, typeof(TextResources.Kind),
                                                                                                             false, false, false, false, false, false, false, true, false, false);
 
         /// <summary>

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Import;
     using ServiceStudio.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Presenter;
     using ServiceStudio.Merge;
     using ServiceStudio.Common.Observability;

@@ -23,8 +23,6 @@ using ServiceStudio.Common.Observability;
 using BridaNia.MetaModel.CompoundKeys;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Undo;
-using ProcessId = BridaNia.MetaModel.ProcessId;
-using AttributeId = BridaNia.MetaModel.AttributeId;
 using BridaNia.MetaModel;
 #endregion
 

@@ -16,7 +16,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Merge;
 using BridaNia.MetaModel.CompoundKeys;
-using ServiceStudio.Metadata;
 using BridaNia.Model.Implementation.Oml.Referers;
 using BridaNia.Model.Implementation.Keys.ModelAPI.V1;
 using BridaNia.RuntimeCommon;
@@ -33,6 +32,9 @@ namespace ServiceStudio.Model
         ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, System.IComparable, ServiceStudio.Framework.Recorder.IRecordable,
         ServiceStudio.Common.Observability.ILoggable, IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget
     {
+        public virtual global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetNamePropertyDescriptor() => null;
+        public virtual global::ServiceStudio.Model.PropertyMetadata GetNamePropertyMetadata() => null;
+        private TextResources _textResources;
         IObjectSignature IObjectSignature.Parent
         {
             get { return API.V1.ModelExtensions.GetModelAPIParent(this); }
@@ -413,7 +415,7 @@ namespace ServiceStudio.Model
                 {
                     if (forcedMatch == null || forcedMatch == match || forcedMatch.IsStale)
                     {
-                        Logger.Log(LogLevel.Warn, "Stale merge match discarded", () => new TelemetryParameters() 
+                        Logger.Log(LogLevel.Warning, "Stale merge match discarded", () => new TelemetryParameters() 
                         {
                             { "object", this }
                         });
@@ -825,7 +827,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Returns the hash given by the hash type
         /// </summary>
-        public Hash GetHash(HashType hashType)
+        public global::BridaNia.FrameworkExtensions.Hash GetHash(HashType hashType)
         {
             return hashAggregator.GetHash(this, hashType);
         }
@@ -862,7 +864,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Invalidates the hash (also invalidates its owners)
         /// </summary>
-        public void InvalidateHashes(HashType hashesToInvalidate)
+        public virtual void InvalidateHashes(HashType hashesToInvalidate)
         {
             InvalidateHashes(hashesToInvalidate, true);
         }

@@ -17,10 +17,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
-using WebForms = ServiceStudio.ModelFeatures.WebForms;
-using WebBlocks = ServiceStudio.ModelFeatures.WebBlocks;
-using TemplateFeature = ServiceStudio.ModelFeatures.TemplateFeature;
-using TransactionalModel = ServiceStudio.ModelFeatures.TransactionalModel;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -33,6 +29,11 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractPointer : AbstractNode, IObjectWithWritableLabel, IParent<AbstractMetadata>
         {
+            private string _label;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Every subclass reports the same node kind, and no subclass can override it because
             /// the override is sealed.

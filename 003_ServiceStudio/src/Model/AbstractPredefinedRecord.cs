@@ -7,6 +7,7 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractPredefinedRecord : AbstractObject {
+        public abstract global::ServiceStudio.Model.AbstractPredefinedRecordKind AbstractPredefinedRecordKind { get; }
         /// <summary>
         /// The owner data passes the parent cast to an entity, so a non-expected record must have
         /// an entity parent or the cast throws.

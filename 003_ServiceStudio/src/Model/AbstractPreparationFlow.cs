@@ -8,10 +8,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Help;
 using ServiceStudio.Undo;
 using ServiceStudio.Expressions;
-using CustomException = ServiceStudio.PluginAPI.Exceptions.CustomException;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -15,6 +15,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
+using ServiceStudio.Merge;
 
 
 namespace ServiceStudio.Model;
@@ -22,6 +23,10 @@ namespace ServiceStudio.Model;
 
 public abstract class AbstractProcessAction: AbstractElementActionSignature, BridaNia.Model.Logic.IActionSignature, BridaNia.Model.IFlowSignature, IInputParametersProvider, IParent<SyntheticInputParameter>
 {
+        public abstract global::ServiceStudio.Model.AbstractProcessActionKind AbstractProcessActionKind { get; }
+    private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
     #region Collection Synthetic Input Parameters
     public static readonly CollectionMetadata SyntheticInputParametersCollectionMetadata =
         new(CollectionIndex.SyntheticInputParameters,

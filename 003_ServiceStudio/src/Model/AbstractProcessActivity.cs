@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
     {
     public abstract partial class AbstractProcessActivity : AbstractNode, BridaNia.Model.IFlowNode
     {
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata { get => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }
         IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
         T BridaNia.Model.IFlowNode.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);

@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractProcessActivity : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 #region Collection Methods
             /// <summary>
             /// Returns the child sequence indicated by the collectionIndex or null if no such sequence exists.
@@ -42,7 +45,7 @@ namespace ServiceStudio.Model
                 // it declares.
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ProcessActivityMetadataCollection:
+                    case CollectionIndex.Metadata:
                         return _metadata;
                 }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -56,7 +59,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ProcessActivityMetadataCollection:
+                    case CollectionIndex.Metadata:
                         // The feature switch decides how strict the check is. With it on, the
                         // collection may also be writable when collections of this index can hold
                         // system objects. With it off, the field must still be the read-only
@@ -103,7 +106,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ProcessActivityMetadataCollection:
+                    case CollectionIndex.Metadata:
                         return Collections.IsEmpty<AbstractMetadata>(Metadata);
                 }
 
@@ -253,7 +256,7 @@ namespace ServiceStudio.Model
                 static readonly Action<ProcessNodes.AbstractProcessActivity, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => { obj._metadata = val; };
 
             /// Singleton that holds meta-data for Metadata collection.
-            public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessActivityMetadataCollection,
+            public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata,
                 null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 #endregion
 
@@ -264,7 +267,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> CreatedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.ProcessActivityCreatedBy, propertyName: "CreatedBy", labelForUser: "Created By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.CreatedBy, propertyName: "CreatedBy", labelForUser: "Created By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
                                    propertyMetadataGetter: (o) => CreatedByPropertyMetadata,
                                    propertyGetter: obj => obj.CreatedBy,
                                    propertySetter: (obj, val) => obj.CreatedBy = val);
@@ -274,7 +277,7 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastModifiedBy
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastModifiedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.ProcessActivityLastModifiedBy, propertyName: "LastModifiedBy", labelForUser: "Last Modified By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedBy, propertyName: "LastModifiedBy", labelForUser: "Last Modified By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
                                    propertyMetadataGetter: (o) => LastModifiedByPropertyMetadata,
                                    propertyGetter: obj => obj.LastModifiedBy,
                                    propertySetter: (obj, val) => obj.LastModifiedBy = val);
@@ -284,7 +287,7 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastModifiedDate
             public static DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastModifiedDatePropertyDescriptor =
                  new DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.ProcessActivityLastModifiedDate, propertyName: "LastModifiedDate", labelForUser: "Last Modified Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedDate, propertyName: "LastModifiedDate", labelForUser: "Last Modified Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
                                    propertyMetadataGetter: (o) => LastModifiedDatePropertyMetadata,
                                    propertyGetter: obj => obj.LastModifiedDate,
                                    propertySetter: (obj, val) => obj.LastModifiedDate = val);
@@ -294,7 +297,7 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastMergedBy
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastMergedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.ProcessActivityLastMergedBy, propertyName: "LastMergedBy", labelForUser: "Last Merged By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedBy, propertyName: "LastMergedBy", labelForUser: "Last Merged By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
                                    propertyMetadataGetter: (o) => LastMergedByPropertyMetadata,
                                    propertyGetter: obj => obj.LastMergedBy,
                                    propertySetter: (obj, val) => obj.LastMergedBy = val);
@@ -304,7 +307,7 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastMergedDate
             public static DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastMergedDatePropertyDescriptor =
                  new DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.ProcessActivityLastMergedDate, propertyName: "LastMergedDate", labelForUser: "Last Merged Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedDate, propertyName: "LastMergedDate", labelForUser: "Last Merged Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
                                    propertyMetadataGetter: (o) => LastMergedDatePropertyMetadata,
                                    propertyGetter: obj => obj.LastMergedDate,
                                    propertySetter: (obj, val) => obj.LastMergedDate = val);
@@ -487,7 +490,7 @@ namespace ServiceStudio.Model
                 // it.
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                     loader.LoadChildren(this, CollectionIndex.ProcessActivityMetadataCollection);
+                     loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
             public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)
@@ -613,7 +616,7 @@ namespace ServiceStudio.Model
                             LastModifiedDatePropertyDescriptor,
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ProcessActivityMetadataCollection, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
 

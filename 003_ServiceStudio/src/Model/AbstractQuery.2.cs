@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractQuery : AbstractNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Import & Serialization
 
             public override void LoadPropertyAttributes(IObjectAttributeReader loader)
@@ -370,7 +373,7 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (MaxRecords != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.TextProperty, "MaxRecords", MaxRecords))
+                if (MaxRecords != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MaxRecords", MaxRecords))
                 {
                     MaxRecords.ApplyToTextResources(action);
                 }
@@ -582,7 +585,7 @@ namespace ServiceStudio.Model
             /// Both invalidations run before the base call, so handlers reached from the base
             /// already see the type marked stale.
             /// </summary>
-            protected override void OnAfterCollectionUpdate(BridaNia.Model.Implementation.CollectionMetadata collection, UpdateReason reason)
+            protected override void OnAfterCollectionUpdate(global::ServiceStudio.Model.CollectionMetadata collection, UpdateReason reason)
             {
                 // Any update to collection 102 can change the inferred type, so it is always
                 // invalidated.
@@ -655,7 +658,7 @@ namespace ServiceStudio.Model
                 throw new InvalidOperationException();
             }
 
-            BridaNia.Model.Implementation.AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind
+            global::ServiceStudio.Model.AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind
             {
                 get
                 {

@@ -13,14 +13,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using Action = System.Action;
-using Directory = ServiceStudio.Model.Directory;
-using Process = ServiceStudio.Model.Process;
-using Enum = ServiceStudio.Model.Enum;
 using C5;
-using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
-using Flow = ServiceStudio.Model.Flow;
-using Interaction = ServiceStudio.Model.Interaction;
-using Type = ServiceStudio.Model.Types.Type;
 
 namespace ServiceStudio.Model
 {

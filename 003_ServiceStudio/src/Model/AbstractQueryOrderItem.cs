@@ -41,6 +41,17 @@ namespace ServiceStudio.Model
     //The class is public.
     public abstract partial class AbstractQueryOrderItem : AbstractObject, IParent<AbstractMetadata>
     {
+        public abstract global::ServiceStudio.Model.AbstractQueryOrderItemKind AbstractQueryOrderItemKind { get; }
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         //The object is not of a specified kind.
         public sealed override AbstractObjectKind AbstractObjectKind { get { return this.AbstractQueryOrderItemKind; } }
     #region Properties
@@ -271,7 +282,7 @@ namespace ServiceStudio.Model
             var op = (AbstractQueryOrderItem)Match.ForeignObject;
             // Merging is skipped when the merge match says to skip the collection, or when there
             // is no Metadata.
-            if (!Match.SkipProperty(CollectionIndex._398) && Metadata != null)
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null)
             {
                 if(Metadata.MergeOrderWith(op.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -286,7 +297,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex._398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -299,13 +310,13 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex._398) return _metadata;
+            if (collectionIndex == CollectionIndex.Metadata) return _metadata;
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
         
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex._398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // The sequence being replaced must still be read-only. When the feature flag is
                 // on, a collection index that may hold system objects is also accepted. This only
@@ -339,7 +350,7 @@ namespace ServiceStudio.Model
         
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex._398) return Metadata.IsEmpty();
+            if (collectionIndex == CollectionIndex.Metadata) return Metadata.IsEmpty();
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
         
@@ -427,7 +438,7 @@ namespace ServiceStudio.Model
         /// Metadata for collection index _398. It takes children of AbstractMetadataKind and
         /// carries the "All" setting.
         /// </summary>
-        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex._398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         #endregion
 
         #region Property Descriptor
@@ -436,22 +447,22 @@ namespace ServiceStudio.Model
         /// recorded for undo.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractQueryOrderItem> CreatedByPropertyDescriptor = 
-                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType._29, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, 
+                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, 
                 obj => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, false);
         public static readonly StringPropertyDescriptor<AbstractQueryOrderItem> LastModifiedByPropertyDescriptor = 
-                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType._30, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, 
+                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, 
                 obj => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val, false);
         /// <summary>
         /// The default value for the date descriptors is default(DateTime).
         /// </summary>
         public static readonly DateTimePropertyDescriptor<AbstractQueryOrderItem> LastModifiedDatePropertyDescriptor = 
-                new DateTimePropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType._31, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastModifiedDatePropertyMetadata, 
+                new DateTimePropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastModifiedDatePropertyMetadata, 
                 obj => obj.LastModifiedDate, (obj, val) => obj.LastModifiedDate = val);
         public static readonly StringPropertyDescriptor<AbstractQueryOrderItem> LastMergedByPropertyDescriptor = 
-                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType._32, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, 
+                new StringPropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, 
                 obj => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, false);
         public static readonly DateTimePropertyDescriptor<AbstractQueryOrderItem> LastMergedDatePropertyDescriptor = 
-                new DateTimePropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType._33, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, 
+                new DateTimePropertyDescriptor<AbstractQueryOrderItem>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, 
                 obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
         #endregion
 
@@ -559,7 +570,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             // Children are loaded after the base class's children, and only when the loader asks
             // for the Metadata collection.
-            if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex._398);
+            if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
         }
         
         public override void SaveChildren(IXmlSerializer saver)
@@ -614,7 +625,7 @@ namespace ServiceStudio.Model
             {
                 // Built once and reused. The last entry exposes the Metadata children in the
                 // editor.
-                if (specificProperties == null) { specificProperties = new List<IPropertyDescriptor>() { CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex._398, "Metadata") }; }
+                if (specificProperties == null) { specificProperties = new List<IPropertyDescriptor>() { CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") }; }
                 return specificProperties;
             }
         }
@@ -648,7 +659,7 @@ namespace ServiceStudio.Model
             // Any metadata child whose kind has no model feature, or a feature other than
             // ElementsMetadata, records one ElementsMetadata usage. The usage is recorded at most
             // once, however many children match. An empty Metadata records nothing.
-            if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ModelFeatures.ElementsMetadata)) addUsage(ModelFeatures.ElementsMetadata, null);
+            if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata)) addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
 
         }
 

@@ -32,8 +32,11 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Base class for all parameters
         /// </summary>
-        public abstract partial class AbstractQueryParameter : AbstractVariable, IInputParameterWithTestValue, IQueryParameter
+        public abstract partial class AbstractQueryParameter : AbstractVariable, IInputParameterWithTestValue, IQueryParameter, IInputOrOutputParameter, IObjectWithDescription
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             IEnumerable<string> IObjectWithPropertiesReferedByName.UnboundReferencesNames
             {
                 get
@@ -290,7 +293,7 @@ namespace ServiceStudio.Model
                             LastModifiedDatePropertyDescriptor,
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractVariableMetadata, "Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                         };
                     }
                     return specificProperties;
@@ -387,8 +390,15 @@ namespace ServiceStudio.Model
         /// Base class for reference parameters
         /// Reference parameters are those which can be Set
         /// </summary>
-        public abstract partial class AbstractReferenceParameter : AbstractVariableWithoutStorage, IReferenceParameter
+        public abstract partial class AbstractReferenceParameter : AbstractVariableWithoutStorage, IReferenceParameter, IObjectWithTypeProperty
         {
+            private AbstractConstantDBType _type;
+            private PreviousValue _previousTypeValue;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly TypePropertyDescriptor<AbstractReferenceParameter, AbstractConstantDBType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractReferenceParameter> PreviousTypeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             public abstract AbstractReferenceParameterKind AbstractReferenceParameterKind { get; }
 
             public override sealed AbstractVariableWithoutStorageKind AbstractVariableWithoutStorageKind => AbstractReferenceParameterKind;

@@ -13,13 +13,11 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 #endregion
@@ -30,6 +28,46 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractQueryParameter : AbstractVariable, IQueryParameter, IInputParameterWithTestValue, IObjectWithPropertiesReferedByName
         {
+            private static readonly Func<AbstractQueryParameter, string> _descriptionGetter;
+            private static readonly Func<AbstractQueryParameter, AbstractDatabaseType> _typeGetter;
+            private static readonly Func<AbstractQueryParameter, PreviousValue> _previousTypeValueGetter;
+            private static readonly Func<AbstractQueryParameter, string> _createdByGetter;
+            private static readonly Func<AbstractQueryParameter, string> _lastModifiedByGetter;
+            private static readonly Func<AbstractQueryParameter, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<AbstractQueryParameter, string> _lastMergedByGetter;
+            private static readonly Func<AbstractQueryParameter, DateTime> _lastMergedDateGetter;
+            private static readonly Func<AbstractQueryParameter, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Func<AbstractQueryParameter, AbstractExpression> _testValueGetter;
+            private static readonly Action<AbstractQueryParameter, string> _descriptionSetter;
+            private static readonly Action<AbstractQueryParameter, AbstractDatabaseType> _typeSetter;
+            private static readonly Action<AbstractQueryParameter, PreviousValue> _previousTypeValueSetter;
+            private static readonly Action<AbstractQueryParameter, string> _createdBySetter;
+            private static readonly Action<AbstractQueryParameter, string> _lastModifiedBySetter;
+            private static readonly Action<AbstractQueryParameter, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<AbstractQueryParameter, string> _lastMergedBySetter;
+            private static readonly Action<AbstractQueryParameter, DateTime> _lastMergedDateSetter;
+            private static readonly Action<AbstractQueryParameter, ISSSequence<AbstractMetadata>> _metadataSetter;
+            private static readonly Action<AbstractQueryParameter, AbstractExpression> _testValueSetter;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly PropertyMetadata TestValuePropertyMetadata;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly CollectionMetadata TestValueCollectionMetadata;
+            public static readonly DescriptionPropertyDescriptor<AbstractQueryParameter> DescriptionPropertyDescriptor;
+            public static readonly TypePropertyDescriptor<AbstractQueryParameter, AbstractDatabaseType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractQueryParameter> PreviousTypeValuePropertyDescriptor;
+            public static readonly TestValuePropertyDescriptor<AbstractQueryParameter> TestValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractQueryParameter> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractQueryParameter> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<AbstractQueryParameter> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractQueryParameter> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<AbstractQueryParameter> LastMergedDatePropertyDescriptor;
             #region Class Constructors & Loaders
 
             /// <summary>
@@ -69,13 +107,13 @@ namespace ServiceStudio.Model
 
                 _metadataGetter = obj => obj._metadata;
                 _metadataSetter = (obj, val) => obj._metadata = val;
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractQueryParameterMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
                 _testValueGetter = obj => obj._testValue;
                 _testValueSetter = (obj, val) => obj._testValue = val;
                 // The test value is held as an expression child under its own collection index.
                 // The descriptor below takes the same index.
-                TestValueCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractQueryParameterTestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
+                TestValueCollectionMetadata = new CollectionMetadata(CollectionIndex.TestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
 
                 Func<AbstractQueryParameter, string> getDescription = obj => obj.Description;
                 Action<AbstractQueryParameter, string> setDescription = (obj, val) => obj.Description = val;
@@ -112,7 +150,7 @@ namespace ServiceStudio.Model
                 // without direct assignment through the descriptor.
                 TestValuePropertyDescriptor = new PropertyDescriptors.TestValuePropertyDescriptor<AbstractQueryParameter>(
                     new PropertyDescriptorInfo(PropertyType.TestValue, "TestValue", "Test Value", null, null, false, true, false, true, false, true, false, obj => null, null),
-                    o => TestValuePropertyMetadata, getTestValue, null, null, CollectionIndex.AbstractQueryParameterTestValue, TestValuePropertyMetadata);
+                    o => TestValuePropertyMetadata, getTestValue, null, null, CollectionIndex.TestValue, TestValuePropertyMetadata);
                 CreatedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<AbstractQueryParameter>(
                     new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
                     o => CreatedByPropertyMetadata, getCreatedBy, setCreatedBy, false);
@@ -373,7 +411,7 @@ namespace ServiceStudio.Model
                 // Metadata children load after the test value, matching the order in SaveChildren.
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndex.AbstractQueryParameterMetadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
             

@@ -1,9 +1,9 @@
 namespace ServiceStudio.Model
 {
-    using BridaNia.C5;
     using BridaNia.Model;
     using BridaNia.Model.Types;
     using BridaNia.ObjectKeys;
+    using BridaNia.RuntimeCommon;
     using global::ServiceStudio.CrashAPI;
     using BridaNia.ServiceStudio.ShortcutKeys;
     using ServiceStudio.Common;
@@ -21,10 +21,13 @@ namespace ServiceStudio.Model
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Windows.Forms;
 
     public abstract class AbstractRecord : AbstractURLSerializableType, ITypeSignature, IRecordTypeSignature
     {
+        internal abstract global::ServiceStudio.Model.ListType Deprecated_RecordListType { get; }
+        protected abstract global::ServiceStudio.Model.CollectionMetadata GetAttributesCollectionMetadata();
+        public abstract global::ServiceStudio.Model.AbstractRecord GetRecordWithRecordReplaced(global::ServiceStudio.Model.AbstractNamedRecord from, global::ServiceStudio.Model.AbstractNamedRecord to);
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractAttribute> GetAttributes();
         internal String GetName()
         {
             return this.Name;

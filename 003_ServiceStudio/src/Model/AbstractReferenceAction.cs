@@ -37,7 +37,84 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter> {
+	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITopLevelReferenceElement {
+		private Icon icon; // cached effective icon (see GetEffectiveIcon)
+        public abstract global::ServiceStudio.Model.Reference ParentReference { get; }
+		private string _name;
+		private string _description;
+		private bool _isFunction;
+		private byte[] _image;
+		private string _createdBy;
+		private string _lastModifiedBy;
+		private DateTime _lastModifiedDate;
+		private string _lastMergedBy;
+		private DateTime _lastMergedDate;
+		private ObjectKey _originalKey;
+		private string _originalName;
+		private Guid _fullSignatureHash;
+		private Guid _compatibilitySignatureHash;
+		private static readonly Func<AbstractReferenceAction, string> _nameGetter;
+		private static readonly Func<AbstractReferenceAction, string> _descriptionGetter;
+		private static readonly Func<AbstractReferenceAction, bool> _isFunctionGetter;
+		private static readonly Func<AbstractReferenceAction, byte[]> _imageGetter;
+		private static readonly Func<AbstractReferenceAction, string> _createdByGetter;
+		private static readonly Func<AbstractReferenceAction, string> _lastModifiedByGetter;
+		private static readonly Func<AbstractReferenceAction, DateTime> _lastModifiedDateGetter;
+		private static readonly Func<AbstractReferenceAction, string> _lastMergedByGetter;
+		private static readonly Func<AbstractReferenceAction, DateTime> _lastMergedDateGetter;
+		private static readonly Func<AbstractReferenceAction, ObjectKey> _originalKeyGetter;
+		private static readonly Func<AbstractReferenceAction, string> _originalNameGetter;
+		private static readonly Func<AbstractReferenceAction, Guid> _fullSignatureHashGetter;
+		private static readonly Func<AbstractReferenceAction, Guid> _compatibilitySignatureHashGetter;
+		private static readonly Func<AbstractReferenceAction, ISSSequence<ReferenceGenericInputParameter>> _inputParametersGetter;
+		private static readonly Func<AbstractReferenceAction, ISSSequence<ReferenceGenericOutputParameter>> _outputParametersGetter;
+		private static readonly Action<AbstractReferenceAction, string> _nameSetter;
+		private static readonly Action<AbstractReferenceAction, string> _descriptionSetter;
+		private static readonly Action<AbstractReferenceAction, bool> _isFunctionSetter;
+		private static readonly Action<AbstractReferenceAction, byte[]> _imageSetter;
+		private static readonly Action<AbstractReferenceAction, string> _createdBySetter;
+		private static readonly Action<AbstractReferenceAction, string> _lastModifiedBySetter;
+		private static readonly Action<AbstractReferenceAction, DateTime> _lastModifiedDateSetter;
+		private static readonly Action<AbstractReferenceAction, string> _lastMergedBySetter;
+		private static readonly Action<AbstractReferenceAction, DateTime> _lastMergedDateSetter;
+		private static readonly Action<AbstractReferenceAction, ObjectKey> _originalKeySetter;
+		private static readonly Action<AbstractReferenceAction, string> _originalNameSetter;
+		private static readonly Action<AbstractReferenceAction, Guid> _fullSignatureHashSetter;
+		private static readonly Action<AbstractReferenceAction, Guid> _compatibilitySignatureHashSetter;
+		private static readonly Action<AbstractReferenceAction, ISSSequence<ReferenceGenericInputParameter>> _inputParametersSetter;
+		private static readonly Action<AbstractReferenceAction, ISSSequence<ReferenceGenericOutputParameter>> _outputParametersSetter;
+		public static readonly PropertyMetadata NamePropertyMetadata;
+		public static readonly PropertyMetadata DescriptionPropertyMetadata;
+		public static readonly PropertyMetadata IsFunctionPropertyMetadata;
+		public static readonly PropertyMetadata ImagePropertyMetadata;
+		public static readonly PropertyMetadata CreatedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+		public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+		public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+		public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+		public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+		public static readonly PropertyMetadata FullSignatureHashPropertyMetadata;
+		public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata;
+		public static readonly CollectionMetadata InputParametersCollectionMetadata;
+		public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+		public static readonly NamePropertyDescriptor<AbstractReferenceAction> NamePropertyDescriptor;
+		public static readonly DescriptionPropertyDescriptor<AbstractReferenceAction> DescriptionPropertyDescriptor;
+		public static readonly BooleanPropertyDescriptor<AbstractReferenceAction> IsFunctionPropertyDescriptor;
+		public static readonly IconPropertyDescriptor<AbstractReferenceAction> ImagePropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceAction> CreatedByPropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceAction> LastModifiedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<AbstractReferenceAction> LastModifiedDatePropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceAction> LastMergedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<AbstractReferenceAction> LastMergedDatePropertyDescriptor;
+		public static readonly PropertyDescriptor<AbstractReferenceAction, ObjectKey> OriginalKeyPropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceAction> OriginalNamePropertyDescriptor;
+		public static readonly PropertyDescriptor<AbstractReferenceAction, Guid> FullSignatureHashPropertyDescriptor;
+		public static readonly PropertyDescriptor<AbstractReferenceAction, Guid> CompatibilitySignatureHashPropertyDescriptor;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 
 		protected class AbstractReferenceActionScopeEntry : AbstractActionSignatureScopeEntry
 		{
@@ -788,11 +865,11 @@ namespace ServiceStudio.Model {
 			base.MergeSequencesOrder();
 
 			AbstractReferenceAction foreignObj = (AbstractReferenceAction)Match.ForeignObject;
-			if (!Match.SkipProperty(CollectionIndex.ReferenceGenericInputParameter) && InputParameters != null && InputParameters.MergeOrderWith(foreignObj.InputParameters))
+			if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(foreignObj.InputParameters))
 			{
 				OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null);
 			}
-			if (!Match.SkipProperty(CollectionIndex.ReferenceGenericOutputParameter) && OutputParameters != null && OutputParameters.MergeOrderWith(foreignObj.OutputParameters))
+			if (!Match.SkipProperty(CollectionIndex.OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(foreignObj.OutputParameters))
 			{
 				OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null);
 			}
@@ -807,9 +884,9 @@ namespace ServiceStudio.Model {
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
 			switch (collectionIndex) {
-				case CollectionIndex.ReferenceGenericInputParameter:
+				case CollectionIndex.InputParameters:
 					return (childKind == ReferenceGenericInputParameter.Kind.Instance) && childKind.IsAllowedIn(this);
-				case CollectionIndex.ReferenceGenericOutputParameter:
+				case CollectionIndex.OutputParameters:
 					return (childKind == ReferenceGenericOutputParameter.Kind.Instance) && childKind.IsAllowedIn(this);
 				default:
 					return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -820,9 +897,9 @@ namespace ServiceStudio.Model {
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{
 			switch (collectionIndex) {
-				case CollectionIndex.ReferenceGenericInputParameter:
+				case CollectionIndex.InputParameters:
 					return _inputParameters;
-				case CollectionIndex.ReferenceGenericOutputParameter:
+				case CollectionIndex.OutputParameters:
 					return _outputParameters;
 				default:
 					return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -832,7 +909,7 @@ namespace ServiceStudio.Model {
         #region Load
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
 			switch (collectionIndex) {
-				case CollectionIndex.ReferenceGenericInputParameter:
+				case CollectionIndex.InputParameters:
 
 					if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 						//No collections created from OML can contain system objects (with the exception of collections of objects that allow them)
@@ -857,7 +934,7 @@ namespace ServiceStudio.Model {
 						_inputParameters.AddAll(oldColl);
 					}
 					break;
-				case CollectionIndex.ReferenceGenericOutputParameter:
+				case CollectionIndex.OutputParameters:
 
 					if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 						//No collections created from OML can contain system objects (with the exception of collections of objects that allow them)
@@ -896,9 +973,9 @@ namespace ServiceStudio.Model {
 		/// </summary>
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 			switch (collectionIndex) {
-				case CollectionIndex.ReferenceGenericInputParameter:
+				case CollectionIndex.InputParameters:
 					return InputParameters.IsEmpty();
-				case CollectionIndex.ReferenceGenericOutputParameter:
+				case CollectionIndex.OutputParameters:
 					return OutputParameters.IsEmpty();
 				default:
 					return base.ChildCollectionIsEmpty(collectionIndex);
@@ -1122,8 +1199,8 @@ namespace ServiceStudio.Model {
 			_outputParametersGetter = obj => obj._outputParameters;
 			_outputParametersSetter = (obj, val) => obj._outputParameters = val;
 
-			InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceGenericInputParameter, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-			OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceGenericOutputParameter, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceGenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+			InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+			OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceGenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
 
 			NamePropertyDescriptor = new NamePropertyDescriptor<AbstractReferenceAction>(
 				new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
@@ -1348,8 +1425,8 @@ namespace ServiceStudio.Model {
 		{
 			base.InnerLoadChildren(loader);
 
-			if (loader.ShouldLoad(InputParametersCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.ReferenceGenericInputParameter); }
-			if (loader.ShouldLoad(OutputParametersCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.ReferenceGenericOutputParameter); }
+			if (loader.ShouldLoad(InputParametersCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.InputParameters); }
+			if (loader.ShouldLoad(OutputParametersCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.OutputParameters); }
 		}
 
 		public override void SaveChildren(IXmlSerializer saver)
@@ -1719,8 +1796,8 @@ namespace ServiceStudio.Model {
 						OriginalNamePropertyDescriptor, 
 						FullSignatureHashPropertyDescriptor, 
 						CompatibilitySignatureHashPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceGenericInputParameter, "InputParameters"), 
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceGenericOutputParameter, "OutputParameters"), 
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"), 
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"), 
 					};
 				}
 

@@ -19,6 +19,10 @@ namespace ServiceStudio.Model
     #pragma warning disable 661
     public abstract partial class AbstractReferenceActivity
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Fields
 
         private String _name;

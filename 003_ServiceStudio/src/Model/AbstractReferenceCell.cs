@@ -5,7 +5,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.UIProviders;
@@ -15,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PluginAPI = ServiceStudio.PluginAPI;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -22,6 +22,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractCell
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public virtual void GetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
             {
                 CssParser.ParseVerticalAlign(VerticalAlignment.ToCssProperty(), dictionary);
@@ -127,8 +130,8 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>()
                         {
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractReferenceCellChildWidgets, "ChildWidgets"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractBaseExtendedPropertiesExtendedProperties, "ExtendedProperties"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties"),
                         };
                     }
                     return specificProperties;
@@ -214,6 +217,12 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractReferenceCellWithColumnAndRowSpan : AbstractReferenceCellWithColumnSpan, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractCellWithColumnAndRowSpan
         {
+            private int? _rowSpan;
+            private static readonly Func<AbstractReferenceCellWithColumnAndRowSpan, int?> _rowSpanGetter;
+            private static readonly Action<AbstractReferenceCellWithColumnAndRowSpan, int?> _rowSpanSetter;
+            public static readonly PropertyMetadata RowSpanPropertyMetadata;
+            public static readonly NullableIntegerPropertyDescriptor<AbstractReferenceCellWithColumnAndRowSpan> RowSpanPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
 
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) =>
@@ -440,6 +449,12 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractReferenceCellWithColumnSpan : AbstractReferenceCell, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractCellWithColumnSpan
         {
+            private int? _columnSpan;
+            private static readonly Func<AbstractReferenceCellWithColumnSpan, int?> _columnSpanGetter;
+            private static readonly Action<AbstractReferenceCellWithColumnSpan, int?> _columnSpanSetter;
+            public static readonly PropertyMetadata ColumnSpanPropertyMetadata;
+            public static readonly NullableIntegerPropertyDescriptor<AbstractReferenceCellWithColumnSpan> ColumnSpanPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
 
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) =>

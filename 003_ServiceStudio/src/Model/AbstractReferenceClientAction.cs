@@ -21,6 +21,11 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractReferenceClientAction : AbstractReferenceAction, IAsyncAction, IGlobalClientSideAction {
+        private bool _isAsync;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private IEnumerable<PropertyDescriptor> properties;
 
         #region IModelObjectWithName
 
@@ -242,7 +247,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         [NonSerialized]
-        static PropertyDescriptorBase<AbstractReferenceClientAction> IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<AbstractReferenceClientAction>(
+        public static PropertyDescriptorBase<AbstractReferenceClientAction> IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<AbstractReferenceClientAction>(
             new PropertyDescriptorInfo(PropertyType.Direct, "IsAsync", "Is Async", null, null, false, false, false, true, false, false, false, (obj) => false, null),
             o => IsAsyncPropertyMetadata,
              obj => obj.IsAsync,

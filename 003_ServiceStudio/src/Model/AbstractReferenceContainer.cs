@@ -30,6 +30,7 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 
 			IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
 			{
@@ -543,14 +544,14 @@ namespace ServiceStudio.Model
 				// The cast assumes a merge match always pairs this object with another
 				// AbstractReferenceContainer.
 				AbstractReferenceContainer otherObject = (AbstractReferenceContainer)Match.ForeignObject;
-				if(!Match.SkipProperty(CollectionIndex.AbstractReferenceContainer_ChildWidgets) && ChildWidgets != null)
+				if(!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null)
 				{
 					if(ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
 					{
 						OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
 					}
 				}
-				if(!Match.SkipProperty(CollectionIndex.AbstractReferenceTopLevelWidget_ExtendedProperties) && ExtendedProperties != null)
+				if(!Match.SkipProperty(CollectionIndex.ExtendedProperties) && ExtendedProperties != null)
 				{
 					if(ExtendedProperties.MergeOrderWith(otherObject.ExtendedProperties))
 					{
@@ -569,12 +570,12 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.AbstractReferenceTopLevelWidget_ExtendedProperties:
+					case CollectionIndex.ExtendedProperties:
 						return 
 							childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance
 							&& childKind.IsAllowedIn(this)
 							;
-					case CollectionIndex.AbstractReferenceContainer_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						return 
 							childKind is AbstractReferenceTopLevelWidgetKind
 							&& childKind.IsAllowedIn(this)
@@ -600,9 +601,9 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.AbstractReferenceContainer_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						return _childWidgets;
-					case CollectionIndex.AbstractReferenceTopLevelWidget_ExtendedProperties:
+					case CollectionIndex.ExtendedProperties:
 						return _extendedProperties;
 					default:
 						if (collectionIndex == DisplayPropertyDescriptor.CollectionIndex)
@@ -623,7 +624,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.AbstractReferenceContainer_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						// When the feature flag is on, a collection may be writable before load if
 						// its index may contain system objects. Otherwise it must still be the
 						// read-only placeholder.
@@ -652,7 +653,7 @@ namespace ServiceStudio.Model
 							_childWidgets.AddAll(existing);
 						}
 						break;
-					case CollectionIndex.AbstractReferenceTopLevelWidget_ExtendedProperties:
+					case CollectionIndex.ExtendedProperties:
 						if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						{
 							DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
@@ -683,9 +684,9 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.AbstractReferenceContainer_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						return ChildWidgets.IsEmpty();
-					case CollectionIndex.AbstractReferenceTopLevelWidget_ExtendedProperties:
+					case CollectionIndex.ExtendedProperties:
 						return ExtendedProperties.IsEmpty();
 					default:
 						if (collectionIndex == DisplayPropertyDescriptor.CollectionIndex)

@@ -91,7 +91,7 @@ namespace ServiceStudio.Model
             {
                 if (child.AssociatedProperty.AsPropertyDescriptor == MandatoryPropertyDescriptor)
                 {
-                    DebugExtensions.MustNotBeSet(Mandatory);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Mandatory);
                     SetMandatory(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
             {
                 if (child.AssociatedProperty.AsPropertyDescriptor == MandatoryPropertyDescriptor)
                 {
-                    DebugExtensions.MustBeSet(Mandatory);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Mandatory);
                     SetMandatory((AbstractExpression)null, SetReason.PropertyChanged);
                     return;
                 }

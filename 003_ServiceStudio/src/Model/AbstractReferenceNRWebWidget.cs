@@ -10,6 +10,7 @@ namespace ServiceStudio.Model
     /* AbstractReferenceNRWebWidget ------------------------------------------------- */
     public abstract partial class AbstractReferenceNRWebWidget : AbstractReferenceWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
     {
+        public abstract global::ServiceStudio.Model.AbstractReferenceNRWebWidgetKind AbstractReferenceNRWebWidgetKind { get; }
         /* IWidgetSignature ----------------------------------------------------------------- */
 
         // Proxied explicitly due to covariance issue

@@ -1,4 +1,3 @@
-using ServiceStudio.Attributes;
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -16,10 +15,8 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using Model = ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Variables;
 using BridaNia.ObjectKeys;
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
-using StringExtensions = BridaNia.RuntimeCommon.StringExtensions;
 using System.Linq.Expressions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Keys;
@@ -107,7 +104,7 @@ namespace ServiceStudio.Model
 			get
 			{
 				//Server Action from another espace is ExternalLibrary
-				bool isExternal = ParentReference.ReferenceKind != ReferenceKind.SameESpace;
+				bool isExternal = ParentReference.ReferenceKind != ReferenceKind.eSpace;
 				// Any reference kind other than SameESpace makes the action an external library.
 				return isExternal ? SoftwareUnitClass.ExternalLibrary : SoftwareUnitClass.ServerAction;
 			}

@@ -13,7 +13,6 @@ using BridaNia.Model;
 using ISSSerializable = ServiceStudio.Serialization.ISSSerializable;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Import;

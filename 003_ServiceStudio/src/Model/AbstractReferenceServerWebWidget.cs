@@ -10,6 +10,8 @@ namespace ServiceStudio.Model
     /* AbstractReferenceServerWebWidget ------------------------------------------------- */
     public abstract partial class AbstractReferenceServerWebWidget : AbstractReferenceWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
     {
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ExpressionReferenceableProperties<TElement>() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.CollectionMetadata>();
+        public abstract global::ServiceStudio.Model.AbstractReferenceServerWebWidgetKind AbstractReferenceServerWebWidgetKind { get; }
         /* IWidgetSignature ----------------------------------------------------------------- */
 
         // Proxied explicitly due to covariance issue

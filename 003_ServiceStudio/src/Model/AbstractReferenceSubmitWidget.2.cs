@@ -10,7 +10,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -25,6 +24,12 @@ namespace ServiceStudio.Model {
     public abstract partial class AbstractReferenceSubmitWidget
       : AbstractReferenceTopLevelWidgetWithParentEditRecord, IWidgetSignature,
       IAbstractSubmitWidget, ILegacyWidgetWithFormatting {
+      private bool _isDefault;
+      private static readonly Func<AbstractReferenceSubmitWidget, bool> _isDefaultGetter;
+      private static readonly Action<AbstractReferenceSubmitWidget, bool> _isDefaultSetter;
+      public static readonly PropertyMetadata IsDefaultPropertyMetadata;
+      public static readonly BooleanPropertyDescriptor<AbstractReferenceSubmitWidget> IsDefaultPropertyDescriptor;
+      private IEnumerable<PropertyDescriptor> properties;
 
       /// <summary>
       /// Builds the shared accessors and metadata once per type; the getter and setter delegates

@@ -10,7 +10,6 @@ using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -25,6 +24,15 @@ namespace ServiceStudio.Model {
   public static partial class WebWidgets {
     public abstract partial class AbstractReferenceTable
       : AbstractReferenceTopLevelWidget, IAbstractTable, IObjectWithExtendedProperties, IGridChildWidget, IWidgetSignature, IParent<ReferenceExtendedProperty> {
+      private string _cellHeight;
+      private int? _cellSpacing;
+      private string _width;
+      private string _marginLeft;
+      private string _marginTop;
+      private EffectiveWidthType _effectiveWidth;
+      private EffectiveMarginLeftType _effectiveMarginLeft;
+      private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+      private IEnumerable<PropertyDescriptor> properties;
       #region Properties
 
       #region CellHeight
@@ -371,7 +379,7 @@ namespace ServiceStudio.Model {
         AbstractReferenceTable foreign = (AbstractReferenceTable)Match.ForeignObject;
 
         // A null local list skips order merging and raises no move event.
-        if (!Match.SkipProperty(ExtendedPropertiesCollectionIndex)) {
+        if (!Match.SkipProperty(CollectionIndex.ExtendedProperties)) {
           if (ExtendedProperties != null
               && ExtendedProperties.MergeOrderWith(foreign.ExtendedProperties)) {
             OnCollectionUpdate(
@@ -382,7 +390,7 @@ namespace ServiceStudio.Model {
       }
 
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-        if (collectionIndex == ExtendedPropertiesCollectionIndex) {
+        if (collectionIndex == CollectionIndex.ExtendedProperties) {
           // Only the ReferenceExtendedProperty kind is accepted, and only if that kind also allows
           // this parent.
           return ReferenceExtendedProperty.Kind.Instance == childKind
@@ -393,7 +401,7 @@ namespace ServiceStudio.Model {
       }
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-        if (collectionIndex == ExtendedPropertiesCollectionIndex) return _extendedProperties;
+        if (collectionIndex == CollectionIndex.ExtendedProperties) return _extendedProperties;
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
       }
 
@@ -403,7 +411,7 @@ namespace ServiceStudio.Model {
       /// entries and capacity 5 give a sequence of capacity 7 that already holds the 2.
       /// </summary>
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-        if (collectionIndex == ExtendedPropertiesCollectionIndex) {
+        if (collectionIndex == CollectionIndex.ExtendedProperties) {
           if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
             DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
           } else {
@@ -424,7 +432,7 @@ namespace ServiceStudio.Model {
       }
 
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-        if (collectionIndex == ExtendedPropertiesCollectionIndex) {
+        if (collectionIndex == CollectionIndex.ExtendedProperties) {
           return ExtendedProperties.IsEmpty();
         }
 

@@ -15,7 +15,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using TraceInformation = ServiceStudio.Model.Events.TraceInformation;
 
 namespace ServiceStudio.Model
 {

@@ -27,6 +27,9 @@ namespace ServiceStudio.Model {
         /// </summary>
         public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecord : AbstractReferenceTopLevelWidget, IAbstractTopLevelWidgetWithParentEditRecord
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Built once on first read and reused; the list is cached, so later changes to it show
             /// up in every read.
@@ -35,7 +38,7 @@ namespace ServiceStudio.Model {
                 get {
                     if (specificProperties == null) {
                         specificProperties = new List<IPropertyDescriptor> {
-                                                                               new ChildrenWrapperPropertyDescriptor (CollectionIndex.ExtendedProperties, "ExtendedProperties")
+                                                                               new ChildrenWrapperPropertyDescriptor (BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
                                                                            };
                     }
 

@@ -16,7 +16,6 @@ using Styles = BridaNia.Model.UI.Web.WidgetProperties.Styles;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using TraceInformation = ServiceStudio.Model.Events.TraceInformation;
 
 namespace ServiceStudio.Model
 {

@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecord : IParent<ReferenceExtendedProperty>
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Style Property
 
             private string _style;
@@ -48,7 +49,7 @@ namespace ServiceStudio.Model
             internal static readonly PropertyMetadata StylePropertyMetadata =
                 new PropertyMetadata("Style", "Style", false, string.Empty, true);
 
-            private static readonly PropertyDescriptor StylePropertyDescriptor =
+            public static readonly PropertyDescriptor StylePropertyDescriptor =
                 new StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes"), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 
             #endregion

@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 
 namespace ServiceStudio.Model {
@@ -27,7 +28,7 @@ namespace ServiceStudio.Model {
         /// <item>ReferenceWebFormPage.</item>
         /// </list>
         /// </summary>
-        public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation : AbstractReferenceTopLevelWidgetWithParentEditRecord, IWidgetWithParentEditRecordAndValidation {
+        public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation : AbstractReferenceTopLevelWidgetWithParentEditRecord, IWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.IWidgetSignature {
             /// <summary>
             /// Yields an empty sequence rather than null when there are no text resources, so
             /// callers can always enumerate it.

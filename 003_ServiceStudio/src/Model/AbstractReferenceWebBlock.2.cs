@@ -6,14 +6,12 @@ using System.Linq;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
-using PluginScope = ServiceStudio.PluginAPI.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -21,9 +19,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
 using WidgetDescriptor = ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor;
 using Model = ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Variables;
 using BridaNia.ObjectKeys;
-using StringExtensions = BridaNia.RuntimeCommon.StringExtensions;
 using System.Linq.Expressions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Keys;
@@ -75,30 +71,6 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		string Model.UI.IContentNode.StyleSheet
-		{
-			get
-			{
-				throw new NotSupportedException();
-			}
-			set
-			{
-				throw new NotSupportedException();
-			}
-		}
-
-		string Model.IModelObjectWithName.Name
-		{
-			get
-			{
-				throw new NotSupportedException();
-			}
-			set
-			{
-				throw new NotSupportedException();
-			}
-		}
-
 		public IEnumerable<Model.UI.IWidget> Widgets
 		{
 			get
@@ -107,22 +79,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		Model.UI.ICustomWidget Model.UI.IObjectWithWidgets.CreateWidget(PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor)
-		{
-			throw new NotSupportedException();
-		}
-
-		WidgetType Model.UI.IObjectWithWidgets.CreateWidget<WidgetType>()
-		{
-			throw new NotSupportedException();
-		}
-
 		public Model.UI.IWidget GetChildAtIndex(Int32 index)
-		{
-			throw new NotSupportedException();
-		}
-
-		public Model.IInputParameter CreateInputParameter(String name, Model.IType type, Boolean isMandatory)
 		{
 			throw new NotSupportedException();
 		}

@@ -11,10 +11,8 @@ using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
 using ISSSerializable = ServiceStudio.Serialization.ISSSerializable;
-using ISubmitableArea = ServiceStudio.Model.Interfaces.ISubmitableArea;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
 using BridaNia.MetaModel.Enumerations;
@@ -28,6 +26,8 @@ namespace ServiceStudio.Model {
     /// ThemeBeingUsed.
     /// </summary>
     public abstract partial class AbstractReferenceWebBlock : AbstractObject, PluginIWebBlock {
+        protected abstract bool IsHidden { get; }
+        protected abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter> GetInputParameters();
         /// <summary>
         /// Uses the theme of the parent web flow. If the parent is not a web flow or has no theme,
         /// it falls back to the owning module's default theme, and it is null when there is no

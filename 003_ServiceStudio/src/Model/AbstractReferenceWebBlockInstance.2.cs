@@ -13,7 +13,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.PropertyDescriptors;
-using Region=ServiceStudio.Common.Region;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -22,6 +22,9 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractReferenceWebBlockInstance
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
                 Arguments = Collections.Initialize(Arguments, this, ArgumentsCollectionMetadata);
                 // The add result is only checked by the debug helper; duplicates are handled by
                 // the collection.
-                DebugExtensions.AndCheckResult(Arguments.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Arguments.Add(child));
             }
         }
         #endregion

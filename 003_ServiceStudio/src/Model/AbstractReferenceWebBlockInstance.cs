@@ -19,6 +19,8 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using System.Linq;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -43,6 +45,12 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IServerWebBlockInstanceWidget, IParent<ReferenceArgument>, IParent<ReferencePlaceholderArgument>
         {
+            private ISSCollection<ReferenceArgument> _arguments;
+            private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments;
+            private IServerWebBlock _sourceWebBlock;
+            private PreviousValue _previousSourceWebBlockValue;
+            private Enumerations.DesignMode _designMode;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Yields an empty sequence rather than null when there are no text resources.
             /// </summary>
@@ -447,7 +455,7 @@ namespace ServiceStudio.Model
                     // The collection is created lazily on the first child added, inside the change
                     // that affects scope caches.
                     Arguments = Collections.Initialize(Arguments, this, ArgumentsCollectionMetadata);
-                    DebugExtensions.AndCheckResult(Arguments.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Arguments.Add(child));
                 }));
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -464,7 +472,7 @@ namespace ServiceStudio.Model
                 int indexInParent = -1;
 
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, (Action) (() => {
-                    DebugExtensions.AndCheckResult(Arguments.Remove(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Arguments.Remove(child));
                 }));
                 // The collection update event is raised before the after-removal hook, which is
                 // the reverse of the add path.
@@ -497,7 +505,7 @@ namespace ServiceStudio.Model
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, (Action) (() =>
                 {
                     PlaceholderArguments = Collections.Initialize(PlaceholderArguments, this, PlaceholderArgumentsCollectionMetadata);
-                    DebugExtensions.AndCheckResult(PlaceholderArguments.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(PlaceholderArguments.Add(child));
                 }));
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(PlaceholderArgumentsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -508,7 +516,7 @@ namespace ServiceStudio.Model
 
                 // The index is read before removal, because the after-removal hook needs the
                 // child's former position in the sequence.
-                int indexInParent = DebugExtensions.AndCheckResult(PlaceholderArguments.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(PlaceholderArguments.IndexOf(child));
 
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, (Action) (() => {
                     PlaceholderArguments.RemoveAt(indexInParent);

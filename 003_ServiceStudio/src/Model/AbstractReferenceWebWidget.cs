@@ -10,6 +10,7 @@ namespace ServiceStudio.Model
     /* AbstractReferenceWebWidget ------------------------------------------------- */
     public abstract partial class AbstractReferenceWebWidget : AbstractReferenceWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
     {
+        public abstract global::ServiceStudio.Model.AbstractReferenceWebWidgetKind AbstractReferenceWebWidgetKind { get; }
         /* IWidgetSignature ----------------------------------------------------------------- */
 
         // Proxied explicitly due to covariance issue

@@ -9,6 +9,7 @@ namespace ServiceStudio.Model
     /* AbstractReferenceWidget ------------------------------------------------- */
     public abstract partial class AbstractReferenceWidget : AbstractWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
     {
+        public abstract global::ServiceStudio.Model.AbstractReferenceWidgetKind AbstractReferenceWidgetKind { get; }
         /* IWidgetSignature ----------------------------------------------------------------- */
 
         // Proxied explicitly due to covariance issue

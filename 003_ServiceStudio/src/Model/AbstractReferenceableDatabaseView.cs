@@ -31,7 +31,45 @@ using BridaNia.MetaModel.Enumerations;
 namespace ServiceStudio.Model
 {
 	public abstract partial class AbstractReferenceableDatabaseView : AbstractDatabaseView, ITopLevelReferenceableElement, IParent<AbstractMetadata>
-	{		
+	{
+		private string _createdBy;
+		private string _lastModifiedBy;
+		private DateTime _lastModifiedDate;
+		private string _lastMergedBy;
+		private DateTime _lastMergedDate;
+		private bool _public;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private static readonly Func<AbstractReferenceableDatabaseView, string> _createdByGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, string> _lastModifiedByGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, DateTime> _lastModifiedDateGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, string> _lastMergedByGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, DateTime> _lastMergedDateGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, bool> _publicGetter;
+		private static readonly Func<AbstractReferenceableDatabaseView, ISSSequence<AbstractMetadata>> _metadataGetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, string> _createdBySetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, string> _lastModifiedBySetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, DateTime> _lastModifiedDateSetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, string> _lastMergedBySetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, DateTime> _lastMergedDateSetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, bool> _publicSetter;
+		private static readonly Action<AbstractReferenceableDatabaseView, ISSSequence<AbstractMetadata>> _metadataSetter;
+		public static readonly PropertyMetadata CreatedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+		public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+		public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+		public static readonly PropertyMetadata PublicPropertyMetadata;
+		public static readonly CollectionMetadata MetadataCollectionMetadata;
+		public static readonly StringPropertyDescriptor<AbstractReferenceableDatabaseView> CreatedByPropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceableDatabaseView> LastModifiedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<AbstractReferenceableDatabaseView> LastModifiedDatePropertyDescriptor;
+		public static readonly StringPropertyDescriptor<AbstractReferenceableDatabaseView> LastMergedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<AbstractReferenceableDatabaseView> LastMergedDatePropertyDescriptor;
+		public static readonly BooleanPropertyDescriptor<AbstractReferenceableDatabaseView> PublicPropertyDescriptor;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;		
 		#region Properties
 		/// <summary>
 		/// Views of this kind stay visible even when they are referenced only indirectly.
@@ -516,7 +554,7 @@ namespace ServiceStudio.Model
             }
         }
 		
-        protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+        protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
         {
             base.InnerAddModelFeaturesUsages(addUsage);
             // The Public flag counts as a feature usage only when its current value would actually

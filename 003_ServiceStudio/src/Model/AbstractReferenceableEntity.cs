@@ -72,9 +72,9 @@ namespace ServiceStudio.Model
             true, false, false, false, false, true, false, true, false, false, false, false, false, false,
             null);
 
-        public static readonly EntityIdentifierPropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> IdentifierPropertyDescriptor =
-            new EntityIdentifierPropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.EntityIdentifierPropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> IdentifierPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.EntityIdentifierPropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.AbstractEntityAttribute,
                     "Identifier",
                     "Identifier Attribute",
@@ -178,9 +178,9 @@ namespace ServiceStudio.Model
             true, false, false, false, false, true, false, false, false, false, false, false, false, false,
             null);
 
-        public static readonly EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> LabelPropertyDescriptor =
-            new EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> LabelPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.AbstractEntityAttribute,
                     "Label",
                     "Label Attribute",
@@ -254,9 +254,9 @@ namespace ServiceStudio.Model
             true, false, false, false, false, true, false, false, false, false, false, false, false, false,
             null);
 
-        public static readonly EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> OrderByPropertyDescriptor =
-            new EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> OrderByPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.AbstractEntityAttribute,
                     "OrderBy",
                     "Order By Attribute",
@@ -327,9 +327,9 @@ namespace ServiceStudio.Model
             true, false, false, false, false, true, false, false, false, false, false, false, false, false,
             null);
 
-        public static readonly EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> IsActivePropertyDescriptor =
-            new EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute> IsActivePropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.EntityAttributePropertyDescriptor<AbstractReferenceableEntity, AbstractEntityAttribute>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.AbstractEntityAttribute,
                     "IsActive",
                     "Is Active Attribute",
@@ -400,9 +400,9 @@ namespace ServiceStudio.Model
             false, false, false, false, true, false, true, false, true, false, false, false, false, true,
             null);
 
-        public static readonly StringPropertyDescriptor<AbstractReferenceableEntity> CreatedByPropertyDescriptor =
-            new StringPropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity> CreatedByPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.CreatedBy,
                     "CreatedBy",
                     "Created By",
@@ -464,9 +464,9 @@ namespace ServiceStudio.Model
             false, false, false, false, true, false, true, false, true, false, false, false, false, true,
             null);
 
-        public static readonly StringPropertyDescriptor<AbstractReferenceableEntity> LastModifiedByPropertyDescriptor =
-            new StringPropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity> LastModifiedByPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.LastModifiedBy,
                     "LastModifiedBy",
                     "Last Modified By",
@@ -525,9 +525,9 @@ namespace ServiceStudio.Model
             false, false, false, false, true, false, true, false, true, false, false, false, false, true,
             null);
 
-        public static readonly DateTimePropertyDescriptor<AbstractReferenceableEntity> LastModifiedDatePropertyDescriptor =
-            new DateTimePropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractReferenceableEntity> LastModifiedDatePropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.LastModifiedDate,
                     "LastModifiedDate",
                     "Last Modified Date",
@@ -586,9 +586,9 @@ namespace ServiceStudio.Model
             false, false, false, false, true, false, true, false, true, false, false, false, false, true,
             null);
 
-        public static readonly StringPropertyDescriptor<AbstractReferenceableEntity> LastMergedByPropertyDescriptor =
-            new StringPropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity> LastMergedByPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.LastMergedBy,
                     "LastMergedBy",
                     "Last Merged By",
@@ -647,9 +647,9 @@ namespace ServiceStudio.Model
             false, false, false, false, true, false, true, false, true, false, false, false, false, true,
             null);
 
-        public static readonly DateTimePropertyDescriptor<AbstractReferenceableEntity> LastMergedDatePropertyDescriptor =
-            new DateTimePropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractReferenceableEntity> LastMergedDatePropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.LastMergedDate,
                     "LastMergedDate",
                     "Last Merged Date",
@@ -705,9 +705,9 @@ namespace ServiceStudio.Model
             true, false, false, false, false, false, true, false, false, false, false, false, false, false,
             null);
 
-        public static readonly BooleanPropertyDescriptor<AbstractReferenceableEntity> PublicPropertyDescriptor =
-            new BooleanPropertyDescriptor<AbstractReferenceableEntity>(
-                info: new PropertyDescriptorInfo(
+        public static readonly global::ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<AbstractReferenceableEntity> PublicPropertyDescriptor =
+            new global::ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<AbstractReferenceableEntity>(
+                info: new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Boolean,
                     "Public",
                     "Public",
@@ -1634,7 +1634,7 @@ namespace ServiceStudio.Model
         /// The indexes collection; its element kind is EntityIndex.
         /// </summary>
         public static readonly CollectionMetadata EntityIndicesCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.AbstractReferenceableEntity_EntityIndices,
+            CollectionIndex.EntityIndices,
             "Indexes",
             true, false, false, false, false, true, false,
             null,
@@ -1656,7 +1656,7 @@ namespace ServiceStudio.Model
         /// needed.
         /// </summary>
         public static readonly CollectionMetadata SampleRecordCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.AbstractReferenceableEntity_SampleRecord,
+            CollectionIndex.SampleRecord,
             "",
             false, false, true, true, false, false, false,
             null,
@@ -1670,7 +1670,7 @@ namespace ServiceStudio.Model
         private static readonly Action<AbstractReferenceableEntity, SampleRecord> _sampleRecordSetter = (obj, val) => obj._sampleRecord = val;
 
         public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.AbstractReferenceableEntity_Metadata,
+            CollectionIndex.Metadata,
             null,
             false, false, true, false, false, false, false,
             null,
@@ -1708,11 +1708,11 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.AbstractReferenceableEntity_EntityIndices:
+                case CollectionIndex.EntityIndices:
                     return ReferenceEquals(childKind, EntityIndex.Kind.Instance) && childKind.IsAllowedIn(this);
-                case CollectionIndex.AbstractReferenceableEntity_SampleRecord:
+                case CollectionIndex.SampleRecord:
                     return ReferenceEquals(childKind, SampleRecord.Kind.Instance) && childKind.IsAllowedIn(this);
-                case CollectionIndex.AbstractReferenceableEntity_Metadata:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -1722,13 +1722,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.AbstractReferenceableEntity_EntityIndices:
+                case CollectionIndex.EntityIndices:
                     return _entityIndices;
-                case CollectionIndex.AbstractReferenceableEntity_SampleRecord:
+                case CollectionIndex.SampleRecord:
                     // The single sample record is wrapped as a sequence; a null record presumably
                     // gives an empty one, as ChildCollectionIsEmpty treats null as empty.
                     return Collections.ToSSSequence(_sampleRecord);
-                case CollectionIndex.AbstractReferenceableEntity_Metadata:
+                case CollectionIndex.Metadata:
                     return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -1742,7 +1742,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.AbstractReferenceableEntity_EntityIndices:
+                case CollectionIndex.EntityIndices:
                     // The placeholder must be read-only unless the feature allows collections that
                     // hold system objects to be writable.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -1768,7 +1768,7 @@ namespace ServiceStudio.Model
                         _entityIndices.AddAll(originalCollection);
                     }
                     break;
-                case CollectionIndex.AbstractReferenceableEntity_Metadata:
+                case CollectionIndex.Metadata:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
@@ -1799,11 +1799,11 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.AbstractReferenceableEntity_EntityIndices:
+                case CollectionIndex.EntityIndices:
                     return EntityIndices.IsEmpty();
-                case CollectionIndex.AbstractReferenceableEntity_SampleRecord:
+                case CollectionIndex.SampleRecord:
                     return SampleRecord == null;
-                case CollectionIndex.AbstractReferenceableEntity_Metadata:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);

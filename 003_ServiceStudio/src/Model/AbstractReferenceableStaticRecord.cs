@@ -27,6 +27,8 @@ namespace ServiceStudio.Model
         IObjectWithCustomizableIcon,
         IParent<AbstractMetadata>
     {
+        private Icon icon; // cached effective icon (see GetEffectiveIcon)
+        public abstract global::ServiceStudio.Model.AbstractReferenceableStaticRecordKind AbstractReferenceableStaticRecordKind { get; }
         #region Name change notifications
 
         /// <summary>
@@ -228,6 +230,7 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractReferenceableStaticRecord
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region Serialized/Internal fields
 
         private byte[] _image;
@@ -688,6 +691,9 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractReferenceableStaticRecord
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Metadata
 
         public static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata("Image", "Icon", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);

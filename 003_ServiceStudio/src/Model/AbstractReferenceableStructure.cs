@@ -32,6 +32,44 @@ namespace ServiceStudio.Model {
         IStructureSignature,
         IDataSource, IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private bool _public;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<AbstractReferenceableStructure, string> _createdByGetter;
+        private static readonly Func<AbstractReferenceableStructure, string> _lastModifiedByGetter;
+        private static readonly Func<AbstractReferenceableStructure, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<AbstractReferenceableStructure, string> _lastMergedByGetter;
+        private static readonly Func<AbstractReferenceableStructure, DateTime> _lastMergedDateGetter;
+        private static readonly Func<AbstractReferenceableStructure, bool> _publicGetter;
+        private static readonly Func<AbstractReferenceableStructure, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<AbstractReferenceableStructure, string> _createdBySetter;
+        private static readonly Action<AbstractReferenceableStructure, string> _lastModifiedBySetter;
+        private static readonly Action<AbstractReferenceableStructure, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<AbstractReferenceableStructure, string> _lastMergedBySetter;
+        private static readonly Action<AbstractReferenceableStructure, DateTime> _lastMergedDateSetter;
+        private static readonly Action<AbstractReferenceableStructure, bool> _publicSetter;
+        private static readonly Action<AbstractReferenceableStructure, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata PublicPropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly StringPropertyDescriptor<AbstractReferenceableStructure> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractReferenceableStructure> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<AbstractReferenceableStructure> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractReferenceableStructure> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<AbstractReferenceableStructure> LastMergedDatePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<AbstractReferenceableStructure> PublicPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
 
         #region Signature Properties
 
@@ -54,7 +92,7 @@ namespace ServiceStudio.Model {
         /// The folder given through the interface must be an AbstractModelFolder; TryCast enforces
         /// this and names the property for the error.
         /// </summary>
-        IFolder IStructure.Folder { get => Folder; set => Folder = this.TryCast<AbstractModelFolder>(value, nameof(Folder)); }
+        BridaNia.Model.IFolder IStructure.Folder { get => (BridaNia.Model.IFolder)Folder; set => Folder = this.TryCast<AbstractModelFolder>(value, nameof(Folder)); }
         string IStructure.LastMergedBy { get => LastMergedBy; set => LastMergedBy = value; }
         DateTime IStructure.LastMergedDate { get => LastMergedDate; set => LastMergedDate = value; }
         string IStructure.LastModifiedBy { get => LastModifiedBy; set => LastModifiedBy = value; }
@@ -336,7 +374,7 @@ namespace ServiceStudio.Model {
             // The match's foreign object is assumed to be the same concrete kind; the cast throws
             // otherwise.
             AbstractReferenceableStructure matchedElement = (AbstractReferenceableStructure) Match.ForeignObject;
-            if (!Match.SkipProperty(MetadataCollectionIndex)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata)) {
                 // A null Metadata skips the merge. A change event is raised only when
                 // MergeOrderWith reports that the order actually moved.
                 if (Metadata != null && Metadata.MergeOrderWith(matchedElement.Metadata)) {
@@ -349,21 +387,21 @@ namespace ServiceStudio.Model {
             switch (collectionIndex) {
                 // Only metadata kinds that also allow this structure as a parent are accepted into
                 // the metadata collection.
-                case MetadataCollectionIndex: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, Boolean skipUnloadedObjects) {
             switch (collectionIndex) {
-                case MetadataCollectionIndex: return _metadata;
+                case CollectionIndex.Metadata: return _metadata;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, Int32 capacity) {
             switch (collectionIndex) {
-                case MetadataCollectionIndex: {
+                case CollectionIndex.Metadata: {
                     // While the collection is still the shared empty placeholder it must be
                     // read-only; with the feature flag on, a collection that may hold system
                     // objects is also accepted here.
@@ -402,7 +440,7 @@ namespace ServiceStudio.Model {
             switch (collectionIndex) {
                 // This assumes Metadata is non-null, which the constructors ensure by using the
                 // empty placeholder.
-                case MetadataCollectionIndex: { return Metadata.IsEmpty(); }
+                case CollectionIndex.Metadata: { return Metadata.IsEmpty(); }
                 default: { return base.ChildCollectionIsEmpty(collectionIndex); }
             }
         }
@@ -484,7 +522,7 @@ namespace ServiceStudio.Model {
 
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
-            MetadataCollectionMetadata = new CollectionMetadata(MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableStructure>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
@@ -649,7 +687,7 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, MetadataCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -785,7 +823,7 @@ namespace ServiceStudio.Model {
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
                             PublicPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(MetadataCollectionIndex,"Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata,"Metadata"),
                     };
                 }
                 return specificProperties;

@@ -16,6 +16,9 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractReferenceableStructureAttribute
     {
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         #region Generated Code
         /// <summary>
         /// Every constructor starts with the shared empty sequence so Metadata is never null; the
@@ -150,7 +153,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
         
@@ -248,27 +251,27 @@ namespace ServiceStudio.Model
 
         // Property Descriptors
         
-        protected override List<IPropertyDescriptor> SpecificPropertyCollection
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
         {
             get
             {
                 if( specificProperties == null)
                 {
-                    specificProperties = new List<IPropertyDescriptor>()
+                    specificProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
                     {
                         CreatedByPropertyDescriptor,
                         LastModifiedByPropertyDescriptor,
                         LastModifiedDatePropertyDescriptor,
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata, "Metadata")
+                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;
             }
         }
 
-        protected override List<IPropertyDescriptor> PropertyCollection { 
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection { 
             get 
             { 
                 // Locks on the type because the cached lists are shared; the inherited descriptors
@@ -278,7 +281,7 @@ namespace ServiceStudio.Model
                 {
                     if( inheritedProperties == null)
                     {
-                        inheritedProperties = new List<IPropertyDescriptor>()
+                        inheritedProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
                         {
                             AbstractAttribute.DescriptionPropertyDescriptor,
                             AbstractStructureAttribute.NamePropertyDescriptor,
@@ -293,7 +296,7 @@ namespace ServiceStudio.Model
                     }
                     if( propertyCollection == null)
                     {                        
-                        propertyCollection = new List<IPropertyDescriptor>();
+                        propertyCollection = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>();
                         propertyCollection.AddRange(inheritedProperties);
                         propertyCollection.AddRange(SpecificPropertyCollection);
                         CustomizePropertiesOrder (propertyCollection);

@@ -44,6 +44,7 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithChangeTracking,
         IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region Model API
         /// <summary>
         /// The model API exposes Length as a nullable integer; the getter reads the stored text
@@ -703,7 +704,7 @@ namespace ServiceStudio.Model
 
         internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata
         (
-            CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata,
+            CollectionIndex.Metadata,
             null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind),
             false, true, false, false, true, false, false, false, false, false
         );
@@ -738,7 +739,7 @@ namespace ServiceStudio.Model
 
             // Only runs when the merge does not skip the collection and a local collection exists;
             // a change event is raised only if the order actually changed.
-            if (!Match.SkipProperty (CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata) && Metadata != null)
+            if (!Match.SkipProperty (CollectionIndex.Metadata) && Metadata != null)
             {
                 if (Metadata.MergeOrderWith (foreignObj.Metadata))
                     OnCollectionUpdate (MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -749,7 +750,7 @@ namespace ServiceStudio.Model
         {
             // A child is accepted only if it is a metadata kind and the kind itself allows this
             // attribute as its parent.
-            if (collectionIndex == CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -757,7 +758,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection (CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -767,7 +768,7 @@ namespace ServiceStudio.Model
         {
             // regular procedures that will add/load the children into the collection
             // will also call this method but with 0 capacity, to ensure that the collection is initialized
-            if (collectionIndex == CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // Precondition: at this point the collection must still be the read-only
                 // placeholder, unless the feature flag is on and the index may hold system
@@ -804,7 +805,7 @@ namespace ServiceStudio.Model
         
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.StructureAttributeAbstractReferenceableAttributeAbstractStructureAttributeAbstractReferenceableStructureAttributeMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return Metadata.IsEmpty();
 
             return base.ChildCollectionIsEmpty(collectionIndex);

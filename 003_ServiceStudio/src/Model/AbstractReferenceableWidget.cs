@@ -7,6 +7,7 @@ namespace ServiceStudio.Model
     /* AbstractReferenceableWidget ------------------------------------------------- */
     public abstract partial class AbstractReferenceableWidget : AbstractNonReferenceWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
     {
+        public abstract global::ServiceStudio.Model.AbstractReferenceableWidgetKind AbstractReferenceableWidgetKind { get; }
         /* IWidget ----------------------------------------------------------------- */
 
         // Proxied explicitly due to covariance issue

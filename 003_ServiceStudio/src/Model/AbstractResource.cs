@@ -13,7 +13,6 @@ using ServiceStudio.Serialization;
 using WeakReferences = ServiceStudio.WeakReferences;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
-using IContainer = ServiceStudio.Model.Interfaces.IContainer;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
@@ -32,6 +31,42 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractResource : AbstractObject, IResourceSignature, IObjectReferredInLightweightExpressions, IObjectWithURL, IObjectWithDescription, IObjectWithModelFolder, IReferer
     {
+        public abstract global::ServiceStudio.Model.AbstractResourceKind AbstractResourceKind { get; }
+        private string _description;
+        private DeployAction _deployAction;
+        private string _path;
+        private string _runtimePath;
+        private AbstractModelFolder _folder;
+        private bool _runtimePathValueIsValid;
+        private static readonly Func<AbstractResource, string> _descriptionGetter;
+        private static readonly Func<AbstractResource, DeployAction> _deployActionGetter;
+        private static readonly Func<AbstractResource, string> _pathGetter;
+        private static readonly Func<AbstractResource, byte[]> _binaryGetter;
+        private static readonly Func<AbstractResource, string> _runtimePathGetter;
+        private static readonly Func<AbstractResource, AbstractModelFolder> _folderGetter;
+        private static readonly Func<AbstractResource, bool> _runtimePathValueIsValidGetter;
+        private static readonly Action<AbstractResource, string> _descriptionSetter;
+        private static readonly Action<AbstractResource, DeployAction> _deployActionSetter;
+        private static readonly Action<AbstractResource, string> _pathSetter;
+        private static readonly Action<AbstractResource, byte[]> _binarySetter;
+        private static readonly Action<AbstractResource, string> _runtimePathSetter;
+        private static readonly Action<AbstractResource, AbstractModelFolder> _folderSetter;
+        private static readonly Action<AbstractResource, bool> _runtimePathValueIsValidSetter;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata DeployActionPropertyMetadata;
+        public static readonly PropertyMetadata PathPropertyMetadata;
+        public static readonly PropertyMetadata BinaryPropertyMetadata;
+        public static readonly PropertyMetadata RuntimePathPropertyMetadata;
+        public static readonly PropertyMetadata RuntimePathWasSkippedPropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly EnumPropertyDescriptor<AbstractResource, DeployAction> DeployActionPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractResource> PathPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractResource> RuntimePathPropertyDescriptor;
+        public static readonly ModelObjectPropertyDescriptor<AbstractResource, AbstractModelFolder> FolderPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Signature
 
         string IResourceSignature.CreatedBy

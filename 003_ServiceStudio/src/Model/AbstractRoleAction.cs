@@ -16,7 +16,7 @@ using System.Linq;
 namespace ServiceStudio.Model
 {
     public  abstract partial class AbstractRoleAction : AbstractElementActionSignature,
-        IActionSignature
+        IActionSignature, BridaNia.Model.IFlowSignature
     {
         /// <summary>
         /// The cast through OfType keeps only parameters that implement the BridaNia signature

@@ -1,7 +1,6 @@
 using ServiceStudio.Common;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,14 +19,12 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using Action = ServiceStudio.Model.Actions.Action;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model {
@@ -153,6 +150,7 @@ namespace ServiceStudio.Model {
         /// of the table base.
         /// </summary>
         public abstract partial class AbstractSingleRecordTable : AbstractTable, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractSingleRecordTable, IAbstractTable, IHtmlElementWidget, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IHtmlElement, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName {
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordTableKind AbstractSingleRecordTableKind { get; }
             /// <summary>
             /// Adds no entries beyond the table base; overrides must call base to keep the table
             /// entries.

@@ -1,13 +1,10 @@
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Internal.Common;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -43,7 +40,7 @@ namespace ServiceStudio.Model
         [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+R", global::ServiceStudio.Commands.Command.RemoveFormatting)]
         [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+D", global::ServiceStudio.Commands.Command.GoToDefinition)]
         [global::ServiceStudio.Shortcuts.CommandShortcut("Shift+F12", global::ServiceStudio.Commands.Command.FindUsages)]
-        [global::ServiceStudio.ComponentModel.DefaultProperty("Name")]
+        [global::System.ComponentModel.DefaultProperty("Name")]
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.TableCell))]
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.CustomWidget))]
         //WebWidgets.AbstractRow

@@ -13,7 +13,6 @@ using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 
-using Region=ServiceStudio.Common.Region;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
@@ -22,6 +21,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Model.API;
 using ServiceStudio.PluginAPI;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -29,6 +29,14 @@ namespace ServiceStudio.Model
     {
         public partial class AbstractRow : IParent<ExtendedProperty>
         {
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractCell AddCell();
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.WebWidgets.AbstractCell> AllCells { get; }
+        public abstract int IndexInTableRowsCollection { get; }
+        public abstract void CreateInitialCells();
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region IWidget Members
 
             ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>this.Metadata, c=>c);

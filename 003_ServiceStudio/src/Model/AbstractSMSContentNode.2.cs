@@ -8,10 +8,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Variables;
 using BridaNia.RuntimeCommon;
-using ISSReader = ServiceStudio.Serialization.ISSReader;
-using ISSWriter = ServiceStudio.Serialization.ISSWriter;
 
 namespace ServiceStudio.Model
 {

@@ -26,6 +26,9 @@ public static partial class Nodes
 {
     public abstract partial class AbstractSMSContentNode : AbstractContentNode, ITopLevelSMSWidgetParent, IInputParametersProvider, IObjectWithDescription
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Serialization Methods
 
         /// <summary>

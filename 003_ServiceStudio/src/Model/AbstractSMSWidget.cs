@@ -1,6 +1,5 @@
 #region
 
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -27,12 +26,10 @@ using ServiceStudio.Verify;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.Help;
 
 #endregion
 

@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Linq;
     using Import;
-    using MetaModel;
     using Merge;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
@@ -17,6 +16,12 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractSampleRecordAttributeValue : AbstractAttributeValue
     {
+        public abstract global::ServiceStudio.Model.AbstractSampleRecordAttributeValueKind AbstractSampleRecordAttributeValueKind { get; }
+        private string _value;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Value
 
         private static readonly Func<AbstractSampleRecordAttributeValue, string> _valueGetter = obj => obj._value;

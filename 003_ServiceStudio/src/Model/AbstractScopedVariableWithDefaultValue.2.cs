@@ -11,19 +11,15 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ExternalSDKModel = BridaNia.ExternalLibraries.SDK;
 using static ServiceStudio.Expressions.AbstractExpression;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
-using BridaNia.Internal.Common;
-using ActionsUtils = ServiceStudio.Model.Utils.ActionsUtils;
 
 namespace ServiceStudio.Model
 {

@@ -15,7 +15,6 @@ namespace ServiceStudio.Model
   using ServiceStudio.Serialization;
   using ServiceStudio.Undo;
   using ServiceStudio.Verify;
-  using ServiceStudio.View;
   using System;
   using System.Collections.Generic;
   using System.Linq;
@@ -26,6 +25,16 @@ namespace ServiceStudio.Model
   {
     public abstract partial class AbstractScopedVariableWithDefaultValue : AbstractScopedVariable, Interfaces.IObjectWithDefaultValue
     {
+      private AbstractExpression _defaultValue;
+      private static readonly Func<AbstractScopedVariableWithDefaultValue, AbstractExpression> _defaultValueGetter;
+      private static readonly Action<AbstractScopedVariableWithDefaultValue, AbstractExpression> _defaultValueSetter;
+      public static readonly PropertyMetadata DefaultValuePropertyMetadata;
+      public static readonly CollectionMetadata DefaultValueCollectionMetadata;
+      public static readonly PropertyDescriptors.DefaultValuePropertyDescriptor<AbstractScopedVariableWithDefaultValue> DefaultValuePropertyDescriptor;
+      private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       /// <summary>
       /// Builds the shared metadata and descriptor for the default value. The metadata must exist
       /// before the descriptor, because the descriptor captures it. Collection index 193 is the
@@ -313,7 +322,7 @@ namespace ServiceStudio.Model
         base.ApplyToTextResources(action);
         // Only descends when the kind reports translatable text in this expression; a null default
         // has nothing to visit.
-        if (DefaultValue != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Expression, "DefaultValue", DefaultValue))
+        if (DefaultValue != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "DefaultValue", DefaultValue))
         {
           DefaultValue.ApplyToTextResources(action);
         }

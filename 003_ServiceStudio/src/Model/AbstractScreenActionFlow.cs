@@ -29,6 +29,20 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractScreenActionFlow : AbstractContentNodeActionFlow, IObjectWithDescription, IObjectWithWritableName
 		{
+			private static readonly Func<AbstractScreenActionFlow, string> _nameGetter;
+			private static readonly Func<AbstractScreenActionFlow, string> _descriptionGetter;
+			private static readonly Func<AbstractScreenActionFlow, ISSSequence<Variables.LocalVariable>> _localVariablesGetter;
+			private static readonly Action<AbstractScreenActionFlow, string> _nameSetter;
+			private static readonly Action<AbstractScreenActionFlow, string> _descriptionSetter;
+			private static readonly Action<AbstractScreenActionFlow, ISSSequence<Variables.LocalVariable>> _localVariablesSetter;
+			public static readonly PropertyMetadata NamePropertyMetadata;
+			public static readonly PropertyMetadata DescriptionPropertyMetadata;
+			public static readonly CollectionMetadata LocalVariablesCollectionMetadata;
+			public static readonly NamePropertyDescriptor<AbstractScreenActionFlow> NamePropertyDescriptor;
+			public static readonly DescriptionPropertyDescriptor<AbstractScreenActionFlow> DescriptionPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Runs once per type. It wires the field accessors, metadata and descriptors that the
 			/// serializer, merge and property grid share, so these must exist before any instance
@@ -50,7 +64,7 @@ namespace ServiceStudio.Model
 				// The CollectionIndex entry must match the one used by InnerLoadChildren and the
 				// ChildrenWrapperPropertyDescriptor. If they differ, loaded local variables end up
 				// in a different collection.
-				LocalVariablesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Flows_AbstractScreenActionFlow_LocalVariables, "LocalVariables", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, false, false, false, false, false, false);
+				LocalVariablesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.LocalVariables, "LocalVariables", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, false, false, false, false, false, false);
 				NamePropertyDescriptor = new NamePropertyDescriptor<AbstractScreenActionFlow>(new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (IObject obj) => null, null), (AbstractScreenActionFlow o) => NamePropertyMetadata, (AbstractScreenActionFlow obj) => obj.Name, (AbstractScreenActionFlow obj, string val) => obj.SetName(val));
 				DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractScreenActionFlow>(new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, (IObject obj) => null, null), (AbstractScreenActionFlow o) => DescriptionPropertyMetadata, (AbstractScreenActionFlow obj) => obj.Description, (AbstractScreenActionFlow obj, string val) => obj.Description = val);
 			}
@@ -147,7 +161,7 @@ namespace ServiceStudio.Model
 			protected override void InnerLoadChildren(IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(LocalVariablesCollectionMetadata)) {
-					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Flows_AbstractScreenActionFlow_LocalVariables);
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.LocalVariables);
 				}
 			}
 
@@ -204,7 +218,7 @@ namespace ServiceStudio.Model
 			protected override List<IPropertyDescriptor> SpecificPropertyCollection => specificProperties ?? (specificProperties = new List<IPropertyDescriptor> {
 				NamePropertyDescriptor,
 				DescriptionPropertyDescriptor,
-				new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Flows_AbstractScreenActionFlow_LocalVariables, "LocalVariables")
+				new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.LocalVariables, "LocalVariables")
 			});
 
 			protected override List<IPropertyDescriptor> PropertyCollection {

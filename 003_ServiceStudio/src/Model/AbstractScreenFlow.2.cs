@@ -10,6 +10,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
+using BridaNia.RuntimeCommon;
 
 
 
@@ -19,6 +20,41 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractScreenFlow : AbstractFlow, IScreenFlow, IDownloadAndOpenTarget, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer
         {
+            private static readonly Func<AbstractScreenFlow, string> _nameGetter;
+            private static readonly Func<AbstractScreenFlow, string> _descriptionGetter;
+            private static readonly Func<AbstractScreenFlow, string> _createdByGetter;
+            private static readonly Func<AbstractScreenFlow, string> _lastModifiedByGetter;
+            private static readonly Func<AbstractScreenFlow, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<AbstractScreenFlow, string> _lastMergedByGetter;
+            private static readonly Func<AbstractScreenFlow, DateTime> _lastMergedDateGetter;
+            private static readonly Func<AbstractScreenFlow, AbstractModelFolder> _folderGetter;
+            private static readonly Action<AbstractScreenFlow, string> _nameSetter;
+            private static readonly Action<AbstractScreenFlow, string> _descriptionSetter;
+            private static readonly Action<AbstractScreenFlow, string> _createdBySetter;
+            private static readonly Action<AbstractScreenFlow, string> _lastModifiedBySetter;
+            private static readonly Action<AbstractScreenFlow, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<AbstractScreenFlow, string> _lastMergedBySetter;
+            private static readonly Action<AbstractScreenFlow, DateTime> _lastMergedDateSetter;
+            private static readonly Action<AbstractScreenFlow, AbstractModelFolder> _folderSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly NamePropertyDescriptor<AbstractScreenFlow> NamePropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<AbstractScreenFlow> DescriptionPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractScreenFlow> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractScreenFlow> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<AbstractScreenFlow> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<AbstractScreenFlow> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<AbstractScreenFlow> LastMergedDatePropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<AbstractScreenFlow, AbstractModelFolder> FolderPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Constructors
 
             /// <summary>
@@ -318,7 +354,7 @@ namespace ServiceStudio.Model
                 get { return NamePropertyDescriptor; }
             }
             
-            IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata
+            global::BridaNia.MetaModel.IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata
             {
                 get { return FolderPropertyMetadata; }
             }

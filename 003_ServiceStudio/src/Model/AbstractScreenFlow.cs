@@ -31,6 +31,15 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractScreenFlow : AbstractFlow, ServiceStudio.Model.Interfaces.IScreenFlow, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer
 		{
+			private string _name;
+			private string _description;
+			private string _createdBy;
+			private string _lastModifiedBy;
+			private DateTime _lastModifiedDate;
+			private string _lastMergedBy;
+			private DateTime _lastMergedDate;
+			private AbstractModelFolder _folder;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region WebFlow
 
 			/// <summary>

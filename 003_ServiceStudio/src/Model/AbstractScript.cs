@@ -10,7 +10,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Plugins;
 using ServiceStudio.Scope;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
@@ -27,8 +26,18 @@ namespace ServiceStudio.Model
         IObjectWithScriptDependencies,
         IObjectWithURL,
         IObjectWithDescription,
-        IObjectWithModelFolder
+        IObjectWithModelFolder, IReferedInScope
     {
+        protected abstract global::ServiceStudio.Model.CollectionMetadata GetScriptDependenciesCollectionMetadata();
+        public abstract global::ServiceStudio.Model.AbstractScriptDependency AddNewDependency();
+        private string _description;
+        private string _runtimePath;
+        private AbstractModelFolder _folder;
+        private bool _runtimePathValueIsValid;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         IEnumerable<BridaNia.Model.UI.IScriptSignature> BridaNia.Model.UI.IScriptSignature.RequiredScripts
         {
             get { throw new NotSupportedException(); }

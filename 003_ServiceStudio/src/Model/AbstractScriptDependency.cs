@@ -26,23 +26,26 @@ using ServiceStudio.Verify;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.Help;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 using ModelMetadata = BridaNia.MetaModel;
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Import.AbstractImportTarget;
 
 #endregion
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractScriptDependency : AbstractObject, IIntermediateObject
+    public abstract partial class AbstractScriptDependency : AbstractObject, IIntermediateObject, IObjectWithPropertiesReferedByName
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Properties
 
         /// <summary>

@@ -21,6 +21,9 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractSerializableInputParameter : AbstractInputParameter, IObjectWithDescription
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			protected override void CallEventsForMergedProperties(Func<PropertyMetadata, bool> wasSet)
 			{
 				// Very important that the base is invoked first, as the base is the AbstractObject, which cannot have its property update event raised before the owner (AbstractContainer).

@@ -13,9 +13,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using ModelMetadata = BridaNia.Model.IMetadata;
     using ObjectKeys = BridaNia.ObjectKeys;
-    using ObjectKind = BridaNia.MetaModel.Objects.ObjectKind;
-    using Granularity = BridaNia.Internal.Db.Granularity;
-    using WebBrowser = BridaNia.Internal.Db.WebBrowser;
 
     using ServiceStudio.Model.PropertyDescriptors;
 

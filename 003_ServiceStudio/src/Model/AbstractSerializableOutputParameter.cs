@@ -13,13 +13,20 @@ using ServiceStudio.Verify;
 using ServiceStudio.Hashes;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.ObjectKeys;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
 	public static partial class Variables
 	{
-		public abstract partial class AbstractSerializableOutputParameter: AbstractOutputParameter, IOutputParameterSignature, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName
+		public abstract partial class AbstractSerializableOutputParameter: AbstractOutputParameter, IOutputParameterSignature, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IParameterSignature
 		{
+			private static readonly Func<AbstractSerializableOutputParameter, AbstractSerializableType> _typeGetter;
+			private static readonly Func<AbstractSerializableOutputParameter, PreviousValue> _previousTypeValueGetter;
+			private static readonly Action<AbstractSerializableOutputParameter, AbstractSerializableType> _typeSetter;
+			private static readonly Action<AbstractSerializableOutputParameter, PreviousValue> _previousTypeValueSetter;
+			private IEnumerable<PropertyDescriptor> properties;
+			private static List<IPropertyDescriptor> specificProperties;
 			ITypeSignature IParameterSignature.DataType
 			{
 				get { return Type; }
@@ -477,7 +484,7 @@ namespace ServiceStudio.Model
 					SetType(newType, SetReason.Merge);
 				}
 			}
-			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
 			{
 				base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 				if ((reason == RefreshReason.ImportedObject) || (reason == RefreshReason.MergedObject))

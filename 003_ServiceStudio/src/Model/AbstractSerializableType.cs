@@ -10,7 +10,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Actions;
 
 
 using BridaNia.RuntimeCommon;

@@ -13,7 +13,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
@@ -21,6 +20,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -4,6 +4,7 @@ namespace ServiceStudio.Model
 {
     public abstract class AbstractServerWebWidgetKind : AbstractWebWidgetKind
     {
+        protected virtual global::System.Collections.Generic.IEnumerable<string> GetUnpublishedPropertyKeys() => global::System.Linq.Enumerable.Empty<string>();
         /// <summary>
         /// Defaults to false; subclasses override it to ask for an Ajax span around the widget.
         /// </summary>

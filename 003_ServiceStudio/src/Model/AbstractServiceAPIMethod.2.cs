@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
 using C5;

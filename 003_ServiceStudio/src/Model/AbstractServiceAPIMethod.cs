@@ -24,7 +24,10 @@ namespace ServiceStudio.Model {
   public static partial class Flows {
     public abstract partial class AbstractServiceAPIMethod
       : AbstractStandaloneActionFlow, IServiceAPIMethod, IObjectWithCustomizableIcon
-        , IObjectWithCustomLocalsScopeFolder, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter> {
+        , IObjectWithCustomLocalsScopeFolder, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter>, IInputOrReferenceParametersProvider<IInputParameter>, IObjectWithModelFolder {
+      private List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       private byte[] _image;
       private AbstractModelFolder _folder;
       private ServiceStudio.Model.Icon icon = ServiceStudio.Model.Icon.Empty;
@@ -48,8 +51,8 @@ namespace ServiceStudio.Model {
       private static readonly Func<AbstractServiceAPIMethod, ISSSequence<SerializableOutputParameter>> _outputParametersGetter = obj => obj._outputParameters;
       private static readonly Action<AbstractServiceAPIMethod, ISSSequence<SerializableOutputParameter>> _outputParametersSetter = (obj, val) => obj._outputParameters = val;
 
-      public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractServiceAPIMethod_InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-      public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractServiceAPIMethod_OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(SerializableOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+      public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+      public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(SerializableOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
 
       public static readonly IconPropertyDescriptor<AbstractServiceAPIMethod> ImagePropertyDescriptor;
       public static readonly ModelObjectPropertyDescriptor<AbstractServiceAPIMethod, AbstractModelFolder> FolderPropertyDescriptor;
@@ -167,10 +170,10 @@ namespace ServiceStudio.Model {
       protected override void InnerLoadChildren(IXmlDeserializer loader) {
         base.InnerLoadChildren(loader);
         if (loader.ShouldLoad(InputParametersCollectionMetadata)) {
-          loader.LoadChildren(this, CollectionIndex.AbstractServiceAPIMethod_InputParameters);
+          loader.LoadChildren(this, CollectionIndex.InputParameters);
         }
         if (loader.ShouldLoad(OutputParametersCollectionMetadata)) {
-          loader.LoadChildren(this, CollectionIndex.AbstractServiceAPIMethod_OutputParameters);
+          loader.LoadChildren(this, CollectionIndex.OutputParameters);
         }
       }
 
@@ -193,7 +196,7 @@ namespace ServiceStudio.Model {
       /// </summary>
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, Int32 capacity) {
         switch (collectionIndex) {
-          case CollectionIndex.AbstractServiceAPIMethod_InputParameters: {
+          case CollectionIndex.InputParameters: {
             // With the feature flag off, the collection must still be the read-only placeholder
             // here; with it on, a collection that may hold system objects can already be writable.
             if(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -216,7 +219,7 @@ namespace ServiceStudio.Model {
             }
             break;
           }
-          case CollectionIndex.AbstractServiceAPIMethod_OutputParameters: {
+          case CollectionIndex.OutputParameters: {
             if(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
               DebugExtensions.MustBeTrue(this._outputParameters.IsReadOnly);
             } else {
@@ -242,10 +245,10 @@ namespace ServiceStudio.Model {
 
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
         switch (collectionIndex) {
-          case CollectionIndex.AbstractServiceAPIMethod_InputParameters: {
+          case CollectionIndex.InputParameters: {
             return InputParameters.IsEmpty();
           }
-          case CollectionIndex.AbstractServiceAPIMethod_OutputParameters: {
+          case CollectionIndex.OutputParameters: {
             return OutputParameters.IsEmpty();
           }
           default: return base.ChildCollectionIsEmpty(collectionIndex);
@@ -489,7 +492,7 @@ namespace ServiceStudio.Model {
       protected override List<IPropertyDescriptor> SpecificPropertyCollection {
         get {
           if (this.specificProperties == null) {
-            this.specificProperties = new List<IPropertyDescriptor>() { ImagePropertyDescriptor, FolderPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractServiceAPIMethod_InputParameters, "InputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractServiceAPIMethod_OutputParameters, "OutputParameters") };
+            this.specificProperties = new List<IPropertyDescriptor>() { ImagePropertyDescriptor, FolderPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters") };
           }
           return this.specificProperties;
         }

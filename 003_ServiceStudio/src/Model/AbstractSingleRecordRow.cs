@@ -21,8 +21,19 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents a row of a single record widget.
         /// </summary>
-        public abstract partial class AbstractSingleRecordRow : AbstractRow, IWidget, ICompositeWidgetRow, IAjaxRefreshTarget, IReferableWidget, IAbstractSingleRecordRow, IAbstractServerWebWidget, IObjectWithWritableName
+        public abstract partial class AbstractSingleRecordRow : AbstractRow, IWidget, ICompositeWidgetRow, global::ServiceStudio.Model.Interfaces.IAjaxRefreshTarget, global::ServiceStudio.Model.Interfaces.IReferableWidget, IAbstractSingleRecordRow, global::ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName
         {
+            private static readonly Func<AbstractSingleRecordRow, string> _nameGetter;
+            private static readonly Func<AbstractSingleRecordRow, string> _styleGetter;
+            private static readonly Action<AbstractSingleRecordRow, string> _nameSetter;
+            private static readonly Action<AbstractSingleRecordRow, string> _styleSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<AbstractSingleRecordRow> NamePropertyDescriptor;
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<AbstractSingleRecordRow> StylePropertyDescriptor;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region AbstractSingleRecordRow members
 
             #region Constructors
@@ -45,7 +56,7 @@ namespace ServiceStudio.Model
 
                 // The descriptor writes through SetName, so a name typed in the property grid goes
                 // through the same path as a programmatic rename.
-                NamePropertyDescriptor = new NamePropertyDescriptor<AbstractSingleRecordRow>(new PropertyDescriptors.PropertyDescriptorInfo(
+                NamePropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<AbstractSingleRecordRow>(new PropertyDescriptors.PropertyDescriptorInfo(
                     BridaNia.MetaModel.Enumerations.PropertyType.Name,
                     NamePropertyMetadata.Name,
                     "Name",
@@ -62,7 +73,7 @@ namespace ServiceStudio.Model
                     ),
                     o => NamePropertyMetadata,
                     obj => obj.Name, (obj, val) => obj.SetName(val));
-                StylePropertyDescriptor = new StylePropertyDescriptor<AbstractSingleRecordRow>(new PropertyDescriptors.PropertyDescriptorInfo(
+                StylePropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<AbstractSingleRecordRow>(new PropertyDescriptors.PropertyDescriptorInfo(
                     BridaNia.MetaModel.Enumerations.PropertyType.StyleMetadata,
                     StylePropertyMetadata.Name,
                     "Style Classes",
@@ -248,7 +259,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A row may stay unnamed, so an empty name is valid here.
             /// </summary>
-            bool IObjectWithWritableName.NameIsOptional
+            bool global::ServiceStudio.Model.Interfaces.IObjectWithWritableName.NameIsOptional
             {
                 get
                 {
@@ -256,7 +267,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            PropertyDescriptors.PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor
+            PropertyDescriptors.PropertyDescriptor global::ServiceStudio.Model.Interfaces.IObjectWithWritableName.NamePropertyDescriptor
             {
                 get
                 {

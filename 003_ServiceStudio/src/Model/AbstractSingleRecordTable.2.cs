@@ -13,7 +13,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;
@@ -34,6 +33,31 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractSingleRecordTable : AbstractTable, IAbstractSingleRecordTable, IObjectWithWritableName
 		{
+			private static readonly Func<AbstractSingleRecordTable, string> _nameGetter;
+			private static readonly Func<AbstractSingleRecordTable, DisplayColumns> _displayColumnsGetter;
+			private static readonly Func<AbstractSingleRecordTable, string> _captionWidthGetter;
+			private static readonly Func<AbstractSingleRecordTable, EffectiveWidthType> _effectiveCaptionWidthGetter;
+			private static readonly Func<AbstractSingleRecordTable, string> _valueWidthGetter;
+			private static readonly Func<AbstractSingleRecordTable, EffectiveWidthType> _effectiveValueWidthGetter;
+			private static readonly Action<AbstractSingleRecordTable, string> _nameSetter;
+			private static readonly Action<AbstractSingleRecordTable, DisplayColumns> _displayColumnsSetter;
+			private static readonly Action<AbstractSingleRecordTable, string> _captionWidthSetter;
+			private static readonly Action<AbstractSingleRecordTable, EffectiveWidthType> _effectiveCaptionWidthSetter;
+			private static readonly Action<AbstractSingleRecordTable, string> _valueWidthSetter;
+			private static readonly Action<AbstractSingleRecordTable, EffectiveWidthType> _effectiveValueWidthSetter;
+			public static readonly PropertyMetadata NamePropertyMetadata;
+			public static readonly PropertyMetadata DisplayColumnsPropertyMetadata;
+			public static readonly PropertyMetadata CaptionWidthPropertyMetadata;
+			public static readonly PropertyMetadata EffectiveCaptionWidthPropertyMetadata;
+			public static readonly PropertyMetadata ValueWidthPropertyMetadata;
+			public static readonly PropertyMetadata EffectiveValueWidthPropertyMetadata;
+			public static readonly NamePropertyDescriptor<AbstractSingleRecordTable> NamePropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<AbstractSingleRecordTable, DisplayColumns> DisplayColumnsPropertyDescriptor;
+			public static readonly WidthPropertyDescriptor<AbstractSingleRecordTable> CaptionWidthPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<AbstractSingleRecordTable, EffectiveWidthType> EffectiveCaptionWidthPropertyDescriptor;
+			public static readonly WidthPropertyDescriptor<AbstractSingleRecordTable> ValueWidthPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<AbstractSingleRecordTable, EffectiveWidthType> EffectiveValueWidthPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
 			static AbstractSingleRecordTable()
 			{
 				// These field accessors read and write the backing fields directly. The property

@@ -10,10 +10,8 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.TableOperations;
 using ServiceStudio.Model.TableOperations.LayoutGridView;
 using ServiceStudio.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utility;
 using ServiceStudio.Verify;
 using ServiceStudio.Verify.Extensions;
 using ServiceStudio.WeakReferences;
@@ -24,6 +22,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractSingleRecordTable : AbstractTable, IAbstractSingleRecordTable
         {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected override List<IPropertyDescriptor> PropertyCollection
             {
                 get

@@ -1,5 +1,4 @@
 using C5;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model.UI.Web.Widgets;

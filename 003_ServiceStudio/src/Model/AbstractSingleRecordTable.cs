@@ -7,6 +7,7 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -27,6 +28,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractSingleRecordTable : AbstractTable, IAbstractSingleRecordTable
         {
+            private string _name;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region AbstractSingleRecordTable Members
 
             #region Model API

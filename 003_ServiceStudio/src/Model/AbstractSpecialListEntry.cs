@@ -20,6 +20,12 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractSpecialListEntry : AbstractObject, IIntermediateObject
     {
+        private string _value;
+        private string _label;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         bool IIntermediateObject.ContributesWithProperties(bool forceShowHiddenProperties)
         {
             return true;
@@ -278,9 +284,9 @@ namespace ServiceStudio.Model
 
             // Only the label is offered as a translatable text, and only when the kind reports
             // translation resources for it.
-            if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, LabelPropertyMetadata.Name, Label))
+            if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, LabelPropertyMetadata.Name, Label))
             {
-                action(LabelPropertyMetadata.Name, TextResourceType.Default, Label);
+                action(LabelPropertyMetadata.Name, TextResourceType.Property, Label);
             }
         }
 

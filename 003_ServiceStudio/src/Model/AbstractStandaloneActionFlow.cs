@@ -2,7 +2,6 @@ namespace ServiceStudio.Model
 {
     using System.Collections.Generic;
     using ServiceStudio.Commands;
-    using ServiceStudio.Metadata;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.Model.Implementation;
@@ -15,6 +14,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractStandaloneActionFlow : AbstractActionFlow
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Writes the base flow's children first, then this flow's local variables, so the
             /// saved output keeps the inherited children ahead of the local variables.

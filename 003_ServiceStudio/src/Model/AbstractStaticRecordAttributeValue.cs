@@ -10,7 +10,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using WebWidgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
@@ -22,6 +21,10 @@ using ServiceStudio.ModelFeatures;
 namespace ServiceStudio.Model {
     public abstract class AbstractStaticRecordAttributeValue : AbstractAttributeValue
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public sealed override PropertyDescriptor GetValuePropertyDescriptor() {
             return ValuePropertyDescriptor;
@@ -192,7 +195,7 @@ namespace ServiceStudio.Model {
         private static void IncreasePreviewOnComboBoxesForStaticEntity(AbstractEntity staticEntity)
         {
             staticEntity.ReferersOfType<AnonymousStructureAttribute>()
-                .SelectMany(anons => anons.ReferersOfType<ComboBox>())
+                .SelectMany(anons => anons.ReferersOfType<global::ServiceStudio.Model.WebWidgets.ComboBox>())
                 .Apply(comboBox => comboBox.IncreasePreviewGeneration(ContentObjectChangeType.Children));
         }
 
@@ -305,7 +308,7 @@ namespace ServiceStudio.Model {
 
         protected static System.Func<AbstractStaticRecordAttributeValue, AbstractExpression> _valueGetter = obj => obj._value;
         protected static System.Action<AbstractStaticRecordAttributeValue, AbstractExpression> _valueSetter = (obj, val) => obj._value = val;
-        public static CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractStaticRecordAttributeValue_Value, nameof(Value), false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, nameof(Value), false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         public override System.Collections.Generic.IEnumerable<CollectionMetadata> Expressions {
             get {
@@ -374,12 +377,12 @@ namespace ServiceStudio.Model {
         }
 
         public static PropertyDescriptor ValuePropertyDescriptor = new DefaultValuePropertyDescriptor<AbstractStaticRecordAttributeValue>(
-            new PropertyDescriptorInfo(PropertyType.Expression, nameof(Value), nameof(Value), null, null, false, false, false, true, true, true, false, _ => null, null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, nameof(Value), nameof(Value), null, null, false, false, false, true, true, true, false, _ => null, null),
             _ => ValuePropertyMetadata,
             obj => obj.Value,
             null,
             null,
-            CollectionIndex.AbstractStaticRecordAttributeValue_Value, ValuePropertyMetadata);
+            CollectionIndex.Value, ValuePropertyMetadata);
 
 
         protected AbstractStaticRecordAttributeValue(AbstractObject parent) : base(parent) {
@@ -470,7 +473,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        internal override void ApplyToTextResources(VisitTextResource action) {
+        internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action) {
             base.ApplyToTextResources(action);
 
             if (Value != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Undefined, ValuePropertyMetadata.Name, Value)) {

@@ -19,7 +19,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Types;
@@ -31,6 +30,11 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractStructure : AbstractNamedRecord, IStructureType,  IStructureSignature, IObjectWithModelFolder
     {
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractStructureAttribute> StructureAttributes { get; }
+        public abstract global::ServiceStudio.Model.AbstractStructureKind AbstractStructureKind { get; }
+        private AbstractModelFolder _folder;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private IEnumerable<PropertyDescriptor> properties;
         # region Old File
 
         // Here we prepare the object to be used by external code (like plugins) and abstract delegates

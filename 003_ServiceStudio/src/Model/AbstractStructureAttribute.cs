@@ -34,6 +34,16 @@ namespace ServiceStudio.Model
         ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget,
         ServiceStudio.DragDrop.IDraggableObject, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer, ServiceStudio.PluginAPI.Model.IStructureField
     {
+        public abstract global::ServiceStudio.Model.AbstractStructureAttributeKind AbstractStructureAttributeKind { get; }
+        private string _name;
+        private string _label;
+        private AbstractSerializableType _type;
+        private PreviousValue _previousTypeValue;
+        private string _nameInJSON;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Signature
 
         ITypeSignature IAttributeSignature.DataType
@@ -89,7 +99,7 @@ namespace ServiceStudio.Model
          
         }
 
-        protected override PropertyMetadata GetNamePropertyMetadata()
+        public override PropertyMetadata GetNamePropertyMetadata()
         {
             return NamePropertyMetadata;
         }

@@ -21,6 +21,14 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractStyleSheet : AbstractObject, ICssStyleSheet, IIntermediateObject
     {
+        public abstract bool IsGeneratedEffectiveValueInUse();
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor CssPropertyDescriptor { get; }
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GeneratedCssPropertyDescriptor { get; }
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor UserCssPropertyDescriptor { get; }
+        public abstract string EffectiveValue { get; set; }
+        public abstract string GeneratedEffectiveValue { get; set; }
+        public abstract string UserEffectiveValue { get; set; }
+        public abstract global::ServiceStudio.Model.AbstractStyleSheetKind AbstractStyleSheetKind { get; }
 
         public override bool IsStackElement
         {

@@ -8,11 +8,10 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using PropagationPurpose = ServiceStudio.Model.Implementation.PropertyBeanPropagationPurpose;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
-		public abstract partial class AbstractSubmitWidget {
+		public abstract partial class AbstractSubmitWidget : IWidgetThatCanSubmit {
 			/// <summary>
 			/// Runs after the base refresh, so the widget's own properties are already in place
 			/// before other submit widgets on the owner are changed.
@@ -37,7 +36,7 @@ namespace ServiceStudio.Model {
 			}
 
 			public virtual global::BridaNia.Model.Implementation.Enumerations.Method GetDefaultMethod() {
-				return Enumerations.Method.GET;
+				return global::BridaNia.Model.Implementation.Enumerations.Method.GET;
 			}
 
 			//ISubmit
@@ -45,7 +44,7 @@ namespace ServiceStudio.Model {
 				// A submit widget counts as submitting whenever its method is anything other than
 				// GET. Without an on-click event the default method is used, which is GET here, so
 				// such a widget never submits unless a subclass overrides GetDefaultMethod.
-				get { return !((GetOnClickEvent() == null ? GetDefaultMethod() : GetOnClickEvent().GetMethod()) == Enumerations.Method.GET); }
+				get { return !((GetOnClickEvent() == null ? GetDefaultMethod() : GetOnClickEvent().GetMethod()) == global::BridaNia.Model.Implementation.Enumerations.Method.GET); }
 			}
 
 

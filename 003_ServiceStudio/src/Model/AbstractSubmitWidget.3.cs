@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override void AddFunctionUsageInExpression(IExpressionFunction expressionFunction)
             {
-                foreach (AbstractEvent aEvent in this.EventRelations)
+                foreach (global::BridaNia.Model.Plugins.AbstractEvent aEvent in this.EventRelations)
                 {
                     aEvent.AddFunctionUsageInExpression(expressionFunction);
                 }

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using ServiceStudio.Verify;
-using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -15,6 +13,7 @@ using ServiceStudio.Merge;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Import;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -22,6 +21,11 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractSubmitWidget : AbstractTopLevelWidgetWithParentEditRecord, IAbstractSubmitWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.IWidgetSignature, IObjectWithWritableName
         {
+        public abstract global::ServiceStudio.Model.WebWidgetEvents.AbstractSubmitWidgetOnClickEvent GetOnClickEvent();
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
+            private IEnumerable<PropertyDescriptor> properties;
             #region IWidget
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
@@ -92,7 +96,7 @@ namespace ServiceStudio.Model
             private static readonly Action<AbstractSubmitWidget, bool> _isDefaultSetter = (AbstractSubmitWidget obj, bool val) => obj._isDefault = val;
 
             protected static PropertyDescriptor NamePropertyDescriptor = new NamePropertyDescriptor<AbstractSubmitWidget>(
-                new PropertyDescriptorInfo(PropertyType.String, "Name", "Name",
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.String, "Name", "Name",
                     null, null, false, false, false,
                     true, true, false, false, obj => null, null),
                     obj => NamePropertyMetadata,
@@ -100,7 +104,7 @@ namespace ServiceStudio.Model
                     (obj, val) => obj.SetName(val));
 
             protected static PropertyDescriptor IsDefaultPropertyDescriptor = new BooleanPropertyDescriptor<AbstractSubmitWidget>(
-                new PropertyDescriptorInfo(PropertyType.Boolean, "IsDefault", "Is Default",
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsDefault", "Is Default",
                     null, null, false, false, false,
                     true, true, false, false, obj => false, null),
                     obj => IsDefaultPropertyMetadata,

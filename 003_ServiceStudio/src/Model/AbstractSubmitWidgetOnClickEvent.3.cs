@@ -52,18 +52,6 @@ namespace ServiceStudio.Model
                         yield return ((IObject)_destination).AsAbstractObject;
                 }
             }
-            /// <summary>
-            /// At most one name is yielded: the destination's previous name, and only while a
-            /// previous destination value exists.
-            /// </summary>
-            public override IEnumerable<string> TrackablePrevNameReferencers
-            {
-                get
-                {
-                    if (PreviousDestinationValue != null)
-                        yield return PreviousDestinationValue.PreviousName;
-                }
-            }
 
             public override IEnumerable<BridaNia.ObjectKeys.ObjectKey> ModelReferences
             {

@@ -12,11 +12,10 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Undo;
-using ServiceStudio.Flows;
 using ServiceStudio.Verify;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.WebWidgets;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -51,7 +50,7 @@ namespace ServiceStudio.Model
                 }
                 else
                 {
-                    GoToWebDestination goToWebDestination = destination as GoToWebDestination;
+                    global::ServiceStudio.Model.Nodes.GoToWebDestination goToWebDestination = destination as global::ServiceStudio.Model.Nodes.GoToWebDestination;
                     // Any other web destination passes, except a GoTo destination, which must
                     // share the parent of the event's screen node.
                     return goToWebDestination == null || goToWebDestination.Parent == parentScreenFlowNode.AsAbstractObject.GetParent();
@@ -67,7 +66,7 @@ namespace ServiceStudio.Model
             {
                 base.RefreshState(reason, wasSet, additionalDataGetter);
 
-                if(wasSet(this.DestinationPropertyMetadata))
+                if(wasSet(DestinationPropertyMetadata))
                 {
                     // Navigation links depend on the destination, so their cached status is
                     // cleared whenever it changes on refresh.
@@ -86,7 +85,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.DestinationPropertyDescriptor;
+                    return DestinationPropertyDescriptor;
                 }
             }
 
@@ -148,7 +147,7 @@ namespace ServiceStudio.Model
                         // the destination and the method properties are flagged.
                         if(this.GetMethod() == Method.Redirect)
                         {
-                            addMessage(new VerifyMessage(this, new PropertyDescriptor[] { this.DestinationPropertyDescriptor, this.GetMethodPropertyDescriptor() }, VerifyMessageId.InvalidDestination_Link, this.GetParent().AbstractObjectKind.DisplayName, Pluralizer.ToPlural(this.GetParent().AbstractObjectKind.DisplayName).ToLower()));
+                            addMessage(new VerifyMessage(this, new PropertyDescriptor[] { DestinationPropertyDescriptor, this.GetMethodPropertyDescriptor() }, VerifyMessageId.InvalidDestination_Link, this.GetParent().AbstractObjectKind.DisplayName, Pluralizer.ToPlural(this.GetParent().AbstractObjectKind.DisplayName).ToLower()));
                         }
 
                         if(this.GetMethod() == Method.Ajax)
@@ -156,14 +155,14 @@ namespace ServiceStudio.Model
                             AbstractWebInteractiveContentNode parent = this.FindParent<AbstractWebInteractiveContentNode>();
                             // With Ajax, file inputs whose referers lie inside the destination
                             // lose their content, so this is reported as a warning.
-                            if(parent != null && !parent.GetAllChildrenOfType<InputFilename>().Where(inputFile => inputFile.Referers.Any(referer => referer.IsChildOf(this.Destination))).IsEmpty())
+                            if(parent != null && !parent.GetAllChildrenOfType<global::ServiceStudio.Model.WebWidgets.InputFilename>().Where(inputFile => inputFile.Referers.Any(referer => referer.IsChildOf(this.Destination))).IsEmpty())
                             {
                                 addMessage(new VerifyMessage(this, this.GetMethodPropertyDescriptor(), VerifyMessageId.IgnoredInputFilenameContent, this.Destination.DisplayNameWithKind()));
                             }
                         }
-                        else if(this.Destination is WebScreenAction)
+                        else if(this.Destination is global::ServiceStudio.Model.Flows.WebScreenAction)
                         {
-                            WebScreenAction webScreenAction = (WebScreenAction)this.Destination;
+                            global::ServiceStudio.Model.Flows.WebScreenAction webScreenAction = (global::ServiceStudio.Model.Flows.WebScreenAction)this.Destination;
                             // Without Ajax the page is fully submitted, so Ajax refreshes declared
                             // by the screen action are reported as ignored.
                             if(webScreenAction.HasAjaxRefreshes)
@@ -178,6 +177,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class ButtonOnClick
         {
+            private IEnumerable<PropertyDescriptor> properties;
+            private Method _method;
+            private Validation _validation;
             #region Explicit IBuiltinEvent Implementations
 
             IEnumerable<BridaNia.Model.IArgument> BridaNia.Model.UI.Web.Events.IBuiltinEvent.Arguments
@@ -334,9 +336,9 @@ namespace ServiceStudio.Model
             }
             #endregion ------ Getters and setters ------
 
-            public ServiceStudio.WebWidgets.Button Parent
+            public global::ServiceStudio.Model.WebWidgets.Button Parent
             {
-                get { return (ServiceStudio.WebWidgets.Button)GetParent(); }
+                get { return (global::ServiceStudio.Model.WebWidgets.Button)GetParent(); }
             }
 
             public sealed override void Execute(ParentDependentAction action)
@@ -373,9 +375,9 @@ namespace ServiceStudio.Model
                     {
                         this.properties = base.Properties.Concat(new PropertyDescriptor[]
                         {
-                            this.MethodPropertyDescriptor,
-                            this.ValidationPropertyDescriptor,
-                            this.ConfirmationMessagePropertyDescriptor
+                            MethodPropertyDescriptor,
+                            ValidationPropertyDescriptor,
+                            ConfirmationMessagePropertyDescriptor
                         }).ToArray();
                     }
                     return this.properties;
@@ -384,17 +386,17 @@ namespace ServiceStudio.Model
 
             public override ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
             {
-                if(name == this.MethodPropertyDescriptor.Name)
+                if(name == MethodPropertyDescriptor.Name)
                 {
-                    return this.MethodPropertyDescriptor;
+                    return MethodPropertyDescriptor;
                 }
-                else if(name == this.ValidationPropertyDescriptor.Name)
+                else if(name == ValidationPropertyDescriptor.Name)
                 {
-                    return this.ValidationPropertyDescriptor;
+                    return ValidationPropertyDescriptor;
                 }
-                else if(name == this.ConfirmationMessagePropertyDescriptor.Name)
+                else if(name == ConfirmationMessagePropertyDescriptor.Name)
                 {
-                    return this.ConfirmationMessagePropertyDescriptor;
+                    return ConfirmationMessagePropertyDescriptor;
                 }
 
                 return base.GetPropertyByName(name);
@@ -404,39 +406,42 @@ namespace ServiceStudio.Model
             protected override void ValidateProperties(Action<VerifyMessage> addMessage)
             {
                 base.ValidateProperties(addMessage);
-                this.ConfirmationMessagePropertyDescriptor.Validate(this, addMessage);
+                ConfirmationMessagePropertyDescriptor.Validate(this, addMessage);
             }
         }
 
-        public abstract partial class AbstractSubmitWidgetOnClickEvent
+        public abstract partial class AbstractSubmitWidgetOnClickEvent : IInputParametersConsumer, IObjectWithPropertiesReferedByName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public override void SavePropertyAttributes(IXmlSerializer saver)
             {
                 base.SavePropertyAttributes(saver);
-                if(saver.ShouldSave(this, (BridaNia.MetaModel.IPropertyMetadata)this.DestinationPropertyMetadata))
-                    saver.SaveReference(this, this.DestinationPropertyMetadata, this.PreviousDestinationValuePropertyMetadata, this._destination == null ? null : this._destination.AsAbstractObject);
+                if(saver.ShouldSave(this, (BridaNia.MetaModel.IPropertyMetadata)DestinationPropertyMetadata))
+                    saver.SaveReference(this, DestinationPropertyMetadata, PreviousDestinationValuePropertyMetadata, this._destination == null ? null : this._destination.AsAbstractObject);
                 // The previous name is written only while no destination is set; once a
                 // destination exists it is the saved reference, and a stale name would be rebound
                 // again on load.
-                if(saver.ShouldSave(this, (BridaNia.MetaModel.IPropertyMetadata)this.PreviousDestinationValuePropertyMetadata) && this._previousDestinationValue != null && this._destination == null)
-                    saver.AddAttribute((BridaNia.MetaModel.IPropertyMetadata)this.PreviousDestinationValuePropertyMetadata, this._previousDestinationValue);
+                if(saver.ShouldSave(this, (BridaNia.MetaModel.IPropertyMetadata)PreviousDestinationValuePropertyMetadata) && this._previousDestinationValue != null && this._destination == null)
+                    saver.AddAttribute((BridaNia.MetaModel.IPropertyMetadata)PreviousDestinationValuePropertyMetadata, this._previousDestinationValue);
             }
 
             protected override void InnerLoadChildren(IXmlDeserializer loader)
             {
                 base.InnerLoadChildren(loader);
-                if(loader.ShouldLoad(this.ArgumentsCollectionMetadata))
+                if(loader.ShouldLoad(ArgumentsCollectionMetadata))
                     loader.LoadChildren(this, (ushort)80);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
             {
                 base.SaveChildren(saver);
-                if(!saver.ShouldSave(this, this.ArgumentsCollectionMetadata))
+                if(!saver.ShouldSave(this, ArgumentsCollectionMetadata))
                     return;
                 // Arguments are saved ordered by key so the output does not depend on collection
                 // order, for example after a merge reorders them.
-                saver.SaveChildren<Argument>(this, this.ArgumentsCollectionMetadata, (IEnumerable<Argument>)this.Arguments.OrderBy<Argument, ObjectKey>((Func<Argument, ObjectKey>)(o => o.Key)), this.Arguments.Count);
+                saver.SaveChildren<Argument>(this, ArgumentsCollectionMetadata, (IEnumerable<Argument>)this.Arguments.OrderBy<Argument, ObjectKey>((Func<Argument, ObjectKey>)(o => o.Key)), this.Arguments.Count);
             }
 
             public override void ReplaceReferences(AbstractObject previousObject, AbstractObject newObject)
@@ -498,7 +503,7 @@ namespace ServiceStudio.Model
             PropertyDescriptor IArgumentParametersConsumer<IInputParameter>.
                 ParametersProviderPropertyDescriptor
             {
-                get { return this.DestinationPropertyDescriptor; }
+                get { return DestinationPropertyDescriptor; }
             }
 
             PreviousValue IArgumentParametersConsumer<IInputParameter>.PreviousParametersProviderValue
@@ -586,10 +591,10 @@ namespace ServiceStudio.Model
             protected override void CallEventsForMergedProperties(Func<PropertyMetadata, bool> wasSet)
             {
                 base.CallEventsForMergedProperties(wasSet);
-                if(wasSet(this.DestinationPropertyMetadata))
-                    this.OnPropertyUpdate(this.DestinationPropertyMetadata);
-                if(wasSet(this.PreviousDestinationValuePropertyMetadata))
-                    this.OnPropertyUpdate(this.PreviousDestinationValuePropertyMetadata);
+                if(wasSet(DestinationPropertyMetadata))
+                    this.OnPropertyUpdate(DestinationPropertyMetadata);
+                if(wasSet(PreviousDestinationValuePropertyMetadata))
+                    this.OnPropertyUpdate(PreviousDestinationValuePropertyMetadata);
             }
 
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
@@ -599,16 +604,16 @@ namespace ServiceStudio.Model
 
                 // The previous value is merged before the destination, because the destination
                 // step below may overwrite it with a name taken from the foreign destination.
-                if(this.Match.SkipProperty(this.PreviousDestinationValuePropertyMetadata))
-                    skippedProperties.Add(this.PreviousDestinationValuePropertyMetadata);
+                if(this.Match.SkipProperty(PreviousDestinationValuePropertyMetadata))
+                    skippedProperties.Add(PreviousDestinationValuePropertyMetadata);
                 else
                     this.SetPreviousDestinationValue(onClick.PreviousDestinationValue, SetReason.Merge);
 
                 // A skipped destination returns early so the foreign destination is neither mapped
                 // nor set.
-                if(this.Match.SkipProperty(this.DestinationPropertyMetadata))
+                if(this.Match.SkipProperty(DestinationPropertyMetadata))
                 {
-                    skippedProperties.Add(this.DestinationPropertyMetadata);
+                    skippedProperties.Add(DestinationPropertyMetadata);
                     return;
                 }
                 // The foreign destination is mapped to its local counterpart; a match that is a
@@ -633,7 +638,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 
-                if(wasSet(this.DestinationPropertyMetadata))
+                if(wasSet(DestinationPropertyMetadata))
                 {
                     // Arguments follow the destination's input parameters, so any change of
                     // destination resynchronizes them before the previous-value handling below
@@ -653,7 +658,7 @@ namespace ServiceStudio.Model
                         // that landed on the wrong object is redirected.
                         if(this.Destination != null)
                         {
-                            if(this.DestinationPropertyDescriptor.IsValid(this, this.Destination))
+                            if(DestinationPropertyDescriptor.IsValid(this, this.Destination))
                             {
                                 this.PreviousDestinationValue = null;
                             }
@@ -661,7 +666,7 @@ namespace ServiceStudio.Model
                             {
                                 // The previous value is kept until this lookup succeeds; clearing
                                 // it first would lose the only record of which target was meant.
-                                this.Destination = (IWebDestination)this.DestinationPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDestinationValue);
+                                this.Destination = (IWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDestinationValue);
                                 if(this.Destination == null)
                                 {
                                     // When the name still resolves to nothing, the reference is
@@ -677,7 +682,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            this.Destination = (IWebDestination)this.DestinationPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDestinationValue);
+                            this.Destination = (IWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDestinationValue);
                             if(this.Destination == null)
                             {
                                 this.OwnerESpace.RegisterNamedReference(this, this.PreviousDestinationValue);
@@ -695,7 +700,7 @@ namespace ServiceStudio.Model
                     // This runs after the rebinding block so that coercion sees the final
                     // destination, and it keeps the previous value when the destination has to be
                     // dropped.
-                    this.DestinationPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                    DestinationPropertyDescriptor.CoerceValueAndKeepPrevious(this);
                 }
             }
             #endregion
@@ -720,7 +725,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                         {
-                            this.DestinationPropertyDescriptor,
+                            DestinationPropertyDescriptor,
                             new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(80, "Arguments"),
                         };
                     }

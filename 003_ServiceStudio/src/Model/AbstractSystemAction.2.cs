@@ -23,7 +23,23 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model {
 	
 	public static partial class Flows {
-		public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IObjectWithDescription, IInputParametersProvider {
+		public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IObjectWithDescription, IInputParametersProvider, IAction {
+			private static readonly Func<AbstractSystemAction, string> _descriptionGetter;
+			private static readonly Func<AbstractSystemAction, ISSSequence<Variables.GenericInputParameter>> _inputParametersGetter;
+			private static readonly Func<AbstractSystemAction, ISSSequence<Variables.GenericOutputParameter>> _outputParametersGetter;
+			private static readonly Func<AbstractSystemAction, ISSCollection<SystemActionStructure>> _structuresGetter;
+			private static readonly Action<AbstractSystemAction, string> _descriptionSetter;
+			private static readonly Action<AbstractSystemAction, ISSSequence<Variables.GenericInputParameter>> _inputParametersSetter;
+			private static readonly Action<AbstractSystemAction, ISSSequence<Variables.GenericOutputParameter>> _outputParametersSetter;
+			private static readonly Action<AbstractSystemAction, ISSCollection<SystemActionStructure>> _structuresSetter;
+			public static readonly PropertyMetadata DescriptionPropertyMetadata;
+			public static readonly CollectionMetadata InputParametersCollectionMetadata;
+			public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+			public static readonly CollectionMetadata StructuresCollectionMetadata;
+			public static readonly DescriptionPropertyDescriptor<AbstractSystemAction> DescriptionPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Metadata
 
 			static AbstractSystemAction() {

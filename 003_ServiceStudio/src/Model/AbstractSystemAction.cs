@@ -10,13 +10,18 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Merge;
-using ServiceStudio.DataTypes;
 
 namespace ServiceStudio.Model {
 
 public static partial class Flows {
 
-public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IActionFlow, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<SystemActionStructure> {
+public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IActionFlow, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<SystemActionStructure>, IAction {
+	private string _description;
+	private ISSSequence<GenericInputParameter> _inputParameters;
+	private ISSSequence<GenericOutputParameter> _outputParameters;
+	private ISSCollection<SystemActionStructure> _structures;
+	private bool _structuresIsLoaded;
+	private IEnumerable<PropertyDescriptor> properties;
 	/// <summary>
 	/// The explicit IAction view exposes the generic parameter sequences as the abstract parameter
 	/// types.
@@ -236,10 +241,10 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 		case CollectionIndex.InputParameters:
 			// Before loading, the collection must still be the read-only placeholder, unless the
 			// feature flag allows collections that may hold system objects.
-			if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-				Debug.MustBeTrue(_inputParameters.IsReadOnly);
+			if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
 			else
-				Debug.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
 
 			if (_inputParameters.IsEmpty()) {
 				_inputParameters = Collections.CreateSSSequence<GenericInputParameter>(this,
@@ -247,7 +252,7 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 			} else {
 				// We are entering here as a result of consuming external base type resources that have Actions with parameters.
 				// There can only be FromSystemStructure inputs which can only be added from places that consume right after init and before load is called.
-				Debug.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
 				// We can't change collection capacity, so we have to move content around
 				var oldInputParameters = _inputParameters;
 				_inputParameters = Collections.CreateSSSequence<GenericInputParameter>(this,
@@ -256,10 +261,10 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 			}
 			break;
 		case CollectionIndex.OutputParameters:
-			if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-				Debug.MustBeTrue(_outputParameters.IsReadOnly);
+			if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
 			else
-				Debug.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
 
 			if (_outputParameters.IsEmpty()) {
 				_outputParameters = Collections.CreateSSSequence<GenericOutputParameter>(this,
@@ -267,7 +272,7 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 			} else {
 				// We are entering here as a result of consuming external base type resources that have Actions with parameters.
 				// There can only be FromSystemStructure outputs which can only be added from places that consume right after init and before load is called.
-				Debug.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
 				// We can't change collection capacity, so we have to move content around
 				var oldOutputParameters = _outputParameters;
 				_outputParameters = Collections.CreateSSSequence<GenericOutputParameter>(this,
@@ -276,10 +281,10 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 			}
 			break;
 		case CollectionIndex.Structures:
-			if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-				Debug.MustBeTrue(_structures.IsReadOnly);
+			if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_structures.IsReadOnly);
 			else
-				Debug.MustBeTrue(_structures.IsReadOnly || collectionIndex.MayContainSystemObjects());
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_structures.IsReadOnly || collectionIndex.MayContainSystemObjects());
 
 			if (_structures.IsEmpty()) {
 				_structures = Collections.CreateSSCollection<SystemActionStructure>(this,
@@ -287,7 +292,7 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 			} else {
 				// We are entering here as a result of consuming external base type resources that have Actions with Structures.
 				// There can only be FromSystemStructure Structures which can only be added from places that consume right after init and before load is called.
-				Debug.MustBeTrue(_structures.All(x => x.FromSystemStructure));
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_structures.All(x => x.FromSystemStructure));
 				// We can't change collection capacity, so we have to move content around
 				var oldStructures = _structures;
 				_structures = Collections.CreateSSCollection<SystemActionStructure>(this,
@@ -411,7 +416,7 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 				this, StructuresCollectionMetadata);
 			// With this flag on, adding a structure also marks the collection as loaded, so a
 			// later Structures read does not run the lazy load.
-			if (FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+			if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
 				_structuresIsLoaded = true;
 			Structures.Add(child).AndCheckResult();
 		});

@@ -39,6 +39,14 @@ namespace ServiceStudio.Model
             IObjectWithModelFolder,
             Interfaces.IReferer
         {
+        public abstract global::ServiceStudio.Model.NRFlows.AbstractSystemClientActionKind AbstractSystemClientActionKind { get; }
+            private static readonly Func<AbstractSystemClientAction, AbstractModelFolder> _folderGetter;
+            private static readonly Action<AbstractSystemClientAction, AbstractModelFolder> _folderSetter;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly ModelObjectPropertyDescriptor<AbstractSystemClientAction, AbstractModelFolder> FolderPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Generated Code
             /// <summary>
             /// Raw field accessors serve undo, while the descriptor goes through the Folder

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model {
     /// A built-in error type of an eSpace. Its tree position comes from the fixed map in
     /// SystemExceptionsParents, not from the model parent.
     /// </summary>
-    public abstract class AbstractSystemException : AbstractException, ISystemException {
+    public abstract class AbstractSystemException : AbstractException, ISystemException, IException {
 
         ISequence<IMetadata> IException.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
@@ -61,7 +61,7 @@ namespace ServiceStudio.Model {
 
             // While a raise step is being edited and the eSpace cannot raise invalid-login errors
             // on the server, that error is left out so it can't be picked.
-            if (OwnerESpace.GetObjectInEdition() is RaiseError && !ModelFeatures.ModelFeatures.CanBeUsedInServer(ModelFeatures.ModelFeatures.RaiseInvalidLoginExceptions, OwnerESpace)) {
+            if (OwnerESpace.GetObjectInEdition() is global::ServiceStudio.Model.Nodes.RaiseError && !ModelFeatures.ModelFeatures.CanBeUsedInServer(ModelFeatures.ModelFeatures.RaiseInvalidLoginExceptions, OwnerESpace)) {
                 return ModelFrameworkConstants.SystemExceptionsParents.Where(systemExceptionAndParent => systemExceptionAndParent.Value == Key && OwnerESpace.SystemExceptions.Contains(systemExceptionAndParent.Key) && systemExceptionAndParent.Key != (ObjectKey)FixedKeys.InvalidLoginException).Select(elem => OwnerESpace.SystemExceptions[elem.Key]);
             }
 

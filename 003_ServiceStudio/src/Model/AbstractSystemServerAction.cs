@@ -3,7 +3,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Help;
 using ServiceStudio.Verify;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -12,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Enumerations;
 using BridaNia.MetaModel.Enumerations;
@@ -20,13 +18,11 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using IKey = BridaNia.Model.IKey;
 using IMetadata = BridaNia.Model.IMetadata;
-using ServiceStudio.Model.Properties;
 
 namespace ServiceStudio.Model
 {
@@ -34,6 +30,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractSystemServerAction : AbstractSystemAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.Logic.ISystemEvent
         {
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// These static accessors let the undo change-field operation read and restore _folder
             /// without calling the Folder setter, so undo does no validation or referer

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using C5;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model.UI.Web.Widgets;
@@ -148,7 +147,7 @@ namespace ServiceStudio.Model
                 child.MyRemovableContent = this;
 
                 // The add result is checked in debug builds through AndCheckResult.
-                DebugExtensions.AndCheckResult(((C5.IList<ExtendedProperty>)ExtendedProperties).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ExtendedProperty>)ExtendedProperties).Add(child));
             }
 
             public override void RemoveExtendedProperty(ExtendedProperty extendedProperty)

@@ -22,7 +22,8 @@ using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets  {
-		public abstract partial class AbstractTable : IHtmlElementWidget, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IParent<ExtendedProperty> {
+		public abstract partial class AbstractTable : IHtmlElementWidget, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IParent<ExtendedProperty>, BridaNia.Model.UI.IWidget {
+			private IEnumerable<PropertyDescriptor> properties;
 			ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata {
 				get {
 					return new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>Metadata, (AbstractMetadata c) => c);
@@ -139,7 +140,7 @@ namespace ServiceStudio.Model {
 				if (_effectiveWidth != value) {
 					EnterWriteLock();
 					try {
-						Operations.CreateChangeField<AbstractTable, Enumerations.EffectiveWidthType>(this, _effectiveWidthGetter, _effectiveWidthSetter, EffectiveWidthPropertyDescriptor.PropertyCSharpType);
+						Operations.CreateChangeField<AbstractTable, global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(this, _effectiveWidthGetter, _effectiveWidthSetter, EffectiveWidthPropertyDescriptor.PropertyCSharpType);
 						_effectiveWidth = value;
 						OnPropertyUpdate(EffectiveWidthPropertyMetadata);
 					} finally {
@@ -152,7 +153,7 @@ namespace ServiceStudio.Model {
 				if (_effectiveMarginLeft != value) {
 					EnterWriteLock();
 					try {
-						Operations.CreateChangeField<AbstractTable, Enumerations.EffectiveMarginLeftType>(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter, EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
+						Operations.CreateChangeField<AbstractTable, global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter, EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
 						_effectiveMarginLeft = value;
 						OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);
 					} finally {
@@ -271,8 +272,8 @@ namespace ServiceStudio.Model {
 				CellSpacingPropertyDescriptor.ValidateMinValue(this, 0, addMessage);
 				WidthPropertyDescriptor.ValidateMinValue(this, 0, addMessage);
 				WidthPropertyDescriptor.ValidateValue(this, addMessage);
-				this.MarginLeftPropertyDescriptor.ValidateValue(this, addMessage);
-				this.MarginTopPropertyDescriptor.ValidateValue(this, addMessage);
+				MarginLeftPropertyDescriptor.ValidateValue(this, addMessage);
+				MarginTopPropertyDescriptor.ValidateValue(this, addMessage);
 			}
 
 			IEnumerable<AbstractExtendedProperty> IObjectWithExtendedProperties.ExtendedProperties {
@@ -460,8 +461,8 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => Enumerations.EffectiveWidthType.AUTO;
-			public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => Enumerations.EffectiveMarginLeftType.AUTO;
+			public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Auto;
+			public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.Auto;
 		}
 	}
 }

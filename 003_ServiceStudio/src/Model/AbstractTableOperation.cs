@@ -35,6 +35,8 @@ namespace ServiceStudio.Model
     #region Delegates and Constants
     public abstract partial class AbstractTableOperation : AbstractObject, IOperation, ITableOperation, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractMetadata>
     {
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractTableOperation.FieldInformation> GetFieldsForType();
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AttributeReference> PreviewAttributes { get; }
         private static readonly Func<AbstractTableOperation, AbstractType> _resultingTypeGetter =
             (AbstractTableOperation obj) => { return obj._resultingType; };
 
@@ -122,7 +124,7 @@ namespace ServiceStudio.Model
             (AbstractTableOperation obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
 
         public static readonly CollectionMetadata MetadataCollectionMetadata =
-                new CollectionMetadata(ChildCollectionIndex.MetadataIndex,
+                new CollectionMetadata(CollectionIndex.Metadata,
                                        null,
                                        false,
                                        false,
@@ -203,6 +205,14 @@ namespace ServiceStudio.Model
 
     partial class AbstractTableOperation
     {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private AbstractType _resultingType;
+        private bool _resultingTypeValueIsValid;
+        private PreviousValue _previousResultingTypeValue;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IOperation
         IEnumerable<string> IOperation.TextResourcesIds
         {
@@ -337,7 +347,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, ChildCollectionIndex.MetadataIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -711,7 +721,7 @@ namespace ServiceStudio.Model
             base.MergeSequencesOrder();
             var foreignTable = (AbstractTableOperation)Match.ForeignObject;
 
-            if (!Match.SkipProperty(ChildCollectionIndex.MetadataIndex))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
                 if (Metadata != null && SSCollectionsExtensions.MergeOrderWith(Metadata, foreignTable.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -720,7 +730,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == ChildCollectionIndex.MetadataIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -729,7 +739,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == ChildCollectionIndex.MetadataIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -738,7 +748,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == ChildCollectionIndex.MetadataIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -773,7 +783,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == ChildCollectionIndex.MetadataIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return Collections.IsEmpty<AbstractMetadata>(Metadata);
             }
@@ -982,7 +992,7 @@ namespace ServiceStudio.Model
                 return specificProperties ?? (specificProperties = new List<IPropertyDescriptor>
                 {
                     ResultingTypePropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(ChildCollectionIndex.MetadataIndex, "Metadata"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                 });
             }
         }

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
             /// Its getter reads the raw field, so persistence sees the cached value, never a fresh
             /// computation. It is never reported as default, so it is always written.
             /// </summary>
-            static readonly PropertyMetadata HasValidationsPropertyMetadata = new PropertyMetadata(new PropertyMetadata.Parameters<PropertyMetadata.PropBoolean>(
+            public static readonly PropertyMetadata HasValidationsPropertyMetadata = new PropertyMetadata(new PropertyMetadata.Parameters<PropertyMetadata.PropBoolean>(
                 delegate (AbstractTaskValidations o) { return HasValidationsPropertyMetadata; },
                 delegate (AbstractObject owner, out bool value, out bool isDefault, ref bool __invalid) {
                     AbstractTaskValidations obj = (AbstractTaskValidations)owner;
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
             /// Collection of local variables, registered in scope and listed among AppliesTo's
             /// children. It is created lazily on the first added child.
             /// </summary>
-            private static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(LocalVariablesCollectionDescriptor,
+            public static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(LocalVariablesCollectionDescriptor,
                                                                                                           delegate (AbstractTaskValidations owner, out ISSSequence<Variables.LocalVariable> seq, out bool isDefault, ref bool __invalid) {
                                                                                                               isDefault = false;
                                                                                                               seq = owner._localVariables;

@@ -24,6 +24,13 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractTerminalNode : AbstractNode, BridaNia.Model.IFlowNode, Interfaces.IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
+            private static readonly Func<AbstractTerminalNode, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Action<AbstractTerminalNode, ISSSequence<AbstractMetadata>> _metadataSetter;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Modeler Properties
 
             static AbstractTerminalNode()
@@ -34,7 +41,7 @@ namespace ServiceStudio.Model
                 _metadataSetter = (obj, val) => obj._metadata = val;
                 // Built once per type and shared by every instance; the load, save and
                 // serialization paths all key off it.
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ElementMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             }
 
             protected AbstractTerminalNode(AbstractEntity parent)
@@ -126,7 +133,7 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndex.ElementMetadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -213,7 +220,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>()
                         {
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ElementMetadata, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;
@@ -258,7 +265,7 @@ namespace ServiceStudio.Model
                 var about = (AbstractTerminalNode)this.Match.ForeignObject;
                 // Order is merged only when the merge does not skip this collection; the update is
                 // raised only if the order actually changed.
-                if (!Match.SkipProperty(CollectionIndex.ElementMetadata) && Metadata != null && Metadata.MergeOrderWith(about.Metadata))
+                if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(about.Metadata))
                 {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, ignoreChangeTracking: false);
                 }
@@ -271,7 +278,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ElementMetadata:
+                    case CollectionIndex.Metadata:
                         // A metadata child must be a metadata kind and also allowed under this
                         // node.
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -283,7 +290,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ElementMetadata:
+                    case CollectionIndex.Metadata:
                         return _metadata;
                 }
 
@@ -294,7 +301,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ElementMetadata:
+                    case CollectionIndex.Metadata:
                         // Before loading, the collection must still be the read-only placeholder,
                         // or, when the feature flag allows, one that may hold system objects.
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -331,7 +338,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.ElementMetadata:
+                    case CollectionIndex.Metadata:
                         return Collections.IsEmpty(Metadata);
                 }
                 return base.ChildCollectionIsEmpty(collectionIndex);

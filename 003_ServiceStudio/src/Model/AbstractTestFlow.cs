@@ -18,6 +18,7 @@ namespace ServiceStudio.Model {
         /// description on top of the standalone action flow.
         /// </summary>
         public abstract partial class AbstractTestFlow :  Flows.AbstractStandaloneActionFlow, IObjectWithDescription {
+        public abstract global::ServiceStudio.Model.TestFlows.AbstractTestFlowKind AbstractTestFlowKind { get; }
             /// <summary>
             /// Adds no scope entries of its own; subclasses call this before adding theirs.
             /// </summary>

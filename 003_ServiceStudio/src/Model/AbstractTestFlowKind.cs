@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using I18NAssociatedPropertyValues = ServiceStudio.Model.Interfaces.I18NAssociatedPropertyValues;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Merge;

@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Flows;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
@@ -26,6 +25,9 @@ namespace ServiceStudio.Model
     public abstract partial class AbstractTheme : AbstractObject, IThemeSignature, IWebThemeSignature, ITheme, IObjectWithPropertiesReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder
     #region Properties & Methods
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         protected override void InvalidateDependentsOnPropertyOrCollectionChange(Metadata metadata)
         {
             // Base invalidation runs first so this theme's own caches are cleared before derived

@@ -107,14 +107,14 @@ namespace ServiceStudio.Model
                 return true;
 
             // Grid size fields are only editable when this theme defines its own grid.
-            if ((UseGrid == GridType.None || UseGrid == GridType.Theme) && prop.IsOneOfReferentially(GridColumnsPropertyDescriptor, GutterWidthPropertyDescriptor, ColumnWidthPropertyDescriptor, GridWidthPropertyDescriptor))
+            if ((UseGrid == GridType.No || UseGrid == GridType.Theme) && prop.IsOneOfReferentially(GridColumnsPropertyDescriptor, GutterWidthPropertyDescriptor, ColumnWidthPropertyDescriptor, GridWidthPropertyDescriptor))
                 return true;
             return false;
         }
 
         internal override bool PropertyIsUserVisible(PropertyDescriptor prop)
         {
-            if (UseGrid == GridType.None || UseGrid == GridType.Theme)
+            if (UseGrid == GridType.No || UseGrid == GridType.Theme)
             {
                 if (prop.IsOneOfReferentially(GridColumnsPropertyDescriptor, ColumnWidthPropertyDescriptor, GutterWidthPropertyDescriptor, GridWidthPropertyDescriptor))
                     return false;
@@ -128,7 +128,7 @@ namespace ServiceStudio.Model
             // These rules run after the hide rules above, so with None or Theme the size fields
             // are already hidden even though GridColumns would pass its own test under Theme.
             if (prop.IsOneOfReferentially(GridColumnsPropertyDescriptor))
-                return UseGrid != GridType.None;
+                return UseGrid != GridType.No;
             if (prop.IsOneOfReferentially(GutterWidthPropertyDescriptor, ColumnWidthPropertyDescriptor, GridWidthPropertyDescriptor))
                 return UseGrid == GridType.Sitegrid;
             if (prop.IsOneOfReferentially(GutterPercentagePropertyDescriptor, MaxWidthPropertyDescriptor, MinWidthPropertyDescriptor))

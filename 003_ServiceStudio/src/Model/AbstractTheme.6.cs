@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
 {
 	public abstract partial class AbstractTheme : AbstractObject, IObjectWithPropertiesReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IReferer, IObjectWithThemeValues, ServiceStudio.Model.Interfaces.ITheme, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder
 	{
+        private IEnumerable<PropertyDescriptor> properties;
 
         /// <summary>
         /// Sets the info balloon image as one undoable step, keeps the referer links of the old and

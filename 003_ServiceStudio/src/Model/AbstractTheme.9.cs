@@ -9,7 +9,6 @@ using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;

@@ -15,6 +15,11 @@ namespace ServiceStudio.Model
     public abstract partial class AbstractTheme : AbstractObject,
         Interfaces.ITheme, Interfaces.IObjectWithWebStyleSheet, Interfaces.IObjectWithInvisibleWebStyleSheet
     {
+        protected abstract void SetInvisibleStyleSheet(string value);
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractThemeValues> GetThemeValuesByProps(global::System.Collections.Generic.HashSet<string> props);
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractThemeValues> ThemeStyleValues { get; }
+        public abstract void AddOrUpdateThemeValue(global::ServiceStudio.Framework.Model.ThemeProperty prop, string value);
+        public abstract bool HasErrorHandlingDefined { get; }
         #region IThemeSignature Explicit Implementation
 
         IThemeSignature IThemeSignature.BaseTheme => BaseTheme;

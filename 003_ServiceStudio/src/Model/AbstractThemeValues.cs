@@ -17,6 +17,25 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractThemeValues : AbstractObject
     {
+        private string _propertyName;
+        private string _propertyValue;
+        private string _propertyDisplayName;
+        private static readonly Func<AbstractThemeValues, string> _propertyNameGetter;
+        private static readonly Func<AbstractThemeValues, string> _propertyValueGetter;
+        private static readonly Func<AbstractThemeValues, string> _propertyDisplayNameGetter;
+        private static readonly Action<AbstractThemeValues, string> _propertyNameSetter;
+        private static readonly Action<AbstractThemeValues, string> _propertyValueSetter;
+        private static readonly Action<AbstractThemeValues, string> _propertyDisplayNameSetter;
+        public static readonly PropertyMetadata PropertyNamePropertyMetadata;
+        public static readonly PropertyMetadata PropertyValuePropertyMetadata;
+        public static readonly PropertyMetadata PropertyDisplayNamePropertyMetadata;
+        public static readonly StringPropertyDescriptor<AbstractThemeValues> PropertyNamePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractThemeValues> PropertyValuePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<AbstractThemeValues> PropertyDisplayNamePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         #region Abstract Type
 
         public abstract AbstractThemeValuesKind AbstractThemeValuesKind { get; }

@@ -9,7 +9,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Internal.Db;
     using BridaNia.RuntimeCommon;
     using BridaNia.ObjectKeys;
-    using BridaNia.Model.Common;
     using BridaNia.Model.Data;
     using BridaNia.Model.Expressions;
     using BridaNia.Model.Logic;
@@ -17,7 +16,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using ServiceStudio;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.Logic;
     using ServiceStudio.Hashes;
     using ServiceStudio.Import;
     using ServiceStudio.Model;
@@ -26,10 +24,10 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ModelTranslations = ServiceStudio.Properties.ModelTranslations;
     using Resources = ServiceStudio.Properties.Resources;
 
-    public abstract partial class AbstractTimerAction : AbstractElementActionSignature, IActionSignature {
+    public abstract partial class AbstractTimerAction : AbstractElementActionSignature, IActionSignature, IFlowSignature {
+        public abstract global::ServiceStudio.Model.AbstractTimerActionKind AbstractTimerActionKind { get; }
         
         /// <summary>
         /// OfType filters rather than casts, so any input parameter that does not implement

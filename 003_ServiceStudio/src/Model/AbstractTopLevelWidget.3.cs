@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI;
-    using ServiceStudio.Resources;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Serialization;
 

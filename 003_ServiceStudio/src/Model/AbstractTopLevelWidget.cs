@@ -1,7 +1,6 @@
 using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
@@ -57,6 +56,7 @@ namespace ServiceStudio.Model
             /// </summary>
             protected class AbstractTopLevelWidgetScopeEntry : AbstractServerWebWidgetScopeEntry
             {
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Scope.ScopeEntry> AllEntries => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Scope.ScopeEntry>();
                 private AbstractTopLevelWidget Owner { get { return (AbstractTopLevelWidget)OwnerObject; } }
 
                 public AbstractTopLevelWidgetScopeEntry(ScopeEntry parent, AbstractObject context, AbstractTopLevelWidget owner) : base(parent, context, owner)

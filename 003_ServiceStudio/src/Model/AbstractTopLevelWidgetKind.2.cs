@@ -14,6 +14,7 @@ namespace ServiceStudio.Model
         public abstract class AbstractTopLevelWidgetKind : AbstractTutorialWidgetKind,
             IDraggableKind
         {
+            public abstract global::ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidget CreateInstanceInParent(global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidget> parent);
             public override bool IsAllowedInKind(AbstractObjectKind parentKind)
             {
                 if (BaseIsAllowedInKind(parentKind))

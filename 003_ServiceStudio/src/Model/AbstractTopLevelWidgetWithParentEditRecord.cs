@@ -146,7 +146,7 @@ namespace ServiceStudio.Model
             //Default value of properties
             public string VisibleDefaultValue { get { return "True"; } }
             public string EnabledDefaultValue { get { return "True"; } }
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata EnabledPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata EnabledPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(
                 "Enabled",
                 "Enabled",
                 false,
@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
                 false,
                 null
             );
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata VisiblePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata VisiblePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(
                 "Visible",
                 "Visible",
                 false,
@@ -188,7 +188,7 @@ namespace ServiceStudio.Model
                 false,
                 null
             );
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata StylePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata StylePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(
                 "Style",
                 "Style",
                 false,
@@ -211,7 +211,7 @@ namespace ServiceStudio.Model
             );
             // This is the metadata for the stored name of the last validation parent. Its display
             // name is empty.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata PreviousParentEditRecordValuePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata PreviousParentEditRecordValuePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(
                 "PreviousParentEditRecordValue",
                 "",
                 false,
@@ -233,7 +233,7 @@ namespace ServiceStudio.Model
                 null
             );
             
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata ParentEditRecordPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata ParentEditRecordPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(
                 "ParentEditRecord",
                 "ParentEditRecord",
                 false,
@@ -256,8 +256,8 @@ namespace ServiceStudio.Model
             );
             #region PropertyBags
 
-            public static readonly ServiceStudio.Model.PropertyDescriptors.CollectionMetadata ExtendedPropertiesCollectionMetadata = new ServiceStudio.Model.PropertyDescriptors.CollectionMetadata(
-                BridaNia.Model.Implementation.CollectionIndex.Object_ExtendedProperties,
+            public static readonly global::ServiceStudio.Model.CollectionMetadata ExtendedPropertiesCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(
+                BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties,
                 "ExtendedProperties",
                 false,
                 false,
@@ -284,9 +284,9 @@ namespace ServiceStudio.Model
             );
             // This is the collection metadata for the single Visible expression child, matched by
             // GetExpressionCollectionId.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.CollectionMetadata VisibleCollectionMetadata = 
-            new ServiceStudio.Model.PropertyDescriptors.CollectionMetadata(
-                BridaNia.Model.Implementation.CollectionIndex.Widget_Visible,
+            public static readonly global::ServiceStudio.Model.CollectionMetadata VisibleCollectionMetadata = 
+            new global::ServiceStudio.Model.CollectionMetadata(
+                BridaNia.Model.Implementation.CollectionIndex.Visible,
                 "Visible",
                 false,
                 false,
@@ -312,9 +312,9 @@ namespace ServiceStudio.Model
                 false            );
             // This is the Enabled counterpart of VisibleCollectionMetadata. It differs in one
             // flag.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.CollectionMetadata EnabledCollectionMetadata = 
-            new ServiceStudio.Model.PropertyDescriptors.CollectionMetadata(
-                BridaNia.Model.Implementation.CollectionIndex.Widget_Enabled,
+            public static readonly global::ServiceStudio.Model.CollectionMetadata EnabledCollectionMetadata = 
+            new global::ServiceStudio.Model.CollectionMetadata(
+                BridaNia.Model.Implementation.CollectionIndex.Enabled,
                 "Enabled",
                 false,
                 false,
@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
 
             // The Visible expression descriptor defaults to VisibleDefaultValue and is stored in
             // the Widget_Visible collection index.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor VisiblePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor VisiblePropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Expression,
@@ -450,14 +450,14 @@ namespace ServiceStudio.Model
                 new System.Func<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Expressions.AbstractExpression>((WebWidgets.AbstractTopLevelWidgetWithParentEditRecord obj) => obj.Visible),
                 null,
                 null,
-                BridaNia.Model.Implementation.CollectionIndex.Widget_Visible, VisiblePropertyMetadata, 
+                BridaNia.Model.Implementation.CollectionIndex.Visible, VisiblePropertyMetadata, 
                 //IsMergeable
                 false
             );
 
             // The Enabled expression descriptor defaults to EnabledDefaultValue and is stored in
             // the Widget_Enabled collection index.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor EnabledPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor EnabledPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Expression,
@@ -482,7 +482,7 @@ namespace ServiceStudio.Model
                 new System.Func<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Expressions.AbstractExpression>((WebWidgets.AbstractTopLevelWidgetWithParentEditRecord obj) => obj.Enabled),
                 null,
                 null,
-                BridaNia.Model.Implementation.CollectionIndex.Widget_Enabled, EnabledPropertyMetadata, 
+                BridaNia.Model.Implementation.CollectionIndex.Enabled, EnabledPropertyMetadata, 
                 //IsMergeable
                 false
             );
@@ -684,7 +684,7 @@ namespace ServiceStudio.Model
                 // loader asks for them.
                 if(loader.ShouldLoad(AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Object_ExtendedProperties);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
                 }
             }
             public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)

@@ -14,6 +14,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecordAndValidation : AbstractTopLevelWidgetWithParentEditRecord, IWidgetThatCanSubmit
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Built once and cached in specificProperties; later calls return the same list, so
             /// edits to the descriptors here only take effect on a fresh instance of the cache.

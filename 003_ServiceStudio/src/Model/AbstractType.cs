@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using Action = System.Action;
 
-using BridaNia.C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.Cryptography.Insecure;
@@ -33,13 +32,10 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Variables;
 
-using Attribute = ServiceStudio.Model.Attribute;
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 using IType = ServiceStudio.Model.Interfaces.IType;
 using PropertyOverride = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.TypeProvider.PropertyOverride;
-using TypePropertiesDescriptor = ServiceStudio.Model.PropertyDescriptors.AbstractTypePropertiesDescriptor;
 using ServiceStudio.Commands;
 
 #endregion
@@ -48,6 +44,26 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractType : AbstractObject, ITypeSignature, IType, ServiceStudio.PluginAPI.Model.IType
     {
+        private static readonly Func<AbstractType, bool> _isDisabledGetter = obj => obj._isDisabled;
+        private static readonly Func<AbstractType, bool> _isDisabledValueIsValidGetter = obj => obj._isDisabledValueIsValid;
+        private static readonly Func<AbstractType, Guid> _uniqueIdGetter = obj => obj._uniqueId;
+        private static readonly Func<AbstractType, bool> _uniqueIdValueIsValidGetter = obj => obj._uniqueIdValueIsValid;
+        private static readonly Action<AbstractType, bool> _isDisabledSetter = (obj, val) => obj._isDisabled = val;
+        private static readonly Action<AbstractType, bool> _isDisabledValueIsValidSetter = (obj, val) => obj._isDisabledValueIsValid = val;
+        private static readonly Action<AbstractType, Guid> _uniqueIdSetter = (obj, val) => obj._uniqueId = val;
+        private static readonly Action<AbstractType, bool> _uniqueIdValueIsValidSetter = (obj, val) => obj._uniqueIdValueIsValid = val;
+        public static readonly PropertyMetadata IsDisabledPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata UniqueIdPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly BooleanPropertyDescriptor<AbstractType> IsDisabledPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptor<AbstractType, Guid> UniqueIdPropertyDescriptor; // assigned nowhere in the first commit
+        private Guid _uniqueId;
+        private bool _isDisabled;
+        private bool _uniqueIdValueIsValid;
+        private bool _isDisabledValueIsValid;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         bool ITypeSignature.IsDisabled => IsDisabled;
 
         #region IType

@@ -24,6 +24,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractURLSerializableInputParameter : AbstractInputParameter, IObjectWithDescription
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Rebinds the type reference after a renamed object appears. The base result is kept
             /// unless this parameter was waiting on a type whose previous name matches the renamed
@@ -243,7 +246,7 @@ namespace ServiceStudio.Model
                     DescriptionPropertyDescriptor,
                     TypePropertyDescriptor,
                     IsMandatoryPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                 };
 
             /// <summary>

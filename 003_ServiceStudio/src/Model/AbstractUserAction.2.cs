@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.C5;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using BridaNia.ObjectKeys;
@@ -14,7 +13,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Properties;
@@ -30,8 +28,12 @@ namespace ServiceStudio.Model
 {
 	public static partial class Flows
 	{
-		public abstract partial class AbstractUserAction : Interfaces.IAction
+		public abstract partial class AbstractUserAction : Interfaces.IAction, IObjectWithDescription, IObjectWithWritableName, ITestableObject
 		{
+			private Icon icon; // cached effective icon (see GetEffectiveIcon)
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			
 			#region Constructors
 			
@@ -221,8 +223,8 @@ if( saver.ShouldSave(this, PublicPropertyMetadata) ) { saver.AddAttribute(Public
 			{
 				base.InnerLoadChildren(loader);
 				
-				if( loader.ShouldLoad(InputParametersCollectionMetadata) ) { loader.LoadChildren(this, CollectionIndex.AbstractUserAction_InputParameters); }
-if( loader.ShouldLoad(OutputParametersCollectionMetadata) ) { loader.LoadChildren(this, CollectionIndex.AbstractUserAction_OutputParameters); }
+				if( loader.ShouldLoad(InputParametersCollectionMetadata) ) { loader.LoadChildren(this, CollectionIndex.InputParameters); }
+if( loader.ShouldLoad(OutputParametersCollectionMetadata) ) { loader.LoadChildren(this, CollectionIndex.OutputParameters); }
 			}
 			
 			public override void SaveChildren(IXmlSerializer saver)
@@ -460,11 +462,11 @@ if (wasSet(PublicPropertyMetadata)) { OnPropertyUpdate(PublicPropertyMetadata); 
 
 		#region IObjectWithWritableName
 		bool	IObjectWithWritableName.NameIsOptional { get { return false; } }
-		PropertyDescriptors.PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor { get { return this.NamePropertyDescriptor; } }
+		PropertyDescriptors.PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor { get { return NamePropertyDescriptor; } }
 		#endregion
 
 		#region IObjectWithDescription
-		PropertyMetadata IObjectWithDescription.DescriptionPropertyMetadata { get { return this.DescriptionPropertyMetadata; } }
+		PropertyMetadata IObjectWithDescription.DescriptionPropertyMetadata { get { return DescriptionPropertyMetadata; } }
 		String IObjectWithDescription.CompleteDescription { get { return this.Description; } }
 		#endregion
 
@@ -531,7 +533,7 @@ if (wasSet(PublicPropertyMetadata)) { OnPropertyUpdate(PublicPropertyMetadata); 
 			// Direct child nodes therefore get their Compilation, Debugger and
 			// CompilationInterface hashes invalidated, depending on node type. Process activities
 			// only get their CompilationInterface hash invalidated.
-			if (metadata == this.NamePropertyMetadata)
+			if (metadata == NamePropertyMetadata)
 			{
 				this.GetDirectChildrenOfType<Nodes.AbstractContentNode>().Apply(o =>
 				{

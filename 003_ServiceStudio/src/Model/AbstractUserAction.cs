@@ -8,7 +8,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Flows;
 using static ServiceStudio.Model.EntityActions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRNodes.ExecuteClientAction;
@@ -25,10 +24,11 @@ using ServiceStudio.Merge;
 using ServiceStudio.Verify;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using BridaNia.MetaModel.ModelFeatures;
+using ServiceStudio.Model.API.V1;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public abstract partial class AbstractUserAction {
+        public abstract partial class AbstractUserAction : BridaNia.Model.Logic.IAction, IAsyncAction {
             #region Implementing IFlow
 
             string IFlow.CreatedBy {
@@ -288,7 +288,7 @@ namespace ServiceStudio.Model {
             protected override void InnerOnPropertyUpdate(PropertyMetadata metadata) {
                 base.InnerOnPropertyUpdate(metadata);
 
-                if (ReferenceEquals(metadata, this.ImagePropertyMetadata)) {
+                if (ReferenceEquals(metadata, ImagePropertyMetadata)) {
                     icon = Model.Icon.Empty;
                 }
             }

@@ -17,13 +17,24 @@ using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.DataTypes;
 using static ServiceStudio.Undo.Operations;
 
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractVariable : AbstractObject, IReferedInScope, IReferedByName, IWatchable, IIdentifier, ITreeElementWithTypeHierarchyRoot, ITreeElementWithTypeHierarchy, IObjectCommandTarget, IObjectWithWritableName
     {
+        public static readonly PropertyMetadata NamePropertyMetadataDefault;
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetNonEmptyCollections() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.CollectionMetadata>();
+        public virtual void InvalidateTopLevelScopeEntriesCachesOfPossibleReferers() { }
+        public abstract global::ServiceStudio.Model.AbstractVariableKind AbstractVariableKind { get; }
+        private string _name;
+        private static readonly Func<AbstractVariable, string> _nameGetter;
+        private static readonly Action<AbstractVariable, string> _nameSetter;
+        public static readonly NamePropertyDescriptor<AbstractVariable> NamePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public override bool ExcludeFromScope(AbstractObject context, PropertyDescriptor propertyInEdition)
         {
             if (context == null)
@@ -140,7 +151,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        public virtual PropertyMetadata GetNamePropertyMetadata()
+        public override PropertyMetadata GetNamePropertyMetadata()
         {
             return NamePropertyMetadataDefault;
         }

@@ -10,7 +10,6 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using static ServiceStudio.Model.EspaceConfigurations;
@@ -27,10 +26,8 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.HtmlModel;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -319,7 +316,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Invalidate verify-cache
             /// </summary>
-            protected override void InvalidateSelfVerifyCache() {
+            public override void InvalidateSelfVerifyCache() {
                 // The base cache is cleared first and then each child's, so a change to this
                 // instance also forces its arguments to be verified again.
                 base.InvalidateSelfVerifyCache();

@@ -29,6 +29,7 @@ public static partial class WebWidgets
 {
 public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IWidgetSignature, IWebBlockInstanceWidget, IParent<Argument>, IParent<PlaceholderArgument>
 {
+    private IEnumerable<PropertyDescriptor> properties;
     #region IWidget
 
     ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, c => c);
@@ -547,7 +548,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.Arguments:
                 // While loading, the existing collection must be read-only, or, when the feature
                 // flag is on, read-only or allowed to hold system objects.
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _arguments.IsReadOnly.MustBeTrue();
                 }
@@ -578,7 +579,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                 }
                 break;
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments:
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _placeholderArguments.IsReadOnly.MustBeTrue();
                 }
@@ -604,7 +605,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                 }
                 break;
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _referenceParameterArguments.IsReadOnly.MustBeTrue();
                 }

@@ -3,8 +3,7 @@ using System;
 using System.Linq;
 using C5;
 using ServiceStudio;
-using ServiceStudio.Collections;
-using ServiceStudio.Common.FeatureManagement;
+using global::ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
@@ -22,7 +21,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using SkiaSharp;
 using BridaNia.Model.UI;
-using WebWidgets;
+using global::BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -41,6 +40,7 @@ namespace ServiceStudio.Model
         ITopLevelWebWidgetParent,
         IObjectWithWebStyleSheet, IParent<WebStyleSheet>, IParent<WebWidgets.AbstractTopLevelWidget>
     {
+      private bool _widgetsIsLoaded;
       #region Properties
 
       /// <summary>
@@ -162,7 +162,7 @@ namespace ServiceStudio.Model
       /// </summary>
       private WebStyleSheet _styleSheet;
       public static readonly CollectionMetadata StyleSheetCollectionMetadata = new CollectionMetadata(
-        CollectionIndex.Nodes_StyleSheet,
+        CollectionIndex.StyleSheet,
         "StyleSheet",
         /*User Interface*/ false,
         /*Mergeable*/ false,
@@ -190,7 +190,7 @@ namespace ServiceStudio.Model
         get
         {
           // The widgets are loaded from cache lazily, the first time they are accessed.
-          EnsureCacheableCollectionIsLoaded(() => _widgets, CollectionIndex.Nodes_Widgets, ref _widgetsIsLoaded);
+          EnsureCacheableCollectionIsLoaded(() => _widgets, CollectionIndex.Widgets, ref _widgetsIsLoaded);
           return _widgets;
         }
         private set
@@ -199,7 +199,7 @@ namespace ServiceStudio.Model
           {
             // The old collection reference is recorded for undo before it is replaced, so undo
             // restores the whole sequence at once.
-            Undo.Operations.CreateChangeCacheableCollectionField(this, _widgetsGetter, _widgetsSetter, CollectionIndex.Nodes_Widgets);
+            Undo.Operations.CreateChangeCacheableCollectionField(this, _widgetsGetter, _widgetsSetter, CollectionIndex.Widgets);
             _widgets = value;
           }
         }
@@ -209,7 +209,7 @@ namespace ServiceStudio.Model
       /// restricted to top-level widget kinds.
       /// </summary>
       public static readonly CollectionMetadata WidgetsCollectionMetadata = new CollectionMetadata(
-        CollectionIndex.Nodes_Widgets,
+        CollectionIndex.Widgets,
         "Widgets",
         /*User Interface*/ false,
         /*Mergeable*/ true,
@@ -238,7 +238,7 @@ namespace ServiceStudio.Model
         AbstractWebContentNode foreignObject = (AbstractWebContentNode)Match.ForeignObject;
 
         // Skipped entirely when the match excludes the widgets collection.
-        if (!Match.SkipProperty(CollectionIndex.Nodes_Widgets))
+        if (!Match.SkipProperty(CollectionIndex.Widgets))
         {
           // MergeOrderWith returns true only when the order changed. Only then is a ChildMoved
           // update raised.
@@ -253,10 +253,10 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case CollectionIndex.Nodes_Widgets:
+          case CollectionIndex.Widgets:
             // The kind must be a top-level widget kind and also be allowed under this node.
             return childKind is WebWidgets.AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
-          case CollectionIndex.Nodes_StyleSheet:
+          case CollectionIndex.StyleSheet:
             // Only the exact web style sheet kind instance is accepted, again subject to
             // IsAllowedIn.
             return childKind == AbstractStyleSheetKind<WebStyleSheet.Kind>.Instance && childKind.IsAllowedIn(this);
@@ -269,15 +269,15 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case CollectionIndex.Nodes_Widgets:
+          case CollectionIndex.Widgets:
             // With skipUnloadedObjects set, the current field is returned without forcing a load.
             // It may still be the empty placeholder.
             if (!skipUnloadedObjects)
             {
-              EnsureCacheableCollectionIsLoaded(() => _widgets, CollectionIndex.Nodes_Widgets, ref _widgetsIsLoaded);
+              EnsureCacheableCollectionIsLoaded(() => _widgets, CollectionIndex.Widgets, ref _widgetsIsLoaded);
             }
             return _widgets;
-          case CollectionIndex.Nodes_StyleSheet:
+          case CollectionIndex.StyleSheet:
             // The single style sheet is exposed as a sequence of zero or one element.
             return Collections.ToSSSequence(_styleSheet);
           default:
@@ -289,17 +289,17 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case CollectionIndex.Nodes_Widgets:
+          case CollectionIndex.Widgets:
             {
               // Before load the field must still hold the read-only empty placeholder. When the
               // feature allows it, a collection that may contain system objects is also accepted.
               if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
               {
-                DebugExtensions.MustBeTrue(_widgets.IsReadOnly);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.IsReadOnly);
               }
               else
               {
-                DebugExtensions.MustBeTrue(_widgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
               }
               // With nothing to keep, the placeholder is simply replaced by a writable sequence
               // sized for the incoming children.
@@ -311,7 +311,7 @@ namespace ServiceStudio.Model
               {
                 // Widgets already present at this point must all come from the system structure.
                 // They are kept ahead of the loaded children.
-                DebugExtensions.MustBeTrue(_widgets.All(x => x.FromSystemStructure));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.All(x => x.FromSystemStructure));
                 var oldValue = _widgets;
                 // Capacity covers the kept widgets plus those about to load. For example, 2 system
                 // widgets and a capacity of 5 give a sequence sized for 7.
@@ -333,9 +333,9 @@ namespace ServiceStudio.Model
       public override Boolean ChildCollectionIsEmpty(CollectionIndex collectionIndex) =>
         collectionIndex switch
         {
-          CollectionIndex.Nodes_Widgets =>
-            !this.CacheableCollectionHasChildren(() => _widgets, CollectionIndex.Nodes_Widgets),
-          CollectionIndex.Nodes_StyleSheet =>
+          CollectionIndex.Widgets =>
+            !this.CacheableCollectionHasChildren(() => _widgets, CollectionIndex.Widgets),
+          CollectionIndex.StyleSheet =>
             StyleSheet == null,
           _ =>
             base.ChildCollectionIsEmpty(collectionIndex)
@@ -464,7 +464,7 @@ namespace ServiceStudio.Model
       #endregion
       #region Property Descriptors
       public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractWebContentNode>(
-        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
+        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
       o => CreatedByPropertyMetadata,
       o => o.CreatedBy,
       delegate (AbstractWebContentNode o, string val) { o.CreatedBy = val; },
@@ -473,7 +473,7 @@ namespace ServiceStudio.Model
 
 
       public static readonly PropertyDescriptor LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<AbstractWebContentNode>(
-        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
+        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
       o => LastModifiedByPropertyMetadata,
       o => o.LastModifiedBy,
       delegate (AbstractWebContentNode o, string val) { o.LastModifiedBy = val; },
@@ -482,7 +482,7 @@ namespace ServiceStudio.Model
 
 
       public static readonly PropertyDescriptor LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractWebContentNode>(
-        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
       o => LastModifiedDatePropertyMetadata,
       o => o.LastModifiedDate,
       delegate (AbstractWebContentNode o, DateTime val) { o.LastModifiedDate = val; }
@@ -490,7 +490,7 @@ namespace ServiceStudio.Model
 
 
       public static readonly PropertyDescriptor LastMergedByPropertyDescriptor = new StringPropertyDescriptor<AbstractWebContentNode>(
-        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
+        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
       o => LastMergedByPropertyMetadata,
       o => o.LastMergedBy,
       delegate (AbstractWebContentNode o, string val) { o.LastMergedBy = val; },
@@ -499,7 +499,7 @@ namespace ServiceStudio.Model
 
 
       public static readonly PropertyDescriptor LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractWebContentNode>(
-        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+        new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
       o => LastMergedDatePropertyMetadata,
       o => o.LastMergedDate,
       delegate (AbstractWebContentNode o, DateTime val) { o.LastMergedDate = val; }
@@ -556,14 +556,14 @@ namespace ServiceStudio.Model
       /// <summary>
       /// This key-only constructor sets the empty placeholder and nothing else.
       /// </summary>
-      protected AbstractWebContentNode(ObjectKeys.ObjectKey key) : base(key)
+      protected AbstractWebContentNode(global::BridaNia.ObjectKeys.ObjectKey key) : base(key)
       {
 #pragma warning disable S1694
         _widgets = Collections.EmptySequence<WebWidgets.AbstractTopLevelWidget>();
 #pragma warning restore S1694
       }
 
-      protected internal AbstractWebContentNode(IParent<AbstractNode> parent, ObjectKeys.ObjectKey key, String name) :
+      protected internal AbstractWebContentNode(IParent<AbstractNode> parent, global::BridaNia.ObjectKeys.ObjectKey key, String name) :
         base(parent, key, name)
       {
 #pragma warning disable S1694
@@ -661,9 +661,9 @@ namespace ServiceStudio.Model
         base.InnerLoadChildren(loader);
         // The style sheet loads before the widgets.
         if (loader.ShouldLoad(StyleSheetCollectionMetadata))
-          loader.LoadChildren(this, CollectionIndex.Nodes_StyleSheet);
+          loader.LoadChildren(this, CollectionIndex.StyleSheet);
         if (loader.ShouldLoad(WidgetsCollectionMetadata))
-          _widgetsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Nodes_Widgets);
+          _widgetsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Widgets);
       }
 
       #endregion

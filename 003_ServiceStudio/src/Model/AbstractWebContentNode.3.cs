@@ -12,8 +12,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.WebWidgets;
-using ServiceStudio.WeakReferences;
+using global::ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Nodes;
 namespace ServiceStudio.Model {
   public static partial class Nodes {

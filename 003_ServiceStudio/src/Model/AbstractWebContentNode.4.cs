@@ -22,7 +22,6 @@ using BridaNia.RuntimeCommon;
 
 
 using ServiceStudio.Common;
-using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Merge;
@@ -42,6 +41,15 @@ namespace ServiceStudio.Model
   {
     public abstract partial class AbstractWebContentNode : NRNodes.AbstractContentNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, ServiceStudio.Model.Interfaces.IWebWidgetOwner, ServiceStudio.Model.Interfaces.IWidgetOwner, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.IWebContentNode, ServiceStudio.Model.Interfaces.IScreenFlowNodeWithNavigationLinks, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.INode, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.PluginAPI.Model.UI.IContentNode, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IContentNode>, IParent<Model.NRWebWidgets.AbstractTopLevelWidget>, IParent<WebStyleSheet>
     {
+      private ISSSequence<NRWebWidgets.AbstractTopLevelWidget> _widgets;
+      private string _createdBy;
+      private string _lastModifiedBy;
+      private DateTime _lastModifiedDate;
+      private string _lastMergedBy;
+      private DateTime _lastMergedDate;
+      private WebStyleSheet _styleSheet;
+      private bool _widgetsIsLoaded;
+      private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
       BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
       {
         get
@@ -423,7 +431,7 @@ namespace ServiceStudio.Model
           case CollectionIndex.Widgets:
             // Before load the widget collection must be read-only, unless the feature flag is on
             // and this collection may hold system objects.
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
               _widgets.IsReadOnly.MustBeTrue();
             }
@@ -521,7 +529,7 @@ namespace ServiceStudio.Model
             // The widget collection is created here if needed, so adding works on a node whose
             // widgets were never loaded.
             this.Widgets = Collections.Initialize(this.Widgets, this, WidgetsCollectionMetadata);
-            if (FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
               // When the feature is on, marking the collection as loaded stops a later lazy load
               // from replacing the added widget.

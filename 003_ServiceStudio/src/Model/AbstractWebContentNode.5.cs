@@ -27,7 +27,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Collections;
-using System.Collections.Generic.Extensions;
 
 namespace ServiceStudio.Model
 {
@@ -37,6 +36,14 @@ namespace ServiceStudio.Model
             IObjectWithWebStyleSheet, IScreenFlowNodeWithNavigationLinks, IDownloadAndOpenTarget, ITopLevelWebWidgetParent,
             IWebContentNode, INodeWithFlowInNameUsedInReference, IObjectWithChangeTracking
         {
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Constructors
 
             static AbstractWebContentNode()
@@ -526,9 +533,9 @@ namespace ServiceStudio.Model
                                 LastMergedByPropertyDescriptor,
                                 LastMergedDatePropertyDescriptor,
                                 new ChildrenWrapperPropertyDescriptor(
-                                    CollectionIndex.AbstractWebContentNodeStyleSheet, "StyleSheet"),
+                                    CollectionIndex.StyleSheet, "StyleSheet"),
                                 new ChildrenWrapperPropertyDescriptor(
-                                    CollectionIndex.AbstractWebContentNodeWidgets, "Widgets")
+                                    CollectionIndex.Widgets, "Widgets")
                             };
                     }
                     return specificProperties;
@@ -704,12 +711,12 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Holds the single WebStyleSheet child of the node.
         /// </summary>
-        static readonly CollectionMetadata StyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractWebContentNodeStyleSheet, "StyleSheet", false, false, true, true, false, true, false, null, "Interface", false, typeof(WebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata StyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.StyleSheet, "StyleSheet", false, false, true, true, false, true, false, null, "Interface", false, typeof(WebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
         /// <summary>
         /// Holds the top-level widgets. Its element kind is AbstractTopLevelWidgetKind, so only
         /// top-level widgets can be added.
         /// </summary>
-        static readonly CollectionMetadata WidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractWebContentNodeWidgets, "Widgets", false, true, true, false, false, true, false, null, "All", false, typeof(NRWebWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata WidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.Widgets, "Widgets", false, true, true, false, false, true, false, null, "All", false, typeof(NRWebWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
         #endregion
 

@@ -11,6 +11,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

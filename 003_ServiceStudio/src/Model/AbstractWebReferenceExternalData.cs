@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
   using BridaNia.Model.Implementation;
   using BridaNia.Model.Internal;
   using BridaNia.ObjectKeys;
-  using BridaNia.ObjectModel;
   using BridaNia.RuntimeCommon;
   using ServiceStudio.Commands;
   using ServiceStudio.Common;
@@ -15,7 +14,6 @@ namespace ServiceStudio.Model
   using ServiceStudio.Hashes;
   using ServiceStudio.Import;
   using ServiceStudio.Merge;
-  using ServiceStudio.Model.Extensions;
   using ServiceStudio.Model.Interfaces;
   using ServiceStudio.Model.PropertyDescriptors;
   using ServiceStudio.ModelFeatures;
@@ -31,6 +29,12 @@ namespace ServiceStudio.Model
 
   public abstract partial class AbstractWebReferenceExternalData : AbstractObject, IIntermediateObject, IXmlSerializable, IPasteTarget, IImportTarget, IDraggableObject, IDropTarget, IDraggableType, ICustomCommandTarget, IParent<AbstractMetadata>
   {
+    private string _url;
+    private string _data;
+    private ISSSequence<AbstractMetadata> _metadata;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     bool IIntermediateObject.ContributesWithProperties(bool showHiddenProperties)
         => false;
 
@@ -68,7 +72,7 @@ namespace ServiceStudio.Model
         protected set { SetURL(value, SetReason.PropertyChanged); }
     }
 
-    static readonly PropertyMetadata URLPropertyMetadata = new PropertyMetadata(
+    public static readonly PropertyMetadata URLPropertyMetadata = new PropertyMetadata(
         Name: "URL",
         Description: "URL",
         HasOwnSubscriptions: false,
@@ -146,7 +150,7 @@ namespace ServiceStudio.Model
         protected set { SetData(value, SetReason.PropertyChanged); }
     }
 
-    static readonly PropertyMetadata DataPropertyMetadata = new PropertyMetadata(
+    public static readonly PropertyMetadata DataPropertyMetadata = new PropertyMetadata(
         Name: "Data",
         Description: "Data",
         HasOwnSubscriptions: false,
@@ -311,7 +315,7 @@ namespace ServiceStudio.Model
             // Only one of these two checks runs: before the feature flag, the collection must
             // still be read-only here; with the flag on, it may instead be writable when the index
             // allows system objects.
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
                 _metadata.IsReadOnly.MustBeTrue();
             }

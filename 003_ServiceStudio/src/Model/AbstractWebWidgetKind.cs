@@ -4,7 +4,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using System;
 using static BridaNia.ObjectKeys.KeyComparisonContext;
 
@@ -15,6 +14,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public abstract class AbstractWebWidgetKind : AbstractReferenceableWidgetKind
     {
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Import.IKindConversion> Conversions => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Import.IKindConversion>();
         /// <summary>
         /// Kind-level check with no concrete parent instance; it applies only the rules that can be
         /// decided from the parent's kind.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Hashes;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
@@ -30,8 +29,13 @@ using Interfaces = ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractWidget : AbstractObject, Interfaces.IWidget, IWidgetThatCanHandleDrop, IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName
+    public abstract partial class AbstractWidget : AbstractObject, Interfaces.IWidget, IWidgetThatCanHandleDrop, IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName, IWidgetSignature
     {
+        private string _customStyle;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Properties
         private static readonly Func<AbstractWidget, string> _customStyleGetter = (obj => obj._customStyle);
         private static readonly Action<AbstractWidget, string> _customStyleSetter = ((obj,val) => obj._customStyle = val);

@@ -1,13 +1,10 @@
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Internal.Common;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -48,7 +45,7 @@ namespace ServiceStudio.Model
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("Behavior", caption: "Behavior", defaultExpanded: true)]
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("Configuration", caption: "Configuration", defaultExpanded: false)]
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("PublicProperties", caption: "PublicProperties", defaultExpanded: false)]
-        [global::ServiceStudio.ComponentModel.DefaultProperty("Name")]
+        [global::System.ComponentModel.DefaultProperty("Name")]
         //WebWidgets.AbstractWidget
         public abstract partial class AbstractWidget : AbstractNonReferenceWidget, global::BridaNia.Model.UI.Web.Widgets.IWidget, global::BridaNia.Model.UI.Web.Widgets.IWidgetSignature
         {

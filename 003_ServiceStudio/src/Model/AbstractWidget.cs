@@ -26,8 +26,18 @@ using ServiceStudio.PluginAPI.DragDrop;
 namespace ServiceStudio.Model
 {
 	public abstract partial class AbstractWidget : AbstractObject, Interfaces.IWidget, IWidgetThatCanHandleDrop,
-		IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName
+		IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName, IWidget
 	{
+        public static readonly StringPropertyDescriptor<AbstractWidget> HtmlTagPropertyDescriptor; // assigned nowhere in the first commit
+        protected virtual global::ServiceStudio.Model.PropertyMetadata GetDefaultCaptionStylePropertyMetadata() => null;
+        protected virtual global::ServiceStudio.Model.PropertyMetadata GetDefaultValueStylePropertyMetadata() => null;
+        public virtual global::ServiceStudio.Model.AbstractWidget GetParentTable() => null;
+        public virtual string GetDefaultCaptionStyle() => null;
+        public virtual string GetDefaultValueStyle() => null;
+        public virtual string GetWidth() => null;
+        public virtual string HtmlTag => null;
+        public virtual string[] CssClasses => global::System.Array.Empty<string>();
+        public abstract global::ServiceStudio.Model.AbstractWidgetKind AbstractWidgetKind { get; }
 		#region Properties
 		[DebuggerNonUserCode]
 		public Interfaces.IWidgetOwner Owner
@@ -128,7 +138,7 @@ namespace ServiceStudio.Model
 
 		#region MergeId
 
-		protected override MergeId InnerGetMergeId()
+		protected override global::ServiceStudio.Hashes.MergeId InnerGetMergeId()
 		{
 			// When matching by structure, the merge id is the parent's id plus the position, so
 			// two widgets in the same slot match even if their keys differ. A singleton slot

@@ -1,6 +1,5 @@
 using ServiceStudio;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API.V1;
@@ -16,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -25,6 +25,20 @@ namespace ServiceStudio.Model
  
         public sealed partial class Outcome : AbstractTerminalNode, BridaNia.Model.Logic.Nodes.IDecisionOutcomeNode, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName
         {
+            private Model.Links.Named _linkOutcome;
+            private PreviousValue _previousLinkOutcomeValue;
+            private static readonly Func<Outcome, Links.Named> _linkOutcomeGetter;
+            private static readonly Func<Outcome, PreviousValue> _previousLinkOutcomeValueGetter;
+            private static readonly Action<Outcome, Links.Named> _linkOutcomeSetter;
+            private static readonly Action<Outcome, PreviousValue> _previousLinkOutcomeValueSetter;
+            public static readonly PropertyMetadata LinkOutcomePropertyMetadata;
+            public static readonly PropertyMetadata PreviousLinkOutcomeValuePropertyMetadata;
+            public static readonly PropertyDescriptors.OutcomeNodeLinkPropertyDescriptor LinkOutcomePropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<Outcome> PreviousLinkOutcomeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Nodes Specific Members
 
             #region Statics

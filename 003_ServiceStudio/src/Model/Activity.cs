@@ -2,7 +2,6 @@ namespace ServiceStudio.Model
 {
     using System;using System.Collections;
     using System.Collections.Generic;
-    using ServiceStudio.Metadata;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.WeakReferences;

@@ -16,6 +16,8 @@ namespace ServiceStudio.Model
 
         public sealed partial class Activity
         {
+            private string _name;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Members
 
             #region Name

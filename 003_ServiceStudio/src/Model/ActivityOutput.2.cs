@@ -7,10 +7,10 @@ namespace ServiceStudio.Model {
     using ServiceStudio;
     using BridaNia.Internal.Db;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
+    using BridaNia.RuntimeCommon;
 
     public static partial class Variables {
 
@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
             /// Describes the ActivityOutput element: its tag, display and doc names, where it may
             /// be placed, and its ordered property list.
             /// </summary>
-            public sealed partial class Kind  : AbstractActivityOutputKind<ActivityOutput.Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind  : AbstractActivityOutputKind<ActivityOutput.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind {
 
                 public override string DisplayName {
                     get {

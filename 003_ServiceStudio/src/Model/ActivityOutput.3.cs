@@ -225,21 +225,6 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 yield return Variables.AbstractScopedVariableWithDefaultValue.DefaultValueCollectionMetadata;
             }
 
-            /// <summary>
-            /// Only IIntermediateObject selects the metadata collection. Any other type yields
-            /// nothing and is passed to the type check instead.
-            /// </summary>
-            public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetNonEmptyCollections<Type>()
-            {
-                if (typeof(Type) == typeof(IIntermediateObject)) 
-                {
-                    yield return Variables.ActivityOutput.MetadataCollectionMetadata;
-                }
-                else
-                {
-                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
             #endregion
         #region ScopeSensitiveElement
                 /// <summary>

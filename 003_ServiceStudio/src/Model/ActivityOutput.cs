@@ -33,6 +33,7 @@ namespace ServiceStudio.Model
         public sealed partial class ActivityOutput : AbstractActivityOutput,
                                                      IActivityOutputParameter, IParent<AbstractMetadata>
         {
+            private IEnumerable<PropertyDescriptor> properties;
             ITypeSignature global::BridaNia.Model.IParameter.DataType
             {
                 get { return Type; }
@@ -174,15 +175,15 @@ namespace ServiceStudio.Model
             public override PropertyDescriptor GetPropertyByName(string name)
             {
                 if (name == CreatedByPropertyDescriptor.Name)
-                    return this.CreatedByPropertyDescriptor;
+                    return CreatedByPropertyDescriptor;
                 else if (name == LastModifiedByPropertyDescriptor.Name)
-                    return this.LastModifiedByPropertyDescriptor;
+                    return LastModifiedByPropertyDescriptor;
                 else if (name == LastModifiedDatePropertyDescriptor.Name)
                     return LastModifiedDatePropertyDescriptor;
-                else if (name == this.LastMergedByPropertyDescriptor.Name)
+                else if (name == LastMergedByPropertyDescriptor.Name)
                     return LastMergedByPropertyDescriptor;
                 else if (name == LastMergedDatePropertyDescriptor.Name)
-                    return this.LastMergedDatePropertyDescriptor;
+                    return LastMergedDatePropertyDescriptor;
                 else
                     return base.GetPropertyByName(name);
             }

@@ -167,7 +167,7 @@ namespace ServiceStudio.Model {
 
                 private new AdvancedQuery Owner => (AdvancedQuery)this.OwnerObject;
 
-                public AdvancedQueryScopeEntry(ScopeEntry parent, AbstractObject context, AdvancedQuery owner) : base(parent, context, owner) { }
+                public AdvancedQueryScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AdvancedQuery owner) : base(parent, context, owner) { }
             }
             #endregion
         }

@@ -18,7 +18,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Presenter;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.SQLExpressions;
@@ -36,6 +35,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class AdvancedQuery : AbstractQuery, Interfaces.IParent<AbstractSQLExpression>
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Overrides
 
 			protected override void InnerOnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
@@ -120,9 +122,9 @@ namespace ServiceStudio.Model
 				    if(specificProperties == null) {
 						specificProperties = new List<PropertyDescriptors.IPropertyDescriptor> {
                             SQLPropertyDescriptor,
-                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ArgumentCollection, "Arguments"),
-							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.QueryParameterCollection, "QueryParameters"),
-							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputStructureCollection, "OutputStructure")
+                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
+							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.QueryParameters, "QueryParameters"),
+							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputStructure, "OutputStructure")
                         };
                     }
                     return specificProperties;

@@ -257,21 +257,6 @@ namespace ServiceStudio.Model
             yield return ServiceStudio.Model.Variables.AbstractQueryParameter.TestValueCollectionMetadata;
         }
 
-        /// <summary>
-        /// Only IIntermediateObject selects the metadata collection. Any other type yields nothing
-        /// and is passed to the type check.
-        /// </summary>
-        public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetNonEmptyCollections<Type>()
-        {
-            if (typeof(Type) == typeof(IIntermediateObject)) 
-            {
-                yield return ServiceStudio.Model.Variables.AbstractQueryParameter.MetadataCollectionMetadata;
-            }
-            else
-            {
-                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-            }
-        }
 		#endregion
 	    }
     }

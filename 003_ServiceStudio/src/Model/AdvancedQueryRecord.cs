@@ -20,12 +20,11 @@ namespace ServiceStudio.Model
     using global::BridaNia.Model.Types;
     using global::BridaNia.Model.Logic;
     using global::ServiceStudio.DragDrop;
-    using global::BridaNia.Model.Metadata;
     using RuntimeCommon = global::BridaNia.RuntimeCommon;
     using AbstractQueryRecordScopeEntry = AbstractQueryRecord.AbstractQueryRecordScopeEntry;
     using AbstractQueryRecordScopeCache = AbstractQueryRecord.AbstractQueryRecordScopeCache;
     
-    public sealed class AdvancedQueryRecord : global::ServiceStudio.Model.AbstractQueryRecord, ISQLOutput
+    public sealed class AdvancedQueryRecord : global::ServiceStudio.Model.AbstractQueryRecord, global::BridaNia.Model.Logic.Nodes.ISQLOutput
     {
         public sealed class Kind : AbstractQueryRecordKind<AdvancedQueryRecord.Kind>
         {
@@ -127,12 +126,12 @@ namespace ServiceStudio.Model
             get { return false; }
         }
         
-        string ISQLOutput.CreatedBy {
+        string global::BridaNia.Model.Logic.Nodes.ISQLOutput.CreatedBy {
             get { return CreatedBy; }
             set { CreatedBy = value; }
         }
 
-        IRecordTypeSignature ISQLOutput.EntityOrStructure {
+        IRecordTypeSignature global::BridaNia.Model.Logic.Nodes.ISQLOutput.EntityOrStructure {
             get { return Record; }
             // The incoming signature is cast to AbstractNamedRecord through TryCast, which is
             // given this object and the property name so that a value of another record type is
@@ -140,61 +139,61 @@ namespace ServiceStudio.Model
             set { Record = API.V1.ModelExtensions.TryCast<AbstractNamedRecord>(this, value, nameof(ISQLOutput.EntityOrStructure)); }
         }
 
-        string ISQLOutput.LastMergedBy {
+        string global::BridaNia.Model.Logic.Nodes.ISQLOutput.LastMergedBy {
             get { return LastMergedBy; }
             set { LastMergedBy = value; }
         }
 
-        DateTime ISQLOutput.LastMergedDate {
+        DateTime global::BridaNia.Model.Logic.Nodes.ISQLOutput.LastMergedDate {
             get { return LastMergedDate; }
             set { LastMergedDate = value; }
         }
 
-        string ISQLOutput.LastModifiedBy {
+        string global::BridaNia.Model.Logic.Nodes.ISQLOutput.LastModifiedBy {
             get { return LastModifiedBy; }
             set { LastModifiedBy = value; }
         }
 
-        DateTime ISQLOutput.LastModifiedDate {
+        DateTime global::BridaNia.Model.Logic.Nodes.ISQLOutput.LastModifiedDate {
             get { return LastModifiedDate; }
             set { LastModifiedDate = value; }
         }
         
-        string ISQLOutput.Name {
+        string global::BridaNia.Model.Logic.Nodes.ISQLOutput.Name {
             get { return Name; }
             // Writes go through SetName instead of the Name property, so renames follow the same
             // path as the rest of the model.
             set { SetName(value); }
         }
 
-        IEnumerable<string> ISQLOutput.TextResourcesIds {
+        IEnumerable<string> global::BridaNia.Model.Logic.Nodes.ISQLOutput.TextResourcesIds {
             get { return GetTextResourcesIds(); }
         }
         
-        ISequence<IMetadata> ISQLOutput.Metadata {
+        ISequence<IMetadata> global::BridaNia.Model.Logic.Nodes.ISQLOutput.Metadata {
             // The sequence is built from a delegate over Metadata, so each read sees the current
             // collection rather than a copy taken when the property was read.
             get { return new API.SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c); }
         }
 
-        IEnumerable<ITextResource> ISQLOutput.TextResources {
+        IEnumerable<ITextResource> global::BridaNia.Model.Logic.Nodes.ISQLOutput.TextResources {
             // With no text resources the result is an empty sequence, never null.
             get { return TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); }
         }
         
-        T ISQLOutput.CreateMetadata<T>(string name, string managedBy) {
+        T global::BridaNia.Model.Logic.Nodes.ISQLOutput.CreateMetadata<T>(string name, string managedBy) {
             // The new metadata is created with this record as owner; the null argument is passed
             // on to the factory unchanged.
             return API.ModelFactory.Create<T>(this, null, name, managedBy);
         }
 
-        void ISQLOutput.CreateOrUpdateTranslation(Culture culture, string id, string value) {
+        void global::BridaNia.Model.Logic.Nodes.ISQLOutput.CreateOrUpdateTranslation(Culture culture, string id, string value) {
             // The API culture is converted to a CultureInfo before it reaches the model
             // translation call.
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }
 
-        void ISQLOutput.SetTranslationBehavior(string id, TranslationBehavior behavior) {
+        void global::BridaNia.Model.Logic.Nodes.ISQLOutput.SetTranslationBehavior(string id, TranslationBehavior behavior) {
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
         

@@ -24,12 +24,26 @@ using BridaNia.Model.Types;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Enumerations;
-using BridaNia.Types;
 using M = ServiceStudio.Model;
 using AggregationType = BridaNia.Model.Implementation.Enumerations.AggregationType;
 
 namespace ServiceStudio.Model {
    public sealed partial class AggregateAttribute : AbstractObject, IAggregateAttribute, IReferedInScope, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IParent<AttributeReference>, IParent<AbstractMetadata> {
+       private bool refreshingName; // set while the name is being refreshed
+      private string _name;
+      private AbstractExpression _originalAttribute;
+      private AggregationType _aggregationType;
+      private AbstractType _type;
+      private PreviousValue _previousTypeValue;
+      private string _customName;
+      private bool _customNameIsSuffix;
+      private ISSCollection<AttributeReference> _attributesInPreview;
+      private ISSSequence<AbstractMetadata> _metadata;
+      private bool _typeValueIsValid;
+      private IEnumerable<PropertyDescriptor> properties;
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       BridaNia.Model.Enumerations.AggregationType IAggregateAttribute.AggregationType { get { return AggregationType; } set { AggregationType = value; } }
       IExpression IAggregateAttribute.Attribute { get { return OriginalAttribute; } }
       void IAggregateAttribute.SetAttribute(string value) { SetOriginalAttribute(value); }
@@ -118,6 +132,7 @@ namespace ServiceStudio.Model {
       [DebuggerNonUserCode]
       public sealed override AbstractObjectKind AbstractObjectKind { get { return Kind.Instance; } }
       public sealed class Kind : AbstractObjectKind<Kind> {
+         private static readonly Icon _icon;
          public override string TagName { get { return "AggregateAttribute"; } }
          public override string DisplayName { get { return "Aggregate Attribute"; } }
          public override Icon Icon {  get { return _icon; } }
@@ -354,7 +369,7 @@ namespace ServiceStudio.Model {
       private static readonly PropertyMetadata CustomNamePropertyMetadata = new PropertyMetadata("CustomName", "", false, string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
       private static readonly PropertyMetadata CustomNameIsSuffixPropertyMetadata = new PropertyMetadata("CustomNameIsSuffix", "", false, string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
       protected static readonly M.PropertyDescriptors.NamePropertyDescriptor<AggregateAttribute> NamePropertyDescriptor = new NamePropertyDescriptor<AggregateAttribute>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AbstractString, "Name", "Name", null, null, false, false, true, true, true, false, false, obj => null, null), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
-      private static readonly ExpressionPropertyDescriptor<AggregateAttribute> OriginalAttributePropertyDescriptor = new ExpressionPropertyDescriptor<AggregateAttribute>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "OriginalAttribute", "Attribute", null, null, false, false, false, true, true, false, false, obj => null, null), o => OriginalAttributePropertyMetadata, obj => obj.OriginalAttribute, null, null, CollectionIndex.OriginalAttribute, OriginalAttributePropertyMetadata, false);
+      public static readonly ExpressionPropertyDescriptor<AggregateAttribute> OriginalAttributePropertyDescriptor = new ExpressionPropertyDescriptor<AggregateAttribute>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "OriginalAttribute", "Attribute", null, null, false, false, false, true, true, false, false, obj => null, null), o => OriginalAttributePropertyMetadata, obj => obj.OriginalAttribute, null, null, CollectionIndex.OriginalAttribute, OriginalAttributePropertyMetadata, false);
       private static readonly EnumPropertyDescriptor<AggregateAttribute, AggregationType> AggregationTypePropertyDescriptor = new EnumPropertyDescriptor<AggregateAttribute, AggregationType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AggregationType, "AggregationType", "Aggregation Type", null, null, false, false, false, true, true, false, false, obj => ((AggregateAttribute) obj).AggregationTypeDefaultValue, null), o => AggregationTypePropertyMetadata, obj => obj.AggregationType, (obj, val) => obj.AggregationType = val);
       private static readonly TypePropertyDescriptor<AggregateAttribute, AbstractType> TypePropertyDescriptor = new TypePropertyDescriptor<AggregateAttribute, AbstractType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.DataType, "Type", "Data Type", null, null, true, false, true, false, false, true, false, obj => null, null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val);
       private static readonly PreviousValuePropertyDescriptor<AggregateAttribute> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AggregateAttribute>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, obj => null, null), o => PreviousTypeValuePropertyMetadata, obj => obj.PreviousTypeValue, TypePropertyDescriptor);
@@ -823,7 +838,7 @@ namespace ServiceStudio.Model {
       }
       internal override void ApplyToTextResources(VisitTextResource action) {
          base.ApplyToTextResources(action);
-         if (OriginalAttribute != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "OriginalAttribute", OriginalAttribute)) { OriginalAttribute.ApplyToTextResources(action); }
+         if (OriginalAttribute != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "OriginalAttribute", OriginalAttribute)) { OriginalAttribute.ApplyToTextResources(action); }
       }
       #endregion
       #endregion

@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Visitor;
-using ServiceStudio.Resources;
 using System;
 using System.Linq;
 
@@ -30,10 +29,10 @@ namespace ServiceStudio.Model
 
             switch (aggrType)
             {
-                case AggregationType.COUNT:
+                case AggregationType.Count:
                     // COUNT yields a long integer whatever the argument type is.
                     return BasicTypes.GetLongIntegerType(argType.OwnerESpace);
-                case AggregationType.SUM:
+                case AggregationType.Sum:
                 {
                     // Integer and Boolean sums are widened to long integer; for example, summing
                     // three Integer values of 2,000,000,000 gives 6,000,000,000, which fits only
@@ -48,15 +47,15 @@ namespace ServiceStudio.Model
                         return argType;
                     }
                 }
-                case AggregationType.AVG:
+                case AggregationType.Avg:
                     // AVG always yields Decimal, so the average of the integers 1 and 2 comes out
                     // as 1.5.
                     return BasicTypes.GetDecimalType(argType.OwnerESpace);
-                case AggregationType.MIN:
-                case AggregationType.MAX:
+                case AggregationType.Min:
+                case AggregationType.Max:
                     return argType;
                 // NONE is not an aggregation and yields no type.
-                case AggregationType.NONE:
+                case AggregationType.None:
                     return null;
                 default:
                     // Reached only for an enum value that has no case here.

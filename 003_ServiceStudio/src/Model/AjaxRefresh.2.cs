@@ -31,6 +31,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode, IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
+            private AbstractExpression _rowNumber;
             #region Object Model
 
             #region IParent
@@ -400,7 +402,7 @@ namespace ServiceStudio.Model
             _metadata = Collections.EmptySequence<AbstractMetadata>();
         }
 
-            [Serializer.ModelAPIConstructorAttribute]
+            [global::ServiceStudio.CopyPaste.ClipboardManager.Serializer.ModelAPIConstructorAttribute]
             internal AjaxRefresh(IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key) : base(parent, key)
             {
                 _metadata = Collections.EmptySequence<AbstractMetadata>();
@@ -623,7 +625,7 @@ namespace ServiceStudio.Model
             (
                 info: new PropertyDescriptorInfo
                 (
-                   type: MetaModel.PropertyTypes.AjaxRefreshTarget,
+                   type: global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshTarget,
                    name: "WidgetOrWebBlock",
                    displayName: "Widget or Web Block",
                    icon: "ServiceStudio.Framework/Images/AjaxRefresh.ico",
@@ -658,7 +660,7 @@ namespace ServiceStudio.Model
             (
                 info: new PropertyDescriptorInfo
                 (
-                   type: MetaModel.PropertyTypes.PreviousValue,
+                   type: global::BridaNia.MetaModel.PropertyTypes.PreviousValue,
                    name: "PreviousWidgetOrWebBlockValue",
                    displayName: "PreviousWidgetOrWebBlockValue",
                    icon: null,
@@ -687,7 +689,7 @@ namespace ServiceStudio.Model
             (
                 info: new PropertyDescriptorInfo
                 (
-                   type: MetaModel.PropertyTypes.Expression,
+                   type: global::BridaNia.MetaModel.PropertyTypes.Expression,
                    name: "RowNumber",
                    displayName: "Row Number",
                    icon: null,
@@ -716,7 +718,7 @@ namespace ServiceStudio.Model
             (
                 info: new PropertyDescriptorInfo
                 (
-                   type: MetaModel.PropertyTypes.AjaxRefreshAnimationEffectType,
+                   type: global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshAnimationEffectType,
                    name: "AnimationEffect",
                    displayName: "Animation Effect",
                    icon: null,

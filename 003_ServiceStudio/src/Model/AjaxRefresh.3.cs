@@ -10,7 +10,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using Flows = ServiceStudio.Model.Logic.Flows;
+using Flows = ServiceStudio.Model.Flows;
 using Model = ServiceStudio.Model;
 using Merge = ServiceStudio.Merge;
 using BridaNia.Model;
@@ -27,6 +27,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Enumerations;
 using ModelProperties = ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation.Enumerations;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -35,6 +36,9 @@ namespace ServiceStudio.Model
         [ConformsTo("BridaNia.ObjectKinds.AjaxRefresh", typeof(BridaNia.Model.Logic.Nodes.IAjaxRefreshNode))]
         public sealed partial class AjaxRefresh : Model.AbstractNode, BridaNia.Model.Logic.Nodes.IAjaxRefreshNode, Model.Interfaces.IObjectWithPropertiesReferedByName
         {
+            private static List<ModelProperties.IPropertyDescriptor> specificProperties;
+            private static List<ModelProperties.IPropertyDescriptor> inheritedProperties;
+            private static List<ModelProperties.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Drops the widget reference when the object it pointed to is being cleaned up, so the
             /// node never keeps a dangling target. Change tracking must already be off here,
@@ -233,7 +237,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Text resources are visited for the row number only when that expression actually
                 // has translatable resources.
-                if (RowNumber != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.InserterExpression, "RowNumber", RowNumber))
+                if (RowNumber != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "RowNumber", RowNumber))
                     RowNumber.ApplyToTextResources(action);
             }
 
@@ -354,7 +358,7 @@ namespace ServiceStudio.Model
                 // Casts the parent without a check. This assumes the node always sits in a web
                 // screen action. On a web screen the property is shown as "Widget"; otherwise the
                 // default name is used.
-                if (prop == this.WidgetOrWebBlockPropertyDescriptor && ((Flows.WebScreenAction)this.Parent).Parent is Nodes.WebScreen)
+                if (prop == WidgetOrWebBlockPropertyDescriptor && ((Flows.WebScreenAction)this.Parent).Parent is Nodes.WebScreen)
                 {
                     return "Widget";
                 }
@@ -370,7 +374,7 @@ namespace ServiceStudio.Model
 
                 // A row number only makes sense for a record-list composite widget, so it stays
                 // read-only for any other target, including a null one.
-                return prop == this.RowNumberPropertyDescriptor && !(this.WidgetOrWebBlock is Model.Interfaces.IRecordListCompositeWidget);
+                return prop == RowNumberPropertyDescriptor && !(this.WidgetOrWebBlock is Model.Interfaces.IRecordListCompositeWidget);
             }
 
             #region RefreshState

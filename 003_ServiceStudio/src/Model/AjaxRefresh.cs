@@ -31,6 +31,10 @@ namespace ServiceStudio.Model
 		/// </summary>
         public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode
         {
+			private IAjaxRefreshTarget _widgetOrWebBlock;
+			private PreviousValue _previousWidgetOrWebBlockValue;
+			private AjaxRefreshAnimationEffectType _animationEffect;
+			private IEnumerable<PropertyDescriptor> properties;
 
             #region IFlowNode implementation
 
@@ -419,13 +423,13 @@ namespace ServiceStudio.Model
             {
                 // Names are compared exactly, case-sensitively; unknown names fall through to the
                 // base lookup.
-                if (name == WidgetOrWebBlockPropertyDescriptor.Name) return this.WidgetOrWebBlockPropertyDescriptor;
+                if (name == WidgetOrWebBlockPropertyDescriptor.Name) return WidgetOrWebBlockPropertyDescriptor;
 				if (name == PreviousWidgetOrWebBlockValuePropertyDescriptor.Name)
 				{
-					return this.PreviousWidgetOrWebBlockValuePropertyDescriptor;
+					return PreviousWidgetOrWebBlockValuePropertyDescriptor;
 				}
-                if (name == RowNumberPropertyDescriptor.Name) return this.RowNumberPropertyDescriptor;
-                if (name == AnimationEffectPropertyDescriptor.Name) return this.AnimationEffectPropertyDescriptor;
+                if (name == RowNumberPropertyDescriptor.Name) return RowNumberPropertyDescriptor;
+                if (name == AnimationEffectPropertyDescriptor.Name) return AnimationEffectPropertyDescriptor;
                 return base.GetPropertyByName(name);
             }
 

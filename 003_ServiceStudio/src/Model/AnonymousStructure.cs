@@ -53,6 +53,17 @@ namespace ServiceStudio.Model
          , IParent<AnonymousStructureAttribute>
          , IParent<AbstractMetadata>
     {
+        private ISSCollection<AnonymousStructureAttribute> _attributes;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<AnonymousStructure, ISSCollection<AnonymousStructureAttribute>> _attributesGetter;
+        private static readonly Func<AnonymousStructure, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<AnonymousStructure, ISSCollection<AnonymousStructureAttribute>> _attributesSetter;
+        private static readonly Action<AnonymousStructure, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly CollectionMetadata AttributesCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IAnonymousStructure Members
 
         IEnumerable<BridaNia.Model.Types.IAttributeSignature> BridaNia.Model.Types.IAnonymousStructure.Attributes

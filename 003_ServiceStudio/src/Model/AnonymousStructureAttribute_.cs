@@ -44,8 +44,19 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents an attribute of an anonymous structure.
     /// </summary>
-    public sealed partial class AnonymousStructureAttribute : AbstractAttribute, ISignatureVisibleReferenceElement, IModelObjectWithName, IStructureField, IParent<AbstractMetadata>
+    public sealed partial class AnonymousStructureAttribute : AbstractAttribute, ISignatureVisibleReferenceElement, IModelObjectWithName, IStructureField, IParent<AbstractMetadata>, global::BridaNia.Model.Types.IAttribute, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IObjectWithTypeProperty
     {
+        private bool refreshingName; // set while the name is being refreshed
+        private ISSSequence<AbstractMetadata> _metadata;
+        private AbstractType _type;
+        private PreviousValue _previousTypeValue;
+        private string _customName;
+        private bool _customNameIsSuffix;
+        private string _name;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IAttribute Implementation
 
         int? global::BridaNia.Model.Types.IAttribute.Length
@@ -200,7 +211,7 @@ namespace ServiceStudio.Model
             get { return TypePropertyDescriptor; }
         }
 
-        protected override PropertyMetadata GetNamePropertyMetadata()
+        public override PropertyMetadata GetNamePropertyMetadata()
         {
             return NamePropertyMetadata;
         }

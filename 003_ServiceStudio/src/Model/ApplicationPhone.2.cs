@@ -12,8 +12,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using Interfaces = ServiceStudio.Model.Interfaces;
-using ISSReader = ServiceStudio.Serialization.ISSReader;
-using ISSWriter = ServiceStudio.Serialization.ISSWriter;
 using ServiceStudio.Undo;
 using ServiceStudio.ProcessWatcher;
 
@@ -31,6 +29,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Nodes.ApplicationPhone.Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The tag name is what the serializer uses for this node, so changing it affects
                 /// how saved models are read.
@@ -208,7 +207,7 @@ namespace ServiceStudio.Model
                     // Initialize runs first so the first add on a node whose metadata collection
                     // is still null has a collection to add into.
                     Metadata = Collections.Initialize<AbstractMetadata>(Metadata, this, MetadataCollectionMetadata);
-                    DebugExtensions.AndCheckResult(Metadata.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Metadata.Add(child));
                 };
             }
 

@@ -21,6 +21,10 @@ public static partial class Nodes
 {
     public sealed partial class ApplicationPhone : AbstractNode, IServerScreenFlowNode, IObjectWithDescription, IObjectWithWritableName
     {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private string _name;
+        private string _description;
+        private IEnumerable<PropertyDescriptor> properties;
         public sealed override AbstractNodeKind AbstractNodeKind
         {
             get

@@ -8,13 +8,11 @@ using BridaNia.ObjectKeys;
 using System;
 using System.Drawing.Drawing2D;
 using System.ServiceModel;
-using Action = ServiceStudio.Model.Connectors.Action;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model
 {
-	using Attributes;
 	using Import;
 	using Interfaces;
 	using BridaNia.Model.Implementation;

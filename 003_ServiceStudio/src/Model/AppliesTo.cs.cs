@@ -11,9 +11,7 @@ using ServiceStudio.Undo;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.CopyPaste;
 using static ServiceStudio.Model.Collections;
-using ServiceStudio.Attributes;
 using static ServiceStudio.Model.Misc.TypeKindExtensionMethods;
-using ServiceStudio.Shortcuts;
 
 namespace ServiceStudio.Model
 {

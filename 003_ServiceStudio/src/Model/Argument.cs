@@ -56,8 +56,21 @@ namespace ServiceStudio.Model
         IReferenceableElement,
         IObjectWithCustomRebind,
         IObjectWithPropertiesReferedByName,
-        IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>
+        IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>, IArgument<IInputParameter>
     {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private TypeConversion _valueTypeConversion;
+        private IInputParameter _parameter;
+        private PreviousValue _previousParameterValue;
+        private AbstractExpression _value;
+        private AbstractType _concreteParameterType;
+        private PreviousValue _previousConcreteParameterTypeValue;
+        private AbstractType _concreteLambdaParameterType;
+        private PreviousValue _previousConcreteLambdaParameterTypeValue;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         private static readonly Logger Logger = new Logger("a7db127e-1b6e-5a91-b47e-f5de29aa70d4", Runtime.Instance, null, null);
 
         BridaNia.Model.IInputParameterSignature BridaNia.Model.IArgumentSignature.Parameter => (BridaNia.Model.IInputParameterSignature)Parameter;
@@ -2308,7 +2321,7 @@ namespace ServiceStudio.Model
             base.ApplyToTextResources(action);
             if (Value != null)
             {
-                if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Default, "Value", Value))
+                if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Value", Value))
                 {
                     Value.ApplyToTextResources(action);
                 }

@@ -32,6 +32,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class Assert : AbstractAssert
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Public constructor for a new node under a parent. The write lock is held while
             /// OnAfterInit runs, so a file being loaded on another thread never sees the node
@@ -182,7 +185,7 @@ namespace ServiceStudio.Model
 
                 // Text resources under the condition are visited only when the condition exists
                 // and the kind reports translation resources for it.
-                if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Name, "Condition", this.Condition))
+                if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Condition", this.Condition))
                 {
                     Condition.ApplyToTextResources(action);
                 }

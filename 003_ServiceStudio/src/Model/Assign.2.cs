@@ -17,6 +17,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractNodeKind<Assign.Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // Loaded once per kind type and shared by every node of that kind through the
@@ -151,6 +152,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractNodeKind<AttachEmailContent.Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     _icon = ServiceStudio.PluginAPI.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/AttachEmailContent.ico");

@@ -19,9 +19,9 @@ using ServiceStudio.Properties;
 using System.Linq;
 using BridaNia.Model.Logic.Nodes;
 using ModelProperties = ServiceStudio.Model.PropertyDescriptors;
-using ModelLogic = ServiceStudio.Model.Logic;
 using ServiceStudio.Model.API.V1;
 using ModelFactory = ServiceStudio.Model.API.ModelFactory;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -32,6 +32,7 @@ namespace ServiceStudio.Model
         [ServerCommunications.Attributes.DownloadableObject]
         public sealed partial class Assign : Model.AbstractNode, Model.Interfaces.IObjectWithWritableLabel, BridaNia.Model.Logic.Nodes.IAssignNode
         {
+            private IEnumerable<ModelProperties.PropertyDescriptor> properties;
             ISequence<IMetadata> IFlowNode.Metadata => new ServiceStudio.Model.API.SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
             IEnumerable<ITextResource> IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
             T IFlowNode.CreateMetadata<T>(string name, string managedBy)

@@ -31,7 +31,6 @@ using NRFlows = global::ServiceStudio.Model.NRFlows;
 using TextStringList = System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource>;
 using StringList = System.Collections.Generic.IEnumerable<string>;
 using ApiParent = BridaNia.Model.IObject;
-using NRLogics = ServiceStudio.Model.Logic;
 using MetadataList = BridaNia.Model.ISequence<BridaNia.Model.IMetadata>;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Enumerations;
@@ -43,6 +42,30 @@ namespace ServiceStudio.Model
 
     public sealed partial class Assignment : AbstractObject, ApiAssignment, IIntermediateObject, IParent<TypeConversion>, IParent<AbstractMetadata>
     {
+        private AbstractExpression _variable;
+        private AbstractExpression _value;
+        private TypeConversion _valueTypeConversion;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<Assignment, TypeConversion> _valueTypeConversionGetter;
+        private static readonly Func<Assignment, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Func<Assignment, AbstractExpression> _variableGetter;
+        private static readonly Func<Assignment, AbstractExpression> _valueGetter;
+        private static readonly Action<Assignment, TypeConversion> _valueTypeConversionSetter;
+        private static readonly Action<Assignment, ISSSequence<AbstractMetadata>> _metadataSetter;
+        private static readonly Action<Assignment, AbstractExpression> _variableSetter;
+        private static readonly Action<Assignment, AbstractExpression> _valueSetter;
+        public static readonly PropertyMetadata VariablePropertyMetadata;
+        public static readonly PropertyMetadata ValuePropertyMetadata;
+        public static readonly CollectionMetadata ValueTypeConversionCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly CollectionMetadata VariableCollectionMetadata;
+        public static readonly CollectionMetadata ValueCollectionMetadata;
+        public static readonly VariableExpressionPropertyDescriptor<Assignment> VariablePropertyDescriptor;
+        public static readonly ExpressionPropertyDescriptor<Assignment> ValuePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region API methods
 
         StringList ApiAssignment.TextResourcesIds { get { return GetTextResourcesIds(); } }
@@ -390,8 +413,8 @@ namespace ServiceStudio.Model
             {
                 // Each collection accepts only its own kind, and only if that kind also allows
                 // this assignment as its parent.
-                case ValueTypeConversionCollectionIndex: return childKind == AbstractObjectKind<TypeConversion.Kind>.Instance && childKind.IsAllowedIn(this);
-                case MetadataCollectionIndex: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.ValueTypeConversion: return childKind == AbstractObjectKind<TypeConversion.Kind>.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default: break;
             }
             if (collectionIndex == VariablePropertyDescriptor.CollectionIndex)
@@ -406,8 +429,8 @@ namespace ServiceStudio.Model
             switch (collectionIndex)
             {
                 // The single conversion is wrapped as a sequence of zero or one element.
-                case ValueTypeConversionCollectionIndex: return _valueTypeConversion.ToSSSequence();
-                case MetadataCollectionIndex: return _metadata;
+                case CollectionIndex.ValueTypeConversion: return _valueTypeConversion.ToSSSequence();
+                case CollectionIndex.Metadata: return _metadata;
                 default: break;
             }
             // The expression slots are exposed as one-element or empty sequences, matching their
@@ -423,11 +446,11 @@ namespace ServiceStudio.Model
         {
             // The metadata collection may already hold system metadata when loading starts, so it
             // cannot use the base initialization, which would discard those elements.
-            if (collectionIndex == MetadataCollectionIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // Metadata is populated with System Metadata and needs special treatment
                 // Ensure that if the collection is read-only, it's because it contains a system object
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     _metadata.IsReadOnly.MustBeTrue();
                 else
                     (_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();
@@ -462,8 +485,8 @@ namespace ServiceStudio.Model
             {
                 // The conversion slot is empty exactly when no conversion is set; the expression
                 // slots follow the same rule.
-                case ValueTypeConversionCollectionIndex: return ValueTypeConversion == null;
-                case MetadataCollectionIndex: return Metadata.IsEmpty();
+                case CollectionIndex.ValueTypeConversion: return ValueTypeConversion == null;
+                case CollectionIndex.Metadata: return Metadata.IsEmpty();
                 default: break;
             }
             if (collectionIndex == VariablePropertyDescriptor.CollectionIndex)
@@ -792,7 +815,7 @@ namespace ServiceStudio.Model
             var visr = (Assignment)Match.ForeignObject;
             // Metadata order is merged only when the property is not skipped, the local sequence
             // exists, and the merge actually reordered it; only then is a moved event raised.
-            if (!Match.SkipProperty(MetadataCollectionIndex) && !((Metadata == null) || !Metadata.MergeOrderWith(visr.Metadata)))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && !((Metadata == null) || !Metadata.MergeOrderWith(visr.Metadata)))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -811,21 +834,21 @@ namespace ServiceStudio.Model
             _valueTypeConversionSetter = (obj, val) => obj._valueTypeConversion = val;
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
-            ValueTypeConversionCollectionMetadata = new CollectionMetadata(ValueTypeConversionCollectionIndex, null, false, false, true, true, false, false, false, null, "All", false, typeof(TypeConversion.Kind), false, false, false, false, true, false, false, false, false, false);
-            MetadataCollectionMetadata = new CollectionMetadata(MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            ValueTypeConversionCollectionMetadata = new CollectionMetadata(CollectionIndex.ValueTypeConversion, null, false, false, true, true, false, false, false, null, "All", false, typeof(TypeConversion.Kind), false, false, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             _variableGetter = obj => obj._variable;
             _variableSetter = (obj, val) => obj._variable = val;
             _valueGetter = obj => obj._value;
             _valueSetter = (obj, val) => obj._value = val;
-            VariableCollectionMetadata = new CollectionMetadata(VariableCollectionIndex, "Variable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
-            ValueCollectionMetadata = new CollectionMetadata(ValueCollectionIndex, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            VariableCollectionMetadata = new CollectionMetadata(CollectionIndex.Variable, "Variable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             VariablePropertyDescriptor = new VariableExpressionPropertyDescriptor<Assignment>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Variable, "Variable", "Variable", null, null, false, false, false, true, true, false, false, (IObject obj) => null, null),
                 o => VariablePropertyMetadata,
                 obj => obj.Variable,
                 null,
                 null,
-                VariableCollectionIndex,
+                CollectionIndex.Variable,
                 VariablePropertyMetadata);
             // Unlike Variable, the value descriptor is linked to ValueTypeConversion, so
             // conversions are attached to the value side only.
@@ -835,7 +858,7 @@ namespace ServiceStudio.Model
                 obj => obj.Value,
                 null,
                 o => o.ValueTypeConversion,
-                ValueCollectionIndex,
+                CollectionIndex.Value,
                 ValuePropertyMetadata,
                 false);
         }
@@ -936,8 +959,8 @@ namespace ServiceStudio.Model
             // finds its value expression already in place.
             if (loader.LoadExpressionOrSQLExpressionAsElement(VariablePropertyMetadata)) loader.LoadChildren(this, VariablePropertyDescriptor.CollectionIndex);
             if (loader.LoadExpressionOrSQLExpressionAsElement(ValuePropertyMetadata)) loader.LoadChildren(this, ValuePropertyDescriptor.CollectionIndex);
-            if ((loader.ShouldLoad(ValueTypeConversionCollectionMetadata))) loader.LoadChildren(this, ValueTypeConversionCollectionIndex);
-            if ((loader.ShouldLoad(MetadataCollectionMetadata))) loader.LoadChildren(this, MetadataCollectionIndex);
+            if ((loader.ShouldLoad(ValueTypeConversionCollectionMetadata))) loader.LoadChildren(this, CollectionIndex.ValueTypeConversion);
+            if ((loader.ShouldLoad(MetadataCollectionMetadata))) loader.LoadChildren(this, CollectionIndex.Metadata);
         }
         #endregion
 
@@ -1029,9 +1052,9 @@ namespace ServiceStudio.Model
             base.ApplyToTextResources(action);
             // An expression's text resources are visited only if the kind declares translatable
             // inner text for that property.
-            if (Variable != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.InnerText, VariablePropertyMetadata.Name, Variable))
+            if (Variable != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, VariablePropertyMetadata.Name, Variable))
                 Variable.ApplyToTextResources(action);
-            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.InnerText, ValuePropertyMetadata.Name, Value))
+            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, ValuePropertyMetadata.Name, Value))
                 Value.ApplyToTextResources(action);
         }
         #endregion
@@ -1090,8 +1113,8 @@ namespace ServiceStudio.Model
                         {
                             VariablePropertyDescriptor,
                             ValuePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(ValueTypeConversionCollectionIndex, "ValueTypeConversion"),
-                            new ChildrenWrapperPropertyDescriptor(MetadataCollectionIndex, "Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ValueTypeConversion, "ValueTypeConversion"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                         };
                 return specificProperties;
             }

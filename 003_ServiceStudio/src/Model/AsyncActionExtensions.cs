@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Nodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using NRNodes;
 
 namespace ServiceStudio.Model
 {
@@ -25,14 +23,14 @@ namespace ServiceStudio.Model
                 var actionObj = a.AsAbstractObject;
 
                 return
-                    (actionObj.GetDirectChildrenOfType<TriggerEvent>().NotDisabled().Any()
-                        || actionObj.GetDirectChildrenOfType<RefreshQuery>().NotDisabled().Any()
-                        || actionObj.GetDirectChildrenOfType<DataSet>().NotDisabled().Any(ds => ds.IsAsync)
-                        || actionObj.GetDirectChildrenOfType<JavascriptNode>().NotDisabled().Any(jsNode => jsNode.IsAsyncJS)
+                    (actionObj.GetDirectChildrenOfType<global::ServiceStudio.Model.NRNodes.TriggerEvent>().NotDisabled().Any()
+                        || actionObj.GetDirectChildrenOfType<global::ServiceStudio.Model.Nodes.RefreshQuery>().NotDisabled().Any()
+                        || actionObj.GetDirectChildrenOfType<global::ServiceStudio.Model.Nodes.DataSet>().NotDisabled().Any(ds => ds.IsAsync)
+                        || actionObj.GetDirectChildrenOfType<global::ServiceStudio.Model.NRNodes.JavascriptNode>().NotDisabled().Any(jsNode => jsNode.IsAsyncJS)
                     )
                     ||
                     (actionObj
-                        .GetDirectChildrenOfType<AbstractExecuteAction>()
+                        .GetDirectChildrenOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>()
                         .NotDisabled()
                         .Select(n => n.Action)
                         .OfType<IAsyncAction>()
@@ -71,7 +69,7 @@ namespace ServiceStudio.Model
             // Callees are reached through every execute-action child, and the callee's own nodes
             // decide the result.
             return action.AsAbstractObject
-                .GetDirectChildrenOfType<AbstractExecuteAction>()
+                .GetDirectChildrenOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>()
                 .Select(n => n.Action)
                 .OfType<IAsyncAction>()
                 .Any(a => !visited.Contains(a) && FindInClientActionAndLocalChildren(a, evaluate, visited));
@@ -90,7 +88,7 @@ namespace ServiceStudio.Model
             }
 
             return action.AsAbstractObject
-                .ReferersOfType<AbstractExecuteAction>()
+                .ReferersOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>()
                 .Select(n => n.Parent)
                 .OfType<IAsyncAction>()
                 .Any(a => !visited.Contains(a) && FindInClientActionAndLocalConsumers(a, evaluate, visited));
@@ -113,7 +111,7 @@ namespace ServiceStudio.Model
             if (applyAndEvaluateRecursion(action))
             {
                 action.AsAbstractObject
-                    .ReferersOfType<AbstractExecuteAction>()
+                    .ReferersOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>()
                     .Select(n => n.Parent)
                     .OfType<IAsyncAction>()
                     .Where(a => !visited.Contains(a))

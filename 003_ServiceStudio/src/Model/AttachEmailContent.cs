@@ -23,8 +23,6 @@ namespace ServiceStudio.Model {
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
-    using ExtensibilityAPI = ServiceStudio.PluginAPI.ExtensibilityAPI;
-    using MetaModelKeys = BridaNia.MetaModel.Keys;
     using C5;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.MetaModel;
@@ -38,6 +36,8 @@ namespace ServiceStudio.Model {
         /// </para>
         /// </remarks>
         public sealed partial class AttachEmailContent : ServiceStudio.Model.AbstractNode, BridaNia.Model.Logic.Nodes.IAttachFileNode, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata> {
+            private IEnumerable<PropertyDescriptor> properties;
+            private ISSSequence<AbstractMetadata> _metadata;
 
             [DebuggerNonUserCode]
             public sealed override void Accept(Visitor visitor) {
@@ -45,11 +45,11 @@ namespace ServiceStudio.Model {
             }
             
             [DebuggerNonUserCode]
-            protected sealed override BridaNia.Model.Implementation.VisitorResult CallOnEnterOfVisitor(BridaNia.Model.Implementation.RecursiveVisitor visitor) {
+            protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor) {
                 return visitor.OnEnter(this);
             }
             [DebuggerNonUserCode]
-            protected sealed override void CallOnExitOfVisitor(BridaNia.Model.Implementation.RecursiveVisitor visitor) {
+            protected sealed override void CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor) {
                 visitor.OnExit(this);
             }
 
@@ -102,7 +102,7 @@ namespace ServiceStudio.Model {
             /// allowed selector types.
             /// </summary>
             [DebuggerNonUserCode]
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
                     yield return MetadataCollectionMetadata;
                     yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
@@ -120,7 +120,7 @@ namespace ServiceStudio.Model {
             /// collection only, unlike the method above.
             /// </summary>
             [DebuggerNonUserCode]
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
                     yield return MetadataCollectionMetadata;
                     yield break;
@@ -164,7 +164,7 @@ namespace ServiceStudio.Model {
             /// Every collection this node owns is listed, including the three single-expression
             /// slots.
             /// </summary>
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> ChildCollections {
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections {
                 get {
                     yield return ServiceStudio.Model.AbstractObject.TextResourcesCollectionMetadata;
                     yield return MetadataCollectionMetadata;
@@ -175,7 +175,7 @@ namespace ServiceStudio.Model {
                 }
             }
             
-            public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, BridaNia.Model.AbstractObjectKind childKind) {
+            public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::ServiceStudio.Model.AbstractObjectKind childKind) {
                 // Collection index 398 is the metadata collection, and it accepts metadata kinds
                 // only. Each expression slot accepts expression kinds only.
                 if (collectionIndex == 398) {
@@ -293,7 +293,7 @@ namespace ServiceStudio.Model {
             /// Metadata kinds always go to the metadata collection. Other kinds are resolved by the
             /// base class.
             /// </summary>
-            public override BridaNia.Model.Implementation.CollectionMetadata GetChildCollectionMetadataForKind(BridaNia.Model.AbstractObjectKind kind) {
+            public override global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(global::ServiceStudio.Model.AbstractObjectKind kind) {
                 if (kind is ServiceStudio.Model.AbstractMetadataKind) {
                     return MetadataCollectionMetadata;
                 }
@@ -328,7 +328,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Lists the expression slots in the order file name, content, MIME type.
             /// </summary>
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> Expressions {
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> Expressions {
                 get {
                     yield return FilenameCollectionMetadata;
                     yield return ContentCollectionMetadata;
@@ -398,7 +398,7 @@ namespace ServiceStudio.Model {
             /// Maps an expression to its slot's collection metadata through the property it is
             /// associated with.
             /// </summary>
-            protected sealed override BridaNia.Model.Implementation.CollectionMetadata GetExpressionCollectionId(ServiceStudio.Expressions.AbstractExpression child) {
+            protected sealed override global::ServiceStudio.Model.CollectionMetadata GetExpressionCollectionId(ServiceStudio.Expressions.AbstractExpression child) {
                 ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor exprProperty = child.AssociatedProperty.AsPropertyDescriptor;
                 if (exprProperty == FilenamePropertyDescriptor) {
                     return FilenameCollectionMetadata;
@@ -550,17 +550,17 @@ namespace ServiceStudio.Model {
             /// The metadata collection uses index 398. This must match the literal 398 checked in
             /// the collection methods above.
             /// </summary>
-            private static readonly BridaNia.Model.Implementation.CollectionMetadata /*SFBC*/MetadataCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MetadataCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             
             /// <summary>
             /// Indices 205, 204 and 206 must match the collection indices passed to the file name,
             /// content and MIME type descriptors below.
             /// </summary>
-            private static readonly BridaNia.Model.Implementation.CollectionMetadata /*SFBC*/FilenameCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(205, "FileName", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/FilenameCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(205, "FileName", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
             
-            private static readonly BridaNia.Model.Implementation.CollectionMetadata /*SFBC*/ContentCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(204, "FileContent", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/ContentCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(204, "FileContent", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
             
-            private static readonly BridaNia.Model.Implementation.CollectionMetadata /*SFBC*/MimeTypeCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(206, "MimeType", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MimeTypeCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(206, "MimeType", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
 
             /// <summary>The meta-information associated with the property ‘Name’.</summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Nodes.AttachEmailContent> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null),(o)=>NamePropertyMetadata, (obj)=>obj.Name, (obj, val)=>obj.SetName(val));

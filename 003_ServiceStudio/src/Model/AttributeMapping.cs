@@ -25,6 +25,8 @@ namespace ServiceStudio.Model
 {
     public sealed partial class AttributeMapping : AbstractObject, IIntermediateObject
     {
+        private bool _isMandatory;
+        private IEnumerable<PropertyDescriptor> properties;
         // BEGIN USER BLOCK: constructors_kind
         public sealed partial class Kind : IIntermediateObjectKind
         {
@@ -364,7 +366,7 @@ namespace ServiceStudio.Model
         /// change notification.
         /// </summary>
         public static readonly PropertyDescriptors.BooleanPropertyDescriptor<AttributeMapping> IsMandatoryPropertyDescriptor = new PropertyDescriptors.BooleanPropertyDescriptor<AttributeMapping>(
-            new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Property, "IsMandatory", "IsMandatory", null, null, false, false, false, false, false, false , false, (ServiceStudio.Model.Interfaces.IObject obj) => false, null),
+            new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Property, "IsMandatory", "IsMandatory", null, null, false, false, false, false, false, false , false, (ServiceStudio.Model.Interfaces.IObject obj) => false, null),
             (o) => IsMandatoryPropertyMetadata,
             (obj) => obj.IsMandatory,
             (obj,val) => { obj.IsMandatory = val; }
@@ -449,12 +451,12 @@ namespace ServiceStudio.Model
         // END COLLECTIONFIELDS SOURCE
         
         // BEGIN COLLECTIONFIELDS METADATA
-        private static readonly System.Func<ServiceStudio.Model.AttributeMapping, ServiceStudio.Undo.ISSSequence<ServiceStudio.Model.AbstractMetadata>> _metadataGetter = (AttributeMapping obj) => obj._metadata;
+        private static readonly System.Func<ServiceStudio.Model.AttributeMapping, global::ServiceStudio.Model.ISSSequence<ServiceStudio.Model.AbstractMetadata>> _metadataGetter = (AttributeMapping obj) => obj._metadata;
         /// <summary>
         /// Metadata is the only multiple, embedded collection here. Unlike Target and Source, it
         /// does not delegate sub-item additions.
         /// </summary>
-        private static readonly System.Action<ServiceStudio.Model.AttributeMapping, ServiceStudio.Undo.ISSSequence<ServiceStudio.Model.AbstractMetadata>> _metadataSetter = (AttributeMapping obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
+        private static readonly System.Action<ServiceStudio.Model.AttributeMapping, global::ServiceStudio.Model.ISSSequence<ServiceStudio.Model.AbstractMetadata>> _metadataSetter = (AttributeMapping obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
                 /// <summary>
         /// CollectionMetadata for the collection Metadata.
         /// </summary>
@@ -752,7 +754,7 @@ namespace ServiceStudio.Model
                 get
                 {
                     // This kind declares no runtime properties.
-                    return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+                    return global::System.Linq.Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
                 }
             }
 
@@ -838,7 +840,7 @@ namespace ServiceStudio.Model
                 // Before loading, the metadata must still be the shared read-only empty sequence.
                 // When the feature flag is on, it may also be a collection that may contain system
                 // objects.
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                 }
@@ -897,6 +899,12 @@ namespace ServiceStudio.Model
     // BEGIN COLLECTIONACCESS TARGET
     public sealed partial class AttributeMapping : IParent<AbstractMetadata>, IParent<AttributeMappingSource>, IParent<AttributeMappingTarget>
     {
+        private ISSSequence<AbstractMetadata> _metadata;
+        private AttributeMappingTarget _targetValue;
+        private AttributeMappingSource _sourceValue;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IParent<AttributeMappingTarget>
 
         void IParent<AttributeMappingTarget>.AddChild(AttributeMappingTarget child, bool isLazyLoading)
@@ -1187,7 +1195,7 @@ namespace ServiceStudio.Model
                     {
                         // The update event is raised only when the merge actually changed the
                         // order.
-                        OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, isSilentChange: false);
+                        OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                     }
                 }
             }
@@ -1330,7 +1338,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+        protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
         {
             base.InnerAddModelFeaturesUsages(addUsage);
             // The ElementsMetadata usage is reported when any metadata child's kind has no model

@@ -26,6 +26,20 @@ using static ServiceStudio.ModelFeatures.ModelFeatures;
 
 namespace ServiceStudio.Model {
     public sealed partial class AttributeMappingTarget : AbstractObject, IIntermediateObject, ICommandTarget, IParent<AbstractMetadata> {
+        private AbstractExpression _value;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<AttributeMappingTarget, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Func<AttributeMappingTarget, AbstractExpression> _valueGetter;
+        private static readonly Action<AttributeMappingTarget, ISSSequence<AbstractMetadata>> _metadataSetter;
+        private static readonly Action<AttributeMappingTarget, AbstractExpression> _valueSetter;
+        public static readonly PropertyMetadata ValuePropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly CollectionMetadata ValueCollectionMetadata;
+        public static readonly ExpressionPropertyDescriptor<AttributeMappingTarget> ValuePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         private bool TargetIsBasicType { get {
             // Parent.Parent is read without a null check, so this needs an attached mapping inside
             // a type conversion.
@@ -696,7 +710,7 @@ namespace ServiceStudio.Model {
             base.ApplyToTextResources(action);
             // Text resources of the value are visited only when the kind declares string
             // translation resources for "Value".
-            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.String, "Value", Value)) {
+            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value)) {
                 Value.ApplyToTextResources(action);
             }
             

@@ -15,7 +15,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.C5;
+using C5;
 
 namespace ServiceStudio.Model
 {

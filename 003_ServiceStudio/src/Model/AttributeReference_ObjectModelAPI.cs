@@ -25,7 +25,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
 using ServiceStudio.Merge;
 using ServiceStudio.WeakReferences;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model.Concurrency;
 
 #region Generated
@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
 
-            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ElementsMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             Func<AttributeReference, IDataSourceAttribute> getAttribute = obj => obj.Attribute;
             Action<AttributeReference, IDataSourceAttribute> setAttribute = (obj, val) => obj.Attribute = val;
@@ -469,7 +469,7 @@ namespace ServiceStudio.Model
 
             // The metadata order is merged from the foreign copy only when that property is not
             // skipped. Views are notified only when the order actually changed.
-            if (!Match.SkipProperty(CollectionIndex.ElementsMetadata) && this.Metadata != null && this.Metadata.MergeOrderWith(foreign.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(foreign.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -486,7 +486,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.ElementsMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -495,7 +495,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.ElementsMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -504,7 +504,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.ElementsMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // Before load, the collection must still be the read-only placeholder. When the
                 // feature is on, it may instead be a collection that is allowed to hold system
@@ -539,7 +539,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.ElementsMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return Collections.IsEmpty<AbstractMetadata>(this.Metadata);
             }
@@ -931,7 +931,7 @@ namespace ServiceStudio.Model
             {
                 if (specificProperties == null)
                 {
-                    specificProperties = new List<IPropertyDescriptor>() { AttributePropertyDescriptor, DisplayOrderPropertyDescriptor, IsVisiblePropertyDescriptor, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ElementsMetadata, "Metadata") };
+                    specificProperties = new List<IPropertyDescriptor>() { AttributePropertyDescriptor, DisplayOrderPropertyDescriptor, IsVisiblePropertyDescriptor, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
                 }
 
                 return specificProperties;

@@ -16,5 +16,7 @@ namespace ServiceStudio.Model
         }
 
         public virtual bool IsSingleHandler { get { return false; } }
+
+        public abstract System.Collections.Generic.IEnumerable<string> GetNamesToNameClash(AbstractObject clashAgainst, AbstractObject parent);
     }
 }

@@ -119,11 +119,11 @@ namespace ServiceStudio.Model {
 
         private static string GetResourceComment(TextResourceType type, string name) {
             switch (type) {
-                case TextResourceType.Name:
+                case TextResourceType.Property:
                     return " - " + name;
 
-                case TextResourceType.Description:
-                case TextResourceType.TitleHint:
+                case TextResourceType.ExpressionTextLiteral:
+                case TextResourceType.JavaScriptTextLiteral:
                     return null;
             }
 
@@ -138,7 +138,7 @@ namespace ServiceStudio.Model {
                     TextResource textResource = obj.GetTextResource(name);
                     // A null textResource is passed on to GetTranslationBehavior, so resources
                     // with no stored translations can still be exported.
-                    if (obj.GetTranslationBehavior(textResource, name) == BridaNia.MetaModel.Enumerations.TranslationBehavior.Translatable) {
+                    if (obj.GetTranslationBehavior(textResource, name) == BridaNia.MetaModel.Enumerations.TranslationBehavior.Translate) {
                         resourcesToExport.Add(new ResourceToExport(
                             obj,
                             obj.GetFullResourceName(name),

@@ -18,7 +18,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
-using User = BridaNia.Internal.Db.User;
 
 namespace ServiceStudio.Model
 {

@@ -549,6 +549,9 @@ namespace ServiceStudio.Model {
 
 		#region Object
 		public sealed partial class Object : AbstractType, IParent<AbstractMetadata> {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Every metadata child belongs to the one metadata collection, whatever the child is.
 			/// </summary>

@@ -25,11 +25,11 @@ using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Types;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Metadata;
 using ServiceStudio.Model.API;
 
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
+using BridaNia.RuntimeCommon;
 #pragma warning disable CA1040
 namespace ServiceStudio.Model
 {    
@@ -40,6 +40,13 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class UnknownList: AbstractURLSerializableType, IAnonymousType, IRecordListType, IParent<AbstractMetadata>
 		{
+			private ISSSequence<AbstractMetadata> _metadata;
+			private static readonly Func<UnknownList, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Action<UnknownList, ISSSequence<AbstractMetadata>> _metadataSetter;
+			public static readonly CollectionMetadata MetadataCollectionMetadata;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			[DebuggerNonUserCode] public sealed override void Accept(Visitor visitor)
 			{
 				visitor.Visit(this);
@@ -373,8 +380,13 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// <b>Unknown Record</b>: Unknown that is an Anonymous Record.
 		/// </summary>
-		public sealed partial class UnknownRecord: AbstractURLSerializableType, IRecordType, IParent<AbstractMetadata>
+		public sealed partial class UnknownRecord: AbstractURLSerializableType, IRecordType, IParent<AbstractMetadata>, BridaNia.Model.Types.IType
 		{
+			private ISSSequence<AbstractMetadata> _metadata;
+			private static readonly Func<UnknownRecord, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Action<UnknownRecord, ISSSequence<AbstractMetadata>> _metadataSetter;
+			public static readonly CollectionMetadata MetadataCollectionMetadata;
+			private static List<IPropertyDescriptor> specificProperties;
 			/// <summary>
 			/// The sequence reads Metadata through a lambda, so it reflects the current collection
 			/// instead of a snapshot taken when the property was read.

@@ -12,20 +12,6 @@ namespace ServiceStudio.Model {
 
         public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType {
     
-            /// <summary>
-            /// Yields metadata only when the requested element type is IIntermediateObject. For any
-            /// other type it yields nothing and instead runs the check, so callers get an empty
-            /// sequence rather than a partial list.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> __CollectionsMetadata<Type>() {
-                if (typeof(Type) == typeof(IIntermediateObject)) {
-                    yield return UnknownRecordList.MetadataCollectionMetadata;
-                } else {
-                    // Runs lazily, since this is an iterator: the check happens only when the
-                    // sequence is enumerated, not when the method is called.
-                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
         }
 
         public sealed partial class BinaryData : AbstractDatabaseType, BridaNia.Model.Types.IBasicType {

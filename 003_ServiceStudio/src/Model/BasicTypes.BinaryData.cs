@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.Linq.Expressions;
-using CompilerToken = GoldParser.Token;
-using CompilerRule = GoldParser.Rule;
 using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio;

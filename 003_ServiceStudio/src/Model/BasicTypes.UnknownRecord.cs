@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using CompilerToken = GoldParser.Token;
-using CompilerRule = GoldParser.Rule;
 using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio;
@@ -26,6 +24,8 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class UnknownRecord : AbstractURLSerializableType, IRecordType, IReferedInScope, IReferedByName
 		{
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			#region Other
 
 			/// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.Linq.Expressions;
-using CompilerToken = GoldParser.Token;
-using CompilerRule = GoldParser.Rule;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using BridaNia.RuntimeCommon;
 using C5;
@@ -27,8 +25,11 @@ namespace ServiceStudio.Model
 {
 	public static partial class BasicTypes
 	{
-		public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType, IAnonymousType, ISignatureVisibleReferenceElement, IParent<AbstractMetadata>
+		public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType, IAnonymousType, ISignatureVisibleReferenceElement, IParent<AbstractMetadata>, BridaNia.Model.Types.IType
 		{
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Wraps the live Metadata getter, so callers see later changes to the collection
 			/// rather than a snapshot.
@@ -115,7 +116,7 @@ namespace ServiceStudio.Model
 				bool mergeOrder;
 				// A skipped property is left in local order. A null local sequence is also left
 				// alone, and the ChildMoved notice goes out only when the merge reports a change.
-				if(!Match.SkipProperty(CollectionIndex.UnknownRecordList_Metadata))
+				if(!Match.SkipProperty(CollectionIndex.Metadata))
 				{
 					if(Metadata != null)
 					{
@@ -130,7 +131,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.UnknownRecordList_Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+					case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 					default: return base.AcceptsKindInCollection(collectionIndex, childKind);
 				}
 			}
@@ -138,7 +139,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.UnknownRecordList_Metadata: return _metadata;
+					case CollectionIndex.Metadata: return _metadata;
 					default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 				}
 			}
@@ -146,7 +147,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.UnknownRecordList_Metadata:
+					case CollectionIndex.Metadata:
 						// Normally the collection must still be the read-only placeholder at this
 						// point. With the feature flag on, a collection index that may hold system
 						// objects is also accepted.
@@ -176,7 +177,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.UnknownRecordList_Metadata: return this.Metadata.IsEmpty();
+					case CollectionIndex.Metadata: return this.Metadata.IsEmpty();
 					default: return base.ChildCollectionIsEmpty(collectionIndex);
 				}
 			}
@@ -233,7 +234,7 @@ namespace ServiceStudio.Model
 			/// The only child collection of this type. The collection index, the binary and XML
 			/// persistence, the merge and the property descriptor all refer to it.
 			/// </summary>
-			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.UnknownRecordList_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 
 			#endregion // Internal, Public Nested Structures
@@ -302,7 +303,7 @@ namespace ServiceStudio.Model
 			{
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
-					{ loader.LoadChildren(this, CollectionIndex.UnknownRecordList_Metadata); }
+					{ loader.LoadChildren(this, CollectionIndex.Metadata); }
 
 			}
 
@@ -331,7 +332,7 @@ namespace ServiceStudio.Model
 					if (specificProperties == null)
 						specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
 						{
-							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.UnknownRecordList_Metadata, "Metadata")
+							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 						};
 					return specificProperties;
 				}

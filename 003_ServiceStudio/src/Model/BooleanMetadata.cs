@@ -6,7 +6,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.Metadata;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge;
@@ -76,7 +75,7 @@ namespace ServiceStudio.Model
 
             public override bool IsSoftwareUnit => true;
             public override string DocName => "Metadata";
-            public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Metadata;
+            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Metadata;
             /// <summary>
             /// The value descriptor is yielded last, after the shared metadata properties, and this
             /// order is the order in which the properties are listed.

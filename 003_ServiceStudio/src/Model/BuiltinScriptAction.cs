@@ -30,6 +30,10 @@ namespace ServiceStudio.Model {
 
     /// <summary>An <see cref="ESpace" /> built-in script action.</summary>
     public sealed partial class BuiltinScriptAction : AbstractActionSignature, IExecuteScriptActionTarget, IAction, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<AbstractMetadata>, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region Cache Invalidation
 

@@ -35,6 +35,19 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Button : ServiceStudio.Model.WebWidgets.AbstractSubmitWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IButton
         {
+            private static readonly Func<Button, WebWidgetEvents.ButtonOnClick> _onClickGetter;
+            private static readonly Func<Button, Expressions.AbstractExpression> _labelGetter;
+            private static readonly Action<Button, WebWidgetEvents.ButtonOnClick> _onClickSetter;
+            private static readonly Action<Button, Expressions.AbstractExpression> _labelSetter;
+            public static readonly CollectionMetadata LabelCollectionMetadata;
+            public static readonly ExpressionPropertyDescriptor<Button> LabelPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Button> ExamplePropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<Button> WidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<Button> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<Button> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<Button, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<Button, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly NonGridSizePropertyDescriptor<Button> HeightPropertyDescriptor;
             private ServiceStudio.Expressions.AbstractExpression _label;
             private static readonly Func<WebWidgets.Button, System.String> _exampleGetter;
             private static readonly Action<WebWidgets.Button, System.String> _exampleSetter;
@@ -88,10 +101,10 @@ namespace ServiceStudio.Model
                 // The OnClick metadata allows only ButtonOnClick kinds in this collection.
                 _onClickGetter = (WebWidgets.Button obj) => obj._onClick;
                 _onClickSetter = (WebWidgets.Button obj, WebWidgetEvents.ButtonOnClick val) => obj._onClick = val;
-                OnClickCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Button_OnClick, "OnClick", false, false, true, true, false, false, false, null, "All", false, typeof(WebWidgetEvents.ButtonOnClick.Kind), false, false, false, false, true, false, false, false, false, false);
+                OnClickCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnClick, "OnClick", false, false, true, true, false, false, false, null, "All", false, typeof(WebWidgetEvents.ButtonOnClick.Kind), false, false, false, false, true, false, false, false, false, false);
                 _labelGetter = (WebWidgets.Button obj) => obj._label;
                 _labelSetter = (WebWidgets.Button obj, ServiceStudio.Expressions.AbstractExpression val) => obj._label = val;
-                LabelCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Button_Label, "Label", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                LabelCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Label, "Label", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
                 // These delegates go through the public properties, unlike the static field
                 // accessors above, which read and write the backing fields directly. Property
                 // descriptors therefore see any logic in the property accessors.
@@ -112,7 +125,7 @@ namespace ServiceStudio.Model
                 Action<WebWidgets.Button, System.String> heightSetter = (WebWidgets.Button obj, System.String val) => obj.Height = val;
                 // Label uses an expression descriptor tied to the Button_Label collection. Its
                 // default comes from the instance's LabelDefaultValue.
-                LabelPropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.Button>(new PropertyDescriptorInfo(PropertyType.Text, "Label", "Label", default, default, false, false, false, true, true, true, false, obj => ((WebWidgets.Button)obj).LabelDefaultValue, null), (Button o) => LabelPropertyMetadata, labelGetter, null, null, CollectionIndex.Button_Label, LabelPropertyMetadata, true);
+                LabelPropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.Button>(new PropertyDescriptorInfo(PropertyType.Text, "Label", "Label", default, default, false, false, false, true, true, true, false, obj => ((WebWidgets.Button)obj).LabelDefaultValue, null), (Button o) => LabelPropertyMetadata, labelGetter, null, null, CollectionIndex.Label, LabelPropertyMetadata, true);
                 ExamplePropertyDescriptor = new StringPropertyDescriptor<WebWidgets.Button>(new PropertyDescriptorInfo(PropertyType.Image, "Example", "Example", default, default, false, false, false, true, true, true, false, obj => null, null), (o) => ExamplePropertyMetadata, exampleGetter, exampleSetter, false);
                 WidthPropertyDescriptor = new WidthPropertyDescriptor<WebWidgets.Button>(new PropertyDescriptorInfo(PropertyType.Width, "Width", "Width", default, default, false, false, false, true, false, true, false, obj => null, null), (o) => WidthPropertyMetadata, widthGetter, widthSetter);
                 MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<WebWidgets.Button>(new PropertyDescriptorInfo(PropertyType.MarginLeft, "MarginLeft", "Margin Left", default, default, false, false, false, true, false, true, false, obj => null, null), (o) => MarginLeftPropertyMetadata, marginLeftGetter, marginLeftSetter);
@@ -417,7 +430,7 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(OnClickCollectionMetadata))
                 {
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Button_OnClick);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnClick);
                 }
             }
 

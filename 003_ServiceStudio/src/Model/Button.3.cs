@@ -24,7 +24,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using SkiaSharp;
-using ConversionUtility = ServiceStudio.Expressions.ConversionUtility;
 using ModelApi = BridaNia.Model;
 using Model = ServiceStudio.Model;
 using PluginModel = ServiceStudio.PluginAPI.Model;
@@ -50,6 +49,9 @@ public static partial class WebWidgets
 {
     public sealed partial class Button : AbstractSubmitWidget, IButton
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Generated code
         /// <summary>
         /// Keeps the grid layout in step after the button changes position among its siblings; the
@@ -243,7 +245,7 @@ public static partial class WebWidgets
         {
             base.ApplyToTextResources(action);
             // Only labels that carry translation resources of type TEXT are visited.
-            if (Label != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.TEXT, "Label", Label))
+            if (Label != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Label", Label))
                 Label.ApplyToTextResources(action);
         }
     
@@ -347,8 +349,8 @@ public static partial class WebWidgets
                         EnabledPropertyDescriptor,
                         IsDefaultPropertyDescriptor,
                         // Child Widgets
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.WEBWIDGETS_BUTTON_ONCLICK, "OnClick"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.WEBWIDGETS_BUTTON_EXTENDEDPROPERTIES, "ExtendedProperties"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnClick, "OnClick"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
                         // Regular Properties
                         EffectiveWidthPropertyDescriptor,
                         EffectiveMarginLeftPropertyDescriptor,

@@ -9,22 +9,18 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using static ServiceStudio.Model.EspaceConfigurations;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.UserSettings;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using static ServiceStudio.Model.EspaceConfigurations;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.UserSettings;
-using UserWorkflows = BridaNia.ServiceStudio.Core.UserWorkflows;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,6 +46,7 @@ namespace ServiceStudio.Model {
             /// The Kind that represents the Button
             /// </summary>
             public sealed partial class Kind : AbstractSubmitWidgetKind<Kind> {
+                private static readonly BridaNia.RuntimeCommon.Icon _icon;
                 #region Kind
                 /// <summary>
                 /// The name of the WidgetKind

@@ -9,6 +9,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Button : AbstractSubmitWidget, IButtonWidget
         {
+            public static readonly CollectionMetadata EffectiveMarginLeftCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata EffectiveWidthCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata HeightCollectionMetadata; // assigned nowhere in the first commit
             /// <summary>
             /// Horizontal space that the widget takes up during rendering.
             /// </summary>

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public new sealed partial class Kind : AbstractSubmitWidgetOnClickEventKind<Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // Built once in the static constructor and shared by every use of this kind.

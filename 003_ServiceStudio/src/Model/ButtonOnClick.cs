@@ -4,7 +4,6 @@ using BridaNia.Model.UI.Web.Events;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Plugins;
 
 namespace ServiceStudio.Model
 {

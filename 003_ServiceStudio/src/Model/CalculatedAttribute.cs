@@ -35,6 +35,17 @@ namespace ServiceStudio.Model
         IParent<AttributeReference>,
         IParent<AbstractMetadata>
     {
+        private ISSCollection<AttributeReference> _attributesInPreview;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private string _name;
+        private AbstractExpression _value;
+        private AbstractType _type;
+        private PreviousValue _previousTypeValue;
+        private bool _typeValueIsValid;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Properties
 
         #region Name
@@ -1486,7 +1497,7 @@ namespace ServiceStudio.Model
         internal override void ApplyToTextResources(VisitTextResource action)
         {
             base.ApplyToTextResources(action);
-            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Runtime, ValuePropertyMetadata.Name, Value))
+            if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, ValuePropertyMetadata.Name, Value))
             {
                 Value.ApplyToTextResources(action);
             }

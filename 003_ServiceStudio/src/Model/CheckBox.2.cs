@@ -32,6 +32,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class CheckBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox, IWidgetWithParentEditRecordAndValidation, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.Legacy.ICheckBox
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			partial void AfterDeserialize();
 			/// <summary>
 			/// Raises a property update only for the merged properties the merge reports as set,
@@ -124,7 +127,7 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// Text resources of the variable are visited only when a variable exists and the
 				// object kind reports translation resources for it.
-				if (Variable != null && ((AbstractObject)this).AbstractObjectKind.HasTranslationResources(this, TextResourceType.Any, "Variable", Variable))
+				if (Variable != null && ((AbstractObject)this).AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Variable", Variable))
 					Variable.ApplyToTextResources(action);
 			}
 
@@ -203,7 +206,7 @@ namespace ServiceStudio.Model
 			Boolean IObjectWithWritableName.NameIsOptional =>
 				true;
 
-			PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => this.NamePropertyDescriptor;
+			PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => NamePropertyDescriptor;
 
 			/// <summary>
 			/// Helper method to fetch the CheckBox specific properties

@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public new sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<WebWidgets.CheckBox.Kind>
             {
+                private static readonly Icon _icon;
                 #region Object Kind interface members
 
                 /// <inheritdoc />

@@ -23,7 +23,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using SkiaSharp;
-using ConversionUtility = ServiceStudio.Expressions.ConversionUtility;
 using ModelApi = BridaNia.Model;
 using Model = ServiceStudio.Model;
 using PluginModel = ServiceStudio.PluginAPI.Model;

@@ -37,6 +37,7 @@ namespace ServiceStudio.Model
             #region Kind
             public sealed partial class Kind : AbstractNodeKind<ClearPointers.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName => "ScriptNodes.ClearPointers";
                 public override string DisplayName => "Clear Pointers";
 				public override Icon Icon => _icon;
@@ -139,26 +140,7 @@ namespace ServiceStudio.Model
             #endregion
             
             #region Collections
-            internal override IEnumerable<CollectionMetadata> OwnedCollections {
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return ClearPointers.MetadataCollectionMetadata;
-                    yield return AbstractNode.LinksCollectionMetadata;
-                }
-            }
             
-            internal override IEnumerable<CollectionMetadata> OwnedAndReferenceChildrenCollections<Type>() {
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
-                    yield return ClearPointers.MetadataCollectionMetadata;
-                    yield return AbstractNode.LinksCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
-                    yield return AbstractNode.LinksCollectionMetadata;
-                }
-                else {
-                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
             
             internal new IEnumerable<CollectionMetadata> OwnedAndReferenceChildrenCollectionsForCommandListEnabledState<Type>() {
                 if (typeof(Type) == typeof(Interfaces.IIntermediateObject)) {

@@ -12,15 +12,13 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using DropEffect = ServiceStudio.PluginAPI.DragDrop.DropEffect;
-using ActionsModelFeatures = ServiceStudio.ModelFeatures.Actions;
-using ScriptModelFeatures = ServiceStudio.ModelFeatures.Scripts;
 using BridaNia.MetaModel;
 using System.Diagnostics;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Merge;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -29,6 +27,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class ClearPointers : AbstractNode, IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
             public sealed override AbstractNodeKind AbstractNodeKind
             {
                 // Kind.Instance is the single shared kind object for every ClearPointers node.
@@ -211,11 +210,11 @@ namespace ServiceStudio.Model
                     // the feature flag permits collections holding system objects.
                     if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                     }
 
                     if (_metadata.IsEmpty())
@@ -226,7 +225,7 @@ namespace ServiceStudio.Model
                     // Preloaded items must all be system-structure objects. They are kept at the
                     // front, and the capacity grows by their count. For example, 2 system items
                     // plus a capacity of 4 gives a capacity of 6.
-                    DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
 
                     var systemResources = _metadata;
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + systemResources.Count);

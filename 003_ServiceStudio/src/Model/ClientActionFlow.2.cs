@@ -8,11 +8,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Presenter;
-    using ServiceStudio.Resources;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -2,9 +2,7 @@ namespace ServiceStudio.Model
 {
     using ServiceStudio.Commands;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Presenter;
-    using ServiceStudio.Resources;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;

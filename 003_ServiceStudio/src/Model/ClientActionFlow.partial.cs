@@ -20,6 +20,9 @@ namespace ServiceStudio.Model
 		#region ClientActionFlow
 		public sealed partial class ClientActionFlow : AbstractClientActionFlow, IObjectWithModelFolder
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Constructors
 
 			public ClientActionFlow(ESpace parent, string name)

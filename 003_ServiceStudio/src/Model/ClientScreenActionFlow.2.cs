@@ -7,7 +7,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -65,6 +64,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IScreenClientSideAction>,
             ServiceStudio.Model.Interfaces.IObjectWithCustomCreateForProperty, IParent<Variables.GenericInputParameter>
         {
+            private InputParametersSequence _inputParameters;
             // Lists which child collections may directly hold objects of the given type, in the
             // order they should be searched.
             [System.Diagnostics.DebuggerNonUserCode]
@@ -377,7 +377,7 @@ namespace ServiceStudio.Model
                 var foreign = (ClientScreenActionFlow)Match.ForeignObject;
                 // The merge may exclude this property, in which case the local order is kept as
                 // is.
-                if (!Match.SkipProperty(CollectionIndex.ClientScreenActionFlow_InputParameters)) {
+                if (!Match.SkipProperty(CollectionIndex.InputParameters)) {
                     if (InputParameters != null) {
                         // A change event fires only when the order actually changed, which in turn
                         // triggers expression rebinding through the ChildMoved path.
@@ -411,7 +411,7 @@ namespace ServiceStudio.Model
             // that kind allows itself under this action.
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == CollectionIndex.ClientScreenActionFlow_InputParameters) {
+                if (collectionIndex == CollectionIndex.InputParameters) {
                     return ReferenceEquals(childKind, Variables.GenericInputParameter.Kind.Instance) && childKind.IsAllowedIn(this);
                 }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
             // than null.
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == CollectionIndex.ClientScreenActionFlow_InputParameters) {
+                if (collectionIndex == CollectionIndex.InputParameters) {
                     return _inputParameters;
                 }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -431,7 +431,7 @@ namespace ServiceStudio.Model
             // keeping any system-structure parameters already present at the front.
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndex.ClientScreenActionFlow_InputParameters) {
+                if (collectionIndex == CollectionIndex.InputParameters) {
                     // Before the feature flag, the pre-load collection must always be the
                     // read-only empty sequence; with the flag, it may also be a writable sequence
                     // if this collection can hold system objects.
@@ -462,7 +462,7 @@ namespace ServiceStudio.Model
             
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == CollectionIndex.ClientScreenActionFlow_InputParameters) {
+                if (collectionIndex == CollectionIndex.InputParameters) {
                     return Collections.IsEmpty<Variables.GenericInputParameter>(InputParameters);
                 }
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -528,7 +528,7 @@ namespace ServiceStudio.Model
             // Metadata that describes the input parameter collection; its index and kind must stay
             // in step with the checks in this class.
             public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.ClientScreenActionFlow_InputParameters,
+                CollectionIndex.InputParameters,
                 nameof(InputParameters),
                 false,
                 false,
@@ -594,7 +594,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(InputParametersCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.ClientScreenActionFlow_InputParameters);
+                    loader.LoadChildren(this, CollectionIndex.InputParameters);
                 }
             }
             

@@ -81,6 +81,7 @@ namespace ServiceStudio.Model
 			#endregion
 			public sealed partial class Kind : AbstractClientScreenActionFlowKind<Kind>
             {
+				private static readonly Icon _icon;
 				/// <summary>
 				/// The icon is loaded once per type in the static constructor and shared by every
 				/// instance, so the Icon getter does no work.

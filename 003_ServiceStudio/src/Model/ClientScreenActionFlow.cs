@@ -20,8 +20,8 @@ using Logic = BridaNia.Model.Logic;
 using Variables = ServiceStudio.Model.Variables;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using NRNodes = ServiceStudio.Model.NRNodes;
-using NRCommon = ServiceStudio.Model.NRCommon;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

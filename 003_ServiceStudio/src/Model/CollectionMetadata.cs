@@ -13,6 +13,11 @@ namespace ServiceStudio.Model
     public sealed class CollectionMetadata : Metadata
     {
         public readonly CollectionIndex Index;
+
+        /// <summary>
+        /// The same as Index, under the name most generated code reads it by.
+        /// </summary>
+        public CollectionIndex CollectionIndex => Index;
         public readonly bool IsCacheable;
         public readonly bool IsSequence;
         public readonly bool IsSingleton;
@@ -33,9 +38,9 @@ namespace ServiceStudio.Model
             string eSpaceTreeFolder, string eSpaceTreeTab,
             bool hasCustomViewParent,
             Type elementKindType,
-            bool isIncludedInParentScopeEntryChildren,
-            bool isInfoOnly, bool isUserState, bool affectsCompilationInterface, bool excludeFromSignature,
-            bool includeInCompatibilitySignature, bool ignoreForDiff, bool ignoreForFP, bool excludeFromAutoDoc, bool skipValidation)
+            bool isIncludedInParentScopeEntryChildren = false,
+            bool isInfoOnly = false, bool isUserState = false, bool affectsCompilationInterface = false, bool excludeFromSignature = false,
+            bool includeInCompatibilitySignature = false, bool ignoreForDiff = false, bool ignoreForFP = false, bool excludeFromAutoDoc = false, bool skipValidation = false)
             : base(docName, docSummary, isInfoOnly, isUserState, affectsCompilationInterface, excludeFromSignature,
                 includeInCompatibilitySignature, ignoreForDiff, false, ignoreForFP, excludeFromAutoDoc, skipValidation)
         {

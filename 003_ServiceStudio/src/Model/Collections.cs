@@ -120,7 +120,7 @@ namespace ServiceStudio.Model
 		/// Builds a tracked collection whose identifier comes from the owner and the metadata;
 		/// creation is reported to the undo manager.
 		/// </summary>
-		public static ISSCollection<Type> CreateSSCollection<Type>(AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
+		public static ISSCollection<Type> CreateSSCollection<Type>(this AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
 			where Type : IObject
 		{
 			return new SSCollection<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
 		/// collection owned by the owner; a collection that is already writable is returned
 		/// unchanged.
 		/// </summary>
-		public static ISSCollection<Type> Initialize<Type>(ISSCollection<Type> collection, AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
+		public static ISSCollection<Type> Initialize<Type>(this ISSCollection<Type> collection, AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity = null)
 			where Type : IObject
 		{
 			if (collection.IsReadOnly)
@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
 		/// Builds a tracked sequence whose identifier comes from the owner and the metadata;
 		/// creation is reported to the undo manager.
 		/// </summary>
-		public static ISSSequence<Type> CreateSSSequence<Type>(AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
+		public static ISSSequence<Type> CreateSSSequence<Type>(this AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
 			where Type : IObject
 		{
 			return new SSSequence<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
@@ -184,7 +184,7 @@ namespace ServiceStudio.Model
 		/// Replaces a read-only placeholder with a tracked sequence; a writable sequence is
 		/// returned unchanged.
 		/// </summary>
-		public static ISSSequence<Type> Initialize<Type>(ISSSequence<Type> collection, AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
+		public static ISSSequence<Type> Initialize<Type>(this ISSSequence<Type> collection, AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity = null)
 			where Type : IObject
 		{
 			if (collection.IsReadOnly)

@@ -13,7 +13,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
@@ -21,6 +20,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -28,6 +28,13 @@ namespace ServiceStudio.Model
     {
         public sealed partial class CombineSources : IParent<DataSource>, IParent<JoinCondition>
         {
+            private ISSCollection<DataSource> _sources;
+            private ISSSequence<JoinCondition> _joins;
+            private ISSCollection<CalculatedAttribute> _calculatedAttributes;
+            private ISSSequence<Filter> _filters;
+            private ISSSequence<AttributeSort> _sorts;
+            private string _name;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Utility methods
 
             private void TryAddExtensionEntities(
@@ -75,7 +82,7 @@ namespace ServiceStudio.Model
                 // matches only the row of its extension with the same identifier.
                 var joinCondition = $"{existingSource.Name}.{existingEntity.GetIdentifier().Name} = {extensionSource.Name}.{extensionEntity.GetIdentifier().Name}";
                 // An inner join keeps only rows that have a match on both sides.
-                AddJoinCondition(existingSource, extensionSource, joinCondition, JoinType.inner);
+                AddJoinCondition(existingSource, extensionSource, joinCondition, JoinType.Inner);
 
                 // Recurses from the extension source so that an extension of an extension is
                 // joined too, reusing the same visited set.
@@ -122,7 +129,7 @@ namespace ServiceStudio.Model
                     return;
                 }
 
-                if (joinType == JoinType.inner)
+                if (joinType == JoinType.Inner)
                 {
                     // For an inner join the referencing side is named first: "CustomerWithOrder"
                     // when the joined source references the new one, "OrderWithCustomer"
@@ -136,19 +143,19 @@ namespace ServiceStudio.Model
                         SetName(currentName + "With" + newSourceName);
                     }
                 }
-                else if (joinType == JoinType.left)
+                else if (joinType == JoinType.Left)
                 {
                     // A left join keeps every row of the current side, so the new source is the
                     // optional part: "OrderWithOrWithoutCustomer".
                     SetName(currentName + "WithOrWithout" + newSourceName);
                 }
-                else if (joinType == JoinType.right)
+                else if (joinType == JoinType.Right)
                 {
                     // A right join keeps every row of the new side, so the order flips:
                     // "CustomerWithOrWithoutOrder".
                     SetName(newSourceName + "WithOrWithout" + currentName);
                 }
-                else if (joinType == JoinType.full)
+                else if (joinType == JoinType.Full)
                 {
                     // A full join keeps both sides, so neither is optional: "OrderAndCustomer".
                     SetName(currentName + "And" + newSourceName);
@@ -644,7 +651,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     case CollectionIndex.OrderedLeftRightCollection1:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_sources.IsReadOnly);
                         }
@@ -674,7 +681,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case CollectionIndex.OrderedLeftRightCollection4:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_joins.IsReadOnly);
                         }
@@ -704,7 +711,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case CollectionIndex.OrderedLeftRightCollection3:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_calculatedAttributes.IsReadOnly);
                         }
@@ -734,7 +741,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case CollectionIndex.OrderedLeftRightCollection5:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_filters.IsReadOnly);
                         }
@@ -764,7 +771,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case CollectionIndex.OrderedLeftRightCollection6:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_sorts.IsReadOnly);
                         }

@@ -11,17 +11,14 @@ using BridaNia.SOAP.Introspection;
 using ServiceStudio.Common;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using IWidget = ServiceStudio.Model.Interfaces.IWidget;
-using ExpressionToken = ServiceStudio.Model.Expressions.ExpressionToken;
 
 namespace ServiceStudio.Model
 {
@@ -339,7 +336,7 @@ namespace ServiceStudio.Model
             {
                 // Which assertion applies depends on a feature flag. With the flag off, this
                 // collection must be read-only before loading.
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     // System Objects should load into Readonly collections only.
                     DebugExtensions.MustBeTrue(_specialList.IsReadOnly);

@@ -4,7 +4,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -17,11 +16,9 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.PluginAPI.DragDrop;
 using ComboBoxMetaModel = BridaNia.Model.UI.Web.Widgets.ComboBox;
 using NotNull = JetBrains.Annotations.NotNullAttribute;
-using NotNullOnEnter = JetBrains.Annotations.StateAttribute;
 
 namespace ServiceStudio.Model
 {

@@ -30,6 +30,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IComboBoxWidget, ILegacyWidgetWithFormatting, IWidgetWithVariables, IGridChildWidget, IObjectWithSizeProperties, IHtmlElementWidget, IWidgetWithMandatory, global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource, IComboBox, IReferer, IObjectWithWritableName, IWidgetWithReplaceableDataDescriptor
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// An unnamed combo box has nothing to be referenced by, so it is left out of scope.
             /// </summary>
@@ -70,7 +73,7 @@ namespace ServiceStudio.Model
                     InvalidateLayoutCacheProperties();
                 }
 
-                if (reason == RefreshReason.PropertyChanged)
+                if (reason == RefreshReason.ChangedProperty)
                 {
                     // A width change alters the shared grid row. The layout of the sibling widgets
                     // must be recomputed, not only this widget's layout.
@@ -363,7 +366,7 @@ namespace ServiceStudio.Model
                             SourceIdentifierAttributePropertyDescriptor, SpecialVariablePropertyDescriptor, WidthPropertyDescriptor,
                             MarginLeftPropertyDescriptor, MarginTopPropertyDescriptor,
                             StylePropertyDescriptor, VisiblePropertyDescriptor, EnabledPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ComboBox_SpecialList, "SpecialList"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.SpecialList, "SpecialList"),
                             EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor
                         };
                     }
@@ -384,9 +387,9 @@ namespace ServiceStudio.Model
                         {
                             inheritedProperties = new List<IPropertyDescriptor>
                             {
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Widget_OnChange,
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnChange,
                                     "OnChange"),
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Model_ExtendedProperties,
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties,
                                     "ExtendedProperties"),
                             };
                         }
@@ -472,7 +475,7 @@ namespace ServiceStudio.Model
 
                     // Dependent bindings are cleared only when a user edits the parent. During an
                     // upgrade or import the stored bindings must survive.
-                    if (!OwnerESpace.IsUpgrading && reason == RefreshReason.PropertyChanged)
+                    if (!OwnerESpace.IsUpgrading && reason == RefreshReason.ChangedProperty)
                     {
                         // When the record is an entity, the identifier comes from the entity
                         // itself. Any identifier parent, attribute or saved previous value chosen

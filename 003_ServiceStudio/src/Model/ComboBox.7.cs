@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public new sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<WebWidgets.ComboBox.Kind>
             {
+                private static readonly Icon _icon;
                 #region Object Kind interface members
 
                 /// <inheritdoc />

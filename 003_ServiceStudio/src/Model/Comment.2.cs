@@ -21,6 +21,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Comment : AbstractNode, ICommentNodeInternal, IObjectWithChangeTrackingInternal, IObjectWithIdentifierInternal
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Writes each scalar property as an attribute only when the serializer asks for it, so
             /// unset or default values can be left out of the saved file.

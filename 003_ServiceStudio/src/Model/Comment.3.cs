@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
@@ -18,6 +17,30 @@ namespace ServiceStudio.Model
 		public sealed partial class Comment : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget, ICommentWidget, IWidgetWithEditableText,
 			IObjectWithChangeTracking, IWidgetWithDesignMode, IExpandableWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComment
 		{
+			private static readonly Func<Comment, string> _createdByGetter = obj => obj._createdBy;
+			private static readonly Func<Comment, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter = obj => obj._designMode;
+			private static readonly Func<Comment, bool> _isReminderGetter = obj => obj._isReminder;
+			private static readonly Func<Comment, string> _lastMergedByGetter = obj => obj._lastMergedBy;
+			private static readonly Func<Comment, DateTime> _lastMergedDateGetter = obj => obj._lastMergedDate;
+			private static readonly Func<Comment, string> _lastModifiedByGetter = obj => obj._lastModifiedBy;
+			private static readonly Func<Comment, DateTime> _lastModifiedDateGetter = obj => obj._lastModifiedDate;
+			private static readonly Func<Comment, string> _textGetter = obj => obj._text;
+			private static readonly Action<Comment, string> _createdBySetter = (obj, val) => obj._createdBy = val;
+			private static readonly Action<Comment, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
+			private static readonly Action<Comment, bool> _isReminderSetter = (obj, val) => obj._isReminder = val;
+			private static readonly Action<Comment, string> _lastMergedBySetter = (obj, val) => obj._lastMergedBy = val;
+			private static readonly Action<Comment, DateTime> _lastMergedDateSetter = (obj, val) => obj._lastMergedDate = val;
+			private static readonly Action<Comment, string> _lastModifiedBySetter = (obj, val) => obj._lastModifiedBy = val;
+			private static readonly Action<Comment, DateTime> _lastModifiedDateSetter = (obj, val) => obj._lastModifiedDate = val;
+			private static readonly Action<Comment, string> _textSetter = (obj, val) => obj._text = val;
+			private string _text;
+			private bool _isReminder;
+			private string _createdBy;
+			private string _lastModifiedBy;
+			private DateTime _lastModifiedDate;
+			private string _lastMergedBy;
+			private DateTime _lastMergedDate;
+			private IEnumerable<PropertyDescriptor> properties;
 			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, (AbstractMetadata c) => c);
 			T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
 

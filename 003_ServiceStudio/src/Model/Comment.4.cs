@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
     {
     public sealed partial class Comment : AbstractTopLevelWidget, ICommentWidget, IComment
     {
+        private static List<IPropertyDescriptor> specificProperties;
         /// <summary>
         /// Casting to IComment selects the visitor overload for comments rather than the more
         /// general widget one.
@@ -106,7 +107,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Descriptor for the LastMergedBy property
         /// </summary>
-        public static readonly StringPropertyDescriptor<Comment> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, obj => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, false);
+        public static readonly StringPropertyDescriptor<Comment> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, obj => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, false);
 
         /// <summary>
         /// Metadata information for the LastMergedDate property
@@ -116,7 +117,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Descriptor for the LastMergedDate property
         /// </summary>
-        public static readonly DateTimePropertyDescriptor<Comment> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
+        public static readonly DateTimePropertyDescriptor<Comment> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
 
         /// <summary>
         /// Fills in a default only where nothing was set. A null Text becomes TextDefaultValue, and

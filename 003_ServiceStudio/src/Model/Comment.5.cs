@@ -5,7 +5,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
-using Args = ServiceStudio.Model.WidgetWithEvents.Args;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -30,6 +29,8 @@ namespace ServiceStudio.Model
 
       IWidgetWithEditableText, IExpandableWidget, IBuiltinWidget
     {
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       #region Inherited members
 
       protected override List<PropertyDescriptors.IPropertyDescriptor> PropertyCollection

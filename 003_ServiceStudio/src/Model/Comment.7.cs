@@ -17,7 +17,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 
 using ServiceStudio.Model.HtmlModel;
-using BridaNia.Model.Common;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model;
 
@@ -58,7 +57,7 @@ namespace ServiceStudio.Model
             }
 
             [Kind(typeof(Kind), true)]
-            public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind
+            public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetKind<Kind>, global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
             {
                 private Kind(Guid extensionID, Guid ID) : base(extensionID, ID) {}
 

@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Comment : AbstractTopLevelWidget
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Kind
 
             public sealed override TutorialWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind
@@ -76,8 +77,8 @@ namespace ServiceStudio.Model
                         // instead.
                         Operations.CreateChangeField<TutorialWidgets.Comment, String>(
                             this,
-                            this._textGetter,
-                            this._textSetter,
+                            _textGetter,
+                            _textSetter,
                             TextPropertyDescriptor.PropertyCSharpType
                         );
 
@@ -125,8 +126,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, Boolean>(
                             this,
-                            this._isReminderGetter,
-                            this._isReminderSetter,
+                            _isReminderGetter,
+                            _isReminderSetter,
                             IsReminderPropertyDescriptor.PropertyCSharpType
                         );
 
@@ -176,8 +177,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, DesignMode>(
                             this,
-                            this._designModeGetter,
-                            this._designModeSetter,
+                            _designModeGetter,
+                            _designModeSetter,
                             DesignModePropertyDescriptor.PropertyCSharpType
                         );
 
@@ -225,8 +226,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, String>(
                             this,
-                            this._createdByGetter,
-                            this._createdBySetter,
+                            _createdByGetter,
+                            _createdBySetter,
                             CreatedByPropertyDescriptor.PropertyCSharpType
                         );
 
@@ -271,8 +272,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, String>(
                             this,
-                            this._lastModifiedByGetter,
-                            this._lastModifiedBySetter,
+                            _lastModifiedByGetter,
+                            _lastModifiedBySetter,
                             LastModifiedByPropertyDescriptor.PropertyCSharpType
                         );
 
@@ -317,8 +318,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, DateTime>(
                             this,
-                            this._lastModifiedDateGetter,
-                            this._lastModifiedDateSetter,
+                            _lastModifiedDateGetter,
+                            _lastModifiedDateSetter,
                             LastModifiedDatePropertyDescriptor.PropertyCSharpType
                         );
 
@@ -363,8 +364,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, String>(
                             this,
-                            this._lastMergedByGetter,
-                            this._lastMergedBySetter,
+                            _lastMergedByGetter,
+                            _lastMergedBySetter,
                             LastMergedByPropertyDescriptor.PropertyCSharpType
                         );
 
@@ -407,8 +408,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField<TutorialWidgets.Comment, DateTime>(
                             this,
-                            this._lastMergedDateGetter,
-                            this._lastMergedDateSetter,
+                            _lastMergedDateGetter,
+                            _lastMergedDateSetter,
                             LastMergedDatePropertyDescriptor.PropertyCSharpType
                         );
 

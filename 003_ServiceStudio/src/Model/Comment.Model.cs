@@ -19,8 +19,7 @@ using static ServiceStudio.Verify.VerifyMessageId;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.Types;
-using ServiceStudio.DragDrop;
+using global::ServiceStudio.DragDrop;
 using ServiceStudio;
 
 
@@ -33,6 +32,25 @@ namespace ServiceStudio.Model
         
         public sealed partial class Comment: AbstractTopLevelWidget, ICommentWidget, IWidgetWithEditableText, IExpandableWidget
         {
+            private static readonly Func<Comment, string> _textGetter;
+            private static readonly Func<Comment, bool> _isReminderGetter;
+            private static readonly Func<Comment, DesignMode> _designModeGetter;
+            private static readonly Func<Comment, string> _createdByGetter;
+            private static readonly Func<Comment, string> _lastModifiedByGetter;
+            private static readonly Func<Comment, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<Comment, string> _lastMergedByGetter;
+            private static readonly Func<Comment, DateTime> _lastMergedDateGetter;
+            private static readonly Action<Comment, string> _textSetter;
+            private static readonly Action<Comment, bool> _isReminderSetter;
+            private static readonly Action<Comment, DesignMode> _designModeSetter;
+            private static readonly Action<Comment, string> _createdBySetter;
+            private static readonly Action<Comment, string> _lastModifiedBySetter;
+            private static readonly Action<Comment, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<Comment, string> _lastMergedBySetter;
+            private static readonly Action<Comment, DateTime> _lastMergedDateSetter;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// Field accessors are assigned first, then metadata, then descriptors, because the

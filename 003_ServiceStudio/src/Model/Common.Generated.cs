@@ -12,6 +12,7 @@ namespace ServiceStudio.Model
             [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "To minimize changes to code that invoke ReferenceIfBranchKind")]
             public new sealed partial class Kind : AbstractReferenceNRWebWidgetKind<ReferenceIfBranch.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName => "NRWebWidgets.ReferenceIfBranch";
                 public override string DisplayName => "IfBranch";
                 public override ServiceStudio.Model.Icon Icon

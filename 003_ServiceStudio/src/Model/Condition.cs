@@ -48,7 +48,7 @@ namespace ServiceStudio.Model
                 }
 
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass =>
-                    BridaNia.Model.Implementation.SoftwareUnitClass.LinksCondition;
+                    BridaNia.Model.Implementation.SoftwareUnitClass.Links_Condition;
 
                 /// <summary>
                 /// The order here sets the order in which the properties are reported: target node,

@@ -22,6 +22,38 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, ITriggerWithFiltersOwner, IShareable<IConditionalStartNode, IConditionalStartNodeSignature>, IEventConsumer, IInputParametersProvider
         {
+            private static readonly Func<ConditionalStart, string> _nameGetter;
+            private static readonly Func<ConditionalStart, BridaNia.Model.Implementation.Enumerations.Trigger> _eventTriggerGetter;
+            private static readonly Func<ConditionalStart, AbstractEntity> _eventProviderGetter;
+            private static readonly Func<ConditionalStart, PreviousValue> _previousEventProviderValueGetter;
+            private static readonly Func<ConditionalStart, bool> _publicGetter;
+            private static readonly Func<ConditionalStart, ISSSequence<ActivityOutput>> _activityOutputParametersGetter;
+            private static readonly Func<ConditionalStart, ISSCollection<AbstractActivityCallback>> _activityCallbacksGetter;
+            private static readonly Func<ConditionalStart, ISSCollection<AbstractActivityElementAction>> _activityActionsGetter;
+            private static readonly Func<ConditionalStart, ISSCollection<EventFilter>> _eventFiltersGetter;
+            private static readonly Action<ConditionalStart, string> _nameSetter;
+            private static readonly Action<ConditionalStart, BridaNia.Model.Implementation.Enumerations.Trigger> _eventTriggerSetter;
+            private static readonly Action<ConditionalStart, AbstractEntity> _eventProviderSetter;
+            private static readonly Action<ConditionalStart, PreviousValue> _previousEventProviderValueSetter;
+            private static readonly Action<ConditionalStart, bool> _publicSetter;
+            private static readonly Action<ConditionalStart, ISSSequence<ActivityOutput>> _activityOutputParametersSetter;
+            private static readonly Action<ConditionalStart, ISSCollection<AbstractActivityCallback>> _activityCallbacksSetter;
+            private static readonly Action<ConditionalStart, ISSCollection<AbstractActivityElementAction>> _activityActionsSetter;
+            private static readonly Action<ConditionalStart, ISSCollection<EventFilter>> _eventFiltersSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata EventTriggerPropertyMetadata;
+            public static readonly PropertyMetadata EventProviderPropertyMetadata;
+            public static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata;
+            public static readonly PropertyMetadata PublicPropertyMetadata;
+            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata;
+            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata;
+            public static readonly CollectionMetadata ActivityActionsCollectionMetadata;
+            public static readonly CollectionMetadata EventFiltersCollectionMetadata;
+            public static readonly NamePropertyDescriptor<ConditionalStart> NamePropertyDescriptor;
+            internal static readonly global::ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<global::ServiceStudio.Model.ProcessNodes.ConditionalStart, global::ServiceStudio.Model.API.V1.Trigger> EventTriggerPropertyDescriptor;
+            public static readonly EventProviderPropertyDescriptor<ConditionalStart> EventProviderPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<ConditionalStart> PreviousEventProviderValuePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<ConditionalStart> PublicPropertyDescriptor;
             static ConditionalStart()
             {
                 _nameGetter = obj => obj._name;

@@ -34,6 +34,9 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ConditionalStart : AbstractNamedProcessActivity, Signature_BridaNiaModel_IConditionalStartNode, IShareable<Signature_BridaNiaModel_IConditionalStartNode, IConditionalStartNodeSignature>, ITriggerWithFiltersOwner, ITopLevelReferenceableElement, IObjectWithWritableName, IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IInputParametersProvider, IReferedByName, IEventConsumer, IObjectWithPropertiesReferedByName, IReferer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public bool HiddenWhenIndirectlyReferenced => false;
 
             /// <summary>

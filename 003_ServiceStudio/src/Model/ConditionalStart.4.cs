@@ -17,7 +17,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.Scope;
 
 using ServiceStudio.PluginAPI.DragDrop;

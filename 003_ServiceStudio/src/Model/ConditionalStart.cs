@@ -1,5 +1,4 @@
 using GoldParser;
-using ServiceStudio.Attributes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
@@ -12,12 +11,12 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Processes.Nodes;
-using ServiceStudio.Plugins;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using C5;
 using ServiceStudio.Common.FeatureManagement;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -15,6 +15,7 @@ using ServiceStudio.Undo;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -24,6 +25,9 @@ namespace ServiceStudio.Model
 			AbstractConstantDBInputParameter,
 			IParent<AbstractMetadata>
 		{
+			private ISSSequence<AbstractMetadata> _metadata;
+			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+			private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 			private const CollectionIndex MetadataCollectionIndex = (CollectionIndex)398;
 
 			/// <summary>

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -13,7 +12,6 @@ using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using Frontend = ServiceStudio.Model.UI.WebOrTabletWidgets;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model.HtmlModel;
 using System.ComponentModel;
@@ -21,7 +19,7 @@ using ServiceStudio.Model;
 using System.Drawing;
 using ServiceStudio.PluginAPI;
 using System.Collections;
-using BridaNia.C5;
+using C5;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 
@@ -38,6 +36,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Container : global::ServiceStudio.Model.WebWidgets.AbstractContainer, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
+            private WebWidgetEvents.ContainerOnClick _onClick;
             /// <summary>
             /// Reports which child collections of a Container can hold an object of the requested
             /// type directly. Each branch returns as soon as it matches, so a type gets only the
@@ -46,7 +48,7 @@ namespace ServiceStudio.Model
             /// type will not reach it.
             /// </summary>
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
                 if (typeof(Type) == typeof(global::ServiceStudio.Model.WebWidgets.AbstractWidget))
                 {
@@ -369,7 +371,7 @@ namespace ServiceStudio.Model
             //
             // Summary:
             //     All immediate collections under 'Container'
-            public sealed override System.Collections.Generic.IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> ChildCollections
+            public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections
             {
                 get
                 {
@@ -491,7 +493,7 @@ namespace ServiceStudio.Model
             /// false. The index 113 used here must stay equal to the literal 113 used throughout
             /// this class.
             /// </summary>
-            public static readonly global::BridaNia.Model.Implementation.CollectionMetadata OnClickCollectionMetadata = new global::BridaNia.Model.Implementation.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick", memberOfZeroCollection: false, intrinsic: false, containsSingleChild: true, displayableAsChild: true, allowsCircularReferences: false, isHeavySubtree: false, readonlyJavaScriptSubtree: false, markupType: null, childStorageLocation: "All", asReference: false, accessKind: typeof(ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick.Kind), profilerMemberOfZeroCollection: false, editorSupportsLazyLoading: false, supportsLazyLoading: false, actsAsCollection: false, usedInDow: true, isIntermediateObjectCollection: false, isPlaceholderCollection: false, isInputParameter: false, isPersisted: false, isFromModelV1: false);
+            public static readonly global::ServiceStudio.Model.CollectionMetadata OnClickCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick", memberOfZeroCollection: false, intrinsic: false, containsSingleChild: true, displayableAsChild: true, allowsCircularReferences: false, isHeavySubtree: false, readonlyJavaScriptSubtree: false, markupType: null, childStorageLocation: "All", asReference: false, accessKind: typeof(ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick.Kind), profilerMemberOfZeroCollection: false, editorSupportsLazyLoading: false, supportsLazyLoading: false, actsAsCollection: false, usedInDow: true, isIntermediateObjectCollection: false, isPlaceholderCollection: false, isInputParameter: false, isPersisted: false, isFromModelV1: false);
 
             /// <summary>
             /// Each typed constructor only narrows which parents may create a Container. All of

@@ -67,52 +67,12 @@ namespace ServiceStudio.Model
                 }
 
                 /// <summary>
-                /// Every layout and style property here is hidden from the designer. Effective
-                /// width and effective margin left are listed next to their plain counterparts.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetUnpublishedPropertyMetadatas()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.NamePropertyDescriptor, WebWidgets.AbstractContainer.NamePropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.WidthPropertyDescriptor, WebWidgets.AbstractContainer.WidthPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.HeightPropertyDescriptor, WebWidgets.AbstractContainer.HeightPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.MarginLeftPropertyDescriptor, WebWidgets.AbstractContainer.MarginLeftPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.MarginTopPropertyDescriptor, WebWidgets.AbstractContainer.MarginTopPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.AlignPropertyDescriptor, WebWidgets.AbstractContainer.AlignPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.StylePropertyDescriptor, WebWidgets.AbstractContainer.StylePropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.DisplayPropertyDescriptor, WebWidgets.AbstractContainer.DisplayPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractContainer.EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create(WebWidgets.AbstractContainer.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractContainer.EffectiveMarginLeftPropertyMetadata);
-                }
-
-                /// <summary>
                 /// Pairs with no descriptor are dropped before taking names, so a null First never
                 /// causes a dereference.
                 /// </summary>
                 protected override IEnumerable<string> GetUnpublishedPropertyKeys()
                 {
                     return PropertyDescriptors.Unpublished.Select(pair => pair.First).Where(it => it != null).Select(descriptor => descriptor.Name);
-                }
-
-                /// <summary>
-                /// The Id key is the only published key listed, with the flag set to true and the
-                /// description "Text".
-                /// </summary>
-                protected override IEnumerable<Triplet<string,bool,string>> GetOrderedPublishedPropertyKeysAndDescriptions()
-                {
-                    yield return Triplet.Create("Id", true, "Text");
-                }
-
-                /// <summary>
-                /// The order of these collections is the order the kind exposes them: metadata,
-                /// child widgets, extended properties, then OnClick.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata; 
-                    yield return WebWidgets.AbstractContainer.ExtendedPropertiesCollectionMetadata; 
-                    yield return OnClickCollectionMetadata;
                 }
             }
         }

@@ -6,7 +6,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.This;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -33,7 +32,7 @@ namespace ServiceStudio.Model
 
     public sealed partial class Container : IContainerWidgetSignature,
      IWidgetWithVisibility, ILegacyWidgetWithFormatting, IObjectWithSizeProperties
-   , IWidgetWithReplaceableDataDescriptor
+   , IWidgetWithReplaceableDataDescriptor, BridaNia.Model.UI.IWidget
     {
       #region Implement IContainerWidget interface
       global::BridaNia.Model.Enumerations.Align IContainerWidget.Align
@@ -267,7 +266,7 @@ namespace ServiceStudio.Model
             yield return OnClickCollectionMetadata;
             yield break;
           }
-        else if (typeof(Type) == typeof(ServiceStudio.CustomEventHandler))
+        else if (typeof(Type) == typeof(global::ServiceStudio.Model.CustomEventHandler))
           {
             yield return AbstractContainer.ChildWidgetsCollectionMetadata;
             yield break;

@@ -5,14 +5,11 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
-using ScriptNodes = ServiceStudio.Model.TutorialNodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Commands;
-using ServiceStudio.Flows;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using BridaNia.ObjectKeys;
-using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
 using ServiceStudio.CopyPaste;
 
 namespace ServiceStudio.Model
@@ -24,6 +21,8 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class ContextualTutorial : AbstractTutorial
 		{
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// The list is built once per type under a type-wide lock, so every instance shares the
 			/// same ordered descriptors and concurrent first reads cannot build it twice.

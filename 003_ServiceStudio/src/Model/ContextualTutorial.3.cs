@@ -20,7 +20,6 @@ namespace ServiceStudio.Model
 	using Commands;
 	using Import;
 	using Interfaces;
-	using Metrics;
 	using BridaNia.Model.Implementation;
 	using BridaNia.RuntimeCommon;
 	using static ServiceStudio.Model.Nodes;

@@ -26,6 +26,7 @@ namespace ServiceStudio.Model {
 			
 			public sealed partial class ContextualTutorial : AbstractTutorial, BridaNia.Model.IObjectSignature, IObjectWithModelFolder
 			{
+				private static List<IPropertyDescriptor> specificProperties;
 				/// <summary>
 				/// Lists every child collection this flow exposes. The two type queries below only
 				/// ever yield members of these three, so adding a collection here means updating
@@ -587,7 +588,7 @@ namespace ServiceStudio.Model {
 			base.CleanupReferences(previousObject);
 			// Writing the field directly is only allowed while the owning eSpace is not tracking
 			// changes. The debug check enforces that.
-			DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+			global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 			if (_folder != null && ReferenceEquals(previousObject, _folder))
 			{
 				_folder = null;

@@ -1,4 +1,4 @@
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
@@ -6,7 +6,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
-using Variables;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
 
                     #region Scope Cache
 
-                    private sealed partial class CreateOrUpdateEntityScopeCache : CreateEntityScopeCache
+                    private sealed partial class CreateOrUpdateEntityScopeCache : global::ServiceStudio.Model.EntityActions.CreateEntity.CreateEntityScopeCache
                     {
                         public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner)
                             : base(owner)
@@ -82,7 +82,7 @@ namespace ServiceStudio.Model
 
                     #region Scope Entry
 
-                    private sealed partial class CreateOrUpdateEntityScopeEntry : CreateEntityScopeEntry
+                    private sealed partial class CreateOrUpdateEntityScopeEntry : global::ServiceStudio.Model.EntityActions.CreateEntity.CreateEntityScopeEntry
                     {
                         private CreateOrUpdateEntity Owner { get { return (CreateOrUpdateEntity)OwnerObject; } }
 

@@ -45,6 +45,10 @@ namespace ServiceStudio.Model {
             Interfaces.IObjectWithExtendedProperties, Interfaces.IAsyncAction, Interfaces.IObjectWithDescription, Interfaces.IObjectWithWritableName,
             Interfaces.IParent<CustomProperty>, Interfaces.IParent<CustomActionInput>, Interfaces.IParent<CustomActionOutput>,
             Interfaces.IParent<ExtendedProperty>, Interfaces.IParent<AbstractMetadata> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Parent
         public new Interfaces.IParent<CustomAction> Parent {
             get { return (Interfaces.IParent<CustomAction>)GetParent(); }
@@ -1643,6 +1647,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         public class Kind : AbstractActionSignatureKind<Kind>, ICustomObjectKind, IDiscoverable {
+            private static readonly Icon _icon;
             public Kind() {
                 CustomObjectExtensions.RegisterKind(this);
             }

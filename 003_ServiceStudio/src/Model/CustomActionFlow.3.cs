@@ -15,7 +15,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;

@@ -13,7 +13,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -27,6 +26,7 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.Integration;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -25,6 +25,9 @@ using BridaNia.Model.Implementation;
 namespace ServiceStudio.Model {
     public static partial class Variables {
         public partial class CustomActionOutput: AbstractSerializableOutputParameter, Interfaces.ICustomObject, ICustomActionOutput {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Custom Loading Methods
 
@@ -37,11 +40,11 @@ namespace ServiceStudio.Model {
                 base.InnerLoadChildren(loader);
 
                 if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.CustomProperty);
+                    loader.LoadChildren(this, CollectionIndex.CustomProperties);
                 }
 
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.Metadata4);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -281,7 +284,7 @@ namespace ServiceStudio.Model {
             protected override List<IPropertyDescriptor> SpecificPropertyCollection {
                 get {
                     if (specificProperties == null) {
-                        specificProperties = new List<IPropertyDescriptor>() {CustomObjectImplKeyPropertyDescriptor,CreatedByPropertyDescriptor,LastModifiedByPropertyDescriptor,LastModifiedDatePropertyDescriptor,LastMergedByPropertyDescriptor,LastMergedDatePropertyDescriptor,new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperty, "CustomProperties"),new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata4, "Metadata")};
+                        specificProperties = new List<IPropertyDescriptor>() {CustomObjectImplKeyPropertyDescriptor,CreatedByPropertyDescriptor,LastModifiedByPropertyDescriptor,LastModifiedDatePropertyDescriptor,LastMergedByPropertyDescriptor,LastMergedDatePropertyDescriptor,new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")};
                     }
                     return specificProperties;
                 }

@@ -1,11 +1,11 @@
 using System;
 using System.Diagnostics;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Exceptions;
 using BridaNia.Model.Logic.Integrations;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

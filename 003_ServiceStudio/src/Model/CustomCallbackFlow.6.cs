@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic.Integrations;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using Actions;
     using PropertyDescriptors;
 
     public static partial class Flows

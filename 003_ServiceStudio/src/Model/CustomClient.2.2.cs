@@ -1,4 +1,4 @@
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Hashes;
@@ -9,9 +9,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Attributes;
-using ServiceStudio.Plugin;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;

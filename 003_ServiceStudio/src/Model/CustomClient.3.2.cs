@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
@@ -9,7 +9,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Attributes;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.Integration;

@@ -16,6 +16,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

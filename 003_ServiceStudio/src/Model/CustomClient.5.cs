@@ -4,6 +4,68 @@ using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model {
     public partial class CustomClient : global::ServiceStudio.Model.AbstractObject, global::ServiceStudio.PluginAPI.Model.Integration.ICustomClient {
+        private Icon icon; // cached effective icon (see GetEffectiveIcon)
+        private static readonly Func<CustomClient, string> _nameGetter;
+        private static readonly Func<CustomClient, string> _descriptionGetter;
+        private static readonly Func<CustomClient, byte[]> _imageGetter;
+        private static readonly Func<CustomClient, Guid> _customObjectImplKeyGetter;
+        private static readonly Func<CustomClient, string> _createdByGetter;
+        private static readonly Func<CustomClient, string> _lastModifiedByGetter;
+        private static readonly Func<CustomClient, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<CustomClient, string> _lastMergedByGetter;
+        private static readonly Func<CustomClient, DateTime> _lastMergedDateGetter;
+        private static readonly Func<CustomClient, AbstractModelFolder> _folderGetter;
+        private static readonly Func<CustomClient, ISSSequence<CustomProperty>> _customPropertiesGetter;
+        private static readonly Func<CustomClient, ISSCollection<CustomAction>> _customActionsGetter;
+        private static readonly Func<CustomClient, ISSCollection<Flows.CustomCallbackFlow>> _customCallbackFlowsGetter;
+        private static readonly Func<CustomClient, ISSCollection<CustomStructure>> _customStructuresGetter;
+        private static readonly Func<CustomClient, ISSCollection<CustomEntity>> _customEntitiesGetter;
+        private static readonly Func<CustomClient, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+        private static readonly Func<CustomClient, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<CustomClient, string> _nameSetter;
+        private static readonly Action<CustomClient, string> _descriptionSetter;
+        private static readonly Action<CustomClient, byte[]> _imageSetter;
+        private static readonly Action<CustomClient, Guid> _customObjectImplKeySetter;
+        private static readonly Action<CustomClient, string> _createdBySetter;
+        private static readonly Action<CustomClient, string> _lastModifiedBySetter;
+        private static readonly Action<CustomClient, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<CustomClient, string> _lastMergedBySetter;
+        private static readonly Action<CustomClient, DateTime> _lastMergedDateSetter;
+        private static readonly Action<CustomClient, AbstractModelFolder> _folderSetter;
+        private static readonly Action<CustomClient, ISSSequence<CustomProperty>> _customPropertiesSetter;
+        private static readonly Action<CustomClient, ISSCollection<CustomAction>> _customActionsSetter;
+        private static readonly Action<CustomClient, ISSCollection<Flows.CustomCallbackFlow>> _customCallbackFlowsSetter;
+        private static readonly Action<CustomClient, ISSCollection<CustomStructure>> _customStructuresSetter;
+        private static readonly Action<CustomClient, ISSCollection<CustomEntity>> _customEntitiesSetter;
+        private static readonly Action<CustomClient, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+        private static readonly Action<CustomClient, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata ImagePropertyMetadata;
+        public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+        public static readonly CollectionMetadata CustomActionsCollectionMetadata;
+        public static readonly CollectionMetadata CustomCallbackFlowsCollectionMetadata;
+        public static readonly CollectionMetadata CustomStructuresCollectionMetadata;
+        public static readonly CollectionMetadata CustomEntitiesCollectionMetadata;
+        public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly PropertyDescriptors.NamePropertyDescriptor<CustomClient> NamePropertyDescriptor;
+        public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<CustomClient> DescriptionPropertyDescriptor;
+        public static readonly PropertyDescriptors.IconPropertyDescriptor<CustomClient> ImagePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<CustomClient, Guid> CustomObjectImplKeyPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<CustomClient> CreatedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<CustomClient> LastModifiedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<CustomClient> LastModifiedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<CustomClient> LastMergedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<CustomClient> LastMergedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<CustomClient, AbstractModelFolder> FolderPropertyDescriptor;
 
         /// <summary>
         /// After a merge the client is marked initialized. No custom-property synchronization runs

@@ -15,24 +15,20 @@ using BridaNia.Model.Logic.Integrations;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Help;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Scope;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.View;
 using ServiceStudio.WeakReferences;
 using System.Security.Cryptography;
 using ServiceStudio.Merge;
 using BridaNia.Communication.Identity;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Hashes;
-using ServiceStudio.Metadata;
 using GoldParser;
 using SkiaSharp;
 using BridaNia.Communication.Rest;
@@ -73,6 +69,9 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
         ServiceStudio.Model.Interfaces.IReferer
     {
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         public sealed partial class ActionsComparer
         {
             private ActionsComparer() {}

@@ -27,6 +27,7 @@ using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescr
 
 public partial class CustomClient : AbstractObject, IIntegration, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, IClient, ICustomClient, ICustomObjectWithExtendedProperties, PluginAPI.Model.ICustomObject, IModelObjectWithName, IDraggableType, ICustomCommandTarget, IModelObjectWithDescription, IObjectWithChangeTracking, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, Interfaces.ICustomObject, IObjectWithExtendedProperties, IObjectWithCustomizableIcon, IObjectWithDescription, IObjectWithWritableName, IObjectWithEntities, IObjectWithModelFolder, IReferer
 {
+    private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
     /// <summary>
     /// The descriptor is not kept; only its Guid is stored, and the descriptor is looked up again
     /// through PluginProvider whenever it is needed.

@@ -4,6 +4,27 @@ using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model {
     public partial class CustomEntity : AbstractReferenceableEntity, BridaNia.Model.Types.IType, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.Types.ITypeSignature, BridaNia.Model.Types.IRecordType, BridaNia.Model.Types.IRecordTypeSignature, BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature, BridaNia.Model.Logic.Aggregates.IDataSource, BridaNia.Model.IShareable<BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature>, BridaNia.Model.IShareable, BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature, BridaNia.Model.IShareable<BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature>, ServiceStudio.PluginAPI.Model.Integration.ICustomEntity, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.IStructureType, ServiceStudio.PluginAPI.Model.IType, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.IStructureType>, ServiceStudio.PluginAPI.DragDrop.ICustomizableDataSource, ServiceStudio.PluginAPI.Model.IModelObjectWithDescription, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>, ServiceStudio.Model.Interfaces.IParent<CustomProperty>, ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord> {
+        private static readonly System.Func<CustomEntity, string> _nameGetter;
+        private static readonly System.Func<CustomEntity, System.Guid> _customObjectImplKeyGetter;
+        private static readonly System.Func<CustomEntity, AbstractModelFolder> _folderGetter;
+        private static readonly System.Func<CustomEntity, ISSSequence<CustomProperty>> _customPropertiesGetter;
+        private static readonly System.Func<CustomEntity, ISSSequence<CustomEntityAttribute>> _attributesGetter;
+        private static readonly System.Func<CustomEntity, ISSCollection<CustomStaticRecord>> _staticRecordsGetter;
+        private static readonly System.Action<CustomEntity, string> _nameSetter;
+        private static readonly System.Action<CustomEntity, System.Guid> _customObjectImplKeySetter;
+        private static readonly System.Action<CustomEntity, AbstractModelFolder> _folderSetter;
+        private static readonly System.Action<CustomEntity, ISSSequence<CustomProperty>> _customPropertiesSetter;
+        private static readonly System.Action<CustomEntity, ISSSequence<CustomEntityAttribute>> _attributesSetter;
+        private static readonly System.Action<CustomEntity, ISSCollection<CustomStaticRecord>> _staticRecordsSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+        public static readonly CollectionMetadata AttributesCollectionMetadata;
+        public static readonly CollectionMetadata StaticRecordsCollectionMetadata;
+        public static readonly PropertyDescriptors.NamePropertyDescriptor<CustomEntity> NamePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<CustomEntity, System.Guid> CustomObjectImplKeyPropertyDescriptor;
+        public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<CustomEntity, AbstractModelFolder> FolderPropertyDescriptor;
         // The three child collections start as shared empty instances and are replaced by owned
         // ones on first add or load. The implementation key is set only when a descriptor is
         // given; otherwise it stays at the default Guid.
@@ -72,10 +93,10 @@ namespace ServiceStudio.Model {
                     // placeholder when loading begins. With the flag on, a writable collection is
                     // tolerated only where the index may contain system objects.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        DebugExtensions.MustBeTrue(this._attributes.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._attributes.IsReadOnly);
                     }
                     else {
-                        DebugExtensions.MustBeTrue(this._attributes.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._attributes.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     // The constructor installs a shared empty sequence. A real owned sequence is
                     // created here only on first load, sized to the expected child count.
@@ -86,7 +107,7 @@ namespace ServiceStudio.Model {
                         // A non-empty collection at load time may hold only system-structure
                         // items. Anything else would be kept alongside the loaded children and
                         // duplicated.
-                        DebugExtensions.MustBeTrue(this._attributes.All((ServiceStudio.Model.CustomEntityAttribute x) => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._attributes.All((ServiceStudio.Model.CustomEntityAttribute x) => x.FromSystemStructure));
                         ServiceStudio.Model.ISSSequence<ServiceStudio.Model.CustomEntityAttribute> tempCustomEntityAttributeseq = this._attributes;
                         // Rebuild with room for the load count plus the system-structure items
                         // already present; those items are copied in first, so loaded children
@@ -97,10 +118,10 @@ namespace ServiceStudio.Model {
                     break;
                 case (BridaNia.Model.Implementation.CollectionIndex)56:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        DebugExtensions.MustBeTrue(this._staticRecords.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._staticRecords.IsReadOnly);
                     }
                     else {
-                        DebugExtensions.MustBeTrue(this._staticRecords.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._staticRecords.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     // Same rebuild as for attributes, but static records go into an unordered
                     // collection rather than a sequence.
@@ -108,7 +129,7 @@ namespace ServiceStudio.Model {
                         this._staticRecords = Collections.CreateSSCollection<ServiceStudio.Model.CustomStaticRecord>(this, StaticRecordsCollectionMetadata, capacity);
                     }
                     else {
-                        DebugExtensions.MustBeTrue(this._staticRecords.All((ServiceStudio.Model.CustomStaticRecord x) => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._staticRecords.All((ServiceStudio.Model.CustomStaticRecord x) => x.FromSystemStructure));
                         ServiceStudio.Model.ISSCollection<ServiceStudio.Model.CustomStaticRecord> tempCustomStaticRecordscol = this._staticRecords;
                         // Room covers the loaded records plus the system-structure records carried
                         // over, for example 2 kept and capacity 5 give room for 7.
@@ -119,17 +140,17 @@ namespace ServiceStudio.Model {
                 default:
                     if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)185) {
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            DebugExtensions.MustBeTrue(this._customProperties.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._customProperties.IsReadOnly);
                         }
                         else {
-                            DebugExtensions.MustBeTrue(this._customProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._customProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         // Same rebuild rule as the other two collections, applied to index 185.
                         if (Collections.IsEmpty(this._customProperties)) {
                             this._customProperties = Collections.CreateSSSequence<ServiceStudio.Model.CustomProperty>(this, CustomPropertiesCollectionMetadata, capacity);
                         }
                         else {
-                            DebugExtensions.MustBeTrue(this._customProperties.All((ServiceStudio.Model.CustomProperty x) => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._customProperties.All((ServiceStudio.Model.CustomProperty x) => x.FromSystemStructure));
                             ServiceStudio.Model.ISSSequence<ServiceStudio.Model.CustomProperty> tempCustomPropertiesseq = this._customProperties;
                             // Carried-over system properties are added before any loaded property,
                             // so they keep the first positions.
@@ -376,7 +397,7 @@ namespace ServiceStudio.Model {
             base.ReplaceReferences(previousObject, newObject);
             if ((this._folder != null) && (ReferenceEquals(previousObject, this._folder) == true)) {
                 ServiceStudio.Model.AbstractModelFolder newValue = newObject as AbstractModelFolder;
-                this.SetFolder(newValue, BridaNia.ObjectKeys.SetReason.ReferenceReplaced);
+                this.SetFolder(newValue, global::ServiceStudio.Model.SetReason.ReferenceReplaced);
             }
         }
         
@@ -388,7 +409,7 @@ namespace ServiceStudio.Model {
                     // Swaps the shared empty placeholder for an owned sequence before the first
                     // Add. Without this, Add would hit the read-only empty instance.
                     CustomProperties = Collections.Initialize(CustomProperties, this, CustomPropertiesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(CustomProperties.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(CustomProperties.Add(child));
                 });
             // The child-added hook runs before the collection-update notification, so listeners
             // see the child already attached.
@@ -399,7 +420,7 @@ namespace ServiceStudio.Model {
         void ServiceStudio.Model.Interfaces.IParent<CustomProperty>.RemoveChild(ServiceStudio.Model.CustomProperty child) {
             // The index is taken before removal because the post-removal hook needs the child's
             // old position. The debug check flags a child that is not in the collection.
-            int indexInParent = DebugExtensions.AndCheckResult(CustomProperties.IndexOf(child));
+            int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(CustomProperties.IndexOf(child));
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate() {
                     CustomProperties.RemoveAt(indexInParent);
                 });
@@ -427,7 +448,7 @@ namespace ServiceStudio.Model {
                     // Replaces the placeholder with a real sequence if needed, then adds. The
                     // debug check asserts that Add reported success.
                     Attributes = Collections.Initialize(Attributes, this, AttributesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(Attributes.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Attributes.Add(child));
                 });
             this.OnAfterChildAdded(child);
             this.OnCollectionUpdate(AttributesCollectionMetadata, UpdateReason.ChildCreated);
@@ -436,7 +457,7 @@ namespace ServiceStudio.Model {
         void ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>.RemoveChild(ServiceStudio.Model.CustomEntityAttribute child) {
             // The position is captured first so that OnAfterChildRemoved still gets it after
             // RemoveAt has shifted the later items.
-            int indexInParent = DebugExtensions.AndCheckResult(Attributes.IndexOf(child));
+            int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Attributes.IndexOf(child));
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate() {
                     Attributes.RemoveAt(indexInParent);
                 });
@@ -462,7 +483,7 @@ namespace ServiceStudio.Model {
                     // Initializes the owned collection on first insert. A duplicate record makes
                     // Add fail, which the debug check catches.
                     StaticRecords = Collections.Initialize(StaticRecords, this, StaticRecordsCollectionMetadata);
-                    DebugExtensions.AndCheckResult(StaticRecords.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(StaticRecords.Add(child));
                 });
             this.OnAfterChildAdded(child);
             this.OnCollectionUpdate(StaticRecordsCollectionMetadata, UpdateReason.ChildCreated);
@@ -475,7 +496,7 @@ namespace ServiceStudio.Model {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate() {
                     // Removal is by identity, not position. The debug check asserts that the
                     // record was actually present.
-                    DebugExtensions.AndCheckResult(StaticRecords.Remove(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(StaticRecords.Remove(child));
                 });
             this.OnCollectionUpdate(StaticRecordsCollectionMetadata, UpdateReason.ChildDeleted);
             this.OnAfterChildRemoved(child, indexInParent);
@@ -496,7 +517,7 @@ namespace ServiceStudio.Model {
         
         // Attributes match by kind type, so subtypes map there too. Properties and static records
         // need their exact singleton kind. Anything else is resolved by the base class.
-        public override BridaNia.ObjectKeys.CollectionMetadata GetChildCollectionMetadataForKind(ServiceStudio.Model.AbstractObjectKind kind) {
+        public override global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(ServiceStudio.Model.AbstractObjectKind kind) {
             if (ReferenceEquals(kind, ServiceStudio.Model.AbstractObjectKind<ServiceStudio.Model.CustomProperty.Kind>.Instance)) {
                 return CustomPropertiesCollectionMetadata;
             }

@@ -25,14 +25,7 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using NRNodes = ServiceStudio.Model.NewRuntimeNodeTypes;
 using ProcessNodes = ServiceStudio.Model.ProcessNodeTypes;
-using AbstractContentNode = ServiceStudio.Model.NewRuntimeNodeTypes.AbstractContentNode;
-using WebScreen = ServiceStudio.Model.NewRuntimeNodeTypes.WebScreen;
-using AbstractProcessActivity = ServiceStudio.Model.ProcessNodeTypes.AbstractProcessActivity;
-using HumanActivity = ServiceStudio.Model.ProcessNodeTypes.HumanActivity;
-using WaitActivity = ServiceStudio.Model.ProcessNodeTypes.WaitActivity;
-using ConditionalStart = ServiceStudio.Model.ProcessNodeTypes.ConditionalStart;
 using BridaNia.Model.Logic.Aggregates;
-using WebBlock = ServiceStudio.Model.NewRuntimeNodeTypes.WebBlock;
 using AbstractContentNode2 = ServiceStudio.Model.Nodes.AbstractContentNode;
 using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
@@ -40,6 +33,9 @@ namespace ServiceStudio.Model
 {
     public partial class CustomEntity : AbstractReferenceableEntity, ServiceStudio.PluginAPI.Model.Integration.ICustomEntity, ICustomObject, IObjectWithWritableName, IObjectWithModelFolder
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public override void CleanupReferences(AbstractObject previousObject)
         {
             base.CleanupReferences(previousObject);
@@ -269,9 +265,9 @@ namespace ServiceStudio.Model
                         NamePropertyDescriptor,
                         CustomObjectImplKeyPropertyDescriptor,
                         FolderPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEntity, nameof(CustomEntity.CustomProperties)),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEntity2, nameof(CustomEntity.Attributes)),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEntity7, nameof(CustomEntity.StaticRecords)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, nameof(CustomEntity.CustomProperties)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Attributes, nameof(CustomEntity.Attributes)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.StaticRecords, nameof(CustomEntity.StaticRecords)),
                     };
                 }
                 return specificProperties;

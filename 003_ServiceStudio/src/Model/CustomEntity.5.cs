@@ -9,7 +9,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.C5;
 using BridaNia.Model.Data;
 
 using BridaNia.Model;

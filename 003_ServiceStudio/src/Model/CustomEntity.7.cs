@@ -17,25 +17,6 @@ namespace ServiceStudio.Model
     {
         public partial class Kind : AbstractReferenceableEntityKind<CustomEntity.Kind>, ICustomObjectKind {
 
-            /// <summary>
-            /// This is the set of collections the kind registers. The text-resources collection is
-            /// absent here, although GetAllCollectionsMetadata yields it.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> GetRegisteredCollections()
-            {
-                yield return ViewDataCollectionMetadata;
-
-                yield return AbstractEntity.EntityActionsCollectionMetadata;
-                yield return AbstractEntity.IdentifierTypeCollectionMetadata;
-                yield return AbstractReferenceableEntity.EntityIndicesCollectionMetadata;
-                yield return AbstractReferenceableEntity.SampleRecordCollectionMetadata;
-                yield return AbstractReferenceableEntity.MetadataCollectionMetadata;
-
-                yield return CustomPropertiesCollectionMetadata;
-                yield return AttributesCollectionMetadata;
-                yield return StaticRecordsCollectionMetadata;
-            }
-
             public override IEnumerable<ServiceStudio.Import.IKindConversion> GetKindConversions()
             {
                 // The only conversion offered takes this kind to the referenced-object kind. An

@@ -37,6 +37,10 @@ namespace ServiceStudio.Model
         ICustomEntity
         , ICustomObject
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private Guid _customObjectImplKey;
+        private string _name;
+        private AbstractModelFolder _folder;
 
         /// <summary>
         /// Gives the entity's GetEntity action as seen through the signature interface.
@@ -62,7 +66,7 @@ namespace ServiceStudio.Model
         /// The setter casts the interface value to AbstractModelFolder with TryCast and then goes
         /// through Folder, which applies the folder-change rules.
         /// </summary>
-        IFolder IEntity.Folder
+        BridaNia.Model.IFolder IEntity.Folder
         {
             set
             {
@@ -70,7 +74,7 @@ namespace ServiceStudio.Model
             }
             get
             {
-                return (IFolder)Folder;
+                return (BridaNia.Model.IFolder)Folder;
             }
         }
 

@@ -26,12 +26,15 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Data;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.Collections;
 
 namespace ServiceStudio.Model
 {
     public partial class CustomEntityAttribute : AbstractEntityAttribute, BridaNia.Model.Types.IAttribute, BridaNia.Model.Data.IEntityAttribute, ICustomEntityAttribute, PluginAPI.Model.ICustomObjectWithType, ICustomObject, IParent<AbstractMetadata>, IParent<CustomProperty>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Public interface
 
         /// <summary>

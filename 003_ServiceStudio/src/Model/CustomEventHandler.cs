@@ -29,7 +29,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {
-    public sealed class CustomEventHandler : AbstractObject, BridaNia.Model.UI.IEventHandler, ServiceStudio.Model.Interfaces.ICustomEventHandler, IParent<AbstractMetadata>, IParent<Argument> {
+    public sealed class CustomEventHandler : AbstractObject, BridaNia.Model.UI.IEventHandler, ServiceStudio.Model.Interfaces.ICustomEventHandler, IParent<AbstractMetadata>, IParent<Argument>, IArgument<ICustomEvent>, IInputParametersConsumer, IIntermediateObject, IObjectWithDestinationProperty {
 
         #region Static Fields
 
@@ -52,8 +52,8 @@ namespace ServiceStudio.Model {
         private static readonly Func<CustomEventHandler, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<CustomEventHandler, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-        public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments_CollectionIndex, null, false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, true, false, false);
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata_CollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, null, false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, true, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public static readonly ReferedByNamePropertyDescriptor<CustomEventHandler, ICustomEvent> EventPropertyDescriptor = new ReferedByNamePropertyDescriptor<CustomEventHandler, ICustomEvent>(
             new PropertyDescriptorInfo(PropertyType.Reference, "Event", "Event", null, null, false, false, false, true, true, false, false, obj => null, null),
@@ -664,7 +664,7 @@ namespace ServiceStudio.Model {
         internal override void MergeSequencesOrder() {
             base.MergeSequencesOrder();
             var that = (CustomEventHandler)Match.ForeignObject;
-            if(Match.SkipProperty(CollectionIndex.Metadata_CollectionIndex) == false) {
+            if(Match.SkipProperty(CollectionIndex.Metadata) == false) {
                 if(Metadata != null && Metadata.MergeOrderWith(that.Metadata)) {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -683,16 +683,16 @@ namespace ServiceStudio.Model {
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch(collectionIndex) {
-                case CollectionIndex.Arguments_CollectionIndex: return childKind == AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.Metadata_CollectionIndex: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.Arguments: return childKind == AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch(collectionIndex) {
-                case CollectionIndex.Arguments_CollectionIndex: return _arguments;
-                case CollectionIndex.Metadata_CollectionIndex: return _metadata;
+                case CollectionIndex.Arguments: return _arguments;
+                case CollectionIndex.Metadata: return _metadata;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
@@ -706,7 +706,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch(collectionIndex) {
-                case CollectionIndex.Arguments_CollectionIndex: {
+                case CollectionIndex.Arguments: {
                         if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         } else {
@@ -724,7 +724,7 @@ namespace ServiceStudio.Model {
                         }
                         break;
                     }
-                case CollectionIndex.Metadata_CollectionIndex: {
+                case CollectionIndex.Metadata: {
                         if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         } else {
@@ -746,8 +746,8 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch(collectionIndex) {
-                case CollectionIndex.Arguments_CollectionIndex: return Arguments.IsEmpty();
-                case CollectionIndex.Metadata_CollectionIndex: return Metadata.IsEmpty();
+                case CollectionIndex.Arguments: return Arguments.IsEmpty();
+                case CollectionIndex.Metadata: return Metadata.IsEmpty();
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
@@ -930,10 +930,10 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(ArgumentsCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.Arguments_CollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Arguments);
             }
             if(loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.Metadata_CollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -1287,8 +1287,8 @@ namespace ServiceStudio.Model {
                     specificProperties = new List<IPropertyDescriptor> {
                         EventPropertyDescriptor,
                         HandlerPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments_CollectionIndex, "Arguments"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata_CollectionIndex, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

@@ -8,14 +8,13 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.Variables;
 using ServiceStudio.Verify;
-using ServiceStudio.WebWidgets;
-using System;
+using global::System;
 using System.Collections.Generic;
 using System.Linq;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
+using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model {
   public static class CustomObjectExtensions {    
@@ -102,7 +101,7 @@ namespace ServiceStudio.Model {
           // properties are excluded from this notification.
           if (!obj.AsAbstractObject.IsLoadingOrImporting) {
             missingPropertiesPairs
-              .Where(pair => pair.First.UnderlyingType != BridaNia.Model.Plugins.PropertyType.Binary)
+              .Where(pair => pair.First.UnderlyingType != BridaNia.Model.Plugins.PropertyType.BinaryData)
               .Apply(pair => descriptor.OnPropertyUpdate(obj, (Property)pair.First, pair.Second.EffectiveValue, obj.AsAbstractObject.GetUpdateReason()));
           }
         }
@@ -198,9 +197,9 @@ namespace ServiceStudio.Model {
         case CustomObjectType.CustomAction:
           return CustomAction.Kind.Instance;
         case CustomObjectType.CustomActionFlow:
-          return ServiceStudio.Flows.CustomActionFlow.Kind.Instance;
+          return global::ServiceStudio.Model.Flows.CustomActionFlow.Kind.Instance;
         case CustomObjectType.CustomCallbackFlow:
-          return ServiceStudio.Flows.CustomCallbackFlow.Kind.Instance;
+          return global::ServiceStudio.Model.Flows.CustomCallbackFlow.Kind.Instance;
         case CustomObjectType.CustomActionInput:
           return CustomActionInput.Kind.Instance;
         case CustomObjectType.CustomActionOutput:

@@ -5,8 +5,7 @@ using BridaNia.MetaModel;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Collections;
-using C5;
+using global::C5;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -14,7 +14,6 @@ using BridaNia.Model.Implementation.Keys;
 
 using BridaNia.ObjectKeys;
 
-using BridaNia.Serialization;
 
 using ServiceStudio.Commands;
 
@@ -54,6 +53,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -62,6 +62,7 @@ namespace ServiceStudio.Model
         public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.IObject, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.UI.IWidgetSignature, global::BridaNia.Model.UI.Web.IContent, global::BridaNia.Model.UI.Web.IContentSignature, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ITopLevelWebWidgetParent, ITopLevelWidgetParent, IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, ICustomPlaceholderWidget, IAbstractServerWebWidget, IServerWidget, IWidget, IContentObject, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, IObjectWithWidgets, IWidgetThatCanHandleDrop, IWebCustomPlaceholderWidget, IParent<AbstractTopLevelWidget>
 
         {
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
 
             /// <summary>
             /// Returns the collections of this widget that may hold, at any depth, elements of the
@@ -799,7 +800,7 @@ namespace ServiceStudio.Model
                 // The order is merged only when this property is not skipped and the local
                 // sequence exists. Listeners are told of a ChildMoved update only if
                 // MergeOrderWith reports that the order actually changed.
-                if (!Match.SkipProperty(CollectionIndices.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignObject.ChildWidgets))
+                if (!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignObject.ChildWidgets))
                 {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
@@ -819,7 +820,7 @@ namespace ServiceStudio.Model
             {
                 // The ChildWidgets collection takes only top-level widget kinds, and each kind
                 // must also agree that it may be placed in this widget.
-                if (collectionIndex == CollectionIndices.ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     return childKind is AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
                 }
@@ -829,7 +830,7 @@ namespace ServiceStudio.Model
             }
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == CollectionIndices.ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // The backing field is returned directly. skipUnloadedObjects is not used for
                     // this collection.
@@ -840,7 +841,7 @@ namespace ServiceStudio.Model
             }
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndices.ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // Before the load, this collection must still be in its read-only initial
                     // state. When the feature flag lets collections that may hold system objects
@@ -887,7 +888,7 @@ namespace ServiceStudio.Model
             {
                 // This relies on ChildWidgets being non-null here, which holds once the load has
                 // initialized it.
-                if (collectionIndex == CollectionIndices.ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     return ChildWidgets.IsEmpty();
                 }

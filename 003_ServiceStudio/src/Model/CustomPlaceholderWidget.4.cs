@@ -4,7 +4,6 @@ using System.Linq;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -23,6 +22,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, ITopLevelWebWidgetParent
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Members
 
             #region TemplateName
@@ -48,7 +50,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// All of the children for this object
             /// </summary>
-            internal new static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomPlaceholderWidgetChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            internal new static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion ChildWidgets
 
@@ -137,7 +139,7 @@ namespace ServiceStudio.Model
             protected override void InnerLoadChildren(IXmlDeserializer loader)
             {
                 base.InnerLoadChildren(loader);
-                if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.CustomPlaceholderWidgetChildWidgets); }
+                if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.ChildWidgets); }
             }
 
             #endregion LoadChildren
@@ -287,7 +289,7 @@ namespace ServiceStudio.Model
                             TemplateNamePropertyDescriptor
                         };
 
-                        specificProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomPlaceholderWidgetChildWidgets, "ChildWidgets"));
+                        specificProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets"));
                     }
                     return specificProperties;
                 }

@@ -9,7 +9,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.TextResources;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -34,6 +33,7 @@ namespace ServiceStudio.Model
 		{
 			public sealed partial class Kind : AbstractServerWebWidgetKind<Kind>
 			{
+				private static readonly Icon _icon;
 				public override string TagName
 				{
 					get { return "WebWidgets.CustomPlaceholderWidget"; }

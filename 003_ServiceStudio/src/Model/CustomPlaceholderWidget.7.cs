@@ -20,7 +20,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Model
@@ -41,25 +41,6 @@ namespace ServiceStudio.Model
             {
                 private Kind(Guid extensionID, Guid ID) : base(extensionID, ID)
                 {
-                }
-
-                /// <summary>
-                /// The kind holds only the metadata and child widget collections, which are the
-                /// widgets placed into the placeholder.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-
-                /// <summary>
-                /// The template name is hidden alongside the custom style property.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetUnpublishedPropertyMetadatas()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(WebWidgets.CustomPlaceholderWidget.TemplateNamePropertyDescriptor, WebWidgets.CustomPlaceholderWidget.TemplateNamePropertyMetadata);
                 }
                 
                 /// <summary>

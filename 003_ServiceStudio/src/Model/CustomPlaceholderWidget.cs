@@ -23,6 +23,7 @@ namespace ServiceStudio.Model {
   public static partial class NRWebWidgets {
     
     public sealed partial class CustomPlaceholderWidget : AbstractNRWebWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.IContent, BridaNia.Model.UI.Mobile.IContentSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomPlaceholderWidget, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, ServiceStudio.Model.Interfaces.IWidgetThatCanHandleDrop, ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget, ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget> {
+      private ISSSequence<AbstractTopLevelWidget> _childWidgets;
       
       // Lists the collections that can hold an object of the given type at any depth. For
       // IIntermediateObject, the metadata collection is returned first, then ChildWidgets.
@@ -598,7 +599,7 @@ namespace ServiceStudio.Model {
               obj._templateName = val;
       });
       
-      public static readonly BridaNia.MetaModel.PropertyMetadata TemplateNamePropertyMetadata = new BridaNia.MetaModel.PropertyMetadata("TemplateName", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+      public static readonly global::ServiceStudio.Model.PropertyMetadata TemplateNamePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("TemplateName", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
       
       private static System.Func<CustomPlaceholderWidget, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = (obj => obj._childWidgets);
       
@@ -608,7 +609,7 @@ namespace ServiceStudio.Model {
       
       // Metadata for ChildWidgets, typed to top-level widget kinds, which AcceptsKindInCollection
       // also checks.
-      public static readonly BridaNia.MetaModel.CollectionMetadata ChildWidgetsCollectionMetadata = new BridaNia.MetaModel.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+      public static readonly global::ServiceStudio.Model.CollectionMetadata ChildWidgetsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
       
       // Descriptor exposing TemplateName in the property editor; writes go through the public
       // TemplateName setter.

@@ -47,6 +47,9 @@ namespace ServiceStudio.Model {
                                                 IObjectWithPropertiesReferedByName,
                                                 CustomPropertyCommonBehaviors<CustomProperty>.ICustomProperty, IParent<AbstractMetadata>
     {
+        public PropertyDescriptor ValuePropertyDescriptor;
+        public static ExpressionPropertyDescriptor<CustomProperty> ValueExpressionPropertyDescriptor;
+        public PreviousValuePropertyDescriptor<CustomProperty> PreviousValueValuePropertyDescriptor;
         
         #region Fields
         
@@ -141,7 +144,7 @@ namespace ServiceStudio.Model {
         public ModelFeature ModelFeature { get { return Property.ModelFeature; } }
         
         public bool IsBuiltInProperty {
-            get { return ((AbstractProperty)Property).UnderlyingType == PluginPropertyType.BuiltIn; }
+            get { return ((AbstractProperty)Property).UnderlyingType == PluginPropertyType.BuiltInProperty; }
         }
         
         public PropertyDescriptor GetBuiltInPropertyRealDescriptor() {
@@ -979,7 +982,7 @@ namespace ServiceStudio.Model {
         private void GetRequiredExpressionTypesOverride(IExpressionPropertyDescriptor exprProperty, ref RequiredTypes result) {
             switch (PropertyType) {
                 case PropertyType.Structure:
-                    result = new RequiredTypes(OwnerESpace, new[] { ((IExpressionProperty)Property).RuntimeType.AsTypeKind() });
+                    result = new RequiredTypes(OwnerESpace, new[] { ((global::BridaNia.Model.Plugins.Model.IExpressionProperty)Property).RuntimeType.AsTypeKind() });
                     break;
                 default:
                     result = new RequiredTypes(OwnerESpace, Property.GetRequiredTypes());
@@ -1011,6 +1014,9 @@ namespace ServiceStudio.Model {
                                                 IReferenceableElement,
                                                 IObjectWithPropertiesReferedByName
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         
         #region Create
         
@@ -1509,7 +1515,7 @@ namespace ServiceStudio.Model {
             base.ApplyToTextResources(action);
             if (ValueExpression != null
                 && this.AbstractObjectKind.HasTranslationResources
-                    (this, TextResourceType.Translation, "ValueExpression", ValueExpression))
+                    (this, TextResourceType.Property, "ValueExpression", ValueExpression))
             ValueExpression.ApplyToTextResources(action);
         }
         #endregion

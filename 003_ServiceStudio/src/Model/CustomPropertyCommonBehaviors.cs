@@ -9,7 +9,6 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using System.ComponentModel;
 using BridaNia.ObjectKeys;
-using ECPropertyType = ServiceStudio.PluginAPI.Descriptors.Properties.PropertyType;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -18,7 +17,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Expressions;
 using BridaNia.Model.Plugins;
 using BridaNia.MetaModel;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
@@ -83,7 +81,7 @@ namespace ServiceStudio.Model
 
         public bool IsReferenceCustomProperty => PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.Composite;
 
-        public bool IsBuiltInProperty => Property.UnderlyingType == BridaNia.Model.Plugins.PropertyType.Builtin;
+        public bool IsBuiltInProperty => Property.UnderlyingType == BridaNia.Model.Plugins.PropertyType.BuiltInProperty;
 
         public PropertyDescriptor EffectiveValuePropertyDescriptor =>
             !IsExpressionCustomProperty

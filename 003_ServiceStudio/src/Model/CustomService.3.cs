@@ -17,7 +17,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Attributes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -132,7 +131,7 @@ public partial class CustomService : AbstractObject, IIntegration, ServiceStudio
 			// Under this feature flag, adding a structure also marks the structures field as
 			// loaded, so a later lazy load does not treat the collection as still unloaded.
 			// Without the flag the loaded state is left as it was.
-			if (FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
+			if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
 				_customStructuresIsLoaded = true;
 			}
 

@@ -16,6 +16,67 @@ namespace ServiceStudio.Model {
 	public partial class CustomService :
 		AbstractObject, IService, ICustomService, Interfaces.ICustomObject, IObjectWithExtendedProperties, IObjectWithCustomizableIcon, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder
 {
+		private static readonly Func<CustomService, string> _nameGetter;
+		private static readonly Func<CustomService, string> _descriptionGetter;
+		private static readonly Func<CustomService, byte[]> _imageGetter;
+		private static readonly Func<CustomService, Guid> _customObjectImplKeyGetter;
+		private static readonly Func<CustomService, string> _createdByGetter;
+		private static readonly Func<CustomService, string> _lastModifiedByGetter;
+		private static readonly Func<CustomService, DateTime> _lastModifiedDateGetter;
+		private static readonly Func<CustomService, string> _lastMergedByGetter;
+		private static readonly Func<CustomService, DateTime> _lastMergedDateGetter;
+		private static readonly Func<CustomService, AbstractModelFolder> _folderGetter;
+		private static readonly Func<CustomService, ISSSequence<CustomProperty>> _customPropertiesGetter;
+		private static readonly Func<CustomService, ISSCollection<CustomAction>> _customActionsGetter;
+		private static readonly Func<CustomService, ISSCollection<CustomActionFlow>> _customActionFlowsGetter;
+		private static readonly Func<CustomService, ISSCollection<CustomCallbackFlow>> _customCallbackFlowsGetter;
+		private static readonly Func<CustomService, ISSCollection<CustomStructure>> _customStructuresGetter;
+		private static readonly Func<CustomService, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+		private static readonly Func<CustomService, ISSSequence<AbstractMetadata>> _metadataGetter;
+		private static readonly Action<CustomService, string> _nameSetter;
+		private static readonly Action<CustomService, string> _descriptionSetter;
+		private static readonly Action<CustomService, byte[]> _imageSetter;
+		private static readonly Action<CustomService, Guid> _customObjectImplKeySetter;
+		private static readonly Action<CustomService, string> _createdBySetter;
+		private static readonly Action<CustomService, string> _lastModifiedBySetter;
+		private static readonly Action<CustomService, DateTime> _lastModifiedDateSetter;
+		private static readonly Action<CustomService, string> _lastMergedBySetter;
+		private static readonly Action<CustomService, DateTime> _lastMergedDateSetter;
+		private static readonly Action<CustomService, AbstractModelFolder> _folderSetter;
+		private static readonly Action<CustomService, ISSSequence<CustomProperty>> _customPropertiesSetter;
+		private static readonly Action<CustomService, ISSCollection<CustomAction>> _customActionsSetter;
+		private static readonly Action<CustomService, ISSCollection<CustomActionFlow>> _customActionFlowsSetter;
+		private static readonly Action<CustomService, ISSCollection<CustomCallbackFlow>> _customCallbackFlowsSetter;
+		private static readonly Action<CustomService, ISSCollection<CustomStructure>> _customStructuresSetter;
+		private static readonly Action<CustomService, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+		private static readonly Action<CustomService, ISSSequence<AbstractMetadata>> _metadataSetter;
+		public static readonly PropertyMetadata NamePropertyMetadata;
+		public static readonly PropertyMetadata DescriptionPropertyMetadata;
+		public static readonly PropertyMetadata ImagePropertyMetadata;
+		public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+		public static readonly PropertyMetadata CreatedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+		public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+		public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+		public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+		public static readonly PropertyMetadata FolderPropertyMetadata;
+		public static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+		public static readonly CollectionMetadata CustomActionsCollectionMetadata;
+		public static readonly CollectionMetadata CustomActionFlowsCollectionMetadata;
+		public static readonly CollectionMetadata CustomCallbackFlowsCollectionMetadata;
+		public static readonly CollectionMetadata CustomStructuresCollectionMetadata;
+		public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+		public static readonly CollectionMetadata MetadataCollectionMetadata;
+		public static readonly NamePropertyDescriptor<CustomService> NamePropertyDescriptor;
+		public static readonly DescriptionPropertyDescriptor<CustomService> DescriptionPropertyDescriptor;
+		public static readonly IconPropertyDescriptor<CustomService> ImagePropertyDescriptor;
+		public static readonly PropertyDescriptor<CustomService, Guid> CustomObjectImplKeyPropertyDescriptor;
+		public static readonly StringPropertyDescriptor<CustomService> CreatedByPropertyDescriptor;
+		public static readonly StringPropertyDescriptor<CustomService> LastModifiedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<CustomService> LastModifiedDatePropertyDescriptor;
+		public static readonly StringPropertyDescriptor<CustomService> LastMergedByPropertyDescriptor;
+		public static readonly DateTimePropertyDescriptor<CustomService> LastMergedDatePropertyDescriptor;
+		public static readonly ModelObjectPropertyDescriptor<CustomService, AbstractModelFolder> FolderPropertyDescriptor;
 		#region Static constructor
 		
 		/// <summary>
@@ -453,7 +514,7 @@ true				, // isCompressed
 
 			// Only the structures list is kept sorted. It is also the only collection here gated
 			// by a visibility rule and shown in the Data context.
-			CustomStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceStructures,
+			CustomStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.Structures,
 				"Structures",
 				true,
 				isSorted: true,
@@ -476,7 +537,7 @@ true				, // isCompressed
 
 			// The extended-property and metadata collections have no display name and are not
 			// visible. They are user-ordered lists attached to the object.
-			ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ModelExtendedProperties,
+			ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties,
 				null,
 				false,
 				isSorted: false,
@@ -499,7 +560,7 @@ true				, // isCompressed
 
 			// Unlike the other collections, metadata is a list of records with programmable
 			// properties.
-			MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceCustomMetadata,
+			MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata,
 				null,
 				false,
 				isSorted: false,

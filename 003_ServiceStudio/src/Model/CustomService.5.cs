@@ -4,7 +4,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Metadata;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -32,6 +31,9 @@ namespace ServiceStudio.Model
 {
     public partial class CustomService : AbstractObject, ICustomService, Interfaces.ICustomObject, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 	    #region Save/Load specific code
 
         public override void SavePropertyAttributes (IXmlSerializer saver)
@@ -125,7 +127,7 @@ namespace ServiceStudio.Model
             }
             if ( loader.ShouldLoad ( MetadataCollectionMetadata ) )
             {
-                loader.LoadChildren(this, CollectionIndex.ElementMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
         public override void SaveChildren (IXmlSerializer saver)
@@ -469,7 +471,7 @@ namespace ServiceStudio.Model
 	    #endregion
 
 	    #region IObjectWithModelFolder Members
-        IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata
+        global::BridaNia.MetaModel.IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata
         {
             get { return FolderPropertyMetadata; }
         }
@@ -600,7 +602,7 @@ namespace ServiceStudio.Model
                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomCallbackFlows, "CustomCallbackFlows"),
                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomStructures, "CustomStructures"),
                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ElementMetadata, "Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                     };
                 }
                 return specificProperties;

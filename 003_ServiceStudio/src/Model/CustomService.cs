@@ -14,7 +14,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using PluginOperations = ServiceStudio.PluginAPI.Model.Utilities.Operations;
 using FrameworkOperations = ServiceStudio.Undo.Operations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
@@ -33,8 +32,8 @@ using ICustomCommandTarget = ServiceStudio.PluginAPI.Commands.ICustomCommandTarg
 using System;
 using System.Linq;
 using BridaNia.Model.Concurrency;
-using XmlUtils = ServiceStudio.Serialization.XmlUtils;
 using ServiceStudio.Model.Interfaces;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -44,6 +43,17 @@ namespace ServiceStudio.Model
         IService,
         ServiceStudio.PluginAPI.Model.Integration.ICustomService
     {
+        private byte[] _image;
+        private AbstractModelFolder _folder;
+        private string _name;
+        private string _description;
+        private Guid _customObjectImplKey;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private IEnumerable<PropertyDescriptor> properties;
         #region IIntegration
 
         string IIntegration.CreatedBy
@@ -982,7 +992,7 @@ namespace ServiceStudio.Model
 
         PropertyDescriptor IObjectWithCustomizableIcon.ImagePropertyDescriptor
         {
-            get { return this.ImagePropertyDescriptor; }
+            get { return ImagePropertyDescriptor; }
         }
         #endregion
 

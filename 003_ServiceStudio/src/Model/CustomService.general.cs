@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.ActionFlow;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
@@ -53,6 +52,14 @@ namespace ServiceStudio.Model
         global::ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
         global::ServiceStudio.Model.Interfaces.IReferer, Interfaces.IParent<CustomProperty>
     {
+        private ISSSequence<CustomProperty> _customProperties;
+        private ISSCollection<CustomAction> _customActions;
+        private ISSCollection<Flows.CustomActionFlow> _customActionFlows;
+        private ISSCollection<Flows.CustomCallbackFlow> _customCallbackFlows;
+        private ISSCollection<CustomStructure> _customStructures;
+        private ISSSequence<ExtendedProperty> _extendedProperties;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private bool _customStructuresIsLoaded;
         // Lists which child collections may directly hold children of the given type, letting
         // searches skip collections that cannot contain it. Types not listed fall through to a
         // check against the element-selector types, and nothing is yielded for them.
@@ -516,7 +523,7 @@ namespace ServiceStudio.Model
                     // it must be read-only or an index that may contain system objects. The check
                     // fails loudly if loading reaches a collection that was already populated by
                     // ordinary children.
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _customProperties.IsReadOnly.MustBeTrue();
                     }
@@ -546,7 +553,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)180:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _customActions.IsReadOnly.MustBeTrue();
                     }
@@ -571,7 +578,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)181:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _customActionFlows.IsReadOnly.MustBeTrue();
                     }
@@ -594,7 +601,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)182:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _customCallbackFlows.IsReadOnly.MustBeTrue();
                     }
@@ -617,7 +624,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)183:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _customStructures.IsReadOnly.MustBeTrue();
                     }
@@ -642,7 +649,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)108:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _extendedProperties.IsReadOnly.MustBeTrue();
                     }
@@ -665,7 +672,7 @@ namespace ServiceStudio.Model
                 }
                 case (CollectionIndex)398:
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         _metadata.IsReadOnly.MustBeTrue();
                     }

@@ -19,7 +19,6 @@ using static ServiceStudio.Model.TextResources;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.API;
 using BridaNia.RuntimeCommon;
-using RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -27,7 +26,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.Integration;
     using PropertyDescriptor = PropertyDescriptors.PropertyDescriptor;
-    using ApiNamespaceResolution = PluginAPI.Model.NamespaceResolution;
 
     ///<summary>
     ///Represents a CustomStaticRecord, in a CustomEntity.
@@ -44,6 +42,9 @@ namespace ServiceStudio.Model
         IStructureType,
         IParent<CustomStaticRecordAttributeValue>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         byte[] IRecord.Icon
         {
             get

@@ -29,7 +29,6 @@ using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.PluginAPI;
 using BridaNia.Model.Data;
 using ServiceStudio.PluginAPI.Commands;
-using Actions = ServiceStudio.PluginAPI.Actions;
 using ServiceStudio.PluginAPI.DragDrop;
 using Descriptors = ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
@@ -44,12 +43,15 @@ namespace ServiceStudio.Model
         : AbstractStaticRecordAttributeValue
         , IModelObjectWithType
         , ICustomObject
-        , IStaticRecordAttributeValue
+        , global::ServiceStudio.PluginAPI.Model.Integration.IStaticRecordAttributeValue
         , ICustomCommandTarget
         , IModelObjectWithName
         , IDraggableType
         , IRecordAttributeValue, IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /* --------------------------- METADATA ------------------------- */
 
         private static readonly Func<CustomStaticRecordAttributeValue, CustomEntityAttribute> _attributeGetter =
@@ -68,7 +70,7 @@ namespace ServiceStudio.Model
             (obj, val) => obj._metadata = val;
 
         public static readonly CollectionMetadata MetadataCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public static readonly PropertyDescriptor AttributePropertyDescriptor =
             new AbstractAttributeValueAttributePropertyDescriptor<CustomStaticRecordAttributeValue, CustomEntityAttribute>(
@@ -158,7 +160,7 @@ namespace ServiceStudio.Model
             return AttributePropertyMetadata;
         }
 
-        CustomObjectDescriptor ICustomObject.GetCustomObjectDescriptor()
+        global::ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor ICustomObject.GetCustomObjectDescriptor()
         {
             // Assumes the attribute is set; a null attribute would throw here instead of yielding
             // a descriptor.
@@ -182,12 +184,12 @@ namespace ServiceStudio.Model
             get { return true; }
         }
 
-        ICustomEntityAttribute IStaticRecordAttributeValue.Attribute
+        global::ServiceStudio.PluginAPI.Model.Integration.ICustomEntityAttribute global::ServiceStudio.PluginAPI.Model.Integration.IStaticRecordAttributeValue.Attribute
         {
             get { return Attribute; }
         }
 
-        string IStaticRecordAttributeValue.Value
+        string global::ServiceStudio.PluginAPI.Model.Integration.IStaticRecordAttributeValue.Value
         {
             // The textual value is not stored on this object; it is read from and written to the
             // parent record's expression for this field.
@@ -427,7 +429,7 @@ namespace ServiceStudio.Model
             var foreign = (CustomStaticRecordAttributeValue)Match.ForeignObject;
             // The metadata order is merged only when the match does not skip this collection. The
             // collection update event is raised only if the merge actually moved something.
-            if (!Match.SkipProperty(CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
                 if (Metadata != null && Metadata.MergeOrderWith(foreign.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -450,7 +452,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // The kind must be a metadata kind and must also accept this object as its parent.
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -459,7 +461,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -467,7 +469,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Before loading, the sequence is expected to be the read-only empty placeholder,
                 // unless the feature flag allows collections that may hold system objects to be
                 // writable.
@@ -496,7 +498,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return this.Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -694,7 +696,7 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>()
                         {
                             AttributePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                 }
                 return specificProperties;
@@ -770,7 +772,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.CustomStaticRecordAttributeValueChildren_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver)

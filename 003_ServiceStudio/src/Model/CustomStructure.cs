@@ -42,7 +42,7 @@ using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model {
 	
-	[PublicAPI]
+	[global::JetBrains.Annotations.PublicAPI]
 	public partial class CustomStructure : AbstractReferenceableStructure,
 		BridaNia.Model.Types.IType, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.Types.ITypeSignature,
 		BridaNia.Model.Types.IRecordType, BridaNia.Model.Types.IRecordTypeSignature, IStructure, IStructureSignature,
@@ -72,9 +72,9 @@ namespace ServiceStudio.Model {
 		protected static readonly Func<CustomStructure, ISSSequence<CustomStructureAttribute>> _attributesGetter = obj => obj._attributes;
 		protected static readonly Action<CustomStructure, ISSSequence<CustomStructureAttribute>> _attributesSetter = (obj, val) => obj._attributes = val;
 
-		public static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomStructure_CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+		public static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 		
-		public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomStructure_Attributes, "Attributes", true, false, true, false, true, true, false, null, "All", false, typeof(CustomStructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
+		public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.Attributes, "Attributes", true, false, true, false, true, true, false, null, "All", false, typeof(CustomStructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
 
 		public static readonly NamePropertyDescriptor<CustomStructure> NamePropertyDescriptor = new NamePropertyDescriptor<CustomStructure>(
 			new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", (String)null, (String)null, false, false, false, true, true, false, false, obj => null, (ModelFeature)null),
@@ -539,10 +539,10 @@ namespace ServiceStudio.Model {
 			// Child order is merged from the foreign structure. A ChildMoved update is raised only
 			// when the order actually changed.
 			CustomStructure foreignStructure = (CustomStructure)Match.ForeignObject;
-			if (!MergeExtensions.SkipProperty(Match, CollectionIndex.CustomStructure_CustomProperties) && CustomProperties != null && SSCollectionsExtensions.MergeOrderWith(CustomProperties, foreignStructure.CustomProperties)) {
+			if (!MergeExtensions.SkipProperty(Match, CollectionIndex.CustomProperties) && CustomProperties != null && SSCollectionsExtensions.MergeOrderWith(CustomProperties, foreignStructure.CustomProperties)) {
 				OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
-			if (!MergeExtensions.SkipProperty(Match, CollectionIndex.CustomStructure_Attributes) && Attributes != null && SSCollectionsExtensions.MergeOrderWith(Attributes, foreignStructure.Attributes)) {
+			if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Attributes) && Attributes != null && SSCollectionsExtensions.MergeOrderWith(Attributes, foreignStructure.Attributes)) {
 				OnCollectionUpdate(AttributesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
 		}
@@ -557,27 +557,27 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-			if (collectionIndex == CollectionIndex.CustomStructure_Attributes) {
+			if (collectionIndex == CollectionIndex.Attributes) {
 				return childKind is CustomStructureAttribute.Kind && childKind.IsAllowedIn(this);
 			}
-			if (collectionIndex == CollectionIndex.CustomStructure_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return childKind == AbstractObjectKind<CustomProperty.Kind>.Instance && childKind.IsAllowedIn(this);
 			}
 			return base.AcceptsKindInCollection(collectionIndex, childKind);
 		}
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-			if (collectionIndex == CollectionIndex.CustomStructure_Attributes) {
+			if (collectionIndex == CollectionIndex.Attributes) {
 				return _attributes;
 			}
-			if (collectionIndex == CollectionIndex.CustomStructure_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return _customProperties;
 			}
 			return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 		}
 
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == CollectionIndex.CustomStructure_Attributes) {
+			if (collectionIndex == CollectionIndex.Attributes) {
 				// With the feature off, the collection must still be the read-only empty
 				// placeholder when loading starts. With it on, the collection may already hold
 				// system objects.
@@ -600,7 +600,7 @@ namespace ServiceStudio.Model {
 				((C5.IExtensible<CustomStructureAttribute>)_attributes).AddAll(systemAttributes);
 				return;
 			}
-			if (collectionIndex == CollectionIndex.CustomStructure_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 					DebugExtensions.MustBeTrue(_customProperties.IsReadOnly);
 				} else {
@@ -620,10 +620,10 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if (collectionIndex == CollectionIndex.CustomStructure_Attributes) {
+			if (collectionIndex == CollectionIndex.Attributes) {
 				return Collections.IsEmpty<CustomStructureAttribute>(Attributes);
 			}
-			if (collectionIndex == CollectionIndex.CustomStructure_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return Collections.IsEmpty<CustomProperty>(CustomProperties);
 			}
 			return base.ChildCollectionIsEmpty(collectionIndex);
@@ -797,10 +797,10 @@ namespace ServiceStudio.Model {
 		protected override void InnerLoadChildren(IXmlDeserializer loader) {
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) {
-				loader.LoadChildren(this, CollectionIndex.CustomStructure_CustomProperties);
+				loader.LoadChildren(this, CollectionIndex.CustomProperties);
 			}
 			if (loader.ShouldLoad(AttributesCollectionMetadata)) {
-				loader.LoadChildren(this, CollectionIndex.CustomStructure_Attributes);
+				loader.LoadChildren(this, CollectionIndex.Attributes);
 			}
 		}
 
@@ -1286,8 +1286,8 @@ namespace ServiceStudio.Model {
 					specificProperties = new List<IPropertyDescriptor> {
 						NamePropertyDescriptor,
 						CustomObjectImplKeyPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomStructure_CustomProperties, "CustomProperties"),
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomStructure_Attributes, "Attributes")
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Attributes, "Attributes")
 					};
 				}
 				return specificProperties;

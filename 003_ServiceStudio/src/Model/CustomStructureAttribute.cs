@@ -20,19 +20,21 @@ using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.API;
 using BridaNia.Model;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.Commands;
 using OSModel = BridaNia.Model;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Common.FeatureManagement;
 using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 using ICustomProperty = ServiceStudio.Model.Interfaces.ICustomProperty;
 
 namespace ServiceStudio.Model {
-	public partial class CustomStructureAttribute : AbstractReferenceableStructureAttribute, ICustomStructureAttribute, ICustomObject, IParent<CustomProperty> {
+	public partial class CustomStructureAttribute : AbstractReferenceableStructureAttribute, ICustomStructureAttribute, ICustomObject, IParent<CustomProperty>, OSModel.Data.IStructureAttribute, OSModel.Types.IAttribute {
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region ITypeable
 
 		ISequence<IMetadata> OSModel.Types.IAttribute.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);

@@ -12,19 +12,9 @@ using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using CustomWidgetCommonBehaviors;
-using Concrete_CustomWidgetWithEearConverter = ServiceStudio.Model.Concrete_CustomWidgetWithEearConverter;
-using PaletteEntry = ServiceStudio.UserSettings.PaletteEntry;
 using ServiceStudio.Model.Signatures;
-using AbstractStaticEntity = ServiceStudio.Model.AbstractStaticEntity;
 using BasicTypes = ServiceStudio.Model.BasicTypes;
 using ConstantTypeSignature = ServiceStudio.Model.Signatures.ConstantTypeSignature;
-using ICustomObjectFactory = ServiceStudio.Model.Interfaces.ICustomObjectFactory;
-using LogicalFlow = ServiceStudio.Model.LogicalFlow;
-using LogicalFlowStart = ServiceStudio.Model.LogicalFlowStart;
-using ReferencableLocalTypeSignature = ServiceStudio.Model.ReferencableLocalTypeSignature;
-using Resources = Resources.Resources;
-using TypeOccurrence = ServiceStudio.Model.TypeOccurrence;
 using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
 using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -32,7 +22,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
 
-        public partial class CustomWidget : AbstractTopLevelWidget<CustomWidget, CustomWidget.Kind, ICustomWidget, ICustomWidgetSignature>, ICustomWidget, ICustomWidgetCommon, ILegacyWidgetWithFormatting
+        public partial class CustomWidget : AbstractTopLevelWidget<CustomWidget, CustomWidget.Kind, ICustomWidget, ICustomWidgetSignature>, ICustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, global::ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting
         {
             public partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
@@ -79,16 +69,6 @@ namespace ServiceStudio.Model {
 				// derive from.
 				yield return Pair.Create((PropertyDescriptor)EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
 				yield return Pair.Create((PropertyDescriptor)EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-			}
-		}
-
-		public override IEnumerable<Triplet<string, bool, string>> PropertiesReferedByName
-		{
-			get
-			{
-				// Exposes "Id" as referable by name; the flag and "Text" type mirror the read-only
-				// Text entry that GetIdScope produces.
-				yield return Triplet.Create<string, bool, string>("Id", true, "Text");
 			}
 		}
             }

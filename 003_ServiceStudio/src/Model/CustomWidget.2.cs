@@ -1,4 +1,3 @@
-using CustomWidgetCommonBehaviors;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
@@ -34,8 +33,11 @@ public static partial class NRWebWidgets
         Interfaces.IWidgetThatCanHandleDrop,
         IWidgetWithPlaceholders,
         IWebCustomWidget,
-        ICustomWidgetCommon
+        global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region NRWeb Specific
 
         protected override List<IPropertyDescriptor> SpecificPropertyCollection
@@ -45,14 +47,14 @@ public static partial class NRWebWidgets
                 specificProperties ??=
                 [
                     NamePropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.EventHandlers, "EventHandlers"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedEvents, "ExtendedEvents"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.CustomProperties, "CustomProperties"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.EventHandlers, "EventHandlers"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedEvents, "ExtendedEvents"),
                     CustomObjectImplKeyPropertyDescriptor,
                     EffectiveWidthPropertyDescriptor,
                     EffectiveMarginLeftPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildPlaceholders,"ChildPlaceholders")
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildPlaceholders,"ChildPlaceholders")
                 ];
 
                 return specificProperties;
@@ -507,7 +509,7 @@ public static partial class NRWebWidgets
         {
             // SingleOrDefault throws if more than one data source or image data source property
             // exists. Null out values mean there is none.
-            var customProperty = GetCustomProperties().SingleOrDefault(p => ((AbstractProperty)p.Property).UnderlyingType.IsOneOf(PropertyType.DataSource, PropertyType.ImageDataSource));
+            var customProperty = GetCustomProperties().SingleOrDefault(p => ((global::BridaNia.Model.Plugins.AbstractProperty)p.Property).UnderlyingType.IsOneOf(BridaNia.MetaModel.Enumerations.PropertyType.DataSource, BridaNia.MetaModel.Enumerations.PropertyType.ImageDataSource));
             if (customProperty != null)
             {
                 propName = customProperty.Name;

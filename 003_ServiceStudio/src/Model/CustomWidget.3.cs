@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -30,6 +29,11 @@ namespace ServiceStudio.Model
     {
         public partial class CustomWidget : BridaNia.Model.UI.IWidget
         {
+            private string _name;
+            private Guid _customObjectImplKey;
+            private string _width;
+            private string _marginLeft;
+            private string _marginTop;
             #region IWidget
 
             #region Members

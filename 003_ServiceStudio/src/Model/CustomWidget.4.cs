@@ -20,7 +20,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ModelExtensions;
 using BridaNia.Model.Plugins;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -28,6 +27,26 @@ using System.Linq.Expressions;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public partial class CustomWidget : AbstractTopLevelWidget, IReferenceableCustomObject, IWebCustomWidget, Interfaces.WebWidgetInterfaces.ICustomWidget, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, ILegacyCustomWidget, IWidgetWithPlaceholders, ICustomObjectWithEventHandlers, IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon {
+            private static readonly Func<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesGetter;
+            private static readonly Func<CustomWidget, ISSSequence<CustomPlaceholderWidget>> _childPlaceholdersGetter;
+            private static readonly Func<CustomWidget, ISSSequence<WebWidgetEvents.EventHandler>> _eventHandlersGetter;
+            private static readonly Func<CustomWidget, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Action<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesSetter;
+            private static readonly Action<CustomWidget, ISSSequence<CustomPlaceholderWidget>> _childPlaceholdersSetter;
+            private static readonly Action<CustomWidget, ISSSequence<WebWidgetEvents.EventHandler>> _eventHandlersSetter;
+            private static readonly Action<CustomWidget, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly PropertyDescriptor<CustomWidget, Guid> CustomObjectImplKeyPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<CustomWidget> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<CustomWidget> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<CustomWidget, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<CustomWidget, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
 
             /// <summary>
             /// Accessor delegates are assigned before any metadata or descriptor is built, so they
@@ -162,10 +181,10 @@ namespace ServiceStudio.Model {
                         // When the descriptor resolves to a kind other than the plain CustomWidget
                         // kind, the object must be an instance of a more specific subclass.
                         if (objectKind != AbstractTopLevelWidgetKind<Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(WebWidgets.CustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of WebWidgets.CustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(WebWidgets.CustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of WebWidgets.CustomWidget");
                         }
                         // Whatever the kind is, it must still derive from this class's Kind.
-                        DebugExtensions.MustBe<Kind>(objectKind, $"Kind {objectKind} is not a WebWidgets.CustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<Kind>(objectKind, $"Kind {objectKind} is not a WebWidgets.CustomWidget kind");
                     }
                     // The key is assigned before SetName and defaults are applied, and before
                     // OnAfterInit runs. OnAfterInit calls GetCustomObjectDescriptor again and
@@ -218,9 +237,9 @@ namespace ServiceStudio.Model {
                     if (descriptor != null) {
                         AbstractObjectKind objectKind = descriptor.ToObjectKind();
                         if (objectKind != AbstractTopLevelWidgetKind<Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(WebWidgets.CustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of WebWidgets.CustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(WebWidgets.CustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of WebWidgets.CustomWidget");
                         }
-                        DebugExtensions.MustBe<Kind>(objectKind, $"Kind {objectKind} is not a WebWidgets.CustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<Kind>(objectKind, $"Kind {objectKind} is not a WebWidgets.CustomWidget kind");
                     }
                     CustomObjectImplKey = customObjectImplKey;
                     SetName(name);

@@ -25,7 +25,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using CustomWidgetCommonBehaviors;
 using ServiceStudio.DragDrop;
 using System.Runtime.CompilerServices;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
@@ -42,6 +41,9 @@ namespace ServiceStudio.Model
               IGridChildWidget,
               IWidgetThatCanHandleDrop
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Serialization
             #region SaveData      override SavePropertyAttributes
             /// <summary>
@@ -695,7 +697,7 @@ namespace ServiceStudio.Model
                 // kinds are present, every one must be allowed by the descriptor for the drop to
                 // be forced; a single refused kind disallows the whole drop. The result stays null
                 // because only the handle type decides it.
-                var kinds = dropParameters.ObjectBeingDragged.GetWrappedObjects<IBuiltinWidgetKind>();
+                var kinds = dropParameters.ObjectBeingDragged.GetWrappedObjects<global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind>();
                 if (kinds.Any())
                 {
                     handleType = kinds.All(

@@ -19,12 +19,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
+using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public partial class CustomWidget : AbstractTopLevelWidget, ILegacyCustomWidget
+        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget
         {
             private DropResult TryHandleDrop<T>(DropParameters dropParameters, AbstractWidget realDropTarget, DropRelativePosition position, out DropHandleType handleType) where T : IDraggableType
             {
@@ -70,12 +71,12 @@ namespace ServiceStudio.Model
             }
 
             #region IWidgetThatCanHandleDrop
-            DropResult IWidgetThatCanHandleDrop.TryHandleDrop(DropParameters dropParameters, AbstractWidget realDropTarget, out DropHandleType handleType)
+            DropResult IWidgetThatCanHandleDrop.TryHandleDrop(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, out DropHandleType handleType)
             {
                 return TryHandleDrop(dropParameters, realDropTarget, DropRelativePosition.OnTarget, out handleType);
             }
 
-            DropResult IWidgetThatCanHandleDrop.TryHandleDropBeforeOrAfter(DropParameters dropParameters, AbstractWidget realDropTarget, bool after, out DropHandleType handleType)
+            DropResult IWidgetThatCanHandleDrop.TryHandleDropBeforeOrAfter(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, bool after, out DropHandleType handleType)
             {
                 return TryHandleDrop(dropParameters, realDropTarget, after ? DropRelativePosition.After : DropRelativePosition.Before, out handleType);
             }
@@ -172,7 +173,7 @@ namespace ServiceStudio.Model
                         }
 
                         // If not RecordList, or if a List was not found for the given property, try to get the type as usual.
-                        if (listType == null || listType is UnknownRecordList)
+                        if (listType == null || listType is global::ServiceStudio.Model.BasicTypes.UnknownRecordList)
                         {
                             listType = ScopeUtils.GetTypeDependingOnExpression(this, expressionDepending, typeKind);
                         }
@@ -187,7 +188,7 @@ namespace ServiceStudio.Model
                         }
 
                         // If not RecordList, or if a List could not be determined, use type defined in the scope
-                        if (listType == null || listType is UnknownRecordList)
+                        if (listType == null || listType is global::ServiceStudio.Model.BasicTypes.UnknownRecordList)
                         {
                             listType = expressionDependingWrapper.AsAbstractType;
                         }
@@ -479,7 +480,7 @@ namespace ServiceStudio.Model
 
             #region IHtmlElement Members
 
-            string[] IHtmlElement.CssClasses => CommonBehaviors.CssClasses;
+            string[] global::ServiceStudio.Model.HtmlModel.IHtmlElement.CssClasses => CommonBehaviors.CssClasses;
 
             #endregion
 

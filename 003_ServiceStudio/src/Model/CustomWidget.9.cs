@@ -12,7 +12,6 @@ using ServiceStudio.PluginAPI.Descriptors;
 
 using ServiceStudio.WeakReferences;
 
-using CustomWidgetCommonBehaviors;
 
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model;
@@ -32,7 +31,7 @@ namespace ServiceStudio.Model
     {
         [SerializeEntity(ModelRule.ALLSCOPES)]
         [EAttribute("{9CA8332F-C201-4e35-94E5-FE3217D5A305}")]
-        public partial class CustomWidget : AbstractTopLevelWidget, IReferenceableCustomObject, IWebCustomWidget, IWidgetWithPlaceholders, ILegacyCustomWidget
+        public partial class CustomWidget : AbstractTopLevelWidget, IReferenceableCustomObject, IWebCustomWidget, IWidgetWithPlaceholders, global::ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget
         {
             /// <summary>
             /// This kind is public, not sealed, and has an internal constructor, unlike the other

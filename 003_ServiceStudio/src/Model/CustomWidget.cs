@@ -1,5 +1,5 @@
 using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication.Identity;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -18,7 +18,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -444,7 +443,7 @@ namespace ServiceStudio.Model
 					yield break;
 				}
 
-				if (typeof(Type) == typeof(AbstractInputParameter))
+				if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
 				{
 					yield return EventHandlersCollectionMetadata;
 					yield return ChildPlaceholdersCollectionMetadata;

@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
                 public override string DocName => "ConnectorCycle";
 
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass =>
-                    BridaNia.Model.Implementation.SoftwareUnitClass.LinksCycle;
+                    BridaNia.Model.Implementation.SoftwareUnitClass.Links_Cycle;
 
                 /// <summary>
                 /// Only the target node is exposed, since a loop-back has no index or label to

@@ -34,6 +34,11 @@ namespace ServiceStudio.Model
 
         public sealed partial class DataAssert : AbstractAssert, ServiceStudio.Model.Interfaces.IParent<ExpectedRecord>
         {
+            private AbstractExpression _obtained;
+            private AbstractRecord _recordDefinition;
+            private bool _ignoreExtraRecords;
+            private ISSSequence<ExpectedRecord> _expectedRecords;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Modelling utilities
 
             public sealed override AbstractAssertKind AbstractAssertKind
@@ -337,7 +342,7 @@ namespace ServiceStudio.Model
             {
                 base.MergeSequencesOrder();
                 DataAssert fDataAssert = (DataAssert)Match.ForeignObject;
-                if (!Match.SkipProperty(ExpectedRecordsCollectionIndex))
+                if (!Match.SkipProperty(CollectionIndex.ExpectedRecords))
                 {
                     if (ExpectedRecords != null && ExpectedRecords.MergeOrderWith(fDataAssert.ExpectedRecords))
                     {
@@ -372,7 +377,7 @@ namespace ServiceStudio.Model
             #region AcceptsKindInCollection
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == ExpectedRecordsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ExpectedRecords)
                 {
                     // Only the ExpectedRecord kind is accepted, and only when that kind allows
                     // this node as its parent.
@@ -389,7 +394,7 @@ namespace ServiceStudio.Model
             #region TryGetChildCollection
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if(collectionIndex == ExpectedRecordsCollectionIndex)
+                if(collectionIndex == CollectionIndex.ExpectedRecords)
                 {
                     return ExpectedRecords;
                 }
@@ -414,9 +419,9 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if(collectionIndex == ExpectedRecordsCollectionIndex)
+                if(collectionIndex == CollectionIndex.ExpectedRecords)
                 {
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_expectedRecords.IsReadOnly);
                     }
@@ -450,7 +455,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == ExpectedRecordsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ExpectedRecords)
                 {
                     return Collections.IsEmpty(ExpectedRecords);
                 }

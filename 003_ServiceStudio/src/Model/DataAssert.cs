@@ -36,6 +36,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractAssertKind<Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // The icon is loaded once per type in the static constructor and shared by

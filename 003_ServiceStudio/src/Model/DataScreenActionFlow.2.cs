@@ -4,7 +4,6 @@ using static ServiceStudio.Model.Flows;
 using ServiceStudio.Undo;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Collections;
 
 namespace ServiceStudio.Model {
     public static partial class NRFlows {

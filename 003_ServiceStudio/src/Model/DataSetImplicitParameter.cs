@@ -132,7 +132,7 @@ namespace ServiceStudio.Model {
 			// merge id. Parameters bound to the same object then match across merged models. All
 			// others match by display text.
 			if (Value is ParsedExpression) {
-				var identifier = Value.RootExpressionElement as ExpressionElements.Identifier;
+				var identifier = Value.RootExpressionElement as global::ServiceStudio.Expressions.ExpressionElements.Identifier;
 				if (identifier != null && identifier.ReferedObject != null) {
 					return identifier.ReferedObject.GetMergeId();
 				}
@@ -156,7 +156,7 @@ namespace ServiceStudio.Model {
 		string InferNameFromExpression(AbstractExpression exp) {
 			var parsedExp = exp as ParsedExpression;
 			if (parsedExp != null && parsedExp.RootExpressionElement != null) {
-				var asId = parsedExp.RootExpressionElement as ExpressionElements.Identifier;
+				var asId = parsedExp.RootExpressionElement as global::ServiceStudio.Expressions.ExpressionElements.Identifier;
 				// we need to handle this case specially because we don't define previous names for Local Variables (old simple query parameters)
 				if (asId != null && IsOldSimpleQueryParameter(asId.ReferedObject)) {
 					return GetOldSimpleQueryParameterName(asId.ReferedObject);
@@ -188,18 +188,18 @@ namespace ServiceStudio.Model {
 			return null;
 		}
 
-		static string InferNameFromExpression(ExpressionElements.ExpressionElement elem) {
-			var id = elem as ExpressionElements.Identifier;
+		static string InferNameFromExpression(global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement elem) {
+			var id = elem as global::ServiceStudio.Expressions.ExpressionElements.Identifier;
 			if (id != null) {
 				return InferNameFromReferenceExpression(id);
 			}
-			var compId = elem as ExpressionElements.CompoundIdentifier;
+			var compId = elem as global::ServiceStudio.Expressions.ExpressionElements.CompoundIdentifier;
 			if (compId != null) {
 				return InferNameFromExpression(compId.Rest);
 			}
-			var callFun = elem as ExpressionElements.CallFunction;
+			var callFun = elem as global::ServiceStudio.Expressions.ExpressionElements.CallFunction;
 			if (callFun != null) {
-				ExpressionElements.ExpressionElement argWithIdentity;
+				global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement argWithIdentity;
 				if (IsFunctionThatPreservesIdentity(callFun, out argWithIdentity)) {
 					return InferNameFromExpression(argWithIdentity);
 				}
@@ -208,7 +208,7 @@ namespace ServiceStudio.Model {
 			return null;
 		}
 
-		static string InferNameFromReferenceExpression(ExpressionElements.ReferenceExpressionElement refExpElem) {
+		static string InferNameFromReferenceExpression(global::ServiceStudio.Expressions.ExpressionElements.ReferenceExpressionElement refExpElem) {
 			if (refExpElem.ReferedObject != null) {
 				return refExpElem.ReferedObject.Name;
 			}
@@ -233,15 +233,15 @@ namespace ServiceStudio.Model {
 			return obj.Name.Split(new[] { '_' }, 2)[1];
 		}
 
-		static AbstractObject TryGetDataSetAttribute(ExpressionElements.ExpressionElement elem) {
-			var id = elem as ExpressionElements.Identifier;
+		static AbstractObject TryGetDataSetAttribute(global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement elem) {
+			var id = elem as global::ServiceStudio.Expressions.ExpressionElements.Identifier;
 			if (id != null) {
 				if (id.ReferedObject is CalculatedAttribute || id.ReferedObject is AggregateAttribute || id.ReferedObject is GroupByAttribute) {
 					return id.ReferedObject;
 				}
 				return null;
 			}
-			var compId = elem as ExpressionElements.CompoundIdentifier;
+			var compId = elem as global::ServiceStudio.Expressions.ExpressionElements.CompoundIdentifier;
 			if (compId != null) {
 				if (compId.ReferedObject is DataSource) {
 					return compId.Rest.ReferedObject;
@@ -249,9 +249,9 @@ namespace ServiceStudio.Model {
 				return null;
 			}
 
-			var callFun = elem as ExpressionElements.CallFunction;
+			var callFun = elem as global::ServiceStudio.Expressions.ExpressionElements.CallFunction;
 			if (callFun != null) {
-				ExpressionElements.ExpressionElement argWithIdentity;
+				global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement argWithIdentity;
 				if (IsFunctionThatPreservesIdentity(callFun, out argWithIdentity)) {
 					return TryGetDataSetAttribute(argWithIdentity);
 				}
@@ -260,7 +260,7 @@ namespace ServiceStudio.Model {
 			return null;
 		}
 
-		static bool IsFunctionThatPreservesIdentity(ExpressionElements.CallFunction callFun, out ExpressionElements.ExpressionElement argWithIdentity) {
+		static bool IsFunctionThatPreservesIdentity(global::ServiceStudio.Expressions.ExpressionElements.CallFunction callFun, out global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement argWithIdentity) {
 			// A function without a resolved reference, without a type, or without arguments never
 			// preserves identity. Only references by name are considered.
 			if (callFun.Reference == null || callFun.Type == null || !callFun.Arguments.Any()) {
@@ -546,7 +546,7 @@ namespace ServiceStudio.Model {
 			var foreign = (DataSetImplicitParameter)Match.ForeignObject;
 			// Metadata order is merged only when the property is not skipped, and listeners hear
 			// about it only when the order actually changed.
-			if (!Match.SkipProperty(CollectionIndex.DataSetImplicitParameterMetadata) && Metadata != null && Metadata.MergeOrderWith(foreign.Metadata)) {
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreign.Metadata)) {
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
 		}
@@ -561,7 +561,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-			if (collectionIndex == CollectionIndex.DataSetImplicitParameterMetadata) {
+			if (collectionIndex == CollectionIndex.Metadata) {
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
 			if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model {
 		}
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-			if (collectionIndex == CollectionIndex.DataSetImplicitParameterMetadata) {
+			if (collectionIndex == CollectionIndex.Metadata) {
 				return _metadata;
 			}
 			if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
@@ -587,7 +587,7 @@ namespace ServiceStudio.Model {
 		}
 
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == CollectionIndex.DataSetImplicitParameterMetadata) {
+			if (collectionIndex == CollectionIndex.Metadata) {
 				if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 					DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
 				}
@@ -611,7 +611,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if (collectionIndex == CollectionIndex.DataSetImplicitParameterMetadata) {
+			if (collectionIndex == CollectionIndex.Metadata) {
 				return Collections.IsEmpty<AbstractMetadata>(Metadata);
 			}
 			if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
@@ -769,7 +769,7 @@ namespace ServiceStudio.Model {
 			TestValuePropertyMetadata = new PropertyMetadata("TestValue", null, false, string.Empty, true, false, false, false, true, false, true, false, true, false, true, false, false, false, null);
 			_metadataGetter = obj => obj._metadata;
 			_metadataSetter = (obj, val) => obj._metadata = val;
-			MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.DataSetImplicitParameterMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 			_valueGetter = obj => obj._value;
 			_valueSetter = (obj, val) => obj._value = val;
 			_testValueGetter = obj => obj._testValue;
@@ -924,7 +924,7 @@ namespace ServiceStudio.Model {
 				loader.LoadChildren(this, TestValuePropertyDescriptor.CollectionIndex);
 			}
 			if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-				loader.LoadChildren(this, CollectionIndex.DataSetImplicitParameterMetadata);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 		}
 
@@ -1081,7 +1081,7 @@ namespace ServiceStudio.Model {
 
 		internal override void ApplyToTextResources(VisitTextResource action) {
 			base.ApplyToTextResources(action);
-			if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Text, "Value", Value)) {
+			if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value)) {
 				Value.ApplyToTextResources(action);
 			}
 		}
@@ -1180,7 +1180,7 @@ namespace ServiceStudio.Model {
 						InferredNamePropertyDescriptor,
 						TypePropertyDescriptor,
 						TestValuePropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.DataSetImplicitParameterMetadata, "Metadata")
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 					};
 				}
 				return specificProperties;
@@ -1288,20 +1288,20 @@ namespace ServiceStudio.Model {
 
 		class GetElementsComparedToParameterVisitor : ExpressionElementVisitor {
 			readonly DataSetImplicitParameter param;
-			readonly List<ExpressionElements.ExpressionElement> comparedToElems;
+			readonly List<global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement> comparedToElems;
 
 			public GetElementsComparedToParameterVisitor(DataSetImplicitParameter param) {
 				this.param = param;
-				comparedToElems = new List<ExpressionElements.ExpressionElement>();
+				comparedToElems = new List<global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement>();
 			}
 
-			public IEnumerable<ExpressionElements.ExpressionElement> ComparedToElements {
+			public IEnumerable<global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement> ComparedToElements {
 				get {
 					return comparedToElems;
 				}
 			}
 
-			public override VisitorResult OnEnter(ExpressionElements.BinaryOperation element) {
+			public override VisitorResult OnEnter(global::ServiceStudio.Expressions.ExpressionElements.BinaryOperation element) {
 				if (IsEqualityOperator(element)) {
 					// When the parameter appears directly on one side of an equality, or through
 					// identity-preserving calls, the other side is recorded. Children are skipped
@@ -1318,14 +1318,14 @@ namespace ServiceStudio.Model {
 				return base.OnEnter(element);
 			}
 
-			static bool UsesParamDirectly(ExpressionElements.ExpressionElement elem, DataSetImplicitParameter param) {
+			static bool UsesParamDirectly(global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement elem, DataSetImplicitParameter param) {
 				// An element bound to an implicit parameter matches only when it is this
 				// parameter. An unbound element matches only through identity-preserving calls.
 				if (elem.ImplicitParameter != null) {
 					return elem.ImplicitParameter.Parameter == param;
 				}
-				var callFun = elem as ExpressionElements.CallFunction;
-				ExpressionElements.ExpressionElement argWithIdentity;
+				var callFun = elem as global::ServiceStudio.Expressions.ExpressionElements.CallFunction;
+				global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement argWithIdentity;
 				return callFun != null && IsFunctionThatPreservesIdentity(callFun, out argWithIdentity) && UsesParamDirectly(argWithIdentity, param);
 			}
 		}

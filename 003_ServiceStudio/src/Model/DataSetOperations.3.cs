@@ -30,6 +30,9 @@
 		/// </summary>
 	public sealed partial class AddSource : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IAddSourceOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, ServiceStudio.Model.Interfaces.IReferedInScope
 	{
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Property getter method handlers
 		private static readonly System.Func<AddSource,ServiceStudio.Model.Interfaces.IDataSource> _sourceGetter = obj => obj._source;
 		private static readonly System.Func<AddSource,PreviousValue> _previousSourceValueGetter = obj => obj._previousSourceValue;

@@ -40,7 +40,7 @@ public static partial class DataSetOperations
             {
                 this.SetName(this.Sources.Single<DataSource>().SourceOperation.NameForDataSet);
             }
-            if (collection.Index == CollectionIndex.PreviewAttributes)
+            if (collection.Index == CollectionIndex.Attributes)
             {
                 (from attrRef in this.PreviewAttributes
                 where attrRef.IsVisible
@@ -173,7 +173,7 @@ public static partial class DataSetOperations
             JoinCondition joinCondition = new JoinCondition(this);
             // A right outer join is stored as an outer join with the sides swapped, so later code
             // only ever meets inner, outer or the other non-right types.
-            if (joinType == JoinType.RightOuterJoin)
+            if (joinType == JoinType.Right)
             {
                 joinCondition.LeftSource = rightSource;
                 joinCondition.RightSource = leftSource;
@@ -186,13 +186,13 @@ public static partial class DataSetOperations
                 joinCondition.JoinType = joinType;
             }
             joinCondition.SetCondition(condition);
-            if (joinType == JoinType.InnerJoin)
+            if (joinType == JoinType.Inner)
             {
                 // Inner joins are kept ahead of all other joins: the new inner join moves to the
                 // index just after the leading run of inner joins. The run stops at the new join
                 // itself, so it never counts itself. For example, with joins [Inner, Inner, Outer,
                 // new], the count is 2 and the new join lands at index 2.
-                int num = Enumerable.Count(Enumerable.TakeWhile(this.Joins, (JoinCondition jc) => jc.JoinType == JoinType.InnerJoin && jc != joinCondition));
+                int num = Enumerable.Count(Enumerable.TakeWhile(this.Joins, (JoinCondition jc) => jc.JoinType == JoinType.Inner && jc != joinCondition));
                 joinCondition.MoveToNewAbsoluteIndex(num);
             }
             return joinCondition;
@@ -210,7 +210,7 @@ public static partial class DataSetOperations
             // optional one needs an outer join to keep rows whose key is empty.
             if (outboundForeignKey.IsMandatory)
             {
-                joinType = JoinType.InnerJoin;
+                joinType = JoinType.Inner;
             }
             else
             {
@@ -356,7 +356,7 @@ public static partial class DataSetOperations
                 {
                     // Both bridge joins are forced to inner so that only rows linked through the
                     // bridge are kept. The first candidate that joins wins.
-                    joinCondition.JoinType = JoinType.InnerJoin;
+                    joinCondition.JoinType = JoinType.Inner;
                     break;
                 }
             }
@@ -367,10 +367,10 @@ public static partial class DataSetOperations
                 JoinCondition joinCondition2 = tryJoinBridgeAndNewSource();
                 if (joinCondition2 != null)
                 {
-                    joinCondition2.JoinType = JoinType.InnerJoin;
+                    joinCondition2.JoinType = JoinType.Inner;
                     ITableOperation other = joinCondition2.GetOtherSourceOperation(newSource);
                     ITableOperation other2 = joinCondition.GetOtherSourceOperation(newSource);
-                    this.UpdateName(other, JoinType.InnerJoin, other2, false);
+                    this.UpdateName(other, JoinType.Inner, other2, false);
                     return Pair.Create(joinCondition, joinCondition2);
                 }
             }
@@ -407,7 +407,7 @@ public static partial class DataSetOperations
                 string condition = string.Format("{0} = {1}.{2}", scopeEntry.FullDisplayName, right.Name, newSource.GetIdentifier().Name);
                 // A mandatory referring attribute gives an inner join. Otherwise, including when
                 // the scope entry is not an attribute at all, the join is outer.
-                JoinType joinType = (scopeEntry.OwnerObject is AbstractAttribute abstractAttribute && abstractAttribute.IsMandatory) ? JoinType.InnerJoin : JoinType.OuterJoin;
+                JoinType joinType = (scopeEntry.OwnerObject is AbstractAttribute abstractAttribute && abstractAttribute.IsMandatory) ? JoinType.Inner : JoinType.OuterJoin;
                 return this.AddJoinCondition(match.DataSource, right, condition, joinType);
             }
             newSourceOp = null;
@@ -464,7 +464,7 @@ public static partial class DataSetOperations
                 string condition = string.Format("{0}.{1} = {2}.{3}", match.DataSource.Name, match.ExistingEntity.GetIdentifier().Name, right.Name, abstractAttribute.Name);
                 // When the referring field is the new entity's own identifier, the join is always
                 // outer. Otherwise the field's mandatory flag picks inner or outer.
-                JoinType joinType = (newSource is AbstractEntity newSourceEntity && abstractAttribute == newSourceEntity.GetIdentifier()) ? JoinType.OuterJoin : (abstractAttribute.IsMandatory ? JoinType.InnerJoin : JoinType.OuterJoin);
+                JoinType joinType = (newSource is AbstractEntity newSourceEntity && abstractAttribute == newSourceEntity.GetIdentifier()) ? JoinType.OuterJoin : (abstractAttribute.IsMandatory ? JoinType.Inner : JoinType.OuterJoin);
                 return this.AddJoinCondition(match.DataSource, right, condition, joinType);
             }
             newSourceOp = null;

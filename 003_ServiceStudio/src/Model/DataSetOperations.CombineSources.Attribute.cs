@@ -31,11 +31,9 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Logic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.Model.Metadata;
 using static System.Linq.Enumerable;
 using BridaNiaExpressions=BridaNia.Model.Expressions;
 
@@ -43,6 +41,10 @@ namespace ServiceStudio.Model
 {
     public sealed partial class AttributeSort : AbstractObject, ISort, IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IAttributeSort
 
         IExpression ISort.Attribute
@@ -1147,7 +1149,7 @@ namespace ServiceStudio.Model
 
         #region OriginalAttribute
 
-        private static readonly ExpressionPropertyDescriptor<AttributeSort> OriginalAttributePropertyDescriptor = new ExpressionPropertyDescriptor<AttributeSort>(
+        public static readonly ExpressionPropertyDescriptor<AttributeSort> OriginalAttributePropertyDescriptor = new ExpressionPropertyDescriptor<AttributeSort>(
                           new PropertyDescriptorInfo(
                                   BridaNia.MetaModel.Enumerations.PropertyType.Expression,
                                   "OriginalAttribute",
@@ -1399,7 +1401,7 @@ namespace ServiceStudio.Model
         {
             base.ApplyToTextResources(action);
             if(this.OriginalAttribute != null &&
-               this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.NoParams, "OriginalAttribute", this.OriginalAttribute))
+               this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "OriginalAttribute", this.OriginalAttribute))
             {
                 this.OriginalAttribute.ApplyToTextResources(action);
             }

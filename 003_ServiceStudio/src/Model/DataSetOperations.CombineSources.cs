@@ -24,7 +24,6 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.PluginAPI.DragDrop;
-using ModelExtensions=ServiceStudio.Model.API.ModelExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -35,6 +34,9 @@ namespace ServiceStudio.Model
      /// </summary>
      public sealed partial class CombineSources: AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.ICombineSourcesOperation, IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.Interfaces.IParent<AttributeSort>, ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>, ServiceStudio.Model.Interfaces.IParent<Filter>, ServiceStudio.Model.Interfaces.IParent<JoinCondition>
      {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IParent implementations
         ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<JoinCondition>.GetChildCollectionMetadata(JoinCondition child)
         {
@@ -63,7 +65,7 @@ namespace ServiceStudio.Model
             // Events fire only after the insert and outside the wrapper, so listeners see the
             // child already in the collection and the scope caches already updated.
             this.OnAfterChildAdded(child);
-            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null);
+            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null);
         }
         void ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.RemoveChild(CalculatedAttribute child)
         {
@@ -74,12 +76,12 @@ namespace ServiceStudio.Model
             {
                 this.CalculatedAttributes.Remove(child).AndCheckResult();
             });
-            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null);
+            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);
             this.OnAfterChildRemoved(child, indexInParent);
         }
         void ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.OnChildUpdate(CalculatedAttribute child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+            this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.GetChildCollectionMetadata(CalculatedAttribute child)
@@ -99,7 +101,7 @@ namespace ServiceStudio.Model
                 this.Filters.Add(child).AndCheckResult();
             });
             this.OnAfterChildAdded(child);
-            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null);
+            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null);
         }
         void ServiceStudio.Model.Interfaces.IParent<Filter>.RemoveChild(Filter child)
         {
@@ -110,14 +112,14 @@ namespace ServiceStudio.Model
             {
                 this.Filters.RemoveAt(indexInParent);
             });
-            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null);
+            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);
             // The removed position is handed on so that undo or listeners can put the filter back
             // where it was in the ordered sequence.
             this.OnAfterChildRemoved(child, indexInParent);
         }
         void ServiceStudio.Model.Interfaces.IParent<Filter>.OnChildUpdate(Filter child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+            this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<Filter>.GetChildCollectionMetadata(Filter child)
@@ -137,7 +139,7 @@ namespace ServiceStudio.Model
                 this.Sorts.Add(child).AndCheckResult();
             });
             this.OnAfterChildAdded(child);
-            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null);
+            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null);
         }
         void ServiceStudio.Model.Interfaces.IParent<AttributeSort>.RemoveChild(AttributeSort child)
         {
@@ -148,12 +150,12 @@ namespace ServiceStudio.Model
             {
                 this.Sorts.RemoveAt(indexInParent);
             });
-            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null);
+            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);
             this.OnAfterChildRemoved(child, indexInParent);
         }
         void ServiceStudio.Model.Interfaces.IParent<AttributeSort>.OnChildUpdate(AttributeSort child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+            this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AttributeSort>.GetChildCollectionMetadata(AttributeSort child)
@@ -214,11 +216,11 @@ namespace ServiceStudio.Model
         /// Sorts, the ordered sequences, and false for the unordered Sources and
         /// CalculatedAttributes.
         /// </summary>
-        public static new readonly CollectionMetadata SourcesCollectionMetadata = new CollectionMetadata(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sources, "Sources", false, false, false, false, false, false, false, null, "All", false, typeof(DataSource.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static new readonly CollectionMetadata JoinsCollectionMetadata = new CollectionMetadata(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Joins, "Joins", false, false, true, false, false, false, false, null, "All", false, typeof(JoinCondition.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static new readonly CollectionMetadata CalculatedAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_CalculatedAttributes, "CalculatedAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(CalculatedAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static new readonly CollectionMetadata FiltersCollectionMetadata = new CollectionMetadata(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Filters, "Filters", false, false, true, false, false, false, false, null, "All", false, typeof(Filter.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static new readonly CollectionMetadata SortsCollectionMetadata = new CollectionMetadata(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sorts, "Sorts", false, false, true, false, false, false, false, null, "All", false, typeof(AttributeSort.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static new readonly CollectionMetadata SourcesCollectionMetadata = new CollectionMetadata(CollectionIndex.Sources, "Sources", false, false, false, false, false, false, false, null, "All", false, typeof(DataSource.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static new readonly CollectionMetadata JoinsCollectionMetadata = new CollectionMetadata(CollectionIndex.Joins, "Joins", false, false, true, false, false, false, false, null, "All", false, typeof(JoinCondition.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static new readonly CollectionMetadata CalculatedAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.CalculatedAttributes, "CalculatedAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(CalculatedAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static new readonly CollectionMetadata FiltersCollectionMetadata = new CollectionMetadata(CollectionIndex.Filters, "Filters", false, false, true, false, false, false, false, null, "All", false, typeof(Filter.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static new readonly CollectionMetadata SortsCollectionMetadata = new CollectionMetadata(CollectionIndex.Sorts, "Sorts", false, false, true, false, false, false, false, null, "All", false, typeof(AttributeSort.Kind), false, false, false, false, false, false, false, false, false, false);
 
         public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<CombineSources>(new PropertyDescriptorInfo(PropertyType.Private, "Name", "Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (CombineSources o) => NamePropertyMetadata, (CombineSources obj) => obj.Name, (CombineSources obj, string val) => obj.SetName(val));
 
@@ -362,23 +364,23 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(SourcesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sources);
+                loader.LoadChildren(this, CollectionIndex.Sources);
             }
             if (loader.ShouldLoad(JoinsCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Joins);
+                loader.LoadChildren(this, CollectionIndex.Joins);
             }
             if (loader.ShouldLoad(CalculatedAttributesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_CalculatedAttributes);
+                loader.LoadChildren(this, CollectionIndex.CalculatedAttributes);
             }
             if (loader.ShouldLoad(FiltersCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Filters);
+                loader.LoadChildren(this, CollectionIndex.Filters);
             }
             if (loader.ShouldLoad(SortsCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sorts);
+                loader.LoadChildren(this, CollectionIndex.Sorts);
             }
         }
 
@@ -477,11 +479,11 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>
                     {
                         NamePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sources, "Sources"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Joins, "Joins"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_CalculatedAttributes, "CalculatedAttributes"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Filters, "Filters"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AllCollectionsFromDataSetOperations_CombineSources_Sorts, "Sorts")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Sources, "Sources"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Joins, "Joins"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CalculatedAttributes, "CalculatedAttributes"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Filters, "Filters"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Sorts, "Sorts")
                     };
                 }
 

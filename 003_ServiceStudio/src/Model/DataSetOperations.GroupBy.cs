@@ -15,7 +15,6 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
-using ModelExtensions=ServiceStudio.Model.API.ModelExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -24,7 +23,7 @@ namespace ServiceStudio.Model
      /// <summary>
      /// A GroupBy operation
      /// </summary>
-     public sealed partial class GroupBy: AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IReferer
+     public sealed partial class GroupBy: AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IReferer
      {
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.Logic.Aggregates.Full.IOperation.Metadata {
           get {

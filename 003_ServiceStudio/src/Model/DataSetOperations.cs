@@ -9,7 +9,6 @@ using System.Collections;
 using System.ComponentModel;
 
 using C5;
-using SysAttrs = System.Attributes;
 
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
@@ -23,7 +22,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 
@@ -44,9 +42,10 @@ using System.Xml.Linq;
 
 
 using BridaNia.Internal.Db;
-using ServiceStudio.Common.Utils;
 
 using ServiceStudio.Verify;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using BridaNia.RuntimeCommon;
 
 #endregion
 
@@ -56,6 +55,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AddSource : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.IAddSourceOperation, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IParent<AttributeReference>
         {
+            private IDataSource _source;
+            private PreviousValue _previousSourceValue;
+            private ISSCollection<AttributeReference> _attributesInPreview;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 #region ShadowConstructor
 
             BridaNia.Model.Logic.Aggregates.IDataSource BridaNia.Model.Logic.Aggregates.Full.IAddSourceOperation.Source
@@ -123,13 +126,13 @@ namespace ServiceStudio.Model
 
             protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
             {
-                if (collection.Index == BridaNia.Model.Implementation.CollectionIndex.DataSet_AttributesInPreview)
+                if (collection.Index == BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview)
                     NotifyConsumerOfViewUpdate(reason != UpdateReason.ChildUpdated);
 
                 base.OnAfterCollectionUpdate(collection, reason);
             }
 
-            internal override void RefreshState(RefreshReason reason, Func<BridaNia.Model.Implementation.PropertyMetadata, bool> wasSet,
+            internal override void RefreshState(RefreshReason reason, Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet,
                 Func<string, IImportAdditionalData> additionalDataGetter)
             {
                 base.RefreshState(reason, wasSet, additionalDataGetter);
@@ -369,7 +372,7 @@ namespace ServiceStudio.Model
                         case TypeKind.Decimal: break;
                         case TypeKind.Identifier: continue;
                         case TypeKind.Integer: continue;
-                        case TypeKind.Long: break;
+                        case TypeKind.LongInteger: break;
                         case TypeKind.Record: break;
                         case TypeKind.KeepOnClientVariables: continue;
                     }
@@ -646,7 +649,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.DataSet_AttributesInPreview)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview)
                     return object.ReferenceEquals(childKind, AbstractObjectKind<AttributeReference.Kind>.Instance) && childKind.IsAllowedIn(this);
 
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -654,7 +657,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.DataSet_AttributesInPreview)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview)
                     return _attributesInPreview;
 
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -662,12 +665,12 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.DataSet_AttributesInPreview)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview)
                 {
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_attributesInPreview.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_attributesInPreview.IsReadOnly);
                     else
-                        DebugExtensions.MustBeTrue(_attributesInPreview.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_attributesInPreview.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
 
                     if (Collections.IsEmpty<AttributeReference>(_attributesInPreview))
                     {
@@ -675,7 +678,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(Enumerable.All((IEnumerable<AttributeReference>)_attributesInPreview, x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(Enumerable.All((IEnumerable<AttributeReference>)_attributesInPreview, x => x.FromSystemStructure));
 
                     var systemAttributes = _attributesInPreview;
                     _attributesInPreview = Collections.CreateSSCollection<AttributeReference>(this, AttributesInPreviewCollectionMetadata, capacity + systemAttributes.Count);
@@ -688,7 +691,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.DataSet_AttributesInPreview)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview)
                     return Collections.IsEmpty<AttributeReference>(AttributesInPreview);
 
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -699,7 +702,7 @@ namespace ServiceStudio.Model
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
                     AttributesInPreview = Collections.Initialize<AttributeReference>(AttributesInPreview, this, AttributesInPreviewCollectionMetadata, (int?)null);
-                    DebugExtensions.AndCheckResult(((C5.ICollection<AttributeReference>)AttributesInPreview).Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<AttributeReference>)AttributesInPreview).Add(child));
                 });
 
                 OnAfterChildAdded(child);
@@ -712,7 +715,7 @@ namespace ServiceStudio.Model
 
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
-                    DebugExtensions.AndCheckResult(((C5.ICollection<AttributeReference>)AttributesInPreview).Remove(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<AttributeReference>)AttributesInPreview).Remove(child));
                 });
 
                 OnCollectionUpdate(AttributesInPreviewCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);

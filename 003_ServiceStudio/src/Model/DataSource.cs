@@ -37,6 +37,34 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IReferer, DatabaseAliasedSource, FullAliasedSource,
         ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IReferedInScope, Interfaces.IParent<AbstractMetadata>
     {
+        private bool refreshingName; // set while the name is being refreshed
+        private string _name;
+        private ITableOperation _sourceOperation;
+        private string _customName;
+        private bool _customNameIsSuffix;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<DataSource, string> _nameGetter;
+        private static readonly Func<DataSource, ITableOperation> _sourceOperationGetter;
+        private static readonly Func<DataSource, string> _customNameGetter;
+        private static readonly Func<DataSource, bool> _customNameIsSuffixGetter;
+        private static readonly Func<DataSource, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<DataSource, string> _nameSetter;
+        private static readonly Action<DataSource, ITableOperation> _sourceOperationSetter;
+        private static readonly Action<DataSource, string> _customNameSetter;
+        private static readonly Action<DataSource, bool> _customNameIsSuffixSetter;
+        private static readonly Action<DataSource, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata SourceOperationPropertyMetadata;
+        public static readonly PropertyMetadata CustomNamePropertyMetadata;
+        public static readonly PropertyMetadata CustomNameIsSuffixPropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly NamePropertyDescriptor<DataSource> NamePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<DataSource> CustomNamePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<DataSource> CustomNameIsSuffixPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get { return Kind.Instance; }

@@ -37,6 +37,68 @@ namespace ServiceStudio.Model
     /// </ul></remarks>
     public sealed partial class DataTable : AbstractDataTable, IReferedInScope, IReferedByName, ITableOperationConsumer, IObjectWithPropertiesReferedByName, IParent<AbstractTableOperation>
     {
+        private AbstractType _type;
+        private PreviousValue _previousTypeValue;
+        private ITableOperation _rootOperation;
+        private DataSetOperations.AddSource _masterSource;
+        private PreviousValue _previousMasterSourceValue;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ISSCollection<AbstractTableOperation> _tableOperations;
+        private bool _typeValueIsValid;
+        private static readonly Func<DataTable, AbstractType> _typeGetter;
+        private static readonly Func<DataTable, PreviousValue> _previousTypeValueGetter;
+        private static readonly Func<DataTable, ITableOperation> _rootOperationGetter;
+        private static readonly Func<DataTable, DataSetOperations.AddSource> _masterSourceGetter;
+        private static readonly Func<DataTable, PreviousValue> _previousMasterSourceValueGetter;
+        private static readonly Func<DataTable, string> _createdByGetter;
+        private static readonly Func<DataTable, string> _lastModifiedByGetter;
+        private static readonly Func<DataTable, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<DataTable, string> _lastMergedByGetter;
+        private static readonly Func<DataTable, DateTime> _lastMergedDateGetter;
+        private static readonly Func<DataTable, ISSCollection<AbstractTableOperation>> _tableOperationsGetter;
+        private static readonly Func<DataTable, bool> _typeValueIsValidGetter;
+        private static readonly Action<DataTable, AbstractType> _typeSetter;
+        private static readonly Action<DataTable, PreviousValue> _previousTypeValueSetter;
+        private static readonly Action<DataTable, ITableOperation> _rootOperationSetter;
+        private static readonly Action<DataTable, DataSetOperations.AddSource> _masterSourceSetter;
+        private static readonly Action<DataTable, PreviousValue> _previousMasterSourceValueSetter;
+        private static readonly Action<DataTable, string> _createdBySetter;
+        private static readonly Action<DataTable, string> _lastModifiedBySetter;
+        private static readonly Action<DataTable, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<DataTable, string> _lastMergedBySetter;
+        private static readonly Action<DataTable, DateTime> _lastMergedDateSetter;
+        private static readonly Action<DataTable, ISSCollection<AbstractTableOperation>> _tableOperationsSetter;
+        private static readonly Action<DataTable, bool> _typeValueIsValidSetter;
+        public static readonly PropertyMetadata TypePropertyMetadata;
+        public static readonly PropertyMetadata TypeWasSkippedPropertyMetadata;
+        public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+        public static readonly PropertyMetadata RootOperationPropertyMetadata;
+        public static readonly PropertyMetadata MasterSourcePropertyMetadata;
+        public static readonly PropertyMetadata PreviousMasterSourceValuePropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly CollectionMetadata TableOperationsCollectionMetadata;
+        public static readonly TypePropertyDescriptor<DataTable, AbstractType> TypePropertyDescriptor;
+        public static readonly PreviousValuePropertyDescriptor<DataTable> PreviousTypeValuePropertyDescriptor;
+        public static readonly SourceOperationPropertyDescriptor<DataTable> RootOperationPropertyDescriptor;
+        public static readonly ReferedByNamePropertyDescriptor<DataTable, DataSetOperations.AddSource> MasterSourcePropertyDescriptor;
+        public static readonly PreviousValuePropertyDescriptor<DataTable> PreviousMasterSourceValuePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<DataTable> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<DataTable> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<DataTable> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<DataTable> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<DataTable> LastMergedDatePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         ServiceStudio.Model.Interfaces.ITableOperation ITableOperationConsumer.SourceOperation
         {
             get { return RootOperation; }
@@ -66,7 +128,7 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
         {
-            if (collection.Index == CollectionIndex.DataSetOperations_TableOperations)
+            if (collection.Index == CollectionIndex.TableOperations)
             {
                 if (reason == UpdateReason.ChildDeleted)
                 {
@@ -1183,7 +1245,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.DataSetOperations_TableOperations)
+            if (collectionIndex == CollectionIndex.TableOperations)
             {
                 return childKind is AbstractTableOperationKind && childKind.IsAllowedIn(this);
             }
@@ -1192,7 +1254,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.DataSetOperations_TableOperations)
+            if (collectionIndex == CollectionIndex.TableOperations)
             {
                 return _tableOperations;
             }
@@ -1206,7 +1268,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.DataSetOperations_TableOperations)
+            if (collectionIndex == CollectionIndex.TableOperations)
             {
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -1234,7 +1296,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.DataSetOperations_TableOperations)
+            if (collectionIndex == CollectionIndex.TableOperations)
             {
                 return TableOperations.IsEmpty();
             }
@@ -1337,7 +1399,7 @@ namespace ServiceStudio.Model
 
             _tableOperationsGetter = obj => obj._tableOperations;
             _tableOperationsSetter = (obj, val) => obj._tableOperations = val;
-            TableOperationsCollectionMetadata = new CollectionMetadata(CollectionIndex.DataSetOperations_TableOperations, "TableOperations", false, false, false, false, false, false, false, "Table Operations", "All", false, typeof(AbstractTableOperationKind), false, false, false, false, false, false, false, false, false, false);
+            TableOperationsCollectionMetadata = new CollectionMetadata(CollectionIndex.TableOperations, "TableOperations", false, false, false, false, false, false, false, "Table Operations", "All", false, typeof(AbstractTableOperationKind), false, false, false, false, false, false, false, false, false, false);
 
             _typeValueIsValidGetter = obj => obj._typeValueIsValid;
             _typeValueIsValidSetter = (obj, val) => obj._typeValueIsValid = val;
@@ -1568,7 +1630,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(TableOperationsCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.DataSetOperations_TableOperations);
+                loader.LoadChildren(this, CollectionIndex.TableOperations);
             }
         }
 
@@ -2031,7 +2093,7 @@ namespace ServiceStudio.Model
                         LastModifiedDatePropertyDescriptor,
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.DataSetOperations_TableOperations, "TableOperations") };
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.TableOperations, "TableOperations") };
                 }
                 return specificProperties;
             }

@@ -4,7 +4,6 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents a single unified DateTime metadata. 
     /// </summary>
-    public sealed partial class DateTimeMetadata : AbstractMetadata, IDateTimeMetadata
+    public sealed partial class DateTimeMetadata : AbstractMetadata, IDateTimeMetadata, IMetadata
     {
         /// <summary>
         /// When there are no text resources, an empty sequence is returned instead of null, so

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Decision : AbstractNamedProcessActivity, Signature_BridaNiaModel_IDecisionNode, INodeWithFlow
         {
+            private string _name;
 
             /// <summary>
             /// Metadata is wrapped lazily, so each read sees the current collection.

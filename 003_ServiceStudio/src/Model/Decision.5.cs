@@ -19,7 +19,6 @@ using ServiceStudio.Import;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Resources;
 using NRProcessNodes = BridaNia.Model.Processes.Nodes;
 using BridaNia.Internal.Db;
 
@@ -29,6 +28,8 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Decision : AbstractNamedProcessActivity, IFlowNode, IDecisionNode, INodeWithFlow, IParent<Flows.Decision>, IObjectWithWritableName
 		{
+			private Flows.Decision _flow;
+			private IEnumerable<PropertyDescriptor> properties;
 			/// <summary>
 			/// Identifies the <see cref="Name" /> property.
 			/// </summary>

@@ -19,12 +19,13 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
-using ServiceStudio.Controller;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {
 
 		public sealed partial class Decision : AbstractNamedProcessActivity, BridaNia.Model.IFlowNode, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.IProcessNodeSignature, BridaNia.Model.Processes.Nodes.IDecisionNode, INodeWithFlow, IObjectWithWritableName {
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 
 			/// <summary>
 			/// Picks the name for the next outgoing branch. A name kept on an outcome from a
@@ -136,6 +137,11 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class End : AbstractProcessActivity, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.IProcessNodeSignature, BridaNia.Model.Processes.Nodes.IEndNode {
+			private bool _terminateProcess;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 
 			ISequence<IMetadata> IFlowNode.Metadata { get { return new SequenceOfModelObjects<IMetadata,AbstractMetadata>(delegate { return this.Metadata; }, delegate(AbstractMetadata c) { return c; }); } }
 			IEnumerable<ITextResource> IFlowNode.TextResources { get { return this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); } }

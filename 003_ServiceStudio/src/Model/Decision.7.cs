@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
                 /// Each property is paired with its metadata; a property left out of this list is
                 /// not described by this kind.
                 /// </summary>
-                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
                         yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
                         yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
@@ -69,7 +69,7 @@ namespace ServiceStudio.Model
                 /// Run-time values a decision exposes once the process executes. This is an
                 /// iterator, so every enumeration yields a fresh sequence.
                 /// </summary>
-                public override IEnumerable<RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
                 {
                     get
                     {
@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
                     // The name string must match "ClosedInstant" in Kind.RuntimeProperties. Only
                     // ClosedInstant is exposed to expressions here, so changing either list means
                     // checking the other.
-                    yield return new RuntimeProperty(this, context, "ClosedInstant", true, RuntimeCommon.TypeKind.DateTime);
+                    yield return new RuntimeProperty(this, context, "ClosedInstant", true, global::BridaNia.RuntimeCommon.TypeKind.DateTime);
                 }
             }
             

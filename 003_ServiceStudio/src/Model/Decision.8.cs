@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

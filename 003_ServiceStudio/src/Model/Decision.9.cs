@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;

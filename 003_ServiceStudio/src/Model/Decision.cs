@@ -244,8 +244,8 @@ namespace ServiceStudio.Model
 
 			[global::System.Diagnostics.DebuggerNonUserCode]
 			protected sealed
-			override BridaNia.RuntimeCommon.VisitorResult
-			CallOnEnterOfVisitor(BridaNia.RuntimeCommon.RecursiveVisitor visitor)
+			override global::ServiceStudio.Model.VisitorResult
+			CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
 			{
 				return visitor.OnEnter(this);
 			}
@@ -254,7 +254,7 @@ namespace ServiceStudio.Model
 			[global::System.Diagnostics.DebuggerNonUserCode]
 			protected sealed
 			override void
-			CallOnExitOfVisitor(BridaNia.RuntimeCommon.RecursiveVisitor visitor)
+			CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
 			{
 				visitor.OnExit(this);
 			}

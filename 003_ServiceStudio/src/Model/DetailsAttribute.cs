@@ -22,6 +22,9 @@ using System.Linq;
 
 namespace ServiceStudio.Model {
     public sealed partial class DetailsAttribute : AbstractObject, IReferedInScope, IParent<AbstractMetadata> {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Scope entries for this element are cached by the parent group-by, so the parent's caches
         /// are the ones invalidated.
@@ -190,7 +193,7 @@ namespace ServiceStudio.Model {
             DetailsAttribute other = (DetailsAttribute)Match.ForeignObject;
             // Reordering is skipped when merge rules exclude this collection or the sequence is
             // null; the update event fires only when the merge actually moved a child.
-            if (!Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.DetailsAttributeMetadata) && Metadata != null && Metadata.MergeOrderWith(other.Metadata)) {
+            if (!Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(other.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
         }
@@ -206,7 +209,7 @@ namespace ServiceStudio.Model {
 
         /// <exclude />
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-            if (collectionIndex == CollectionIndex.DetailsAttributeMetadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Only metadata kinds are accepted, and each kind must itself allow this parent.
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -215,7 +218,7 @@ namespace ServiceStudio.Model {
 
         /// <exclude />
         protected sealed override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == CollectionIndex.DetailsAttributeMetadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -223,7 +226,7 @@ namespace ServiceStudio.Model {
 
         /// <exclude />
         internal sealed override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == CollectionIndex.DetailsAttributeMetadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Debug-only check before a load fills this collection: it must still be
                 // read-only, or, when collections holding system objects may be writable, this
                 // index must allow system objects.
@@ -253,7 +256,7 @@ namespace ServiceStudio.Model {
         /// The property is used so a shared empty sequence also counts as empty.
         /// </summary>
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-            if (collectionIndex == CollectionIndex.DetailsAttributeMetadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return Collections.IsEmpty(this.Metadata);
             }
             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -359,7 +362,7 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
             // Child Collections
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.DetailsAttributeMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         /// <exclude />
@@ -435,7 +438,7 @@ namespace ServiceStudio.Model {
                 // Built lazily on first access and reused afterwards.
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor> {
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.DetailsAttributeMetadata, "Metadata"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                     };
                 }
                 return specificProperties;
@@ -476,17 +479,17 @@ namespace ServiceStudio.Model {
         }
 
         /// <exclude />
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.DetailsAttributeMetadata, 
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, 
             null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
-        [CollectionGetterAndSetter, Getter(CollectionIndex.DetailsAttributeMetadata)]
+        [CollectionGetterAndSetter, Getter(CollectionIndex.Metadata)]
         private static readonly Func<DetailsAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 
-        [CollectionGetterAndSetter, Setter(CollectionIndex.DetailsAttributeMetadata)]
+        [CollectionGetterAndSetter, Setter(CollectionIndex.Metadata)]
         private static readonly Action<DetailsAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
         /// <exclude />
-        [ProtectWithGetter(CollectionIndex.DetailsAttributeMetadata)]
+        [ProtectWithGetter(CollectionIndex.Metadata)]
         private ISSSequence<AbstractMetadata> _metadata;
 
     }

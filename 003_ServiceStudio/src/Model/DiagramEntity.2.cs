@@ -29,37 +29,6 @@ namespace ServiceStudio.Model
 			/// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
-                /// <summary>
-                /// A diagram entity node has only position, the disabled flag and the entity it
-                /// refers to. It has none of the naming or authoring properties that the query step
-                /// lists.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptorsInternal
-                {
-                    get
-                    {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        // The entity reference comes after the three common properties, so its
-                        // place in the order is fourth.
-                        yield return Pair.Create(EntityPropertyDescriptor, EntityPropertyMetadata);
-                    }
-                }
-
-                /// <summary>
-                /// Declares the child collections of this node kind: its links and its metadata, in
-                /// that order. Since this is an iterator, each enumeration creates a new sequence,
-                /// and only these two collections are ever yielded.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> CollectionMetadataInternal
-                {
-                    get
-                    {
-                        yield return LinksCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

@@ -17,7 +17,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Telemetry;
-	using C5.Extensions;
 	using ServiceStudio.PluginAPI.DragDrop;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
@@ -47,6 +46,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public new sealed partial class Kind : AbstractNodeKind<Kind>
 			{
+				private static readonly Icon _icon;
 				/// <summary>
 				/// Specifies the TagName of this instance.
 				/// </summary>

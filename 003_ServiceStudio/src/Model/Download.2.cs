@@ -33,6 +33,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public new sealed partial class Kind : AbstractTerminalNodeKind<Kind>
 			{
+				private static readonly Icon _icon;
 				/// <summary>
 				/// Specifies the TagName of this instance.
 				/// </summary>

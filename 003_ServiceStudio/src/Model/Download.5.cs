@@ -17,6 +17,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -24,6 +25,22 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Download : AbstractTerminalNode, IDownloadNode
         {
+            private AbstractExpression _content;
+            private AbstractExpression _filename;
+            private static readonly Func<Download, AbstractExpression> _contentGetter;
+            private static readonly Func<Download, AbstractExpression> _filenameGetter;
+            private static readonly Action<Download, AbstractExpression> _contentSetter;
+            private static readonly Action<Download, AbstractExpression> _filenameSetter;
+            public static readonly PropertyMetadata ContentPropertyMetadata;
+            public static readonly PropertyMetadata FilenamePropertyMetadata;
+            public static readonly CollectionMetadata ContentCollectionMetadata;
+            public static readonly CollectionMetadata FilenameCollectionMetadata;
+            public static readonly ExpressionPropertyDescriptor<Download> ContentPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Download> FilenamePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Initialization
 
             static Download()

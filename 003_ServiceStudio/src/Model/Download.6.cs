@@ -23,6 +23,7 @@ namespace ServiceStudio.Model {
 			/// screen action flow.
 			/// </summary>
 			public sealed class Kind : Nodes.AbstractTerminalNodeKind<Download.Kind> {
+				private static readonly Icon _icon;
 				static Kind() {
 					// The icon is loaded once per type in the static constructor, so every
 					// Download node shares a single icon instance.

@@ -42,6 +42,9 @@ namespace ServiceStudio.Model
 		/// <seealso cref="ICustomCommandTarget" />
 		public sealed partial class Download : AbstractTerminalNode, IDownloadNode
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Helper Classes
 			/// <summary>
 			/// Scope entry for a download node; it exposes the node's output parameter as its only
@@ -257,17 +260,17 @@ namespace ServiceStudio.Model
 				// Each expression is visited only when it exists and has translation resources
 				// registered under its property name.
 				if (Content != null &&
-					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Main, "Content", Content))
+					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Content", Content))
 				{
 					Content.ApplyToTextResources(action);
 				}
 				if (Filename != null &&
-					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Main, "Filename", Filename))
+					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Filename", Filename))
 				{
 					Filename.ApplyToTextResources(action);
 				}
 				if (MimeType != null &&
-					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Main, "MimeType", MimeType))
+					AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MimeType", MimeType))
 				{
 					MimeType.ApplyToTextResources(action);
 				}

@@ -7,7 +7,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ServiceStudio.Images;
 
 namespace ServiceStudio.Model
 {
@@ -15,6 +14,59 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class DragDropPointer : global::ServiceStudio.Model.ScriptNodes.AbstractPointer
 		{
+			private static readonly System.Func<DragDropPointer, PointerLocation> _dragSourceLocationGetter;
+			private static readonly System.Func<DragDropPointer, PointerLocation> _dropTargetLocationGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dragSourceTargetGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dragSourceTextPositionGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dragSourceCustomObjectKindNameGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dragSourceFolderNameGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dropTargetTargetGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dropTargetTextPositionGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dropTargetFolderNameGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dropTargetXGetter;
+			private static readonly System.Func<DragDropPointer, AbstractExpression> _dropTargetYGetter;
+			private static readonly System.Action<DragDropPointer, PointerLocation> _dragSourceLocationSetter;
+			private static readonly System.Action<DragDropPointer, PointerLocation> _dropTargetLocationSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dragSourceTargetSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dragSourceTextPositionSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dragSourceCustomObjectKindNameSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dragSourceFolderNameSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dropTargetTargetSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dropTargetTextPositionSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dropTargetFolderNameSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dropTargetXSetter;
+			private static readonly System.Action<DragDropPointer, AbstractExpression> _dropTargetYSetter;
+			public static readonly PropertyMetadata DragSourceTargetPropertyMetadata;
+			public static readonly PropertyMetadata DragSourceLocationPropertyMetadata;
+			public static readonly PropertyMetadata DragSourceTextPositionPropertyMetadata;
+			public static readonly PropertyMetadata DragSourceCustomObjectKindNamePropertyMetadata;
+			public static readonly PropertyMetadata DragSourceFolderNamePropertyMetadata;
+			public static readonly PropertyMetadata DropTargetTargetPropertyMetadata;
+			public static readonly PropertyMetadata DropTargetLocationPropertyMetadata;
+			public static readonly PropertyMetadata DropTargetTextPositionPropertyMetadata;
+			public static readonly PropertyMetadata DropTargetFolderNamePropertyMetadata;
+			public static readonly PropertyMetadata DropTargetXPropertyMetadata;
+			public static readonly PropertyMetadata DropTargetYPropertyMetadata;
+			public static readonly CollectionMetadata DragSourceTargetCollectionMetadata;
+			public static readonly CollectionMetadata DragSourceTextPositionCollectionMetadata;
+			public static readonly CollectionMetadata DragSourceCustomObjectKindNameCollectionMetadata;
+			public static readonly CollectionMetadata DragSourceFolderNameCollectionMetadata;
+			public static readonly CollectionMetadata DropTargetTargetCollectionMetadata;
+			public static readonly CollectionMetadata DropTargetTextPositionCollectionMetadata;
+			public static readonly CollectionMetadata DropTargetFolderNameCollectionMetadata;
+			public static readonly CollectionMetadata DropTargetXCollectionMetadata;
+			public static readonly CollectionMetadata DropTargetYCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DragSourceTargetPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<DragDropPointer, PointerLocation> DragSourceLocationPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DragSourceTextPositionPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DragSourceCustomObjectKindNamePropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DragSourceFolderNamePropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DropTargetTargetPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<DragDropPointer, PointerLocation> DropTargetLocationPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DropTargetTextPositionPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DropTargetFolderNamePropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DropTargetXPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<DragDropPointer> DropTargetYPropertyDescriptor;
 			/// <summary>
 			/// The static constructor builds every accessor, metadata and descriptor once per type.
 			/// The descriptors capture the metadata fields in lambdas, so those fields must be

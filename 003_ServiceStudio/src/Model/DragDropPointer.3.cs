@@ -11,6 +11,7 @@ using BridaNia.Model.Implementation.Enumerations;
 namespace ServiceStudio.Model {
     public static partial class ScriptNodes {
         public sealed partial class DragDropPointer : AbstractPointer {
+            private static List<IPropertyDescriptor> specificProperties;
             /// <summary>
             /// Nine expression properties each have two stored forms. When the loader does not take
             /// a property as a child element, its value is read from an attribute of the same
@@ -376,31 +377,31 @@ namespace ServiceStudio.Model {
                 // nameof keeps the property name passed to HasTranslationResources in step with
                 // the property if it is renamed. TextResourceType.None is passed for all nine
                 // properties.
-                if ((null != DragSourceTarget) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DragSourceTarget), DragSourceTarget)) {
+                if ((null != DragSourceTarget) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DragSourceTarget), DragSourceTarget)) {
                     DragSourceTarget.ApplyToTextResources(action);
                 }
-                if ((null != DragSourceTextPosition) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DragSourceTextPosition), DragSourceTextPosition)) {
+                if ((null != DragSourceTextPosition) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DragSourceTextPosition), DragSourceTextPosition)) {
                     DragSourceTextPosition.ApplyToTextResources(action);
                 }
-                if ((null != DragSourceCustomObjectKindName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DragSourceCustomObjectKindName), DragSourceCustomObjectKindName)) {
+                if ((null != DragSourceCustomObjectKindName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DragSourceCustomObjectKindName), DragSourceCustomObjectKindName)) {
                     DragSourceCustomObjectKindName.ApplyToTextResources(action);
                 }
-                if ((null != DragSourceFolderName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DragSourceFolderName), DragSourceFolderName)) {
+                if ((null != DragSourceFolderName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DragSourceFolderName), DragSourceFolderName)) {
                     DragSourceFolderName.ApplyToTextResources(action);
                 }
-                if ((null != DropTargetTarget) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DropTargetTarget), DropTargetTarget)) {
+                if ((null != DropTargetTarget) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DropTargetTarget), DropTargetTarget)) {
                     DropTargetTarget.ApplyToTextResources(action);
                 }
-                if ((null != DropTargetTextPosition) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DropTargetTextPosition), DropTargetTextPosition)) {
+                if ((null != DropTargetTextPosition) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DropTargetTextPosition), DropTargetTextPosition)) {
                     DropTargetTextPosition.ApplyToTextResources(action);
                 }
-                if ((null != DropTargetFolderName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DropTargetFolderName), DropTargetFolderName)) {
+                if ((null != DropTargetFolderName) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DropTargetFolderName), DropTargetFolderName)) {
                     DropTargetFolderName.ApplyToTextResources(action);
                 }
-                if ((null != DropTargetX) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DropTargetX), DropTargetX)) {
+                if ((null != DropTargetX) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DropTargetX), DropTargetX)) {
                     DropTargetX.ApplyToTextResources(action);
                 }
-                if ((null != DropTargetY) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(DropTargetY), DropTargetY)) {
+                if ((null != DropTargetY) && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DropTargetY), DropTargetY)) {
                     DropTargetY.ApplyToTextResources(action);
                 }
             }

@@ -35,6 +35,7 @@ namespace ServiceStudio.Model
             #region Kind
             public sealed partial class Kind : AbstractPointerKind<DragDropPointer.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName => "ScriptNodes.DragDropPointer";
                 public override string DisplayName => "Drag & Drop Pointer";
 				public override Icon Icon => _icon;

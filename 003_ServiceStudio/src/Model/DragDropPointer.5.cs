@@ -10,7 +10,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Common;
 using BridaNia.Model.Processes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -55,6 +54,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<ExecuteScriptAction.Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // Loaded once per type in the static constructor, so every instance returned

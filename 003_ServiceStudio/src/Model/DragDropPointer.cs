@@ -276,7 +276,7 @@ namespace ServiceStudio.Model
                 }
                 else if (childPropertyRawValue == DragSourceTextPositionPropertyDescriptor)
                 {
-                	result = new RequiredTypes(OwnerESpace, TypeKind.Int);
+                	result = new RequiredTypes(OwnerESpace, TypeKind.Integer);
                 }
                 else if (childPropertyRawValue == DragSourceCustomObjectKindNamePropertyDescriptor)
                 {
@@ -295,7 +295,7 @@ namespace ServiceStudio.Model
                 }
                 else if (childPropertyRawValue == DropTargetTextPositionPropertyDescriptor)
                 {
-                	result = new RequiredTypes(OwnerESpace, TypeKind.Int);
+                	result = new RequiredTypes(OwnerESpace, TypeKind.Integer);
                 }
                 else if (childPropertyRawValue == DropTargetFolderNamePropertyDescriptor)
                 {
@@ -303,11 +303,11 @@ namespace ServiceStudio.Model
                 }
                 else if (childPropertyRawValue == DropTargetXPropertyDescriptor)
                 {
-                	result = new RequiredTypes(OwnerESpace, TypeKind.Int);
+                	result = new RequiredTypes(OwnerESpace, TypeKind.Integer);
                 }
                 else if (childPropertyRawValue == DropTargetYPropertyDescriptor)
                 {
-                	result = new RequiredTypes(OwnerESpace, TypeKind.Int);
+                	result = new RequiredTypes(OwnerESpace, TypeKind.Integer);
                 }
                 else
                 {

@@ -19,14 +19,13 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
-using EditModeHelper = ServiceStudio.Model.Processing.EditModeHelper;
 using BridaNia.Model.Implementation.Oml.Signatures;
 
 namespace ServiceStudio.Model

@@ -34,10 +34,8 @@ using BridaNia.Model.Plugins;
 using ServiceStudio.Framework.Model;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Common.Observability;
-using ServiceStudio.Plugins;
 using SkiaSharp;
 using System.Threading;
-using Preset = ServiceStudio.Properties.Preset;
 using BridaNia.ServiceStudio.Encryption;
 
 namespace ServiceStudio.Model

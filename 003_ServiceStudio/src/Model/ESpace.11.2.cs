@@ -4,21 +4,17 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.WebReferences;
-using Var = ServiceStudio.Variables.Var;
-using ServiceStudio.Variables;
 using ServiceStudio.Serialization;
 using BridaNia.SOAP.Introspection;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication;
 using System.Linq;
-using ElementSize = ServiceStudio.Model.Interfaces.ElementSize;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimePlatform;
 using ServiceStudio.CrashAPI;
 
 namespace ServiceStudio.Model {
-    public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, ITrackableObject,
+    public sealed partial class ESpace : AbstractObject, IModule, IEspace, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, global::ServiceStudio.Undo.ITrackableObject,
         IObjectWithEntities, IObjectWithWritableName, IObjectWithClientVariables, IObjectWithClientEntities, IObjectWithScriptDependencies, IObjectWithServerSideController,
         IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithCustomizableIcon, IObjectWithInvisibleWebStyleSheet,
         IObjectWithDescription, ITopLevelReferenceableElementParent {

@@ -196,7 +196,7 @@ namespace ServiceStudio.Model {
                 foreach (JoinCondition rightJoin in dataSet.Table.TableOperations
                                                        .OfType<DataSetOperations.CombineSources>()
                                                        .SelectMany(combine => combine.Joins)
-                                                       .Where(jc => jc.JoinType == JoinType.RightJoin).ToArray()) {
+                                                       .Where(jc => jc.JoinType == JoinType.Right).ToArray()) {
                     UpgradeDataSetJoinCondition(rightJoin);
                 }
             }
@@ -211,7 +211,7 @@ namespace ServiceStudio.Model {
             // would overwrite one source with the other.
             DataSource rightSource = jc.LeftSource;
             DataSource leftSource = jc.RightSource;
-            jc.JoinType = JoinType.LeftJoin;
+            jc.JoinType = JoinType.Left;
             jc.RightSource = rightSource;
             jc.LeftSource = leftSource;
         }

@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 			}
 
 			//If is unary "-"
-			if (ExpressionVisitor.OfType<UnaryOperation>().Where(op => op.Operator == UnaryOperator.MINUS).Any())
+			if (ExpressionVisitor.OfType<UnaryOperation>().Where(op => op.Operator == UnaryOperator.Minus).Any())
 				return true;
 
 			// same referer used multiple times
@@ -82,7 +82,7 @@ namespace ServiceStudio.Model
 				return true;
 
 			// Equality or inequality tests where either side is text need a helper variable.
-			if (ExpressionVisitor.OfType<BinaryOperation>().Any(binOp => binOp.Operator.IsOneOf(BinaryOperator.EQUAL, BinaryOperator.NOT_EQUAL) &&
+			if (ExpressionVisitor.OfType<BinaryOperation>().Any(binOp => binOp.Operator.IsOneOf(BinaryOperator.Eq, BinaryOperator.NEq) &&
 			                                                             (binOp.LeftSide.Type.Type.IsText() || binOp.RightSide.Type.Type.IsText())))
 				return true;
 
@@ -93,7 +93,7 @@ namespace ServiceStudio.Model
 				{
 					// True when a NOT_EQUAL anywhere in the tree has this argument's parameter on
 					// either side; the search walks all child elements.
-					if ((element as BinaryOperation)?.Operator == BinaryOperator.NOT_EQUAL)
+					if ((element as BinaryOperation)?.Operator == BinaryOperator.NEq)
 					{
 						if ((((BinaryOperation)element).LeftSide is ReferenceExpressionElement && ((ReferenceExpressionElement)((BinaryOperation)element).LeftSide).ReferedObject == arg.Parameter) ||
 							(((BinaryOperation)element).RightSide is ReferenceExpressionElement && ((ReferenceExpressionElement)((BinaryOperation)element).RightSide).ReferedObject == arg.Parameter))
@@ -103,13 +103,13 @@ namespace ServiceStudio.Model
 				};
 			// For text arguments, the inequality check runs over the condition of every
 			// QueryCondition that refers to this query parameter.
-			if (arg.Type.UnderlyingType == TypeKind.BridaNia_RuntimeCommon_Core_RuntimeCommon_Text && (
+			if (arg.Type.UnderlyingType == TypeKind.Text && (
 				from referer in qp.Referers.Where(referer => referer.GetParent() is QueryCondition)
 				select ((QueryCondition)referer.GetParent()).Condition).Any(cond => CheckInequality(cond.RootExpressionElement)))
 				return true;
 			
 			// Arguments with any statically translated text resource need a helper variable.
-			if (arg.TextResources != null && arg.TextResources.Resources.Any(tr => tr.TranslationBehavior == TranslationBehavior.STATIC))
+			if (arg.TextResources != null && arg.TextResources.Resources.Any(tr => tr.TranslationBehavior == TranslationBehavior.Translate))
 				return true;
 			
 			return false;
@@ -145,14 +145,14 @@ namespace ServiceStudio.Model
 
 			// Since PLUS groups left to right, the right side is ("%" + P) + "%", so the outer
 			// PLUS holds the trailing "%" and its left side holds the leading "%".
-			if (op.Operator == BinaryOperator.LIKE) //x LIKE "%" + A + "%"
+			if (op.Operator == BinaryOperator.Like) //x LIKE "%" + A + "%"
 			{
 				{
 					var r = op.RightSide as BinaryOperation;
-					if (r != null && r.Operator == BinaryOperator.PLUS && IsTextLiteral(r.RightSide, "%"))
+					if (r != null && r.Operator == BinaryOperator.Plus && IsTextLiteral(r.RightSide, "%"))
 					{
 						var l = r.LeftSide as BinaryOperation;
-						if (l != null && l.Operator == BinaryOperator.PLUS && IsTextLiteral(l.LeftSide, "%"))
+						if (l != null && l.Operator == BinaryOperator.Plus && IsTextLiteral(l.LeftSide, "%"))
 						{
 							var p = l.RightSide as Identifier;
 							if (p != null)
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model
 					}
 				}
 			}
-			else if (op.Operator == BinaryOperator.AND)
+			else if (op.Operator == BinaryOperator.And)
 			{
 				// Both sides of an AND must resolve, and to the same parameter; a mismatch or any
 				// non-matching branch makes the whole condition yield null.

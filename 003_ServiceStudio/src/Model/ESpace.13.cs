@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 namespace ServiceStudio.Model;
-public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, IDisposable, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, Interfaces.IObjectWithDestinationProperty, Interfaces.IObjectWithPropertiesReferedByName, Interfaces.IReferer, Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider, Interfaces.ITopLevelReferenceableElementParent, Interfaces.IObjectWithDescription, Interfaces.IObjectWithInvisibleWebStyleSheet, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithTopLevelJsController, Interfaces.IObjectWithJsController, Interfaces.IObjectWithJsModule, Interfaces.IObjectWithTopLevelJsModel, Interfaces.IObjectWithJsModel, Interfaces.IObjectWithServerSideController, Interfaces.IObjectWithScriptDependencies, Interfaces.IObjectWithClientEntities, Interfaces.IObjectWithClientVariables, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithEntities
+public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, IDisposable, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, Interfaces.IObjectWithDestinationProperty, Interfaces.IObjectWithPropertiesReferedByName, Interfaces.IReferer, Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider, Interfaces.ITopLevelReferenceableElementParent, Interfaces.IObjectWithDescription, Interfaces.IObjectWithInvisibleWebStyleSheet, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithTopLevelJsController, Interfaces.IObjectWithJsController, Interfaces.IObjectWithJsModule, Interfaces.IObjectWithTopLevelJsModel, Interfaces.IObjectWithJsModel, Interfaces.IObjectWithServerSideController, Interfaces.IObjectWithScriptDependencies, Interfaces.IObjectWithClientEntities, Interfaces.IObjectWithClientVariables, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithEntities
 {
     private void SetSplashScreen(Interfaces.IWebDestinationWithUrl? value, SetReason reason)
     {
@@ -829,7 +829,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
         {
             // Runs before the protection check, so a module that is still editable is rejected
             // even in support mode.
-            DebugExtensions.MustBeFalse(this.oml.Header.IsAllowed(BridaNia.MetaModel.Enumerations.ModuleOperations.Edit), "This property can only be set for protected modules");
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.oml.Header.IsAllowed(BridaNia.MetaModel.Enumerations.ModuleOperations.Edit), "This property can only be set for protected modules");
 
             string msgCannotSet = "This property cannot be set";
 
@@ -840,14 +840,14 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
             {
                 if (!IsInModelAPISupportMode())
                 {
-                    DebugExtensions.MustBeTrue(this.oml.Header.IsProtectedByBridaNia, msgCannotSet);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this.oml.Header.IsProtectedByBridaNia, msgCannotSet);
                 }
             }
             catch (System.IO.FileNotFoundException)
             {
                 // Same check as the non-support path, so a failed service lookup never loosens the
                 // rule.
-                DebugExtensions.MustBeTrue(this.oml.Header.IsProtectedByBridaNia, msgCannotSet);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this.oml.Header.IsProtectedByBridaNia, msgCannotSet);
             }
         }
     }

@@ -35,6 +35,7 @@ namespace ServiceStudio.Model {
         Justification =
             "NetworkCredentials do not need to be disposed. They are just holding in memory the value of the password. In WriteXmlWithoutSavingAsXml, we do a V-DISPOSABLE violation to better support all the network credentials setting logic")]
     public sealed partial class ESpace : AbstractObject, IModule, ServiceStudio.PluginAPI.Model.IEspace {
+        private IEnumerable<PropertyDescriptor> properties;
 
         [SuppressMessage(
             "Microsoft.Performance",

@@ -11,7 +11,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Commands;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.NewRuntime;
     using static ServiceStudio.Model.Nodes;
@@ -20,14 +19,12 @@ namespace ServiceStudio.Model
     using static ServiceStudio.Model.NRNodes;
     using static ServiceStudio.Model.NRWebWidgets;
     using static ServiceStudio.Model.ProcessNodes;
-    using ServiceStudio.Model.Properties;
     using static ServiceStudio.Model.ScriptFlows;
     using static ServiceStudio.Model.ScriptNodes;
     using static ServiceStudio.Model.TestFlows;
     using static ServiceStudio.Model.TestNodes;
     using static ServiceStudio.Model.Variables;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.WebWidgets;
     #endregion
 
     public sealed partial class ESpace : AbstractObject

@@ -13,17 +13,13 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Images;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.Plugins;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ICompoundDataType = Editing.ICompoundDataType;
-    using Changes = ServiceStudio.Model.Changes;
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, System.IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
       ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObject,
       ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget,
@@ -33,6 +29,9 @@ namespace ServiceStudio.Model
       ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithServerSideController,
       ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
+        private ISSCollection<AbstractType> _structureTypes;
+        private ISSCollection<AbstractType> _basicTypes;
+        private ISSCollection<AbstractSystemException> _systemExceptions;
         // Each branch compares the type argument for exact equality, not assignability. A subclass
         // or implementer of a listed type gets no branch of its own and falls through to the final
         // else. Supporting a new element kind means adding its exact type here.

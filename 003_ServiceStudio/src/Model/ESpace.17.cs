@@ -18,6 +18,37 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICustomCommandTarget, IObjectWithTopLevelJsController, IObjectWithTopLevelJsModel, IObjectWithEntities
     {
+        private bool _userActionsIsLoaded;
+        private bool _contextualTutorialsIsLoaded;
+        private bool _themesIsLoaded;
+        private bool _rolesIsLoaded;
+        private bool _testCasesIsLoaded;
+        private bool _serviceAPIMethodsIsLoaded;
+        private bool _testStubsIsLoaded;
+        private bool _processesIsLoaded;
+        private bool _customClientsIsLoaded;
+        private bool _customServicesIsLoaded;
+        private bool _userExceptionsIsLoaded;
+        private bool _clientActionFlowsIsLoaded;
+        private bool _webFlowsIsLoaded;
+        private bool _systemActionsIsLoaded;
+        private bool _imagesIsLoaded;
+        private bool _localesIsLoaded;
+        private bool _systemClientActionsIsLoaded;
+        private bool _resourcesIsLoaded;
+        private bool _scriptsIsLoaded;
+        private bool _webServicesIsLoaded;
+        private bool _referencesIsLoaded;
+        private bool _webReferencesIsLoaded;
+        private bool _anonymousStructuresIsLoaded;
+        private bool _listTypesIsLoaded;
+        private bool _entitiesIsLoaded;
+        private bool _tutorialsIsLoaded;
+        private bool _structuresIsLoaded;
+        private bool _clientVariablesIsLoaded;
+        private bool _sessionVariablesIsLoaded;
+        private bool _sitePropertiesIsLoaded;
+        private bool _timersIsLoaded;
         #region Invisible Web Style Sheet
 
         /// <summary>
@@ -59,7 +90,7 @@ namespace ServiceStudio.Model
                 // the ref, so later reads skip the load. The lambda reads the field when it runs
                 // rather than when it is created, so the load step sees whatever is stored there
                 // at that moment.
-                EnsureCacheableCollectionIsLoaded(() => _processes, CollectionIndex.ModuleProcesses, ref _processesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _processes, CollectionIndex.Processes, ref _processesIsLoaded);
                 return _processes;
             }
             // Setters never go through the loading getter and read the backing field directly.
@@ -76,7 +107,7 @@ namespace ServiceStudio.Model
                     // recorded change hold the new value twice, and undo would restore nothing.
                     // The collection index ties the change to this collection's cache slot as well
                     // as to the field.
-                    Operations.CreateChangeCacheableCollectionField(this, _processesGetter, _processesSetter, CollectionIndex.ModuleProcesses);
+                    Operations.CreateChangeCacheableCollectionField(this, _processesGetter, _processesSetter, CollectionIndex.Processes);
                     _processes = value;
                 }
             }
@@ -90,14 +121,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _webFlows, CollectionIndex.ModuleWebFlows, ref _webFlowsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _webFlows, CollectionIndex.WebFlows, ref _webFlowsIsLoaded);
                 return _webFlows;
             }
             private set
             {
                 if (_webFlows != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _webFlowsGetter, _webFlowsSetter, CollectionIndex.ModuleWebFlows);
+                    Operations.CreateChangeCacheableCollectionField(this, _webFlowsGetter, _webFlowsSetter, CollectionIndex.WebFlows);
                     _webFlows = value;
                 }
             }
@@ -115,14 +146,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _nrWebFlows, CollectionIndex.Module_NRWebFlows, ref _nrWebFlowsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _nrWebFlows, CollectionIndex.NRWebFlows, ref _nrWebFlowsIsLoaded);
                 return _nrWebFlows;
             }
             private set
             {
                 if (_nrWebFlows != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _nrWebFlowsGetter, _nrWebFlowsSetter, CollectionIndex.Module_NRWebFlows);
+                    Operations.CreateChangeCacheableCollectionField(this, _nrWebFlowsGetter, _nrWebFlowsSetter, CollectionIndex.NRWebFlows);
                     _nrWebFlows = value;
                 }
             }
@@ -143,14 +174,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _userActions, CollectionIndex.ModuleUserActions, ref _userActionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _userActions, CollectionIndex.UserActions, ref _userActionsIsLoaded);
                 return _userActions;
             }
             private set
             {
                 if (_userActions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _userActionsGetter, _userActionsSetter, CollectionIndex.ModuleUserActions);
+                    Operations.CreateChangeCacheableCollectionField(this, _userActionsGetter, _userActionsSetter, CollectionIndex.UserActions);
                     _userActions = value;
                 }
             }
@@ -192,14 +223,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _clientActionFlows, CollectionIndex.ModuleClientActionFlows, ref _clientActionFlowsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _clientActionFlows, CollectionIndex.ClientActionFlows, ref _clientActionFlowsIsLoaded);
                 return _clientActionFlows;
             }
             private set
             {
                 if (_clientActionFlows != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _clientActionFlowsGetter, _clientActionFlowsSetter, CollectionIndex.ModuleClientActionFlows);
+                    Operations.CreateChangeCacheableCollectionField(this, _clientActionFlowsGetter, _clientActionFlowsSetter, CollectionIndex.ClientActionFlows);
                     _clientActionFlows = value;
                 }
             }
@@ -217,14 +248,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _systemActions, CollectionIndex.ModuleSystemActions, ref _systemActionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _systemActions, CollectionIndex.SystemActions, ref _systemActionsIsLoaded);
                 return _systemActions;
             }
             private set
             {
                 if (_systemActions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _systemActionsGetter, _systemActionsSetter, CollectionIndex.ModuleSystemActions);
+                    Operations.CreateChangeCacheableCollectionField(this, _systemActionsGetter, _systemActionsSetter, CollectionIndex.SystemActions);
                     _systemActions = value;
                 }
             }
@@ -242,14 +273,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _systemClientActions, CollectionIndex.ModuleSystemClientActions, ref _systemClientActionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _systemClientActions, CollectionIndex.SystemClientActions, ref _systemClientActionsIsLoaded);
                 return _systemClientActions;
             }
             private set
             {
                 if (_systemClientActions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _systemClientActionsGetter, _systemClientActionsSetter, CollectionIndex.ModuleSystemClientActions);
+                    Operations.CreateChangeCacheableCollectionField(this, _systemClientActionsGetter, _systemClientActionsSetter, CollectionIndex.SystemClientActions);
                     _systemClientActions = value;
                 }
             }
@@ -267,14 +298,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _webServices, CollectionIndex.ModuleWebServices, ref _webServicesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _webServices, CollectionIndex.WebServices, ref _webServicesIsLoaded);
                 return _webServices;
             }
             private set
             {
                 if (_webServices != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _webServicesGetter, _webServicesSetter, CollectionIndex.ModuleWebServices);
+                    Operations.CreateChangeCacheableCollectionField(this, _webServicesGetter, _webServicesSetter, CollectionIndex.WebServices);
                     _webServices = value;
                 }
             }
@@ -288,14 +319,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _webReferences, CollectionIndex.ModuleWebReferences, ref _webReferencesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _webReferences, CollectionIndex.WebReferences, ref _webReferencesIsLoaded);
                 return _webReferences;
             }
             private set
             {
                 if (_webReferences != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _webReferencesGetter, _webReferencesSetter, CollectionIndex.ModuleWebReferences);
+                    Operations.CreateChangeCacheableCollectionField(this, _webReferencesGetter, _webReferencesSetter, CollectionIndex.WebReferences);
                     _webReferences = value;
                 }
             }
@@ -313,14 +344,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _entities, CollectionIndex.ModuleEntities, ref _entitiesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _entities, CollectionIndex.Entities, ref _entitiesIsLoaded);
                 return _entities;
             }
             private set
             {
                 if (_entities != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _entitiesGetter, _entitiesSetter, CollectionIndex.ModuleEntities);
+                    Operations.CreateChangeCacheableCollectionField(this, _entitiesGetter, _entitiesSetter, CollectionIndex.Entities);
                     _entities = value;
                 }
             }
@@ -338,14 +369,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _structures, CollectionIndex.ModuleStructures, ref _structuresIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _structures, CollectionIndex.Structures, ref _structuresIsLoaded);
                 return _structures;
             }
             private set
             {
                 if (_structures != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _structuresGetter, _structuresSetter, CollectionIndex.ModuleStructures);
+                    Operations.CreateChangeCacheableCollectionField(this, _structuresGetter, _structuresSetter, CollectionIndex.Structures);
                     _structures = value;
                 }
             }
@@ -363,14 +394,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _clientVariables, CollectionIndex.ModuleClientVariables, ref _clientVariablesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _clientVariables, CollectionIndex.ClientVariables, ref _clientVariablesIsLoaded);
                 return _clientVariables;
             }
             private set
             {
                 if (_clientVariables != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _clientVariablesGetter, _clientVariablesSetter, CollectionIndex.ModuleClientVariables);
+                    Operations.CreateChangeCacheableCollectionField(this, _clientVariablesGetter, _clientVariablesSetter, CollectionIndex.ClientVariables);
                     _clientVariables = value;
                 }
             }
@@ -384,14 +415,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _sessionVariables, CollectionIndex.ModuleSessionVariables, ref _sessionVariablesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _sessionVariables, CollectionIndex.SessionVariables, ref _sessionVariablesIsLoaded);
                 return _sessionVariables;
             }
             private set
             {
                 if (_sessionVariables != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _sessionVariablesGetter, _sessionVariablesSetter, CollectionIndex.ModuleSessionVariables);
+                    Operations.CreateChangeCacheableCollectionField(this, _sessionVariablesGetter, _sessionVariablesSetter, CollectionIndex.SessionVariables);
                     _sessionVariables = value;
                 }
             }
@@ -405,14 +436,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _siteProperties, CollectionIndex.ModuleSiteProperties, ref _sitePropertiesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _siteProperties, CollectionIndex.SiteProperties, ref _sitePropertiesIsLoaded);
                 return _siteProperties;
             }
             private set
             {
                 if (_siteProperties != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _sitePropertiesGetter, _sitePropertiesSetter, CollectionIndex.ModuleSiteProperties);
+                    Operations.CreateChangeCacheableCollectionField(this, _sitePropertiesGetter, _sitePropertiesSetter, CollectionIndex.SiteProperties);
                     _siteProperties = value;
                 }
             }
@@ -429,14 +460,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _timers, CollectionIndex.ModuleTimers, ref _timersIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _timers, CollectionIndex.Timers, ref _timersIsLoaded);
                 return _timers;
             }
             private set
             {
                 if (_timers != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _timersGetter, _timersSetter, CollectionIndex.ModuleTimers);
+                    Operations.CreateChangeCacheableCollectionField(this, _timersGetter, _timersSetter, CollectionIndex.Timers);
                     _timers = value;
                 }
             }
@@ -453,14 +484,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _roles, CollectionIndex.ModuleRoles, ref _rolesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _roles, CollectionIndex.Roles, ref _rolesIsLoaded);
                 return _roles;
             }
             private set
             {
                 if (_roles != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _rolesGetter, _rolesSetter, CollectionIndex.ModuleRoles);
+                    Operations.CreateChangeCacheableCollectionField(this, _rolesGetter, _rolesSetter, CollectionIndex.Roles);
                     _roles = value;
                 }
             }
@@ -503,14 +534,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _userExceptions, CollectionIndex.ModuleUserExceptions, ref _userExceptionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _userExceptions, CollectionIndex.UserExceptions, ref _userExceptionsIsLoaded);
                 return _userExceptions;
             }
             private set
             {
                 if (_userExceptions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _userExceptionsGetter, _userExceptionsSetter, CollectionIndex.ModuleUserExceptions);
+                    Operations.CreateChangeCacheableCollectionField(this, _userExceptionsGetter, _userExceptionsSetter, CollectionIndex.UserExceptions);
                     _userExceptions = value;
                 }
             }
@@ -520,14 +551,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _roleExceptions, CollectionIndex.ModuleRoleExceptions, ref _roleExceptionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _roleExceptions, CollectionIndex.RoleExceptions, ref _roleExceptionsIsLoaded);
                 return _roleExceptions;
             }
             private set
             {
                 if (_roleExceptions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _roleExceptionsGetter, _roleExceptionsSetter, CollectionIndex.ModuleRoleExceptions);
+                    Operations.CreateChangeCacheableCollectionField(this, _roleExceptionsGetter, _roleExceptionsSetter, CollectionIndex.RoleExceptions);
                     _roleExceptions = value;
                 }
             }
@@ -544,14 +575,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _images, CollectionIndex.ModuleImages, ref _imagesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _images, CollectionIndex.Images, ref _imagesIsLoaded);
                 return _images;
             }
             private set
             {
                 if (_images != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _imagesGetter, _imagesSetter, CollectionIndex.ModuleImages);
+                    Operations.CreateChangeCacheableCollectionField(this, _imagesGetter, _imagesSetter, CollectionIndex.Images);
                     _images = value;
                 }
             }
@@ -568,14 +599,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _locales, CollectionIndex.ModuleLocales, ref _localesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _locales, CollectionIndex.Locales, ref _localesIsLoaded);
                 return _locales;
             }
             private set
             {
                 if (_locales != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _localesGetter, _localesSetter, CollectionIndex.ModuleLocales);
+                    Operations.CreateChangeCacheableCollectionField(this, _localesGetter, _localesSetter, CollectionIndex.Locales);
                     _locales = value;
                 }
             }
@@ -592,14 +623,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _resources, CollectionIndex.ModuleResources, ref _resourcesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _resources, CollectionIndex.Resources, ref _resourcesIsLoaded);
                 return _resources;
             }
             private set
             {
                 if (_resources != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _resourcesGetter, _resourcesSetter, CollectionIndex.ModuleResources);
+                    Operations.CreateChangeCacheableCollectionField(this, _resourcesGetter, _resourcesSetter, CollectionIndex.Resources);
                     _resources = value;
                 }
             }
@@ -616,14 +647,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _scripts, CollectionIndex.ModuleScripts, ref _scriptsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _scripts, CollectionIndex.Scripts, ref _scriptsIsLoaded);
                 return _scripts;
             }
             private set
             {
                 if (_scripts != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _scriptsGetter, _scriptsSetter, CollectionIndex.ModuleScripts);
+                    Operations.CreateChangeCacheableCollectionField(this, _scriptsGetter, _scriptsSetter, CollectionIndex.Scripts);
                     _scripts = value;
                 }
             }
@@ -640,14 +671,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _references, CollectionIndex.ModuleReferences, ref _referencesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _references, CollectionIndex.References, ref _referencesIsLoaded);
                 return _references;
             }
             private set
             {
                 if (_references != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _referencesGetter, _referencesSetter, CollectionIndex.ModuleReferences);
+                    Operations.CreateChangeCacheableCollectionField(this, _referencesGetter, _referencesSetter, CollectionIndex.References);
                     _references = value;
                 }
             }
@@ -665,7 +696,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _anonymousStructures, CollectionIndex.ModuleAnonymousStructures, ref _anonymousStructuresIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _anonymousStructures, CollectionIndex.AnonymousStructures, ref _anonymousStructuresIsLoaded);
                 return _anonymousStructures;
             }
 
@@ -673,7 +704,7 @@ namespace ServiceStudio.Model
             {
                 if (_anonymousStructures != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _anonymousStructuresGetter, _anonymousStructuresSetter, CollectionIndex.ModuleAnonymousStructures);
+                    Operations.CreateChangeCacheableCollectionField(this, _anonymousStructuresGetter, _anonymousStructuresSetter, CollectionIndex.AnonymousStructures);
                     _anonymousStructures = value;
                 }
             }
@@ -691,7 +722,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _listTypes, CollectionIndex.ModuleListTypes, ref _listTypesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _listTypes, CollectionIndex.ListTypes, ref _listTypesIsLoaded);
                 return _listTypes;
             }
 
@@ -699,7 +730,7 @@ namespace ServiceStudio.Model
             {
                 if (_listTypes != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _listTypesGetter, _listTypesSetter, CollectionIndex.ModuleListTypes);
+                    Operations.CreateChangeCacheableCollectionField(this, _listTypesGetter, _listTypesSetter, CollectionIndex.ListTypes);
                     _listTypes = value;
                 }
             }
@@ -742,14 +773,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _userScriptActions, CollectionIndex.ModuleUserScriptActions, ref _userScriptActionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _userScriptActions, CollectionIndex.UserScriptActions, ref _userScriptActionsIsLoaded);
                 return _userScriptActions;
             }
             private set
             {
                 if (_userScriptActions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _userScriptActionsGetter, _userScriptActionsSetter, CollectionIndex.ModuleUserScriptActions);
+                    Operations.CreateChangeCacheableCollectionField(this, _userScriptActionsGetter, _userScriptActionsSetter, CollectionIndex.UserScriptActions);
                     _userScriptActions = value;
                 }
             }
@@ -759,14 +790,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _builtinScriptActions, CollectionIndex.ModuleBuiltinScriptActions, ref _builtinScriptActionsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _builtinScriptActions, CollectionIndex.BuiltinScriptActions, ref _builtinScriptActionsIsLoaded);
                 return _builtinScriptActions;
             }
             private set
             {
                 if (_builtinScriptActions != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _builtinScriptActionsGetter, _builtinScriptActionsSetter, CollectionIndex.ModuleBuiltinScriptActions);
+                    Operations.CreateChangeCacheableCollectionField(this, _builtinScriptActionsGetter, _builtinScriptActionsSetter, CollectionIndex.BuiltinScriptActions);
                     _builtinScriptActions = value;
                 }
             }
@@ -779,7 +810,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _metaEntities, CollectionIndex.ModuleMetaEntities, ref _metaEntitiesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _metaEntities, CollectionIndex.MetaEntities, ref _metaEntitiesIsLoaded);
                 return _metaEntities;
 
             }
@@ -787,7 +818,7 @@ namespace ServiceStudio.Model
             {
                 if (_metaEntities != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _metaEntitiesGetter, _metaEntitiesSetter, CollectionIndex.ModuleMetaEntities);
+                    Operations.CreateChangeCacheableCollectionField(this, _metaEntitiesGetter, _metaEntitiesSetter, CollectionIndex.MetaEntities);
                     _metaEntities = value;
                 }
             }
@@ -801,7 +832,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _tutorials, CollectionIndex.ModuleTutorials, ref _tutorialsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _tutorials, CollectionIndex.Tutorials, ref _tutorialsIsLoaded);
                 return _tutorials;
             }
             private set
@@ -810,7 +841,7 @@ namespace ServiceStudio.Model
                 {
                     // The sequence goes through the same cacheable change call as the collections,
                     // under the ModuleTutorials index.
-                    Operations.CreateChangeCacheableCollectionField(this, _tutorialsGetter, _tutorialsSetter, CollectionIndex.ModuleTutorials);
+                    Operations.CreateChangeCacheableCollectionField(this, _tutorialsGetter, _tutorialsSetter, CollectionIndex.Tutorials);
                     _tutorials = value;
                 }
             }
@@ -824,14 +855,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _tutorialBlocks, CollectionIndex.ModuleTutorialBlocks, ref _tutorialBlocksIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _tutorialBlocks, CollectionIndex.TutorialBlocks, ref _tutorialBlocksIsLoaded);
                 return _tutorialBlocks;
             }
             private set
             {
                 if (_tutorialBlocks != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _tutorialBlocksGetter, _tutorialBlocksSetter, CollectionIndex.ModuleTutorialBlocks);
+                    Operations.CreateChangeCacheableCollectionField(this, _tutorialBlocksGetter, _tutorialBlocksSetter, CollectionIndex.TutorialBlocks);
                     _tutorialBlocks = value;
                 }
             }
@@ -845,14 +876,14 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _contextualTutorials, CollectionIndex.ModuleContextualTutorials, ref _contextualTutorialsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _contextualTutorials, CollectionIndex.ContextualTutorials, ref _contextualTutorialsIsLoaded);
                 return _contextualTutorials;
             }
             private set
             {
                 if (_contextualTutorials != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _contextualTutorialsGetter, _contextualTutorialsSetter, CollectionIndex.ModuleContextualTutorials);
+                    Operations.CreateChangeCacheableCollectionField(this, _contextualTutorialsGetter, _contextualTutorialsSetter, CollectionIndex.ContextualTutorials);
                     _contextualTutorials = value;
                 }
             }
@@ -869,7 +900,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _themes, CollectionIndex.ModuleThemes, ref _themesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _themes, CollectionIndex.Themes, ref _themesIsLoaded);
                 return _themes;
             }
 
@@ -877,7 +908,7 @@ namespace ServiceStudio.Model
             {
                 if (_themes != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _themesGetter, _themesSetter, CollectionIndex.ModuleThemes);
+                    Operations.CreateChangeCacheableCollectionField(this, _themesGetter, _themesSetter, CollectionIndex.Themes);
                     _themes = value;
                 }
             }
@@ -891,7 +922,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _nrThemes, CollectionIndex.Module_NRThemes, ref _nrThemesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _nrThemes, CollectionIndex.NRThemes, ref _nrThemesIsLoaded);
                 return _nrThemes;
             }
 
@@ -899,7 +930,7 @@ namespace ServiceStudio.Model
             {
                 if (_nrThemes != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _nrThemesGetter, _nrThemesSetter, CollectionIndex.Module_NRThemes);
+                    Operations.CreateChangeCacheableCollectionField(this, _nrThemesGetter, _nrThemesSetter, CollectionIndex.NRThemes);
                     _nrThemes = value;
                 }
             }
@@ -916,7 +947,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.ModuleTestCases, ref _testCasesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.TestCases, ref _testCasesIsLoaded);
                 return _testCases;
             }
 
@@ -924,7 +955,7 @@ namespace ServiceStudio.Model
             {
                 if (_testCases != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _testCasesGetter, _testCasesSetter, CollectionIndex.ModuleTestCases);
+                    Operations.CreateChangeCacheableCollectionField(this, _testCasesGetter, _testCasesSetter, CollectionIndex.TestCases);
                     _testCases = value;
                 }
             }
@@ -956,7 +987,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _testStubs, CollectionIndex.ModuleTestStubs, ref _testStubsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _testStubs, CollectionIndex.TestStubs, ref _testStubsIsLoaded);
                 return _testStubs;
             }
 
@@ -964,7 +995,7 @@ namespace ServiceStudio.Model
             {
                 if (_testStubs != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _testStubsGetter, _testStubsSetter, CollectionIndex.ModuleTestStubs);
+                    Operations.CreateChangeCacheableCollectionField(this, _testStubsGetter, _testStubsSetter, CollectionIndex.TestStubs);
                     _testStubs = value;
                 }
             }
@@ -981,7 +1012,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _customClients, CollectionIndex.ModuleCustomClients, ref _customClientsIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _customClients, CollectionIndex.CustomClients, ref _customClientsIsLoaded);
                 return _customClients;
             }
 
@@ -989,7 +1020,7 @@ namespace ServiceStudio.Model
             {
                 if (_customClients != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _customClientsGetter, _customClientsSetter, CollectionIndex.ModuleCustomClients);
+                    Operations.CreateChangeCacheableCollectionField(this, _customClientsGetter, _customClientsSetter, CollectionIndex.CustomClients);
                     _customClients = value;
                 }
             }
@@ -1001,7 +1032,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                EnsureCacheableCollectionIsLoaded(() => _customServices, CollectionIndex.ModuleCustomServices, ref _customServicesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _customServices, CollectionIndex.CustomServices, ref _customServicesIsLoaded);
                 return _customServices;
             }
 
@@ -1009,7 +1040,7 @@ namespace ServiceStudio.Model
             {
                 if (_customServices != value)
                 {
-                    Operations.CreateChangeCacheableCollectionField(this, _customServicesGetter, _customServicesSetter, CollectionIndex.ModuleCustomServices);
+                    Operations.CreateChangeCacheableCollectionField(this, _customServicesGetter, _customServicesSetter, CollectionIndex.CustomServices);
                     _customServices = value;
                 }
             }

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
@@ -25,31 +25,30 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
-using ServiceStudio.Shortcuts;
 using ServiceStudio.Undo;
-using ServiceStudio.Resources;
 using ServiceStudio.WeakReferences;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, 
         IModule,
         IEspace,
-        ICompoundDataTypeProvider,
-        IObjectWithDescription,
-        IObjectWithInvisibleWebStyleSheet,
-        IObjectWithCustomizableIcon,
-        IObjectWithTopLevelJsController,
-        IObjectWithJsController,
-        IObjectWithJsModule,
-        IObjectWithTopLevelJsModel,
-        IObjectWithJsModel,
-        IObjectWithServerSideController,
-        IObjectWithScriptDependencies,
-        IObjectWithClientEntities,
-        IObjectWithClientVariables,
-        IObjectWithWritableName,
-        IObjectWithEntities
+        global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider,
+        global::ServiceStudio.Model.Interfaces.IObjectWithDescription,
+        global::ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet,
+        global::ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon,
+        global::ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController,
+        global::ServiceStudio.Model.Interfaces.IObjectWithJsController,
+        global::ServiceStudio.Model.Interfaces.IObjectWithJsModule,
+        global::ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel,
+        global::ServiceStudio.Model.Interfaces.IObjectWithJsModel,
+        global::ServiceStudio.Model.Interfaces.IObjectWithServerSideController,
+        global::ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies,
+        global::ServiceStudio.Model.Interfaces.IObjectWithClientEntities,
+        global::ServiceStudio.Model.Interfaces.IObjectWithClientVariables,
+        global::ServiceStudio.Model.Interfaces.IObjectWithWritableName,
+        global::ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
         /// <summary>
         /// This is an ordered sequence, so its order takes part in MergeSequencesOrder, unlike the
@@ -90,7 +89,7 @@ namespace ServiceStudio.Model
                 // Configurations are a cacheable child that may not be in memory yet. They are
                 // loaded on first access, so callers never see an unloaded field just because
                 // loading was deferred.
-                EnsureCacheableChildIsLoaded(() => _espaceConfigurations, CollectionIndex.ESpace_EspaceConfigurations);
+                EnsureCacheableChildIsLoaded(() => _espaceConfigurations, CollectionIndex.EspaceConfigurations);
                 return _espaceConfigurations;
             }
 
@@ -100,7 +99,7 @@ namespace ServiceStudio.Model
                 {
                     // Cacheable children use their own change record, which carries the collection
                     // index so that undo can reload or restore the right child slot.
-                    Operations.CreateChangeCacheableChildField(this, _espaceConfigurationsGetter, _espaceConfigurationsSetter, CollectionIndex.ESpace_EspaceConfigurations);
+                    Operations.CreateChangeCacheableChildField(this, _espaceConfigurationsGetter, _espaceConfigurationsSetter, CollectionIndex.EspaceConfigurations);
                     // The field is assigned only after the change record exists, and the same rule
                     // holds in every setter in this class.
                     _espaceConfigurations = value;
@@ -207,7 +206,7 @@ namespace ServiceStudio.Model
 
             // Collections the match marks as skipped keep their current order untouched, and no
             // move notification is raised for them.
-            if (!Match.SkipProperty(CollectionIndex.ESpace_Tutorials))
+            if (!Match.SkipProperty(CollectionIndex.Tutorials))
             {
                 // Only the local side is checked for null; the foreign list is handed to
                 // MergeOrderWith as it is. A notification follows only when MergeOrderWith returns
@@ -220,7 +219,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            if (!Match.SkipProperty(CollectionIndex.ESpace_ContextualTutorials))
+            if (!Match.SkipProperty(CollectionIndex.ContextualTutorials))
             {
                 if (this.ContextualTutorials != null && this.ContextualTutorials.MergeOrderWith(@foreign.ContextualTutorials))
                 {
@@ -230,7 +229,7 @@ namespace ServiceStudio.Model
 
             // Only the ordered sequences are merged here. Unordered collections such as Folders
             // and DatabaseViews have no order to reconcile.
-            if (!Match.SkipProperty(CollectionIndex.ESpace_ScriptDependencies))
+            if (!Match.SkipProperty(CollectionIndex.ScriptDependencies))
             {
                 if (this.ScriptDependencies != null && this.ScriptDependencies.MergeOrderWith(@foreign.ScriptDependencies))
                 {
@@ -238,7 +237,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            if (!Match.SkipProperty(CollectionIndex.ESpace_InitialMetadata))
+            if (!Match.SkipProperty(CollectionIndex.InitialMetadata))
             {
                 if (this.InitialMetadata != null && this.InitialMetadata.MergeOrderWith(@foreign.InitialMetadata))
                 {
@@ -246,7 +245,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            if (!Match.SkipProperty(CollectionIndex.ESpace_Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
                 if (this.Metadata != null && this.Metadata.MergeOrderWith(@foreign.Metadata))
                 {
@@ -334,73 +333,73 @@ namespace ServiceStudio.Model
             {
                 // Single-type collections compare against the one shared Kind instance, so only
                 // that exact kind matches and subclasses of it do not.
-                case CollectionIndex.ESpace_JavaScript: return childKind == JavaScript.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_InvisibleStyleSheet: return childKind == InvisibleWebStyleSheet.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Processes: return childKind == Flows.Process.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_WebFlows: return childKind == Flows.WebFlow.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_NRWebFlows: return childKind == NRFlows.WebFlow.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SMSFlows: return childKind == Flows.SMSFlow.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_UserActions: return childKind == Flows.UserAction.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ServiceAPIMethods: return childKind == Flows.ServiceAPIMethod.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ClientActionFlows: return childKind == NRFlows.ClientActionFlow.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.JavaScript: return childKind == JavaScript.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.InvisibleStyleSheet: return childKind == InvisibleWebStyleSheet.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Processes: return childKind == Flows.Process.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.WebFlows: return childKind == Flows.WebFlow.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.NRWebFlows: return childKind == NRFlows.WebFlow.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.SMSFlows: return childKind == Flows.SMSFlow.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.UserActions: return childKind == Flows.UserAction.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ServiceAPIMethods: return childKind == Flows.ServiceAPIMethod.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ClientActionFlows: return childKind == NRFlows.ClientActionFlow.Kind.Instance && childKind.IsAllowedIn(this);
                 // Families of kinds are tested by type, so any kind that derives from the system
                 // server action kind is accepted here.
-                case CollectionIndex.ESpace_SystemActions: return childKind is Flows.AbstractSystemServerActionKind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SystemClientActions: return childKind is NRFlows.AbstractSystemClientActionKind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_WebServices: return childKind == WebService.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_WebReferences: return childKind == WebReference.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Entities: return childKind == Entity.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Structures: return childKind == Structure.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ClientVariables: return childKind == Variables.ClientVariable.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SessionVariables: return childKind == Variables.SessionVariable.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SiteProperties: return childKind == Variables.SiteProperty.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Timers: return childKind == Timer.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Roles: return childKind == Role.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SystemRoles: return childKind == SystemRole.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_UserExceptions: return childKind == UserException.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_RoleExceptions: return childKind == RoleException.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Images: return childKind == Image.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Locales: return childKind == Locale.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Resources: return childKind == Resource.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Scripts: return childKind == Script.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_References: return childKind == Reference.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_AnonymousStructures: return childKind == AnonymousStructure.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ListTypes: return childKind == ListType.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_EntityDiagrams: return childKind == Flows.EntityDiagram.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_UserScriptActions: return childKind == ScriptFlows.UserScriptAction.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_BuiltinScriptActions: return childKind == BuiltinScriptAction.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_MetaEntities: return childKind == MetaEntity.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Tutorials: return childKind == ScriptFlows.Tutorial.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_TutorialBlocks: return childKind == ScriptFlows.TutorialBlock.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ContextualTutorials: return childKind == ScriptFlows.ContextualTutorial.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Themes: return childKind == Theme.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_NRThemes: return childKind == NewRuntime.Theme.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_TestCases: return childKind == TestFlows.TestCase.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_TestCaseFolders: return childKind == TestCaseFolder.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_TestStubs: return childKind == TestFlows.TestStub.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.SystemActions: return childKind is Flows.AbstractSystemServerActionKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.SystemClientActions: return childKind is NRFlows.AbstractSystemClientActionKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.WebServices: return childKind == WebService.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.WebReferences: return childKind == WebReference.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Entities: return childKind == Entity.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Structures: return childKind == Structure.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ClientVariables: return childKind == Variables.ClientVariable.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.SessionVariables: return childKind == Variables.SessionVariable.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.SiteProperties: return childKind == Variables.SiteProperty.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Timers: return childKind == Timer.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Roles: return childKind == Role.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.SystemRoles: return childKind == SystemRole.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.UserExceptions: return childKind == UserException.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.RoleExceptions: return childKind == RoleException.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Images: return childKind == Image.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Locales: return childKind == Locale.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Resources: return childKind == Resource.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Scripts: return childKind == Script.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.References: return childKind == Reference.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.AnonymousStructures: return childKind == AnonymousStructure.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ListTypes: return childKind == ListType.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.EntityDiagrams: return childKind == Flows.EntityDiagram.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.UserScriptActions: return childKind == ScriptFlows.UserScriptAction.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.BuiltinScriptActions: return childKind == BuiltinScriptAction.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.MetaEntities: return childKind == MetaEntity.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Tutorials: return childKind == ScriptFlows.Tutorial.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.TutorialBlocks: return childKind == ScriptFlows.TutorialBlock.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ContextualTutorials: return childKind == ScriptFlows.ContextualTutorial.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Themes: return childKind == Theme.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.NRThemes: return childKind == NewRuntime.Theme.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.TestCases: return childKind == TestFlows.TestCase.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.TestCaseFolders: return childKind == TestCaseFolder.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.TestStubs: return childKind == TestFlows.TestStub.Kind.Instance && childKind.IsAllowedIn(this);
                 // CustomClient and CustomServices test the kind type rather than a shared
                 // instance, so more than one kind object of that type can be accepted.
-                case CollectionIndex.ESpace_CustomClients: return childKind is CustomClient.Kind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_CustomServices: return childKind is CustomService.Kind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_PreviousScreen: return childKind == PreviousScreen.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Sentinel: return childKind == ESpaceSentinel.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_ScriptDependencies: return childKind == ScriptDependency.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_EspaceConfigurations: return childKind == EspaceConfigurations.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_Folders: return childKind == ModelFolder.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.CustomClients: return childKind is CustomClient.Kind && childKind.IsAllowedIn(this);
+                case CollectionIndex.CustomServices: return childKind is CustomService.Kind && childKind.IsAllowedIn(this);
+                case CollectionIndex.PreviousScreen: return childKind == PreviousScreen.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Sentinel: return childKind == ESpaceSentinel.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.ScriptDependencies: return childKind == ScriptDependency.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.EspaceConfigurations: return childKind == EspaceConfigurations.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Folders: return childKind == ModelFolder.Kind.Instance && childKind.IsAllowedIn(this);
                 // Database views accept any kind deriving from the abstract referenceable view
                 // kind, matching the abstract element type of the DatabaseViews collection.
-                case CollectionIndex.ESpace_DatabaseViews: return childKind is AbstractReferenceableDatabaseViewKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.DatabaseViews: return childKind is AbstractReferenceableDatabaseViewKind && childKind.IsAllowedIn(this);
                 // Initial metadata is matched through the generic kind singleton for
                 // InitialMetadata.Kind rather than a nested Instance field.
-                case CollectionIndex.ESpace_InitialMetadata: return childKind == AbstractObjectKind<InitialMetadata.Kind>.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.InitialMetadata: return childKind == AbstractObjectKind<InitialMetadata.Kind>.Instance && childKind.IsAllowedIn(this);
                 // The Metadata sequence accepts every metadata kind that derives from
                 // AbstractMetadataKind, not just one concrete kind.
-                case CollectionIndex.ESpace_Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 // BasicTypes and Composites use the same rule, so any type kind is accepted in
                 // either collection.
-                case CollectionIndex.ESpace_BasicTypes: return childKind is AbstractTypeKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.BasicTypes: return childKind is AbstractTypeKind && childKind.IsAllowedIn(this);
                 case CollectionIndex.ESpace_Composites: return childKind is AbstractTypeKind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ESpace_SystemExceptions: return childKind is AbstractSystemExceptionKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.SystemExceptions: return childKind is AbstractSystemExceptionKind && childKind.IsAllowedIn(this);
                 // Indexes not handled above are decided by the base class, which also covers
                 // collections this module inherits.
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);

@@ -6,11 +6,8 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.NewRuntime;
 using System;
-using BridaNia.Internal.Common;
-using PrtObjectChange = BridaNia.Internal.Db.ObjectChange;
 using DsgObjectCategory = BridaNia.Model.Composition.ObjectCategory;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
@@ -26,7 +23,7 @@ namespace ServiceStudio.Model
     /*
   * ESpace
   */
-    public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, System.IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController, ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithServerSideController, ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
+    public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, System.IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController, ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithServerSideController, ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
         // Adds one service API method to owner.ServiceAPIMethods. owner and child must both be set
         // before Apply. Each Adder in this file has the same two steps: initialize the collection,
@@ -46,7 +43,7 @@ namespace ServiceStudio.Model
                 // C5 Add returns false when the collection refuses the element, such as a
                 // duplicate in a set-like collection. The result is handed to AndCheckResult
                 // rather than dropped, so a refused add is not silent.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.ServiceAPIMethod>)owner.ServiceAPIMethods).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.ServiceAPIMethod>)owner.ServiceAPIMethods).Add(child));
             }
         }
 
@@ -65,7 +62,7 @@ namespace ServiceStudio.Model
                 // Removers never call Initialize. The collection must already exist, which holds
                 // whenever the matching adder ran first. C5 Remove returns false when the element
                 // is absent, and that result goes to AndCheckResult.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.ServiceAPIMethod>)owner.ServiceAPIMethods).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.ServiceAPIMethod>)owner.ServiceAPIMethods).Remove(child));
             }
         }
 
@@ -84,7 +81,7 @@ namespace ServiceStudio.Model
                 owner.ClientActionFlows = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.NRFlows.ClientActionFlow>(owner.ClientActionFlows, owner, ESpace.ClientActionFlowsCollectionMetadata, default(int?));
                 // A false result from C5 Add, meaning the element was refused, is passed to
                 // AndCheckResult.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.ClientActionFlow>)owner.ClientActionFlows).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.ClientActionFlow>)owner.ClientActionFlows).Add(child));
             }
         }
 
@@ -101,7 +98,7 @@ namespace ServiceStudio.Model
                 // Removal is by element. An element that is not present gives false, which is
                 // passed to AndCheckResult. The collection is not initialized here, so it must
                 // already exist.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.ClientActionFlow>)owner.ClientActionFlows).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.ClientActionFlow>)owner.ClientActionFlows).Remove(child));
             }
         }
 
@@ -118,7 +115,7 @@ namespace ServiceStudio.Model
                 // The field is replaced with what Initialize returns before the add, so the add
                 // never targets the old field value.
                 owner.SystemActions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Flows.AbstractSystemServerAction>(owner.SystemActions, owner, ESpace.SystemActionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.AbstractSystemServerAction>)owner.SystemActions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.AbstractSystemServerAction>)owner.SystemActions).Add(child));
             }
         }
 
@@ -134,7 +131,7 @@ namespace ServiceStudio.Model
             {
                 // The remover depends on the SystemActions collection already existing, since it
                 // skips Initialize.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.AbstractSystemServerAction>)owner.SystemActions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.AbstractSystemServerAction>)owner.SystemActions).Remove(child));
             }
         }
 
@@ -151,7 +148,7 @@ namespace ServiceStudio.Model
                 // Same initialize-then-add order as the other adders. The int? argument is passed
                 // as null in every adder here.
                 owner.SystemClientActions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.NRFlows.AbstractSystemClientAction>(owner.SystemClientActions, owner, ESpace.SystemClientActionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.AbstractSystemClientAction>)owner.SystemClientActions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.AbstractSystemClientAction>)owner.SystemClientActions).Add(child));
             }
         }
 
@@ -167,7 +164,7 @@ namespace ServiceStudio.Model
             {
                 // By-element removal. A missing client action gives a false result to
                 // AndCheckResult.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.AbstractSystemClientAction>)owner.SystemClientActions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NRFlows.AbstractSystemClientAction>)owner.SystemClientActions).Remove(child));
             }
         }
 
@@ -184,7 +181,7 @@ namespace ServiceStudio.Model
                 // Initialize takes the owner and this collection's metadata, so each collection is
                 // set up with its own metadata object.
                 owner.WebServices = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.WebService>(owner.WebServices, owner, ESpace.WebServicesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebService>)owner.WebServices).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebService>)owner.WebServices).Add(child));
             }
         }
 
@@ -199,7 +196,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // The remover assumes WebServices already holds child.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebService>)owner.WebServices).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebService>)owner.WebServices).Remove(child));
             }
         }
 
@@ -215,7 +212,7 @@ namespace ServiceStudio.Model
             {
                 // The collection is stored back before Add is called on it.
                 owner.WebReferences = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.WebReference>(owner.WebReferences, owner, ESpace.WebReferencesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebReference>)owner.WebReferences).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebReference>)owner.WebReferences).Add(child));
             }
         }
 
@@ -231,7 +228,7 @@ namespace ServiceStudio.Model
             {
                 // A false from Remove, meaning the reference is absent, goes to AndCheckResult and
                 // is not ignored.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebReference>)owner.WebReferences).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.WebReference>)owner.WebReferences).Remove(child));
             }
         }
 
@@ -248,7 +245,7 @@ namespace ServiceStudio.Model
                 // Entities is initialized with EntitiesCollectionMetadata before the add. Reusing
                 // another collection's metadata here would mislabel the collection.
                 owner.Entities = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Entity>(owner.Entities, owner, ESpace.EntitiesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Entity>)owner.Entities).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Entity>)owner.Entities).Add(child));
             }
         }
 
@@ -264,7 +261,7 @@ namespace ServiceStudio.Model
             {
                 // The entity is removed by reference equality or by the collection's own equality
                 // rule, not by index.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Entity>)owner.Entities).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Entity>)owner.Entities).Remove(child));
             }
         }
 
@@ -280,7 +277,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add, as in every adder here.
                 owner.Structures = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Structure>(owner.Structures, owner, ESpace.StructuresCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Structure>)owner.Structures).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Structure>)owner.Structures).Add(child));
             }
         }
 
@@ -296,7 +293,7 @@ namespace ServiceStudio.Model
             {
                 // Without an earlier add, the Structures collection may not exist, because this
                 // step does not initialize it.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Structure>)owner.Structures).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Structure>)owner.Structures).Remove(child));
             }
         }
 
@@ -313,7 +310,7 @@ namespace ServiceStudio.Model
                 // The field is replaced before the add, so the add targets the initialized
                 // collection.
                 owner.ClientVariables = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Variables.ClientVariable>(owner.ClientVariables, owner, ESpace.ClientVariablesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.ClientVariable>)owner.ClientVariables).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.ClientVariable>)owner.ClientVariables).Add(child));
             }
         }
 
@@ -328,7 +325,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // A client variable that is not present yields false to AndCheckResult.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.ClientVariable>)owner.ClientVariables).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.ClientVariable>)owner.ClientVariables).Remove(child));
             }
         }
 
@@ -344,7 +341,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for session variables.
                 owner.SessionVariables = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Variables.SessionVariable>(owner.SessionVariables, owner, ESpace.SessionVariablesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SessionVariable>)owner.SessionVariables).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SessionVariable>)owner.SessionVariables).Add(child));
             }
         }
 
@@ -359,7 +356,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from SessionVariables.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SessionVariable>)owner.SessionVariables).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SessionVariable>)owner.SessionVariables).Remove(child));
             }
         }
 
@@ -375,7 +372,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for site properties.
                 owner.SiteProperties = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Variables.SiteProperty>(owner.SiteProperties, owner, ESpace.SitePropertiesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SiteProperty>)owner.SiteProperties).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SiteProperty>)owner.SiteProperties).Add(child));
             }
         }
 
@@ -390,7 +387,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal. The collection must already exist.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SiteProperty>)owner.SiteProperties).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Variables.SiteProperty>)owner.SiteProperties).Remove(child));
             }
         }
 
@@ -406,7 +403,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for timers.
                 owner.Timers = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Timer>(owner.Timers, owner, ESpace.TimersCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Timer>)owner.Timers).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Timer>)owner.Timers).Add(child));
             }
         }
 
@@ -421,7 +418,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // A false Remove result goes to AndCheckResult.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Timer>)owner.Timers).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Timer>)owner.Timers).Remove(child));
             }
         }
 
@@ -438,7 +435,7 @@ namespace ServiceStudio.Model
                 // Roles and SystemRoles are separate collections, each with its own metadata and
                 // its own adder.
                 owner.Roles = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Role>(owner.Roles, owner, ESpace.RolesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Role>)owner.Roles).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Role>)owner.Roles).Add(child));
             }
         }
 
@@ -453,7 +450,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // Removes only from Roles. A system role is removed through SystemRoleRemover.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Role>)owner.Roles).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Role>)owner.Roles).Remove(child));
             }
         }
 
@@ -469,7 +466,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for system roles.
                 owner.SystemRoles = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.SystemRole>(owner.SystemRoles, owner, ESpace.SystemRolesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.SystemRole>)owner.SystemRoles).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.SystemRole>)owner.SystemRoles).Add(child));
             }
         }
 
@@ -484,7 +481,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from SystemRoles.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.SystemRole>)owner.SystemRoles).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.SystemRole>)owner.SystemRoles).Remove(child));
             }
         }
 
@@ -500,7 +497,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for user exceptions.
                 owner.UserExceptions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.UserException>(owner.UserExceptions, owner, ESpace.UserExceptionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.UserException>)owner.UserExceptions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.UserException>)owner.UserExceptions).Add(child));
             }
         }
 
@@ -515,7 +512,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal. The result is checked.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.UserException>)owner.UserExceptions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.UserException>)owner.UserExceptions).Remove(child));
             }
         }
 
@@ -531,7 +528,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for role exceptions.
                 owner.RoleExceptions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.RoleException>(owner.RoleExceptions, owner, ESpace.RoleExceptionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.RoleException>)owner.RoleExceptions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.RoleException>)owner.RoleExceptions).Add(child));
             }
         }
 
@@ -546,7 +543,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from RoleExceptions.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.RoleException>)owner.RoleExceptions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.RoleException>)owner.RoleExceptions).Remove(child));
             }
         }
 
@@ -562,7 +559,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for images.
                 owner.Images = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Image>(owner.Images, owner, ESpace.ImagesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Image>)owner.Images).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Image>)owner.Images).Add(child));
             }
         }
 
@@ -577,7 +574,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // Removal needs the Images collection to exist already.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Image>)owner.Images).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Image>)owner.Images).Remove(child));
             }
         }
 
@@ -593,7 +590,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for locales.
                 owner.Locales = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Locale>(owner.Locales, owner, ESpace.LocalesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Locale>)owner.Locales).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Locale>)owner.Locales).Add(child));
             }
         }
 
@@ -608,7 +605,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from Locales.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Locale>)owner.Locales).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Locale>)owner.Locales).Remove(child));
             }
         }
 
@@ -624,7 +621,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for resources.
                 owner.Resources = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Resource>(owner.Resources, owner, ESpace.ResourcesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Resource>)owner.Resources).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Resource>)owner.Resources).Add(child));
             }
         }
 
@@ -639,7 +636,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from Resources.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Resource>)owner.Resources).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Resource>)owner.Resources).Remove(child));
             }
         }
 
@@ -656,7 +653,7 @@ namespace ServiceStudio.Model
                 // Initialize-then-add for scripts. This is a different collection from
                 // ScriptDependencies.
                 owner.Scripts = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Script>(owner.Scripts, owner, ESpace.ScriptsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Script>)owner.Scripts).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Script>)owner.Scripts).Add(child));
             }
         }
 
@@ -671,7 +668,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from Scripts.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Script>)owner.Scripts).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Script>)owner.Scripts).Remove(child));
             }
         }
 
@@ -687,7 +684,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for references.
                 owner.References = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Reference>(owner.References, owner, ESpace.ReferencesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Reference>)owner.References).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Reference>)owner.References).Add(child));
             }
         }
 
@@ -702,7 +699,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from References.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Reference>)owner.References).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Reference>)owner.References).Remove(child));
             }
         }
 
@@ -719,7 +716,7 @@ namespace ServiceStudio.Model
                 // Initialize-then-add for anonymous structures. This collection is separate from
                 // Structures.
                 owner.AnonymousStructures = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.AnonymousStructure>(owner.AnonymousStructures, owner, ESpace.AnonymousStructuresCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AnonymousStructure>)owner.AnonymousStructures).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AnonymousStructure>)owner.AnonymousStructures).Add(child));
             }
         }
 
@@ -734,7 +731,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from AnonymousStructures.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AnonymousStructure>)owner.AnonymousStructures).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AnonymousStructure>)owner.AnonymousStructures).Remove(child));
             }
         }
 
@@ -750,7 +747,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for list types.
                 owner.ListTypes = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.ListType>(owner.ListTypes, owner, ESpace.ListTypesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ListType>)owner.ListTypes).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ListType>)owner.ListTypes).Add(child));
             }
         }
 
@@ -765,7 +762,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from ListTypes.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ListType>)owner.ListTypes).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ListType>)owner.ListTypes).Remove(child));
             }
         }
 
@@ -781,7 +778,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for entity diagrams.
                 owner.EntityDiagrams = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Flows.EntityDiagram>(owner.EntityDiagrams, owner, ESpace.EntityDiagramsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.EntityDiagram>)owner.EntityDiagrams).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.EntityDiagram>)owner.EntityDiagrams).Add(child));
             }
         }
 
@@ -796,7 +793,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from EntityDiagrams.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.EntityDiagram>)owner.EntityDiagrams).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Flows.EntityDiagram>)owner.EntityDiagrams).Remove(child));
             }
         }
 
@@ -812,7 +809,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for user script actions.
                 owner.UserScriptActions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.ScriptFlows.UserScriptAction>(owner.UserScriptActions, owner, ESpace.UserScriptActionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.UserScriptAction>)owner.UserScriptActions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.UserScriptAction>)owner.UserScriptActions).Add(child));
             }
         }
 
@@ -827,7 +824,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from UserScriptActions.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.UserScriptAction>)owner.UserScriptActions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.UserScriptAction>)owner.UserScriptActions).Remove(child));
             }
         }
 
@@ -843,7 +840,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for builtin script actions.
                 owner.BuiltinScriptActions = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.BuiltinScriptAction>(owner.BuiltinScriptActions, owner, ESpace.BuiltinScriptActionsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.BuiltinScriptAction>)owner.BuiltinScriptActions).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.BuiltinScriptAction>)owner.BuiltinScriptActions).Add(child));
             }
         }
 
@@ -858,7 +855,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from BuiltinScriptActions.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.BuiltinScriptAction>)owner.BuiltinScriptActions).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.BuiltinScriptAction>)owner.BuiltinScriptActions).Remove(child));
             }
         }
 
@@ -874,7 +871,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for meta entities.
                 owner.MetaEntities = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.MetaEntity>(owner.MetaEntities, owner, ESpace.MetaEntitiesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.MetaEntity>)owner.MetaEntities).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.MetaEntity>)owner.MetaEntities).Add(child));
             }
         }
 
@@ -889,7 +886,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from MetaEntities.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.MetaEntity>)owner.MetaEntities).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.MetaEntity>)owner.MetaEntities).Remove(child));
             }
         }
 
@@ -907,7 +904,7 @@ namespace ServiceStudio.Model
                 // Tutorials is cast to C5 IList, not ICollection. C5 list Add appends at the end,
                 // so a re-added tutorial does not go back to its old index unless another step
                 // moves it.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.ScriptFlows.Tutorial>)owner.Tutorials).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.ScriptFlows.Tutorial>)owner.Tutorials).Add(child));
             }
         }
 
@@ -946,7 +943,7 @@ namespace ServiceStudio.Model
                 // TutorialBlocks is used as a C5 ICollection and removed by element, unlike
                 // Tutorials, which is removed by index.
                 owner.TutorialBlocks = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.ScriptFlows.TutorialBlock>(owner.TutorialBlocks, owner, ESpace.TutorialBlocksCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.TutorialBlock>)owner.TutorialBlocks).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.TutorialBlock>)owner.TutorialBlocks).Add(child));
             }
         }
 
@@ -961,7 +958,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from TutorialBlocks.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.TutorialBlock>)owner.TutorialBlocks).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ScriptFlows.TutorialBlock>)owner.TutorialBlocks).Remove(child));
             }
         }
 
@@ -978,7 +975,7 @@ namespace ServiceStudio.Model
                 owner.ContextualTutorials = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.ScriptFlows.ContextualTutorial>(owner.ContextualTutorials, owner, ESpace.ContextualTutorialsCollectionMetadata, default(int?));
                 // The cast is to C5 IList, so Add appends at the end of the ordered list. Earlier
                 // positions do not shift.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.ScriptFlows.ContextualTutorial>)owner.ContextualTutorials).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.ScriptFlows.ContextualTutorial>)owner.ContextualTutorials).Add(child));
             }
         }
 
@@ -1015,7 +1012,7 @@ namespace ServiceStudio.Model
             {
                 // Themes and NRThemes hold different Theme types in separate collections.
                 owner.Themes = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.Theme>(owner.Themes, owner, ESpace.ThemesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Theme>)owner.Themes).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Theme>)owner.Themes).Add(child));
             }
         }
 
@@ -1030,7 +1027,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // Removes from Themes only.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Theme>)owner.Themes).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.Theme>)owner.Themes).Remove(child));
             }
         }
 
@@ -1046,7 +1043,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for the NewRuntime Theme collection.
                 owner.NRThemes = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.NewRuntime.Theme>(owner.NRThemes, owner, ESpace.NRThemesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NewRuntime.Theme>)owner.NRThemes).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NewRuntime.Theme>)owner.NRThemes).Add(child));
             }
         }
 
@@ -1061,7 +1058,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from NRThemes.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NewRuntime.Theme>)owner.NRThemes).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.NewRuntime.Theme>)owner.NRThemes).Remove(child));
             }
         }
 
@@ -1077,7 +1074,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for test cases.
                 owner.TestCases = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.TestFlows.TestCase>(owner.TestCases, owner, ESpace.TestCasesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestCase>)owner.TestCases).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestCase>)owner.TestCases).Add(child));
             }
         }
 
@@ -1092,7 +1089,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from TestCases.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestCase>)owner.TestCases).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestCase>)owner.TestCases).Remove(child));
             }
         }
 
@@ -1108,7 +1105,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for test case folders.
                 owner.TestCaseFolders = global::ServiceStudio.Model.Collections.Initialize<TestCaseFolder>(owner.TestCaseFolders, owner, ESpace.TestCaseFoldersCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<TestCaseFolder>)owner.TestCaseFolders).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<TestCaseFolder>)owner.TestCaseFolders).Add(child));
             }
         }
 
@@ -1123,7 +1120,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from TestCaseFolders.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<TestCaseFolder>)owner.TestCaseFolders).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<TestCaseFolder>)owner.TestCaseFolders).Remove(child));
             }
         }
 
@@ -1139,7 +1136,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for test stubs.
                 owner.TestStubs = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.TestFlows.TestStub>(owner.TestStubs, owner, ESpace.TestStubsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestStub>)owner.TestStubs).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestStub>)owner.TestStubs).Add(child));
             }
         }
 
@@ -1154,7 +1151,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from TestStubs.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestStub>)owner.TestStubs).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.TestFlows.TestStub>)owner.TestStubs).Remove(child));
             }
         }
 
@@ -1170,7 +1167,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for custom clients.
                 owner.CustomClients = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.CustomClient>(owner.CustomClients, owner, ESpace.CustomClientsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomClient>)owner.CustomClients).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomClient>)owner.CustomClients).Add(child));
             }
         }
 
@@ -1185,7 +1182,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from CustomClients.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomClient>)owner.CustomClients).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomClient>)owner.CustomClients).Remove(child));
             }
         }
 
@@ -1201,7 +1198,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for custom services.
                 owner.CustomServices = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.CustomService>(owner.CustomServices, owner, ESpace.CustomServicesCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomService>)owner.CustomServices).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomService>)owner.CustomServices).Add(child));
             }
         }
 
@@ -1216,7 +1213,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from CustomServices.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomService>)owner.CustomServices).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.CustomService>)owner.CustomServices).Remove(child));
             }
         }
 
@@ -1232,7 +1229,7 @@ namespace ServiceStudio.Model
                 // The setter expects the PreviousScreen slot to be empty before it writes.
                 // Assigning over a value already there is passed to MustNotBeSet first, so one
                 // setter cannot silently replace another's value.
-                global::ServiceStudio.Model.DebugExtensions.MustNotBeSet(owner.PreviousScreen);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(owner.PreviousScreen);
                 // child is the value written into the single PreviousScreen slot.
                 owner.PreviousScreen = child;
             }
@@ -1249,7 +1246,7 @@ namespace ServiceStudio.Model
             {
                 // The Sentinel slot must be empty first. MustNotBeSet receives the current value
                 // before the overwrite, so a double set is not silently accepted.
-                global::ServiceStudio.Model.DebugExtensions.MustNotBeSet(owner.Sentinel);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(owner.Sentinel);
                 // child becomes the module's single Sentinel value.
                 owner.Sentinel = child;
             }
@@ -1268,7 +1265,7 @@ namespace ServiceStudio.Model
                 owner.ScriptDependencies = global::ServiceStudio.Model.Collections.Initialize<ScriptDependency>(owner.ScriptDependencies, owner, ESpace.ScriptDependenciesCollectionMetadata, default(int?));
                 // Appends to the ordered dependency list. Each index-based ScriptDependencyRemover
                 // relies on the positions this list holds when it runs.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.IList<ScriptDependency>)owner.ScriptDependencies).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ScriptDependency>)owner.ScriptDependencies).Add(child));
             }
         }
 
@@ -1304,7 +1301,7 @@ namespace ServiceStudio.Model
             {
                 // EspaceConfigurations is a single slot, not a collection. It is checked as unset
                 // before assignment, so this setter is meant to fill an empty slot only.
-                global::ServiceStudio.Model.DebugExtensions.MustNotBeSet(owner.EspaceConfigurations);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(owner.EspaceConfigurations);
                 // child becomes the module's single EspaceConfigurations value.
                 owner.EspaceConfigurations = child;
             }
@@ -1322,7 +1319,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add for model folders.
                 owner.Folders = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.ModelFolder>(owner.Folders, owner, ESpace.FoldersCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ModelFolder>)owner.Folders).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ModelFolder>)owner.Folders).Add(child));
             }
         }
 
@@ -1337,7 +1334,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from Folders.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ModelFolder>)owner.Folders).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.ModelFolder>)owner.Folders).Remove(child));
             }
         }
 
@@ -1353,7 +1350,7 @@ namespace ServiceStudio.Model
             {
                 // Initialize-then-add. child may be any AbstractReferenceableDatabaseView subtype.
                 owner.DatabaseViews = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.AbstractReferenceableDatabaseView>(owner.DatabaseViews, owner, ESpace.DatabaseViewsCollectionMetadata, default(int?));
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AbstractReferenceableDatabaseView>)owner.DatabaseViews).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AbstractReferenceableDatabaseView>)owner.DatabaseViews).Add(child));
             }
         }
 
@@ -1368,7 +1365,7 @@ namespace ServiceStudio.Model
             internal void Apply()
             {
                 // By-element removal from DatabaseViews.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AbstractReferenceableDatabaseView>)owner.DatabaseViews).Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.ICollection<global::ServiceStudio.Model.AbstractReferenceableDatabaseView>)owner.DatabaseViews).Remove(child));
             }
         }
 
@@ -1386,7 +1383,7 @@ namespace ServiceStudio.Model
                 owner.InitialMetadata = global::ServiceStudio.Model.Collections.Initialize<global::ServiceStudio.Model.InitialMetadata>(owner.InitialMetadata, owner, ESpace.InitialMetadataCollectionMetadata, default(int?));
                 // InitialMetadata is treated as an ordered C5 IList, and Add appends. This class
                 // only adds; the shown code has no matching remover.
-                global::ServiceStudio.Model.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.InitialMetadata>)owner.InitialMetadata).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<global::ServiceStudio.Model.InitialMetadata>)owner.InitialMetadata).Add(child));
             }
         }
     }

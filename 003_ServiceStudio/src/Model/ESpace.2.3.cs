@@ -16,12 +16,11 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Plugins;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel;
 using BridaNia.Internal.Db;
-using BridaNia.Extensibility;
+using global::BridaNia.Extensibility;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.ModelFeatures;
@@ -34,7 +33,6 @@ using static ServiceStudio.Common.TraceExtensions;
 using static ServiceStudio.Common.CommonUtilities;
 using static BridaNia.Model.Implementation.ModelConstants;
 using static ServiceStudio.Common.Constants;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
@@ -50,13 +48,11 @@ using static ServiceStudio.Model.Nodes;
 using ESpaceFile = BridaNia.Model.Operations.ESpace;
 using BridaNia.MetaModel.Enumerations;
 using Columns = BridaNia.Model.Actions.Columns;
-using ExpressionParser;
 using JetBrains.Annotations;
 using ServiceStudio.PluginAPI;
 using Strings = ServiceStudio.Common.Resources.Strings;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.DragDrop;
-using DI = BridaNia.Internal.Db.DatabaseProvider;
 
 namespace ServiceStudio.Model
 {

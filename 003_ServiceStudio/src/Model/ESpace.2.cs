@@ -23,7 +23,6 @@ using System.Security.Cryptography;
 using System.Xml.XPath;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Web;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common;
 using ServiceStudio.Common.Concurrency;
 using ServiceStudio.Common.FeatureManagement;
@@ -52,6 +51,28 @@ namespace ServiceStudio.Model
         IObjectWithJsModel, IObjectWithServerSideController, BridaNia.Model.Applications.IModule, IObjectWithScriptDependencies,
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
+        // The module's file, and the managers of its model-wide state, set up by CommonInit.
+        private BridaNia.Model.Implementation.Oml.Oml oml;
+        private ReferersManager<IReferer, AbstractObject> referersManager;
+        private ReferersManager<AbstractObject, AbstractObject> referersForCompilerManager;
+        private SignatureManager signatureManager;
+        private RebindManager rebindManager;
+        private LostTranslationsManager lostTranslationsManager;
+        private VersionsManager versionsManager;
+        private CompilationUnitsManager compilationUnitsManager;
+        private SoftwareUnitsManager softwareUnitsManager;
+        private ModelFeatures.IModelFeaturesManager modelFeaturesManager;
+        private GlobalHasRecordCycleVisitor hasRecordCycleVisitor;
+
+        // Created disabled; InitializeModelLock enables them once a registered module is loaded.
+        private readonly IModelLock modelLock = new ModelLock(false);
+        private readonly IModelLock verifyCacheLock = new ModelLock(false);
+        private readonly IModelLock scopeModelCollectionIterationLock = new ModelLock(false);
+
+        private IModelLock _endCommandCleanupReaderWriterLock;
+        private IModelLock _verifyCachesReaderWriterLock;
+        private IModelLock _scopeModelCollectionIterationLock;
+        private IModelLock _signatureManagerWriterLock;
         internal GlobalHasRecordCycleVisitor HasRecordCycleVisitor
         {
             // Lazily built on first access and then reused for the life of the module; the

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
         ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier,
         ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget,
         ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject,
-        ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider,
+        ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider,
         ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IObjectWithDescription,
         ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon,
         ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController,
@@ -35,13 +35,13 @@ namespace ServiceStudio.Model
             // CreateSSCollection; swapping them would not match the field's declared type.
             switch(collectionIndex)
             {
-                case CollectionIndex.ESpaceProcesses:
+                case CollectionIndex.Processes:
                 {
                     // With the feature flag off, the collection seen here must still be the
                     // read-only placeholder. With the flag on, it may also be writable, but only
                     // for indexes whose MayContainSystemObjects is true.
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_processes.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_processes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_processes.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_processes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     // An empty placeholder has nothing to keep, so the new collection gets exactly
                     // the requested capacity. The capacity is not increased here.
                     if (_processes.IsEmpty())
@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
                         // Only elements from the system structure may be present before loading.
                         // Anything else here means this index was already initialized or filled by
                         // something other than this load.
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _processes.All(x => x.FromSystemStructure));
 
                         // The old collection must be held in a local before the field is
@@ -75,17 +75,17 @@ namespace ServiceStudio.Model
                     break;
                 }
                 // Same pattern as processes, applied to web flows.
-                case CollectionIndex.ESpaceWebFlows:
+                case CollectionIndex.WebFlows:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_webFlows.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_webFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webFlows.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_webFlows.IsEmpty())
                     {
                         _webFlows = Collections.CreateSSCollection<Flows.WebFlow>(this, WebFlowsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _webFlows.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.WebFlow> tmp = _webFlows;
@@ -100,17 +100,17 @@ namespace ServiceStudio.Model
                 }
                 // Same pattern, for the NRFlows web flow type, which is kept apart from the Flows
                 // web flow collection.
-                case CollectionIndex.ESpaceNRWebFlows:
+                case CollectionIndex.NRWebFlows:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_nrWebFlows.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_nrWebFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_nrWebFlows.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_nrWebFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_nrWebFlows.IsEmpty())
                     {
                         _nrWebFlows = Collections.CreateSSCollection<NRFlows.WebFlow>(this, NRWebFlowsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _nrWebFlows.All(x => x.FromSystemStructure));
 
                         ISSCollection<NRFlows.WebFlow> tmp = _nrWebFlows;
@@ -123,17 +123,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceSMSFlows:
+                case CollectionIndex.SMSFlows:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_smsFlows.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_smsFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_smsFlows.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_smsFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_smsFlows.IsEmpty())
                     {
                         _smsFlows = Collections.CreateSSCollection<Flows.SMSFlow>(this, SMSFlowsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _smsFlows.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.SMSFlow> tmp = _smsFlows;
@@ -146,17 +146,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceUserActions:
+                case CollectionIndex.UserActions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_userActions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_userActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userActions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_userActions.IsEmpty())
                     {
                         _userActions = Collections.CreateSSCollection<Flows.UserAction>(this, UserActionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _userActions.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.UserAction> tmp = _userActions;
@@ -169,17 +169,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceServiceAPIMethods:
+                case CollectionIndex.ServiceAPIMethods:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_serviceAPIMethods.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_serviceAPIMethods.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_serviceAPIMethods.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_serviceAPIMethods.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_serviceAPIMethods.IsEmpty())
                     {
                         _serviceAPIMethods = Collections.CreateSSCollection<Flows.ServiceAPIMethod>(this, ServiceAPIMethodsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _serviceAPIMethods.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.ServiceAPIMethod> tmp = _serviceAPIMethods;
@@ -192,17 +192,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceClientActionFlows:
+                case CollectionIndex.ClientActionFlows:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_clientActionFlows.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_clientActionFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_clientActionFlows.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_clientActionFlows.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_clientActionFlows.IsEmpty())
                     {
                         _clientActionFlows = Collections.CreateSSCollection<NRFlows.ClientActionFlow>(this, ClientActionFlowsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _clientActionFlows.All(x => x.FromSystemStructure));
 
                         ISSCollection<NRFlows.ClientActionFlow> tmp = _clientActionFlows;
@@ -217,17 +217,17 @@ namespace ServiceStudio.Model
                 }
                 // System server actions follow the same pattern. They are the elements most likely
                 // to be carried over as system-structure elements.
-                case CollectionIndex.ESpaceSystemActions:
+                case CollectionIndex.SystemActions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_systemActions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_systemActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemActions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_systemActions.IsEmpty())
                     {
                         _systemActions = Collections.CreateSSCollection<Flows.AbstractSystemServerAction>(this, SystemActionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _systemActions.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.AbstractSystemServerAction> tmp = _systemActions;
@@ -241,17 +241,17 @@ namespace ServiceStudio.Model
                     break;
                 }
                 // Same pattern, for system client actions.
-                case CollectionIndex.ESpaceSystemClientActions:
+                case CollectionIndex.SystemClientActions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_systemClientActions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_systemClientActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemClientActions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemClientActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_systemClientActions.IsEmpty())
                     {
                         _systemClientActions = Collections.CreateSSCollection<NRFlows.AbstractSystemClientAction>(this, SystemClientActionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _systemClientActions.All(x => x.FromSystemStructure));
 
                         ISSCollection<NRFlows.AbstractSystemClientAction> tmp = _systemClientActions;
@@ -264,17 +264,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceWebServices:
+                case CollectionIndex.WebServices:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_webServices.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_webServices.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webServices.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webServices.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_webServices.IsEmpty())
                     {
                         _webServices = Collections.CreateSSCollection<WebService>(this, WebServicesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _webServices.All(x => x.FromSystemStructure));
 
                         ISSCollection<WebService> tmp = _webServices;
@@ -287,17 +287,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceWebReferences:
+                case CollectionIndex.WebReferences:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_webReferences.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_webReferences.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webReferences.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_webReferences.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_webReferences.IsEmpty())
                     {
                         _webReferences = Collections.CreateSSCollection<WebReference>(this, WebReferencesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _webReferences.All(x => x.FromSystemStructure));
 
                         ISSCollection<WebReference> tmp = _webReferences;
@@ -310,17 +310,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceEntities:
+                case CollectionIndex.Entities:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_entities.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_entities.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entities.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entities.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_entities.IsEmpty())
                     {
                         _entities = Collections.CreateSSCollection<Entity>(this, EntitiesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _entities.All(x => x.FromSystemStructure));
 
                         ISSCollection<Entity> tmp = _entities;
@@ -333,17 +333,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceStructures:
+                case CollectionIndex.Structures:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_structures.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_structures.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_structures.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_structures.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_structures.IsEmpty())
                     {
                         _structures = Collections.CreateSSCollection<Structure>(this, StructuresCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _structures.All(x => x.FromSystemStructure));
 
                         ISSCollection<Structure> tmp = _structures;
@@ -356,17 +356,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceClientVariables:
+                case CollectionIndex.ClientVariables:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_clientVariables.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_clientVariables.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_clientVariables.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_clientVariables.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_clientVariables.IsEmpty())
                     {
                         _clientVariables = Collections.CreateSSCollection<Variables.ClientVariable>(this, ClientVariablesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _clientVariables.All(x => x.FromSystemStructure));
 
                         ISSCollection<Variables.ClientVariable> tmp = _clientVariables;
@@ -379,17 +379,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceSessionVariables:
+                case CollectionIndex.SessionVariables:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_sessionVariables.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_sessionVariables.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_sessionVariables.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_sessionVariables.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_sessionVariables.IsEmpty())
                     {
                         _sessionVariables = Collections.CreateSSCollection<Variables.SessionVariable>(this, SessionVariablesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _sessionVariables.All(x => x.FromSystemStructure));
 
                         ISSCollection<Variables.SessionVariable> tmp = _sessionVariables;
@@ -402,17 +402,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceSiteProperties:
+                case CollectionIndex.SiteProperties:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_siteProperties.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_siteProperties.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_siteProperties.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_siteProperties.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_siteProperties.IsEmpty())
                     {
                         _siteProperties = Collections.CreateSSCollection<Variables.SiteProperty>(this, SitePropertiesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _siteProperties.All(x => x.FromSystemStructure));
 
                         ISSCollection<Variables.SiteProperty> tmp = _siteProperties;
@@ -425,17 +425,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceTimers:
+                case CollectionIndex.Timers:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_timers.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_timers.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_timers.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_timers.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_timers.IsEmpty())
                     {
                         _timers = Collections.CreateSSCollection<Timer>(this, TimersCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _timers.All(x => x.FromSystemStructure));
 
                         ISSCollection<Timer> tmp = _timers;
@@ -448,17 +448,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceRoles:
+                case CollectionIndex.Roles:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_roles.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_roles.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_roles.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_roles.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_roles.IsEmpty())
                     {
                         _roles = Collections.CreateSSCollection<Role>(this, RolesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _roles.All(x => x.FromSystemStructure));
 
                         ISSCollection<Role> tmp = _roles;
@@ -473,17 +473,17 @@ namespace ServiceStudio.Model
                 }
                 // Same pattern, for system roles. These are kept separate from the user-defined
                 // roles collection.
-                case CollectionIndex.ESpaceSystemRoles:
+                case CollectionIndex.SystemRoles:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_systemRoles.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_systemRoles.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemRoles.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_systemRoles.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_systemRoles.IsEmpty())
                     {
                         _systemRoles = Collections.CreateSSCollection<SystemRole>(this, SystemRolesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _systemRoles.All(x => x.FromSystemStructure));
 
                         ISSCollection<SystemRole> tmp = _systemRoles;
@@ -496,17 +496,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceUserExceptions:
+                case CollectionIndex.UserExceptions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_userExceptions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_userExceptions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userExceptions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userExceptions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_userExceptions.IsEmpty())
                     {
                         _userExceptions = Collections.CreateSSCollection<UserException>(this, UserExceptionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _userExceptions.All(x => x.FromSystemStructure));
 
                         ISSCollection<UserException> tmp = _userExceptions;
@@ -519,17 +519,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceRoleExceptions:
+                case CollectionIndex.RoleExceptions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_roleExceptions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_roleExceptions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_roleExceptions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_roleExceptions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_roleExceptions.IsEmpty())
                     {
                         _roleExceptions = Collections.CreateSSCollection<RoleException>(this, RoleExceptionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _roleExceptions.All(x => x.FromSystemStructure));
 
                         ISSCollection<RoleException> tmp = _roleExceptions;
@@ -542,17 +542,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceImages:
+                case CollectionIndex.Images:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_images.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_images.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_images.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_images.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_images.IsEmpty())
                     {
                         _images = Collections.CreateSSCollection<Image>(this, ImagesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _images.All(x => x.FromSystemStructure));
 
                         ISSCollection<Image> tmp = _images;
@@ -565,17 +565,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceLocales:
+                case CollectionIndex.Locales:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_locales.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_locales.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_locales.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_locales.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_locales.IsEmpty())
                     {
                         _locales = Collections.CreateSSCollection<Locale>(this, LocalesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _locales.All(x => x.FromSystemStructure));
 
                         ISSCollection<Locale> tmp = _locales;
@@ -588,17 +588,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceResources:
+                case CollectionIndex.Resources:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_resources.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_resources.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_resources.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_resources.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_resources.IsEmpty())
                     {
                         _resources = Collections.CreateSSCollection<Resource>(this, ResourcesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _resources.All(x => x.FromSystemStructure));
 
                         ISSCollection<Resource> tmp = _resources;
@@ -611,17 +611,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceScripts:
+                case CollectionIndex.Scripts:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_scripts.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_scripts.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scripts.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scripts.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_scripts.IsEmpty())
                     {
                         _scripts = Collections.CreateSSCollection<Script>(this, ScriptsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _scripts.All(x => x.FromSystemStructure));
 
                         ISSCollection<Script> tmp = _scripts;
@@ -634,17 +634,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceReferences:
+                case CollectionIndex.References:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_references.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_references.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_references.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_references.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_references.IsEmpty())
                     {
                         _references = Collections.CreateSSCollection<Reference>(this, ReferencesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _references.All(x => x.FromSystemStructure));
 
                         ISSCollection<Reference> tmp = _references;
@@ -657,17 +657,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceAnonymousStructures:
+                case CollectionIndex.AnonymousStructures:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_anonymousStructures.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_anonymousStructures.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_anonymousStructures.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_anonymousStructures.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_anonymousStructures.IsEmpty())
                     {
                         _anonymousStructures = Collections.CreateSSCollection<AnonymousStructure>(this, AnonymousStructuresCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _anonymousStructures.All(x => x.FromSystemStructure));
 
                         ISSCollection<AnonymousStructure> tmp = _anonymousStructures;
@@ -680,17 +680,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceListTypes:
+                case CollectionIndex.ListTypes:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_listTypes.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_listTypes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_listTypes.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_listTypes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_listTypes.IsEmpty())
                     {
                         _listTypes = Collections.CreateSSCollection<ListType>(this, ListTypesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _listTypes.All(x => x.FromSystemStructure));
 
                         ISSCollection<ListType> tmp = _listTypes;
@@ -703,17 +703,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceEntityDiagrams:
+                case CollectionIndex.EntityDiagrams:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_entityDiagrams.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_entityDiagrams.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entityDiagrams.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entityDiagrams.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_entityDiagrams.IsEmpty())
                     {
                         _entityDiagrams = Collections.CreateSSCollection<Flows.EntityDiagram>(this, EntityDiagramsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _entityDiagrams.All(x => x.FromSystemStructure));
 
                         ISSCollection<Flows.EntityDiagram> tmp = _entityDiagrams;
@@ -726,17 +726,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceUserScriptActions:
+                case CollectionIndex.UserScriptActions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_userScriptActions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_userScriptActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userScriptActions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_userScriptActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_userScriptActions.IsEmpty())
                     {
                         _userScriptActions = Collections.CreateSSCollection<ScriptFlows.UserScriptAction>(this, UserScriptActionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _userScriptActions.All(x => x.FromSystemStructure));
 
                         ISSCollection<ScriptFlows.UserScriptAction> tmp = _userScriptActions;
@@ -749,17 +749,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceBuiltinScriptActions:
+                case CollectionIndex.BuiltinScriptActions:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_builtinScriptActions.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_builtinScriptActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_builtinScriptActions.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_builtinScriptActions.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_builtinScriptActions.IsEmpty())
                     {
                         _builtinScriptActions = Collections.CreateSSCollection<BuiltinScriptAction>(this, BuiltinScriptActionsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _builtinScriptActions.All(x => x.FromSystemStructure));
 
                         ISSCollection<BuiltinScriptAction> tmp = _builtinScriptActions;
@@ -772,17 +772,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceMetaEntities:
+                case CollectionIndex.MetaEntities:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_metaEntities.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_metaEntities.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metaEntities.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metaEntities.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_metaEntities.IsEmpty())
                     {
                         _metaEntities = Collections.CreateSSCollection<MetaEntity>(this, MetaEntitiesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _metaEntities.All(x => x.FromSystemStructure));
 
                         ISSCollection<MetaEntity> tmp = _metaEntities;
@@ -797,17 +797,17 @@ namespace ServiceStudio.Model
                 }
                 // Tutorials are held in a sequence, so both the empty and the non-empty branches
                 // must build an ISSSequence.
-                case CollectionIndex.ESpaceTutorials:
+                case CollectionIndex.Tutorials:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_tutorials.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_tutorials.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_tutorials.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_tutorials.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_tutorials.IsEmpty())
                     {
                         _tutorials = Collections.CreateSSSequence<ScriptFlows.Tutorial>(this, TutorialsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _tutorials.All(x => x.FromSystemStructure));
 
                         // The local must be an ISSSequence, matching the field's type.
@@ -821,17 +821,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceTutorialBlocks:
+                case CollectionIndex.TutorialBlocks:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_tutorialBlocks.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_tutorialBlocks.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_tutorialBlocks.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_tutorialBlocks.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_tutorialBlocks.IsEmpty())
                     {
                         _tutorialBlocks = Collections.CreateSSCollection<ScriptFlows.TutorialBlock>(this, TutorialBlocksCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _tutorialBlocks.All(x => x.FromSystemStructure));
 
                         ISSCollection<ScriptFlows.TutorialBlock> tmp = _tutorialBlocks;
@@ -846,17 +846,17 @@ namespace ServiceStudio.Model
                 }
                 // Contextual tutorials are also a sequence; the same rule about sequence types
                 // applies.
-                case CollectionIndex.ESpaceContextualTutorials:
+                case CollectionIndex.ContextualTutorials:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_contextualTutorials.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_contextualTutorials.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_contextualTutorials.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_contextualTutorials.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_contextualTutorials.IsEmpty())
                     {
                         _contextualTutorials = Collections.CreateSSSequence<ScriptFlows.ContextualTutorial>(this, ContextualTutorialsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _contextualTutorials.All(x => x.FromSystemStructure));
 
                         ISSSequence<ScriptFlows.ContextualTutorial> tmp = _contextualTutorials;
@@ -869,17 +869,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceThemes:
+                case CollectionIndex.Themes:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_themes.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_themes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_themes.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_themes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_themes.IsEmpty())
                     {
                         _themes = Collections.CreateSSCollection<Theme>(this, ThemesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _themes.All(x => x.FromSystemStructure));
 
                         ISSCollection<Theme> tmp = _themes;
@@ -892,17 +892,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceNRThemes:
+                case CollectionIndex.NRThemes:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_nrThemes.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_nrThemes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_nrThemes.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_nrThemes.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_nrThemes.IsEmpty())
                     {
                         _nrThemes = Collections.CreateSSCollection<NewRuntime.Theme>(this, NRThemesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _nrThemes.All(x => x.FromSystemStructure));
 
                         ISSCollection<NewRuntime.Theme> tmp = _nrThemes;
@@ -915,17 +915,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceTestCases:
+                case CollectionIndex.TestCases:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_testCases.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_testCases.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testCases.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testCases.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_testCases.IsEmpty())
                     {
                         _testCases = Collections.CreateSSCollection<TestFlows.TestCase>(this, TestCasesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _testCases.All(x => x.FromSystemStructure));
 
                         ISSCollection<TestFlows.TestCase> tmp = _testCases;
@@ -938,17 +938,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceTestCaseFolders:
+                case CollectionIndex.TestCaseFolders:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_testCaseFolders.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_testCaseFolders.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testCaseFolders.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testCaseFolders.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_testCaseFolders.IsEmpty())
                     {
                         _testCaseFolders = Collections.CreateSSCollection<TestCaseFolder>(this, TestCaseFoldersCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _testCaseFolders.All(x => x.FromSystemStructure));
 
                         ISSCollection<TestCaseFolder> tmp = _testCaseFolders;
@@ -961,17 +961,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceTestStubs:
+                case CollectionIndex.TestStubs:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_testStubs.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_testStubs.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testStubs.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testStubs.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_testStubs.IsEmpty())
                     {
                         _testStubs = Collections.CreateSSCollection<TestFlows.TestStub>(this, TestStubsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _testStubs.All(x => x.FromSystemStructure));
 
                         ISSCollection<TestFlows.TestStub> tmp = _testStubs;
@@ -984,17 +984,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceCustomClients:
+                case CollectionIndex.CustomClients:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_customClients.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_customClients.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customClients.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customClients.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_customClients.IsEmpty())
                     {
                         _customClients = Collections.CreateSSCollection<CustomClient>(this, CustomClientsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _customClients.All(x => x.FromSystemStructure));
 
                         ISSCollection<CustomClient> tmp = _customClients;
@@ -1007,17 +1007,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceCustomServices:
+                case CollectionIndex.CustomServices:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_customServices.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_customServices.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customServices.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customServices.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_customServices.IsEmpty())
                     {
                         _customServices = Collections.CreateSSCollection<CustomService>(this, CustomServicesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _customServices.All(x => x.FromSystemStructure));
 
                         ISSCollection<CustomService> tmp = _customServices;
@@ -1031,17 +1031,17 @@ namespace ServiceStudio.Model
                     break;
                 }
                 // Script dependencies are also a sequence; the same rule applies.
-                case CollectionIndex.ESpaceScriptDependencies:
+                case CollectionIndex.ScriptDependencies:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_scriptDependencies.IsEmpty())
                     {
                         _scriptDependencies = Collections.CreateSSSequence<ScriptDependency>(this, ScriptDependenciesCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _scriptDependencies.All(x => x.FromSystemStructure));
 
                         ISSSequence<ScriptDependency> tmp = _scriptDependencies;
@@ -1056,24 +1056,24 @@ namespace ServiceStudio.Model
                 }
                 // This index never gets a collection here. It only asserts that the configurations
                 // field has not been set yet, and it does not create or replace anything.
-                case CollectionIndex.ESpaceEspaceConfigurations:
+                case CollectionIndex.EspaceConfigurations:
                 {
-                    DebugExtensions.MustNotBeSet(_espaceConfigurations);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(_espaceConfigurations);
                     break;
                 }
                 // Folders are handled in this class too, even though the index name has no ESpace
                 // prefix.
                 case CollectionIndex.Folders:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_folders.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_folders.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_folders.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_folders.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_folders.IsEmpty())
                     {
                         _folders = Collections.CreateSSCollection<ModelFolder>(this, FoldersCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _folders.All(x => x.FromSystemStructure));
 
                         ISSCollection<ModelFolder> tmp = _folders;
@@ -1086,17 +1086,17 @@ namespace ServiceStudio.Model
 
                     break;
                 }
-                case CollectionIndex.ESpaceDatabaseViews:
+                case CollectionIndex.DatabaseViews:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_databaseViews.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_databaseViews.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_databaseViews.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_databaseViews.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_databaseViews.IsEmpty())
                     {
                         _databaseViews = Collections.CreateSSCollection<AbstractReferenceableDatabaseView>(this, DatabaseViewsCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _databaseViews.All(x => x.FromSystemStructure));
 
                         ISSCollection<AbstractReferenceableDatabaseView> tmp = _databaseViews;
@@ -1110,17 +1110,17 @@ namespace ServiceStudio.Model
                     break;
                 }
                 // Initial metadata is a sequence; the same rule about sequence types applies.
-                case CollectionIndex.ESpaceInitialMetadata:
+                case CollectionIndex.InitialMetadata:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_initialMetadata.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_initialMetadata.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_initialMetadata.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_initialMetadata.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_initialMetadata.IsEmpty())
                     {
                         _initialMetadata = Collections.CreateSSSequence<InitialMetadata>(this, InitialMetadataCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _initialMetadata.All(x => x.FromSystemStructure));
 
                         ISSSequence<InitialMetadata> tmp = _initialMetadata;
@@ -1135,17 +1135,17 @@ namespace ServiceStudio.Model
                 }
                 // Metadata is a sequence typed on the abstract base, so any metadata subtype can
                 // be loaded into it.
-                case CollectionIndex.ESpaceMetadata:
+                case CollectionIndex.Metadata:
                 {
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  DebugExtensions.MustBeTrue(_metadata.IsReadOnly); }
-                    else { DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
+                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {  global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly); }
+                    else { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()); }
                     if (_metadata.IsEmpty())
                     {
                         _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(
                             _metadata.All(x => x.FromSystemStructure));
 
                         ISSSequence<AbstractMetadata> tmp = _metadata;

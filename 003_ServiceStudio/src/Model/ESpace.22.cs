@@ -3,8 +3,6 @@ using static global::ServiceStudio.Model.NRFlows;
 using static global::ServiceStudio.Model.Variables;
 using System.Text.Json.Nodes;
 using C5;
-using Flows;
-using NRFlows;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
@@ -21,15 +19,12 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
-using Variables;
 using Image = System.Drawing.Image;
-using ServiceStudio.Properties.Resources;
 using BridaNia.Model.Concurrency;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.ServerCommunications;
 using System.Text.Json;
-using ServiceStudio.Common.Utils;
 
 namespace ServiceStudio.Model {
     /// <summary>

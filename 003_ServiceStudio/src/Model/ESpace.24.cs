@@ -14,8 +14,7 @@ using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.ScriptFlows;
-using ServiceStudio.Serialization;
+using global::ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
 using C5;

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace :
@@ -22,7 +23,7 @@ namespace ServiceStudio.Model
         ServiceStudio.DragDrop.IDropTarget,
         ServiceStudio.DragDrop.IDraggableObject,
         ServiceStudio.PluginAPI.DragDrop.IDraggableType,
-        ICompoundDataTypeProvider,
+        global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider,
         ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent,
         ServiceStudio.Model.Interfaces.IObjectWithDescription,
         ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet,
@@ -98,7 +99,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<PreviousScreen>.GetChildCollectionMetadata(PreviousScreen child)
         {
-            return this.PreviousScreenCollectionMetadata;
+            return PreviousScreenCollectionMetadata;
         }
 
         // The child argument is ignored. The single slot is wrapped as a sequence so callers can
@@ -146,7 +147,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ESpaceSentinel>.GetChildCollectionMetadata(ESpaceSentinel child)
         {
-            return this.SentinelCollectionMetadata;
+            return SentinelCollectionMetadata;
         }
 
         ServiceStudio.Model.ISSCollection<ESpaceSentinel> ServiceStudio.Model.Interfaces.IParent<ESpaceSentinel>.GetChildCollection(ESpaceSentinel child)
@@ -163,7 +164,7 @@ namespace ServiceStudio.Model
                     // Initialize is given this object and the collection metadata, so a newly
                     // created collection knows its owner and its kind. It runs inside the wrapper,
                     // so the creation happens within the same scope-cache change as the add.
-                    this.ScriptDependencies = Collections.Initialize(this.ScriptDependencies, this, this.ScriptDependenciesCollectionMetadata);
+                    this.ScriptDependencies = Collections.Initialize(this.ScriptDependencies, this, ScriptDependenciesCollectionMetadata);
                     // AndCheckResult makes a failed add fail loudly instead of leaving the model
                     // and the notifications out of step.
                     this.ScriptDependencies.Add(child).AndCheckResult();
@@ -198,7 +199,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ScriptDependency>.GetChildCollectionMetadata(ScriptDependency child)
         {
-            return this.ScriptDependenciesCollectionMetadata;
+            return ScriptDependenciesCollectionMetadata;
         }
 
         // Returns the live collection, not a copy. It may still be null if no script dependency
@@ -244,7 +245,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<EspaceConfigurations>.GetChildCollectionMetadata(EspaceConfigurations child)
         {
-            return this.EspaceConfigurationsCollectionMetadata;
+            return EspaceConfigurationsCollectionMetadata;
         }
 
         ServiceStudio.Model.ISSCollection<EspaceConfigurations> ServiceStudio.Model.Interfaces.IParent<EspaceConfigurations>.GetChildCollection(EspaceConfigurations child)
@@ -257,7 +258,7 @@ namespace ServiceStudio.Model
         {
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
-                    this.Folders = Collections.Initialize(this.Folders, this, this.FoldersCollectionMetadata);
+                    this.Folders = Collections.Initialize(this.Folders, this, FoldersCollectionMetadata);
                     this.Folders.Add(child).AndCheckResult();
                 }
             );
@@ -288,7 +289,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ModelFolder>.GetChildCollectionMetadata(ModelFolder child)
         {
-            return this.FoldersCollectionMetadata;
+            return FoldersCollectionMetadata;
         }
 
         // Returns the live folder list, which is null until the first folder is added.
@@ -303,7 +304,7 @@ namespace ServiceStudio.Model
         {
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
-                    this.DatabaseViews = Collections.Initialize(this.DatabaseViews, this, this.DatabaseViewsCollectionMetadata);
+                    this.DatabaseViews = Collections.Initialize(this.DatabaseViews, this, DatabaseViewsCollectionMetadata);
                     this.DatabaseViews.Add(child).AndCheckResult();
                 }
             );
@@ -332,7 +333,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AbstractReferenceableDatabaseView>.GetChildCollectionMetadata(AbstractReferenceableDatabaseView child)
         {
-            return this.DatabaseViewsCollectionMetadata;
+            return DatabaseViewsCollectionMetadata;
         }
 
         ServiceStudio.Model.ISSCollection<AbstractReferenceableDatabaseView> ServiceStudio.Model.Interfaces.IParent<AbstractReferenceableDatabaseView>.GetChildCollection(AbstractReferenceableDatabaseView child)
@@ -345,7 +346,7 @@ namespace ServiceStudio.Model
         {
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
-                    this.InitialMetadata = Collections.Initialize(this.InitialMetadata, this, this.InitialMetadataCollectionMetadata);
+                    this.InitialMetadata = Collections.Initialize(this.InitialMetadata, this, InitialMetadataCollectionMetadata);
                     this.InitialMetadata.Add(child).AndCheckResult();
                 }
             );
@@ -374,7 +375,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<InitialMetadata>.GetChildCollectionMetadata(InitialMetadata child)
         {
-            return this.InitialMetadataCollectionMetadata;
+            return InitialMetadataCollectionMetadata;
         }
 
         ServiceStudio.Model.ISSCollection<InitialMetadata> ServiceStudio.Model.Interfaces.IParent<InitialMetadata>.GetChildCollection(InitialMetadata child)
@@ -388,7 +389,7 @@ namespace ServiceStudio.Model
         {
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
-                    this.Metadata = Collections.Initialize(this.Metadata, this, this.MetadataCollectionMetadata);
+                    this.Metadata = Collections.Initialize(this.Metadata, this, MetadataCollectionMetadata);
                     this.Metadata.Add(child).AndCheckResult();
                 }
             );
@@ -418,7 +419,7 @@ namespace ServiceStudio.Model
 
         CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
         {
-            return this.MetadataCollectionMetadata;
+            return MetadataCollectionMetadata;
         }
 
         ServiceStudio.Model.ISSCollection<AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
@@ -449,7 +450,7 @@ namespace ServiceStudio.Model
             {
                 return WebFlowsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractScreenFlowKind<ServiceStudio.Model.NewRuntime.Flows.WebFlow.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.AbstractScreenFlowKind<global::ServiceStudio.Model.NRFlows.WebFlow.Kind>.InstanceType)
             {
                 // This branch is separate from the web-flow branch above it: the two test
                 // different generic kind instances and lead to different collections.
@@ -467,7 +468,7 @@ namespace ServiceStudio.Model
             {
                 return ServiceAPIMethodsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.NewRuntime.Flows.AbstractClientActionFlowKind<ServiceStudio.Model.NewRuntime.Flows.ClientActionFlow.Kind>.InstanceType)
+            else if (kind is global::ServiceStudio.Model.NRFlows.AbstractClientActionFlowKind<global::ServiceStudio.Model.NRFlows.ClientActionFlow.Kind>.InstanceType)
             {
                 return ClientActionFlowsCollectionMetadata;
             }
@@ -477,7 +478,7 @@ namespace ServiceStudio.Model
                 // concrete kind.
                 return SystemActionsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.NewRuntime.Flows.AbstractSystemClientActionKind)
+            else if (kind is global::ServiceStudio.Model.NRFlows.AbstractSystemClientActionKind)
             {
                 return SystemClientActionsCollectionMetadata;
             }

@@ -8,8 +8,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Collections;
-using BridaNia.Model.Implementation.Enumerations;
+using global::BridaNia.Model.Implementation.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Common;
@@ -17,21 +16,18 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Help;
-using ServiceStudio.Import;
+using global::ServiceStudio.Import;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Resources;
-using ServiceStudio.Undo;
+using global::ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Common.Extensions;
 
 namespace ServiceStudio.Model
 {
@@ -47,7 +43,7 @@ namespace ServiceStudio.Model
             // These names are matched as strings. The collection-key entries come from
             // CollectionIndex's ToString, so renaming one of those enum members changes what gets
             // skipped.
-            baseFilesToSkipForRunAndTestQuery = new HashSet<string> { "VerifyCaches", "RebindData", "ReferersData", "SoftwareUnits", "LicensedFeatures", "Versions", "UnusedDependencies", CollectionIndex.EntityDiagram_key.ToString(), CollectionIndex.MetaEntities_key.ToString(), CollectionIndex.BuiltinScriptActions_key.ToString(), CollectionIndex.Tutorials_key.ToString(), CollectionIndex.ContextualTutorials_key.ToString(), CollectionIndex.UserScriptActions_key.ToString() };
+            baseFilesToSkipForRunAndTestQuery = new HashSet<string> { "VerifyCaches", "RebindData", "ReferersData", "SoftwareUnits", "LicensedFeatures", "Versions", "UnusedDependencies", CollectionIndex.EntityDiagram_key.ToString(), CollectionIndex.MetaEntities.ToString(), CollectionIndex.BuiltinScriptActions.ToString(), CollectionIndex.Tutorials.ToString(), CollectionIndex.ContextualTutorials.ToString(), CollectionIndex.UserScriptActions.ToString() };
             // This is the same set instance as the base set, not a copy. Adding to either one
             // changes both, so put extra test-only names in additionalFilesToSkipForTestQuery
             // instead.
@@ -196,9 +192,9 @@ namespace ServiceStudio.Model
 
 
         #region Property DefaultScreen
-        private static readonly Func<ESpace, IWebDestinationWithUrl> _defaultScreenGetter = (ESpace obj) => obj._defaultScreen;
+        private static readonly Func<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> _defaultScreenGetter = (ESpace obj) => obj._defaultScreen;
 
-        private static readonly Action<ESpace, IWebDestinationWithUrl> _defaultScreenSetter = (ESpace obj, IWebDestinationWithUrl val) => { obj._defaultScreen = val; };
+        private static readonly Action<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> _defaultScreenSetter = (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => { obj._defaultScreen = val; };
         
         #endregion
 
@@ -211,9 +207,9 @@ namespace ServiceStudio.Model
 
 
         #region Property SplashScreen
-        private static readonly Func<ESpace, IWebDestinationWithUrl> _splashScreenGetter = (ESpace obj) => obj._splashScreen;
+        private static readonly Func<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> _splashScreenGetter = (ESpace obj) => obj._splashScreen;
 
-        private static readonly Action<ESpace, IWebDestinationWithUrl> _splashScreenSetter = (ESpace obj, IWebDestinationWithUrl val) => { obj._splashScreen = val; };
+        private static readonly Action<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> _splashScreenSetter = (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => { obj._splashScreen = val; };
         
         #endregion
 
@@ -226,9 +222,9 @@ namespace ServiceStudio.Model
 
 
         #region Property GlobalErrorHandler
-        private static readonly Func<ESpace, IExceptionHandler> _globalErrorHandlerGetter = (ESpace obj) => obj._globalErrorHandler;
+        private static readonly Func<ESpace, global::ServiceStudio.Model.Interfaces.IExceptionHandler> _globalErrorHandlerGetter = (ESpace obj) => obj._globalErrorHandler;
 
-        private static readonly Action<ESpace, IExceptionHandler> _globalErrorHandlerSetter = (ESpace obj, IExceptionHandler val) => { obj._globalErrorHandler = val; };
+        private static readonly Action<ESpace, global::ServiceStudio.Model.Interfaces.IExceptionHandler> _globalErrorHandlerSetter = (ESpace obj, global::ServiceStudio.Model.Interfaces.IExceptionHandler val) => { obj._globalErrorHandler = val; };
         
         #endregion
 
@@ -693,11 +689,11 @@ namespace ServiceStudio.Model
         /// The screen type is left open through the second generic argument. This instance fixes it
         /// to IWebDestinationWithUrl, and it uses a module-based screen picker.
         /// </summary>
-        public static readonly DefaultScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl> DefaultScreenPropertyDescriptor = new DefaultScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl>(
+        public static readonly DefaultScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> DefaultScreenPropertyDescriptor = new DefaultScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl>(
                     new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "DefaultScreen", "Default Screen", null, "Web"),
                     (ESpace o) => DefaultScreenPropertyMetadata,
                     (ESpace obj) => obj.DefaultScreen,
-                    (ESpace obj, IWebDestinationWithUrl val) => obj.DefaultScreen = val,
+                    (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => obj.DefaultScreen = val,
                     (ESpace obj) => obj.PreviousDefaultScreenValue,
                     (ESpace obj, PreviousValue val) => obj.PreviousDefaultScreenValue = val);
         #endregion
@@ -720,11 +716,11 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata SplashScreenPropertyMetadata =
         new PropertyMetadata("SplashScreen", "SplashScreen", true);
-        public static readonly SplashScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl> SplashScreenPropertyDescriptor = new SplashScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl>(
+        public static readonly SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> SplashScreenPropertyDescriptor = new SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl>(
                     new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "SplashScreen", "Splash Screen", null, "Web"),
                     (ESpace o) => SplashScreenPropertyMetadata,
                     (ESpace obj) => obj.SplashScreen,
-                    (ESpace obj, IWebDestinationWithUrl val) => obj.SplashScreen = val,
+                    (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => obj.SplashScreen = val,
                     (ESpace obj) => obj.PreviousSplashScreenValue,
                     (ESpace obj, PreviousValue val) => obj.PreviousSplashScreenValue = val);
         #endregion
@@ -754,7 +750,7 @@ namespace ServiceStudio.Model
            new PropertyDescriptorInfo(PropertyType.WebFlowFK, "GlobalErrorHandler", "Global Exception Handler", null, "Web"),
                     (ESpace o) => GlobalErrorHandlerPropertyMetadata,
                     (ESpace obj) => obj.GlobalErrorHandler,
-                    (ESpace obj, IExceptionHandler val) => obj.GlobalErrorHandler = val,
+                    (ESpace obj, global::ServiceStudio.Model.Interfaces.IExceptionHandler val) => obj.GlobalErrorHandler = val,
                     (ESpace obj) => obj.PreviousGlobalErrorHandlerValue,
                     (ESpace obj, PreviousValue val) => obj.PreviousGlobalErrorHandlerValue = val);
         #endregion
@@ -1165,7 +1161,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, JavaScript> _javaScriptGetter = (ESpace obj) => obj._javaScript;
         private static readonly Action<ESpace, JavaScript> _javaScriptSetter = (ESpace obj, JavaScript val) => { obj._javaScript = val; };
         public static readonly CollectionMetadata JavaScriptCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.JavaScript_key, "JavaScript", false, false, true, true, false, true, false, null, "Interface", false, typeof(JavaScript.Kind));
+            new CollectionMetadata(CollectionIndex.JavaScript, "JavaScript", false, false, true, true, false, true, false, null, "Interface", false, typeof(JavaScript.Kind));
         
 
         #endregion
@@ -1178,7 +1174,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, InvisibleWebStyleSheet> _invisibleStyleSheetGetter = (ESpace obj) => obj._invisibleStyleSheet;
         private static readonly Action<ESpace, InvisibleWebStyleSheet> _invisibleStyleSheetSetter = (ESpace obj, InvisibleWebStyleSheet val) => { obj._invisibleStyleSheet = val; };
         public static readonly CollectionMetadata InvisibleStyleSheetCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.InvisibleStyleSheet_key, "StyleSheet", false, false, true, true, false, false, false, null, "Interface", false, typeof(InvisibleWebStyleSheet.Kind));
+            new CollectionMetadata(CollectionIndex.InvisibleStyleSheet, "StyleSheet", false, false, true, true, false, false, false, null, "Interface", false, typeof(InvisibleWebStyleSheet.Kind));
         
 
         #endregion
@@ -1188,7 +1184,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Flows.Process>> _processesGetter = (ESpace obj) => obj._processes;
         private static readonly Action<ESpace, ISSCollection<Flows.Process>> _processesSetter = (ESpace obj, ISSCollection<Flows.Process> val) => { obj._processes = val; };
         public static readonly CollectionMetadata ProcessesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Processes_key, "Processes", true, true, false, false, true, true, true, "Processes", "Processes", false, typeof(Flows.Process.Kind));
+            new CollectionMetadata(CollectionIndex.Processes, "Processes", true, true, false, false, true, true, true, "Processes", "Processes", false, typeof(Flows.Process.Kind));
         
 
         #endregion
@@ -1198,7 +1194,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Flows.WebFlow>> _webFlowsGetter = (ESpace obj) => obj._webFlows;
         private static readonly Action<ESpace, ISSCollection<Flows.WebFlow>> _webFlowsSetter = (ESpace obj, ISSCollection<Flows.WebFlow> val) => { obj._webFlows = val; };
         public static readonly CollectionMetadata WebFlowsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Internal_WebFlows, "WebFlows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(Flows.WebFlow.Kind));
+            new CollectionMetadata(CollectionIndex.WebFlows, "WebFlows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(Flows.WebFlow.Kind));
         
 
         #endregion
@@ -1217,7 +1213,7 @@ namespace ServiceStudio.Model
         
 
         public static readonly CollectionMetadata NRWebFlowsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Internal_NRWebFlow, "Flows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(NRFlows.WebFlow.Kind));
+            new CollectionMetadata(CollectionIndex.NRWebFlows, "Flows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(NRFlows.WebFlow.Kind));
         
         #endregion
 
@@ -1226,7 +1222,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Flows.SMSFlow>> _smsFlowsGetter = (ESpace obj) => obj._smsFlows;
         private static readonly Action<ESpace, ISSCollection<Flows.SMSFlow>> _smsFlowsSetter = (ESpace obj, ISSCollection<Flows.SMSFlow> val) => { obj._smsFlows = val; };
         public static readonly CollectionMetadata SMSFlowsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Internal_SMSFlow, "SmsFlows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(Flows.SMSFlow.Kind));
+            new CollectionMetadata(CollectionIndex.SMSFlows, "SmsFlows", true, true, false, false, true, true, false, "UI Flows", "Interface", false, typeof(Flows.SMSFlow.Kind));
         
 
         #endregion
@@ -1249,7 +1245,7 @@ namespace ServiceStudio.Model
         
 
         public static readonly CollectionMetadata ServiceAPIMethodsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Internal_ServiceAPIMethods, "ServiceAPIMethods", true, true, false, false, true, true, false, "Service Actions", "Logic", false, typeof(Flows.ServiceAPIMethod.Kind));
+            new CollectionMetadata(CollectionIndex.ServiceAPIMethods, "ServiceAPIMethods", true, true, false, false, true, true, false, "Service Actions", "Logic", false, typeof(Flows.ServiceAPIMethod.Kind));
         
 
         #endregion
@@ -1259,7 +1255,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<NRFlows.ClientActionFlow>> _clientActionFlowsGetter = (ESpace obj) => obj._clientActionFlows;
         private static readonly Action<ESpace, ISSCollection<NRFlows.ClientActionFlow>> _clientActionFlowsSetter = (ESpace obj, ISSCollection<NRFlows.ClientActionFlow> val) => { obj._clientActionFlows = val; };
         public static readonly CollectionMetadata ClientActionFlowsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ClientActions_key, "ClientActions", true, true, false, false, true, true, false, "Client Actions", "Logic", false, typeof(NRFlows.ClientActionFlow.Kind));
+            new CollectionMetadata(CollectionIndex.ClientActions, "ClientActions", true, true, false, false, true, true, false, "Client Actions", "Logic", false, typeof(NRFlows.ClientActionFlow.Kind));
         
 
         #endregion
@@ -1273,7 +1269,7 @@ namespace ServiceStudio.Model
         /// The two are kept apart by their CollectionIndex keys, not by name.
         /// </summary>
         public static readonly CollectionMetadata SystemActionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SystemActions_key, "SystemActions", false, true, false, false, true, true, true, "Server Actions", "Logic", false, typeof(Flows.AbstractSystemServerActionKind));
+            new CollectionMetadata(CollectionIndex.SystemActions, "SystemActions", false, true, false, false, true, true, true, "Server Actions", "Logic", false, typeof(Flows.AbstractSystemServerActionKind));
         
 
         #endregion
@@ -1287,7 +1283,7 @@ namespace ServiceStudio.Model
         /// different key.
         /// </summary>
         public static readonly CollectionMetadata SystemClientActionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SystemActions_client_key, "SystemActions", false, true, false, false, true, true, true, "Client Actions", "Logic", false, typeof(NRFlows.AbstractSystemClientActionKind));
+            new CollectionMetadata(CollectionIndex.SystemClientActions, "SystemActions", false, true, false, false, true, true, true, "Client Actions", "Logic", false, typeof(NRFlows.AbstractSystemClientActionKind));
         
 
         
@@ -1298,7 +1294,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<WebService>> _webServicesGetter = (ESpace obj) => obj._webServices;
         private static readonly Action<ESpace, ISSCollection<WebService>> _webServicesSetter = (ESpace obj, ISSCollection<WebService> val) => { obj._webServices = val; };
         public static readonly CollectionMetadata WebServicesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.WebServices_key, "WebServices", true, true, false, false, true, true, false, "Integrations", "Logic", false, typeof(WebService.Kind));
+            new CollectionMetadata(CollectionIndex.WebServices, "WebServices", true, true, false, false, true, true, false, "Integrations", "Logic", false, typeof(WebService.Kind));
         
 
         #endregion
@@ -1308,7 +1304,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<WebReference>> _webReferencesGetter = (ESpace obj) => obj._webReferences;
         private static readonly Action<ESpace, ISSCollection<WebReference>> _webReferencesSetter = (ESpace obj, ISSCollection<WebReference> val) => { obj._webReferences = val; };
         public static readonly CollectionMetadata WebReferencesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.WebReferences_key, "WebReferences", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(WebReference.Kind));
+            new CollectionMetadata(CollectionIndex.WebReferences, "WebReferences", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(WebReference.Kind));
         
 
         #endregion
@@ -1318,7 +1314,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Entity>> _entitiesGetter = (ESpace obj) => obj._entities;
         private static readonly Action<ESpace, ISSCollection<Entity>> _entitiesSetter = (ESpace obj, ISSCollection<Entity> val) => { obj._entities = val; };
         public static readonly CollectionMetadata EntitiesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Entities_key, "Entities", true, true, false, false, true, true, false, "Entities", "Data", false, typeof(Entity.Kind));
+            new CollectionMetadata(CollectionIndex.Entities, "Entities", true, true, false, false, true, true, false, "Entities", "Data", false, typeof(Entity.Kind));
         
 
         #endregion
@@ -1328,7 +1324,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Structure>> _structuresGetter = (ESpace obj) => obj._structures;
         private static readonly Action<ESpace, ISSCollection<Structure>> _structuresSetter = (ESpace obj, ISSCollection<Structure> val) => { obj._structures = val; };
         public static readonly CollectionMetadata StructuresCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Structures_key, "Structures", true, true, false, false, true, true, false, "Structures", "Data", false, typeof(Structure.Kind));
+            new CollectionMetadata(CollectionIndex.Structures, "Structures", true, true, false, false, true, true, false, "Structures", "Data", false, typeof(Structure.Kind));
         
 
         #endregion
@@ -1338,7 +1334,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Variables.ClientVariable>> _clientVariablesGetter = (ESpace obj) => obj._clientVariables;
         private static readonly Action<ESpace, ISSCollection<Variables.ClientVariable>> _clientVariablesSetter = (ESpace obj, ISSCollection<Variables.ClientVariable> val) => { obj._clientVariables = val; };
         public static readonly CollectionMetadata ClientVariablesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ClientVariables_key, "ClientVariables", true, true, false, false, true, true, false, "Client Variables", "Data", false, typeof(Variables.ClientVariable.Kind));
+            new CollectionMetadata(CollectionIndex.ClientVariables, "ClientVariables", true, true, false, false, true, true, false, "Client Variables", "Data", false, typeof(Variables.ClientVariable.Kind));
         
 
         #endregion
@@ -1348,7 +1344,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Variables.SessionVariable>> _sessionVariablesGetter = (ESpace obj) => obj._sessionVariables;
         private static readonly Action<ESpace, ISSCollection<Variables.SessionVariable>> _sessionVariablesSetter = (ESpace obj, ISSCollection<Variables.SessionVariable> val) => { obj._sessionVariables = val; };
         public static readonly CollectionMetadata SessionVariablesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SessionVariables_key, "SessionVariables", true, true, false, false, true, true, false, "Session Variables", "Data", false, typeof(Variables.SessionVariable.Kind));
+            new CollectionMetadata(CollectionIndex.SessionVariables, "SessionVariables", true, true, false, false, true, true, false, "Session Variables", "Data", false, typeof(Variables.SessionVariable.Kind));
         
 
         #endregion
@@ -1358,7 +1354,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Variables.SiteProperty>> _sitePropertiesGetter = (ESpace obj) => obj._siteProperties;
         private static readonly Action<ESpace, ISSCollection<Variables.SiteProperty>> _sitePropertiesSetter = (ESpace obj, ISSCollection<Variables.SiteProperty> val) => { obj._siteProperties = val; };
         public static readonly CollectionMetadata SitePropertiesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SiteProperties_key, "SiteProperties", true, true, false, false, true, true, false, "Site Properties", "Data", false, typeof(Variables.SiteProperty.Kind));
+            new CollectionMetadata(CollectionIndex.SiteProperties, "SiteProperties", true, true, false, false, true, true, false, "Site Properties", "Data", false, typeof(Variables.SiteProperty.Kind));
         
 
         #endregion
@@ -1368,7 +1364,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Timer>> _timersGetter = (ESpace obj) => obj._timers;
         private static readonly Action<ESpace, ISSCollection<Timer>> _timersSetter = (ESpace obj, ISSCollection<Timer> val) => { obj._timers = val; };
         public static readonly CollectionMetadata TimersCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Timers_key, "Timers", true, true, false, false, true, true, false, "Timers", "Processes", false, typeof(Timer.Kind));
+            new CollectionMetadata(CollectionIndex.Timers, "Timers", true, true, false, false, true, true, false, "Timers", "Processes", false, typeof(Timer.Kind));
         
 
         #endregion
@@ -1378,7 +1374,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Role>> _rolesGetter = (ESpace obj) => obj._roles;
         private static readonly Action<ESpace, ISSCollection<Role>> _rolesSetter = (ESpace obj, ISSCollection<Role> val) => { obj._roles = val; };
         public static readonly CollectionMetadata RolesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Roles_key, "Roles", true, true, false, false, true, true, false, "Roles", "Logic", false, typeof(Role.Kind));
+            new CollectionMetadata(CollectionIndex.Roles, "Roles", true, true, false, false, true, true, false, "Roles", "Logic", false, typeof(Role.Kind));
         
 
         #endregion
@@ -1392,7 +1388,7 @@ namespace ServiceStudio.Model
         /// Roles.
         /// </summary>
         public static readonly CollectionMetadata SystemRolesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SystemRoles_key, "SystemRoles", true, false, false, false, true, true, false, "Roles", "Logic", false, typeof(SystemRole.Kind));
+            new CollectionMetadata(CollectionIndex.SystemRoles, "SystemRoles", true, false, false, false, true, true, false, "Roles", "Logic", false, typeof(SystemRole.Kind));
         
 
         #endregion
@@ -1405,7 +1401,7 @@ namespace ServiceStudio.Model
         /// The flag before the type is true only here, in RoleExceptions and in Folders.
         /// </summary>
         public static readonly CollectionMetadata UserExceptionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.UserExceptions_key, "Exceptions", true, true, false, false, true, true, false, "Exceptions", "Logic", true, typeof(UserException.Kind));
+            new CollectionMetadata(CollectionIndex.UserExceptions, "Exceptions", true, true, false, false, true, true, false, "Exceptions", "Logic", true, typeof(UserException.Kind));
         
 
         #endregion
@@ -1418,7 +1414,7 @@ namespace ServiceStudio.Model
         /// The stored name is "RoleExceptions", but the first flag is false, unlike UserExceptions.
         /// </summary>
         public static readonly CollectionMetadata RoleExceptionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.RoleExceptions_key, "RoleExceptions", false, true, false, false, true, true, false, "Exceptions", "Logic", true, typeof(RoleException.Kind));
+            new CollectionMetadata(CollectionIndex.RoleExceptions, "RoleExceptions", false, true, false, false, true, true, false, "Exceptions", "Logic", true, typeof(RoleException.Kind));
         
 
         #endregion
@@ -1428,7 +1424,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Image>> _imagesGetter = (ESpace obj) => obj._images;
         private static readonly Action<ESpace, ISSCollection<Image>> _imagesSetter = (ESpace obj, ISSCollection<Image> val) => { obj._images = val; };
         public static readonly CollectionMetadata ImagesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Images_key, "Images", true, true, false, false, true, true, false, "Images", "Interface", false, typeof(Image.Kind));
+            new CollectionMetadata(CollectionIndex.Images, "Images", true, true, false, false, true, true, false, "Images", "Interface", false, typeof(Image.Kind));
         
 
         #endregion
@@ -1441,7 +1437,7 @@ namespace ServiceStudio.Model
         /// The extra trailing arguments set a later flag that Resources and Scripts also set.
         /// </summary>
         public static readonly CollectionMetadata LocalesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Locales_key, "Locales", true, true, false, false, true, true, false, "Multilingual Locales", "Data", false, typeof(Locale.Kind), false, false, false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.Locales, "Locales", true, true, false, false, true, true, false, "Multilingual Locales", "Data", false, typeof(Locale.Kind), false, false, false, false, false, false, false, true);
         
 
         #endregion
@@ -1451,7 +1447,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Resource>> _resourcesGetter = (ESpace obj) => obj._resources;
         private static readonly Action<ESpace, ISSCollection<Resource>> _resourcesSetter = (ESpace obj, ISSCollection<Resource> val) => { obj._resources = val; };
         public static readonly CollectionMetadata ResourcesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Resources_key, "Resources", true, true, false, false, true, true, false, "Resources", "Data", false, typeof(Resource.Kind), false, false, false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.Resources, "Resources", true, true, false, false, true, true, false, "Resources", "Data", false, typeof(Resource.Kind), false, false, false, false, false, false, false, true);
         
 
         #endregion
@@ -1461,7 +1457,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Script>> _scriptsGetter = (ESpace obj) => obj._scripts;
         private static readonly Action<ESpace, ISSCollection<Script>> _scriptsSetter = (ESpace obj, ISSCollection<Script> val) => { obj._scripts = val; };
         public static readonly CollectionMetadata ScriptsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Scripts_key, "Scripts", true, true, false, false, true, true, false, "Scripts", "Interface", false, typeof(Script.Kind), false, false, false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.Scripts, "Scripts", true, true, false, false, true, true, false, "Scripts", "Interface", false, typeof(Script.Kind), false, false, false, false, false, false, false, true);
         
 
         #endregion
@@ -1471,7 +1467,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Reference>> _referencesGetter = (ESpace obj) => obj._references;
         private static readonly Action<ESpace, ISSCollection<Reference>> _referencesSetter = (ESpace obj, ISSCollection<Reference> val) => { obj._references = val; };
         public static readonly CollectionMetadata ReferencesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.References_key, "References", true, true, false, false, true, true, true, "Dependencies", "Logic", false, typeof(Reference.Kind));
+            new CollectionMetadata(CollectionIndex.References, "References", true, true, false, false, true, true, true, "Dependencies", "Logic", false, typeof(Reference.Kind));
         
 
         #endregion
@@ -1494,7 +1490,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<ListType>> _listTypesGetter = (ESpace obj) => obj._listTypes;
         private static readonly Action<ESpace, ISSCollection<ListType>> _listTypesSetter = (ESpace obj, ISSCollection<ListType> val) => { obj._listTypes = val; };
         public static readonly CollectionMetadata ListTypesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ListTypes_key, "ListTypes", true, true, false, false, false, false, false, null, "Data", false, typeof(ListType.Kind));
+            new CollectionMetadata(CollectionIndex.ListTypes, "ListTypes", true, true, false, false, false, false, false, null, "Data", false, typeof(ListType.Kind));
         
 
         #endregion
@@ -1522,7 +1518,7 @@ namespace ServiceStudio.Model
         /// keys, except TutorialBlocks, appears in the static skip list.
         /// </summary>
         public static readonly CollectionMetadata UserScriptActionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.UserScriptActions_key, null, false, true, false, false, true, true, false, "Script Actions", "Tutorials", false, typeof(ScriptFlows.UserScriptAction.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.UserScriptActions, null, false, true, false, false, true, true, false, "Script Actions", "Tutorials", false, typeof(ScriptFlows.UserScriptAction.Kind), false, true);
         
 
         #endregion
@@ -1532,7 +1528,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<BuiltinScriptAction>> _builtinScriptActionsGetter = (ESpace obj) => obj._builtinScriptActions;
         private static readonly Action<ESpace, ISSCollection<BuiltinScriptAction>> _builtinScriptActionsSetter = (ESpace obj, ISSCollection<BuiltinScriptAction> val) => { obj._builtinScriptActions = val; };
         public static readonly CollectionMetadata BuiltinScriptActionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.BuiltinScriptActions_key, null, false, true, false, false, true, true, false, "Built-in Script Actions", "Tutorials", false, typeof(BuiltinScriptAction.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.BuiltinScriptActions, null, false, true, false, false, true, true, false, "Built-in Script Actions", "Tutorials", false, typeof(BuiltinScriptAction.Kind), false, true);
         
 
         #endregion
@@ -1542,7 +1538,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<MetaEntity>> _metaEntitiesGetter = (ESpace obj) => obj._metaEntities;
         private static readonly Action<ESpace, ISSCollection<MetaEntity>> _metaEntitiesSetter = (ESpace obj, ISSCollection<MetaEntity> val) => { obj._metaEntities = val; };
         public static readonly CollectionMetadata MetaEntitiesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.MetaEntities_key, null, false, true, false, false, true, true, false, "Meta Entities", "Tutorials", false, typeof(MetaEntity.Kind), false, true, false, false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.MetaEntities, null, false, true, false, false, true, true, false, "Meta Entities", "Tutorials", false, typeof(MetaEntity.Kind), false, true, false, false, false, false, false, false, true);
         
 
         #endregion
@@ -1556,7 +1552,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSSequence<ScriptFlows.Tutorial>> _tutorialsGetter = (ESpace obj) => obj._tutorials;
         private static readonly Action<ESpace, ISSSequence<ScriptFlows.Tutorial>> _tutorialsSetter = (ESpace obj, ISSSequence<ScriptFlows.Tutorial> val) => { obj._tutorials = val; };
         public static readonly CollectionMetadata TutorialsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Tutorials_key, null, false, true, true, false, true, true, false, "Tutorials", "Tutorials", false, typeof(ScriptFlows.Tutorial.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.Tutorials, null, false, true, true, false, true, true, false, "Tutorials", "Tutorials", false, typeof(ScriptFlows.Tutorial.Kind), false, true);
         
 
         #endregion
@@ -1569,7 +1565,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<ScriptFlows.TutorialBlock>> _tutorialBlocksGetter = (ESpace obj) => obj._tutorialBlocks;
         private static readonly Action<ESpace, ISSCollection<ScriptFlows.TutorialBlock>> _tutorialBlocksSetter = (ESpace obj, ISSCollection<ScriptFlows.TutorialBlock> val) => { obj._tutorialBlocks = val; };
         public static readonly CollectionMetadata TutorialBlocksCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.TutorialBlocks_key, null, false, true, false, false, true, true, false, "Tutorial Blocks", "Tutorials", false, typeof(ScriptFlows.TutorialBlock.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.TutorialBlocks, null, false, true, false, false, true, true, false, "Tutorial Blocks", "Tutorials", false, typeof(ScriptFlows.TutorialBlock.Kind), false, true);
         
 
         #endregion
@@ -1582,7 +1578,7 @@ namespace ServiceStudio.Model
         
 
         public static readonly CollectionMetadata ContextualTutorialsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ContextualTutorials_key, null, false, true, true, false, true, true, false, "Contextual Tutorials", "Tutorials", false, typeof(ScriptFlows.ContextualTutorial.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.ContextualTutorials, null, false, true, true, false, true, true, false, "Contextual Tutorials", "Tutorials", false, typeof(ScriptFlows.ContextualTutorial.Kind), false, true);
         
 
         #endregion
@@ -1592,7 +1588,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Theme>> _themesGetter = (ESpace obj) => obj._themes;
         private static readonly Action<ESpace, ISSCollection<Theme>> _themesSetter = (ESpace obj, ISSCollection<Theme> val) => { obj._themes = val; };
         public static readonly CollectionMetadata ThemesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Themes_key, "Themes", true, true, false, false, true, true, false, "Themes", "Interface", false, typeof(Theme.Kind));
+            new CollectionMetadata(CollectionIndex.Themes, "Themes", true, true, false, false, true, true, false, "Themes", "Interface", false, typeof(Theme.Kind));
         
 
         #endregion
@@ -1609,7 +1605,7 @@ namespace ServiceStudio.Model
         /// by Themes_NewRuntime_key.
         /// </summary>
         public static readonly CollectionMetadata NRThemesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Themes_NewRuntime_key, "Themes", true, true, false, false, true, true, false, "Themes", "Interface", false, typeof(ServiceStudio.Model.NewRuntime.Theme.Kind));
+            new CollectionMetadata(CollectionIndex.NRThemes, "Themes", true, true, false, false, true, true, false, "Themes", "Interface", false, typeof(ServiceStudio.Model.NewRuntime.Theme.Kind));
         
 
         #endregion
@@ -1623,7 +1619,7 @@ namespace ServiceStudio.Model
         /// Cases" label.
         /// </summary>
         public static readonly CollectionMetadata TestCasesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.TestCases_key, null, false, true, false, false, true, true, false, "Test Cases", "Tests", false, typeof(TestFlows.TestCase.Kind));
+            new CollectionMetadata(CollectionIndex.TestCases, null, false, true, false, false, true, true, false, "Test Cases", "Tests", false, typeof(TestFlows.TestCase.Kind));
         
 
         #endregion
@@ -1633,7 +1629,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<TestCaseFolder>> _testCaseFoldersGetter = (ESpace obj) => obj._testCaseFolders;
         private static readonly Action<ESpace, ISSCollection<TestCaseFolder>> _testCaseFoldersSetter = (ESpace obj, ISSCollection<TestCaseFolder> val) => { obj._testCaseFolders = val; };
         public static readonly CollectionMetadata TestCaseFoldersCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.TestCaseFolders_key, "TestCaseFolders", true, false, false, false, true, true, false, "Test Cases", "Tests", false, typeof(TestCaseFolder.Kind));
+            new CollectionMetadata(CollectionIndex.TestCaseFolders, "TestCaseFolders", true, false, false, false, true, true, false, "Test Cases", "Tests", false, typeof(TestCaseFolder.Kind));
         
 
         #endregion
@@ -1643,7 +1639,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<TestFlows.TestStub>> _testStubsGetter = (ESpace obj) => obj._testStubs;
         private static readonly Action<ESpace, ISSCollection<TestFlows.TestStub>> _testStubsSetter = (ESpace obj, ISSCollection<TestFlows.TestStub> val) => { obj._testStubs = val; };
         public static readonly CollectionMetadata TestStubsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.TestStubs_key, null, false, true, false, false, true, true, false, "Test Stubs", "Tests", false, typeof(TestFlows.TestStub.Kind));
+            new CollectionMetadata(CollectionIndex.TestStubs, null, false, true, false, false, true, true, false, "Test Stubs", "Tests", false, typeof(TestFlows.TestStub.Kind));
         
 
         #endregion
@@ -1653,7 +1649,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<CustomClient>> _customClientsGetter = (ESpace obj) => obj._customClients;
         private static readonly Action<ESpace, ISSCollection<CustomClient>> _customClientsSetter = (ESpace obj, ISSCollection<CustomClient> val) => { obj._customClients = val; };
         public static readonly CollectionMetadata CustomClientsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.CustomClients_key, "CustomClients", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(CustomClient.Kind));
+            new CollectionMetadata(CollectionIndex.CustomClients, "CustomClients", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(CustomClient.Kind));
         
 
         #endregion
@@ -1663,7 +1659,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<CustomService>> _customServicesGetter = (ESpace obj) => obj._customServices;
         private static readonly Action<ESpace, ISSCollection<CustomService>> _customServicesSetter = (ESpace obj, ISSCollection<CustomService> val) => { obj._customServices = val; };
         public static readonly CollectionMetadata CustomServicesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.CustomServices_key, "CustomServices", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(CustomService.Kind));
+            new CollectionMetadata(CollectionIndex.CustomServices, "CustomServices", true, true, false, false, true, true, true, "Integrations", "Logic", false, typeof(CustomService.Kind));
         
 
         #endregion
@@ -1677,7 +1673,7 @@ namespace ServiceStudio.Model
         /// here sets.
         /// </summary>
         public static readonly CollectionMetadata PreviousScreenCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.PreviousScreen_key, "PreviousScreen", false, false, true, true, false, true, false, null, "Interface", false, typeof(PreviousScreen.Kind), false, false, false, false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.PreviousScreen, "PreviousScreen", false, false, true, true, false, true, false, null, "Interface", false, typeof(PreviousScreen.Kind), false, false, false, false, false, false, false, false, true);
         
 
         #endregion
@@ -1690,7 +1686,7 @@ namespace ServiceStudio.Model
         /// Single sentinel object in the "All" category, with no stored name.
         /// </summary>
         public static readonly CollectionMetadata SentinelCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Sentinel_key, null, false, false, true, true, false, false, false, null, "All", false, typeof(ESpaceSentinel.Kind));
+            new CollectionMetadata(CollectionIndex.Sentinel, null, false, false, true, true, false, false, false, null, "All", false, typeof(ESpaceSentinel.Kind));
         
 
         #endregion
@@ -1700,7 +1696,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSSequence<ScriptDependency>> _scriptDependenciesGetter = (ESpace obj) => obj._scriptDependencies;
         private static readonly Action<ESpace, ISSSequence<ScriptDependency>> _scriptDependenciesSetter = (ESpace obj, ISSSequence<ScriptDependency> val) => { obj._scriptDependencies = val; };
         public static readonly CollectionMetadata ScriptDependenciesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ScriptDependencies_key, "ScriptDependencies", false, false, true, false, false, false, false, null, "All", false, typeof(ScriptDependency.Kind), false, false, false, false, false, true);
+            new CollectionMetadata(CollectionIndex.ScriptDependencies, "ScriptDependencies", false, false, true, false, false, false, false, null, "All", false, typeof(ScriptDependency.Kind), false, false, false, false, false, true);
         
 
         #endregion
@@ -1713,7 +1709,7 @@ namespace ServiceStudio.Model
         /// Single object, but unlike the other single objects the second flag is true.
         /// </summary>
         public static readonly CollectionMetadata EspaceConfigurationsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.EspaceConfigurations_key, "EspaceConfigurations", false, true, true, true, false, true, false, null, "All", false, typeof(EspaceConfigurations.Kind));
+            new CollectionMetadata(CollectionIndex.EspaceConfigurations, "EspaceConfigurations", false, true, true, true, false, true, false, null, "All", false, typeof(EspaceConfigurations.Kind));
         
 
         #endregion
@@ -1723,7 +1719,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<ModelFolder>> _foldersGetter = (ESpace obj) => obj._folders;
         private static readonly Action<ESpace, ISSCollection<ModelFolder>> _foldersSetter = (ESpace obj, ISSCollection<ModelFolder> val) => { obj._folders = val; };
         public static readonly CollectionMetadata FoldersCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Folders_key, "Folders", true, false, false, false, true, true, false, null, "All", true, typeof(ModelFolder.Kind));
+            new CollectionMetadata(CollectionIndex.Folders, "Folders", true, false, false, false, true, true, false, null, "All", true, typeof(ModelFolder.Kind));
         
 
         #endregion
@@ -1733,7 +1729,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<AbstractReferenceableDatabaseView>> _databaseViewsGetter = (ESpace obj) => obj._databaseViews;
         private static readonly Action<ESpace, ISSCollection<AbstractReferenceableDatabaseView>> _databaseViewsSetter = (ESpace obj, ISSCollection<AbstractReferenceableDatabaseView> val) => { obj._databaseViews = val; };
         public static readonly CollectionMetadata DatabaseViewsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.DatabaseViews_key, null, false, false, false, false, true, true, false, "Views", "Data", false, typeof(AbstractReferenceableDatabaseViewKind));
+            new CollectionMetadata(CollectionIndex.DatabaseViews, null, false, false, false, false, true, true, false, "Views", "Data", false, typeof(AbstractReferenceableDatabaseViewKind));
         
 
         #endregion
@@ -1746,7 +1742,7 @@ namespace ServiceStudio.Model
         /// Sequence with no stored name and no display label.
         /// </summary>
         public static readonly CollectionMetadata InitialMetadataCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.InitialMetadata_key, null, false, false, true, false, false, false, false, null, "All", false, typeof(InitialMetadata.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.InitialMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(InitialMetadata.Kind), false, true);
         
 
         #endregion
@@ -1762,7 +1758,7 @@ namespace ServiceStudio.Model
         /// Sequence whose extra trailing flag position is set only here.
         /// </summary>
         public static readonly CollectionMetadata MetadataCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Metadata_key, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true);
+            new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true);
         
         #endregion
 
@@ -1773,7 +1769,7 @@ namespace ServiceStudio.Model
         /// this class does not store in its own field.
         /// </summary>
         public static readonly CollectionMetadata BasicTypesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.BasicTypes_key, null, false, false, false, false, false, true, false, null, "Data", false, typeof(AbstractTypeKind));
+            new CollectionMetadata(CollectionIndex.BasicTypes, null, false, false, false, false, false, true, false, null, "Data", false, typeof(AbstractTypeKind));
         
 
         #endregion
@@ -1781,7 +1777,7 @@ namespace ServiceStudio.Model
 
         #region Collection StructureTypes
         public static readonly CollectionMetadata StructureTypesCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.StructureTypes_key, null, false, false, false, false, false, true, false, null, "Data", false, typeof(AbstractTypeKind));
+            new CollectionMetadata(CollectionIndex.StructureTypes, null, false, false, false, false, false, true, false, null, "Data", false, typeof(AbstractTypeKind));
         
 
         #endregion
@@ -1792,7 +1788,7 @@ namespace ServiceStudio.Model
         /// Also has no field. It shares the "Exceptions" label with the user and role exceptions.
         /// </summary>
         public static readonly CollectionMetadata SystemExceptionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.SystemExceptions_key, null, false, false, false, false, true, true, false, "Exceptions", "Logic", false, typeof(AbstractSystemExceptionKind));
+            new CollectionMetadata(CollectionIndex.SystemExceptions, null, false, false, false, false, true, true, false, "Exceptions", "Logic", false, typeof(AbstractSystemExceptionKind));
 
         #endregion
 

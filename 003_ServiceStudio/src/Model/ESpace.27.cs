@@ -1,6 +1,5 @@
 using System;
 using ServiceStudio;
-using ServiceStudio.Attributes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;

@@ -3,7 +3,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;

@@ -16,11 +16,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectModel;
-using WidgetDescription = BridaNia.ObjectModel.Models.WidgetDescription;
 using System.Collections.Immutable;
-using System.ComponentModel.Composition;
-using OSScreen = BridaNia.Internal.Metamodel.Screen;
 
 namespace ServiceStudio.Model
 {

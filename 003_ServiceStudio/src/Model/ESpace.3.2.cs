@@ -21,7 +21,6 @@ using BridaNia.ObjectKeys;
 using C5;
 using BridaNia.FrameworkExtensions;
 using System.Runtime.CompilerServices;
-using ServiceStudio.Help;
 using System.Xml;
 using BridaNia.MetaModel.CompoundKeys;
 using System.Collections.Concurrent;
@@ -43,14 +42,14 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject,
         IModule,
-        IEspace,
+        global::ServiceStudio.PluginAPI.Model.IEspace,
         ICustomCommandTarget,
         IObjectWithDestinationProperty,
         IObjectWithPropertiesReferedByName,
         ITrackableObject,
         IPasteTarget, 
         IDropTarget, 
-        IDraggableType,
+        global::ServiceStudio.PluginAPI.DragDrop.IDraggableType,
         ICompoundDataTypeProvider,
         ITopLevelReferenceableElementParent,
         IObjectWithDescription,

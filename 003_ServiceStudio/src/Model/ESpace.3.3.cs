@@ -24,17 +24,12 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Verify;
 
 using ServiceStudio.Serialization;
-using ServiceStudio.DataTypes;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identifiers;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using PluginAPIEntity       = ServiceStudio.PluginAPI.Model.Entity;
-using PluginAPIType         = ServiceStudio.PluginAPI.DataTypes.Type;
-using PluginAPIStructure    = ServiceStudio.PluginAPI.DataTypes.Structure;
 using APIUISound            = BridaNia.Model.V1.UISound;
 
 

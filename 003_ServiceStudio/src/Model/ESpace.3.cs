@@ -34,11 +34,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using Concepts = BridaNia.Model.Implementation.Concepts;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
-using ModelSchemaVersion = BridaNia.MetaModel.Enumerations.ModelSchemaVersion;
-using ModuleReferencesSchemaVersion = BridaNia.MetaModel.Enumerations.ModuleReferencesSchemaVersion;
 using BridaNia.MetaModel.CompoundKeys;
-using ModuleVersion = BridaNia.Communication.Identity.ModuleVersion;
-using ModuleVersionRequirement = BridaNia.Communication.Identity.ModuleVersionRequirement;
 using ServiceStudio.Framework;
 using ServiceStudio.Framework.Model.CommonVersionServices;
 using ServiceStudio.Presenter;
@@ -131,16 +127,24 @@ namespace ServiceStudio.Model
         /// must hold that lock exclusively so scope caches are not iterated while the model changes
         /// underneath them.
         /// </summary>
-        internal void DoModelChangeAffectingScopeCaches(bool isLazyLoading, Action modelChangeAction)
+        internal void DoModelChangeAffectingScopeCaches(bool isLazyLoading, Action action)
         {
             if (isLazyLoading)
             {
-                modelChangeAction();
+                action();
             }
             else
             {
-                ScopeModelCollectionIterationLock.DoExclusiveOperation(modelChangeAction);
+                ScopeModelCollectionIterationLock.DoExclusiveOperation(action);
             }
+        }
+
+        /// <summary>
+        /// A change made outside lazy loading.
+        /// </summary>
+        internal void DoModelChangeAffectingScopeCaches(Action action)
+        {
+            DoModelChangeAffectingScopeCaches(false, action);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Reference;
 using ServiceStudio.PluginAPI.Commands;

@@ -65,6 +65,9 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithEntities,
         System.IDisposable
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Internal pipeline
 
         #region Refresh control
@@ -136,7 +139,7 @@ namespace ServiceStudio.Model
                     {
                         // A current value that the descriptor accepts wins. The stored name is
                         // then dropped and is never used to override it.
-                        if (this.DefaultThemePropertyDescriptor.IsValid(this, this.DefaultTheme))
+                        if (DefaultThemePropertyDescriptor.IsValid(this, this.DefaultTheme))
                         {
                             this.PreviousDefaultThemeValue = null;
                         }
@@ -145,7 +148,7 @@ namespace ServiceStudio.Model
                             // A current value that the descriptor rejects is replaced by a lookup
                             // from the stored name. The property becomes null when no match is
                             // found.
-                            this.DefaultTheme = this.DefaultThemePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeValue);
+                            this.DefaultTheme = DefaultThemePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeValue);
                             if (this.DefaultTheme == null)
                             {
                                 // No target matches yet, so the name is kept and registered with
@@ -165,7 +168,7 @@ namespace ServiceStudio.Model
                     {
                         // With no current value, the stored name is the only source. The same
                         // outcomes follow: bind and clear the name, or keep it registered.
-                        this.DefaultTheme = this.DefaultThemePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeValue);
+                        this.DefaultTheme = DefaultThemePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeValue);
                         if (this.DefaultTheme == null)
                         {
                             OwnerESpace.RegisterNamedReference((IObjectWithPropertiesReferedByName)this, this.PreviousDefaultThemeValue);
@@ -181,13 +184,13 @@ namespace ServiceStudio.Model
                     if (this.DefaultThemeNewRuntime != null)
                     {
                         // Same rule as DefaultTheme, applied to the theme for the new runtime.
-                        if (this.DefaultThemeNewRuntimePropertyDescriptor.IsValid(this, this.DefaultThemeNewRuntime))
+                        if (DefaultThemeNewRuntimePropertyDescriptor.IsValid(this, this.DefaultThemeNewRuntime))
                         {
                             this.PreviousDefaultThemeNewRuntimeValue = null;
                         }
                         else
                         {
-                            this.DefaultThemeNewRuntime = this.DefaultThemeNewRuntimePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeNewRuntimeValue);
+                            this.DefaultThemeNewRuntime = DefaultThemeNewRuntimePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeNewRuntimeValue);
                             if (this.DefaultThemeNewRuntime == null)
                             {
                                 // Kept and registered because no target matches yet.
@@ -201,7 +204,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        this.DefaultThemeNewRuntime = this.DefaultThemeNewRuntimePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeNewRuntimeValue);
+                        this.DefaultThemeNewRuntime = DefaultThemeNewRuntimePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultThemeNewRuntimeValue);
                         if (this.DefaultThemeNewRuntime == null)
                         {
                             OwnerESpace.RegisterNamedReference((IObjectWithPropertiesReferedByName)this, this.PreviousDefaultThemeNewRuntimeValue);
@@ -217,13 +220,13 @@ namespace ServiceStudio.Model
                     if (this.DefaultScreen != null)
                     {
                         // A valid DefaultScreen keeps its value, and its stored name is discarded.
-                        if (this.DefaultScreenPropertyDescriptor.IsValid(this, this.DefaultScreen))
+                        if (DefaultScreenPropertyDescriptor.IsValid(this, this.DefaultScreen))
                         {
                             this.PreviousDefaultScreenValue = null;
                         }
                         else
                         {
-                            this.DefaultScreen = this.DefaultScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultScreenValue);
+                            this.DefaultScreen = DefaultScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultScreenValue);
                             if (this.DefaultScreen == null)
                             {
                                 // No screen matches the stored name yet, so it stays registered
@@ -238,7 +241,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        this.DefaultScreen = this.DefaultScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultScreenValue);
+                        this.DefaultScreen = DefaultScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousDefaultScreenValue);
                         if (this.DefaultScreen == null)
                         {
                             OwnerESpace.RegisterNamedReference((IObjectWithPropertiesReferedByName)this, this.PreviousDefaultScreenValue);
@@ -254,13 +257,13 @@ namespace ServiceStudio.Model
                     if (this.SplashScreen != null)
                     {
                         // A valid SplashScreen keeps its value, and its stored name is discarded.
-                        if (this.SplashScreenPropertyDescriptor.IsValid(this, this.SplashScreen))
+                        if (SplashScreenPropertyDescriptor.IsValid(this, this.SplashScreen))
                         {
                             this.PreviousSplashScreenValue = null;
                         }
                         else
                         {
-                            this.SplashScreen = this.SplashScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousSplashScreenValue);
+                            this.SplashScreen = SplashScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousSplashScreenValue);
                             if (this.SplashScreen == null)
                             {
                                 // No screen matches the stored name yet, so it stays registered
@@ -275,7 +278,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        this.SplashScreen = this.SplashScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousSplashScreenValue);
+                        this.SplashScreen = SplashScreenPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousSplashScreenValue);
                         if (this.SplashScreen == null)
                         {
                             OwnerESpace.RegisterNamedReference((IObjectWithPropertiesReferedByName)this, this.PreviousSplashScreenValue);
@@ -292,13 +295,13 @@ namespace ServiceStudio.Model
                     {
                         // A valid GlobalErrorHandler keeps its value, and its stored name is
                         // discarded.
-                        if (this.GlobalErrorHandlerPropertyDescriptor.IsValid(this, this.GlobalErrorHandler))
+                        if (GlobalErrorHandlerPropertyDescriptor.IsValid(this, this.GlobalErrorHandler))
                         {
                             this.PreviousGlobalErrorHandlerValue = null;
                         }
                         else
                         {
-                            this.GlobalErrorHandler = this.GlobalErrorHandlerPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousGlobalErrorHandlerValue);
+                            this.GlobalErrorHandler = GlobalErrorHandlerPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousGlobalErrorHandlerValue);
                             if (this.GlobalErrorHandler == null)
                             {
                                 // No handler matches the stored name yet, so it stays registered
@@ -313,7 +316,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        this.GlobalErrorHandler = this.GlobalErrorHandlerPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousGlobalErrorHandlerValue);
+                        this.GlobalErrorHandler = GlobalErrorHandlerPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousGlobalErrorHandlerValue);
                         if (this.GlobalErrorHandler == null)
                         {
                             OwnerESpace.RegisterNamedReference((IObjectWithPropertiesReferedByName)this, this.PreviousGlobalErrorHandlerValue);
@@ -332,11 +335,11 @@ namespace ServiceStudio.Model
                 // Coercion runs last, after every name restoration above, so it works on the
                 // restored values. Its name says the previous value is kept, which lets a later
                 // pass still resolve it.
-                this.DefaultThemePropertyDescriptor.CoerceValueAndKeepPrevious(this);
-                this.DefaultThemeNewRuntimePropertyDescriptor.CoerceValueAndKeepPrevious(this);
-                this.DefaultScreenPropertyDescriptor.CoerceValueAndKeepPrevious(this);
-                this.SplashScreenPropertyDescriptor.CoerceValueAndKeepPrevious(this);
-                this.GlobalErrorHandlerPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                DefaultThemePropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                DefaultThemeNewRuntimePropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                DefaultScreenPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                SplashScreenPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                GlobalErrorHandlerPropertyDescriptor.CoerceValueAndKeepPrevious(this);
             }
         }
         #endregion
@@ -359,7 +362,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return this.NamePropertyDescriptor;
+                return NamePropertyDescriptor;
             }
         }
         #endregion
@@ -371,7 +374,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return this.DescriptionPropertyMetadata;
+                return DescriptionPropertyMetadata;
             }
         }
 
@@ -420,53 +423,53 @@ namespace ServiceStudio.Model
                     // alone does not select the collection.
                     specificProperties = new List<IPropertyDescriptor>
                     { 
-                        this.NamePropertyDescriptor,
-                        this.DescriptionPropertyDescriptor,
-                        this.DBMSPropertyDescriptor,
-                        this.IsUserProviderPropertyDescriptor,
-                        this.UserProviderESpaceNamePropertyDescriptor,
-                        this.UserProviderESpaceKeyPropertyDescriptor,
-                        this.UsesLicensedCachePropertyDescriptor,
-                        this.ImagePropertyDescriptor,
-                        this.DefaultThemePropertyDescriptor,
-                        this.DefaultThemeNewRuntimePropertyDescriptor,
-                        this.JQueryVersionPropertyDescriptor,
-                        this.DefaultScreenPropertyDescriptor,
-                        this.SplashScreenPropertyDescriptor,
-                        this.GlobalErrorHandlerPropertyDescriptor,
-                        this.UseThemeErrorHandlerPropertyDescriptor,
-                        this.DefaultTransitionPropertyDescriptor,
-                        this.TimeoutPropertyDescriptor,
+                        NamePropertyDescriptor,
+                        DescriptionPropertyDescriptor,
+                        DBMSPropertyDescriptor,
+                        IsUserProviderPropertyDescriptor,
+                        UserProviderESpaceNamePropertyDescriptor,
+                        UserProviderESpaceKeyPropertyDescriptor,
+                        UsesLicensedCachePropertyDescriptor,
+                        ImagePropertyDescriptor,
+                        DefaultThemePropertyDescriptor,
+                        DefaultThemeNewRuntimePropertyDescriptor,
+                        JQueryVersionPropertyDescriptor,
+                        DefaultScreenPropertyDescriptor,
+                        SplashScreenPropertyDescriptor,
+                        GlobalErrorHandlerPropertyDescriptor,
+                        UseThemeErrorHandlerPropertyDescriptor,
+                        DefaultTransitionPropertyDescriptor,
+                        TimeoutPropertyDescriptor,
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)134, "JavaScript"),
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)25, "ScriptDependencies"),
-                        this.MandatoryValidatorMsgPropertyDescriptor,
-                        this.IntegerValidatorMsgPropertyDescriptor,
-                        this.DecimalValidatorMsgPropertyDescriptor,
-                        this.CurrencyValidatorMsgPropertyDescriptor,
-                        this.DateValidatorMsgPropertyDescriptor,
-                        this.TimeValidatorMsgPropertyDescriptor,
-                        this.DateTimeValidatorMsgPropertyDescriptor,
-                        this.TextValidatorMsgPropertyDescriptor,
-                        this.PhoneNumberValidatorMsgPropertyDescriptor,
-                        this.NumericPasswordValidatorMsgPropertyDescriptor,
-                        this.EmailValidatorMsgPropertyDescriptor,
-                        this.UpgradeCompleteMsgPropertyDescriptor,
-                        this.UpgradeFailedMsgPropertyDescriptor,
-                        this.UpgradeFailedOnResourcesMsgPropertyDescriptor,
-                        this.UpgradeFailedOnDataModelMsgPropertyDescriptor,
-                        this.UpgradeRequiredMsgPropertyDescriptor,
-                        this.UpgradeRequiredDataLossMsgPropertyDescriptor,
-                        this.DefaultSMSEncodingPropertyDescriptor,
-                        this.DefaultSMSSlotPropertyDescriptor,
-                        this.DefaultDeliveryReportPropertyDescriptor,
-                        this.UseCookiesPropertyDescriptor,
-                        this.IsMultitenantPropertyDescriptor,
-                        this.WebScreenRenderingModePropertyDescriptor,
-                        this.WebServicesNamespacePropertyDescriptor,
+                        MandatoryValidatorMsgPropertyDescriptor,
+                        IntegerValidatorMsgPropertyDescriptor,
+                        DecimalValidatorMsgPropertyDescriptor,
+                        CurrencyValidatorMsgPropertyDescriptor,
+                        DateValidatorMsgPropertyDescriptor,
+                        TimeValidatorMsgPropertyDescriptor,
+                        DateTimeValidatorMsgPropertyDescriptor,
+                        TextValidatorMsgPropertyDescriptor,
+                        PhoneNumberValidatorMsgPropertyDescriptor,
+                        NumericPasswordValidatorMsgPropertyDescriptor,
+                        EmailValidatorMsgPropertyDescriptor,
+                        UpgradeCompleteMsgPropertyDescriptor,
+                        UpgradeFailedMsgPropertyDescriptor,
+                        UpgradeFailedOnResourcesMsgPropertyDescriptor,
+                        UpgradeFailedOnDataModelMsgPropertyDescriptor,
+                        UpgradeRequiredMsgPropertyDescriptor,
+                        UpgradeRequiredDataLossMsgPropertyDescriptor,
+                        DefaultSMSEncodingPropertyDescriptor,
+                        DefaultSMSSlotPropertyDescriptor,
+                        DefaultDeliveryReportPropertyDescriptor,
+                        UseCookiesPropertyDescriptor,
+                        IsMultitenantPropertyDescriptor,
+                        WebScreenRenderingModePropertyDescriptor,
+                        WebServicesNamespacePropertyDescriptor,
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)274, "EspaceConfigurations"),
-                        this.IsInIsolatedPropertyDescriptor,
-                        this.IsSUFreePropertyDescriptor,
-                        this.CreatedByToolPropertyDescriptor,
+                        IsInIsolatedPropertyDescriptor,
+                        IsSUFreePropertyDescriptor,
+                        CreatedByToolPropertyDescriptor,
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)137, "InvisibleStyleSheet"),
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)124, "Processes"),
                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)6, "WebFlows"),

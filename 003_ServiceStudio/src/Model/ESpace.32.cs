@@ -6,7 +6,6 @@ using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Model.NewRuntime;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
-using BridaNia.Internal.Common;
 using System.Drawing;
 using ServiceStudio.Telemetry;
 using BridaNia.Model.Extensions;
@@ -180,6 +179,10 @@ namespace ServiceStudio.Model {
         }
     
         private sealed partial class CompilationUnitsManager {
+            // The compilation units of the module, by full compound key; an entry loaded from the
+            // module file has no Object until its unit is attached.
+            private readonly Dictionary<BridaNia.MetaModel.CompoundKeys.CompoundKey, CompilationUnitData> compilationUnits;
+
             public void Clear() {
                 this.compilationUnits.Clear();
             }
@@ -267,6 +270,7 @@ namespace ServiceStudio.Model {
         }
     
         public sealed partial class Kind : AbstractObjectKind<Kind> {
+            private static readonly Icon _icon;
             protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
                 // Modules are only created as the root of a model and never as a child built by
                 // the loader or by a merge, so both factory paths reject the call.
@@ -387,7 +391,7 @@ namespace ServiceStudio.Model {
             }
             public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {            
                 get {
-                    return BridaNia.Model.Implementation.SoftwareUnitClass.Espace;
+                    return BridaNia.Model.Implementation.SoftwareUnitClass.ESpace;
                 }
             }
         }

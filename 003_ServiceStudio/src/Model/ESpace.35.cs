@@ -72,12 +72,12 @@ namespace ServiceStudio.Model
                         op(LicensedFeatureClass.IntegratedAuthentication, obj);
                     if (webService.HTTPSecurity == HTTPSecurityWithCertificates.SSL)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
                     }
                     else if (webService.HTTPSecurity == HTTPSecurityWithCertificates.SSLWithClientCertificates)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
-                        op(LicensedFeatureClass.ClientCertificates, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
+                        op(LicensedFeatureClass.HTTPSWithClientCertificates, obj);
                     }
                 }
                 // The pattern already requires IntegratedAuthentication, so a web reference
@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
                     // An https URL is detected by prefix, ignoring case and leading whitespace.
                     if (!StringUtils.IsEmpty(webReference.URL) &&
                         webReference.URL.TrimStart().StartsWith("https", StringComparison.InvariantCultureIgnoreCase))
-                        op(LicensedFeatureClass.SSL, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
                 }
                 if (obj is Nodes.WebScreen webScreen)
                 {
@@ -99,12 +99,12 @@ namespace ServiceStudio.Model
                         op(LicensedFeatureClass.IntegratedAuthentication, obj);
                     if (webScreen.HTTPSecurity == HTTPSecurityWithCertificatesAndInheritance.SSL)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
                     }
                     else if (webScreen.HTTPSecurity == HTTPSecurityWithCertificatesAndInheritance.SSLWithClientCertificates)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
-                        op(LicensedFeatureClass.ClientCertificates, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
+                        op(LicensedFeatureClass.HTTPSWithClientCertificates, obj);
                     }
                 }
                 if (obj is Flows.WebFlow webFlow)
@@ -113,12 +113,12 @@ namespace ServiceStudio.Model
                         op(LicensedFeatureClass.IntegratedAuthentication, obj);
                     if (webFlow.HTTPSecurity == HTTPSecurityWithCertificates.SSL)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
                     }
                     else if (webFlow.HTTPSecurity == HTTPSecurityWithCertificates.SSLWithClientCertificates)
                     {
-                        op(LicensedFeatureClass.SSL, obj);
-                        op(LicensedFeatureClass.ClientCertificates, obj);
+                        op(LicensedFeatureClass.HTTPS, obj);
+                        op(LicensedFeatureClass.HTTPSWithClientCertificates, obj);
                     }
                 }
             }
@@ -217,15 +217,15 @@ namespace ServiceStudio.Model
             /// </summary>
             public void GenerateAuditLicensedFeature()
             {
-                if (licensedFeaturesObjects.ContainsKey(LicensedFeatureClass.Auditing))
-                    licensedFeaturesObjects.Remove(LicensedFeatureClass.Auditing);
+                if (licensedFeaturesObjects.ContainsKey(LicensedFeatureClass.Audit))
+                    licensedFeaturesObjects.Remove(LicensedFeatureClass.Audit);
 
                 if (OwnerEspace.References.FirstOrDefault(r => r.IsServiceCenterReference) != null)
                 {
                     var logMessageAction = OwnerEspace.ServiceCenterReference.GetAllChildrenOfType<AbstractReferenceAction>()
                         .FirstOrDefault(referenceAction => referenceAction.OriginalKey == FixedKeys.LogMessage);
                     if (logMessageAction != null && logMessageAction.HasReferers)
-                        Add(LicensedFeatureClass.Auditing, logMessageAction, false);
+                        Add(LicensedFeatureClass.Audit, logMessageAction, false);
                 }
             }
 
@@ -462,6 +462,40 @@ namespace ServiceStudio.Model
                         elem => elem.Element(aggregatorTagName).Elements();
                 LoadChildren(fragments, constructor);
             }
+
+            public override void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex)
+            {
+                var elementBeingLoaded = CurrentElement;
+                try
+                {
+                    // Each collection lives in a child element named after its CollectionIndex.
+                    CurrentElement = CurrentElement.Element(collectionIndex.ToString());
+                    LoadChildrenDirectly(parent, collectionIndex);
+                }
+                finally
+                {
+                    CurrentElement = elementBeingLoaded;
+                }
+            }
+
+            /// <summary>
+            /// Loads the children found directly under the current element into parent's
+            /// collection; the collection index is current while they load, so their keys can be
+            /// derived from it (see GetOwnKey).
+            /// </summary>
+            protected void LoadChildrenDirectly(AbstractObject parent, CollectionIndex collectionIndex)
+            {
+                var previousCollectionIndex = currentCollectionIndex;
+                currentCollectionIndex = collectionIndex;
+                try
+                {
+                    LoadChildren(parent, elem => elem.Elements());
+                }
+                finally
+                {
+                    currentCollectionIndex = previousCollectionIndex;
+                }
+            }
             
             public sealed override void LoadChildrenInSeparateFragment<Type>(string fragment, Func<Type> constructor)
             {
@@ -506,7 +540,7 @@ namespace ServiceStudio.Model
                 loaderTraceSwitch.StartOperation("Inner load");
                 try
                 {
-                    new OmlLoader().Load(oml, eSpaceConstructor, recoverMode, cancellationToken);
+                    new OmlLoader().Load(oml, eSpaceConstructor, recoverMode, newKeyForClone, informationForUpgrader, cancellationToken);
                 }
                 finally
                 {
@@ -514,7 +548,8 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void Load(Oml oml, Func<OmlLoader, Oml, BridaNia.ObjectKeys.ObjectKey, ESpace> eSpaceConstructor, bool recoverMode, CancellationToken? cancellationToken)
+            private void Load(Oml oml, Func<OmlLoader, Oml, BridaNia.ObjectKeys.ObjectKey, ESpace> eSpaceConstructor, bool recoverMode,
+                BridaNia.ObjectKeys.ObjectKey newKeyForClone, IInformationForESpaceUpgrade informationForUpgrader, CancellationToken? cancellationToken)
             {
                 this.recoverMode = recoverMode;
 
@@ -660,7 +695,7 @@ namespace ServiceStudio.Model
                         // A missing fragment stops the load only when recovering or when detection
                         // is turned on. If neither applies, the code falls through to the lazy
                         // path and the gap shows up later.
-                        if (missingFragment && (recoverMode || FeatureManagement.FeaturesProvider.Values.DetectMissingOmlFragmentsOnLoad))
+                        if (missingFragment && (recoverMode || ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.DetectMissingOmlFragmentsOnLoad))
                         {
                             // Without recover mode a missing fragment is fatal. In recover mode
                             // the collection is marked as done and stays empty.

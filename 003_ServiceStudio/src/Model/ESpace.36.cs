@@ -26,7 +26,6 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Undo;
-using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;

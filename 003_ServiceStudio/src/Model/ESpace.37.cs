@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
                 using var signatureReader = Oml.GetSignatureReader(referenceInfo.SignatureBinary);
                 loadSystem = false;
                 var createdByToolAttr = signatureReader.Attribute("CreatedByTool");
-                if (createdByToolAttr != null && Enum.TryParse(createdByToolAttr.Value, out Enumerations.CreatedByTool createdByTool))
+                if (createdByToolAttr != null && Enum.TryParse(createdByToolAttr.Value, out global::BridaNia.Model.Implementation.Enumerations.CreatedByTool createdByTool))
                 {
                     reference.CreatedByTool = createdByTool;
                 }

@@ -515,22 +515,22 @@ namespace ServiceStudio.Model
                     var sigStackTrace = new StackTrace(true);
                     owner.LogOperation($"Signature debug_category='save_current_signature' is_computing='false'", stackInfo: sigStackTrace);
 
-                    writer.WriteStartElement("Signature");
+                    writer.StartElement("Signature");
 
                     var validSignatures = ValidSignatureValues;
-                    writer.WriteStartElement("ElementSignatures");
+                    writer.StartElement("ElementSignatures");
                     foreach (var signatureInfo in validSignatures)
                     {
-                        writer.WriteStartElement("ElementSignature");
+                        writer.StartElement("ElementSignature");
                         signatureInfo.Save(writer);
-                        writer.WriteEndElement();
+                        writer.EndElement();
                     }
-                    writer.WriteEndElement();
+                    writer.EndElement();
 
 
-                    writer.WriteStartElement("ServiceStudioData");
+                    writer.StartElement("ServiceStudioData");
 
-                    writer.WriteStartElement("ReferedAnonymousTypesByObject");
+                    writer.StartElement("ReferedAnonymousTypesByObject");
                     foreach (var signatureInfo in validSignatures)
                     {
                         // Signatures with no referred anonymous types write no element; Load
@@ -538,8 +538,8 @@ namespace ServiceStudio.Model
                         if (signatureInfo.ReferedAnonymousTypes.Count == 0)
                             continue;
 
-                        writer.WriteStartElement("i");
-                        writer.WriteAttribute("OriginalKey", signatureInfo.OriginalKey.ToString());
+                        writer.StartElement("i");
+                        writer.AddAttribute("OriginalKey", signatureInfo.OriginalKey.ToString());
                         StringBuilder compoundKeyString = new StringBuilder();
                         foreach (var compoundKey in signatureInfo.ReferedAnonymousTypes)
                         {
@@ -549,32 +549,32 @@ namespace ServiceStudio.Model
                             compoundKeyString.Append(" ");
                         }
                         // The trailing space after the last item is removed.
-                        writer.WriteAttribute("Types", Enumerables.WithoutLastChar(compoundKeyString.ToString()));
-                        writer.WriteEndElement();
+                        writer.AddAttribute("Types", Enumerables.WithoutLastChar(compoundKeyString.ToString()));
+                        writer.EndElement();
                     }
-                    writer.WriteEndElement();
+                    writer.EndElement();
 
-                    writer.WriteStartElement("TopLevelReferenceableElementsWithInvalidSignature");
+                    writer.StartElement("TopLevelReferenceableElementsWithInvalidSignature");
                     foreach (var key in InvalidSignatureCompoundKeys)
                     {
-                        writer.WriteStartElement("i");
-                        writer.WriteAttribute("CompoundKey", key.AsString);
-                        writer.WriteEndElement();
+                        writer.StartElement("i");
+                        writer.AddAttribute("CompoundKey", key.AsString);
+                        writer.EndElement();
                     }
-                    writer.WriteEndElement();
+                    writer.EndElement();
 
-                    writer.WriteStartElement("TopLevelReferenceableElementsThatDontNeedSignature");
+                    writer.StartElement("TopLevelReferenceableElementsThatDontNeedSignature");
                     foreach (var key in NotNeededSignaturesCompoundKeys)
                     {
-                        writer.WriteStartElement("i");
-                        writer.WriteAttribute("CompoundKey", key.AsString);
-                        writer.WriteEndElement();
+                        writer.StartElement("i");
+                        writer.AddAttribute("CompoundKey", key.AsString);
+                        writer.EndElement();
                     }
-                    writer.WriteEndElement();                        
+                    writer.EndElement();                        
 
-                    writer.WriteEndElement(); // ServiceStudioData
+                    writer.EndElement(); // ServiceStudioData
 
-                    writer.WriteEndElement(); // Signature
+                    writer.EndElement(); // Signature
                 });
 
                 owner.LogOperation("SaveSignature End");

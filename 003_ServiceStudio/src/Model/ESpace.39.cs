@@ -48,8 +48,8 @@ namespace ServiceStudio.Model
                 // These properties are left out when signatures are serialized, including the
                 // signature bookkeeping itself, so they never change a signature.
                 dontSerialize = new HashSet<BridaNia.Model.Implementation.CollectionIndex>{
-                    BridaNia.Model.Implementation.AbstractObject.Properties.SignatureSet,
-                    BridaNia.Model.Implementation.AbstractObject.Properties.Reference,
+                    global::ServiceStudio.Model.AbstractObject.Properties.SignatureSet,
+                    global::ServiceStudio.Model.AbstractObject.Properties.Reference,
                     ESpace.Properties.SignatureGeneration,
                     ESpace.Properties.ObsoleteSignatureGeneration,
                     WebWidgets.Widget.Properties.ParsedDataSource,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Internal.Common;
 using BridaNia.Model.Applications;
 using PluginApplication = BridaNia.Model.Applications.Application;
 using BridaNia.Model.Implementation.Keys;
@@ -11,14 +10,12 @@ using BridaNia.MetaModel.CompoundKeys;
 using WeakReferences = ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using IEspace = BridaNia.Model.IEspace;
-using Resources = ServiceStudio.Framework.Properties.Resources;
 using System.Threading;
 using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Common;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using TelemetryHelper = BridaNia.Internal.Common.TelemetryHelper;
 using Versioning = ServiceStudio.Common.Versioning;
 using ServiceStudio.Serialization;
 using System.IO;
@@ -37,7 +34,7 @@ namespace ServiceStudio.Model
 
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, PluginAPI.Commands.ICustomCommandTarget,
                                  ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
-                                 ServiceStudio.Model.Interfaces.IReferer, ICompoundDataTypeProvider
+                                 ServiceStudio.Model.Interfaces.IReferer, global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider
     {
         #region Loader
 
@@ -376,43 +373,43 @@ namespace ServiceStudio.Model
                 // query saves write only the content.
                 if (!isForTestQuery)
                 {
-                    using (saverTraceSwitch.TraceOperation("Save referers"))
+                    using (saverTraceSwitch.StartOperation("Save referers"))
                     {
                         eSpace.SaveReferers();
                     }
-                    using (saverTraceSwitch.TraceOperation("Save verify caches"))
+                    using (saverTraceSwitch.StartOperation("Save verify caches"))
                     {
                         eSpace.SaveVerifyCaches(this);
                     }
-                    using (saverTraceSwitch.TraceOperation("Save rebind data"))
+                    using (saverTraceSwitch.StartOperation("Save rebind data"))
                     {
                         eSpace.SaveRebindData(this);
                     }
-                    using (saverTraceSwitch.TraceOperation("Save lost translations"))
+                    using (saverTraceSwitch.StartOperation("Save lost translations"))
                     {
                         eSpace.SaveLostTranslations(this);
                     }
-                    using (saverTraceSwitch.TraceOperation("Save versions"))
+                    using (saverTraceSwitch.StartOperation("Save versions"))
                     {
                         eSpace.SaveVersions(this);
                     }
-                    using (saverTraceSwitch.TraceOperation("Save signature"))
+                    using (saverTraceSwitch.StartOperation("Save signature"))
                     {
                         eSpace.SaveSignature();
                     }
-                    using (saverTraceSwitch.TraceOperation("Save compilation units"))
+                    using (saverTraceSwitch.StartOperation("Save compilation units"))
                     {
                         eSpace.SaveCompilationUnits();
                     }
-                    using (saverTraceSwitch.TraceOperation("Save software units/application objects"))
+                    using (saverTraceSwitch.StartOperation("Save software units/application objects"))
                     {
                         eSpace.SaveSoftwareUnits();
                     }
-                    using (saverTraceSwitch.TraceOperation("Save licensed features"))
+                    using (saverTraceSwitch.StartOperation("Save licensed features"))
                     {
                         eSpace.SaveLicensedFeatures();
                     }
-                    using (saverTraceSwitch.TraceOperation("Save model features usages"))
+                    using (saverTraceSwitch.StartOperation("Save model features usages"))
                     {
                         eSpace.ModelFeaturesManager.Save(this);
                     }

@@ -14,7 +14,6 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.V1.Internal;
 using BridaNia.MetaModel.Enumerations;
 
-using Object = BridaNia.ObjectKeys.Object;
 using BridaNia.Model;
 
 using ServiceStudio.Commands;
@@ -30,10 +29,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
-using ExpressionParserNamespace = BridaNia.HubEdition.RuntimePlatform.Scripting;
 using ServiceStudio.ExpressionParser;
 
-using BaseElement = ServiceStudio.Model.Interfaces.IModelElementFromReference;
 using Permission = BridaNia.Model.V1.Internal.LowLevel.Permission;
 
 namespace ServiceStudio.Model

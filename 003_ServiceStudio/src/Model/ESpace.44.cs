@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
@@ -34,7 +33,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using GenericKeyHash = ServiceStudio.Scope.GenericKeyHash;
 
 namespace ServiceStudio.Model
 {
@@ -401,7 +399,7 @@ namespace ServiceStudio.Model
 
 			internal static bool IsFullOuterJoin(JoinCondition jc)
 			{
-				return jc.JoinType == JoinType.FullOuter;
+				return jc.JoinType == JoinType.Full;
 			}
 
 			internal static ObjectKey GetQueryKey(Nodes.SimpleQuery q)
@@ -426,12 +424,12 @@ namespace ServiceStudio.Model
 
 			internal static bool IsLeftOuterJoinCondition(QueryCondition qc)
 			{
-				return qc.JoinType == JoinType.LeftOuter;
+				return qc.JoinType == JoinType.Left;
 			}
 
 			internal static bool IsNotLeftOuterJoinCondition(QueryCondition qc)
 			{
-				return qc.JoinType != JoinType.LeftOuter;
+				return qc.JoinType != JoinType.Left;
 			}
 
 			internal static bool IsSearchParameter(Variables.SimpleQueryParameter qp)
@@ -542,7 +540,7 @@ namespace ServiceStudio.Model
 			internal static bool IsTextEqualityComparison(BinaryOperation binOp)
 			{
 				// Matches equality and inequality comparisons where at least one side is text.
-				return binOp.Operator.IsOneOf(BinaryOperator.Equal, BinaryOperator.Different) && (binOp.LeftSide.Type.Type.IsText() || binOp.RightSide.Type.Type.IsText());
+				return binOp.Operator.IsOneOf(BinaryOperator.Eq, BinaryOperator.NEq) && (binOp.LeftSide.Type.Type.IsText() || binOp.RightSide.Type.Type.IsText());
 			}
 
 			internal static bool IsInsideQueryCondition(AbstractObject referer)
@@ -559,7 +557,7 @@ namespace ServiceStudio.Model
 
 			internal static bool IsNotTranslated(TextResource tr)
 			{
-				return tr.TranslationBehavior == TranslationBehavior.DoNotTranslate;
+				return tr.TranslationBehavior == TranslationBehavior.DontTranslate;
 			}
 
 			internal static void ConvertToLocalVariable(Variables.GenericOutputParameter op)

@@ -2,7 +2,7 @@ using System.Diagnostics;
 using Flows = ServiceStudio.Model.Flows;
 using NRFlows = ServiceStudio.Model.NewRuntimeFlows;
 using Variables = ServiceStudio.Model.Variables;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Types;
@@ -21,7 +21,7 @@ using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Model
 {
-	public sealed partial class ESpace :  AbstractObject, BridaNia.Model.Applications.IModule, ServiceStudio.PluginAPI.Model.IEspace, ICompoundDataTypeProvider
+	public sealed partial class ESpace :  AbstractObject, BridaNia.Model.Applications.IModule, ServiceStudio.PluginAPI.Model.IEspace, global::ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider
 	{
 		private ISSCollection<Flows.UserAction> _userActions;
 		private ISSCollection<Flows.ServiceAPIMethod> _serviceAPIMethods;

@@ -63,12 +63,12 @@ namespace ServiceStudio.Model
             var conditions = query.QueryConditions;
             // Conditions marked as left outer joins are turned into plain filters further down,
             // not into joins.
-            var copyType = conditions.Where(cond => cond.JoinType == JoinType.LeftOuterJoin).ToList();
-            var oldType = conditions.Where(cond => (cond.JoinType == JoinType.CrossJoin || cond.JoinType == JoinType.InnerJoin)).ToList();
+            var copyType = conditions.Where(cond => cond.JoinType == JoinType.Left).ToList();
+            var oldType = conditions.Where(cond => (cond.JoinType == JoinType.CrossJoin || cond.JoinType == JoinType.Inner)).ToList();
             // Joins whose old type is unset or inner come first, followed by those that were
             // previously left outer joins. That order is the order the JoinConditions are created
             // in below.
-            var oldTypeConditions = oldType.Where(cond => (!cond.OldTypeOfJoin.HasValue || cond.OldTypeOfJoin == JoinType.InnerJoin)).Concat(oldType.Where(cond => cond.OldTypeOfJoin == JoinType.LeftOuterJoin));
+            var oldTypeConditions = oldType.Where(cond => (!cond.OldTypeOfJoin.HasValue || cond.OldTypeOfJoin == JoinType.Inner)).Concat(oldType.Where(cond => cond.OldTypeOfJoin == JoinType.Left));
 
             // Modify conditions to be compatible with EXISTS checks
             // we have to change the way of comparing the parameters with IS EMPTY
@@ -285,9 +285,9 @@ namespace ServiceStudio.Model
             foreach (var cond in oldTypeConditions)
             {
                 var join = new JoinCondition(combineOp);
-                if (cond.JoinType == JoinType.RightOuterJoin)
+                if (cond.JoinType == JoinType.Right)
                 {
-                    join.JoinType = JoinType.LeftOuterJoin;
+                    join.JoinType = JoinType.Left;
                     join.LeftSource = dataSourcesToQueryRecordObjects[cond.RightTable];
                     join.RightSource = dataSourcesToQueryRecordObjects[cond.LeftTable];
                 }
@@ -723,7 +723,7 @@ namespace ServiceStudio.Model
         /// </summary>
         /// <param name="styleSheet"></param>
         /// <param name="owner"></param>
-        private static void MoveCrapStyleSheetToOwner(StyleSheet styleSheet, AbstractObject owner)
+        private static void MoveCrapStyleSheetToOwner(global::ServiceStudio.Model.AbstractGridLayoutHelper.StyleSheet styleSheet, AbstractObject owner)
         {
             if (owner == null) return;
 

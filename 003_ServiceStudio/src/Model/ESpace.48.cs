@@ -48,7 +48,7 @@ namespace ServiceStudio.Model
             // The result of Add goes through DebugExtensions.AndCheckResult, so an add that
             // reports failure, such as a duplicate, is flagged by that check instead of being
             // silently ignored.
-            DebugExtensions.AndCheckResult(RoleExceptions.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(RoleExceptions.Add(child));
             }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
             {
             // A remove that reports failure, such as a child not in the collection, is flagged by
             // the same check.
-            DebugExtensions.AndCheckResult(RoleExceptions.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(RoleExceptions.Remove(child));
             }
 
         #endregion
@@ -79,12 +79,12 @@ namespace ServiceStudio.Model
 
             if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                 _entityDiagramsIsLoaded = true;
-            DebugExtensions.AndCheckResult(EntityDiagrams.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(EntityDiagrams.Add(child));
             }
 
         private void RemoveEntityDiagramHandler(Flows.EntityDiagram child)
             {
-            DebugExtensions.AndCheckResult(EntityDiagrams.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(EntityDiagrams.Remove(child));
             }
 
         #endregion
@@ -103,12 +103,12 @@ namespace ServiceStudio.Model
 
             if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                 _userScriptActionsIsLoaded = true;
-            DebugExtensions.AndCheckResult(UserScriptActions.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(UserScriptActions.Add(child));
             }
 
         private void RemoveUserScriptActionHandler(ScriptFlows.UserScriptAction child)
             {
-            DebugExtensions.AndCheckResult(UserScriptActions.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(UserScriptActions.Remove(child));
             }
 
         #endregion
@@ -127,12 +127,12 @@ namespace ServiceStudio.Model
 
             if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                 _builtinScriptActionsIsLoaded = true;
-            DebugExtensions.AndCheckResult(BuiltinScriptActions.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(BuiltinScriptActions.Add(child));
             }
 
         private void RemoveBuiltinScriptActionHandler(BuiltinScriptAction child)
             {
-            DebugExtensions.AndCheckResult(BuiltinScriptActions.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(BuiltinScriptActions.Remove(child));
             }
 
         #endregion
@@ -151,12 +151,12 @@ namespace ServiceStudio.Model
 
             if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                 _metaEntitiesIsLoaded = true;
-            DebugExtensions.AndCheckResult(MetaEntities.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(MetaEntities.Add(child));
             }
 
         private void RemoveMetaEntityHandler(MetaEntity child)
             {
-            DebugExtensions.AndCheckResult(MetaEntities.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(MetaEntities.Remove(child));
             }
 
         #endregion
@@ -175,12 +175,12 @@ namespace ServiceStudio.Model
 
             if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                 _tutorialBlocksIsLoaded = true;
-            DebugExtensions.AndCheckResult(TutorialBlocks.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(TutorialBlocks.Add(child));
             }
 
         private void RemoveTutorialBlockHandler(ScriptFlows.TutorialBlock child)
             {
-            DebugExtensions.AndCheckResult(TutorialBlocks.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(TutorialBlocks.Remove(child));
             }
 
         #endregion

@@ -71,12 +71,10 @@ using ESpaceGetAttributeHandlerSelectorCallback = ServiceStudio.PluginAPI.Global
 using ESpaceGetAttributeHandlerSelectorCallbackDelegate = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallbackDelegate<
     ServiceStudio.PluginAPI.GlobalData.GetAttributeHandlerSelectorData>;
 using ServiceStudio.Model.NewRuntime;
-using ScriptFlows;
 using static ServiceStudio.ProcessWatcher.ProcessesWatching;
 using AbstractAggregateColumn = BridaNia.Model.AbstractAggregateColumn;
 using AbstractOrderByColumn = BridaNia.Model.AbstractOrderByColumn;
 using Process = BridaNia.Model.Implementation.Process;
-using TestFlows;
 using Screen = ServiceStudio.Model.Nodes.Screen;
 using ServiceStudio.Framework.Model.CommonVersionServices;
 using ServiceStudio.Framework.Model;
@@ -86,12 +84,13 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICompoundDataTypeProvider, IObjectWithWritableName, IObjectWithDestinationProperty, IObjectWithEntities, IObjectWithClientEntities, ITopLevelReferenceableElementParent, IObjectWithScriptDependencies, IObjectWithPropertiesReferedByName, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithJsModule, IObjectWithClientVariables, IObjectWithServerSideController, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon
     {
+        private bool _nrThemesIsLoaded;
         public void AddContextualTutorials(ScriptFlows.ContextualTutorial child)
         {
             // The collection is created on first use. With the feature switch on, it is also
             // marked loaded, so a later lazy load does not overwrite children added here.
             // AndCheckResult checks what Add returned.
-            this.ContextualTutorials = BridaNia.Model.Collections.Initialize<ScriptFlows.ContextualTutorial>(this.ContextualTutorials, this, ESpace.ContextualTutorialsCollectionMetadata);
+            this.ContextualTutorials = global::ServiceStudio.Model.Collections.Initialize<ScriptFlows.ContextualTutorial>(this.ContextualTutorials, this, ESpace.ContextualTutorialsCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._contextualTutorialsIsLoaded = true;
@@ -114,7 +113,7 @@ namespace ServiceStudio.Model
         }
         public void AddThemes(Theme child)
         {
-            this.Themes = BridaNia.Model.Collections.Initialize<Theme>(this.Themes, this, ESpace.ThemesCollectionMetadata);
+            this.Themes = global::ServiceStudio.Model.Collections.Initialize<Theme>(this.Themes, this, ESpace.ThemesCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._themesIsLoaded = true;
@@ -127,7 +126,7 @@ namespace ServiceStudio.Model
         }
         public void AddNRThemes(ServiceStudio.Model.NewRuntime.Theme child)
         {
-            this.NRThemes = BridaNia.Model.Collections.Initialize<ServiceStudio.Model.NewRuntime.Theme>(this.NRThemes, this, ESpace.NRThemesCollectionMetadata);
+            this.NRThemes = global::ServiceStudio.Model.Collections.Initialize<ServiceStudio.Model.NewRuntime.Theme>(this.NRThemes, this, ESpace.NRThemesCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._nrThemesIsLoaded = true;
@@ -140,7 +139,7 @@ namespace ServiceStudio.Model
         }
         public void AddTestCases(TestFlows.TestCase child)
         {
-            this.TestCases = BridaNia.Model.Collections.Initialize<TestFlows.TestCase>(this.TestCases, this, ESpace.TestCasesCollectionMetadata);
+            this.TestCases = global::ServiceStudio.Model.Collections.Initialize<TestFlows.TestCase>(this.TestCases, this, ESpace.TestCasesCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._testCasesIsLoaded = true;
@@ -156,7 +155,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public void AddTestCaseFolders(TestCaseFolder child)
         {
-            this.TestCaseFolders = BridaNia.Model.Collections.Initialize<TestCaseFolder>(this.TestCaseFolders, this, ESpace.TestCaseFoldersCollectionMetadata);
+            this.TestCaseFolders = global::ServiceStudio.Model.Collections.Initialize<TestCaseFolder>(this.TestCaseFolders, this, ESpace.TestCaseFoldersCollectionMetadata);
             this.TestCaseFolders.Add(child).AndCheckResult();
         }
         public override void RemoveTestCaseFolders(TestCaseFolder child, int indexInParent)
@@ -165,7 +164,7 @@ namespace ServiceStudio.Model
         }
         public void AddTestStubs(TestFlows.TestStub child)
         {
-            this.TestStubs = BridaNia.Model.Collections.Initialize<TestFlows.TestStub>(this.TestStubs, this, ESpace.TestStubsCollectionMetadata);
+            this.TestStubs = global::ServiceStudio.Model.Collections.Initialize<TestFlows.TestStub>(this.TestStubs, this, ESpace.TestStubsCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._testStubsIsLoaded = true;
@@ -178,7 +177,7 @@ namespace ServiceStudio.Model
         }
         public void AddCustomClients(CustomClient child)
         {
-            this.CustomClients = BridaNia.Model.Collections.Initialize<CustomClient>(this.CustomClients, this, ESpace.CustomClientsCollectionMetadata);
+            this.CustomClients = global::ServiceStudio.Model.Collections.Initialize<CustomClient>(this.CustomClients, this, ESpace.CustomClientsCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._customClientsIsLoaded = true;
@@ -191,7 +190,7 @@ namespace ServiceStudio.Model
         }
         public void AddCustomServices(CustomService child)
         {
-            this.CustomServices = BridaNia.Model.Collections.Initialize<CustomService>(this.CustomServices, this, ESpace.CustomServicesCollectionMetadata);
+            this.CustomServices = global::ServiceStudio.Model.Collections.Initialize<CustomService>(this.CustomServices, this, ESpace.CustomServicesCollectionMetadata);
             if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
             {
                 this._customServicesIsLoaded = true;
@@ -216,7 +215,7 @@ namespace ServiceStudio.Model
         }
         public void AddScriptDependencies(ScriptDependency child)
         {
-            this.ScriptDependencies = BridaNia.Model.Collections.Initialize<ScriptDependency>(this.ScriptDependencies, this, ESpace.ScriptDependenciesCollectionMetadata);
+            this.ScriptDependencies = global::ServiceStudio.Model.Collections.Initialize<ScriptDependency>(this.ScriptDependencies, this, ESpace.ScriptDependenciesCollectionMetadata);
             this.ScriptDependencies.Add(child).AndCheckResult();
         }
         public override void InsertScriptDependencies(ScriptDependency child, int indexInParent)
@@ -236,7 +235,7 @@ namespace ServiceStudio.Model
         }
         public void AddFolders(ModelFolder child)
         {
-            this.Folders = BridaNia.Model.Collections.Initialize<ModelFolder>(this.Folders, this, ESpace.FoldersCollectionMetadata);
+            this.Folders = global::ServiceStudio.Model.Collections.Initialize<ModelFolder>(this.Folders, this, ESpace.FoldersCollectionMetadata);
             this.Folders.Add(child).AndCheckResult();
         }
         public override void RemoveFolders(ModelFolder child, int indexInParent)
@@ -245,7 +244,7 @@ namespace ServiceStudio.Model
         }
         public void AddDatabaseViews(AbstractReferenceableDatabaseView child)
         {
-            this.DatabaseViews = BridaNia.Model.Collections.Initialize<AbstractReferenceableDatabaseView>(this.DatabaseViews, this, ESpace.DatabaseViewsCollectionMetadata);
+            this.DatabaseViews = global::ServiceStudio.Model.Collections.Initialize<AbstractReferenceableDatabaseView>(this.DatabaseViews, this, ESpace.DatabaseViewsCollectionMetadata);
             this.DatabaseViews.Add(child).AndCheckResult();
         }
         public override void RemoveDatabaseViews(AbstractReferenceableDatabaseView child, int indexInParent)
@@ -254,7 +253,7 @@ namespace ServiceStudio.Model
         }
         public void AddInitialMetadata(InitialMetadata child)
         {
-            this.InitialMetadata = BridaNia.Model.Collections.Initialize<InitialMetadata>(this.InitialMetadata, this, ESpace.InitialMetadataCollectionMetadata);
+            this.InitialMetadata = global::ServiceStudio.Model.Collections.Initialize<InitialMetadata>(this.InitialMetadata, this, ESpace.InitialMetadataCollectionMetadata);
             this.InitialMetadata.Add(child).AndCheckResult();
         }
         public override void InsertInitialMetadata(InitialMetadata child, int indexInParent)
@@ -267,7 +266,7 @@ namespace ServiceStudio.Model
         }
         public void AddMetadata(AbstractMetadata child)
         {
-            this.Metadata = BridaNia.Model.Collections.Initialize<AbstractMetadata>(this.Metadata, this, ESpace.MetadataCollectionMetadata);
+            this.Metadata = global::ServiceStudio.Model.Collections.Initialize<AbstractMetadata>(this.Metadata, this, ESpace.MetadataCollectionMetadata);
             this.Metadata.Add(child).AndCheckResult();
         }
         public override void InsertMetadata(AbstractMetadata child, int indexInParent)

@@ -1,6 +1,5 @@
-using C5;
 
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
@@ -16,7 +15,6 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Common;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;

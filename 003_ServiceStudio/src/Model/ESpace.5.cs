@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using BridaNia.ObjectKeys;
 
-using BridaNia.C5;
 using ServiceStudio.ExpressionParser;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Applications;
@@ -14,7 +13,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -55,7 +53,7 @@ namespace ServiceStudio.Model
             // depth and return. The queue is taken and set to null while the lock is held, and the
             // replay runs outside the lock. Any invalidation raised during the replay therefore
             // sees a null queue instead of being added to the set being enumerated.
-            HashSet<ValueTuple<AbstractObject, CollectionIndex>> toReplay;
+            HashSet<ValueTuple<AbstractObject, global::BridaNia.Model.Implementation.CollectionIndex>> toReplay;
             lock (saveCacheInvalidationDeferralLock)
             {
                 saveCacheInvalidationDeferralDepth--;
@@ -77,7 +75,7 @@ namespace ServiceStudio.Model
 
             // Replay runs after the depth has reached zero, so each owner applies its invalidation
             // immediately rather than deferring it again.
-            foreach ((AbstractObject owner, CollectionIndex idx) in toReplay)
+            foreach ((AbstractObject owner, global::BridaNia.Model.Implementation.CollectionIndex idx) in toReplay)
             {
                 owner.ApplyDeferredSaveCacheInvalidation(idx);
             }

@@ -15,8 +15,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
-using BridaNia.Model.Implementation.Applications;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
@@ -32,8 +30,6 @@ using BridaNia.Model;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using IEspace = ServiceStudio.PluginAPI.Model.IEspace;
-using ManifestInfo = ServiceStudio.PluginAPI.ManifestInfo;
-using ProductTabId = ServiceStudio.PluginAPI.ProductTabId;
 
 namespace ServiceStudio.Model
 {

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Oml;
@@ -24,7 +23,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
@@ -131,7 +129,7 @@ namespace ServiceStudio.Model {
                 }
 
                 public override VisitorResult OnEnter(CallFunction element) {
-                    ParsedExpression expression = element.OwnerExpression;
+                    global::ServiceStudio.Expressions.ParsedExpression expression = element.OwnerExpression;
                     // Calls made from a data set's implicit parameter, or with nothing resolved,
                     // are not counted as expression references.
                     if ((element.ReferedObject != null) &&

@@ -16,7 +16,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Properties;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
@@ -25,16 +24,9 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Framework;
 using ServiceStudio.Model.NewRuntime;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
+using NRNodes = ServiceStudio.Model.NRNodes;
 using NREvents = ServiceStudio.Model.NewRuntime.Events;
 using ServiceStudio.WeakReferences;
-using InferenceNRNodes = ServiceStudio.Model.NewRuntime.Nodes.Inference;
-using InferenceFlows = ServiceStudio.Model.NewRuntime.Flows.Inference;
-using IRestNode = ServiceStudio.Model.NewRuntime.Nodes.Interfaces.IRestNode;
-using AbstractFlow = ServiceStudio.Model.NewRuntime.Flows.AbstractFlow;
-using IWebDataActionNode = ServiceStudio.Model.NewRuntime.Nodes.Interfaces.IWebDataActionNode;
-using Nodes = ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model
 {
@@ -85,7 +77,7 @@ Interfaces.IObjectWithEntities
                         UpgradeComboBoxIdentifierAttributeParent (eSpace);
                     }
                     if (NeedsFeatureUpgrade (eSpace, UpgraderFeatures.InvalidateComboBoxes, new Version(9, 99))) {
-                        eSpace.GetAllChildrenOfType<ComboBox> ().Apply (combo => combo.InvalidateSelfVerifyCache ());
+                        eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.WebWidgets.ComboBox> ().Apply (combo => combo.InvalidateSelfVerifyCache ());
                     }
                     if (NeedsFeatureUpgrade (eSpace, LuvlyFeatures.ClientSideOutboundRelationsNotSupportedWarning, new Version(9, 99))) {
                         eSpace.GetAllChildrenOfType<AbstractDataSet> ().Apply (ds => UpgradeDataSetAverageAggregations (ds));

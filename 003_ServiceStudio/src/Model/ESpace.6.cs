@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
         IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies,
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
+        private ISSCollection<AbstractObject> _systemObjects;
 
         #region Properties
 
@@ -381,7 +382,7 @@ namespace ServiceStudio.Model
             }
 
             //We need to special case for the processes. The entities inside a process have an GK to eSpace
-            if (collectionIndex == CollectionIndex.GKEntities)
+            if (collectionIndex == CollectionIndex.Entities)
             {
                 objects = objects.Concat(Processes.SelectMany(process => process.ProcessEntities.Cast<AbstractObject>()));
                 objects = objects.Concat(CustomClients.SelectMany(customClient => customClient.CustomEntities.Cast<AbstractObject>()));

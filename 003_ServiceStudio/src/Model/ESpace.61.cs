@@ -2,8 +2,6 @@
 
 using BasicTypes;
 using Nodes;
-using NRFlows;
-using NRNodes;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
@@ -24,7 +22,6 @@ using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Variables;
 
 #endregion
 
@@ -55,7 +52,7 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 							{
 								recordLiteralField.SetValue("IntegerToIdentifier(" + @this.GetText() + ")");
 							}
-							else if (attributeType is LongInteger)
+							else if (attributeType is global::ServiceStudio.Model.BasicTypes.LongInteger)
 							{
 								recordLiteralField.SetValue("LongIntegerToIdentifier(" + @this.GetText() + ")");
 							}
@@ -82,7 +79,7 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 				ReferenceEntity referenceEntity = reference.ReferenceEntities.SingleOrDefault((ReferenceEntity @ref) => @ref.OriginalKey == FixedKeys.Espace);
 				// Any use from an advanced query, or from inside one, keeps the whole Espace
 				// entity reference and its zone entities untouched.
-				if (referenceEntity != null && !referenceEntity.Referers.Any((AbstractObject @ref) => @ref is AdvancedQuery || @ref.IsInside<AdvancedQuery>()))
+				if (referenceEntity != null && !referenceEntity.Referers.Any((AbstractObject @ref) => @ref is global::ServiceStudio.Model.Nodes.AdvancedQuery || @ref.IsInside<global::ServiceStudio.Model.Nodes.AdvancedQuery>()))
 				{
 					ReferenceEntityAttribute zoneId = referenceEntity.Attributes.SingleOrDefault((ReferenceEntityAttribute attr) => attr.OriginalKey == FixedKeys.ZoneId);
 					// The ZoneId attribute counts as unused when its only uses are index entries
@@ -145,16 +142,16 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 					return;
 				}
 				string name = "ScreenReachedFromHistory";
-				ClientActionFlow clientActionFlow = new ClientActionFlow(eSpace, name);
+				global::ServiceStudio.Model.NRFlows.ClientActionFlow clientActionFlow = new global::ServiceStudio.Model.NRFlows.ClientActionFlow(eSpace, name);
 				clientActionFlow.IsFunction = true;
 				clientActionFlow.CreateStandardNodes();
-				GenericOutputParameter genericOutputParameter = new GenericOutputParameter(clientActionFlow, "ReachedFromHistory");
+				global::ServiceStudio.Model.Variables.GenericOutputParameter genericOutputParameter = new global::ServiceStudio.Model.Variables.GenericOutputParameter(clientActionFlow, "ReachedFromHistory");
 				genericOutputParameter.Type = BasicTypes.GetBooleanType(eSpace);
-				JavascriptNode javascriptNode = new JavascriptNode(clientActionFlow, "NavigatedFromHistory");
-				JSOutputParameter jSOutputParameter = new JSOutputParameter(javascriptNode, "result");
+				global::ServiceStudio.Model.NRNodes.JavascriptNode javascriptNode = new global::ServiceStudio.Model.NRNodes.JavascriptNode(clientActionFlow, "NavigatedFromHistory");
+				global::ServiceStudio.Model.Variables.JSOutputParameter jSOutputParameter = new global::ServiceStudio.Model.Variables.JSOutputParameter(javascriptNode, "result");
 				jSOutputParameter.Type = BasicTypes.GetBooleanType(eSpace);
 				javascriptNode.SetJavascriptSource("$parameters." + jSOutputParameter.Name + "= $public." + JsInternalModules.Navigation.ToString() + ".navigatedFromHistory();");
-				Assign assign = new Assign(clientActionFlow);
+				global::ServiceStudio.Model.Nodes.Assign assign = new global::ServiceStudio.Model.Nodes.Assign(clientActionFlow);
 				Assignment assignment = new Assignment(assign);
 				assignment.SetVariable(genericOutputParameter.Name);
 				assignment.SetValue(javascriptNode.Name + "." + jSOutputParameter.Name);
@@ -360,9 +357,9 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 			{
 				IEnumerable<AbstractNode> allChildrenOfType = eSpace.GetAllChildrenOfType<AbstractNode>();
 				// Union is used only to test whether any SMS queue node of the three kinds exists.
-				return !(from x in allChildrenOfType.OfType<QueueSMS>()
-					select (AbstractNode)x).Union(from x in allChildrenOfType.OfType<QueueBulkSMS>()
-					select (AbstractNode)x).Union(from x in allChildrenOfType.OfType<QueueInteractiveSMS>()
+				return !(from x in allChildrenOfType.OfType<global::ServiceStudio.Model.Nodes.QueueSMS>()
+					select (AbstractNode)x).Union(from x in allChildrenOfType.OfType<global::ServiceStudio.Model.Nodes.QueueBulkSMS>()
+					select (AbstractNode)x).Union(from x in allChildrenOfType.OfType<global::ServiceStudio.Model.Nodes.QueueInteractiveSMS>()
 					select (AbstractNode)x).IsEmpty();
 			}
 
@@ -379,11 +376,11 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 				{
 					entAttr.InvalidateSelfVerifyCache();
 				});
-				eSpace.GetAllChildrenOfType<AbstractDataSet>().Where((AbstractDataSet aggregate) => aggregate.EntitiesUsedInQuery.Any((AbstractEntity ent) => ent.IsRestrictedInQueries)).Apply(delegate(AbstractDataSet source)
+				eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.Nodes.AbstractDataSet>().Where((global::ServiceStudio.Model.Nodes.AbstractDataSet aggregate) => aggregate.EntitiesUsedInQuery.Any((AbstractEntity ent) => ent.IsRestrictedInQueries)).Apply(delegate(global::ServiceStudio.Model.Nodes.AbstractDataSet source)
 				{
 					source.RecursiveInvalidateVerifyCache();
 				});
-				eSpace.GetAllChildrenOfType<AdvancedQuery>().Where((AdvancedQuery sql) => sql.EntitiesUsedInQuery.Any((AbstractEntity ent) => ent.IsRestrictedInQueries)).Apply(delegate(AdvancedQuery source)
+				eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.Nodes.AdvancedQuery>().Where((global::ServiceStudio.Model.Nodes.AdvancedQuery sql) => sql.EntitiesUsedInQuery.Any((AbstractEntity ent) => ent.IsRestrictedInQueries)).Apply(delegate(global::ServiceStudio.Model.Nodes.AdvancedQuery source)
 				{
 					source.RecursiveInvalidateVerifyCache();
 				});

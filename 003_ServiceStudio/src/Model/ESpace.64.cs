@@ -357,7 +357,7 @@ namespace ServiceStudio.Model {
                         eSpace.GetAllChildrenOfType<WebWidgets.Image>().Where(i => (i.Width == null || i.Height == null) && i.Type == BridaNia.Model.Implementation.Enumerations.ImageType.Static).Apply(i => ESpace.Upgrader.SetImageDimensions(i));
 
                         //Fix the Frameworks from "None" to "Fixed width"
-                        eSpace.GetAllChildrenOfType<AbstractTheme>().Where(theme => theme.UseGrid == BridaNia.Model.Implementation.Enumerations.GridType.None).Apply(theme => {
+                        eSpace.GetAllChildrenOfType<AbstractTheme>().Where(theme => theme.UseGrid == BridaNia.Model.Implementation.Enumerations.GridType.No).Apply(theme => {
                             theme.UseGrid = BridaNia.Model.Implementation.Enumerations.GridType.Fixed;
                             theme.ComputeInvisibleStyleSheet(); //Force the theme compute for all themes
                             eSpace.GetAllChildrenOfType<AbstractWidget>().Apply(widget => {

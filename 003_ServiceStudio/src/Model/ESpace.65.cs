@@ -369,7 +369,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
                         // hasTranslations and stringOccurrences are set again for every call,
                         // before BuildFormatArgument and SetTranslations run, so each call uses
                         // the values of its own owning expression.
-                        hasTranslations = callFunction.OwnerExpression.GetParent().TextResources?.Resources.Count(resource => resource.TranslationBehavior == TranslationBehavior.Translatable) > 0;
+                        hasTranslations = callFunction.OwnerExpression.GetParent().TextResources?.Resources.Count(resource => resource.TranslationBehavior == TranslationBehavior.Translate) > 0;
                         stringOccurrences = CountAllStrings(callFunction.OwnerExpression);
 
                         // Arguments are looked up by name first and by position only as a

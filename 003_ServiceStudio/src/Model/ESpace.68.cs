@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using ServiceStudio.Collections;
-using ServiceStudio.Commands;
+using global::ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataStructures;
-using ServiceStudio.DragDrop;
+using global::ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;

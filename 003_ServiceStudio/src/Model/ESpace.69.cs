@@ -54,7 +54,7 @@ namespace ServiceStudio.Model {
                 /// Clears the property by setting it to null and returns the command result, so
                 /// callers can see whether the change was accepted.
                 /// </summary>
-                private static CommandResult ClearValue(IObjectWithPropertiesReferedByName objWithPropertiesReferedByName, PropertyDescriptor prop)
+                private static CommandResult ClearValue(IObjectWithPropertiesReferedByName objWithPropertiesReferedByName, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
                 {
                     return prop.SetValue(objWithPropertiesReferedByName, null);
                 }
@@ -115,11 +115,11 @@ namespace ServiceStudio.Model {
                 /// Matches entities explicitly marked not multi-tenant, which are then switched to
                 /// True.
                 /// </summary>
-                private static readonly Func<AbstractEntity, bool> MarkAsMultitenant = (ent => ent.IsMultitenant == BooleanWithInheritance.False);
+                private static readonly Func<AbstractEntity, bool> MarkAsMultitenant = (ent => ent.IsMultitenant == BooleanWithInheritance.No);
 
                 private static void SetMultitenantTrue(AbstractEntity ent)
                 {
-                    ent.IsMultitenant = BooleanWithInheritance.True;
+                    ent.IsMultitenant = BooleanWithInheritance.Yes;
                 }
 
                 /// <summary>
@@ -129,7 +129,7 @@ namespace ServiceStudio.Model {
 
                 private static void SetMultitenantFalse(Entity ent)
                 {
-                    ent.IsMultitenant = BooleanWithInheritance.False;
+                    ent.IsMultitenant = BooleanWithInheritance.No;
                 }
 
                 private static void MarkSelfVerifyCache(AbstractQueryRecord qr)
@@ -154,7 +154,7 @@ namespace ServiceStudio.Model {
                 private static bool IsUpgradableEntity(ESpace eSpace, Entity ent)
                 {
                     return (eSpace.IsMultitenant  && ent.IsMultitenant == BooleanWithInheritance.Inherited) ||
-                           (!eSpace.IsMultitenant && ent.IsMultitenant == BooleanWithInheritance.True);
+                           (!eSpace.IsMultitenant && ent.IsMultitenant == BooleanWithInheritance.Yes);
                 }
 
                 /// <summary>
@@ -364,7 +364,7 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 private static void UnregisterWebReferenceFeature(ESpace eSpace, WebReference w)
                 {
-                    eSpace.UnregisterLicensedFeature(LicensedFeatureClass.WebReference, w);
+                    eSpace.UnregisterLicensedFeature(LicensedFeatureClass.WebServices, w);
                 }
 
                 private static void UpgradeDisplayStyle(Regex displayRegex, AbstractObject obj)
@@ -474,7 +474,7 @@ namespace ServiceStudio.Model {
             private static partial class DateFormatFunctions
             {
                 private static bool TranslationsExist(TextResource resource){
-                    return (resource.TranslationBehavior == TranslationBehavior.Generate);
+                    return (resource.TranslationBehavior == TranslationBehavior.Translate);
                 }
 
                 /// <summary>

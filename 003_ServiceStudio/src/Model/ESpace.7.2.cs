@@ -193,30 +193,6 @@ namespace ServiceStudio.Model
             #endregion Method
 
             #region Method: AddBasedOnVersion
-            /// <summary>
-            /// The version is only added when the history is empty or its newest entry has a
-            /// different hash. This keeps the same hash from being stored twice in a row.
-            /// </summary>
-            public void AddBasedOnVersion(Hash generalHash, DateTime modifiedDate, bool isUpgrade)
-            {
-                if (Versions.IsEmpty() || Versions.First().GeneralHash != generalHash.Value)
-                {
-                    var version = new Version(generalHash, modifiedDate);
-
-                    // During an upgrade the version is pushed onto the history directly. Otherwise
-                    // it goes through VersionOperation.Push.
-                    if (isUpgrade)
-                    {
-                        // An upgrade always adds its "based on" version to the history, instead of queueing it for
-                        // whenever the eSpace gets saved.
-                        Versions.Push(version);
-                    }
-                    else
-                    {
-                        VersionOperation.Push(this, version);
-                    }
-                }
-            }
             #endregion
             #region Method: Save
             #endregion
@@ -224,19 +200,8 @@ namespace ServiceStudio.Model
 
             #endregion
             #region Method: OnUpgrade
-            public void OnUpgrade(Hash fromHash, DateTime fromModifiedDate)
-            {
-                AddBasedOnVersion(fromHash, fromModifiedDate, true);
-            }
-
-
             #endregion
             #region Public Methods: Queries
-
-            public bool ContainsVersion(Guid generalHash)
-            {
-                return Versions.Any(version => version.GeneralHash == generalHash);
-            }
 
             #endregion
             #region Method: OnEspaceChanged

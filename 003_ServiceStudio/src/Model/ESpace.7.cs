@@ -18,7 +18,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
@@ -29,17 +28,14 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 
 using DragDrop = ServiceStudio.DragDrop;
-using WidgetProperty = ServiceStudio.Model.Properties.Widget;
 
-using WebFlow = ServiceStudio.Flows.WebFlow;
-using WebBlock = ServiceStudio.Flows.WebBlock;
 
-using AppDefinitionProperty = BridaNia.MetaModel.Properties.AppDefinition;
 
 namespace ServiceStudio.Model
 {
 	public sealed partial class ESpace : AbstractObject, IModule, IDisposable
 	{
+		private Icon icon; // cached effective icon (see GetEffectiveIcon)
 
 		public void NameClashAllObjects(bool forFirstTimeInUpgrader)
 		{
@@ -227,7 +223,7 @@ namespace ServiceStudio.Model
 					var dependentElements = new HashSet<ITopLevelReferenceableElement>();
 					OnTopLevelReferenceableElementChanged(entity, dependentElements);
 					//Refresh the Diagram Entities to update display.
-					entity.ReferersOfType<DiagramEntity>().Apply(de => de.ForceViewRefresh());
+					entity.ReferersOfType<global::ServiceStudio.Model.Nodes.DiagramEntity>().Apply(de => de.ForceViewRefresh());
 				});
 			}
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.WeakReferences;
@@ -15,7 +14,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Model.Properties;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Undo;

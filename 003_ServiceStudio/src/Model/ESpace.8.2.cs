@@ -123,27 +123,6 @@ namespace ServiceStudio.Model
             {
             }
 
-            private partial class SignatureInfo
-            {
-                public SignatureInfo(FullElementSignature fullElementSignature, IEnumerable<Pair<CompoundTypeKind, Guid>> anonymousTypes)
-                {
-                    this.FullElementSignature = fullElementSignature;
-                    // The anonymous types are copied into a list, so the sequence is read once
-                    // here and later changes to the source do not affect it.
-                    this.ReferedAnonymousTypes = anonymousTypes.ToList();
-                }
-                
-                public SignatureInfo(XElementReader reader)
-                {
-                    this.FullElementSignature = new FullElementSignature(reader);
-                    // An instance read from XML starts with no referenced anonymous types; only
-                    // the full signature is restored.
-                    this.ReferedAnonymousTypes = Enumerable.Empty<Pair<CompoundTypeKind, Guid>>();
-                }
-                
-                public ObjectKey OriginalKey => this.FullElementSignature.OriginalKey;
-            }
-            
             #region Signature serializer
             private sealed partial class SignatureSerializer : BaseXmlSerializer
             {

@@ -9,16 +9,13 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Help;
-using ServiceStudio.Model.DataTypes;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Properties;
-using ServiceStudio.Variables;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Serialization;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
+using NRFlows = ServiceStudio.Model.NRFlows;
 using TestFlows = global::ServiceStudio.Model.TestFlows;
 using ScriptFlows = global::ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.Interfaces;
@@ -31,6 +28,8 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : Interfaces.IParent<Flows.Process>, Interfaces.IParent<Flows.SMSFlow>, Interfaces.IParent<Flows.WebFlow>, Interfaces.IParent<InvisibleWebStyleSheet>, Interfaces.IParent<JavaScript>, Interfaces.IParent<NRFlows.WebFlow>
     {
+        private bool _nrWebFlowsIsLoaded;
+        private bool _smsFlowsIsLoaded;
         #region JavaScript
 
         /// <summary>

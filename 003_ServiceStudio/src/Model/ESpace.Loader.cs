@@ -12,6 +12,21 @@ namespace ServiceStudio.Model
 		#region Parser Related Code
 		private partial class SignatureDeserializer : Loader<GlobalCompoundKey>
 		{
+			private readonly Func<IEnumerable<ObjectKey>, IEnumerable<ReferenceInfo>> loadSignatureInfo;
+			private readonly Action<ObjectKey, int> telemetryReporter;
+			private readonly Action<int, int>? progressReporter;
+			private readonly ILogger? logger;
+			// The keys given in this module to the elements of referenced modules, by their original keys.
+			private readonly Dictionary<GlobalObjectKey, ObjectKey> originalKeysToKeysMappings;
+			// Objects loaded by the current signature load, set up once it is over.
+			private readonly ISSCollection<AbstractObject> recentlyLoadedObject;
+			// Objects referred to but not (yet) found in a signature, with the referers waiting for them.
+			private readonly Dictionary<ObjectKey, (AbstractObject Obj, GlobalCompoundKey CompoundKey, Queue<IReferer> Referers)> referedButNotLoadedObjects;
+			// Objects whose referred module element is not available, with the key of that element.
+			private readonly List<(AbstractObject, ObjectKey)> unavailableObjects;
+			// The reference whose signature is being read.
+			private Reference referenceBeingLoaded;
+
 			public SignatureDeserializer(ESpace ownerESpace, 
 				Func<IEnumerable<ObjectKey>, IEnumerable<ReferenceInfo>> loadSignatureInfo, 
 				Action<ObjectKey, int> telemetryReporter,

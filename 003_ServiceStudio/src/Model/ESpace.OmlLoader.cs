@@ -6,6 +6,10 @@ namespace ServiceStudio.Model
         {
             private partial class ReferedButNotLoadedObject
             {
+                public AbstractObject Reference { get; }
+                public BridaNia.MetaModel.CompoundKeys.CompoundKey CompoundKey { get; }
+                public AbstractObject Referer { get; }
+
                 /// <summary>
                 /// Keeps the referenced object, its compound key and the object that refers to it,
                 /// so the reference can be resolved once loading is done.

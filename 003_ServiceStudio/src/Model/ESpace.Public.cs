@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
             set { CreatedByTool = value; }
         }
 
-        DBMSType IESpace.DBMS
+        global::BridaNia.MetaModel.Enumerations.DBMSType IESpace.DBMS
         {
             get { return DBMS; }
             set { DBMS = value; }

@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
 						["stackTrace"] = Environment.StackTrace,
 					});
 
-				eSpace.GetGeneralLogger().Log(LogLevel.Severe, $"[SaveMissingFragmentGuard]({eSpace.Key}) Aborting save of '{eSpace.Name}': stubs reference missing fragments: {missing.StrCat(", ")}");
+				eSpace.GetGeneralLogger().Log(LogLevel.Critical, $"[SaveMissingFragmentGuard]({eSpace.Key}) Aborting save of '{eSpace.Name}': stubs reference missing fragments: {missing.StrCat(", ")}");
 
 				// Throwing stops the caller from writing the file; saving with dangling references
 				// would produce a module that cannot be reopened.

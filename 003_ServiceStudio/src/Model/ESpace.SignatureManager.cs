@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -15,8 +14,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
-using BridaNia.Model.Implementation.Applications;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
 

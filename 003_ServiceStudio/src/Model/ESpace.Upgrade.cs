@@ -75,8 +75,8 @@ namespace ServiceStudio.Model {
                 var rawJoins_QCs = conditions.Where(qc => qc.JoinType != JoinType.Filter).ToList();
                 // Inner joins come first and the other joins keep their relative order after them.
                 var joins = 
-                    rawJoins_QCs.Where(qc => qc.JoinType == JoinType.InnerJoin)
-                .Concat(rawJoins_QCs.Where(qc => qc.JoinType != JoinType.InnerJoin));
+                    rawJoins_QCs.Where(qc => qc.JoinType == JoinType.Inner)
+                .Concat(rawJoins_QCs.Where(qc => qc.JoinType != JoinType.Inner));
 
 
                 // search parameter => its auxiliary "_IsEmpty" parameter
@@ -135,7 +135,7 @@ namespace ServiceStudio.Model {
                 var replacementParams = query.QueryParameters.Select(qp => {
                     var argument = query.Arguments.Single(a => a.Parameter == qp);
                     var originalParamExpressionText = argument.Value.GetText();
-                    var queryParamExpressionText = TypeConversionPlease(query, argument.Value.Type.Type, ((IObjectWithTypeProperty)argument.Parameter).Type, originalParamExpressionText);
+                    var queryParamExpressionText = TypeConversionPlease(query, argument.Value.Type.Type, ((global::ServiceStudio.Model.Interfaces.IObjectWithTypeProperty)argument.Parameter).Type, originalParamExpressionText);
 
                     // When a helper variable is needed, the parameter is bound through a local
                     // variable that the auxiliary assign sets before the data set runs. Otherwise
@@ -195,7 +195,7 @@ namespace ServiceStudio.Model {
                     }
                     else {
                         // we don't need a helper variable
-                        if (argument.Value.RootExpressionElement is ExpressionElements.Identifier && queryParamExpressionText == qp.NameForScope) {
+                        if (argument.Value.RootExpressionElement is global::ServiceStudio.Expressions.ExpressionElements.Identifier && queryParamExpressionText == qp.NameForScope) {
                             // In the default case, the Argument expression is just the local variable itself.
                             // Obviously no replacement is needed.
                             return null;
@@ -261,8 +261,8 @@ namespace ServiceStudio.Model {
                 foreach (var join in joins) {
                     var joinOp = new JoinCondition(upgradedSourcesOperation);
                     // a right join becomes a left join with its sources swapped
-                    if (join.JoinType == JoinType.RightJoin) {
-                        joinOp.JoinType = JoinType.LeftJoin;
+                    if (join.JoinType == JoinType.Right) {
+                        joinOp.JoinType = JoinType.Left;
                         joinOp.LeftSource = mapping[join.RightTable];
                         joinOp.RightSource = mapping[join.LeftTable];
                     }
@@ -432,7 +432,7 @@ namespace ServiceStudio.Model {
             var localVar = Variables.LocalVariable.CreateWithGivenKey(localVarParent, localVarKey, localVarName);
             localVar.Type = type;
             localVar.Description = description;
-            localVar.CreateOrUpdateTranslationBehavior("Description", BridaNia.MetaModel.Enumerations.TranslationBehavior.DoNotTranslate);
+            localVar.CreateOrUpdateTranslationBehavior("Description", BridaNia.MetaModel.Enumerations.TranslationBehavior.DontTranslate);
             return localVar;
         }
 
@@ -440,7 +440,7 @@ namespace ServiceStudio.Model {
             var assignKey = BridaNia.Model.Implementation.Oml.Upgrader.KeyUpgrader.GetNewKeyFromString($"{source.Key} -> assign");
             var assign = Nodes.Assign.CreateWithGivenKey(target.Parent, assignKey);
             assign.Label = label;
-            assign.CreateOrUpdateTranslationBehavior("Label", BridaNia.MetaModel.Enumerations.TranslationBehavior.DoNotTranslate);
+            assign.CreateOrUpdateTranslationBehavior("Label", BridaNia.MetaModel.Enumerations.TranslationBehavior.DontTranslate);
 
             // Place the assign before the target and move the target away to make room
             assign.X = target.X - 228;

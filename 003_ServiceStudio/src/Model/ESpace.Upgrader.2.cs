@@ -28,7 +28,6 @@ using ServiceStudio.WeakReferences;
 using ESpaceExport = BridaNia.Model.MetaModelConstants.ESpace;
 using SegmentationUtil = BridaNia.MetaModel.Enumerations.SegmentationUtil;
 using UserProviderKindEnum = BridaNia.Model.Applications.UserProviderKindEnum;
-using LogLevel = ServiceStudio.Common.LogLevel;
 using Char = System.Char;
 
 using ServiceStudio.Framework.Expressions;
@@ -73,7 +72,7 @@ namespace ServiceStudio.Model
                         // any filter's left-hand expression contains an expression whose type is a
                         // timestamp. Data sets with a null filter still pass when their main
                         // entity matches.
-                        eSpace.GetAllChildrenOfType<AbstractDataSet>().Where(ds => { return ds.MainEntity?.Value is Entities.Timestamp || ds.Filter?.Filters.Apply(filter => filter.LHSExpression.FindOccurrences(expression => expression.ExpressionType != null && expression.ExpressionType.IsTimestamp)).Count() > 0; }).Apply(ds => ds.UpgradeToReactiveTimeStamp());
+                        eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.Nodes.AbstractDataSet>().Where(ds => { return ds.MainEntity?.Value is Entities.Timestamp || ds.Filter?.Filters.Apply(filter => filter.LHSExpression.FindOccurrences(expression => expression.ExpressionType != null && expression.ExpressionType.IsTimestamp)).Count() > 0; }).Apply(ds => ds.UpgradeToReactiveTimeStamp());
                     }
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ScreenReachedFromHistory, new Version(10, 99)))

@@ -6,7 +6,6 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 
 using OM = BridaNia.Model.Implementation;
 using OMCommon = BridaNia.RuntimeCommon;
-using Flows;
 using Nodes;
 using System.Linq;
 
@@ -46,7 +45,7 @@ namespace ServiceStudio.Model
                             // Delete changes the referer set being walked. The calls are removed
                             // before the action itself so none is left pointing at a deleted
                             // action.
-                            tenantDeployAction.ReferersOfType<AbstractExecuteAction>().ToArray().Apply(executeAction => executeAction.Delete());
+                            tenantDeployAction.ReferersOfType<global::ServiceStudio.Model.Nodes.AbstractExecuteAction>().ToArray().Apply(executeAction => executeAction.Delete());
                             tenantDeployAction.Delete();
                         }
                         if(eSpace.Key != OMCommon.Constants.ServiceCenterESpaceKey)
@@ -120,7 +119,7 @@ namespace ServiceStudio.Model
                         // equals the module's own setting. For a multitenant module, an Inherit
                         // entity ends as No and a Yes entity as Inherit. For a non-multitenant
                         // module, both Inherit and No end as Inherit.
-                        eSpace.GetAllChildrenOfType<AbstractEntity>().Where(ent => ent.IsMultitenant == OM.Enumerations.BooleanWithInheritance.Inherit).ToArray()
+                        eSpace.GetAllChildrenOfType<AbstractEntity>().Where(ent => ent.IsMultitenant == OM.Enumerations.BooleanWithInheritance.Inherited).ToArray()
                             .Apply(ent => ent.IsMultitenant = OM.Enumerations.BooleanWithInheritance.No);
                         // Static entities are skipped here, so they keep an explicit Yes or No.
                         eSpace.GetAllChildrenOfType<Entity>().Where(ent => !ent.IsStaticEntity).Where(ent => eSpace.IsMultitenant

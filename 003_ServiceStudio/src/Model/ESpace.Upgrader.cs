@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
                     if (defaultFlow != null)
                     {
                         var offlineDataSyncBlock = defaultFlow
-                            .GetAllChildrenOfType<ServiceStudio.Model.NewRuntime.Nodes.WebBlock>()
+                            .GetAllChildrenOfType<global::ServiceStudio.Model.NRNodes.WebBlock>()
                             .SingleOrDefault(b => b.Name == "OfflineDataSync");
                         if (offlineDataSyncBlock != null)
                         {

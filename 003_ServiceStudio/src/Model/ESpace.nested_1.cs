@@ -63,6 +63,14 @@ namespace ServiceStudio.Model
             #region class CompilationUnitsManagerData
             private sealed partial class CompilationUnitData
             {
+                private BridaNia.MetaModel.CompoundKeys.CompoundKey _compoundKey;
+                private BridaNia.FrameworkExtensions.Hash _compilationHash;
+                private BridaNia.FrameworkExtensions.Hash _compilationInterfaceHash;
+                private MergeId _mergeId;
+                /// <summary>
+                /// The live compilation unit; null while only the data loaded from file is known.
+                /// </summary>
+                public AbstractObject Object;
                 /// <summary>
                 /// While the unit's object is present, the key is recomputed from it and the value
                 /// loaded from file is ignored. The stored key is used only when no live object is

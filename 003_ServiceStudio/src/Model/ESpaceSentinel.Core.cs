@@ -118,7 +118,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-            if (collectionIndex == (CollectionIndex)CollectionIndexes.Metadata) {
+            if (collectionIndex == (CollectionIndex)CollectionIndex.Metadata) {
 				// Metadata accepts only metadata kinds that also allow this sentinel as their
 				// parent. Other indexes fall through to the base class.
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -138,7 +138,7 @@ namespace ServiceStudio.Model {
 			_metadataSetter = (obj, val) => obj._metadata = val;
 			// Collection descriptor for Metadata; the collection index and the accepted child kind
 			// are the values that set it apart here.
-			MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)CollectionIndexes.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		}
 
 		public ISSSequence<AbstractMetadata> Metadata {
@@ -160,7 +160,7 @@ namespace ServiceStudio.Model {
 			ESpaceSentinel foreignObject = (ESpaceSentinel)Match.ForeignObject;
             // Child order is merged only when the match does not skip Metadata and the local
             // sequence exists. Observers are notified only when MergeOrderWith reports a change.
-            if (!Match.SkipProperty((CollectionIndex)CollectionIndexes.Metadata)
+            if (!Match.SkipProperty((CollectionIndex)CollectionIndex.Metadata)
 				&& Metadata != null
 				&& Metadata.MergeOrderWith(foreignObject.Metadata)) {
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -170,18 +170,18 @@ namespace ServiceStudio.Model {
 		}
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == (CollectionIndex)CollectionIndexes.Metadata) {
+            if (collectionIndex == (CollectionIndex)CollectionIndex.Metadata) {
 				return _metadata;
 			}
 			return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 		}
 
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == (CollectionIndex)CollectionIndexes.Metadata) {
+            if (collectionIndex == (CollectionIndex)CollectionIndex.Metadata) {
 				// With the feature flag off, the collection must still be the read-only empty one
 				// set by the constructor. With it on, a writable collection is accepted only if
 				// its index may contain system objects.
-				if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+				if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 					// collection that should only be loaded during system structure creation
 					_metadata.IsReadOnly.MustBeTrue();
 				}
@@ -212,7 +212,7 @@ namespace ServiceStudio.Model {
 		}
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-            if (collectionIndex == (CollectionIndex)CollectionIndexes.Metadata) {
+            if (collectionIndex == (CollectionIndex)CollectionIndex.Metadata) {
 				return Metadata.IsEmpty();
 			}
 			return base.ChildCollectionIsEmpty(collectionIndex);

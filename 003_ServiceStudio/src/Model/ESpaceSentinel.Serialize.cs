@@ -49,7 +49,7 @@ namespace ServiceStudio.Model {
             // Children are loaded through the Metadata index, which goes to
             // InitializeCollectionDuringLoad above.
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-				loader.LoadChildren(this, (CollectionIndex)CollectionIndexes.Metadata);
+				loader.LoadChildren(this, (CollectionIndex)CollectionIndex.Metadata);
 			}
 		}
 		

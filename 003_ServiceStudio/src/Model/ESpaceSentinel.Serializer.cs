@@ -27,7 +27,7 @@ namespace ServiceStudio.Model {
 				// same content.
 				if (specificProperties == null) {
 					specificProperties = new List<IPropertyDescriptor>() {
-						new ChildrenWrapperPropertyDescriptor((CollectionIndex)CollectionIndexes.Metadata, "Metadata")
+						new ChildrenWrapperPropertyDescriptor((CollectionIndex)CollectionIndex.Metadata, "Metadata")
 					};
 				}
 				return specificProperties;

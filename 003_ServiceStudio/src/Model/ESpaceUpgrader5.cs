@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Merge;
 using ServiceStudio.WebReferences;
-using ServiceStudio.Variables;
 
 namespace ServiceStudio.Model
 {

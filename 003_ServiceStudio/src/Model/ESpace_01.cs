@@ -12,17 +12,23 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Import;
 using ModelFlows = ServiceStudio.Model.Flows;
-using ModelNanoFlows = ServiceStudio.Model.NanoFlows;
 using ModelVariables = ServiceStudio.Model.Variables;
-using ModelNRVariables = ServiceStudio.Model.NanoVariables;
-using ModelConnections = ServiceStudio.Model.Connections;
-using ModelNRConnections = ServiceStudio.Model.NanoConnections;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace
     {
+        // Scoped flags of the module, each set for the span of one Do... call and then restored
+        // (see DoWithoutTrackingChanges, DisableReadOnlyModeIn, DoIgnoringDuplicateScopeEntries,
+        // SkipCreateVersionsIn).
+        private bool trackChanges;
+        private bool readOnlyMode;
+        internal bool skipOnBeforeNameChange;
+        private long changeTracker;
+        internal bool IsIgnoringDuplicateScopeEntries { get; private set; }
+        internal bool SkipCreateVersions { get; private set; }
+
         internal bool LazyLoadDisabled => oml.NeedsFullVerify;
 
         public string LastChangedBy

@@ -21,6 +21,7 @@ using System.Linq;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class EditRecord : AbstractSingleRecordTable, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IEditRecordWidget, BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature, IEditRecord, IHtmlElementWidget, IValidationWidget, IObjectWithTypeProperty, IObjectWithTypeDependentOnRecordDefinition, IReferedInScope, IObjectWithPropertiesReferedByName {
+            private IEnumerable<PropertyDescriptor> properties;
 
             public sealed override WebWidgets.AbstractSingleRecordTableKind AbstractSingleRecordTableKind => WebWidgets.AbstractSingleRecordTableKind<WebWidgets.EditRecordName>.Instance;
 

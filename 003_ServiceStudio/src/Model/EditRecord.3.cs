@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using C5;
-using C5.VisualExtensions;
-using BridaNia.Internal.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
@@ -10,7 +8,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ModelScope = ServiceStudio.Model.KnowledgeBase.Scope;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Extensions;
 using System.Linq;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
@@ -28,6 +27,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class EditRecord : AbstractSingleRecordTable, IRecordCompositeWidget, IValidationWidget, IWidgetWithReplaceableDataDescriptor
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Names still referenced by this widget that do not resolve to an object. While a type
             /// is held only by its previous name, that name is reported here so lookups by name can
@@ -200,7 +202,7 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(VisitTextResource action) {
                 base.ApplyToTextResources(action);
 
-                if (SourceRecord != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.WidgetProperty, "SourceRecord", SourceRecord)) {
+                if (SourceRecord != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "SourceRecord", SourceRecord)) {
                     SourceRecord.ApplyToTextResources(action);
                 }
             }

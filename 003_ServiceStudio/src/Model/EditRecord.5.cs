@@ -8,8 +8,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Expressions;
-using ServiceStudio.Attributes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
@@ -31,6 +29,7 @@ public static partial class WebWidgets
         /// </summary>
         public sealed partial class Kind : AbstractSingleRecordTableKind<WebWidgets.EditRecord.Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName => "WebWidgets.EditRecord";
             public override string DisplayName => "Edit Record";
             public override Icon Icon => _icon;

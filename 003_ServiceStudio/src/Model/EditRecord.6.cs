@@ -7,7 +7,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Undo;
-using AST = ServiceStudio.Model.AST;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
 using System.Collections.Generic;
@@ -37,7 +36,6 @@ using XmlSerializationToken = global::BridaNia.Model.UI.XmlSerializationToken;
 	using global::BridaNia.Model.UI.Web.Widgets;
 	using System.Diagnostics;
 
-	using ObjectMetadata = ServiceStudio.SSObjectMetadata;
 
 public static partial class WebWidgets {
 

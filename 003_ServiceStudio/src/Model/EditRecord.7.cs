@@ -9,7 +9,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.Common;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
@@ -34,9 +33,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Properties;
 using ServiceStudio.DragDrop;
 
-using CustomWidgetCommonBehaviors;
-using PaletteEntry = ServiceStudio.UserSettings.PaletteEntry;
-using RecordType = ServiceStudio.Model.RecordType;
 using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
 using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
 

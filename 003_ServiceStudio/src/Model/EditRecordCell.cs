@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class EditRecordCell : AbstractSingleRecordCell, BridaNia.Model.UI.IWidget, ILegacyWidgetWithFormatting, IObjectWithWidgets
+        public sealed partial class EditRecordCell : AbstractSingleRecordCell, BridaNia.Model.UI.IWidget, ILegacyWidgetWithFormatting, IObjectWithWidgets, ICellWidget
         {
             /// <summary>
             /// The widget's model collections are exposed through the plugin API as live sequences

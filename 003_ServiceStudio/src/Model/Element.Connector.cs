@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimePlatform;
 
 using ServiceStudio.Commands;
 using ServiceStudio.Model;

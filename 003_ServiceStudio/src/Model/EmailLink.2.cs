@@ -26,6 +26,9 @@ namespace ServiceStudio.Model
         public sealed partial class EmailLink : AbstractTopLevelWidget, IEmailLink, ILinkWidget, INonReferenceLinkWidget,
             INonReferenceSubmitWidget, IHtmlElementWidget, IObjectWithWritableName, IBuiltinWidget
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public override void LoadPropertyAttributes(IObjectAttributeReader loader)
             {
                 base.LoadPropertyAttributes(loader);
@@ -260,7 +263,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
 
                 if (Visible != null &&
-                    AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "Visible", Visible))
+                    AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Visible", Visible))
                 {
                     Visible.ApplyToTextResources(action);
                 }

@@ -57,6 +57,9 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.IReferenceableObject,
             ServiceStudio.PluginAPI.Model.IModelObjectWithName
         {
+            private string _name;
+            private string _style;
+            private IEnumerable<PropertyDescriptor> properties;
             // Wraps this.Metadata in a sequence over the public IMetadata interface. The delegate
             // reads Metadata on each call rather than holding one copy of the collection.
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata

@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
                         Properties =PropertyMetadataCollection,
-                        Icon = BridaNia.Model.UI.Web.Events.EmailLinkOnClick.Icon,
+                        Icon = global::ServiceStudio.Model.WebWidgetEvents.EmailLinkOnClick.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         RequiredEnvironment = EnvironmentType.Server | EnvironmentType.Client
                 };

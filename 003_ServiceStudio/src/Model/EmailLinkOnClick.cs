@@ -5,7 +5,6 @@ using BridaNia.Model.UI.Web.Events;
 
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -26,7 +25,7 @@ namespace ServiceStudio.Model
             /// The delegate reads this.Metadata on each use, so the sequence follows the live
             /// collection.
             /// </summary>
-            ISequence<IMetadata> IBuiltinEvent.Metadata => new API.SequenceOfModelObjects<IMetadata, AbstractMetadata>(
+            global::BridaNia.Model.ISequence<global::BridaNia.Model.IMetadata> IBuiltinEvent.Metadata => new API.SequenceOfModelObjects<global::BridaNia.Model.IMetadata, AbstractMetadata>(
                                                              () => this.Metadata,
                                                              c => c
                                                              );
@@ -34,7 +33,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A missing text resource container yields an empty sequence instead of null.
             /// </summary>
-            IEnumerable<ITextResource> IBuiltinEvent.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
+            IEnumerable<global::BridaNia.Model.ITextResource> IBuiltinEvent.TextResources => TextResources?.Resources ?? global::System.Linq.Enumerable.Empty<global::BridaNia.Model.ITextResource>();
 
             T IBuiltinEvent.CreateMetadata<T>(string name, string managedBy)
             {

@@ -4,10 +4,8 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI.Web;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using Actions;
     using BridaNia.Model.Concurrency;
     using PropertyDescriptors;
-    using BridaNia.Serialization;
 
     public static partial class Flows
     {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;

@@ -17,6 +17,7 @@ namespace ServiceStudio.Model {
 			/// Describes the Email screen type, web content that is only valid inside a web flow.
 			/// </summary>
 			public sealed partial class Kind : AbstractWebContentNodeKind<EmailScreen.Kind> {
+				private static readonly Icon _icon;
 				public override string TagName {
 					get {
 						return "NRNodes.EmailScreen";

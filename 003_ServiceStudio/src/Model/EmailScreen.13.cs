@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using CachedExpressions = ServiceStudio.Model.CalculatedProperties.CachedExpressions;
 
 namespace ServiceStudio.Model
 {

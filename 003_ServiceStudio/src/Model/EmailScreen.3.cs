@@ -16,6 +16,10 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class EmailScreen : AbstractWebContentNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.IUIFlowNodeSignature, BridaNia.Model.UI.IEmail, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IWebFlowNodeSignature, BridaNia.Model.UI.Web.IWebEmail, ServiceStudio.Model.Interfaces.IWebWidgetOwner, ServiceStudio.Model.Interfaces.IWidgetOwner, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<Flows.EmailPreparation>
         {
+            private ServiceStudio.Expressions.AbstractExpression _subject;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Fields
             private static readonly System.Func<Nodes.EmailScreen, System.String> _descriptionGetter = (Nodes.EmailScreen obj) => obj._description;
             private static readonly System.Action<Nodes.EmailScreen, System.String> _descriptionSetter = (Nodes.EmailScreen obj, System.String val) => obj._description = val;
@@ -175,7 +179,7 @@ namespace ServiceStudio.Model
             private static readonly string[] emailExtendedProperties = new string[] { "Importance", "X-Priority", "Return-Receipt-To", "Disposition-Notification-To", "Sensitivity" };
             public static readonly ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<Nodes.EmailScreen> DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<Nodes.EmailScreen>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ptDescription,
+                    BridaNia.MetaModel.Enumerations.PropertyType.Description,
                     "Description",
                     "Description",
                     null,
@@ -730,7 +734,7 @@ namespace ServiceStudio.Model
 
                 // The subject's text resources are visited only when the subject exists and the
                 // kind marks it as translatable.
-                if (Subject != null && this.AbstractObjectKind.HasTranslationResources(this, M.Implementation.TextResourceType.Translatable, "Subject", Subject))
+                if (Subject != null && this.AbstractObjectKind.HasTranslationResources(this, M.Implementation.TextResourceType.Property, "Subject", Subject))
                     Subject.ApplyToTextResources(action);
             }
 

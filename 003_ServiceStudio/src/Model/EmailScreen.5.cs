@@ -3,20 +3,17 @@ using System.Collections.Generic;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
-using ServiceStudio.Collections;
-using ServiceStudio.DataTypes;
-using ServiceStudio.Import;
+using global::ServiceStudio.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.PropertyDescriptors;
+using global::ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using BridaNia.MetaModel;
 using ServiceStudio.Model;
 using GoldParser;
-using BridaNia.RuntimeCommon;
+using global::BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
@@ -24,10 +21,7 @@ using BridaNia.Model.Expressions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Internal.Common;
-using Action = System.Action;
 using ActionNode = BridaNia.Model.Logic.Nodes.Keys.Action;
-using System.Linq;
 namespace ServiceStudio.Model {
 
 	public static partial class Nodes {
@@ -38,6 +32,7 @@ namespace ServiceStudio.Model {
 			// stand for it, its link limits, its compile behaviour and how it is created on
 			// demand.
 			public sealed partial class Kind : Nodes.AbstractWebContentNodeKind<Nodes.EmailScreen.Kind> {
+				private static readonly Icon _icon;
 
 				public override string TagName {
 					get {

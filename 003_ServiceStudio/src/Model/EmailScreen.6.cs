@@ -4,7 +4,6 @@ using ScopeEntry = ServiceStudio.Model.Nodes.AbstractWebContentNode.AbstractWebC
 
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.DataStructures;
     using ServiceStudio.Model.Interfaces;
 
     public static partial class Nodes

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     public static partial class NRNodes
 	{
 		
-		public sealed partial class EmailScreen : AbstractWebContentNode, IEmailScreen
+		public sealed partial class EmailScreen : AbstractWebContentNode, global::ServiceStudio.PluginAPI.Model.UI.IEmailScreen
 		{
 
 			#region Nested IFlowNode
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
 			/// A new wrapper is built on every access. It reads Metadata lazily through the
 			/// delegate, so it reflects later changes.
 			/// </summary>
-			ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
+			ISequence<IMetadata> IFlowNode.Metadata => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
 			/// <summary>
 			/// A missing text-resource holder yields an empty sequence instead of null.

@@ -16,10 +16,12 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model {
 	public static partial class NRNodes {
 		public sealed partial class EmailScreen : AbstractWebContentNode, BridaNia.Model.UI.IEmail, IInputParametersProvider {
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 
 			#region IEmail methods
 

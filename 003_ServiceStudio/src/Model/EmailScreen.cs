@@ -38,11 +38,13 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class EmailScreen : AbstractWebContentNode, IWebEmail
 		{
+			private string _description;
+			private IEnumerable<PropertyDescriptor> properties;
 			/// <summary>
 			/// A new wrapper is created on each access; it reads the Metadata collection lazily
 			/// through the delegate.
 			/// </summary>
-			ISequence<IMetadata> IFlowNode.Metadata { get => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c); }
+			ISequence<IMetadata> IFlowNode.Metadata { get => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c); }
 			IEnumerable<ITextResource> IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 
 			T IFlowNode.CreateMetadata<T>(string name, string managedBy) => API.ModelFactory.Create<T>(this, null, name, managedBy);
@@ -70,11 +72,11 @@ namespace ServiceStudio.Model
 			/// Each call returns a fresh wrapper over the live collection, so the result reflects
 			/// later changes. The same applies to the other sequence properties below.
 			/// </summary>
-			ISequence<global::BridaNia.Model.IInputParameter> IEmail.InputParameters => new SequenceOfModelObjects<IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
+			ISequence<global::BridaNia.Model.IInputParameter> IEmail.InputParameters => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
 
-			ISequence<ILocalVariable> IEmail.LocalVariables => new SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, c => c);
+			ISequence<ILocalVariable> IEmail.LocalVariables => new global::ServiceStudio.Model.API.SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, c => c);
 
-			ISequence<global::BridaNia.Model.UI.IWidget> IEmail.Widgets => new SequenceOfModelObjects<IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
+			ISequence<global::BridaNia.Model.UI.IWidget> IEmail.Widgets => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
 
 			/// <summary>
 			/// The new object is created with this email as its owner and the key converted to an
@@ -92,10 +94,10 @@ namespace ServiceStudio.Model
 			/// </summary>
 			ICollection<IUIFlowNode> IWebEmail.Targets => GetTargets<IUIFlowNode>(ref targetsWrapper);
 
-			ISequence<IExtendedProperty> IWebEmail.ExtendedProperties { get => new SequenceOfModelObjects<IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c); }
+			ISequence<IExtendedProperty> IWebEmail.ExtendedProperties { get => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c); }
 			IPreparation IWebEmail.Preparation => Preparation;
 
-			ISequence<IWebWidget> IWebEmail.Widgets => new SequenceOfModelObjects<IWebWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
+			ISequence<IWebWidget> IWebEmail.Widgets => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IWebWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
 
 			IExtendedProperty IWebEmail.CreateExtendedProperty() => new ExtendedProperty(this);
 

@@ -4,10 +4,7 @@ namespace ServiceStudio.Model
     using HtmlModel;
     using Import;
     using Interfaces;
-    using MetaModel;
     using Serialization;
-    using Services;
-    using UI;
     using static Interfaces.WebWidgetInterfaces;
     public static partial class WebWidgets
     {

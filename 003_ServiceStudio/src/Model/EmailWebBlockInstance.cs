@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance, IEmailWebBlockInstance
+        public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance, IEmailWebBlockInstance, BridaNia.Model.UI.IWidget
         {
             /// <summary>
             /// Exposes the metadata as a live sequence, read through the delegate each time rather

@@ -7,7 +7,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model;
 using BridaNia.Model.Processes;
 using BridaNia.Model.Processes.Nodes;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;
@@ -27,6 +26,7 @@ namespace ServiceStudio.Model {
             /// entry and editable properties.
             /// </summary>
             public sealed partial class Kind : AbstractProcessActivityKind<Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     // The icon is loaded once in the static constructor and is shared by every End
                     // node.

@@ -20,6 +20,7 @@ namespace ServiceStudio.Model
 		{
 			public sealed partial class Kind : AbstractTerminalNodeKind<Kind>
 			{
+				private static readonly Icon _icon;
 				static Kind()
 				{
 					_icon = "ServiceStudio.Framework/Images/End.ico" . ToIcon();

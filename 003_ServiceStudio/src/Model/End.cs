@@ -22,12 +22,10 @@ using BridaNia.Model.Logic.Nodes;
 using C5;
 using ServiceStudio.Serialization;
 using System.Collections;
-using BridaNia.Model.Common;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.API.V1;
 using Variables = ServiceStudio.Model.Variables;
-using Deployment = ServiceStudio.Model.Deployment;
 using BridaNia.Communication.Identity;
 
 namespace ServiceStudio.Model {

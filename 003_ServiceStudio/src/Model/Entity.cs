@@ -26,6 +26,7 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 
 using static ServiceStudio.Undo.Operations;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -42,8 +43,32 @@ namespace ServiceStudio.Model
         BridaNia.Model.Data.IServerEntitySignature,
         BridaNia.Model.Data.IClientEntitySignature,
         BridaNia.Model.Data.IStaticEntitySignature,
-        IObjectWithModelFolder
+        IObjectWithModelFolder, BridaNia.Model.Types.IRecordType
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private string _tableNameOverride;
+        private string _viewNameOverride;
+        private long _highestIdEverUsed;
+        private AbstractModelFolder _folder;
+        private static readonly Func<Entity, string> _tableNameOverrideGetter;
+        private static readonly Func<Entity, string> _viewNameOverrideGetter;
+        private static readonly Func<Entity, long> _highestIdEverUsedGetter;
+        private static readonly Func<Entity, AbstractModelFolder> _folderGetter;
+        private static readonly Action<Entity, string> _tableNameOverrideSetter;
+        private static readonly Action<Entity, string> _viewNameOverrideSetter;
+        private static readonly Action<Entity, long> _highestIdEverUsedSetter;
+        private static readonly Action<Entity, AbstractModelFolder> _folderSetter;
+        public static readonly PropertyMetadata TableNameOverridePropertyMetadata;
+        public static readonly PropertyMetadata ViewNameOverridePropertyMetadata;
+        public static readonly PropertyMetadata HighestIdEverUsedPropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly StringPropertyDescriptor<Entity> TableNameOverridePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Entity> ViewNameOverridePropertyDescriptor;
+        public static readonly LongIntegerPropertyDescriptor<Entity> HighestIdEverUsedPropertyDescriptor;
+        public static readonly ModelObjectPropertyDescriptor<Entity, AbstractModelFolder> FolderPropertyDescriptor;
         /// <summary>
         /// Defines whether the static entity should use translations.
         /// </summary>
@@ -1247,7 +1272,7 @@ namespace ServiceStudio.Model
                 }
 
                 // Inherit defers to the owning eSpace. Yes and No override it.
-                return IsMultitenant != BooleanWithInheritance.Inherit ? IsMultitenant == BooleanWithInheritance.Yes : OwnerESpace.IsMultitenant;
+                return IsMultitenant != BooleanWithInheritance.Inherited ? IsMultitenant == BooleanWithInheritance.Yes : OwnerESpace.IsMultitenant;
             }
         }
 
@@ -2724,7 +2749,7 @@ namespace ServiceStudio.Model
                 // Entities may inherit multitenancy, but references cannot. Inherit is therefore
                 // resolved to Yes or No from the source eSpace. If the source eSpace is unknown,
                 // the value stays Inherit.
-                if (reference.IsMultitenant == BooleanWithInheritance.Inherit)
+                if (reference.IsMultitenant == BooleanWithInheritance.Inherited)
                 {
                     // Entity is inheriting, but references can't inherit. We need to fix that now based on the original ESpace.
                     var sourceESpace = importData.GetSourceESpace();

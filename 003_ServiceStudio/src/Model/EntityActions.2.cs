@@ -6,7 +6,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 

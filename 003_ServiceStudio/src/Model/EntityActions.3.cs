@@ -4,8 +4,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Expressions.DataTypeProperties;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;

@@ -12,7 +12,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
@@ -179,7 +178,7 @@ namespace ServiceStudio.Model
 
                 #region Switchs by concrete type
 
-                if (typeof(Type) == typeof(AbstractInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
                 {
                     yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 
@@ -187,7 +186,7 @@ namespace ServiceStudio.Model
                 }
 
                 // Output parameters live only in the output collection.
-                if (typeof(Type) == typeof(AbstractOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter))
                 {
                     yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
 
@@ -335,14 +334,14 @@ namespace ServiceStudio.Model
                 #endregion
 
                 #region Switch by concrete type
-                if (typeof(Type) == typeof(AbstractInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
                 {
                     yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(AbstractOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter))
                 {
                     yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
 
@@ -475,7 +474,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_AddInputParameterDefault>
-                    GenericInputParameter parameter = new GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
                     // The action cannot be called without "Id". This default is set only at
                     // creation, and the fix step does not restore it.
                     parameter.IsMandatory = true;
@@ -493,7 +492,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_FixInputParameterDefault>
-                    GenericInputParameter parameter = (GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
                     // A missing default parameter is tolerated. If the user deleted it, or the
                     // lookup was not unique, no type is forced onto anything.
                     if (parameter != null)
@@ -720,14 +719,14 @@ namespace ServiceStudio.Model
 
                 #region Switchs by concrete type
 
-                if (typeof(Type) == typeof(AbstractInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
                 {
                     yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(AbstractOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter))
                 {
                     yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
 
@@ -875,14 +874,14 @@ namespace ServiceStudio.Model
                 #endregion
 
                 #region Switch by concrete type
-                if (typeof(Type) == typeof(AbstractInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
                 {
                     yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(AbstractOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter))
                 {
                     yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
 
@@ -1008,14 +1007,14 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_AddInputParameterDefault>
-                    GenericInputParameter parameter = new GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
                     parameter.IsMandatory = true;
                     parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver);
                     //>Events:Action_AddInputParameterDefault
                 }
                 {
                     //<Events:Action_AddOutputParameterDefault>
-                    GenericOutputParameter parameter = new GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320), "Record");
+                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320), "Record");
                     // The output is given the generic Entity kind here. It is the only type the
                     // fix step later reapplies.
                     parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Entity, ParameterTypeResolver);
@@ -1032,7 +1031,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_FixInputParameterDefault>
-                    GenericInputParameter parameter = (GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
                     if (parameter != null)
                     {
                         parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver);
@@ -1041,7 +1040,7 @@ namespace ServiceStudio.Model
                 }
                 {
                     //<Events:Action_FixOutputParameterDefault>
-                    GenericOutputParameter parameter = (GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320)));
+                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = (global::ServiceStudio.Model.Variables.GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320)));
                     // Null when "Record" was removed or its key is not unique among the direct
                     // children. The output type is then left untouched.
                     if (parameter != null)

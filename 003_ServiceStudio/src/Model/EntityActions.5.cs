@@ -430,7 +430,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            class CreateEntityScopeCache : AbstractCreateEntity.AbstractCreateEntityScopeCache
+            internal class CreateEntityScopeCache : AbstractCreateEntity.AbstractCreateEntityScopeCache
             {
                 new CreateEntity Owner
                 {
@@ -450,7 +450,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            class CreateEntityScopeEntry : AbstractCreateEntity.AbstractCreateEntityScopeEntry
+            internal class CreateEntityScopeEntry : AbstractCreateEntity.AbstractCreateEntityScopeEntry
             {
                 new CreateEntity Owner
                 {

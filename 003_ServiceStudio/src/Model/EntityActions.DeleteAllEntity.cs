@@ -1,7 +1,6 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;

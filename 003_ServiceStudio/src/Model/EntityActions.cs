@@ -11,7 +11,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using StringUtils=BridaNia.RuntimeCommon.StringUtils;
 using System.Xml.Serialization;

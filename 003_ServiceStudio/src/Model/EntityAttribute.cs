@@ -6,11 +6,9 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.Model.API;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.ModelFeatures;
-    using ServiceStudio.Resources;
     using ServiceStudio.Verify;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Implementation;

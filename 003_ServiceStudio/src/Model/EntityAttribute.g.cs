@@ -10,7 +10,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.API;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.ModelFeatures;
@@ -20,7 +19,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.UserSettings;
     using ServiceStudio.Verify;
     using BridaNia.Model;
-    using BridaNia.HubEdition.RuntimePlatform;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Types;
     using BridaNia.MetaModel.Enumerations;
@@ -232,7 +230,7 @@ namespace ServiceStudio.Model {
 
         #region CollectionMetadata Definitions
 
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.EntityAttribute_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         #endregion CollectionMetadata Definitions
 
@@ -325,7 +323,7 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.EntityAttribute_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -392,7 +390,7 @@ namespace ServiceStudio.Model {
         internal override void MergeSequencesOrder() {
             base.MergeSequencesOrder();
             var foreignObject = (EntityAttribute)Match.ForeignObject;
-            if (!Match.SkipProperty(CollectionIndex.EntityAttribute_Metadata) && Metadata != null && SSCollectionsExtensions.MergeOrderWith(Metadata, foreignObject.Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && SSCollectionsExtensions.MergeOrderWith(Metadata, foreignObject.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
         }
@@ -512,7 +510,7 @@ namespace ServiceStudio.Model {
                         LastModifiedDatePropertyDescriptor, 
                         LastMergedByPropertyDescriptor, 
                         LastMergedDatePropertyDescriptor, 
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.EntityAttribute_Metadata, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;
@@ -600,7 +598,7 @@ namespace ServiceStudio.Model {
         }
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-            if (collectionIndex == CollectionIndex.EntityAttribute_Metadata) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -608,7 +606,7 @@ namespace ServiceStudio.Model {
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case CollectionIndex.EntityAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -616,7 +614,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case CollectionIndex.EntityAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         _metadata.IsReadOnly.MustBeTrue();
                     } else {
@@ -639,7 +637,7 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case CollectionIndex.EntityAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);

@@ -23,6 +23,22 @@ namespace ServiceStudio.Model
     {
         public sealed partial class EntityDiagram : AbstractFlow, IObjectWithChangeTracking
         {
+            private static readonly Func<EntityDiagram, string> _nameGetter;
+            private static readonly Func<EntityDiagram, string> _descriptionGetter;
+            private static readonly Func<EntityDiagram, string> _createdByGetter;
+            private static readonly Func<EntityDiagram, string> _lastModifiedByGetter;
+            private static readonly Func<EntityDiagram, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<EntityDiagram, string> _lastMergedByGetter;
+            private static readonly Func<EntityDiagram, DateTime> _lastMergedDateGetter;
+            private static readonly Func<EntityDiagram, AbstractModelFolder> _folderGetter;
+            private static readonly Action<EntityDiagram, string> _nameSetter;
+            private static readonly Action<EntityDiagram, string> _descriptionSetter;
+            private static readonly Action<EntityDiagram, string> _createdBySetter;
+            private static readonly Action<EntityDiagram, string> _lastModifiedBySetter;
+            private static readonly Action<EntityDiagram, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<EntityDiagram, string> _lastMergedBySetter;
+            private static readonly Action<EntityDiagram, DateTime> _lastMergedDateSetter;
+            private static readonly Action<EntityDiagram, AbstractModelFolder> _folderSetter;
 
             #region Public Instance Methods
 

@@ -12,7 +12,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
-using ESpaceTree = ServiceStudio.Model.ESpaceTree;
 using System.Linq;
 
 using System.IO;
@@ -26,6 +25,7 @@ namespace ServiceStudio.Model {
       #region Kind
 
       public sealed partial class Kind : AbstractFlowKind<EntityDiagram.Kind> {
+        private static readonly Icon _icon;
 
         #region Import, copy and paste, drag n drop
 

@@ -1,8 +1,6 @@
-using ServiceStudio.Collections;
-using ServiceStudio.Commands;
+using global::ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
-using ServiceStudio.DragDrop;
+using global::ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;

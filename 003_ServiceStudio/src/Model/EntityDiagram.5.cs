@@ -4,7 +4,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -33,28 +32,6 @@ namespace ServiceStudio.Model
             {
 #line default
 #line hidden
-                /// <summary>
-                /// Lists each tracked property with its descriptor and metadata. Unlike the other
-                /// flow kinds here, this one adds Name, Description and Folder, which fits the
-                /// diagram implementing IObjectWithWritableName, IObjectWithDescription and
-                /// IObjectWithModelFolder.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    // The descriptor is cast to the base PropertyDescriptor so every pair has the
-                    // same Pair<PropertyDescriptor, PropertyMetadata> type as the method's return.
-                    yield return Pair.Create((PropertyDescriptor)UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    // Folder comes last, after the merge details. Any caller that relies on the
-                    // order in which properties are yielded will see this order.
-                    yield return Pair.Create((PropertyDescriptor)FolderPropertyDescriptor, FolderPropertyMetadata);
-                }
 #line default
 #line hidden
             }
@@ -74,32 +51,8 @@ namespace ServiceStudio.Model
             {
 #line default
 #line hidden
-                /// <summary>
-                /// Besides the node and metadata collections, an activity exposes local variables.
-                /// The preparation flow below does not.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    yield return LocalVariablesCollectionMetadata;
-                }
 #line default
 #line hidden
-                /// <summary>
-                /// Only change-tracking properties are listed here. An activity has no name,
-                /// description or folder entries in this list.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return Pair.Create((PropertyDescriptor)UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                }
 #line default
 #line hidden
             }
@@ -119,31 +72,8 @@ namespace ServiceStudio.Model
             {
 #line default
 #line hidden
-                /// <summary>
-                /// Exposes the same node and metadata collections as an activity, but without local
-                /// variables.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                }
 #line default
 #line hidden
-                /// <summary>
-                /// Yields the same tracked properties as an activity, in the same order: read-only
-                /// sessions, then the creation, modification and merge details.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return Pair.Create((PropertyDescriptor)UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                }
 #line default
 #line hidden
             }
@@ -165,17 +95,6 @@ namespace ServiceStudio.Model
             {
 #line default
 #line hidden
-                /// <summary>
-                /// The collections are the same four that an activity yields, with local variables
-                /// last.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    yield return LocalVariablesCollectionMetadata;
-                }
             }
 #line default
 #line hidden

@@ -283,6 +283,14 @@ namespace ServiceStudio.Model
 
 		public sealed partial class EntityDiagram
 		{
+			private string _name;
+			private string _description;
+			private string _createdBy;
+			private string _lastModifiedBy;
+			private DateTime _lastModifiedDate;
+			private string _lastMergedBy;
+			private DateTime _lastMergedDate;
+			private AbstractModelFolder _folder;
 			public void SetName(string value)
 			{
 				SetName(value: value, reason: SetReason.PropertyChanged);
@@ -326,6 +334,7 @@ namespace ServiceStudio.Model
 		}
 		public sealed partial class EntityDiagram
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 			public override IEnumerable<PropertyDescriptor> Properties
 			{
 				get

@@ -340,7 +340,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool NameDependsOnParent  { get { return true; } }
 
-            public override SoftwareUnitClass SoftwareUnitClass
+            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
                 get { return SoftwareUnitClass.DOMAIN | SoftwareUnitClass.INTERNAL_PROD; }
             }

@@ -36,6 +36,10 @@ namespace ServiceStudio.Model {
             IDraggableType,
             ICustomCommandTarget,
             IReferer, IParent<AbstractMetadata> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region constructors
 
@@ -301,7 +305,7 @@ namespace ServiceStudio.Model {
         static Action<EntityIndexAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         public readonly static CollectionMetadata MetadataCollectionMetadata =
             new CollectionMetadata(
-                    BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata,
+                    BridaNia.Model.Implementation.CollectionIndex.Metadata,
                     null,
                     false,
                     false,
@@ -330,7 +334,7 @@ namespace ServiceStudio.Model {
             base.MergeSequencesOrder();
             var m = (EntityIndexAttribute)(Match.ForeignObject);
 
-            if (!(Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata))) {
+            if (!(Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata))) {
                 // The foreign object's order is merged into the local metadata; a child-moved
                 // update is raised only if the order actually changed.
                 if (Metadata != null)  {
@@ -353,7 +357,7 @@ namespace ServiceStudio.Model {
 
         #region AcceptsKindInCollection
         public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata) {
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
                 return ((childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this));
             } else {
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -364,7 +368,7 @@ namespace ServiceStudio.Model {
         #region TryGetChildCollection
 
         protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata) {
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
                 return _metadata;
             } else {
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -375,7 +379,7 @@ namespace ServiceStudio.Model {
         #region InitializeCollectionDuringLoad
 
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata) {
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
                 // The sequence present before loading must be read-only, unless the feature flag
                 // allows collections that may contain system objects to be writable.
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -408,7 +412,7 @@ namespace ServiceStudio.Model {
         #region ChildCollectionIsEmpty
 
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata) {
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
                 return (Metadata.IsEmpty());
             } else {
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -586,7 +590,7 @@ namespace ServiceStudio.Model {
         protected override List<IPropertyDescriptor> SpecificPropertyCollection {
             get {
                 if (specificProperties == null) {
-                    specificProperties = new List<IPropertyDescriptor> { AttributePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata, "Metadata") };
+                    specificProperties = new List<IPropertyDescriptor> { AttributePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata") };
                 }
                 return specificProperties;
             }
@@ -662,7 +666,7 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
 
-            if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.EntityIndexAttribute_Metadata);
+            if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver) {

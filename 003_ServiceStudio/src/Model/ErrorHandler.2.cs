@@ -65,6 +65,9 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithCalculatedName,
             ServiceStudio.Model.Interfaces.IReferer, IParent<AbstractMetadata>
         {
+            private bool refreshingName; // set while the name is being refreshed
+            private bool settingName; // set while the name is being set
+            private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
             /********************************************************************
              *         CLASS META-ATTRIBUTES
              * *****************************************************************/
@@ -243,7 +246,7 @@ namespace ServiceStudio.Model
 
             public static readonly CollectionMetadata MetadataCollectionMetadata
                 = new CollectionMetadata(
-                    CollectionIndex.Nodes_ErrorHandler_Metadata,
+                    CollectionIndex.Metadata,
                     null,
                     false,
                     false,
@@ -644,7 +647,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ErrorHandler.MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndex.Nodes_ErrorHandler_Metadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 

@@ -26,6 +26,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ErrorHandler : AbstractNode, IExceptionHandlerNode, IServerScreenFlowNode
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Properties
             public bool IsIndeedWatchable { get { return true; } }
 

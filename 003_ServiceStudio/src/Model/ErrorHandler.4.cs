@@ -5,7 +5,6 @@ namespace ServiceStudio.Model {
 	using System.Xml.Linq;
 	using ServiceStudio;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
@@ -14,7 +13,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.PluginAPI.DragDrop;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
-	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
 	using OsmmC5 = global::BridaNia.Model.C5;
@@ -45,13 +43,6 @@ namespace ServiceStudio.Model {
 				/// handler along a single path.
 				/// </summary>
 				public override int DefaultLimitForOutgoingLinks { get { return 1; }}
-				
-				public override IEnumerable<Triplet<String,Boolean,String>> MetadataReferedPropertyRuntimeNameTypes { get {
-					// Exposes ExceptionMessage as a Text value that other elements can refer to by
-					// this name; the name and type must match the runtime property declared in the
-					// scope entry below.
-					yield return Triplet.Create("ExceptionMessage", true, "Text");
-				}}
 			}
 
 			[ScopeOwner(true)]

@@ -5,7 +5,6 @@ using System.ComponentModel.Design;
 using ServiceStudio.Scope;
 using static ServiceStudio.Model.Metadata;
 
-using Common;
 
 using BridaNia.RuntimeCommon;
 

@@ -22,12 +22,10 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio.Serialization;
-using BridaNia.Model.Common;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.API.V1;
 using Variables = ServiceStudio.Model.Variables;
-using Deployment = ServiceStudio.Model.Deployment;
 using BridaNia.Communication.Identity;
 
 namespace ServiceStudio.Model {
@@ -93,6 +91,12 @@ namespace ServiceStudio.Model {
     }
 
     public sealed partial class ErrorHandler {
+      private AbstractException _exception;
+      private bool _abortTransaction;
+      private bool _logError;
+      private string _customName;
+      private bool _customNameIsSuffix;
+      private string _name;
 /*╔══════════════════════════════════════════════════════════════════════════════════════════╗
   ║ MODEL PROPERTIES                                                                         ║
   ║                                                                                          ║
@@ -298,6 +302,8 @@ namespace ServiceStudio.Model {
     }
 
     public sealed partial class ErrorHandler : IParent<AbstractMetadata> {
+      private ISSSequence<AbstractMetadata> _metadata;
+      private IEnumerable<PropertyDescriptor> properties;
 
       #region Kind
       
@@ -429,7 +435,7 @@ namespace ServiceStudio.Model {
 
         // The metadata order is merged only when the property is not skipped and a local
         // collection exists; a collection update is raised only when the order actually changed.
-        if (!Match.SkipProperty(CollectionIndex.Nodes_ErrorHandler_Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
+        if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
           OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
         }
       }
@@ -446,21 +452,21 @@ namespace ServiceStudio.Model {
       /// The metadata collection accepts only metadata kinds that are also allowed in this node.
       /// </summary>
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-        if (collectionIndex == CollectionIndex.Nodes_ErrorHandler_Metadata) {
+        if (collectionIndex == CollectionIndex.Metadata) {
           return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
         }
         return base.AcceptsKindInCollection(collectionIndex, childKind);
       }
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-        if (collectionIndex == CollectionIndex.Nodes_ErrorHandler_Metadata) {
+        if (collectionIndex == CollectionIndex.Metadata) {
           return _metadata;
         }
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
       }
 
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-        if (collectionIndex == CollectionIndex.Nodes_ErrorHandler_Metadata) {
+        if (collectionIndex == CollectionIndex.Metadata) {
           // Before loading, the placeholder collection must be read-only; with the feature flag
           // on, it may also be a collection allowed to hold system objects.
           if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -485,7 +491,7 @@ namespace ServiceStudio.Model {
       }
 
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-        if (collectionIndex == CollectionIndex.Nodes_ErrorHandler_Metadata) {
+        if (collectionIndex == CollectionIndex.Metadata) {
           return Collections.IsEmpty((ISSCollection<AbstractMetadata>) Metadata);
         }
         return base.ChildCollectionIsEmpty(collectionIndex);

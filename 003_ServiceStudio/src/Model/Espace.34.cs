@@ -21,8 +21,6 @@ using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.ScriptFlows;
-using javascript = ServiceStudio.JavascriptExpressions;
 using sql = ServiceStudio.SQLExpressions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
@@ -70,7 +68,7 @@ using BridaNia.Internal.Db;
 			public override void Convert(AbstractObject obj, IObjectConverter converter, Func<string, IImportAdditionalData> sourceAdditionalData, ICollection<string> warnings)
 			{
 	 			base.Convert(obj, converter, sourceAdditionalData, warnings);
-				((Reference) obj).ReferenceKind = ReferenceKind.External;
+				((Reference) obj).ReferenceKind = ReferenceKind.Extension;
 			}
 	
 			public override void ConvertCriticalPropertyAttributes(AbstractObject obj, ServiceStudio.Import.IObjectCriticalPropertiesConverter converter, Func<string, IImportAdditionalData> sourceAdditionalData)
@@ -110,12 +108,12 @@ using BridaNia.Internal.Db;
 			/// This serializer produces no output; attribute and element values are dropped and
 			/// only the object graph walk matters.
 			/// </summary>
-			protected override void InnerAddAttribute(IPropertyMetadata property, string value)
+			protected override void InnerAddAttribute(global::BridaNia.MetaModel.IPropertyMetadata property, string value)
 			{
 				// Do nothing
 			}
 		
-			public override void AddElement(IPropertyMetadata property, string value)
+			public override void AddElement(global::BridaNia.MetaModel.IPropertyMetadata property, string value)
 			{
 				// Do nothing
 			}
@@ -133,7 +131,7 @@ using BridaNia.Internal.Db;
 			/// A reference is not written; the referred object is only queued, which is how the
 			/// closure spreads past the entry object.
 			/// </summary>
-			public override void SaveReference(IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject)
+			public override void SaveReference(IReferer referer, global::BridaNia.MetaModel.IPropertyMetadata referenceProperty, global::BridaNia.MetaModel.IPropertyMetadata previousValueProperty, AbstractObject referedObject)
 			{
 				EnqueueObject(referedObject);
 			}
@@ -183,7 +181,7 @@ using BridaNia.Internal.Db;
 				return false;
 			}
 
-			public override bool ShouldSave(AbstractObject obj, IPropertyMetadata property)
+			public override bool ShouldSave(AbstractObject obj, global::BridaNia.MetaModel.IPropertyMetadata property)
 			{
 				// The max records setting is never followed during the walk.
 				if (property == Nodes.AbstractQuery.MaxRecordsPropertyMetadata) {
@@ -439,7 +437,7 @@ using BridaNia.Internal.Db;
 				}
 			}
 
-			public override void SaveReference(IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject)
+			public override void SaveReference(IReferer referer, global::BridaNia.MetaModel.IPropertyMetadata referenceProperty, global::BridaNia.MetaModel.IPropertyMetadata previousValueProperty, AbstractObject referedObject)
 			{
 				if (referedObject != null) 
 				{
@@ -482,7 +480,7 @@ using BridaNia.Internal.Db;
 				}
 			}
 
-			public override void AddAttribute(IPropertyMetadata property, ObjectKey value, bool fullFormat)
+			public override void AddAttribute(global::BridaNia.MetaModel.IPropertyMetadata property, ObjectKey value, bool fullFormat)
 			{
 				if (!property.DocName.IsEmpty() && value != null)
 				{
@@ -581,7 +579,7 @@ using BridaNia.Internal.Db;
 				return addGeneralHash && (hash == HashType.General);
 			}
 		
-			protected override void InnerAddAttribute(IPropertyMetadata property, string value)
+			protected override void InnerAddAttribute(global::BridaNia.MetaModel.IPropertyMetadata property, string value)
 			{	
 				// User-state properties never reach the document, so saving the same model gives
 				// the same output whatever the user's state.
@@ -593,7 +591,7 @@ using BridaNia.Internal.Db;
 				}
 			}
 
-			public override void AddElement(IPropertyMetadata property, string value)
+			public override void AddElement(global::BridaNia.MetaModel.IPropertyMetadata property, string value)
 			{
 				// Empty string elements are left out, as are user-state properties and ones with
 				// no doc name.
@@ -612,7 +610,7 @@ using BridaNia.Internal.Db;
 				}
 			}
 
-			public override void AddElement(IPropertyMetadata property, byte[] value)
+			public override void AddElement(global::BridaNia.MetaModel.IPropertyMetadata property, byte[] value)
 			{
 				if (!property.DocName.IsEmpty())
 				{
@@ -632,7 +630,7 @@ using BridaNia.Internal.Db;
 			public override void SaveTwinCollections<Type>(AbstractObject parent, CollectionMetadata col1, IEnumerable<Type> children1, CollectionMetadata col2, IEnumerable<Type> children2)
 			{
 				// Summary documents omit the whole flow of an action.
-				if (docSummary && parent is ServiceStudio.Flows.AbstractActionFlow) {
+				if (docSummary && parent is global::ServiceStudio.Model.Flows.AbstractActionFlow) {
 					// When saving a summary, we don't save the definition of the action's flow.
 					return;
 				}
@@ -656,7 +654,7 @@ using BridaNia.Internal.Db;
 				return collection.DocName;
 			}
 		
-			protected override string GetCollectionTagName(IPropertyMetadata property, CollectionIndex collectionIndex)
+			protected override string GetCollectionTagName(global::BridaNia.MetaModel.IPropertyMetadata property, CollectionIndex collectionIndex)
 			{
 				return property.DocName;
 			}
@@ -666,7 +664,7 @@ using BridaNia.Internal.Db;
 				return !collection.IsUserState && !collection.DocName.IsEmpty() && (!docSummary || collection.DocSummary);
 			}
 
-			public override bool ShouldSave(AbstractObject obj, IPropertyMetadata property)
+			public override bool ShouldSave(AbstractObject obj, global::BridaNia.MetaModel.IPropertyMetadata property)
 			{
 				return !property.IsUserState && !property.DocName.IsEmpty() && (!docSummary || property.DocSummary);
 			}
@@ -677,7 +675,7 @@ using BridaNia.Internal.Db;
 			readonly bool docSummary;
 			readonly bool includeActivationCode;
 						
-			public override bool SaveExpressionOrSQLExpressionAsElement(IPropertyMetadata property)
+			public override bool SaveExpressionOrSQLExpressionAsElement(global::BridaNia.MetaModel.IPropertyMetadata property)
 			{
 				return false;
 			}

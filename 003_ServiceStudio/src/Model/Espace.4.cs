@@ -10,7 +10,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using ServiceStudio.Common;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
@@ -318,7 +317,7 @@ namespace ServiceStudio.Model
                         loaderTraceSwitch);
                 }
 
-                DebugExtensions.MustBeFalse(espace.oml.NeedsGlobalNameClashing);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(espace.oml.NeedsGlobalNameClashing);
 
                 // The upgrades may leave cache properties stale. Refreshing them can queue
                 // rebinds, so those rebinds are run right away.

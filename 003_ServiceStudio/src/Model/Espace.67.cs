@@ -78,18 +78,18 @@ namespace ServiceStudio.Model
 
                 public override void Undo()
                 {
-                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] Start");
+                    Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] Start");
 
                     if (versionsManager.eSpace.LastUploadVersionHash != null)
                     {
-                        Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Start");
+                        Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Start");
                         // If the base captured before this save is the published version, it is
                         // kept as a based-on version before the base is cleared, and the stack is
                         // left unpopped, so undoing a save that follows a publish never drops
                         // history that matches the server.
                         if (versionsManager.basedOnHash == versionsManager.eSpace.LastUploadVersionHash)
                         {
-                            Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Version being undone was published");
+                            Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Version being undone was published");
                             versionsManager.AddBasedOnVersion(versionsManager.basedOnHash, versionsManager.basedOnLastModifiedDate, true);
                             versionsManager.basedOnHash = Hash.InvalidHash;
                             versionsManager.basedOnLastModifiedDate = default;
@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
                         }
                         else if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
                         {
-                            Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Published version is the topmost one");
+                            Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Published version is the topmost one");
                             versionsManager.basedOnHash = Hash.InvalidHash;
                             versionsManager.basedOnLastModifiedDate = default;
                             return;
@@ -110,12 +110,12 @@ namespace ServiceStudio.Model
                     versionsManager.basedOnLastModifiedDate = basedOnDate;
                     versionsManager.Versions.Pop();
 
-                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] End");
+                    Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] End");
                 }
 
                 public override void Redo()
                 {
-                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] Start");
+                    Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Redo] Start");
 
                     // The base is always cleared on redo, even when the push below is skipped; the
                     // saved base values are used only by Undo.
@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
 
                     if (versionsManager.eSpace.LastUploadVersionHash != null)
                     {
-                        Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] FixConflictsWithSelf");
+                        Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Redo] FixConflictsWithSelf");
                         // If the top of the stack is already the published version, redo does not
                         // push again, which avoids a duplicate entry above the published hash.
                         if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
@@ -133,7 +133,7 @@ namespace ServiceStudio.Model
                         }
                     }
                     versionsManager.Versions.Push(version);
-                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] End");
+                    Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Redo] End");
                 }
             }
 

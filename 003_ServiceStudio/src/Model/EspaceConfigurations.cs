@@ -15,7 +15,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -27,6 +26,10 @@ namespace ServiceStudio.Model;
 
 public sealed partial class EspaceConfigurations : AbstractObject, IIntermediateObject, IObjectWithSyntaxValidation, IParent<AbstractMetadata>
 {
+	private IEnumerable<PropertyDescriptor> properties;
+	private static List<IPropertyDescriptor> specificProperties;
+	private static List<IPropertyDescriptor> inheritedProperties;
+	private static List<IPropertyDescriptor> propertyCollection;
 	private string _value;
 
 	private bool _hasSyntaxErrors;

@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
         new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value", null, null, false, false, false, true, true, true, false, obj => null, null),
         o => ValuePropertyMetadata,
         obj => obj.Value, null,
-        null, CollectionIndex.EventFilter_Value, ValuePropertyMetadata, false);
+        null, CollectionIndex.Value, ValuePropertyMetadata, false);
 
     #endregion
   }

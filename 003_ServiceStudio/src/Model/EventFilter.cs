@@ -36,6 +36,13 @@ namespace ServiceStudio.Model
 {
   public sealed partial class EventFilter : AbstractObject, IIntermediateObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, IParent<AbstractMetadata>
   {
+    private AbstractEntityAttribute _attribute;
+    private AbstractExpression _value;
+    private ISSSequence<AbstractMetadata> _metadata;
+    private static List<IPropertyDescriptor> specificProperties;
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region Internal MetaData
   
     #region Populate methods
@@ -91,7 +98,7 @@ namespace ServiceStudio.Model
         }
         // The identifier attribute is only offered for Update triggers; for other triggers it is
         // skipped before the helper check below.
-        if (attribute.IsIdentifierAttribute && ((IEventConsumer)eventsOwner).EventTrigger != Trigger.Update)
+        if (attribute.IsIdentifierAttribute && ((IEventConsumer)eventsOwner).EventTrigger != Trigger.UpdateEntity)
         {
           continue;
         }
@@ -487,7 +494,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
       {
         loader.LoadChildren(this, ValuePropertyDescriptor.CollectionIndex);
       }
-      if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.EventFilter_Metadata);
+      if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
     }
     
     public override void SaveChildren(IXmlSerializer saver)
@@ -639,7 +646,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     {
       base.ApplyToTextResources(action);
   
-      if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Canonical, "Value", Value))
+      if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value))
       {
         Value.ApplyToTextResources(action);
       }
@@ -738,7 +745,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
 				{ 
 				AttributePropertyDescriptor,
 				ValuePropertyDescriptor,
-				new ChildrenWrapperPropertyDescriptor(CollectionIndex.EventFilter_Metadata,  "Metadata")} );
+				new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata,  "Metadata")} );
 
       }
     }
@@ -934,7 +941,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     /// Flag arguments follow the CollectionMetadata constructor order; this collection is indexed
     /// as EventFilter_Metadata and accepts AbstractMetadataKind children.
     /// </summary>
-    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.EventFilter_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
     
     #endregion
     #region CollectionMetadataProperties
@@ -959,7 +966,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     {
       base.MergeSequencesOrder();
       var foreignObject = (EventFilter) Match.ForeignObject;
-      if (!Match.SkipProperty(CollectionIndex.EventFilter_Metadata))
+      if (!Match.SkipProperty(CollectionIndex.Metadata))
       {
         if (this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
         {
@@ -981,7 +988,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     
     public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
     {
-      if (collectionIndex == CollectionIndex.EventFilter_Metadata)
+      if (collectionIndex == CollectionIndex.Metadata)
       {
         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
       }
@@ -995,7 +1002,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
-      if (collectionIndex == CollectionIndex.EventFilter_Metadata) return this._metadata;
+      if (collectionIndex == CollectionIndex.Metadata) return this._metadata;
       if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) return Collections.ToSSSequence(Value);
       
       return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -1003,7 +1010,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
     {
-      if (collectionIndex == CollectionIndex.EventFilter_Metadata)
+      if (collectionIndex == CollectionIndex.Metadata)
       {
         
       // Before the collection is replaced, it must still be the read-only placeholder, or, when
@@ -1037,7 +1044,7 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
     {
-      if (collectionIndex == CollectionIndex.EventFilter_Metadata)
+      if (collectionIndex == CollectionIndex.Metadata)
       {
         return Collections.IsEmpty(this.Metadata);
       }
@@ -1107,7 +1114,7 @@ void IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoadi
     #region Expressions
     
     #region CollectionMetadata
-    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.EventFilter_Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
     #endregion
     #region CollectionMetadataProperties
     private static readonly System.Func<EventFilter, ServiceStudio.Expressions.AbstractExpression> _valueGetter =

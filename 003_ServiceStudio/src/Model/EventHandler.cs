@@ -17,6 +17,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class EventHandler : AbstractAjaxEvent, IBuiltinEvent, ServiceStudio.PluginAPI.Model.UI.IEventHandler
         {
+            private string _eventName;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// Only the elements that implement IArgument are exposed; any other entries in the
             /// collection are skipped.
@@ -35,7 +37,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A missing text resource container yields an empty sequence instead of null.
             /// </summary>
-            IEnumerable<ITextResource> IBuiltinEvent.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
+            IEnumerable<ITextResource> IBuiltinEvent.TextResources => TextResources?.Resources ?? global::System.Linq.Enumerable.Empty<ITextResource>();
 
             T IBuiltinEvent.CreateMetadata<T>(string name, string managedBy)
             {
@@ -169,24 +171,24 @@ namespace ServiceStudio.Model
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IIntermediateObject))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject))
                 {
                     yield return AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithMetadata))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithMetadata))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithTypeConversions))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IReferenceableElement))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferenceableElement))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
@@ -207,24 +209,24 @@ namespace ServiceStudio.Model
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IIntermediateObject))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject))
                 {
                     yield return AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithMetadata))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithMetadata))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithTypeConversions))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(IReferenceableElement))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferenceableElement))
                 {
                     yield return ServiceStudio.Model.WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                 }

@@ -33,6 +33,8 @@ namespace ServiceStudio.Model
             IActionNode,
             IExcelToRecordListNode, IParent<AbstractMetadata>
         {
+            private AbstractExpression _file;
+            private AbstractExpression _sheetName;
             /// <summary>
             /// The order here sets the order in which the expression slots are listed: file first,
             /// then sheet name.
@@ -54,7 +56,7 @@ namespace ServiceStudio.Model
                         // Behind the feature flag the collection may also be writable when its
                         // index can hold system objects; without the flag it must still be the
                         // read-only empty placeholder at this point.
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _metadata.MustBeTrue(_metadata.IsReadOnly);
                         }
@@ -101,7 +103,7 @@ namespace ServiceStudio.Model
                 {
                     case CollectionIndex.Metadata:
                         return Collections.IsEmpty(Metadata);
-                    case CollectionIndex.FileContent:
+                    case CollectionIndex.Content:
                         return File == null;
                     case CollectionIndex.SheetName:
                         return SheetName == null;
@@ -297,11 +299,11 @@ namespace ServiceStudio.Model
                 PropertyDescriptor property = exprProperty.AsPropertyDescriptor;
                 if (property == FilePropertyDescriptor)
                 {
-                    result = new RequiredTypes(OwnerESpace, TypeKind.PlatformType_Object);
+                    result = new RequiredTypes(OwnerESpace, TypeKind.Object);
                 }
                 else if (property == SheetNamePropertyDescriptor)
                 {
-                    result = new RequiredTypes(OwnerESpace, TypeKind.PlatformType_Text);
+                    result = new RequiredTypes(OwnerESpace, TypeKind.Text);
                 }
                 else
                 {
@@ -458,7 +460,7 @@ namespace ServiceStudio.Model
             private static Func<ExcelToRecordList, AbstractExpression> _sheetNameGetter = obj => obj._sheetName;
             private static Action<ExcelToRecordList, AbstractExpression> _sheetNameSetter = (obj, val) => obj._sheetName = val;
             public static readonly CollectionMetadata FileCollectionMetadata = new CollectionMetadata(
-                	CollectionIndex.FileContent,
+                	CollectionIndex.Content,
                 	ModelAPICollectionName: "FileContent",
                 	isOrdered: false,
                 	isUnique: false,
@@ -594,7 +596,7 @@ namespace ServiceStudio.Model
                 	hidesOthers: true,
                 	canShowLegacyBrandNotice: false,
                 	defaultValueGetter: obj => null,
-                	remove: false), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.FileContent, FilePropertyMetadata, keepEmpty: false);
+                	remove: false), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, keepEmpty: false);
             public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> SheetNamePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
                 type: PropertyType.Condition,
                 name: "SheetName",

@@ -6,7 +6,6 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.ActionFlow.Nodes.Multi;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -15,7 +14,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using IntNamespace = ServiceStudio.Model.Interfaces;
-using UndoExtensions = ServiceStudio.Model.UndoExtensions;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {
@@ -26,26 +24,6 @@ namespace ServiceStudio.Model {
                 MetadataCollectionMetadata = new CollectionMetadata(typeof(AbstractMetadata), "Metadata", 20720);
 
             #region Metadata
-
-            /// <summary>
-            /// Children are chosen by the requested view type: the intermediate view gets Metadata
-            /// then Links, the metadata view gets Links only, and any other type is passed to the
-            /// selector check and yields nothing.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> Children<Type>() {
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
-                    yield return MetadataCollectionMetadata;
-                    yield return LinksCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
-                    yield return LinksCollectionMetadata;
-                }
-                else {
-                    // Reached only for types this node does not list; nothing is yielded here, so
-                    // the sequence is empty after the check returns.
-                    ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
 
             public override void AddChild(ServiceStudio.Model.AbstractObject child) {
                 if ((child) is AbstractMetadata) {
@@ -91,17 +69,6 @@ namespace ServiceStudio.Model {
                         #endregion
 
             #region Properties
-
-            /// <summary>
-            /// File is yielded before SheetName; code that reads these collections in sequence
-            /// depends on that order.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> RecordsCollections {
-                get {
-                    yield return FileCollectionMetadata;
-                    yield return SheetNameCollectionMetadata;
-                }
-            }
 
 
 

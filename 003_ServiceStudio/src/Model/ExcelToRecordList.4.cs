@@ -4,7 +4,6 @@ namespace ServiceStudio.Model {
 	using System.Xml.Linq;
 	using ServiceStudio;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
@@ -13,7 +12,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.PluginAPI.DragDrop;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
-	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
 	using OsmmC5 = global::BridaNia.Model.C5;
@@ -24,7 +22,7 @@ namespace ServiceStudio.Model {
 
 	partial class Nodes {
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
-		public sealed partial class ExcelToRecordList : AbstractNode, IObjectWithTypeDependentOnRecordDefinition, IObjectWithTypeProperty, IObjectWithDescription, IObjectWithPropertiesReferedByName, OsmmL::Nodes.IExcelToRecordListNode {
+		public sealed partial class ExcelToRecordList : AbstractNode, global::ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, global::ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, global::ServiceStudio.Model.Interfaces.IObjectWithDescription, global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, OsmmL::Nodes.IExcelToRecordListNode {
 
 			public sealed partial class Kind: AbstractNodeKind<Kind> {
 				/// <summary>

@@ -29,6 +29,8 @@ using ServiceStudio.Model.API.V1;
 using BridaNia.Communication;
 using System.Diagnostics;
 using BridaNia.MetaModel.ModelFeatures;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -39,6 +41,12 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ExcelToRecordList : AbstractNode, IExcelToRecordListNode, IObjectWithTypeProperty
         {
+            private string _name;
+            private string _description;
+            private ListType _type;
+            private PreviousValue _previousTypeValue;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             #region "Wrappers upgrade"
 
             /// <summary>

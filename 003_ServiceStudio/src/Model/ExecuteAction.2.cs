@@ -1,15 +1,10 @@
 using C5;
-using BridaNia.Internal.Common;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Identifiers;
-using ServiceStudio.Model.ActionFlow;
-using ServiceStudio.Model.ActionFlow.Nodes;
-using ServiceStudio.Model.ActionFlow.Nodes.Multi;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -22,7 +17,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Properties;
 using IntNamespace = ServiceStudio.Model.Interfaces;
 
@@ -61,6 +55,7 @@ namespace ServiceStudio.Model {
             /// pages, properties, children and which targets it may be placed in.
             /// </summary>
             public sealed partial class Kind : AbstractExecuteActionKind<Kind> {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// Retrieves the UniqueName which is used as an element's TagName when it is stored in a file.

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model {
 	using System.Xml.Linq;
 	using ServiceStudio;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
@@ -14,7 +13,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.PluginAPI.DragDrop;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
-	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
 	using OsmmC5 = global::BridaNia.Model.C5;
@@ -25,7 +23,7 @@ namespace ServiceStudio.Model {
 
 	partial class Nodes {
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
-		public sealed partial class ExecuteAction : AbstractExecuteAction, IObjectWithCalculatedName, OsmmL::Nodes.IExecuteServerActionNode {
+		public sealed partial class ExecuteAction : AbstractExecuteAction, global::ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, OsmmL::Nodes.IExecuteServerActionNode {
 
 			public sealed partial class Kind: AbstractExecuteActionKind<Kind> {
 				public override string FriendlyName { get { return "Server Action"; }}

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -42,6 +41,16 @@ namespace ServiceStudio.Model
             PluginAPI.Commands.ICustomCommandTarget
 
         {
+            private static readonly Func<ExecuteAction, ExecuteActionAnimationEffectType> _animationEffectGetter;
+            private static readonly Func<ExecuteAction, int?> _timeoutGetter;
+            private static readonly Action<ExecuteAction, ExecuteActionAnimationEffectType> _animationEffectSetter;
+            private static readonly Action<ExecuteAction, int?> _timeoutSetter;
+            public static readonly PropertyMetadata TimeoutPropertyMetadata;
+            public static readonly EnumPropertyDescriptor<ExecuteAction, ExecuteActionAnimationEffectType> AnimationEffectPropertyDescriptor;
+            public static readonly NullableIntegerPropertyDescriptor<ExecuteAction> TimeoutPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Members from AbstractObject
 
             // Overrides to have strongly typed collections, so tasks can depend on its type.

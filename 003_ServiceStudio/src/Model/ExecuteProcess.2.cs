@@ -26,6 +26,11 @@ namespace ServiceStudio.Model
             IExecuteProcessNode, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName,
             IArgumentParametersConsumer<IInputParameter>, IInputParametersConsumer
         {
+            private bool refreshingName; // set while the name is being refreshed
+            private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public override void SavePropertyAttributes(IXmlSerializer saver)
             {
                 base.SavePropertyAttributes(saver);
@@ -64,7 +69,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndexes.ExecuteProcessArgument);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Arguments);
                 }
             }
 
@@ -171,8 +176,8 @@ namespace ServiceStudio.Model
                         res = false;
                     }
                     else if (previousNameUsedInReference.EqualsIgnoreCase(this.PreviousProcessValue.PreviousNameUsedInReference) &&
-                        this.ProcessPropertyDescriptor.IsValid(this, renamedObj) &&
-                        this.IsValidValueForPropertyRebind(this.ProcessPropertyDescriptor, renamedObj))
+                        ProcessPropertyDescriptor.IsValid(this, renamedObj) &&
+                        this.IsValidValueForPropertyRebind(ProcessPropertyDescriptor, renamedObj))
                     {
                         // The node rebinds only when the qualified name used in the reference also
                         // matches and the descriptor accepts the object. Clearing
@@ -567,7 +572,7 @@ namespace ServiceStudio.Model
 
             bool IObjectWithWritableName.NameIsOptional => false;
 
-            PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => this.NamePropertyDescriptor;
+            PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => NamePropertyDescriptor;
 
             #endregion IObjectWithWritableName Members
 
@@ -583,7 +588,7 @@ namespace ServiceStudio.Model
                         {
                             NamePropertyDescriptor,
                             ProcessPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndexes.ExecuteProcessArgument, "Arguments"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
                             CustomNamePropertyDescriptor,
                             CustomNameIsSuffixPropertyDescriptor
                         };

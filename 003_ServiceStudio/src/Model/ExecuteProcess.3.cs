@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using BridaNia.Model;
@@ -28,6 +27,7 @@ namespace ServiceStudio.Model {
             /// name, a label and arguments.
             /// </summary>
             public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Process.ico");
                 }

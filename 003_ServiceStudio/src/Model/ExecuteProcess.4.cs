@@ -1,4 +1,3 @@
-using Flows;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Processes.Nodes;
@@ -17,7 +16,6 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Variables;
 
 namespace ServiceStudio.Model
 {

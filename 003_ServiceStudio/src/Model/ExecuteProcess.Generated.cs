@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;

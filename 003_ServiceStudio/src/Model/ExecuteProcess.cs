@@ -18,6 +18,36 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ExecuteProcess : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IExecuteProcessNode, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IReferer, IParent<Argument>
         {
+            private PreviousValue _previousProcessValue;
+            private string _customName;
+            private bool _customNameIsSuffix;
+            private IProcess _process;
+            private ISSCollection<Argument> _arguments;
+            private string _name;
+            private static readonly Func<ExecuteProcess, string> _nameGetter;
+            private static readonly Func<ExecuteProcess, IProcess> _processGetter;
+            private static readonly Func<ExecuteProcess, PreviousValue> _previousProcessValueGetter;
+            private static readonly Func<ExecuteProcess, string> _customNameGetter;
+            private static readonly Func<ExecuteProcess, bool> _customNameIsSuffixGetter;
+            private static readonly Func<ExecuteProcess, ISSCollection<Argument>> _argumentsGetter;
+            private static readonly Action<ExecuteProcess, string> _nameSetter;
+            private static readonly Action<ExecuteProcess, IProcess> _processSetter;
+            private static readonly Action<ExecuteProcess, PreviousValue> _previousProcessValueSetter;
+            private static readonly Action<ExecuteProcess, string> _customNameSetter;
+            private static readonly Action<ExecuteProcess, bool> _customNameIsSuffixSetter;
+            private static readonly Action<ExecuteProcess, ISSCollection<Argument>> _argumentsSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata ProcessPropertyMetadata;
+            public static readonly PropertyMetadata PreviousProcessValuePropertyMetadata;
+            public static readonly PropertyMetadata CustomNamePropertyMetadata;
+            public static readonly PropertyMetadata CustomNameIsSuffixPropertyMetadata;
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+            public static readonly NamePropertyDescriptor<ExecuteProcess> NamePropertyDescriptor;
+            public static readonly ReferedByNamePropertyDescriptor<ExecuteProcess, IProcess> ProcessPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<ExecuteProcess> PreviousProcessValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<ExecuteProcess> CustomNamePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<ExecuteProcess> CustomNameIsSuffixPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             private void SetPreviousProcessValue(PreviousValue value, SetReason reason)
             {
                 // Only a different instance counts as a change, so setting the same object again
@@ -379,7 +409,7 @@ namespace ServiceStudio.Model
             
                 // An argument collection accepts only the Argument kind, and only where that kind
                 // also allows this node as its parent.
-                if (collectionIndex == CollectionIndex.ProcessActivity_Arguments) // ChildCollectionMetadata.Index
+                if (collectionIndex == CollectionIndex.Arguments) // ChildCollectionMetadata.Index
                 {
                     return childKind == Argument.Kind.Instance && childKind.IsAllowedIn(this);
                 }
@@ -391,7 +421,7 @@ namespace ServiceStudio.Model
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
 
-                if (collectionIndex == CollectionIndex.ProcessActivity_Arguments) // ChildCollectionMetadata.Index
+                if (collectionIndex == CollectionIndex.Arguments) // ChildCollectionMetadata.Index
                 {
                     return _arguments;
                 }
@@ -402,7 +432,7 @@ namespace ServiceStudio.Model
             /// <inheritdoc/>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndex.ProcessActivity_Arguments) // ChildCollectionMetadata.Index
+                if (collectionIndex == CollectionIndex.Arguments) // ChildCollectionMetadata.Index
                 {
                     // The load path expects the collection to still be the read-only empty one.
                     // Once the feature lets collections with system objects be writable, a
@@ -449,7 +479,7 @@ namespace ServiceStudio.Model
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
                 
-                if (collectionIndex == CollectionIndex.ProcessActivity_Arguments) // ChildCollectionMetadata.Index
+                if (collectionIndex == CollectionIndex.Arguments) // ChildCollectionMetadata.Index
                 {
                     return this.Arguments.IsEmpty();
                 }
@@ -551,7 +581,7 @@ namespace ServiceStudio.Model
                 CustomNameIsSuffixPropertyMetadata = new PropertyMetadata(propertyName: "CustomNameIsSuffix", resourceName: "", hasStencil: true, defaultValue: string.Empty, hasLocalization: true);
                 _argumentsGetter = (obj) => obj._arguments;
                 _argumentsSetter = (obj, val) => { obj._arguments = val; };
-                ArgumentsCollectionMetadata = new CollectionMetadata(index: CollectionIndex.ProcessActivity_Arguments, name: "Arguments", allowedKinds: "All", allowedKindsType: typeof(Argument.Kind));
+                ArgumentsCollectionMetadata = new CollectionMetadata(index: CollectionIndex.Arguments, name: "Arguments", allowedKinds: "All", allowedKindsType: typeof(Argument.Kind));
                 // Name is read-only and hidden in the descriptor; it can still be written through
                 // SetName, which the constructors use.
                 NamePropertyDescriptor = new NamePropertyDescriptor<ExecuteProcess>(propertyInfo: new PropertyDescriptorInfo(propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Name, name: "Name", resourceName: "Name", readOnly: true, hidden: true, defaultDelegate: (ServiceStudio.Model.Interfaces.IObject obj) => null), getMetadata: o => NamePropertyMetadata, getter: (obj) => obj.Name, setter: (obj, val) => obj.SetName(val));

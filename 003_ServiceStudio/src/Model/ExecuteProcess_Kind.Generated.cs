@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Attributes;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
@@ -34,19 +32,6 @@ namespace ServiceStudio.Model
 			{
 
 				/// <summary>
-				/// Lists the child collections an execute-process node carries: its links, its
-				/// metadata and the arguments passed to the launched process. The end node's kind
-				/// overrides no collections here, so this node and the human activity are the only
-				/// ones shown with child collections of their own.
-				/// </summary>
-				protected override IEnumerable<CollectionMetadata> GetCollections()
-				{
-					yield return AbstractNode.LinksCollectionMetadata;
-					yield return AbstractProcessActivity.MetadataCollectionMetadata;
-					yield return ProcessNodes.ExecuteProcess.ArgumentsCollectionMetadata;
-				}
-
-				/// <summary>
 				/// Each pair binds a descriptor to the metadata the kind keeps for that saved
 				/// property. The list runs from the general to the specific: node position and
 				/// disabled flag, then the authoring fields shared by all process activities, then
@@ -72,20 +57,6 @@ namespace ServiceStudio.Model
 					// A flag read together with CustomName. Keep the two pairs next to each other
 					// so the pair stays easy to find.
 					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.ExecuteProcess.CustomNameIsSuffixPropertyDescriptor, ProcessNodes.ExecuteProcess.CustomNameIsSuffixPropertyMetadata);
-				}
-
-				/// <summary>
-				/// Each triplet gives a name, a flag and a type name for a value that expressions
-				/// can read while the process runs.
-				/// </summary>
-				protected override IEnumerable<Triplet<string, bool, string>> GetRuntimeAttributes()
-				{
-					// ClosedInstant carries the DateTime type. The same name, flag and type are
-					// declared in ExecuteProcessScopeEntry, so both places must change together.
-					yield return Triplet.Create<string, bool, string>("ClosedInstant", true, "DateTime");
-					// ActivityId passes an empty type name, unlike ClosedInstant. It has no
-					// matching entry in ExecuteProcessScopeEntry.
-					yield return Triplet.Create<string, bool, string>("ActivityId", true, "");
 				}
 			}
 		}

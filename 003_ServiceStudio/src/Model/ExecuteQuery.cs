@@ -1,6 +1,5 @@
 using System; using System.Collections; using System.Collections.Generic; using System.Diagnostics; using System.Linq; using System.Threading; using BridaNia.Model; using BridaNia.Model.Implementation; using BridaNia.Model.Parameters; using BridaNia.Internal.Db; using BridaNia.MetaModel; using BridaNia.MetaModel.Enumerations; using BridaNia.MetaModel.Features; using BridaNia.MetaModel.Attributes; using BridaNia.ObjectKeys; using ModelValidation = BridaNia.Model.Implementation.ModelValidation; 
 using ServiceStudio.WeakReferences; using ServiceStudio.Serialization; using ServiceStudio.Undo; using ServiceStudio.Import; using ServiceStudio.Commands; using ServiceStudio.CopyPaste; using ServiceStudio.Merge; using ServiceStudio.Transactions; using ServiceStudio.Services; using ServiceStudio.Model; using ServiceStudio.Model.Interfaces; using ServiceStudio.Model.PropertyDescriptors; using ServiceStudio.Model.Reports; using ServiceStudio.Model.LogicValidation; using ServiceStudio.Attributes; using ServiceStudio.Nodes; using ServiceStudio.Psi; using ServiceStudio.InformationValidation.Nodes; using ServiceStudio.Hashes; 
-using NodeKind=ServiceStudio.Model.Reports.NodeKind;
 namespace ServiceStudio.Model {
     public static partial class TestNodes {
     /// <summary>
@@ -27,7 +26,29 @@ namespace ServiceStudio.Model {
         ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition,
         ServiceStudio.Model.Interfaces.IObjectWithWritableName,
         ServiceStudio.Model.Interfaces.IObjectWithCalculatedName,
-        ServiceStudio.Model.Interfaces.IReferer {
+        ServiceStudio.Model.Interfaces.IReferer, IInputParametersConsumer {
+        private static readonly Func<ExecuteQuery, string> _nameGetter;
+        private static readonly Func<ExecuteQuery, Nodes.AbstractQuery> _queryGetter;
+        private static readonly Func<ExecuteQuery, AbstractType> _typeGetter;
+        private static readonly Func<ExecuteQuery, string> _customNameGetter;
+        private static readonly Func<ExecuteQuery, bool> _customNameIsSuffixGetter;
+        private static readonly Func<ExecuteQuery, ISSCollection<Argument>> _argumentsGetter;
+        private static readonly Func<ExecuteQuery, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Func<ExecuteQuery, Expressions.AbstractExpression> _maxRecordsGetter;
+        private static readonly Action<ExecuteQuery, string> _nameSetter;
+        private static readonly Action<ExecuteQuery, Nodes.AbstractQuery> _querySetter;
+        private static readonly Action<ExecuteQuery, AbstractType> _typeSetter;
+        private static readonly Action<ExecuteQuery, string> _customNameSetter;
+        private static readonly Action<ExecuteQuery, bool> _customNameIsSuffixSetter;
+        private static readonly Action<ExecuteQuery, ISSCollection<Argument>> _argumentsSetter;
+        private static readonly Action<ExecuteQuery, ISSSequence<AbstractMetadata>> _metadataSetter;
+        private static readonly Action<ExecuteQuery, Expressions.AbstractExpression> _maxRecordsSetter;
+        public static readonly NamePropertyDescriptor<ExecuteQuery> NamePropertyDescriptor;
+        public static readonly ExecuteQueryQueryPropertyDescriptor QueryPropertyDescriptor;
+        public static readonly ExpressionPropertyDescriptor<ExecuteQuery> MaxRecordsPropertyDescriptor;
+        public static readonly ModelObjectPropertyDescriptor<ExecuteQuery, AbstractType> TypePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ExecuteQuery> CustomNamePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<ExecuteQuery> CustomNameIsSuffixPropertyDescriptor;
         private string _name;
         private Nodes.AbstractQuery _query;
         private ServiceStudio.Expressions.AbstractExpression _maxRecords;
@@ -171,7 +192,7 @@ namespace ServiceStudio.Model {
 
         public static readonly CollectionMetadata ArgumentsCollectionMetadata =
             new CollectionMetadata(
-                index: CollectionIndex.TEST_NODES_EXECUTE_QUERY_ARGUMENTS,
+                index: CollectionIndex.Arguments,
                 name: "Arguments",
                 isFinal: false,
                 isAbstract: false,
@@ -200,7 +221,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata MetadataCollectionMetadata =
             new CollectionMetadata(
-                index: CollectionIndex.ABSTRACT_NODE_METADATA,
+                index: CollectionIndex.Metadata,
                 name: null,
                 isFinal: false,
                 isAbstract: false,
@@ -230,7 +251,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata MaxRecordsCollectionMetadata =
             new CollectionMetadata(
-                index: CollectionIndex.TEST_NODES_EXECUTE_QUERY_MAX_RECORDS,
+                index: CollectionIndex.MaxRecords,
                 name: "MaxRecords",
                 isFinal: false,
                 isAbstract: false,
@@ -300,13 +321,13 @@ namespace ServiceStudio.Model {
             getter: g => g.Query,
             setter: (s, val) => s.Query = val);
 
-        MaxRecordsPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<ExecuteQuery>(
+        MaxRecordsPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<ExecuteQuery>(
                 info: new PropertyDescriptorInfo(propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Expression, name: "MaxRecords", displayName: "Max. Records", typeIconPath: null, markDownDocPath: null, isHashed: false, isLabel: false, isRequired: false, isReadOnly: true, inDependencies: true, isRuntimeReadOnly: true, overridesPropertyWithSameName: false, defaultValueExpressionFunc: (obj) =>  { return null; }, modelFeature: null),
                 metadata: o => MaxRecordsPropertyMetadata,
                 getter: g => g.MaxRecords, 
                 defaultValue: null, 
                 defaultExpressionTypesFunc: null, 
-                index: CollectionIndex.TEST_NODES_EXECUTE_QUERY_MAX_RECORDS, 
+                index: CollectionIndex.MaxRecords, 
                 metadataForControlName: MaxRecordsPropertyMetadata, 
                 indexReferences: false);
 
@@ -335,8 +356,8 @@ namespace ServiceStudio.Model {
         {
                 // Both collections start as shared empty instances before the lock is taken, so
                 // SetName and OnAfterInit never see null collections.
-                _arguments = ServiceStudio.Collections.Collections.EmptyCollection<Argument>();
-                _metadata = ServiceStudio.Collections.Collections.EmptySequence<AbstractMetadata>();
+                _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
+                _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
                 // The write lock covers naming and post-init. The finally block releases it even
                 // if either step throws.
                 EnterWriteLock();
@@ -357,14 +378,14 @@ namespace ServiceStudio.Model {
         /// </summary>
         private ExecuteQuery(BridaNia.ObjectKeys.ObjectKey key) : base(key)
         {
-            _arguments = ServiceStudio.Collections.Collections.EmptyCollection<Argument>();
-            _metadata = ServiceStudio.Collections.Collections.EmptySequence<AbstractMetadata>();
+            _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
+            _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
         }
         [ModelAPIConstructor]
         internal ExecuteQuery(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent, key)
         {
-            _arguments = ServiceStudio.Collections.Collections.EmptyCollection<Argument>();
-            _metadata = ServiceStudio.Collections.Collections.EmptySequence<AbstractMetadata>();
+            _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
+            _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             EnterWriteLock();
             try
             {
@@ -384,8 +405,8 @@ namespace ServiceStudio.Model {
         /// </summary>
         public ExecuteQuery(ServiceStudio.Undo.IUndoDeserializer reader) : base(reader)
         {
-            _arguments = ServiceStudio.Collections.Collections.EmptyCollection<Argument>();
-            _metadata = ServiceStudio.Collections.Collections.EmptySequence<AbstractMetadata>();
+            _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
+            _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             reader.Read(out _name);
             reader.Read(out _query);
             reader.Read(out _maxRecords);
@@ -395,10 +416,10 @@ namespace ServiceStudio.Model {
             reader.Read(out _arguments);
             // A stream may hold null for a collection. It is replaced with the shared empty
             // collection so later code never has to null-check Arguments.
-            if (_arguments == null) _arguments = ServiceStudio.Collections.Collections.EmptyCollection<Argument>();
+            if (_arguments == null) _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
             reader.Read(out _metadata);
             // Same rule as for Arguments: Metadata is never left null after loading.
-            if (_metadata == null) _metadata = ServiceStudio.Collections.Collections.EmptySequence<AbstractMetadata>();
+            if (_metadata == null) _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
         }
 
         /// <summary>
@@ -519,11 +540,11 @@ namespace ServiceStudio.Model {
             }
             if (loader.ShouldLoad(ExecuteQuery.ArgumentsCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.TEST_NODES_EXECUTE_QUERY_ARGUMENTS);
+                loader.LoadChildren(this, CollectionIndex.Arguments);
             }
             if (loader.ShouldLoad(ExecuteQuery.MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ABSTRACT_NODE_METADATA);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -575,7 +596,7 @@ namespace ServiceStudio.Model {
             // The fields are cleared directly and skip the setters, so no undo entry or change
             // notification is made. That is only allowed while change tracking is off, and this
             // assertion enforces it.
-            DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
             if (_query != null && previousObject == _query)
             {
                 _query = null;
@@ -778,7 +799,7 @@ namespace ServiceStudio.Model {
             // Visits MaxRecords text resources only when that expression has alphanumeric
             // translation resources, which avoids visiting expressions that have nothing to
             // translate.
-            if (MaxRecords != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Alphanumeric, "MaxRecords", MaxRecords))
+            if (MaxRecords != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MaxRecords", MaxRecords))
             {
                 MaxRecords.ApplyToTextResources(action);
             }

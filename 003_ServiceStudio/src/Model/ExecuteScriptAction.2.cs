@@ -9,14 +9,12 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
-using BridaNia.Extensibility;
+using global::BridaNia.Extensibility;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Telemetry;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Plugins;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
-using RolesIntf = BridaNia.Internal.Roles;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
@@ -27,10 +25,9 @@ using ServiceStudio.Common;
 using ServiceStudio.UserSettings;
 using ServiceStudio.ExpressionParser;
 using BridaNia.SOAP.Introspection;
-using BridaNia.C5;
+using C5;
 using static ServiceStudio.Dialogs.RenameGlobalDependency.PersistentObjectAnalyzer;
 using Type = BridaNia.Internal.Db.Type;
-using PrimitiveDataType = BridaNia.Internal.Db.PrimitiveDataType;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Keys;
 using JetBrains.Annotations;
@@ -214,6 +211,7 @@ namespace ServiceStudio.Model {
         public sealed partial class ExecuteTutorialBlock : AbstractNode, ServiceStudio.Model.Interfaces.ITaskNode
         {
             public sealed partial class Kind : AbstractNodeKind<ScriptNodes.ExecuteTutorialBlock.Kind> {
+                private static readonly Icon _icon;
                 public override string TagName {
                     get {
                         return "ScriptNodes.ExecuteTutorialBlock";

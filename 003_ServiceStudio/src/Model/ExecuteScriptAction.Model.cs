@@ -1,5 +1,4 @@
 using System;
-using ServiceStudio.Attributes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -8,8 +7,21 @@ namespace ServiceStudio.Model
 {
     public static partial class ScriptNodes
     {
-        public sealed partial class ExecuteScriptAction
+        public sealed partial class ExecuteScriptAction : ServiceStudio.Model.Interfaces.IInputParametersConsumer
         {
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata ScriptActionPropertyMetadata;
+            public static readonly PropertyMetadata PreviousScriptActionValuePropertyMetadata;
+            public static readonly PropertyMetadata CustomNamePropertyMetadata;
+            public static readonly PropertyMetadata CustomNameIsSuffixPropertyMetadata;
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+            public static readonly CollectionMetadata CallbackCollectionMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly PropertyDescriptors.NamePropertyDescriptor<ExecuteScriptAction> NamePropertyDescriptor;
+            public static readonly PropertyDescriptors.ExecuteScriptActionTargetPropertyDescriptor<ExecuteScriptAction> ScriptActionPropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<ExecuteScriptAction> PreviousScriptActionValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<ExecuteScriptAction> CustomNamePropertyDescriptor;
+            public static readonly PropertyDescriptors.BooleanPropertyDescriptor<ExecuteScriptAction> CustomNameIsSuffixPropertyDescriptor;
             #region Properties
 
             /// <summary>
@@ -325,7 +337,7 @@ namespace ServiceStudio.Model
                 base.CleanupReferences(previousObject);
                 // This path writes the field directly, without recording undo or previous values.
                 // That is why change tracking must be off here.
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
                 if ((_scriptAction != null) && (previousObject == _scriptAction.AsAbstractObject))
                 {
                     // Unlike ReplaceReferences, no previous value is kept, so the name cannot be

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
                     this.Metadata = Collections.Initialize<AbstractMetadata>(Metadata, this, MetadataCollectionMetadata);
                     // AndCheckResult asserts that Add reported success. A duplicate or rejected
                     // child is flagged in debug builds.
-                    DebugExtensions.AndCheckResult(Metadata.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Metadata.Add(child));
                 });
                 // The add hook runs first and the collection update second. This is the reverse of
                 // RemoveChild, where the update comes first.
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
                 // The index is taken before removal so OnAfterChildRemoved still gets the position
                 // the child had. AndCheckResult asserts that the child was found, so removing a
                 // non-member is flagged rather than removing at a bad index.
-                int indexInParent = DebugExtensions.AndCheckResult(Metadata.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Metadata.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
                     Metadata.RemoveAt(indexInParent);
@@ -101,7 +101,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Gets the collection metadata for the received kind.
             /// </summary>
-            public override ServiceStudio.Serialization.CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
+            public override global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
             {
                 // Argument and Callback are matched by their single kind instance. Metadata is
                 // matched by a type test, because any AbstractMetadataKind subtype belongs in the

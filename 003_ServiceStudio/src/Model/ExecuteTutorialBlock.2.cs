@@ -17,14 +17,6 @@ namespace ServiceStudio.Model {
             /// properties.
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind> {
-                internal override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OriginalPropertiesMetadata {
-                    get {
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ExecuteTutorialBlock.TutorialBlockPropertyDescriptor, ExecuteTutorialBlock.TutorialBlockPropertyMetadata);
-                    }
-                }
                 /// <summary>
                 /// Child collections this kind exposes: the outgoing links shared by every
                 /// AbstractNode, then this node's own metadata collection.

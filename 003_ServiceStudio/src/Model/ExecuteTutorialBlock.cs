@@ -11,7 +11,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;

@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
 
     public sealed partial class ExpectedRecord : AbstractPredefinedRecord, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>, IParent<ExpectedRecordAttributeValue>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         private ISSCollection<ExpectedRecordAttributeValue> _attributeValues;
         private ISSSequence<AbstractMetadata> _metadata;
 
@@ -349,7 +352,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<ExpectedRecordAttributeValue>.OnChildUpdate(ExpectedRecordAttributeValue child, Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void IParent<ExpectedRecordAttributeValue>.OnChildUpdate(ExpectedRecordAttributeValue child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(AttributeValuesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
@@ -391,7 +394,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using ServiceStudio.ComponentModel;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -24,6 +22,7 @@ namespace ServiceStudio.Model
 {
     public sealed class ExpectedRecordAttributeValue: AbstractExternalAttributeValue
     {
+        private IEnumerable<PropertyDescriptor> properties;
 
         #region ValuePropertyMetadata
 
@@ -299,7 +298,7 @@ namespace ServiceStudio.Model
             base.ApplyToTextResources(action);
                 // The visit goes into Value only when there is an expression and it carries
                 // translatable source text resources.
-                if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Source, "Value", Value))
+                if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value))
                 {
                     Value.ApplyToTextResources(action);
                 }

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
             this.typeConversionGetter = typeConversionGetter;
             // Only the default is fixed here, as Translation or NoTranslation. Callers read it
             // through DefaultTranslationBehavior.
-            this.defaultTranslationBehavior = (translateByDefault ? TranslationBehavior.Translation : TranslationBehavior.NoTranslation);
+            this.defaultTranslationBehavior = (translateByDefault ? TranslationBehavior.Translate : TranslationBehavior.DontTranslate);
         }
         
         public BridaNia.Model.Implementation.CollectionIndex CollectionIndex {
@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
         /// The branches mirror SetValue, so a value shows the same text it would be stored as. A
         /// null value has no text.
         /// </summary>
-        protected override string GetStringRepresentation(ServiceStudio.Model.Interfaces.IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+        protected override string GetStringRepresentation(ServiceStudio.Model.Interfaces.IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
             if ((propValue == null)) {
                 return null;
             }
@@ -181,7 +181,7 @@ namespace ServiceStudio.Model
             return base.GetIconForValue(propValue);
         }
         
-        protected override System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context) {
+        protected override System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             DebugExtensions.MustBeTrue(this.ShowSuggestions(obj));
             // Variable expressions get variable suggestions only. All other expressions get
             // general expression suggestions. Both are filtered by the owner's required types.

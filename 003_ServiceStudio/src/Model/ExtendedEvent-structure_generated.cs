@@ -14,8 +14,17 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ExtendedEvent : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument>
+    public sealed partial class ExtendedEvent : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument>, IInputParametersConsumer
     {
+        private string _eventName;
+        private IExecutableWebDestinationWithNoOutputs _handler;
+        private PreviousValue _previousHandlerValue;
+        private ISSCollection<Argument> _arguments;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region [Private synchronization] Properties
 
         private readonly static Func<ExtendedEvent, string> _eventNameGetter;

@@ -31,12 +31,13 @@ using NRNodes=ServiceStudio.NewRuntime.Nodes;
 using NRWebWidgets=ServiceStudio.NewRuntime.WebWidgets;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.Flows;
-using BridaNia.Internal.Common;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {
     public sealed partial class ExtendedProperty : AbstractExtendedProperty, BridaNia.Model.IExtendedProperty, IObjectWithCustomizableCollectionMetadataVisibility, IObjectThatMayContainJavaScript, IParent<AbstractMetadata> {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region API
 
         string BridaNia.Model.IExtendedProperty.Property {
@@ -172,12 +173,12 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperty_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case CollectionIndex.ExtendedProperty_Metadata:
+                case CollectionIndex.Metadata:
                     // Only metadata kinds that also allow this particular instance as their parent
                     // are accepted.
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -187,7 +188,7 @@ namespace ServiceStudio.Model {
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case CollectionIndex.ExtendedProperty_Metadata:
+                case CollectionIndex.Metadata:
                     return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -195,7 +196,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case CollectionIndex.ExtendedProperty_Metadata: {
+                case CollectionIndex.Metadata: {
                         // Before a load the collection must be read-only. When the feature allows
                         // collections with system objects to be writable, it may also be writable,
                         // provided the index can hold system objects.
@@ -226,7 +227,7 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case CollectionIndex.ExtendedProperty_Metadata:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -415,7 +416,7 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.ExtendedProperty_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -466,7 +467,7 @@ namespace ServiceStudio.Model {
                 // unlike PropertyCollection.
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor>() {
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperty_Metadata, "Metadata") 
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") 
                     };
                 }
                 return specificProperties;
@@ -551,7 +552,7 @@ namespace ServiceStudio.Model {
             base.MergeSequencesOrder();
             // The cast assumes the match always pairs this with another ExtendedProperty.
             ExtendedProperty foreign = (ExtendedProperty)Match.ForeignObject;
-            if (!Match.SkipProperty(CollectionIndex.ExtendedProperty_Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata)) {
                 // Reordering to match the foreign object's order raises a ChildMoved update only
                 // when MergeOrderWith reports a change.
                 if (Metadata != null && Metadata.MergeOrderWith(foreign.Metadata)) {

@@ -850,7 +850,7 @@ namespace ServiceStudio.Model
 
         // Text resources are visited only when the message expression has translation resources
         // for the default value.
-        if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.DefaultValue, MessagePropertyDescriptor.Name, Message))
+        if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, MessagePropertyDescriptor.Name, Message))
         {
           Message.ApplyToTextResources(action);
         }

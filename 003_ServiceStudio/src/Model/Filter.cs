@@ -46,6 +46,18 @@ public sealed partial class Filter : AbstractObject,
       BridaNia.Model.Logic.Aggregates.IFilter,
       IParent<AbstractMetadata>
 {
+    private static readonly Func<Filter, AbstractExpression> _conditionGetter = obj => obj._condition;
+    private static readonly Action<Filter, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
+    public static readonly PropertyMetadata ConditionPropertyMetadata; // assigned nowhere in the first commit
+    public static readonly CollectionMetadata ConditionCollectionMetadata; // assigned nowhere in the first commit
+    public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
+    public static readonly ExpressionPropertyDescriptor<Filter> ConditionPropertyDescriptor; // assigned nowhere in the first commit
+    private AbstractExpression _condition;
+    private ISSSequence<AbstractMetadata> _metadata;
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region Specific interface implementation
     
     // IFilter
@@ -164,7 +176,7 @@ public sealed partial class Filter : AbstractObject,
         {
             get
             {
-                if (Operator != BinaryOperator.Different || LeftSide.Type.Type.UnderlyingType != RightSide.Type.Type.UnderlyingType)
+                if (Operator != BinaryOperator.NEq || LeftSide.Type.Type.UnderlyingType != RightSide.Type.Type.UnderlyingType)
                 {
                     return false;
                 }
@@ -251,7 +263,7 @@ public sealed partial class Filter : AbstractObject,
                 // right one stay in the set.
                 return IsStaticEntityFilter(binaryOp.LeftSide, entity, values) && IsStaticEntityFilter(binaryOp.RightSide, entity, values);
             }
-            else if (binaryOp.Operator == BinaryOperator.Different)
+            else if (binaryOp.Operator == BinaryOperator.NEq)
             {
                 bool inequality = IsStaticEntityInequality(binaryOp.LeftSide, binaryOp.RightSide, entity);
                 if (inequality)
@@ -320,6 +332,7 @@ public sealed partial class Filter : AbstractObject,
 
     public sealed partial class Kind : AbstractObjectKind<Kind>
     {
+        private static readonly Icon _icon;
         static Kind()
         {
             _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Filter.png");
@@ -894,7 +907,7 @@ public sealed partial class Filter : AbstractObject,
 
         // Only the condition's database text resources are visited, and only when the kind says
         // the filter has translation resources.
-        if (this.Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.DATABASE, "Condition", this.Condition))
+        if (this.Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Condition", this.Condition))
             this.Condition.ApplyToTextResources(action);
     }
 
@@ -1000,9 +1013,9 @@ public sealed partial class Filter : AbstractObject,
 
         // The feature is recorded when any metadata entry is of a kind other than ElementsMetadata
         // or of a kind that has no feature. An empty collection records nothing.
-        if (Metadata.Any((c) => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ModelFeatures.ElementsMetadata))
+        if (Metadata.Any((c) => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata))
         {
-            addUsage(ModelFeatures.ElementsMetadata, null);
+            addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
         }
     }
 

@@ -10,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Import;
-using Variables;
 using ServiceStudio.Expressions;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.ProcessWatcher;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.ObjectKeys;

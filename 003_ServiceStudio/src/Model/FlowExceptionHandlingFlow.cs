@@ -24,9 +24,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.Commands;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.API;
-    using ExecutionException = ExecutionExceptions.ExecutionException;
-    using N = Names;
-    using Step = Steps.Step;
     using NewRuntime = NewRuntime;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model;
@@ -38,6 +35,13 @@ namespace ServiceStudio.Model {
         /// Represents a Web flow to be used as the generic on error handler.
         /// </summary>
         public sealed partial class FlowExceptionHandlingFlow : AbstractClientExceptionHandlingFlow, BridaNia.Model.UI.IOnExceptionAction {
+            private static readonly Func<FlowExceptionHandlingFlow, bool> _publicGetter;
+            private static readonly Action<FlowExceptionHandlingFlow, bool> _publicSetter;
+            public static readonly PropertyMetadata PublicPropertyMetadata;
+            public static readonly BooleanPropertyDescriptor<FlowExceptionHandlingFlow> PublicPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Properties
 

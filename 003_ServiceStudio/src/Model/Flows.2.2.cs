@@ -8,7 +8,6 @@ using System;
 using ServiceStudio.DragDrop;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge;
-using ServiceStudio.Flows;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

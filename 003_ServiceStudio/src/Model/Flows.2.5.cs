@@ -9,7 +9,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel;
-using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;

@@ -23,7 +23,6 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Import;
-    using ServiceStudio.Plugins;
 
     public static partial class Flows
     {

@@ -12,11 +12,34 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.PropertyDescriptors;
     using System.Diagnostics.CodeAnalysis;
     using ServiceStudio.Commands;
+    using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.Nodes;
 
     public static partial class Flows {
 
         public sealed partial class WebFlow : AbstractServerScreenFlow, BridaNia.Model.UI.Web.IWebFlow, IParent<ServerFlowExceptionHandlingFlow> {
+            private ServerFlowExceptionHandlingFlow _flowExceptionHandler;
+            private static readonly Func<WebFlow, AbstractTheme> _themeGetter;
+            private static readonly Func<WebFlow, PreviousValue> _previousThemeValueGetter;
+            private static readonly Func<WebFlow, HTTPSecurityWithCertificates> _httpSecurityGetter;
+            private static readonly Func<WebFlow, bool> _integratedAuthenticationGetter;
+            private static readonly Func<WebFlow, bool> _internalAccessGetter;
+            private static readonly Func<WebFlow, ServerFlowExceptionHandlingFlow> _flowExceptionHandlerGetter;
+            private static readonly Action<WebFlow, AbstractTheme> _themeSetter;
+            private static readonly Action<WebFlow, PreviousValue> _previousThemeValueSetter;
+            private static readonly Action<WebFlow, HTTPSecurityWithCertificates> _httpSecuritySetter;
+            private static readonly Action<WebFlow, bool> _integratedAuthenticationSetter;
+            private static readonly Action<WebFlow, bool> _internalAccessSetter;
+            private static readonly Action<WebFlow, ServerFlowExceptionHandlingFlow> _flowExceptionHandlerSetter;
+            public static readonly PropertyMetadata ThemePropertyMetadata;
+            public static readonly PropertyMetadata PreviousThemeValuePropertyMetadata;
+            public static readonly PropertyMetadata HTTPSecurityPropertyMetadata;
+            public static readonly PropertyMetadata IntegratedAuthenticationPropertyMetadata;
+            public static readonly PropertyMetadata InternalAccessPropertyMetadata;
+            public static readonly PreviousValuePropertyDescriptor<WebFlow> PreviousThemeValuePropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<WebFlow, HTTPSecurityWithCertificates> HTTPSecurityPropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<WebFlow> IntegratedAuthenticationPropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<WebFlow> InternalAccessPropertyDescriptor;
             /// <summary>
             /// Identifies the single-valued exception-handler slot among this flow's child
             /// collections. The same value is used to build FlowExceptionHandlerCollectionMetadata

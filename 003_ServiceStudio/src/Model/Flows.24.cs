@@ -1,4 +1,3 @@
-using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
@@ -20,7 +19,6 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -41,6 +39,10 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebFlow : AbstractServerScreenFlow
         {
+            private BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates _httpSecurity;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Serialization
 

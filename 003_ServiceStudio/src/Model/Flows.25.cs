@@ -8,15 +8,18 @@ using System.ComponentModel;
 using ServiceStudio.Common;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Flows;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public abstract partial class AbstractSystemServerAction : AbstractSystemAction, IObjectWithModelFolder {
+        public abstract partial class AbstractSystemServerAction : AbstractSystemAction, IObjectWithModelFolder, IAction {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Overrides
 
             /// <summary>

@@ -21,8 +21,43 @@ namespace ServiceStudio.Model
 
     public static partial class Flows
     {
-        public abstract partial class AbstractUserAction : AbstractStandaloneActionFlow, IServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IDownloadAndOpenTarget, INonStubTestableAction, IObjectWithCustomLocalsScopeFolder, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>
+        public abstract partial class AbstractUserAction : AbstractStandaloneActionFlow, IServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IDownloadAndOpenTarget, INonStubTestableAction, IObjectWithCustomLocalsScopeFolder, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>, IObjectWithCustomizableIcon
         {
+            private int? _cache;
+            private bool _public;
+            private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+            private static readonly Func<AbstractUserAction, string> _nameGetter;
+            private static readonly Func<AbstractUserAction, string> _descriptionGetter;
+            private static readonly Func<AbstractUserAction, bool> _isFunctionGetter;
+            private static readonly Func<AbstractUserAction, byte[]> _imageGetter;
+            private static readonly Func<AbstractUserAction, int?> _cacheGetter;
+            private static readonly Func<AbstractUserAction, bool> _publicGetter;
+            private static readonly Func<AbstractUserAction, ISSSequence<Variables.GenericInputParameter>> _inputParametersGetter;
+            private static readonly Func<AbstractUserAction, ISSSequence<Variables.GenericOutputParameter>> _outputParametersGetter;
+            private static readonly Action<AbstractUserAction, string> _nameSetter;
+            private static readonly Action<AbstractUserAction, string> _descriptionSetter;
+            private static readonly Action<AbstractUserAction, bool> _isFunctionSetter;
+            private static readonly Action<AbstractUserAction, byte[]> _imageSetter;
+            private static readonly Action<AbstractUserAction, int?> _cacheSetter;
+            private static readonly Action<AbstractUserAction, bool> _publicSetter;
+            private static readonly Action<AbstractUserAction, ISSSequence<Variables.GenericInputParameter>> _inputParametersSetter;
+            private static readonly Action<AbstractUserAction, ISSSequence<Variables.GenericOutputParameter>> _outputParametersSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata IsFunctionPropertyMetadata;
+            public static readonly PropertyMetadata ImagePropertyMetadata;
+            public static readonly PropertyMetadata CachePropertyMetadata;
+            public static readonly PropertyMetadata PublicPropertyMetadata;
+            public static readonly CollectionMetadata InputParametersCollectionMetadata;
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+            public static readonly NamePropertyDescriptor<AbstractUserAction> NamePropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<AbstractUserAction> DescriptionPropertyDescriptor;
+            public static readonly ActionIsFunctionPropertyDescriptor<AbstractUserAction> IsFunctionPropertyDescriptor;
+            public static readonly IconPropertyDescriptor<AbstractUserAction> ImagePropertyDescriptor;
+            public static readonly NullableIntegerPropertyDescriptor<AbstractUserAction> CachePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<AbstractUserAction> PublicPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override string Name { get { return _name; } }
 
             /// <summary>
@@ -262,11 +297,11 @@ namespace ServiceStudio.Model
                             // index may hold system objects.
                             if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                             {
-                                DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                             }
                             else
                             {
-                                DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                             }
                             // An empty or missing collection is replaced by a fresh sequence sized
                             // for the incoming count.
@@ -278,7 +313,7 @@ namespace ServiceStudio.Model
                             // A non-empty collection at this point may hold only system-structure
                             // parameters, so copying them into the new sequence keeps nothing the
                             // load will add again.
-                            DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
                             var systemInputParameters = _inputParameters;
                             // The capacity covers both the system parameters and the loaded ones,
                             // e.g. 2 system plus 5 loaded gives 7, so the appends need no
@@ -291,11 +326,11 @@ namespace ServiceStudio.Model
                         {
                             if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                             {
-                                DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
                             }
                             else
                             {
-                                DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                             }
                             // Same as the input case: an empty collection is replaced outright,
                             // and a non-empty one keeps its system parameters first.
@@ -304,7 +339,7 @@ namespace ServiceStudio.Model
                                 _outputParameters = Collections.CreateSSSequence<Variables.GenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity);
                                 return;
                             }
-                            DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
                             var systemOutputParameters = _outputParameters;
                             _outputParameters = Collections.CreateSSSequence<Variables.GenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity + systemOutputParameters.Count);
                             _outputParameters.AddAll(systemOutputParameters);
@@ -343,7 +378,7 @@ namespace ServiceStudio.Model
                     // recorded as an undoable field change.
                     InputParameters = Collections.Initialize(InputParameters, this, InputParametersCollectionMetadata, default(int?));
                     // Add must succeed. A false result signals an invariant break in debug checks.
-                    DebugExtensions.AndCheckResult(InputParameters.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(InputParameters.Add(child));
                 });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -353,7 +388,7 @@ namespace ServiceStudio.Model
             {
                 // The index is taken before removal because OnAfterChildRemoved needs the position
                 // the child held. The child must be in the collection.
-                int indexInParent = DebugExtensions.AndCheckResult(InputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(InputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
                     // Removal runs inside DoModelChangeAffectingScopeCaches because scope caches
@@ -390,7 +425,7 @@ namespace ServiceStudio.Model
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
                     OutputParameters = Collections.Initialize(OutputParameters, this, OutputParametersCollectionMetadata, default(int?));
-                    DebugExtensions.AndCheckResult(OutputParameters.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.Add(child));
                 });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -400,7 +435,7 @@ namespace ServiceStudio.Model
             {
                 // The index is captured before removal so that OnAfterChildRemoved receives the
                 // child's former position.
-                int indexInParent = DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
                     OutputParameters.RemoveAt(indexInParent);

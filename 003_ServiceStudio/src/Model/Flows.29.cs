@@ -7,17 +7,13 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using CrashAPI;
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ExpressionParser = ServiceStudio.ExpressionParser;
-using ActionDefinitionAttribute = ServiceStudio.ExpressionParser.ActionDefinitionAttribute;
-using ExpressionInterpreter = ServiceStudio.ExpressionParser.ExpressionInterpreter;
-using IAutomaticDependenciesUpdater = ServiceStudio.ExpressionParser.IAutomaticDependenciesUpdater;
-using LogicAction = ServiceStudio.ExpressionParser.Action;
 using Task = System.Threading.Tasks.Task;
 
 public static partial class Flows {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 
 /// <summary>
 /// The Flows on module ServiceStudio.Model

@@ -11,7 +11,6 @@ using SystemConstants = BridaNia.RuntimeCommon.Constants;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Utility;
 using ServiceStudio.CrashAPI;
 
 

@@ -337,6 +337,8 @@ namespace ServiceStudio.Model
 
 		public sealed partial class ServerFlowExceptionHandlingFlow : Flows.AbstractServerExceptionHandlingFlow, BridaNia.Model.UI.IOnExceptionAction, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IOnExceptionActionSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.IOnExceptionAction, BridaNia.Model.UI.IOnExceptionActionSignature>, BridaNia.Model.IShareable, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IServerExceptionHandler, ServiceStudio.Model.Interfaces.IExceptionHandler
 		{
+			private bool _public;
+			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			#region Imports
 			#endregion
 

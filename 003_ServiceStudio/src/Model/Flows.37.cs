@@ -7,7 +7,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
-using ServiceStudio.DataSetOperations;
 
 namespace ServiceStudio.Model {
 
@@ -70,7 +69,7 @@ namespace ServiceStudio.Model {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(AddSource)) {
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.DataSetOperations.AddSource)) {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }

@@ -11,12 +11,9 @@ using BridaNia.Telemetry;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
-using ServiceStudio.DataTypes.Variables;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.API.V1;
@@ -37,6 +34,13 @@ namespace ServiceStudio.Model {
         #region ServerFlowExceptionHandlingFlow
 
         public sealed partial class ServerFlowExceptionHandlingFlow : Flows.AbstractServerExceptionHandlingFlow, BridaNia.Model.UI.IOnExceptionAction, IServerExceptionHandler, IReferedByName {
+            private static readonly Func<ServerFlowExceptionHandlingFlow, bool> _publicGetter;
+            private static readonly Action<ServerFlowExceptionHandlingFlow, bool> _publicSetter;
+            public static readonly PropertyMetadata PublicPropertyMetadata;
+            public static readonly BooleanPropertyDescriptor<ServerFlowExceptionHandlingFlow> PublicPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             static ServerFlowExceptionHandlingFlow() {
                 // The getter and setter work on the field directly, without calling the Public
@@ -226,7 +230,7 @@ namespace ServiceStudio.Model {
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(global::ServiceStudio.DataTypes.Variables.AbstractVariable)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractVariable)) {
                     yield return global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                     yield break;
                 }
@@ -523,27 +527,27 @@ namespace ServiceStudio.Model {
             /// Like the other sequences here, this one reads the live parameter collection each
             /// time it is enumerated.
             /// </summary>
-            BridaNia.Model.ISequence<BridaNia.Model.IInputParameter> BridaNia.Model.Logic.IAction.InputParameters => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IInputParameter, ServiceStudio.DataTypes.Variables.SerializableInputParameter>(() => InputParameters, c => c);
-            BridaNia.Model.ISequence<BridaNia.Model.ILocalVariable> BridaNia.Model.Logic.IAction.LocalVariables => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.ILocalVariable, ServiceStudio.DataTypes.Variables.LocalVariable>(() => LocalVariables, c => c);
+            BridaNia.Model.ISequence<BridaNia.Model.IInputParameter> BridaNia.Model.Logic.IAction.InputParameters => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IInputParameter, global::ServiceStudio.Model.Variables.SerializableInputParameter>(() => InputParameters, c => c);
+            BridaNia.Model.ISequence<BridaNia.Model.ILocalVariable> BridaNia.Model.Logic.IAction.LocalVariables => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.ILocalVariable, global::ServiceStudio.Model.Variables.LocalVariable>(() => LocalVariables, c => c);
             /// <summary>
             /// Only nodes that implement IActionNode are exposed. Any other node in Nodes is left
             /// out of the result.
             /// </summary>
             IEnumerable<BridaNia.Model.Logic.Nodes.IActionNode> BridaNia.Model.Logic.IAction.Nodes => Nodes.OfType<BridaNia.Model.Logic.Nodes.IActionNode>();
-            BridaNia.Model.ISequence<BridaNia.Model.IOutputParameter> BridaNia.Model.Logic.IAction.OutputParameters => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IOutputParameter, ServiceStudio.DataTypes.Variables.SerializableOutputParameter>(() => OutputParameters, c => c);
+            BridaNia.Model.ISequence<BridaNia.Model.IOutputParameter> BridaNia.Model.Logic.IAction.OutputParameters => new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IOutputParameter, global::ServiceStudio.Model.Variables.SerializableOutputParameter>(() => OutputParameters, c => c);
 
             /// <summary>
             /// The API key is converted to an ObjectKey, and the new parameter is created with this
             /// action as its parent.
             /// </summary>
-            BridaNia.Model.IInputParameter BridaNia.Model.Logic.IAction.CreateInputParameter(string name, BridaNia.Model.IKey key) => new ServiceStudio.DataTypes.Variables.SerializableInputParameter(this, AbstractObject.ToObjectKey(key), name);
-            BridaNia.Model.ILocalVariable BridaNia.Model.Logic.IAction.CreateLocalVariable(string name, BridaNia.Model.IKey key) => new ServiceStudio.DataTypes.Variables.LocalVariable(this, AbstractObject.ToObjectKey(key), name);
+            BridaNia.Model.IInputParameter BridaNia.Model.Logic.IAction.CreateInputParameter(string name, BridaNia.Model.IKey key) => new global::ServiceStudio.Model.Variables.SerializableInputParameter(this, AbstractObject.ToObjectKey(key), name);
+            BridaNia.Model.ILocalVariable BridaNia.Model.Logic.IAction.CreateLocalVariable(string name, BridaNia.Model.IKey key) => new global::ServiceStudio.Model.Variables.LocalVariable(this, AbstractObject.ToObjectKey(key), name);
             /// <summary>
             /// The new node is placed at the default position, so nodes created through the API do
             /// not all start at the same point on the canvas.
             /// </summary>
             T BridaNia.Model.Logic.IAction.CreateNode<T>(string name, BridaNia.Model.IKey key) => ServiceStudio.Model.API.ModelFactory.Create<T>(this, AbstractObject.ToObjectKey(key), name).AtDefaultPosition();
-            BridaNia.Model.IOutputParameter BridaNia.Model.Logic.IAction.CreateOutputParameter(string name, BridaNia.Model.IKey key) => new ServiceStudio.DataTypes.Variables.SerializableOutputParameter(this, AbstractObject.ToObjectKey(key), name);
+            BridaNia.Model.IOutputParameter BridaNia.Model.Logic.IAction.CreateOutputParameter(string name, BridaNia.Model.IKey key) => new global::ServiceStudio.Model.Variables.SerializableOutputParameter(this, AbstractObject.ToObjectKey(key), name);
             #endregion
             #region AbstractActionSignature Interface
             /// <summary>

@@ -23,16 +23,18 @@ namespace ServiceStudio.Model
   using ServiceStudio.Serialization;
   using ServiceStudio.Undo;
   using ServiceStudio.Verify;
-  using AbstractObjectInspector = Gui.AbstractObjectInspector;
   using BridaNia.Model.Plugins;
-  using ServiceStudio.Shortcuts;
-  using BridaNia.C5;
+  using C5;
   using ServiceStudio.PluginAPI.Commands;
 
   public static partial class Flows
   {
     public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod
     {
+      private string _name;
+      private string _description;
+      private bool _public;
+      private IEnumerable<PropertyDescriptor> properties;
       #region IActionSignature Members
 
       IEnumerable<IOutputParameterSignature> IActionSignature.OutputParameters
@@ -45,9 +47,9 @@ namespace ServiceStudio.Model
 
       #region IServiceAction Members
 
-      IFolder IServiceAction.Folder
+      BridaNia.Model.IFolder IServiceAction.Folder
       {
-        get { return Folder; }
+        get { return (BridaNia.Model.IFolder)Folder; }
         // The interface accepts any folder, but only a model folder is valid here; the cast helper
         // handles other kinds under the name "Folder".
         set { Folder = this.TryCast<AbstractModelFolder>(value, "Folder"); }

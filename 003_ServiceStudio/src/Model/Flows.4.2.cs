@@ -6,7 +6,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;
 namespace ServiceStudio.Model {

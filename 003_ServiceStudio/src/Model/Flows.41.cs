@@ -8,6 +8,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ServiceAPIMethod
         {
+            private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Builds the descriptor list once and shares it; the lock on the type object guards
             /// the lazy initialisation across threads, so two callers never fill the list twice.

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model {
   using System.Linq;
   using System.Collections.Generic;
 
-  using BridaNia.C5;
+  using C5;
   using BridaNia.ObjectKeys;
   using BridaNia.RuntimeCommon;
 
@@ -20,7 +20,8 @@ namespace ServiceStudio.Model {
   using ServiceStudio.Undo;
   using ServiceStudio.Verify;
   using ServiceStudio.WeakReferences;
-  using C5 = global::BridaNia.C5;
+  using C5 = global::C5;
+  using ServiceStudio.Model.API.V1;
 
   public static partial class Flows {
 
@@ -36,7 +37,7 @@ namespace ServiceStudio.Model {
       /// referer must be re-verified when its partial-refresh nodes appear or disappear.
       /// </summary>
       private void FixSubmitWidgetOnClickEventsAndCustomEventHandlers_AfterChildCollectionChanged() {
-        Referers.OfType<AbstractSubmitWidgetOnClickEvent>().Apply(webWidgetEvent => webWidgetEvent.InvalidateSelfVerifyCache());
+        Referers.OfType<global::ServiceStudio.Model.WebWidgetEvents.AbstractSubmitWidgetOnClickEvent>().Apply(webWidgetEvent => webWidgetEvent.InvalidateSelfVerifyCache());
         Referers.OfType<CustomEventHandler>().Apply(eventHandler => eventHandler.InvalidateSelfVerifyCache());
       }
       #endregion
@@ -51,7 +52,7 @@ namespace ServiceStudio.Model {
         if(wasSet(NamePropertyMetadata)) {
           // On a rename only referers that already hold direct messages are re-verified; a referer
           // with no messages has nothing a new name could clear, so it keeps its cache.
-          Referers.OfType<AbstractSubmitWidgetOnClickEvent>().Where(webWidgetEvent => webWidgetEvent.VerifyCache.DirectMessages.Any()).Apply(webWidgetEvent => webWidgetEvent.InvalidateSelfVerifyCache());
+          Referers.OfType<global::ServiceStudio.Model.WebWidgetEvents.AbstractSubmitWidgetOnClickEvent>().Where(webWidgetEvent => webWidgetEvent.VerifyCache.DirectMessages.Any()).Apply(webWidgetEvent => webWidgetEvent.InvalidateSelfVerifyCache());
           Referers.OfType<CustomEventHandler>().Where(webWidgetEvent => webWidgetEvent.VerifyCache.DirectMessages.Any()).Apply(webWidgetEvent => webWidgetEvent.InvalidateSelfVerifyCache());
         }
       }
@@ -111,11 +112,11 @@ namespace ServiceStudio.Model {
       BridaNia.Model.ISequence<BridaNia.Model.IInputParameter> BridaNia.Model.UI.Web.IScreenAction.InputParameters {
         // The sequences read the live collection through a delegate each time they are enumerated,
         // so later changes to the action show up in a wrapper that was handed out earlier.
-        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IInputParameter, ServiceStudio.Variables.URLSerializableInputParameter>(() => InputParameters, c => c); }
+        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IInputParameter, global::ServiceStudio.Model.Variables.URLSerializableInputParameter>(() => InputParameters, c => c); }
       }
 
       BridaNia.Model.ISequence<BridaNia.Model.ILocalVariable> BridaNia.Model.UI.Web.IScreenAction.LocalVariables {
-        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.ILocalVariable, ServiceStudio.Variables.LocalVariable>(() => LocalVariables, c => c); }
+        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.ILocalVariable, global::ServiceStudio.Model.Variables.LocalVariable>(() => LocalVariables, c => c); }
       }
 
       BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.Web.IScreenAction.Metadata {
@@ -123,7 +124,7 @@ namespace ServiceStudio.Model {
       }
 
       BridaNia.Model.ISequence<BridaNia.Model.IOutputParameter> BridaNia.Model.UI.Web.IScreenAction.OutputParameters {
-        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IOutputParameter, ServiceStudio.Variables.GenericOutputParameter>(() => OutputParameters, c => c); }
+        get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IOutputParameter, global::ServiceStudio.Model.Variables.GenericOutputParameter>(() => OutputParameters, c => c); }
       }
 
       System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.Web.IScreenAction.TextResources {
@@ -138,11 +139,11 @@ namespace ServiceStudio.Model {
       }
 
       BridaNia.Model.IInputParameter BridaNia.Model.UI.Web.IScreenAction.CreateInputParameter(string name, BridaNia.Model.IKey key) {
-        return new ServiceStudio.Variables.URLSerializableInputParameter(this, ToObjectKey(key), name);
+        return new global::ServiceStudio.Model.Variables.URLSerializableInputParameter(this, ToObjectKey(key), name);
       }
 
       BridaNia.Model.ILocalVariable BridaNia.Model.UI.Web.IScreenAction.CreateLocalVariable(string name, BridaNia.Model.IKey key) {
-        return new ServiceStudio.Variables.LocalVariable(this, ToObjectKey(key), name);
+        return new global::ServiceStudio.Model.Variables.LocalVariable(this, ToObjectKey(key), name);
       }
 
       T BridaNia.Model.UI.Web.IScreenAction.CreateMetadata<T>(string name, string managedBy) {
@@ -162,7 +163,7 @@ namespace ServiceStudio.Model {
       }
 
       BridaNia.Model.IOutputParameter BridaNia.Model.UI.Web.IScreenAction.CreateOutputParameter(string name, BridaNia.Model.IKey key) {
-        return new ServiceStudio.Variables.GenericOutputParameter(this, ToObjectKey(key), name);
+        return new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, ToObjectKey(key), name);
       }
 
       void BridaNia.Model.UI.Web.IScreenAction.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) {

@@ -20,6 +20,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs
         {
+            private bool _isCalledByAjax;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Re-entrancy guard. If invalidation comes back to this action while it is already
             /// running, the nested call returns at once instead of recursing without end.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using G = GoldParser.Semantics;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
@@ -32,6 +31,11 @@ namespace ServiceStudio.Model {
 public static partial class Flows {
     public abstract partial class AbstractCustomActionFlow : AbstractStandaloneActionFlow, PluginsIntegrationAPI.ICustomActionFlow, ICustomObject, IInputParametersProvider, IObjectWithExtendedProperties, IParent<CustomProperty>
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractCustomActionFlowKind AbstractCustomActionFlowKind { get; }
+        private string _name;
+        private string _description;
+        private Guid _customObjectImplKey;
+        private IEnumerable<PropertyDescriptor> properties;
         IEnumerable<IInputParameter> IArgumentParametersProvider<IInputParameter>.Parameters { get { return InputParameters.Cast<IInputParameter>(); } }
         bool IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter { get { return false; } }
         AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind { get { return CustomActionInput.Kind.Instance; } }

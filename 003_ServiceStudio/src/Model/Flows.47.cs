@@ -18,6 +18,30 @@ namespace ServiceStudio.Model
       IParent<CustomProperty>, IParent<ServiceStudio.Model.Variables.CustomActionInput>, IParent<ServiceStudio.Model.Variables.CustomActionOutput>, IParent<ExtendedProperty>,
       BridaNia.Model.IObjectSignature
     {
+    private static readonly Func<AbstractCustomActionFlow, string> _nameGetter;
+    private static readonly Func<AbstractCustomActionFlow, string> _descriptionGetter;
+    private static readonly Func<AbstractCustomActionFlow, Guid> _customObjectImplKeyGetter;
+    private static readonly Func<AbstractCustomActionFlow, ISSSequence<CustomProperty>> _customPropertiesGetter;
+    private static readonly Func<AbstractCustomActionFlow, ISSSequence<Variables.CustomActionInput>> _inputParametersGetter;
+    private static readonly Func<AbstractCustomActionFlow, ISSSequence<Variables.CustomActionOutput>> _outputParametersGetter;
+    private static readonly Func<AbstractCustomActionFlow, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+    private static readonly Action<AbstractCustomActionFlow, string> _nameSetter;
+    private static readonly Action<AbstractCustomActionFlow, string> _descriptionSetter;
+    private static readonly Action<AbstractCustomActionFlow, Guid> _customObjectImplKeySetter;
+    private static readonly Action<AbstractCustomActionFlow, ISSSequence<CustomProperty>> _customPropertiesSetter;
+    private static readonly Action<AbstractCustomActionFlow, ISSSequence<Variables.CustomActionInput>> _inputParametersSetter;
+    private static readonly Action<AbstractCustomActionFlow, ISSSequence<Variables.CustomActionOutput>> _outputParametersSetter;
+    private static readonly Action<AbstractCustomActionFlow, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+    public static readonly PropertyMetadata NamePropertyMetadata;
+    public static readonly PropertyMetadata DescriptionPropertyMetadata;
+    public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+    public static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+    public static readonly CollectionMetadata InputParametersCollectionMetadata;
+    public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+    public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+    public static readonly NamePropertyDescriptor<AbstractCustomActionFlow> NamePropertyDescriptor;
+    public static readonly DescriptionPropertyDescriptor<AbstractCustomActionFlow> DescriptionPropertyDescriptor;
+    public static readonly PropertyDescriptor<AbstractCustomActionFlow, Guid> CustomObjectImplKeyPropertyDescriptor;
     ISSCollection<CustomProperty> IParent<CustomProperty>.GetChildCollection(CustomProperty child)
     {
       return CustomProperties;
@@ -198,9 +222,9 @@ namespace ServiceStudio.Model
       _extendedPropertiesGetter = (obj => obj._extendedProperties);
       _extendedPropertiesSetter = ((obj, val) => obj._extendedProperties = val);
       CustomPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomObject_Properties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
-      InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomAction_Flow_InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionInput.Kind), false, false, false, true, false, true, false, false, false, false);
-      OutputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomAction_Flow_OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionOutput.Kind), false, false, false, true, false, true, false, false, false, false);
-      ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.AbstractExtendedPropertyOwner_ExtendedProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+      InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionInput.Kind), false, false, false, true, false, true, false, false, false, false);
+      OutputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionOutput.Kind), false, false, false, true, false, true, false, false, false, false);
+      ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
       NamePropertyDescriptor = new NamePropertyDescriptor<AbstractCustomActionFlow>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectIdentifier, "Name", "Name", null, null, false, false, false, true, true, false, false, (IObject obj) => null), o => NamePropertyMetadata , (obj => obj.Name), (obj, val) => obj.SetName(val));
       DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractCustomActionFlow>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HasDescription, "Description", "Description", null, null, false, false, false, true, true, true, false, (IObject obj) => null), o => DescriptionPropertyMetadata , (obj => obj.Description), (obj, val) => obj.Description = val);
       CustomObjectImplKeyPropertyDescriptor = new PropertyDescriptor<AbstractCustomActionFlow, Guid>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "CustomObjectImplKey", "CustomObjectImplKey", null, null, true, false, false, false, false, false, false, (IObject obj) => default(Guid)), o => CustomObjectImplKeyPropertyMetadata , (obj => obj.CustomObjectImplKey));
@@ -428,15 +452,15 @@ namespace ServiceStudio.Model
       }
       if (loader.ShouldLoad(InputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomAction_Flow_InputParameters);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
       }
       if (loader.ShouldLoad(OutputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomAction_Flow_OutputParameters);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OutputParameters);
       }
       if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
       {
-        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.AbstractExtendedPropertyOwner_ExtendedProperties);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
       }
     }
 

@@ -17,7 +17,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Concurrency;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Expressions;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
@@ -379,6 +378,10 @@ namespace ServiceStudio.Model
 
 		public abstract partial class AbstractScreenActionFlow : AbstractContentNodeActionFlow, IParent<Variables.LocalVariable>
 		{
+			private string _name;
+			private string _description;
+			private ISSSequence<Variables.LocalVariable> _localVariables;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Statistics
 		
 			public bool IsFrequentDestination

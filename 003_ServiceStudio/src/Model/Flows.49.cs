@@ -29,6 +29,9 @@ namespace ServiceStudio.Model
         }
 public sealed partial class EntityDiagram : AbstractFlow, Model.Interfaces.IObjectWithChangeTracking, Model.Interfaces.IObjectWithDescription, Model.Interfaces.IObjectWithWritableName, Model.Interfaces.IObjectWithModelFolder, Model.Interfaces.IReferer
     {
+         private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+         private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+         private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         #region ReferenceAndCleanup
         
          public override void SavePropertyAttributes(Serialization.IXmlSerializer saver)
@@ -360,6 +363,7 @@ protected override void InvalidateDependentsOnPropertyOrCollectionChange(Metadat
     }
 public abstract partial class AbstractActivityAction : AbstractStandaloneActionFlow
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractActivityActionKind AbstractActivityActionKind { get; }
         public sealed override AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind { get { return this.AbstractActivityActionKind; } }
 
         #region Constructors
@@ -410,6 +414,7 @@ public abstract partial class AbstractActivityAction : AbstractStandaloneActionF
 	}
 public abstract partial class AbstractContentNodeActionFlow : AbstractActionFlow
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractContentNodeActionFlowKind AbstractContentNodeActionFlowKind { get; }
         public sealed override AbstractActionFlowKind AbstractActionFlowKind { get { return this.AbstractContentNodeActionFlowKind; } }
 
         #region Constructors
@@ -458,6 +463,7 @@ public abstract partial class AbstractContentNodeActionFlow : AbstractActionFlow
 	}
 public abstract partial class AbstractServerScreenFlow : AbstractScreenFlow
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractServerScreenFlowKind AbstractServerScreenFlowKind { get; }
         public sealed override AbstractScreenFlowKind AbstractScreenFlowKind { get { return this.AbstractServerScreenFlowKind; } }
 
         #region Constructors
@@ -506,6 +512,7 @@ public abstract partial class AbstractServerScreenFlow : AbstractScreenFlow
 	}
 public abstract partial class AbstractSMSPreparationFlow : AbstractPreparationFlow
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractSMSPreparationFlowKind AbstractSMSPreparationFlowKind { get; }
         public sealed override AbstractPreparationFlowKind AbstractPreparationFlowKind { get { return this.AbstractSMSPreparationFlowKind; } }
 
         #region Constructors
@@ -554,6 +561,8 @@ public abstract partial class AbstractSMSPreparationFlow : AbstractPreparationFl
 	}
 public abstract partial class AbstractStandaloneActionFlow : AbstractActionFlow, Model.Interfaces.IParent<Model.Variables.LocalVariable>
     {
+        public abstract global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind { get; }
+        private ISSSequence<Variables.LocalVariable> _localVariables;
         public sealed override AbstractActionFlowKind AbstractActionFlowKind { get { return this.AbstractStandaloneActionFlowKind; } }
 
         #region Properties
@@ -721,7 +730,7 @@ public abstract partial class AbstractStandaloneActionFlow : AbstractActionFlow,
             // This is the same kind identity check used by AcceptsKindInCollection, so both
             // methods map the same kind to the LocalVariables collection.
             if (object.ReferenceEquals(kind, Model.Variables.AbstractScopedVariableWithDefaultValueKind<Model.Variables.LocalVariable.Kind>.Instance))
-                return this.LocalVariablesCollectionMetadata;
+                return LocalVariablesCollectionMetadata;
             return base.GetChildCollectionMetadataForKind(kind);
         }
         #endregion

@@ -473,6 +473,8 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, Interfaces.IObjectWithDescription
 		{
+			private string _description;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			#region AbstractContentNodeActionFlowKind
 			/// <summary>
 			/// For a given <see cref="AbstractContentNodeActionFlow"/> gets its

@@ -8,14 +8,12 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Commands;
     using ServiceStudio.Import;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Serialization;
     using ServiceStudio.Telemetry;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Undo;
-    using ServiceStudio.DataTypes;
     using ServiceStudio.Model.Interfaces;
-    using BridaNia.C5;
+    using C5;
     using BridaNia.Communication.Identity;
     using BridaNia.FrameworkExtensions;
     using BridaNia.ObjectKeys;

@@ -566,16 +566,16 @@ namespace ServiceStudio.Model
                         // read-only when loading starts.
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                         }
 
                         if (!Collections.IsEmpty<SerializableInputParameter>(_inputParameters))
                         {
-                            DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
 
                             // Any parameters already present at this point must come from the
                             // system structure, as the assertion above requires. The collection is
@@ -599,16 +599,16 @@ namespace ServiceStudio.Model
                     case CollectionIndex.OutputParameters:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
                         }
 
                         if (!Collections.IsEmpty<SerializableOutputParameter>(_outputParameters))
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
 
                             var temp = _outputParameters;
                             // Same as the input case: system-structure items go first, and the
@@ -656,7 +656,7 @@ namespace ServiceStudio.Model
                         InputParameters = Collections.Initialize(InputParameters, this, InputParametersCollectionMetadata);
                         // AndCheckResult checks the result of Add, so a rejected add is expected
                         // not to happen.
-                        DebugExtensions.AndCheckResult(_inputParameters.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_inputParameters.Add(child));
                     });
 
                 // The child is set up before the ChildCreated update reaches listeners.
@@ -670,7 +670,7 @@ namespace ServiceStudio.Model
                 // gone. It is passed to OnAfterChildRemoved once the collection no longer holds
                 // the child. AndCheckResult checks the lookup result, so the child is expected to
                 // be present.
-                var indexInParent = DebugExtensions.AndCheckResult(_inputParameters.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_inputParameters.IndexOf(child));
 
                 // Removal always passes false for the lazy-loading flag, unlike AddChild, which
                 // forwards its caller's flag.
@@ -716,7 +716,7 @@ namespace ServiceStudio.Model
                         // This mirrors the input-parameter AddChild. The setter records the swap
                         // if a new collection instance is created.
                         OutputParameters = Collections.Initialize(OutputParameters, this, OutputParametersCollectionMetadata);
-                        DebugExtensions.AndCheckResult(_outputParameters.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_outputParameters.Add(child));
                     });
 
                 OnAfterChildAdded(child);
@@ -727,7 +727,7 @@ namespace ServiceStudio.Model
             {
                 // The index is captured before removal, for the same reason as in the
                 // input-parameter RemoveChild.
-                var indexInParent = DebugExtensions.AndCheckResult(_outputParameters.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_outputParameters.IndexOf(child));
 
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false,
                     () => _outputParameters.RemoveAt(indexInParent));

@@ -16,19 +16,15 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.API.V1;
 using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Processes;
-using ServiceStudio.Model.Properties;
 using BridaNia.Model.Plugins;
 using System.ComponentModel;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Concurrency;
 using System.Collections;
 using System.Collections.Concurrent;
-using System.Collections.Generic.Extensions;
-using System.Linq.Extensions;
 using static ServiceStudio.Model.ProcessActions;
 using System.Reactive.Linq;
 using ServiceStudio.Model.API;
-using System.Collections.Generic.Extensions;
 using Newtonsoft.Json;
 using SkiaSharp;
 using BridaNia.MetaModel.Enumerations;
@@ -41,6 +37,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using ServiceStudio.Import;
 
 namespace ServiceStudio.Model
 {
@@ -78,20 +75,6 @@ namespace ServiceStudio.Model
                 protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
                 {
                     return new Process(key);
-                }
-
-                public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
-                {
-                    AbstractObject obj = base.CreateReferenceOnImport(args);
-                    if (obj != null) return obj;
-
-                    return args.Referer.GetTopLevelReferenceOrReferenceElementOnImport(args.OriginallyReferedObjectIdentifier, args.Importer);
-                }
-
-                protected override void SetAdditionalData(AbstractObject self, Action<IImportAdditionalData> additionalDataSetter, Boolean forReference)
-                {
-                    BaseSetAdditionalData(self, additionalDataSetter, forReference);
-                    ((ITopLevelReferenceableElement)self).SetAdditionalData(additionalDataSetter, forReference);
                 }
 
                 public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.ProcessFlowGoToDestination.Kind.Instance; } }
@@ -143,6 +126,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractServerScreenFlowKind<Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/WebFlow.ico");
@@ -167,7 +151,7 @@ namespace ServiceStudio.Model
                     return BaseIsAllowedInKind(parentKind) && (parentKind == ESpace.Kind.Instance);
                 }
 
-                public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
+                public override AbstractObject CreateReferenceOnImport(global::ServiceStudio.Import.CreateReferenceOnImportArgs args)
                 {
                     AbstractObject obj = base.CreateReferenceOnImport(args);
                     if (obj != null) return obj;
@@ -175,10 +159,10 @@ namespace ServiceStudio.Model
                     return args.Referer.GetTopLevelReferenceOrReferenceElementOnImport(args.OriginallyReferedObjectIdentifier, args.Importer);
                 }
 
-                protected override void SetAdditionalData(AbstractObject self, Action<IImportAdditionalData> additionalDataSetter, Boolean forReference)
+                protected override void SetAdditionalData(AbstractObject self, Action<global::ServiceStudio.Import.IImportAdditionalData> additionalDataSetter, Boolean forReference)
                 {
                     base.SetAdditionalData(self, additionalDataSetter, forReference);
-                    ((ITopLevelReferenceableElement)self).SetAdditionalData(additionalDataSetter, forReference);
+                    ((global::ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement)self).SetAdditionalData(additionalDataSetter, forReference);
                 }
 
                 public override AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.GoToWebDestination.Kind.Instance; } }
@@ -195,7 +179,7 @@ namespace ServiceStudio.Model
 
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.WebScreen; } }
 
-                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
                 {
                     get
                     {
@@ -234,16 +218,16 @@ namespace ServiceStudio.Model
         public sealed partial class WebFlow : AbstractServerScreenFlow,
             // --- API ---
             IWebFlow,
-            IScreenFlow
+            global::ServiceStudio.Model.Interfaces.IScreenFlow
         {
 
-            public sealed partial class FromWebFlowToReferenceWebFlowConversion : FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<FromWebFlowToReferenceWebFlowConversion>
+            public sealed partial class FromWebFlowToReferenceWebFlowConversion : global::ServiceStudio.Import.FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<FromWebFlowToReferenceWebFlowConversion>
             {
                 public override AbstractObjectKind SourceKind { get { return AbstractServerScreenFlowKind<WebFlow.Kind>.Instance; } }
                 public override AbstractObjectKind TargetKind { get { return ReferenceWebFlow.Kind.Instance; } }
             }
 
-            public sealed partial class FromWebFlowToReferenceConversion : FromTopLevelReferenceableElementToReferenceConversion<FromWebFlowToReferenceConversion>
+            public sealed partial class FromWebFlowToReferenceConversion : global::ServiceStudio.Import.FromTopLevelReferenceableElementToReferenceConversion<FromWebFlowToReferenceConversion>
             {
                 public override AbstractObjectKind SourceKind { get { return AbstractServerScreenFlowKind<WebFlow.Kind>.Instance; } }
                 public override AbstractObjectKind TargetKind { get { return Reference.Kind.Instance; } }

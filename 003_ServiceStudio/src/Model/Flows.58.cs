@@ -1,18 +1,15 @@
-using Queries = ServiceStudio.Model.Queries;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using Collections = BridaNia.C5;
+using Collections = global::C5;
 using ContentProcessing = BridaNia.Model.ContentProcessing;
 using Ext = BridaNia.FrameworkExtensions;
 using ModelUI = BridaNia.Model.UI;
 using ModelWeb = BridaNia.Model.UI.Web;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Metadata;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.Common;
-using Sources;
 
 namespace ServiceStudio.Model
 {

@@ -10,7 +10,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Types;

@@ -5,12 +5,10 @@ namespace ServiceStudio.Model {
 	using BridaNia.RuntimeCommon;
 	using BridaNia.Model;
 	using BridaNia.ObjectKeys;
-	using BridaNia.HubEdition.RuntimePlatform;
 	using BridaNia.Internal.Db;
 	using BridaNia.Model.UI;
 	using BridaNia.Model.Logic;
 	using BridaNia.Model.Extensions;
-	using BridaNia.Model.Metadata;
 	using PluginKeys = BridaNia.Model.Plugins.Keys;
 
 	using ServiceStudio.PluginAPI;
@@ -18,8 +16,6 @@ namespace ServiceStudio.Model {
 
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Model;
-	using ServiceStudio.Model.Actions;
-	using ServiceStudio.Model.Expressions;
 	using static ServiceStudio.Model.Variables;
 	using ServiceStudio.UserSettings;
 	using ServiceStudio.Undo;
@@ -31,8 +27,6 @@ namespace ServiceStudio.Model {
 
 	using BridaNia.ObjectKeys;
 	using BridaNia.Internal.Db;
-	using BridaNia.Model.Common;
-	using BridaNia.Model.Metadata;
 	using ServiceStudio.ExpressionParser;
 
 	using ServiceStudio.Model.Interfaces;

@@ -9,7 +9,6 @@ using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
-using ServiceStudio.Metadata;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Import;

@@ -9,7 +9,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.Pipeline;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Internal.Db;

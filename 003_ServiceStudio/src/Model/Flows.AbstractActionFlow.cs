@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Collections;
-using System;
+using global::System;
 using ServiceStudio.Hashes;
 using System.Linq;
 using ServiceStudio.Undo;
@@ -20,6 +19,10 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractActionFlow: AbstractFlowWithScope, IObjectWithUnusedParametersWarning, IBreakpointable, IObjectWithChangeTracking, IObjectWithProfilerMetrics, IActionFlow, IAction, ICallable
 		{
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             private string _createdBy;
             private string _lastModifiedBy;
             private DateTime _lastModifiedDate;

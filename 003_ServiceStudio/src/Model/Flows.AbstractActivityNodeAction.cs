@@ -1,6 +1,5 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Collections;
-using ServiceStudio.Hashes;
+using global::ServiceStudio.Hashes;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
 using ServiceStudio.Serialization;

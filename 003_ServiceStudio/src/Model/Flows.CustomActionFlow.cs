@@ -21,6 +21,7 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Common;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -376,7 +376,7 @@ namespace ServiceStudio.Model
 			{
 			}
 
-			public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, BridaNia.Internal.Db.AbstractObject context)
+			public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, global::ServiceStudio.Model.AbstractObject context)
 			{
 				// Each call builds a new scope entry bound to this callback, its parent entry and
 				// the given context.

@@ -2,19 +2,16 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.PluginAPI.Commands;
-using ContextCommands = ServiceStudio.Model.Core.ContextCommands;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using BridaNia.Model.Common;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using CoreServices = ServiceStudio.Model.Core.CoreServices;
 
 #pragma warning disable 0414
 #pragma warning disable 1591

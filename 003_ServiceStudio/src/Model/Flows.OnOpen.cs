@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using BridaNia.Model.Logic;
 
 #pragma warning disable 1591

@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using CoreServices = ServiceStudio.Model.Core.CoreServices;
 
 namespace ServiceStudio.Model
 {

@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -22,6 +23,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IParent<ServiceStudio.Model.Variables.LocalVariable>
         {
+            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             static OnSubmitAction()
             {
                 DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false,
@@ -193,9 +198,9 @@ namespace ServiceStudio.Model
                     // placeholder. When the feature flag is on, a collection that may hold system
                     // objects can already be writable, so that case is also accepted.
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
                     else
-                        DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || collectionIndex.MayContainSystemObjects());
 
                     // With nothing to keep, the placeholder is replaced outright by a writable
                     // sequence of the requested capacity.
@@ -206,7 +211,7 @@ namespace ServiceStudio.Model
                     // A non-empty sequence at this point may only hold system-structure variables.
                     // Anything else would mean children were loaded twice into the same
                     // collection.
-                    DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
 
                     ISSSequence<Model.Variables.LocalVariable> systemObjects = _localVariables;
                     // The new sequence is sized for both the incoming children and the system

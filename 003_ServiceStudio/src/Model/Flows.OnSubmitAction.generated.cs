@@ -2,19 +2,16 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.PluginAPI.Commands;
-using ContextCommands = ServiceStudio.Model.Core.ContextCommands;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using BridaNia.Model.Common;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using CoreServices = ServiceStudio.Model.Core.CoreServices;
 using ServiceStudio.Model;
 
 #pragma warning disable 0414
@@ -34,6 +31,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractContentNodeActionFlowKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName
                 {
                     get

@@ -27,16 +27,18 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
         [XmlSerializeElement]
-        [Index(CollectionIndex.Flows_Processes)]
+        [Index(CollectionIndex.Processes)]
         public sealed partial class Process : AbstractFlowWithScope, BridaNia.Model.Processes.IProcess,
             ServiceStudio.Model.Interfaces.IProcess, IEventConsumer
         {
+            private Icon icon; // cached effective icon (see GetEffectiveIcon)
             private const LocalKeyValue ImplicitEventInputKey = (LocalKeyValue) 364;
 
             IProcessTrigger BridaNia.Model.Processes.IProcess.LaunchOn
@@ -602,7 +604,7 @@ namespace ServiceStudio.Model
                 base.OnAfterCollectionUpdate(collection, reason);
                 // This is only relevant while the entity is exposed and present, because the
                 // helpers called below read ProcessEntities.First().
-                if (collection.Index == CollectionIndex.Flows_ProcessEntities && ExposeEntity &&
+                if (collection.Index == CollectionIndex.ProcessEntities && ExposeEntity &&
                     !ProcessEntities.IsEmpty())
                 {
                     // When an entity child is deleted, attributes with no matching input are

@@ -417,8 +417,6 @@ namespace ServiceStudio.Model {
  using System; 
  using BridaNia.Internal.Db;
  using static ServiceStudio.Model.Variables;
- using Expressions = ServiceStudio.ExpressionParser.Expressions;
- using ExpressionNamespace = ServiceStudio.Model.Expressions;
  
  public static partial class Flows {
   public sealed partial class OnActivityStart : AbstractProcessCallback {

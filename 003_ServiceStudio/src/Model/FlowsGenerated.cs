@@ -17,6 +17,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SMSScreenAction
         {
+            private static AttributeIdentifiers _attributes;
             /// <summary>
             /// Attribute names added by this type on top of those inherited from
             /// AbstractScreenActionFlow.
@@ -283,13 +284,13 @@ namespace ServiceStudio.Model
             }
             #endregion
             #region Reference Methods
-            protected override List<ITestableObject> InternalReferencedTestables(ModelBase skipTarget)
+            protected override List<global::ServiceStudio.Model.Interfaces.ITestableObject> InternalReferencedTestables(ModelBase skipTarget)
             {
                 {
                 }
                 // The empty list created here is replaced right away by the base result, which is
                 // returned unchanged.
-                List<ITestableObject> result = new List<ITestableObject>(0);
+                List<global::ServiceStudio.Model.Interfaces.ITestableObject> result = new List<global::ServiceStudio.Model.Interfaces.ITestableObject>(0);
                 result = base.InternalReferencedTestables(skipTarget);
                 return (result);
             }

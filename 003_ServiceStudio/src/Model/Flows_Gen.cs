@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using System.Diagnostics;
 

@@ -21,9 +21,7 @@ using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using Identifier = ServiceStudio.Expressions.Identifier;
 using static ServiceStudio.ModelFeatures.ModelFeatures;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model
@@ -32,6 +30,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ForEach : AbstractNode, BridaNia.Model.Logic.Nodes.IForEachNode, IObjectWithWritableLabel
         {
+            private HashSet<AbstractNode> _nodesWithinCycle;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Fields are read in the same order Serialize writes them: label, record list, start
             /// index, maximum, metadata. Metadata is reset to empty when the reader yields null, so
@@ -224,7 +226,7 @@ namespace ServiceStudio.Model
                 }
                 else
                 {
-                    AbstractExpression.SetExpression(this, this.RecordListPropertyDescriptor, f.RecordList, obj => MatchTree.ForeignToLocal(obj));
+                    AbstractExpression.SetExpression(this, RecordListPropertyDescriptor, f.RecordList, obj => MatchTree.ForeignToLocal(obj));
                     if (f.RecordList is not null)
                     {
                         RecordList.Match = f.RecordList.Match;
@@ -238,7 +240,7 @@ namespace ServiceStudio.Model
                 }
                 else
                 {
-                    AbstractExpression.SetExpression(this, this.StartIndexPropertyDescriptor, f.StartIndex, obj => MatchTree.ForeignToLocal(obj));
+                    AbstractExpression.SetExpression(this, StartIndexPropertyDescriptor, f.StartIndex, obj => MatchTree.ForeignToLocal(obj));
                     if (f.StartIndex is not null)
                     {
                         StartIndex.Match = f.StartIndex.Match;
@@ -252,7 +254,7 @@ namespace ServiceStudio.Model
                 }
                 else
                 {
-                    AbstractExpression.SetExpression(this, this.MaximumPropertyDescriptor, f.Maximum, obj => MatchTree.ForeignToLocal(obj));
+                    AbstractExpression.SetExpression(this, MaximumPropertyDescriptor, f.Maximum, obj => MatchTree.ForeignToLocal(obj));
                     if (f.Maximum is not null)
                     {
                         Maximum.Match = f.Maximum.Match;

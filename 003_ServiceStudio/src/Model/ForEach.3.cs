@@ -4,7 +4,6 @@ namespace ServiceStudio.Model {
 	using System.Xml.Linq;
 	using ServiceStudio;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
@@ -13,7 +12,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.PluginAPI.DragDrop;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
-	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
 	using OsmmC5 = global::BridaNia.Model.C5;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;

@@ -25,12 +25,12 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Metadata;
 	
 	public static partial class Variables
 	{
 		public sealed partial class SessionVariable : AbstractGlobalVariable, BridaNia.Model.Data.ISessionVariable, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IObjectWithModelFolder
-		{			
+		{
+			private IEnumerable<PropertyDescriptor> properties;			
 			#region PropertyMetadata fields
 
 			/// <summary>

@@ -19,6 +19,10 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class SessionVariable
 		{
+			private bool _isReadOnlySessionVariable;
+			private AbstractSerializableType _type;
+			private PreviousValue _previousTypeValue;
+			private AbstractModelFolder _folder;
 
 			#region Properties bag
 

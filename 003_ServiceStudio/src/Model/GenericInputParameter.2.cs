@@ -10,7 +10,6 @@ using ServiceStudio;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
-using FlowState = ServiceStudio.Expressions.FlowState;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
@@ -23,6 +22,9 @@ namespace ServiceStudio.Model {
    public static partial class Variables {
       #region GenericInputParameter
       public sealed partial class GenericInputParameter : AbstractGenericInputParameter {
+         private static List<IPropertyDescriptor> specificProperties;
+         private static List<IPropertyDescriptor> inheritedProperties;
+         private static List<IPropertyDescriptor> propertyCollection;
          #region Constructors
          public GenericInputParameter(Flows.AbstractUserAction parent, String name) 
             : this((IParent<GenericInputParameter>)parent, name)
@@ -52,18 +54,33 @@ namespace ServiceStudio.Model {
             : this((IParent<GenericInputParameter>)parent, name)
          {}
          
+         // Constructor for new objects; the typed constructors above route through here.
+         public GenericInputParameter(IParent<GenericInputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+         {
+             _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
+             _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
+         }
+
+         // Constructor for new objects whose key is already known.
+         [ModelAPIConstructor]
+         internal GenericInputParameter(IParent<GenericInputParameter> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+         {
+             _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
+             _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
+         }
+
          private GenericInputParameter(ObjectKey key)
               : base(key) {
             _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
-            _metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+            _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
          }
          #endregion
          #region Deserialization
          public GenericInputParameter(IUndoDeserializer reader)
             : base(reader)
          {
-            _testAttributeValues = ServiceStudio.Collections.EmptyCollection<TestAttributeValue>();
-            _metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+            _testAttributeValues = global::ServiceStudio.Model.Collections.EmptyCollection<TestAttributeValue>();
+            _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             // Fields are read in exactly the order Serialize writes them after the base part; any
             // new field must be added at the same position in both.
             reader.Read(out _testValue);
@@ -74,8 +91,8 @@ namespace ServiceStudio.Model {
             reader.Read(out _lastMergedDate);
             // The reader may yield null for an absent collection, so both collections fall back to
             // empty and callers never need a null check.
-            reader.Read(out _testAttributeValues); if (_testAttributeValues == null) { _testAttributeValues = ServiceStudio.Collections.EmptyCollection<TestAttributeValue>(); }
-            reader.Read(out _metadata); if (_metadata == null) { _metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>(); }
+            reader.Read(out _testAttributeValues); if (_testAttributeValues == null) { _testAttributeValues = global::ServiceStudio.Model.Collections.EmptyCollection<TestAttributeValue>(); }
+            reader.Read(out _metadata); if (_metadata == null) { _metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>(); }
          }
          /// <summary>
          /// Each field is written only when the writer accepts its metadata, so the undo reader and
@@ -229,7 +246,7 @@ namespace ServiceStudio.Model {
                // After the expression is copied, the new local test value takes over the foreign
                // expression's match and becomes its local side, so later merge steps resolve to
                // this copy.
-               Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignObject.TestValue, MatchTree.ForeignToLocal);
+               ServiceStudio.Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignObject.TestValue, MatchTree.ForeignToLocal);
                if (foreignObject.TestValue != null) {
                   TestValue.Match = foreignObject.TestValue.Match;
                   TestValue.Match.LocalObject = TestValue;

@@ -9,16 +9,7 @@ namespace ServiceStudio.Model {
             
             // Kind descriptor for generic input parameters. It takes part in sibling creation but
             // copies no properties to new siblings.
-            public sealed partial class Kind : Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>, IHasSiblingCreationCommandKind {
-                
-                /// <summary>
-                /// Overrides the inherited collection list with exactly two entries, test attribute
-                /// values and then metadata, which replaces whatever the base kind would offer.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetEditableCollections() {
-                    yield return Variables.GenericInputParameter.TestAttributeValuesCollectionMetadata;
-                    yield return Variables.GenericInputParameter.MetadataCollectionMetadata;
-                }
+            public sealed partial class Kind : Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind {
 
                 /// <summary>
                 /// Yields nothing, whatever maybeSource is, including null, because the argument is

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class GenericInputParameter : AbstractGenericInputParameter
         {
-            public sealed partial class Kind : AbstractGenericInputParameterKind<GenericInputParameter.Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractGenericInputParameterKind<GenericInputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// Yields each property descriptor paired with the metadata that governs it for

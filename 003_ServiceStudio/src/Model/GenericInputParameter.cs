@@ -13,7 +13,6 @@ using BridaNia.Model;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ModelMetadata = ServiceStudio.Metadata;
 using BridaNia.Model.Implementation;
 using ServiceStudio.ExpressionParser;
 
@@ -22,6 +21,12 @@ namespace ServiceStudio.Model {
     public static partial class Variables {
 
         public sealed partial class GenericInputParameter: AbstractGenericInputParameter, IInputParameterWithTestValue {
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
 
             #region Model API V1 implementation
 

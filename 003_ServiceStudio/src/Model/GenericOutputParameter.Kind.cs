@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter
         {
-            public sealed partial class Kind : AbstractGenericOutputParameterKind<GenericOutputParameter.Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractGenericOutputParameterKind<GenericOutputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// Yields exactly one collection, the metadata collection declared on

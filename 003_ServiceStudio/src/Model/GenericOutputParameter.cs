@@ -9,7 +9,6 @@ using ServiceStudio;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
-using FlowState = ServiceStudio.Expressions.FlowState;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
@@ -32,7 +31,8 @@ using ITypeSignature = BridaNia.Model.Types.ITypeSignature;
 namespace ServiceStudio.Model {
    public static partial class Variables {
       #region GenericOutputParameter
-      public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IOutputParameter { 
+      public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IOutputParameter {
+         private IEnumerable<PropertyDescriptor> properties; 
         
          ITypeSignature BridaNia.Model.IParameter.DataType {
             get { return Type; }

@@ -946,7 +946,7 @@ namespace ServiceStudio.Model {
             }
         }
         
-        public sealed class RecordListGenericType : AbstractGenericType, global::BridaNia.Model.Types.IType, Interfaces.IRecordListType {
+        public sealed class RecordListGenericType : AbstractGenericType, global::BridaNia.Model.Types.IType, Interfaces.IRecordListType, Interfaces.IAnonymousType {
             
             public sealed class Kind : AbstractGenericTypeKind<Kind> {
             

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
@@ -8,8 +8,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
-using Variables;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Scope;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;
@@ -106,7 +104,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             private class GetEntityScopeEntry : AbstractEntityActionScopeEntry {
                 private GetEntity Owner { get { return (GetEntity)OwnerObject; } }
-                public GetEntityScopeEntry(ServiceStudio.Scope.ScopeEntry parent, BridaNia.Model.Implementation.AbstractObject context, GetEntity owner)
+                public GetEntityScopeEntry(ServiceStudio.Scope.ScopeEntry parent, global::ServiceStudio.Model.AbstractObject context, GetEntity owner)
                     : base(parent, context, owner) { }
             }
         }

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model {
 	public sealed class GlobalCompoundKey {
 
 		private readonly ObjectKey key;
-		private readonly Model.CollectionIndex referenceCollectionIndex;
+		private readonly global::BridaNia.Model.Implementation.CollectionIndex referenceCollectionIndex;
 		private readonly GlobalCompoundKey parent;
 
 		public ObjectKey GetObjectKey() {
@@ -32,8 +32,8 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		public ObjectKeys.GlobalObjectKey GetGlobalObjectKey() {
-			return new ObjectKeys.GlobalObjectKey(Root.key, GetObjectKey());
+		public global::BridaNia.ObjectKeys.GlobalObjectKey GetGlobalObjectKey() {
+			return new global::BridaNia.ObjectKeys.GlobalObjectKey(Root.key, GetObjectKey());
 		}
 
 		public GlobalCompoundKey Parent {
@@ -42,7 +42,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		public Model.CollectionIndex ReferenceCollectionIndex {
+		public global::BridaNia.Model.Implementation.CollectionIndex ReferenceCollectionIndex {
 			get {
 				return referenceCollectionIndex;
 			}
@@ -58,16 +58,16 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		private GlobalCompoundKey(ObjectKey key, Model.CollectionIndex referenceCollectionIndex, GlobalCompoundKey parent) {
+		private GlobalCompoundKey(ObjectKey key, global::BridaNia.Model.Implementation.CollectionIndex referenceCollectionIndex, GlobalCompoundKey parent) {
 			this.key = key.AndCheckNotNull();
 			this.referenceCollectionIndex = referenceCollectionIndex;
 			this.parent = parent;
-			(parent == null).MustBeEqualTo(referenceCollectionIndex == Model.CollectionIndex.Unknown || AnonymousTypesInfo.Any(t => t.CollectionIndex == referenceCollectionIndex));
+			(parent == null).MustBeEqualTo(referenceCollectionIndex == global::BridaNia.Model.Implementation.CollectionIndex.Unknown || AnonymousTypesInfo.Any(t => t.CollectionIndex == referenceCollectionIndex));
 		}
 
 		private class AnonymousTypeInfo {
 			private AbstractObjectKind kind;
-			private Model.CollectionIndex collectionIndex;
+			private global::BridaNia.Model.Implementation.CollectionIndex collectionIndex;
 			private string compoundKeyPrefix;
 
 			public AbstractObjectKind Kind {
@@ -76,7 +76,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public Model.CollectionIndex CollectionIndex {
+			public global::BridaNia.Model.Implementation.CollectionIndex CollectionIndex {
 				get {
 					return collectionIndex;
 				}
@@ -88,7 +88,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public AnonymousTypeInfo(AbstractObjectKind kind, Model.CollectionIndex collectionIndex) {
+			public AnonymousTypeInfo(AbstractObjectKind kind, global::BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
 				this.kind = kind;
 				this.collectionIndex = collectionIndex;
 				// The prefix is the collection index name plus a dot; Parse matches it against
@@ -103,22 +103,22 @@ namespace ServiceStudio.Model {
 		/// </summary>
 		public static GlobalCompoundKey Create(AbstractObject obj) {
 			if (obj is Reference reference) {
-				return new GlobalCompoundKey(reference.ReferenceKey, Model.CollectionIndex.Unknown, null);
+				return new GlobalCompoundKey(reference.ReferenceKey, global::BridaNia.Model.Implementation.CollectionIndex.Unknown, null);
 			} else if (obj is ESpace eSpace) {
-				return new GlobalCompoundKey(eSpace.Key, Model.CollectionIndex.Unknown, null);
+				return new GlobalCompoundKey(eSpace.Key, global::BridaNia.Model.Implementation.CollectionIndex.Unknown, null);
 			} else if (obj is IAnonymousType anonymous) {
 				AnonymousTypeInfo anonymousTypeInfo = AnonymousTypesInfo.Single(t => t.Kind == obj.AbstractObjectKind);
 				return new GlobalCompoundKey(ObjectKey.NewKey(anonymous.UniqueId), anonymousTypeInfo.CollectionIndex, null);
 			} else if (obj is WebWidgets.ReferencePlaceholder refToWebWidget) {
-				return new GlobalCompoundKey(refToWebWidget.OriginalKey, Model.CollectionIndex.ReferencePlaceholder, Create(refToWebWidget.Owner.AsAbstractObject));
+				return new GlobalCompoundKey(refToWebWidget.OriginalKey, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(refToWebWidget.Owner.AsAbstractObject));
 			} else if (obj is NRWebWidgets.ReferencePlaceholder refToNRWebWidget) {
-				return new GlobalCompoundKey(refToNRWebWidget.OriginalKey, Model.CollectionIndex.ReferencePlaceholder, Create(refToNRWebWidget.Owner.AsAbstractObject));
+				return new GlobalCompoundKey(refToNRWebWidget.OriginalKey, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(refToNRWebWidget.Owner.AsAbstractObject));
 			} else if (obj is IPlaceholderWidget refToWidget) {
-				return new GlobalCompoundKey(refToWidget.AsAbstractObject.Key, Model.CollectionIndex.ReferencePlaceholder, Create(refToWidget.Owner.AsAbstractObject));
+				return new GlobalCompoundKey(refToWidget.AsAbstractObject.Key, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(refToWidget.Owner.AsAbstractObject));
 			} else {
 				AbstractObject parentObj = obj.GetParentForGlobalKey().AndCheckNotNull();
 				ObjectKey key;
-				Model.CollectionIndex currentCollectionIndex;
+				global::BridaNia.Model.Implementation.CollectionIndex currentCollectionIndex;
 				if (obj is IUserVisibleReferenceElement userVisObj) {
 					key = userVisObj.OriginalKey;
 					currentCollectionIndex = obj.CollectionMetadata.Index;
@@ -140,7 +140,7 @@ namespace ServiceStudio.Model {
 				if (anonymousTypeInfo != null) {
 					return new GlobalCompoundKey(ObjectKey.Parse(str.Substring(anonymousTypeInfo.CompoundKeyPrefix.Length)), anonymousTypeInfo.CollectionIndex, null);
 				} else {
-					return new GlobalCompoundKey(ObjectKey.Parse(str), Model.CollectionIndex.Unknown, null);
+					return new GlobalCompoundKey(ObjectKey.Parse(str), global::BridaNia.Model.Implementation.CollectionIndex.Unknown, null);
 				}
 			}
 
@@ -158,7 +158,7 @@ namespace ServiceStudio.Model {
 
 
 		internal static GlobalCompoundKey Create(SystemCompoundKey systemCompoundKey) {
-			return new GlobalCompoundKey(systemCompoundKey.Key, Model.CollectionIndex.Unknown, null);
+			return new GlobalCompoundKey(systemCompoundKey.Key, global::BridaNia.Model.Implementation.CollectionIndex.Unknown, null);
 		}
 
 		public override string ToString() {
@@ -176,7 +176,7 @@ namespace ServiceStudio.Model {
 		/// is written after its parent and a '/', so Parse splits at the last '/'.
 		/// </summary>
 		private void SerializeToString(StringBuilder buffer) {
-			if (this.referenceCollectionIndex != Model.CollectionIndex.Unknown) {
+			if (this.referenceCollectionIndex != global::BridaNia.Model.Implementation.CollectionIndex.Unknown) {
 				if (this.parent != null) {
 					parent.SerializeToString(buffer);
 					buffer.Append('/');
@@ -190,7 +190,7 @@ namespace ServiceStudio.Model {
 
 		private AbstractObject GetRoot(ESpace eSpace) {
 			this.parent.MustNotBeSet();
-			this.referenceCollectionIndex.MustBeEqualTo(Model.CollectionIndex.Unknown);
+			this.referenceCollectionIndex.MustBeEqualTo(global::BridaNia.Model.Implementation.CollectionIndex.Unknown);
 
 			if (eSpace.Key == key) {
 				return eSpace;
@@ -201,7 +201,7 @@ namespace ServiceStudio.Model {
 
 		private AbstractObject TryGetRoot(ESpace eSpace) {
 			this.parent.MustNotBeSet();
-			this.referenceCollectionIndex.MustBeEqualTo(Model.CollectionIndex.Unknown);
+			this.referenceCollectionIndex.MustBeEqualTo(global::BridaNia.Model.Implementation.CollectionIndex.Unknown);
 
 			if (eSpace.Key == key) {
 				return eSpace;
@@ -317,7 +317,7 @@ namespace ServiceStudio.Model {
 		/// prefix. An equal path has no next component, so thisComponents[Count] is read past the
 		/// end.
 		/// </summary>
-		public bool StartsWith(GlobalCompoundKey other, out ObjectKeys.ObjectKey next) {
+		public bool StartsWith(GlobalCompoundKey other, out global::BridaNia.ObjectKeys.ObjectKey next) {
 			LinkedList<GlobalCompoundKey> thisComponents = new LinkedList<GlobalCompoundKey>();
 			var scanPath = this;
 			do {
@@ -350,13 +350,13 @@ namespace ServiceStudio.Model {
 			return true;
 		}
 
-		private static Model.CollectionIndex GetReferenceCollectionIndex(AbstractObject obj) {
+		private static global::BridaNia.Model.Implementation.CollectionIndex GetReferenceCollectionIndex(AbstractObject obj) {
 			return obj.CollectionMetadata.Index.GetReferenceCollectionIndex(obj.TagName);
 		}
 
 		private static readonly AnonymousTypeInfo[] AnonymousTypesInfo = new[] {
-			new AnonymousTypeInfo(AbstractRecordKind<AnonymousStructure.Kind>.Instance, Model.CollectionIndex.AnonymousStructure),
-			new AnonymousTypeInfo(AbstractSerializableTypeKind<ListType.Kind>.Instance, Model.CollectionIndex.AnonymousList)
+			new AnonymousTypeInfo(AbstractRecordKind<AnonymousStructure.Kind>.Instance, global::BridaNia.Model.Implementation.CollectionIndex.AnonymousStructures),
+			new AnonymousTypeInfo(AbstractSerializableTypeKind<ListType.Kind>.Instance, global::BridaNia.Model.Implementation.CollectionIndex.ListTypes)
 		};
 
 		public override int GetHashCode() {

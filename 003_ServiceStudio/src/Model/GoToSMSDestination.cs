@@ -9,8 +9,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using RuntimeKind = BridaNia.MetaModel.Enumerations.RuntimeKind;
 using ServiceStudio.Scope;
-using ISSReader = ServiceStudio.Serialization.ISSReader;
-using ISSWriter = ServiceStudio.Serialization.ISSWriter;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.ProcessWatcher;
@@ -30,6 +28,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractGoToDestinationNodeKind<Nodes.GoToSMSDestination.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName => "Nodes.GoToSMSDestination";
                 public override string DisplayName => "Go To SMS Destination";
                 public override Icon Icon => _icon;

@@ -23,6 +23,20 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         
         public sealed partial class GoToWebDestination : AbstractGoToDestinationNode, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IWebFlowNodeSignature, BridaNia.Model.UI.Web.IGoToDestination, IWebDestination, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithPropertiesReferedByName, IReferer {
+            private PreviousValue _previousDestinationValue;
+            private IWebDestinationWithUrl _destination;
+            private static readonly Func<GoToWebDestination, IWebDestinationWithUrl> _destinationGetter;
+            private static readonly Func<GoToWebDestination, PreviousValue> _previousDestinationValueGetter;
+            private static readonly Action<GoToWebDestination, IWebDestinationWithUrl> _destinationSetter;
+            private static readonly Action<GoToWebDestination, PreviousValue> _previousDestinationValueSetter;
+            public static readonly PropertyMetadata DestinationPropertyMetadata;
+            public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata;
+            public static readonly DestinationPropertyDescriptor<GoToWebDestination, IWebDestinationWithUrl> DestinationPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<GoToWebDestination> PreviousDestinationValuePropertyDescriptor;
+            private List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
+            private IEnumerable<PropertyDescriptor> properties;
 
 
             static GoToWebDestination() {
@@ -522,6 +536,7 @@ namespace ServiceStudio.Model {
         }
         
         public sealed partial class If : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IIfNode, IBreakpointable, IObjectWithWritableLabel {
+            private string _label;
 
 
             

@@ -6,13 +6,12 @@
 
 using System.Collections.Generic;
 
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.UI;
@@ -30,7 +29,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 // We add references to interfaces that are going be used for loading old model versions
-using ServiceStudio.DataTypes;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

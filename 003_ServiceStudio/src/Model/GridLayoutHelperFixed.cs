@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.HubEdition.RuntimeCommon;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
 	public class GridLayoutHelperFixed : AbstractGridLayoutHelper {

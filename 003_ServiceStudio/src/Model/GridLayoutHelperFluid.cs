@@ -2,6 +2,7 @@ namespace ServiceStudio.Model
 {
     using PluginAPI.Model;
     using Interfaces;
+    using BridaNia.RuntimeCommon;
     using static WebWidgets;
     using System;
     using System.Linq;

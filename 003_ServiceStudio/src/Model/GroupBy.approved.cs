@@ -26,6 +26,22 @@ namespace ServiceStudio.Model
 	{
         public sealed partial class GroupBy : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ServiceStudio.Model.Interfaces.ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IReferer
 		{
+			private static readonly Func<GroupBy, ITableOperation> _sourceOperationGetter;
+			private static readonly Func<GroupBy, ISSCollection<GroupByAttribute>> _groupByAttributesGetter;
+			private static readonly Func<GroupBy, ISSCollection<AggregateAttribute>> _aggregateAttributesGetter;
+			private static readonly Func<GroupBy, DetailsAttribute> _detailsAttributeGetter;
+			private static readonly Action<GroupBy, ITableOperation> _sourceOperationSetter;
+			private static readonly Action<GroupBy, ISSCollection<GroupByAttribute>> _groupByAttributesSetter;
+			private static readonly Action<GroupBy, ISSCollection<AggregateAttribute>> _aggregateAttributesSetter;
+			private static readonly Action<GroupBy, DetailsAttribute> _detailsAttributeSetter;
+			public static readonly PropertyMetadata SourceOperationPropertyMetadata;
+			public static readonly CollectionMetadata GroupByAttributesCollectionMetadata;
+			public static readonly CollectionMetadata AggregateAttributesCollectionMetadata;
+			public static readonly CollectionMetadata DetailsAttributeCollectionMetadata;
+			public static readonly SourceOperationPropertyDescriptor<GroupBy> SourceOperationPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			static GroupBy()
 			{
 				_sourceOperationGetter = obj => obj._sourceOperation;
@@ -37,9 +53,9 @@ namespace ServiceStudio.Model
 				_aggregateAttributesSetter = (obj, val) => obj._aggregateAttributes = val;
 				_detailsAttributeGetter = obj => obj._detailsAttribute;
 				_detailsAttributeSetter = (obj, val) => obj._detailsAttribute = val;
-				GroupByAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.GroupByOperation_GroupByAttributes, "GroupByAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(GroupByAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
-				AggregateAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.GroupByOperation_AggregateAttributes, "AggregateAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(AggregateAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
-				DetailsAttributeCollectionMetadata = new CollectionMetadata(CollectionIndex.GroupByOperation_DetailsAttribute, null, false, false, true, true, false, false, false, null, "All", false, typeof(DetailsAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
+				GroupByAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.GroupByAttributes, "GroupByAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(GroupByAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
+				AggregateAttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.AggregateAttributes, "AggregateAttributes", false, false, false, false, false, false, false, null, "All", false, typeof(AggregateAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
+				DetailsAttributeCollectionMetadata = new CollectionMetadata(CollectionIndex.DetailsAttribute, null, false, false, true, true, false, false, false, null, "All", false, typeof(DetailsAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
 				SourceOperationPropertyDescriptor = new SourceOperationPropertyDescriptor<GroupBy>(new PropertyDescriptorInfo(PropertyType.GroupByOperation_SourceOperation, "SourceOperation", "SourceOperation", null, null, false, false, false, true, true, false, false, obj => null, null), o => SourceOperationPropertyMetadata, obj => obj.SourceOperation, (obj, val) => obj.SourceOperation = val);
 			}
 			
@@ -159,15 +175,15 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(GroupByAttributesCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.GroupByOperation_GroupByAttributes);
+					loader.LoadChildren(this, CollectionIndex.GroupByAttributes);
 				}
 				if (loader.ShouldLoad(AggregateAttributesCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.GroupByOperation_AggregateAttributes);
+					loader.LoadChildren(this, CollectionIndex.AggregateAttributes);
 				}
 				if (loader.ShouldLoad(DetailsAttributeCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.GroupByOperation_DetailsAttribute);
+					loader.LoadChildren(this, CollectionIndex.DetailsAttribute);
 				}
 			}
 			
@@ -310,9 +326,9 @@ namespace ServiceStudio.Model
 						specificProperties = new List<IPropertyDescriptor>()
 						{
 							SourceOperationPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.GroupByOperation_GroupByAttributes, "GroupByAttributes"),
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.GroupByOperation_AggregateAttributes, "AggregateAttributes"),
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.GroupByOperation_DetailsAttribute, "DetailsAttribute")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.GroupByAttributes, "GroupByAttributes"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.AggregateAttributes, "AggregateAttributes"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.DetailsAttribute, "DetailsAttribute")
 						};
 					}
 					return specificProperties;

@@ -19,6 +19,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class GroupBy : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ServiceStudio.Model.Interfaces.IParent<AggregateAttribute>, ServiceStudio.Model.Interfaces.IParent<DetailsAttribute>, ServiceStudio.Model.Interfaces.IParent<GroupByAttribute>
         {
+            private ITableOperation _sourceOperation;
+            private ISSCollection<GroupByAttribute> _groupByAttributes;
+            private ISSCollection<AggregateAttribute> _aggregateAttributes;
+            private DetailsAttribute _detailsAttribute;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region Implementation of IGroupByOperation
 
             /// <summary>
@@ -84,9 +89,9 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
             {
-                if (collection.Index.IsOneOf(CollectionIndex.DataSetOperationsGroupByGroupByAttributes,
-                    CollectionIndex.DataSetOperationsGroupByAggregateAttributes,
-                    CollectionIndex.DataSetOperationsGroupByDetailsAttribute))
+                if (collection.Index.IsOneOf(CollectionIndex.GroupByAttributes,
+                    CollectionIndex.AggregateAttributes,
+                    CollectionIndex.DetailsAttribute))
                 {
                     InvalidateResultingType();
                     NotifyConsumerOfViewUpdate(childCollectionsChanged: reason != UpdateReason.ChildUpdated);
@@ -479,11 +484,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByGroupByAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.GroupByAttributes:
                         return ReferenceEquals(childKind, ServiceStudio.Model.AbstractObjectKind<GroupByAttribute.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByAggregateAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.AggregateAttributes:
                         return ReferenceEquals(childKind, ServiceStudio.Model.AbstractObjectKind<AggregateAttribute.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByDetailsAttribute:
+                    case BridaNia.Model.Implementation.CollectionIndex.DetailsAttribute:
                         return ReferenceEquals(childKind, ServiceStudio.Model.AbstractObjectKind<DetailsAttribute.Kind>.Instance) && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -494,11 +499,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByGroupByAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.GroupByAttributes:
                         return _groupByAttributes;
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByAggregateAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.AggregateAttributes:
                         return _aggregateAttributes;
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByDetailsAttribute:
+                    case BridaNia.Model.Implementation.CollectionIndex.DetailsAttribute:
                         // The details column is a single optional child, so it is wrapped in a
                         // sequence to match the collection-based API.
                         return _detailsAttribute.ToSSSequence();
@@ -517,8 +522,8 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByGroupByAttributes:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    case BridaNia.Model.Implementation.CollectionIndex.GroupByAttributes:
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             //There shouldn't be any object with a parent in this collection
                             DebugExtensions.MustBeTrue(_groupByAttributes.IsReadOnly);
@@ -541,8 +546,8 @@ namespace ServiceStudio.Model
                             _groupByAttributes.AddAll(currentElements);
                         }
                         break;
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByAggregateAttributes:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    case BridaNia.Model.Implementation.CollectionIndex.AggregateAttributes:
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             //There shouldn't be any object with a parent in this collection
                             DebugExtensions.MustBeTrue(_aggregateAttributes.IsReadOnly);
@@ -575,11 +580,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByGroupByAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.GroupByAttributes:
                         return GroupByAttributes.IsEmpty();
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByAggregateAttributes:
+                    case BridaNia.Model.Implementation.CollectionIndex.AggregateAttributes:
                         return AggregateAttributes.IsEmpty();
-                    case BridaNia.Model.Implementation.CollectionIndex.DataSetOperationsGroupByDetailsAttribute:
+                    case BridaNia.Model.Implementation.CollectionIndex.DetailsAttribute:
                         // The details column counts as empty when it is null, since it holds at
                         // most one child.
                         return DetailsAttribute == null;

@@ -1,4 +1,5 @@
 using DataSetOperations = global::ServiceStudio.Model.DataSetOperations;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 namespace ServiceStudio.Model {
     using ServiceStudio.Common.FeatureManagement;
     using System;
@@ -30,7 +31,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Verify;
     using ServiceStudio.Merge;
     using ServiceStudio.UserSettings;
-    using MetaModel.Enumerations;
 
     public sealed partial class GroupByAttribute : AbstractObject, IGroupByAttribute, IReferedInScope, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName, IParent<AbstractMetadata>, IParent<AttributeReference> {
         #region Fields
@@ -68,13 +68,13 @@ namespace ServiceStudio.Model {
         private static readonly Func<GroupByAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<GroupByAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-        public static readonly CollectionMetadata AttributesInPreviewCollectionMetadata = new CollectionMetadata(CollectionIndexes.GroupByAttribute_AttributesInPreview, null, false, false, false, false, false, false, false, null, "All", false, typeof(AttributeReference.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndexes.GroupByAttribute_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata AttributesInPreviewCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributesInPreview, null, false, false, false, false, false, false, false, null, "All", false, typeof(AttributeReference.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         private static readonly Func<GroupByAttribute, AbstractExpression> _originalAttributeGetter = obj => obj._originalAttribute;
         private static readonly Action<GroupByAttribute, AbstractExpression> _originalAttributeSetter = (obj, val) => obj._originalAttribute = val;
 
-        public static readonly CollectionMetadata OriginalAttributeCollectionMetadata = new CollectionMetadata(CollectionIndexes.GroupByAttribute_OriginalAttribute, "Attribute", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata OriginalAttributeCollectionMetadata = new CollectionMetadata(CollectionIndex.OriginalAttribute, "Attribute", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         public static readonly NamePropertyDescriptor<GroupByAttribute> NamePropertyDescriptor = new NamePropertyDescriptor<GroupByAttribute>(
             new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, true, true, true, false, false, obj => null, null),
@@ -86,7 +86,7 @@ namespace ServiceStudio.Model {
             new PropertyDescriptorInfo(PropertyType.Expression, "OriginalAttribute", "Attribute", null, null, false, false, false, true, true, false, false, obj => null, null),
             o => OriginalAttributePropertyMetadata,
             obj => obj.OriginalAttribute,
-            null, null, CollectionIndexes.GroupByAttribute_OriginalAttribute, OriginalAttributePropertyMetadata, false);
+            null, null, CollectionIndex.OriginalAttribute, OriginalAttributePropertyMetadata, false);
 
         public static readonly StringPropertyDescriptor<GroupByAttribute> CustomNamePropertyDescriptor = new StringPropertyDescriptor<GroupByAttribute>(
             new PropertyDescriptorInfo(PropertyType.Text, "CustomName", "CustomName", null, null, false, false, false, false, false, true, false, obj => null, null),
@@ -375,7 +375,7 @@ namespace ServiceStudio.Model {
             GroupByAttribute foreignGroupByAttribute = (GroupByAttribute)this.Match.ForeignObject;
             // Only metadata is a sequence, so it is the only collection whose order gets merged.
             // The preview references are unordered.
-            if (!Match.SkipProperty(CollectionIndexes.GroupByAttribute_Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata)) {
                 if (Metadata != null && Metadata.MergeOrderWith(foreignGroupByAttribute.Metadata)) {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -403,9 +403,9 @@ namespace ServiceStudio.Model {
         /// <returns>True if is accepted/allowed, false otherwise</returns>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case CollectionIndexes.GroupByAttribute_AttributesInPreview:
+                case CollectionIndex.AttributesInPreview:
                     return childKind == AbstractObjectKind<AttributeReference.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndexes.GroupByAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default:
                     if (collectionIndex == OriginalAttributePropertyDescriptor.CollectionIndex) {
@@ -424,9 +424,9 @@ namespace ServiceStudio.Model {
         /// <returns>Collection if the index is valid and the collection is loaded, null otherwise.</returns>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case CollectionIndexes.GroupByAttribute_AttributesInPreview:
+                case CollectionIndex.AttributesInPreview:
                     return this._attributesInPreview;
-                case CollectionIndexes.GroupByAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     return this._metadata;
                 default:
                     if (collectionIndex == OriginalAttributePropertyDescriptor.CollectionIndex) {
@@ -439,7 +439,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case CollectionIndexes.GroupByAttribute_AttributesInPreview:
+                case CollectionIndex.AttributesInPreview:
                     // Before load, the placeholder collection must be read-only, unless the
                     // feature allows collections that may hold system objects. System objects that
                     // are already present are copied into the new collection, which is sized for
@@ -461,7 +461,7 @@ namespace ServiceStudio.Model {
 
                     }
                     return;
-                case CollectionIndexes.GroupByAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         _metadata.IsReadOnly.MustBeTrue();
                     } else {
@@ -489,9 +489,9 @@ namespace ServiceStudio.Model {
         /// <returns>True if  the collection is empty, false otherwise.</returns>
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case CollectionIndexes.GroupByAttribute_AttributesInPreview:
+                case CollectionIndex.AttributesInPreview:
                     return Collections.IsEmpty(this.AttributesInPreview);
-                case CollectionIndexes.GroupByAttribute_Metadata:
+                case CollectionIndex.Metadata:
                     return Collections.IsEmpty(this.Metadata);
                 default:
                     if (collectionIndex == OriginalAttributePropertyDescriptor.CollectionIndex) {
@@ -802,10 +802,10 @@ namespace ServiceStudio.Model {
                 loader.LoadChildren(this, OriginalAttributePropertyDescriptor.CollectionIndex);
             }
             if (loader.ShouldLoad(AttributesInPreviewCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndexes.GroupByAttribute_AttributesInPreview);
+                loader.LoadChildren(this, CollectionIndex.AttributesInPreview);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndexes.GroupByAttribute_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -891,7 +891,7 @@ namespace ServiceStudio.Model {
         internal override void ApplyToTextResources(VisitTextResource action) {
             base.ApplyToTextResources(action);
             if (OriginalAttribute != null) {
-                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Strings, "OriginalAttribute", OriginalAttribute)) {
+                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "OriginalAttribute", OriginalAttribute)) {
                     OriginalAttribute.ApplyToTextResources(action);
                 }
             }
@@ -1127,8 +1127,8 @@ namespace ServiceStudio.Model {
                                 OriginalAttributePropertyDescriptor,
                                 CustomNamePropertyDescriptor,
                                 CustomNameIsSuffixPropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndexes.GroupByAttribute_AttributesInPreview, "AttributesInPreview"),
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndexes.GroupByAttribute_Metadata, "Metadata")
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.AttributesInPreview, "AttributesInPreview"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

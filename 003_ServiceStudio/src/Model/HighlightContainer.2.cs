@@ -180,6 +180,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
+                private static readonly Model.Icon _icon;
                 #region Loader
 
                 /// <summary>See <see cref="AbstractObject.CreateInstanceFromLoader" /></summary>

@@ -1,3 +1,4 @@
+using ServiceStudio.Merge;
 #pragma warning disable 1591
 namespace ServiceStudio.Model{
     /// <summary>
@@ -12,6 +13,9 @@ namespace ServiceStudio.Model{
         [System.CodeDom.Compiler.GeneratedCodeAttribute("ModelTypeBuilder", "11.55.210.63015")]
         [System.Serializable]
         public sealed partial class HighlightContainer : TutorialWidgets.AbstractContainer{
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             
             #region Constructors
 
@@ -406,19 +410,19 @@ namespace ServiceStudio.Model{
             internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (this.Target != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Literal, "Target", Target))
+                if (this.Target != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Target", Target))
                 {
                     this.Target.ApplyToTextResources(action);
                 }
-                if (this.ToolTip != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Literal, "ToolTip", ToolTip))
+                if (this.ToolTip != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "ToolTip", ToolTip))
                 {
                     this.ToolTip.ApplyToTextResources(action);
                 }
-                if (this.TextPosition != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Literal, "TextPosition", TextPosition))
+                if (this.TextPosition != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "TextPosition", TextPosition))
                 {
                     this.TextPosition.ApplyToTextResources(action);
                 }
-                if (this.FolderName != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Literal, "FolderName", FolderName))
+                if (this.FolderName != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "FolderName", FolderName))
                 {
                     this.FolderName.ApplyToTextResources(action);
                 }
@@ -538,19 +542,19 @@ namespace ServiceStudio.Model{
             /// <summary auto="true">
             /// Expression inside Target
             /// </summary>
-            public static readonly CollectionMetadata TargetCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.HighlightContainerTarget, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata TargetCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Target, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             /// <summary auto="true">
             /// Expression inside ToolTip
             /// </summary>
-            public static readonly CollectionMetadata ToolTipCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.HighlightContainerToolTip, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ToolTipCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ToolTip, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             /// <summary auto="true">
             /// Expression inside TextPosition
             /// </summary>
-            public static readonly CollectionMetadata TextPositionCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.HighlightContainerTextPosition, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata TextPositionCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TextPosition, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             /// <summary auto="true">
             /// Expression inside FolderName
             /// </summary>
-            public static readonly CollectionMetadata FolderNameCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.HighlightContainerFolderName, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata FolderNameCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.FolderName, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             #endregion
             #region Getters and Setters
 
@@ -590,14 +594,14 @@ namespace ServiceStudio.Model{
             public static readonly ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer> TargetPropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NonChildAbstractExpression, "Target", "Target", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}, null),
                 (TutorialWidgets.HighlightContainer o) => { return TargetPropertyMetadata; },
-                (TutorialWidgets.HighlightContainer obj) => { return obj.Target; }, null, null, BridaNia.Model.Implementation.CollectionIndex.HighlightContainerTarget, TargetPropertyMetadata, false);
+                (TutorialWidgets.HighlightContainer obj) => { return obj.Target; }, null, null, BridaNia.Model.Implementation.CollectionIndex.Target, TargetPropertyMetadata, false);
             /// <summary auto="true">
             /// Property Descriptor of the ToolTip
             /// </summary>
             public static readonly ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer> ToolTipPropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NonChildAbstractExpression, "ToolTip", "ToolTip", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}, null),
                 (TutorialWidgets.HighlightContainer o) => { return ToolTipPropertyMetadata; },
-                (TutorialWidgets.HighlightContainer obj) => { return obj.ToolTip; }, null, null, BridaNia.Model.Implementation.CollectionIndex.HighlightContainerToolTip, ToolTipPropertyMetadata, false);
+                (TutorialWidgets.HighlightContainer obj) => { return obj.ToolTip; }, null, null, BridaNia.Model.Implementation.CollectionIndex.ToolTip, ToolTipPropertyMetadata, false);
             /// <summary auto="true">
             /// Property Descriptor of the Location
             /// </summary>
@@ -612,14 +616,14 @@ namespace ServiceStudio.Model{
             public static readonly ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer> TextPositionPropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NonChildAbstractExpression, "TextPosition", "Text Position", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}, null),
                 (TutorialWidgets.HighlightContainer o) => { return TextPositionPropertyMetadata; },
-                (TutorialWidgets.HighlightContainer obj) => { return obj.TextPosition; }, null, null, BridaNia.Model.Implementation.CollectionIndex.HighlightContainerTextPosition, TextPositionPropertyMetadata, false);
+                (TutorialWidgets.HighlightContainer obj) => { return obj.TextPosition; }, null, null, BridaNia.Model.Implementation.CollectionIndex.TextPosition, TextPositionPropertyMetadata, false);
             /// <summary auto="true">
             /// Property Descriptor of the FolderName
             /// </summary>
             public static readonly ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer> FolderNamePropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.HighlightContainer>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NonChildAbstractExpression, "FolderName", "Folder Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}, null),
                 (TutorialWidgets.HighlightContainer o) => { return FolderNamePropertyMetadata; },
-                (TutorialWidgets.HighlightContainer obj) => { return obj.FolderName; }, null, null, BridaNia.Model.Implementation.CollectionIndex.HighlightContainerFolderName, FolderNamePropertyMetadata, false);
+                (TutorialWidgets.HighlightContainer obj) => { return obj.FolderName; }, null, null, BridaNia.Model.Implementation.CollectionIndex.FolderName, FolderNamePropertyMetadata, false);
             #endregion
             #region ScopeCache
             

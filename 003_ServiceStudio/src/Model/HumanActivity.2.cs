@@ -67,7 +67,7 @@ namespace ServiceStudio.Model {
             protected sealed override void AddExpression(ServiceStudio.Expressions.AbstractExpression child) {
                 var property=child.AssociatedProperty.AsPropertyDescriptor;
                 if(property==UserPropertyDescriptor) {
-                    DebugExtensions.MustNotBeSet(User);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(User);
                     SetUser(child,SetReason.PropertyChanged);
                     // The child is stored in its slot before OnAfterChildAdded runs, so that step
                     // sees the slot already filled.
@@ -76,21 +76,21 @@ namespace ServiceStudio.Model {
                 }
 
                 if(property==InboxLabelPropertyDescriptor) {
-                    DebugExtensions.MustNotBeSet(InboxLabel);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(InboxLabel);
                     SetInboxLabel(child,SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
                 }
 
                 if(property==DueDatePropertyDescriptor) {
-                    DebugExtensions.MustNotBeSet(DueDate);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(DueDate);
                     SetDueDate(child,SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
                 }
 
                 if(property==ActivationInstantPropertyDescriptor) {
-                    DebugExtensions.MustNotBeSet(ActivationInstant);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(ActivationInstant);
                     SetActivationInstant(child,SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model {
             protected sealed override void RemoveExpression(ServiceStudio.Expressions.AbstractExpression child) {
                 var property=child.AssociatedProperty.AsPropertyDescriptor;
                 if(property==UserPropertyDescriptor) {
-                    DebugExtensions.MustBeSet(User);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(User);
                     // The cast picks the expression-typed setter overload; a bare null would also
                     // match SetUser(string).
                     SetUser((ServiceStudio.Expressions.AbstractExpression)null,SetReason.PropertyChanged);
@@ -113,19 +113,19 @@ namespace ServiceStudio.Model {
                 }
 
                 if(property==InboxLabelPropertyDescriptor) {
-                    DebugExtensions.MustBeSet(InboxLabel);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(InboxLabel);
                     SetInboxLabel((ServiceStudio.Expressions.AbstractExpression)null,SetReason.PropertyChanged);
                     return;
                 }
 
                 if(property==DueDatePropertyDescriptor) {
-                    DebugExtensions.MustBeSet(DueDate);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(DueDate);
                     SetDueDate((ServiceStudio.Expressions.AbstractExpression)null,SetReason.PropertyChanged);
                     return;
                 }
 
                 if(property==ActivationInstantPropertyDescriptor) {
-                    DebugExtensions.MustBeSet(ActivationInstant);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ActivationInstant);
                     SetActivationInstant((ServiceStudio.Expressions.AbstractExpression)null,SetReason.PropertyChanged);
                     return;
                 }

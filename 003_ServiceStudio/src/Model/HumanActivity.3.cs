@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class ProcessNodes
 	{
-		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, ITriggerWithFiltersOwner, IEventConsumer, IParentProvider<Interfaces.Permissions.IPermission>, IArgumentParametersConsumer<IInputParameter>
+		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, global::ServiceStudio.Model.API.V1.ITriggerWithFiltersOwner, IEventConsumer, IParentProvider<Interfaces.Permissions.IPermission>, IArgumentParametersConsumer<IInputParameter>
 		{
 			private void InitializeDefaultValues()
 			{
@@ -493,32 +493,32 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(ActivityOutputParametersCollectionMetadata))
 				{
-                    loader.LoadChildren(this, ActivityOutputParametersCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.ActivityOutputParameters);
 				}
 				
                 if (loader.ShouldLoad(ActivityCallbacksCollectionMetadata))
 				{
-                    loader.LoadChildren(this, ActivityCallbacksCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.ActivityCallbacks);
 				}
 				
                 if (loader.ShouldLoad(ActivityActionsCollectionMetadata))
 				{
-                    loader.LoadChildren(this, ActivityActionsCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.ActivityActions);
 				}
 				
                 if (loader.ShouldLoad(PermissionsCollectionMetadata))
 				{
-                    loader.LoadChildren(this, PermissionsCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.Permissions);
 				}
 				
                 if (loader.ShouldLoad(EventFiltersCollectionMetadata))
 				{
-                    loader.LoadChildren(this, EventFiltersCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.EventFilters);
 				}
 				
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
 				{
-                    loader.LoadChildren(this, ArgumentsCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.Arguments);
 				}
 			}
 			
@@ -603,7 +603,7 @@ namespace ServiceStudio.Model
 
                 // Cleanup assigns the reference fields directly, bypassing the setters, so no undo
                 // entry is recorded. It may only run while change tracking is off.
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 
 				if (_eventProvider != null && previousObject == _eventProvider)
 					_eventProvider = null;

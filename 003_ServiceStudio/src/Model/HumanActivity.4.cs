@@ -22,8 +22,11 @@ namespace ServiceStudio.Model
 {
     public static partial class ProcessNodes
     {
-        public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNodeSignature
+        public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNodeSignature, IInputParametersConsumer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             IArgument<IInputParameter> IArgumentParametersConsumer<IInputParameter>.CreateNewArgument()
             {
                 return new Argument(this);
@@ -406,23 +409,23 @@ namespace ServiceStudio.Model
                 // InboxInstructions is plain text and is passed to the action directly. The
                 // expression properties below handle their own text resources, and each is
                 // null-checked first because it is optional.
-                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Table, nameof(InboxInstructions), InboxInstructions))
+                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(InboxInstructions), InboxInstructions))
                 {
-                    action(nameof(InboxInstructions), TextResourceType.Table, InboxInstructions);
+                    action(nameof(InboxInstructions), TextResourceType.Property, InboxInstructions);
                 }
-                if (User != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Table, nameof(User), User))
+                if (User != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(User), User))
                 {
                     User.ApplyToTextResources(action);
                 }
-                if (InboxLabel != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Table, nameof(InboxLabel), InboxLabel))
+                if (InboxLabel != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(InboxLabel), InboxLabel))
                 {
                     InboxLabel.ApplyToTextResources(action);
                 }
-                if (DueDate != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Table, nameof(DueDate), DueDate))
+                if (DueDate != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(DueDate), DueDate))
                 {
                     DueDate.ApplyToTextResources(action);
                 }
-                if (ActivationInstant != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Table, nameof(ActivationInstant), ActivationInstant))
+                if (ActivationInstant != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(ActivationInstant), ActivationInstant))
                 {
                     ActivationInstant.ApplyToTextResources(action);
                 }
@@ -642,7 +645,7 @@ namespace ServiceStudio.Model
                             SkippablePropertyDescriptor,
                             ActivationInstantPropertyDescriptor,
                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityOutputParameters, "ActivityOutputParameters"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Callbacks, "ActivityCallbacks"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityCallbacks, "ActivityCallbacks"),
                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.Actions, "ActivityActions"),
                         };
                     }

@@ -1,4 +1,3 @@
-using Flows;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -15,7 +14,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Drawing;
-using Module = ServiceStudio.Model.API.V1.Module;
 
 namespace ServiceStudio.Model
 {
@@ -33,6 +31,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public sealed partial class Kind: AbstractNamedProcessActivityKind<HumanActivity.Kind>
 			{
+				private static readonly Icon _icon;
 				/* Properties ===============================================================================*/
 				public override string TagName => "ProcessNodes.HumanActivity";
 

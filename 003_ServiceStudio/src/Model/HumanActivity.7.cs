@@ -1,5 +1,4 @@
-using ServiceStudio.Collections;
-using ServiceStudio.CopyPaste;
+using global::ServiceStudio.CopyPaste;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;

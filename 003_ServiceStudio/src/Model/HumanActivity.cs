@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using ServiceStudio.Commands; 
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Expressions;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -17,14 +16,14 @@ using ServiceStudio.Common.FeatureManagement;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 
-using Library = ServiceStudio.Model.Library;
 using ESpace = ServiceStudio.Model.ESpace;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
     public static partial class ProcessNodes
     {
-        public sealed partial class HumanActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IHumanActivityNode, ITriggerWithFiltersOwner, ICustomCommandTarget, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractActivityElementAction>, IParent<Argument>, IParent<EventFilter>, IParent<Flows.AbstractActivityCallback>, IParent<Permission>, IParent<Variables.ActivityOutput>
+        public sealed partial class HumanActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IHumanActivityNode, ITriggerWithFiltersOwner, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractActivityElementAction>, IParent<Argument>, IParent<EventFilter>, IParent<Flows.AbstractActivityCallback>, IParent<Permission>, IParent<Variables.ActivityOutput>
         {
             #region Overrides
             /// <summary>
@@ -123,11 +122,11 @@ namespace ServiceStudio.Model
                         // still be read-only when load begins.
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_activityOutputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityOutputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_activityOutputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityOutputParameters.IsReadOnly);
                         }
                         // An empty or null collection is just replaced by a new one with the
                         // requested capacity.
@@ -141,7 +140,7 @@ namespace ServiceStudio.Model
                         {
                             // Only system-structure children may exist before load. A user child
                             // here would mean the collection was loaded twice.
-                            DebugExtensions.MustBeTrue(!_activityOutputParameters.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_activityOutputParameters.Any(x => !x.FromSystemStructure));
                             // The old reference is kept because the field is overwritten on the
                             // next line, before its items are copied back.
                             var outputParameters = _activityOutputParameters;
@@ -154,11 +153,11 @@ namespace ServiceStudio.Model
 				    case CollectionIndex.ActivityCallbacks:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_activityCallbacks.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityCallbacks.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_activityCallbacks.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityCallbacks.IsReadOnly);
                         }
                         if (Collections.IsEmpty(_activityCallbacks))
                         {
@@ -166,7 +165,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(!_activityCallbacks.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_activityCallbacks.Any(x => !x.FromSystemStructure));
                             var callbacks = _activityCallbacks;
                             this._activityCallbacks = Collections.CreateSSCollection(this, ActivityCallbacksCollectionMetadata, capacity + callbacks.Count);
 				            this._activityCallbacks.AddAll(callbacks);
@@ -175,11 +174,11 @@ namespace ServiceStudio.Model
 				    case CollectionIndex.ActivityActions:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_activityActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_activityActions.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_activityActions.IsReadOnly);
                         }
                         if (Collections.IsEmpty(_activityActions))
                         {
@@ -187,7 +186,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(!_activityActions.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_activityActions.Any(x => !x.FromSystemStructure));
                             var actions = _activityActions;
                             this._activityActions = Collections.CreateSSCollection(this, ActivityActionsCollectionMetadata, capacity + actions.Count);
 				            this._activityActions.AddAll(actions);
@@ -196,11 +195,11 @@ namespace ServiceStudio.Model
 				    case CollectionIndex.Permissions:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
                         }
                         if (Collections.IsEmpty(_permissions))
                         {
@@ -208,7 +207,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(!_permissions.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_permissions.Any(x => !x.FromSystemStructure));
                             var permissions = _permissions;
                             this._permissions = Collections.CreateSSCollection(this, PermissionsCollectionMetadata, capacity + permissions.Count);
 				            this._permissions.AddAll(permissions);
@@ -217,11 +216,11 @@ namespace ServiceStudio.Model
 				    case CollectionIndex.EventFilters:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_eventFilters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_eventFilters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_eventFilters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_eventFilters.IsReadOnly);
                         }
                         if (Collections.IsEmpty(_eventFilters))
                         {
@@ -229,7 +228,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(!_eventFilters.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_eventFilters.Any(x => !x.FromSystemStructure));
                             var eventFilters = _eventFilters;
                             this._eventFilters = Collections.CreateSSCollection(this, EventFiltersCollectionMetadata, capacity + eventFilters.Count);
 				            this._eventFilters.AddAll(eventFilters);
@@ -238,11 +237,11 @@ namespace ServiceStudio.Model
 				    case CollectionIndex.Arguments:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         }
                         if (Collections.IsEmpty(_arguments))
                         {
@@ -250,7 +249,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(!_arguments.Any(x => !x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_arguments.Any(x => !x.FromSystemStructure));
                             var arguments = _arguments;
                             this._arguments = Collections.CreateSSCollection(this, ArgumentsCollectionMetadata, capacity + arguments.Count);
 				            this._arguments.AddAll(arguments);

@@ -14,6 +14,11 @@ namespace ServiceStudio.Model
     {
         AbstractObjectKind AsAbstractObjectKind { get; }
         CustomObjectDescriptor Descriptor { get; }
+
+        /// <summary>
+        /// Creates a new custom object of this kind, named name, inside parent.
+        /// </summary>
+        AbstractObject CreateInstanceInParent(AbstractObject parent, string name, CustomObjectDescriptor customObjectDescriptor);
         Type ConcreteInterfaceType { get; }
         bool IsReferenceObjectKind { get; }
         /// <summary>

@@ -10,6 +10,11 @@ namespace ServiceStudio.Model
     {
         AbstractObjectKind AsAbstractObjectKind { get; }
         bool IsAllowedInKind(AbstractObjectKind parentKind);
+
+        /// <summary>
+        /// Creates a new object of this kind inside parent, as when it is dropped there.
+        /// </summary>
+        AbstractObject CreateInstanceInParent(AbstractObject parent);
         string DisplayName { get; }
         InteractionItemOrder Order { get; }
     }

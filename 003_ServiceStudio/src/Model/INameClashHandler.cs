@@ -10,5 +10,6 @@ namespace ServiceStudio.Model
         Type Type { get; }
         Type ParentType { get; }
         bool IsSingleHandler { get; }
+        System.Collections.Generic.IEnumerable<string> GetNamesToNameClash(AbstractObject clashAgainst, AbstractObject parent);
     }
 }

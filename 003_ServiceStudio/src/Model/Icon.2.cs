@@ -19,6 +19,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class Icon : AbstractTopLevelWidget {
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 
 			// -----------------------------------------------------------------
 			// Inner Setters (encapsulate Undo Operations)
@@ -305,7 +306,7 @@ namespace ServiceStudio.Model {
 				// it replaces the provisional Any with three types resolved against the owner
 				// eSpace. For any other property the result is left untouched.
 				if (exprProperty == SourcePropertyDescriptor) {
-					result = new ServiceStudio.Expressions.RequiredTypes(new BridaNia.RuntimeCommon.AbstractType[] {
+					result = new ServiceStudio.Expressions.RequiredTypes(new global::ServiceStudio.Model.AbstractType[] {
 							ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(ServiceStudio.Model.Signatures.ConstantTypeSignature.SignatureType.KindId, this.OwnerESpace),
 							ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(ServiceStudio.Model.Signatures.ConstantTypeSignature.SignatureType.ESpaceElementRecord, this.OwnerESpace),
 							ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(ServiceStudio.Model.Signatures.ConstantTypeSignature.SignatureType.InteractionItemRecord, this.OwnerESpace)
@@ -628,10 +629,10 @@ namespace ServiceStudio.Model {
 				base.ApplyToTextResources(action);
 				// An expression's text resources are visited only when it is present and the kind
 				// reports translation resources for it under the ADVANCED type.
-				if ((Source != null) && (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.ADVANCED, "Source", Source))) {
+				if ((Source != null) && (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Source", Source))) {
 					Source.ApplyToTextResources(action);
 				}
-				if ((CustomLabel != null) && (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.ADVANCED, "CustomLabel", CustomLabel))) {
+				if ((CustomLabel != null) && (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "CustomLabel", CustomLabel))) {
 					CustomLabel.ApplyToTextResources(action);
 				}
 			}
@@ -658,6 +659,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class Icon : AbstractTopLevelWidget, ServiceStudio.Model.HtmlModel.IHtmlElement {
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
 			protected override List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection { get {
 				// The list is built lazily on first access and reused after that. Its order is
 				// Source, then CustomLabel.

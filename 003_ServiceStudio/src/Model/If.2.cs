@@ -1,16 +1,12 @@
 #nullable disable
 namespace ServiceStudio.Model
 {
-    using ComponentModel;
     using HtmlModel;
     using Import;
     using Interfaces;
-    using MetaModel;
     using Expressions;
     using Scope;
     using Serialization;
-    using Services;
-    using UI;
     using CopyPaste;
     using System.Linq.Expressions;
     using BridaNia.ObjectKeys;

@@ -30,18 +30,6 @@ namespace ServiceStudio.Model
 			}
 
 			/// <summary>
-			/// Only the condition collection is kept outside the designer; text resources, branches
-			/// and widget metadata are designer-only.
-			/// </summary>
-			public override IEnumerable<CollectionMetadata> OutsideDesignerCollectionsMetadata
-			{
-				get
-				{
-					yield return ConditionCollectionMetadata;
-				}
-			}
-
-			/// <summary>
 			/// Element and interface types that may be found inside the branches. A query for any
 			/// of them is answered with the branches collection alone.
 			/// </summary>

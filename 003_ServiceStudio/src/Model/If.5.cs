@@ -24,6 +24,22 @@ namespace ServiceStudio.Model
     {
         public sealed partial class If : SMSWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IIfWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.IParent<SMSWidgets.IfBranch>
         {
+            private AbstractExpression _condition;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private ISSSequence<IfBranch> _branches;
+            private static readonly Func<If, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter;
+            private static readonly Func<If, ISSSequence<IfBranch>> _branchesGetter;
+            private static readonly Func<If, AbstractExpression> _conditionGetter;
+            private static readonly Action<If, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter;
+            private static readonly Action<If, ISSSequence<IfBranch>> _branchesSetter;
+            private static readonly Action<If, AbstractExpression> _conditionSetter;
+            public static readonly PropertyMetadata ConditionPropertyMetadata;
+            public static readonly PropertyMetadata DesignModePropertyMetadata;
+            public static readonly CollectionMetadata ConditionCollectionMetadata;
+            public static readonly CollectionMetadata BranchesCollectionMetadata;
+            public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<If, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Kind is a per-type singleton, so kind comparisons elsewhere in this class use
             /// reference equality.

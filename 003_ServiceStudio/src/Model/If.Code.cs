@@ -9,19 +9,17 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using System.ComponentModel;
-using BridaNia.HubEdition.RuntimeCommon;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
@@ -38,12 +36,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
 // We add references to interfaces that are going be used for loading old model versions
-using AbstractNode14 = ServiceStudio.Model.V14.AbstractNode;
-using AbstractNode18 = ServiceStudio.Model.V18.AbstractNode;
-using AbstractNode27 = ServiceStudio.Model.V27.AbstractNode;
-using AbstractNode29 = ServiceStudio.Model.V29.AbstractNode;
-using AbstractNode31 = ServiceStudio.Model.V31.AbstractNode;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

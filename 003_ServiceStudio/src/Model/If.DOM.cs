@@ -8,6 +8,7 @@ using System.Linq;
 using BridaNia.Model.Implementation;
 using EXPR = ServiceStudio.Expressions;
 using MODEL = ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -18,6 +19,11 @@ namespace ServiceStudio.Model
 
         public sealed partial class If : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IIfWidget, ServiceStudio.Model.Interfaces.IParent<IfBranch>
         {
+            private EXPR.AbstractExpression _condition;
+            private ISSSequence<IfBranch> _branches;
+            private string _name;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
             {
@@ -934,7 +940,7 @@ namespace ServiceStudio.Model
             {
                 if (Object.ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, ConditionPropertyDescriptor))
                 {
-                    DebugExtensions.MustNotBeSet(Condition);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Condition);
                     SetCondition(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                 }
@@ -951,7 +957,7 @@ namespace ServiceStudio.Model
             {
                 if (Object.ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, ConditionPropertyDescriptor))
                 {
-                    DebugExtensions.MustBeSet(this.Condition);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Condition);
                     SetCondition(null, SetReason.PropertyChanged);
                 }
                 else

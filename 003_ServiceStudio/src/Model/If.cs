@@ -13,7 +13,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using BridaNia.Common;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model;
@@ -38,6 +37,11 @@ namespace ServiceStudio.Model
           /// </summary>
     public sealed partial class If : AbstractNode, BridaNia.Model.Logic.Nodes.IIfNode, IBreakpointable, IObjectWithWritableLabel, IParent<AbstractMetadata>
     {
+        private AbstractExpression _condition;
+        private static List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private IEnumerable<PropertyDescriptor> properties;
 
       
         #region DisplayName
@@ -861,7 +865,7 @@ namespace ServiceStudio.Model
           base.ApplyToTextResources(action);
           // Only conditions that carry display translation resources take part in the
           // text-resource action.
-          if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Display, ConditionPropertyMetadata.Name, Condition))
+          if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, ConditionPropertyMetadata.Name, Condition))
             Condition.ApplyToTextResources(action);
         }
         #endregion

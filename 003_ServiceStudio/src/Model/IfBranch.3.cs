@@ -15,6 +15,7 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using static BridaNia.Model.Enumerations.CultureExtensions;
 
     public static partial class WebWidgets
     {
@@ -28,6 +29,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.IIfBranch,
             ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
         {
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
             /// <summary>
             /// Every type that may appear anywhere below ChildWidgets, including nested objects
             /// such as arguments and properties. It must be kept in step with what child widgets
@@ -165,7 +167,7 @@ namespace ServiceStudio.Model
             T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy)
             {
                 // Created with a default key, so the factory decides the key.
-                return API.ModelFactory.Create<T>(this, default(ObjectKey), name, managedBy);
+                return API.ModelFactory.Create<T>(this, default(global::BridaNia.ObjectKeys.ObjectKey), name, managedBy);
             }
 
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
@@ -395,11 +397,11 @@ namespace ServiceStudio.Model
                     // read-only placeholder from construction.
                     if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
                     }
 
                     // An empty placeholder is simply replaced by a new sequence sized for the
@@ -413,7 +415,7 @@ namespace ServiceStudio.Model
                     // Only widgets from the system structure may be present before loading. Any
                     // other widget here would be duplicated or reordered when the collection is
                     // rebuilt.
-                    DebugExtensions.MustBeTrue(System.Linq.Enumerable.All(_childWidgets, x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(System.Linq.Enumerable.All(_childWidgets, x => x.FromSystemStructure));
                     // Keep the system widgets that are already present and make room for them on
                     // top of the loaded count. For example, a capacity of 5 with 2 system widgets
                     // gives a sequence sized for 7. The system widgets are added first, so loaded

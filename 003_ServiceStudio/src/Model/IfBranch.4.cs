@@ -20,6 +20,7 @@ using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model;
 
@@ -31,6 +32,9 @@ public static partial class SMSWidgets
 
     public sealed partial class If : AbstractTopLevelWidget, IIfWidget, IWidgetWithDesignMode
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Serialization
 
         public override void SavePropertyAttributes(IXmlSerializer saver)
@@ -155,7 +159,7 @@ public static partial class SMSWidgets
 
             // The condition's text resources are visited only when the kind says this property
             // carries translations for the condition.
-            if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "Condition", Condition))
+            if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Condition", Condition))
                 Condition.ApplyToTextResources(action);
         }
 
@@ -247,6 +251,10 @@ public static partial class SMSWidgets
 
     public sealed partial class IfBranch : AbstractSMSWidget, ITopLevelSMSWidgetParent, IParent<AbstractTopLevelWidget>
     {
+        private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public override sealed AbstractSMSWidgetKind AbstractSMSWidgetKind => AbstractSMSWidgetKind<Kind>.Instance;
 

@@ -1,17 +1,12 @@
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
-using BridaNia.Model.Operation;
 
-using Mvc = BridaNia.ObjectKeys.MainFlowController;
-using ModuleInfo = BridaNia.Internal.Db.ModuleInfo_242457;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;

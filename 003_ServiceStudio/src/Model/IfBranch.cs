@@ -12,6 +12,7 @@ using C5;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.HtmlModel;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.Model
@@ -484,11 +485,11 @@ namespace ServiceStudio.Model
                     case CollectionIndex.IfBranch.ChildWidgets:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         // Capacity is exactly what the loader asked for. Example: capacity 5 gives
                         // a sequence sized for 5 children.
@@ -502,7 +503,7 @@ namespace ServiceStudio.Model
                             // system-structure widgets. They are copied into the new sequence
                             // ahead of the loaded children. Example: 2 existing system widgets and
                             // capacity 5 give a sequence sized for 7, with the 2 first.
-                            DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
                             var oldCollection = _childWidgets;
                             _childWidgets = Collections.CreateSSSequence<AbstractTopLevelWidget>(this, ChildWidgetsCollectionMetadata, capacity + oldCollection.Count);
                             _childWidgets.AddAll(oldCollection);
@@ -712,6 +713,9 @@ namespace ServiceStudio.Model
             , IExpandableWidget
             , IWidgetThatCanHandleDrop
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             #region ICustomElement
             #region Attributes
             /// <summary>
@@ -844,7 +848,7 @@ namespace ServiceStudio.Model
                         if (this.propertyCollection == null)
                         {
                             this.propertyCollection = new List<IPropertyDescriptor>();
-                            this.propertyCollection.AddRange(this.inheritedProperties);
+                            this.propertyCollection.AddRange(inheritedProperties);
                             this.propertyCollection.AddRange(this.SpecificPropertyCollection);
                             CustomizePropertiesOrder(this.propertyCollection);
                         }

@@ -19,13 +19,11 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Extensions;
     
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.Common;
     using BridaNia.Model.UI.Web.Widgets;
     
     
     using BridaNia.MetaModel;
     
-    using BridaNia.Model.UI.Common.Generated;
     
     
     public static partial class WebWidgets
@@ -638,7 +636,7 @@ namespace ServiceStudio.Model
 						allReactivated = false;
 					} else if (StringUtils.EqualsIgnoreCase(nameUsedInRef, 
 									this.PreviousActualImageValue.PreviousNameUsedInReference) && ActualImagePropertyDescriptor.IsValid(this, renamedObj) 
-									&& IsValidValueForPropertyRebind(this.ActualImagePropertyDescriptor, renamedObj)) 
+									&& IsValidValueForPropertyRebind(ActualImagePropertyDescriptor, renamedObj)) 
                     {
 						this.ActualImage = reference;
 						// Clearing the previous value after binding stops the reference from being
@@ -654,7 +652,7 @@ namespace ServiceStudio.Model
 						allReactivated = false;
 					} else if (StringUtils.EqualsIgnoreCase(nameUsedInRef, 
 									this.PreviousAttributeValue.PreviousNameUsedInReference) && AttributePropertyDescriptor.IsValid(this, renamedObj) 
-									&& IsValidValueForPropertyRebind(this.AttributePropertyDescriptor, renamedObj)) 
+									&& IsValidValueForPropertyRebind(AttributePropertyDescriptor, renamedObj)) 
                     {
 						this.Attribute = reference;
 						this.PreviousAttributeValue = null;

@@ -1,18 +1,13 @@
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
-using BridaNia.Model.Operation;
 using BridaNia.Model.Implementation;
 
-using Mvc = BridaNia.ObjectKeys.MainFlowController;
-using ModuleInfo = BridaNia.Internal.Db.ModuleInfo_242406;
 
 using System.Linq;
 using System.Collections.Generic;
@@ -30,6 +25,7 @@ namespace ServiceStudio.Model {
 			#region Kind
 			///<summary>The Kind associated to the Image. Provides extra information and helper methods.</summary>
 			public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<Image.Kind>{
+				private static readonly Model.Icon _icon;
 				/// <summary>
 				/// The tag identifies this kind when widgets are loaded and saved, so changing it
 				/// would leave existing tutorial content pointing at a tag that no longer resolves.

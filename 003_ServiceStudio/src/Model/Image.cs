@@ -36,6 +36,18 @@ namespace ServiceStudio.Model {
                                    BridaNia.Model.UI.IImage,
                                    IParent<LocalizedImage>,
                                    IParent<AbstractMetadata> {
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private bool _public;
+        private ISSCollection<LocalizedImage> _localizedImages;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region BridaNia.Model.UI implementation
 
@@ -795,7 +807,7 @@ namespace ServiceStudio.Model {
             // Reorders the metadata to match the foreign object only when the metadata collection
             // is not skipped and exists. A move event is raised only if the order actually
             // changed.
-            if (!Match.SkipProperty(CollectionIndex.ImageMetadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
         }
@@ -815,7 +827,7 @@ namespace ServiceStudio.Model {
             switch (collectionIndex) {
                 case CollectionIndex.LocalizedImages:
                     return childKind == AbstractLocalizedImageKind<LocalizedImage.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ImageMetadata:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -825,7 +837,7 @@ namespace ServiceStudio.Model {
             switch (collectionIndex) {
                 case CollectionIndex.LocalizedImages:
                     return _localizedImages;
-                case CollectionIndex.ImageMetadata:
+                case CollectionIndex.Metadata:
                     return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -837,7 +849,7 @@ namespace ServiceStudio.Model {
                     // Before loading, the collection must still be the read-only placeholder. When
                     // the feature flag is on, it may instead be a collection that is allowed to
                     // hold system objects.
-                    DebugExtensions.MustBeTrue(FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _localizedImages.IsReadOnly || collectionIndex.MayContainSystemObjects() : _localizedImages.IsReadOnly);
+                    DebugExtensions.MustBeTrue(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _localizedImages.IsReadOnly || collectionIndex.MayContainSystemObjects() : _localizedImages.IsReadOnly);
                     // Nothing loaded yet, so a collection sized for the incoming children is
                     // created.
                     if (_localizedImages.IsEmpty()) {
@@ -852,8 +864,8 @@ namespace ServiceStudio.Model {
                         _localizedImages.AddAll(systemCollection);
                     }
                     break;
-                case CollectionIndex.ImageMetadata:
-                    DebugExtensions.MustBeTrue(FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _metadata.IsReadOnly || collectionIndex.MayContainSystemObjects() : _metadata.IsReadOnly);
+                case CollectionIndex.Metadata:
+                    DebugExtensions.MustBeTrue(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _metadata.IsReadOnly || collectionIndex.MayContainSystemObjects() : _metadata.IsReadOnly);
                     // Same placeholder rules as LocalizedImages. The metadata uses an ordered
                     // sequence instead of a collection.
                     if (_metadata.IsEmpty()) {
@@ -875,7 +887,7 @@ namespace ServiceStudio.Model {
             switch (collectionIndex) {
                 case CollectionIndex.LocalizedImages:
                     return LocalizedImages.IsEmpty();
-                case CollectionIndex.ImageMetadata:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -980,7 +992,7 @@ namespace ServiceStudio.Model {
         // Metadata
         // ==============================
         public static readonly CollectionMetadata LocalizedImagesCollectionMetadata = new CollectionMetadata(CollectionIndex.LocalizedImages, "LocalizedImages", true, false, false, false, true, true, false, null, "All", false, typeof(LocalizedImage.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ImageMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         // ==============================
         // Property metadata
         // ==============================
@@ -1117,7 +1129,7 @@ namespace ServiceStudio.Model {
             if (loader.ShouldLoad(LocalizedImagesCollectionMetadata))
                 loader.LoadChildren(this, CollectionIndex.LocalizedImages);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.ImageMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver) {
@@ -1198,7 +1210,7 @@ namespace ServiceStudio.Model {
                     LastMergedByPropertyDescriptor,
                     LastMergedDatePropertyDescriptor,
                     new ChildrenWrapperPropertyDescriptor(CollectionIndex.LocalizedImages, "LocalizedImages"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ImageMetadata, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                 });
             }
         }

@@ -22,6 +22,10 @@ namespace ServiceStudio.Model
 {
     public sealed partial class InitialMetadata : AbstractObject, IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractObjectKind<Kind>.Instance; } }
 
         //-----------------------------------------------------------------------------------------------------

@@ -6,20 +6,16 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.PluginAPI;
     using System.IO;
-    using NamedType = ServiceStudio.Scope.NamedType;
     using ScopeEntry = ServiceStudio.Scope.ScopeEntry;
     using ServiceStudio.Undo;
     using ServiceStudio.Commands;
     using ServiceStudio.Properties;
     using Action = System.Action;
-    using ScopedValue = ServiceStudio.Scope.ScopedValue;
     using ServiceStudio.Scope;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Metadata;
     using ServiceStudio.WeakReferences;
     using Type = System.Type;
     using ServiceStudio.Model.Interfaces;
-    using CoreWebWidgetsResources = Resources;
     using LegacyResources = LegacyResources;
     using System.CodeDom.Compiler;
     using BridaNia.Model.UI.Web.Widgets;
@@ -66,44 +62,6 @@ namespace ServiceStudio.Model {
                                 // entry has to be yielded here explicitly.
                                 yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                             }
-                        }
-
-                        /// <summary>
-                        /// The yield order is the order these properties are listed in, so moving a
-                        /// line reorders the designer's property list. New properties go where they
-                        /// should appear, not at the end.
-                        /// </summary>
-                        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AtomProperties {
-                            get {
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.NamePropertyDescriptor, WebWidgets.AbstractInput.NamePropertyMetadata);
-                                // The effective width and effective left margin are listed near
-                                // the top. The raw Width and MarginLeft come later, next to
-                                // MarginTop.
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractInput.EffectiveWidthPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractInput.EffectiveMarginLeftPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.VariablePropertyDescriptor, WebWidgets.AbstractInput.VariablePropertyMetadata);
-                                // ParentEditRecord comes right after Variable and before
-                                // Mandatory, so the record binding is shown beside the variable it
-                                // fills.
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MandatoryPropertyDescriptor, WebWidgets.AbstractInput.MandatoryPropertyMetadata);
-                                // NullValue, MaxLength, Height, Type and Prompt are the only
-                                // descriptors defined on Input itself. The rest are shared with
-                                // AbstractInput or with the parent-edit-record base classes.
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.NullValuePropertyDescriptor, WebWidgets.Input.NullValuePropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.MaxLengthPropertyDescriptor, WebWidgets.Input.MaxLengthPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.WidthPropertyDescriptor, WebWidgets.AbstractInput.WidthPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.HeightPropertyDescriptor, WebWidgets.Input.HeightPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MarginLeftPropertyDescriptor, WebWidgets.AbstractInput.MarginLeftPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MarginTopPropertyDescriptor, WebWidgets.AbstractInput.MarginTopPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.TypePropertyDescriptor, WebWidgets.Input.TypePropertyMetadata);
-                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.PromptPropertyDescriptor, WebWidgets.Input.PromptPropertyMetadata);
-                            }
-
                         }
 
                         /// <summary>

@@ -32,6 +32,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class InlineExpression : AbstractTopLevelWidget, IInlineExpressionWidget, INonReferenceInlineExpressionWidget, IHtmlElementWidget, IObjectWithWritableName
         {
+            private string _name;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
 #             region Properties
         
@@ -624,7 +628,7 @@ namespace ServiceStudio.Model
             {
                 base.ApplyToTextResources(action);
                 // Only the value's resources are visited, and only when it has translatable text.
-                if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.VALUE, nameof(Value), Value))
+                if (Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(Value), Value))
                     Value.ApplyToTextResources(action);
             }
 

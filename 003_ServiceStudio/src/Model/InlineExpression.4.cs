@@ -1,18 +1,13 @@
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
-using BridaNia.Model.Operation;
 using BridaNia.Model.Implementation;
 
-using Mvc = BridaNia.ObjectKeys.MainFlowController;
-using ModuleInfo = BridaNia.Internal.Db.ModuleInfo_242406;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
@@ -28,6 +23,7 @@ namespace ServiceStudio.Model {
 			#region Kind
 			///<summary>The Kind associated to the InlineExpression. Provides extra information and helper methods.</summary>
 			public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<InlineExpression.Kind>{
+				private static readonly Model.Icon _icon;
 				/// <summary>
 				/// The tag is what loading uses to match stored content to this kind, so it has to
 				/// stay stable; the display name, in contrast, can change freely.

@@ -29,6 +29,7 @@ namespace ServiceStudio.Model {
 			/// by this interface elements.
 			/// You can use any expression returning Text built in the Expression web dialog.</doc>
 			public sealed partial class Kind: AbstractTopLevelWidgetKind<Kind> {
+				private static readonly Icon _icon;
 				/// <summary>
 				/// The tag name is a fixed identifier for this kind; changing it changes how the
 				/// kind is identified wherever the tag is used.

@@ -25,6 +25,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public sealed partial class Kind : AbstractInputKind<Input.Kind>
 			{
+				private static readonly Icon _icon;
 				public override string TagName
 				{
 					// The tag name is used to identify this kind of widget, so changing it affects

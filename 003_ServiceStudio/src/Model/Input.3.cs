@@ -131,24 +131,6 @@ namespace ServiceStudio.Model
           yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.OnChangeCollectionMetadata;
         }
       }
-
-      /// <summary>
-      /// Each triplet is a field name, a flag and a type name. The flag is true only for Id, which
-      /// sets Id apart from the three file values.
-      /// </summary>
-      override public IEnumerable<Triplet<string, bool, string>> SerializableMetadataList
-      {
-        get
-        {
-          // The type names are spelled out as strings, and they match the TypeKind used for the
-          // same field in the scope entry. For example, Content is "BinaryData" here and
-          // TypeKind.BinaryData there, so the two must be kept in step.
-          yield return Triplet.Create("Content", false, "BinaryData");
-          yield return Triplet.Create("Type", false, "Text");
-          yield return Triplet.Create("Filename", false, "Text");
-          yield return Triplet.Create("Id", true, "Text");
-        }
-      }
     }
   }
   #endregion
@@ -207,23 +189,6 @@ namespace ServiceStudio.Model
     // serialized fields come unchanged from AbstractInputKind.
     new public sealed partial class Kind : WebWidgets.AbstractInputKind<WebWidgets.InputPassword.Kind>
     {
-      /// <summary>
-      /// The same three collections as InputFilename, but two of the owners differ, as noted on the
-      /// lines below.
-      /// </summary>
-      override public IEnumerable<CollectionMetadata> CollectionMetadataList
-      {
-        get
-        {
-          // The metadata collection comes from AbstractNonReferenceWidget here, where
-          // InputFilename uses AbstractWidget.
-          yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-          // OnChange is taken from the validation variant of the top-level base class, matching
-          // the AbstractInput base of this widget.
-          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
-        }
-      }
     }
   }
   #endregion

@@ -7,12 +7,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Visitors;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Verify;
     using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using BridaNia.Model.Common;
     using BridaNia.Model;
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.Model.Implementation.Enumerations;
@@ -24,6 +22,36 @@ namespace ServiceStudio.Model
     {
         public sealed partial class InputFilename : AbstractTopLevelWidgetWithParentEditRecord, IInputFilenameWidgetSignature, IInputFilename
         {
+            private string _width;
+            private string _marginLeft;
+            private string _marginTop;
+            private EffectiveWidthType _effectiveWidth;
+            private EffectiveMarginLeftType _effectiveMarginLeft;
+            private static readonly Func<InputFilename, string> _nameGetter;
+            private static readonly Func<InputFilename, string> _widthGetter;
+            private static readonly Func<InputFilename, string> _marginLeftGetter;
+            private static readonly Func<InputFilename, string> _marginTopGetter;
+            private static readonly Func<InputFilename, EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<InputFilename, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Action<InputFilename, string> _nameSetter;
+            private static readonly Action<InputFilename, string> _widthSetter;
+            private static readonly Action<InputFilename, string> _marginLeftSetter;
+            private static readonly Action<InputFilename, string> _marginTopSetter;
+            private static readonly Action<InputFilename, EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<InputFilename, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly NamePropertyDescriptor<InputFilename> NamePropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<InputFilename> WidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<InputFilename> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<InputFilename> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<InputFilename, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<InputFilename, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             #region ICollection
 
             IEnumerable<IExtendedPropertySignature> IInputFilenameWidgetSignature.ExtendedProperties

@@ -22,12 +22,9 @@ namespace ServiceStudio.Model
     using System.Collections;
     using System.Collections.Generic;
     using BridaNia.ObjectKeys;
-    using DisplayNameBuilder = ServiceStudio.Model.Renaming.DisplayNameBuilder;
-    using DataType = BridaNia.ObjectKeys.DataType;
     using System.Diagnostics.CodeAnalysis;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
-    using ServiceStudio.Help;
     using BridaNia.Model.Implementation.Enumerations;
     using Enumerations = BridaNia.Model.Implementation.Enumerations;
 
@@ -39,6 +36,7 @@ namespace ServiceStudio.Model
 		public sealed partial class InputPassword : AbstractInput, IInputPasswordWidget, WebWidgetInterfaces.IInputPassword
 		{
 			public sealed partial class Kind : AbstractInputKind<InputPassword.Kind>{
+                private static readonly Icon _icon;
                 public override string TagName { get { return "WebWidgets.InputPassword"; } }
 				public override string DisplayName { get { return "Input Password"; } }
 				public override Icon Icon { get { return _icon; } }

@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Linq;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -24,6 +23,12 @@ namespace ServiceStudio.Model
     public static partial class WebWidgets
     {
         public sealed partial class InputPassword : AbstractInput, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInputPassword, global::BridaNia.Model.UI.Web.Widgets.IInputPasswordWidgetSignature{
+            private PasswordType _passwordType;
+            private int? _maxLength;
+            public static readonly PropertyMetadata MaxLengthPropertyMetadata;
+            public static readonly NullableIntegerPropertyDescriptor<InputPassword> MaxLengthPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Property management
 
@@ -198,42 +203,42 @@ MaxLengthPropertyDescriptor
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IInputParametersConsumer)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInputParametersConsumer)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IIntermediateObject)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject)) {
                     yield return Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IIntermediateObjectWithCommands)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObjectWithCommands)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectThatMayContainJavaScript)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithDestinationProperty)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithMetadata)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithTypeConversions)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithTypeConversions)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IReferenceableElement)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferenceableElement)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
@@ -257,38 +262,38 @@ MaxLengthPropertyDescriptor
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IInputParametersConsumer)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInputParametersConsumer)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IIntermediateObject)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject)) {
                     yield return Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IIntermediateObjectWithCommands)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObjectWithCommands)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectThatMayContainJavaScript)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithDestinationProperty)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithMetadata)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IReferenceableElement)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferenceableElement)) {
                     yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
                     yield break;
                 }

@@ -25,6 +25,10 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class InteractionScript : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed override AbstractObjectKind AbstractObjectKind => Kind.Instance;
         IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind => Kind.Instance;
         private String _value;
@@ -564,9 +568,9 @@ namespace ServiceStudio.Model
 
 			// Marks the elements-metadata feature as used when any child's kind has no feature or
 			// a different one.
-			if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ModelFeatures.ElementsMetadata))
+			if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata))
 			{
-				addUsage(ModelFeatures.ElementsMetadata, null);
+				addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
 			}
 
 

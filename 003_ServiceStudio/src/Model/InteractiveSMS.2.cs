@@ -8,7 +8,7 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
-using BridaNia.C5;
+using C5;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;

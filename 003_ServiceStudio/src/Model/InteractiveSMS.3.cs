@@ -16,6 +16,9 @@ public static partial class Nodes
 {
     public sealed partial class InteractiveSMS
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Copies each mergeable property from the matched foreign node, recording skipped ones in
         /// skippedProperties; LargeAccount is handled last because it may need a stored name for
@@ -230,6 +233,7 @@ public static partial class Nodes
 
     public sealed partial class QueueBulkSMS
     {
+        private IEnumerable<PropertyDescriptor> properties;
         public sealed override AbstractQueueSMSContentNodeKind AbstractQueueSMSContentNodeKind
         {
             get

@@ -18,7 +18,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using VeedMigration = Styles.VeedMigration;
 
-    using ILabel = Interfaces.ILabel;
     using ServiceStudio.Undo;
 
     static partial class Nodes
@@ -38,6 +37,7 @@ namespace ServiceStudio.Model
             public sealed partial class Kind :
                 AbstractNonQueueSMSContentNodeKind<Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// Default Tag used in Serialization, etc
                 /// </summary>

@@ -8,7 +8,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.Common;
-using BridaNia.ObjectModel;
 using ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model

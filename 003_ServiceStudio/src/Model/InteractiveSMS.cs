@@ -11,8 +11,6 @@ using BridaNia.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Xml.Serialization;
 using ServiceStudio.Model.Interfaces;
-using GoldParser.Model;
-using Language = GoldParser.Language;
 using System.Diagnostics;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;

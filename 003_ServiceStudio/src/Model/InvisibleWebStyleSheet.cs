@@ -20,7 +20,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.HtmlModel;
-    using ServiceStudio.Plugins;
     using ServiceStudio.Serialization;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Undo;
@@ -86,7 +85,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.HtmlModel;
-    using ServiceStudio.Plugins;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Telemetry;
@@ -99,6 +97,8 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation.Keys;
     
     public sealed partial class InvisibleWebStyleSheet : AbstractStyleSheet, IReferenceableElement, IParent<AbstractMetadata> {
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
         public sealed override AbstractStyleSheetKind AbstractStyleSheetKind { get {
             return AbstractStyleSheetKind<Kind>.Instance;
         }}
@@ -1329,7 +1329,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.HtmlModel;
-    using ServiceStudio.Plugins;
     using ServiceStudio.Serialization;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Undo;

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSInputParameter : AbstractInputParameter
         {
-            public sealed partial class Kind : AbstractInputParameterKind<JSInputParameter.Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractInputParameterKind<JSInputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// Yields exactly one collection, the metadata collection declared on

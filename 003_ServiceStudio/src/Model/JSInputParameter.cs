@@ -25,6 +25,41 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSInputParameter : Variables.AbstractInputParameter
         {
+            private static readonly Func<JSInputParameter, AbstractType> _typeGetter;
+            private static readonly Func<JSInputParameter, PreviousValue> _previousTypeValueGetter;
+            private static readonly Func<JSInputParameter, string> _createdByGetter;
+            private static readonly Func<JSInputParameter, string> _lastModifiedByGetter;
+            private static readonly Func<JSInputParameter, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<JSInputParameter, string> _lastMergedByGetter;
+            private static readonly Func<JSInputParameter, DateTime> _lastMergedDateGetter;
+            private static readonly Func<JSInputParameter, AbstractModelFolder> _folderGetter;
+            private static readonly Func<JSInputParameter, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Action<JSInputParameter, AbstractType> _typeSetter;
+            private static readonly Action<JSInputParameter, PreviousValue> _previousTypeValueSetter;
+            private static readonly Action<JSInputParameter, string> _createdBySetter;
+            private static readonly Action<JSInputParameter, string> _lastModifiedBySetter;
+            private static readonly Action<JSInputParameter, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<JSInputParameter, string> _lastMergedBySetter;
+            private static readonly Action<JSInputParameter, DateTime> _lastMergedDateSetter;
+            private static readonly Action<JSInputParameter, AbstractModelFolder> _folderSetter;
+            private static readonly Action<JSInputParameter, ISSSequence<AbstractMetadata>> _metadataSetter;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly TypePropertyDescriptor<JSInputParameter, AbstractType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<JSInputParameter> PreviousTypeValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<JSInputParameter> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<JSInputParameter> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<JSInputParameter> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<JSInputParameter> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<JSInputParameter> LastMergedDatePropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<JSInputParameter, AbstractModelFolder> FolderPropertyDescriptor;
             #region Static Constructor
 
             static JSInputParameter()
@@ -249,7 +284,7 @@ namespace ServiceStudio.Model
                 // Metadata is an inner, chunkable, persistable collection, but not serializable,
                 // so the undo stream does not carry it in that case.
                 MetadataCollectionMetadata = new CollectionMetadata(
-                   CollectionIndex.Variables_JSInputParameter_Metadata,  // CollectionIndex
+                   CollectionIndex.Metadata,  // CollectionIndex
                    null,  // Constructor
                    false,  // IsSerializable
                    false,  // IsReadonly
@@ -677,7 +712,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if(loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndex.Variables_JSInputParameter_Metadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
             public override void SaveChildren(IXmlSerializer saver)

@@ -23,6 +23,7 @@ public static partial class Nodes {
 /// </para>
 /// </summary>
 public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDeserializeNode, IReferedByName, IObjectWithPropertiesReferedByName, IReferer, IObjectWithTypeDependentOnRecordDefinition, IObjectWithTypeProperty {
+  private static uint _externalStreamChecksum;
   /// <summary>
   /// Kind for a specific object.
   /// Encapsulates some general information about the object, such as its display name, icon, and tag name

@@ -6,19 +6,17 @@
 
 using System.Drawing;
 
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimeCommon;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
@@ -35,11 +33,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
 // We add references to interfaces that are going be used for loading old model versions
-using AbstractNode27 = ServiceStudio.Model.V27.AbstractNode;
-using AbstractNode18 = ServiceStudio.Model.V18.AbstractNode;
-using AbstractNode14 = ServiceStudio.Model.V14.AbstractNode;
-using AbstractNode9 = ServiceStudio.Model.V9.AbstractNode;
-using ServiceStudio.DataTypes;
 
 namespace ServiceStudio.Model {
         public static partial class Nodes 
@@ -55,6 +48,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             public sealed partial class Kind : ServiceStudio.Model.AbstractNodeKind<ServiceStudio.Model.Nodes.JSONDeserialize.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName { get { return "Nodes.JSONDeserialize"; } }
                 public override string DisplayName { get { return "JSON Deserialize"; } }
                 public override ServiceStudio.Model.Icon Icon { get { return _icon; } }

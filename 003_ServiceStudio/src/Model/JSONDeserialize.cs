@@ -22,6 +22,9 @@ namespace ServiceStudio.Model
             Interfaces.IObjectWithTypeProperty,
             Interfaces.IObjectWithTypeDependentOnRecordDefinition
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Changed/ChangedIgnoreKeyFields        
    

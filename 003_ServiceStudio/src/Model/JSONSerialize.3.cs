@@ -27,6 +27,7 @@ namespace ServiceStudio.Model {
             /// flows and listed as an advanced step.
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Nodes.JSONSerialize.Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     _icon = "ServiceStudio.Framework/Images/SerializeJSON.ico".ToIcon();
                 }

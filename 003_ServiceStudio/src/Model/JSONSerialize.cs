@@ -39,6 +39,13 @@ namespace ServiceStudio.Model
             IObjectWithDescription,
             IObjectWithWritableName, Interfaces.IParent<AbstractMetadata>
         {
+            private string _name;
+            private string _description;
+            private AbstractExpression? _record;
+            private bool _sendDefaultValue;
+            private JsonDateFormat _dateFormat;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Wrap IFlowNode
 #pragma warning disable CS8603 // Possible null reference return.
             /// <summary>

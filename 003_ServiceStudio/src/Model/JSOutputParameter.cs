@@ -21,7 +21,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Common;
-using NRNodes;
 using C5;
 
 namespace ServiceStudio.Model
@@ -36,7 +35,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == CollectionIndex.TFunctionMetadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     return ServiceStudio.Common.Collections.IsEmpty(Metadata);
                 }
@@ -287,7 +286,7 @@ namespace ServiceStudio.Model
             // the check in SaveChildren.
             if (!loader.ShouldLoad(Variables.JSOutputParameter.MetadataCollectionMetadata))
               return;
-            loader.LoadChildren((AbstractObject) this, CollectionIndex.TFunctionMetadata);
+            loader.LoadChildren((AbstractObject) this, CollectionIndex.Metadata);
           }
 
           public override void SaveChildren(IXmlSerializer saver)
@@ -504,7 +503,7 @@ namespace ServiceStudio.Model
             /// Both undo and XML saving decide whether to include the metadata children through
             /// this collection metadata.
             /// </summary>
-            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.TFunctionMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof (AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof (AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             private static readonly Func<Variables.JSOutputParameter, ISSSequence<AbstractMetadata>> _metadataGetter = (obj) => obj._metadata;
             private static readonly Action<Variables.JSOutputParameter, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 

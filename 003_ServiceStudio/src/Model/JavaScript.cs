@@ -36,6 +36,17 @@ namespace ServiceStudio.Model
 
     public sealed partial class JavaScript: AbstractObject, global::ServiceStudio.Model.Interfaces.IObject, IIntermediateObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IObjectSignature, IObjectWithChangeTracking, IObjectThatMayContainJavaScript, IObjectWithSyntaxValidation, IParent<AbstractMetadata>
     {
+        private string _value;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Kind
     
         /// <summary>
@@ -44,6 +55,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed class Kind: AbstractObjectKind<Kind>, IIntermediateObjectKind
         {
+            private static readonly Icon _icon;
             static Kind()
             {
                 _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/JavaScript.png");
@@ -527,7 +539,7 @@ namespace ServiceStudio.Model
             // Sequence order is merged only when the match does not skip this collection and a
             // sequence exists. An update event is raised only when MergeOrderWith reports that the
             // order actually changed.
-            if (!Match.SkipProperty(CollectionIndex.JavaScriptMetadata) && Metadata != null && Metadata.MergeOrderWith(otherThis.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(otherThis.Metadata))
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null);
         }
         #endregion
@@ -546,7 +558,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.JavaScriptMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -555,7 +567,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.JavaScriptMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -570,7 +582,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.JavaScriptMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     _metadata.IsReadOnly.MustBeTrue();
@@ -600,7 +612,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.JavaScriptMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return Metadata.IsEmpty();
             }
@@ -705,7 +717,7 @@ namespace ServiceStudio.Model
         private static readonly Func<JavaScript, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<JavaScript, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         
-        private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.JavaScriptMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         /// <summary>
         /// These delegates go through the public properties, so writes through a descriptor still
@@ -885,7 +897,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.JavaScriptMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
         
@@ -962,7 +974,7 @@ namespace ServiceStudio.Model
             base.ApplyToTextResources(action);
             // Text resources are taken from the script only when the kind reports translation
             // resources. Because of the Kind override, this never happens in a new-runtime module.
-            if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.String, nameof(Value), Value))
+            if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, nameof(Value), Value))
                 Localization.CollectTextResourcesInJavascript(Value, action);
         }
 
@@ -988,7 +1000,7 @@ namespace ServiceStudio.Model
                 // children wrapper descriptor.
                 if (specificProperties == null)
                 {
-                    specificProperties = new List<IPropertyDescriptor>(){ValuePropertyDescriptor, CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.JavaScriptMetadata, "Metadata")};
+                    specificProperties = new List<IPropertyDescriptor>(){ValuePropertyDescriptor, CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")};
                 }
 
                 return specificProperties;

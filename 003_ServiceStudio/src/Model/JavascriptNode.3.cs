@@ -46,6 +46,7 @@ namespace ServiceStudio.Model
 	public sealed partial class JavascriptNode
 	{
 		public sealed partial class Kind : AbstractNodeKind<JavascriptNode.Kind>, IObjectWithLightweightExpressionsKind {
+			private static readonly Icon _icon;
 			public override string TagName { get { return "NRNodes.JavascriptNode"; } }
 
 			public override string DisplayName { get { return "JavaScript"; } }

@@ -12,12 +12,13 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
     public static partial class NRNodes
     {
-        public sealed partial class JavascriptNode : AbstractNode, IActionNode, IJavaScriptNode, IParent<AbstractMetadata>, IParent<Argument>, IParent<Variables.JSInputParameter>, IParent<Variables.JSOutputParameter>
+        public sealed partial class JavascriptNode : AbstractNode, IActionNode, IJavaScriptNode, IParent<AbstractMetadata>, IParent<Argument>, IParent<Variables.JSInputParameter>, IParent<Variables.JSOutputParameter>, IObjectWithLightweightExpressions
         {
             /// <summary>
             /// The debugger steps over this long type dispatch instead of into it.
@@ -210,21 +211,21 @@ namespace ServiceStudio.Model
                 // collection exists. ChildMoved is raised only when MergeOrderWith reports that
                 // the order actually changed. Arguments is an unordered collection and has no
                 // order to merge.
-                if (!Match.SkipProperty(CollectionIndex.JSInputParametersCollectionIndex) &&
+                if (!Match.SkipProperty(CollectionIndex.JSInputParameters) &&
                 JSInputParameters != null &&
                 this.JSInputParameters.MergeOrderWith(otherAction.JSInputParameters))
                 {
                 OnCollectionUpdate(JSInputParametersCollectionMetadata, UpdateReason.ChildMoved);
                 }
 
-                if (!Match.SkipProperty(CollectionIndex.JSOutputParametersCollectionIndex) &&
+                if (!Match.SkipProperty(CollectionIndex.JSOutputParameters) &&
                 JSOutputParameters != null &&
                 this.JSOutputParameters.MergeOrderWith(otherAction.JSOutputParameters))
                 {
                 OnCollectionUpdate(JSOutputParametersCollectionMetadata, UpdateReason.ChildMoved);
                 }
 
-                if (!Match.SkipProperty(CollectionIndex.MetadataCollectionIndex) &&
+                if (!Match.SkipProperty(CollectionIndex.Metadata) &&
                 Metadata != null &&
                 this.Metadata.MergeOrderWith(otherAction.Metadata))
                 {
@@ -257,18 +258,18 @@ namespace ServiceStudio.Model
             {
             switch (collectionIndex)
             {
-            case CollectionIndex.JSInputParametersCollectionIndex:
+            case CollectionIndex.JSInputParameters:
             // A kind is accepted only if it is the exact registered instance for the collection
             // and also reports that it is allowed in this node; either check alone is not enough.
             return childKind == Variables.AbstractInputParameterKind<Variables.JSInputParameter.Kind>.Instance &&
             childKind.IsAllowedIn(this);
-            case CollectionIndex.JSOutputParametersCollectionIndex:
+            case CollectionIndex.JSOutputParameters:
             return childKind == Variables.AbstractOutputParameterKind<Variables.JSOutputParameter.Kind>.Instance &&
             childKind.IsAllowedIn(this);
-            case CollectionIndex.ArgumentsCollectionIndex:
+            case CollectionIndex.Arguments:
             return childKind == Argument.Kind.Instance &&
             childKind.IsAllowedIn(this);
-            case CollectionIndex.MetadataCollectionIndex:
+            case CollectionIndex.Metadata:
             // Metadata accepts any AbstractMetadataKind, not one specific instance, so all
             // metadata subtypes can be placed here.
             return childKind is AbstractMetadataKind &&
@@ -290,13 +291,13 @@ namespace ServiceStudio.Model
             {
             switch (collectionIndex)
             {
-            case CollectionIndex.JSInputParametersCollectionIndex:
+            case CollectionIndex.JSInputParameters:
             return _jsInputParameters;
-            case CollectionIndex.JSOutputParametersCollectionIndex:
+            case CollectionIndex.JSOutputParameters:
             return _jsOutputParameters;
-            case CollectionIndex.ArgumentsCollectionIndex:
+            case CollectionIndex.Arguments:
             return _arguments;
-            case CollectionIndex.MetadataCollectionIndex:
+            case CollectionIndex.Metadata:
             return _metadata;
             default:
             return collectionIndex switch {
@@ -310,11 +311,11 @@ namespace ServiceStudio.Model
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
             switch (collectionIndex) {
-            case CollectionIndex.JSInputParametersCollectionIndex:
+            case CollectionIndex.JSInputParameters:
             // Make sure that this collection is in its ORIGINAL state: From the System Structure or empty.
             // If this invariant doesn't hold then the child item updates, such as AddChild(), will probably not work as expected.
 
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
             _jsInputParameters.IsReadOnly.MustBeTrue();
             }
@@ -348,11 +349,11 @@ namespace ServiceStudio.Model
             _jsInputParameters.AddAll(jSInputParametersBeforeLazyLoading);
             }
             break;
-            case CollectionIndex.JSOutputParametersCollectionIndex:
+            case CollectionIndex.JSOutputParameters:
             // Make sure that this collection is in its ORIGINAL state: From the System Structure or empty.
             // If this invariant doesn't hold then the child item updates, such as AddChild(), will probably not work as expected.
 
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
             _jsOutputParameters.IsReadOnly.MustBeTrue();
             }
@@ -377,11 +378,11 @@ namespace ServiceStudio.Model
             _jsOutputParameters.AddAll(jSOutputParametersBeforeLazyLoading);
             }
             break;
-            case CollectionIndex.ArgumentsCollectionIndex:
+            case CollectionIndex.Arguments:
             // Make sure that this collection is in its ORIGINAL state: From the System Structure or empty.
             // If this invariant doesn't hold then the child item updates, such as AddChild(), will probably not work as expected.
 
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
             _arguments.IsReadOnly.MustBeTrue();
             }
@@ -407,11 +408,11 @@ namespace ServiceStudio.Model
             _arguments.AddAll(argumentsBeforeLazyLoading);
             }
             break;
-            case CollectionIndex.MetadataCollectionIndex:
+            case CollectionIndex.Metadata:
             // Make sure that this collection is in its ORIGINAL state: From the System Structure or empty.
             // If this invariant doesn't hold then the child item updates, such as AddChild(), will probably not work as expected.
 
-            if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
             _metadata.IsReadOnly.MustBeTrue();
             }
@@ -446,15 +447,15 @@ namespace ServiceStudio.Model
             {
             switch (collectionIndex)
             {
-            case CollectionIndex.JSInputParametersCollectionIndex:
+            case CollectionIndex.JSInputParameters:
             // These read the public properties, so a collection that has never been initialized
             // would fail here rather than count as empty.
             return JSInputParameters.IsEmpty();
-            case CollectionIndex.JSOutputParametersCollectionIndex:
+            case CollectionIndex.JSOutputParameters:
             return JSOutputParameters.IsEmpty();
-            case CollectionIndex.ArgumentsCollectionIndex:
+            case CollectionIndex.Arguments:
             return Arguments.IsEmpty();
-            case CollectionIndex.MetadataCollectionIndex:
+            case CollectionIndex.Metadata:
             return Metadata.IsEmpty();
             default:
             return collectionIndex switch {

@@ -28,6 +28,10 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model {
 	public sealed partial class JoinCondition: AbstractObject, BridaNia.Model.Logic.Aggregates.Full.IJoin, BridaNia.Model.Logic.Aggregates.Database.IJoin, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractMetadata> {
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Fields
 		private static readonly CollectionIndex MetadataIndex = (CollectionIndex)398;
 		private static readonly CollectionIndex ConditionIndex = (CollectionIndex)200;
@@ -295,7 +299,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 		private void ValidateJoinTypeChange(ref BridaNia.Model.Implementation.Enumerations.JoinType newValue) {
-			DebugExtensions.MustNotBe(newValue, Enumerations.JoinType.OuterRight);
+			DebugExtensions.MustNotBe(newValue, Enumerations.JoinType.Right);
 		}
 		#endregion Setters
 		#region Child Accessors
@@ -897,7 +901,7 @@ namespace ServiceStudio.Model {
 		#region Translation
 		internal override void ApplyToTextResources(VisitTextResource action) {
 			base.ApplyToTextResources(action);
-			if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Normal, ConditionPropertyDescriptor.Name, Condition)) {
+			if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, ConditionPropertyDescriptor.Name, Condition)) {
 				Condition.ApplyToTextResources(action);
 			}
 		}
@@ -1043,7 +1047,7 @@ namespace ServiceStudio.Model {
 					iconSource = "font;\uE677;#444444";
 				} else if (JoinType == Enumerations.JoinType.OuterCross) {
 					iconSource = "font;\uE678;#444444";
-				} else if (JoinType == Enumerations.JoinType.OuterLeft) {
+				} else if (JoinType == Enumerations.JoinType.Left) {
 					iconSource = "font;\uE676;#444444";
 				}
 				return iconSource.ToIcon();

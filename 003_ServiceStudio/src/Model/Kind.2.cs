@@ -31,6 +31,7 @@ namespace ServiceStudio.Model {
 public static partial class TutorialWidgets {
     public sealed partial class If : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IIfWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode {
         public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.If.Kind> {
+            private static readonly Model.Icon _icon;
             /// <summary>
             /// Tag name for this kind; the value carries the TutorialWidgets prefix, unlike
             /// DisplayName, which is the bare "If".

@@ -10,7 +10,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.RuntimeCommon.Cryptography;
     using ServiceStudio;
-    using ServiceStudio.Identifiers;
     using PluginAPI.Model;
     
     using IfWidget = WebWidgets.IfWidget;

@@ -7,6 +7,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Link : TutorialWidgets.AbstractLink
         {
+            private List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Constructor used by the model API with a known key; the write lock is held while
             /// OnAfterInit runs so no other thread sees a half-initialised link.
@@ -46,7 +49,7 @@ namespace ServiceStudio.Model
             public override void Serialize(ServiceStudio.Serialization.IBinarySerializer writer)
             {
                 base.Serialize(writer);
-                if (writer.ShouldSerialize(this.URLPropertyMetadata))
+                if (writer.ShouldSerialize(URLPropertyMetadata))
                 {
                     writer.Write(this._url);
                 }
@@ -59,13 +62,13 @@ namespace ServiceStudio.Model
             public override void LoadPropertyAttributes(ServiceStudio.Serialization.IObjectAttributeReader loader)
             {
                 base.LoadPropertyAttributes(loader);
-                if (!loader.LoadExpressionOrSQLExpressionAsElement(this.URLPropertyMetadata))
+                if (!loader.LoadExpressionOrSQLExpressionAsElement(URLPropertyMetadata))
                 {
                     // The setter is deferred through ExecuteDuringLoadOrImport rather than called
                     // inline.
                     this.ExecuteDuringLoadOrImport(() =>
                     {
-                        this.SetURL(loader.GetString(this.URLPropertyMetadata));
+                        this.SetURL(loader.GetString(URLPropertyMetadata));
                     });
                 }
             }
@@ -75,9 +78,9 @@ namespace ServiceStudio.Model
                 base.SavePropertyAttributes(saver);
                 // The attribute form is written only when the URL is not saved as an element, so
                 // the same URL never appears in both places.
-                if (!saver.SaveExpressionOrSQLExpressionAsElement(this.URLPropertyMetadata) && saver.ShouldSave(this, this.URLPropertyMetadata))
+                if (!saver.SaveExpressionOrSQLExpressionAsElement(URLPropertyMetadata) && saver.ShouldSave(this, URLPropertyMetadata))
                 {
-                    saver.AddAttribute(this.URLPropertyMetadata, this._url);
+                    saver.AddAttribute(URLPropertyMetadata, this._url);
                 }
             }
 
@@ -86,9 +89,9 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 // Counterpart of LoadPropertyAttributes: only the element form of the URL is read
                 // here.
-                if (loader.LoadExpressionOrSQLExpressionAsElement(this.URLPropertyMetadata))
+                if (loader.LoadExpressionOrSQLExpressionAsElement(URLPropertyMetadata))
                 {
-                    loader.LoadChildren(this, this.URLPropertyDescriptor.CollectionIndex);
+                    loader.LoadChildren(this, URLPropertyDescriptor.CollectionIndex);
                 }
             }
 
@@ -97,9 +100,9 @@ namespace ServiceStudio.Model
                 base.SaveChildren(saver);
                 // Same condition as the load side; both must agree or a saved URL would be skipped
                 // on reload.
-                if (saver.SaveExpressionOrSQLExpressionAsElement(this.URLPropertyMetadata) && saver.ShouldSave(this, this.URLPropertyMetadata))
+                if (saver.SaveExpressionOrSQLExpressionAsElement(URLPropertyMetadata) && saver.ShouldSave(this, URLPropertyMetadata))
                 {
-                    saver.SaveChild(this.URLPropertyMetadata, this.URLPropertyDescriptor.CollectionIndex, this.URL);
+                    saver.SaveChild(URLPropertyMetadata, URLPropertyDescriptor.CollectionIndex, this.URL);
                 }
             }
 
@@ -134,9 +137,9 @@ namespace ServiceStudio.Model
             protected override void CallEventsForMergedProperties(System.Func<PropertyMetadata, bool> wasSet)
             {
                 base.CallEventsForMergedProperties(wasSet);
-                if ((wasSet(this.URLPropertyMetadata) == true))
+                if ((wasSet(URLPropertyMetadata) == true))
                 {
-                    this.OnPropertyUpdate(this.URLPropertyMetadata);
+                    this.OnPropertyUpdate(URLPropertyMetadata);
                 }
             }
             internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<ServiceStudio.Model.PropertyMetadata> skippedProperties)
@@ -146,15 +149,15 @@ namespace ServiceStudio.Model
                 ServiceStudio.Model.TutorialWidgets.Link linkMatch = (ServiceStudio.Model.TutorialWidgets.Link)this.Match.ForeignObject;
                 // A skipped URL is recorded so the caller can tell which properties kept their
                 // local value.
-                if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, this.URLPropertyMetadata, linkMatch?.URL))
+                if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, URLPropertyMetadata, linkMatch?.URL))
                 {
-                    skippedProperties.Add(this.URLPropertyMetadata);
+                    skippedProperties.Add(URLPropertyMetadata);
                 }
                 else
                 {
                     // Copies the foreign URL expression, mapping each object it references to its
                     // local counterpart through the match tree.
-                    ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.URLPropertyDescriptor, linkMatch.URL, ((System.Func<BridaNia.Model.Implementation.AbstractObject, BridaNia.Model.Implementation.AbstractObject>)((BridaNia.Model.Implementation.AbstractObject obj) =>
+                    ServiceStudio.Expressions.AbstractExpression.SetExpression(this, URLPropertyDescriptor, linkMatch.URL, ((System.Func<global::ServiceStudio.Model.AbstractObject, global::ServiceStudio.Model.AbstractObject>)((global::ServiceStudio.Model.AbstractObject obj) =>
                  {
                      return this.MatchTree.ForeignToLocal(obj);
                  })));
@@ -181,7 +184,7 @@ namespace ServiceStudio.Model
                     this.URL.ApplyToTextResources(action);
                 }
             }
-            public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ServiceStudio.Scope.ScopeEntry parent, BridaNia.Model.Implementation.AbstractObject context)
+            public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ServiceStudio.Scope.ScopeEntry parent, global::ServiceStudio.Model.AbstractObject context)
             {
                 return new ServiceStudio.Model.TutorialWidgets.Link.LinkScopeEntry(parent, context, this);
             }
@@ -200,7 +203,7 @@ namespace ServiceStudio.Model
                     if ((this.specificProperties == null))
                     {
                         this.specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>(new ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor[1] {
-                                    this.URLPropertyDescriptor});
+                                    URLPropertyDescriptor});
                     }
                     return this.specificProperties;
                 }

@@ -12,7 +12,6 @@ using global::System.Collections.Generic;
 using CrashAPI;
 using C5;
 using Collections = global::ServiceStudio.Collections;
-using Identifier = global::BridaNia.Identifier;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
@@ -37,6 +36,16 @@ public static partial class WebWidgets
 {
   public  sealed  partial  class Link : WebWidgets.AbstractSubmitWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ILinkWidget, BridaNia.Model.UI.Web.Widgets.ILinkWidgetSignature, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ILinkWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.INonReferenceLinkWidget, ServiceStudio.Model.Interfaces.INonReferenceSubmitWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ILink, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSubmitWidget, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.Legacy.ILink, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, ServiceStudio.Model.Interfaces.IParent<WebWidgetEvents.LinkOnClick>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractTopLevelWidget>
   {
+    private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+    private ServiceStudio.Expressions.AbstractExpression _title;
+    private WebWidgetEvents.LinkOnClick _onClick;
+    private static readonly Func<Link, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter;
+    private static readonly Func<Link, WebWidgetEvents.LinkOnClick> _onClickGetter;
+    private static readonly Func<Link, Expressions.AbstractExpression> _titleGetter;
+    private static readonly Action<Link, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter;
+    private static readonly Action<Link, WebWidgetEvents.LinkOnClick> _onClickSetter;
+    private static readonly Action<Link, Expressions.AbstractExpression> _titleSetter;
+    public static readonly CollectionMetadata TitleCollectionMetadata;
     [DebuggerNonUserCode]
     public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
     {

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
                         Properties =PropertyMetadataCollection,
-                        Icon = BridaNia.Model.UI.Web.Events.LinkOnClick.Icon,
+                        Icon = global::ServiceStudio.Model.WebWidgetEvents.LinkOnClick.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),
                         RequiredEnvironment = EnvironmentType.Server | EnvironmentType.Client

@@ -3,7 +3,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Events;
-using SR = BridaNia.Internal.Db.ObjectMeta.SoftwareResources;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;

@@ -22,6 +22,7 @@ namespace ServiceStudio.Model {
                     , ServiceStudio.DragDrop.IDropTarget
                     , ServiceStudio.DragDrop.IDraggableObject
                     , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
+            private AbstractEntityAttribute _attribute;
             /// <summary>
             /// The comparison is by reference, so an equal but distinct attribute still counts as a
             /// change. A null value deletes the link even when the field was already null.
@@ -158,6 +159,7 @@ namespace ServiceStudio.Model {
                     , ServiceStudio.DragDrop.IDropTarget
                     , ServiceStudio.DragDrop.IDraggableObject
                     , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// The array is built on first use and then reused. Later changes to the base property
             /// list are not picked up.
@@ -254,6 +256,9 @@ namespace ServiceStudio.Model {
                     , ServiceStudio.DragDrop.IDropTarget
                     , ServiceStudio.DragDrop.IDraggableObject
                     , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// These accessors bypass SetAttribute and are used by the undo change-field record to
@@ -639,6 +644,10 @@ namespace ServiceStudio.Model {
                     , BridaNia.Model.IConnector
                     , BridaNia.Model.Logic.IActionConnector
                     , BridaNia.Model.Processes.IProcessConnector {
+        public abstract bool CanMovePriorityDown();
+        public abstract bool CanMovePriorityUp();
+        public abstract global::ServiceStudio.Model.Links.AbstractSwitchLink MovePriorityDown();
+        public abstract global::ServiceStudio.Model.Links.AbstractSwitchLink MovePriorityUp();
             /// <summary>
             /// AddEntries adds nothing beyond the base entries.
             /// </summary>

@@ -5,7 +5,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
-using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using System.Xml.Schema;
@@ -42,11 +41,6 @@ namespace ServiceStudio.Model {
 
         public sealed partial class Relationship : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-                /// <summary>
-                /// Each enumeration yields exactly one collection, the metadata collection; the
-                /// iterator is lazy, so it is rebuilt on every read.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
                     get {
@@ -62,7 +56,6 @@ namespace ServiceStudio.Model {
 
         public sealed partial class Sequence : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
                     get {
@@ -77,7 +70,6 @@ namespace ServiceStudio.Model {
         /// </summary>
         public sealed partial class True : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
                     get {

@@ -284,6 +284,11 @@ namespace ServiceStudio.Model
         }
         public sealed partial class Comment
         {
+            private string _label;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Properties
 
             #region Label
@@ -624,6 +629,9 @@ namespace ServiceStudio.Model
         }
         public sealed partial class Condition
         {
+            private int _index;
+            private string _label;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 
             #region Properties
 

@@ -16,6 +16,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Named : AbstractLink, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor
             {
                 get {

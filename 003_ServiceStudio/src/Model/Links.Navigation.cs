@@ -18,6 +18,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -28,6 +29,11 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Navigation : AbstractLink, IActionConnector, IProcessConnector
         {
+            private string _displayName;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IConnector.Metadata
             {
                 get

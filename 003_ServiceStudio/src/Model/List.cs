@@ -1,6 +1,7 @@
 using C5;
 using System.Collections.Generic;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -8,6 +9,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>
         {
+            private ISSSequence<ListItem> _items;
+            private static readonly System.Func<List, ISSSequence<ListItem>> _itemsGetter;
+            private static readonly System.Action<List, ISSSequence<ListItem>> _itemsSetter;
+            public static readonly CollectionMetadata ItemsCollectionMetadata;
             /// <summary>
             /// Every List reports the same shared kind instance.
             /// </summary>
@@ -97,7 +102,7 @@ namespace ServiceStudio.Model
                 }
                 // Any type not listed above yields nothing; the call checks that the type is one
                 // the selector supports.
-                BridaNia.Model.Implementation.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                global::ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
             /// <summary>
             /// Direct variant: only collections holding the type as an immediate child, so several
@@ -138,7 +143,7 @@ namespace ServiceStudio.Model
                     yield return ItemsCollectionMetadata;
                     yield break;
                 }
-                BridaNia.Model.Implementation.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                global::ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
             /// <summary>
             /// Collection index 152 refers to this Items collection throughout the class.
@@ -169,7 +174,7 @@ namespace ServiceStudio.Model
                             && ((this.Items != null)
                             && ServiceStudio.Model.SSCollectionsExtensions.MergeOrderWith(this.Items, listMatch.Items))))
                 {
-                    this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildMoved, null, null, false);
+                    this.OnCollectionUpdate(ItemsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildMoved, null, null, false);
                 }
             }
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildCollections
@@ -185,7 +190,7 @@ namespace ServiceStudio.Model
             /// Index 152 accepts only ListItem kinds, and only when the kind allows this list as a
             /// parent.
             /// </summary>
-            public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, BridaNia.Model.Implementation.AbstractObjectKind childKind)
+            public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::ServiceStudio.Model.AbstractObjectKind childKind)
             {
                 if ((collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)(152))))
                 {
@@ -221,7 +226,7 @@ namespace ServiceStudio.Model
                     // An empty sequence is simply replaced by one sized for the incoming children.
                     if (this._items.IsEmpty())
                     {
-                        this._items = this.CreateSSSequence<TutorialWidgets.ListItem>(this.ItemsCollectionMetadata, capacity);
+                        this._items = this.CreateSSSequence<TutorialWidgets.ListItem>(ItemsCollectionMetadata, capacity);
                     }
                     else
                     {
@@ -233,7 +238,7 @@ namespace ServiceStudio.Model
                              return x.FromSystemStructure;
                          })).MustBeTrue();
                         ISSSequence<TutorialWidgets.ListItem> oldItems = this._items;
-                        this._items = this.CreateSSSequence<TutorialWidgets.ListItem>(this.ItemsCollectionMetadata, (capacity + oldItems.Count));
+                        this._items = this.CreateSSSequence<TutorialWidgets.ListItem>(ItemsCollectionMetadata, (capacity + oldItems.Count));
                         this._items.AddAll(oldItems);
                     }
                 }
@@ -258,11 +263,11 @@ namespace ServiceStudio.Model
             {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, (() =>
                 {
-                    this.Items = this.Items.Initialize<TutorialWidgets.ListItem>(this, this.ItemsCollectionMetadata);
+                    this.Items = this.Items.Initialize<TutorialWidgets.ListItem>(this, ItemsCollectionMetadata);
                     this.Items.Add(child).AndCheckResult();
                 }));
                 this.OnAfterChildAdded(child);
-                this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null, false);
+                this.OnCollectionUpdate(ItemsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null, false);
             }
             void ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.RemoveChild(TutorialWidgets.ListItem child)
             {
@@ -275,17 +280,17 @@ namespace ServiceStudio.Model
                 }));
                 // Removal raises the collection update before the after-removal hook, the reverse
                 // of AddChild.
-                this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null, false);
+                this.OnCollectionUpdate(ItemsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null, false);
                 this.OnAfterChildRemoved(child, indexInParent);
             }
             void ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.OnChildUpdate(TutorialWidgets.ListItem child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
-                this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                this.OnCollectionUpdate(ItemsCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 this.OnAfterChildUpdated(child);
             }
             CollectionMetadata ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.GetChildCollectionMetadata(TutorialWidgets.ListItem child)
             {
-                return this.ItemsCollectionMetadata;
+                return ItemsCollectionMetadata;
             }
             ISSCollection<TutorialWidgets.ListItem> ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.GetChildCollection(TutorialWidgets.ListItem child)
             {
@@ -295,7 +300,7 @@ namespace ServiceStudio.Model
             {
                 if ((kind == ServiceStudio.Model.AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>.Instance))
                 {
-                    return this.ItemsCollectionMetadata;
+                    return ItemsCollectionMetadata;
                 }
                 return base.GetChildCollectionMetadataForKind(kind);
             }
@@ -390,7 +395,7 @@ namespace ServiceStudio.Model
             public override void Serialize(ServiceStudio.Serialization.IBinarySerializer writer)
             {
                 base.Serialize(writer);
-                if (writer.ShouldSerialize(this.ItemsCollectionMetadata))
+                if (writer.ShouldSerialize(ItemsCollectionMetadata))
                 {
                     writer.Write<TutorialWidgets.ListItem>(this.Items);
                 }
@@ -399,7 +404,7 @@ namespace ServiceStudio.Model
             protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader)
             {
                 base.InnerLoadChildren(loader);
-                if (loader.ShouldLoad(this.ItemsCollectionMetadata))
+                if (loader.ShouldLoad(ItemsCollectionMetadata))
                 {
                     loader.LoadChildren(this, ((BridaNia.Model.Implementation.CollectionIndex)(152)));
                 }
@@ -408,9 +413,9 @@ namespace ServiceStudio.Model
             public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)
             {
                 base.SaveChildren(saver);
-                if (saver.ShouldSave(this, this.ItemsCollectionMetadata))
+                if (saver.ShouldSave(this, ItemsCollectionMetadata))
                 {
-                    saver.SaveChildren<TutorialWidgets.ListItem>(this, this.ItemsCollectionMetadata, this.Items, this.Items.Count);
+                    saver.SaveChildren<TutorialWidgets.ListItem>(this, ItemsCollectionMetadata, this.Items, this.Items.Count);
                 }
             }
         } // List

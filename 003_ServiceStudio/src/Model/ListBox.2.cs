@@ -26,7 +26,6 @@ using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
-using WebUI = ServiceStudio.PluginAPI.Info.WebUI;
 
 namespace ServiceStudio.Model
 {

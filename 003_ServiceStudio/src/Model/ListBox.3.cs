@@ -33,8 +33,11 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class ListBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IListBox
+        public sealed partial class ListBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IListBox, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             #region Merge
 
             /// <summary>
@@ -237,7 +240,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Only expressions that the object kind says carry translatable text are visited;
                 // a null SourceRecordList is skipped.
-                if (this.SourceRecordList != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "SourceRecordList", this.SourceRecordList))
+                if (this.SourceRecordList != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "SourceRecordList", this.SourceRecordList))
                 {
                     this.SourceRecordList.ApplyToTextResources(action);
                 }

@@ -29,42 +29,42 @@ namespace ServiceStudio.Model {
                 /*<RegisteredElements apply="false">*/
                 /*</RegisteredElements>*/
 
-                public override System.Collections.Generic.IEnumerable<RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                public override System.Collections.Generic.IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     // Properties are yielded lazily in this order, so any listing or editor that
                     // walks this sequence sees them in exactly this order; moving a line moves the
                     // property.
                     get {
                         ///<Properties1 apply="false">
                         ///</Properties1>
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                         // Name follows the inherited custom style entry and comes before the
                         // data-binding properties.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
                         // The source record list feeds the runtime List value, whose type is
                         // resolved from this expression in the scope entry.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
                         // Each attribute property is preceded by its parent property, so the
                         // parent is listed before the attribute chosen from it.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceAttributeParentPropertyDescriptor, SourceAttributeParentPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceAttributePropertyDescriptor, SourceAttributePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceAttributeParentPropertyDescriptor, SourceAttributeParentPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceAttributePropertyDescriptor, SourceAttributePropertyMetadata);
                         // Selection mode comes before the selection attribute pair it applies to.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionModePropertyDescriptor, SelectionModePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionAttributeParentPropertyDescriptor, SelectionAttributeParentPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionAttributePropertyDescriptor, SelectionAttributePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionModePropertyDescriptor, SelectionModePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionAttributeParentPropertyDescriptor, SelectionAttributeParentPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SelectionAttributePropertyDescriptor, SelectionAttributePropertyMetadata);
                         // Width and height are listed ahead of the margins, then the inherited
                         // style, visibility and enabled flags.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(HeightPropertyDescriptor, HeightPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(HeightPropertyDescriptor, HeightPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
                         // The effective width and margin entries close the list, after all the
                         // properties they sit beside.
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
                         ///<Properties2 apply="false">
                         ///</Properties2>
                     }
@@ -73,20 +73,20 @@ namespace ServiceStudio.Model {
                 /*<Properties3>*/
                 /*</Properties3>*/
 
-                public override System.Collections.Generic.IEnumerable<RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
+                public override System.Collections.Generic.IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
                     // Each triplet is name, flag and type name; only Id sets the flag to true
                     // here.
                     get {
                         ///<RuntimeProperties1 apply="false">
                         ///</RuntimeProperties1>
-                        yield return RuntimeCommon.Triplet.Create("List", false, "RecordList");
+                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("List", false, "RecordList");
                         // Valid and ValidationMessage carry the validation state named by the
                         // validation base class.
-                        yield return RuntimeCommon.Triplet.Create("Valid", false, "Boolean");
-                        yield return RuntimeCommon.Triplet.Create("ValidationMessage", false, "Text");
+                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("Valid", false, "Boolean");
+                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("ValidationMessage", false, "Text");
                         // Id is the one runtime value with the flag set, unlike the three before
                         // it.
-                        yield return RuntimeCommon.Triplet.Create("Id", true, "Text");
+                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("Id", true, "Text");
                         ///<RuntimeProperties2 apply="true">
                         ///</RuntimeProperties2>
                     }

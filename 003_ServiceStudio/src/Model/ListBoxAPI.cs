@@ -1,4 +1,3 @@
-using BridaNia.Model.Common;
 using BridaNia.Model.UI.Web.Widgets;
 using System.Xml.Serialization;
 using ServiceStudio.Model.Interfaces;

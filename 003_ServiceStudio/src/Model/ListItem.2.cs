@@ -1,7 +1,7 @@
 namespace ServiceStudio.Model
 {
     using global::System;
-    using global::C5;
+    using C5;
     using global::System.Linq;
     using global::System.Collections.Generic;
     using global::BridaNia.MetaModel;
@@ -14,11 +14,9 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Commands;
     using global::ServiceStudio.Common.FeatureManagement;
     using global::ServiceStudio.CopyPaste;
-    using global::ServiceStudio.DataTypes;
     using global::ServiceStudio.DragDrop;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Merge;
-    using global::ServiceStudio.Model.DataTypes;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using global::ServiceStudio.Model.PropertyDescriptors;
@@ -26,17 +24,22 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Serialization;
     using global::ServiceStudio.Undo;
     using global::ServiceStudio.Verify;
-    using global::ServiceStudio.Visitors;
     using global::ServiceStudio.WeakReferences;
     using global::System.Collections;
     using global::ServiceStudio.PluginAPI.DragDrop;
     using global::ServiceStudio.PluginAPI.Commands;
-    using DeleteItem = global::ServiceStudio.PluginAPI.Commands.DeleteItem;
 
     public static partial class TutorialWidgets
     {
         public sealed partial class ListItem : AbstractTutorialWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, IParent<AbstractTopLevelWidget>
         {
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private static readonly Func<ListItem, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter;
+            private static readonly Action<ListItem, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter;
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Each branch maps a queried child type to the collections that can hold such a child
             /// anywhere below this item, not just as direct children. Types not listed are handed

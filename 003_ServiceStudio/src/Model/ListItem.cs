@@ -1,4 +1,3 @@
-using ScriptNodes;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model

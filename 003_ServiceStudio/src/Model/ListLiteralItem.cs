@@ -27,6 +27,19 @@ using ModelFeature = BridaNia.MetaModel.ModelFeatures.ModelFeature;
 namespace ServiceStudio.Model {
 
     public sealed partial class ListLiteralItem: AbstractObject, IIntermediateObject, IParent<AbstractMetadata> {
+        private AbstractExpression _value;
+        private static readonly Func<ListLiteralItem, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Func<ListLiteralItem, AbstractExpression> _valueGetter;
+        private static readonly Action<ListLiteralItem, ISSSequence<AbstractMetadata>> _metadataSetter;
+        private static readonly Action<ListLiteralItem, AbstractExpression> _valueSetter;
+        public static readonly PropertyMetadata ValuePropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly CollectionMetadata ValueCollectionMetadata;
+        public static readonly ExpressionPropertyDescriptor<ListLiteralItem> ValuePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         static ListLiteralItem() {
             ValuePropertyMetadata = new PropertyMetadata(
                 "Value",
@@ -109,7 +122,7 @@ namespace ServiceStudio.Model {
 
             ValuePropertyDescriptor = new ExpressionPropertyDescriptor<ListLiteralItem>(
                 new PropertyDescriptorInfo(
-                    Enumerations.PropertyType.List_Item,
+                    global::BridaNia.MetaModel.Enumerations.PropertyType.List_Item,
                     ValuePropertyMetadata.Name,
                     ValuePropertyMetadata.DisplayName,
                     null,
@@ -731,7 +744,7 @@ namespace ServiceStudio.Model {
 			
 			// Translations are visited only when a value exists and the kind says it carries data
 			// text resources for this property.
-			if( Value != null && AbstractObjectKind.HasTranslationResources( this, TextResourceType.Data, ValuePropertyMetadata.Name, Value ))
+			if( Value != null && AbstractObjectKind.HasTranslationResources( this, TextResourceType.Property, ValuePropertyMetadata.Name, Value ))
 				Value.ApplyToTextResources( action );
 		}
 		#endregion

@@ -390,7 +390,7 @@ namespace ServiceStudio.Model {
 				} else {
 					// The foreign expression is copied in with every object it references mapped
 					// to the local tree, so the copy never points into the foreign model.
-					Expressions.AbstractExpression.SetExpression(this, SourceRecordListPropertyDescriptor, foreignList.SourceRecordList, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, SourceRecordListPropertyDescriptor, foreignList.SourceRecordList, obj => MatchTree.ForeignToLocal(obj));
 					if (foreignList.SourceRecordList != null){
 						// The new local expression takes over the foreign expression's Match, and
 						// the Match is repointed at it, so later merge steps that walk this Match
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model {
 				if (Merge.MergeExtensions.SkipProperty(Match, EmptyMessagePropertyMetadata, foreignList?.EmptyMessage)) {
 					skippedProperties.Add(EmptyMessagePropertyMetadata);
 				} else {
-					Expressions.AbstractExpression.SetExpression(this, EmptyMessagePropertyDescriptor, foreignList.EmptyMessage, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, EmptyMessagePropertyDescriptor, foreignList.EmptyMessage, obj => MatchTree.ForeignToLocal(obj));
 					if (foreignList.EmptyMessage != null){
 						EmptyMessage.Match = foreignList.EmptyMessage.Match;
 						EmptyMessage.Match.LocalObject = EmptyMessage;
@@ -413,7 +413,7 @@ namespace ServiceStudio.Model {
 				if (Merge.MergeExtensions.SkipProperty(Match, LineCountPropertyMetadata, foreignList?.LineCount)) {
 					skippedProperties.Add(LineCountPropertyMetadata);
 				} else {
-					Expressions.AbstractExpression.SetExpression(this, LineCountPropertyDescriptor, foreignList.LineCount, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, LineCountPropertyDescriptor, foreignList.LineCount, obj => MatchTree.ForeignToLocal(obj));
 					if (foreignList.LineCount != null){
 						LineCount.Match = foreignList.LineCount.Match;
 						LineCount.Match.LocalObject = LineCount;
@@ -423,7 +423,7 @@ namespace ServiceStudio.Model {
 				if (Merge.MergeExtensions.SkipProperty(Match, StartIndexPropertyMetadata, foreignList?.StartIndex)) {
 					skippedProperties.Add(StartIndexPropertyMetadata);
 				} else {
-					Expressions.AbstractExpression.SetExpression(this, StartIndexPropertyDescriptor, foreignList.StartIndex, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, StartIndexPropertyDescriptor, foreignList.StartIndex, obj => MatchTree.ForeignToLocal(obj));
 					if (foreignList.StartIndex != null){
 						StartIndex.Match = foreignList.StartIndex.Match;
 						StartIndex.Match.LocalObject = StartIndex;

@@ -86,6 +86,9 @@ namespace ServiceStudio.Model
 			ServiceStudio.PluginAPI.Model.IModelObjectWithName,
 			ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			// Runs the base refresh first, then asks for new previews when a property that changes
 			// how the list renders was set.
 			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
@@ -145,8 +148,8 @@ namespace ServiceStudio.Model
 							StylePropertyDescriptor,
 							EmptyMessageStylePropertyDescriptor,
 							DesignModePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ListRecords_ChildWidgets, "ChildWidgets"),
-							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ListRecords_ExtendedProperties, "ExtendedProperties")
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
 						};
 					}
 					return specificProperties;
@@ -243,19 +246,19 @@ namespace ServiceStudio.Model
 			#region IRecordListCompositeWidget
 				PropertyDescriptor IRecordListCompositeWidget.SourceRecordListPropertyDescriptor
 				{
-					get { return this.SourceRecordListPropertyDescriptor; }
+					get { return SourceRecordListPropertyDescriptor; }
 				}
 
 				PropertyDescriptor IRecordListCompositeWidget.StartIndexPropertyDescriptor
 				{
-					get { return this.StartIndexPropertyDescriptor; }
+					get { return StartIndexPropertyDescriptor; }
 				}
 			#endregion
 
 			#region IWidgetWithDataSource
 				PropertyDescriptor ServiceStudio.Model.Interfaces.IWidgetWithDataSource.DataSourcePropertyDescriptor
 				{
-					get { return this.SourceRecordListPropertyDescriptor; }
+					get { return SourceRecordListPropertyDescriptor; }
 				}
 			#endregion
 

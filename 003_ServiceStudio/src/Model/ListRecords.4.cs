@@ -16,28 +16,6 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
             {
-                /// <summary>
-                /// Editable properties of the record list, yielded in the order they are listed;
-                /// each descriptor is paired with the metadata that goes with it.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AttributesInternal
-                {
-                    get
-                    {
-                        yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
-                        yield return Pair.Create(EmptyMessagePropertyDescriptor, EmptyMessagePropertyMetadata);
-                        yield return Pair.Create(LineSeparatorPropertyDescriptor, LineSeparatorPropertyMetadata);
-                        yield return Pair.Create(LineCountPropertyDescriptor, LineCountPropertyMetadata);
-                        yield return Pair.Create(StartIndexPropertyDescriptor, StartIndexPropertyMetadata);
-                        yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
-                        yield return Pair.Create(EmptyMessageStylePropertyDescriptor, EmptyMessageStylePropertyMetadata);
-                        yield return Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                    }
-                }
 
                 /// <summary>
                 /// Each entry is (runtime property name, allowed in indices, type name) and mirrors
@@ -109,44 +87,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
             {
-                /// <summary>
-                /// Editable properties of the placeholder, paired with their metadata. The
-                /// effective width and effective left margin are listed next to the plain width and
-                /// left margin they go with.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AttributesInternal
-                {
-                    get
-                    {
-                        yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(AlignPropertyDescriptor, AlignPropertyMetadata);
-                        yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
-                        yield return Pair.Create(ThisOrAncestorIsAjaxRefreshedPropertyDescriptor,
-                            ThisOrAncestorIsAjaxRefreshedPropertyMetadata);
-                        yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-                        yield return Pair.Create(HeightPropertyDescriptor, HeightPropertyMetadata);
-                    }
-                }
-
-                /// <summary>
-                /// Child collections a placeholder holds: the metadata collection shared by
-                /// non-reference widgets, its child widgets and its extended properties.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> ChildCollectionsProperties
-                {
-                    get
-                    {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return WebWidgets.Placeholder.ChildWidgetsCollectionMetadata;
-                        yield return WebWidgets.Placeholder.ExtendedPropertiesCollectionMetadata;
-                    }
-                }
             }
         }
     }

@@ -18,6 +18,16 @@ namespace ServiceStudio.Model {
 
     public static partial class SMSWidgets {
         public sealed partial class ListRecords: AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget, IParent<AbstractTopLevelWidget> {
+            private AbstractExpression _sourceRecordList;
+            private AbstractExpression _lineCount;
+            private AbstractExpression _startIndex;
+            private ListType _type;
+            private AbstractEntity _masterEntity;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private string _name;
+            private string _emptyMessage;
+            private global::BridaNia.Model.Implementation.Enumerations.SMSListRecordsLineSeparator _lineSeparator;
+            private IEnumerable<PropertyDescriptor> properties;
 
 
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => AbstractTopLevelWidgetKind<Kind>.Instance;
@@ -111,11 +121,11 @@ namespace ServiceStudio.Model {
             }
 
 
-            private void SetLineSeparator(SMSListRecordsLineSeparator value, SetReason reason) {
+            private void SetLineSeparator(global::BridaNia.Model.Implementation.Enumerations.SMSListRecordsLineSeparator value, SetReason reason) {
                 if (_lineSeparator != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField<ListRecords, SMSListRecordsLineSeparator>(
+                        Operations.CreateChangeField<ListRecords, global::BridaNia.Model.Implementation.Enumerations.SMSListRecordsLineSeparator>(
                             this, _lineSeparatorGetter, _lineSeparatorSetter, LineSeparatorPropertyDescriptor.PropertyCSharpType);
                         _lineSeparator = value;
                         OnPropertyUpdate(LineSeparatorPropertyMetadata);
@@ -189,7 +199,7 @@ namespace ServiceStudio.Model {
                 get => _emptyMessage;
                 set => SetEmptyMessage(value, SetReason.PropertyChanged);
             }
-            public SMSListRecordsLineSeparator LineSeparator {
+            public global::BridaNia.Model.Implementation.Enumerations.SMSListRecordsLineSeparator LineSeparator {
                 get => _lineSeparator;
                 set => SetLineSeparator(value, SetReason.PropertyChanged);
             }

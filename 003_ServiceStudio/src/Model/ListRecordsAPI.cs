@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using BridaNia.Model.Common;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;

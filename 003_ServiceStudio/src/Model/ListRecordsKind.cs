@@ -15,7 +15,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using BridaNia.Model.Common;
 
 
 namespace ServiceStudio.Model{

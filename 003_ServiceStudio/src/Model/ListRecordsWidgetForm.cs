@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;

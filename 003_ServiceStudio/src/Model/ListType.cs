@@ -29,7 +29,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Common.FeatureManagement;
 using IImportTarget = ServiceStudio.Import.IImportTarget;
-using ObjToMerge = ServiceStudio.DragDrop.ObjToMerge;
 
 namespace ServiceStudio.Model
 {
@@ -415,7 +414,7 @@ namespace ServiceStudio.Model
 
             ListType mFo = (ListType)Match.ForeignObject;
 
-            if (!Match.SkipProperty(CollectionIndex.OrderedListMetadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
                 if (Metadata != null && Metadata.MergeOrderWith(mFo.Metadata)) OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -431,7 +430,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.OrderedListMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -441,7 +440,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.OrderedListMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -451,7 +450,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.OrderedListMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // When system-object collections may be writable, the check also accepts a
                 // collection that may contain system objects, since those are created before this
@@ -489,7 +488,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.OrderedListMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return Metadata.IsEmpty();
             }
@@ -580,10 +579,10 @@ namespace ServiceStudio.Model
         internal static readonly PropertyMetadata PreviousElementTypeValuePropertyMetadata = new PropertyMetadata("PreviousElementTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
         private static readonly Func<ListType, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<ListType, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-        public new static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.OrderedListMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public new static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         private static readonly Guid NullListUniqueId = new Guid("97B051BD-8F67-42BD-86C1-85FE277D1891");
         internal static readonly ReferedByNamePropertyDescriptor<ListType, AbstractType> ElementTypePropertyDescriptor = new ReferedByNamePropertyDescriptor<ListType, AbstractType>(
-            new PropertyDescriptorInfo(PropertyType.TypesListElements, "ElementType", "ElementType",
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TypesListElements, "ElementType", "ElementType",
                 null,null,true
                 ,defaultValue: obj => null
                 ,modelFeature: null
@@ -596,7 +595,7 @@ namespace ServiceStudio.Model
             );
 
         private static readonly PropertyDescriptor PreviousElementTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ListType>(
-            new PropertyDescriptorInfo(PropertyType.PreviousElementTypeValue, "PreviousElementTypeValue", "PreviousElementTypeValue",
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousElementTypeValue, "PreviousElementTypeValue", "PreviousElementTypeValue",
                 null, null, true
                 , defaultValue: obj => null
                 , modelFeature: null
@@ -729,7 +728,7 @@ namespace ServiceStudio.Model
 
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.OrderedListMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -1019,7 +1018,7 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>
                     {
                         ElementTypePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.OrderedListMetadata, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
 

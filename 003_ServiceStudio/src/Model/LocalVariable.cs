@@ -11,6 +11,7 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -21,6 +22,9 @@ namespace ServiceStudio.Model
         [Skye(InstantiatedInCode = false)]
         public sealed partial class LocalVariable
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// Writes only the attributes the saver asks for. The type is written as a reference,
@@ -112,7 +116,7 @@ namespace ServiceStudio.Model
                 base.CleanupReferences(previousObject);
                 // The field is cleared directly, with no undo entry or property event. That is why
                 // change tracking must be off here.
-                DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
                 if (_type != null && ReferenceEquals(previousObject, _type))
                 {
                     _type = null;
@@ -306,7 +310,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.TypePropertyMetadata;
+                    return TypePropertyMetadata;
                 }
             }
 
@@ -569,17 +573,17 @@ namespace ServiceStudio.Model
                 //Supported Types = Boolean, Text, Long Integer, Integer, Decimal, Date Time, Email Attachment, HTML File, Structures, User, Identifier
                 switch (type.UnderlyingType)
                 {
-                    case RuntimeCommon.TypeKind.Boolean:
-                    case RuntimeCommon.TypeKind.Text:
-                    case RuntimeCommon.TypeKind.Integer:
-                    case RuntimeCommon.TypeKind.LongInteger:
-                    case RuntimeCommon.TypeKind.Decimal:
-                    case RuntimeCommon.TypeKind.DateTime:                    
-                    case RuntimeCommon.TypeKind.EmailAttachment:
-                    case RuntimeCommon.TypeKind.FileHtml:
-                    case RuntimeCommon.TypeKind.Structure:
-                    case RuntimeCommon.TypeKind.ExternalUser:
-                    case RuntimeCommon.TypeKind.Identifier:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Boolean:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Text:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Integer:
+                    case global::BridaNia.RuntimeCommon.TypeKind.LongInteger:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Decimal:
+                    case global::BridaNia.RuntimeCommon.TypeKind.DateTime:                    
+                    case global::BridaNia.RuntimeCommon.TypeKind.EmailAttachment:
+                    case global::BridaNia.RuntimeCommon.TypeKind.FileHtml:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Structure:
+                    case global::BridaNia.RuntimeCommon.TypeKind.ExternalUser:
+                    case global::BridaNia.RuntimeCommon.TypeKind.Identifier:
                         return true;
                 }
 

@@ -32,16 +32,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Import;
 using ServiceStudio.Common;
-using DataTypeKind = BridaNia.ObjectKeys.DataTypeKind;
-using IdentifierPropertyVerifiable = ServiceStudio.Model.API.IdentifierPropertyVerifiable;
-using Expression = ServiceStudio.Expressions.Expression;
-using Attribute = ServiceStudio.Expressions.Attribute;
-using ExpressionMembers = ServiceStudio.Expressions.ExpressionMembers;
-using ExpressionModel = ServiceStudio.Expressions.ExpressionModel;
-using BuiltInFunctions = ServiceStudio.Expressions.BuiltInFunctions;
-using LoopIndex = ServiceStudio.Expressions.LoopIndex;
 using P = System.Reactive.Unit;
-using durableContext = ServiceStudio.Expressions.BuiltInFunctions.durableContext;
 using SortedList = System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>;
 using AbstractResource = BridaNia.Model.IResource;
 using AbstractSegment = BridaNia.Model.ISegment;
@@ -60,6 +51,24 @@ namespace ServiceStudio.Model
     #region public sealed class Locale : AbstractObject, BridaNia.Model.Data.ILocale, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
     public sealed partial class Locale : AbstractObject, BridaNia.Model.Data.ILocale, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer, IParent<AbstractMetadata>
     {
+        private CultureInfo _culture;
+        private AbstractModelFolder _folder;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<Locale, CultureInfo> _cultureGetter;
+        private static readonly Func<Locale, AbstractModelFolder> _folderGetter;
+        private static readonly Func<Locale, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<Locale, CultureInfo> _cultureSetter;
+        private static readonly Action<Locale, AbstractModelFolder> _folderSetter;
+        private static readonly Action<Locale, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata CulturePropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly PropertyDescriptor<Locale, CultureInfo> CulturePropertyDescriptor;
+        public static readonly ModelObjectPropertyDescriptor<Locale, AbstractModelFolder> FolderPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region BridaNia.Model.Data.ILocale
 
         /// <summary>
@@ -307,7 +316,7 @@ namespace ServiceStudio.Model
                     // With the feature on, a collection that may hold system objects does not have
                     // to be read-only at this point. Otherwise it must still be the read-only
                     // placeholder set by the constructors.
-                    if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         DebugExtensions.MustBeTrue(this._metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     else
                         DebugExtensions.MustBeTrue(this._metadata.IsReadOnly);
@@ -730,6 +739,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Kind : AbstractObjectKind<Kind>
         {
+            private static readonly Icon _icon;
             static Kind()
             {
                 _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Locale.ico");

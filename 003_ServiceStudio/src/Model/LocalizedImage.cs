@@ -32,6 +32,10 @@ using System.IO;
 
 namespace ServiceStudio.Model {
     public sealed partial class LocalizedImage : AbstractLocalizedImage, ILocalizedImage, ILocalizedImageSignature, IParent<AbstractMetadata> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region ILocalizedImage
 
         ILocale ILocalizedImage.Locale {

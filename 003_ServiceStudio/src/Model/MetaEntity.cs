@@ -29,6 +29,10 @@ namespace ServiceStudio.Model
 	public sealed partial class MetaEntity : AbstractEntity, IObjectWithWritableName, IObjectWithModelFolder,
 		IParent<MetaEntityAttribute>, IParent<MetaStaticRecord>, IParent<AbstractMetadata>
 	{
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> inheritedProperties;
 		/// <summary>
 		/// This class describes the meta-entity kind. Such an entity may only be placed directly
 		/// inside an ESpace. It is not a compilation unit and stores no text resources.

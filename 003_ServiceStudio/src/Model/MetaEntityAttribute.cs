@@ -24,10 +24,15 @@ namespace ServiceStudio.Model
 	// entity attribute
 	public sealed partial class MetaEntityAttribute : AbstractAttribute, IObjectWithTypeProperty, IParent<AbstractMetadata>, IObjectWithWritableName, IObjectWithPropertiesReferedByName
 	{
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Kind
 
 		public sealed class Kind : AbstractAttributeKind<Kind>
 		{
+			private static readonly Icon _icon;
 			static Kind()
 			{
 				_icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/EntityAttribute.ico");
@@ -403,7 +408,7 @@ namespace ServiceStudio.Model
 			else { CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type)); }
 		}
 
-		public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.MetaEntityAttributeMetadata, null, false, false, true, false, false, false, false, null, "All", isVirtual: false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", isVirtual: false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		private static Func<MetaEntityAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = (MetaEntityAttribute obj) => obj._metadata;
 		private static Action<MetaEntityAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (MetaEntityAttribute obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
@@ -432,7 +437,7 @@ namespace ServiceStudio.Model
             base.MergeSequencesOrder();
             MetaEntityAttribute foreignValue = (MetaEntityAttribute)Match.ForeignObject;
 
-            if (!Match.SkipProperty(CollectionIndex.MetaEntityAttributeMetadata) && Metadata != null && Metadata.MergeOrderWith(foreignValue.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignValue.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -451,7 +456,7 @@ namespace ServiceStudio.Model
 
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
-			if (collectionIndex == CollectionIndex.MetaEntityAttributeMetadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
@@ -460,7 +465,7 @@ namespace ServiceStudio.Model
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{
-			if (collectionIndex == CollectionIndex.MetaEntityAttributeMetadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return _metadata;
 			}
@@ -475,9 +480,9 @@ namespace ServiceStudio.Model
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{
-			if (collectionIndex == CollectionIndex.MetaEntityAttributeMetadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
-				if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+				if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				{
 					// Depending on the feature flag, a collection may only be writable here when
 					// its index may contain system objects; otherwise it must still be the
@@ -506,7 +511,7 @@ namespace ServiceStudio.Model
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 		{
-			if (collectionIndex == CollectionIndex.MetaEntityAttributeMetadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return Metadata.IsEmpty();
 			}
@@ -688,7 +693,7 @@ namespace ServiceStudio.Model
 
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{
-				loader.LoadChildren(this, CollectionIndex.MetaEntityAttributeMetadata);									// Metadata
+				loader.LoadChildren(this, CollectionIndex.Metadata);									// Metadata
 			}
 		}
 
@@ -943,7 +948,7 @@ namespace ServiceStudio.Model
 
 			// The type is only guessed from the name when the change is not part of loading; with
 			// the feature flag on, imports are excluded as well.
-			bool shouldGuessTypeAlongNameChange = FeatureManagement.FeaturesProvider.Values.UseExecuteDuringLoadOrImportForAcknowledgeNewChildOnImporter ? (!IsLoadingOrImporting && !IsImporting) : (!IsLoadingOrImporting);
+			bool shouldGuessTypeAlongNameChange = ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.UseExecuteDuringLoadOrImportForAcknowledgeNewChildOnImporter ? (!IsLoadingOrImporting && !IsImporting) : (!IsLoadingOrImporting);
 
             if (reason != SetReason.Merge && reason == SetReason.EditProperty && !IsReadOnly && 
 				shouldGuessTypeAlongNameChange && !PropertyIsReadOnly(TypePropertyDescriptor))
@@ -967,7 +972,7 @@ namespace ServiceStudio.Model
 							{
 								NamePropertyDescriptor,
 								TypePropertyDescriptor,
-								new ChildrenWrapperPropertyDescriptor(CollectionIndex.MetaEntityAttributeMetadata, "Metadata")
+								new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 							};
 				}
 				return specificProperties;
@@ -1037,7 +1042,7 @@ namespace ServiceStudio.Model
 
 		public override PreviousValue AttributePreviousType { get { return PreviousTypeValue; } }
 
-		protected override PropertyMetadata GetNamePropertyMetadata()
+		public override PropertyMetadata GetNamePropertyMetadata()
 		{
 			return NamePropertyMetadata;
 		}

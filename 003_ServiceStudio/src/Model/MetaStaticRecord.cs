@@ -42,6 +42,11 @@ namespace ServiceStudio.Model
 /// Class representing a Static Record of an Enumerate
 /// </summary>
 public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<MetaStaticRecordAttributeValue>, IParent<AbstractMetadata> {
+    private ISSCollection<MetaStaticRecordAttributeValue> _attributeValues;
+    private ISSSequence<AbstractMetadata> _metadata;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     public sealed class Kind : AbstractStaticRecordKind<MetaStaticRecord.Kind> {
         public override string TagName {
             get {
@@ -294,7 +299,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
           }
       }
     }
-    public static readonly CollectionMetadata AttributeValuesCollectionMetadata = new CollectionMetadata(/*collectionIndex:*/ CollectionIndex.MetaStaticRecord_AttributeValues, /*childrenWrapperName:*/ "AttributeValues", /*isAggregation:*/ false, /*skipChildrenMerge:*/ false, /*mergeSequencesOrder:*/ false, /*isDependentCollection:*/ false, /*excludeFromCheckIn:*/ false, /*hasSpecificModelFeature:*/ false, /*childCollectionIsOmittable:*/ false, /*featureName:*/ null, /*featureValue:*/ "All", /*ignoreReference:*/ false, /*childKind:*/ typeof(MetaStaticRecordAttributeValue.Kind), false, false, false, false, false, false, false, false, false, false);
+    public static readonly CollectionMetadata AttributeValuesCollectionMetadata = new CollectionMetadata(/*collectionIndex:*/ CollectionIndex.AttributeValues, /*childrenWrapperName:*/ "AttributeValues", /*isAggregation:*/ false, /*skipChildrenMerge:*/ false, /*mergeSequencesOrder:*/ false, /*isDependentCollection:*/ false, /*excludeFromCheckIn:*/ false, /*hasSpecificModelFeature:*/ false, /*childCollectionIsOmittable:*/ false, /*featureName:*/ null, /*featureValue:*/ "All", /*ignoreReference:*/ false, /*childKind:*/ typeof(MetaStaticRecordAttributeValue.Kind), false, false, false, false, false, false, false, false, false, false);
     private static readonly Func<MetaStaticRecord, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
     private static readonly Action<MetaStaticRecord, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => { obj._metadata = val; };
     /// <summary>
@@ -314,7 +319,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
           }
       }
     }
-    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(/*collectionIndex:*/ CollectionIndex.MetaStaticRecord_Metadata, /*childrenWrapperName:*/ null, /*isAggregation:*/ false, /*skipChildrenMerge:*/ false, /*mergeSequencesOrder:*/ true, /*isDependentCollection:*/ false, /*excludeFromCheckIn:*/ false, /*hasSpecificModelFeature:*/ false, /*childCollectionIsOmittable:*/ false, /*featureName:*/ null, /*featureValue:*/ "All", /*ignoreReference:*/ false, /*childKind:*/ typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(/*collectionIndex:*/ CollectionIndex.Metadata, /*childrenWrapperName:*/ null, /*isAggregation:*/ false, /*skipChildrenMerge:*/ false, /*mergeSequencesOrder:*/ true, /*isDependentCollection:*/ false, /*excludeFromCheckIn:*/ false, /*hasSpecificModelFeature:*/ false, /*childCollectionIsOmittable:*/ false, /*featureName:*/ null, /*featureValue:*/ "All", /*ignoreReference:*/ false, /*childKind:*/ typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
     /// <summary>
     /// Only the metadata sequence has its order merged, matching mergeSequencesOrder set to true in
@@ -327,7 +332,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
       // The cast holds because a match pairs objects of the same kind.
       var foreignMetaStaticRecord = (MetaStaticRecord)Match.ForeignObject;
 
-      if (!Match.SkipProperty(CollectionIndex.MetaStaticRecord_Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignMetaStaticRecord.Metadata)) {
+      if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignMetaStaticRecord.Metadata)) {
         OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
       }
     }
@@ -341,11 +346,11 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
 
     public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
       switch(collectionIndex) {
-      case CollectionIndex.MetaStaticRecord_AttributeValues:
+      case CollectionIndex.AttributeValues:
         // The attribute-value collection accepts only the MetaStaticRecordAttributeValue kind, and
         // only when that kind also allows this record as parent.
         return childKind == AbstractStaticRecordAttributeValueKind<MetaStaticRecordAttributeValue.Kind>.Instance && childKind.IsAllowedIn(this);
-      case CollectionIndex.MetaStaticRecord_Metadata:
+      case CollectionIndex.Metadata:
         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
       default:
         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -354,9 +359,9 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
 
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
       switch(collectionIndex) {
-      case CollectionIndex.MetaStaticRecord_AttributeValues:
+      case CollectionIndex.AttributeValues:
         return _attributeValues;
-      case CollectionIndex.MetaStaticRecord_Metadata:
+      case CollectionIndex.Metadata:
         return _metadata;
       default:
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -370,7 +375,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
     /// </summary>
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
       switch(collectionIndex) {
-      case CollectionIndex.MetaStaticRecord_AttributeValues:
+      case CollectionIndex.AttributeValues:
         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
           DebugExtensions.MustBeTrue(_attributeValues.IsReadOnly);
         }
@@ -394,7 +399,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
           _attributeValues.AddAll(list);
         }
         break;
-      case CollectionIndex.MetaStaticRecord_Metadata:
+      case CollectionIndex.Metadata:
         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
           DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
         }
@@ -422,9 +427,9 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
       switch(collectionIndex) {
-      case CollectionIndex.MetaStaticRecord_AttributeValues:
+      case CollectionIndex.AttributeValues:
         return Collections.IsEmpty(AttributeValues);
-      case CollectionIndex.MetaStaticRecord_Metadata:
+      case CollectionIndex.Metadata:
         return Collections.IsEmpty(Metadata);
       default:
         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -469,10 +474,10 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
     protected override void InnerLoadChildren(IXmlDeserializer loader) {
       base.InnerLoadChildren(loader);
       if (loader.ShouldLoad(AttributeValuesCollectionMetadata)) {
-        loader.LoadChildren(this, CollectionIndex.MetaStaticRecord_AttributeValues);
+        loader.LoadChildren(this, CollectionIndex.AttributeValues);
       }
       if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-        loader.LoadChildren(this, CollectionIndex.MetaStaticRecord_Metadata);
+        loader.LoadChildren(this, CollectionIndex.Metadata);
       }
     }
 
@@ -522,7 +527,7 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
     protected override List<IPropertyDescriptor> SpecificPropertyCollection {
       get {
         if (specificProperties == null) {
-          specificProperties = new List<IPropertyDescriptor> { new ChildrenWrapperPropertyDescriptor(CollectionIndex.MetaStaticRecord_AttributeValues, "AttributeValues"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.MetaStaticRecord_Metadata, "Metadata") };
+          specificProperties = new List<IPropertyDescriptor> { new ChildrenWrapperPropertyDescriptor(CollectionIndex.AttributeValues, "AttributeValues"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
         }
         return specificProperties;
       }

@@ -23,12 +23,19 @@ namespace ServiceStudio.Model
 	using static ServiceStudio.Common.FeatureManagement.FeaturesProvider;
 	using BridaNia.Internal.Db;
 	using BridaNia.MetaModel.Enumerations;
+	using ServiceStudio.Merge;
 
 	/// <summary>
 	/// Represents an attribute value on a static record
 	/// </summary>
 	public sealed partial class MetaStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferer, IParent<AbstractMetadata>
 	{
+		private MetaEntityAttribute _attribute;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Properties
 
 		/// <summary>
@@ -296,7 +303,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Metadata for MetaStaticRecordAttributeValue.Metadata collection.
 		/// </summary>
-		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.MetaStaticRecordAttributeValue_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		internal static readonly Func<MetaStaticRecordAttributeValue, ISSSequence<AbstractMetadata>> _metadataGetter = (obj) => obj._metadata;
 		internal static readonly Action<MetaStaticRecordAttributeValue, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
@@ -328,7 +335,7 @@ namespace ServiceStudio.Model
 			// otherwise.
 			var matchAsType = (MetaStaticRecordAttributeValue)Match.ForeignObject;
 
-			if (!Match.SkipProperty(CollectionIndex.MetaStaticRecordAttributeValue_Metadata))
+			if (!Match.SkipProperty(CollectionIndex.Metadata))
 			{
 				// The update event is raised only when merging actually changed the order.
 				if (Metadata != null && Metadata.MergeOrderWith(matchAsType.Metadata))
@@ -355,7 +362,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
-			if (collectionIndex == CollectionIndex.MetaStaticRecordAttributeValue_Metadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return (childKind is AbstractMetadataKind && childKind.IsAllowedIn(this));
 			}
@@ -368,7 +375,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{
-			if (collectionIndex == CollectionIndex.MetaStaticRecordAttributeValue_Metadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return _metadata;
 			}
@@ -381,7 +388,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{
-			if (collectionIndex == CollectionIndex.MetaStaticRecordAttributeValue_Metadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				if (Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				{
@@ -422,7 +429,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 		{
-			if (collectionIndex == CollectionIndex.MetaStaticRecordAttributeValue_Metadata)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return this.Metadata.IsEmpty();
 			}
@@ -568,7 +575,7 @@ namespace ServiceStudio.Model
 
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{
-				loader.LoadChildren(this, CollectionIndex.MetaStaticRecordAttributeValue_Metadata);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 		}
 
@@ -750,7 +757,7 @@ namespace ServiceStudio.Model
           specificProperties = new List<IPropertyDescriptor>
 							{
 								AttributePropertyDescriptor,
-								new ChildrenWrapperPropertyDescriptor(CollectionIndex.MetaStaticRecordAttributeValue_Metadata, "Metadata"),
+								new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
 							};
 				}
 				return specificProperties;
@@ -793,7 +800,7 @@ namespace ServiceStudio.Model
 
     #region InnerAddModelFeaturesUsages
 
-    protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+    protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
     {
       base.InnerAddModelFeaturesUsages(addUsage);
       // The usage is reported once if any Metadata child's kind has no model feature, or a feature

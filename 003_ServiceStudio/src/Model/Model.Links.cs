@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Processes;
@@ -23,10 +22,10 @@ using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.Resources;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model.API;
 using PropertyMetadata = ServiceStudio.Model.PropertyMetadata;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 #pragma warning disable
 
@@ -36,6 +35,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Condition : AbstractSwitchLink, Interfaces.IObjectWithWritableLabel
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Default Constructors and Event Stubs
             /// <summary>
             /// Index and Label are merged separately, so one can be taken from the foreign
@@ -410,14 +412,18 @@ namespace ServiceStudio.Model
             protected override ScopeCache CreateTopLevelScopeEntriesCache() => new FalseScopeCache(this);
             #endregion
         }
-        public sealed partial class Named : AbstractLink, IConnector, IDecisionConnector, Interfaces.IObjectWithWritableName
+        public sealed partial class Named : AbstractLink, IConnector, global::ServiceStudio.Model.Interfaces.IDecisionConnector, Interfaces.IObjectWithWritableName
         {
+            private string? _name;
+            private static readonly Func<Named, string?> _nameGetter;
+            private static readonly Action<Named, string?> _nameSetter;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             ISequence<IMetadata> IConnector.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
             IEnumerable<ITextResource> IConnector.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
             T IConnector.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
             void IConnector.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) { CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value); }
             void IConnector.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) { CreateOrUpdateTranslationBehavior(id, behavior); }
-            string IDecisionConnector.Name { get { return Name; } set { SetName(value); } }
+            string global::ServiceStudio.Model.Interfaces.IDecisionConnector.Name { get { return Name; } set { SetName(value); } }
             public sealed override AbstractLinkKind AbstractLinkKind => AbstractLinkKind<Kind>.Instance;
             private void SetName(string? value, SetReason reason) {
                 // The value is normalized first, so comparing against the current name and clash

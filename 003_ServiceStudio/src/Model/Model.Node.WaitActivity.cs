@@ -20,14 +20,13 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reactive;
-using SSC = ServiceStudio.Serialization.EXtensionsForServiceStudio;
 using TriggerKind = BridaNia.Model.Implementation.Enumerations.Trigger;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IWaitNode {
             public sealed partial class Kind : AbstractNamedProcessActivityKind<WaitActivity.Kind> {
-                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ProcessWait; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ProcessWait; } }
                 /// <summary>
                 /// The order of these pairs is the order the property descriptors are produced;
                 /// layout and position properties come first, the wait-specific trigger, provider,

@@ -17,6 +17,30 @@ using ServiceStudio.Expressions;
 namespace ServiceStudio.Model {
 	public static partial class Nodes {
 		public sealed partial class Download: AbstractTerminalNode, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IDownloadNode {
+			private AbstractExpression _content;
+			private AbstractExpression _filename;
+			private AbstractExpression _mimeType;
+			private bool _saveToDisk;
+			private static readonly Func<Download, AbstractExpression> _contentGetter;
+			private static readonly Func<Download, AbstractExpression> _filenameGetter;
+			private static readonly Func<Download, AbstractExpression> _mimeTypeGetter;
+			private static readonly Func<Download, bool> _saveToDiskGetter;
+			private static readonly Action<Download, AbstractExpression> _contentSetter;
+			private static readonly Action<Download, AbstractExpression> _filenameSetter;
+			private static readonly Action<Download, AbstractExpression> _mimeTypeSetter;
+			private static readonly Action<Download, bool> _saveToDiskSetter;
+			public static readonly PropertyMetadata ContentPropertyMetadata;
+			public static readonly PropertyMetadata FilenamePropertyMetadata;
+			public static readonly PropertyMetadata MimeTypePropertyMetadata;
+			public static readonly PropertyMetadata SaveToDiskPropertyMetadata;
+			public static readonly CollectionMetadata ContentCollectionMetadata;
+			public static readonly CollectionMetadata FilenameCollectionMetadata;
+			public static readonly CollectionMetadata MimeTypeCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<Download> ContentPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<Download> FilenamePropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<Download> MimeTypePropertyDescriptor;
+			public static readonly BooleanPropertyDescriptor<Download> SaveToDiskPropertyDescriptor;
+			private IEnumerable<PropertyDescriptor> properties;
 
 			#region [ IDownloadNode ]
 

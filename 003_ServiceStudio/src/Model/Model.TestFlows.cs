@@ -13,6 +13,32 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName, IParent<ServiceStudio.Model.TestFlows.Setup>, IParent<ServiceStudio.Model.TestFlows.TearDown>
         {
+            private string _name;
+            private Guid _transitiveClosureCompilationHash;
+            private Setup _setup;
+            private TearDown _tearDown;
+            private bool _transitiveClosureCompilationHashValueIsValid;
+            private static readonly Func<AbstractTestCase, string> _nameGetter;
+            private static readonly Func<AbstractTestCase, Guid> _transitiveClosureCompilationHashGetter;
+            private static readonly Func<AbstractTestCase, Setup> _setupGetter;
+            private static readonly Func<AbstractTestCase, TearDown> _tearDownGetter;
+            private static readonly Func<AbstractTestCase, bool> _transitiveClosureCompilationHashValueIsValidGetter;
+            private static readonly Action<AbstractTestCase, string> _nameSetter;
+            private static readonly Action<AbstractTestCase, Guid> _transitiveClosureCompilationHashSetter;
+            private static readonly Action<AbstractTestCase, Setup> _setupSetter;
+            private static readonly Action<AbstractTestCase, TearDown> _tearDownSetter;
+            private static readonly Action<AbstractTestCase, bool> _transitiveClosureCompilationHashValueIsValidSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata TransitiveClosureCompilationHashPropertyMetadata;
+            public static readonly PropertyMetadata TransitiveClosureCompilationHashWasSkippedPropertyMetadata;
+            public static readonly CollectionMetadata SetupCollectionMetadata;
+            public static readonly CollectionMetadata TearDownCollectionMetadata;
+            public static readonly PropertyDescriptors.NamePropertyDescriptor<AbstractTestCase> NamePropertyDescriptor;
+            public static readonly PropertyDescriptors.PropertyDescriptor<AbstractTestCase, Guid> TransitiveClosureCompilationHashPropertyDescriptor;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             public abstract AbstractTestCaseKind AbstractTestCaseKind { get; }
 
             public sealed override AbstractTestFlowKind AbstractTestFlowKind { get { return AbstractTestCaseKind; } }
@@ -190,11 +216,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup:
+                    case BridaNia.Model.Implementation.CollectionIndex.Setup:
                         // Each slot accepts only its own kind, and only if that kind is also
                         // allowed under this particular case.
                         return childKind == AbstractTestFlowKind<ServiceStudio.Model.TestFlows.Setup.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown:
+                    case BridaNia.Model.Implementation.CollectionIndex.TearDown:
                         return childKind == AbstractTestFlowKind<ServiceStudio.Model.TestFlows.TearDown.Kind>.Instance && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -205,11 +231,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup:
+                    case BridaNia.Model.Implementation.CollectionIndex.Setup:
                         // Each single child is wrapped as a sequence of zero or one element, so
                         // callers can treat the slot like any other collection.
                         return _setup.ToSSSequence();
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown:
+                    case BridaNia.Model.Implementation.CollectionIndex.TearDown:
                         return _tearDown.ToSSSequence();
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -220,10 +246,10 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup:
+                    case BridaNia.Model.Implementation.CollectionIndex.Setup:
                         // A slot counts as empty exactly when its child reference is null.
                         return Setup == null;
-                    case BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown:
+                    case BridaNia.Model.Implementation.CollectionIndex.TearDown:
                         return TearDown == null;
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -358,8 +384,8 @@ namespace ServiceStudio.Model
                 _tearDownGetter = obj => obj._tearDown;
                 _tearDownSetter = (obj, val) => obj._tearDown = val;
 
-                SetupCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup, null, false, false, true, true, true, true, false, null, "Tests", false, typeof(ServiceStudio.Model.TestFlows.Setup.Kind), false, false, false, false, false, false, false, false, false, false);
-                TearDownCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown, null, false, false, true, true, true, true, false, null, "Tests", false, typeof(ServiceStudio.Model.TestFlows.TearDown.Kind), false, false, false, false, false, false, false, false, false, false);
+                SetupCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Setup, null, false, false, true, true, true, true, false, null, "Tests", false, typeof(ServiceStudio.Model.TestFlows.Setup.Kind), false, false, false, false, false, false, false, false, false, false);
+                TearDownCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TearDown, null, false, false, true, true, true, true, false, null, "Tests", false, typeof(ServiceStudio.Model.TestFlows.TearDown.Kind), false, false, false, false, false, false, false, false, false, false);
 
                 _transitiveClosureCompilationHashValueIsValidGetter = obj => obj._transitiveClosureCompilationHashValueIsValid;
                 _transitiveClosureCompilationHashValueIsValidSetter = (obj, val) => obj._transitiveClosureCompilationHashValueIsValid = val;
@@ -526,9 +552,9 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
 
                 if (loader.ShouldLoad(SetupCollectionMetadata))
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Setup);
                 if (loader.ShouldLoad(TearDownCollectionMetadata))
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.TearDown);
             }
 
 
@@ -679,8 +705,8 @@ namespace ServiceStudio.Model
                             {
                                 NamePropertyDescriptor,
                                 TransitiveClosureCompilationHashPropertyDescriptor,
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_Setup, "Setup"),
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.TestFlows_AbstractTestCase_Tests_TearDown, "TearDown")
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Setup, "Setup"),
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.TearDown, "TearDown")
 
                             };
                     }

@@ -22,9 +22,9 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using System.ComponentModel.Design;
-using Side = ServiceStudio.Common.Plugins.Side;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
 			// before the first has been removed.
 			if (child.AssociatedProperty.AsPropertyDescriptor ==VariablePropertyDescriptor)
 			{
-				DebugExtensions.MustNotBeSet(this.Variable);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Variable);
 				
 				// Setting the property comes before OnAfterChildAdded so that handlers already see
 				// Variable populated.
@@ -120,7 +120,7 @@ namespace ServiceStudio.Model
 		  {
 			// Removing the variable requires that it is currently set; the property is then
 			// cleared to null.
-			DebugExtensions.MustBeSet(this.Variable);
+			global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Variable);
 			this.SetVariable(null, SetReason.PropertyChanged);
 		  }
 		  else
@@ -190,7 +190,7 @@ namespace ServiceStudio.Model
 
 		#region PropertyDescriptors
 		public static readonly VariableExpressionPropertyDescriptor<Variables.CustomRuntimeProperty> VariablePropertyDescriptor = new VariableExpressionPropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx24, "Variable", "Variable", null, null, false, false, false, true, true, false, false, (obj) => null, null), 
+			new PropertyDescriptorInfo(PropertyType.VariableExpression, "Variable", "Variable", null, null, false, false, false, true, true, false, false, (obj) => null, null), 
 			(o) => VariablePropertyMetadata, 
 			(obj) => obj.Variable, 
 			null, 
@@ -199,34 +199,34 @@ namespace ServiceStudio.Model
 			VariablePropertyMetadata);
 		
 		public static readonly StringPropertyDescriptor<Variables.CustomRuntimeProperty> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx1d, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
+			new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
 			(o) => CreatedByPropertyMetadata, 
 			(obj) => obj.CreatedBy, 
 			(obj, val) => obj.CreatedBy = val, 
 			false); 
 		
 		public static readonly StringPropertyDescriptor<Variables.CustomRuntimeProperty> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx1e, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
+			new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
 			(o) => LastModifiedByPropertyMetadata, 
 			(obj) => obj.LastModifiedBy, 
 			(obj, val) => obj.LastModifiedBy = val, 
 			false); 
 		
 		public static readonly DateTimePropertyDescriptor<Variables.CustomRuntimeProperty> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx1f, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null), 
+			new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null), 
 			(o) => LastModifiedDatePropertyMetadata, 
 			(obj) => obj.LastModifiedDate, 
 			(obj, val) => obj.LastModifiedDate = val);
 		
 		public static readonly StringPropertyDescriptor<Variables.CustomRuntimeProperty> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx20, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
+			new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, (obj) => null, null), 
 			(o) => LastMergedByPropertyMetadata, 
 			(obj) => obj.LastMergedBy, 
 			(obj, val) => obj.LastMergedBy = val, 
 			false); 
 		
 		public static readonly DateTimePropertyDescriptor<Variables.CustomRuntimeProperty> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Variables.CustomRuntimeProperty>(
-			new PropertyDescriptorInfo(PropertyType.collidx21, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null), 
+			new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null), 
 			(o) => LastMergedDatePropertyMetadata, 
 			(obj) => obj.LastMergedDate, 
 			(obj, val) => obj.LastMergedDate = val);
@@ -538,11 +538,11 @@ namespace ServiceStudio.Model
 				// system objects can also be writable.
 				if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				{
-					DebugExtensions.MustBeTrue(this._metadata.IsReadOnly);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.IsReadOnly);
 				}
 				else
 				{
-					DebugExtensions.MustBeTrue(this._metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
 				}
 				
 				// An empty sequence is simply replaced by a writable one owned by this element and
@@ -555,7 +555,7 @@ namespace ServiceStudio.Model
 				{
 					// Before the first collection load, the sequence may already hold entries
 					// flagged FromSystemStructure. Only those may be present at this point.
-					DebugExtensions.MustBeTrue(this._metadata.All(x => x.FromSystemStructure));
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.All(x => x.FromSystemStructure));
 					var saved = this._metadata;
 					// The new sequence is sized for the loaded count plus the entries kept from
 					// before. For example, a capacity of 3 with 2 kept entries allocates room for

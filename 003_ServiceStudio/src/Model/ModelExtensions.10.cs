@@ -28,7 +28,6 @@ using ExpressionTree = BridaNia.Model.Expression.ExpressionTree;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Presenter;
-using Nodes;
 using ServiceStudio.Verify;
 using SkiaSharp;
 

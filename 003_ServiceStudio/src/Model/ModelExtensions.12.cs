@@ -16,6 +16,7 @@ using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Enumerations;
 using System.Collections;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -9,7 +9,6 @@ using BridaNia.ObjectKeys;
 using ScriptNodes = ServiceStudio.Model.ScriptNodes;
 using Nodes = ServiceStudio.Model.Nodes;
 using BridaNia.Internal.Db;
-using ExpressionParser;
 
 namespace ServiceStudio.Model
 {

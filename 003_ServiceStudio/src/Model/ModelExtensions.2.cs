@@ -13,7 +13,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -24,13 +23,12 @@ using ServiceStudio.Serialization;
 using ServiceStudio.CrashAPI;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.Model.Plugins;
-using BridaNia.Internal.Common;
 using ServiceStudio.UserSettings;
-using Icons = ServiceStudio.UserSettings.Icons;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.PluginAPI;
 using static BridaNia.Internal.Db.FixedEnvVars;
 using BridaNia.Model.Concurrency;
+using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model {
 

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Reference;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;

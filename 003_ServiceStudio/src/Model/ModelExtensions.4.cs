@@ -14,7 +14,6 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;

@@ -619,13 +619,13 @@ namespace ServiceStudio.Model
 					else if (leftAddSource.Source == source2 && rightAddSource.Source == source1)
 					{
 						//return inverted join type
-						if (jc.JoinType == BridaNia.Model.Implementation.Enumerations.JoinType.LeftJoin)
+						if (jc.JoinType == BridaNia.Model.Implementation.Enumerations.JoinType.Left)
 						{
-							return BridaNia.Model.Implementation.Enumerations.JoinType.RightJoin;
+							return BridaNia.Model.Implementation.Enumerations.JoinType.Right;
 						}
-						else if (jc.JoinType == BridaNia.Model.Implementation.Enumerations.JoinType.RightJoin)
+						else if (jc.JoinType == BridaNia.Model.Implementation.Enumerations.JoinType.Right)
 						{
-							return BridaNia.Model.Implementation.Enumerations.JoinType.LeftJoin;
+							return BridaNia.Model.Implementation.Enumerations.JoinType.Left;
 						}
 						else
 						{

@@ -433,7 +433,7 @@ namespace ServiceStudio.Model
 
         public static bool IsIntegerOrLong(this TypeKind obj)
         {
-            return obj.IsOneOf(TypeKind.Integer, TypeKind.Long);
+            return obj.IsOneOf(TypeKind.Integer, TypeKind.LongInteger);
         }
 
         public static void InvalidateDependentExpressionPreviews(this AbstractObject obj)

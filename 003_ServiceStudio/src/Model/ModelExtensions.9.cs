@@ -80,7 +80,7 @@ namespace ServiceStudio.Model {
             //Check if the object is itself a lambda expression
             CustomProperty property = obj as CustomProperty;
             if (property != null) {
-                return property.PropertyType == PropertyType.InlineLambda;
+                return property.PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.InlineLambda;
             }
 
             Argument argument = obj as Argument;

@@ -11,7 +11,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Exceptions;
 using BridaNia.Model;
-using ServiceStudio.Annotations;
 using System.Diagnostics;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.RuntimeCommon;
@@ -33,8 +32,12 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents a folder used for tree visualization (whatever its type).
     /// </summary>
-    public sealed partial class ModelFolder : AbstractModelFolder, IFolder, IPassiveTopLevelReferenceableElement, IParent<AbstractMetadata>
+    public sealed partial class ModelFolder : AbstractModelFolder, IFolder, IPassiveTopLevelReferenceableElement, IParent<AbstractMetadata>, IFolderSignature, BridaNia.Model.IFolder
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Properties
 
         /// <summary>
@@ -74,7 +77,7 @@ namespace ServiceStudio.Model
         /// Metadata children are held in a sequence, so their order is kept and merged.
         /// </summary>
         public static readonly CollectionMetadata MetadataCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ModelFolder_Metadata, null, false, false, true, false, false, false, false, null, "All", false,
+            new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false,
                                    typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public static readonly StringPropertyDescriptor<ModelFolder> CreatedByPropertyDescriptor =
@@ -277,43 +280,43 @@ namespace ServiceStudio.Model
 
         #region IFolder
 
-        string IFolder.CreatedBy
+        string BridaNia.Model.IFolder.CreatedBy
         {
             get { return CreatedBy; }
             set { CreatedBy = value; }
         }
-        string IFolder.Description
+        string BridaNia.Model.IFolder.Description
         {
             get { return Description; }
             set { Description = value; }
         }
-        string IFolder.LastMergedBy
+        string BridaNia.Model.IFolder.LastMergedBy
         {
             get { return LastMergedBy; }
             set { LastMergedBy = value; }
         }
-        DateTime IFolder.LastMergedDate
+        DateTime BridaNia.Model.IFolder.LastMergedDate
         {
             get { return LastMergedDate; }
             set { LastMergedDate = value; }
         }
-        string IFolder.LastModifiedBy
+        string BridaNia.Model.IFolder.LastModifiedBy
         {
             get { return LastModifiedBy; }
             set { LastModifiedBy = value; }
         }
-        DateTime IFolder.LastModifiedDate
+        DateTime BridaNia.Model.IFolder.LastModifiedDate
         {
             get { return LastModifiedDate; }
             set { LastModifiedDate = value; }
         }
-        ISequence<BridaNia.Model.IMetadata> IFolder.Metadata
+        ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFolder.Metadata
         {
             // Returns a live view over Metadata, so later changes to the folder's collection show
             // through it.
-            get { return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }
+            get { return new global::ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }
         }
-        T IFolder.CreateMetadata<T>(string name, string managedBy)
+        T BridaNia.Model.IFolder.CreateMetadata<T>(string name, string managedBy)
         {
             // The new metadata is created with this folder as parent and no explicit key.
             return ModelFactory.Create<T>(this, null, name, managedBy);
@@ -356,7 +359,7 @@ namespace ServiceStudio.Model
         {
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
-        IEnumerable<BridaNia.Model.IObject> IFolder.Entries
+        IEnumerable<BridaNia.Model.IObject> BridaNia.Model.IFolder.Entries
         {
             get { return Entries.Cast<BridaNia.Model.IObject>(); }
         }
@@ -508,7 +511,7 @@ namespace ServiceStudio.Model
 
             // Order is merged only if this property is not skipped by the match, and listeners are
             // told a child moved only when the order actually changed.
-            if (!Match.SkipProperty(CollectionIndex.ModelFolder_Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
         }
 
@@ -524,21 +527,21 @@ namespace ServiceStudio.Model
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
             // Metadata accepts only metadata kinds that also allow this folder as their parent.
-            if (collectionIndex == CollectionIndex.ModelFolder_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             return base.AcceptsKindInCollection(collectionIndex, childKind);
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.ModelFolder_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return _metadata;
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.ModelFolder_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // Before loading, Metadata must still be the initial read-only sequence, unless
                 // the feature flag allows collections holding system objects to be writable.
@@ -569,7 +572,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.ModelFolder_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return Collections.IsEmpty<AbstractMetadata>(Metadata);
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -676,7 +679,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.ModelFolder_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -793,7 +796,7 @@ namespace ServiceStudio.Model
                                              LastModifiedDatePropertyDescriptor,
                                              LastMergedByPropertyDescriptor,
                                              LastMergedDatePropertyDescriptor,
-                                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.ModelFolder_Metadata, nameof(Metadata))
+                                             new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, nameof(Metadata))
                                          };
                 }
                 return specificProperties;

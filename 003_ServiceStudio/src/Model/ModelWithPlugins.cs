@@ -33,6 +33,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed override Type ParentType => typeof(ParentObjectType);
 
+        public abstract IEnumerable<string> GetNamesToNameClash(ObjectType clashAgainst, ParentObjectType parent);
+
         protected AutoRegistryNameClashHandler()
         {
         }

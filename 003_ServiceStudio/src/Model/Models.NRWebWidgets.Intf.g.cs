@@ -3,11 +3,11 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
-                    ExtendedEvents = ServiceStudio.Serialization.Collections.Initialize(ExtendedEvents, this, ExtendedEventsCollectionMetadata);
+                    ExtendedEvents = global::ServiceStudio.Model.Collections.Initialize(ExtendedEvents, this, ExtendedEventsCollectionMetadata);
                     ExtendedEvents.Add(child).AndCheckResult();
                 });
 

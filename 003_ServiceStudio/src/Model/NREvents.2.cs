@@ -10,7 +10,7 @@ namespace ServiceStudio.Model {
     public static partial class NREvents {
         #region AbstractClientSideEvent
 
-        public abstract partial class AbstractClientSideEvent : AbstractObject, Interfaces.IObjectWithDestinationProperty, IUILifeCycleEvent, Interfaces.IParent<Argument>, Interfaces.IParent<AbstractMetadata>  {
+        public abstract partial class AbstractClientSideEvent : AbstractObject, Interfaces.IObjectWithDestinationProperty, IUILifeCycleEvent, Interfaces.IParent<Argument>, Interfaces.IParent<AbstractMetadata>, Interfaces.IIntermediateObject  {
 
             BridaNia.Model.IObjectSignature IUILifeCycleEvent.Destination {
                 get { return Destination; }
@@ -274,7 +274,7 @@ namespace ServiceStudio.Model {
                 // destination must be null then, and the user is shown the name that was used
                 // before.
                 if (PreviousDestinationValue != null && PropertyIsUserVisible(DestinationPropertyDescriptor)) {
-                    DebugExtensions.MustNotBeSet(Destination);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Destination);
                     addMessage(new Verify.VerifyMessage(this, DestinationPropertyDescriptor, Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious, DestinationPropertyDescriptor.GetDisplayName(this), PreviousDestinationValue.PreviousNameUsedInReference));
                     }
             }
@@ -436,9 +436,9 @@ namespace ServiceStudio.Model {
                 switch (collectionIndex) {
                     case BridaNia.Model.Implementation.CollectionIndex.Arguments:
                         if(!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly){
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         } else {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
 
                         // No system-structure children exist yet, so the requested capacity is
@@ -450,7 +450,7 @@ namespace ServiceStudio.Model {
                             // They are copied into the new collection, and the capacity is grown
                             // by their count. For example, capacity 5 with 2 existing children
                             // allocates room for 7.
-                            DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
                             var tmp = _arguments;
                             _arguments = Collections.CreateSSCollection<Argument>(this, ArgumentsCollectionMetadata, capacity+tmp.Count);
                             _arguments.AddAll(tmp);
@@ -458,9 +458,9 @@ namespace ServiceStudio.Model {
                         break;
                     case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         if(!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly){
-                            DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         } else {
-                            DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
 
                         // Same replacement as for Arguments, but a sequence is kept so the order
@@ -468,7 +468,7 @@ namespace ServiceStudio.Model {
                         if (_metadata.IsEmpty()) {
                             _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                         } else {
-                            DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                             var tmp = _metadata;
                             _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity+tmp.Count);
                             _metadata.AddAll(tmp);
@@ -505,7 +505,7 @@ namespace ServiceStudio.Model {
                     this.Arguments = Collections.Initialize(this.Arguments, this, ArgumentsCollectionMetadata);
                     // Add must succeed. A duplicate or rejected child is reported through
                     // AndCheckResult.
-                    DebugExtensions.AndCheckResult(this.Arguments.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Arguments.Add(child));
                 }
                 );
                 // The child hooks run before the collection update, and both run outside the
@@ -520,7 +520,7 @@ namespace ServiceStudio.Model {
                 () => {
                     // Remove must find the child. Arguments is unordered, so no position is looked
                     // up for it.
-                    DebugExtensions.AndCheckResult(this.Arguments.Remove(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Arguments.Remove(child));
                 }
                 );
                 OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildDeleted);
@@ -544,7 +544,7 @@ namespace ServiceStudio.Model {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading,
                 () => {
                     this.Metadata = Collections.Initialize(this.Metadata, this, MetadataCollectionMetadata);
-                    DebugExtensions.AndCheckResult(this.Metadata.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Metadata.Add(child));
                 }
                 );
                 OnAfterChildAdded(child);
@@ -554,7 +554,7 @@ namespace ServiceStudio.Model {
             void Interfaces.IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child) {
                 // The index is taken before removal because a sequence is positional. The same
                 // index is passed to OnAfterChildRemoved so listeners know where the child was.
-                int indexInParent = DebugExtensions.AndCheckResult(this.Metadata.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Metadata.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false,
                 () => {
                     this.Metadata.RemoveAt(indexInParent);

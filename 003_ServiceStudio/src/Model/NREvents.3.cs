@@ -32,8 +32,11 @@ namespace ServiceStudio.Model
 {
     public static partial class NREvents
     {
-        public abstract partial class AbstractClientSideEvent : AbstractObject, IClientSideEvent
+        public abstract partial class AbstractClientSideEvent : AbstractObject, IClientSideEvent, IInputParametersConsumer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Methods
 
             /// <summary>
@@ -304,7 +307,7 @@ namespace ServiceStudio.Model
                     return specificProperties ?? (specificProperties = new List<IPropertyDescriptor>() {
                               DestinationPropertyDescriptor,
                               new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
-                              new ChildrenWrapperPropertyDescriptor(CollectionIndex.ClientSideActionMetadata, "Metadata")
+                              new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                           });
                 }
             }

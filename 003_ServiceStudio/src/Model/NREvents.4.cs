@@ -122,6 +122,7 @@ namespace ServiceStudio.Model
 	public abstract partial class AbstractClientSideEvent
 		: AbstractObject, BridaNia.Model.UI.Mobile.Events.IUILifeCycleEvent, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer
 	{
+        public abstract global::ServiceStudio.Model.NREvents.AbstractClientSideEventKind AbstractClientSideEventKind { get; }
 		protected partial class AbstractClientSideEventScopeCache
 			: AbstractObjectScopeCache
 		{

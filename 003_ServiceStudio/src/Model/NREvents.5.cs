@@ -1,7 +1,7 @@
 #nullable disable
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

@@ -29,6 +29,17 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractLifecycleEvent : NREvents.AbstractClientSideEvent, IUILifeCycleEvent
         {
+            private IEnumerable<PropertyDescriptor> properties;
+            private ClientSideActionScalabilityWarning _scalabilityWarning;
+            private bool _scalabilityWarningValueIsValid;
+            private static readonly Func<AbstractLifecycleEvent, ClientSideActionScalabilityWarning> _scalabilityWarningGetter;
+            private static readonly Func<AbstractLifecycleEvent, bool> _scalabilityWarningValueIsValidGetter;
+            private static readonly Action<AbstractLifecycleEvent, ClientSideActionScalabilityWarning> _scalabilityWarningSetter;
+            private static readonly Action<AbstractLifecycleEvent, bool> _scalabilityWarningValueIsValidSetter;
+            public static readonly PropertyMetadata ScalabilityWarningPropertyMetadata;
+            public static readonly PropertyMetadata ScalabilityWarningWasSkippedPropertyMetadata;
+            public static readonly EnumPropertyDescriptor<AbstractLifecycleEvent, ClientSideActionScalabilityWarning> ScalabilityWarningPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
             IEnumerable<BridaNia.Model.IArgument> IUILifeCycleEvent.Arguments => Arguments.OfType<BridaNia.Model.IArgument>();
             ISequence<BridaNia.Model.IMetadata> IUILifeCycleEvent.Metadata
                 => new API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c);

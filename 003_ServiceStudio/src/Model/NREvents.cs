@@ -15,11 +15,11 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            string Interfaces.IIntermediateObjectKind.GetPropertyGroup(IIntermediateObject obj) {
+            string global::ServiceStudio.Model.IIntermediateObjectKind.GetPropertyGroup(IIntermediateObject obj) {
                 return "Events";
             }
 
-            bool Interfaces.IIntermediateObjectKind.GroupIsPartOfName {
+            bool global::ServiceStudio.Model.IIntermediateObjectKind.GroupIsPartOfName {
                 get {
                     return false;
                 }

@@ -4,7 +4,6 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
-using Variables;
 using ServiceStudio.Expressions;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
@@ -17,7 +16,6 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
 using static BridaNia.RuntimeCommon.RuntimeConstants;
 using ServiceStudio.Model.PropertyDescriptors;
-using ScreenActions;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model

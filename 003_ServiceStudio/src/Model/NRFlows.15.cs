@@ -1,15 +1,10 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Help;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
-using Common = ServiceStudio.Model.Common;
-using AppOrigin = BridaNia.Internal.ESpaceOrigin;
-using NRWarnings = ServiceStudio.Model.Warning.NR;
 
 namespace ServiceStudio.Model
 {

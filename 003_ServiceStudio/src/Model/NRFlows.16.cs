@@ -8,9 +8,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Base;
 using static ServiceStudio.Model.ExtendedProperties;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -100,47 +98,6 @@ namespace ServiceStudio.Model
         {
             public new sealed partial class Kind : AbstractClientActionFlowKind<Kind>
             {
-                /// <summary>
-                /// The order of these pairs is the order the properties are listed in; audit fields
-                /// come first, then identity and behaviour, with the folder last.
-                /// </summary>
-                protected override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(PublicPropertyDescriptor, PublicPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsFunctionPropertyDescriptor, IsFunctionPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
-                    // IsAsync and IsAsyncOverride are listed next to each other so the derived
-                    // value and its override are shown together.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsAsyncPropertyDescriptor, IsAsyncPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsAsyncOverridePropertyDescriptor, IsAsyncOverridePropertyMetadata);
-
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
-                }
-
-                /// <summary>
-                /// Client actions list local variables, input parameters and output parameters,
-                /// while client screen actions below have no output parameters.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    // The local variables metadata comes from the standalone action flow, not from
-                    // the screen action flow that screen actions use.
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return InputParametersCollectionMetadata;
-                    yield return OutputParametersCollectionMetadata;
-                }
             }
         }
 
@@ -148,20 +105,6 @@ namespace ServiceStudio.Model
         {
             public new sealed partial class Kind : AbstractClientScreenActionFlowKind<Kind>
             {
-                /// <summary>
-                /// A client screen action has input parameters but no output parameters, so the
-                /// output collection is deliberately absent from this list.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    // Screen actions take their local variables metadata from the screen action
-                    // flow, unlike the standalone client action above.
-                    yield return Flows.AbstractScreenActionFlow.LocalVariablesCollectionMetadata;
-                    yield return InputParametersCollectionMetadata;
-                }
             }
         }
 

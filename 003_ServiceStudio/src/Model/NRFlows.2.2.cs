@@ -27,6 +27,24 @@ namespace ServiceStudio.Model
         /// </remarks>
         public abstract partial class AbstractClientScreenActionFlow : Flows.AbstractScreenActionFlow, IClientActionFlow, IObjectWithCustomizableCollectionMetadataVisibility, IObjectWithCustomToolOrder
         {
+            private bool _isAsync;
+            private BooleanWithInheritance _isAsyncOverride;
+            private bool _isAsyncValueIsValid;
+            private static readonly Func<AbstractClientScreenActionFlow, bool> _isAsyncGetter;
+            private static readonly Func<AbstractClientScreenActionFlow, BooleanWithInheritance> _isAsyncOverrideGetter;
+            private static readonly Func<AbstractClientScreenActionFlow, bool> _isAsyncValueIsValidGetter;
+            private static readonly Action<AbstractClientScreenActionFlow, bool> _isAsyncSetter;
+            private static readonly Action<AbstractClientScreenActionFlow, BooleanWithInheritance> _isAsyncOverrideSetter;
+            private static readonly Action<AbstractClientScreenActionFlow, bool> _isAsyncValueIsValidSetter;
+            public static readonly PropertyMetadata IsAsyncPropertyMetadata;
+            public static readonly PropertyMetadata IsAsyncWasSkippedPropertyMetadata;
+            public static readonly PropertyMetadata IsAsyncOverridePropertyMetadata;
+            public static readonly BooleanPropertyDescriptor<AbstractClientScreenActionFlow> IsAsyncPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<AbstractClientScreenActionFlow, BooleanWithInheritance> IsAsyncOverridePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <inheritdoc />
             public abstract AbstractClientScreenActionFlowKind AbstractClientScreenActionFlowKind { get; }
 
@@ -167,7 +185,7 @@ namespace ServiceStudio.Model
             #region Standard Values
 
             /// <summary>"Standard Value" for IsAsyncOverride</summary>
-            public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance.Inherit; } }
+            public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance.Inherited; } }
             #endregion
 
             static AbstractClientScreenActionFlow()
@@ -233,7 +251,7 @@ namespace ServiceStudio.Model
             {
                 // The override is replaced only while it still holds Inherit, so a value set
                 // before this point is kept.
-                if (IsAsyncOverride == BooleanWithInheritance.Inherit)
+                if (IsAsyncOverride == BooleanWithInheritance.Inherited)
                 {
                     IsAsyncOverride = IsAsyncOverrideDefaultValue;
                 }
@@ -542,7 +560,7 @@ namespace ServiceStudio.Model
             {
                 switch (IsAsyncOverride)
                 {
-                    case BooleanWithInheritance.Inherit:
+                    case BooleanWithInheritance.Inherited:
                         return AsyncActionExtensions.RecalculateIsAsyncAction(this);
                     case BooleanWithInheritance.No:
                         return false;
@@ -569,7 +587,7 @@ namespace ServiceStudio.Model
                 {
                     if (!OwnerESpace.IsServiceCenter && !Runtime.Instance.RunningUnitTests)
                     {
-                        IsAsyncOverride = BooleanWithInheritance.Inherit;
+                        IsAsyncOverride = BooleanWithInheritance.Inherited;
                     }
 
                     this.RecursivelyInvalidateIsAsync();

@@ -4,11 +4,9 @@ using System.Linq;
 
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.DataTypes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
@@ -16,8 +14,12 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model {
     public static partial class NRFlows {
-        public sealed partial class ClientActionFlow : AbstractClientActionFlow, BridaNia.Model.Logic.IClientAction
+        public sealed partial class ClientActionFlow : AbstractClientActionFlow, BridaNia.Model.Logic.IClientAction, BridaNia.Model.Logic.IAction
         {
+            private static readonly Func<ClientActionFlow, AbstractModelFolder> _folderGetter = obj => obj._folder;
+            private static readonly Action<ClientActionFlow, AbstractModelFolder> _folderSetter = (obj, val) => obj._folder = val;
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             ISequence<IInputParameter> BridaNia.Model.Logic.IAction.InputParameters {
                 get {
                     // The sequence holds a delegate rather than a snapshot, so it reads the

@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
                     yield break;
                 }
                 // Preparation flows are only offered from the shown-node collection.
-                if (typeof(Type) == typeof(AbstractPreparationFlow))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Flows.AbstractPreparationFlow))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -134,26 +134,26 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ICompositeWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.ICompositeWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IDestination))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IDestination))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IDownloadAndOpenTarget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IHtmlElementWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IHtmlElementWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IInlineExpressionWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInlineExpressionWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -171,7 +171,7 @@ namespace ServiceStudio.Model
                 // Because the interface covers both directions, both parameter collections are
                 // returned ahead of the node collections. The local variable collection is not
                 // included.
-                if (typeof(Type) == typeof(IInputOrOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInputOrOutputParameter))
                 {
                     yield return InputParametersCollectionMetadata;
 
@@ -193,14 +193,14 @@ namespace ServiceStudio.Model
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IInputParametersConsumer))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInputParametersConsumer))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IInputParametersProvider))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IInputParametersProvider))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -209,7 +209,7 @@ namespace ServiceStudio.Model
                 }
                 // This is the only type that also returns the metadata collection. It is listed
                 // first, so it is visited before the five other collections.
-                if (typeof(Type) == typeof(IIntermediateObject))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject))
                 {
                     yield return MetadataCollectionMetadata;
 
@@ -224,19 +224,19 @@ namespace ServiceStudio.Model
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(INodeWithFlowInNameUsedInReference))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
                 // Only the hidden-node collection is returned here, so script-bearing objects are
                 // never looked for among shown nodes, variables or parameters.
-                if (typeof(Type) == typeof(IObjectThatMayContainJavaScript))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithCalculatedName))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithCalculatedName))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -245,7 +245,7 @@ namespace ServiceStudio.Model
                 }
                 // The same five collections are returned as for AbstractVariable, but with the
                 // node collections first. Only the metadata collection is left out.
-                if (typeof(Type) == typeof(IObjectWithChangeTracking))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithChangeTracking))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -258,7 +258,7 @@ namespace ServiceStudio.Model
                     yield return OutputParametersCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithDefaultValue))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithDefaultValue))
                 {
                     yield return LocalVariablesCollectionMetadata;
 
@@ -271,34 +271,21 @@ namespace ServiceStudio.Model
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithDestinationProperty))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithLicensedCache))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithLicensedCache))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithMetadata))
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-
-                    yield return LocalVariablesCollectionMetadata;
-
-                    yield return InputParametersCollectionMetadata;
-
-                    yield return OutputParametersCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithMetadata))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -311,7 +298,20 @@ namespace ServiceStudio.Model
                     yield return OutputParametersCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithTypeConversions))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
                 }
                 // The hidden-node collection comes first here and the shown-node collection comes
                 // last, with the variable and parameter collections in between.
-                if (typeof(Type) == typeof(IObjectWithTypeProperty))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithTypeProperty))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -333,14 +333,14 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithWritableLabel))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithWritableLabel))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IObjectWithWritableName))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IObjectWithWritableName))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -364,17 +364,17 @@ namespace ServiceStudio.Model
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IRecordCompositeWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IRecordCompositeWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IRecordListCompositeWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IRecordListCompositeWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IReferedByName))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferedByName))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -389,7 +389,7 @@ namespace ServiceStudio.Model
                 }
                 // Referenceable elements are looked for in the parameter collections and both node
                 // collections, but not in the local variables.
-                if (typeof(Type) == typeof(IReferenceableElement))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IReferenceableElement))
                 {
                     yield return InputParametersCollectionMetadata;
 
@@ -400,28 +400,28 @@ namespace ServiceStudio.Model
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IRefreshQueryTarget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IRefreshQueryTarget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ITableOperation))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.ITableOperation))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ITestableObject))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.ITestableObject))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ITreeElementWithTypeHierarchyRoot))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.ITreeElementWithTypeHierarchyRoot))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -434,14 +434,14 @@ namespace ServiceStudio.Model
                     yield return OutputParametersCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ITypeSuggestionsProvider))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.ITypeSuggestionsProvider))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IWatchable))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IWatchable))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
@@ -466,7 +466,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Condition))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Links.Condition))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -478,35 +478,35 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractDataSet))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AbstractDataSet))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractExecuteAction))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AbstractExecuteAction))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractGoToDestinationNode))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AbstractGoToDestinationNode))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractQuery))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AbstractQuery))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractSMSContentNode))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AbstractSMSContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -521,14 +521,14 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AdvancedQuery))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.AdvancedQuery))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Assign))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.Assign))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -542,7 +542,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(DataSet))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.DataSet))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -556,21 +556,21 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ErrorHandler))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.ErrorHandler))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ExcelToRecordList))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.ExcelToRecordList))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ForEach))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.ForEach))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -584,14 +584,14 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(JSONDeserialize))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.JSONDeserialize))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(JSONSerialize))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.JSONSerialize))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -600,33 +600,33 @@ namespace ServiceStudio.Model
                 }
                 // Only the shown-node collection is returned, while the interactive variant below
                 // also returns the hidden one.
-                if (typeof(Type) == typeof(QueueBulkSMS))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.QueueBulkSMS))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(QueueInteractiveSMS))
-                {
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(RaiseError))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.QueueInteractiveSMS))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(RecordListToExcel))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.RaiseError))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(SimpleQuery))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.RecordListToExcel))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.SimpleQuery))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -640,7 +640,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Switch))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.Switch))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -663,7 +663,7 @@ namespace ServiceStudio.Model
                 }
                 // Input parameters come from the input collection first and then from both node
                 // collections. The output parameter collection is never searched for them.
-                if (typeof(Type) == typeof(AbstractInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
                 {
                     yield return InputParametersCollectionMetadata;
 
@@ -675,21 +675,21 @@ namespace ServiceStudio.Model
                 // Output parameters come from the output collection and then only from the
                 // hidden-node collection. Unlike the input parameter branch above, the shown-node
                 // collection is not returned for this type.
-                if (typeof(Type) == typeof(AbstractOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter))
                 {
                     yield return OutputParametersCollectionMetadata;
 
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractQueryParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractQueryParameter))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AdvancedQueryParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AdvancedQueryParameter))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -698,17 +698,17 @@ namespace ServiceStudio.Model
                 }
                 // Script input and output parameters are only searched among the hidden nodes.
                 // They are not looked for in the flow's own input or output parameter collections.
-                if (typeof(Type) == typeof(JSInputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.JSInputParameter))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(JSOutputParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.JSOutputParameter))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(SimpleQueryParameter))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.SimpleQueryParameter))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 

@@ -16,6 +16,9 @@ using ServiceStudio.Presenter;
 namespace ServiceStudio.Model {
   public static partial class NRFlows {
             public sealed partial class ClientScreenActionFlow : NRFlows.AbstractClientScreenActionFlow, IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs, IExecuteActionClientSideTarget, IModelObjectWithName {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
 
       protected override List<IPropertyDescriptor> SpecificPropertyCollection {
         get {
@@ -23,7 +26,7 @@ namespace ServiceStudio.Model {
             specificProperties = new List<IPropertyDescriptor>() {
               IsAsyncPropertyDescriptor,
               IsAsyncOverridePropertyDescriptor,
-              new ChildrenWrapperPropertyDescriptor(CollectionIndex.ClientScreenActionFlowInputParameters, nameof(InputParameters)),
+              new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, nameof(InputParameters)),
             };
           }
           return specificProperties;
@@ -483,7 +486,7 @@ namespace ServiceStudio.Model {
         }
       }
 
-            CollectionMetadata IExecutableWebDestinationWithNoOutputs.InputParametersCollectionMetadata { get { return this.InputParametersCollectionMetadata; } }
+            CollectionMetadata IExecutableWebDestinationWithNoOutputs.InputParametersCollectionMetadata { get { return InputParametersCollectionMetadata; } }
             /// <summary>
             /// Screen actions have no outputs; the metadata and the collection below are both null.
             /// </summary>

@@ -52,6 +52,9 @@ namespace ServiceStudio.Model
 			ServiceStudio.Model.Interfaces.IServerAPIWithSignature,
 			ServiceStudio.Model.Interfaces.IObjectWithOnAfterFetch
 		{
+			private int? _timeout;
+			private DataSourceFetch _fetch;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Methods
 
 			/// <summary>
@@ -128,7 +131,7 @@ namespace ServiceStudio.Model
 						// The old value is recorded through the getter/setter pair before the
 						// field is overwritten, so undo can restore it; swapping these two lines
 						// would record the new value instead.
-						Operations.CreateChangeField<DataScreenActionFlow, System.Nullable<System.Int32>>(this, this._timeoutGetter, this._timeoutSetter, NRFlows.DataScreenActionFlow.TimeoutPropertyDescriptor.PropertyCSharpType);
+						Operations.CreateChangeField<DataScreenActionFlow, System.Nullable<System.Int32>>(this, _timeoutGetter, _timeoutSetter, NRFlows.DataScreenActionFlow.TimeoutPropertyDescriptor.PropertyCSharpType);
 						this._timeout = value;
 						// The property update is raised while the write lock is still held, after
 						// the field already has the new value.
@@ -152,7 +155,7 @@ namespace ServiceStudio.Model
 					{
 						// Same order as the timeout setter: record the old value for undo first,
 						// then write the field, then raise the update.
-						Operations.CreateChangeField<DataScreenActionFlow, BridaNia.Model.Implementation.Enumerations.DataSourceFetch>(this, this._fetchGetter, this._fetchSetter, NRFlows.DataScreenActionFlow.FetchPropertyDescriptor.PropertyCSharpType);
+						Operations.CreateChangeField<DataScreenActionFlow, BridaNia.Model.Implementation.Enumerations.DataSourceFetch>(this, _fetchGetter, _fetchSetter, NRFlows.DataScreenActionFlow.FetchPropertyDescriptor.PropertyCSharpType);
 						this._fetch = value;
 						OnPropertyUpdate(NRFlows.DataScreenActionFlow.FetchPropertyMetadata);
 						return;

@@ -21,7 +21,6 @@ namespace ServiceStudio.Model
     using static global::ServiceStudio.Model.NREvents;
     using static global::ServiceStudio.Model.Variables;
     using System.CodeDom.Compiler;
-    using ServiceStudio.Model.Impl;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BridaNia.C5;
+using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
@@ -15,10 +15,8 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Import;
-using ServiceStudio.Help;
 using ModelRefType = ServiceStudio.Model.Serialization.ModelRefType;
 using System.Reactive.Disposables;
-using IDesktopEspace = ServiceStudio.PluginAPI.Forge.IDesktopEspace;
 
 namespace ServiceStudio.Model {
   public static partial class NRFlows {

@@ -16,6 +16,10 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractClientExceptionHandlingFlow : Flows.AbstractExceptionHandlingFlow, IClientActionFlow
         {
+        public abstract global::ServiceStudio.Model.NRFlows.AbstractClientExceptionHandlingFlowKind AbstractClientExceptionHandlingFlowKind { get; }
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <inheritdoc />
             internal override void OnAfterLoad()
             {
@@ -111,7 +115,7 @@ namespace ServiceStudio.Model
                 // at other actions.
                 switch (IsAsyncOverride)
                 {
-                    case BooleanWithInheritance.Inherit:
+                    case BooleanWithInheritance.Inherited:
                         return AsyncActionExtensions.RecalculateIsAsyncAction(this);
                     case BooleanWithInheritance.No:
                         return false;
@@ -134,7 +138,7 @@ namespace ServiceStudio.Model
                     // override is reset to Inherit right away, so users cannot pin the value.
                     if (!OwnerESpace.IsServiceCenter && !Runtime.Instance.RunningUnitTests)
                     {
-                        IsAsyncOverride = BooleanWithInheritance.Inherit;
+                        IsAsyncOverride = BooleanWithInheritance.Inherited;
                     }
 
                     // Callers whose async state depends on this flow are invalidated as well as

@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractClientActionFlow : IParent<Variables.GenericOutputParameter>
         {
+            private Icon icon; // cached effective icon (see GetEffectiveIcon)
             #region IParent<GenericOutputParameter> implementation (for OutputParameters)
 
             void IParent<Variables.GenericOutputParameter>.RemoveChild(Variables.GenericOutputParameter child)
@@ -37,7 +38,7 @@ namespace ServiceStudio.Model
                 // OnAfterChildRemoved. The result is passed through
                 // DebugExtensions.AndCheckResult, since a child that is not in the collection has
                 // no valid index.
-                int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<Variables.GenericOutputParameter>)OutputParameters).IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<Variables.GenericOutputParameter>)OutputParameters).IndexOf(child));
                 // Removes the child inside DoModelChangeAffectingScopeCaches, because output
                 // parameters affect scope caches that must be refreshed around the change.
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate { ((C5.IList<Variables.GenericOutputParameter>)OutputParameters).RemoveAt(indexInParent); });
@@ -285,7 +286,7 @@ namespace ServiceStudio.Model
             /// only in saveChildrenOrderInXml: output parameter order is saved in XML and input
             /// parameter order is not.
             /// </summary>
-            public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ClientAction_InputParameters,
+            public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters,
                             "InputParameters", /*shouldPersist*/ true, /*hasChangedPropertiesFeature*/ false, /*Countable*/ true, /*deprecated*/ false,
                             /*undoRedoOperationsForThisCollectionAreIgnored*/ true, /*autoGenerateKeyOnDeserializationIfKeyIsEmpty*/ true,
                             /*validatesParent*/ false, null, /*validatesChildren*/ "All", /*shouldSerializeInUndoForNonUndoableAssets*/ false,
@@ -293,7 +294,7 @@ namespace ServiceStudio.Model
                             /*areChildrenVersioned*/ false, /* producesChangesForVersioning */ false, /* hasIdentity */ true,
                             /* needsSubscribersUpdates */ false, /* shouldPersistChildrenValueWhenClean */ true, /* writePropertyCollectionChangeMessagesForMergeDebug */false, /* needsCyclicReferencesValidation */ false,
                             /* keepAssetPathInUndoableObjectCache */ false, /* delayedValidationNotifications */false);
-            public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ClientAction_OutputParameters,
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters,
                             "OutputParameters", /*shouldPersist*/ true, /*hasChangedPropertiesFeature*/ false, /*Countable*/ true, /*deprecated*/ false,
                             /*undoRedoOperationsForThisCollectionAreIgnored*/ true, /*autoGenerateKeyOnDeserializationIfKeyIsEmpty*/ true,
                             /*validatesParent*/ false, null, /*validatesChildren*/ "All", /*shouldSerializeInUndoForNonUndoableAssets*/ false,
@@ -636,8 +637,8 @@ namespace ServiceStudio.Model
             protected override void InnerLoadChildren(IXmlDeserializer loader)
             {
                 base.InnerLoadChildren(loader);
-                if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ClientAction_InputParameters);
-                if (loader.ShouldLoad(OutputParametersCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ClientAction_OutputParameters);
+                if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.InputParameters);
+                if (loader.ShouldLoad(OutputParametersCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.OutputParameters);
             }
             #endregion
             #endregion

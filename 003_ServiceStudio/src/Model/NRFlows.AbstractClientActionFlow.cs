@@ -26,11 +26,13 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public static partial class NRFlows {
         public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow,
-                global::BridaNia.Model.Logic.IClientAction, global::ServiceStudio.Model.Interfaces.IClientActionFlowWithChildJsController, global::BridaNia.Model.IFlow, Interfaces.IParent<Variables.GenericInputParameter>, Interfaces.IParent<Variables.GenericOutputParameter> {
+                global::BridaNia.Model.Logic.IClientAction, global::ServiceStudio.Model.Interfaces.IClientActionFlowWithChildJsController, global::BridaNia.Model.IFlow, Interfaces.IParent<Variables.GenericInputParameter>, Interfaces.IParent<Variables.GenericOutputParameter>, global::BridaNia.Model.Logic.IAction, global::ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon {
+            private IEnumerable<PropertyDescriptor> properties;
 
             #region IFlow API
 

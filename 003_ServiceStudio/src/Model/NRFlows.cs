@@ -1,6 +1,5 @@
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.UserInteraction;
 using System;
 
 namespace ServiceStudio.Model {

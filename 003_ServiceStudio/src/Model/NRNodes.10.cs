@@ -24,7 +24,6 @@ using BridaNia.ObjectKeys;
 using C5;
 using ServiceStudio.Properties;
 using ServiceStudio.Telemetry;
-using StringReference = ServiceStudio.Model.References.StringReference;
 using Thread = System.Threading.Thread;
 using ICustomCommandTarget=ServiceStudio.PluginAPI.Commands.ICustomCommandTarget;
 using ServiceStudio.PluginAPI.Model;
@@ -62,7 +61,7 @@ namespace ServiceStudio.Model
 				var foreignObject = (WebExternalSite)Match.ForeignObject;
 				// Parameter order is merged only when the match does not skip this collection; a
 				// changed order raises a move notification so referring expressions rebind.
-				if(!Match.SkipProperty(CollectionIndex.NRNodes_WebExternalSite_InputParameters_85))
+				if(!Match.SkipProperty(CollectionIndex.InputParameters))
 				{
 					// The null check guards a collection that was never set; a move is raised only
 					// when merging actually changed the order.
@@ -73,7 +72,7 @@ namespace ServiceStudio.Model
 				}
 				// Metadata order follows the same rule: merge unless skipped, notify only on a
 				// real change.
-				if(!Match.SkipProperty(CollectionIndex.NRNodes_WebExternalSite_Metadata_398))
+				if(!Match.SkipProperty(CollectionIndex.Metadata))
 				{
 					if(this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
 					{
@@ -104,11 +103,11 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.NRNodes_WebExternalSite_InputParameters_85:
+					case CollectionIndex.InputParameters:
 						// Only the constant DB input parameter kind is accepted here, and even
 						// then the kind must allow itself under this node.
 						return childKind == Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-					case CollectionIndex.NRNodes_WebExternalSite_Metadata_398:
+					case CollectionIndex.Metadata:
 						// Any metadata kind is accepted as long as it allows itself under this
 						// node.
 						return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -125,9 +124,9 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.NRNodes_WebExternalSite_InputParameters_85:
+					case CollectionIndex.InputParameters:
 						return _inputParameters;
-					case CollectionIndex.NRNodes_WebExternalSite_Metadata_398:
+					case CollectionIndex.Metadata:
 						return _metadata;
 					default:
 						return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -138,7 +137,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.NRNodes_WebExternalSite_InputParameters_85:
+					case CollectionIndex.InputParameters:
                         #pragma warning disable CS0162 // Unreachable code detected
 						if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         #pragma warning restore CS0162 // Unreachable code detected
@@ -173,7 +172,7 @@ namespace ServiceStudio.Model
 							_inputParameters.AddAll(parameters);
 						}	
 						break;
-					case CollectionIndex.NRNodes_WebExternalSite_Metadata_398:
+					case CollectionIndex.Metadata:
                         #pragma warning disable CS0162 // Unreachable code detected
 						if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         #pragma warning restore CS0162 // Unreachable code detected
@@ -208,9 +207,9 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.NRNodes_WebExternalSite_InputParameters_85:
+					case CollectionIndex.InputParameters:
 						return InputParameters.IsEmpty();
-					case CollectionIndex.NRNodes_WebExternalSite_Metadata_398:
+					case CollectionIndex.Metadata:
 						return Metadata.IsEmpty();
 					default:
 						return base.ChildCollectionIsEmpty(collectionIndex);
@@ -362,7 +361,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Input parameters hold only the constant DB input parameter kind.
 			/// </summary>
-			public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.NRNodes_WebExternalSite_InputParameters_85, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ConstantDBInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+			public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ConstantDBInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 			
 			
 			private static Func<NRNodes.WebExternalSite, ISSSequence<AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
@@ -370,7 +369,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Metadata holds any metadata kind.
 			/// </summary>
-			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.NRNodes_WebExternalSite_Metadata_398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 			
 			#endregion
 
@@ -595,11 +594,11 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(InputParametersCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.NRNodes_WebExternalSite_InputParameters_85);
+					loader.LoadChildren(this, CollectionIndex.InputParameters);
 				}
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.NRNodes_WebExternalSite_Metadata_398);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 				}
 			}
 

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
 	using BridaNia.Internal.Db;
 	using BridaNia.ObjectKeys;
 	using BridaNia.RuntimeCommon;
-	using BridaNia.Types;
 
 	using BridaNia.Model;
 	using BridaNia.Model.Concurrency;
@@ -28,11 +27,10 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Hashes;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.Impl;
-	using ServiceStudio.Serialization;
+	using global::ServiceStudio.Serialization;
 	using ServiceStudio.ServerCommunications;
 	using ScreenActionColor = BridaNia.Model.UI.Mobile.Widgets.ScreenActionColor;
-	using ServiceStudio.Undo;
+	using global::ServiceStudio.Undo;
 	using ServiceStudio.WeakReferences;
 	using RenderingQuality = BridaNia.Model.Implementation.Enumerations.RenderingQuality;
 
@@ -41,6 +39,9 @@ namespace ServiceStudio.Model
 		[global::ServiceStudio.Serialization.SSSerializableAttribute("WebExternalSite", "NRSTUB_KIND_WEBEXTERNALSITE")]
 		public sealed partial class WebExternalSite : AbstractNode, BridaNia.Model.UI.Mobile.IExternalSite, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDestinationWithUrl, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IExternalURL
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region IObjectWithWritableName
 
 			/// <summary>

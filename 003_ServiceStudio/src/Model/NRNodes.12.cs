@@ -23,6 +23,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebScreen: AbstractWebInteractiveContentNode, IObjectWithCustomizableIcon
         {
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Built once on first read and cached in properties, so the order is fixed for the
             /// object's life: base properties first, then this node's eight descriptors in

@@ -5,7 +5,6 @@ using C5;
 using JetBrains.Annotations;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Internal;
@@ -21,7 +20,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
-using ServiceStudio.Metadata;
 using ServiceStudio.PluginAPI.Model.UI;
 
 #pragma warning disable 162
@@ -392,7 +390,7 @@ namespace ServiceStudio.Model {
         // flag lets collections holding system objects be writable, either read-only or an index
         // that may hold system objects; this is only asserted in debug, the loop below does not
         // rely on it.
-        if (collectionIndex == _permissionsGetter.CollectionIndex) { DebugExtensions.MustBeTrue(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _permissions.IsReadOnly : _permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+        if (collectionIndex == _permissionsGetter.CollectionIndex) { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _permissions.IsReadOnly : _permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
           // An empty list is simply replaced by a new writable one sized to the count being
           // loaded, so nothing held before is lost.
           if (Collections.IsEmpty(_permissions)) {
@@ -401,7 +399,7 @@ namespace ServiceStudio.Model {
           }
           // A non-empty list at this point may only hold entries from the system structure, added
           // before the project's own permissions are read.
-          DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
+          global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
           // The old list is kept aside because the field is overwritten on the next line and its
           // entries must be copied across.
           var heldCollection = _permissions;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 using C5;
 using GoldParser;
 using JetBrains.Annotations;
@@ -24,8 +23,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Serialization;
 using ServiceStudio.Framework.DependencyInjection;
 
-using C5Extensions = BridaNia.FrameworkExtensions.C5Extensions;
-using Control = System.Windows.Forms.Control;
 using Encoding = System.Text.Encoding;
 using File = System.IO.File;
 using Image = System.Drawing.Image;
@@ -36,13 +33,7 @@ using Size = System.Drawing.Size;
 using BridaNia.RuntimeCommon;
 #region NamespacesAlias
 
-using ClientType = BridaNia.ObjectKeys.ClientType;
-using Dispatcher = BridaNia.ObjectKeys.Dispatcher;
-using GE = ServiceStudio.Expressions.GroupingExpression;
-using IForm = ServiceStudio.PluginAPI.Model.UI.IForm;
 using NRFlows = ServiceStudio.Model.NRFlows;
-using NRWebWidgets = ServiceStudio.Model.NRWidgets.NRWebWidgets;
-using PSE = ServiceStudio.Expressions.ParenthesesStructExpression;
 
 #endregion
 

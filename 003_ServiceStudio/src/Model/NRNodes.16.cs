@@ -228,6 +228,7 @@ namespace ServiceStudio.Model {
             #endregion // Constructors
 
             public sealed partial class Kind : AbstractNodeKind<FeedbackMessage.Kind> {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// The icon is loaded once per type, on first use of this kind, and shared by every

@@ -7,25 +7,6 @@ namespace ServiceStudio.Model
             #region Code from class AbstractObject
             
             /// <summary>
-            /// The order here is the order in which callers enumerate this node's child
-            /// collections. Text resources, JavaScript source and Js source appear only here; no
-            /// type branch in ListAllCollections or ListOwnCollections returns them.
-            /// </summary>
-            public override System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionMetadataDescription {
-                get
-                {
-                    yield return TextResourcesCollectionMetadata;
-                    yield return JSInputParametersCollectionMetadata;
-                    yield return JSOutputParametersCollectionMetadata;
-                    yield return ArgumentsCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    yield return LinksCollectionMetadata;
-                    yield return JavascriptSourceCollectionMetadata;
-                    yield return JsSourceCollectionMetadata;
-                }
-            }
-            
-            /// <summary>
             /// Each branch compares the requested type for exact equality, not assignability. A
             /// subclass of JSInputParameter, or any interface not listed, matches no branch and
             /// falls through to the final check. Adding a child kind means adding its exact type

@@ -10,7 +10,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Annotations;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
@@ -35,6 +34,7 @@ namespace ServiceStudio.Model
             /// and the order of its properties and child collections.
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>	{
+                private static readonly Icon _icon;
 
                 static Kind()
                 {

@@ -5,7 +5,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.Links;
 using static ServiceStudio.Model.Variables;

@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
-using Xml = BridaNia.Internal.Db.Xml;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;

@@ -31,6 +31,13 @@ using ServiceStudio.Model.API;
     {
         public abstract partial class AbstractContentNode : AbstractNode, BridaNia.Model.IFlowNode, IObjectWithWritableName, IContentNode, IParent<AbstractMetadata>, IParent<Variables.LocalVariable>
         {
+            private string _name;
+            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {
                 get

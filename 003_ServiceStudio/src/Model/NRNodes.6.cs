@@ -10,7 +10,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.JavascriptExpressions;
-using ServiceStudio.Logic;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
@@ -28,9 +27,9 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using Action = ServiceStudio.Logic.Action;
 using BridaNia.Communication;
-using BridaNia.C5;
+using C5;
 using AttributeDataType = BridaNia.Model.Internal.Enumerations.AttributeDataType;
-using LoadingTypesHelper = ServiceStudio.Model.LoadingTypesHelper;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -40,6 +39,9 @@ namespace ServiceStudio.Model
 
 		public sealed partial class FeedbackMessage : AbstractNode, global::BridaNia.Model.Logic.Nodes.IMessageNode
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			protected override List<IPropertyDescriptor> SpecificPropertyCollection
 			{
 				get
@@ -53,7 +55,7 @@ namespace ServiceStudio.Model
 							LabelPropertyDescriptor,
 							MessagePropertyDescriptor,
 							TypePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.FeedbackMessage_Metadata, "Metadata")
+							new ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
 							};
 					}
 					return specificProperties;
@@ -89,7 +91,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+			protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
 			{
 				base.InnerAddModelFeaturesUsages(addUsage);
 
@@ -114,7 +116,7 @@ namespace ServiceStudio.Model
 			/// Success, Warning and Error each map to their own icon. Any other value, including
 			/// Info or an undefined enum value, falls back to the info icon.
 			/// </summary>
-			public static Icon GetIconFromType(FeedbackMessageType type) => type switch
+			public static Icon GetIconFromType(global::BridaNia.Model.Implementation.Enumerations.FeedbackMessageType type) => type switch
 			{
 				FeedbackMessageType.Success => "ServiceStudio.Framework/Images/MessageSuccess.ico"
 													.ToIcon(),
@@ -131,6 +133,7 @@ namespace ServiceStudio.Model
 
 		public sealed partial class JavascriptNode : AbstractNode, global::BridaNia.Model.Logic.Nodes.IJavaScriptNode
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Interface implementation
 
 			#region global::BridaNia.Model.IFlowNode

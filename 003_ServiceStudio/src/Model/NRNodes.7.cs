@@ -5,11 +5,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 using System.Windows;
 using ServiceStudio.Commands;
-using ServiceStudio.Images;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -19,7 +17,6 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.FrameworkExtensions;
-using GoldParser.Parsers;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
@@ -40,7 +37,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget,
             ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
             IReferedInScope, IObjectWithChangeTracking, IObjectThatMayContainJavaScript, IObjectWithSyntaxValidation,
-            Interfaces.IBreakpointable, Interfaces.IWatchable, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractLightweightExpression>
+            Interfaces.IBreakpointable, Interfaces.IWatchable, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractLightweightExpression>, IObjectWithLightweightExpressions
         {
             #region storage
 
@@ -148,14 +145,14 @@ namespace ServiceStudio.Model
             /// JavascriptSourceCollectionMetadata.
             /// </summary>
             [NotPublic] public static readonly JavascriptExpressionPropertyDescriptor JavascriptSourcePropertyDescriptor = new JavascriptExpressionPropertyDescriptor(
-                new PropertyDescriptorInfo(PropertyType.JavascriptExpression, "JavascriptSource", "JavaScript", null, null, false, false, false, true, true, false, false, obj => null), o => JavascriptSourcePropertyMetadata, obj => obj.JavascriptSource, null, null, CollectionIndex.JavascriptNode_JavascriptSource, JavascriptSourcePropertyMetadata);
+                new PropertyDescriptorInfo(PropertyType.JavascriptExpression, "JavascriptSource", "JavaScript", null, null, false, false, false, true, true, false, false, obj => null), o => JavascriptSourcePropertyMetadata, obj => obj.JavascriptSource, null, null, CollectionIndex.JavascriptSource, JavascriptSourcePropertyMetadata);
             /// <summary>
             /// Ends with PropertyType.None. Rebinding, AddChild, RemoveChild and metadata lookups
             /// compare a child's AssociatedProperty against this exact instance, so it must stay a
             /// single shared static.
             /// </summary>
             [NotPublic] public static readonly LightweightExpressionPropertyDescriptor<JavascriptNode> JsSourcePropertyDescriptor = new LightweightExpressionPropertyDescriptor<JavascriptNode>(
-                new PropertyDescriptorInfo(PropertyType.LightweightExpression, "JsSource", "JavaScript", null, null, false, false, false, false, false, false, false, obj => null), o => JsSourcePropertyMetadata, obj => obj.JsSource, null, null, CollectionIndex.JavascriptNode_JsSource, JsSourcePropertyMetadata, PropertyType.None);
+                new PropertyDescriptorInfo(PropertyType.LightweightExpression, "JsSource", "JavaScript", null, null, false, false, false, false, false, false, false, obj => null), o => JsSourcePropertyMetadata, obj => obj.JsSource, null, null, CollectionIndex.JsSource, JsSourcePropertyMetadata, PropertyType.None);
             /// <summary>
             /// The default-value callbacks return false for booleans and default(DateTime) for
             /// dates, matching the field defaults of a new node.
@@ -187,16 +184,16 @@ namespace ServiceStudio.Model
             /// Input and output parameter collections are declared identically except for a few
             /// flags, among them the argument after the kind type, which is true only for outputs.
             /// </summary>
-            [NotPublic] public static readonly CollectionMetadata JSInputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_JSInputParameters, "InputParameters", false, false, true, false, true, true, false, "Parameters", "All", false, typeof(JSInputParameter.Kind), false, false, false, true, false, false, false, false, false, false);
-            [NotPublic] public static readonly CollectionMetadata JSOutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_JSOutputParameters, "OutputParameters", false, false, true, false, true, true, false, "Parameters", "All", false, typeof(JSOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
-            [NotPublic] public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, false, false, false);
-            [NotPublic] public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            [NotPublic] public static readonly CollectionMetadata JSInputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.JSInputParameters, "InputParameters", false, false, true, false, true, true, false, "Parameters", "All", false, typeof(JSInputParameter.Kind), false, false, false, true, false, false, false, false, false, false);
+            [NotPublic] public static readonly CollectionMetadata JSOutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.JSOutputParameters, "OutputParameters", false, false, true, false, true, true, false, "Parameters", "All", false, typeof(JSOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+            [NotPublic] public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, false, false, false);
+            [NotPublic] public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             /// <summary>
             /// The two expression collections differ in the kind type and one flag near the end,
             /// which is set only for JsSource.
             /// </summary>
-            [NotPublic] public static readonly CollectionMetadata JavascriptSourceCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_JavascriptSource, "Value", false, false, false, true, false, false, false, null, null, false, typeof(JavascriptExpression.Kind), false, false, false, false, false, false, false, false, false, false);
-            [NotPublic] public static readonly CollectionMetadata JsSourceCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptNode_JsSource, "Javascript", false, false, false, true, false, false, false, null, null, false, typeof(LightweightExpression.Kind), false, false, false, false, false, false, false, false, true, false);
+            [NotPublic] public static readonly CollectionMetadata JavascriptSourceCollectionMetadata = new CollectionMetadata(CollectionIndex.JavascriptSource, "Value", false, false, false, true, false, false, false, null, null, false, typeof(JavascriptExpression.Kind), false, false, false, false, false, false, false, false, false, false);
+            [NotPublic] public static readonly CollectionMetadata JsSourceCollectionMetadata = new CollectionMetadata(CollectionIndex.JsSource, "Javascript", false, false, false, true, false, false, false, null, null, false, typeof(LightweightExpression.Kind), false, false, false, false, false, false, false, false, true, false);
 
             #endregion
 
@@ -256,7 +253,7 @@ namespace ServiceStudio.Model
                 {
                     // A JsSource must not already be attached; adding a second one would replace
                     // it without removing the first.
-                    DebugExtensions.MustNotBeSet(JsSource);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(JsSource);
                     // OnAfterChildAdded runs only after SetJsSource, so handlers see the child
                     // already stored in JsSource.
                     SetJsSource(child, SetReason.PropertyChanged);
@@ -270,7 +267,7 @@ namespace ServiceStudio.Model
                 {
                     // Removing assumes a JsSource is attached and clears it to null; a second
                     // removal would fail this debug check.
-                    DebugExtensions.MustBeSet(JsSource);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(JsSource);
                     SetJsSource(null, SetReason.PropertyChanged);
                 }
             }
@@ -280,10 +277,10 @@ namespace ServiceStudio.Model
                 // Change notifications must come from the child itself, not a nested owner; the
                 // update is reported as a property update of this node using the child's original
                 // metadata.
-                DebugExtensions.MustBe(originalChangeMetadataOwner, child);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBe(originalChangeMetadataOwner, child);
                 if (child.AssociatedProperty == JsSourcePropertyDescriptor)
                 {
-                    DebugExtensions.MustBeSet(JsSource);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(JsSource);
                     OnPropertyUpdate((PropertyMetadata)originalChangeMetadata);
                 }
             }
@@ -325,7 +322,7 @@ namespace ServiceStudio.Model
             /// characters outside [0-9a-zA-Z_] produce text that ScopeReferenceRegex will only
             /// partly match.
             /// </summary>
-            private static string GetScopeObjectRefNameForParameter(string parameterName) => $"$parameters.{parameterName}";
+            internal static string GetScopeObjectRefNameForParameter(string parameterName) => $"$parameters.{parameterName}";
 
             /// <summary>
             /// Input and output parameters share the "$parameters" prefix; only client screen

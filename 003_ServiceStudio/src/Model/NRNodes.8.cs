@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Metadatas;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -24,13 +23,15 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.Metadata;
 using BridaNia.Model.ModelFeatures;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Presenter;
 
 
 namespace ServiceStudio.Model {
@@ -38,8 +39,11 @@ namespace ServiceStudio.Model {
 	{
 		#region JavascriptNode
 
-		public sealed partial class JavascriptNode : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IJavaScriptNode, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript, ServiceStudio.Model.Interfaces.IObjectWithSyntaxValidation, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.JavascriptExpressions.JavascriptExpression>
+		public sealed partial class JavascriptNode : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IJavaScriptNode, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript, ServiceStudio.Model.Interfaces.IObjectWithSyntaxValidation, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.JavascriptExpressions.JavascriptExpression>, ServiceStudio.Model.Interfaces.IObjectWithLightweightExpressions
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Refresh
 
 			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
@@ -155,11 +159,11 @@ namespace ServiceStudio.Model {
 				// Screen actions are listed only outside a merge. During a merge this folder falls
 				// through to the base listing.
 				if (folderName == "Screen Actions" && !context.IsMerge())
-					return GetAvailableActions().OfType<ClientScreenActionFlow>();
+					return GetAvailableActions().OfType<global::ServiceStudio.Model.NRFlows.ClientScreenActionFlow>();
 				// Reference client actions are shown under their parent reference. Distinct
 				// collapses several references that share the same parent into one entry.
 				if (folderName == "Client Actions") //For reference client actions put the "target" as parent instead of the reference
-					return this.GetAvailableActions().Where(a => !(a is ClientScreenActionFlow)).Select(a => a.AsAbstractObject).Select(a => (a is ReferenceClientAction) ? ((ReferenceClientAction)a).ParentReference.AsAbstractObject() : a.AsAbstractObject()).Distinct();
+					return this.GetAvailableActions().Where(a => !(a is global::ServiceStudio.Model.NRFlows.ClientScreenActionFlow)).Select(a => a.AsAbstractObject).Select(a => (a is ReferenceClientAction) ? ((ReferenceClientAction)a).ParentReference.AsAbstractObject() : a.AsAbstractObject()).Distinct();
 				// The base listing is always called with MergeContext.None, whatever context came
 				// in.
 				return base.CustomViewChildren(groupByOwner, folderName, ServiceStudio.Presenter.MergeContext.None);
@@ -232,7 +236,7 @@ namespace ServiceStudio.Model {
 					}
 					
 					//Async js nodes are not supported inside functions, so adding an error for that scenario
-					var clientActionFlow = this.Parent as ClientActionFlow;
+					var clientActionFlow = this.Parent as global::ServiceStudio.Model.NRFlows.ClientActionFlow;
 					// Only an async client action that is also a function is rejected. Other async
 					// parents are allowed.
 					if (clientActionFlow != null && clientActionFlow.IsAsync && clientActionFlow.IsFunction)
@@ -243,7 +247,7 @@ namespace ServiceStudio.Model {
 			}
 
 			PropertyDescriptor ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript.PropertyThatMayContainJavaScript {
-				get { return this.JavascriptSourcePropertyDescriptor; }
+				get { return JavascriptSourcePropertyDescriptor; }
 			}
 
 			public override bool ExcludeFromScope(AbstractObject context, PropertyDescriptor propertyInEdition) {
@@ -284,9 +288,9 @@ namespace ServiceStudio.Model {
 				var screen = this.FindParent<ServiceStudio.Model.Interfaces.INodeWithScreenActions>();
 				// Screen actions are added only when an ancestor provides them.
 				if (screen != null)
-					result = result.Concat(screen.ScreenActions.OfType<ClientScreenActionFlow>().Cast<ServiceStudio.Model.Interfaces.IAction>());
+					result = result.Concat(screen.ScreenActions.OfType<global::ServiceStudio.Model.NRFlows.ClientScreenActionFlow>().Cast<ServiceStudio.Model.Interfaces.IAction>());
 
-				result = result.Concat(this.OwnerESpace.GetAllChildrenOfType<AbstractClientActionFlow>().Cast<ServiceStudio.Model.Interfaces.IAction>());
+				result = result.Concat(this.OwnerESpace.GetAllChildrenOfType<global::ServiceStudio.Model.NRFlows.AbstractClientActionFlow>().Cast<ServiceStudio.Model.Interfaces.IAction>());
 				result = result.Concat(this.OwnerESpace.GetAllChildrenOfType<ReferenceClientAction>().Cast<ServiceStudio.Model.Interfaces.IAction>());
 
 				return result;
@@ -476,6 +480,8 @@ namespace ServiceStudio.Model {
 
 		#region SendEmail
 		public sealed partial class SendEmail : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer {
+			private AbstractExpression _cc;
+			private AbstractExpression _bcc;
 
 			#region Metadata
 
@@ -529,7 +535,7 @@ namespace ServiceStudio.Model {
 
 						// The undo record captures the old value, so it must be created before the
 						// field is overwritten.
-						Undo.Operations.CreateChangeField(this, this._nameGetter, this._nameSetter, NamePropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
 						_name = value;
 						RefreshNameCacheProperties();
 						OnPropertyUpdate(NamePropertyMetadata);
@@ -548,7 +554,7 @@ namespace ServiceStudio.Model {
 				if (_from != value) {
 					EnterWriteLock();
 					try {
-						Undo.Operations.CreateChangeField(this, this._fromGetter, this._fromSetter, FromPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(this, _fromGetter, _fromSetter, FromPropertyDescriptor.PropertyCSharpType);
 						_from = value;
 						// The field and its undo entry are always written. Only the change
 						// notification can be skipped, depending on the new value.
@@ -564,7 +570,7 @@ namespace ServiceStudio.Model {
 				if (_to != value) {
 					EnterWriteLock();
 					try {
-						Undo.Operations.CreateChangeField(this, this._toGetter, this._toSetter, ToPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(this, _toGetter, _toSetter, ToPropertyDescriptor.PropertyCSharpType);
 						_to = value;
 						if (!SkipPropertyUpdate(value))
 							OnPropertyUpdate(ToPropertyMetadata);
@@ -578,7 +584,7 @@ namespace ServiceStudio.Model {
 				if (_cc != value) {
 					EnterWriteLock();
 					try {
-						Undo.Operations.CreateChangeField(this, this._ccGetter, this._ccSetter, CCPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(this, _ccGetter, _ccSetter, CCPropertyDescriptor.PropertyCSharpType);
 						_cc = value;
 						if (!SkipPropertyUpdate(value))
 							OnPropertyUpdate(CCPropertyMetadata);
@@ -592,7 +598,7 @@ namespace ServiceStudio.Model {
 				if (_bcc != value) {
 					EnterWriteLock();
 					try {
-						Undo.Operations.CreateChangeField(this, this._bccGetter, this._bccSetter, BCCPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(this, _bccGetter, _bccSetter, BCCPropertyDescriptor.PropertyCSharpType);
 						_bcc = value;
 						if (!SkipPropertyUpdate(value))
 							OnPropertyUpdate(BCCPropertyMetadata);

@@ -1,4 +1,3 @@
-using BridaNia.C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Concurrency;
 using System;
@@ -147,7 +146,12 @@ namespace ServiceStudio.Model {
         }
         
         
-        public sealed partial class TriggerEvent : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.ITriggerNode, ServiceStudio.Model.Interfaces.IObjectThatTriggersEvent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer {
+        public sealed partial class TriggerEvent : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.ITriggerNode, ServiceStudio.Model.Interfaces.IObjectThatTriggersEvent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IInputParametersConsumer {
+            private bool refreshingName; // set while the name is being refreshed
+            private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// When the referenced event is replaced, the node is rebound through SetEvent so the
             /// usual Event change handling runs.
@@ -552,7 +556,7 @@ namespace ServiceStudio.Model {
                             // A current event that is no longer valid is replaced by the one found
                             // through the previous value. A valid event makes the previous value
                             // unnecessary, so it is cleared.
-                            if (!this.EventPropertyDescriptor.IsValid(this, Event)) {
+                            if (!EventPropertyDescriptor.IsValid(this, Event)) {
                                 //If there is already a valid event, the previous value won't be used.
                                 Event = (WebBlockCustomEvent)EventPropertyDescriptor.GetValueByPreviousValue(this, PreviousEventValue);
                                 if (Event == null) {
@@ -590,7 +594,7 @@ namespace ServiceStudio.Model {
             }
 
             PropertyMetadata ServiceStudio.Model.Interfaces.IObjectWithDescription.DescriptionPropertyMetadata {
-                get { return this.DescriptionPropertyMetadata; }
+                get { return DescriptionPropertyMetadata; }
             }
 
             string ServiceStudio.Model.Interfaces.IObjectWithDescription.CompleteDescription {
@@ -610,10 +614,10 @@ namespace ServiceStudio.Model {
                                 NamePropertyDescriptor,
                                 DescriptionPropertyDescriptor,
                                 EventPropertyDescriptor,
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.TriggerEventArguments, "Arguments"),
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
                                 CustomNamePropertyDescriptor,
                                 CustomNameIsSuffixPropertyDescriptor,
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.TriggerEventMetadata, "Metadata")
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;

@@ -24,14 +24,13 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Enumerations;
 using static ServiceStudio.Model.Reference;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Impl;
 using System.Diagnostics;
-using ServiceStudio.Variables;
 using HashType = ServiceStudio.Hashes.HashType;
 using RefreshReason = ServiceStudio.TransitionLayer.RefreshReason;
 using UpdateReason = ServiceStudio.TransitionLayer.UpdateReason;
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 using GoldParser;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -47,6 +46,9 @@ namespace ServiceStudio.Model
 			ServiceStudio.Model.Interfaces.INodeWithScreenActions, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.INode, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName,
 			ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithJsMvc, ServiceStudio.PluginAPI.Model.IModelObjectWithName
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			// Restores state in the same order Serialize writes it: the four lifecycle events,
 			// then input parameters, data sets, data actions, client actions and script
 			// dependencies. Changing the order on one side without the other breaks undo data and

@@ -358,6 +358,7 @@ public static partial class NRNodes
     [SuppressMessage("ReSharper", "ArrangeAccessorOwnerBody")]
     public sealed partial class FeedbackMessage : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IMessageNode, ServiceStudio.Model.Interfaces.IObjectWithWritableLabel, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IBreakpointable
     {
+        private IEnumerable<PropertyDescriptor> properties;
         BridaNia.Model.ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, c => c);
         IEnumerable<ITextResource> IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
         T IFlowNode.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
@@ -476,8 +477,8 @@ public static partial class NRNodes
         {
             get
             {
-                yield return this.MessagePropertyDescriptor;
-                yield return this.LabelPropertyDescriptor;
+                yield return MessagePropertyDescriptor;
+                yield return LabelPropertyDescriptor;
             }
         }
 
@@ -487,9 +488,9 @@ public static partial class NRNodes
             {
                 return this.properties ?? (this.properties = base.Properties.Concat(new PropertyDescriptor[]
                 {
-                    this.LabelPropertyDescriptor,
-                    this.MessagePropertyDescriptor,
-                    this.TypePropertyDescriptor 
+                    LabelPropertyDescriptor,
+                    MessagePropertyDescriptor,
+                    TypePropertyDescriptor 
                 }).ToArray());
             }
         }

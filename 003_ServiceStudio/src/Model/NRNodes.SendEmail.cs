@@ -8,7 +8,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.UserSettings;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.DataStructures;
 using ServiceStudio.Expressions.ExpressionParser.Nodes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Serialization;
@@ -32,6 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SendEmail : AbstractNode
         {
+            private AbstractExpression _attachments;
             /// <summary>
             /// The CC expression; it is null while no expression is assigned.
             /// </summary>

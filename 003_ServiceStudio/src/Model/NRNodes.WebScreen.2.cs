@@ -105,19 +105,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public sealed partial class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
 			{
-				/// <summary>
-				/// Links comes from the node base, the next three from the shared query and data
-				/// set bases, and the last two from this kind.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> GetCollections()
-				{
-					yield return AbstractNode.LinksCollectionMetadata;
-					yield return Nodes.AbstractQuery.MetadataCollectionMetadata;
-					yield return Nodes.AbstractDataSet.TableCollectionMetadata;
-					yield return Nodes.AbstractDataSet.ImplicitParametersCollectionMetadata;
-					yield return NRNodes.WebScreenDataSet.OnAfterFetchCollectionMetadata;
-					yield return NRNodes.WebScreenDataSet.ViewDataDependenciesCollectionMetadata;
-				}
 
 				/// <summary>
 				/// Yields an empty sequence, so callers get no properties rather than null and this

@@ -11,13 +11,10 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
-using MetadataRegistry = ServiceStudio.Model.Base.MetadataRegistry;
-using NRActions = ServiceStudio.Model.NRActions;
 using NREvents = ServiceStudio.Model.NREvents;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Base;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -33,6 +30,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebScreenDataSet : Nodes.AbstractDataSet, BridaNia.Model.IFlowNode, BridaNia.Model.Logic.Aggregates.IAggregate, BridaNia.Model.UI.Mobile.IScreenAggregate
         {
+            private NREvents.OnAfterFetch _onAfterFetch;
+            private BridaNia.Model.Implementation.Enumerations.DataSourceFetch _fetch;
+            private IEnumerable<PropertyDescriptor> properties;
             #region IFlowNode interface
             ISequence<IMetadata> IFlowNode.Metadata
             {

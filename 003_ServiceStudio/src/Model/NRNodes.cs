@@ -1,10 +1,7 @@
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.UserInteraction;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {

@@ -5,7 +5,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -17,13 +16,15 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using ModelNames = ServiceStudio.Model.ModelNames;
 
 namespace ServiceStudio.Model
 {
 	public static partial class NRNodes
 	{
-		public sealed partial class WebScreen : AbstractWebInteractiveContentNode, IFlowNode, IShareable<IScreen, IScreenSignature>, IShareable<IMobileScreen, IMobileScreenSignature>, Interfaces.IClientSideDestination, Interfaces.IInputParametersProvider, Interfaces.INodeWithFlowInNameUsedInReference, Interfaces.IWebScreenWithCustomURL, Interfaces.IObjectWithDescription, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithCustomCreateForProperty, Interfaces.IObjectWithUnusedParametersWarning {
+		public sealed partial class WebScreen : AbstractWebInteractiveContentNode, global::BridaNia.Model.IFlowNode, global::BridaNia.Model.IShareable<global::BridaNia.Model.UI.IScreen, global::BridaNia.Model.UI.IScreenSignature>, global::BridaNia.Model.IShareable<global::BridaNia.Model.UI.Mobile.IMobileScreen, global::BridaNia.Model.UI.Mobile.IMobileScreenSignature>, Interfaces.IClientSideDestination, Interfaces.IInputParametersProvider, Interfaces.INodeWithFlowInNameUsedInReference, Interfaces.IWebScreenWithCustomURL, Interfaces.IObjectWithDescription, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithCustomCreateForProperty, Interfaces.IObjectWithUnusedParametersWarning {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 
 			public override void SavePropertyAttributes(IXmlSerializer saver) {
 				base.SavePropertyAttributes(saver);
@@ -201,10 +202,10 @@ namespace ServiceStudio.Model
 
 			internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action) {
 				base.ApplyToTextResources(action);
-				if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Text_, "Title", Title)) {
-					action("Title", BridaNia.Model.Implementation.TextResourceType.Text_, Title);
+				if (AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Title", Title)) {
+					action("Title", BridaNia.Model.Implementation.TextResourceType.Property, Title);
 				}
-				if (TitleExpression != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Text_, "TitleExpression", TitleExpression)) {
+				if (TitleExpression != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "TitleExpression", TitleExpression)) {
 					TitleExpression.ApplyToTextResources(action);
 				}
 			}

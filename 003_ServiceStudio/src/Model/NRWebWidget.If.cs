@@ -23,16 +23,12 @@ using BridaNia.MetaModel;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile;
-using NRNodes;
 using ServiceStudio.Commands;
-using NREvents;
-using Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Encryption;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -63,6 +59,10 @@ namespace ServiceStudio.Model
  {
   public sealed partial class If : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf, Model.Interfaces.IParent<NRWebWidgets.IfBranch>
   {
+   public static readonly NamePropertyDescriptor<If> NamePropertyDescriptor;
+   public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor;
+   public static readonly BooleanPropertyDescriptor<If> AnimatePropertyDescriptor;
+   public static readonly EnumPropertyDescriptor<If, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor;
    /// <summary>
    /// Builds the property and collection metadata once per type, together with the static getter
    /// and setter pairs. Undo uses these pairs to record and restore field values.
@@ -91,12 +91,12 @@ namespace ServiceStudio.Model
    _designModeGetter = obj => ((If)obj)._designMode;
    _designModeSetter = (obj, val) => ((If)obj)._designMode = val;
     // Branches holds children of the IfBranch kind.
-    BranchesCollectionMetadata = new CollectionMetadata(CollectionIndex.IIfWidget_Branches, "Branches", false, false, true, false, false, false, false, null
+    BranchesCollectionMetadata = new CollectionMetadata(CollectionIndex.Branches, "Branches", false, false, true, false, false, false, false, null
     , "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false
    );
    _branchesGetter = obj => ((If)obj)._branches;
    _branchesSetter = (obj, val) => ((If)obj)._branches = val;
-    ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWidget_Condition, "Condition", false, false, false, true, false, false, false, null
+    ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null
     , null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false
    );
     // These delegates act through the public members, so edits made in the property editor take
@@ -108,12 +108,12 @@ namespace ServiceStudio.Model
     Action<If, bool> animateSetter = (obj, val) => obj.Animate = val;
     Func<If, BridaNia.Model.Implementation.Enumerations.DesignMode> designModeGetter = obj => obj.DesignMode;
     Action<If, BridaNia.Model.Implementation.Enumerations.DesignMode> designModeSetter = (obj, val) => obj.DesignMode = val;
-    NamePropertyDescriptor = new NamePropertyDescriptor<If>(new PropertyDescriptorInfo(PropertyType.Text, "Name", "Name", null, null, false, false, false, true, true, false, false, x => null, null), o => NamePropertyMetadata, nameGetter, nameSetter);
-    ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new PropertyDescriptorInfo(PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, true, false, false, x => null, null), o => ConditionPropertyMetadata, conditionGetter, null, null, CollectionIndex.NRWidget_Condition, ConditionPropertyMetadata, false);
+    NamePropertyDescriptor = new NamePropertyDescriptor<If>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Name", "Name", null, null, false, false, false, true, true, false, false, x => null, null), o => NamePropertyMetadata, nameGetter, nameSetter);
+    ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, true, false, false, x => null, null), o => ConditionPropertyMetadata, conditionGetter, null, null, CollectionIndex.Condition, ConditionPropertyMetadata, false);
     // The reset value for Animate comes from AnimateDefaultValue on the instance.
-    AnimatePropertyDescriptor = new BooleanPropertyDescriptor<If>(new PropertyDescriptorInfo(PropertyType.Checkbox, "Animate", "Animate", null, null, false, false, false, true, true, false, false, x => ((If)x).AnimateDefaultValue, null), o => AnimatePropertyMetadata, animateGetter, animateSetter);
+    AnimatePropertyDescriptor = new BooleanPropertyDescriptor<If>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Checkbox, "Animate", "Animate", null, null, false, false, false, true, true, false, false, x => ((If)x).AnimateDefaultValue, null), o => AnimatePropertyMetadata, animateGetter, animateSetter);
     // The reset value for DesignMode comes from DesignModeDefaultValue.
-    DesignModePropertyDescriptor = new EnumPropertyDescriptor<If, BridaNia.Model.Implementation.Enumerations.DesignMode>(new PropertyDescriptorInfo(PropertyType.EnumOrInt, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, x => ((If)x).DesignModeDefaultValue, null), o => DesignModePropertyMetadata, designModeGetter, designModeSetter);
+    DesignModePropertyDescriptor = new EnumPropertyDescriptor<If, BridaNia.Model.Implementation.Enumerations.DesignMode>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EnumOrInt, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, x => ((If)x).DesignModeDefaultValue, null), o => DesignModePropertyMetadata, designModeGetter, designModeSetter);
    }
    
     /// <summary>
@@ -424,7 +424,7 @@ namespace ServiceStudio.Model
      var foreignObj = (NRWebWidgets.If)Match.ForeignObject;
      
      // The branch order is left untouched when the merge marks this collection as skipped.
-     if (!Match.SkipProperty(CollectionIndex.IIfWidget_Branches))
+     if (!Match.SkipProperty(CollectionIndex.Branches))
      {
       // A collection update is raised only when MergeOrderWith reports that it actually moved a
       // child. A null Branches is skipped because it has no order to merge.
@@ -464,10 +464,10 @@ namespace ServiceStudio.Model
      {
       // Branches accepts only the IfBranch kind, and only when that kind also allows this widget
       // as its parent.
-      case CollectionIndex.IIfWidget_Branches: return childKind == AbstractNRWebWidgetKind<NRWebWidgets.IfBranch.Kind>.Instance && childKind.IsAllowedIn(this);
+      case CollectionIndex.Branches: return childKind == AbstractNRWebWidgetKind<NRWebWidgets.IfBranch.Kind>.Instance && childKind.IsAllowedIn(this);
       // The condition slot accepts any expression kind, subject to that kind's own placement
       // rules.
-      case CollectionIndex.NRWidget_Condition: return childKind is Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
+      case CollectionIndex.Condition: return childKind is Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
       default: return base.AcceptsKindInCollection(collectionIndex, childKind); 
      }
     }
@@ -482,10 +482,10 @@ namespace ServiceStudio.Model
     {
      switch(collectionIndex)
      {
-      case CollectionIndex.IIfWidget_Branches: return _branches;
+      case CollectionIndex.Branches: return _branches;
       // The single Condition is wrapped as a sequence so callers can treat it like any other child
       // collection. A null condition yields an empty sequence.
-      case CollectionIndex.NRWidget_Condition: return Collections.ToSSSequence(Condition);
+      case CollectionIndex.Condition: return Collections.ToSSSequence(Condition);
       default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
      }
     }
@@ -499,7 +499,7 @@ namespace ServiceStudio.Model
     {
      switch (collectionIndex)
      {
-      case CollectionIndex.IIfWidget_Branches:
+      case CollectionIndex.Branches:
       // When the feature flag is off, the branches collection must still be read-only at load
       // time. When it is on, a collection that may hold system objects is also accepted, because
       // those objects can already be in it before loading starts.
@@ -546,10 +546,10 @@ namespace ServiceStudio.Model
     {
      switch (collectionIndex)
      {
-      case CollectionIndex.IIfWidget_Branches: return Collections.IsEmpty(Branches);
+      case CollectionIndex.Branches: return Collections.IsEmpty(Branches);
       // The condition collection holds at most one expression, so it counts as empty exactly when
       // Condition is null.
-      case CollectionIndex.NRWidget_Condition: return Condition == null;
+      case CollectionIndex.Condition: return Condition == null;
       default: return base.ChildCollectionIsEmpty(collectionIndex);;
      }
     }
@@ -684,7 +684,7 @@ namespace ServiceStudio.Model
     {
      switch(expressionIndex)
      {
-      case CollectionIndex.NRWidget_Condition: return Condition;
+      case CollectionIndex.Condition: return Condition;
       default: return base.GetExpression(expressionIndex);
      }
     }
@@ -704,7 +704,7 @@ namespace ServiceStudio.Model
      DebugExtensions.MustNotBeSet(Condition);
      // The change is set with the PropertyChanged reason so it can be undone like a normal
      // property edit.
-     SetCondition(child, Undo.SetReason.PropertyChanged);
+     SetCondition(child, global::ServiceStudio.Model.SetReason.PropertyChanged);
      OnAfterChildAdded(child);
      return;
     }
@@ -723,7 +723,7 @@ namespace ServiceStudio.Model
     if(child.AssociatedProperty.AsPropertyDescriptor == ConditionPropertyDescriptor)
     {
      DebugExtensions.MustBeSet(Condition);
-     SetCondition(null, Undo.SetReason.PropertyChanged);
+     SetCondition(null, global::ServiceStudio.Model.SetReason.PropertyChanged);
      return;
     }
      base.RemoveExpression(child);

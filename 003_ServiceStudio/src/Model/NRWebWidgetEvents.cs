@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using ServiceStudio.Common;
-using ServiceStudio.Collections;
-using ServiceStudio.CopyPaste;
+using global::ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.API;
@@ -30,17 +29,22 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API.V1;
 using ModelV1 = BridaNia.Model.V1;
 using ModelInternalV1 = BridaNia.Model.V1.Internal;
-using ServiceStudio.UIProviders;
+using global::ServiceStudio.UIProviders;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model;
 
 public static partial class NRWebWidgetEvents {
     public sealed partial class EventHandler : NREvents.AbstractClientSideEvent, IBuiltinEvent, IUILifeCycleEvent, IObjectThatTriggersEvent, IInputParametersProvider, ServiceStudio.PluginAPI.Model.UI.IEventHandler, IParent<Variables.GenericInputParameter> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         
         private string _eventName;
         private BridaNia.Model.Implementation.Enumerations.ValidationBehavior _validation;
@@ -48,9 +52,9 @@ public static partial class NRWebWidgetEvents {
         
         public const CollectionIndex InputParametersCollectionIndex = (CollectionIndex)85;
         
-        public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata EventNamePropertyMetadata;
-        public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata ValidationPropertyMetadata;
-        public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata TransitionPropertyMetadata;
+        public static readonly global::ServiceStudio.Model.PropertyMetadata EventNamePropertyMetadata;
+        public static readonly global::ServiceStudio.Model.PropertyMetadata ValidationPropertyMetadata;
+        public static readonly global::ServiceStudio.Model.PropertyMetadata TransitionPropertyMetadata;
         public static readonly CollectionMetadata InputParametersCollectionMetadata;
         private static readonly ServiceStudio.PluginAPI.Descriptors.Event MissingEvent;
         public static readonly StringPropertyDescriptor<NRWebWidgetEvents.EventHandler> EventNamePropertyDescriptor;
@@ -713,9 +717,9 @@ public static partial class NRWebWidgetEvents {
         }
         
         static EventHandler() {
-            NRWebWidgetEvents.EventHandler.EventNamePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata("EventName", "Name", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
-            NRWebWidgetEvents.EventHandler.ValidationPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata("Validation", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-            NRWebWidgetEvents.EventHandler.TransitionPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata("Transition", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            NRWebWidgetEvents.EventHandler.EventNamePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("EventName", "Name", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+            NRWebWidgetEvents.EventHandler.ValidationPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("Validation", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            NRWebWidgetEvents.EventHandler.TransitionPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("Transition", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             NRWebWidgetEvents.EventHandler.InputParametersCollectionMetadata = new CollectionMetadata(InputParametersCollectionIndex, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
             // The fallback descriptor returned whenever the parent widget does not define an event
             // of this name.
@@ -898,7 +902,7 @@ public static partial class NRWebWidgetEvents {
         /// <summary>
         /// Raises update events only for the properties that the merge actually set.
         /// </summary>
-        protected override void CallEventsForMergedProperties(System.Func<ServiceStudio.Model.PropertyDescriptors.PropertyMetadata, bool> wasSet) {
+        protected override void CallEventsForMergedProperties(System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet) {
             base.CallEventsForMergedProperties(wasSet);
             if (wasSet.Invoke(EventHandler.EventNamePropertyMetadata))
             {
@@ -918,7 +922,7 @@ public static partial class NRWebWidgetEvents {
         /// Each property is either recorded as skipped or taken from the foreign object with the
         /// Merge reason. Taking it still goes through the setter, so it leaves an undo entry.
         /// </summary>
-        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<ServiceStudio.Model.PropertyDescriptors.PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<global::ServiceStudio.Model.PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
             NRWebWidgetEvents.EventHandler foreignObject = ((NRWebWidgetEvents.EventHandler)(this.Match.ForeignObject));
             if (this.Match.SkipProperty(EventHandler.EventNamePropertyMetadata))
@@ -1309,12 +1313,12 @@ public static partial class NRWebWidgetEvents {
                 }
             }
             
-            public override IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.PropertyMetadata>> Properties {
+            public override IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>> Properties {
                 get {
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.PropertyMetadata>(NREvents.AbstractClientSideEvent.DestinationPropertyDescriptor, NREvents.AbstractClientSideEvent.DestinationPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.PropertyMetadata>(NRWebWidgetEvents.EventHandler.EventNamePropertyDescriptor, NRWebWidgetEvents.EventHandler.EventNamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.PropertyMetadata>(NRWebWidgetEvents.EventHandler.ValidationPropertyDescriptor, NRWebWidgetEvents.EventHandler.ValidationPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.PropertyMetadata>(NRWebWidgetEvents.EventHandler.TransitionPropertyDescriptor, NRWebWidgetEvents.EventHandler.TransitionPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(NREvents.AbstractClientSideEvent.DestinationPropertyDescriptor, NREvents.AbstractClientSideEvent.DestinationPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(NRWebWidgetEvents.EventHandler.EventNamePropertyDescriptor, NRWebWidgetEvents.EventHandler.EventNamePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(NRWebWidgetEvents.EventHandler.ValidationPropertyDescriptor, NRWebWidgetEvents.EventHandler.ValidationPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(NRWebWidgetEvents.EventHandler.TransitionPropertyDescriptor, NRWebWidgetEvents.EventHandler.TransitionPropertyMetadata);
                 }
             }
             

@@ -156,13 +156,13 @@ namespace ServiceStudio.Model {
       /// the same pair of kinds in opposite directions.
       /// </summary>
       public sealed class FromIfBranchToReferenceIfBranchConversion : FromReferenceableElementToReferenceElementConversion<FromIfBranchToReferenceIfBranchConversion> {
-        public override BridaNia.Model.AbstractObjectKind SourceKind { get { return ServiceStudio.Model.NRWebWidgets.IfBranch.Kind.Instance; } }
-        public override BridaNia.Model.AbstractObjectKind TargetKind { get { return ServiceStudio.Model.NRWebWidgets.ReferenceIfBranch.Kind.Instance; } }
+        public override global::ServiceStudio.Model.AbstractObjectKind SourceKind { get { return ServiceStudio.Model.NRWebWidgets.IfBranch.Kind.Instance; } }
+        public override global::ServiceStudio.Model.AbstractObjectKind TargetKind { get { return ServiceStudio.Model.NRWebWidgets.ReferenceIfBranch.Kind.Instance; } }
       }
 
       public sealed class FromReferenceIfBranchToIfBranchConversion : AutoRegistryKindConversion<FromReferenceIfBranchToIfBranchConversion> {
-        public override BridaNia.Model.AbstractObjectKind SourceKind { get { return ServiceStudio.Model.NRWebWidgets.ReferenceIfBranch.Kind.Instance; } }
-        public override BridaNia.Model.AbstractObjectKind TargetKind { get { return ServiceStudio.Model.NRWebWidgets.IfBranch.Kind.Instance; } }
+        public override global::ServiceStudio.Model.AbstractObjectKind SourceKind { get { return ServiceStudio.Model.NRWebWidgets.ReferenceIfBranch.Kind.Instance; } }
+        public override global::ServiceStudio.Model.AbstractObjectKind TargetKind { get { return ServiceStudio.Model.NRWebWidgets.IfBranch.Kind.Instance; } }
       }
 
       #endregion

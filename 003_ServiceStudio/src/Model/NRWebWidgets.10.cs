@@ -4,6 +4,8 @@ using System.Linq;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
@@ -12,6 +14,18 @@ namespace ServiceStudio.Model {
 				IClientPlaceholderArgumentWidget, 
 				BridaNia.Model.UI.IWidgetSignature, 
 				BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidgetSignature, IParent<AbstractReferenceTopLevelWidget> {
+			private static readonly Func<ReferencePlaceholderArgument, IClientPlaceholderWidget> _placeholderGetter;
+			private static readonly Func<ReferencePlaceholderArgument, PreviousValue> _previousPlaceholderValueGetter;
+			private static readonly Func<ReferencePlaceholderArgument, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter;
+			private static readonly Action<ReferencePlaceholderArgument, IClientPlaceholderWidget> _placeholderSetter;
+			private static readonly Action<ReferencePlaceholderArgument, PreviousValue> _previousPlaceholderValueSetter;
+			private static readonly Action<ReferencePlaceholderArgument, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter;
+			public static readonly PropertyMetadata PlaceholderPropertyMetadata;
+			public static readonly PropertyMetadata PreviousPlaceholderValuePropertyMetadata;
+			public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
+			public static readonly PropertyDescriptors.ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IClientPlaceholderWidget> PlaceholderPropertyDescriptor;
+			public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<ReferencePlaceholderArgument> PreviousPlaceholderValuePropertyDescriptor;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			/// <summary>
 			/// The static constructor wires raw field accessors for undo and property accessors for
 			/// descriptors; the descriptors call through the public properties, so edits made
@@ -29,7 +43,7 @@ namespace ServiceStudio.Model {
 				_childWidgetsGetter = obj => obj._childWidgets;
 				_childWidgetsSetter = (obj, val) => obj._childWidgets = val;
 
-				ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholderArgumentChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+				ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
 				Func<ReferencePlaceholderArgument, IClientPlaceholderWidget> placeholderGetter = obj => obj.Placeholder;
 				Action<ReferencePlaceholderArgument, IClientPlaceholderWidget> placeholderSetter = (obj, val) => obj.Placeholder = val;
@@ -508,9 +522,9 @@ namespace ServiceStudio.Model {
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
 				if (collectionIndex == NRWebWidgets.ReferencePlaceholderArgument.ChildWidgetsCollectionMetadata.Index) {
 					if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-						DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					else
-						DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly);
 					
 					// With no existing items, a sequence sized to the loaded capacity replaces the
 					// empty one.
@@ -520,7 +534,7 @@ namespace ServiceStudio.Model {
 						// Existing items must all come from the system structure; they are copied
 						// first and the capacity grows by their count so loaded children follow
 						// them.
-						DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
 						var oldValue = this._childWidgets;
 						this._childWidgets = Collections.CreateSSSequence<AbstractReferenceTopLevelWidget>(this, ReferencePlaceholderArgument.ChildWidgetsCollectionMetadata, capacity + oldValue.Count);
 						this._childWidgets.AddAll(oldValue);

@@ -29,6 +29,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -36,6 +37,22 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, ITextWidget, IText, IHtmlElementWidget, IWidgetWithExtendedChildren<ReferenceExtendedProperty>, IWidget, IWidgetWithEditableText, IWidgetWithFormatting, IParent<ReferenceExtendedProperty>
         {
+            private AbstractExpression _style;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private static readonly Func<ReferenceText, string> _valueGetter;
+            private static readonly Func<ReferenceText, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Func<ReferenceText, AbstractExpression> _styleGetter;
+            private static readonly Action<ReferenceText, string> _valueSetter;
+            private static readonly Action<ReferenceText, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly Action<ReferenceText, AbstractExpression> _styleSetter;
+            public static readonly PropertyMetadata ValuePropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly CollectionMetadata StyleCollectionMetadata;
+            public static readonly StringPropertyDescriptor<ReferenceText> ValuePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             [DebuggerNonUserCode]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
@@ -94,11 +111,11 @@ namespace ServiceStudio.Model
                     // may also be a writable collection of system objects.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(this._extendedProperties.IsReadOnly); // This collection comes WeakReady
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._extendedProperties.IsReadOnly); // This collection comes WeakReady
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(this._extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                     // An empty collection is replaced by a new sequence sized to the number of
                     // children about to be loaded.
@@ -111,7 +128,7 @@ namespace ServiceStudio.Model
                         // A collection that is already filled before loading starts may hold only
                         // properties from the system structure. They are kept and the loaded
                         // children are appended after them.
-                        DebugExtensions.MustBeTrue(this._extendedProperties.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._extendedProperties.All(x => x.FromSystemStructure));
                         var oldProps = this._extendedProperties;
                         // The capacity covers both the loaded children and the properties already
                         // present, e.g. 3 existing and 5 to load gives room for 8.
@@ -260,7 +277,7 @@ namespace ServiceStudio.Model
                 {
                     // An added style expression must not replace an existing one; the slot has to
                     // be empty first.
-                    DebugExtensions.MustNotBeSet(this.Style);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Style);
                     this.SetStyle(child, SetReason.PropertyChanged);
                     this.OnAfterChildAdded(child);
                 }
@@ -276,7 +293,7 @@ namespace ServiceStudio.Model
                 {
                     // Removal expects a style to be present, and clearing it sets the field back
                     // to null.
-                    DebugExtensions.MustBeSet(this.Style);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Style);
                     this.SetStyle(null, SetReason.PropertyChanged);
                 }
                 else

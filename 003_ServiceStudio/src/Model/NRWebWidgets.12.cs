@@ -35,8 +35,11 @@ namespace ServiceStudio.Model
 {
   public static partial class NRWebWidgets
   {
-    public sealed partial class ReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IReferenceWebBlockInstance
+    public sealed partial class ReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IReferenceWebBlockInstance, IWebBlockInstanceWidget
     {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<String, IImportAdditionalData> additionalDataGetter)
       {
         base.InnerRefreshState(reason, wasSet, additionalDataGetter);
@@ -123,8 +126,8 @@ namespace ServiceStudio.Model
           if (specificProperties == null)
           {
             specificProperties = new List<IPropertyDescriptor> {
-              new ChildrenWrapperPropertyDescriptor(CollectionIndex.ArgumentsIndex, "Arguments"),
-              new ChildrenWrapperPropertyDescriptor(CollectionIndex.PlaceholderArgumentsIndex, "PlaceholderArguments")
+              new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
+              new ChildrenWrapperPropertyDescriptor(CollectionIndex.PlaceholderArguments, "PlaceholderArguments")
             };
           }
           return specificProperties;
@@ -207,7 +210,7 @@ namespace ServiceStudio.Model
 
       public void SynchronizeArguments() => ArgumentUtils.SynchronizeArguments<IClientPlaceholderWidget>(this);
 
-      string[] IHtmlElement.CssClasses => EmptyArray<String>.Instance;
+      string[] global::ServiceStudio.Model.HtmlModel.IHtmlElement.CssClasses => EmptyArray<String>.Instance;
 
       void IReferenceWebBlockInstance.SynchronizePlaceholderArguments()
       {
@@ -219,6 +222,10 @@ namespace ServiceStudio.Model
 
     public sealed partial class Text : AbstractTopLevelWidget, IText, IParent<ExtendedProperty>
     {
+      private ISSSequence<ExtendedProperty> _extendedProperties;
+      private string _name;
+      private string _value;
+      private IEnumerable<PropertyDescriptor> properties;
       ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
       T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => API.ModelFactory.Create<T>(this, null, name, new object[] { managedBy });

@@ -13,23 +13,18 @@ using KeyManagement = BridaNia.Model.Implementation.Keys;
     using System.Diagnostics.CodeAnalysis;
     using System.Web;
     
-    using Comparisons = ServiceStudio.Model.Interfaces.Comparisons;
     using Properties = ServiceStudio.Model.Properties;
    using ServiceStudio.Model.API;
 
 using ServiceStudio.Model.API.V1;  
         using BridaNia.Model;
     using BridaNia.RuntimeCommon;   
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Help;
     using ServiceStudio.Undo;
-    using ContentWidgetKind = ServiceStudio.Model.ContentWidgetKind;
   using Oil = ServiceStudio.Model.Oil;  using ServiceStudio.Verify;
 
-using AbstractParameterLocation = ServiceStudio.Model.Legacy.AbstractParameterLocation;  
 
     using ServiceStudio.Import;
     using ServiceStudio.Model.Interfaces;
@@ -38,9 +33,7 @@ using AbstractParameterLocation = ServiceStudio.Model.Legacy.AbstractParameterLo
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
-    using IRow = ServiceStudio.Model.Interfaces.IRow;  
     using Telemetry = ServiceStudio.Telemetry;
 
   using ServiceStudio.Model.HtmlModel;
@@ -49,6 +42,15 @@ using AbstractParameterLocation = ServiceStudio.Model.Legacy.AbstractParameterLo
 
         public sealed partial class WebBlockInstance : NRWebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidgetSignature, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IClientPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
         {
+                    private ISSCollection<Argument> _arguments;
+                    private ISSSequence<PlaceholderArgument> _placeholderArguments;
+                    private string _name;
+                    private IClientWebBlock _sourceWebBlock;
+                    private PreviousValue _previousSourceWebBlockValue;
+                    private Enumerations.DesignMode _designMode;
+                    private string _customName;
+                    private bool _customNameIsSuffix;
+                    private IEnumerable<PropertyDescriptor> properties;
                                     
                     BridaNia.Model.ISequence<BridaNia.Model.IMetadata> 
         BridaNia.Model.UI.IWidget.Metadata 

@@ -8,6 +8,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
 	 public static partial class NRWebWidgets
@@ -15,6 +16,7 @@ namespace ServiceStudio.Model
 		// BEGIN_CLASS_WebBlockInstance
 		 public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IWebBlockInstance, IClientWebBlockInstanceWidget, IParent<Argument>, IParent<CustomEventHandler>, IParent<PlaceholderArgument>
 		{
+            private ISSCollection<CustomEventHandler> _customEventHandlers;
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildCollections
             {
                 get
@@ -33,14 +35,14 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockInstance_Arguments:
+                    case CollectionIndex.Arguments:
                         // A kind is accepted only if it is the exact singleton for the
                         // collection's child type, compared by reference, and that kind also
                         // allows this widget as a parent.
                         return ReferenceEquals(childKind, Argument.Kind.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.NRWebWidget_PlaceholderArguments:
+                    case CollectionIndex.PlaceholderArguments:
                         return ReferenceEquals(childKind, PlaceholderArgument.Kind.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockInstance_CustomEventHandlers:
+                    case CollectionIndex.CustomEventHandlers:
                         return ReferenceEquals(childKind, CustomEventHandler.Kind.Instance) && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -55,11 +57,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockInstance_Arguments:
+                    case CollectionIndex.Arguments:
                         return _arguments;
-                    case CollectionIndex.NRWebWidget_PlaceholderArguments:
+                    case CollectionIndex.PlaceholderArguments:
                         return _placeholderArguments;
-                    case CollectionIndex.WebBlockInstance_CustomEventHandlers:
+                    case CollectionIndex.CustomEventHandlers:
                         return _customEventHandlers;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -70,18 +72,18 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockInstance_Arguments:
+                    case CollectionIndex.Arguments:
                         // With the feature flag off, the collection must still be read-only before
                         // loading. With it on, a collection that may contain system objects can
                         // already be writable.
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             // This check only asserts. It does not change which branch runs below.
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         if (_arguments.IsEmpty())
                         {
@@ -94,7 +96,7 @@ namespace ServiceStudio.Model
                             // A non-empty collection at load time may hold only objects that came
                             // from the system structure. Those objects are carried over into the
                             // new collection rather than dropped.
-                            DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
 #pragma warning disable MA0033 // False positive regarding constructor: https://github.com/meziantou/Meziantou.Analyzer/issues/302
                             var prevCollection = _arguments;
                             // Capacity is the loaded count plus the objects already present. For
@@ -107,14 +109,14 @@ namespace ServiceStudio.Model
                             _arguments.AddAll(prevCollection);
                         }
                         break;
-                    case CollectionIndex.NRWebWidget_PlaceholderArguments:
+                    case CollectionIndex.PlaceholderArguments:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_placeholderArguments.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_placeholderArguments.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_placeholderArguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_placeholderArguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         if (_placeholderArguments.IsEmpty())
                         {
@@ -124,7 +126,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_placeholderArguments.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_placeholderArguments.All(x => x.FromSystemStructure));
 #pragma warning disable MA0033 // False positive regarding constructor: https://github.com/meziantou/Meziantou.Analyzer/issues/302
                             var prevCollection = _placeholderArguments;
                             // PlaceholderArguments is created as a sequence (CreateSSSequence),
@@ -135,14 +137,14 @@ namespace ServiceStudio.Model
                             _placeholderArguments.AddAll(prevCollection);
                         }
                         break;
-                    case CollectionIndex.WebBlockInstance_CustomEventHandlers:
+                    case CollectionIndex.CustomEventHandlers:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_customEventHandlers.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEventHandlers.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_customEventHandlers.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEventHandlers.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         if (_customEventHandlers.IsEmpty())
                         {
@@ -152,7 +154,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_customEventHandlers.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEventHandlers.All(x => x.FromSystemStructure));
 #pragma warning disable MA0033 // False positive regarding constructor: https://github.com/meziantou/Meziantou.Analyzer/issues/302
                             var prevCollection = _customEventHandlers;
                             _customEventHandlers = Collections.CreateSSCollection<CustomEventHandler>(this, CustomEventHandlersCollectionMetadata, capacity + prevCollection.Count);
@@ -170,13 +172,13 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockInstance_Arguments:
+                    case CollectionIndex.Arguments:
                         // This goes through the public properties rather than the fields, unlike
                         // TryGetChildCollection.
                         return Arguments.IsEmpty();
-                    case CollectionIndex.NRWebWidget_PlaceholderArguments:
+                    case CollectionIndex.PlaceholderArguments:
                         return PlaceholderArguments.IsEmpty();
-                    case CollectionIndex.WebBlockInstance_CustomEventHandlers:
+                    case CollectionIndex.CustomEventHandlers:
                         return CustomEventHandlers.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -390,7 +392,7 @@ namespace ServiceStudio.Model
 				// whose order is merged. Arguments and custom event handlers are unordered
 				// collections. The base call runs first, so inherited sequences are merged before
 				// this one.
-				if (!Match.SkipProperty(CollectionIndex.NRWebWidget_PlaceholderArguments) &&
+				if (!Match.SkipProperty(CollectionIndex.PlaceholderArguments) &&
 				    PlaceholderArguments != null && PlaceholderArguments.MergeOrderWith(foreignObject.PlaceholderArguments))
 				{
 					// ChildMoved is raised only when MergeOrderWith reports that the local order

@@ -272,6 +272,7 @@ public sealed partial class CustomPlaceholderWidget :
 
     public sealed new partial class Kind : AbstractNRWebWidgetKind<Kind>
     {
+        private static readonly Icon _icon;
         static Kind() {
             _icon = "ServiceStudio.Framework/Images/PlaceholderArgument.ico".ToIcon();
         }

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model {
 
             // Overridden methods
             #region Overridden properties and methods
-            protected override void InternalVerifyChildContained(IModelObject child, int indexInParent) {
+            protected override void InternalVerifyChildContained(global::ServiceStudio.PluginAPI.Model.IModelObject child, int indexInParent) {
                 // The child is dispatched by ObjectKind. The assertion in each case checks in
                 // debug builds that the runtime type matches the kind before the cast.
                 switch (child.ObjectKind) {
@@ -61,7 +61,7 @@ namespace ServiceStudio.Model {
                 this.InvalidateChildrenVerifyCache();
             }
 
-            protected override void InternalVerifyChildNotContained(IModelObject child, int indexInParent) {
+            protected override void InternalVerifyChildNotContained(global::ServiceStudio.PluginAPI.Model.IModelObject child, int indexInParent) {
 
                 // This must mirror the kinds handled in InternalVerifyChildContained, so each kind
                 // is removed from the collection it was added to.

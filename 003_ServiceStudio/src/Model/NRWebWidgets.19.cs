@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.ComponentModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.DragDrop;
 using NRWebWidgetInterfaces=ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;

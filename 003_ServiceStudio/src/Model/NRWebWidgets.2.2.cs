@@ -22,6 +22,26 @@ using Expressions = ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model {
 	public static partial class NRWebWidgets {		public sealed partial class Text : AbstractTopLevelWidget, Interfaces.IParent<ExtendedProperty>, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.ITextWidget, BridaNia.Model.UI.Mobile.Widgets.ITextWidgetSignature, ServiceStudio.Model.Interfaces.ITextWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetWithEditableText, ServiceStudio.Model.Interfaces.IWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IText, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IText, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName {
+			private ServiceStudio.Expressions.AbstractExpression _style;
+			private static readonly Func<Text, string> _nameGetter;
+			private static readonly Func<Text, string> _valueGetter;
+			private static readonly Func<Text, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+			private static readonly Func<Text, Expressions.AbstractExpression> _styleGetter;
+			private static readonly Action<Text, string> _nameSetter;
+			private static readonly Action<Text, string> _valueSetter;
+			private static readonly Action<Text, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+			private static readonly Action<Text, Expressions.AbstractExpression> _styleSetter;
+			public static readonly PropertyMetadata NamePropertyMetadata;
+			public static readonly PropertyMetadata ValuePropertyMetadata;
+			public static readonly PropertyMetadata StylePropertyMetadata;
+			public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+			public static readonly CollectionMetadata StyleCollectionMetadata;
+			public static readonly NamePropertyDescriptor<Text> NamePropertyDescriptor;
+			public static readonly StringPropertyDescriptor<Text> ValuePropertyDescriptor;
+			public static readonly ExpressionStylePropertyDescriptor<Text> StylePropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			void Interfaces.IParent<ExtendedProperty>.OnChildUpdate(ExtendedProperty child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
 			{
 				OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
@@ -333,11 +353,11 @@ namespace ServiceStudio.Model {
 			#region ApplyToTextResources
 			internal override void ApplyToTextResources(VisitTextResource action) {
 				base.ApplyToTextResources(action);
-            	if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Definition, ValuePropertyMetadata.Name, Value))
-            		action(ValuePropertyMetadata.Name, TextResourceType.Definition, Value);
+            	if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, ValuePropertyMetadata.Name, Value))
+            		action(ValuePropertyMetadata.Name, TextResourceType.Property, Value);
                 // Style is checked for null first, and translation resources are then collected
                 // from the expression itself rather than as a plain string.
-                if (Style != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Definition, StylePropertyMetadata.Name, Style))
+                if (Style != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, StylePropertyMetadata.Name, Style))
                     Style.ApplyToTextResources(action);
 			}
 			#endregion ApplyToTextResources

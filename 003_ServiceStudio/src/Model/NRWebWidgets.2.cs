@@ -19,7 +19,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Utils;
 using static global::ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using ServiceStudio.Scope;
@@ -35,10 +34,11 @@ namespace ServiceStudio.Model;
 
 public static partial class NRWebWidgets
 {
-    public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, IAbstractTopLevelWidget,
+    public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
                                                             BridaNia.Model.UI.IWidgetSignature,
                                                             BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature
     {
+        public abstract global::ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind { get; }
         public override sealed AbstractReferenceNRWebWidgetKind AbstractReferenceNRWebWidgetKind => this.AbstractReferenceTopLevelWidgetKind;
 
         /// <inheritdoc/>
@@ -118,7 +118,7 @@ public static partial class NRWebWidgets
     /// Class representing an AbstractTopLevelWidget. A top level widget is one that can be placed
     /// directly under Web blocks/Custom placeholder widgets/Placeholders/If branches.
     /// </summary>
-    public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, IAbstractTopLevelWidget,
+    public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
                                                    BridaNia.Model.UI.IWidget,
 
                                                    //Mobile specific interfaces
@@ -314,6 +314,7 @@ public static partial class NRWebWidgets
                                                           //Mobile specific interfaces
                                                           BridaNia.Model.UI.Mobile.IContent
     {
+        private IEnumerable<PropertyDescriptor> properties;
         private string _templateName;
 
         /// <inheritdoc/>

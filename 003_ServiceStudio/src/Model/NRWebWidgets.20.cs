@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
   using global::BridaNia.Communication;
   using global::BridaNia.Communication.Rest;
   using global::BridaNia.Communication.Identity;
-  using global::BridaNia.C5;
+  using C5;
   using global::BridaNia.RuntimeCommon;
   using global::BridaNia.FrameworkExtensions;
   using global::BridaNia.Model.UI;
@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Class representing a pieece of content represented by a widget implemented by an BridaNia Component.
     /// </summary>
-    public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.IWidget, IReferenceableCustomObject, IWidgetThatCanHandleDrop, ICustomWidgetCommon, IWidgetWithFormatting {
+    public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.IWidget, IReferenceableCustomObject, IWidgetThatCanHandleDrop, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, IWidgetWithFormatting {
       /// <summary>
       /// Maps a requested element type to the child collections of this widget that can hold it.
       /// The comparison is by exact type, so asking for a subtype or an unlisted interface matches
@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
       /// it breaks loading of existing models.
       /// </summary>
       public sealed partial class Kind : AbstractTopLevelWidgetKind<If.Kind> {
-        private static readonly global::ServiceStudio.Icon _icon;
+        private static readonly global::ServiceStudio.Model.Icon _icon;
 
         public override string TagName {
           get { return "NRWebWidgets.If"; }
@@ -222,7 +222,7 @@ namespace ServiceStudio.Model
         public override string DisplayName {
           get { return "If"; }
         }
-        public override global::ServiceStudio.Icon Icon {
+        public override global::ServiceStudio.Model.Icon Icon {
           get { return _icon; }
         }
         /// <summary>

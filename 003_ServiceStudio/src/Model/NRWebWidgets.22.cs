@@ -359,7 +359,7 @@ namespace ServiceStudio.Model
                 // The C5 Add returns false when the list refuses the item, for example a duplicate
                 // in a list that does not allow duplicates; AndCheckResult reports that result
                 // rather than letting it be lost silently.
-                DebugExtensions.AndCheckResult(((C5.IList<ExtendedEvent>)ExtendedEvents).Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ExtendedEvent>)ExtendedEvents).Add(child));
             }
 
             /// <summary>

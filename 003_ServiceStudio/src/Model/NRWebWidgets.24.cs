@@ -91,6 +91,7 @@ namespace ServiceStudio.Model {
             #region Nested Kind class
             // Sealed kind class partial declaration: NRWebWidgets.ReferenceIf.Kind
             public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     // The icon is loaded once per type in the static constructor and shared by
                     // every Kind, so the Icon getter does no loading.
@@ -147,7 +148,7 @@ namespace ServiceStudio.Model {
                     BridaNia.Model.Implementation.SoftwareUnitClass.eWebCommonWidgetsIf;
 
                 
-                public override IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.ObjectKeys.PropertyMetadata>> Properties {
+                public override IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>> Properties {
                     get {
                         // Only the custom style property is exposed in the property grid;
                         // Condition and Branches are not listed here.

@@ -8,7 +8,6 @@ using SkiaSharp;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -19,7 +18,8 @@ using WidgetValidationMode = ServiceStudio.Model.Interfaces.NRWebWidgetInterface
 
 namespace ServiceStudio.Model {
 	public static partial class NRWebWidgets {
-		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IArgumentParameter, IReferedByName, IObject, Undo.ITrackableObject, ISSSerializable, WeakReferences.IObjectWithIdentifier, IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IHtmlElementWidget, IWidget, IContentObject, HtmlModel.IHtmlElement, IObjectWithExtendedProperties, IWidgetWithFormatting, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractNRWebWidget, IAbstractWebWidget, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {
+		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IArgumentParameter, IReferedByName, IObject, Undo.ITrackableObject, ISSSerializable, WeakReferences.IObjectWithIdentifier, IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IHtmlElementWidget, IWidget, IContentObject, HtmlModel.IHtmlElement, IObjectWithExtendedProperties, IWidgetWithFormatting, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, IAbstractNRWebWidget, IAbstractWebWidget, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {
+			private AbstractExpression _style;
 			#region Definitions
 			/// <summary>
 			/// Describes the placeholder element for the palette, help and scripting; it counts as

@@ -24,14 +24,13 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Exceptions;
-using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
         #region WebBlockInstance
-        public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, IMobileBlockInstanceWidget
+        public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, global::BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget
         {
             #region Variables
 
@@ -114,16 +113,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Widget
-            /// <summary>
-            /// The source block is the only property descriptor this type reports.
-            /// </summary>
-            public override IEnumerable<PropertyDescriptor> SupportedPropertyDescriptors
-            {
-                get
-                {
-                    yield return NRWebWidgets.WebBlockInstance.SourceWebBlockPropertyDescriptor;
-                }
-            }
             #endregion
         }
         #endregion WebBlockInstance
@@ -159,23 +148,13 @@ namespace ServiceStudio.Model
                     yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return NRWebWidgets.CustomPlaceholderWidget.ChildWidgetsCollectionMetadata;
                 }
-
-                /// <summary>
-                /// Each pair links a style property to its metadata; the template name is reported
-                /// as a style property next to the custom style.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetCustomStyleProperties()
-                {
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(CustomPlaceholderWidget.TemplateNamePropertyDescriptor, CustomPlaceholderWidget.TemplateNamePropertyMetadata);
-                }
             }
             #endregion Kind
         }
         #endregion CustomPlaceholderWidget
 
         #region CustomWidget
-        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IWebCustomWidget, ICustomWidgetCommon
+        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IWebCustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
         {
             #region Kind
 

@@ -8,7 +8,6 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using CollectionSignature = BridaNia.Model.CollectionSignature;
-using CustomWidgetMetadata = ServiceStudio.Model.CollectionUtils.CustomWidgetMetadata;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
@@ -99,35 +98,6 @@ namespace ServiceStudio.Model
                 }
 
                 /// <summary>
-                /// Child collections a custom widget owns beyond the base kind: metadata, custom
-                /// properties, placeholders, event handlers and extended events and properties.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> AdditionalCollections
-                {
-                    get
-                    {
-                        yield return Widget.MetadataCollectionMetadata;
-                        yield return CustomPropertiesCollectionMetadata;
-                        yield return ChildPlaceholdersCollectionMetadata;
-                        yield return EventHandlersCollectionMetadata;
-                        yield return ExtendedEventsCollectionMetadata;
-                        yield return ExtendedPropertiesCollectionMetadata;
-                    }
-                }
-
-                /// <summary>
-                /// Autonaming target: the "Id" property, passed with the flag true and "Text", is
-                /// the one whose value autonaming derives names from.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> StringManipulationAutonamingRegexTargets
-                {
-                    get
-                    {
-                        yield return Triplet.Create("Id", true, "Text");
-                    }
-                }
-
-                /// <summary>
                 /// Conversions come in a pair, to the reference kind and back, so a widget can
                 /// switch either way; dropping one leaves the change one-way.
                 /// </summary>
@@ -153,20 +123,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : NRWebWidgets.AbstractTopLevelWidgetKind<If.Kind>, IBuiltinWidgetKind
             {
-                /// <summary>
-                /// Metadata fot the collections' properties.
-                /// </summary>
-                /// <value>The collection's metadata for the widget kind.</value>
-                public override IEnumerable<CollectionMetadata> AdditionalCollections
-                {
-                    // An If owns its branches as a collection; the branches hold the content that
-                    // renders when the condition is true.
-                    get
-                    {
-                        yield return Widget.MetadataCollectionMetadata;
-                        yield return BranchesCollectionMetadata;
-                    }
-                }
             }
         }
     }

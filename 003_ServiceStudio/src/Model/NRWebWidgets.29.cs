@@ -1,4 +1,3 @@
-using CustomWidgetCommonBehaviors;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
@@ -15,7 +14,7 @@ using System.Collections.Generic;
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
 
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWidgetSignature, ICustomWidget, IWebCustomWidget, ICustomWidgetCommon {
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWidgetSignature, ICustomWidget, IWebCustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon {
 
             public new partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
@@ -51,14 +50,6 @@ namespace ServiceStudio.Model {
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                 }
 
-                /// <summary>
-                /// An If reference holds its branches as its only collection; the widgets
-                /// themselves live inside each branch.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionMetadatas() {
-                    yield return BranchesCollectionMetadata;
-                }
-
             }
 
         }
@@ -75,13 +66,6 @@ namespace ServiceStudio.Model {
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                 }
 
-                /// <summary>
-                /// Each branch exposes its child widgets as its single collection.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionMetadatas() {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-
             }
 
         }
@@ -89,15 +73,6 @@ namespace ServiceStudio.Model {
         public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IWidgetSignature, IPlaceholder, IReferencePlaceholder {
 
             public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, IReferencePlaceholderKind {
-
-                /// <summary>
-                /// Order matters if the designer lists collections in sequence: child widgets come
-                /// before extended properties.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionMetadatas() {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield return ExtendedPropertiesCollectionMetadata;
-                }
 
                 /// <summary>
                 /// No "override" or "new" here, so an empty sequence is yielded and the placeholder

@@ -20,14 +20,12 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Verify;
-    using Visitors;
     using BridaNia.Model;
     using BridaNia.Model.UI;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.RuntimeCommon;
     using static CustomWidgetCommonBehaviors;
-    using ServiceStudio.Model.Properties;
     using EventHandler = NRWebWidgetEvents.EventHandler;
 
     public static partial class NRWebWidgets {

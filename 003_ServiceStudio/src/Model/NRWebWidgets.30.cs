@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;

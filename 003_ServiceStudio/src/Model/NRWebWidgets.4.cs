@@ -13,8 +13,8 @@ namespace ServiceStudio.Model {
             /// Name is the identifier property of the widget. Its server default is an empty
             /// string, yet the name is always set through SetName in the initializing constructors.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata NamePropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata NamePropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"Name",
                     ServerPropertyName: @"Name",
                     IsIdentifier: true,
@@ -30,8 +30,8 @@ namespace ServiceStudio.Model {
             /// Visible has no server property name, and its server-side default is the literal
             /// "True". It is mandatory.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata VisiblePropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata VisiblePropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"Visible",
                     ServerPropertyName: null,
                     IsIdentifier: false,
@@ -47,8 +47,8 @@ namespace ServiceStudio.Model {
             /// The implementation key maps to an empty server property name, unlike Name and Width,
             /// which map to server fields of the same name.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata CustomObjectImplKeyPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata CustomObjectImplKeyPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"CustomObjectImplKey",
                     ServerPropertyName: @"",
                     IsIdentifier: false,
@@ -60,8 +60,8 @@ namespace ServiceStudio.Model {
                     IndirectService: false
                     , false, true, false, false, false, false, false, false, true, null
                 );
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata WidthPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata WidthPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"Width",
                     ServerPropertyName: @"Width",
                     IsIdentifier: false,
@@ -73,8 +73,8 @@ namespace ServiceStudio.Model {
                     IndirectService: false
                     , false, false, false, false, false, false, false, false, false, null
                 );
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata MarginLeftPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata MarginLeftPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"MarginLeft",
                     ServerPropertyName: @"MarginLeft",
                     IsIdentifier: false,
@@ -86,8 +86,8 @@ namespace ServiceStudio.Model {
                     IndirectService: false
                     , false, false, false, false, false, false, false, false, false, null
                 );
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata MarginTopPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata MarginTopPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"MarginTop",
                     ServerPropertyName: @"MarginTop",
                     IsIdentifier: false,
@@ -99,8 +99,8 @@ namespace ServiceStudio.Model {
                     IndirectService: false
                     , false, false, false, false, false, false, false, false, false, null
                 );
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata EffectiveMarginLeftPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata EffectiveMarginLeftPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"EffectiveMarginLeft",
                     ServerPropertyName: null,
                     IsIdentifier: false,
@@ -115,8 +115,8 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// The effective width has no server property name, so it maps to no server field here.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata EffectiveWidthPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
+            public static readonly global::ServiceStudio.Model.PropertyMetadata EffectiveWidthPropertyMetadata =
+                new global::ServiceStudio.Model.PropertyMetadata(
                     SqlPropertyName: @"EffectiveWidth",
                     ServerPropertyName: null,
                     IsIdentifier: false,
@@ -229,9 +229,9 @@ namespace ServiceStudio.Model {
             /// metadata marks it for add-or-update, with no default server field and no attribute
             /// use.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata VisibleCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.VISIBLE,
+            public static readonly global::ServiceStudio.Model.CollectionMetadata VisibleCollectionMetadata =
+                new global::ServiceStudio.Model.CollectionMetadata(
+                    index: BridaNia.Model.Implementation.CollectionIndex.Visible,
                     defaultServerField: null,
                     indirectSet: false,
                     indirectGet: false,
@@ -305,12 +305,12 @@ namespace ServiceStudio.Model {
                         // Building a bare CustomWidget for a specialized kind trips this debug
                         // check.
                         if (kind != NRWebWidgets.AbstractTopLevelWidgetKind<NRWebWidgets.CustomWidget.Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(NRWebWidgets.CustomWidget), $"A concrete custom object of kind {kind} must be created instead of NRWebWidgets.CustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(NRWebWidgets.CustomWidget), $"A concrete custom object of kind {kind} must be created instead of NRWebWidgets.CustomWidget");
                         }
                         // Whatever kind the descriptor yields, it must still belong to the
                         // CustomWidget kind family. Otherwise the descriptor does not describe a
                         // widget of this class at all.
-                        DebugExtensions.MustBe<NRWebWidgets.CustomWidget.Kind>(kind, $"Kind {kind} is not a NRWebWidgets.CustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<NRWebWidgets.CustomWidget.Kind>(kind, $"Kind {kind} is not a NRWebWidgets.CustomWidget kind");
                     }
                     // The implementation key is assigned first, then the name, then defaults, then
                     // OnAfterInit. SynchronizeCustomProperties and the descriptor's Initialize
@@ -469,9 +469,9 @@ namespace ServiceStudio.Model {
                     {
                         var kind = customObjectDescriptor.ToObjectKind();
                         if (kind != NRWebWidgets.AbstractTopLevelWidgetKind<NRWebWidgets.CustomWidget.Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(NRWebWidgets.CustomWidget), $"A concrete custom object of kind {kind} must be created instead of NRWebWidgets.CustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(NRWebWidgets.CustomWidget), $"A concrete custom object of kind {kind} must be created instead of NRWebWidgets.CustomWidget");
                         }
-                        DebugExtensions.MustBe<NRWebWidgets.CustomWidget.Kind>(kind, $"Kind {kind} is not a NRWebWidgets.CustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<NRWebWidgets.CustomWidget.Kind>(kind, $"Kind {kind} is not a NRWebWidgets.CustomWidget kind");
                     }
                     // Same ordering as in the parent/name/key constructor: key, name, defaults,
                     // then OnAfterInit, all under the write lock. The only difference is that the
@@ -550,7 +550,7 @@ namespace ServiceStudio.Model {
             get: (NRWebWidgets.CustomWidget obj) => obj.Visible, 
             set: null,
             remove: null,
-            embracingModelTypeToken: BridaNia.Model.Implementation.CollectionIndex.VISIBLE,
+            embracingModelTypeToken: BridaNia.Model.Implementation.CollectionIndex.Visible,
             embracingCollectionMD: VisiblePropertyMetadata);
         /// <summary>
         /// Represents a PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.CustomObjectImplKey">CustomObjectImplKey</see>

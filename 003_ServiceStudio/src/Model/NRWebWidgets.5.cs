@@ -15,7 +15,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 
-using Casing = ServiceStudio.Model.Casing;
 using BridaNia.Communication.Rest;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
@@ -26,15 +25,14 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CrashAPI;
 
-using ClientSide = ServiceStudio.Model.Interfaces.ClientSide;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -42,8 +40,11 @@ namespace ServiceStudio.Model
     {
 #region If
 
-        public sealed partial class If : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf
+        public sealed partial class If : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf, IObjectWithWritableName, IWidgetThatCanHandleDrop, ServiceStudio.PluginAPI.Model.UI.IIf, IObjectWithWidgets
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public If(IfBranch parent, string name)
                 : this((IParent<AbstractTopLevelWidget>)parent, name)
             {
@@ -106,7 +107,7 @@ namespace ServiceStudio.Model
             /// The reads follow exactly the order of Serialize: name, condition, animate, design
             /// mode, branches. Reordering either side corrupts undo data.
             /// </summary>
-            public If(IUndoDeserializer reader) : base(reader)
+            public If(global::ServiceStudio.Undo.IUndoDeserializer reader) : base(reader)
             {
                 _branches = Collections.EmptySequence<IfBranch>();
 
@@ -368,7 +369,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            internal override void ApplyToTextResources(VisitTextResource action)
+            internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
                                 

@@ -14,15 +14,16 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Attributes;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Plugins;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, Interfaces.NRWebWidgetInterfaces.ICustomWidget, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, IWebCustomWidget, IReferenceCustomObject, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers, CustomWidgetCommonBehaviors.ICustomWidgetCommon, IParent<ReferenceExtendedProperty> {
+            private AbstractExpression _visible;
 
             /// <summary>
             /// The child's position is looked up before removal because it is still needed
@@ -30,7 +31,7 @@ namespace ServiceStudio.Model {
             /// present in ExtendedProperties.
             /// </summary>
             void ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>.RemoveChild(ReferenceExtendedProperty child) {
-            	DebugExtensions.MustBeSet(child.Index);
+            	global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(child.Index);
             	int? indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
             	// The removal runs inside DoModelChangeAffectingScopeCaches so the owning eSpace's
             	// scope caches account for the changed collection.
@@ -130,7 +131,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             protected sealed override void AddExpression(AbstractExpression child) {
                 if (child.AssociatedProperty.AsPropertyDescriptor == VisiblePropertyDescriptor) {
-                    DebugExtensions.MustNotBeSet(Visible);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Visible);
                     SetVisible(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                 } else {
@@ -144,7 +145,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             protected sealed override void RemoveExpression(AbstractExpression child) {
                 if (child.AssociatedProperty.AsPropertyDescriptor == VisiblePropertyDescriptor) {
-                    DebugExtensions.MustBeSet(Visible);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Visible);
                     SetVisible(null, SetReason.PropertyChanged);
                 } else {
                     base.RemoveExpression(child);
@@ -239,35 +240,35 @@ namespace ServiceStudio.Model {
 
             // Property CustomProperties
 
-            internal static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomWidget_CustomProperties, canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, identifier: null, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomProperty.Kind));
+            internal static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, identifier: null, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomProperty.Kind));
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesGetter = (obj) => obj._customProperties;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesSetter = (obj, val) => obj._customProperties = val;
 
             // Property ChildPlaceholders
 
-            internal static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomWidget_ChildPlaceholders, isChildCollection: true, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomPlaceholderWidget.Kind));
+            internal static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildPlaceholders, isChildCollection: true, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomPlaceholderWidget.Kind));
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersGetter = (obj) => obj._childPlaceholders;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersSetter = (obj, val) => obj._childPlaceholders = val;
 
             // Property ExtendedProperties
 
-            internal static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomWidgetFragment_ExtendedProperties, identifier: "ExtendedProperties", canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceExtendedProperty.Kind));
+            internal static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, identifier: "ExtendedProperties", canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceExtendedProperty.Kind));
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter = (obj) => obj._extendedProperties;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
 
             // Visible Expression meta data
 
-            internal static readonly CollectionMetadata VisibleCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomWidget_Visible, canReadExpression: false, changesWidgetStructure: false, isChildCollection: false, isOwnChildCollection: true, identifier: null, introspectionCategory: null, memberName: null, childKind: typeof(AbstractExpressionKind));
+            internal static readonly CollectionMetadata VisibleCollectionMetadata = new CollectionMetadata(CollectionIndex.Visible, canReadExpression: false, changesWidgetStructure: false, isChildCollection: false, isOwnChildCollection: true, identifier: null, introspectionCategory: null, memberName: null, childKind: typeof(AbstractExpressionKind));
 
             static readonly Func<ReferenceCustomWidget, AbstractExpression> _visibleGetter = (obj) => obj._visible;
             static readonly Action<ReferenceCustomWidget, AbstractExpression> _visibleSetter = (obj, val) => obj._visible = val;
 
             // Property Visible
 
-            internal static readonly ExpressionPropertyDescriptor<ReferenceCustomWidget> VisiblePropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceCustomWidget>(new PropertyDescriptorInfo(PropertyType.Expression, "Visible", "Visible", null, null, false, false, false, true, false, false, false, obj => null, null), o => VisiblePropertyMetadata, expressionGetter: obj => obj.Visible, expressionSetter: null, parser: null, collectionIndex: CollectionIndex.ReferenceCustomWidget_Visible, propertyMetadata: VisiblePropertyMetadata, alwaysVisibleAsMandatoryExpressions: false);
+            internal static readonly ExpressionPropertyDescriptor<ReferenceCustomWidget> VisiblePropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceCustomWidget>(new PropertyDescriptorInfo(PropertyType.Expression, "Visible", "Visible", null, null, false, false, false, true, false, false, false, obj => null, null), o => VisiblePropertyMetadata, expressionGetter: obj => obj.Visible, expressionSetter: null, parser: null, collectionIndex: CollectionIndex.Visible, propertyMetadata: VisiblePropertyMetadata, alwaysVisibleAsMandatoryExpressions: false);
 
             // Property CustomObjectImplKey
 
@@ -329,9 +330,9 @@ namespace ServiceStudio.Model {
                         // ReferenceCustomWidget.Kind.
                         AbstractObjectKind objectKind = customObjectDescriptor.ToObjectKind();
                         if (objectKind != AbstractReferenceTopLevelWidgetKind<ReferenceCustomWidget.Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(ReferenceCustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of NRWebWidgets.ReferenceCustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(ReferenceCustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of NRWebWidgets.ReferenceCustomWidget");
                         }
-                        DebugExtensions.MustBe<ReferenceCustomWidget.Kind>(objectKind, $"Kind {objectKind} is not a NRWebWidgets.ReferenceCustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<ReferenceCustomWidget.Kind>(objectKind, $"Kind {objectKind} is not a NRWebWidgets.ReferenceCustomWidget kind");
                     }
 
                     // The key is assigned before the defaults and OnAfterInit, because OnAfterInit
@@ -403,9 +404,9 @@ namespace ServiceStudio.Model {
                         // must be created. Any kind must still be a ReferenceCustomWidget.Kind.
                         AbstractObjectKind objectKind = customObjectDescriptor.ToObjectKind();
                         if (objectKind != AbstractReferenceTopLevelWidgetKind<ReferenceCustomWidget.Kind>.Instance) {
-                            DebugExtensions.MustNotBe(GetType(), typeof(ReferenceCustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of NRWebWidgets.ReferenceCustomWidget");
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe(GetType(), typeof(ReferenceCustomWidget), $"A concrete custom object of kind {objectKind} must be created instead of NRWebWidgets.ReferenceCustomWidget");
                         }
-                        DebugExtensions.MustBe<ReferenceCustomWidget.Kind>(objectKind, $"Kind {objectKind} is not a NRWebWidgets.ReferenceCustomWidget kind");
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<ReferenceCustomWidget.Kind>(objectKind, $"Kind {objectKind} is not a NRWebWidgets.ReferenceCustomWidget kind");
                     }
 
                     CustomObjectImplKey = customObjectImplKey;

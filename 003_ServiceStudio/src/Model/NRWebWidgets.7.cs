@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI.Mobile.Widgets;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
+    using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Properties;
@@ -44,6 +45,9 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ReferenceIfBranch : AbstractReferenceNRWebWidget, IIfBranch, IParent<AbstractReferenceTopLevelWidget>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             [DebuggerNonUserCode]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
@@ -251,11 +255,11 @@ namespace ServiceStudio.Model
                         // and be writable.
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
 
                         // If the collection is still empty, a fresh sequence sized for the
@@ -269,7 +273,7 @@ namespace ServiceStudio.Model
                             // Only system-structure children may be present before loading. They
                             // are kept at the front, and the capacity grows by their count. For
                             // example, 2 system children and a load of 5 give room for 7.
-                            DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
 
                             var currentChildWidgets = _childWidgets;
                             _childWidgets = Collections.CreateSSSequence<AbstractReferenceTopLevelWidget>(this, ChildWidgetsCollectionMetadata, capacity + currentChildWidgets.Count);

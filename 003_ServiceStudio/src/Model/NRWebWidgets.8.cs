@@ -18,7 +18,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
@@ -32,7 +31,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
@@ -49,6 +47,11 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, IObjectWithDescription, IObjectWithWritableName, IAbstractNRWebWidget, IAbstractWebWidget, IReferencePlaceholder, IParent<AbstractReferenceTopLevelWidget>
 		{
+			private EffectiveMarginLeftType _effectiveMarginLeft;
+			private string _height;
+			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+			private IEnumerable<PropertyDescriptor> properties;
 		
 			private void SetMarginLeft(string value, SetReason reason)
 			{
@@ -767,7 +770,7 @@ namespace ServiceStudio.Model
 				switch (collectionIndex)
 				{
 					case CollectionIndex.ExtendedProperties:
-						if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+						if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						{
 							_extendedProperties.IsReadOnly.MustBeTrue();
 						}
@@ -800,7 +803,7 @@ namespace ServiceStudio.Model
 						// With the feature off, the collection must still be read-only at this
 						// point. With it on, a writable collection is accepted only where the
 						// index may hold system objects.
-						if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+						if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						{
 							_childWidgets.IsReadOnly.MustBeTrue();
 						}

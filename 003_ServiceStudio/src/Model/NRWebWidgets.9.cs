@@ -4,7 +4,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Serialization;
 using BridaNia.MetaModel;
-using BridaNia.Shared;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Concurrency;
@@ -15,6 +14,7 @@ using System;
 using ServiceStudio.Expressions;
 using ServiceStudio;
 using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

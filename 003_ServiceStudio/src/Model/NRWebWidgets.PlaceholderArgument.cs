@@ -22,7 +22,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Plugins;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
@@ -31,7 +30,7 @@ namespace ServiceStudio.Model
   {
     public sealed partial class PlaceholderArgument : AbstractNRWebWidget, IPlaceholderArgument, IObjectThatCanBeUnused, IClientPlaceholderArgumentWidget
     {
-		public sealed partial class Kind : AbstractNRWebWidgetKind<Kind>, IBuiltinWidgetKind
+		public sealed partial class Kind : AbstractNRWebWidgetKind<Kind>, global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
         {
             private static readonly Icon _icon;
 

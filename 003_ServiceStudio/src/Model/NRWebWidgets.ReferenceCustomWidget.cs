@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using CustomWidgetCommonBehaviors;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI;
@@ -34,8 +33,11 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
         {
+            private ISSSequence<ReferenceCustomProperty> _customProperties;
+            private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
             /// <summary>
             /// The widget is identified by the descriptor's GUID, which it stores instead of the
             /// descriptor itself.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;

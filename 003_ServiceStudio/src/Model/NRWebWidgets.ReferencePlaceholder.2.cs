@@ -38,6 +38,9 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithWritableName,
             ServiceStudio.Model.Interfaces.IReferencePlaceholder
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             ///<summary> Prevents a default instance of the <see cref="ReferencePlaceholder" /> class from being created.</summary>
             ///<remarks> This constructor is necessary for deserialization and <see cref="Copy" />.</remarks>
             ///<param name="key">The identifier of this object.</param>
@@ -517,7 +520,7 @@ namespace ServiceStudio.Model
                 }
                 // Foreign objects inside the expression are mapped to their local counterparts
                 // through the match tree.
-                AbstractExpression.SetExpression(this, this.StylePropertyDescriptor, match.Style, obj => this.MatchTree.ForeignToLocal(obj));
+                AbstractExpression.SetExpression(this, StylePropertyDescriptor, match.Style, obj => this.MatchTree.ForeignToLocal(obj));
                 if (match.Style != null)
                 {
                     // Reuse the foreign style's match and point it back at the local style so that
@@ -568,7 +571,7 @@ namespace ServiceStudio.Model
 
             PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor
             {
-                get { return this.NamePropertyDescriptor; }
+                get { return NamePropertyDescriptor; }
             }
 
             #endregion

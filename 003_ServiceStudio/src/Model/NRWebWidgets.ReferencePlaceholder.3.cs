@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
@@ -25,7 +24,7 @@ namespace ServiceStudio.Model
                             /// <summary>
                 /// Description of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor DescriptionPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor DescriptionPropertyDescriptor
                 {
                     // The descriptor and metadata pairs below all read from Definition, so this
                     // class keeps no property schema of its own.
@@ -45,7 +44,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Align of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor AlignPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor AlignPropertyDescriptor
                 {
                     get { return Definition.AlignPropertyDescriptor; }
                 }
@@ -58,7 +57,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Style of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor StylePropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor StylePropertyDescriptor
                 {
                     get { return Definition.StylePropertyDescriptor; }
                 }
@@ -71,7 +70,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Width of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor WidthPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor WidthPropertyDescriptor
                 {
                     get { return Definition.WidthPropertyDescriptor; }
                 }
@@ -84,7 +83,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// MarginLeft of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor MarginLeftPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginLeftPropertyDescriptor
                 {
                     get { return Definition.MarginLeftPropertyDescriptor; }
                 }
@@ -97,7 +96,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// MarginTop of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor MarginTopPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginTopPropertyDescriptor
                 {
                     get { return Definition.MarginTopPropertyDescriptor; }
                 }
@@ -110,7 +109,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// EffectiveWidth of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor EffectiveWidthPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor EffectiveWidthPropertyDescriptor
                 {
                     get { return Definition.EffectiveWidthPropertyDescriptor; }
                 }
@@ -123,7 +122,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// EffectiveMarginLeft of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor EffectiveMarginLeftPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor EffectiveMarginLeftPropertyDescriptor
                 {
                     get { return Definition.EffectiveMarginLeftPropertyDescriptor; }
                 }
@@ -136,7 +135,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Height of the object
                 /// </summary>
-                public static BridaNia.Model.PropertyDescriptor HeightPropertyDescriptor
+                public static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor HeightPropertyDescriptor
                 {
                     get { return Definition.HeightPropertyDescriptor; }
                 }
@@ -149,7 +148,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// OriginalKey of the object
                 /// </summary>
-                internal static BridaNia.Model.PropertyDescriptor OriginalKeyPropertyDescriptor
+                internal static global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalKeyPropertyDescriptor
                 {
                     get { return Definition.OriginalKeyPropertyDescriptor; }
                 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Model.PropertyDescriptors;
-using Graphics = ServiceStudio.Framework.Graphics;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
@@ -28,8 +27,36 @@ namespace ServiceStudio.Model
         [XmlSerializableComponent]
         [Description("This is the element to be placed in the additional templates when they have placeholders.", false)]
         [GenerateRawUIMetadata]
-        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IReferencePlaceholder
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, global::ServiceStudio.Model.Interfaces.IReferencePlaceholder
         {
+            private static readonly Func<ReferencePlaceholder, string> _nameGetter;
+            private static readonly Func<ReferencePlaceholder, string> _descriptionGetter;
+            private static readonly Func<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.Align> _alignGetter;
+            private static readonly Func<ReferencePlaceholder, string> _widthGetter;
+            private static readonly Func<ReferencePlaceholder, string> _marginLeftGetter;
+            private static readonly Func<ReferencePlaceholder, string> _marginTopGetter;
+            private static readonly Func<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Func<ReferencePlaceholder, string> _heightGetter;
+            private static readonly Func<ReferencePlaceholder, ObjectKey> _originalKeyGetter;
+            private static readonly Func<ReferencePlaceholder, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter;
+            private static readonly Func<ReferencePlaceholder, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Func<ReferencePlaceholder, AbstractExpression> _styleGetter;
+            private static readonly Action<ReferencePlaceholder, string> _nameSetter;
+            private static readonly Action<ReferencePlaceholder, string> _descriptionSetter;
+            private static readonly Action<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.Align> _alignSetter;
+            private static readonly Action<ReferencePlaceholder, string> _widthSetter;
+            private static readonly Action<ReferencePlaceholder, string> _marginLeftSetter;
+            private static readonly Action<ReferencePlaceholder, string> _marginTopSetter;
+            private static readonly Action<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly Action<ReferencePlaceholder, string> _heightSetter;
+            private static readonly Action<ReferencePlaceholder, ObjectKey> _originalKeySetter;
+            private static readonly Action<ReferencePlaceholder, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter;
+            private static readonly Action<ReferencePlaceholder, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly Action<ReferencePlaceholder, AbstractExpression> _styleSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly NamePropertyDescriptor<ReferencePlaceholder> NamePropertyDescriptor;
             /// <summary>
             /// Builds the static accessors, metadata and property descriptors once per type.
             /// Descriptors refer to the metadata fields through lambdas, and the Style descriptor
@@ -83,14 +110,14 @@ namespace ServiceStudio.Model
                 _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
                 // Child widgets are typed by AbstractReferenceTopLevelWidgetKind with every kind
                 // allowed ("All"), and changes to this collection set blockModelUsagesUpdate.
-                ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__ChildWidgets, "Widgets", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: true, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractReferenceTopLevelWidgetKind), useInCode: false, blockModelUsagesUpdate: true, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
-                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__ExtendedProperties, "ExtendedProperties", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(ReferenceExtendedProperty.Kind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: true, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractReferenceTopLevelWidgetKind), useInCode: false, blockModelUsagesUpdate: true, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(ReferenceExtendedProperty.Kind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
                 _styleGetter = (obj) => obj._style;
                 _styleSetter = (obj, val) => obj._style = val;
                 // Style is stored as a collection of expressions rather than a plain string, which
                 // is why it has a CollectionMetadata entry and its descriptor below is built
                 // around the Style collection index.
-                StyleCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__Style, "Style", isObjectID: false, isOptional: false, isPublic: false, canSerializeFull: true, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: null, isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractExpressionKind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                StyleCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Style, "Style", isObjectID: false, isOptional: false, isPublic: false, canSerializeFull: true, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: null, isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractExpressionKind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
                 // The Name descriptor writes through SetName, not a plain setter, so the editor
                 // uses the same path as the constructor.
                 NamePropertyDescriptor = new NamePropertyDescriptor<ReferencePlaceholder>(
@@ -175,7 +202,7 @@ namespace ServiceStudio.Model
                     obj => obj.Style,
                     null,
                     null,
-                    CollectionIndex.NRWebWidgets__ReferencePlaceholder__Style,
+                    BridaNia.Model.Implementation.CollectionIndex.Style,
                     StylePropertyMetadata);
                 WidthPropertyDescriptor = new WidthPropertyDescriptor<ReferencePlaceholder>(
                     new PropertyDescriptorInfo(
@@ -344,23 +371,23 @@ namespace ServiceStudio.Model
             /// through the same initialisation path.
             /// </summary>
             public ReferencePlaceholder(ServiceStudio.Model.NewRuntime.ReferenceWebBlock parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
-                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
             {
             }
             public ReferencePlaceholder(ReferenceCustomPlaceholderWidget parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
-                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
             {
             }
             public ReferencePlaceholder(ReferencePlaceholder parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
-                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
             {
             }
             public ReferencePlaceholder(ReferencePlaceholderArgument parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
-                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
             {
             }
             public ReferencePlaceholder(ReferenceIfBranch parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
-                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
             {
             }
             /// <summary>
@@ -370,7 +397,7 @@ namespace ServiceStudio.Model
             /// </summary>
             [ModelAPIConstructor]
             public ReferencePlaceholder(
-                IParent<AbstractReferenceTopLevelWidget> parent,
+                global::ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget> parent,
                 string name, BridaNia.ObjectKeys.ObjectKey originalKey)
                 : base(parent)
             {

@@ -26,6 +26,9 @@ namespace ServiceStudio.Model
   {
     public sealed partial class Placeholder : AbstractTopLevelWidget, Interfaces.NRWebWidgetInterfaces.IPlaceholder, Interfaces.IClientPlaceholderWidget, Interfaces.IPlaceholderWidget, Interfaces.IArgumentParameter, IGridChildWidgetWithHeight, IObjectWithExtendedEvents, IObjectWithDescription, IObjectWithWritableName, IBuiltinWidget
     {
+      private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       public Placeholder(IUndoDeserializer reader) :
         base(reader)
       {
@@ -504,7 +507,7 @@ namespace ServiceStudio.Model
       internal override void ApplyToTextResources(VisitTextResource action)
       {
         base.ApplyToTextResources(action);
-        if (Style != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Dynamic, "Style", Style))
+        if (Style != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Style", Style))
         {
           Style.ApplyToTextResources(action);
         }

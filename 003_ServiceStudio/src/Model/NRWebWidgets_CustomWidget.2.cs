@@ -18,7 +18,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using BridaNia.MetaModel;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Visitors;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Import;
@@ -54,23 +53,23 @@ namespace ServiceStudio.Model
                 // A stored sequence may come back null. Each collection is replaced with an empty
                 // sequence so that later code, such as the Count calls in SaveChildren, never sees
                 // null.
-                reader.Read<global::ServiceStudio.Serialization.ISSSequence<CustomProperty>>(out this._customProperties);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<CustomProperty>>(out this._customProperties);
                 if (this._customProperties == null) {
                     this._customProperties = Collections.EmptySequence<CustomProperty>();
                 }
-                reader.Read<global::ServiceStudio.Serialization.ISSSequence<ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget>>(out this._childPlaceholders);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget>>(out this._childPlaceholders);
                 if (this._childPlaceholders == null) {
                     this._childPlaceholders = Collections.EmptySequence<ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget>();
                 }
-                reader.Read<global::ServiceStudio.Serialization.ISSSequence<ServiceStudio.Model.NRWebWidgetEvents.EventHandler>>(out this._eventHandlers);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ServiceStudio.Model.NRWebWidgetEvents.EventHandler>>(out this._eventHandlers);
                 if (this._eventHandlers == null) {
                     this._eventHandlers = Collections.EmptySequence<ServiceStudio.Model.NRWebWidgetEvents.EventHandler>();
                 }
-                reader.Read<global::ServiceStudio.Serialization.ISSSequence<ExtendedEvent>>(out this._extendedEvents);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ExtendedEvent>>(out this._extendedEvents);
                 if (this._extendedEvents == null) {
                     this._extendedEvents = Collections.EmptySequence<ExtendedEvent>();
                 }
-                reader.Read<global::ServiceStudio.Serialization.ISSSequence<ExtendedProperty>>(out this._extendedProperties);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ExtendedProperty>>(out this._extendedProperties);
                 if (this._extendedProperties == null) {
                     this._extendedProperties = Collections.EmptySequence<ExtendedProperty>();
                 }
@@ -82,43 +81,43 @@ namespace ServiceStudio.Model
                 // The base fields come first in the stream, matching the base constructor running
                 // before this class's reads.
                 base.Serialize(writer);
-                if (writer.ShouldSerialize(this.NamePropertyMetadata)) {
+                if (writer.ShouldSerialize(NamePropertyMetadata)) {
                     writer.Write(this._name);
                 }
                 if (writer.ShouldSerialize(VisiblePropertyMetadata)) {
                     writer.Write(this._visible);
                 }
-                if (writer.ShouldSerialize(this.CustomObjectImplKeyPropertyMetadata)) {
+                if (writer.ShouldSerialize(CustomObjectImplKeyPropertyMetadata)) {
                     writer.Write(this._customObjectImplKey);
                 }
-                if (writer.ShouldSerialize(this.WidthPropertyMetadata)) {
+                if (writer.ShouldSerialize(WidthPropertyMetadata)) {
                     writer.Write(this._width);
                 }
-                if (writer.ShouldSerialize(this.MarginLeftPropertyMetadata)) {
+                if (writer.ShouldSerialize(MarginLeftPropertyMetadata)) {
                     writer.Write(this._marginLeft);
                 }
-                if (writer.ShouldSerialize(this.MarginTopPropertyMetadata)) {
+                if (writer.ShouldSerialize(MarginTopPropertyMetadata)) {
                     writer.Write(this._marginTop);
                 }
-                if (writer.ShouldSerialize(this.EffectiveWidthPropertyMetadata)) {
+                if (writer.ShouldSerialize(EffectiveWidthPropertyMetadata)) {
                     writer.Write(_effectiveWidth);
                 }
-                if (writer.ShouldSerialize(this.EffectiveMarginLeftPropertyMetadata)) {
+                if (writer.ShouldSerialize(EffectiveMarginLeftPropertyMetadata)) {
                     writer.Write(_effectiveMarginLeft);
                 }
-                if (writer.ShouldSerialize(this.CustomPropertiesCollectionMetadata)) {
+                if (writer.ShouldSerialize(CustomPropertiesCollectionMetadata)) {
                     writer.Write(CustomProperties);
                 }
-                if (writer.ShouldSerialize(this.ChildPlaceholdersCollectionMetadata)) {
+                if (writer.ShouldSerialize(ChildPlaceholdersCollectionMetadata)) {
                     writer.Write(ChildPlaceholders);
                 }
-                if (writer.ShouldSerialize(this.EventHandlersCollectionMetadata)) {
+                if (writer.ShouldSerialize(EventHandlersCollectionMetadata)) {
                     writer.Write(EventHandlers);
                 }
-                if (writer.ShouldSerialize(this.ExtendedEventsCollectionMetadata)) {
+                if (writer.ShouldSerialize(ExtendedEventsCollectionMetadata)) {
                     writer.Write(ExtendedEvents);
                 }
-                if (writer.ShouldSerialize(this.ExtendedPropertiesCollectionMetadata)) {
+                if (writer.ShouldSerialize(ExtendedPropertiesCollectionMetadata)) {
                     writer.Write(ExtendedProperties);
                 }
             }
@@ -129,18 +128,18 @@ namespace ServiceStudio.Model
             /// </summary>
             public override void LoadPropertyAttributes(IObjectAttributeReader loader) {
                 base.LoadPropertyAttributes(loader);
-                this._name = loader.GetString(this.NamePropertyMetadata);
-                this._width = loader.GetString(this.WidthPropertyMetadata);
-                this._marginLeft = loader.GetString(this.MarginLeftPropertyMetadata);
-                this._marginTop = loader.GetString(this.MarginTopPropertyMetadata);
-                this._effectiveWidth = loader.GetEnum<EffectiveWidthType>(this.EffectiveWidthPropertyMetadata);
-                this._effectiveMarginLeft = loader.GetEnum<EffectiveMarginLeftType>(this.EffectiveMarginLeftPropertyMetadata);
-                if (!loader.LoadExpressionOrSQLExpressionAsElement(this.VisiblePropertyMetadata)) {
+                this._name = loader.GetString(NamePropertyMetadata);
+                this._width = loader.GetString(WidthPropertyMetadata);
+                this._marginLeft = loader.GetString(MarginLeftPropertyMetadata);
+                this._marginTop = loader.GetString(MarginTopPropertyMetadata);
+                this._effectiveWidth = loader.GetEnum<EffectiveWidthType>(EffectiveWidthPropertyMetadata);
+                this._effectiveMarginLeft = loader.GetEnum<EffectiveMarginLeftType>(EffectiveMarginLeftPropertyMetadata);
+                if (!loader.LoadExpressionOrSQLExpressionAsElement(VisiblePropertyMetadata)) {
                     // When Visible is stored as an attribute, it is parsed later through
                     // ExecuteDuringLoadOrImport rather than now. SetVisible builds an expression,
                     // which may need objects that are not loaded yet.
                     ExecuteDuringLoadOrImport(() => {
-                        SetVisible(loader.GetString(this.VisiblePropertyMetadata));
+                        SetVisible(loader.GetString(VisiblePropertyMetadata));
                     });
                 }
                 // This is set only after every attribute has been assigned.
@@ -150,58 +149,58 @@ namespace ServiceStudio.Model
                 base.LoadCriticalPropertyAttributes(loader);
                 // The implementation key is loaded in the critical pass, separately from the other
                 // attributes.
-                this._customObjectImplKey = loader.GetGuid(this.CustomObjectImplKeyPropertyMetadata);
+                this._customObjectImplKey = loader.GetGuid(CustomObjectImplKeyPropertyMetadata);
             }
             public override void SavePropertyAttributes(IXmlSerializer saver) {
                 base.SavePropertyAttributes(saver);
-                if (saver.ShouldSave(this, this.NamePropertyMetadata)) {
-                    saver.AddAttribute(this.NamePropertyMetadata, this._name);
+                if (saver.ShouldSave(this, NamePropertyMetadata)) {
+                    saver.AddAttribute(NamePropertyMetadata, this._name);
                 }
-                if (saver.ShouldSave(this, this.CustomObjectImplKeyPropertyMetadata)) {
-                    saver.AddAttribute(this.CustomObjectImplKeyPropertyMetadata, this._customObjectImplKey);
+                if (saver.ShouldSave(this, CustomObjectImplKeyPropertyMetadata)) {
+                    saver.AddAttribute(CustomObjectImplKeyPropertyMetadata, this._customObjectImplKey);
                 }
-                if (saver.ShouldSave(this, this.WidthPropertyMetadata)) {
-                    saver.AddAttribute(this.WidthPropertyMetadata, this._width);
+                if (saver.ShouldSave(this, WidthPropertyMetadata)) {
+                    saver.AddAttribute(WidthPropertyMetadata, this._width);
                 }
-                if (saver.ShouldSave(this, this.MarginLeftPropertyMetadata)) {
-                    saver.AddAttribute(this.MarginLeftPropertyMetadata, this._marginLeft);
+                if (saver.ShouldSave(this, MarginLeftPropertyMetadata)) {
+                    saver.AddAttribute(MarginLeftPropertyMetadata, this._marginLeft);
                 }
-                if (saver.ShouldSave(this, this.MarginTopPropertyMetadata)) {
-                    saver.AddAttribute(this.MarginTopPropertyMetadata, this._marginTop);
+                if (saver.ShouldSave(this, MarginTopPropertyMetadata)) {
+                    saver.AddAttribute(MarginTopPropertyMetadata, this._marginTop);
                 }
-                if (saver.ShouldSave(this, this.EffectiveWidthPropertyMetadata)) {
-                    saver.AddAttribute(this.EffectiveWidthPropertyMetadata, _effectiveWidth);
+                if (saver.ShouldSave(this, EffectiveWidthPropertyMetadata)) {
+                    saver.AddAttribute(EffectiveWidthPropertyMetadata, _effectiveWidth);
                 }
-                if (saver.ShouldSave(this, this.EffectiveMarginLeftPropertyMetadata)) {
-                    saver.AddAttribute(this.EffectiveMarginLeftPropertyMetadata, _effectiveMarginLeft);
+                if (saver.ShouldSave(this, EffectiveMarginLeftPropertyMetadata)) {
+                    saver.AddAttribute(EffectiveMarginLeftPropertyMetadata, _effectiveMarginLeft);
                 }
                 // The attribute form and the element form of Visible are mutually exclusive. This
                 // branch and the one in SaveChildren test the same flag with opposite signs, so
                 // Visible is saved at most once.
-                if (!saver.SaveExpressionOrSQLExpressionAsElement(this.VisiblePropertyMetadata) && saver.ShouldSave(this, VisiblePropertyMetadata)) {
-                    saver.AddAttribute(this.VisiblePropertyMetadata, this._visible);
+                if (!saver.SaveExpressionOrSQLExpressionAsElement(VisiblePropertyMetadata) && saver.ShouldSave(this, VisiblePropertyMetadata)) {
+                    saver.AddAttribute(VisiblePropertyMetadata, this._visible);
                 }
             }
             protected override void InnerLoadChildren(IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 // This mirrors the element branch of SaveChildren. It uses the same flag that
                 // LoadPropertyAttributes checks, so exactly one of the two paths loads Visible.
-                if (loader.LoadExpressionOrSQLExpressionAsElement(this.VisiblePropertyMetadata)) {
+                if (loader.LoadExpressionOrSQLExpressionAsElement(VisiblePropertyMetadata)) {
                     loader.LoadChildren(this, VisiblePropertyDescriptor.CollectionIndex);
                 }
-                if (loader.ShouldLoad(this.CustomPropertiesCollectionMetadata)) {
+                if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) {
                     loader.LoadChildren(this, CustomProperty.SerializationCollectionIndex);
                 }
-                if (loader.ShouldLoad(this.ChildPlaceholdersCollectionMetadata)) {
+                if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata)) {
                     loader.LoadChildren(this, ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget.SerializationCollectionIndex);
                 }
-                if (loader.ShouldLoad(this.EventHandlersCollectionMetadata)) {
+                if (loader.ShouldLoad(EventHandlersCollectionMetadata)) {
                     loader.LoadChildren(this, ServiceStudio.Model.NRWebWidgetEvents.EventHandler.SerializationCollectionIndex);
                 }
-                if (loader.ShouldLoad(this.ExtendedEventsCollectionMetadata)) {
+                if (loader.ShouldLoad(ExtendedEventsCollectionMetadata)) {
                     loader.LoadChildren(this, ExtendedEvent.SerializationCollectionIndex);
                 }
-                if (loader.ShouldLoad(this.ExtendedPropertiesCollectionMetadata)) {
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
                     loader.LoadChildren(this, ExtendedProperty.SerializationCollectionIndex);
                 }
                 
@@ -210,23 +209,23 @@ namespace ServiceStudio.Model
                 base.SaveChildren(saver);
                 // This is the element half of the Visible save. See SavePropertyAttributes for the
                 // attribute half.
-                if (saver.SaveExpressionOrSQLExpressionAsElement(this.VisiblePropertyMetadata) && saver.ShouldSave(this, VisiblePropertyMetadata)) {
-                    saver.SaveChild(this.VisiblePropertyMetadata, VisiblePropertyDescriptor.CollectionIndex, this.Visible);
+                if (saver.SaveExpressionOrSQLExpressionAsElement(VisiblePropertyMetadata) && saver.ShouldSave(this, VisiblePropertyMetadata)) {
+                    saver.SaveChild(VisiblePropertyMetadata, VisiblePropertyDescriptor.CollectionIndex, this.Visible);
                 }
                 if (saver.ShouldSave(this, CustomPropertiesCollectionMetadata)) {
-                    saver.SaveChildren(this, this.CustomPropertiesCollectionMetadata, CustomProperties, this.CustomProperties.Count);
+                    saver.SaveChildren(this, CustomPropertiesCollectionMetadata, CustomProperties, this.CustomProperties.Count);
                 }
                 if (saver.ShouldSave(this, ChildPlaceholdersCollectionMetadata)) {
-                    saver.SaveChildren(this, this.ChildPlaceholdersCollectionMetadata, ChildPlaceholders, this.ChildPlaceholders.Count);
+                    saver.SaveChildren(this, ChildPlaceholdersCollectionMetadata, ChildPlaceholders, this.ChildPlaceholders.Count);
                 }
                 if (saver.ShouldSave(this, EventHandlersCollectionMetadata)) {
-                    saver.SaveChildren(this, this.EventHandlersCollectionMetadata, EventHandlers, this.EventHandlers.Count);
+                    saver.SaveChildren(this, EventHandlersCollectionMetadata, EventHandlers, this.EventHandlers.Count);
                 }
                 if (saver.ShouldSave(this, ExtendedEventsCollectionMetadata)) {
-                    saver.SaveChildren(this, this.ExtendedEventsCollectionMetadata, ExtendedEvents, this.ExtendedEvents.Count);
+                    saver.SaveChildren(this, ExtendedEventsCollectionMetadata, ExtendedEvents, this.ExtendedEvents.Count);
                 }
                 if (saver.ShouldSave(this, ExtendedPropertiesCollectionMetadata)) {
-                    saver.SaveChildren(this, this.ExtendedPropertiesCollectionMetadata, ExtendedProperties, this.ExtendedProperties.Count);
+                    saver.SaveChildren(this, ExtendedPropertiesCollectionMetadata, ExtendedProperties, this.ExtendedProperties.Count);
                 }
             }
             [DebuggerNonUserCodeAttribute]
@@ -295,7 +294,7 @@ namespace ServiceStudio.Model
             protected override void InnerOnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason) {
                 base.InnerOnAfterCollectionUpdate(collection, reason);
                 // Only changes to the placeholder collection count as widget-collection updates.
-                if (collection == this.ChildPlaceholdersCollectionMetadata) {
+                if (collection == ChildPlaceholdersCollectionMetadata) {
                     this.OnWidgetCollectionUpdated(reason);
                 }
                 // Any collection change, not only the placeholder one, drops the cached
@@ -310,29 +309,29 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override void CallEventsForMergedProperties(Func<PropertyMetadata, bool> wasSet) {
                 base.CallEventsForMergedProperties(wasSet);
-                if (wasSet(this.NamePropertyMetadata)) {
-                    this.OnPropertyUpdate(this.NamePropertyMetadata);
+                if (wasSet(NamePropertyMetadata)) {
+                    this.OnPropertyUpdate(NamePropertyMetadata);
                 }
                 if (wasSet(VisiblePropertyMetadata)) {
                     this.OnPropertyUpdate(VisiblePropertyMetadata);
                 }
-                if (wasSet(this.CustomObjectImplKeyPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.CustomObjectImplKeyPropertyMetadata);
+                if (wasSet(CustomObjectImplKeyPropertyMetadata)) {
+                    this.OnPropertyUpdate(CustomObjectImplKeyPropertyMetadata);
                 }
-                if (wasSet(this.WidthPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.WidthPropertyMetadata);
+                if (wasSet(WidthPropertyMetadata)) {
+                    this.OnPropertyUpdate(WidthPropertyMetadata);
                 }
-                if (wasSet(this.MarginLeftPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.MarginLeftPropertyMetadata);
+                if (wasSet(MarginLeftPropertyMetadata)) {
+                    this.OnPropertyUpdate(MarginLeftPropertyMetadata);
                 }
-                if (wasSet(this.MarginTopPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.MarginTopPropertyMetadata);
+                if (wasSet(MarginTopPropertyMetadata)) {
+                    this.OnPropertyUpdate(MarginTopPropertyMetadata);
                 }
-                if (wasSet(this.EffectiveWidthPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.EffectiveWidthPropertyMetadata);
+                if (wasSet(EffectiveWidthPropertyMetadata)) {
+                    this.OnPropertyUpdate(EffectiveWidthPropertyMetadata);
                 }
-                if (wasSet(this.EffectiveMarginLeftPropertyMetadata)) {
-                    this.OnPropertyUpdate(this.EffectiveMarginLeftPropertyMetadata);
+                if (wasSet(EffectiveMarginLeftPropertyMetadata)) {
+                    this.OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);
                 }
             }
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
@@ -343,44 +342,44 @@ namespace ServiceStudio.Model
                 // Every property is either copied from the foreign object with SetReason.Merge or
                 // recorded in skippedProperties, never both. Visible is absent because it is
                 // merged in MergeExpressionsAndSQLExpressions.
-                if (this.Match.SkipProperty(this.NamePropertyMetadata)) {
-                    skippedProperties.Add(this.NamePropertyMetadata);
+                if (this.Match.SkipProperty(NamePropertyMetadata)) {
+                    skippedProperties.Add(NamePropertyMetadata);
                 }
                 else {
                     this.SetName(foreignObject.Name, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.CustomObjectImplKeyPropertyMetadata)) {
-                    skippedProperties.Add(this.CustomObjectImplKeyPropertyMetadata);
+                if (this.Match.SkipProperty(CustomObjectImplKeyPropertyMetadata)) {
+                    skippedProperties.Add(CustomObjectImplKeyPropertyMetadata);
                 }
                 else {
                     this.SetCustomObjectImplKey(foreignObject.CustomObjectImplKey, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.WidthPropertyMetadata)) {
-                    skippedProperties.Add(this.WidthPropertyMetadata);
+                if (this.Match.SkipProperty(WidthPropertyMetadata)) {
+                    skippedProperties.Add(WidthPropertyMetadata);
                 }
                 else {
                     this.SetWidth(foreignObject.Width, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.MarginLeftPropertyMetadata)) {
-                    skippedProperties.Add(this.MarginLeftPropertyMetadata);
+                if (this.Match.SkipProperty(MarginLeftPropertyMetadata)) {
+                    skippedProperties.Add(MarginLeftPropertyMetadata);
                 }
                 else {
                     this.SetMarginLeft(foreignObject.MarginLeft, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.MarginTopPropertyMetadata)) {
-                    skippedProperties.Add(this.MarginTopPropertyMetadata);
+                if (this.Match.SkipProperty(MarginTopPropertyMetadata)) {
+                    skippedProperties.Add(MarginTopPropertyMetadata);
                 }
                 else {
                     this.SetMarginTop(foreignObject.MarginTop, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.EffectiveWidthPropertyMetadata)) {
-                    skippedProperties.Add(this.EffectiveWidthPropertyMetadata);
+                if (this.Match.SkipProperty(EffectiveWidthPropertyMetadata)) {
+                    skippedProperties.Add(EffectiveWidthPropertyMetadata);
                 }
                 else {
                     this.SetEffectiveWidth(foreignObject.EffectiveWidth, SetReason.Merge);
                 }
-                if (this.Match.SkipProperty(this.EffectiveMarginLeftPropertyMetadata)) {
-                    skippedProperties.Add(this.EffectiveMarginLeftPropertyMetadata);
+                if (this.Match.SkipProperty(EffectiveMarginLeftPropertyMetadata)) {
+                    skippedProperties.Add(EffectiveMarginLeftPropertyMetadata);
                 }
                 else {
                     this.SetEffectiveMarginLeft(foreignObject.EffectiveMarginLeft, SetReason.Merge);
@@ -392,14 +391,14 @@ namespace ServiceStudio.Model
                 // foreignObject?.Visible is passed so that SkipProperty can decide based on a null
                 // foreign expression. When it does not skip, foreignObject is dereferenced without
                 // a null check.
-                if (this.Match.SkipProperty(this.VisiblePropertyMetadata, foreignObject?.Visible)) {
-                    skippedProperties.Add(this.VisiblePropertyMetadata);
+                if (this.Match.SkipProperty(VisiblePropertyMetadata, foreignObject?.Visible)) {
+                    skippedProperties.Add(VisiblePropertyMetadata);
                 }
                 else {
                     // Objects referenced inside the foreign expression are remapped to their local
                     // counterparts through MatchTree. This keeps the merged expression from
                     // pointing into the foreign model.
-                    AbstractExpression.SetExpression(this, this.VisiblePropertyDescriptor, foreignObject.Visible, (obj) => {
+                    AbstractExpression.SetExpression(this, VisiblePropertyDescriptor, foreignObject.Visible, (obj) => {
                         return MatchTree.ForeignToLocal(obj);
                     });
                     // The foreign match is reused, and its LocalObject is pointed at the new local
@@ -416,7 +415,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Visible is null-checked first. Only expressions that the object kind reports as
                 // having translatable text are visited.
-                if (Visible != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionText, @"Visible", this.Visible)) {
+                if (Visible != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, @"Visible", this.Visible)) {
                     this.Visible.ApplyToTextResources(action);
                 }
             }
@@ -496,7 +495,7 @@ namespace ServiceStudio.Model
             }
             PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor {
                 get {
-                    return this.NamePropertyDescriptor;
+                    return NamePropertyDescriptor;
                 }
             }
             public override object GetPropertyValue(string propertyName) {

@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public partial class CustomWidget : NRWebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.IReferenceableCustomObject, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithExtendedEvents, ServiceStudio.Model.Interfaces.IWebCustomWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers, ServiceStudio.Model.Interfaces.IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IWidgetWithFormatting
     {
+      private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
       #region IWidget
 
       BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
@@ -104,14 +105,14 @@ namespace ServiceStudio.Model
 
       // PROPERTY Name
 
-      void SetName(System.String value, Model.Interfaces.SetReason reason)
+      void SetName(System.String value, global::ServiceStudio.Model.SetReason reason)
       {
         // The value is normalized before the equality check, so input that differs only in
         // emptiness or newlines counts as unchanged.
         value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
         // When a whole construct is set, the name is passed through NameClash so it does not
         // collide with an existing name.
-        if (reason == Model.Interfaces.SetReason.WholeConstruct)
+        if (reason == global::ServiceStudio.Model.SetReason.WholeConstruct)
           value = NameClash(this, value);
         if (_name != value)
         {
@@ -139,14 +140,14 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed override System.String Name => _name;
 
-      public void SetName(string value)  { SetName(value, Model.Interfaces.SetReason.PropertyChanged); }
+      public void SetName(string value)  { SetName(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
 
       // END PROPERTY Name
 
 
       // PROPERTY Visible
 
-      void SetVisible(AbstractExpression value, Model.Interfaces.SetReason reason)
+      void SetVisible(AbstractExpression value, global::ServiceStudio.Model.SetReason reason)
       {
         // Comparison is by reference: an equal but separate expression object still counts as a
         // change.
@@ -172,7 +173,7 @@ namespace ServiceStudio.Model
 
       // PROPERTY CustomObjectImplKey
 
-      void SetCustomObjectImplKey(System.Guid value, Model.Interfaces.SetReason reason)
+      void SetCustomObjectImplKey(System.Guid value, global::ServiceStudio.Model.SetReason reason)
       {
         if (_customObjectImplKey != value)
         {
@@ -195,14 +196,14 @@ namespace ServiceStudio.Model
       public System.Guid CustomObjectImplKey
       {
         get { return _customObjectImplKey; }
-        private set { SetCustomObjectImplKey(value, Model.Interfaces.SetReason.PropertyChanged); }
+        private set { SetCustomObjectImplKey(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
         
       // END PROPERTY CustomObjectImplKey
 
       // PROPERTY Width
 
-      void SetWidth(System.String value, Model.Interfaces.SetReason reason)
+      void SetWidth(System.String value, global::ServiceStudio.Model.SetReason reason)
       {
         value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
         if (_width != value)
@@ -227,14 +228,14 @@ namespace ServiceStudio.Model
       public System.String Width
       {
         get { return _width; }
-        set { SetWidth(value, Model.Interfaces.SetReason.PropertyChanged); }
+        set { SetWidth(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
         
       // END PROPERTY Width
 
       // PROPERTY MarginLeft
 
-      void SetMarginLeft(System.String value, Model.Interfaces.SetReason reason)
+      void SetMarginLeft(System.String value, global::ServiceStudio.Model.SetReason reason)
       {
         value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
         if (_marginLeft != value)
@@ -256,14 +257,14 @@ namespace ServiceStudio.Model
       public System.String MarginLeft
       {
         get { return _marginLeft; }
-        set { SetMarginLeft(value, Model.Interfaces.SetReason.PropertyChanged); }
+        set { SetMarginLeft(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
         
       // END PROPERTY MarginLeft
 
       // PROPERTY MarginTop
 
-      void SetMarginTop(System.String value, Model.Interfaces.SetReason reason)
+      void SetMarginTop(System.String value, global::ServiceStudio.Model.SetReason reason)
       {
         value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
         if (_marginTop != value)
@@ -285,14 +286,14 @@ namespace ServiceStudio.Model
       public System.String MarginTop
       {
         get { return _marginTop; }
-        set { SetMarginTop(value, Model.Interfaces.SetReason.PropertyChanged); }
+        set { SetMarginTop(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
         
       // END PROPERTY MarginTop
 
       // PROPERTY EffectiveWidth
 
-      void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, Model.Interfaces.SetReason reason)
+      void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, global::ServiceStudio.Model.SetReason reason)
       {
         if (_effectiveWidth != value)
         {
@@ -313,13 +314,13 @@ namespace ServiceStudio.Model
       public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
       {
         get { return _effectiveWidth; }
-        set { SetEffectiveWidth(value, Model.Interfaces.SetReason.PropertyChanged); }
+        set { SetEffectiveWidth(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
       // END PROPERTY EffectiveWidth
 
       // PROPERTY EffectiveMarginLeft
 
-      void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, Model.Interfaces.SetReason reason)
+      void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, global::ServiceStudio.Model.SetReason reason)
       {
         if (_effectiveMarginLeft != value)
         {
@@ -340,7 +341,7 @@ namespace ServiceStudio.Model
       public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
       {
         get { return _effectiveMarginLeft; }
-        set { SetEffectiveMarginLeft(value, Model.Interfaces.SetReason.PropertyChanged); }
+        set { SetEffectiveMarginLeft(value, global::ServiceStudio.Model.SetReason.PropertyChanged); }
       }
       // END PROPERTY EffectiveMarginLeft      
 
@@ -477,12 +478,12 @@ namespace ServiceStudio.Model
 
       PluginAPI.Model.IModelObject PluginAPI.Model.IModelObject.GetParent() { return GetParent(); }
 
-      protected override void OnBeforeNameChange(string oldName, string newName, Interfaces.SetReason reason)
+      protected override void OnBeforeNameChange(string oldName, string newName, global::ServiceStudio.Model.SetReason reason)
       {
         base.OnBeforeNameChange(oldName, newName, reason);
         // Merges skip the descriptor's rename hook, so plugin logic is not run again on merged
         // names.
-        if (GetCustomObjectDescriptor() != null && reason != Interfaces.SetReason.Merge)
+        if (GetCustomObjectDescriptor() != null && reason != global::ServiceStudio.Model.SetReason.Merge)
         {
           GetCustomObjectDescriptor().OnBeforeNameChange(this, oldName, newName);
         }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Verify;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model
 {
@@ -66,7 +68,7 @@ namespace ServiceStudio.Model
 
             void ServiceStudio.PluginAPI.Model.UI.ICustomWidget.SetVisible(bool value)
             {
-                Expressions.AbstractExpression.SetExpression(this, VisiblePropertyDescriptor, BridaNia.Model.Implementation.Expressions.ExpressionConstants.BooleanValueToString[value]);
+                ServiceStudio.Expressions.AbstractExpression.SetExpression(this, VisiblePropertyDescriptor, BridaNia.Model.Implementation.Expressions.ExpressionConstants.BooleanValueToString[value]);
             }
             
             public override bool AllowsChildren()
@@ -246,7 +248,7 @@ namespace ServiceStudio.Model
                 var styleProperty = CustomProperties.FirstOrDefault(p => p.PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.UI_XPL);
                 if (styleProperty != null)
                 {
-                    Expressions.AbstractExpression.SetExpression(styleProperty, styleProperty.ValueExpressionPropertyDescriptor, value);
+                    ServiceStudio.Expressions.AbstractExpression.SetExpression(styleProperty, styleProperty.ValueExpressionPropertyDescriptor, value);
                 }
             }
 
@@ -286,6 +288,7 @@ namespace ServiceStudio.Model
               BridaNia.Model.UI.Mobile.Widgets.IIfWidget,
               ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region verbose interface implementation
             
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata

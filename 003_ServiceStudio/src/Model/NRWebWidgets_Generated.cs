@@ -23,8 +23,6 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.RuntimeCommon;
 using CI = BridaNia.Model.Implementation.CollectionIndex;
 using PD = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
-using PM = ServiceStudio.Model.MetaModelProviderN.AbstractPropertyMetaModelProvider;
-using CM = ServiceStudio.Model.MetaModelProviderN.AbstractCollectionMetaModelProvider;
 using MD = ServiceStudio.Model.Metadata;
 using U = ServiceStudio.Undo;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
@@ -154,8 +152,10 @@ namespace ServiceStudio.Model
             #endregion
         }
 
-        public sealed partial class ReferenceCustomPlaceholderWidget : IWebCustomPlaceholderWidget, Interfaces.IParent<AbstractReferenceTopLevelWidget>
+        public sealed partial class ReferenceCustomPlaceholderWidget : global::ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget, Interfaces.IParent<AbstractReferenceTopLevelWidget>
         {
+            public static readonly PropertyDescriptor<ReferenceCustomPlaceholderWidget, ISSSequence<AbstractReferenceTopLevelWidget>> ChildWidgetsPropertyDescriptor; // assigned nowhere in the first commit
+            private IEnumerable<PD> properties;
             #region IWidgetSignature automatic implementations
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources {
                 // A null TextResources gives an empty sequence instead of a null.

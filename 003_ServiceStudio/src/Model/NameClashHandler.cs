@@ -206,10 +206,10 @@ namespace ServiceStudio.Model {
 
       yield return ExpressionConstants.BooleanValueToString[true];
       yield return ExpressionConstants.BooleanValueToString[false];
-      yield return ExpressionConstants.UnaryOperatorToString[UnaryOperator.NotBooleanly];
-      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.NotEquals];
-      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.AndBooleanly];
-      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.OrBooleanly];
+      yield return ExpressionConstants.UnaryOperatorToString[UnaryOperator.Not];
+      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.NEq];
+      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.And];
+      yield return ExpressionConstants.BinaryOperatorToString[BinaryOperator.Or];
     }
 
   }

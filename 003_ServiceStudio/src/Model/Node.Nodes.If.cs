@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -9,7 +9,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Help;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
@@ -39,6 +38,7 @@ namespace ServiceStudio.Model
             , IObjectWithPropertiesReferedByName
             , IReferer, IParent<AbstractMetadata>
         {
+			private IEnumerable<PropertyDescriptor> properties;
 			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {
                 get { return new API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, child => child); }

@@ -17,12 +17,18 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Common.FeatureManagement;
+    using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.Variables;
 
     public static partial class Nodes
     {
         public sealed partial class SimpleQuery : AbstractQuery, IInputParametersProvider, IParent<AbstractQueryOrderItem>, IParent<Argument>, IParent<QueryCondition>, IParent<SimpleQueryRecord>, IParent<Variables.SimpleQueryParameter>
         {
+            private ISSSequence<SimpleQueryParameter> _queryParameters;
+            private ISSSequence<SimpleQueryRecord> _queryRecords;
+            private ISSSequence<QueryCondition> _queryConditions;
+            private ISSSequence<AbstractQueryOrderItem> _queryOrderItems;
+            private ISSCollection<Argument> _arguments;
             /// <summary>
             /// Matching is by exact type equality, not by assignability. Asking for a base or
             /// interface type that is not listed here yields none of these collections and falls
@@ -144,10 +150,10 @@ namespace ServiceStudio.Model
                 // A collection is skipped when the match excludes it or when it was never created.
                 // ChildMoved is raised only when MergeOrderWith returns true, so an unchanged
                 // order sends no notification.
-                if (!Match.SkipProperty(CollectionIndex.QueryParameters_SimpleQuery_QueryParameters) && (QueryParameters != null) && QueryParameters.MergeOrderWith(otherSimpleQuery.QueryParameters)) OnCollectionUpdate(QueryParametersCollectionMetadata, UpdateReason.ChildMoved);
-                if (!Match.SkipProperty(CollectionIndex.SimpleQuery_QueryRecords) && (QueryRecords != null) && QueryRecords.MergeOrderWith(otherSimpleQuery.QueryRecords)) OnCollectionUpdate(QueryRecordsCollectionMetadata, UpdateReason.ChildMoved);
-                if (!Match.SkipProperty(CollectionIndex.SimpleQuery_QueryConditions) && (QueryConditions != null) && QueryConditions.MergeOrderWith(otherSimpleQuery.QueryConditions)) OnCollectionUpdate(QueryConditionsCollectionMetadata, UpdateReason.ChildMoved);
-                if (!Match.SkipProperty(CollectionIndex.SimpleQuery_QueryOrderItems) && (QueryOrderItems != null) && QueryOrderItems.MergeOrderWith(otherSimpleQuery.QueryOrderItems)) OnCollectionUpdate(QueryOrderItemsCollectionMetadata, UpdateReason.ChildMoved);
+                if (!Match.SkipProperty(CollectionIndex.QueryParameters) && (QueryParameters != null) && QueryParameters.MergeOrderWith(otherSimpleQuery.QueryParameters)) OnCollectionUpdate(QueryParametersCollectionMetadata, UpdateReason.ChildMoved);
+                if (!Match.SkipProperty(CollectionIndex.QueryRecords) && (QueryRecords != null) && QueryRecords.MergeOrderWith(otherSimpleQuery.QueryRecords)) OnCollectionUpdate(QueryRecordsCollectionMetadata, UpdateReason.ChildMoved);
+                if (!Match.SkipProperty(CollectionIndex.QueryConditions) && (QueryConditions != null) && QueryConditions.MergeOrderWith(otherSimpleQuery.QueryConditions)) OnCollectionUpdate(QueryConditionsCollectionMetadata, UpdateReason.ChildMoved);
+                if (!Match.SkipProperty(CollectionIndex.QueryOrderItems) && (QueryOrderItems != null) && QueryOrderItems.MergeOrderWith(otherSimpleQuery.QueryOrderItems)) OnCollectionUpdate(QueryOrderItemsCollectionMetadata, UpdateReason.ChildMoved);
             }
 
             /// <summary>
@@ -178,14 +184,14 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.QueryParameters_SimpleQuery_QueryParameters: return ReferenceEquals(childKind, Variables.AbstractQueryParameterKind<Variables.SimpleQueryParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.SimpleQuery_QueryRecords: return ReferenceEquals(childKind, AbstractQueryRecordKind<SimpleQueryRecord.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.SimpleQuery_QueryConditions: return ReferenceEquals(childKind, AbstractObjectKind<QueryCondition.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case CollectionIndex.QueryParameters: return ReferenceEquals(childKind, Variables.AbstractQueryParameterKind<Variables.SimpleQueryParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case CollectionIndex.QueryRecords: return ReferenceEquals(childKind, AbstractQueryRecordKind<SimpleQueryRecord.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case CollectionIndex.QueryConditions: return ReferenceEquals(childKind, AbstractObjectKind<QueryCondition.Kind>.Instance) && childKind.IsAllowedIn(this);
                     // Order items are the exception: any kind derived from
                     // AbstractQueryOrderItemKind is accepted, because the collection holds the
                     // abstract item type.
-                    case CollectionIndex.SimpleQuery_QueryOrderItems: return childKind is AbstractQueryOrderItemKind && childKind.IsAllowedIn(this);
-                    case CollectionIndex.Structure_Arguments: return ReferenceEquals(childKind, AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case CollectionIndex.QueryOrderItems: return childKind is AbstractQueryOrderItemKind && childKind.IsAllowedIn(this);
+                    case CollectionIndex.Arguments: return ReferenceEquals(childKind, AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this);
                     // Collection indexes not declared here are delegated so that inherited
                     // collections keep their own rules.
                     default: return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -200,11 +206,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.QueryParameters_SimpleQuery_QueryParameters: return _queryParameters;
-                    case CollectionIndex.SimpleQuery_QueryRecords: return _queryRecords;
-                    case CollectionIndex.SimpleQuery_QueryConditions: return _queryConditions;
-                    case CollectionIndex.SimpleQuery_QueryOrderItems: return _queryOrderItems;
-                    case CollectionIndex.Structure_Arguments: return _arguments;
+                    case CollectionIndex.QueryParameters: return _queryParameters;
+                    case CollectionIndex.QueryRecords: return _queryRecords;
+                    case CollectionIndex.QueryConditions: return _queryConditions;
+                    case CollectionIndex.QueryOrderItems: return _queryOrderItems;
+                    case CollectionIndex.Arguments: return _arguments;
                     default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
                 }
             }
@@ -216,18 +222,18 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.QueryParameters_SimpleQuery_QueryParameters:
+                    case CollectionIndex.QueryParameters:
                     {
                         // With the feature on, a collection may be writable only if its index may
                         // contain system objects. Otherwise it must still be the read-only
                         // placeholder at this point.
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly);
                         }
                         // An empty placeholder is simply replaced by a new sequence sized for the
                         // incoming children.
@@ -239,7 +245,7 @@ namespace ServiceStudio.Model
                         {
                             // A non-empty collection at load time may hold only objects that come
                             // from a system structure, added before the file's contents.
-                            DebugExtensions.MustBeTrue(_queryParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.All(x => x.FromSystemStructure));
                             ISSSequence<Variables.SimpleQueryParameter> loadedCollection = _queryParameters;
                             // The new sequence is sized for both groups. For example, 2 existing
                             // system parameters and a capacity of 5 give room for 7. The existing
@@ -250,15 +256,15 @@ namespace ServiceStudio.Model
                         }
                         break;
                     }
-                    case CollectionIndex.SimpleQuery_QueryRecords:
+                    case CollectionIndex.QueryRecords:
                     {
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_queryRecords.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryRecords.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryRecords.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryRecords.IsReadOnly);
                         }
                         if (_queryRecords.IsEmpty())
                         {
@@ -266,22 +272,22 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryRecords.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryRecords.All(x => x.FromSystemStructure));
                             ISSSequence<Nodes.SimpleQueryRecord> loadedCollection = _queryRecords;
                             _queryRecords = this.CreateSSSequence<Nodes.SimpleQueryRecord>(QueryRecordsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryRecords.AddAll(loadedCollection);
                         }
                         break;
                     }
-                    case CollectionIndex.SimpleQuery_QueryConditions:
+                    case CollectionIndex.QueryConditions:
                     {
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_queryConditions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryConditions.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryConditions.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryConditions.IsReadOnly);
                         }
                         if (_queryConditions.IsEmpty())
                         {
@@ -289,22 +295,22 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryConditions.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryConditions.All(x => x.FromSystemStructure));
                             ISSSequence<Nodes.QueryCondition> loadedCollection = _queryConditions;
                             _queryConditions = this.CreateSSSequence<Nodes.QueryCondition>(QueryConditionsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryConditions.AddAll(loadedCollection);
                         }
                         break;
                     }
-                    case CollectionIndex.SimpleQuery_QueryOrderItems:
+                    case CollectionIndex.QueryOrderItems:
                     {
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_queryOrderItems.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryOrderItems.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryOrderItems.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryOrderItems.IsReadOnly);
                         }
                         if (_queryOrderItems.IsEmpty())
                         {
@@ -312,22 +318,22 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_queryOrderItems.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryOrderItems.All(x => x.FromSystemStructure));
                             ISSSequence<Nodes.AbstractQueryOrderItem> loadedCollection = _queryOrderItems;
                             _queryOrderItems = this.CreateSSSequence<Nodes.AbstractQueryOrderItem>(QueryOrderItemsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryOrderItems.AddAll(loadedCollection);
                         }
                         break;
                     }
-                    case CollectionIndex.Structure_Arguments:
+                    case CollectionIndex.Arguments:
                     {
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         }
                         // Same pattern as the sequences above, but Arguments is an unordered
                         // collection, so it is created with CreateSSCollection.
@@ -337,7 +343,7 @@ namespace ServiceStudio.Model
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
                             ISSCollection<Nodes.Argument> loadedCollection = _arguments;
                             _arguments = this.CreateSSCollection<Nodes.Argument>(ArgumentsCollectionMetadata, capacity + loadedCollection.Count);
                             _arguments.AddAll(loadedCollection);
@@ -356,11 +362,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.QueryParameters_SimpleQuery_QueryParameters: return QueryParameters.IsEmpty();
-                    case CollectionIndex.SimpleQuery_QueryRecords: return QueryRecords.IsEmpty();
-                    case CollectionIndex.SimpleQuery_QueryConditions: return QueryConditions.IsEmpty();
-                    case CollectionIndex.SimpleQuery_QueryOrderItems: return QueryOrderItems.IsEmpty();
-                    case CollectionIndex.Structure_Arguments: return Arguments.IsEmpty();
+                    case CollectionIndex.QueryParameters: return QueryParameters.IsEmpty();
+                    case CollectionIndex.QueryRecords: return QueryRecords.IsEmpty();
+                    case CollectionIndex.QueryConditions: return QueryConditions.IsEmpty();
+                    case CollectionIndex.QueryOrderItems: return QueryOrderItems.IsEmpty();
+                    case CollectionIndex.Arguments: return Arguments.IsEmpty();
                     default: return base.ChildCollectionIsEmpty(collectionIndex);
                 }
             }

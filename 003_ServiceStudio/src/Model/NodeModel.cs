@@ -6,7 +6,6 @@ using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
@@ -42,6 +41,9 @@ namespace ServiceStudio.Model
         /// <qualifier>visible</qualifier>
         public sealed partial class EmailScreen : AbstractWebContentNode, IInputParametersProvider, IParent<Variables.SerializableInputParameter>, IObjectWithDescription
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region UI_Maps
             /// <summary>
             /// The V2 plugin widgets that are only allowed when reactive emails V2 are available.
@@ -419,7 +421,7 @@ namespace ServiceStudio.Model
             /// not update the other.
             /// </summary>
             private static int MaxCssThreshold = 14164;
-            private static string MaxCssThresholdForMessage = "14KB";
+            internal static string MaxCssThresholdForMessage = "14KB";
             
         
             #endregion

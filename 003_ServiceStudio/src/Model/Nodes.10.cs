@@ -35,6 +35,14 @@ namespace ServiceStudio.Model
     {
     	public sealed partial class Comment : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, NRElaborationFlow.IActionNode, NRElaborationFlow.ICommentNode, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.IUIFlowNodeSignature, NRWebUIFlow.IWebFlowNode, NRWebUIFlow.IWebFlowNodeSignature, NRWebUIFlow.IComment, NRMobileUIFlow.IMobileFlowNode, NRMobileUIFlow.IMobileFlowNodeSignature, NRMobileUIFlow.IComment, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.IProcessNodeSignature, BridaNia.Model.Processes.Nodes.ICommentNode, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IParent<AbstractMetadata>
     	{
+            private IEnumerable<PropertyDescriptor> properties;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private bool _isReminder;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
             #region Properties
             public bool IsReminder
             {
@@ -376,7 +384,7 @@ namespace ServiceStudio.Model
                 OnAfterChildRemoved(child, indexInParent);
             }
 
-            void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated( child );
@@ -505,11 +513,11 @@ namespace ServiceStudio.Model
             #region PropertyDescriptors
     		private static readonly StringPropertyDescriptor<Comment> TextPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Comment, "Text", "Text", null, null, false, false, false, true, false, true, false, obj => ((Comment)obj).TextDefaultValue, null), (o) => TextPropertyMetadata, (obj => ((Comment)obj).Text), (obj, val) => ((Comment)obj).Text = val);
     		private static readonly BooleanPropertyDescriptor<Comment> IsReminderPropertyDescriptor = new BooleanPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Boolean, "IsReminder", "Is Reminder", null, null, false, false, false, true, true, false, false, obj => false, null), (o) => IsReminderPropertyMetadata, (obj => ((Comment)obj).IsReminder), (obj, val) => ((Comment)obj).IsReminder = val);
-    		private static readonly StringPropertyDescriptor<Comment> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Created_By, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => CreatedByPropertyMetadata, (obj => ((Comment)obj).CreatedBy), (obj, val) => ((Comment)obj).CreatedBy = val);
-    		private static readonly StringPropertyDescriptor<Comment> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Last_Modified_By, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => LastModifiedByPropertyMetadata, (obj => ((Comment)obj).LastModifiedBy), (obj, val) => ((Comment)obj).LastModifiedBy = val);
-    		private static readonly DateTimePropertyDescriptor<Comment> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Last_Modified_Date, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(System.DateTime), null), (o) => LastModifiedDatePropertyMetadata, (obj => ((Comment)obj).LastModifiedDate), (obj, val) => ((Comment)obj).LastModifiedDate = val);
-    		private static readonly StringPropertyDescriptor<Comment> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Last_Merged_By, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => LastMergedByPropertyMetadata, (obj => ((Comment)obj).LastMergedBy), (obj, val) => ((Comment)obj).LastMergedBy = val);
-    		private static readonly DateTimePropertyDescriptor<Comment> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.Last_Merged_Date, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(System.DateTime), null), (o) => LastMergedDatePropertyMetadata, (obj => ((Comment)obj).LastMergedDate), (obj, val) => ((Comment)obj).LastMergedDate = val);
+    		private static readonly StringPropertyDescriptor<Comment> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => CreatedByPropertyMetadata, (obj => ((Comment)obj).CreatedBy), (obj, val) => ((Comment)obj).CreatedBy = val);
+    		private static readonly StringPropertyDescriptor<Comment> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => LastModifiedByPropertyMetadata, (obj => ((Comment)obj).LastModifiedBy), (obj, val) => ((Comment)obj).LastModifiedBy = val);
+    		private static readonly DateTimePropertyDescriptor<Comment> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(System.DateTime), null), (o) => LastModifiedDatePropertyMetadata, (obj => ((Comment)obj).LastModifiedDate), (obj, val) => ((Comment)obj).LastModifiedDate = val);
+    		private static readonly StringPropertyDescriptor<Comment> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), (o) => LastMergedByPropertyMetadata, (obj => ((Comment)obj).LastMergedBy), (obj, val) => ((Comment)obj).LastMergedBy = val);
+    		private static readonly DateTimePropertyDescriptor<Comment> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Comment>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(System.DateTime), null), (o) => LastMergedDatePropertyMetadata, (obj => ((Comment)obj).LastMergedDate), (obj, val) => ((Comment)obj).LastMergedDate = val);
             #endregion PropertyDescriptors
     		
     		

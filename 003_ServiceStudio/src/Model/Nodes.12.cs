@@ -22,14 +22,11 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
 using CollectionKind = BridaNia.Model.Implementation.CollectionKind;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-using IDraggable = ServiceStudio.DragDrop.IDraggable;
 using Legacy = ServiceStudio.Model.Variables.Legacy;
 using Object = BridaNia.Model.Object;
-using ObjectRegistry = ServiceStudio.Model.KeyFile.ObjectRegistry;
 
 namespace ServiceStudio.Model
 {
@@ -52,6 +49,9 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithPreparation,
             ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ConstantDBInputParameter>
         {
+            private ISSSequence<ConstantDBInputParameter> _inputParameters;
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private Flows.EmailPreparation _preparation;
             // Returns the child collections of this node that can hold elements of the exact type
             // argument. The match is on type identity, not assignability, so a subtype not listed
             // here gets no collection from its base type's branch. Each branch ends with yield
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
                     // The update is raised only when MergeOrderWith reports that something moved,
                     // so an unchanged order sends no ChildMoved notification.
                     if ((this.InputParameters != null) && this.InputParameters.MergeOrderWith(match.InputParameters)) {
-                        this.OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildMoved, null, null);
+                        this.OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildMoved, null, null);
                     }
                 }
                 // Collection index 108 is extended properties. It follows the same skip, null and
@@ -424,7 +424,7 @@ namespace ServiceStudio.Model
                 // are single-valued, so there is no order to merge.
                 if (!this.Match.SkipProperty((CollectionIndex)108)) {
                     if ((this.ExtendedProperties != null) && this.ExtendedProperties.MergeOrderWith(match.ExtendedProperties)) {
-                        this.OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildMoved, null, null);
+                        this.OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildMoved, null, null);
                     }
                 }
             }
@@ -605,7 +605,7 @@ namespace ServiceStudio.Model
                 // Post-add hooks and the ChildCreated notification run only after the collection
                 // has changed, so listeners observe the child already in place.
                 OnAfterChildAdded(child);
-                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null);
+                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null);
             }
             void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ConstantDBInputParameter>.RemoveChild(ServiceStudio.Model.Variables.ConstantDBInputParameter child) {
                 // The index is taken before removal, because OnAfterChildRemoved needs the child's
@@ -619,14 +619,14 @@ namespace ServiceStudio.Model
                                                               });
                 // On removal, the collection notification comes before the after-removed hook,
                 // which is the reverse of the order used when adding.
-                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null);
+                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);
                 OnAfterChildRemoved(child, indexInParent);
             }
             // Reports a change inside a parameter as an update of the whole input parameters
             // collection. The change origin and the change-tracking flag are passed through
             // unchanged.
             void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ConstantDBInputParameter>.OnChildUpdate(ServiceStudio.Model.Variables.ConstantDBInputParameter child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
-                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                OnCollectionUpdate(Nodes.EmailScreen.InputParametersCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
             // Every input parameter child belongs to the same collection, so the child argument is
@@ -647,7 +647,7 @@ namespace ServiceStudio.Model
                     ExtendedProperties.Add(child).AndCheckResult();
                 });
                 OnAfterChildAdded(child);
-                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildCreated, null, null);
+                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated, null, null);
             }
             void ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.RemoveChild(ExtendedProperty child) {
                 // The index is captured before removal, so the after-removed hook gets the former
@@ -657,13 +657,13 @@ namespace ServiceStudio.Model
                                                               modelChange: () => {
                                                                   ExtendedProperties.RemoveAt(indexInParent);
                                                               });
-                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null);
+                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);
                 OnAfterChildRemoved(child, indexInParent);
             }
             // A change inside an extended property is reported as an update of the extended
             // properties collection.
             void ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.OnChildUpdate(ExtendedProperty child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
-                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
             // Every extended property child maps to the same collection, so the child argument is

@@ -51,14 +51,14 @@ namespace ServiceStudio.Model
 #pragma warning disable 618
 			internal static readonly Func<Nodes.JSONDeserialize, ISSSequence<NRAction.AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
 			internal static readonly Action<Nodes.JSONDeserialize, ISSSequence<NRAction.AbstractMetadata>> _metadataSetter = ((obj, val) => { obj._metadata = val; });
-			internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.JSONDeserializeMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(NRAction.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(NRAction.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 #pragma warning restore 618
 
 			internal static readonly Func<Nodes.JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> _jsonGetter = obj => obj._json;
 			internal static readonly Action<Nodes.JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> _jsonSetter = (obj, val) => { obj._json = val; };
 
 #pragma warning disable 618
-			internal static readonly CollectionMetadata JSONCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.JSONDeserializeJSON, "JSONString", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+			internal static readonly CollectionMetadata JSONCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.JSON, "JSONString", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 #pragma warning restore 618
 
 			static JSONDeserialize()
@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
 					obj => obj.JSON,
 					null,
 					null,
-					BridaNia.Model.Implementation.CollectionIndex.JSONDeserializeJSON,
+					BridaNia.Model.Implementation.CollectionIndex.JSON,
 					JSONPropertyMetadata,
 					false);
 
@@ -410,7 +410,7 @@ private void InitializeDefaultValues()
 
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
 				{
-					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.JSONDeserializeMetadata);
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
 				}
 			}
 
@@ -666,7 +666,7 @@ private void InitializeDefaultValues()
 
 				// Text resources are visited only when JSON is set and the kind reports
 				// translation resources for it.
-				if ((JSON is not null) && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.NoTextResourceType, "JSON", JSON))
+				if ((JSON is not null) && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "JSON", JSON))
 				{
 					JSON.ApplyToTextResources(action);
 				}

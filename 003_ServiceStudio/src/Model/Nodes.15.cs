@@ -31,7 +31,27 @@ using System.Text;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
 
-        public sealed partial class RecordListToExcel : AbstractNode, IFlowNode, IRecordListToExcelNode {
+        public sealed partial class RecordListToExcel : AbstractNode, global::BridaNia.Model.IFlowNode, IRecordListToExcelNode {
+            private static readonly Func<RecordListToExcel, string> _nameGetter;
+            private static readonly Func<RecordListToExcel, string> _descriptionGetter;
+            private static readonly Func<RecordListToExcel, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Func<RecordListToExcel, AbstractExpression> _recordListGetter;
+            private static readonly Action<RecordListToExcel, string> _nameSetter;
+            private static readonly Action<RecordListToExcel, string> _descriptionSetter;
+            private static readonly Action<RecordListToExcel, ISSSequence<AbstractMetadata>> _metadataSetter;
+            private static readonly Action<RecordListToExcel, AbstractExpression> _recordListSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata RecordListPropertyMetadata;
+            public static readonly CollectionMetadata AttributeSelectionCollectionMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly CollectionMetadata RecordListCollectionMetadata;
+            public static readonly NamePropertyDescriptor<RecordListToExcel> NamePropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<RecordListToExcel> DescriptionPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<RecordListToExcel> RecordListPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             static RecordListToExcel() {
                 _nameGetter = (obj) => obj._name;
@@ -46,21 +66,21 @@ namespace ServiceStudio.Model {
                 _metadataGetter = (obj) => obj._metadata;
                 _metadataSetter = (obj, val) => obj._metadata = val;
 
-                AttributeSelectionCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordListToExcel_AttributeSelection, "Attributes", false, false, false, false, false, false, false, null, "All", false, typeof(RecordListToExcelAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordListToExcel_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                AttributeSelectionCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributeSelection, "Attributes", false, false, false, false, false, false, false, null, "All", false, typeof(RecordListToExcelAttribute.Kind), false, false, false, false, false, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
                 _recordListGetter = (obj) => obj._recordList;
                 _recordListSetter = (obj, val) => obj._recordList = val;
-                RecordListCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordListToExcel_RecordList, "RecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+                RecordListCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordList, "RecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
 
-                NamePropertyDescriptor = new NamePropertyDescriptor<RecordListToExcel>(new PropertyDescriptorInfo(PropertyType.RecordListToExcel_Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                NamePropertyDescriptor = new NamePropertyDescriptor<RecordListToExcel>(new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                     o => NamePropertyMetadata, (obj) => obj.Name, (obj, val) => obj.SetName(val));
 
-                DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<RecordListToExcel>(new PropertyDescriptorInfo(PropertyType.RecordListToExcel_Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
+                DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<RecordListToExcel>(new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
                     o => DescriptionPropertyMetadata, (obj) => obj.Description, (obj, val) => obj.Description = val);
 
                 RecordListPropertyDescriptor = new ExpressionPropertyDescriptor<RecordListToExcel>(new PropertyDescriptorInfo(PropertyType.RecordListToExcel_RecordList, "RecordList", "Record List", null, null, false, false, false, true, true, false, false, obj => null, null),
                     o => RecordListPropertyMetadata, (obj) => obj.RecordList,
-                    null, null, CollectionIndex.RecordListToExcel_RecordList, RecordListPropertyMetadata, false);
+                    null, null, CollectionIndex.RecordList, RecordListPropertyMetadata, false);
             }
 
             public RecordListToExcel(AbstractEntity parent, string name) : this((IParent<AbstractNode>)parent, name) { }
@@ -165,8 +185,8 @@ namespace ServiceStudio.Model {
                 if (loader.LoadExpressionOrSQLExpressionAsElement(RecordListPropertyMetadata)) {
                     loader.LoadChildren(this, RecordListPropertyDescriptor.CollectionIndex);
                 }
-                if (loader.ShouldLoad(AttributeSelectionCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.RecordListToExcel_AttributeSelection); }
-                if (loader.ShouldLoad(MetadataCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.RecordListToExcel_Metadata); }
+                if (loader.ShouldLoad(AttributeSelectionCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.AttributeSelection); }
+                if (loader.ShouldLoad(MetadataCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.Metadata); }
             }
 
             public override void SaveChildren(IXmlSerializer saver) {
@@ -224,7 +244,7 @@ namespace ServiceStudio.Model {
                 base.ApplyToTextResources(action);
                 // Text resources in the expression are visited only when a list is set and the
                 // kind says it holds translatable values.
-                if (RecordList != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Value, "RecordList", RecordList)) {
+                if (RecordList != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "RecordList", RecordList)) {
                     RecordList.ApplyToTextResources(action);
                 }
             }
@@ -254,8 +274,8 @@ namespace ServiceStudio.Model {
                             NamePropertyDescriptor,
                             DescriptionPropertyDescriptor,
                             RecordListPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.RecordListToExcel_AttributeSelection, "AttributeSelection"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.RecordListToExcel_Metadata, "Metadata"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AttributeSelection, "AttributeSelection"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                         };
                     }
                     return specificProperties;

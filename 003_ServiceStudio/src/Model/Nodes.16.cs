@@ -8,7 +8,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Internal.Common;
 
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
@@ -19,45 +18,16 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Undo;
 
-using AbstractBusinessComponent = ServiceStudio.Model.AbstractBusinessComponent;
 using AbstractFlow              = ServiceStudio.Model.AbstractFlow;
 using AbstractNode              = ServiceStudio.Model.AbstractNode;
 using AbstractNodeKind          = ServiceStudio.Model.AbstractNodeKind;
 using AbstractObject            = ServiceStudio.Model.AbstractObject;
 using AbstractObjectKind        = ServiceStudio.Model.AbstractObjectKind;
-using AbstractReplaceTarget      = ServiceStudio.Model.AbstractReplaceTarget;
-using AbstractServer            = ServiceStudio.Model.AbstractServer;
 using AbstractType              = ServiceStudio.Model.AbstractType;
 using AbstractVariable          = ServiceStudio.Model.AbstractVariable;
-using AbstractWebScreen         = ServiceStudio.Model.AbstractWebScreen;
-using ConcreteOQLFunction       = ServiceStudio.Model.ConcreteOQLFunction;
-using CrossReferenceHandler     = ServiceStudio.Model.CrossReferenceHandler;
-using CustomEntityAdvancedQuery = ServiceStudio.Model.CustomEntityAdvancedQuery;
 using CustomEntityAttribute     = ServiceStudio.Model.CustomEntityAttribute;
-using CustomEntityIndex         = ServiceStudio.Model.CustomEntityIndex;
-using CustomEntityIndexAttribute= ServiceStudio.Model.CustomEntityIndexAttribute;
-using CustomEntityQueryAggregate= ServiceStudio.Model.CustomEntityQueryAggregate;
-using CustomEntityQueryCondition= ServiceStudio.Model.CustomEntityQueryCondition;
-using CustomEntityQueryFilterGroup= ServiceStudio.Model.CustomEntityQueryFilterGroup;
-using CustomEntityQueryFilterStructure= ServiceStudio.Model.CustomEntityQueryFilterStructure;
-using CustomEntityQueryOrderBy  = ServiceStudio.Model.CustomEntityQueryOrderBy;
-using CustomEntityQueryOrderByAttribute= ServiceStudio.Model.CustomEntityQueryOrderByAttribute;
-using CustomVariable            = ServiceStudio.Model.CustomVariable;
-using DistinctParentKeys        = ServiceStudio.Model.DistinctParentKeys;
-using DragDropEffects           = ServiceStudio.DragDrop.DragDropEffects;
-using ObjectTypeMatch           = ServiceStudio.Model.ObjectTypeMatch;
-using PluginAPIAdapter          = ServiceStudio.Model.PluginAPIAdapter;
-using Signature                 = ServiceStudio.Model.Signatures.Signature;
-using StructuredUnknownLiteral  = ServiceStudio.Model.StructuredUnknownLiteral;
 using TextResources             = ServiceStudio.Model.TextResources;
-using TextResourceWizard        = ServiceStudio.Model.TextResourceWizard;
 using Threading                 = System.Threading;
-using UploadApplicationWhenRuntimeDiscardsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeDiscardsChanges;
-using UploadApplicationWhenRuntimeKeepsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeKeepsChanges;
-using VariableAttribute         = ServiceStudio.Model.VariableAttribute;
-using VirtualEntityQuery        = ServiceStudio.Model.VirtualEntityQuery;
-using VirtualEntityReference    = ServiceStudio.Model.VirtualEntityReference;
-using XSLTHelper                = ServiceStudio.Model.XSLTHelper;
 #region Authored code
 
 using System;
@@ -101,6 +71,8 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
             ServiceStudio.Model.Interfaces.IReferer
         {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Returns the properties of this object.
             /// </summary>

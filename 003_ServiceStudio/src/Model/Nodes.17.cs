@@ -14,7 +14,6 @@ using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.Actions;
 using static global::ServiceStudio.Model.WebWidgetEvents;
 using WebBlock = ServiceStudio.Model.Nodes.WebBlock;
 

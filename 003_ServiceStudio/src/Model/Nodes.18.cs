@@ -16,6 +16,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

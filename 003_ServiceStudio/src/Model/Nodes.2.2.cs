@@ -9,7 +9,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Internal.Common;
 
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
@@ -20,45 +19,16 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Undo;
 
-using AbstractBusinessComponent = ServiceStudio.Model.AbstractBusinessComponent;
 using AbstractFlow              = ServiceStudio.Model.AbstractFlow;
 using AbstractNode              = ServiceStudio.Model.AbstractNode;
 using AbstractNodeKind          = ServiceStudio.Model.AbstractNodeKind;
 using AbstractObject            = ServiceStudio.Model.AbstractObject;
 using AbstractObjectKind        = ServiceStudio.Model.AbstractObjectKind;
-using AbstractReplaceTarget      = ServiceStudio.Model.AbstractReplaceTarget;
-using AbstractServer            = ServiceStudio.Model.AbstractServer;
 using AbstractType              = ServiceStudio.Model.AbstractType;
 using AbstractVariable          = ServiceStudio.Model.AbstractVariable;
-using AbstractWebScreen         = ServiceStudio.Model.AbstractWebScreen;
-using ConcreteOQLFunction       = ServiceStudio.Model.ConcreteOQLFunction;
-using CrossReferenceHandler     = ServiceStudio.Model.CrossReferenceHandler;
-using CustomEntityAdvancedQuery = ServiceStudio.Model.CustomEntityAdvancedQuery;
 using CustomEntityAttribute     = ServiceStudio.Model.CustomEntityAttribute;
-using CustomEntityIndex         = ServiceStudio.Model.CustomEntityIndex;
-using CustomEntityIndexAttribute= ServiceStudio.Model.CustomEntityIndexAttribute;
-using CustomEntityQueryAggregate= ServiceStudio.Model.CustomEntityQueryAggregate;
-using CustomEntityQueryCondition= ServiceStudio.Model.CustomEntityQueryCondition;
-using CustomEntityQueryFilterGroup= ServiceStudio.Model.CustomEntityQueryFilterGroup;
-using CustomEntityQueryFilterStructure= ServiceStudio.Model.CustomEntityQueryFilterStructure;
-using CustomEntityQueryOrderBy  = ServiceStudio.Model.CustomEntityQueryOrderBy;
-using CustomEntityQueryOrderByAttribute= ServiceStudio.Model.CustomEntityQueryOrderByAttribute;
-using CustomVariable            = ServiceStudio.Model.CustomVariable;
-using DistinctParentKeys        = ServiceStudio.Model.DistinctParentKeys;
-using DragDropEffects           = ServiceStudio.DragDrop.DragDropEffects;
-using ObjectTypeMatch           = ServiceStudio.Model.ObjectTypeMatch;
-using PluginAPIAdapter          = ServiceStudio.Model.PluginAPIAdapter;
-using Signature                 = ServiceStudio.Model.Signatures.Signature;
-using StructuredUnknownLiteral  = ServiceStudio.Model.StructuredUnknownLiteral;
 using TextResources             = ServiceStudio.Model.TextResources;
-using TextResourceWizard        = ServiceStudio.Model.TextResourceWizard;
 using Threading                 = System.Threading;
-using UploadApplicationWhenRuntimeDiscardsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeDiscardsChanges;
-using UploadApplicationWhenRuntimeKeepsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeKeepsChanges;
-using VariableAttribute         = ServiceStudio.Model.VariableAttribute;
-using VirtualEntityQuery        = ServiceStudio.Model.VirtualEntityQuery;
-using VirtualEntityReference    = ServiceStudio.Model.VirtualEntityReference;
-using XSLTHelper                = ServiceStudio.Model.XSLTHelper;
 #region Authored code
 
 using System;
@@ -98,6 +68,13 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.DragDrop.IDraggableType,
             ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
+            private static readonly Func<Start, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Action<Start, ISSSequence<AbstractMetadata>> _metadataSetter;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Model API
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {
@@ -254,7 +231,7 @@ namespace ServiceStudio.Model
                 Start foreignStart = (Start)Match.ForeignObject;
                 // Metadata order is merged only when the match does not skip this collection and a
                 // sequence exists; a notification goes out only when the merge reports a change.
-                if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.StartMetadata) && Metadata != null && SSCollectionsExtensions.MergeOrderWith<AbstractMetadata>(Metadata, foreignStart.Metadata))
+                if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) && Metadata != null && SSCollectionsExtensions.MergeOrderWith<AbstractMetadata>(Metadata, foreignStart.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
@@ -274,7 +251,7 @@ namespace ServiceStudio.Model
             {
                 // The metadata collection takes only metadata kinds, and only those that allow
                 // this node as a parent.
-                if (collectionIndex == CollectionIndex.StartMetadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
@@ -283,22 +260,22 @@ namespace ServiceStudio.Model
             {
                 // The field is returned even when it is still the shared empty sequence, whatever
                 // the skip flag says.
-                if (collectionIndex == CollectionIndex.StartMetadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return _metadata;
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndex.StartMetadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // Before loading, the field must still be a read-only placeholder; when the
                     // feature flag allows it, a collection that may hold system objects is also
                     // allowed.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                     else
-                        DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
 
                     // With no system metadata present, a new writable sequence of the requested
                     // capacity replaces the placeholder.
@@ -311,7 +288,7 @@ namespace ServiceStudio.Model
                     // Anything already present must come from the system structure; it is kept
                     // ahead of the loaded children, and the capacity grows by its count, for
                     // example 3 loaded plus 2 system gives 5.
-                    DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                     ISSSequence<AbstractMetadata> systemMetadata = _metadata;
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + systemMetadata.Count);
                     ((C5.IExtensible<AbstractMetadata>)_metadata).AddAll(systemMetadata);
@@ -323,7 +300,7 @@ namespace ServiceStudio.Model
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
                 // Reads the property, so a placeholder sequence also counts as empty.
-                if (collectionIndex == CollectionIndex.StartMetadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return Collections.IsEmpty<AbstractMetadata>(Metadata);
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
@@ -339,7 +316,7 @@ namespace ServiceStudio.Model
                     Metadata = Collections.Initialize<AbstractMetadata>(Metadata, this, MetadataCollectionMetadata, default(int?));
                     // The add result is checked in debug builds to catch a duplicate or rejected
                     // child.
-                    DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).Add(child));
                 });
                 // Child hooks run before the collection notification, so listeners see the child
                 // already set up.
@@ -351,7 +328,7 @@ namespace ServiceStudio.Model
             {
                 // The index is taken before removal, because removal hooks and undo need the
                 // child's former position.
-                int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
                     ((C5.IList<AbstractMetadata>)Metadata).RemoveAt(indexInParent);
@@ -395,7 +372,7 @@ namespace ServiceStudio.Model
                 _metadataSetter = (obj, val) => obj._metadata = val;
                 // The metadata collection accepts only metadata kinds; the remaining flags are
                 // passed to the collection metadata unchanged.
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.StartMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             }
 
             public Start(AbstractEntity parent) : this((ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent)
@@ -476,7 +453,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
-                    loader.LoadChildren(this, CollectionIndex.StartMetadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -516,7 +493,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<Model.PropertyDescriptors.IPropertyDescriptor>
                         {
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.StartMetadata, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;

@@ -11,13 +11,11 @@ using BridaNia.Model.Implementation.Extensions;
 
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Common;
 
-using FormReplaceType = ServiceStudio.Common.FormReplaceType;
 
 namespace ServiceStudio.Model
 {
@@ -25,6 +23,9 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractQueueSMSContentNode : AbstractSMSContentNode, IObjectWithPropertiesReferedByName, IReferer
 		{
+			private ApplicationPhone _largeAccount;
+			private PreviousValue _previousLargeAccountValue;
+			private IEnumerable<PropertyDescriptor> properties;
 			public abstract AbstractQueueSMSContentNodeKind AbstractQueueSMSContentNodeKind { get; }
 
 			public override sealed AbstractSMSContentNodeKind AbstractSMSContentNodeKind

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -10,11 +9,8 @@ using ServiceStudio.Properties;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Model.Common;
-using BridaNia.Internal.Common;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using ServiceStudio.Model;
@@ -27,6 +23,7 @@ namespace ServiceStudio.Model
 					{
 						public sealed partial class Kind:AbstractNodeKind<RecordListToExcel.Kind>
 							{
+								private static readonly Icon _icon;
 								static Kind()
 									{
 										_icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/RecordListToExcel.ico");

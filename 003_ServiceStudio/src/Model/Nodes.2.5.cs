@@ -1,7 +1,6 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -86,19 +85,6 @@ namespace ServiceStudio.Model
                     // a null child.
                     if (_largeAccount != null)
                         yield return _largeAccount;
-                }
-            }
-
-            /// <summary>
-            /// Yields at most one name, the previous name of the large account value, and nothing
-            /// when there is no previous value.
-            /// </summary>
-            public override IEnumerable<string> PreviousReferenceNames
-            {
-                get
-                {
-                    if (PreviousLargeAccountValue != null)
-                        yield return PreviousLargeAccountValue.PreviousName;
                 }
             }
         }

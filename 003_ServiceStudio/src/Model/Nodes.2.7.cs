@@ -47,22 +47,6 @@ namespace ServiceStudio.Model {
 				}
 				#endregion
 
-
-				/// <summary>
-				/// Gives the phone node the common position and disabled entries, followed by a
-				/// name and description that are declared on ApplicationPhone itself rather than on
-				/// a query base.
-				/// </summary>
-				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> BasePropertyDescriptorAndMetadatas {
-					get {
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)ApplicationPhone.NamePropertyDescriptor, ApplicationPhone.NamePropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)ApplicationPhone.DescriptionPropertyDescriptor, ApplicationPhone.DescriptionPropertyMetadata);
-					}
-				}
-
 				#endregion
 								
 			}

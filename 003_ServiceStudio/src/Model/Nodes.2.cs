@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Internal;
@@ -30,12 +29,18 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
-using WeakReferenceResolver = ServiceStudio.WeakReferences.WeakReferenceResolver;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         #region Abstract Classes
         public abstract partial class AbstractContentNode : AbstractNode, IContentNode, IFlowNode, IContentObject, IReferedByName, IServerContentNode, IWidgetOwner, ITopLevelWidgetParent, IObjectWithPreparation, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.LocalVariable> {
+            private string _name;
+            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region IFlowNode interface
 
             ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);

@@ -5,6 +5,9 @@ namespace ServiceStudio.Model {
 
     public static partial class Nodes {
         public sealed partial class WebScreen : AbstractWebInteractiveContentNode, BridaNia.Model.UI.Web.IWebScreen, ServiceStudio.Model.Interfaces.IWebScreen, ServiceStudio.PluginAPI.Model.UI.IWebScreen {
+            public static readonly PropertyMetadata PermissionsPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata ScreenExtendedPropertiesPropertyMetadata; // assigned nowhere in the first commit
+            private bool _screenExtendedPropertiesIsLoaded;
             [global::System.Diagnostics.DebuggerNonUserCode]
             public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
                 if (typeof(Type) == typeof(AbstractStyleSheet))
@@ -369,7 +372,7 @@ namespace ServiceStudio.Model {
                         // This is the cacheable-collection undo record. It carries the collection
                         // index so that undo can restore the lazy-load state along with the
                         // reference. Keep the index in step with the one used by the getter.
-                        global::ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField<Nodes.WebScreen, ISSSequence<ExtendedProperty>>(this, this._screenExtendedPropertiesGetter, this._screenExtendedPropertiesSetter, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties);
+                        global::ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField<Nodes.WebScreen, ISSSequence<ExtendedProperty>>(this, _screenExtendedPropertiesGetter, _screenExtendedPropertiesSetter, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties);
                         this._screenExtendedProperties = value;
                     }
                 }
@@ -384,7 +387,7 @@ namespace ServiceStudio.Model {
                         // The undo record is created before the field is assigned, so that undo
                         // captures the old collection. Assigning the same instance is skipped, so
                         // it leaves no undo entry.
-                        global::ServiceStudio.Undo.Operations.CreateChangeField<Nodes.WebScreen, ISSCollection<Permission>>(this, this._permissionsGetter, this._permissionsSetter);
+                        global::ServiceStudio.Undo.Operations.CreateChangeField<Nodes.WebScreen, ISSCollection<Permission>>(this, _permissionsGetter, _permissionsSetter);
                         this._permissions = value;
                     }
                 }
@@ -492,16 +495,16 @@ namespace ServiceStudio.Model {
                     // at this point. With it on, it may also be a writable collection, as long as
                     // this index may contain system objects.
                     if (!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        DebugExtensions.MustBeTrue(this._permissions.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._permissions.IsReadOnly);
                     } else {
-                        DebugExtensions.MustBeTrue(this._permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                     if (this._permissions.IsEmpty()) {
                         // The read-only placeholder is swapped for a writable collection before
                         // loading adds any children.
                         this._permissions = this.CreateSSCollection<Permission>(PermissionsCollectionMetadata, capacity);
                     } else {
-                        DebugExtensions.MustBeTrue(this._permissions.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._permissions.All(x => x.FromSystemStructure));
                         var tmp = this._permissions;
                         this._permissions = this.CreateSSCollection<Permission>(PermissionsCollectionMetadata, capacity + tmp.Count);
                         this._permissions.AddAll(tmp);
@@ -509,14 +512,14 @@ namespace ServiceStudio.Model {
                     break;
                 case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties:
                     if (!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        DebugExtensions.MustBeTrue(this._screenExtendedProperties.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._screenExtendedProperties.IsReadOnly);
                     } else {
-                        DebugExtensions.MustBeTrue(this._screenExtendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._screenExtendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                     if (this._screenExtendedProperties.IsEmpty()) {
                         this._screenExtendedProperties = this.CreateSSSequence<ExtendedProperty>(ScreenExtendedPropertiesCollectionMetadata, capacity);
                     } else {
-                        DebugExtensions.MustBeTrue(this._screenExtendedProperties.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._screenExtendedProperties.All(x => x.FromSystemStructure));
                         var tmpExtendedProperties = this._screenExtendedProperties;
                         this._screenExtendedProperties = this.CreateSSSequence<ExtendedProperty>(ScreenExtendedPropertiesCollectionMetadata, capacity + tmpExtendedProperties.Count);
                         this._screenExtendedProperties.AddAll(tmpExtendedProperties);

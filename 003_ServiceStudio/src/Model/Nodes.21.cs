@@ -6,6 +6,10 @@ public static partial class Nodes
 {
 	public abstract partial class AbstractNonQueueSMSContentNode : Nodes.AbstractSMSContentNode, ServiceStudio.Model.Interfaces.INodeWithScreenActions, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.INode, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IServerScreenFlowNodeWithNavigationLinks, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNodeWithNavigationLinks, ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference
 	{
+        public abstract global::ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNodeKind AbstractNonQueueSMSContentNodeKind { get; }
+		private Flows.NonQueueSMSPreparation _preparation;
+		private ISSCollection<Flows.SMSScreenAction> _screenActions;
+		private ISSSequence<SMSPattern> _smsPatterns;
 		public sealed override Nodes.AbstractSMSContentNodeKind AbstractSMSContentNodeKind
 		{
 			get
@@ -53,14 +57,14 @@ public static partial class Nodes
 			{ 
 				// SMSPatterns loads lazily on first read. Reading the field directly can see it
 				// before it is loaded.
-				EnsureCacheableCollectionIsLoaded(() => _smsPatterns, BridaNia.Model.Implementation.CollectionIndex.SMSPatternsIndex, ref _smsPatternsIsLoaded);
+				EnsureCacheableCollectionIsLoaded(() => _smsPatterns, BridaNia.Model.Implementation.CollectionIndex.SMSPatterns, ref _smsPatternsIsLoaded);
 				return _smsPatterns;
 			}
 			private set 
 			{ 
 				if(_smsPatterns != value)
 				{
-					ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField(this, _smsPatternsGetter, _smsPatternsSetter, BridaNia.Model.Implementation.CollectionIndex.SMSPatternsIndex);
+					ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField(this, _smsPatternsGetter, _smsPatternsSetter, BridaNia.Model.Implementation.CollectionIndex.SMSPatterns);
 					_smsPatterns = value; 
 				}
 			}
@@ -77,7 +81,7 @@ public static partial class Nodes
 			// Order merging is skipped when the match excludes this collection. A change of order
 			// raises ChildMoved only when MergeOrderWith reports one, so listeners see no event
 			// when the order already agrees.
-			if(!this.Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.SMSPatternsIndex) &&
+			if(!this.Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.SMSPatterns) &&
 				this.SMSPatterns != null &&
 				this.SMSPatterns.MergeOrderWith(foreignObject.SMSPatterns))
 			{
@@ -94,10 +98,10 @@ public static partial class Nodes
 				case BridaNia.Model.Implementation.CollectionIndex.NonQueueSMSPreparationIndex:
 					return childKind == Flows.AbstractSMSPreparationFlowKind<Flows.NonQueueSMSPreparation.Kind>.Instance 
 					&& childKind.IsAllowedIn(this);
-				case BridaNia.Model.Implementation.CollectionIndex.ScreenActionsIndex:
+				case BridaNia.Model.Implementation.CollectionIndex.ScreenActions:
 					return childKind == Flows.AbstractScreenActionFlowKind<Flows.SMSScreenAction.Kind>.Instance 
 					&& childKind.IsAllowedIn(this);
-				case BridaNia.Model.Implementation.CollectionIndex.SMSPatternsIndex:
+				case BridaNia.Model.Implementation.CollectionIndex.SMSPatterns:
 					return childKind == ServiceStudio.Model.AbstractObjectKind<SMSPattern.Kind>.Instance 
 					&& childKind.IsAllowedIn(this);
 				default:

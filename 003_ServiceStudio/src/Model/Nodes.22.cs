@@ -14,7 +14,6 @@ using BridaNia.Model.Implementation.Extensions;
 
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
@@ -22,7 +21,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.WeakReferences;
-using FormReplaceType = ServiceStudio.Common.FormReplaceType;
 
 namespace ServiceStudio.Model
 {
@@ -30,6 +28,10 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractNonQueueSMSContentNode : AbstractSMSContentNode, INodeWithScreenActions, IServerScreenFlowNodeWithNavigationLinks, IParent<Flows.NonQueueSMSPreparation>, IParent<Flows.SMSScreenAction>, IParent<SMSPattern>
 		{
+			private bool _smsPatternsIsLoaded;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Children management
 
 			#region Preparation
@@ -211,18 +213,18 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.SMSNodeBase_Preparation:
+					case CollectionIndex.Preparation:
 						return Collections.ToSSSequence(_preparation);
 
-					case CollectionIndex.AbstractScreenFlowNode_ScreenActions:
+					case CollectionIndex.ScreenActions:
 						return _screenActions;
 
-					case CollectionIndex.SMSContentNode_SMSPatterns:
+					case CollectionIndex.SMSPatterns:
 						if (!skipUnloadedObjects)
 						{
 							// Patterns are cacheable and may not be in memory yet; this loads them
 							// on demand and sets the loaded flag.
-							EnsureCacheableCollectionIsLoaded(() => _smsPatterns, CollectionIndex.SMSContentNode_SMSPatterns, ref _smsPatternsIsLoaded);
+							EnsureCacheableCollectionIsLoaded(() => _smsPatterns, CollectionIndex.SMSPatterns, ref _smsPatternsIsLoaded);
 						}
 						return _smsPatterns;
 
@@ -240,7 +242,7 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.AbstractScreenFlowNode_ScreenActions:
+					case CollectionIndex.ScreenActions:
 						if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						{
 							DebugExtensions.MustBeTrue(_screenActions.IsReadOnly);
@@ -269,7 +271,7 @@ namespace ServiceStudio.Model
 							_screenActions.AddAll(SMSScreenActionsFromSystemStructure);
 						}
 						break;
-					case CollectionIndex.SMSContentNode_SMSPatterns:
+					case CollectionIndex.SMSPatterns:
 						if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						{
 							DebugExtensions.MustBeTrue(_smsPatterns.IsReadOnly);
@@ -301,15 +303,15 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.SMSNodeBase_Preparation:
+					case CollectionIndex.Preparation:
 						return Preparation == null;
 
-					case CollectionIndex.AbstractScreenFlowNode_ScreenActions:
+					case CollectionIndex.ScreenActions:
 						return ScreenActions.IsEmpty();
-					case CollectionIndex.SMSContentNode_SMSPatterns:
+					case CollectionIndex.SMSPatterns:
 						// Asks the cache rather than the field, so a pattern list that has not
 						// been loaded is not taken as empty.
-						return !CacheableCollectionHasChildren<SMSPattern>(() => this._smsPatterns, CollectionIndex.SMSContentNode_SMSPatterns);
+						return !CacheableCollectionHasChildren<SMSPattern>(() => this._smsPatterns, CollectionIndex.SMSPatterns);
 
 					default:
 						return base.ChildCollectionIsEmpty(collectionIndex);
@@ -338,11 +340,11 @@ namespace ServiceStudio.Model
 			/// Metadata for each child slot; the kind type at the end ties a child kind to its slot
 			/// for GetChildCollectionMetadataForKind.
 			/// </summary>
-			public static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(CollectionIndex.SMSNodeBase_Preparation, "Preparation", false, false, true, true, true, true, false, null, "All", false, typeof(Flows.NonQueueSMSPreparation.Kind));
+			public static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(CollectionIndex.Preparation, "Preparation", false, false, true, true, true, true, false, null, "All", false, typeof(Flows.NonQueueSMSPreparation.Kind));
 
-			public static readonly CollectionMetadata ScreenActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractScreenFlowNode_ScreenActions, "ScreenActions", true, false, false, false, true, true, false, null, "All", false, typeof(Flows.SMSScreenAction.Kind));
+			public static readonly CollectionMetadata ScreenActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ScreenActions, "ScreenActions", true, false, false, false, true, true, false, null, "All", false, typeof(Flows.SMSScreenAction.Kind));
 
-			public static readonly CollectionMetadata SMSPatternsCollectionMetadata = new CollectionMetadata(CollectionIndex.SMSContentNode_SMSPatterns, "SMSPatterns", false, true, true, false, false, false, false, null, "All", false, typeof(SMSPattern.Kind));
+			public static readonly CollectionMetadata SMSPatternsCollectionMetadata = new CollectionMetadata(CollectionIndex.SMSPatterns, "SMSPatterns", false, true, true, false, false, false, false, null, "All", false, typeof(SMSPattern.Kind));
 			#endregion
 			#endregion
 			#endregion
@@ -465,17 +467,17 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(PreparationCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.SMSNodeBase_Preparation);
+					loader.LoadChildren(this, CollectionIndex.Preparation);
 				}
 				if (loader.ShouldLoad(ScreenActionsCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.AbstractScreenFlowNode_ScreenActions);
+					loader.LoadChildren(this, CollectionIndex.ScreenActions);
 				}
 				if (loader.ShouldLoad(SMSPatternsCollectionMetadata))
 				{
 					// Pattern loading may be deferred; the returned flag records whether the
 					// patterns are now in memory.
-					_smsPatternsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SMSContentNode_SMSPatterns);
+					_smsPatternsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SMSPatterns);
 				}
 			}
 
@@ -509,9 +511,9 @@ namespace ServiceStudio.Model
 					{
 						specificProperties = new List<IPropertyDescriptor>()
 						{
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSContentNode_SMSPatterns, "SMSPatterns"),
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSNodeBase_Preparation, "Preparation"),
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractScreenFlowNode_ScreenActions, "ScreenActions")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSPatterns, "SMSPatterns"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ScreenActions, "ScreenActions")
 						};
 					}
 					return specificProperties;

@@ -8,7 +8,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;
@@ -18,7 +17,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.Properties;
 
 
 namespace ServiceStudio.Model {
@@ -35,6 +33,8 @@ namespace ServiceStudio.Model {
 				ServiceStudio.Model.Interfaces.IObjectWithPreparation
 
 	{
+			private QueueSMSPreparation _preparation;
+			private ISSCollection<Argument> _arguments;
 			protected override void ValidateProperties(Action<VerifyMessage> addMessage) {
 				base.ValidateProperties(addMessage);
 				LargeAccountPropertyDescriptor.ValidateMandatory(this, addMessage);
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model {
 				switch (collectionIndex) {
 					case CollectionIndex.Arguments:
 						return childKind == Argument.Kind.Instance && childKind.IsAllowedIn(this);
-					case CollectionIndex.SMSQueuePreparation:
+					case CollectionIndex.Preparation:
 						return childKind == QueueSMSPreparation.Kind.Instance && childKind.IsAllowedIn(this);
 					default:
 						return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -82,7 +82,7 @@ namespace ServiceStudio.Model {
 				switch (collectionIndex) {
 					case CollectionIndex.Arguments:
 						return _arguments;
-					case CollectionIndex.SMSQueuePreparation:
+					case CollectionIndex.Preparation:
 						return _preparation.ToSSSequence();
 					default:
 						return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -118,7 +118,7 @@ namespace ServiceStudio.Model {
 				switch (collectionIndex) {
 					case CollectionIndex.Arguments:
 						return _arguments.IsEmpty();
-					case CollectionIndex.SMSQueuePreparation:
+					case CollectionIndex.Preparation:
 						return _preparation == null;
 					default:
 						return base.ChildCollectionIsEmpty(collectionIndex);
@@ -207,7 +207,7 @@ namespace ServiceStudio.Model {
 
 			public static readonly CollectionMetadata PreparationCollectionMetadata =
 				new CollectionMetadata(
-					CollectionIndex.SMSQueuePreparation,
+					CollectionIndex.Preparation,
 					"Preparation",
 					false,
 					false,
@@ -364,7 +364,7 @@ namespace ServiceStudio.Model {
 			protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(PreparationCollectionMetadata)) {
-					loader.LoadChildren(this, CollectionIndex.SMSQueuePreparation);
+					loader.LoadChildren(this, CollectionIndex.Preparation);
 				}
 				if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
 					loader.LoadChildren(this, CollectionIndex.Arguments);
@@ -564,7 +564,7 @@ namespace ServiceStudio.Model {
 					if (AbstractQueueSMSContentNode.specificProperties == null) {
 						AbstractQueueSMSContentNode.specificProperties = new List<IPropertyDescriptor>() {
 							LargeAccountPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSQueuePreparation, "Preparation"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
 							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
 						};
 					}

@@ -19,6 +19,22 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         
         public abstract partial class AbstractSMSContentNode : AbstractContentNode, ITopLevelSMSWidgetParent, IInputParametersProvider, IReferedByName, IBreakpointable, IObjectWithChangeTracking, IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<Variables.SerializableInputParameter> {
+        public abstract global::ServiceStudio.Model.Nodes.AbstractSMSContentNodeKind AbstractSMSContentNodeKind { get; }
+            private string _description;
+            private SMSEncodingWithInheritance _encoding;
+            private SMSSlotWithInheritance _phoneSlot;
+            private string _billingDescription;
+            private string _billingCode;
+            private SMSMaxLength _maxLength;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
+            private ISSSequence<AbstractTopLevelWidget> _widgets;
+            private bool _widgetsIsLoaded;
+            private IEnumerable<PropertyDescriptor> properties;
             
             /// <summary>
             /// The generic content kind is always the SMS-specific kind. Being sealed, subclasses
@@ -389,14 +405,14 @@ namespace ServiceStudio.Model {
                     // loading has happened so later reads skip it.
                     EnsureCacheableCollectionIsLoaded((() => {
                                 return _widgets;
-                            }), CollectionIndex.AbstractSMSContentNode_Widgets, ref _widgetsIsLoaded);
+                            }), CollectionIndex.Widgets, ref _widgetsIsLoaded);
                     return _widgets;
                 }
                 private set {
                     if ((_widgets != value)) {
                         // The undo entry for a cacheable collection also carries the collection
                         // index, so undo can restore the field together with its load state.
-                        ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField(this, _widgetsGetter, _widgetsSetter, CollectionIndex.AbstractSMSContentNode_Widgets);
+                        ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField(this, _widgetsGetter, _widgetsSetter, CollectionIndex.Widgets);
                         _widgets = value;
                     }
                 }
@@ -410,14 +426,14 @@ namespace ServiceStudio.Model {
                 // Ordering is merged only when the match does not skip this collection and the
                 // local collection exists. ChildMoved is raised only when MergeOrderWith reports a
                 // change, so an unchanged order produces no notification.
-                if (((!Match.SkipProperty(CollectionIndex.AbstractSMSContentNode_InputParameters)) 
+                if (((!Match.SkipProperty(CollectionIndex.InputParameters)) 
                             && ((InputParameters != null) 
                             && InputParameters.MergeOrderWith(foreignObject.InputParameters)))) {
                     OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
                 }
                 // The Widgets getter is used here, so checking for null or merging order may
                 // trigger loading of the widgets first.
-                if (((!Match.SkipProperty(CollectionIndex.AbstractSMSContentNode_Widgets)) 
+                if (((!Match.SkipProperty(CollectionIndex.Widgets)) 
                             && ((Widgets != null) 
                             && Widgets.MergeOrderWith(foreignObject.Widgets)))) {
                     OnCollectionUpdate(WidgetsCollectionMetadata, UpdateReason.ChildMoved);
@@ -426,13 +442,13 @@ namespace ServiceStudio.Model {
             
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 switch (collectionIndex) {
-                    case CollectionIndex.AbstractSMSContentNode_InputParameters:
+                    case CollectionIndex.InputParameters:
                         // Input parameters accept exactly the serializable input parameter kind.
                         // Widgets accept any top-level widget kind. Both also require IsAllowedIn
                         // for this node.
                         return ((childKind == Variables.AbstractSerializableInputParameterKind<Variables.SerializableInputParameter.Kind>.Instance) 
                                     && childKind.IsAllowedIn(this));
-                    case CollectionIndex.AbstractSMSContentNode_Widgets:
+                    case CollectionIndex.Widgets:
                         return ((childKind is AbstractTopLevelWidgetKind) 
                                     && childKind.IsAllowedIn(this));
                     default:
@@ -442,16 +458,16 @@ namespace ServiceStudio.Model {
             
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 switch (collectionIndex) {
-                    case CollectionIndex.AbstractSMSContentNode_InputParameters:
+                    case CollectionIndex.InputParameters:
                         return _inputParameters;
-                    case CollectionIndex.AbstractSMSContentNode_Widgets:
+                    case CollectionIndex.Widgets:
                         // When skipUnloadedObjects is true, the raw field is returned without
                         // forcing a load. Callers then see the collection in whatever state it is
                         // in, possibly not yet loaded.
                         if ((skipUnloadedObjects == false)) {
                             EnsureCacheableCollectionIsLoaded((() => {
                                         return _widgets;
-                                    }), CollectionIndex.AbstractSMSContentNode_Widgets, ref _widgetsIsLoaded);
+                                    }), CollectionIndex.Widgets, ref _widgetsIsLoaded);
                         }
                         return _widgets;
                     default:
@@ -468,11 +484,11 @@ namespace ServiceStudio.Model {
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
                 switch (collectionIndex) {
-                    case CollectionIndex.AbstractSMSContentNode_InputParameters:
+                    case CollectionIndex.InputParameters:
                         // Before load, the field must be read-only when the feature flag is off.
                         // With the flag on, it may also be writable if this collection index may
                         // contain system objects. MustBeTrue enforces both cases.
-                        if ((FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
+                        if ((ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
                             _inputParameters.IsReadOnly.MustBeTrue();
                         }
                         else {
@@ -492,10 +508,10 @@ namespace ServiceStudio.Model {
                             _inputParameters.AddAll(savedChildren);
                         }
                         break;
-                    case CollectionIndex.AbstractSMSContentNode_Widgets:
+                    case CollectionIndex.Widgets:
                         // Same read-only precondition as the input parameters branch above,
                         // applied to the lazily loaded widgets collection.
-                        if ((FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
+                        if ((ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
                             _widgets.IsReadOnly.MustBeTrue();
                         }
                         else {
@@ -522,16 +538,16 @@ namespace ServiceStudio.Model {
             
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                    case CollectionIndex.AbstractSMSContentNode_InputParameters:
+                    case CollectionIndex.InputParameters:
                         return InputParameters.IsEmpty();
-                    case CollectionIndex.AbstractSMSContentNode_Widgets:
+                    case CollectionIndex.Widgets:
                         // Emptiness of widgets is checked through the cacheable-collection helper
                         // rather than through the Widgets getter. This means the
                         // EnsureCacheableCollectionIsLoaded call in the getter is not reached from
                         // here.
                         return (CacheableCollectionHasChildren((() => {
                                         return _widgets;
-                                    }), CollectionIndex.AbstractSMSContentNode_Widgets) == false);
+                                    }), CollectionIndex.Widgets) == false);
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
                 }
@@ -585,7 +601,7 @@ namespace ServiceStudio.Model {
                     Widgets = Collections.Initialize<AbstractTopLevelWidget>(Widgets, this, WidgetsCollectionMetadata);
                     // With this feature on, the widgets are marked as loaded once a child is added
                     // directly. Otherwise the flag stays as it was.
-                    if (FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
+                    if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
                         _widgetsIsLoaded = true;
                     }
                     Widgets.Add(child).AndCheckResult();
@@ -668,6 +684,8 @@ namespace ServiceStudio.Model {
         }
         
         public abstract partial class AbstractQueueSMSContentNode : AbstractSMSContentNode, IObjectWithPropertiesReferedByName, IReferer, IObjectWithPreparation {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             
             protected override List<IPropertyDescriptor> PropertyCollection {
                 get {

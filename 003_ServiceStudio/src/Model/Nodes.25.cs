@@ -2,6 +2,56 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes {
         public abstract partial class AbstractSMSContentNode : Nodes.AbstractContentNode, ServiceStudio.Model.Interfaces.ITopLevelSMSWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectWithDescription {
+            private static readonly System.Func<AbstractSMSContentNode, string> _descriptionGetter;
+            private static readonly System.Func<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSEncodingWithInheritance> _encodingGetter;
+            private static readonly System.Func<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSSlotWithInheritance> _phoneSlotGetter;
+            private static readonly System.Func<AbstractSMSContentNode, string> _billingDescriptionGetter;
+            private static readonly System.Func<AbstractSMSContentNode, string> _billingCodeGetter;
+            private static readonly System.Func<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSMaxLength> _maxLengthGetter;
+            private static readonly System.Func<AbstractSMSContentNode, string> _createdByGetter;
+            private static readonly System.Func<AbstractSMSContentNode, string> _lastModifiedByGetter;
+            private static readonly System.Func<AbstractSMSContentNode, System.DateTime> _lastModifiedDateGetter;
+            private static readonly System.Func<AbstractSMSContentNode, string> _lastMergedByGetter;
+            private static readonly System.Func<AbstractSMSContentNode, System.DateTime> _lastMergedDateGetter;
+            private static readonly System.Func<AbstractSMSContentNode, ISSSequence<Variables.SerializableInputParameter>> _inputParametersGetter;
+            private static readonly System.Func<AbstractSMSContentNode, ISSSequence<SMSWidgets.AbstractTopLevelWidget>> _widgetsGetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _descriptionSetter;
+            private static readonly System.Action<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSEncodingWithInheritance> _encodingSetter;
+            private static readonly System.Action<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSSlotWithInheritance> _phoneSlotSetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _billingDescriptionSetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _billingCodeSetter;
+            private static readonly System.Action<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSMaxLength> _maxLengthSetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _createdBySetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _lastModifiedBySetter;
+            private static readonly System.Action<AbstractSMSContentNode, System.DateTime> _lastModifiedDateSetter;
+            private static readonly System.Action<AbstractSMSContentNode, string> _lastMergedBySetter;
+            private static readonly System.Action<AbstractSMSContentNode, System.DateTime> _lastMergedDateSetter;
+            private static readonly System.Action<AbstractSMSContentNode, ISSSequence<Variables.SerializableInputParameter>> _inputParametersSetter;
+            private static readonly System.Action<AbstractSMSContentNode, ISSSequence<SMSWidgets.AbstractTopLevelWidget>> _widgetsSetter;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata EncodingPropertyMetadata;
+            public static readonly PropertyMetadata PhoneSlotPropertyMetadata;
+            public static readonly PropertyMetadata BillingDescriptionPropertyMetadata;
+            public static readonly PropertyMetadata BillingCodePropertyMetadata;
+            public static readonly PropertyMetadata MaxLengthPropertyMetadata;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly CollectionMetadata InputParametersCollectionMetadata;
+            public static readonly CollectionMetadata WidgetsCollectionMetadata;
+            public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<AbstractSMSContentNode> DescriptionPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSEncodingWithInheritance> EncodingPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSSlotWithInheritance> PhoneSlotPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSMSContentNode> BillingDescriptionPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSMSContentNode> BillingCodePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<AbstractSMSContentNode, BridaNia.Model.Implementation.Enumerations.SMSMaxLength> MaxLengthPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSMSContentNode> CreatedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSMSContentNode> LastModifiedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<AbstractSMSContentNode> LastModifiedDatePropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSMSContentNode> LastMergedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<AbstractSMSContentNode> LastMergedDatePropertyDescriptor;
 
             /// <summary>
             /// Registers per-type accessors, metadata and editor descriptors once for every
@@ -107,10 +157,10 @@ namespace ServiceStudio.Model
                 // Collection metadata for input parameters. Its element kind is
                 // SerializableInputParameter.Kind, and its index constant must match the one used
                 // for this collection elsewhere in the model.
-                InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.AbstractSMSContentNode_InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+                InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
                 // Collection metadata for the top-level SMS widgets. Its element kind is
                 // AbstractTopLevelWidgetKind, and it has its own collection index.
-                WidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.AbstractSMSContentNode_Widgets, "Widgets", false, true, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.SMSWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+                WidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Widgets, "Widgets", false, true, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.SMSWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
                 // Editor descriptor for Description. Its default-value callback returns null, so
                 // no non-empty default is offered.
                 DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<Nodes.AbstractSMSContentNode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.String, "Description", "Description", (string)(null), (string)(null), false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => {

@@ -5,12 +5,27 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model;
 
 public static partial class Nodes {
 
   public sealed partial class ApplicationPhone : AbstractNode, IServerScreenFlowNode, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata> {
+    private static readonly Func<ApplicationPhone, string> _nameGetter;
+    private static readonly Func<ApplicationPhone, string> _descriptionGetter;
+    private static readonly Func<ApplicationPhone, ISSSequence<AbstractMetadata>> _metadataGetter;
+    private static readonly Action<ApplicationPhone, string> _nameSetter;
+    private static readonly Action<ApplicationPhone, string> _descriptionSetter;
+    private static readonly Action<ApplicationPhone, ISSSequence<AbstractMetadata>> _metadataSetter;
+    public static readonly PropertyMetadata NamePropertyMetadata;
+    public static readonly PropertyMetadata DescriptionPropertyMetadata;
+    public static readonly CollectionMetadata MetadataCollectionMetadata;
+    public static readonly NamePropertyDescriptor<ApplicationPhone> NamePropertyDescriptor;
+    public static readonly DescriptionPropertyDescriptor<ApplicationPhone> DescriptionPropertyDescriptor;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region Constructors
 
     partial void OnAfterInit();
@@ -91,9 +106,9 @@ public static partial class Nodes {
         // only the read-only placeholder is accepted; with it on, a collection that may hold
         // system objects is also accepted.
         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-          DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+          global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
         } else {
-          DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+          global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
         }
         // With nothing pre-populated, the writable sequence is sized exactly to the number of
         // children about to be loaded.
@@ -105,7 +120,7 @@ public static partial class Nodes {
         // system-structure metadata; in the second case a writable sequence is allocated with room
         // for both the loaded children and the existing system entries, which are copied in first
         // so they keep their place ahead of the loaded ones.
-        DebugExtensions.MustBeTrue(_metadata.All(static x => x.FromSystemStructure));
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(static x => x.FromSystemStructure));
         ISSSequence<AbstractMetadata> systemMetadata = _metadata;
         _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + systemMetadata.Count);
         ((C5.IExtensible<AbstractMetadata>)_metadata).AddAll(systemMetadata);
@@ -126,7 +141,7 @@ public static partial class Nodes {
       // lookups see the new child.
       OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
         Metadata = Collections.Initialize<AbstractMetadata>(Metadata, this, MetadataCollectionMetadata, null);
-        DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).Add(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).Add(child));
       });
       OnAfterChildAdded(child);
       OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -135,7 +150,7 @@ public static partial class Nodes {
     void IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child) {
       // The index is read before removal because OnAfterChildRemoved needs the child's former
       // position.
-      int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).IndexOf(child));
+      int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<AbstractMetadata>)Metadata).IndexOf(child));
       OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
         ((C5.IList<AbstractMetadata>)Metadata).RemoveAt(indexInParent);
       });
@@ -375,6 +390,9 @@ public static partial class Nodes {
     }
   }
   public sealed partial class GoToSMSDestination : AbstractGoToDestinationNode, ISMSDestination, IObjectWithPropertiesReferedByName, IReferer {
+    private ISMSDestinationWithUrl _destination;
+    private PreviousValue _previousDestinationValue;
+    private IEnumerable<PropertyDescriptor> properties;
     #region Enumerations
 
     public sealed override AbstractGoToDestinationNodeKind AbstractGoToDestinationNodeKind { get { return AbstractGoToDestinationNodeKind<Kind>.Instance; } }

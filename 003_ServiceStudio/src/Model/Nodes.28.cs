@@ -4,6 +4,7 @@ namespace ServiceStudio.Model
     using BridaNia.MetaModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Undo;
+    using BridaNia.RuntimeCommon;
 
     public static partial class Nodes
     {

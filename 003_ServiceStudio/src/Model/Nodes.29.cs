@@ -145,6 +145,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractGoToDestinationNode : AbstractNode, ServiceStudio.Model.Interfaces.IDestination, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
         {
+        public abstract void SetDestination(global::ServiceStudio.Model.Interfaces.IDestinationWithUrl value);
+        public abstract global::ServiceStudio.Model.Interfaces.IDestinationWithUrl GetDestination();
             /// <summary>
             /// Scope cache for go-to destination nodes; it currently contributes only the base node
             /// entries.

@@ -7,7 +7,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Internal.Common;
 
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
@@ -18,45 +17,16 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Undo;
 
-using AbstractBusinessComponent = ServiceStudio.Model.AbstractBusinessComponent;
 using AbstractFlow              = ServiceStudio.Model.AbstractFlow;
 using AbstractNode              = ServiceStudio.Model.AbstractNode;
 using AbstractNodeKind          = ServiceStudio.Model.AbstractNodeKind;
 using AbstractObject            = ServiceStudio.Model.AbstractObject;
 using AbstractObjectKind        = ServiceStudio.Model.AbstractObjectKind;
-using AbstractReplaceTarget      = ServiceStudio.Model.AbstractReplaceTarget;
-using AbstractServer            = ServiceStudio.Model.AbstractServer;
 using AbstractType              = ServiceStudio.Model.AbstractType;
 using AbstractVariable          = ServiceStudio.Model.AbstractVariable;
-using AbstractWebScreen         = ServiceStudio.Model.AbstractWebScreen;
-using ConcreteOQLFunction       = ServiceStudio.Model.ConcreteOQLFunction;
-using CrossReferenceHandler     = ServiceStudio.Model.CrossReferenceHandler;
-using CustomEntityAdvancedQuery = ServiceStudio.Model.CustomEntityAdvancedQuery;
 using CustomEntityAttribute     = ServiceStudio.Model.CustomEntityAttribute;
-using CustomEntityIndex         = ServiceStudio.Model.CustomEntityIndex;
-using CustomEntityIndexAttribute= ServiceStudio.Model.CustomEntityIndexAttribute;
-using CustomEntityQueryAggregate= ServiceStudio.Model.CustomEntityQueryAggregate;
-using CustomEntityQueryCondition= ServiceStudio.Model.CustomEntityQueryCondition;
-using CustomEntityQueryFilterGroup= ServiceStudio.Model.CustomEntityQueryFilterGroup;
-using CustomEntityQueryFilterStructure= ServiceStudio.Model.CustomEntityQueryFilterStructure;
-using CustomEntityQueryOrderBy  = ServiceStudio.Model.CustomEntityQueryOrderBy;
-using CustomEntityQueryOrderByAttribute= ServiceStudio.Model.CustomEntityQueryOrderByAttribute;
-using CustomVariable            = ServiceStudio.Model.CustomVariable;
-using DistinctParentKeys        = ServiceStudio.Model.DistinctParentKeys;
-using DragDropEffects           = ServiceStudio.DragDrop.DragDropEffects;
-using ObjectTypeMatch           = ServiceStudio.Model.ObjectTypeMatch;
-using PluginAPIAdapter          = ServiceStudio.Model.PluginAPIAdapter;
-using Signature                 = ServiceStudio.Model.Signatures.Signature;
-using StructuredUnknownLiteral  = ServiceStudio.Model.StructuredUnknownLiteral;
 using TextResources             = ServiceStudio.Model.TextResources;
-using TextResourceWizard        = ServiceStudio.Model.TextResourceWizard;
 using Threading                 = System.Threading;
-using UploadApplicationWhenRuntimeDiscardsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeDiscardsChanges;
-using UploadApplicationWhenRuntimeKeepsChanges= ServiceStudio.Model.UploadApplicationWhenRuntimeKeepsChanges;
-using VariableAttribute         = ServiceStudio.Model.VariableAttribute;
-using VirtualEntityQuery        = ServiceStudio.Model.VirtualEntityQuery;
-using VirtualEntityReference    = ServiceStudio.Model.VirtualEntityReference;
-using XSLTHelper                = ServiceStudio.Model.XSLTHelper;
 #region Authored code
 
 using System.Collections.Generic;
@@ -98,6 +68,12 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
             ServiceStudio.Model.Interfaces.IObjectWithWritableLabel
         {
+            private static readonly System.Func<Switch, string> _labelGetter = obj => obj._label;
+            private static readonly System.Action<Switch, string> _labelSetter = (obj, val) => obj._label = val;
+            public static readonly PropertyMetadata LabelPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly StringPropertyDescriptor<Switch> LabelPropertyDescriptor; // assigned nowhere in the first commit
+            private string _label;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Model API
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {

@@ -2,7 +2,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;

@@ -46,20 +46,6 @@ namespace ServiceStudio.Model {
 				}
 				#endregion
 
-
-				/// <summary>
-				/// Beyond position and the disabled flag, the only editable property is
-				/// Destination. The node has no name or description entries here.
-				/// </summary>
-				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> BasePropertyDescriptorAndMetadatas {
-					get {
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);						
-						yield return Pair.Create((PropertyDescriptor)GoToSMSDestination.DestinationPropertyDescriptor, GoToSMSDestination.DestinationPropertyMetadata);
-					}
-				}
-
 				#endregion
 								
 			}

@@ -21,6 +21,10 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractDataSet
 		{
+			private bool _isClientSide;
+			private DataTable _table;
+			private ISSSequence<DataSetImplicitParameter> _implicitParameters;
+			private IEnumerable<PropertyDescriptor> properties;
 			private void SetIsClientSide(bool value, SetReason reason)
 			{
 				// Setting the current value does nothing: no lock, no undo step and no update

@@ -107,7 +107,7 @@ ServiceStudio.Model.Interfaces.IReferer
         {
             #region Scope
 
-            protected class AbstractWebContentNodeScopeCache : AbstractContentNodeScopeCache
+            protected internal class AbstractWebContentNodeScopeCache : AbstractContentNodeScopeCache
             {
                 private AbstractWebContentNode Owner
                 {
@@ -133,7 +133,7 @@ ServiceStudio.Model.Interfaces.IReferer
                 }
             }
 
-            protected class AbstractWebContentNodeScopeEntry : AbstractContentNodeScopeEntry
+            protected internal class AbstractWebContentNodeScopeEntry : AbstractContentNodeScopeEntry
             {
                 private AbstractWebContentNode Owner
                 {

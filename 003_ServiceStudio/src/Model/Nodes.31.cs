@@ -19,7 +19,7 @@ public static partial class Nodes
     //
     // A query that uses SQL that is database-specific (uses full SQL inside the SQL tag)
     //
-    public sealed partial class AdvancedQuery : AbstractQuery, ISQLNode, IInputParametersProvider, IBreakpointable
+    public sealed partial class AdvancedQuery : AbstractQuery, global::BridaNia.Model.Logic.Nodes.ISQLNode, IInputParametersProvider, IBreakpointable
     {
         #region Extension methods
 
@@ -229,7 +229,7 @@ public static partial class Nodes
     //
     // An Ajax Refresh node which is used to refresh parts of a WebScreen or a web block
     //
-    public sealed partial class AjaxRefresh : AbstractNode, IFlowNode, IBreakpointable, IObjectWithPropertiesReferedByName, IAjaxRefreshNode, IReferer
+    public sealed partial class AjaxRefresh : AbstractNode, global::BridaNia.Model.IFlowNode, IBreakpointable, IObjectWithPropertiesReferedByName, global::BridaNia.Model.Logic.Nodes.IAjaxRefreshNode, IReferer
     {
         /// <summary>
         /// TagName is the identifier this node kind is known by. DisplayName is the text shown to
@@ -237,6 +237,7 @@ public static partial class Nodes
         /// </summary>
         public new sealed partial class Kind : AbstractNodeKind<Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName
             {
                 get { return "Nodes.AjaxRefresh"; }

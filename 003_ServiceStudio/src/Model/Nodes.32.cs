@@ -10,11 +10,11 @@ public static partial class Nodes
       /// <summary>
       /// Loaded once per process and shared by every instance of this kind.
       /// </summary>
-      private static readonly ServiceStudio.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ExcelToRecordList.ico");
+      private static readonly global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ExcelToRecordList.ico");
 
       public override string TagName => "Nodes.ExcelToRecordList";
       public override string DisplayName => "Excel To Record List";
-      public override ServiceStudio.Icon Icon => _icon;
+      public override global::ServiceStudio.Model.Icon Icon => _icon;
       public override bool IsAdvanced => true;
 
       /// <summary>

@@ -9,7 +9,6 @@ using BridaNia.Model.Logic;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
@@ -159,6 +158,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractNodeKind<Nodes.Switch.Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Switch.ico");

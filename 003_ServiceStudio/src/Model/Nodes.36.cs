@@ -17,6 +17,7 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
+using ServiceStudio.Import;
 
 namespace ServiceStudio.Model
 {

@@ -2,7 +2,6 @@ using ServiceStudio.Serialization;
 using System.Xml.Serialization;
 using ServiceStudio.Expressions;
 using ServiceStudio.Common;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;

@@ -33,7 +33,6 @@ using static BridaNia.Internal.Db.Cloner;
 using ServiceStudio.Common.FeatureManagement;
 
 using Callable = ServiceStudio.Model.Interfaces.ICallable;
-using DEIndicator = ServiceStudio.Model.DataElementAccessIndicatorInternal;
 
 public  static partial class Nodes {
   public  abstract partial class AbstractExecuteAction: 
@@ -41,6 +40,7 @@ public  static partial class Nodes {
      , 
     IParent<Argument>, IArgumentParametersConsumer<IInputParameter>, IParent<AbstractMetadata> 
    {
+        protected abstract global::ServiceStudio.Model.AbstractObjectKind GetKindForNewActionToCreate();
     /// <summary>
     /// Creates the real collections for Arguments or Metadata just before the loader fills them;
     /// other indexes fall through to the base class.

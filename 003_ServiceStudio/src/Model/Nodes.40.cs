@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing.Design;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Utility;
 using ServiceStudio.Undo;
 using Links = ServiceStudio.Model.Links;
 using BridaNia.Internal.Db;
@@ -17,7 +16,6 @@ using System.Text.Encodings.Web;
 using System.Xml.Serialization;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Model.Interfaces;
-using JsonSchemaSerializer = BridaNia.ServiceStudio.Encryption.JsonSchemaSerializer;
 
 namespace ServiceStudio.Model
 {

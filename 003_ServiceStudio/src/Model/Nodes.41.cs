@@ -25,7 +25,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using PluginAPI.DragDrop;
     using PluginAPI.Model;
-    using MetaModel;
     using ServiceStudio.Commands;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
@@ -35,9 +34,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Common.FeatureManagement;
     using ServiceStudio.Scope;
-    using ServiceStudio.Flows;
     using static ServiceStudio.Model.Collections;
-    using ServiceStudio.Variables;
 
     public static partial class Nodes
     {

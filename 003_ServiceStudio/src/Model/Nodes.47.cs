@@ -1,10 +1,9 @@
 using System;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Metadata;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
@@ -18,7 +17,6 @@ using BridaNia.ServiceStudio.Encryption;
 using System.Security.Cryptography;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Extensions;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model {

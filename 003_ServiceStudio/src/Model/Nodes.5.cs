@@ -28,6 +28,20 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractQuery : AbstractNode, BridaNia.Model.IFlowNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName, IReferer, IParent<AbstractMetadata>
         {
+            private string _name;
+            private string _description;
+            private int? _timeout;
+            private int? _cache;
+            private int? _testMaxRecords;
+            private AbstractType _type;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private AbstractExpression _maxRecords;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// This fixed index identifies the metadata collection in loading, merging and kind
             /// checks. It must not clash with other collection indices of this node.

@@ -4,8 +4,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Commands;
 	using ServiceStudio.DragDrop;
 	using ServiceStudio.CopyPaste;
-	using Conversions = BridaNia.Internal.Db.Conversions;
-	using EnumConversions = BridaNia.Internal.Db.EnumConversions;
 	using BridaNia.ObjectKeys;
 	using BridaNia.Model.Implementation.Keys;
 	using BridaNia.Telemetry;
@@ -29,6 +27,9 @@ namespace ServiceStudio.Model {
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.LayoutRules", "SA1516:ElementsMustBeSeparatedByBlankLine", Justification = "Oreally OML interaction")]
 		public /*GENERATED_PUBLIC_MODIFIER*/ abstract partial class AbstractQuery : AbstractNode, /* FLOW INTERFACES BEGIN */global::BridaNia.Model.IFlowNode, /* FLOW INTERFACES END*/ ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, /* REQUIRED INTERFACES BEGIN */ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IQueryInstanceProvider, ServiceStudio.Model.Interfaces.IRefreshQueryTarget, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IObjectWithLicensedCache, ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, ServiceStudio.Model.Interfaces.ITestableObject, ServiceStudio.Model.Interfaces.ITypeSuggestionsProvider, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectWithProfilerMetrics /* REQUIRED INTERFACES END*/ {
+        public abstract global::ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.Argument> GetArguments();
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntity> EntitiesUsedInQuery { get; }
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.Interfaces.IQueryParameter> GetQueryParameters();
 			/*GENERATED_CLASS_MODIFIERS_END*/
 
 			// STATIC PROPERTY GETTER EVALUATORS ///////////////////////////////////////
@@ -95,7 +96,7 @@ namespace ServiceStudio.Model {
 
 
 			// STATIC COLLECTION METADATA LIST ///////////////////////////////////////
-			public /*GENERATED_COLLECTION_METADATA_MODIFIERS_BEGIN*/ static readonly CollectionMetadata /*GENERATED_COLLECTION_METADATA_MODIFIERS_END*/ MaxRecordsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.NodeMaxRecords, /* PUSH NODE IN CLIENT */"MaxRecords", /* READABLE */ false, /* WRITABLE */ false, /* IS LIST OF */ false, /* IS SQL TYPE */ true, /* IS OBJECT TYPE */ false, /* IS SELECT VIEW TYPE */ false, /* SIMPLIFIED EXTERNAL COLLECTION */ false, null, /* REGISTRY KEY */ null, /* VALIDATE MANDATORY */ false, /* KIND TYPE */ typeof(ServiceStudio.Expressions.AbstractExpressionKind), /* ABSTRACT KIND */ false,  /* INTERP ONLY */ false, /* INLINED */ false, /* IS DYNAMIC SQL ENTITY */ false, /* IS TRACKED ENTITY*/ false, /* IS WHERE CLAUSE ENTITY LIST */ false, /* SERVER IMPLEMENTATION BEHAVIOR */ false,  /* OUTPUT ANY */ false, /* LIST IS DEVELOPER DEFINED */ false, false);
+			public /*GENERATED_COLLECTION_METADATA_MODIFIERS_BEGIN*/ static readonly CollectionMetadata /*GENERATED_COLLECTION_METADATA_MODIFIERS_END*/ MaxRecordsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.MaxRecords, /* PUSH NODE IN CLIENT */"MaxRecords", /* READABLE */ false, /* WRITABLE */ false, /* IS LIST OF */ false, /* IS SQL TYPE */ true, /* IS OBJECT TYPE */ false, /* IS SELECT VIEW TYPE */ false, /* SIMPLIFIED EXTERNAL COLLECTION */ false, null, /* REGISTRY KEY */ null, /* VALIDATE MANDATORY */ false, /* KIND TYPE */ typeof(ServiceStudio.Expressions.AbstractExpressionKind), /* ABSTRACT KIND */ false,  /* INTERP ONLY */ false, /* INLINED */ false, /* IS DYNAMIC SQL ENTITY */ false, /* IS TRACKED ENTITY*/ false, /* IS WHERE CLAUSE ENTITY LIST */ false, /* SERVER IMPLEMENTATION BEHAVIOR */ false,  /* OUTPUT ANY */ false, /* LIST IS DEVELOPER DEFINED */ false, false);
 			/*GENERATED_ATTRIBUTES_BEGIN*/
 			private /*GENERATED_NODE_MODIFIERS_BEGIN*/ bool _typeValueIsValid; /*GENERATED_NODE_MODIFIERS_END*/
 			// Direct access to the flag that records whether the current type value is valid. It
@@ -115,7 +116,7 @@ namespace ServiceStudio.Model {
 			public /*GENERATED_PROPERTY_MODIFIERS_BEGIN*/ static /*GENERATED_PROPERTY_MODIFIERS_END*/ readonly PropertyDescriptors.NullableIntegerPropertyDescriptor<Nodes.AbstractQuery> CachePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NullableIntegerPropertyDescriptor<Nodes.AbstractQuery>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(/* PROPERTY TYPE */(BridaNia.MetaModel.Enumerations.PropertyType)4, /* PROPERTY INTERNAL NAME */ "Cache", /* PROPERTY EXTERNAL NAME */ "Cache in Minutes", /* PROPERTY VALIDATION STATUS */ null, /* PROPERTY VALIDATION MESSAGE */ null, /* WRITABLE */ false, /* READABLE */ false, /* GENERATE PROPERTY */ false, /* COMPONENT EXPORT*/ true, /* IS ON INTERFACE */ true, /* IS FLOW PUBLIC */ true, /* IS ACTION EXPORT */ false,/* GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}/*GENERATED_PROPERTY_ATTRIBUTES_END*/, /*GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ /* MODEL FEATURE */ null/*GENERATED_PROPERTY_ATTRIBUTES_END*/), new Func<Nodes.AbstractQuery, PropertyMetadata>(o => {return CachePropertyMetadata;}), /* PROPERTY GETTER EVALUATOR */ (Nodes.AbstractQuery obj) => { return obj.Cache; }, /* PROPERTY SETTER EVALUATOR */ (Nodes.AbstractQuery obj, int? val) => { obj.Cache = val; }/*GENERATED_PROPERTY_FILTER_BEGIN*//*GENERATED_PROPERTY_FILTER_END*/);
 			// Max records is an expression property tied to the NodeMaxRecords collection index,
 			// unlike the plain nullable integer properties around it.
-			public /*GENERATED_PROPERTY_MODIFIERS_BEGIN*/ static /*GENERATED_PROPERTY_MODIFIERS_END*/ readonly ExpressionPropertyDescriptor<Nodes.AbstractQuery> MaxRecordsPropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AbstractQuery>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(/* PROPERTY TYPE */(BridaNia.MetaModel.Enumerations.PropertyType)35, /* PROPERTY INTERNAL NAME */ "MaxRecords", /* PROPERTY EXTERNAL NAME */ "Max. Records", /* PROPERTY VALIDATION STATUS */ null, /* PROPERTY VALIDATION MESSAGE */ null, /* WRITABLE */ false, /* READABLE */ false, /* GENERATE PROPERTY */ false, /* COMPONENT EXPORT*/ true, /* IS ON INTERFACE */ true, /* IS FLOW PUBLIC */ true, /* IS ACTION EXPORT */ false,/* GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}/*GENERATED_PROPERTY_ATTRIBUTES_END*/, /*GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ /* MODEL FEATURE */ null/*GENERATED_PROPERTY_ATTRIBUTES_END*/), new Func<Nodes.AbstractQuery, PropertyMetadata>(o => {return MaxRecordsPropertyMetadata;}), /* GETTER */ (Nodes.AbstractQuery obj) => { return obj.MaxRecords; }, /* SETTER */ null/*GENERATED_PROPERTY_FILTER_BEGIN*//*GENERATED_PROPERTY_FILTER_END*/, null, BridaNia.Model.Implementation.CollectionIndex.NodeMaxRecords, MaxRecordsPropertyMetadata, /* APPEND DUMMY METHOD */ false);
+			public /*GENERATED_PROPERTY_MODIFIERS_BEGIN*/ static /*GENERATED_PROPERTY_MODIFIERS_END*/ readonly ExpressionPropertyDescriptor<Nodes.AbstractQuery> MaxRecordsPropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AbstractQuery>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(/* PROPERTY TYPE */(BridaNia.MetaModel.Enumerations.PropertyType)35, /* PROPERTY INTERNAL NAME */ "MaxRecords", /* PROPERTY EXTERNAL NAME */ "Max. Records", /* PROPERTY VALIDATION STATUS */ null, /* PROPERTY VALIDATION MESSAGE */ null, /* WRITABLE */ false, /* READABLE */ false, /* GENERATE PROPERTY */ false, /* COMPONENT EXPORT*/ true, /* IS ON INTERFACE */ true, /* IS FLOW PUBLIC */ true, /* IS ACTION EXPORT */ false,/* GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ (ServiceStudio.Model.Interfaces.IObject obj) => {return null;}/*GENERATED_PROPERTY_ATTRIBUTES_END*/, /*GENERATED_PROPERTY_ATTRIBUTES_BEGIN*/ /* MODEL FEATURE */ null/*GENERATED_PROPERTY_ATTRIBUTES_END*/), new Func<Nodes.AbstractQuery, PropertyMetadata>(o => {return MaxRecordsPropertyMetadata;}), /* GETTER */ (Nodes.AbstractQuery obj) => { return obj.MaxRecords; }, /* SETTER */ null/*GENERATED_PROPERTY_FILTER_BEGIN*//*GENERATED_PROPERTY_FILTER_END*/, null, BridaNia.Model.Implementation.CollectionIndex.MaxRecords, MaxRecordsPropertyMetadata, /* APPEND DUMMY METHOD */ false);
 
 			// The default-value lambda returns TestMaxRecordsDefaultValue from the node instance,
 			// so each query can supply its own default.
@@ -172,7 +173,7 @@ namespace ServiceStudio.Model {
 			// anything else so the collection is never null, even if SetName or the default
 			// initialisation reads it.
 			protected AbstractQuery(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, string name) : base(parent) {
-				_metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+				_metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
 
 				// Name and defaults are applied under the node's write lock. The try/finally
 				// ensures the lock is released even if SetName throws.
@@ -220,7 +221,7 @@ namespace ServiceStudio.Model {
 			protected AbstractQuery(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
 				// Only the collection is initialised here. Name, defaults and the other fields are
 				// left unset, so they must be filled by whatever reads the node afterwards.
-				_metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+				_metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
 
 				/*GENERATED_DESERIALIZATION_STATE*/
 			}
@@ -229,7 +230,7 @@ namespace ServiceStudio.Model {
 			// defaults under the write lock, unlike the key-only constructor below, which leaves
 			// fields for a later read to fill.
 			protected internal AbstractQuery(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent, key) {
-				_metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+				_metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
 
 				// Same locking pattern as the common constructor. Name and defaults are set
 				// together so no reader sees a half-initialised node.
@@ -252,7 +253,7 @@ namespace ServiceStudio.Model {
 
 			/*GENERATED_BASE_QUERY_UINTDESERIALIZATIONCONSTR_BEGIN*/
 			protected AbstractQuery(ServiceStudio.Undo.IUndoDeserializer reader) : base(reader) {
-				_metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+				_metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
 
 				// Fields are read back in the exact order Serialize writes them: name,
 				// description, timeout, cache, max records, test max records, type, type validity
@@ -281,7 +282,7 @@ namespace ServiceStudio.Model {
 				// A stored empty or missing collection can come back as null. It is replaced with
 				// the empty sequence to keep the rule that _metadata is never null.
 				if (_metadata == null) {
-					_metadata = ServiceStudio.Collections.EmptySequence<AbstractMetadata>();
+					_metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
 				}
 
 				/*GENERATED_UINT_DESERIALIZATION_STATE*/

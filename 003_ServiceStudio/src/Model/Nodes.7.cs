@@ -34,6 +34,11 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractWebContentNode : Nodes.AbstractContentNode, IServerWebContentNode, IWidgetOwner, ITopLevelWidgetParent, IContentObject, IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, IServerScreenFlowNodeWithNavigationLinks, IContentNode
         {
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetCachePropertyDescriptor();
+        public abstract int? GetCache();
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public override void SaveChildren(IXmlSerializer saver)
             {
                 base.SaveChildren(saver);
@@ -178,8 +183,8 @@ namespace ServiceStudio.Model
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
 
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebContentNode_StyleSheet, "StyleSheet"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebContentNode_Widgets, "Widgets"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.StyleSheet, "StyleSheet"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Widgets, "Widgets"),
                         };
                     }
 
@@ -476,6 +481,10 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractWebInteractiveContentNode : Nodes.AbstractWebContentNode, IFlowNode, IInputParametersProvider, INodeWithScreenActions, IReferedByName, IObjectWithPreparation
         {
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
+            private ISSCollection<Flows.WebScreenAction> _screenActions;
+            private JavaScript _javaScript;
+            private Flows.WebPreparation _preparation;
             #region IFlowNode Implementation
 
             ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, c => c);

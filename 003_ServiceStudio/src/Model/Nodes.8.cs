@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
@@ -21,7 +20,6 @@ using PluginAPI = ServiceStudio.PluginAPI;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Variables;
 namespace ServiceStudio.Model
 {
 public static partial class Nodes
@@ -29,6 +27,8 @@ public static partial class Nodes
 #region Classes
 public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode, INodeWithScreenActions, IObjectWithPreparation
 {
+    private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+    private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 override protected List<PropertyDescriptors.IPropertyDescriptor> PropertyCollection
 {
 get
@@ -88,6 +88,11 @@ Preparation = null;
 #region AdvancedQuery
 public sealed partial class AdvancedQuery : AbstractQuery, IActionNode, ISQLNode
 {
+    private SQLExpressions.AbstractSQLExpression _sql;
+    private ISSSequence<AdvancedQueryParameter> _queryParameters;
+    private ISSSequence<AdvancedQueryRecord> _outputStructure;
+    private ISSCollection<Argument> _arguments;
+    private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 #region Properties
 /// <summary>
 /// The sequence reads Metadata through a delegate each time, so it follows later replacement of the

@@ -37,7 +37,6 @@ using ServiceStudio.WeakReferences;
 using System.Text.RegularExpressions;
 using System.Text.Json;
 using BridaNia.Model.V1.Internal;
-using ServiceStudio.Resources;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 
@@ -45,6 +44,9 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         #region NodeAssign
         public sealed partial class Assign : AbstractNode, IFlowNode, IActionNode, IAssignNode, IBreakpointable, IObjectWithWritableLabel, IParent<AbstractMetadata>, IParent<Assignment> {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /* Specific members */
 
             private static readonly Func<ServiceStudio.Model.Nodes.Assign, string> _labelGetter = obj => obj._label;
@@ -65,7 +67,7 @@ namespace ServiceStudio.Model {
 
             public new static readonly CollectionMetadata AssignmentsCollectionMetadata =
                 new CollectionMetadata(
-                    BridaNia.Model.Implementation.CollectionIndex.Logic_Assign_Assignments, "Assignments", false, false, true, false, false, false, false, null, "All", false, typeof(Nodes.Assignment.@Kind), false, false, false, false, false, false, false, false, false, false);
+                    BridaNia.Model.Implementation.CollectionIndex.Assignments, "Assignments", false, false, true, false, false, false, false, null, "All", false, typeof(Nodes.Assignment.@Kind), false, false, false, false, false, false, false, false, false, false);
 
             /* Children collection Metadata */
 
@@ -76,7 +78,7 @@ namespace ServiceStudio.Model {
 
             public new static readonly CollectionMetadata MetadataCollectionMetadata =
                 new CollectionMetadata(
-                    BridaNia.Model.Implementation.CollectionIndex.Logic_Assign_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                    BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             public static readonly StringPropertyDescriptor<ServiceStudio.Model.Nodes.Assign> LabelPropertyDescriptor =
                 new StringPropertyDescriptor<ServiceStudio.Model.Nodes.Assign>(
@@ -90,7 +92,7 @@ namespace ServiceStudio.Model {
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, Int32 capacity) {
                 switch (collectionIndex) {
-                case CollectionIndex.Logic_Assign_Assignments:
+                case CollectionIndex.Assignments:
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         DebugExtensions.MustBeTrue(_assignments.IsReadOnly);
                     else
@@ -114,7 +116,7 @@ namespace ServiceStudio.Model {
                         _assignments.AddAll(oldCollection);
                     }
                     break;
-                case CollectionIndex.Logic_Assign_Metadata:
+                case CollectionIndex.Metadata:
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                     else
@@ -140,9 +142,9 @@ namespace ServiceStudio.Model {
 
             public override Boolean ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                case CollectionIndex.Logic_Assign_Assignments:
+                case CollectionIndex.Assignments:
                     return Assignments.IsEmpty();
-                case CollectionIndex.Logic_Assign_Metadata:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -338,9 +340,9 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(AssignmentsCollectionMetadata))
-                    loader.LoadChildren(this, CollectionIndex.Logic_Assign_Assignments);
+                    loader.LoadChildren(this, CollectionIndex.Assignments);
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
-                    loader.LoadChildren(this, CollectionIndex.Logic_Assign_Metadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
             }
 
             public override void SaveChildren(IXmlSerializer saver) {
@@ -403,8 +405,8 @@ namespace ServiceStudio.Model {
                     if (specificProperties == null) {
                         specificProperties = new List<IPropertyDescriptor>() {
                             LabelPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Logic_Assign_Assignments, "Assignments"),
-                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Logic_Assign_Metadata, "Metadata")};
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Assignments, "Assignments"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")};
                     }
                     return specificProperties;
                 }

@@ -24,27 +24,16 @@ using ServiceStudio.ProcessWatcher;
 using ServiceStudio.CopyPaste;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Attributes;
 using ServiceStudio.Common;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model.Logic.Aggregates;
 using SELF = ServiceStudio.Model.Nodes.AbstractDataSet;
-using EnumerationUtils = ServiceStudio.PluginAPI.Model.EnumerationUtils;
-using IAbstractEntityAttributeReference = ServiceStudio.Model.ExpressionPaths.IAbstractEntityAttributeReference;
-using IAbstractEntityOrStructurePath = ServiceStudio.Model.Interfaces.IAbstractEntityOrStructurePath;
-using IAbstractEntityPath = ServiceStudio.Model.Interfaces.IAbstractEntityPath;
-using IServerActionTarget = ServiceStudio.Model.Interfaces.IServerActionTarget;
-using IStoredVariable = ServiceStudio.Model.Interfaces.IStoredVariable;
-using NRModel = ServiceStudio.Model.NoReactive;
 
 namespace ServiceStudio.Model
 {
-    using Enumerations;
     using BridaNia.ObjectKeys;
     using System.Collections.Immutable;
     using static Metadata;
-    using INamedParameter = Men.INamedParameter;
-    using IONamedParameter = NoReactive.IONamedParameter;
     using Commands;
 
     public static partial class Nodes

@@ -16,8 +16,6 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using NRModel = ServiceStudio.Model.NoReactive;
-using EnumerationUtils = ServiceStudio.PluginAPI.Model.EnumerationUtils;
 
 namespace ServiceStudio.Model
 {
@@ -277,7 +275,7 @@ namespace ServiceStudio.Model
             public bool IsDisconnected(IDestination destination)
             {
                 // A null destination is not allowed here.
-                DebugExtensions.MustBeSet(destination);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(destination);
 
                 // A destination counts as disconnected only when the node's grandparent is a node,
                 // the destination is not that node itself, it is not marked as a frequent

@@ -19,9 +19,7 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using NRModel = ServiceStudio.Model.NoReactive;
 using BridaNia.RuntimeCommon;
-using EnumerationUtils = ServiceStudio.PluginAPI.Model.EnumerationUtils;
 using System.Text.RegularExpressions;
 using BridaNia.Model.Logic.Aggregates;
 using ServiceStudio.Model.Exceptions;
@@ -31,9 +29,6 @@ namespace ServiceStudio.Model
     using Interfaces;
     using ServiceStudio.Commands;
     using BridaNia.ObjectKeys;
-    using InteractionOutput = Interfaces.InteractionOutput;
-    using ServiceStudio.Metadata;
-    using NRModels = NoReactive;
     using Model;
     using System.Collections.Immutable;
 
@@ -96,6 +91,14 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractExecuteAction
         {
+            private ISSCollection<Argument> _arguments;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private string _name;
+            private IExecuteActionTarget _action;
+            private PreviousValue _previousActionValue;
+            private string _customName;
+            private bool _customNameIsSuffix;
+            private IEnumerable<PropertyDescriptor> properties;
             #region PropertyDescriptors
             #region Name
 
@@ -442,7 +445,7 @@ namespace ServiceStudio.Model
                 var foreignMatch = (AbstractExecuteAction)Match.ForeignObject;
                 // Metadata order is merged from the matched foreign node unless that collection is
                 // skipped; a move notification is raised only when the order really changed.
-                if (!Match.SkipProperty(MetadataCollectionIndex) && Metadata != null && Metadata.MergeOrderWith(foreignMatch.Metadata)) { OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false); }
+                if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignMatch.Metadata)) { OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false); }
             }
             #endregion
 
@@ -456,12 +459,12 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ArgumentCollectionIndex:
+                    case CollectionIndex.Arguments:
                         // The Argument collection accepts only the exact Argument kind, while the
                         // Metadata collection accepts any metadata kind; both also need the kind
                         // to be allowed under this node.
                         return childKind == ServiceStudio.Model.AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -477,9 +480,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ArgumentCollectionIndex:
+                    case CollectionIndex.Arguments:
                         return _arguments;
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return _metadata;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);

@@ -30,6 +30,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode,
                 IInputParametersProvider, IReferedByName, IParent<JavaScript>, IParent<SerializableInputParameter>, IParent<WebPreparation>, IParent<WebScreenAction>
         {
+            private static List<IPropertyDescriptor> specificProperties;
             /// <summary>
             /// After the base merge, adopts the foreign version's order of input parameters and
             /// raises a move notification only if the order actually changed, so parameter reorder
@@ -43,7 +44,7 @@ namespace ServiceStudio.Model
 
                 // Skipped when the merge excludes input parameters, or when this node has no input
                 // parameter collection.
-                if (!Match.SkipProperty(CollectionIndex.AbstractWebInteractiveContentNodeInputParameters) && InputParameters != null)
+                if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null)
                     if (InputParameters.MergeOrderWith(foreignObj.InputParameters))
                     {
                         OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
@@ -57,13 +58,13 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.AbstractWebInteractiveContentNodeInputParameters:
+                    case CollectionIndex.InputParameters:
                         return childKind == SerializableInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
                     case CollectionIndex.AbstractWebInteractiveContentNodeClientScript:
                         return childKind == JavaScript.Kind.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.AbstractWebInteractiveContentNodePreparation:
+                    case CollectionIndex.Preparation:
                         return childKind == WebPreparation.Kind.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.AbstractWebInteractiveContentNodeScreenActions:
+                    case CollectionIndex.ScreenActions:
                         return childKind == WebScreenAction.Kind.Instance && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -78,13 +79,13 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.AbstractWebInteractiveContentNodeInputParameters:
+                    case CollectionIndex.InputParameters:
                         return _inputParameters;
                     case CollectionIndex.AbstractWebInteractiveContentNodeClientScript:
                         return _javaScript.ToSSSequence();
-                    case CollectionIndex.AbstractWebInteractiveContentNodePreparation:
+                    case CollectionIndex.Preparation:
                         return _preparation.ToSSSequence();
-                    case CollectionIndex.AbstractWebInteractiveContentNodeScreenActions:
+                    case CollectionIndex.ScreenActions:
                         return _screenActions;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -94,7 +95,7 @@ namespace ServiceStudio.Model
                 {
                     switch (collectionIndex)
                     {
-                        case CollectionIndex.AbstractWebInteractiveContentNodeInputParameters:
+                        case CollectionIndex.InputParameters:
                         {
                             // Before loading, the collection must still be the read-only empty
                             // placeholder unless the feature allows system objects in a writable
@@ -102,11 +103,11 @@ namespace ServiceStudio.Model
                             // contain them.
                             if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                             {
-                                Debug.MustBeTrue(_inputParameters.IsReadOnly);
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                             }
                             else
                             {
-                                Debug.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                             }
                             if (_inputParameters.IsEmpty())
                             {
@@ -119,7 +120,7 @@ namespace ServiceStudio.Model
                                 // A non-empty collection at this point can only hold
                                 // system-structure children created before loading; they are
                                 // carried over so loading from file does not drop them.
-                                Debug.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
                                 var loadedChildren = _inputParameters;
                                 // Capacity is increased by the number of children already present,
                                 // e.g. capacity 3 with 2 system parameters gives room for 5.
@@ -128,15 +129,15 @@ namespace ServiceStudio.Model
                             }
                             break;
                         }
-                        case CollectionIndex.AbstractWebInteractiveContentNodeScreenActions:
+                        case CollectionIndex.ScreenActions:
                         {
                             if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                             {
-                                Debug.MustBeTrue(_screenActions.IsReadOnly);
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.IsReadOnly);
                             }
                             else
                             {
-                                Debug.MustBeTrue(_screenActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
                             }
                             if (_screenActions.IsEmpty())
                             {
@@ -148,7 +149,7 @@ namespace ServiceStudio.Model
                             {
                                 // Same rule as for input parameters: anything already present must
                                 // come from the system structure and is kept.
-                                Debug.MustBeTrue(_screenActions.All(x => x.FromSystemStructure));
+                                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.All(x => x.FromSystemStructure));
                                 var loadedChildren = _screenActions;
                                 _screenActions = CreateSSCollection<WebScreenAction>(this, ScreenActionsCollectionMetadata, capacity + loadedChildren.Count);
                                 _screenActions.AddAll(loadedChildren);
@@ -166,15 +167,15 @@ namespace ServiceStudio.Model
                 {
                     switch (collectionIndex)
                     {
-                        case CollectionIndex.AbstractWebInteractiveContentNodeInputParameters:
+                        case CollectionIndex.InputParameters:
                             return InputParameters.IsEmpty();
                         case CollectionIndex.AbstractWebInteractiveContentNodeClientScript:
                             // JavaScript and preparation count as empty when the single child is
                             // unset.
                             return JavaScript == null;
-                        case CollectionIndex.AbstractWebInteractiveContentNodePreparation:
+                        case CollectionIndex.Preparation:
                             return Preparation == null;
-                        case CollectionIndex.AbstractWebInteractiveContentNodeScreenActions:
+                        case CollectionIndex.ScreenActions:
                             return ScreenActions.IsEmpty();
                         default:
                             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -242,7 +243,7 @@ namespace ServiceStudio.Model
                     OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, delegate
                     {
                         // Only one JavaScript child may exist; adding a second is a debug failure.
-                        Debug.MustNotBeSet(JavaScript);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(JavaScript);
                         JavaScript = child;
                     });
                     OnAfterChildAdded(child);
@@ -285,7 +286,7 @@ namespace ServiceStudio.Model
                     OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, delegate
                     {
                         // Only one preparation may exist; adding a second is a debug failure.
-                        Debug.MustNotBeSet(Preparation);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Preparation);
                         Preparation = child;
                     });
                     OnAfterChildAdded(child);
@@ -381,7 +382,7 @@ namespace ServiceStudio.Model
                 /// so their order is preserved on save, merge and undo.
                 /// </summary>
                 public static readonly CollectionMetadata InputParametersCollectionMetadata =
-                    new CollectionMetadata( CollectionIndex.AbstractWebInteractiveContentNodeInputParameters, "InputParameters",
+                    new CollectionMetadata( CollectionIndex.InputParameters, "InputParameters",
                         false, // HasDynamicOrder
                         false, // HasHiddenItems
                         true, // IsOrdered
@@ -426,7 +427,7 @@ namespace ServiceStudio.Model
                     /// Preparation is likewise a set holding at most one child.
                     /// </summary>
                     public static readonly CollectionMetadata PreparationCollectionMetadata =
-                            new CollectionMetadata( CollectionIndex.AbstractWebInteractiveContentNodePreparation, "Preparation",
+                            new CollectionMetadata( CollectionIndex.Preparation, "Preparation",
                             false, // HasDynamicOrder
                             false, // HasHiddenItems
                             true, // IsOrdered
@@ -450,7 +451,7 @@ namespace ServiceStudio.Model
                     /// </summary>
                     public static readonly CollectionMetadata ScreenActionsCollectionMetadata =
                         new CollectionMetadata(
-                            CollectionIndex.AbstractWebInteractiveContentNodeScreenActions,
+                            CollectionIndex.ScreenActions,
                             "ScreenActions",
                             hasDynamicOrder: true,
                             hasHiddenItems: false,
@@ -620,7 +621,7 @@ namespace ServiceStudio.Model
 
 if (loader.ShouldLoad(InputParametersCollectionMetadata))
                 {
-                loader.LoadChildren(this, CollectionIndex.AbstractWebInteractiveContentNodeInputParameters);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
                 }
 if (loader.ShouldLoad(JavaScriptCollectionMetadata))
                 {
@@ -628,11 +629,11 @@ if (loader.ShouldLoad(JavaScriptCollectionMetadata))
                 }
 if (loader.ShouldLoad(PreparationCollectionMetadata))
                 {
-                loader.LoadChildren(this, CollectionIndex.AbstractWebInteractiveContentNodePreparation);
+                loader.LoadChildren(this, CollectionIndex.Preparation);
                 }
 if (loader.ShouldLoad(ScreenActionsCollectionMetadata))
                 {
-                loader.LoadChildren(this, CollectionIndex.AbstractWebInteractiveContentNodeScreenActions);
+                loader.LoadChildren(this, CollectionIndex.ScreenActions);
                 }
             }
 
@@ -729,10 +730,10 @@ if (saver.ShouldSave(this, ScreenActionsCollectionMetadata))
                 {
                     if (specificProperties == null)
                         specificProperties = new List<IPropertyDescriptor>() {
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebInteractiveContentNodeInputParameters, "InputParameters")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters")
                             , new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebInteractiveContentNodeClientScript, "JavaScript")
-                            , new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebInteractiveContentNodePreparation, "Preparation")
-                            , new ChildrenWrapperPropertyDescriptor(CollectionIndex.AbstractWebInteractiveContentNodeScreenActions, "ScreenActions")
+                            , new ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation")
+                            , new ChildrenWrapperPropertyDescriptor(CollectionIndex.ScreenActions, "ScreenActions")
                             };
 
                     return specificProperties;

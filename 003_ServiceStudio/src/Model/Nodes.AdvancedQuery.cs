@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Concurrent;
 using C5;
+using BridaNia.RuntimeCommon;
 #nullable enable
 namespace ServiceStudio.Model {
 public static partial class Nodes {
@@ -12,7 +13,7 @@ public static partial class Nodes {
 	/// This partial class may be extended by custom code of the platform.
 	/// Method-related platform partial implementation will be combined with this class during compilation.
 	/// </summary>
-	public sealed partial class AdvancedQuery : AbstractQuery , BridaNia.Model.IFlowNode , BridaNia.Model.IFlowNodeSignature , BridaNia.Model.IObjectSignature , BridaNia.Model.IObject , BridaNia.Model.Logic.Nodes.IActionNode , BridaNia.Model.Logic.Nodes.ISQLNode , ServiceStudio.Model.Interfaces.IInputParametersProvider , ServiceStudio.Model.Interfaces.IReferedByName , ServiceStudio.Model.Interfaces.IObject , ServiceStudio.Undo.ITrackableObject , ServiceStudio.Serialization.ISSSerializable , ServiceStudio.WeakReferences.IObjectWithIdentifier , ServiceStudio.Serialization.IXmlSerializable , ServiceStudio.Commands.ICommandTarget , ServiceStudio.Import.IImportTarget , ServiceStudio.CopyPaste.IPasteTarget , ServiceStudio.DragDrop.IDropTarget , ServiceStudio.DragDrop.IDraggableObject , ServiceStudio.PluginAPI.DragDrop.IDraggableType , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget , ServiceStudio.Model.Interfaces.IBreakpointable, global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter> {
+	public sealed partial class AdvancedQuery : AbstractQuery , BridaNia.Model.IFlowNode , BridaNia.Model.IFlowNodeSignature , BridaNia.Model.IObjectSignature , BridaNia.Model.IObject , BridaNia.Model.Logic.Nodes.IActionNode , BridaNia.Model.Logic.Nodes.ISQLNode , ServiceStudio.Model.Interfaces.IInputParametersProvider , ServiceStudio.Model.Interfaces.IReferedByName , ServiceStudio.Model.Interfaces.IObject , ServiceStudio.Undo.ITrackableObject , ServiceStudio.Serialization.ISSSerializable , ServiceStudio.WeakReferences.IObjectWithIdentifier , ServiceStudio.Serialization.IXmlSerializable , ServiceStudio.Commands.ICommandTarget , ServiceStudio.Import.IImportTarget , ServiceStudio.CopyPaste.IPasteTarget , ServiceStudio.DragDrop.IDropTarget , ServiceStudio.DragDrop.IDraggableObject , ServiceStudio.PluginAPI.DragDrop.IDraggableType , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget , ServiceStudio.Model.Interfaces.IBreakpointable, global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>, global::ServiceStudio.Model.Interfaces.IInputParametersConsumer {
 
     [global::BridaNia.Internal.Db.ObjectIDAttribute((ushort) 299)]
     public static readonly global::ServiceStudio.Model.PropertyMetadata SQLPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("SQL", "SQLStatement", false, "SELECT ", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
@@ -268,9 +269,9 @@ public static partial class Nodes {
                     // The debug checks expect a read-only placeholder here. When the feature flag
                     // is on, a collection whose index may contain system objects is also accepted.
                     if(!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						global::BridaNia.Internal.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly);
 					} else {
-                		global::BridaNia.Internal.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                		global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                 
                     if(_queryParameters.IsEmpty()) {
@@ -279,7 +280,7 @@ public static partial class Nodes {
                         // A non-empty collection at this point should hold only system-structure
                         // items. They are carried over into the new collection ahead of the loaded
                         // children.
-                        global::BridaNia.Internal.DebugExtensions.MustBeTrue(_queryParameters.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryParameters.All(x => x.FromSystemStructure));
                     
                         var children = _queryParameters;
                         _queryParameters = Collections.CreateSSSequence<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>(this, QueryParametersCollectionMetadata, new global::System.Nullable<int>(capacity + children.Count));
@@ -290,15 +291,15 @@ public static partial class Nodes {
 
                 case (global::BridaNia.Model.Implementation.CollectionIndex) 102: {
                     if(!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						global::BridaNia.Internal.DebugExtensions.MustBeTrue(_outputStructure.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputStructure.IsReadOnly);
 					} else {
-                		global::BridaNia.Internal.DebugExtensions.MustBeTrue(_outputStructure.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                		global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputStructure.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                 
                     if(_outputStructure.IsEmpty()) {
                         _outputStructure = Collections.CreateSSSequence<AdvancedQueryRecord>(this, OutputStructureCollectionMetadata, new global::System.Nullable<int>(capacity));
                     } else {
-                        global::BridaNia.Internal.DebugExtensions.MustBeTrue(_outputStructure.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputStructure.All(x => x.FromSystemStructure));
                     
                         var children = _outputStructure;
                         _outputStructure = Collections.CreateSSSequence<AdvancedQueryRecord>(this, OutputStructureCollectionMetadata, new global::System.Nullable<int>(capacity + children.Count));
@@ -309,15 +310,15 @@ public static partial class Nodes {
 
                 case (global::BridaNia.Model.Implementation.CollectionIndex) 80: {
                     if(!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						global::BridaNia.Internal.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
 					} else {
-                		global::BridaNia.Internal.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                		global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                 
                     if(_arguments.IsEmpty()) {
                         _arguments = Collections.CreateSSCollection<global::ServiceStudio.Model.Argument>(this, ArgumentsCollectionMetadata, new global::System.Nullable<int>(capacity));
                     } else {
-                        global::BridaNia.Internal.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
                     
                         var children = _arguments;
                         _arguments = Collections.CreateSSCollection<global::ServiceStudio.Model.Argument>(this, ArgumentsCollectionMetadata, new global::System.Nullable<int>(capacity + children.Count));

@@ -16,8 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebWidgets;
-using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.PluginAPI.DragDrop;
 using Flows = ServiceStudio.Model.Flows;
@@ -58,12 +56,12 @@ namespace ServiceStudio.Model
                 /// Loading, merging and creating in a parent all produce the same node type; the
                 /// first two build from an existing key, the last attaches to the given parent.
                 /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                protected override AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key)
                 {
                     return new AjaxRefresh(key);
                 }
 
-                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                protected override AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key)
                 {
                     return new AjaxRefresh(key);
                 }
@@ -122,7 +120,7 @@ namespace ServiceStudio.Model
                 /// disabled state come first, followed by the target widget or block, row number
                 /// and animation effect.
                 /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                public override global::System.Collections.Generic.IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
                 {
                     get
                     {
@@ -138,7 +136,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// No runtime properties are exposed; callers get an empty sequence, never null.
                 /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                public override global::System.Collections.Generic.IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get
                     {
@@ -150,7 +148,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Only links and metadata are child collections of this node.
                 /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
+                public override global::System.Collections.Generic.IEnumerable<CollectionMetadata> Children
                 {
                     get
                     {

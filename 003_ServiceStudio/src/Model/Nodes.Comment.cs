@@ -35,6 +35,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
+                private static readonly Model.Icon? _icon;
                 static Kind()
                 {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Comment.ico");

@@ -20,6 +20,14 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class DiagramEntity : AbstractNode<DiagramEntity, Flows.EntityDiagram.Kind, AbstractNodeKind<DiagramEntity.Kind>, Model.AllowedNodeLinkType.OnlyAssociationLinks>, IFlowNode, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
+        private static readonly Func<DiagramEntity, AbstractEntity> _entityGetter;
+        private static readonly Func<DiagramEntity, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<DiagramEntity, AbstractEntity> _entitySetter;
+        private static readonly Action<DiagramEntity, ISSSequence<AbstractMetadata>> _metadataSetter;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
     #region DiagramEntity.Kind
 
         /// <summary>

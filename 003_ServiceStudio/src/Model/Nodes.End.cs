@@ -1,7 +1,6 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
@@ -22,7 +21,6 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Telemetry;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimeCommon;
 
 
 namespace ServiceStudio.Model {

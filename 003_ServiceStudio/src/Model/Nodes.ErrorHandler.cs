@@ -1,6 +1,5 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
@@ -21,7 +20,6 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Telemetry;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimeCommon;
 
 
 namespace ServiceStudio.Model {

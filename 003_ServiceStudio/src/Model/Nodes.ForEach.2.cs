@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
         {
 			public sealed partial class Kind : AbstractNodeKind<Nodes.ForEach.Kind>
 			{
+				private static readonly Icon _icon;
 				//--------------------------PROPERTIES-------------------------
 				#region TagName
 				public override string TagName

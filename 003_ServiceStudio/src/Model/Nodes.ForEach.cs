@@ -14,7 +14,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Implementations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
@@ -26,6 +25,12 @@ using ServiceStudio.WeakReferences;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
     public sealed partial class ForEach : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IForEachNode, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithWritableLabel, ServiceStudio.Model.Interfaces.IObjectWithProfilerMetrics, IParent<AbstractMetadata> {
+        private AbstractExpression _startIndex;
+        private AbstractExpression _maximum;
+        private string _label;
+        private AbstractExpression _recordList;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 		#region Add, Delete, Move, Map Members
 
 		#region SetX (unvalidated property setters returning an undo operation)

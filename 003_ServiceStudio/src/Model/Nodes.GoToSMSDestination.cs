@@ -21,15 +21,9 @@ using ServiceStudio.Merge;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using static BridaNia.Model.Service;
 
-using NRDocumentProperties = ServiceStudio.PluginAPI.NodeRenderer.DocumentProperties;
-using NRDataBinding = ServiceStudio.PluginAPI.NodeRenderer.DataBinding;
-using NRModel = ServiceStudio.PluginAPI.NodeRenderer.Model;
-using NRStyling = ServiceStudio.PluginAPI.NodeRenderer.Styling;
 using NRNodes = ServiceStudio.PluginAPI.NodeRenderer.Nodes;
 
 #nullable enable
@@ -40,6 +34,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class GoToSMSDestination : AbstractGoToDestinationNode, Interfaces.ISMSDestination, Interfaces.IObjectWithPropertiesReferedByName
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             private static readonly Func<GoToSMSDestination, Interfaces.ISMSDestinationWithUrl?> _destinationGetter = (obj) => obj._destination;
             private static readonly Action<GoToSMSDestination, Interfaces.ISMSDestinationWithUrl?> _destinationSetter = (obj, val) => obj._destination = val;
             private static readonly Func<GoToSMSDestination, PreviousValue?> _previousDestinationValueGetter = (obj) => obj._previousDestinationValue;

@@ -13,15 +13,12 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Resources;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.AI;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
-using NodeStatus = ServiceStudio.PluginAPI.NodeStatus;
 using NodeExtensions = BridaNia.Model.UI.Web.NodeExtensions;
 
 
@@ -86,17 +83,6 @@ namespace ServiceStudio.Model {
       #region Kind
       public sealed partial class Kind
         : AbstractDestinationNodeKind<Nodes.WebDestination.Kind> {
-        /// <summary>
-        /// Every per-instance collection this destination owns is listed here; a collection left
-        /// out of this list is not described as belonging to each instance.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> PerInstanceMetadata {
-          get {
-            yield return AbstractNode.LinksCollectionMetadata;
-            yield return AbstractTerminalNode.MetadataCollectionMetadata;
-            yield return Nodes.WebDestination.ArgumentsCollectionMetadata;
-          }
-        }
 
         /// <summary>
         /// The order of yields is the order the properties are presented. Position and the disabled
@@ -139,16 +125,6 @@ namespace ServiceStudio.Model {
       #region Kind
       public sealed partial class Kind
         : AbstractNodeKind<Nodes.WebEntry.Kind> {
-        /// <summary>
-        /// Unlike the destination and the external site, the entry's metadata collection is its
-        /// own, while the links collection is the shared node one.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> PerInstanceMetadata {
-          get {
-            yield return AbstractNode.LinksCollectionMetadata;
-            yield return Nodes.WebEntry.MetadataCollectionMetadata;
-          }
-        }
 
         /// <summary>
         /// Name, description and the default flag follow the shared position and disabled
@@ -191,17 +167,6 @@ namespace ServiceStudio.Model {
       #region Kind
       public sealed partial class Kind
         : AbstractNodeKind<Nodes.WebExternalSite.Kind> {
-        /// <summary>
-        /// The input parameters collection sits between links and metadata, so it is part of every
-        /// external site instance.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> PerInstanceMetadata {
-          get {
-            yield return AbstractNode.LinksCollectionMetadata;
-            yield return Nodes.WebExternalSite.InputParametersCollectionMetadata;
-            yield return Nodes.WebExternalSite.MetadataCollectionMetadata;
-          }
-        }
 
         /// <summary>
         /// Only the shared position and disabled properties are listed, so an external site

@@ -16,6 +16,7 @@ namespace ServiceStudio.Model {
             #region Kind: QueueInteractiveSMSKind
             
             new public sealed partial class Kind : AbstractNodeKind<Nodes.QueueInteractiveSMS.Kind> {
+                private static readonly Icon _icon;
                 #region Custom Code
 #region Custom Code
 /// <summary>

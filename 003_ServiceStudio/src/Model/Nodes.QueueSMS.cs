@@ -4,7 +4,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Attributes;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -21,6 +20,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class QueueSMS : AbstractQueueSMSContentNode
         {
+            private AbstractExpression _msisdn;
+            private BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance _deliveryReport;
+            private BridaNia.Model.Implementation.Enumerations.Priority _priority;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractQueueSMSContentNodeKind AbstractQueueSMSContentNodeKind
             {
                 get

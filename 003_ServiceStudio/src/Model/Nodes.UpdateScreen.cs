@@ -4,7 +4,6 @@ namespace ServiceStudio.Model {
   using System.Linq;
   using BridaNia.ObjectKeys;
   using BridaNia.Model;
-  using BridaNia.Model.Common;
   using BridaNia.RuntimeCommon;
   using ServiceStudio;
   using ServiceStudio.CopyPaste;
@@ -23,6 +22,7 @@ namespace ServiceStudio.Model {
       
       /// <summary>Kind for Nodes.UpdateScreen nodes.</summary>
       public new sealed partial class Kind : Nodes.AbstractTerminalNodeKind<Nodes.UpdateScreen.Kind> {
+        private static readonly Icon _icon;
         /// <summary>
         /// The tag name is the serialized identity of this node kind. Changing it would stop saved
         /// models from mapping back to this kind.

@@ -1,7 +1,6 @@
 namespace ServiceStudio.Model {
   using BridaNia.ObjectKeys;
   using BridaNia.Model;
-  using BridaNia.Model.Common;
   using BridaNia.RuntimeCommon;
   using ServiceStudio;
   using ServiceStudio.CopyPaste;

@@ -30,6 +30,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 
 namespace ServiceStudio.Model
@@ -64,6 +65,23 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithDescription,
             ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<global::ServiceStudio.Model.AbstractMetadata>
         {
+            private string _name;
+            private string _description;
+            private bool _isDefault;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private static readonly Func<WebEntry, string> _nameGetter;
+            private static readonly Func<WebEntry, string> _descriptionGetter;
+            private static readonly Func<WebEntry, bool> _isDefaultGetter;
+            private static readonly Func<WebEntry, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Action<WebEntry, string> _nameSetter;
+            private static readonly Action<WebEntry, string> _descriptionSetter;
+            private static readonly Action<WebEntry, bool> _isDefaultSetter;
+            private static readonly Action<WebEntry, ISSSequence<AbstractMetadata>> _metadataSetter;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
             {
                 CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);

@@ -165,6 +165,7 @@ namespace ServiceStudio.Model {
             }
 
             public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind> {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The icon is loaded once per type, in the static constructor, and is then shared
                 /// by every web screen that uses the default icon.

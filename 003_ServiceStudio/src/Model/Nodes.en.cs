@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Extensions;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;

@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;

@@ -11,6 +11,33 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSONSerialize : AbstractNode, BridaNia.Model.Logic.Nodes.IJSONSerializeNode, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IWatchable
         {
+            private static readonly Func<JSONSerialize, string> _nameGetter;
+            private static readonly Func<JSONSerialize, string> _descriptionGetter;
+            private static readonly Func<JSONSerialize, bool> _sendDefaultValueGetter;
+            private static readonly Func<JSONSerialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> _dateFormatGetter;
+            private static readonly Func<JSONSerialize, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Func<JSONSerialize, Expressions.AbstractExpression?> _recordGetter;
+            private static readonly Action<JSONSerialize, string> _nameSetter;
+            private static readonly Action<JSONSerialize, string> _descriptionSetter;
+            private static readonly Action<JSONSerialize, bool> _sendDefaultValueSetter;
+            private static readonly Action<JSONSerialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> _dateFormatSetter;
+            private static readonly Action<JSONSerialize, ISSSequence<AbstractMetadata>> _metadataSetter;
+            private static readonly Action<JSONSerialize, Expressions.AbstractExpression?> _recordSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly PropertyMetadata RecordPropertyMetadata;
+            public static readonly PropertyMetadata SendDefaultValuePropertyMetadata;
+            public static readonly PropertyMetadata DateFormatPropertyMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly CollectionMetadata RecordCollectionMetadata;
+            public static readonly PropertyDescriptors.NamePropertyDescriptor<JSONSerialize> NamePropertyDescriptor;
+            public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<JSONSerialize> DescriptionPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<JSONSerialize> RecordPropertyDescriptor;
+            public static readonly PropertyDescriptors.BooleanPropertyDescriptor<JSONSerialize> SendDefaultValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<JSONSerialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> DateFormatPropertyDescriptor;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             static JSONSerialize()
             {
                 _nameGetter = obj => obj._name;
@@ -399,7 +426,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-		        	SetName(foreign.Name, Interfaces.SetReason.Merge);
+		        	SetName(foreign.Name, global::ServiceStudio.Model.SetReason.Merge);
 				}
 				if (this.Match.SkipProperty(DescriptionPropertyMetadata))
 				{
@@ -407,7 +434,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-		        	SetDescription(foreign.Description, Interfaces.SetReason.Merge);
+		        	SetDescription(foreign.Description, global::ServiceStudio.Model.SetReason.Merge);
 				}
 				if (this.Match.SkipProperty(SendDefaultValuePropertyMetadata))
 				{
@@ -415,7 +442,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-		        	SetSendDefaultValue(foreign.SendDefaultValue, Interfaces.SetReason.Merge);
+		        	SetSendDefaultValue(foreign.SendDefaultValue, global::ServiceStudio.Model.SetReason.Merge);
 				}
 				if (this.Match.SkipProperty(DateFormatPropertyMetadata))
 				{
@@ -423,7 +450,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-		        	SetDateFormat(foreign.DateFormat, Interfaces.SetReason.Merge);
+		        	SetDateFormat(foreign.DateFormat, global::ServiceStudio.Model.SetReason.Merge);
 				}
 			}
 			
@@ -467,7 +494,7 @@ namespace ServiceStudio.Model
 				// translation resources for its "Record" expression.
 				if (Record != null)
 				{
-					if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Expression, "Record", Record))
+					if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Record", Record))
 					{
 						Record.ApplyToTextResources(action);
 					}

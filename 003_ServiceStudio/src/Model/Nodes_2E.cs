@@ -39,6 +39,9 @@ namespace ServiceStudio.Model
     {
         partial class AttachEmailContent : AbstractNode, IAttachFileNode, IActionNode, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Load / Save
 
             /// <summary>
@@ -298,17 +301,17 @@ namespace ServiceStudio.Model
             {
                 base.ApplyToTextResources(action);
 
-                if (Filename != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "Filename", Filename))
+                if (Filename != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Filename", Filename))
                 {
                     Filename.ApplyToTextResources(action);
                 }
 
-                if (Content != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "Content", Content))
+                if (Content != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Content", Content))
                 {
                     Content.ApplyToTextResources(action);
                 }
 
-                if (MimeType != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "MimeType", MimeType))
+                if (MimeType != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MimeType", MimeType))
                 {
                     MimeType.ApplyToTextResources(action);
                 }
@@ -419,6 +422,7 @@ namespace ServiceStudio.Model
 
         partial class Comment : AbstractNode, BridaNia.Model.Logic.Nodes.ICommentNode, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IComment, BridaNia.Model.UI.Mobile.IMobileFlowNode, BridaNia.Model.UI.Mobile.IComment, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.ICommentNode, BridaNia.Model.UI.IUIFlowNodeSignature, BridaNia.Model.UI.Web.IWebFlowNodeSignature, BridaNia.Model.UI.Mobile.IMobileFlowNodeSignature, BridaNia.Model.Processes.Nodes.IProcessNodeSignature, IObjectWithChangeTracking
         {
+            private string _text;
             /// <summary>
             /// Returns a new wrapper on every read. The wrapper reads Metadata through a lambda, so
             /// it always reflects the current collection rather than a snapshot.

@@ -2,7 +2,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Telemetry;
 
@@ -10,6 +9,7 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class QueueBulkSMS : AbstractQueueSMSContentNode, IReferer {
             public sealed partial class Kind : AbstractQueueSMSContentNodeKind<Kind> {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// Tag under which this kind is identified.
                 /// </summary>

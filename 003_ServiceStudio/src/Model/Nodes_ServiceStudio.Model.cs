@@ -8,6 +8,22 @@ namespace ServiceStudio.Model
 
         public sealed partial class QueueSMS : global::ServiceStudio.Model.Nodes.AbstractQueueSMSContentNode
         {
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static readonly System.Func<QueueSMS, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> _deliveryReportGetter;
+            private static readonly System.Func<QueueSMS, BridaNia.Model.Implementation.Enumerations.Priority> _priorityGetter;
+            private static readonly System.Func<QueueSMS, Expressions.AbstractExpression> _msisdnGetter;
+            private static readonly System.Action<QueueSMS, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> _deliveryReportSetter;
+            private static readonly System.Action<QueueSMS, BridaNia.Model.Implementation.Enumerations.Priority> _prioritySetter;
+            private static readonly System.Action<QueueSMS, Expressions.AbstractExpression> _msisdnSetter;
+            public static readonly PropertyMetadata MSISDNPropertyMetadata;
+            public static readonly PropertyMetadata DeliveryReportPropertyMetadata;
+            public static readonly PropertyMetadata PriorityPropertyMetadata;
+            public static readonly CollectionMetadata MSISDNCollectionMetadata;
+            public static readonly ExpressionPropertyDescriptor<QueueSMS> MSISDNPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<QueueSMS, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> DeliveryReportPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<QueueSMS, BridaNia.Model.Implementation.Enumerations.Priority> PriorityPropertyDescriptor;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             public void SetMSISDN(global::System.String value)
                 => global::ServiceStudio.Expressions.AbstractExpression.SetExpression((AbstractObject)this, MSISDNPropertyDescriptor, value);
 
@@ -35,7 +51,7 @@ namespace ServiceStudio.Model
                     // Adding an MSISDN child expects the slot to be empty. In debug builds, a
                     // second add to an occupied slot is reported instead of silently replacing the
                     // first expression.
-                    DebugExtensions.MustNotBeSet(MSISDN);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(MSISDN);
                     SetMSISDN(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
@@ -47,7 +63,7 @@ namespace ServiceStudio.Model
             {
                 if (child.AssociatedProperty.AsPropertyDescriptor == MSISDNPropertyDescriptor)
                 {
-                    DebugExtensions.MustBeSet(MSISDN);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(MSISDN);
                     // Removing the child clears the slot back to null. The debug check above
                     // expects that something was set.
                     SetMSISDN(default(global::ServiceStudio.Expressions.AbstractExpression), SetReason.PropertyChanged);
@@ -313,7 +329,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Text resources are visited only when an MSISDN expression exists and the kind
                 // reports that it has translation resources for it.
-                if (MSISDN != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.All, "MSISDN", MSISDN))
+                if (MSISDN != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "MSISDN", MSISDN))
                 {
                     MSISDN.ApplyToTextResources(action);
                 }

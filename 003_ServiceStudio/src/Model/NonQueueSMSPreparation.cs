@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 

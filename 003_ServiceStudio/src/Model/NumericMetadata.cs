@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
 
     public sealed partial class NumericMetadata : AbstractMetadata, IMetadata, INumericMetadata
     {
+        private int? _metadataValue;
 
         System.Collections.Generic.IEnumerable<ITextResource> IMetadata.TextResources
         {

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Object : AbstractType, BridaNia.Model.Types.IType
         {
+            private ISSSequence<AbstractMetadata> _metadata;
             #region Merge
 
             /// <summary>
@@ -47,7 +48,7 @@ namespace ServiceStudio.Model
                 {
                     // Listeners are notified only when MergeOrderWith reports that the order
                     // changed, so an unchanged merge raises no ChildMoved event.
-                    this.OnCollectionUpdate(this.MetadataCollectionMetadata, UpdateReason.ChildMoved);
+                    this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
             }
 
@@ -215,7 +216,7 @@ namespace ServiceStudio.Model
                     {
                         // The change is recorded before the field is overwritten, so the recorded
                         // value is the old collection.
-                        Operations.CreateChangeField(this, this._metadataGetter, this._metadataSetter);
+                        Operations.CreateChangeField(this, _metadataGetter, _metadataSetter);
                         this._metadata = value;
                     }
                 }

@@ -15,6 +15,27 @@ namespace ServiceStudio.Model
     {
         private partial class OmlLoader : Loader<CompoundKey>
         {
+            private static readonly ILogger Logger;
+
+            // Placeholders of objects referred to before they were loaded, by key.
+            private readonly Dictionary<ObjectKey, ReferedButNotLoadedObject> referedButNotLoadedObjects;
+            private bool recoverMode;
+            // True while a collection is lazily loaded into an already loaded module.
+            private bool insideLazyLoad;
+
+            /// <summary>
+            /// Marks a lazy load until disposed, then restores the previous state.
+            /// </summary>
+            private System.IDisposable LazyLoadRegion
+            {
+                get
+                {
+                    var wasInsideLazyLoad = insideLazyLoad;
+                    insideLazyLoad = true;
+                    return System.Reactive.Disposables.Disposable.Create(() => insideLazyLoad = wasInsideLazyLoad);
+                }
+            }
+
             static OmlLoader()
             {
                 Logger = new Logger("30159110-c7d7-59e1-9022-0166c8349297", Runtime.Instance, null, null);

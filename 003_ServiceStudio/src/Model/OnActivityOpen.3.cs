@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using Actions;
     using ServiceStudio.Properties;
     using PropertyDescriptors;
 

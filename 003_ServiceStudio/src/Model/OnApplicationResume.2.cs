@@ -2,12 +2,10 @@ using static global::ServiceStudio.Model.NRFlows;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using System.Data;
-using BridaNia.Model.Metadata;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
-using NRFlows;
 
 namespace ServiceStudio.Model
 {

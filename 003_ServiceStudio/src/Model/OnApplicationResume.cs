@@ -379,7 +379,7 @@ namespace ServiceStudio.Model {
 			/// An overload that takes the module directly. It delegates to the parent-interface
 			/// constructor so that both paths share the same init.
 			/// </summary>
-			public OnApplicationResume(BridaNia.Model.Logic.ESpace parent)
+			public OnApplicationResume(global::ServiceStudio.Model.ESpace parent)
 				: this((ServiceStudio.Model.Interfaces.IParent<NRFlows.AbstractSystemClientAction>)parent)
 			{
 			}

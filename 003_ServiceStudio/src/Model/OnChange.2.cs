@@ -3,7 +3,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Events;
-using SR = BridaNia.Internal.Db.ObjectMeta.SoftwareResources;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
                         Properties =PropertyMetadataCollection,
-                        Icon = BridaNia.Model.UI.Web.Events.OnChange.Icon,
+                        Icon = global::ServiceStudio.Model.WebWidgetEvents.OnChange.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),
                         RequiredEnvironment = EnvironmentType.Server | EnvironmentType.Client

@@ -27,14 +27,6 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractClientSideEvent.DestinationPropertyDescriptor, AbstractClientSideEvent.DestinationPropertyMetadata);
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
-
-                public override IEnumerator<CollectionMetadata> GetCollectionEnumerator()
-                {
-                    // Arguments come before metadata; both collections are shared static metadata
-                    // from the client-side event base.
-                    yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
-                    yield return AbstractClientSideEvent.MetadataCollectionMetadata;
-                }
             }
         }
     }

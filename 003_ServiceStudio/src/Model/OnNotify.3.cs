@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
                         Properties =PropertyMetadataCollection,
-                        Icon = BridaNia.Model.UI.Web.Events.OnNotify.Icon,
+                        Icon = global::ServiceStudio.Model.WebWidgetEvents.OnNotify.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),
                         RequiredEnvironment = EnvironmentType.Server | EnvironmentType.Client

@@ -26,14 +26,6 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractClientSideEvent.DestinationPropertyDescriptor, AbstractClientSideEvent.DestinationPropertyMetadata);
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
-
-                public override IEnumerator<CollectionMetadata> GetCollectionEnumerator()
-                {
-                    // Both collections are shared statics from the client-side event base; only
-                    // their order is set here.
-                    yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
-                    yield return AbstractClientSideEvent.MetadataCollectionMetadata;
-                }
             }
         }
     }

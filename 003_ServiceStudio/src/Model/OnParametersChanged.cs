@@ -5,7 +5,6 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Common;
 using BridaNia.Model.UI.Mobile.Events;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;

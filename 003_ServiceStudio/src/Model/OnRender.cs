@@ -26,13 +26,6 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractClientSideEvent.DestinationPropertyDescriptor, AbstractClientSideEvent.DestinationPropertyMetadata);
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
-
-                public override IEnumerator<CollectionMetadata> GetCollectionEnumerator()
-                {
-                    // Shared client-side collections, yielded as arguments and then metadata.
-                    yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
-                    yield return AbstractClientSideEvent.MetadataCollectionMetadata;
-                }
             }
         }
     }

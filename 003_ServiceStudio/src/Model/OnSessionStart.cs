@@ -1,4 +1,3 @@
-using ServiceStudio.Metadata;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 			/// debugging adds nothing.
 			/// </summary>
 			[global::System.Diagnostics.DebuggerNonUserCode]
-			public sealed override global::System.Collections.Generic.IEnumerable<global::BridaNia.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+			public sealed override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 			{
 				// Each test is an exact type comparison, not an assignability check. A request for
 				// a subtype or implementer gets only its own branch, or the fallback at the end,
@@ -463,7 +463,7 @@ namespace ServiceStudio.Model
 				// CheckIfTypeIsInTypesForESpaceElementSelector. A type added to the model but not
 				// to this list takes this path, so its elements here would not be found through
 				// this method.
-				global::BridaNia.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+				global::ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 			}
 		}
 	}

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
             /// Local variables are kept in LocalVariables; any other child type goes to the base
             /// class, which owns the remaining collections.
             /// </summary>
-            public override void AddChildInternal(BridaNia.ObjectKeys.AbstractObject child)
+            public override void AddChildInternal(global::ServiceStudio.Model.AbstractObject child)
             {
                 if (child is Variables.LocalVariable localVariable)
                 {

@@ -15,7 +15,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Properties;
     using ServiceStudio.WeakReferences;
-    using BridaNia.Model.Common;
     using ServiceStudio.Serialization;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model {
             /// the decision.
             /// </summary>
             public sealed partial class Kind : AbstractTerminalNodeKind<Nodes.Outcome.Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     _icon = "ServiceStudio.Framework/Images/ProcessDecisionOutcome.ico".ToIcon();
                 }

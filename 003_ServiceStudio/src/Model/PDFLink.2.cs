@@ -8,6 +8,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class PDFLink : AbstractLink
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Built once on first read and cached for the life of the type; the list holds only
             /// the resource name descriptor that PDFLink adds on top of the shared link properties.

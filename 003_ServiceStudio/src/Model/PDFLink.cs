@@ -1,7 +1,7 @@
 namespace ServiceStudio.Model
 {
     using global::System;
-    using global::C5;
+    using C5;
     using global::System.Linq;
     using global::System.Collections.Generic;
     using global::BridaNia.MetaModel;
@@ -14,11 +14,9 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Commands;
     using global::ServiceStudio.Common.FeatureManagement;
     using global::ServiceStudio.CopyPaste;
-    using global::ServiceStudio.DataTypes;
     using global::ServiceStudio.DragDrop;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Merge;
-    using global::ServiceStudio.Model.DataTypes;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using global::ServiceStudio.Model.PropertyDescriptors;
@@ -26,17 +24,21 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Serialization;
     using global::ServiceStudio.Undo;
     using global::ServiceStudio.Verify;
-    using global::ServiceStudio.Visitors;
     using global::ServiceStudio.WeakReferences;
     using global::System.Collections;
     using global::ServiceStudio.PluginAPI.DragDrop;
     using global::ServiceStudio.PluginAPI.Commands;
-    using DeleteItem = global::ServiceStudio.PluginAPI.Commands.DeleteItem;
 
     public static partial class TutorialWidgets
     {
         public sealed partial class PDFLink : AbstractLink
         {
+            private string _resourceName;
+            private static readonly Func<PDFLink, string> _resourceNameGetter;
+            private static readonly Action<PDFLink, string> _resourceNameSetter;
+            public static readonly PropertyMetadata ResourceNamePropertyMetadata;
+            public static readonly StringPropertyDescriptor<PDFLink> ResourceNamePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractLinkKind AbstractLinkKind => AbstractLinkKind<Kind>.Instance;
 			
             private void SetResourceName(String value, SetReason reason)

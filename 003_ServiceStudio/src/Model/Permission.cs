@@ -31,6 +31,19 @@ using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model {
     public sealed partial class Permission: AbstractObject, IIntermediateObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer, IParent<AbstractMetadata> {
+        private AbstractRole _role;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<Permission, AbstractRole> _roleGetter;
+        private static readonly Func<Permission, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<Permission, AbstractRole> _roleSetter;
+        private static readonly Action<Permission, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata RolePropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly ModelObjectPropertyDescriptor<Permission, AbstractRole> RolePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         private const ushort MetadataCollectionIndex = 398;
 
         public sealed override AbstractObjectKind AbstractObjectKind { get { return Kind.Instance; } }

@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -34,7 +33,7 @@ public static partial class NRWebWidgets
             /// The base entry's children are replaced here, not extended. Only what is yielded
             /// below shows up under the placeholder in scope.
             /// </summary>
-            protected override System.Collections.Generic.IEnumerable<ServiceStudio.Scope.ScopeEntry> Children
+            public override System.Collections.Generic.IEnumerable<ServiceStudio.Scope.ScopeEntry> Children
             {
                 get
                 {

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model { public static partial class WebWidgets {
    ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ExtendedPropertiesCollectionMetadata);
    // The result of Add is checked rather than ignored, so a rejected add, such as one the
    // collection refuses, is flagged in debug checks instead of passing silently.
-   DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
+   global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
   }
 
   /// <summary>

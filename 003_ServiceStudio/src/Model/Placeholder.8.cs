@@ -17,8 +17,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
-using ExtendedPropertyCategories = ServiceStudio.Model.ExtendedPropertyDescriptors.ExtendedPropertyCategories;
-using ExtendedPropertyDescriptors = ServiceStudio.Model.ExtendedPropertyDescriptors.ExtendedPropertyDescriptors;
 using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 using NamespaceAttribute = BridaNia.Model.Implementation.XPressionV1.NamespaceAttribute;
 using NamespaceBase = BridaNia.Model.Implementation.XPressionV1.NamespaceBase;

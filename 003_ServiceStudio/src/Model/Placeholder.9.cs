@@ -15,7 +15,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
-using ILWidgetAdapter = ServiceStudio.Model.UI.ILWidgetAdapter;
 
 namespace ServiceStudio.Model
 {

@@ -16,7 +16,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Verify;
 using ServiceStudio.Undo;
 using ServiceStudio.Expressions;
-using APIOperations = ServiceStudio.Model.API.Operations;
 using SSOperations = ServiceStudio.Undo.Operations;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
@@ -37,6 +36,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Placeholder : AbstractTopLevelWidget, IClientPlaceholderWidget
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 			#region IWidget
 			/// <inheritdoc />
 			BridaNia.Model.ISequence<IMetadata> IWidget.Metadata

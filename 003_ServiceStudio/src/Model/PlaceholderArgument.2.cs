@@ -32,7 +32,10 @@ namespace ServiceStudio.Model {
 				BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget,
 				ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument,
 				ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent,
-				ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IParent< NRWebWidgets.AbstractTopLevelWidget > {
+				ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IParent< NRWebWidgets.AbstractTopLevelWidget >, ServiceStudio.Model.Interfaces.IArgument<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget> {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Fields
 			private ServiceStudio.Model.Interfaces.IClientPlaceholderWidget _placeholder;
 			

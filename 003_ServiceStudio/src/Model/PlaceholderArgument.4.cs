@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -21,42 +20,6 @@ public static partial class NRWebWidgets
         // edits. The designer reads these lists, not the widget instance.
         public sealed partial class Kind : AbstractNRWebWidgetKind<PlaceholderArgument.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
         {
-            /// <summary>
-            /// These containers are added to the ones the base kind declares. Leaving one out means
-            /// its children are not treated as contents of this widget, for example in copy, import
-            /// or serialization.
-            /// </summary>
-            protected override System.Collections.Generic.IEnumerable<CollectionMetadata> AdditionalContainerMetadata
-            {
-                get
-                {
-                    // The metadata collection is borrowed from AbstractNonReferenceWidget. The
-                    // argument is a concrete widget, not a reference to a custom one, so it keeps
-                    // the same metadata storage as other concrete widgets.
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    // The child widgets are the content placed into the target placeholder.
-                    // Without this entry the argument could not hold any widgets.
-                    yield return PlaceholderArgument.ChildWidgetsCollectionMetadata;
-                }
-            }
-
-            /// <summary>
-            /// The properties are yielded in the order below, so style comes before the placeholder
-            /// choice in the editable list.
-            /// </summary>
-            protected override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> AdditionalProperties
-            {
-                get
-                {
-                    // The cast to the base PropertyDescriptor is needed because Pair.Create is
-                    // given explicit type arguments and the descriptor's own type is more
-                    // specific.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    // This names which placeholder the argument fills. It is the link between the
-                    // content and the placeholder it is shown in.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)PlaceholderArgument.PlaceholderPropertyDescriptor, PlaceholderArgument.PlaceholderPropertyMetadata);
-                }
-            }
         }
     }
 }

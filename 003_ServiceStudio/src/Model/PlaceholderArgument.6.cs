@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
 using System.ComponentModel;
-using ILWidgetAdapter = ServiceStudio.Model.UI.ILWidgetAdapter;
 
 namespace ServiceStudio.Model
 {

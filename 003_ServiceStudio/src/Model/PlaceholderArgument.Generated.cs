@@ -18,7 +18,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.PluginAPI.Services;
     using ServiceStudio.Properties;
-    using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
     using ServiceStudio.WeakReferences;
     using BridaNia.Model.Implementation;
@@ -32,6 +31,7 @@ namespace ServiceStudio.Model
         
         public sealed partial class PlaceholderArgument : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>
         {
+			private ISSSequence<AbstractTopLevelWidget> _childWidgets;
             
 			#pragma warning disable 109
 			#region Child Collections
@@ -601,10 +601,10 @@ namespace ServiceStudio.Model
 					// only for indexes that may contain system objects.
 					if(!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
-						DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
 					}else
 					{
-						DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					// An empty placeholder is simply replaced by a real sequence sized for the
 					// number of children about to be loaded.
@@ -616,7 +616,7 @@ namespace ServiceStudio.Model
 					{
 						// A non-empty collection at load time may hold only objects from a system
 						// structure; anything else means the collection was filled twice.
-						DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
 						var oldValue = _childWidgets;
 						// The new sequence is sized to the expected load count plus the items
 						// already present, and the old items are copied in first, so loaded
@@ -654,7 +654,7 @@ namespace ServiceStudio.Model
                     ChildWidgets = ChildWidgets.Initialize(this, ChildWidgetsCollectionMetadata);
                     var added = ChildWidgets.Add(child);
                     // Adding a child that is already present is treated as an error.
-                    DebugExtensions.AndCheckResult(added);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(added);
                 });
                 
                 // The after-added hook runs before the collection update notification, and only
@@ -668,7 +668,7 @@ namespace ServiceStudio.Model
                 // The index is taken before removal because the after-removed hook needs the
                 // child's former position; a child that is missing from the collection fails the
                 // check.
-                var indexInParent = DebugExtensions.AndCheckResult(ChildWidgets.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ChildWidgets.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate {
                     ChildWidgets.RemoveAt(indexInParent);
                 });

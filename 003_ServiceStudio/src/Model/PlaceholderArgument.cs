@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class PlaceholderArgument : AbstractNRWebWidget, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget, ServiceStudio.Model.Interfaces.IClientPlaceholderArgumentWidget
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region IWidget Members
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata

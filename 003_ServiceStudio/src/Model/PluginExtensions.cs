@@ -17,6 +17,7 @@ using PlugInSegmentationKind = BridaNia.Model.Plugins.SegmentationKind;
 using Property = ServiceStudio.PluginAPI.Descriptors.Properties.Property;
 using CustomObjectDescriptor = ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor;
 using ICustomWidget = ServiceStudio.PluginAPI.Model.UI.ICustomWidget;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
 
@@ -119,8 +120,8 @@ namespace ServiceStudio.Model {
           return PlugInTypeKind.Text;
         case TypeKind.Html:
           return PlugInTypeKind.Html;
-        case TypeKind.Phone:
-          return PlugInTypeKind.Mobilephone;
+        case TypeKind.PhoneNumber:
+          return PlugInTypeKind.PhoneNumber;
         case TypeKind.WebUrl:
           return PlugInTypeKind.Web;
         case TypeKind.Email:
@@ -128,12 +129,12 @@ namespace ServiceStudio.Model {
         case TypeKind.Json:
           return PlugInTypeKind.Json;
         case TypeKind.DateTime:
-          return PlugInTypeKind.Datetime;
+          return PlugInTypeKind.DateTime;
         case TypeKind.Date:
           return PlugInTypeKind.Date;
         case TypeKind.Decimal:
           return PlugInTypeKind.Currency;
-        case TypeKind.Long:
+        case TypeKind.LongInteger:
           return PlugInTypeKind.LongInteger;
         case TypeKind.Integer:
           return PlugInTypeKind.Integer;
@@ -165,7 +166,7 @@ namespace ServiceStudio.Model {
       switch (type) {
         case PlugInTypeKind.Text:
           return TypeKind.Text;
-        case PlugInTypeKind.Datetime:
+        case PlugInTypeKind.DateTime:
           return TypeKind.DateTime;
         case PlugInTypeKind.Currency:
           return TypeKind.Decimal;
@@ -176,7 +177,7 @@ namespace ServiceStudio.Model {
         case PlugInTypeKind.Boolean:
           return TypeKind.Boolean;
         case PlugInTypeKind.LongInteger:
-          return TypeKind.Long;
+          return TypeKind.LongInteger;
         case PlugInTypeKind.Double:
           return TypeKind.Double;
         case PlugInTypeKind.Structure:
@@ -189,8 +190,8 @@ namespace ServiceStudio.Model {
           return TypeKind.Email;
         case PlugInTypeKind.Identifier:
           return TypeKind.Identifier;
-        case PlugInTypeKind.Mobilephone:
-          return TypeKind.Phone;
+        case PlugInTypeKind.PhoneNumber:
+          return TypeKind.PhoneNumber;
         case PlugInTypeKind.Html:
           return TypeKind.Html;
         case PlugInTypeKind.Open:
@@ -257,8 +258,8 @@ namespace ServiceStudio.Model {
     }
 
     /// <summary>
-    /// Unlike the plugin type-kind mapping, Record maps to Record here, not to Structure. Dateteime
-    /// is the enum member's own spelling. Unmapped values give Undefined.
+    /// Unlike the plugin type-kind mapping, Record maps to Record here, not to Structure.
+    /// Unmapped values give Undefined.
     /// </summary>
     public static TypeKind AsTypeKind(this PlugInPropertyType propType) {
       switch (propType) {
@@ -266,7 +267,7 @@ namespace ServiceStudio.Model {
           return TypeKind.Text;
         case PlugInPropertyType.Html:
           return TypeKind.Html;
-        case PlugInPropertyType.Dateteime:
+        case PlugInPropertyType.DateTime:
           return TypeKind.DateTime;
         case PlugInPropertyType.Date:
           return TypeKind.Date;
@@ -279,11 +280,11 @@ namespace ServiceStudio.Model {
         case PlugInPropertyType.Record:
           return TypeKind.Record;
         case PlugInPropertyType.LongInteger:
-          return TypeKind.Long;
+          return TypeKind.LongInteger;
         case PlugInPropertyType.Boolean:
           return TypeKind.Boolean;
-        case PlugInPropertyType.Phone:
-          return TypeKind.Phone;
+        case PlugInPropertyType.PhoneNumber:
+          return TypeKind.PhoneNumber;
         case PlugInPropertyType.Email:
           return TypeKind.Email;
         case PlugInPropertyType.Identifier:
@@ -315,7 +316,7 @@ namespace ServiceStudio.Model {
 
     /// <summary>
     /// Several property types collapse into one required kind. LongInteger requires Integer,
-    /// Dateteime requires Date and Double requires Decimal. Callers checking compatibility
+    /// DateTime requires Date and Double requires Decimal. Callers checking compatibility
     /// therefore get the broader kind, not the exact one. Unlisted types yield a one-element array
     /// holding Undefined, never an empty array.
     /// </summary>
@@ -325,7 +326,7 @@ namespace ServiceStudio.Model {
         case PropertyType.LongInteger:
           return new[] { TypeKind.Integer };
         case PropertyType.Date:
-        case PropertyType.Dateteime:
+        case PropertyType.DateTime:
           return new[] { TypeKind.Date };
         case PropertyType.Decimal:
         case PropertyType.Double:
@@ -361,7 +362,7 @@ namespace ServiceStudio.Model {
         case PropertyType.Locale:
           return new[] { TypeKind.Text };
         case PropertyType.Boolean:
-        case PropertyType.True_Boolean:
+        case PropertyType.BOOLEAN:
           return new[] { TypeKind.Boolean };
         case PropertyType.BinaryData:
           return new[] { TypeKind.BinaryData };

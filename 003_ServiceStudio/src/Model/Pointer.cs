@@ -11,7 +11,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
@@ -34,6 +33,7 @@ namespace ServiceStudio.Model
 			/// <inheritdoc />
 			public sealed new partial class Kind : AbstractPointerKind<Kind>
 			{
+				private static readonly Icon _icon;
 				#region Properties
 				/// <inheritdoc />
 				public override String TagName

@@ -13,6 +13,11 @@ namespace ServiceStudio.Model {
     /// Object that holds information about the previous opened screen.    
     /// </summary>
     public sealed partial class PreviousScreen : AbstractObject  , BridaNia.Model.UI.Mobile.IPreviousScreen, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IClientSideDestination, ServiceStudio.Model.Interfaces.IDestination, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IWebDestination, Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>, Interfaces.IParent<ServiceStudio.Model.Variables.GenericInputParameter> {
+        private ISSCollection<Variables.GenericInputParameter> _inputParameters;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         IEnumerable<string> BridaNia.Model.UI.Mobile.IPreviousScreen.TextResourcesIds {
             get {
                 return GetTextResourcesIds();
@@ -389,7 +394,7 @@ namespace ServiceStudio.Model {
             // Order is merged only for the metadata sequence; input parameters are a collection
             // with no order to merge. A change in order is reported as a move so listeners
             // refresh.
-            if (!Match.SkipProperty (BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata) && Metadata != null && Metadata.MergeOrderWith (foreignObject.Metadata)) {
+            if (!Match.SkipProperty (BridaNia.Model.Implementation.CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith (foreignObject.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
         }
@@ -407,12 +412,12 @@ namespace ServiceStudio.Model {
         
         public  override bool AcceptsKindInCollection (BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters:
+                case BridaNia.Model.Implementation.CollectionIndex.InputParameters:
                     // Only generic input parameters go in this collection, and the kind must also
                     // accept this object as parent.
                     return childKind == ServiceStudio.Model.Variables.GenericInputParameter.Kind.Instance && childKind.IsAllowedIn (this);
 					
-                case BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     return childKind is ServiceStudio.Model.AbstractMetadataKind && childKind.IsAllowedIn (this);
 					
             }
@@ -421,10 +426,10 @@ namespace ServiceStudio.Model {
 
         protected override ISSCollection TryGetChildCollection (BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters:
+                case BridaNia.Model.Implementation.CollectionIndex.InputParameters:
                     return this._inputParameters;
 					
-                case BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     return this._metadata;
 					
                 default:
@@ -434,7 +439,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad (BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters:
+                case BridaNia.Model.Implementation.CollectionIndex.InputParameters:
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         // Load expects the collection to be read-only before filling it; with the
                         // feature flag on, a writable collection is also accepted when this index
@@ -460,7 +465,7 @@ namespace ServiceStudio.Model {
                     }
                     break;
 						
-                case BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         _metadata.IsReadOnly.MustBeTrue ();
                     }else {
@@ -487,10 +492,10 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty (BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters:
+                case BridaNia.Model.Implementation.CollectionIndex.InputParameters:
                     return Collections.IsEmpty(InputParameters);
 					
-                case BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     return Collections.IsEmpty(this.Metadata);
 					
                 default:
@@ -596,13 +601,13 @@ namespace ServiceStudio.Model {
         /// Metadata about the Variables::GenericInputParameter collection.
 		/// 
     	/// </summary>
-        public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters, nameof(ServiceStudio.Model.PreviousScreen.InputParameters), false, false, false, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.GenericInputParameter.Kind), false, false, false, false, false, true, false, false, false, false);
+        public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, nameof(ServiceStudio.Model.PreviousScreen.InputParameters), false, false, false, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.GenericInputParameter.Kind), false, false, false, false, false, true, false, false, false, false);
 		
     	/// <summary>
         /// Metadata about the Metadata collection.
 		/// 
     	/// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		
 #endregion Collection Metadata
 		
@@ -648,9 +653,9 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren (ServiceStudio.Serialization.IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(PreviousScreen.InputParametersCollectionMetadata))
-			    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters);
+			    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
 			if (loader.ShouldLoad(PreviousScreen.MetadataCollectionMetadata))
-			    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata);
+			    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
         public override void SaveChildren (ServiceStudio.Serialization.IXmlSerializer saver) {
             base.SaveChildren(saver);
@@ -736,8 +741,8 @@ namespace ServiceStudio.Model {
                 // The list is built lazily once and reused.
                 if (specificProperties == null) {
                     specificProperties = new List<PropertyDescriptors.IPropertyDescriptor> {
-						new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.PreviousScreen_InputParameters, "InputParameters"),
-						new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Screen_Metadata, "Metadata"), 
+						new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters"),
+						new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata"), 
                     };
                 } 
                 return specificProperties;

@@ -18,7 +18,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Processes;
 using BridaNia.RuntimeCommon;
-using SSUserSettings = ServiceStudio.UserSettings.StudioSettingsOptions;
 
 namespace ServiceStudio.Model
 {

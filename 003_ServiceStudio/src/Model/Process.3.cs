@@ -527,7 +527,7 @@ namespace ServiceStudio.Model
             public BridaNia.Model.Implementation.Enumerations.Trigger EventTriggerDefaultValue
             {
                 // New event triggers on a process default to asynchronous.
-                get { return Enumerations.Trigger.Async; }
+                get { return global::BridaNia.Model.Implementation.Enumerations.Trigger.Async; }
             }
 
             /// <summary>

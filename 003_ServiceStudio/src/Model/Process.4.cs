@@ -6,13 +6,11 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Enumerations;
 
-using BridaNia.Model.Common;
 
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;

@@ -20,6 +20,9 @@ namespace ServiceStudio.Model
 		public sealed partial class Process : AbstractFlowWithScope, ServiceStudio.Model.API.V1.ITriggerOwner, BridaNia.Model.Processes.IProcess,
 			IInputParametersProvider, IObjectWithWritableName, IObjectWithDescription, ServiceStudio.Model.Interfaces.IProcess, IReferedInScope,
 			IEventConsumer, IObjectWithCustomizableIcon, IObjectWithExtendedActions, IObjectWithEntities, IObjectWithModelFolder {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 
 			internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
 				base.MergeRegularProperties(skippedProperties);
@@ -145,13 +148,13 @@ namespace ServiceStudio.Model
 			internal override void ApplyToTextResources(VisitTextResource action) {
 				base.ApplyToTextResources(action);
 
-				if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.ReportTitle, "Label", Label))
-					action("Label", TextResourceType.ReportTitle, Label);
+				if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Label", Label))
+					action("Label", TextResourceType.Property, Label);
 
 				// The InboxDetail text resources are visited only if it exists and its translation
 				// resources are present.
 				if (InboxDetail != null)
-					if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.ReportTitle, "InboxDetail", InboxDetail))
+					if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "InboxDetail", InboxDetail))
 						InboxDetail.ApplyToTextResources(action);
 			}
 
@@ -244,7 +247,7 @@ namespace ServiceStudio.Model
 				// resolved.
 				if(reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject){
 					EventProviderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
-					this.FolderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+					FolderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
 				}
 			}
 

@@ -9,7 +9,6 @@ namespace ServiceStudio.Model
     using ServiceStudio;
     using ServiceStudio.Import;
     using ServiceStudio.Presenter;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
     using ServiceStudio.Scope;
@@ -33,6 +32,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Flows.Process.Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// Builds a process from an ExecuteProcess referer; any other referer type makes
                 /// the cast throw. The new process is placed in the referer's eSpace and copies its

@@ -13,7 +13,7 @@ using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Scope;
-using ServiceStudio.Common.Extensions;
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model
@@ -22,6 +22,32 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ProcessInput : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
+			private static readonly Func<ProcessInput, string> _createdByGetter;
+			private static readonly Func<ProcessInput, string> _lastModifiedByGetter;
+			private static readonly Func<ProcessInput, DateTime> _lastModifiedDateGetter;
+			private static readonly Func<ProcessInput, string> _lastMergedByGetter;
+			private static readonly Func<ProcessInput, DateTime> _lastMergedDateGetter;
+			private static readonly Func<ProcessInput, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Action<ProcessInput, string> _createdBySetter;
+			private static readonly Action<ProcessInput, string> _lastModifiedBySetter;
+			private static readonly Action<ProcessInput, DateTime> _lastModifiedDateSetter;
+			private static readonly Action<ProcessInput, string> _lastMergedBySetter;
+			private static readonly Action<ProcessInput, DateTime> _lastMergedDateSetter;
+			private static readonly Action<ProcessInput, ISSSequence<AbstractMetadata>> _metadataSetter;
+			public static readonly PropertyMetadata CreatedByPropertyMetadata;
+			public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+			public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+			public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+			public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+			public static readonly CollectionMetadata MetadataCollectionMetadata;
+			public static readonly StringPropertyDescriptor<ProcessInput> CreatedByPropertyDescriptor;
+			public static readonly StringPropertyDescriptor<ProcessInput> LastModifiedByPropertyDescriptor;
+			public static readonly DateTimePropertyDescriptor<ProcessInput> LastModifiedDatePropertyDescriptor;
+			public static readonly StringPropertyDescriptor<ProcessInput> LastMergedByPropertyDescriptor;
+			public static readonly DateTimePropertyDescriptor<ProcessInput> LastMergedDatePropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			static ProcessInput()
 			{
 				_createdByGetter = obj => obj._createdBy;
@@ -270,7 +296,7 @@ namespace ServiceStudio.Model
 				{
 					// The collection may still be the shared empty placeholder, so it is turned
 					// into a real sequence owned by this object before adding.
-					this.Metadata = Collections.Initialize(this.Metadata, this, this.MetadataCollectionMetadata);
+					this.Metadata = Collections.Initialize(this.Metadata, this, MetadataCollectionMetadata);
 					this.Metadata.Add(child).AndCheckResult();
 				});
 				// Notifications run after the scope-cache change is complete.
@@ -301,7 +327,7 @@ namespace ServiceStudio.Model
 
 			CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
 			{
-				return this.MetadataCollectionMetadata;
+				return MetadataCollectionMetadata;
 			}
 
 			ISSCollection<AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)

@@ -17,7 +17,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using BridaNia.Model;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;

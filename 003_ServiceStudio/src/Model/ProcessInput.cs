@@ -12,6 +12,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.Model {
@@ -22,6 +23,12 @@ namespace ServiceStudio.Model {
     {
         [Skye(InstantiatedInCode=true)]
         public sealed partial class ProcessInput {
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
 
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using BridaNia.Internal.Db;
 using ServiceStudio.Undo;
 using Step = BridaNia.Model.TableKind.Step;
@@ -11,21 +10,12 @@ using BridaNia.Model.Processes.Nodes;
 using SSProcessActivity = ServiceStudio.Model.ProcessNodes.AbstractProcessActivity;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
-using OlString = BridaNia.Internal.Db.OlString;
 using ServiceStudio.Properties;
-using BridaNia.Model.Common;
 using BridaNia.Model.Processes;
 using ServiceStudio.Model.PropertyDescriptors;
-using AbstractTrigger = ServiceStudio.Model.TriggerNodes.AbstractTrigger;
-using Expression = ServiceStudio.ExpressionParser.Expressions.Expression;
 using ConditionalStart = ServiceStudio.Model.ProcessNodes.ConditionalStart;
-using Gene = BridaNia.Internal.Db.Gene;
-using CoralVisualSettings = ServiceStudio.Model.Visual.CoralVisualSettings;
 using Decision = ServiceStudio.Model.ProcessNodes.Decision;
 using ServiceStudio.Model.API.V1;
-using SimpleExpression = ServiceStudio.ExpressionParser.Expressions.SimpleExpression;
-using ComplexExpression = ServiceStudio.ExpressionParser.Expressions.ComplexExpression;
-using ConstantExpression = ServiceStudio.ExpressionParser.Expressions.ConstantExpression;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {
@@ -49,22 +39,6 @@ namespace ServiceStudio.Model {
                         yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
                     }
-                
-
-				/// <summary>
-				/// Each triplet holds a runtime value's name, a flag that is true for all three
-				/// entries, and a type name; the names must match those used by the scope entry
-				/// class below.
-				/// </summary>
-				public override IEnumerable<Triplet<string, bool, string>> ScopeEntries {
-					get {
-						// An empty type string stands for a type that this table does not state;
-						// StartedInstant is the only entry here typed as DateTime.
-						yield return Triplet.Create("StartedBy", true, string.Empty);
-						yield return Triplet.Create("StartedInstant", true, "DateTime");
-						yield return Triplet.Create("ActivityId", true, string.Empty);
-					}
-				}
 
 			}
 
@@ -115,17 +89,6 @@ namespace ServiceStudio.Model {
 						yield return AbstractNode.LinksCollectionMetadata;
                         yield return AbstractProcessActivity.MetadataCollectionMetadata;
 						yield return FlowCollectionMetadata;
-					}
-				}
-
-				/// <summary>
-				/// A decision reports when it closed rather than who started it, so it has no
-				/// StartedBy or StartedInstant.
-				/// </summary>
-				public override IEnumerable<Triplet<string, bool, string>> ScopeEntries {
-					get {
-						yield return Triplet.Create("ClosedInstant", true, "DateTime");
-						yield return Triplet.Create("ActivityId", true, string.Empty);
 					}
 				}
 

@@ -1,8 +1,6 @@
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Attributes;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model;

@@ -20,7 +20,7 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Telemetry;
 
 using BridaNia.RuntimeCommon;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using M1 = BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation;

@@ -49,22 +49,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create((PropertyDescriptor)WaitActivity.SkippablePropertyDescriptor, WaitActivity.SkippablePropertyMetadata);
                     }
                 }
-
-                /// <summary>
-                /// Each triplet is name, flag, type name. ActivityId is listed here with an empty
-                /// type name and is not among the scope entries below, so it is declared for the
-                /// step but not offered as a referenceable runtime value.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> SimpleEntitiesProperties
-                {
-                    get
-                    {
-                        yield return Triplet.Create<string, bool, string>("ClosedInstant", true, "DateTime");
-                        yield return Triplet.Create<string, bool, string>("Expired", true, "Boolean");
-                        yield return Triplet.Create<string, bool, string>("Skipped", true, "Boolean");
-                        yield return Triplet.Create<string, bool, string>("ActivityId", true, "");
-                    }
-                }
             }
 
             #endregion ProcessNodes

@@ -1,6 +1,5 @@
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;

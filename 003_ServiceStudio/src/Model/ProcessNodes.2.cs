@@ -16,6 +16,10 @@ namespace ServiceStudio.Model
 
 		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, IConditionalStartNodeSignature, ITriggerWithFiltersOwner
 		{
+			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
+			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
+			private ISSCollection<AbstractActivityElementAction> _activityActions;
+			private ISSCollection<EventFilter> _eventFilters;
 
 			/// <summary>
 			/// Maps an element type to every child list of this step that may hold an element of

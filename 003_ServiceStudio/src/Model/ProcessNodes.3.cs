@@ -32,6 +32,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, IHumanActivityNodeSignature, IDownloadAndOpenTarget, ITriggerWithFiltersOwner
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 			#region IHumanActivityNode implementation
 
 			/// <summary>

@@ -11,7 +11,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.PropertyMetadata;
@@ -31,10 +30,14 @@ using Map = System.Collections.Generic.HashSet<ServiceStudio.PluginAPI.DragDrop.
 using Set = System.Collections.Generic.HashSet<ServiceStudio.PluginAPI.DragDrop.IDraggableType>;
 using ServiceStudio.Model.API.V1;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {
-		public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode {
+		public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode, IInputParametersConsumer, IObjectWithPropertiesReferedByName, IObjectWithWritableName {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private List<IPropertyDescriptor> propertyCollection;
 			public override void CleanupReferences(AbstractObject previousObject) {
 				base.CleanupReferences(previousObject);
 				
@@ -65,7 +68,7 @@ namespace ServiceStudio.Model {
 			void IArgumentParametersConsumer<IInputParameter>.OnAfterSynchronizeArguments(object stateBeforeSynchronization) { }
 			IEnumerable<IArgument<IInputParameter>> IArgumentParametersConsumer<IInputParameter>.Arguments { get { return this.Arguments.Cast<IArgument<IInputParameter>>(); } }
 			IArgumentParametersProvider<IInputParameter> IArgumentParametersConsumer<IInputParameter>.ParametersProvider { get { return this.EmailScreen; } }
-			PropertyDescriptor IArgumentParametersConsumer<IInputParameter>.ParametersProviderPropertyDescriptor { get { return this.EmailScreenPropertyDescriptor; } }
+			PropertyDescriptor IArgumentParametersConsumer<IInputParameter>.ParametersProviderPropertyDescriptor { get { return EmailScreenPropertyDescriptor; } }
 			PreviousValue IArgumentParametersConsumer<IInputParameter>.PreviousParametersProviderValue { get { return this.PreviousEmailScreenValue; } }
 			IArgument<IInputParameter> IArgumentParametersConsumer<IInputParameter>.CreateNewArgument() { return new Argument(this); }
 			
@@ -90,7 +93,7 @@ namespace ServiceStudio.Model {
 						rebinded = false;
 						
 					} else if(StringUtils.EqualsIgnoreCase(oldReference, this.PreviousEmailScreenValue.PreviousNameUsedInReference) &&
-							this.EmailScreenPropertyDescriptor.IsValid(this, renamedObj) && IsValidValueForPropertyRebind(this.EmailScreenPropertyDescriptor, renamedObj)) {
+							EmailScreenPropertyDescriptor.IsValid(this, renamedObj) && IsValidValueForPropertyRebind(EmailScreenPropertyDescriptor, renamedObj)) {
 						
 						this.EmailScreen = newRenamedObj;
 						// Clearing the previous value marks the reference as resolved, so it no
@@ -257,16 +260,16 @@ namespace ServiceStudio.Model {
 				base.ApplyToTextResources(action);
 				// Each address expression is visited only if the kind says it holds translatable
 				// text for that property; a null expression is skipped.
-				if(this.From != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionText, nameof(From), this.From)) {
+				if(this.From != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(From), this.From)) {
 						this.From.ApplyToTextResources(action);
 				}
-				if(this.To != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionText, nameof(To), this.To)) {
+				if(this.To != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(To), this.To)) {
 						this.To.ApplyToTextResources(action);
 				}
-				if(this.CC != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionText, nameof(CC), this.CC)) {
+				if(this.CC != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(CC), this.CC)) {
 						this.CC.ApplyToTextResources(action);
 				}
-				if(this.BCC != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionText, nameof(BCC), this.BCC)) {
+				if(this.BCC != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(BCC), this.BCC)) {
 						this.BCC.ApplyToTextResources(action);
 				}
 			}
@@ -337,7 +340,7 @@ namespace ServiceStudio.Model {
 			}
 			PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor { 
 				get { 
-					return this.NamePropertyDescriptor; 
+					return NamePropertyDescriptor; 
 				} 
 			}
 			
@@ -354,7 +357,7 @@ namespace ServiceStudio.Model {
 							BCCPropertyDescriptor,
 							StoreContentPropertyDescriptor,
 							EmailScreenPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SendEmailActivity_Arguments, "Arguments"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
 							
 						};
 					}
@@ -386,13 +389,13 @@ namespace ServiceStudio.Model {
 				}
 			}
 		}
-		public sealed partial class Start : AbstractProcessActivity, IStartNode {
+		public sealed partial class Start : AbstractProcessActivity, IStartNode, IProcessNode {
 			ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, Model.AbstractMetadata>(()=>Metadata, (c)=>c);
 
 			IEnumerable<ITextResource> IFlowNode.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 
 			T IFlowNode.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
-			void IFlowNode.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
+			void IFlowNode.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
 			void IFlowNode.SetTranslationBehavior(string id, TranslationBehavior behavior) => this.CreateOrUpdateTranslationBehavior(id, behavior);
 			IEnumerable<IProcessConnector> IProcessNode.Connectors => Links.OfV1Type<IProcessConnector>();
 			string IProcessNode.CreatedBy { get => this.CreatedBy; set => this.CreatedBy = value; }

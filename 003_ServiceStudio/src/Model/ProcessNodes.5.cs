@@ -855,7 +855,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     case BridaNia.Model.Implementation.CollectionIndex.OutputParameters: return childKind == Variables.AbstractActivityOutputKind<ActivityOutput.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case BridaNia.Model.Implementation.CollectionIndex.Callbacks: return childKind is AbstractActivityCallbackKind && childKind.IsAllowedIn(this);
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks: return childKind is AbstractActivityCallbackKind && childKind.IsAllowedIn(this);
                     case BridaNia.Model.Implementation.CollectionIndex.Actions: return childKind is AbstractActivityElementActionKind && childKind.IsAllowedIn(this);
                     case BridaNia.Model.Implementation.CollectionIndex.EventFilters: return childKind == AbstractObjectKind<EventFilter.Kind>.Instance && childKind.IsAllowedIn(this);
                     default:
@@ -882,7 +882,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     case BridaNia.Model.Implementation.CollectionIndex.OutputParameters: return _activityOutputParameters;
-                    case BridaNia.Model.Implementation.CollectionIndex.Callbacks: return _activityCallbacks;
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks: return _activityCallbacks;
                     case BridaNia.Model.Implementation.CollectionIndex.Actions: return _activityActions;
                     case BridaNia.Model.Implementation.CollectionIndex.EventFilters: return _eventFilters;
                     default:

@@ -13,7 +13,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Scope;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
     
     using BridaNia.RuntimeCommon;
@@ -22,7 +21,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Plugins;
     using BridaNia.Internal.Db;
-    using BridaNia.Internal.Common;
 
     public static partial class ProcessNodes
     {
@@ -33,6 +31,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // The icon is loaded once for the kind in the static constructor, and every

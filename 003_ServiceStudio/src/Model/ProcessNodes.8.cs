@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind>
             {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// The icon is loaded once per process, in the static constructor, and shared by

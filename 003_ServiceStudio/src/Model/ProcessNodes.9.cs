@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using System.Drawing;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using System.Collections;
@@ -32,6 +31,7 @@ namespace ServiceStudio.Model {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IWaitNode {
 
             public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
+                private static readonly Icon _icon;
 
                 #region AbstractObjectKind Overrides
 
@@ -137,6 +137,7 @@ namespace ServiceStudio.Model {
 
         public sealed partial class Start : AbstractProcessActivity, BridaNia.Model.Processes.Nodes.IStartNode {
             public sealed partial class Kind : AbstractProcessActivityKind<Kind> {
+                private static readonly Icon _icon;
 
                 #region AbstractObjectKind Overrides
                 /// <inheritdoc/>

@@ -14,6 +14,7 @@ namespace ServiceStudio.Model {
 			/// editable properties, runtime values and child collections.
 			/// </summary>
 			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
+				private static readonly Icon _icon;
 				public override string TagName {
 					get {
 						// The tag name identifies this kind when stored, so changing it would stop

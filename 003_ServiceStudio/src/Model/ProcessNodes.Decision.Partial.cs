@@ -1,4 +1,3 @@
-using ServiceStudio.Resources;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
@@ -15,6 +14,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Decision
 		{
+			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
 			/// <inheritdoc />
 			bool IObjectWithWritableName.NameIsOptional
 			{

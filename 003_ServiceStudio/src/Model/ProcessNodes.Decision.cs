@@ -1,6 +1,5 @@
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using System.Collections.Generic;
@@ -30,6 +29,10 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Decision
 		{
+			private static readonly Func<Decision, string> _nameGetter;
+			private static readonly Func<Decision, Flows.Decision> _flowGetter;
+			private static readonly Action<Decision, string> _nameSetter;
+			private static readonly Action<Decision, Flows.Decision> _flowSetter;
 
 			static Decision()
 			{

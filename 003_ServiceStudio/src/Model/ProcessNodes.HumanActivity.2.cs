@@ -10,21 +10,14 @@ using Commands;
 using System.Linq;
 using CopyPaste;
 using Import;
-using Model.UI;
-using Model.UI.Web;
-using Model.DataTypes;
 using Image = Model.Image;
-using TopLevelReference = Model.TopLevelReference;
-using Property = Model.Property;
 using Expressions;
 using Verify;
-using ObjectKeys;
 using Exceptions;
 using String=System.String;
 using GoldParser;
 using PropertyDescriptors;
 using Properties;
-using Translations;
 using static Variables;
 using Signatures;
 using BridaNia.RuntimeCommon;
@@ -53,14 +46,14 @@ public static partial class ProcessNodes
 			// A public human activity makes its owning process public too. This is only done on
 			// import, so setting Public afterwards does not reach the parent. The cast assumes the
 			// parent is always a Process.
-			if (reason == RefreshReason.ModelImported && wasSet(PublicPropertyMetadata) && Public)
+			if (reason == RefreshReason.ImportedObject && wasSet(PublicPropertyMetadata) && Public)
 			{
 				((ServiceStudio.Model.Flows.Process) Parent).Public = true;
 			}
 			// An imported activity with no screen cannot keep screen arguments, so all of them are
 			// deleted. This only happens when the import set the ActivityScreen property
 			// explicitly.
-			if (reason == RefreshReason.ModelImported && wasSet(ActivityScreenPropertyMetadata) && ActivityScreen == null && Arguments != null)
+			if (reason == RefreshReason.ImportedObject && wasSet(ActivityScreenPropertyMetadata) && ActivityScreen == null && Arguments != null)
 			{
 				// Each Delete removes the argument from Arguments, so iterating the live
 				// collection would change it mid-enumeration.
@@ -162,7 +155,7 @@ public static partial class ProcessNodes
 
         internal override bool PropertyIsUserVisible(PropertyDescriptor prop)
         {
-            if (prop == this.ActivityScreenPropertyDescriptor)
+            if (prop == ActivityScreenPropertyDescriptor)
             {
                 // Mobile modules hide the activity screen property.
                 if(OwnerESpace.IsMobileEspace)
@@ -176,9 +169,9 @@ public static partial class ProcessNodes
             // A screen destination counts as a model feature usage only in reactive modules.
             if(OwnerESpace.IsReactiveEspace && ActivityScreen != null)
             {
-                addUsage(ModelFeatures.ModelFeatures.HumanActivitiesReactiveDestination, this.ActivityScreenPropertyDescriptor);
+                addUsage(ModelFeatures.ModelFeatures.HumanActivitiesReactiveDestination, ActivityScreenPropertyDescriptor);
             }
-            this.AddStrongDependencyUsageIfNeeded(this.PublicPropertyDescriptor, addUsage);
+            this.AddStrongDependencyUsageIfNeeded(PublicPropertyDescriptor, addUsage);
            
             base.AddModelFeaturesUsages(addUsage);
 		}

@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
-using GeneratedPropertyMetadata = ServiceStudio.Model.GeneratedPropertyMetadata;
 
 
 namespace ServiceStudio.Model
@@ -137,17 +136,17 @@ namespace ServiceStudio.Model
             /// Each CollectionMetadata is keyed by its own CollectionIndex member. Reusing an index
             /// from another collection would make two collections resolve to the same slot.
             /// </summary>
-            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_ActivityOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ActivityOutput.Kind), true, false, false, false, false, true, false, false, false, false);
+            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ActivityOutput.Kind), true, false, false, false, false, true, false, false, false, false);
 
-            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_ActivityCallbacks, "Callbacks", true, false, false, false, true, true, false, null, "All", false, typeof(Flows.AbstractActivityCallbackKind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityCallbacks, "Callbacks", true, false, false, false, true, true, false, null, "All", false, typeof(Flows.AbstractActivityCallbackKind), false, false, false, false, true, false, false, false, false, false);
 
-            public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_ActivityActions, "ActivityActions", false, false, false, false, true, true, false, null, "All", false, typeof(AbstractActivityElementActionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityActions, "ActivityActions", false, false, false, false, true, true, false, null, "All", false, typeof(AbstractActivityElementActionKind), false, false, false, false, false, false, false, false, false, false);
 
-            public static readonly CollectionMetadata PermissionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_Permissions, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, true, false, true, false, false, false);
+            public static readonly CollectionMetadata PermissionsCollectionMetadata = new CollectionMetadata(CollectionIndex.Permissions, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, true, false, true, false, false, false);
 
-            public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_EventFilters, "EventFilters", false, false, false, false, false, false, false, null, "All", false, typeof(EventFilter.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata(CollectionIndex.EventFilters, "EventFilters", false, false, false, false, false, false, false, null, "All", false, typeof(EventFilter.Kind), false, false, false, false, true, false, false, false, false, false);
 
-            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, true, false, false, false, false, false);
         }
     }
 }
@@ -183,13 +182,13 @@ namespace ServiceStudio.Model
             /// names match the second argument of the matching PropertyMetadata, except for User,
             /// where both are "User".
             /// </summary>
-            public static readonly CollectionMetadata UserCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_User, "User", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata UserCollectionMetadata = new CollectionMetadata(CollectionIndex.User, "User", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
-            public static readonly CollectionMetadata InboxLabelCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_InboxLabel, "Detail", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata InboxLabelCollectionMetadata = new CollectionMetadata(CollectionIndex.InboxLabel, "Detail", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
-            public static readonly CollectionMetadata DueDateCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_DueDate, "DueDate", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata DueDateCollectionMetadata = new CollectionMetadata(CollectionIndex.DueDate, "DueDate", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
-            public static readonly CollectionMetadata ActivationInstantCollectionMetadata = new CollectionMetadata(CollectionIndex.ProcessNodes_HumanActivity_ActivationInstant, "StartDate", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata ActivationInstantCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivationInstant, "StartDate", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
         }
     }
 }
@@ -205,14 +204,14 @@ namespace ServiceStudio.Model
             /// EventProvider, EventProvider before PreviousEventProviderValue, and ActivityScreen
             /// before PreviousActivityScreenValue.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<HumanActivity> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (obj =>  null )), (o => NamePropertyMetadata), (obj => obj.Name), ((obj, val) => obj.SetName(val)));
+            public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<HumanActivity> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (obj =>  null )), (o => NamePropertyMetadata), (obj => obj.Name), ((obj, val) => obj.SetName(val)));
 
             /// <summary>
             /// The setter arguments are null because the value is an expression held in the User
             /// collection. Edits reach it through CollectionIndex.ProcessNodes_HumanActivity_User,
             /// not through a direct assignment.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<HumanActivity> UserPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Expression, "User", "User", null, null, false, false, false, true, true, true, false, (obj =>  null )), (o => UserPropertyMetadata), (obj => obj.User), null, null, CollectionIndex.ProcessNodes_HumanActivity_User, UserPropertyMetadata, false);
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<HumanActivity> UserPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "User", "User", null, null, false, false, false, true, true, true, false, (obj =>  null )), (o => UserPropertyMetadata), (obj => obj.User), null, null, CollectionIndex.User, UserPropertyMetadata, false);
 
             /// <summary>
             /// The default value comes from the instance's EventTriggerDefaultValue rather than a
@@ -226,52 +225,52 @@ namespace ServiceStudio.Model
             /// coordinated with the trigger. The previous-value accessors let a lost reference keep
             /// its last value.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.EventProviderPropertyDescriptor<HumanActivity> EventProviderPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EventProviderPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_ReferedByName, "EventProvider", "Close On", null, null, false, false, false, true, true, true, false, (obj =>  null )), (o => EventProviderPropertyMetadata), (obj => obj.EventProvider), ((obj, val) => obj.EventProvider = val), (obj => obj.PreviousEventProviderValue), ((obj, val) => obj.PreviousEventProviderValue = val), EventTriggerPropertyDescriptor);
+            public static readonly ServiceStudio.Model.PropertyDescriptors.EventProviderPropertyDescriptor<HumanActivity> EventProviderPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EventProviderPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.ReferedByName, "EventProvider", "Close On", null, null, false, false, false, true, true, true, false, (obj =>  null )), (o => EventProviderPropertyMetadata), (obj => obj.EventProvider), ((obj, val) => obj.EventProvider = val), (obj => obj.PreviousEventProviderValue), ((obj, val) => obj.PreviousEventProviderValue = val), EventTriggerPropertyDescriptor);
 
             /// <summary>
             /// Points back at EventProviderPropertyDescriptor, so the hidden previous value is
             /// always read relative to the current event provider.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity> PreviousEventProviderValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_PreviousValue, "PreviousEventProviderValue", "PreviousEventProviderValue", null, null, true, false, false, false, false, false, false, (obj =>  null )), (o => PreviousEventProviderValuePropertyMetadata), (obj => obj.PreviousEventProviderValue), EventProviderPropertyDescriptor);
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity> PreviousEventProviderValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousEventProviderValue", "PreviousEventProviderValue", null, null, true, false, false, false, false, false, false, (obj =>  null )), (o => PreviousEventProviderValuePropertyMetadata), (obj => obj.PreviousEventProviderValue), EventProviderPropertyDescriptor);
 
             /// <summary>
             /// The destination is referenced by name and paired with PreviousActivityScreenValue,
             /// so renaming or deleting the screen leaves a recoverable old value instead of a
             /// silent null.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<HumanActivity, ServiceStudio.Model.Interfaces.IWebScreen> ActivityScreenPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<HumanActivity, ServiceStudio.Model.Interfaces.IWebScreen>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_ReferedByName, "ActivityScreen", "Destination", "ServiceStudio.Framework/Images/WebScreen.ico", null, false, false, false, true, true, true, false, (obj =>  null )), (o => ActivityScreenPropertyMetadata), (obj => obj.ActivityScreen), ((obj, val) => obj.ActivityScreen = val), (obj => obj.PreviousActivityScreenValue), ((obj, val) => obj.PreviousActivityScreenValue = val));
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<HumanActivity, ServiceStudio.Model.Interfaces.IWebScreen> ActivityScreenPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<HumanActivity, ServiceStudio.Model.Interfaces.IWebScreen>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.ReferedByName, "ActivityScreen", "Destination", "ServiceStudio.Framework/Images/WebScreen.ico", null, false, false, false, true, true, true, false, (obj =>  null )), (o => ActivityScreenPropertyMetadata), (obj => obj.ActivityScreen), ((obj, val) => obj.ActivityScreen = val), (obj => obj.PreviousActivityScreenValue), ((obj, val) => obj.PreviousActivityScreenValue = val));
 
             /// <summary>
             /// Pairs with ActivityScreenPropertyDescriptor in the same way
             /// PreviousEventProviderValuePropertyDescriptor pairs with
             /// EventProviderPropertyDescriptor.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity> PreviousActivityScreenValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_PreviousValue, "PreviousActivityScreenValue", "PreviousActivityScreenValue", null, null, true, false, false, false, false, false, false, (obj =>  null )), (o => PreviousActivityScreenValuePropertyMetadata), (obj => obj.PreviousActivityScreenValue), ActivityScreenPropertyDescriptor);
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity> PreviousActivityScreenValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousActivityScreenValue", "PreviousActivityScreenValue", null, null, true, false, false, false, false, false, false, (obj =>  null )), (o => PreviousActivityScreenValuePropertyMetadata), (obj => obj.PreviousActivityScreenValue), ActivityScreenPropertyDescriptor);
 
             /// <summary>
             /// Detail, Instructions and Due Date share the "End-User Information" category so they
             /// are grouped together in the property editor.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<HumanActivity> InboxLabelPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Expression, "InboxLabel", "Detail", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => InboxLabelPropertyMetadata), (obj => obj.InboxLabel), null, null, CollectionIndex.ProcessNodes_HumanActivity_InboxLabel, InboxLabelPropertyMetadata, false);
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<HumanActivity> InboxLabelPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "InboxLabel", "Detail", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => InboxLabelPropertyMetadata), (obj => obj.InboxLabel), null, null, CollectionIndex.InboxLabel, InboxLabelPropertyMetadata, false);
 
             /// <summary>
             /// Instructions is the only plain string among the inbox fields. It is set directly,
             /// while Detail and Due Date are expressions without setters.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<HumanActivity> InboxInstructionsPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_String, "InboxInstructions", "Instructions", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => InboxInstructionsPropertyMetadata), (obj => obj.InboxInstructions), ((obj, val) => obj.InboxInstructions = val), false);
+            public static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<HumanActivity> InboxInstructionsPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.String, "InboxInstructions", "Instructions", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => InboxInstructionsPropertyMetadata), (obj => obj.InboxInstructions), ((obj, val) => obj.InboxInstructions = val), false);
 
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<HumanActivity> DueDatePropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Expression, "DueDate", "Due Date", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => DueDatePropertyMetadata), (obj => obj.DueDate), null, null, CollectionIndex.ProcessNodes_HumanActivity_DueDate, DueDatePropertyMetadata, false);
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<HumanActivity> DueDatePropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "DueDate", "Due Date", null, "End-User Information", false, false, false, true, true, true, false, (obj =>  null )), (o => DueDatePropertyMetadata), (obj => obj.DueDate), null, null, CollectionIndex.DueDate, DueDatePropertyMetadata, false);
 
             /// <summary>
             /// The default is read from SkippableDefaultValue on the instance, while the metadata
             /// default is the string "false". Keep the two in agreement.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity> SkippablePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Boolean, "Skippable", "Allow Skip", null, "Advanced", false, false, false, true, true, false, false, (obj =>  ((HumanActivity)obj).SkippableDefaultValue )), (o => SkippablePropertyMetadata), (obj => obj.Skippable), ((obj, val) => obj.Skippable = val));
+            public static readonly ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity> SkippablePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Boolean, "Skippable", "Allow Skip", null, "Advanced", false, false, false, true, true, false, false, (obj =>  ((HumanActivity)obj).SkippableDefaultValue )), (o => SkippablePropertyMetadata), (obj => obj.Skippable), ((obj, val) => obj.Skippable = val));
 
             /// <summary>
             /// Start Date and Allow Skip are grouped under "Advanced".
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<HumanActivity> ActivationInstantPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Expression, "ActivationInstant", "Start Date", null, "Advanced", false, false, false, true, true, true, false, (obj =>  null )), (o => ActivationInstantPropertyMetadata), (obj => obj.ActivationInstant), null, null, CollectionIndex.ProcessNodes_HumanActivity_ActivationInstant, ActivationInstantPropertyMetadata, false);
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<HumanActivity> ActivationInstantPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "ActivationInstant", "Start Date", null, "Advanced", false, false, false, true, true, true, false, (obj =>  null )), (o => ActivationInstantPropertyMetadata), (obj => obj.ActivationInstant), null, null, CollectionIndex.ActivationInstant, ActivationInstantPropertyMetadata, false);
         }
     }
 }

@@ -15,6 +15,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using System.Diagnostics;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model;
 
@@ -26,6 +27,9 @@ public static partial class ProcessNodes {
         INodeWithFlow,
         IInputParametersProvider,
         IObjectWithWritableName {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region Scope and Name
 
@@ -136,7 +140,7 @@ public static partial class ProcessNodes {
             base.ApplyToTextResources(action);
             // Text resources of the activation expression are visited only when the kind declares
             // translation resources for it.
-            if (ActivationInstant != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "ActivationInstant", ActivationInstant)) {
+            if (ActivationInstant != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "ActivationInstant", ActivationInstant)) {
                 ActivationInstant.ApplyToTextResources(action);
             }
         }
@@ -216,7 +220,13 @@ public static partial class ProcessNodes {
         IDownloadAndOpenTarget,
         IConditionalStartNode,
         ITriggerOwner,
-        ITriggerWithFiltersOwner {
+        ITriggerWithFiltersOwner, BridaNia.Model.Processes.Nodes.IProcessNode {
+        private string _name;
+        private BridaNia.Model.Implementation.Enumerations.Trigger _eventTrigger;
+        private AbstractEntity _eventProvider;
+        private PreviousValue _previousEventProviderValue;
+        private bool _public;
+        private IEnumerable<PropertyDescriptor> properties;
 
         #region Model Wrapper
         /// <summary>
@@ -227,7 +237,7 @@ public static partial class ProcessNodes {
         /// <summary>
         /// Nodes without text resources report an empty sequence instead of null.
         /// </summary>
-        IEnumerable<BridaNia.Model.ITextResource> IFlowNode.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
+        IEnumerable<BridaNia.Model.ITextResource> IFlowNode.TextResources => TextResources?.Resources ?? global::System.Linq.Enumerable.Empty<BridaNia.Model.ITextResource>();
 
         T IFlowNode.CreateMetadata<T>(string name, string managedBy) {
             return ModelFactory.Create<T>(this, null, name, managedBy);

@@ -4,7 +4,6 @@ using GoldParser;
 
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
@@ -22,8 +21,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Undo;
-using Signatures = ServiceStudio.Model.Signatures.Signatures;
-using OperationType = ServiceStudio.ModelFeatures.OperationType;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -39,8 +36,10 @@ public static partial class ProcessNodes
 
 #region class SendEmailActivity
 
-public sealed partial class SendEmailActivity
+public sealed partial class SendEmailActivity : BridaNia.Model.Processes.Nodes.IProcessNode
 {
+	private PreviousValue _previousEmailScreenValue;
+	private IEnumerable<PropertyDescriptor> properties;
 	// IFlowNode interface methods
 
 	BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata 

@@ -27,6 +27,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class WaitActivity : IEventConsumer, IInputParametersProvider, IObjectWithPropertiesReferedByName, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             public override void SaveChildren(IXmlSerializer saver)
             {
                 base.SaveChildren(saver);
@@ -125,7 +128,7 @@ namespace ServiceStudio.Model
             { 
                 get 
                 {
-                    return this.EventProviderPropertyDescriptor;
+                    return EventProviderPropertyDescriptor;
                 } 
             }
 
@@ -133,7 +136,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.EventTriggerPropertyDescriptor;
+                    return EventTriggerPropertyDescriptor;
                 }
             }
 
@@ -188,8 +191,8 @@ namespace ServiceStudio.Model
                         // The name used in the reference must match too, and the object must be
                         // valid for the property. Only then is the binding restored.
                         if (StringUtils.EqualsIgnoreCase(newNameUsedInReference, this.PreviousEventProviderValue.PreviousNameUsedInReference) &&
-                            this.EventProviderPropertyDescriptor.IsValid(this, renamedObj) &&
-                            this.IsValidValueForPropertyRebind(this.EventProviderPropertyDescriptor, renamedObj))
+                            EventProviderPropertyDescriptor.IsValid(this, renamedObj) &&
+                            this.IsValidValueForPropertyRebind(EventProviderPropertyDescriptor, renamedObj))
                         {
                             this.EventProvider = neweventProvider;
                             // Clearing the previous value marks the reference as bound, so it no
@@ -416,7 +419,7 @@ namespace ServiceStudio.Model
             {
                 base.ApplyToTextResources(action);
 
-                if (this.Timeout != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Simple, "Timeout", Timeout))
+                if (this.Timeout != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Timeout", Timeout))
                 {
                     this.Timeout.ApplyToTextResources(action);
                 }
@@ -470,7 +473,7 @@ namespace ServiceStudio.Model
                         {
                             // The current provider is still valid, so the remembered previous
                             // value is no longer needed.
-                            if (this.EventProviderPropertyDescriptor.IsValid(this, this.EventProvider))
+                            if (EventProviderPropertyDescriptor.IsValid(this, this.EventProvider))
                             {
                                 this.PreviousEventProviderValue = null;
                             }
@@ -478,7 +481,7 @@ namespace ServiceStudio.Model
                             {
                                 // The current provider is invalid for this property, so look it up
                                 // again by its remembered name.
-                                this.EventProvider = this.EventProviderPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousEventProviderValue);
+                                this.EventProvider = EventProviderPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousEventProviderValue);
                                 if (this.EventProvider == null)
                                 {
                                     // If no match is found, the previous value is kept and
@@ -496,7 +499,7 @@ namespace ServiceStudio.Model
                         {
                             // There is no provider at all, so resolve it from the remembered value
                             // the same way as the invalid case.
-                            this.EventProvider = this.EventProviderPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousEventProviderValue);
+                            this.EventProvider = EventProviderPropertyDescriptor.GetValueByPreviousValue(this, this.PreviousEventProviderValue);
                             if (this.EventProvider == null)
                             {
                                 this.OwnerESpace.RegisterNamedReference(this, this.PreviousEventProviderValue);
@@ -513,13 +516,13 @@ namespace ServiceStudio.Model
                 {
                     // This runs after the rebinding above, so coercion sees the final provider.
                     // The previous value is kept so the name is not lost.
-                    this.EventProviderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                    EventProviderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
                 }              
             }
 
             bool IObjectWithWritableName.NameIsOptional => false;
 
-            PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => this.NamePropertyDescriptor;
+            PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => NamePropertyDescriptor;
 
             protected override void ForEachNameDependentChildren(Action<AbstractObject> action)
             {
@@ -548,12 +551,12 @@ namespace ServiceStudio.Model
                             PublicPropertyDescriptor,
                             EventTriggerPropertyDescriptor,
                             EventProviderPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WaitActivity_EventFilters, "EventFilters"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.EventFilters, "EventFilters"),
                             TimeoutPropertyDescriptor,
                             SkippablePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WaitActivity_ActivityOutputParameters, "ActivityOutputParameters"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WaitActivity_ActivityCallbacks, "ActivityCallbacks"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WaitActivity_ActivityActions, "ActivityActions")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityOutputParameters, "ActivityOutputParameters"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityCallbacks, "ActivityCallbacks"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityActions, "ActivityActions")
                         };
                     }
                     return specificProperties;
@@ -602,15 +605,15 @@ namespace ServiceStudio.Model
                 // Output verification depends on the provider, the signatures' compilation hash
                 // depends on the name, and OnSkip flows depend on Skippable. Each change clears
                 // only the cache that depends on it.
-                if (ReferenceEquals(metadata, this.EventProviderPropertyMetadata))
+                if (ReferenceEquals(metadata, EventProviderPropertyMetadata))
                 {
                     this.GetDirectChildrenOfType<Variables.ActivityOutput>().Apply((o) => o.InvalidateSelfVerifyCache());
                 }
-                else if (ReferenceEquals(metadata, this.NamePropertyMetadata))
+                else if (ReferenceEquals(metadata, NamePropertyMetadata))
                 {
                     this.GetDirectChildrenOfType<AbstractActionSignature>().Apply((o) => o.InvalidateHashes(HashType.CompilationInterface));
                 }
-                else if (ReferenceEquals(metadata, this.SkippablePropertyMetadata))
+                else if (ReferenceEquals(metadata, SkippablePropertyMetadata))
                 {
                     this.GetDirectChildrenOfType<Flows.OnSkip>().Apply((o) => o.InvalidateSelfVerifyCache());
                 }
@@ -620,8 +623,8 @@ namespace ServiceStudio.Model
             {
                 base.InnerVerifyNode(addMessage);
 
-                WaitActivity.VerifyEventFilter(addMessage, this.EventProvider, this.EventFilters, this.EventProviderPropertyDescriptor);
-                WaitActivity.VerifyPublic(addMessage, this.Public, this.PublicPropertyDescriptor);
+                WaitActivity.VerifyEventFilter(addMessage, this.EventProvider, this.EventFilters, EventProviderPropertyDescriptor);
+                WaitActivity.VerifyPublic(addMessage, this.Public, PublicPropertyDescriptor);
             }
 
             internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)

@@ -28,6 +28,9 @@ namespace ServiceStudio.Model
 
     public sealed partial class ProcessOutput : AbstractProcessOutput
     {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       public ProcessOutput(IUndoDeserializer reader)
         : base(reader)
       {

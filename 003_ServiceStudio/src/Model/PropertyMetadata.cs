@@ -8,11 +8,22 @@ namespace ServiceStudio.Model
     
     public sealed partial class PropertyMetadata : ServiceStudio.Model.Metadata, IPropertyMetadata {
         
+        public readonly string Name;
+        public readonly string DefaultValue;
+        public readonly bool AffectsReferersValidation;
+        public readonly bool AffectsRefererExpressionsTypes;
+        public readonly bool AffectsScopeChildren;
+        public readonly bool IncludeForDiff;
+        /// <summary>
+        /// The kind of object to create when the property is empty; null when none is created.
+        /// </summary>
+        public readonly Func<AbstractObject, AbstractObjectKind> KindToCreateForEmptyProperty;
+        
         /// <summary>
         /// The base takes the inverse of affectsValidation as its skip flag. AffectsValidation
         /// undoes that, so passing true gives SkipValidation false.
         /// </summary>
-        public PropertyMetadata(string name, string docName, bool docSummary, string defaultValue, bool affectsValidation, bool affectsReferersValidation, bool affectsRefererExpressionsTypes, bool affectsScopeChildren, bool isInfoOnly, bool affectsCompilationInterface, bool excludeFromSignature, bool includeInCompatibilitySignature, bool ignoreForDiff, bool ignoreForMerge, bool isUserState, bool ignoreForFP, bool includeForDiff, bool excludeFromAutoDoc, Func<AbstractObject, AbstractObjectKind> kindToCreateForEmptyProperty) : 
+        public PropertyMetadata(string name, string docName, bool docSummary, string defaultValue, bool affectsValidation, bool affectsReferersValidation, bool affectsRefererExpressionsTypes, bool affectsScopeChildren, bool isInfoOnly, bool affectsCompilationInterface, bool excludeFromSignature, bool includeInCompatibilitySignature, bool ignoreForDiff, bool ignoreForMerge, bool isUserState, bool ignoreForFP, bool includeForDiff, bool excludeFromAutoDoc, Func<AbstractObject, AbstractObjectKind> kindToCreateForEmptyProperty = null) : 
                 base(docName, docSummary, isInfoOnly, isUserState, affectsCompilationInterface, excludeFromSignature, includeInCompatibilitySignature, ignoreForDiff, ignoreForMerge, ignoreForFP, excludeFromAutoDoc, (affectsValidation == false)) {
             this.Name = name;
             this.DefaultValue = defaultValue;

@@ -1,5 +1,5 @@
 using System;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;

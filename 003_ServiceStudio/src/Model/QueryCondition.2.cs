@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
-using ServiceStudio.Attributes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -32,6 +31,10 @@ namespace ServiceStudio.Model
 {
     public sealed partial class QueryCondition : IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Accessors for the backing fields, passed to Operations.CreateChangeField so that undo
         /// can read and restore each field without going through the setters.

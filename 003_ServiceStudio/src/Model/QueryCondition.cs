@@ -24,11 +24,10 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Hashes;
-using WebWidgets;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class QueryCondition
+    public sealed partial class QueryCondition : AbstractObject
     {
         /// <summary>
         /// Builds a join condition whose right side is the right record's entity identifier
@@ -426,7 +425,7 @@ namespace ServiceStudio.Model
                     .Select(expr => expr.GetParent() as ICompositeWidget)
                     .Where(compositeWidget => compositeWidget != null)
                     .SelectMany(compositeWidget => compositeWidget.AsAbstractObject.ReferersOfType<ParsedExpression>())
-                    .Where(expr => expr.GetParent() is AbstractInput || expr.GetParent() is ComboBox)
+                    .Where(expr => expr.GetParent() is global::ServiceStudio.Model.WebWidgets.AbstractInput || expr.GetParent() is global::ServiceStudio.Model.WebWidgets.ComboBox)
                     .Apply(expr => expr.GetParent().InvalidateSelfVerifyCache());
             }
         }

@@ -16,7 +16,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -31,6 +30,7 @@ namespace ServiceStudio.Model
 {
     public sealed partial class QueryOrderByAttribute : AbstractQueryOrderItem, IObjectWithPropertiesReferedByName
     {
+        private IEnumerable<PropertyDescriptor> properties;
         private R5.Enumerations.Sort _sort;
         private SimpleQueryRecord _queryRecord;
         private AbstractEntityAttribute _attribute;

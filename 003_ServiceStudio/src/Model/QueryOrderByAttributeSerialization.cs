@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;

@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
@@ -17,6 +16,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class QueryOrderByAttribute
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
 
         #region Refresh

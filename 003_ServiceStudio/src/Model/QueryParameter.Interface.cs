@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 {
     using System;
     using ServiceStudio.Verify;
-    using BridaNia.C5;
+    using C5;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI;
@@ -38,6 +38,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractQueryParameter
         {
+            private AbstractExpression _testValue;
             #region Private Variables
             private PreviousValue _previousTypeValue;
             private string _createdBy;

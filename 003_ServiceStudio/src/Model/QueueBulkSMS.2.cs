@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model
 {
-    using Attributes;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
@@ -154,7 +153,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Only recurses when the expression is present and the kind reports translation
                 // resources for the MSISDNList description.
-                if ((MSISDNList != null) && (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Description, "MSISDNList", MSISDNList)))
+                if ((MSISDNList != null) && (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MSISDNList", MSISDNList)))
                 {
                     MSISDNList.ApplyToTextResources(action);
                 }
@@ -167,6 +166,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class QueueBulkSMS
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
             {
                 return new QueueBulkSMSScopeEntry(parent, context, this);
@@ -231,12 +233,12 @@ namespace ServiceStudio.Model
                     {
                         // The parent is coerced before the attribute, because whether the
                         // attribute is valid can depend on the chosen parent.
-                        this.MSISDNAttributeParentPropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                        MSISDNAttributeParentPropertyDescriptor.CoerceValueAndKeepPrevious(this);
                     }
                 }
                 if ((reason == RefreshReason.ImportedObject) || (reason == RefreshReason.MergedObject))
                 {
-                    this.MSISDNAttributePropertyDescriptor.CoerceValueAndKeepPrevious(this);
+                    MSISDNAttributePropertyDescriptor.CoerceValueAndKeepPrevious(this);
                 }
             }
 

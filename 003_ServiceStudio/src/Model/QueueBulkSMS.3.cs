@@ -12,9 +12,7 @@ namespace ServiceStudio.Model
     using System.Runtime.CompilerServices;
     using BridaNia.Model.Implementation.Enumerations;
     using ExpressionParser;
-    using ElementPath = ServiceStudio.Model.ErrorHandling.ElementPath;
     using BridaNia.Model.Implementation;
-    using AssetIconSets = UIKit.AssetIconSets;
 
     public static partial class Nodes
     {

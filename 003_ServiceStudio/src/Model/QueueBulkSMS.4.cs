@@ -1,4 +1,3 @@
-using ExpressionModel = ServiceStudio.ExpressionParser.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using BridaNia.Model;
@@ -6,7 +5,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Flows;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Properties;
 using ServiceStudio.Import;

@@ -4,7 +4,6 @@ using System.Reactive;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -12,7 +12,6 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
-using CopyPasteSys = ServiceStudio.CopyPaste.CopyPaste;
 using ServiceStudio.Import;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;

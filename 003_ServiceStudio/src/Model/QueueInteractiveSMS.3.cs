@@ -12,7 +12,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using ServiceStudio.Undo;
     using BridaNia.Model;
-    using ServiceStudio.Plugins;
 
     public static partial class Nodes
     {
@@ -132,7 +131,7 @@ namespace ServiceStudio.Model
             /// Runs after loading to turn the stored MSISDN string back into an expression bound to
             /// this node, because the property metadata has no SetFunction of its own.
             /// </summary>
-            private static void LoaderPostProcessMSISDN(QueueInteractiveSMS obj, Reader loader)
+            private static void LoaderPostProcessMSISDN(QueueInteractiveSMS obj, global::ServiceStudio.Expressions.ExpressionParser.Reader loader)
             {
                 obj.SetMSISDN(loader.GetString(Nodes.QueueInteractiveSMS.MSISDNPropertyMetadata));
             }

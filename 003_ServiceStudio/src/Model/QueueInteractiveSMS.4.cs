@@ -16,8 +16,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Internal.Db;
-using GoldParser.AST;
-using ServiceStudio.Attributes;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model

@@ -9,7 +9,6 @@ namespace ServiceStudio.Model
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model;
     using BridaNia.Model;
-    using BridaNia.Model.Common;
 
     public static partial class Nodes
     {

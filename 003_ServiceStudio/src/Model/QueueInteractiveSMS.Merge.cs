@@ -169,7 +169,7 @@ namespace ServiceStudio.Model
                 {
                     // Only visits the MSISDN text resources when the kind declares translation
                     // resources for it.
-                    if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Name, "MSISDN", MSISDN))
+                    if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MSISDN", MSISDN))
                     {
                         MSISDN.ApplyToTextResources(action);
                     }

@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
     using System.Linq;
     using ServiceStudio.Undo;
     using BridaNia.Model;
-    using ServiceStudio.Plugins;
     using BridaNia.Internal.Db;
 
     public static partial class Nodes
@@ -55,7 +54,7 @@ namespace ServiceStudio.Model
             {
                 // The text is parsed into an expression in the context of this node before being
                 // stored.
-                Expressions.AbstractExpression msisdn = Expressions.AbstractExpression.FromString(val, this);
+                Expressions.AbstractExpression msisdn = ServiceStudio.Expressions.AbstractExpression.FromString(val, this);
                 this.MSISDN = msisdn;
             }
         }

@@ -3,7 +3,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Attributes;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -27,6 +26,7 @@ namespace ServiceStudio.Model
 
         partial class QueueInteractiveSMS
         {
+            private bool refreshingName; // set while the name is being refreshed
             #region Protected methods
 
             /// <summary>

@@ -3,7 +3,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Attributes;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -29,6 +28,9 @@ namespace ServiceStudio.Model
 
         partial class QueueInteractiveSMS
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Protected methods
 
             /// <summary>
@@ -43,7 +45,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>
                         {
-                            NamePropertyDescriptor, MSISDNPropertyDescriptor, InteractiveSMSPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSQueueArguments, "Arguments"), CustomNamePropertyDescriptor, CustomNameIsSuffixPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSQueueMetadata, "Metadata")
+                            NamePropertyDescriptor, MSISDNPropertyDescriptor, InteractiveSMSPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"), CustomNamePropertyDescriptor, CustomNameIsSuffixPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
 
 

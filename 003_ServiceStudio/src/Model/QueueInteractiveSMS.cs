@@ -23,6 +23,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class QueueInteractiveSMS : AbstractNode, IBreakpointable, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IReferer
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Properties
 
             #region Name
@@ -76,7 +77,7 @@ namespace ServiceStudio.Model
                         }
 
                         // Records the field change for undo before the field is overwritten.
-                        Operations.CreateChangeField(this, this._nameGetter, this._nameSetter, NamePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
 
                         _name = value;
                         RefreshNameCacheProperties();
@@ -107,7 +108,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Operations.CreateChangeField(this, this._msisdnGetter, this._msisdnSetter, MSISDNPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _msisdnGetter, _msisdnSetter, MSISDNPropertyDescriptor.PropertyCSharpType);
 
                         _msisdn = value;
                         // The change is recorded for undo even when SkipPropertyUpdate suppresses
@@ -141,7 +142,7 @@ namespace ServiceStudio.Model
                     try
                     {
                         var oldValue = this._interactiveSMS;
-                        Operations.CreateChangeField(this, this._interactiveSMSGetter, this._interactiveSMSSetter, InteractiveSMSPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _interactiveSMSGetter, _interactiveSMSSetter, InteractiveSMSPropertyDescriptor.PropertyCSharpType);
 
                         _interactiveSMS = value;
                         // The referer is registered with the new target before it is removed from
@@ -205,7 +206,7 @@ namespace ServiceStudio.Model
                             this.OwnerESpace.UnregisterNamedReference(this, _previousInteractiveSMSValue);
                         }
 
-                        Operations.CreateChangeField(this, this._previousInteractiveSMSValueGetter, this._previousInteractiveSMSValueSetter, PreviousInteractiveSMSValuePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _previousInteractiveSMSValueGetter, _previousInteractiveSMSValueSetter, PreviousInteractiveSMSValuePropertyDescriptor.PropertyCSharpType);
 
                         _previousInteractiveSMSValue = value;
                         if (_previousInteractiveSMSValue != null)
@@ -242,7 +243,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Operations.CreateChangeField(this, this._customNameGetter, this._customNameSetter, CustomNamePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _customNameGetter, _customNameSetter, CustomNamePropertyDescriptor.PropertyCSharpType);
 
                         _customName = value;
                         this.OnPropertyUpdate(CustomNamePropertyMetadata);
@@ -271,7 +272,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Operations.CreateChangeField(this, this._customNameIsSuffixGetter, this._customNameIsSuffixSetter, CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _customNameIsSuffixGetter, _customNameIsSuffixSetter, CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
 
                         _customNameIsSuffix = value;
                         this.OnPropertyUpdate(CustomNameIsSuffixPropertyMetadata);
@@ -350,8 +351,8 @@ namespace ServiceStudio.Model
             {
                 base.ValidateProperties(addMessage);
 
-                this.MSISDNPropertyDescriptor.Validate(this, addMessage);
-                this.InteractiveSMSPropertyDescriptor.ValidateMandatory(this, addMessage);
+                MSISDNPropertyDescriptor.Validate(this, addMessage);
+                InteractiveSMSPropertyDescriptor.ValidateMandatory(this, addMessage);
             }
             #endregion
 
@@ -488,7 +489,7 @@ namespace ServiceStudio.Model
             #endregion
 
             #region ChildCollections
-            public sealed override IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> ChildCollections
+            public sealed override IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections
             {
                 get
                 {
@@ -554,7 +555,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     case BridaNia.Model.Implementation.CollectionIndex.Arguments:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _arguments.IsReadOnly.MustBeTrue();
                         }
@@ -580,7 +581,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case BridaNia.Model.Implementation.CollectionIndex.Metadata:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _metadata.IsReadOnly.MustBeTrue();
                         }

@@ -18,8 +18,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using GoldParser.AST;
-using ServiceStudio.Attributes;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model

@@ -7,7 +7,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -40,16 +39,6 @@ public static partial class WebWidgets
                     // There is no effective top margin and no height entry for this widget.
                     yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
                     yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-                }
-            }
-
-            /// <summary>
-            /// Yields exactly one default extended property, keyed "Id", with the flag and the
-            /// "Text" value passed through unchanged.
-            /// </summary>
-            public override IEnumerable<Triplet<string, bool, string>> DefaultExtendedProperties {
-                get {
-                    yield return Triplet.Create("Id", true, "Text");
                 }
             }
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -141,12 +140,12 @@ public static partial class WebWidgets {
             if (property == VariablePropertyDescriptor) {
                 // OnAfterChildAdded runs only after the field is set, so handlers that read
                 // Variable already see the new expression.
-                DebugExtensions.MustNotBeSet(Variable); SetVariable(child, SetReason.PropertyChanged);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Variable); SetVariable(child, SetReason.PropertyChanged);
                 OnAfterChildAdded(child);
                 return;
             }
             if (property == SelectedValuePropertyDescriptor) {
-                DebugExtensions.MustNotBeSet(SelectedValue); SetSelectedValue(child, SetReason.PropertyChanged);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SelectedValue); SetSelectedValue(child, SetReason.PropertyChanged);
                 OnAfterChildAdded(child);
                 return;
             }
@@ -160,11 +159,11 @@ public static partial class WebWidgets {
         protected sealed override void RemoveExpression(ServiceStudio.Expressions.AbstractExpression child) {
             PropertyDescriptor property = child.AssociatedProperty.AsPropertyDescriptor;
             if (property == VariablePropertyDescriptor) {
-                DebugExtensions.MustBeSet(Variable); SetVariable((AbstractExpression)null, SetReason.PropertyChanged);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Variable); SetVariable((AbstractExpression)null, SetReason.PropertyChanged);
                 return;
             }
             if (property == SelectedValuePropertyDescriptor) {
-                DebugExtensions.MustBeSet(SelectedValue); SetSelectedValue((AbstractExpression)null, SetReason.PropertyChanged);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(SelectedValue); SetSelectedValue((AbstractExpression)null, SetReason.PropertyChanged);
                 return;
             }
             base.RemoveExpression(child);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;

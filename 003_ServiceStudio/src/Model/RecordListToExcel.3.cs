@@ -64,17 +64,6 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                /// <summary>
-                /// Only the record list is exposed as a collection-valued property.
-                /// </summary>
-                public override global::System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionProperties
-                {
-                    get
-                    {
-                        yield return RecordListCollectionMetadata;
-                    }
-                }
-
                 public override global::BridaNia.MetaModel.Enumerations.RuntimeKind RuntimeKind { get { return global::BridaNia.MetaModel.Enumerations.RuntimeKind.RecordListToExcel; } }
             }
 

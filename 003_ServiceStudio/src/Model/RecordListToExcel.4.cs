@@ -1,6 +1,5 @@
 using System.CodeDom;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.Model;
 using BridaNia.Model.Logic;

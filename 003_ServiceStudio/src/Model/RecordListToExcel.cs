@@ -10,6 +10,8 @@ using ServiceStudio.Verify;
 using Operations = ServiceStudio.Undo.Operations;
 
 using SetReason = global::ServiceStudio.Model.SetReason;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -17,6 +19,14 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RecordListToExcel : IParent<AbstractMetadata>, IParent<RecordListToExcelAttribute>
         {
+            private string _name;
+            private string _description;
+            private AbstractExpression _recordList;
+            private global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute> _attributeSelection;
+            private static readonly Func<RecordListToExcel, global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute>> _attributeSelectionGetter;
+            private static readonly Action<RecordListToExcel, global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute>> _attributeSelectionSetter;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             #region IRecordListToExcelNode
 
             string BridaNia.Model.Logic.Nodes.IRecordListToExcelNode.Name
@@ -337,14 +347,14 @@ namespace ServiceStudio.Model
 
             #region Members
 
-            public Undo.ISSCollection<RecordListToExcelAttribute> AttributeSelection
+            public global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute> AttributeSelection
             {
                 get { return _attributeSelection; }
                 private set
                 {
                     if (_attributeSelection != value)
                     {
-                        Operations.CreateChangeField<RecordListToExcel, Undo.ISSCollection<RecordListToExcelAttribute>>(this, _attributeSelectionGetter, _attributeSelectionSetter);
+                        Operations.CreateChangeField<RecordListToExcel, global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute>>(this, _attributeSelectionGetter, _attributeSelectionSetter);
                         _attributeSelection = value;
                     }
                 }
@@ -374,7 +384,7 @@ namespace ServiceStudio.Model
                 // Metadata order is merged only when the merge does not skip that collection, and
                 // a ChildMoved update is raised only when MergeOrderWith reports that the order
                 // actually changed.
-                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
                 {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -397,9 +407,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_AttributeSelection:
+                    case BridaNia.Model.Implementation.CollectionIndex.AttributeSelection:
                         return childKind == AbstractObjectKind<RecordListToExcelAttribute.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_Metadata:
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default:
                         if (collectionIndex == RecordListPropertyDescriptor.CollectionIndex)
@@ -413,9 +423,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_AttributeSelection:
+                    case BridaNia.Model.Implementation.CollectionIndex.AttributeSelection:
                         return _attributeSelection;
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_Metadata:
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         return _metadata;
                     default:
                         if (collectionIndex == RecordListPropertyDescriptor.CollectionIndex)
@@ -430,7 +440,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_AttributeSelection:
+                    case BridaNia.Model.Implementation.CollectionIndex.AttributeSelection:
                         // During load the existing collection must be read-only, or, when the
                         // feature is on, the collection index may hold system objects; otherwise
                         // the load is in an unexpected state.
@@ -459,7 +469,7 @@ namespace ServiceStudio.Model
                             _attributeSelection.AddAll(previousValue);
                         }
                         return;
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_Metadata:
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _metadata.IsReadOnly.MustBeTrue();
@@ -491,9 +501,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_AttributeSelection:
+                    case BridaNia.Model.Implementation.CollectionIndex.AttributeSelection:
                         return AttributeSelection.IsEmpty();
-                    case BridaNia.Model.Implementation.CollectionIndex.RecordListToExcel_Metadata:
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         return Metadata.IsEmpty();
                     default:
                         if (collectionIndex == RecordListPropertyDescriptor.CollectionIndex)
@@ -544,7 +554,7 @@ namespace ServiceStudio.Model
                 return AttributeSelectionCollectionMetadata;
             }
 
-            Undo.ISSCollection<RecordListToExcelAttribute> IParent<RecordListToExcelAttribute>.GetChildCollection(RecordListToExcelAttribute child)
+            global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute> IParent<RecordListToExcelAttribute>.GetChildCollection(RecordListToExcelAttribute child)
             {
                 return AttributeSelection;
             }
@@ -583,7 +593,7 @@ namespace ServiceStudio.Model
                 return MetadataCollectionMetadata;
             }
 
-            Undo.ISSCollection<AbstractMetadata> IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
+            global::ServiceStudio.Model.ISSCollection<AbstractMetadata> IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
             {
                 return Metadata;
             }

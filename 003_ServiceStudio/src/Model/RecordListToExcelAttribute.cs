@@ -37,6 +37,24 @@ namespace ServiceStudio.Model
 {
     public sealed partial class RecordListToExcelAttribute : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>
     {
+        private AbstractAttribute _attribute;
+        private AbstractAttribute _attributeParent;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<RecordListToExcelAttribute, AbstractAttribute> _attributeGetter;
+        private static readonly Func<RecordListToExcelAttribute, AbstractAttribute> _attributeParentGetter;
+        private static readonly Func<RecordListToExcelAttribute, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<RecordListToExcelAttribute, AbstractAttribute> _attributeSetter;
+        private static readonly Action<RecordListToExcelAttribute, AbstractAttribute> _attributeParentSetter;
+        private static readonly Action<RecordListToExcelAttribute, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata AttributePropertyMetadata;
+        public static readonly PropertyMetadata AttributeParentPropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly ModelObjectPropertyDescriptor<RecordListToExcelAttribute, AbstractAttribute> AttributePropertyDescriptor;
+        public static readonly AttributeParentPropertyDescriptor<RecordListToExcelAttribute> AttributeParentPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         #region Properties: Attribute, AttributeParent
 
         public sealed class Kind : AbstractObjectKind<RecordListToExcelAttribute.Kind>, IIntermediateObjectKind

@@ -17,8 +17,7 @@ using ServiceStudio.Import;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Collections;
-using BridaNia.MetaModel.ModelFeatures;
+using global::BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -27,6 +26,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Hashes;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common.FeatureManagement;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -1,6 +1,5 @@
 using static global::ServiceStudio.Model.Variables;
 using System.Diagnostics;
-using ServiceStudio.Variables;
 
 namespace ServiceStudio.Model
 {

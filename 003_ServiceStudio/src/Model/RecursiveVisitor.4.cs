@@ -2,10 +2,8 @@ using static global::ServiceStudio.Model.Flows;
 using static global::ServiceStudio.Model.NRFlows;
 /* NOTE: THIS IS A GENERATED FILE. PLEASE DO NOT CHANGE HERE */
 
-using ServiceStudio.Flows;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
-using ServiceStudio.NRFlows;
 
 namespace ServiceStudio.Model
 {
@@ -343,7 +341,7 @@ namespace ServiceStudio.Model
         #endregion
         #region implicit visit // included by the generator
         [System.Diagnostics.DebuggerNonUserCode]
-        public virtual VisitorResult OnEnter(global::ServiceStudio.NRFlows.WebFlow obj)
+        public virtual VisitorResult OnEnter(global::ServiceStudio.Model.NRFlows.WebFlow obj)
         {
         // The type name is fully qualified from the global namespace, so this overload always
         // binds to the NRFlows type, whatever other WebFlow is in scope. By default it is handled
@@ -353,7 +351,7 @@ namespace ServiceStudio.Model
         #endregion
         #region implicit visit // included by the generator
         [System.Diagnostics.DebuggerNonUserCode]
-        public virtual void OnExit(global::ServiceStudio.NRFlows.WebFlow obj)
+        public virtual void OnExit(global::ServiceStudio.Model.NRFlows.WebFlow obj)
         {
             OnExit((AbstractScreenFlow)obj);
         }

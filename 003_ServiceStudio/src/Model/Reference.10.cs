@@ -9,7 +9,6 @@ using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
 
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Implementations;
 using AbstractMasterFolder = ServiceStudio.Model.MasterFolder;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -27,6 +26,7 @@ namespace ServiceStudio.Model
 {
     public sealed partial class Reference : AbstractObject, ITopLevelReferenceElementParent, IReferer
     {
+        private AbstractScopeCache _scopeCache;
         public sealed partial class Kind : AbstractObjectKind<Kind>
         {
             static Kind()

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using System.IO;
 using System.Xml.Serialization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using System.Xml.XPath;
@@ -29,7 +27,7 @@ namespace ServiceStudio.Model
 /// Represents a reference to external code, but not the code itself.
 /// </summary>
 [StudioModel("Reference", "Reference", "ReferenceFullName", "Model.Browser.Nodes.ReferenceDetailsConfiguration", true)]
-public sealed partial class Reference : AbstractObject, IReference
+public sealed partial class Reference : AbstractObject, global::BridaNia.Model.IReference
 , ITopLevelReferenceElementParent
 , IReferedByName, IReferedInScope
 , ICustomCommandTarget
@@ -125,27 +123,27 @@ public sealed partial class Reference : AbstractObject, IReference
 		/// Pairs each editable property's descriptor with its metadata, one pair per property. A
 		/// new property needs a line here, or it will have no metadata.
 		/// </summary>
-		public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> EnumeratePropertyMetadatas()
+		public IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> EnumeratePropertyMetadatas()
 		{
-			yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-			yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-			yield return Pair.Create(ReferenceKeyPropertyDescriptor, ReferenceKeyPropertyMetadata);
-			yield return Pair.Create(ReferenceKindPropertyDescriptor, ReferenceKindPropertyMetadata);
-			yield return Pair.Create(ReferenceHashPropertyDescriptor, ReferenceHashPropertyMetadata);
-			yield return Pair.Create(ImagePropertyDescriptor, ImagePropertyMetadata);
-			yield return Pair.Create(JQueryVersionPropertyDescriptor, JQueryVersionPropertyMetadata);
-			yield return Pair.Create(EspaceTypePropertyDescriptor, EspaceTypePropertyMetadata);
-			yield return Pair.Create(ReferenceTypePropertyDescriptor, ReferenceTypePropertyMetadata);
-			yield return Pair.Create(IsMobilePluginPropertyDescriptor, IsMobilePluginPropertyMetadata);
-			yield return Pair.Create(CreatedByToolPropertyDescriptor, CreatedByToolPropertyMetadata);
-			yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-			yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-			yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-			yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-			yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceKeyPropertyDescriptor, ReferenceKeyPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceKindPropertyDescriptor, ReferenceKindPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceHashPropertyDescriptor, ReferenceHashPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(ImagePropertyDescriptor, ImagePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(JQueryVersionPropertyDescriptor, JQueryVersionPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(EspaceTypePropertyDescriptor, EspaceTypePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceTypePropertyDescriptor, ReferenceTypePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(IsMobilePluginPropertyDescriptor, IsMobilePluginPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(CreatedByToolPropertyDescriptor, CreatedByToolPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
 			// The folder is listed as a property as well, besides being yielded as a child in
 			// EnumerateChildrenAndFolder.
-			yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
 		}
 	}
 }

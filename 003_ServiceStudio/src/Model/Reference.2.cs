@@ -19,6 +19,24 @@ namespace ServiceStudio.Model
 
     public sealed partial class Reference : AbstractObject, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectWithDescription, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithCustomizableIcon, IObjectWithTopLevelJsModel, IObjectWithTopLevelJsController, IObjectWithClientEntities, IObjectWithClientVariables, IReferedInScope, IReferedByName, IObjectWithEntities, IObjectWithModelFolder, ITopLevelReferenceElementParent, IReferer
     {
+        private ISSCollection<ReferenceProcess> _referenceProcesses;
+        private ISSCollection<ReferenceWebFlow> _referenceWebFlows;
+        private ISSCollection<NewRuntime.ReferenceWebFlow> _referenceNRWebFlows;
+        private ISSCollection<ReferenceAction> _referenceActions;
+        private ISSCollection<ReferenceServiceAPIMethod> _referenceServiceAPIMethods;
+        private ISSCollection<ReferenceClientAction> _referenceClientActions;
+        private ISSCollection<ReferenceEntity> _referenceEntities;
+        private ISSCollection<ReferenceStructure> _referenceStructures;
+        private ISSCollection<ReferenceRole> _referenceRoles;
+        private ISSCollection<ReferenceImage> _referenceImages;
+        private ReferenceExtensionContent _referenceExtensionContent;
+        private ISSCollection<ReferenceTheme> _referenceThemes;
+        private ISSCollection<NewRuntime.ReferenceTheme> _nrReferenceThemes;
+        private ISSCollection<ReferenceScript> _referenceScripts;
+        private ISSCollection<ReferenceResource> _referenceResources;
+        private ReferenceSentinel _sentinel;
+        private ISSCollection<ReferenceModelFolder> _referenceFolders;
+        private ISSCollection<ReferenceDatabaseView> _referenceDatabaseViews;
 
         #region Collections
 
@@ -764,95 +782,95 @@ namespace ServiceStudio.Model
         {
             switch(collectionIndex)
             {
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceProcesses:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceProcesses:
                     // Kinds are compared by reference against the singleton Instance, so a derived
                     // kind is never accepted here.
                     return
                         childKind == ReferenceProcess.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceWebFlows:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceWebFlows:
                     return
                         childKind == ReferenceWebFlow.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceNRWebFlows:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceNRWebFlows:
                     return
                         childKind == ServiceStudio.Model.NewRuntime.ReferenceWebFlow.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceActions:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceActions:
                     return
                         childKind == ReferenceAction.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceServiceAPIMethods:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceServiceAPIMethods:
                     return
                         childKind == ReferenceServiceAPIMethod.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceClientActions:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceClientActions:
                     return
                         childKind == ReferenceClientAction.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceEntities:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceEntities:
                     return
                         childKind == ReferenceEntity.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceStructures:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceStructures:
                     return
                         childKind == ReferenceStructure.Kind.Instance &&
                         childKind.IsAllowedIn(this);
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceRoles:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceRoles:
                     return
                         childKind == ReferenceRole.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceImages:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceImages:
                     return
                         childKind == ReferenceImage.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
                 // The fully qualified name is needed because the property
                 // ReferenceExtensionContent hides the type of the same name inside this class.
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceExtensionContent:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceExtensionContent:
                     return
                         childKind == ServiceStudio.Model.ReferenceExtensionContent.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceThemes:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceThemes:
                     return
                         childKind == ReferenceTheme.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_NRReferenceThemes:
+                case BridaNia.Model.Implementation.CollectionIndex.NRReferenceThemes:
                     return
                         childKind == ServiceStudio.Model.NewRuntime.ReferenceTheme.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceScripts:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceScripts:
                     return
                         childKind == ReferenceScript.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceResources:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceResources:
                     return
                         childKind == ReferenceResource.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_Sentinel:
+                case BridaNia.Model.Implementation.CollectionIndex.Sentinel:
                     return
                         childKind == ReferenceSentinel.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceFolders:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceFolders:
                     return
                         childKind == ReferenceModelFolder.Kind.Instance &&
                         childKind.IsAllowedIn(this);
 
-                case BridaNia.Model.Implementation.CollectionIndex.Reference_ReferenceDatabaseViews:
+                case BridaNia.Model.Implementation.CollectionIndex.ReferenceDatabaseViews:
                     return
                         childKind == ReferenceDatabaseView.Kind.Instance &&
                         childKind.IsAllowedIn(this);

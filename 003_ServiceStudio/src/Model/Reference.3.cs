@@ -1,6 +1,7 @@
 using System.Linq;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Common.FeatureManagement;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -6,12 +6,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Metadata;
 using ServiceStudio.WeakReferences;
-using ISearcher = ServiceStudio.Model.Interfaces.ISearcher;
 using ServiceStudio.PluginAPI;
-using ISearchFilter = ServiceStudio.Model.Interfaces.ISearchFilter;
-using ISearchParams = ServiceStudio.Model.Interfaces.ISearchParams;
-using ISink = ServiceStudio.Model.Interfaces.ISink;
-using ISink_Sink = ServiceStudio.Model.Interfaces.ISink_Sink;
 using ServiceStudio.Model.NewRuntime;
 
 
@@ -20,7 +15,7 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Internal.Common;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
     public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ITopLevelReferenceElementParent, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDescription, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithCustomizableIcon, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsModule, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithServerSideController, IObjectWithClientEntities, IObjectWithClientVariables, IReferedInScope, IReferedByName, IObjectWithWritableName, IObjectWithEntities, IObjectWithModelFolder, IReferer, IParent<ReferenceAction>, IParent<ReferenceClientAction>, IParent<ReferenceEntity>, IParent<ReferenceExtensionContent>, IParent<ReferenceImage>, IParent<ReferenceProcess>, IParent<ReferenceRole>, IParent<ReferenceServiceAPIMethod>, IParent<ReferenceStructure>, IParent<ReferenceTheme>, IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow> {
@@ -346,7 +341,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         void IParent<ReferenceExtensionContent>.AddChild(ReferenceExtensionContent child, bool isLazyLoading) {
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                DebugExtensions.MustNotBeSet(ReferenceExtensionContent);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(ReferenceExtensionContent);
                 // Plain assignment, as there is no collection to create for a single slot.
                 ReferenceExtensionContent = child;
             });
@@ -361,7 +356,7 @@ namespace ServiceStudio.Model {
         void IParent<ReferenceExtensionContent>.RemoveChild(ReferenceExtensionContent child) {
             int originalIndex = -1;
             OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-                DebugExtensions.MustBeSet(ReferenceExtensionContent);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ReferenceExtensionContent);
                 ReferenceExtensionContent = null;
             });
             this.OnCollectionUpdate(ReferenceExtensionContentCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);

@@ -30,7 +30,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;

@@ -85,7 +85,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Constructor used by serialization
     /// </summary>
     /// <param name="reader">The deserializer</param>
-    public Reference(IUndoDeserializer reader)
+    public Reference(global::ServiceStudio.Undo.IUndoDeserializer reader)
         : base(reader)
     {
         // Same empty defaults as the in-memory constructor, so any collection the reader leaves
@@ -173,7 +173,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Serializes the object into an undo stream
     /// </summary>
     /// <param name="writer">The stream to serialize into</param>
-    public override void Serialize(IBinarySerializer writer)
+    public override void Serialize(global::ServiceStudio.Serialization.IBinarySerializer writer)
     {
         // Base fields are written first, and the base constructor reads them before this
         // constructor's reads, so the two stay in step.
@@ -335,7 +335,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Loads all the attributes from the save file
     /// </summary>
     /// <param name="loader">The loader</param>
-    public override void LoadPropertyAttributes(IObjectAttributeReader loader)
+    public override void LoadPropertyAttributes(global::ServiceStudio.Serialization.IObjectAttributeReader loader)
     {
         // Base attributes are loaded before this type's own attributes.
         base.LoadPropertyAttributes(loader);
@@ -364,7 +364,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Loads all the critical attributes from the save file
     /// </summary>
     /// <param name="loader">The loader</param>
-    public override void LoadCriticalPropertyAttributes(IObjectSimpleAttributeReader loader)
+    public override void LoadCriticalPropertyAttributes(global::ServiceStudio.Serialization.IObjectSimpleAttributeReader loader)
     {
         base.LoadCriticalPropertyAttributes(loader);
         // ReferenceKey is loaded in the critical pass, apart from the other attributes, so it is
@@ -376,7 +376,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Saves all the attributes into the save file
     /// </summary>
     /// <param name="saver">The saver</param>
-    public override void SavePropertyAttributes(IXmlSerializer saver)
+    public override void SavePropertyAttributes(global::ServiceStudio.Serialization.IXmlSerializer saver)
     {
         // Base attributes are saved before this type's own attributes.
         base.SavePropertyAttributes(saver);
@@ -453,7 +453,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Loads all the properties stored in elements from the save file
     /// </summary>
     /// <param name="loader">The loader</param>
-    public override void LoadPropertyElements(IObjectAttributeReader loader)
+    public override void LoadPropertyElements(global::ServiceStudio.Serialization.IObjectAttributeReader loader)
     {
         base.LoadPropertyElements(loader);
         // The image is binary data, so it is stored as an element rather than an attribute; it is
@@ -465,7 +465,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Saves all the properties stored in elements into the save file
     /// </summary>
     /// <param name="saver">The saver</param>
-    public override void SavePropertyElements(IXmlSerializer saver)
+    public override void SavePropertyElements(global::ServiceStudio.Serialization.IXmlSerializer saver)
     {
         // Base elements are saved before the image element.
         base.SavePropertyElements(saver);
@@ -479,7 +479,7 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
     /// Loads all the children objects from the save file
     /// </summary>
     /// <param name="loader">The loader</param>
-    protected override void InnerLoadChildren(IXmlDeserializer loader)
+    protected override void InnerLoadChildren(global::ServiceStudio.Serialization.IXmlDeserializer loader)
     {
         // Base children are loaded before this reference's own collections.
         base.InnerLoadChildren(loader);
@@ -487,77 +487,77 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
         // CollectionIndex entry, so each index must match the collection its metadata describes.
         if (loader.ShouldLoad(ReferenceProcessesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceProcesses);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceProcesses);
         }
         if (loader.ShouldLoad(ReferenceWebFlowsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceWebFlows);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceWebFlows);
         }
         if (loader.ShouldLoad(ReferenceNRWebFlowsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceNRWebFlows);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceNRWebFlows);
         }
         if (loader.ShouldLoad(ReferenceActionsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceActions);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceActions);
         }
         if (loader.ShouldLoad(ReferenceServiceAPIMethodsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceServiceAPIMethods);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceServiceAPIMethods);
         }
         if (loader.ShouldLoad(ReferenceClientActionsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceClientActions);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceClientActions);
         }
         if (loader.ShouldLoad(ReferenceEntitiesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceEntities);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceEntities);
         }
         if (loader.ShouldLoad(ReferenceStructuresCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceStructures);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceStructures);
         }
         if (loader.ShouldLoad(ReferenceRolesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceRoles);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceRoles);
         }
         if (loader.ShouldLoad(ReferenceImagesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceImages);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceImages);
         }
         if (loader.ShouldLoad(ReferenceExtensionContentCollectionMetadata))
         {
             // Extension content is loaded like the other collections even though its field has no
             // empty default.
-            loader.LoadChildren(this, CollectionIndex.ReferenceExtensionContent);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceExtensionContent);
         }
         if (loader.ShouldLoad(ReferenceThemesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceThemes);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceThemes);
         }
         if (loader.ShouldLoad(NRReferenceThemesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.NRReferenceThemes);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.NRReferenceThemes);
         }
         if (loader.ShouldLoad(ReferenceScriptsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceScripts);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceScripts);
         }
         if (loader.ShouldLoad(ReferenceResourcesCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceResources);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceResources);
         }
         if (loader.ShouldLoad(SentinelCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.Sentinel);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Sentinel);
         }
         if (loader.ShouldLoad(ReferenceFoldersCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceFolders);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceFolders);
         }
         if (loader.ShouldLoad(ReferenceDatabaseViewsCollectionMetadata))
         {
-            loader.LoadChildren(this, CollectionIndex.ReferenceDatabaseViews);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceDatabaseViews);
         }
     }
     #endregion

@@ -21,7 +21,7 @@ using System.Data;
 namespace ServiceStudio.Model {
 	#region Classes
 	public sealed partial class Reference :
-	AbstractObject, BridaNia.Model.IReference, ITopLevelReferenceElementParent, ICommandTarget, IImportTarget, IDropTarget, IPasteTarget, IObjectWithTopLevelJsModel, IObjectWithServerSideController, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithJsModel, IObjectWithExtendedActions, IDraggableObject, IReferedByName, IReferedInScope, IObjectWithClientVariables, IObjectWithCustomizableIcon, IObjectWithEntities, IObjectWithDescription, IObjectWithModelFolder, IObjectWithWritableName {
+	AbstractObject, BridaNia.Model.IReference, ITopLevelReferenceElementParent, ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.CopyPaste.IPasteTarget, IObjectWithTopLevelJsModel, IObjectWithServerSideController, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithJsModel, IObjectWithExtendedActions, global::ServiceStudio.DragDrop.IDraggableObject, IReferedByName, IReferedInScope, IObjectWithClientVariables, IObjectWithCustomizableIcon, IObjectWithEntities, IObjectWithDescription, IObjectWithModelFolder, IObjectWithWritableName {
 		#region Public Methods
 		/// <summary>
 		/// Each child collection is written sorted by OriginalKey, so the saved order does not
@@ -251,7 +251,7 @@ namespace ServiceStudio.Model {
 		/// On import or merge a missing sentinel is created before the base refresh runs, so the
 		/// base logic already sees it.
 		/// </summary>
-		protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter) {
+		protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
 			
 			if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
 				if (Sentinel == null)

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Commands;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.Components;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Collections;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
@@ -29,10 +27,14 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class Reference : AbstractObject, ITopLevelReferenceElementParent
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Kind
 
         public new sealed partial class Kind : AbstractObjectKind<Kind>
         {
+            private static readonly Icon _icon;
             #region Properties
 
             public override string TagName { get { return "Reference"; } }

@@ -26,6 +26,24 @@ namespace ServiceStudio.Model
 {
     public sealed partial class Reference : AbstractObject, IReference, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithCustomizableIcon
     {
+        private AbstractModelFolder _folder;
+        private string _name;
+        private string _description;
+        private ReferenceKind _referenceKind;
+        private Guid _referenceHash;
+        private JQueryVersion _jQueryVersion;
+        private SegmentationKind _espaceType;
+        private SegmentationKind _referenceType;
+        private bool _isMobilePlugin;
+        private BridaNia.Model.Implementation.Enumerations.CreatedByTool _createdByTool;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _referenceKey;
+        private byte[] _image;
+        private IEnumerable<PropertyDescriptor> properties;
         #region IReference members
 
         

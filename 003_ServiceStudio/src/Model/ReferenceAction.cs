@@ -29,6 +29,13 @@ namespace ServiceStudio.Model
         IObjectWithModelFolder,
         ServiceStudio.Model.Interfaces.IReferer
     {
+        private static readonly Func<ReferenceAction, AbstractModelFolder> _folderGetter;
+        private static readonly Action<ReferenceAction, AbstractModelFolder> _folderSetter;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly ModelObjectPropertyDescriptor<ReferenceAction, AbstractModelFolder> FolderPropertyDescriptor;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// The folder getter and setter are stored as delegates so that undo can read and restore
         /// the raw field without going through SetFolder.
@@ -400,6 +407,7 @@ namespace ServiceStudio.Model
 
     partial class ReferenceAction
     {
+        private AbstractModelFolder _folder;
         public sealed override AbstractReferenceServerActionKind AbstractReferenceServerActionKind => AbstractReferenceServerActionKind<Kind>.Instance;
 
         /// <summary>

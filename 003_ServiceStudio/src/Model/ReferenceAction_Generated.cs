@@ -12,6 +12,7 @@ namespace ServiceStudio.Model
 
 	public sealed partial class ReferenceAction
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region Properties
 
         public override IEnumerable<PropertyDescriptor> Properties

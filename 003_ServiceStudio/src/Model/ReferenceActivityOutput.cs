@@ -27,6 +27,15 @@ namespace ServiceStudio.Model
   
     public sealed partial class ReferenceActivityOutput : AbstractActivityOutput, BridaNia.Model.Processes.IActivityOutputParameterSignature, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement
     {
+      private BridaNia.ObjectKeys.ObjectKey _originalKey;
+      private static readonly Func<ReferenceActivityOutput, BridaNia.ObjectKeys.ObjectKey> _originalKeyGetter;
+      private static readonly Action<ReferenceActivityOutput, BridaNia.ObjectKeys.ObjectKey> _originalKeySetter;
+      public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+      public static readonly PropertyDescriptor<ReferenceActivityOutput, BridaNia.ObjectKeys.ObjectKey> OriginalKeyPropertyDescriptor;
+      private IEnumerable<PropertyDescriptor> properties;
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
 
       public sealed override AbstractActivityOutputKind AbstractActivityOutputKind => AbstractActivityOutputKind<Kind>.Instance;
       #region Properties     
@@ -118,7 +127,7 @@ namespace ServiceStudio.Model
         return base.GetPropertyByName(name);
       }
 
-      protected override void ValidateProperties(Action<VerifyMessage> addMessage)
+      protected override void ValidateProperties(Action<global::ServiceStudio.Verify.VerifyMessage> addMessage)
       {
         base.ValidateProperties(addMessage);
         // OriginalKey is mandatory, so a missing key produces a validation message.

@@ -15,7 +15,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.Metadata;
     using ServiceStudio.Expressions;
     using ServiceStudio.Hashes;
     using ServiceStudio.Merge;
@@ -33,6 +32,10 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class ReferenceArgument : AbstractObject, BridaNia.Model.IArgumentSignature, ServiceStudio.Model.Interfaces.IArgumentWithoutParameter, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithDefaultValue
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// The kind for reference argument.
         /// </summary>
@@ -779,7 +782,7 @@ namespace ServiceStudio.Model
             base.ApplyToTextResources(action);
             // Only the Value expression contributes text resources. DefaultValue is never visited,
             // and Value is skipped when the kind reports no translation resources for it.
-            if (Value != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(Value), Value))
+            if (Value != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(Value), Value))
             { Value.ApplyToTextResources(action); }
         }
 

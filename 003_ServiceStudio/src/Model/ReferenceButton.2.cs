@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
                 // The label collection holds expressions of AbstractExpressionKind under the
                 // ReferenceButtonLabel collection index. LabelPropertyDescriptor uses that same
                 // index.
-                LabelCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceButtonLabel, "Label",
+                LabelCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Label, "Label",
                     false, false, false, true, false, false, false, null, null, false, typeof(Expressions.AbstractExpressionKind),
                     false, false, false, false, false, false, false, false, false, false);
 
@@ -104,7 +104,7 @@ namespace ServiceStudio.Model
                     obj => LabelPropertyMetadata,
                     obj => obj.Label,
                     null, null,
-                    BridaNia.Model.Implementation.CollectionIndex.ReferenceButtonLabel,
+                    BridaNia.Model.Implementation.CollectionIndex.Label,
                     LabelPropertyMetadata,
                     true);
                 ExamplePropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceButton>(

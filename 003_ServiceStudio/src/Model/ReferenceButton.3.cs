@@ -1,13 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using ExpressionParser;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Help;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;

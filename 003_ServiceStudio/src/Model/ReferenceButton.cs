@@ -1,3 +1,5 @@
+using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 #region Auto-Generated
 
 namespace ServiceStudio.Model
@@ -7,8 +9,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// A ReferenceButton is an ordinary button (equivalent to HTML button element) which is shown with a blue border and blue font color, and a white background color by default. Use Label to determine the text that is displayed to the user.
         /// </summary>
-        public sealed partial class ReferenceButton : WebWidgets.AbstractReferenceSubmitWidget, BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature
+        public sealed partial class ReferenceButton : WebWidgets.AbstractReferenceSubmitWidget, BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature, BridaNia.Model.UI.IWidgetSignature
         {
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// Never returns null. With no TextResources object, callers get an empty sequence
             /// instead.

@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceCheckBox : ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature, ICheckBox, ISubmittableWidget
         {
+            private static List<IPropertyDescriptor> inheritedProperties;
 
             #region Private Fields
             private string _width;

@@ -41,6 +41,11 @@ namespace ServiceStudio.Model {
     BridaNia.Model.IObjectSignature,
     BridaNia.Model.Logic.IClientActionSignature,
     IObjectWithModelFolder {
+    private AbstractModelFolder _folder;
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region Overrides of ReferenceAction<ReferenceClientAction,Action>
     private static readonly Func<ReferenceClientAction, AbstractModelFolder> _folderGetter = (ReferenceClientAction obj) => obj._folder;
 

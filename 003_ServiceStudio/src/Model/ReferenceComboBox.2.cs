@@ -1,10 +1,8 @@
 #pragma warning disable CS1591, CS1573, CS0419, CS1570
 using BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Diagnostics;
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -21,13 +19,18 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Expressions.Visitors;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets
     {
         public sealed partial class ReferenceComboBox : WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox
         {
+            public static readonly PropertyMetadata MandatoryPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
             /// <summary>
             /// Accessors and metadata are built before the property descriptors, because each
             /// descriptor is handed the metadata and getters defined above it.
@@ -57,26 +60,26 @@ namespace ServiceStudio.Model {
                 _specialListGetter = obj => obj._specialList;
                 _specialListSetter = (obj, val) => obj._specialList = val;
                 // The special list accepts entries of ReferenceSpecialListEntry.Kind.
-                SpecialListCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceComboBoxSpecialList, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceSpecialListEntry.Kind), false, false, false, false, false, false, false, false, false, false);
+                SpecialListCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.SpecialList, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceSpecialListEntry.Kind), false, false, false, false, false, false, false, false, false, false);
                 _mandatoryGetter = obj => obj._mandatory;
                 _mandatorySetter = (obj, val) => obj._mandatory = val;
                 // The mandatory rule is stored as a collection slot holding an expression, so it
                 // can be saved as a child element.
-                MandatoryCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceComboBoxMandatory, "Mandatory", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                MandatoryCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Mandatory, "Mandatory", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
-                MandatoryPropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(PropertyType.Expression, "Mandatory", "Mandatory", null, null, false, false, false, true, false, false, false, obj => null, null), o => MandatoryPropertyMetadata, obj => obj.Mandatory, null, null, BridaNia.Model.Implementation.CollectionIndex.ReferenceComboBoxMandatory, MandatoryPropertyMetadata, false);
+                MandatoryPropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Mandatory", "Mandatory", null, null, false, false, false, true, false, false, false, obj => null, null), o => MandatoryPropertyMetadata, obj => obj.Mandatory, null, null, BridaNia.Model.Implementation.CollectionIndex.Mandatory, MandatoryPropertyMetadata, false);
 
-                WidthPropertyDescriptor = new WidthPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null, null), o => WidthPropertyMetadata, obj => obj.Width, (obj, val) => obj.Width = val);
+                WidthPropertyDescriptor = new WidthPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null, null), o => WidthPropertyMetadata, obj => obj.Width, (obj, val) => obj.Width = val);
 
-                MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null, null), o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) => obj.MarginLeft = val);
+                MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null, null), o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) => obj.MarginLeft = val);
 
-                MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);
+                MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<WebWidgets.ReferenceComboBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);
 
                 // The default is read from the instance, so it can differ from one widget to
                 // another.
-                EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceComboBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(new PropertyDescriptorInfo(PropertyType.EffectiveWidth, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((WebWidgets.ReferenceComboBox) obj).EffectiveWidthDefaultValue, null), o => EffectiveWidthPropertyMetadata, obj => obj.EffectiveWidth, (obj, val) => obj.EffectiveWidth = val);
+                EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceComboBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((WebWidgets.ReferenceComboBox) obj).EffectiveWidthDefaultValue, null), o => EffectiveWidthPropertyMetadata, obj => obj.EffectiveWidth, (obj, val) => obj.EffectiveWidth = val);
 
-                EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceComboBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(new PropertyDescriptorInfo(PropertyType.EffectiveWidth, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((WebWidgets.ReferenceComboBox) obj).EffectiveMarginLeftDefaultValue, null), o => EffectiveMarginLeftPropertyMetadata, obj => obj.EffectiveMarginLeft, (obj, val) => obj.EffectiveMarginLeft = val);
+                EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceComboBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((WebWidgets.ReferenceComboBox) obj).EffectiveMarginLeftDefaultValue, null), o => EffectiveMarginLeftPropertyMetadata, obj => obj.EffectiveMarginLeft, (obj, val) => obj.EffectiveMarginLeft = val);
             }
 
             /// <summary>

@@ -25,6 +25,7 @@ namespace ServiceStudio.Model {
         public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox {
 
             public new sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceComboBox.Kind> {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// Loads the icon once per type, before the first use of Kind, so every combo box

@@ -22,24 +22,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
             {
-                /// <summary>
-                /// These are iterator properties, so each read builds a new sequence. The order of
-                /// the yields is the order in which the pairs are returned.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OtherProperties
-                {
-                    get
-                    {
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        // The effective values come right after their plain width and margin, so
-                        // width comes before effective width. No effective top margin is listed.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-                    }
-                }
 
                 /// <summary>
                 /// The combo box exposes its extended properties and its special list as child

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model {
 
         [ModelObjectSyntax(HasSelector = true)]
         public sealed partial class ReferenceComboBox : IParent<Model.ReferenceSpecialListEntry> {
+            private IEnumerable<PropertyDescriptor> properties;
             IEnumerable<ITextResource> IWidgetSignature.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
             void IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             void IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
@@ -85,24 +86,24 @@ namespace ServiceStudio.Model {
             /// read would not appear.
             /// </summary>
             public override IEnumerable<PropertyDescriptor> Properties => this.properties ?? (this.properties = base.Properties.Concat(
-                this.MandatoryPropertyDescriptor,
-                this.WidthPropertyDescriptor,
-                this.MarginLeftPropertyDescriptor,
-                this.MarginTopPropertyDescriptor,
-                this.EffectiveWidthPropertyDescriptor,
-                this.EffectiveMarginLeftPropertyDescriptor).ToArray());
+                MandatoryPropertyDescriptor,
+                WidthPropertyDescriptor,
+                MarginLeftPropertyDescriptor,
+                MarginTopPropertyDescriptor,
+                EffectiveWidthPropertyDescriptor,
+                EffectiveMarginLeftPropertyDescriptor).ToArray());
 
             /// <summary>
             /// Names are matched against this widget's own descriptors first, and anything else
             /// falls through to the base class.
             /// </summary>
             public override PropertyDescriptor GetPropertyByName(string name) {
-                if (name == this.MandatoryPropertyDescriptor.Name) { return this.MandatoryPropertyDescriptor; }
-                if (name == this.WidthPropertyDescriptor.Name) { return this.WidthPropertyDescriptor; }
-                if (name == this.MarginLeftPropertyDescriptor.Name) { return this.MarginLeftPropertyDescriptor; }
-                if (name == this.MarginTopPropertyDescriptor.Name) { return this.MarginTopPropertyDescriptor; }
-                if (name == this.EffectiveWidthPropertyDescriptor.Name) { return EffectiveWidthPropertyDescriptor; }
-                if (name == this.EffectiveMarginLeftPropertyDescriptor.Name) { return EffectiveMarginLeftPropertyDescriptor; }
+                if (name == MandatoryPropertyDescriptor.Name) { return MandatoryPropertyDescriptor; }
+                if (name == WidthPropertyDescriptor.Name) { return WidthPropertyDescriptor; }
+                if (name == MarginLeftPropertyDescriptor.Name) { return MarginLeftPropertyDescriptor; }
+                if (name == MarginTopPropertyDescriptor.Name) { return MarginTopPropertyDescriptor; }
+                if (name == EffectiveWidthPropertyDescriptor.Name) { return EffectiveWidthPropertyDescriptor; }
+                if (name == EffectiveMarginLeftPropertyDescriptor.Name) { return EffectiveMarginLeftPropertyDescriptor; }
 
                 return base.GetPropertyByName(name);
             }
@@ -183,7 +184,7 @@ namespace ServiceStudio.Model {
                     // It is recorded through Operations before the field is overwritten, so undo
                     // can capture the previous value.
                     if (!ReferenceEquals(this._specialList, value)) {
-                        Operations.CreateChangeField(this, this._specialListGetter, this._specialListSetter);
+                        Operations.CreateChangeField(this, _specialListGetter, _specialListSetter);
                         this._specialList = value;
                     }
                 }
@@ -209,7 +210,7 @@ namespace ServiceStudio.Model {
                     yield return ReferenceComboBox.TextResourcesCollectionMetadata;
                     yield return ReferenceComboBox.SpecialListCollectionMetadata;
                     yield return ReferenceComboBox.ExtendedPropertiesCollectionMetadata;
-                    yield return this.MandatoryCollectionMetadata;
+                    yield return MandatoryCollectionMetadata;
                     yield return ReferenceComboBox.VisibleCollectionMetadata;
                 }
             }
@@ -219,7 +220,7 @@ namespace ServiceStudio.Model {
                 // instance identity, and only where that kind allows this parent.
                 if (collectionIndex == Const.Collections.SpecialListIndex) { return ReferenceEquals(childKind, AbstractSpecialListEntryKind<ReferenceSpecialListEntry.Kind>.Instance) && childKind.IsAllowedIn(this); }
                 // The Mandatory slot accepts any expression kind that is allowed here.
-                if (collectionIndex == this.MandatoryPropertyDescriptor.CollectionIndex) { return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this); }
+                if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this); }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
@@ -227,7 +228,7 @@ namespace ServiceStudio.Model {
                 if (collectionIndex == Const.Collections.SpecialListIndex) { return this._specialList; }
                 // Mandatory holds a single expression. It is exposed as a sequence so it can be
                 // handled like any other child collection.
-                if (collectionIndex == this.MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory.ToSSSequence(); }
+                if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory.ToSSSequence(); }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
@@ -270,7 +271,7 @@ namespace ServiceStudio.Model {
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 if (collectionIndex == Const.Collections.SpecialListIndex) { return this.SpecialList.IsEmpty(); }
                 // The Mandatory slot counts as empty exactly when no expression is set.
-                if (collectionIndex == this.MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory == null; }
+                if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory == null; }
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
 
@@ -335,12 +336,12 @@ namespace ServiceStudio.Model {
             }
 
                 public sealed override AbstractExpression GetExpression(CollectionIndex expressionIndex) {
-                if (expressionIndex == this.MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory; }
+                if (expressionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory; }
                 return base.GetExpression(expressionIndex);
             }
 
             protected sealed override void AddExpression(AbstractExpression child) {
-                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, this.MandatoryPropertyDescriptor)) {
+                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, MandatoryPropertyDescriptor)) {
                     // Adding a Mandatory expression asserts the slot is empty, so a second
                     // expression cannot silently replace the first.
                     this.Mandatory.MustNotBeSet();
@@ -352,7 +353,7 @@ namespace ServiceStudio.Model {
             }
 
             protected sealed override void RemoveExpression(AbstractExpression child) {
-                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, this.MandatoryPropertyDescriptor)) {
+                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, MandatoryPropertyDescriptor)) {
                     // Removal asserts an expression is present, then clears the slot. No
                     // after-child hook runs here, unlike in AddExpression.
                     this.Mandatory.MustBeSet();
@@ -363,19 +364,19 @@ namespace ServiceStudio.Model {
             }
 
             protected sealed override CollectionMetadata GetExpressionCollectionId(AbstractExpression child) {
-                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, this.MandatoryPropertyDescriptor)) { return this.MandatoryCollectionMetadata; }
+                if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, MandatoryPropertyDescriptor)) { return MandatoryCollectionMetadata; }
                 return base.GetExpressionCollectionId(child);
             }
 
             public sealed override ServiceStudio.Expressions.RequiredTypes GetRequiredExpressionTypes(ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor exprProperty) {
                 // Mandatory accepts an expression of any type.
-                if (ReferenceEquals(exprProperty.AsPropertyDescriptor, this.MandatoryPropertyDescriptor)) { return ServiceStudio.Expressions.RequiredTypes.Any; }
+                if (ReferenceEquals(exprProperty.AsPropertyDescriptor, MandatoryPropertyDescriptor)) { return ServiceStudio.Expressions.RequiredTypes.Any; }
                 return base.GetRequiredExpressionTypes(exprProperty);
             }
 
             public sealed override void ValidateMandatoryOfExpression(IExpressionPropertyDescriptor exprProperty, Action<VerifyMessage> addMessage) {
-                if (ReferenceEquals(exprProperty.AsPropertyDescriptor, this.MandatoryPropertyDescriptor)) {
-                    this.MandatoryPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+                if (ReferenceEquals(exprProperty.AsPropertyDescriptor, MandatoryPropertyDescriptor)) {
+                    MandatoryPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
                     return;
                 }
                 base.ValidateMandatoryOfExpression(exprProperty, addMessage);

@@ -24,11 +24,19 @@ using ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model
 {
-    public sealed class ReferenceConditionalStart : AbstractReferenceActivity, IConditionalStartNodeSignature, IInputParametersProvider, IParent<ReferenceActivityOutput>
+    public sealed class ReferenceConditionalStart : AbstractReferenceActivity, IConditionalStartNodeSignature, IInputParametersProvider, IParent<ReferenceActivityOutput>, IProcessNodeSignature
     {
+        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters;
+        private static readonly Func<ReferenceConditionalStart, ISSSequence<ReferenceActivityOutput>> _activityOutputParametersGetter;
+        private static readonly Action<ReferenceConditionalStart, ISSSequence<ReferenceActivityOutput>> _activityOutputParametersSetter;
+        public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public new sealed class Kind : AbstractReferenceActivityKind<Kind>
         {
+            private static readonly Icon _icon;
             static Kind()
             {
                 _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ProcessConditionalStart.ico");

@@ -6,7 +6,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Images;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

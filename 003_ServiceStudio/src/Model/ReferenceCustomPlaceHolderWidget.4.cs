@@ -6,6 +6,7 @@ using ServiceStudio.Verify;
 using System;
 using System.Diagnostics;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -17,6 +18,9 @@ namespace ServiceStudio.Model
             , BridaNia.Model.UI.Web.IContentSignature
             , ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget, Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>
         {
+            private string _templateName;
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.IWidgetSignature
             /// <summary>
             /// When there are no text resources, this returns an empty sequence instead of null.
@@ -534,7 +538,7 @@ namespace ServiceStudio.Model
                 // The cast assumes the match always pairs this object with a foreign object of the
                 // same type.
                 WebWidgets.ReferenceCustomPlaceholderWidget foreignObj = (WebWidgets.ReferenceCustomPlaceholderWidget)Match.ForeignObject;
-                if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignObj.ChildWidgets))
+                if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignObj.ChildWidgets))
                 {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -557,7 +561,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // Only top-level widget kinds fit this collection, and the kind itself also
                     // gets a say through IsAllowedIn.
@@ -568,7 +572,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     return _childWidgets;
                 }
@@ -578,7 +582,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // When the feature flag is off, the sequence present before loading has to be
                     // read-only. When it is on, it may also be writable, but only if this
@@ -622,7 +626,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     return ChildWidgets.IsEmpty();
                 }
@@ -702,7 +706,7 @@ namespace ServiceStudio.Model
 
             private static readonly System.Func<WebWidgets.ReferenceCustomPlaceholderWidget, ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
             private static readonly System.Action<WebWidgets.ReferenceCustomPlaceholderWidget, ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>> _childWidgetsSetter = (obj, val) => obj._childWidgets = val;
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion
 
@@ -796,7 +800,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ReferenceCustomPlaceholderWidget.ChildWidgetsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, CollectionIndex.ReferenceCustomPlaceholderWidget_ChildWidgets);
+                    loader.LoadChildren(this, CollectionIndex.ChildWidgets);
                 }
             }
 

@@ -25,7 +25,6 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using System.Reflection.Metadata.Ecma335;
 using System.Collections.Immutable;
-using PasteContext = ServiceStudio.CopyPaste.PasteContext;
 
 namespace ServiceStudio.Model
 {
@@ -37,6 +36,7 @@ namespace ServiceStudio.Model
 
             public sealed new partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
             {
+                private static readonly Icon _icon;
                 static Kind()
                 {
                     // The icon is loaded once per kind type, when the static constructor runs, and

@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -38,20 +37,6 @@ public static partial class NRWebWidgets
                     // This collection holds the widgets placed inside the custom widget's
                     // placeholder.
                     yield return ReferenceCustomPlaceholderWidget.ChildWidgetsCollectionMetadata;
-                }
-            }
-
-            /// <summary>
-            /// Custom style is the only editable property added. There is no placeholder selector,
-            /// because the reference already names its placeholder.
-            /// </summary>
-            protected override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> AdditionalProperties
-            {
-                get
-                {
-                    // The cast to PropertyDescriptor matches the explicit type arguments of
-                    // Pair.Create.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                 }
             }
         }

@@ -24,6 +24,9 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget,
             ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Raises the property-update event for TemplateName after a merge, but only when the
             /// merge actually set it; the base call handles the inherited properties first.

@@ -14,7 +14,6 @@ using System.Linq;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Images;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Undo.Operations.WebWidgets;
 using System.Collections;
@@ -238,7 +237,7 @@ namespace ServiceStudio.Model
                     yield return ChildWidgetsCollectionMetadata;
                 if (typeof(Type) == typeof(IWidget))
                     yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IAbstractTable))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable))
                     yield return ChildWidgetsCollectionMetadata;
                 if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
                     yield return ChildWidgetsCollectionMetadata;
@@ -250,7 +249,7 @@ namespace ServiceStudio.Model
                 // collection was yielded and the enumeration is empty. The selector check on the
                 // type runs when the caller enumerates the result, not when the method is called,
                 // because this is an iterator.
-                if (typeof(Type) != typeof(AbstractWidget) && typeof(Type) != typeof(ICustomObject) && typeof(Type) != typeof(IHtmlElementWidget) && typeof(Type) != typeof(IIfWidget) && typeof(Type) != typeof(IInlineExpressionWidget) && typeof(Type) != typeof(IIntermediateObject) && typeof(Type) != typeof(IObjectWithDefaultValue) && typeof(Type) != typeof(IObjectWithPropertiesReferedByName) && typeof(Type) != typeof(IObjectWithWritableName) && typeof(Type) != typeof(IPlaceholderWidget) && typeof(Type) != typeof(IReferedByName) && typeof(Type) != typeof(IReferenceElement) && typeof(Type) != typeof(IServerPlaceholderWidget) && typeof(Type) != typeof(IServerWebBlockInstanceWidget) && typeof(Type) != typeof(ISignatureVisibleReferenceElement) && typeof(Type) != typeof(IUserVisibleReferenceElement) && typeof(Type) != typeof(IWatchable) && typeof(Type) != typeof(IWebBlockInstanceWidget) && typeof(Type) != typeof(IWidget) && typeof(Type) != typeof(IAbstractTable) && typeof(Type) != typeof(AbstractReferenceWebBlockInstance) && typeof(Type) != typeof(ReferenceImage) && typeof(Type) != typeof(ReferencePlaceholder))
+                if (typeof(Type) != typeof(AbstractWidget) && typeof(Type) != typeof(ICustomObject) && typeof(Type) != typeof(IHtmlElementWidget) && typeof(Type) != typeof(IIfWidget) && typeof(Type) != typeof(IInlineExpressionWidget) && typeof(Type) != typeof(IIntermediateObject) && typeof(Type) != typeof(IObjectWithDefaultValue) && typeof(Type) != typeof(IObjectWithPropertiesReferedByName) && typeof(Type) != typeof(IObjectWithWritableName) && typeof(Type) != typeof(IPlaceholderWidget) && typeof(Type) != typeof(IReferedByName) && typeof(Type) != typeof(IReferenceElement) && typeof(Type) != typeof(IServerPlaceholderWidget) && typeof(Type) != typeof(IServerWebBlockInstanceWidget) && typeof(Type) != typeof(ISignatureVisibleReferenceElement) && typeof(Type) != typeof(IUserVisibleReferenceElement) && typeof(Type) != typeof(IWatchable) && typeof(Type) != typeof(IWebBlockInstanceWidget) && typeof(Type) != typeof(IWidget) && typeof(Type) != typeof(global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable) && typeof(Type) != typeof(AbstractReferenceWebBlockInstance) && typeof(Type) != typeof(ReferenceImage) && typeof(Type) != typeof(ReferencePlaceholder))
                     AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
@@ -295,7 +294,7 @@ namespace ServiceStudio.Model
                     yield return ChildWidgetsCollectionMetadata;
                 else if (typeof(Type) == typeof(IWidget))
                     yield return ChildWidgetsCollectionMetadata;
-                else if (typeof(Type) == typeof(IAbstractTable))
+                else if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable))
                     yield return ChildWidgetsCollectionMetadata;
                 else if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
                     yield return ChildWidgetsCollectionMetadata;

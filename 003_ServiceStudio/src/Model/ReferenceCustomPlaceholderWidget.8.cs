@@ -22,15 +22,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>
             {
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OtherProperties
-                {
-                    get
-                    {
-                        // Custom style is the sole entry, so no width, margin or height pairs are
-                        // returned for placeholders.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
 
                 public override IEnumerable<CollectionMetadata> Collections
                 {

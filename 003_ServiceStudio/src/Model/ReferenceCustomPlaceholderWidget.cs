@@ -22,14 +22,22 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed partial class ReferenceCustomPlaceholderWidget : AbstractReferenceNRWebWidget, IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.IContentSignature, IMobileWidgetSignature, ICustomPlaceholderWidget, IObjectWithWidgets, IWebCustomPlaceholderWidget
+        public sealed partial class ReferenceCustomPlaceholderWidget : AbstractReferenceNRWebWidget, IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.IContentSignature, IMobileWidgetSignature, ICustomPlaceholderWidget, IObjectWithWidgets, IWebCustomPlaceholderWidget, global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget
         {
+            private static readonly Func<ReferenceCustomPlaceholderWidget, string> _templateNameGetter;
+            private static readonly Func<ReferenceCustomPlaceholderWidget, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter;
+            private static readonly Action<ReferenceCustomPlaceholderWidget, string> _templateNameSetter;
+            private static readonly Action<ReferenceCustomPlaceholderWidget, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter;
+            public static readonly PropertyMetadata TemplateNamePropertyMetadata;
+            public static readonly StringPropertyDescriptor<ReferenceCustomPlaceholderWidget> TemplateNamePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Wires the field accessors, metadata and descriptors once per type; the undo, merge
             /// and serialization code below all reads these statics.
@@ -214,7 +222,7 @@ namespace ServiceStudio.Model
             /// A new template name changes how this placeholder renders, so both its own preview
             /// and its referrers' previews are invalidated.
             /// </summary>
-            protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+            protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
             {
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);
                 if (wasSet(TemplateNamePropertyMetadata))

@@ -543,7 +543,7 @@ namespace ServiceStudio.Model
             _valueExpressionGetter = obj => obj._valueExpression;
             _valueExpressionSetter = (obj, val) => obj._valueExpression = val;
 
-            ValueExpressionCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceCustomPropertyValueExpression, "ValueExpression", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            ValueExpressionCollectionMetadata = new CollectionMetadata(CollectionIndex.ValueExpression, "ValueExpression", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
             PropertyNamePropertyDescriptor = new StringPropertyDescriptor<ReferenceCustomProperty>(
                 new PropertyDescriptorInfo(PropertyType.Text, "PropertyName", "PropertyName", null, null, true, false, false, false, false, false, false, obj => null, null),
@@ -956,7 +956,7 @@ namespace ServiceStudio.Model
             // the value expression really exist.
             // AbstractExpression.Apply visits expressions arguments, so we don't need to worry
             // about the recursion.
-            if ((ValueExpression != null) && (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "ValueExpression", ValueExpression)))
+            if ((ValueExpression != null) && (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "ValueExpression", ValueExpression)))
             {
                 ValueExpression.ApplyToTextResources(action);
             }
@@ -1123,7 +1123,7 @@ namespace ServiceStudio.Model
         public ICustomProperty DependsOn => CommonBehaviors.DependsOn;
         public bool ShownInProperties => Property.IsShownInProperties;
         public ModelFeature ModelFeature => Property.ModelFeature;
-        public bool IsBuiltInProperty => Property.UnderlyingType == BridaNia.Model.Plugins.PropertyType.BUILT_IN_PROPERTY;
+        public bool IsBuiltInProperty => Property.UnderlyingType == BridaNia.Model.Plugins.PropertyType.BuiltInProperty;
 
         /// <summary>
         /// Method also allows retrieving a builtin property PropertyDescriptor from the attribute value

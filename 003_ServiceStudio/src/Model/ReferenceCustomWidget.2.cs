@@ -27,6 +27,9 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWebCustomWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.PluginAPI.Model.UI.ICustomWidget, NRWebWidgetInterfaces.ICustomWidget, IHtmlElementWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             private CustomWidgetCommonBehaviors commonBehaviors;
             private CustomWidgetCommonBehaviors CommonBehaviors
             {
@@ -177,9 +180,9 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, VisiblePropertyDescriptor.CollectionIndex);
                 }
 
-                if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) loader.LoadChildren(this, CustomPropertiesCollectionIndex);
-                if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata)) loader.LoadChildren(this, ChildPlaceholdersCollectionIndex);
-                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, ExtendedPropertiesCollectionIndex);
+                if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.CustomProperties);
+                if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ChildPlaceholders);
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -306,7 +309,7 @@ namespace ServiceStudio.Model
 
                 // Only changes to the placeholder collection count as widget-collection updates;
                 // changes to custom or extended properties do not.
-                if (collection == this.ChildPlaceholdersCollectionMetadata)
+                if (collection == ChildPlaceholdersCollectionMetadata)
                 {
                     this.OnWidgetCollectionUpdated(reason);
                 }
@@ -547,9 +550,9 @@ namespace ServiceStudio.Model
                         EffectiveWidthPropertyDescriptor,
                         EffectiveMarginLeftPropertyDescriptor,
 
-                        new ChildrenWrapperPropertyDescriptor(CustomPropertiesCollectionIndex, nameof(CustomProperties)),
-                        new ChildrenWrapperPropertyDescriptor(ChildPlaceholdersCollectionIndex, nameof(ChildPlaceholders)),
-                        new ChildrenWrapperPropertyDescriptor(ExtendedPropertiesCollectionIndex, nameof(ExtendedProperties)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, nameof(CustomProperties)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildPlaceholders, nameof(ChildPlaceholders)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, nameof(ExtendedProperties)),
 
                     };
                     }

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using CustomWidgetCommonBehaviors;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;

@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -15,7 +14,6 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.RuntimeCommon;
-using PluginAPICustomProperties = ServiceStudio.Model.Interfaces.ICustomProperties;
 using ServiceStudio.Telemetry;
 using SysType = System.Type;
 using WebWidgetInterfaces = ServiceStudio.Model.Interfaces.IWidget;
@@ -29,22 +27,6 @@ public static partial class NRWebWidgets
         // alongside the other custom object kinds.
         public partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceCustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
         {
-            /// <summary>
-            /// Three containers are added: custom property values, the filled placeholders and
-            /// extended properties. Each one that is left out stops that data from being treated as
-            /// part of the widget.
-            /// </summary>
-            protected override System.Collections.Generic.IEnumerable<CollectionMetadata> AdditionalContainerMetadata
-            {
-                get
-                {
-                    yield return ReferenceCustomWidget.CustomPropertiesCollectionMetadata;
-                    // Each entry is one placeholder of the referenced custom widget, holding the
-                    // content given for it in this instance.
-                    yield return ReferenceCustomWidget.ChildPlaceholdersCollectionMetadata;
-                    yield return ReferenceCustomWidget.ExtendedPropertiesCollectionMetadata;
-                }
-            }
 
             /// <summary>
             /// An empty sequence means this kind offers no conversions to other widget kinds. The

@@ -20,11 +20,9 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.WeakReferences;
-using CustomWidgetCommonBehaviors;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.API;
 using BridaNia.Model.Enumerations;
-using ExtendedProperty = ServiceStudio.Model.Search.ExtendedProperty;
 
 
 namespace ServiceStudio.Model
@@ -40,6 +38,13 @@ namespace ServiceStudio.Model
         ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget,
         ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders
         {
+            private Guid _customObjectImplKey;
+            private string _width;
+            private string _marginLeft;
+            private string _marginTop;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            private IEnumerable<PropertyDescriptor> properties;
 
             #region Constructors
 
@@ -426,7 +431,7 @@ namespace ServiceStudio.Model
                 return this.GetExtendedPropertySuggestions();
             }
 
-            protected BridaNia.Model.ISequence<IExtendedPropertySignature> ExtendedPropertiesSequence => new SequenceOfModelObjects<IExtendedPropertySignature, ReferenceExtendedProperty>(() => this.ExtendedProperties, c => c);
+            protected BridaNia.Model.ISequence<global::BridaNia.Model.IExtendedPropertySignature> ExtendedPropertiesSequence => new SequenceOfModelObjects<global::BridaNia.Model.IExtendedPropertySignature, ReferenceExtendedProperty>(() => this.ExtendedProperties, c => c);
 
             IEnumerable<AbstractExtendedProperty> ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties.ExtendedProperties { get => this.ExtendedProperties.Cast<AbstractExtendedProperty>(); }
             CollectionMetadata ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties.ExtendedPropertiesCollectionMetadata { get => ExtendedPropertiesCollectionMetadata; }

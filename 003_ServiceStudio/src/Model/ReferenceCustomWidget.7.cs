@@ -17,6 +17,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -24,6 +25,9 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region IWebCustomWidget Members
 
             IEnumerable<IWebCustomPlaceholderWidget> IWebCustomWidget.ChildPlaceholders => ChildPlaceholders.Cast<IWebCustomPlaceholderWidget>();

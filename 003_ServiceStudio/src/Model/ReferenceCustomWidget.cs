@@ -7,7 +7,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Metadata;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
@@ -25,14 +24,20 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWidgetSignature, IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IObjectWithExtendedProperties, IWebCustomWidget, IReferenceCustomObject, IWidgetWithPlaceholders, ICustomObjectWithEventHandlers, ICustomWidgetCommon
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWidgetSignature, IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IObjectWithExtendedProperties, IWebCustomWidget, IReferenceCustomObject, IWidgetWithPlaceholders, ICustomObjectWithEventHandlers, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
         {
+                        private string _width;
+                        private string _marginLeft;
+                        private string _marginTop;
+                        private EffectiveWidthType _effectiveWidth;
+                        private EffectiveMarginLeftType _effectiveMarginLeft;
+                        private Guid _customObjectImplKey;
+                        private IEnumerable<PropertyDescriptor> properties;
                         /// <summary>
                         /// A widget with no text resources yields an empty list instead of null.
                         /// </summary>
@@ -266,13 +271,13 @@ namespace ServiceStudio.Model
             protected override void ValidateProperties(Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.ValidateProperties(addMessage);
-                this.VisiblePropertyDescriptor.Validate(this, addMessage);
+                VisiblePropertyDescriptor.Validate(this, addMessage);
                 // Width is checked for a minimum of 0 before the general value check, so negative
                 // widths are reported.
-                this.WidthPropertyDescriptor.ValidateMinValue(this, 0, addMessage);
-	            this.WidthPropertyDescriptor.ValidateValue(this, addMessage);
-                this.MarginLeftPropertyDescriptor.ValidateValue(this, addMessage);
-                this.MarginTopPropertyDescriptor.ValidateValue(this, addMessage);
+                WidthPropertyDescriptor.ValidateMinValue(this, 0, addMessage);
+	            WidthPropertyDescriptor.ValidateValue(this, addMessage);
+                MarginLeftPropertyDescriptor.ValidateValue(this, addMessage);
+                MarginTopPropertyDescriptor.ValidateValue(this, addMessage);
             }
             #endregion         
             #region IReferenceCustomObjectSignature

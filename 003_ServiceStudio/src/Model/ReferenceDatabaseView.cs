@@ -25,6 +25,55 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceDatabaseView : AbstractDatabaseView, ITopLevelReferenceElement
     {
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private static readonly Func<ReferenceDatabaseView, string> _createdByGetter;
+        private static readonly Func<ReferenceDatabaseView, string> _lastModifiedByGetter;
+        private static readonly Func<ReferenceDatabaseView, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<ReferenceDatabaseView, string> _lastMergedByGetter;
+        private static readonly Func<ReferenceDatabaseView, DateTime> _lastMergedDateGetter;
+        private static readonly Func<ReferenceDatabaseView, ObjectKey> _originalKeyGetter;
+        private static readonly Func<ReferenceDatabaseView, string> _originalNameGetter;
+        private static readonly Func<ReferenceDatabaseView, Guid> _fullSignatureHashGetter;
+        private static readonly Func<ReferenceDatabaseView, Guid> _compatibilitySignatureHashGetter;
+        private static readonly Action<ReferenceDatabaseView, string> _createdBySetter;
+        private static readonly Action<ReferenceDatabaseView, string> _lastModifiedBySetter;
+        private static readonly Action<ReferenceDatabaseView, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<ReferenceDatabaseView, string> _lastMergedBySetter;
+        private static readonly Action<ReferenceDatabaseView, DateTime> _lastMergedDateSetter;
+        private static readonly Action<ReferenceDatabaseView, ObjectKey> _originalKeySetter;
+        private static readonly Action<ReferenceDatabaseView, string> _originalNameSetter;
+        private static readonly Action<ReferenceDatabaseView, Guid> _fullSignatureHashSetter;
+        private static readonly Action<ReferenceDatabaseView, Guid> _compatibilitySignatureHashSetter;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+        public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+        public static readonly PropertyMetadata FullSignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata;
+        public static readonly StringPropertyDescriptor<ReferenceDatabaseView> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceDatabaseView> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<ReferenceDatabaseView> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceDatabaseView> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<ReferenceDatabaseView> LastMergedDatePropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceDatabaseView, ObjectKey> OriginalKeyPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceDatabaseView> OriginalNamePropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceDatabaseView, Guid> FullSignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceDatabaseView, Guid> CompatibilitySignatureHashPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Kind
 
         /// <summary>

@@ -1,5 +1,4 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataStructures;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
@@ -42,6 +41,11 @@ namespace ServiceStudio.Model
             : AbstractReferenceSingleRecordTable,
             Interfaces.WebWidgetInterfaces.IEditRecord, IParent<ReferenceEditRecordRow>
         {
+            private string _defaultValueStyle;
+            private ISSSequence<ReferenceEditRecordRow> _rows;
+            private string _style;
+            private string _defaultCaptionStyle;
+            private IEnumerable<PropertyDescriptor> properties;
             #region propertyDescriptors
             private static readonly Func<ReferenceEditRecord, string> _styleGetter = obj => obj._style;
             private static readonly Action<ReferenceEditRecord, string> _styleSetter = (obj, val) => obj._style = val;

@@ -25,7 +25,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
@@ -52,7 +51,6 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Scope;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
@@ -72,6 +70,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceEditRecord : AbstractReferenceSingleRecordTable, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecord
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Writes the three style attributes after the base attributes. Each one is written
             /// only when the saver's ShouldSave check passes for this widget.

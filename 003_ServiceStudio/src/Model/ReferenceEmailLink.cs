@@ -21,7 +21,6 @@ using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.HubEdition.RuntimePlatform;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
@@ -29,6 +28,9 @@ namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
 		
 		public sealed partial class ReferenceEmailLink: AbstractReferenceTopLevelWidget, IWidgetSignature, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IEmailLink {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			
 			/// <summary>
 			/// Recursive widget visitors see this element through its IEmailLink interface, so
@@ -192,7 +194,7 @@ namespace ServiceStudio.Model {
 			protected override List<IPropertyDescriptor> SpecificPropertyCollection {
 				get {
 					if (specificProperties == null){
-						specificProperties = new List<IPropertyDescriptor>(){new ChildrenWrapperPropertyDescriptor(CollectionIndex.WidgetChildWidgets,nameof(this.ChildWidgets)),new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebWidgetExtendedProperties,nameof(this.ExtendedProperties))};
+						specificProperties = new List<IPropertyDescriptor>(){new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets,nameof(this.ChildWidgets)),new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties,nameof(this.ExtendedProperties))};
 					}
 					return specificProperties;
 				}

@@ -20,7 +20,6 @@ using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.HubEdition.RuntimePlatform;
 using System.Linq;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 

@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
                     return ReferenceEntityAttribute.Kind.Instance == childKind && childKind.IsAllowedIn(this);
                 case CollectionIndex.EntityIndices:
                     return ReferenceEntityIndex.Kind.Instance == childKind && childKind.IsAllowedIn(this);
-                case CollectionIndex.SampleRecordCollection:
+                case CollectionIndex.SampleRecord:
                     return ReferenceSampleRecord.Kind.Instance == childKind && childKind.IsAllowedIn(this);
                 case CollectionIndex.StaticRecords:
                     return ReferenceStaticRecord.Kind.Instance == childKind && childKind.IsAllowedIn(this);
@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
                    return _attributes;
                 case CollectionIndex.EntityIndices:
                    return _entityIndices;
-                case CollectionIndex.SampleRecordCollection:
+                case CollectionIndex.SampleRecord:
                    // The sample record is a single object, so it is wrapped as a sequence to fit
                    // the collection interface.
                    return _sampleRecord.ToSSSequence();

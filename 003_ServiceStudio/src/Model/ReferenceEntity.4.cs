@@ -10,7 +10,6 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Implementation;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.DragDrop;
@@ -35,7 +34,7 @@ namespace ServiceStudio.Model
         // Children arrive one at a time during lazy loading, so the collection is created on first
         // add and reused afterwards.
         Attributes = Collections.Initialize(Attributes, this, AttributesCollectionMetadata); //lazily initialize collection
-        DebugExtensions.AndCheckResult(Attributes.Add(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Attributes.Add(child));
       });
 
       //child added to parent
@@ -51,7 +50,7 @@ namespace ServiceStudio.Model
       // The position is taken before removal because OnAfterChildRemoved needs where the attribute
       // sat, and IndexOf is checked so a missing child is caught instead of passing a bad index to
       // RemoveAt.
-      int child_index = DebugExtensions.AndCheckResult(Attributes.IndexOf(child));
+      int child_index = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Attributes.IndexOf(child));
 
       OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
       {
@@ -92,7 +91,7 @@ namespace ServiceStudio.Model
       {
         // Created on the first added index and reused for later ones.
         EntityIndices = Collections.Initialize(EntityIndices, this, EntityIndicesCollectionMetadata); //lazily initialize collection
-        DebugExtensions.AndCheckResult(EntityIndices.Add(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(EntityIndices.Add(child));
       });
 
       //child added to parent
@@ -109,7 +108,7 @@ namespace ServiceStudio.Model
 
       OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
       {
-        DebugExtensions.AndCheckResult(EntityIndices.Remove(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(EntityIndices.Remove(child));
       });
 
       OnCollectionUpdate(EntityIndicesCollectionMetadata, UpdateReason.ChildDeleted, null, null);
@@ -143,7 +142,7 @@ namespace ServiceStudio.Model
       {
         // An entity holds at most one sample record; adding a second while one is set trips this
         // check rather than replacing it.
-        DebugExtensions.MustNotBeSet(this.SampleRecord);
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.SampleRecord);
         this.SampleRecord = child;
       });
 
@@ -162,7 +161,7 @@ namespace ServiceStudio.Model
       {
         // Removal expects a record to be present; the slot is cleared without comparing it to the
         // passed child.
-        DebugExtensions.MustBeSet(this.SampleRecord);
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.SampleRecord);
         this.SampleRecord = null;
       });
 
@@ -199,7 +198,7 @@ namespace ServiceStudio.Model
       {
         // Created on the first added static record and reused for later ones.
         StaticRecords = Collections.Initialize(StaticRecords, this, StaticRecordsCollectionMetadata); //lazily initialize collection
-        DebugExtensions.AndCheckResult(StaticRecords.Add(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(StaticRecords.Add(child));
       });
 
       //child added to parent
@@ -215,7 +214,7 @@ namespace ServiceStudio.Model
 
       OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
       {
-        DebugExtensions.AndCheckResult(StaticRecords.Remove(child));
+        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(StaticRecords.Remove(child));
       });
 
       OnCollectionUpdate(StaticRecordsCollectionMetadata, UpdateReason.ChildDeleted, null, null);
@@ -254,17 +253,17 @@ namespace ServiceStudio.Model
     {
       switch (collectionIndex)
       {
-        case CollectionIndex.ReferenceEntity_Attributes:
+        case CollectionIndex.Attributes:
 
           // With the feature on, a collection may already be writable when its index allows system
           // objects; with it off, the placeholder must still be read-only here.
-          if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+          if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
           {
-            DebugExtensions.MustBeTrue(_attributes.IsReadOnly || collectionIndex.MayContainSystemObjects());
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_attributes.IsReadOnly || collectionIndex.MayContainSystemObjects());
           }
           else
           {
-            DebugExtensions.MustBeTrue(_attributes.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_attributes.IsReadOnly);
           }
 
           // When nothing was preloaded, a fresh sequence sized to the loaded count replaces the
@@ -277,7 +276,7 @@ namespace ServiceStudio.Model
           {
             // A non-empty collection at this point may hold only system-structure elements placed
             // before loading; anything else means the collection was filled twice.
-            DebugExtensions.MustBeTrue(_attributes.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_attributes.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
 
             ISSSequence<ReferenceEntityAttribute> originals = _attributes;
             // The new collection is sized for both the incoming loaded items and the system
@@ -289,14 +288,14 @@ namespace ServiceStudio.Model
             _attributes.AddAll(originals); // The originals should go first.
           }
           break;
-        case CollectionIndex.ReferenceEntity_EntityIndices:
-          if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+        case CollectionIndex.EntityIndices:
+          if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
           {
-            DebugExtensions.MustBeTrue(_entityIndices.IsReadOnly || collectionIndex.MayContainSystemObjects());
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entityIndices.IsReadOnly || collectionIndex.MayContainSystemObjects());
           }
           else
           {
-            DebugExtensions.MustBeTrue(_entityIndices.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entityIndices.IsReadOnly);
           }
 
           if (_entityIndices.IsEmpty())
@@ -305,7 +304,7 @@ namespace ServiceStudio.Model
           }
           else
           {
-            DebugExtensions.MustBeTrue(_entityIndices.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_entityIndices.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
 
             ISSCollection<ReferenceEntityIndex> originals = _entityIndices;
             _entityIndices = Collections.CreateSSCollection<ReferenceEntityIndex>(this, EntityIndicesCollectionMetadata, capacity + originals.Count);
@@ -313,14 +312,14 @@ namespace ServiceStudio.Model
             _entityIndices.AddAll(originals); // The originals should go first.
           }
           break;
-        case CollectionIndex.ReferenceEntity_StaticRecords:
-          if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+        case CollectionIndex.StaticRecords:
+          if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
           {
-            DebugExtensions.MustBeTrue(_staticRecords.IsReadOnly || collectionIndex.MayContainSystemObjects());
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_staticRecords.IsReadOnly || collectionIndex.MayContainSystemObjects());
           }
           else
           {
-            DebugExtensions.MustBeTrue(_staticRecords.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_staticRecords.IsReadOnly);
           }
 
           if (_staticRecords.IsEmpty())
@@ -329,7 +328,7 @@ namespace ServiceStudio.Model
           }
           else
           {
-            DebugExtensions.MustBeTrue(_staticRecords.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_staticRecords.All(x => x.FromSystemStructure)); // The collection should be "readonly" and the system specific elements should already be loaded.
 
             ISSCollection<ReferenceStaticRecord> originals = _staticRecords;
             _staticRecords = Collections.CreateSSCollection<ReferenceStaticRecord>(this, StaticRecordsCollectionMetadata, capacity + originals.Count);
@@ -349,15 +348,15 @@ namespace ServiceStudio.Model
     {
       switch (collectionIndex)
       {
-        case CollectionIndex.ReferenceEntity_Attributes:
+        case CollectionIndex.Attributes:
           return Attributes.IsEmpty();
-        case CollectionIndex.ReferenceEntity_EntityIndices:
+        case CollectionIndex.EntityIndices:
           return EntityIndices.IsEmpty();
-        case CollectionIndex.ReferenceEntity_SampleRecords:
+        case CollectionIndex.SampleRecord:
           // The sample record is a single field, so the collection is empty exactly when that
           // field is null.
           return SampleRecord == null;
-        case CollectionIndex.ReferenceEntity_StaticRecords:
+        case CollectionIndex.StaticRecords:
           return StaticRecords.IsEmpty();
         default:
           return base.ChildCollectionIsEmpty(collectionIndex);

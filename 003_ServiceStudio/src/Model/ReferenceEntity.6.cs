@@ -30,8 +30,11 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-  public sealed partial class ReferenceEntity : AbstractEntity, ITypeSignature, IObjectSignature, IRecordTypeSignature, IEntitySignature, IDataSource, IServerEntitySignature, IClientEntitySignature, IStaticEntitySignature, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, IObjectWithModelFolder, IReferer
+  public sealed partial class ReferenceEntity : AbstractEntity, ITypeSignature, global::BridaNia.Model.IObjectSignature, IRecordTypeSignature, IEntitySignature, IDataSource, IServerEntitySignature, IClientEntitySignature, IStaticEntitySignature, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, IObjectWithModelFolder, IReferer
   {
+    private List<IPropertyDescriptor> specificProperties;
+    private List<IPropertyDescriptor> inheritedProperties;
+    private List<IPropertyDescriptor> propertyCollection;
     /// <summary>
     /// Copies each property from the matched foreign entity unless the match asks to skip it. Every
     /// skipped property is added to the caller's set so the caller knows which values were left

@@ -55,7 +55,7 @@ namespace ServiceStudio.Model {
             // inherit multitenancy, so Inherited is turned into Off while other values are kept.
             if (wasSet(IsMultitenantPropertyMetadata)) {
                 if (IsMultitenant == BooleanWithInheritance.Inherited) {
-                    IsMultitenant = BooleanWithInheritance.Off;
+                    IsMultitenant = BooleanWithInheritance.No;
                 }
             }
 
@@ -114,7 +114,7 @@ namespace ServiceStudio.Model {
                             // cleared so that they stay consistent with each other.
                             ShowTenantIdentifier = false;
                             OriginalShowTenantIdentifier = false;
-                            IsMultitenant = BooleanWithInheritance.Off;
+                            IsMultitenant = BooleanWithInheritance.No;
                             ExposeReadOnly = false;
                             ExposeProcessEvents = false;
                             // The update behavior is forced to the reference default so that a

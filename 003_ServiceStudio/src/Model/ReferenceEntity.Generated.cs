@@ -378,7 +378,7 @@ namespace ServiceStudio.Model {
 		/// PropertyMetadata must be copied here too, or the override will drift from the default.
 		/// </summary>
 		private static readonly PropertyMetadata ShowTenantIdentifierPropertyMetadataOverriden = new PropertyMetadata(AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.Name, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.DocName, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.DocSummary, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.DefaultValue, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.AffectsValidation, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.AffectsReferersValidation, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.AffectsRefererExpressionsTypes, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.AffectsScopeChildren, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IsInfoOnly, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.AffectsCompilationInterface, true, false, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IgnoreForDiff, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IgnoreForMerge, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IsUserState, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IgnoreForFP, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.IncludeForDiff, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.ExcludeFromAutoDoc, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault.KindToCreateForEmptyProperty);
-		private static readonly PropertyMetadata OriginalShowTenantIdentifierPropertyMetadata = new PropertyMetadata("OriginalShowTenantIdentifier", "OriginalShowTenantIdentifier", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+		public static readonly PropertyMetadata OriginalShowTenantIdentifierPropertyMetadata = new PropertyMetadata("OriginalShowTenantIdentifier", "OriginalShowTenantIdentifier", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		private static readonly PropertyMetadata LogicalDatabasePropertyMetadata = new PropertyMetadata("LogicalDatabase", "LogicalDatabase", false, string.Empty, false, false, false, false, false, false, false, true, false, false, false, false, false, false, null);
 		/// <summary>
 		/// The documentation name "SupportNulls" differs from the property name "SupportsNulls", so
@@ -465,18 +465,18 @@ namespace ServiceStudio.Model {
 		/// The collection index constants tie each collection to its slot in the serialized model,
 		/// so changing or reusing one would make saved data map to the wrong collection.
 		/// </summary>
-		public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceEntity_Attributes, "Attributes", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceEntityAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
-		public static readonly CollectionMetadata EntityIndicesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceEntity_EntityIndices, "Indexes", false, false, false, false, false, true, false, null, "All", false, typeof(ReferenceEntityIndex.Kind), false, false, false, false, false, false, false, false, false, false);
+		public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.Attributes, "Attributes", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceEntityAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
+		public static readonly CollectionMetadata EntityIndicesCollectionMetadata = new CollectionMetadata(CollectionIndex.EntityIndices, "Indexes", false, false, false, false, false, true, false, null, "All", false, typeof(ReferenceEntityIndex.Kind), false, false, false, false, false, false, false, false, false, false);
 		/// <summary>
 		/// SampleRecord is registered with collection metadata and an empty name, even though its
 		/// field holds a single ReferenceSampleRecord rather than a sequence.
 		/// </summary>
-		public static readonly CollectionMetadata SampleRecordCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceEntity_SampleRecord, "", false, false, true, true, false, false, false, null, "All", false, typeof(ReferenceSampleRecord.Kind), false, true, false, false, false, false, false, false, false, false);
+		public static readonly CollectionMetadata SampleRecordCollectionMetadata = new CollectionMetadata(CollectionIndex.SampleRecord, "", false, false, true, true, false, false, false, null, "All", false, typeof(ReferenceSampleRecord.Kind), false, true, false, false, false, false, false, false, false, false);
 		/// <summary>
 		/// StaticRecords carries the extra "Records" string, which none of the other collections
 		/// set.
 		/// </summary>
-		public static readonly CollectionMetadata StaticRecordsCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceEntity_StaticRecords, "StaticRecords", false, false, false, false, true, true, false, "Records", "All", false, typeof(ReferenceStaticRecord.Kind), true, false, false, false, false, true, false, false, false, false);
+		public static readonly CollectionMetadata StaticRecordsCollectionMetadata = new CollectionMetadata(CollectionIndex.StaticRecords, "StaticRecords", false, false, false, false, true, true, false, "Records", "All", false, typeof(ReferenceStaticRecord.Kind), true, false, false, false, false, true, false, false, false, false);
 		#endregion
 		#region Static constructor
 		/// <summary>

@@ -23,6 +23,7 @@ namespace ServiceStudio.Model
     #region ENTITY_KIND
     public sealed partial class ReferenceEntity : AbstractEntity, BridaNia.Model.Types.IRecordTypeSignature, BridaNia.Model.Data.IEntitySignature, BridaNia.Model.Data.IServerEntitySignature, BridaNia.Model.Data.IClientEntitySignature, BridaNia.Model.Data.IStaticEntitySignature, ISignatureVisibleReferenceElement
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region OTHER_UTILITIES
 
         protected override System.Type V1Interface

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using ServiceStudio.Import;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Visitors;
 using System.Linq;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel.ModelFeatures;
@@ -11,7 +10,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
 using ServiceStudio.Serialization;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Hashes;
 
@@ -19,6 +17,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceEntityAttribute
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         protected override void OnTypeChanged(RefreshReason reason)
         {
             base.OnTypeChanged(reason);
@@ -49,7 +50,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region AbstractObject
-        public override SoftwareUnitClass SoftwareUnitClass
+        public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
         {
             get
             {

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
 
     public sealed partial class ReferenceEntityAttribute : AbstractEntityAttribute, ISignatureVisibleReferenceElement, IReferenceElementWithUsage
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region PropertyInfo - OriginalKey
 
         /// <summary>
@@ -458,7 +459,7 @@ namespace ServiceStudio.Model
                 get { return true; }
             }
             #endregion
-            public override SoftwareUnitClass SoftwareUnitClass
+            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
                 get { return SoftwareUnitClass.EntityAttribute; }
             }

@@ -23,6 +23,10 @@ namespace ServiceStudio.Model;
 
 public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleReferenceElement, ISignatureVisibleReferenceElement, IParent<ReferenceEntityIndexAttribute>
 {
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     private ObjectKey _originalKey;
     private ISSSequence<ReferenceEntityIndexAttribute> _indexAttributes;
 
@@ -31,7 +35,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     public static readonly PropertyMetadata OriginalKeyPropertyMetadata = new("OriginalKey", "OriginalKey", true, string.Empty, true, false, false, false, false, false, false, true, false, false, false, false, false, true);
     private static readonly Func<ReferenceEntityIndex, ISSSequence<ReferenceEntityIndexAttribute>> _indexAttributesGetter = obj => obj._indexAttributes;
     private static readonly Action<ReferenceEntityIndex, ISSSequence<ReferenceEntityIndexAttribute>> _indexAttributesSetter = (obj, val) => obj._indexAttributes = val;
-    public static readonly CollectionMetadata IndexAttributesCollectionMetadata = new(CollectionIndex.ReferenceEntityIndex_IndexAttributes, "Attributes", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceEntityIndexAttribute.Kind));
+    public static readonly CollectionMetadata IndexAttributesCollectionMetadata = new(CollectionIndex.IndexAttributes, "Attributes", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceEntityIndexAttribute.Kind));
     public static readonly PropertyDescriptor<ReferenceEntityIndex, ObjectKey> OriginalKeyPropertyDescriptor = new(new PropertyDescriptorInfo(PropertyType.IdKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null), o => OriginalKeyPropertyMetadata, obj => obj.OriginalKey, (obj, val) => obj.OriginalKey = val);
 
     public ReferenceEntityIndex(ReferenceEntity parent, string name, ObjectKey originalKey) : this((IParent<ReferenceEntityIndex>)parent, name, originalKey) { }
@@ -86,7 +90,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     {
         base.InnerLoadChildren(loader);
         if (loader.ShouldLoad(IndexAttributesCollectionMetadata))
-            loader.LoadChildren(this, CollectionIndex.ReferenceEntityIndex_IndexAttributes);
+            loader.LoadChildren(this, CollectionIndex.IndexAttributes);
     }
 
     public override void SaveChildren(IXmlSerializer saver)
@@ -275,7 +279,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
         var foreignObject = (ReferenceEntityIndex)Match.ForeignObject;
         // Order merging is skipped when the collection is excluded from the match; listeners hear
         // of a move only if the order actually changed.
-        if (!Match.SkipProperty(CollectionIndex.ReferenceEntityIndex_IndexAttributes) && IndexAttributes != null && IndexAttributes.MergeOrderWith(foreignObject.IndexAttributes))
+        if (!Match.SkipProperty(CollectionIndex.IndexAttributes) && IndexAttributes != null && IndexAttributes.MergeOrderWith(foreignObject.IndexAttributes))
             OnCollectionUpdate(IndexAttributesCollectionMetadata, UpdateReason.ChildMoved);
     }
 
@@ -283,21 +287,21 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     {
         // Only attributes of this exact kind, and only where that kind allows this parent, may
         // enter the collection.
-        if (collectionIndex == CollectionIndex.ReferenceEntityIndex_IndexAttributes)
+        if (collectionIndex == CollectionIndex.IndexAttributes)
             return ReferenceEntityIndexAttribute.Kind.Instance == childKind && childKind.IsAllowedIn(this);
         return base.AcceptsKindInCollection(collectionIndex, childKind);
     }
 
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
-        if (collectionIndex == CollectionIndex.ReferenceEntityIndex_IndexAttributes)
+        if (collectionIndex == CollectionIndex.IndexAttributes)
             return _indexAttributes;
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
     }
 
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
     {
-        if (collectionIndex == CollectionIndex.ReferenceEntityIndex_IndexAttributes)
+        if (collectionIndex == CollectionIndex.IndexAttributes)
         {
             // With the feature flag off, a collection reaching load must still be the shared
             // read-only empty sequence; with it on, a writable one is allowed only when this
@@ -327,7 +331,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
     {
-        if (collectionIndex == CollectionIndex.ReferenceEntityIndex_IndexAttributes)
+        if (collectionIndex == CollectionIndex.IndexAttributes)
             return IndexAttributes.IsEmpty();
         return base.ChildCollectionIsEmpty(collectionIndex);
     }
@@ -429,7 +433,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     protected override List<IPropertyDescriptor> SpecificPropertyCollection => specificProperties ??= new List<IPropertyDescriptor>
     {
         OriginalKeyPropertyDescriptor,
-        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceEntityIndex_IndexAttributes, "IndexAttributes")
+        new ChildrenWrapperPropertyDescriptor(CollectionIndex.IndexAttributes, "IndexAttributes")
     };
 
     /// <summary>

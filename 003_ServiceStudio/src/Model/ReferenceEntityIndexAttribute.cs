@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GoldParser;
-using BridaNia.C5;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
@@ -29,6 +28,15 @@ namespace ServiceStudio.Model;
 
 public sealed class ReferenceEntityIndexAttribute : AbstractEntityIndexAttribute, IReferenceElement, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IReferer
 {
+	private ReferenceEntityAttribute _attribute;
+	private static readonly Func<ReferenceEntityIndexAttribute, ReferenceEntityAttribute> _attributeGetter;
+	private static readonly Action<ReferenceEntityIndexAttribute, ReferenceEntityAttribute> _attributeSetter;
+	public static readonly PropertyMetadata AttributePropertyMetadata;
+	public static readonly AbstractEntityIndexAttributePropertyDescriptor<ReferenceEntityIndexAttribute, ReferenceEntityAttribute> AttributePropertyDescriptor;
+	private IEnumerable<PropertyDescriptor> properties;
+	private static List<IPropertyDescriptor> specificProperties;
+	private static List<IPropertyDescriptor> inheritedProperties;
+	private static List<IPropertyDescriptor> propertyCollection;
 	public sealed class Kind : AbstractEntityIndexAttributeKind<Kind>
 	{
 		public override string TagName => "ReferenceEntityIndexAttribute";

@@ -12,7 +12,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using System.Collections.Generic.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Merge;
 

@@ -14,7 +14,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Metadata;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;
@@ -30,8 +29,16 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceHumanActivity 
         : AbstractReferenceActivity, BridaNia.Model.Processes.Nodes.IHumanActivityNodeSignature, ITopLevelReferenceElement,
-          IInputParametersProvider, IParent<ReferenceActivityOutput>
+          IInputParametersProvider, IParent<ReferenceActivityOutput>, BridaNia.Model.Processes.Nodes.IProcessNodeSignature
     {
+        private AbstractExpression _inboxLabel;
+        private string _inboxInstructions;
+        private bool _skippable;
+        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         bool BridaNia.Model.Processes.Nodes.IHumanActivityNodeSignature.AllowSkip { get { return Skippable; } }
 
         string BridaNia.Model.Processes.Nodes.IHumanActivityNodeSignature.Description { get { return Description; } }
@@ -1090,7 +1097,7 @@ namespace ServiceStudio.Model
 
             // Only labels that the kind reports as carrying translation resources are visited. A
             // null label is skipped.
-            if (InboxLabel != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, "InboxLabel", InboxLabel))
+            if (InboxLabel != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "InboxLabel", InboxLabel))
                 InboxLabel.ApplyToTextResources(action);
         }
         #endregion

@@ -3,12 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.Serialization;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 
-using BridaNia.Model.Common;
 using BridaNia.Model.UI;
 
 using BridaNia.MetaModel.Enumerations;
@@ -17,9 +14,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.Serialization;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 
 
@@ -29,6 +24,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ReferenceIf : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf
 		{
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			#region PropertyMetadatas / PropertyValueGetters / PropertyValueSetters
 
 			/// <summary>

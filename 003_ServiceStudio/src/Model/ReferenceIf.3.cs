@@ -20,7 +20,6 @@ using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.HubEdition.RuntimePlatform;
 using System.Linq;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
@@ -29,6 +28,8 @@ namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
 		
 		public sealed partial class ReferenceIf: AbstractReferenceTopLevelWidget, IWidgetSignature, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IIfWidgetSignature, IIf {
+			private DesignMode _designMode;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			
 			IEnumerable<ITextResource> IWidgetSignature.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 

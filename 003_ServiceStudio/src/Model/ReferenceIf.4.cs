@@ -28,14 +28,6 @@ namespace ServiceStudio.Model
                 }
 
                 /// <summary>
-                /// Must list the same collections the constructor registers; here that is only the
-                /// branches.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionsOnKind() {
-                    yield return BranchesCollectionMetadata;
-                }
-
-                /// <summary>
                 /// A custom style is the only property this kind carries. The getter yields a fresh
                 /// sequence each time it is enumerated, so the constructor loop and any later
                 /// caller see the same single pair.

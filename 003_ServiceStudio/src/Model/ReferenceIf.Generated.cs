@@ -6,7 +6,6 @@ namespace ServiceStudio.Model {
     using System.Diagnostics.CodeAnalysis;
     using ServiceStudio.Common;
     using ServiceStudio.Properties;
-    using ServiceStudio.Reflection;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Scope;
@@ -170,6 +169,7 @@ namespace ServiceStudio.Model {
             /// merging, placement checks, help and documentation.
             /// </summary>
             public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<WebWidgets.ReferenceIfBranch.Kind> {
+                private static readonly Icon _icon;
 
                 public override string TagName {
                     get {
@@ -353,7 +353,7 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public static readonly BridaNia.Serialization.StaticString[] CommonSerializedPropertyNames = new BridaNia.Serialization.StaticString[] {
                         CustomStyle.SerializedName,
-                        BridaNia.Internal.Db.AbstractObject.__PROPERTY.Description.SerializedName};
+                        global::ServiceStudio.Model.AbstractObject.__PROPERTY.Description.SerializedName};
             }
             
             // Override CreateKindInstance

@@ -12,6 +12,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Merge;
 using ServiceStudio.Common;
 using ServiceStudio.Verify;
+using BridaNia.RuntimeCommon;
 #nullable restore
 
 namespace ServiceStudio.Model
@@ -50,6 +51,9 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IAbstractNRWebWidget,
             ServiceStudio.Model.Interfaces.IAbstractWebWidget, IParent<ReferenceIfBranch>
         {
+            private AbstractExpression _condition;
+            private ISSSequence<ReferenceIfBranch> _branches;
+            private IEnumerable<PropertyDescriptor> properties;
             // A widget with no text resources yields an empty sequence, never null, so callers can
             // enumerate without checking.
             IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();

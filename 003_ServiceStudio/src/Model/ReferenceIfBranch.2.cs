@@ -13,14 +13,11 @@ using ServiceStudio.WeakReferences;
 
 using JetBrains.Annotations;
 using BridaNia.Internal.Db;
-using ExpressionParser;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 
 using BridaNia.Model.UI.Web.Widgets;
-using IStaticResourcePropertiesCollection = ServiceStudio.Model.Interfaces.IStaticResourcePropertiesCollection;
-using ISkinPropertiesCollection = ServiceStudio.Model.Interfaces.ISkinPropertiesCollection;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets

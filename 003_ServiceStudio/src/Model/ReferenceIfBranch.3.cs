@@ -21,14 +21,6 @@ namespace ServiceStudio.Model
             {
 
                 /// <summary>
-                /// Kept in step with the constructor: the only collection listed is the one
-                /// registered above.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionsOnKind() {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-
-                /// <summary>
                 /// Only the custom style property is declared. Layout properties are not included,
                 /// unlike on the image.
                 /// </summary>

@@ -3,7 +3,6 @@ namespace ServiceStudio.Model {
     using System.Diagnostics.CodeAnalysis;
     using ServiceStudio.Common;
     using ServiceStudio.Properties;
-    using ServiceStudio.Reflection;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Scope;

@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.Serialization;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 
-using BridaNia.Model.Common;
 using BridaNia.Model.UI;
 
 using BridaNia.MetaModel.Enumerations;
@@ -18,9 +15,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.Serialization;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 
 

@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -215,7 +214,7 @@ namespace ServiceStudio.Model {
             );
 
 
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor ActualImagePropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceImage, AbstractImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor ActualImagePropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceImage, AbstractImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.ActualImage,
                     "ActualImage", "Image", null, null, 
@@ -264,7 +263,7 @@ namespace ServiceStudio.Model {
             /// The default comes from the instance's TypeDefaultValue, the same value
             /// InitializeDefaultValues assigns when Type is None.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor TypePropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, ImageType>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor TypePropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, ImageType>(
                 new PropertyDescriptorInfo(
                     PropertyType.Enum,
                     "Type", "Type", null, null, 
@@ -347,7 +346,7 @@ namespace ServiceStudio.Model {
             /// descriptor. It is kept in the URL expression collection keyed by CollectionIndex.URL
             /// instead.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor URLPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor URLPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "URL", "URL", null, null, 
@@ -427,7 +426,7 @@ namespace ServiceStudio.Model {
             /// Like URL, Width has no descriptor setter and is stored in its own expression
             /// collection.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor WidthPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor WidthPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "Width", "Width", null, null, 
@@ -507,7 +506,7 @@ namespace ServiceStudio.Model {
             /// Like URL and Width, Height has no descriptor setter and is stored in its own
             /// expression collection.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor HeightPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor HeightPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "Height", "Height", null, null, 
@@ -562,7 +561,7 @@ namespace ServiceStudio.Model {
             /// The display name shown to users is "Style Classes", while the property key stays
             /// "Style".
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor StylePropertyDescriptor = new StylePropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor StylePropertyDescriptor = new StylePropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Style,
                     "Style", "Style Classes", null, null, 
@@ -608,7 +607,7 @@ namespace ServiceStudio.Model {
             /// Uses the horizontal-margin descriptor for the left margin; the top margin below uses
             /// the vertical one.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.MarginLeft,
                     "MarginLeft", "Margin Left", null, null, 
@@ -650,7 +649,7 @@ namespace ServiceStudio.Model {
             );
 
 
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceImage>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.MarginTop,
                     "MarginTop", "Margin Top", null, null, 
@@ -699,7 +698,7 @@ namespace ServiceStudio.Model {
             /// Not customizable. Its default comes from EffectiveWidthDefaultValue, the same value
             /// InitializeDefaultValues uses when the field is None.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, EffectiveWidthType>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, EffectiveWidthType>(
                 new PropertyDescriptorInfo(
                     PropertyType.Enum,
                     "EffectiveWidth", "EffectiveWidth", null, null, 
@@ -748,7 +747,7 @@ namespace ServiceStudio.Model {
             /// Not customizable. Its default comes from EffectiveMarginLeftDefaultValue, as applied
             /// in InitializeDefaultValues.
             /// </summary>
-            public static readonly BridaNia.Model.Implementation.PropertyDescriptor EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, EffectiveMarginLeftType>(
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<ReferenceImage, EffectiveMarginLeftType>(
                 new PropertyDescriptorInfo(
                     PropertyType.Enum,
                     "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, 

@@ -8,11 +8,9 @@
  using ServiceStudio.DragDrop;
  using ServiceStudio.Undo;
  using ServiceStudio.Import;
- using DesignInstructions = ServiceStudio.Model.DesignInstructions;
  using UIFramework = BridaNia.Model.UI;
  using ServiceStudio.CopyPaste;
- using ServiceStudio.WebWidgets;
- using ServiceStudio.Commands;
+ using global::ServiceStudio.Commands;
  using ServiceStudio.Scope;
  using ServiceStudio.Expressions;
 
@@ -74,34 +72,6 @@
                  // sequence ends empty.
                  AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(R));
                  yield break;
-             }
-
-             // These are the collections that can be read from this image: the address, width and
-             // height expressions, in that order.
-             public override IEnumerable<CollectionMetadata> ReadableCollections
-             {
-                 get
-                 {
-                     yield return ReferenceImage.URLCollectionMetadata;
-                     yield return ReferenceImage.WidthCollectionMetadata;
-                     yield return ReferenceImage.HeightCollectionMetadata;
-                     yield break;
-                 }
-             }
-
-             // Text resources and extended properties are writable as well as readable, in
-             // addition to the three expression collections.
-             public override IEnumerable<CollectionMetadata> ReadableAndWritableCollections
-             {
-                 get
-                 {
-                     yield return AbstractObject.TextResourcesCollectionMetadata;
-                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
-                     yield return ReferenceImage.URLCollectionMetadata;
-                     yield return ReferenceImage.WidthCollectionMetadata;
-                     yield return ReferenceImage.HeightCollectionMetadata;
-                     yield break;
-                 }
              }
 
              // Base children come first and the actual image comes last, so code that walks

@@ -28,10 +28,6 @@ namespace ServiceStudio.Model
                         Register(prop.Left, prop.Right, false, true);
                 }
 
-                public override IEnumerable<CollectionMetadata> CollectionsOnKind() {
-                    yield return ExtendedPropertiesCollectionMetadata;
-                }
-
                 /// <summary>
                 /// Registration follows the yield order below, from the custom style through the
                 /// effective left margin, five pairs in total.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using BridaNia.C5;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
@@ -25,6 +24,21 @@ using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceImage: AbstractImage, IImageSignature, ITopLevelReferenceElement, IReferenceObjectReferredInLightweightExpressions, IParent<ReferenceLocalizedImage> {
+        private bool _hidden;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private ISSCollection<ReferenceLocalizedImage> _localizedImages;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region IImageSignature
 
@@ -664,7 +678,7 @@ namespace ServiceStudio.Model {
 
         #region Collection Metadata
 
-        public static readonly CollectionMetadata LocalizedImagesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceImageLocalizedImages, "LocalizedImages", true, false, false, false, true, true, false, null, "All", false, typeof (ReferenceLocalizedImage.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata LocalizedImagesCollectionMetadata = new CollectionMetadata(CollectionIndex.LocalizedImages, "LocalizedImages", true, false, false, false, true, true, false, null, "All", false, typeof (ReferenceLocalizedImage.Kind), false, false, false, false, false, false, false, false, false, false);
 
         #endregion Collection Metadata
 
@@ -694,25 +708,25 @@ namespace ServiceStudio.Model {
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case CollectionIndex.ReferenceImageLocalizedImages: return ReferenceLocalizedImage.Kind.Instance == childKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.LocalizedImages: return ReferenceLocalizedImage.Kind.Instance == childKind && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case CollectionIndex.ReferenceImageLocalizedImages: return _localizedImages;
+                case CollectionIndex.LocalizedImages: return _localizedImages;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case CollectionIndex.ReferenceImageLocalizedImages:
+                case CollectionIndex.LocalizedImages:
                     // Which assertion applies depends on a feature flag: with it on, a loaded
                     // collection may also be writable when its index may hold system objects; with
                     // it off, it must be read-only.
-                    if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                    if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         // Collections created on loading from newer versions containing SystemElements may be non-readonly
                         DebugExtensions.MustBeTrue(_localizedImages.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     } else {
@@ -743,7 +757,7 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case CollectionIndex.ReferenceImageLocalizedImages: return Collections.IsEmpty(LocalizedImages);
+                case CollectionIndex.LocalizedImages: return Collections.IsEmpty(LocalizedImages);
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
@@ -958,7 +972,7 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader){
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(LocalizedImagesCollectionMetadata)){
-                loader.LoadChildren(this, CollectionIndex.ReferenceImageLocalizedImages);
+                loader.LoadChildren(this, CollectionIndex.LocalizedImages);
             }
         }
 
@@ -1084,7 +1098,7 @@ namespace ServiceStudio.Model {
                         OriginalNamePropertyDescriptor,
                         FullSignatureHashPropertyDescriptor,
                         CompatibilitySignatureHashPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceImageLocalizedImages, "LocalizedImages")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.LocalizedImages, "LocalizedImages")
                     };
                 }
                 return specificProperties;

@@ -7,12 +7,10 @@
  using ServiceStudio.Serialization;
  using ServiceStudio.WeakReferences;
  using OEMProps = BridaNia.Model.UI.Web.Widgets.ExpressionEditors;
- using InheritProps = ServiceStudio.Model.PropertyDescriptors.WebWidgets;
  using Interfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
  using ServiceStudio.Expressions;
  using ServiceStudio.CopyPaste;
- using ServiceStudio.WebWidgets;
- using ServiceStudio.Scope;
+ using global::ServiceStudio.Scope;
  using System.Collections.Generic;
 
  namespace ServiceStudio.Model

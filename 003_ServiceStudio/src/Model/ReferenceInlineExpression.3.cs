@@ -1,12 +1,10 @@
 namespace ServiceStudio.Model
 {
     using C5;
-    using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.Model.Implementation;
     using BridaNia.ObjectKeys;
     using ServiceStudio;
-    using ServiceStudio.ExpressionParser.ExpressionElements;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Serialization;
@@ -15,6 +13,7 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using BridaNia.RuntimeCommon;
 
     public static partial class WebWidgets
     {
@@ -49,7 +48,7 @@ namespace ServiceStudio.Model
             /// Metadata for @Value.
             /// </summary>
             public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata(
-                PropertyType.Expression
+                BridaNia.MetaModel.Enumerations.PropertyType.Expression
                 , typeof(global::ServiceStudio.ExpressionParser.ExpressionElements.StringExpressionElement)
                 , (Func<ReferenceInlineExpression, ServiceStudio.Expressions.AbstractExpression>)(obj => obj._value)
                 , (Action<ReferenceInlineExpression, ServiceStudio.Expressions.AbstractExpression>)((obj, val) => obj._value = val)
@@ -58,7 +57,7 @@ namespace ServiceStudio.Model
             /// Metadata for @example.
             /// </summary>
             public static readonly PropertyMetadata ExamplePropertyMetadata = new PropertyMetadata(
-                PropertyType.StringResource
+                BridaNia.MetaModel.Enumerations.PropertyType.StringResource
                 , (Func<ReferenceInlineExpression, global::System.String>)(obj => obj._example)
                 , (Action<ReferenceInlineExpression, global::System.String>)((obj, val) => obj._example = val)
             );
@@ -66,7 +65,7 @@ namespace ServiceStudio.Model
             /// Metadata for @style.
             /// </summary>
             public static readonly PropertyMetadata StylePropertyMetadata = new PropertyMetadata(
-                PropertyType.StringResource
+                BridaNia.MetaModel.Enumerations.PropertyType.StringResource
                 , (Func<ReferenceInlineExpression, global::System.String>)(obj => obj._style)
                 , (Action<ReferenceInlineExpression, global::System.String>)((obj, val) => obj._style = val)
             );

@@ -29,10 +29,6 @@ namespace ServiceStudio.Model
                         Register(prop.Left, prop.Right, false, true);
                 }
 
-                public override IEnumerable<CollectionMetadata> CollectionsOnKind() {
-                    yield return ExtendedPropertiesCollectionMetadata;
-                }
-
                 /// <summary>
                 /// Yields an empty sequence, so this kind declares no style or layout properties,
                 /// not even the custom style the other kinds register.

@@ -30,6 +30,19 @@ namespace ServiceStudio.Model
 
 		public sealed partial class ReferenceInlineExpression : AbstractReferenceTopLevelWidget, Interfaces.WebWidgetInterfaces.IInlineExpression, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IInlineExpressionWidget, IParent<ReferenceExtendedProperty>
 		{
+            private static readonly Func<ReferenceInlineExpression, string> _exampleGetter;
+            private static readonly Func<ReferenceInlineExpression, string> _styleGetter;
+            private static readonly Func<ReferenceInlineExpression, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Func<ReferenceInlineExpression, AbstractExpression> _valueGetter;
+            private static readonly Action<ReferenceInlineExpression, string> _exampleSetter;
+            private static readonly Action<ReferenceInlineExpression, string> _styleSetter;
+            private static readonly Action<ReferenceInlineExpression, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly Action<ReferenceInlineExpression, AbstractExpression> _valueSetter;
+            public static readonly CollectionMetadata ValueCollectionMetadata;
+            public static readonly ExpressionPropertyDescriptor<ReferenceInlineExpression> ValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<ReferenceInlineExpression> ExamplePropertyDescriptor;
+            public static readonly StylePropertyDescriptor<ReferenceInlineExpression> StylePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
 			#region Custom code
 
             

@@ -1,17 +1,14 @@
 namespace ServiceStudio.Model
 {
     using C5;
-    using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.Model.Implementation;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.ExpressionParser.ExpressionElements;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.ProcessWatcher;
-    using ServiceStudio.Resources;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.UserSettings;
@@ -24,6 +21,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceInput : AbstractReferenceInput, BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput
         {
+            public static readonly CollectionMetadata PromptCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly ExpressionPropertyDescriptor<ReferenceInput> PromptPropertyDescriptor; // assigned nowhere in the first commit
             #region Load from source code
 
             /// <summary>
@@ -41,7 +40,7 @@ namespace ServiceStudio.Model
             /// Metadata for @Height.
             /// </summary>
             public static readonly PropertyMetadata HeightPropertyMetadata = new PropertyMetadata(
-                PropertyType.NullableInteger
+                BridaNia.MetaModel.Enumerations.PropertyType.NullableInteger
                 , (Func<ReferenceInput, global::System.Nullable<int>>)(obj => obj._height)
                 , (Action<ReferenceInput, global::System.Nullable<int>>)((obj, val) => obj._height = val)
             );
@@ -49,7 +48,7 @@ namespace ServiceStudio.Model
             /// Metadata for @Prompt.
             /// </summary>
             public static readonly PropertyMetadata PromptPropertyMetadata = new PropertyMetadata(
-                PropertyType.Expression
+                BridaNia.MetaModel.Enumerations.PropertyType.Expression
                 , typeof(global::ServiceStudio.ExpressionParser.ExpressionElements.StringExpressionElement)
                 , (Func<ReferenceInput, ServiceStudio.Expressions.AbstractExpression>)(obj => obj._prompt)
                 , (Action<ReferenceInput, ServiceStudio.Expressions.AbstractExpression>)((obj, val) => obj._prompt = val)

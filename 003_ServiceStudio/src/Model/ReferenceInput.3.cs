@@ -9,7 +9,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

@@ -21,7 +21,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Expressions.Visitors;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Properties;
 using System.Linq;
@@ -133,6 +132,12 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class ReferenceInputFilename : AbstractReferenceTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInputFilename {
+			private string _width;
+			private string _marginLeft;
+			private string _marginTop;
+			private EffectiveWidthType _effectiveWidth;
+			private EffectiveMarginLeftType _effectiveMarginLeft;
+			private IEnumerable<PropertyDescriptor> properties;
 
 			/// <summary>
 			/// A missing text resource holder yields an empty sequence instead of null.

@@ -26,6 +26,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceInputFilename : AbstractReferenceTopLevelWidgetWithParentEditRecord, IInputFilename
         {
+                private static List<IPropertyDescriptor> specificProperties;
+                private static List<IPropertyDescriptor> inheritedProperties;
+                private static List<IPropertyDescriptor> propertyCollection;
             #region Attributes
                 static ReferenceInputFilename()
                 {

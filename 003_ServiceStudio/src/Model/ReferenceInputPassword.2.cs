@@ -6,7 +6,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
-using Strings = global::BridaNia.Internal.Resources.ServiceStudioModel;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class ReferenceInputPassword : AbstractReferenceInput, IInputPassword {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Implementation;
@@ -10,9 +10,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -28,6 +26,7 @@ namespace ServiceStudio.Model {
             /// for it.
             /// </summary>
             public sealed partial class Kind : AbstractReferenceInputKind<Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     // Loaded once per kind type in the static constructor, so every instance
                     // shares the same icon object.

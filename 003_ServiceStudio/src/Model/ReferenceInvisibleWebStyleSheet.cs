@@ -5,7 +5,6 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Identifiers;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
@@ -24,6 +23,9 @@ namespace ServiceStudio.Model
 
     public sealed class ReferenceInvisibleWebStyleSheet : AbstractStyleSheet
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         public sealed class Kind : AbstractStyleSheetKind<ReferenceInvisibleWebStyleSheet.Kind>
         {
             public override string TagName { get { return "ReferenceInvisibleWebStyleSheet"; } }
@@ -174,7 +176,7 @@ namespace ServiceStudio.Model
 
         public static readonly StyleSheetPropertyDescriptor<ReferenceInvisibleWebStyleSheet> ValuePropertyDescriptor =
             new StyleSheetPropertyDescriptor<ReferenceInvisibleWebStyleSheet>(
-                new PropertyDescriptorInfo(PropertyType.CSS, "Value",
+                new PropertyDescriptorInfo(PropertyType.Css, "Value",
                     "Style Sheet", "ServiceStudio.Framework/Images/CSS.ico",
                     null, false, false,
                     false, false,

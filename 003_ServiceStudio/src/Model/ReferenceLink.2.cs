@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Implementation;
@@ -10,9 +10,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -27,6 +25,7 @@ namespace ServiceStudio.Model {
             /// widget kind and can contain child widgets.
             /// </summary>
             public sealed partial class Kind : AbstractReferenceSubmitWidgetKind<Kind> {
+                private static readonly Icon _icon;
                 static Kind() {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Link.ico");
                 }

@@ -8,7 +8,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using System.IO;
-using Strings = global::BridaNia.Internal.Resources.ServiceStudioModel;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class ReferenceLink : AbstractReferenceSubmitWidget, ILink {

@@ -7,12 +7,12 @@ namespace ServiceStudio.Model
     using C5;
     using BridaNia.ObjectKeys;
     using BridaNia.Internal.Db;
-    using BridaNia.Model.Common;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
+    using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
@@ -27,13 +27,17 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceLink : AbstractReferenceSubmitWidget, ILink, ILinkWidgetSignature, ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
             static ReferenceLink()
             {
                 // Child widgets of a link are kept in one collection at index 112, restricted to
                 // AbstractReferenceTopLevelWidgetKind. Every add, remove, update, save and load
                 // below goes through this one metadata object, so replacing it breaks the link
                 // between those steps.
-                ChildWidgetsCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+                ChildWidgetsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
             }
 
             /// <summary>
@@ -97,7 +101,7 @@ namespace ServiceStudio.Model
             /// Answers only for top-level widget kinds. Any other kind falls through to the base
             /// class.
             /// </summary>
-            public override BridaNia.Model.Implementation.CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
+            public override global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
             {
                 if (kind is AbstractReferenceTopLevelWidgetKind)
                 {
@@ -320,7 +324,7 @@ namespace ServiceStudio.Model
             /// Only changes to the child collection raise OnWidgetCollectionUpdated. Changes to
             /// other collections stop after the base handling.
             /// </summary>
-            protected override void InnerOnAfterCollectionUpdate(BridaNia.Model.Implementation.CollectionMetadata collection, UpdateReason reason)
+            protected override void InnerOnAfterCollectionUpdate(global::ServiceStudio.Model.CollectionMetadata collection, UpdateReason reason)
             {
                 base.InnerOnAfterCollectionUpdate(collection, reason);
 

@@ -7,6 +7,9 @@ using ServiceStudio.Scope;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class ReferenceListBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IListBox {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// Copies each list-box property from the matched foreign object unless the match says

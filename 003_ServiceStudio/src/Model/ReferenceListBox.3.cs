@@ -18,6 +18,7 @@ public static partial class WebWidgets
 		
 		public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
 		{
+			private static readonly Icon _icon;
 			public override string TagName
 			{
 				get
@@ -146,7 +147,7 @@ public static partial class WebWidgets
 				get 
 				{
 					// A list box declares no runtime properties, so the sequence is always empty.
-					return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+					return global::System.Linq.Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
 				}
 			}
 			

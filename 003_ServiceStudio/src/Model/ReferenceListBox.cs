@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
     using C5;
     using BridaNia.ObjectKeys;
     using BridaNia.Internal.Db;
-    using BridaNia.Model.Common;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
     using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
@@ -29,6 +28,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceListBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IListBox, IWidgetSignature, IWebWidgetSignature
         {
+            private IEnumerable<PropertyDescriptor> properties;
 
             #region Translations
 
@@ -458,7 +458,7 @@ namespace ServiceStudio.Model
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            public override sealed IEnumerable<BridaNia.Model.Implementation.CollectionMetadata> ChildCollections
+            public override sealed IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections
             {
                 get
                 {

@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
+    using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.WebWidgets;
     using ContentCategory = BridaNia.Model.Implementation.Enumerations.ContentCategory;
     using ServiceStudio.DragDrop;
@@ -33,6 +34,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IListRecords, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>
         {
+            private AbstractExpression _lineCount;
             #region HasCollection
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects = true)
             {
@@ -288,7 +290,7 @@ namespace ServiceStudio.Model
                     LineCount.MustNotBeSet();
                     // Set with reason PropertyChanged, then the added-child hook runs once the
                     // expression is attached.
-                    SetLineCount(child, ServiceStudio.Model.PropertyDescriptors.SetReason.PropertyChanged);
+                    SetLineCount(child, global::ServiceStudio.Model.SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                 }
                 else
@@ -303,7 +305,7 @@ namespace ServiceStudio.Model
                 {
                     // Removal expects an existing LineCount and clears it by setting null.
                     LineCount.MustBeSet();
-                    SetLineCount(null, ServiceStudio.Model.PropertyDescriptors.SetReason.PropertyChanged);
+                    SetLineCount(null, global::ServiceStudio.Model.SetReason.PropertyChanged);
                 }
                 else
                 {
@@ -471,7 +473,7 @@ namespace ServiceStudio.Model
             /// This key-only constructor sets the empty collections but skips defaults and
             /// OnAfterInit, leaving those to the loading path.
             /// </summary>
-            private ReferenceListRecords(ObjectKey key) : base(key)
+            private ReferenceListRecords(global::BridaNia.ObjectKeys.ObjectKey key) : base(key)
             {
                 _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
                 _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
@@ -482,7 +484,7 @@ namespace ServiceStudio.Model
             /// defaults and runs OnAfterInit.
             /// </summary>
             [ModelAPIConstructor]
-            internal ReferenceListRecords(ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget> parent, ObjectKey key) : base(parent, key)
+            internal ReferenceListRecords(ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget> parent, global::BridaNia.ObjectKeys.ObjectKey key) : base(parent, key)
             {
                 _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
                 _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
@@ -570,7 +572,7 @@ namespace ServiceStudio.Model
             /// child sequences.
             /// </summary>
             public static readonly CollectionMetadata LineCountCollectionMetadata =
-                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Single_AbstractExpression_LineCount, "LineCount",
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.LineCount, "LineCount",
                     false, false, false, true, false, false, false, null, null, false,
                     typeof(AbstractExpressionKind));
             #endregion // Expressions
@@ -597,7 +599,7 @@ namespace ServiceStudio.Model
                                 null),
                             (o) => LineCountPropertyMetadata,
                             (obj) => obj.LineCount,
-                            expressionIndex: BridaNia.Model.Implementation.CollectionIndex.Single_AbstractExpression_LineCount,
+                            expressionIndex: BridaNia.Model.Implementation.CollectionIndex.LineCount,
                             exprCollectionMetadata: LineCountPropertyMetadata);
 
             public static readonly StylePropertyDescriptor<ReferenceListRecords> StylePropertyDescriptor =

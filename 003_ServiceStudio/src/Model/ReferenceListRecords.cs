@@ -16,6 +16,12 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, IListRecords, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, ITopLevelWidgetParent
         {
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private BridaNia.Model.Implementation.Enumerations.ListRecordsLineSeparator _lineSeparator;
+            private string _style;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// When there is no text-resource collection, this returns an empty sequence rather
             /// than null, so callers can enumerate it directly.

@@ -19,6 +19,10 @@ namespace ServiceStudio.Model
 {
     public sealed class ReferenceLocalizedImage : AbstractLocalizedImage, ILocalizedImageSignature, IUserVisibleReferenceElement, ISignatureVisibleReferenceElement
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         byte[] ILocalizedImageSignature.ImageContent { get { return Binary; } }
 
         ImageFormat ILocalizedImageSignature.OriginalFormat

@@ -30,8 +30,39 @@ using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehav
 namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceModelFolder : AbstractModelFolder,
-        IFolderSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent
+        IFolderSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, ITopLevelReferenceElement
     {
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+        public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+        public static readonly PropertyMetadata FullSignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata;
+        public static readonly StringPropertyDescriptor<ReferenceModelFolder> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceModelFolder> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<ReferenceModelFolder> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceModelFolder> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<ReferenceModelFolder> LastMergedDatePropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceModelFolder, ObjectKey> OriginalKeyPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<ReferenceModelFolder> OriginalNamePropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceModelFolder, Guid> FullSignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptor<ReferenceModelFolder, Guid> CompatibilitySignatureHashPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Child Classes - To be used only inside this Type
 
         /// <summary>

@@ -245,6 +245,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class ReferenceParameter
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// Lazily builds the list of this class's own descriptors; its order here is the order

@@ -24,9 +24,16 @@ using WebWidgets = ServiceStudio.Model.WebWidgets;
 namespace ServiceStudio.Model
 {
 
-	public sealed partial class ReferenceParameterArgument : AbstractObject, IX.IReferenceParameterArgument
+	public sealed partial class ReferenceParameterArgument : AbstractObject, IX.IReferenceParameterArgument, ServiceStudio.Model.Interfaces.IArgument<IReferenceParameter>, ServiceStudio.Model.Interfaces.IIntermediateObject, IX.IObjectWithPropertiesReferedByName
 	{
-		public sealed class Kind : AbstractObjectKind<Kind>, IX.IIntermediateObjectKind
+		public static readonly ReferedByNamePropertyDescriptor<ReferenceParameterArgument, IReferenceParameter> ReferenceParameterPropertyDescriptor;
+		public static readonly PreviousValuePropertyDescriptor<ReferenceParameterArgument> PreviousReferenceParameterValuePropertyDescriptor;
+		public static readonly VariableExpressionPropertyDescriptor<ReferenceParameterArgument> VariablePropertyDescriptor;
+		private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
+		private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+		private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+		private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
+		public sealed class Kind : AbstractObjectKind<Kind>, global::ServiceStudio.Model.IIntermediateObjectKind
 		{
 			#region IAbstractObjectKind implementation
 			public override string TagName { get { return "ReferenceParameterArgument"; } }
@@ -43,18 +50,18 @@ namespace ServiceStudio.Model
 				parentKind is ServiceStudio.Model.WebWidgets.AbstractWebBlockInstanceKind;
 			public override string DocName { get { return "Argument"; } }
 			public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.ReferenceParameterArgument;
-			public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, ServiceStudio.PropertyMetadata>> Properties {
+			public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>> Properties {
 				get {
 					yield return BridaNia.RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferenceParameterPropertyDescriptor, ReferenceParameterPropertyMetadata);
 					yield return BridaNia.RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)VariablePropertyDescriptor, VariablePropertyMetadata);
 				}
 			}
 			public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties => System.Linq.Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
-			public override System.Collections.Generic.IEnumerable<ServiceStudio.CollectionMetadata> Children { get { return System.Linq.Enumerable.Empty<ServiceStudio.CollectionMetadata>(); } }
+			public override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> Children { get { return System.Linq.Enumerable.Empty<global::ServiceStudio.Model.CollectionMetadata>(); } }
 			#endregion
 			#region IIntermediateObjectKind implementation
-			string IX.IIntermediateObjectKind.GetPropertyGroup(IX.IIntermediateObject obj) => null;
-			bool IX.IIntermediateObjectKind.GroupIsPartOfName => false;
+			string global::ServiceStudio.Model.IIntermediateObjectKind.GetPropertyGroup(IX.IIntermediateObject obj) => null;
+			bool global::ServiceStudio.Model.IIntermediateObjectKind.GroupIsPartOfName => false;
 			#endregion
 		}
 		public sealed override AbstractObjectKind AbstractObjectKind => AbstractObjectKind<Kind>.Instance;
@@ -74,12 +81,12 @@ namespace ServiceStudio.Model
 			VariablePropertyMetadata = new PropertyMetadata("Variable", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
 			_variableGetter = (obj) => obj._variable;
 			_variableSetter = (obj, val) => obj._variable = val;
-			VariableCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArgumentVariable, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false);
+			VariableCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Variable, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false);
 			ReferenceParameterPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<ReferenceParameterArgument, IReferenceParameter>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ReferenceParameterArgumentReferenceParameter, "ReferenceParameter", "ReferenceParameter", null, null, false, false, false, true, true, false, false, (obj) => null, null), (o) => ReferenceParameterPropertyMetadata, (obj) => obj.ReferenceParameter, (obj, val) => obj.ReferenceParameter = val, (obj) => obj.PreviousReferenceParameterValue, (obj, val) => obj.PreviousReferenceParameterValue = val);
 			// The previous value descriptor is tied to the reference descriptor so both are
 			// handled as one logical property.
 			PreviousReferenceParameterValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<ReferenceParameterArgument>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ReferenceParameterArgumentPreviousReferenceParameterValue, "PreviousReferenceParameterValue", "PreviousReferenceParameterValue", null, null, true, false, false, false, false, false, false, (obj) => null, null), (o) => PreviousReferenceParameterValuePropertyMetadata, (obj) => obj.PreviousReferenceParameterValue, ReferenceParameterPropertyDescriptor);
-			VariablePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ReferenceParameterArgument>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ReferenceParameterArgumentVariable, "Variable", "Variable", null, null, false, false, false, true, true, false, false, (obj) => null, null), (o) => VariablePropertyMetadata, (obj) => obj.Variable, null, null, BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArgumentVariable, VariablePropertyMetadata);
+			VariablePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ReferenceParameterArgument>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ReferenceParameterArgumentVariable, "Variable", "Variable", null, null, false, false, false, true, true, false, false, (obj) => null, null), (o) => VariablePropertyMetadata, (obj) => obj.Variable, null, null, BridaNia.Model.Implementation.CollectionIndex.Variable, VariablePropertyMetadata);
 			
 		}
 		#region Property to group other properties
@@ -90,7 +97,7 @@ namespace ServiceStudio.Model
 		public sealed override System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> PropertiesThatAffectDisplayName => new[] { ReferenceParameterPropertyDescriptor };
 		#endregion
 		#region IIntermediateObject definitions
-		IX.IIntermediateObjectKind IX.IIntermediateObject.IntermediateObjectKind => AbstractObjectKind<Kind>.Instance;
+		global::ServiceStudio.Model.IIntermediateObjectKind IX.IIntermediateObject.IntermediateObjectKind => AbstractObjectKind<Kind>.Instance;
 		#endregion
 		#region Constructors
 		public ReferenceParameterArgument(Model.WebWidgets.AbstractWebBlockInstance parent) : this((ServiceStudio.Model.Interfaces.IParent<ReferenceParameterArgument>)parent)
@@ -138,9 +145,9 @@ namespace ServiceStudio.Model
 		private ServiceStudio.Model.Interfaces.IReferenceParameter _referenceParameter;
 		private static System.Func<ReferenceParameterArgument, ServiceStudio.Model.Interfaces.IReferenceParameter> _referenceParameterGetter;
 		private static System.Action<ReferenceParameterArgument, ServiceStudio.Model.Interfaces.IReferenceParameter> _referenceParameterSetter;
-		private ServiceStudio.PreviousValue _previousReferenceParameterValue;
-		private static System.Func<ReferenceParameterArgument, ServiceStudio.PreviousValue> _previousReferenceParameterValueGetter;
-		private static System.Action<ReferenceParameterArgument, ServiceStudio.PreviousValue> _previousReferenceParameterValueSetter;
+		private global::ServiceStudio.Model.PreviousValue _previousReferenceParameterValue;
+		private static System.Func<ReferenceParameterArgument, global::ServiceStudio.Model.PreviousValue> _previousReferenceParameterValueGetter;
+		private static System.Action<ReferenceParameterArgument, global::ServiceStudio.Model.PreviousValue> _previousReferenceParameterValueSetter;
 		private ServiceStudio.Expressions.AbstractExpression _variable;
 		private static System.Func<ReferenceParameterArgument, ServiceStudio.Expressions.AbstractExpression> _variableGetter;
 		private static System.Action<ReferenceParameterArgument, ServiceStudio.Expressions.AbstractExpression> _variableSetter;
@@ -183,7 +190,7 @@ namespace ServiceStudio.Model
 							// The old parameter is captured before the field is overwritten so its
 							// name can still be shown in DisplayName after the parameter is gone.
 							var lastValidReferredSym = oldValue;
-							PreviousReferenceParameterValue = new ServiceStudio.PreviousValue(this, lastValidReferredSym);
+							PreviousReferenceParameterValue = new global::ServiceStudio.Model.PreviousValue(this, lastValidReferredSym);
 						}
 					}
 					else
@@ -201,8 +208,8 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public ServiceStudio.PreviousValue PreviousReferenceParameterValue { get { return _previousReferenceParameterValue; } private set { SetPreviousReferenceParameterValue(value, SetReason.PropertyChanged); } }
-		private void SetPreviousReferenceParameterValue(ServiceStudio.PreviousValue value, SetReason reason)
+		public global::ServiceStudio.Model.PreviousValue PreviousReferenceParameterValue { get { return _previousReferenceParameterValue; } private set { SetPreviousReferenceParameterValue(value, SetReason.PropertyChanged); } }
+		private void SetPreviousReferenceParameterValue(global::ServiceStudio.Model.PreviousValue value, SetReason reason)
 		{
 			if (!object.ReferenceEquals(_previousReferenceParameterValue, value))
 			{
@@ -345,7 +352,7 @@ namespace ServiceStudio.Model
 			}
 			base.RemoveExpression(child);
 		}
-		protected sealed override ServiceStudio.CollectionMetadata GetExpressionCollectionId(AbstractExpression child)
+		protected sealed override global::ServiceStudio.Model.CollectionMetadata GetExpressionCollectionId(AbstractExpression child)
 		{
 			if (child.AssociatedProperty.AsPropertyDescriptor == VariablePropertyDescriptor) return VariableCollectionMetadata;
 			return base.GetExpressionCollectionId(child);
@@ -392,7 +399,7 @@ namespace ServiceStudio.Model
 		/// Arguments are matched in merges by shared argument logic, not by their own key alone.
 		/// </summary>
 		protected override ServiceStudio.Hashes.MergeId InnerGetMergeId() => ArgumentUtils.GetArgumentMergeId(this);
-		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<ServiceStudio.PropertyMetadata> skippedProperties)
+		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<global::ServiceStudio.Model.PropertyMetadata> skippedProperties)
 		{
 			base.MergeRegularProperties(skippedProperties);
 			var foreignArgument = (ReferenceParameterArgument)Match.ForeignObject;
@@ -423,14 +430,14 @@ namespace ServiceStudio.Model
 				if (value == null && reference != null)
 				{
 					var previousReferenceParameterValue = reference;
-					PreviousReferenceParameterValue = new ServiceStudio.PreviousValue(this, previousReferenceParameterValue);
+					PreviousReferenceParameterValue = new global::ServiceStudio.Model.PreviousValue(this, previousReferenceParameterValue);
 				}
 				// The Merge reason means the setter will not build its own previous value when
 				// value is null; that case was handled just above.
 				SetReferenceParameter(value, SetReason.Merge);
 			}
 		}
-		internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<ServiceStudio.PropertyMetadata> skippedProperties)
+		internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<global::ServiceStudio.Model.PropertyMetadata> skippedProperties)
 		{
 			base.MergeExpressionsAndSQLExpressions(skippedProperties);
 			var foreignExpression = (ReferenceParameterArgument)Match.ForeignObject;
@@ -471,7 +478,7 @@ namespace ServiceStudio.Model
 		}
 		#endregion
 		#region Verifications
-		internal override void RefreshState(RefreshReason reason, System.Func<ServiceStudio.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+		internal override void RefreshState(RefreshReason reason, System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
 		{
 			base.RefreshState(reason, wasSet, additionalDataGetter);
 			// Reference and previous value flags are passed separately so the shared argument
@@ -540,7 +547,7 @@ namespace ServiceStudio.Model
 		/// depend on this.
 		/// </summary>
 		public bool IsUnused => ReferenceParameter == null;
-		protected override void CallEventsForMergedProperties(System.Func<ServiceStudio.PropertyMetadata, bool> wasSet)
+		protected override void CallEventsForMergedProperties(System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet)
 		{
 			base.CallEventsForMergedProperties(wasSet);
 			// After a merge, events are raised once per merged property, because merge setters
@@ -569,7 +576,7 @@ namespace ServiceStudio.Model
 		/// the new parameter.
 		/// </summary>
 		IReferenceParameter ServiceStudio.Model.Interfaces.IArgument<IReferenceParameter>.Parameter { get { return ReferenceParameter; } set { ReferenceParameter = value; if (Variable is ServiceStudio.Expressions.ParsedExpression parsed) parsed.Rebind(); } }
-		ServiceStudio.PreviousValue ServiceStudio.Model.Interfaces.IArgument<IReferenceParameter>.PreviousParameterValue { get { return PreviousReferenceParameterValue; } set { PreviousReferenceParameterValue = value; } }
+		global::ServiceStudio.Model.PreviousValue ServiceStudio.Model.Interfaces.IArgument<IReferenceParameter>.PreviousParameterValue { get { return PreviousReferenceParameterValue; } set { PreviousReferenceParameterValue = value; } }
 		PropertyDescriptor ServiceStudio.Model.Interfaces.IArgument<IReferenceParameter>.ValuePropertyDescriptor => VariablePropertyDescriptor;
 		/// <summary>
 		/// This dereferences Variable, so callers need a variable to be present.
@@ -616,7 +623,7 @@ namespace ServiceStudio.Model
 		#endregion
 		#endregion
 		#region Refresh
-		protected override void InnerRefreshState(ServiceStudio.Model.Interfaces.RefreshReason reason, System.Func<ServiceStudio.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+		protected override void InnerRefreshState(global::ServiceStudio.Model.RefreshReason reason, System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
 		{
 			base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 			// Imported and merged objects may point at a parameter that no longer fits; coercion

@@ -21,6 +21,9 @@ namespace ServiceStudio.Model {
 
 	public static partial class WebWidgets {
         public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholderWidget, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IServerPlaceholderWidget, IPlaceholder, IArgumentParameter, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Creates a new ReferencePlaceholder instance.
             /// </summary>

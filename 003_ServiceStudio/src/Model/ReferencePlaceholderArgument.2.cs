@@ -182,20 +182,6 @@ namespace ServiceStudio.Model
                 else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            /// <summary>
-            /// Text resources are offered for selection before child widgets, and that order sets
-            /// the order callers see.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsThatCanBeSelected
-            {
-                get
-                {
-                    yield return TextResourcesCollectionMetadata;
-
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-            }
-
             public override IEnumerable<AbstractObject> ChildObjects
             {
                 get

@@ -26,6 +26,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind
             {
+                private static readonly Icon _icon;
                 
                 /// <summary>
                 /// Icon metadata information used to show the TreeView icon for the element.

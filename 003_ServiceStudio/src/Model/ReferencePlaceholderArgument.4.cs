@@ -18,7 +18,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using BridaNia.FrameworkExtensions;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -34,7 +33,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderArgument, IServerPlaceholderArgumentWidget
+        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderArgument, IServerPlaceholderArgumentWidget, IArgument<IServerPlaceholderWidget>
         {
         // Fields
 

@@ -337,6 +337,7 @@ namespace ServiceStudio.Model
 			// shown to users, its icon, and how instances are built.
 			public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<ReferenceRadioButton.Kind>
 			{
+				private static readonly Icon _icon;
 				/// <summary>
 				/// Tag name used to identify this kind; renaming it would break matching against
 				/// the name stored for existing objects.

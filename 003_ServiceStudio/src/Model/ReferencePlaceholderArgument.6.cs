@@ -32,14 +32,6 @@ namespace ServiceStudio.Model
                         yield return ChildWidgetsCollectionMetadata;
                     }
                 }
-
-                /// <summary>
-                /// Custom style is the only editable property.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyDescriptorsAndMetadata()
-                {
-                    yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                }
             }
         }
     }

@@ -26,8 +26,11 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceNRWebWidget, IPlaceholderArgument, IClientPlaceholderArgumentWidget, IObjectThatCanBeUnused, IPlaceholderArgumentWidget, IHtmlElementWidget, IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
+        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceNRWebWidget, IPlaceholderArgument, IClientPlaceholderArgumentWidget, IObjectThatCanBeUnused, IPlaceholderArgumentWidget, IHtmlElementWidget, IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, IArgument<IClientPlaceholderWidget>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             private IClientPlaceholderWidget _placeholder;
             private PreviousValue _previousPlaceholderValue;
@@ -193,7 +196,7 @@ namespace ServiceStudio.Model
                     }
 
 
-                    else if (nameOfTheRenamedObj.EqualsIgnoreCase(PreviousPlaceholderValue.PreviousNameUsedInReference) && this.PlaceholderPropertyDescriptor.IsValid(this, renamedObj) && this.IsValidValueForPropertyRebind(PlaceholderPropertyDescriptor, renamedObj))
+                    else if (nameOfTheRenamedObj.EqualsIgnoreCase(PreviousPlaceholderValue.PreviousNameUsedInReference) && PlaceholderPropertyDescriptor.IsValid(this, renamedObj) && this.IsValidValueForPropertyRebind(PlaceholderPropertyDescriptor, renamedObj))
                     {
                         // The placeholder is set before the previous value is cleared, so the
                         // argument is never left with neither a link nor a name to recover it.

@@ -14,9 +14,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Undo;
-    using ServiceStudio.Variables;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Identifiers;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Serialization;
@@ -24,6 +22,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Processes;
     using BridaNia.Model;
     using SkiaSharp;
+    using BridaNia.RuntimeCommon;
     
     public sealed partial class ReferenceProcess :
         AbstractObject,

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
             this.InputParameters = Collections.Initialize(this.InputParameters, this, InputParametersCollectionMetadata);
             // Add is expected to succeed. The result check fires on a failed add, for example a
             // duplicate, and the failure is not silently ignored.
-            DebugExtensions.AndCheckResult(this.InputParameters.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.InputParameters.Add(child));
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
         public void AddOutputParameters(Variables.ReferenceProcessOutput child)
         {
             this.OutputParameters = Collections.Initialize(this.OutputParameters, this, OutputParametersCollectionMetadata);
-            DebugExtensions.AndCheckResult(this.OutputParameters.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.OutputParameters.Add(child));
         }
 
         public void RemoveOutputParameters(int indexInParent)
@@ -69,7 +69,7 @@ namespace ServiceStudio.Model
         public void AddProcessActions(AbstractProcessAction child)
         {
             this.ProcessActions = Collections.Initialize(this.ProcessActions, this, ProcessActionsCollectionMetadata);
-            DebugExtensions.AndCheckResult(this.ProcessActions.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ProcessActions.Add(child));
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public void RemoveProcessActions(AbstractProcessAction child)
         {
-            DebugExtensions.AndCheckResult(this.ProcessActions.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ProcessActions.Remove(child));
         }
 
         public Iterable<AbstractReferenceActivity> EnumerateReferenceActivities()
@@ -98,12 +98,12 @@ namespace ServiceStudio.Model
         public void AddReferenceActivities(AbstractReferenceActivity child)
         {
             this.ReferenceActivities = Collections.Initialize(this.ReferenceActivities, this, ReferenceActivitiesCollectionMetadata);
-            DebugExtensions.AndCheckResult(this.ReferenceActivities.Add(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceActivities.Add(child));
         }
 
         public void RemoveReferenceActivities(AbstractReferenceActivity child)
         {
-            DebugExtensions.AndCheckResult(this.ReferenceActivities.Remove(child));
+            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceActivities.Remove(child));
         }
 
         private sealed class PVReferenceProcessInputLocator : Validation.AbstractPropertyValueLocator

@@ -10,13 +10,11 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.Telemetry.Events;
-using DataChange = ServiceStudio.Telemetry.Enumerations.DataChange;
 
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Resources;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;

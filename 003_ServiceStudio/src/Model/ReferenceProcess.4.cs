@@ -715,7 +715,7 @@ public sealed partial class ReferenceProcess : AbstractObject, BridaNia.Model.Pr
     {
       get
       {
-        return this.NamePropertyDescriptor;
+        return NamePropertyDescriptor;
       }
     }
   #endregion "generated code: ReferenceProcess/Implements_ServiceStudio_Model_Interfaces_IObjectWithWritableName"
@@ -757,7 +757,7 @@ public sealed partial class ReferenceProcess : AbstractObject, BridaNia.Model.Pr
     {
       get
       {
-        return this.DescriptionPropertyMetadata;
+        return DescriptionPropertyMetadata;
       }
     }
 

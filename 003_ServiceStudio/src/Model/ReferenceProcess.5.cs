@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Hashes;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
@@ -22,6 +21,9 @@ namespace ServiceStudio.Model
         IProcess,
         IReferedInScope
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         protected override List<IPropertyDescriptor> SpecificPropertyCollection
         {
             get
@@ -46,10 +48,10 @@ namespace ServiceStudio.Model
                     FullSignatureHashPropertyDescriptor,
                     CompatibilitySignatureHashPropertyDescriptor,
                     FolderPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceProcess_InputParameters, "InputParameters"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceProcess_OutputParameters, "OutputParameters"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceProcess_ProcessActions, "ProcessActions"),
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceProcess_ReferenceActivities, "ReferenceActivities"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ProcessActions, "ProcessActions"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceActivities, "ReferenceActivities"),
                 });
             }
         }
@@ -297,6 +299,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Kind : AbstractObjectKind<Kind>
         {
+            private static readonly Icon _icon;
             static Kind()
             {
                 _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Process.ico");

@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
         /// ESpaceStructure, and does nothing for them. Any other kind, ESpaceStructure included,
         /// throws. Keep both switches in step.
         /// </summary>
-        protected override void InvalidateHashes(
+        public override void InvalidateHashes(
           HashType hash)
         {
             switch (hash)

@@ -4,7 +4,6 @@ using System.Reactive;
 using BridaNia.Communication;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Processes;
 using BridaNia.RuntimeCommon;
@@ -12,18 +11,15 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using DebugInformation = BridaNia.Model.Implementation.DebugInformation;
 using HashTag = BridaNia.Model.Solution.HashTag;
 using Platform = BridaNia.Model.Common.Platform;
-using ValueType = ServiceStudio.Model.ValueType;
 
 using SigsSet = BridaNia.Model.Internal.HashSet<uint>;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ProcessActions;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Metadata;
@@ -19,10 +18,10 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using Variables;
 
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
+        private IEnumerable<PropertyDescriptor> properties;
         #region IProcessSignature
 
         string IProcessSignature.CreatedBy {
@@ -110,7 +109,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         IActionSignature IProcessSignature.LaunchProcessAction {
             get {
-                return ProcessActions.OfType<LaunchProcess>().FirstOrDefault();
+                return ProcessActions.OfType<global::ServiceStudio.Model.ProcessActions.LaunchProcess>().FirstOrDefault();
             }
         }
 
@@ -716,15 +715,15 @@ namespace ServiceStudio.Model {
                 yield return OutputParametersCollectionMetadata;
                 yield return ProcessActionsCollectionMetadata;
                 yield return ReferenceActivitiesCollectionMetadata;
-            } else if (typeof(Type) == typeof(AbstractInputParameter)) {
+            } else if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter)) {
                 yield return InputParametersCollectionMetadata;
                 yield return ProcessActionsCollectionMetadata;
                 yield return ReferenceActivitiesCollectionMetadata;
-            } else if (typeof(Type) == typeof(AbstractOutputParameter)) {
+            } else if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractOutputParameter)) {
                 yield return OutputParametersCollectionMetadata;
                 yield return ProcessActionsCollectionMetadata;
                 yield return ReferenceActivitiesCollectionMetadata;
-            } else if (typeof(Type) == typeof(SyntheticInputParameter)) {
+            } else if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.SyntheticInputParameter)) {
                 yield return ProcessActionsCollectionMetadata;
                 yield return ReferenceActivitiesCollectionMetadata;
             } else {

@@ -15,7 +15,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
-using DataType = ServiceStudio.PluginAPI.DataType.DataType;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
 using IPropertyMetadata = BridaNia.MetaModel.IPropertyMetadata;
 using Task = System.Threading.Tasks.Task;
@@ -33,6 +32,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceProcessOutput : AbstractProcessOutput, ISignatureVisibleReferenceElement
         {
+            private BridaNia.ObjectKeys.ObjectKey _originalKey;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Getter and setter pairs are handed to the undo operation so it can read and restore
             /// the raw field directly, without going back through the setter and its change events.

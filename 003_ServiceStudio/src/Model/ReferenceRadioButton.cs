@@ -35,6 +35,9 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceRadioButton
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Loading And Saving
 
             // Load the reference element properties from the given reader
@@ -103,7 +106,7 @@ namespace ServiceStudio.Model
                 get { return "input"; }
             }
 
-            public override void GetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
+            public override void GetCssPropertiesFromWidgetProperties(global::ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
             {
                 // The base properties are written first and the grid layout is applied after them,
                 // so where both set the same CSS property the grid layout wins.
@@ -321,6 +324,10 @@ namespace ServiceStudio.Model
 
         public partial class ReferenceShowRecord
         {
+            private static readonly Func<ReferenceShowRecord, ISSSequence<ReferenceShowRecordRow>> _rowsGetter = obj => obj._rows;
+            private static readonly Action<ReferenceShowRecord, ISSSequence<ReferenceShowRecordRow>> _rowsSetter = (obj, val) => obj._rows = val;
+            public static readonly CollectionMetadata RowsCollectionMetadata; // assigned nowhere in the first commit
+            private IEnumerable<PropertyDescriptor> properties;
             #region Signature
 
             IEnumerable<ITextResource> IWidgetSignature.TextResources

@@ -9,6 +9,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceReferenceParameter : Variables.AbstractReferenceParameter, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement
         {
+            private BridaNia.ObjectKeys.ObjectKey _originalKey;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// Reports its kind through a per-kind singleton instance rather than allocating one
             /// per call.
@@ -116,6 +118,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class ReferenceReferenceParameter
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
 
             protected override List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
             {

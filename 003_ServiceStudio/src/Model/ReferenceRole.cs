@@ -25,6 +25,10 @@ namespace ServiceStudio.Model {
     public sealed partial class ReferenceRole : AbstractRole,
         BridaNia.Model.Logic.IRoleSignature,
         ITopLevelReferenceElement {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         #region [IRoleSignature]
 

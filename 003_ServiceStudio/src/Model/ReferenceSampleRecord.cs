@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Metadata;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
@@ -20,6 +19,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceSampleRecord : AbstractSampleRecord, IReferenceElement, IParent<ReferenceSampleRecordAttributeValue>
     {
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         public override sealed AbstractSampleRecordKind AbstractSampleRecordKind { get; } = AbstractSampleRecordKind<Kind>.Instance;
 
         /// <summary>
@@ -97,7 +99,7 @@ namespace ServiceStudio.Model
 
 
         public static readonly CollectionMetadata AttributeValuesCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.ReferenceSampleRecord_AttributeValues,
+            CollectionIndex.AttributeValues,
             childType: null,
             isStructure: false,
             isReadOnly: false,
@@ -130,7 +132,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if(collectionIndex == CollectionIndex.ReferenceSampleRecord_AttributeValues)
+            if(collectionIndex == CollectionIndex.AttributeValues)
             {
                   // Only the reference attribute value kind is accepted here, and only if that
                   // kind also allows this record as its parent.
@@ -142,7 +144,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if(collectionIndex == CollectionIndex.ReferenceSampleRecord_AttributeValues)
+            if(collectionIndex == CollectionIndex.AttributeValues)
             {
                 return _attributeValues;
             }
@@ -151,7 +153,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if(collectionIndex == CollectionIndex.ReferenceSampleRecord_AttributeValues)
+            if(collectionIndex == CollectionIndex.AttributeValues)
             {
                 // Only this load path may fill the collection; outside the feature flag it must
                 // still be the read-only placeholder, while with the flag a collection that may
@@ -190,7 +192,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if(collectionIndex == CollectionIndex.ReferenceSampleRecord_AttributeValues)
+            if(collectionIndex == CollectionIndex.AttributeValues)
             {
                 return AttributeValues.IsEmpty();
             }
@@ -366,7 +368,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(AttributeValuesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ReferenceSampleRecord_AttributeValues);
+                loader.LoadChildren(this, CollectionIndex.AttributeValues);
             }
         }
 
@@ -400,7 +402,7 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>
                     {
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceSampleRecord_AttributeValues, nameof(AttributeValues)),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.AttributeValues, nameof(AttributeValues)),
                     };
                 }
                 return specificProperties;

@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceSampleRecordAttributeValue : AbstractSampleRecordAttributeValue
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed class Kind : AbstractSampleRecordAttributeValueKind<Kind>
         {
             public override string TagName => "ReferenceSampleRecordAttributeValue";

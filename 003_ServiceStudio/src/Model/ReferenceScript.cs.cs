@@ -24,6 +24,21 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceScript : AbstractScript, BridaNia.Model.UI.IScriptSignature, ITopLevelReferenceElement, IObjectWithWritableName, IParent<ReferenceScriptDependency> // ReferenceScript
     {
+        private string _name;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private ISSSequence<ReferenceScriptDependency> _scriptDependencies;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         string BridaNia.Model.UI.IScriptSignature.CreatedBy
         {
             get
@@ -637,7 +652,7 @@ namespace ServiceStudio.Model
             
             // The child order is merged only when the match does not skip this collection. The
             // event is raised only when MergeOrderWith reports that the order changed.
-            if (!Match.SkipProperty(CollectionIndex.ReferenceScriptDependencies) && ScriptDependencies != null && ScriptDependencies.MergeOrderWith(foreignReferenceScript.ScriptDependencies))
+            if (!Match.SkipProperty(CollectionIndex.ScriptDependencies) && ScriptDependencies != null && ScriptDependencies.MergeOrderWith(foreignReferenceScript.ScriptDependencies))
             {
                 OnCollectionUpdate(ScriptDependenciesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -654,7 +669,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceScriptDependencies:
+                case CollectionIndex.ScriptDependencies:
                     // Only reference script dependencies are accepted, and the kind must also
                     // allow this parent.
                     return childKind == AbstractScriptDependencyKind<ReferenceScriptDependency.Kind>.Instance && childKind.IsAllowedIn(this);
@@ -667,7 +682,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceScriptDependencies:
+                case CollectionIndex.ScriptDependencies:
                     return _scriptDependencies;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -678,17 +693,17 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceScriptDependencies:
+                case CollectionIndex.ScriptDependencies:
                     // When the feature flag is off, the collection must still be the read-only
                     // placeholder. When it is on, a collection that may hold system objects is
                     // allowed to be writable already.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        Debug.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly);
                     }
                     else
                     {
-                        Debug.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     // If the collection is still empty, a new sequence sized for the loaded
@@ -702,7 +717,7 @@ namespace ServiceStudio.Model
                         // Children already present before loading must all come from the system
                         // structure. They are copied into a larger sequence so the loaded children
                         // are appended after them.
-                        Debug.DebugExtensions.MustBeTrue(_scriptDependencies.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_scriptDependencies.All(x => x.FromSystemStructure));
 
                         ISSSequence<ReferenceScriptDependency> previousScriptDependencies = _scriptDependencies;
                         // The capacity is the loaded count plus the existing count. For example, 3
@@ -721,7 +736,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceScriptDependencies:
+                case CollectionIndex.ScriptDependencies:
                     return ScriptDependencies.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -736,7 +751,7 @@ namespace ServiceStudio.Model
             {
                 ScriptDependencies = Collections.Initialize<ReferenceScriptDependency>(ScriptDependencies, this, ScriptDependenciesCollectionMetadata);
                 // The Add result is checked in debug builds; a child added twice fails that check.
-                Debug.DebugExtensions.AndCheckResult(ScriptDependencies.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ScriptDependencies.Add(child));
             });
 
             OnAfterChildAdded(child);
@@ -748,7 +763,7 @@ namespace ServiceStudio.Model
         {
             // The index is taken before removal because OnAfterChildRemoved needs the child's old
             // position.
-            int indexInParent = Debug.DebugExtensions.AndCheckResult(ScriptDependencies.IndexOf(child));
+            int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ScriptDependencies.IndexOf(child));
             OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => ScriptDependencies.RemoveAt(indexInParent));
             // The collection event is raised before OnAfterChildRemoved, the reverse of AddChild,
             // where the child hook runs before the event.
@@ -847,7 +862,7 @@ namespace ServiceStudio.Model
         #region _scriptDependencies
         private static readonly Func<ReferenceScript, ISSSequence<ReferenceScriptDependency>> _scriptDependenciesGetter = obj => obj._scriptDependencies;
         private static readonly Action<ReferenceScript, ISSSequence<ReferenceScriptDependency>> _scriptDependenciesSetter = (obj, val) => obj._scriptDependencies = val;
-        public static readonly CollectionMetadata ScriptDependenciesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceScriptDependencies, "RequiredScripts", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceScriptDependency.Kind), false, false, false, true, false, true, false, false, false, false);
+        public static readonly CollectionMetadata ScriptDependenciesCollectionMetadata = new CollectionMetadata(CollectionIndex.ScriptDependencies, "RequiredScripts", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceScriptDependency.Kind), false, false, false, true, false, true, false, false, false, false);
         #endregion
         #endregion
 
@@ -1101,7 +1116,7 @@ namespace ServiceStudio.Model
                     DescriptionPropertyDescriptor,
                     OriginalNamePropertyDescriptor,
                     RuntimePathPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceScriptDependencies, "ScriptDependencies"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ScriptDependencies, "ScriptDependencies"),
                     CreatedByPropertyDescriptor,
                     LastModifiedByPropertyDescriptor,
                     LastModifiedDatePropertyDescriptor,
@@ -1485,7 +1500,7 @@ namespace ServiceStudio.Model
 
             if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ReferenceScriptDependencies);
+                loader.LoadChildren(this, CollectionIndex.ScriptDependencies);
             }
         }
 

@@ -15,7 +15,6 @@ using ServiceStudio.Commands;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 
@@ -28,7 +27,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
 using ServiceStudio.Undo;
 using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Common;

@@ -16,7 +16,6 @@ using ServiceStudio.Commands;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 
@@ -29,7 +28,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
 using ServiceStudio.Model;
 using ServiceStudio.Properties;
 

@@ -15,7 +15,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
-using DataType = ServiceStudio.PluginAPI.DataType.DataType;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
 using IPropertyMetadata = BridaNia.MetaModel.IPropertyMetadata;
 using Task = System.Threading.Tasks.Task;
@@ -34,6 +33,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceSerializableInputParameter : AbstractSerializableInputParameter, ISignatureVisibleReferenceElement
         {
+            private bool _hidden;
+            private BridaNia.ObjectKeys.ObjectKey _originalKey;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override Variables.AbstractSerializableInputParameterKind AbstractSerializableInputParameterKind =>
                 Variables.AbstractSerializableInputParameterKind<Variables.ReferenceSerializableInputParameter.Kind>.Instance;
             /// <summary>

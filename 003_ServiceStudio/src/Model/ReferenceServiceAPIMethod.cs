@@ -58,6 +58,84 @@ namespace ServiceStudio.Model
         Interfaces.IParent<Variables.ReferenceSerializableInputParameter>,
         Interfaces.IParent<Variables.ReferenceSerializableOutputParameter>
     {
+        private Icon icon; // cached effective icon (see GetEffectiveIcon)
+        private string _name;
+        private string _description;
+        private byte[] _image;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private BridaNia.ObjectKeys.ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private AbstractModelFolder _folder;
+        private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters;
+        private ISSSequence<Variables.ReferenceSerializableOutputParameter> _outputParameters;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _nameGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _descriptionGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, byte[]> _imageGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _createdByGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _lastModifiedByGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _lastMergedByGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, DateTime> _lastMergedDateGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, BridaNia.ObjectKeys.ObjectKey> _originalKeyGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, string> _originalNameGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, Guid> _fullSignatureHashGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, Guid> _compatibilitySignatureHashGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, AbstractModelFolder> _folderGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, ISSSequence<Variables.ReferenceSerializableInputParameter>> _inputParametersGetter;
+        private static readonly Func<ReferenceServiceAPIMethod, ISSSequence<Variables.ReferenceSerializableOutputParameter>> _outputParametersGetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _nameSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _descriptionSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, byte[]> _imageSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _createdBySetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _lastModifiedBySetter;
+        private static readonly Action<ReferenceServiceAPIMethod, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _lastMergedBySetter;
+        private static readonly Action<ReferenceServiceAPIMethod, DateTime> _lastMergedDateSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, BridaNia.ObjectKeys.ObjectKey> _originalKeySetter;
+        private static readonly Action<ReferenceServiceAPIMethod, string> _originalNameSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, Guid> _fullSignatureHashSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, Guid> _compatibilitySignatureHashSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, AbstractModelFolder> _folderSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, ISSSequence<Variables.ReferenceSerializableInputParameter>> _inputParametersSetter;
+        private static readonly Action<ReferenceServiceAPIMethod, ISSSequence<Variables.ReferenceSerializableOutputParameter>> _outputParametersSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata ImagePropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+        public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+        public static readonly PropertyMetadata FullSignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata InputParametersCollectionMetadata;
+        public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+        public static readonly PropertyDescriptors.NamePropertyDescriptor<ReferenceServiceAPIMethod> NamePropertyDescriptor;
+        public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<ReferenceServiceAPIMethod> DescriptionPropertyDescriptor;
+        public static readonly PropertyDescriptors.IconPropertyDescriptor<ReferenceServiceAPIMethod> ImagePropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod> CreatedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod> LastModifiedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod> LastModifiedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod> LastMergedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod> LastMergedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, BridaNia.ObjectKeys.ObjectKey> OriginalKeyPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod> OriginalNamePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, Guid> FullSignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, Guid> CompatibilitySignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<ReferenceServiceAPIMethod, AbstractModelFolder> FolderPropertyDescriptor;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         System.Collections.Generic.IEnumerable<BridaNia.Model.IInputParameterSignature> BridaNia.Model.Logic.IActionSignature.InputParameters { get { return this.InputParameters.OfType<BridaNia.Model.IInputParameterSignature>(); } }
 
         System.Collections.Generic.IEnumerable<BridaNia.Model.IOutputParameterSignature> BridaNia.Model.Logic.IActionSignature.OutputParameters { get { return this.OutputParameters.OfType<BridaNia.Model.IOutputParameterSignature>(); } }
@@ -631,10 +709,10 @@ namespace ServiceStudio.Model
             ReferenceServiceAPIMethod otherObject = (ReferenceServiceAPIMethod)this.Match.ForeignObject;
             // Order is merged only for collections the match does not skip, and a move event is
             // raised only when the order actually changed.
-            if (!this.Match.SkipProperty(InputParametersCollectionIndex))
+            if (!this.Match.SkipProperty(CollectionIndex.InputParameters))
                 if (this.InputParameters != null && this.InputParameters.MergeOrderWith(otherObject.InputParameters))
                     OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
-            if (!this.Match.SkipProperty(OutputParametersCollectionIndex))
+            if (!this.Match.SkipProperty(CollectionIndex.OutputParameters))
                 if (this.OutputParameters != null && this.OutputParameters.MergeOrderWith(otherObject.OutputParameters))
                     OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved);
         }
@@ -652,9 +730,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-            case InputParametersCollectionIndex:
+            case CollectionIndex.InputParameters:
                 return childKind == Variables.AbstractSerializableInputParameterKind<Variables.ReferenceSerializableInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-            case OutputParametersCollectionIndex:
+            case CollectionIndex.OutputParameters:
                 return childKind == Variables.AbstractSerializableOutputParameterKind<Variables.ReferenceSerializableOutputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
             default:
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -665,9 +743,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-            case InputParametersCollectionIndex:
+            case CollectionIndex.InputParameters:
                 return _inputParameters;
-            case OutputParametersCollectionIndex:
+            case CollectionIndex.OutputParameters:
                 return _outputParameters;
             default:
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -678,11 +756,11 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-            case InputParametersCollectionIndex:
+            case CollectionIndex.InputParameters:
                 // Assertion: before loading, the collection must still be the read-only
                 // placeholder, unless the feature flag allows collections that may hold system
                 // objects.
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     _inputParameters.IsReadOnly.MustBeTrue();
                 else
                     (_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();
@@ -701,8 +779,8 @@ namespace ServiceStudio.Model
                     _inputParameters.AddAll(oldCollection);
                 }
                 break;
-            case OutputParametersCollectionIndex:
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+            case CollectionIndex.OutputParameters:
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     _outputParameters.IsReadOnly.MustBeTrue();
                 else
                     (_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();
@@ -726,9 +804,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-            case InputParametersCollectionIndex:
+            case CollectionIndex.InputParameters:
                 return InputParameters.IsEmpty();
-            case OutputParametersCollectionIndex:
+            case CollectionIndex.OutputParameters:
                 return OutputParameters.IsEmpty();
             default:
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -867,12 +945,12 @@ namespace ServiceStudio.Model
             {
                 // The two collection metadata entries differ only in name, child kind and one
                 // flag.
-                CollectionMetadata metadata = new CollectionMetadata(InputParametersCollectionIndex, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+                CollectionMetadata metadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
                 InputParametersCollectionMetadata = metadata;
             }
 
             {
-                CollectionMetadata metadata = new CollectionMetadata(OutputParametersCollectionIndex, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+                CollectionMetadata metadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
                 OutputParametersCollectionMetadata = metadata;
             }
 
@@ -958,20 +1036,20 @@ namespace ServiceStudio.Model
                 obj.Folder = val;
             };
 
-            NamePropertyDescriptor = new PropertyDescriptors.NamePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return NamePropertyMetadata; }, nameGetter, nameSetter);
-            DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return DescriptionPropertyMetadata; }, descriptionGetter, descriptionSetter);
-            ImagePropertyDescriptor = new PropertyDescriptors.IconPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, false, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return ImagePropertyMetadata; }, imageGetter, imageSetter, "Default Icon", "Custom Icon");
-            CreatedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return CreatedByPropertyMetadata; }, createdByGetter, createdBySetter, false);
-            LastModifiedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return LastModifiedByPropertyMetadata; }, lastModifiedByGetter, lastModifiedBySetter, false);
-            LastModifiedDatePropertyDescriptor = new PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (System.DateTime)new System.DateTime(); }, null), delegate(ReferenceServiceAPIMethod o) { return LastModifiedDatePropertyMetadata; }, lastModifiedDateGetter, lastModifiedDateSetter);
-            LastMergedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return LastMergedByPropertyMetadata; }, lastMergedByGetter, lastMergedBySetter, false);
-            LastMergedDatePropertyDescriptor = new PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (System.DateTime)new System.DateTime(); }, null), delegate(ReferenceServiceAPIMethod o) { return LastMergedDatePropertyMetadata; }, lastMergedDateGetter, lastMergedDateSetter);
-            OriginalKeyPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, BridaNia.ObjectKeys.ObjectKey>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.OriginalKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (BridaNia.ObjectKeys.ObjectKey)null; }, null), delegate(ReferenceServiceAPIMethod o) { return OriginalKeyPropertyMetadata; }, originalKeyGetter, originalKeySetter);
-            OriginalNamePropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.OriginalName, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return OriginalNamePropertyMetadata; }, originalNameGetter, originalNameSetter, false);
-            FullSignatureHashPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, System.Guid>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.FullSignatureHash, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (System.Guid)new System.Guid(); }, null), delegate(ReferenceServiceAPIMethod o) { return FullSignatureHashPropertyMetadata; }, fullSignatureHashGetter, fullSignatureHashSetter);
+            NamePropertyDescriptor = new PropertyDescriptors.NamePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return NamePropertyMetadata; }, nameGetter, nameSetter);
+            DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return DescriptionPropertyMetadata; }, descriptionGetter, descriptionSetter);
+            ImagePropertyDescriptor = new PropertyDescriptors.IconPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, false, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return ImagePropertyMetadata; }, imageGetter, imageSetter, "Default Icon", "Custom Icon");
+            CreatedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return CreatedByPropertyMetadata; }, createdByGetter, createdBySetter, false);
+            LastModifiedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return LastModifiedByPropertyMetadata; }, lastModifiedByGetter, lastModifiedBySetter, false);
+            LastModifiedDatePropertyDescriptor = new PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (System.DateTime)new System.DateTime(); }, null), delegate(ReferenceServiceAPIMethod o) { return LastModifiedDatePropertyMetadata; }, lastModifiedDateGetter, lastModifiedDateSetter);
+            LastMergedByPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return LastMergedByPropertyMetadata; }, lastMergedByGetter, lastMergedBySetter, false);
+            LastMergedDatePropertyDescriptor = new PropertyDescriptors.DateTimePropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (System.DateTime)new System.DateTime(); }, null), delegate(ReferenceServiceAPIMethod o) { return LastMergedDatePropertyMetadata; }, lastMergedDateGetter, lastMergedDateSetter);
+            OriginalKeyPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, BridaNia.ObjectKeys.ObjectKey>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (BridaNia.ObjectKeys.ObjectKey)null; }, null), delegate(ReferenceServiceAPIMethod o) { return OriginalKeyPropertyMetadata; }, originalKeyGetter, originalKeySetter);
+            OriginalNamePropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<ReferenceServiceAPIMethod>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.OriginalName, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, delegate(Interfaces.IObject obj) { return (string)null; }, null), delegate(ReferenceServiceAPIMethod o) { return OriginalNamePropertyMetadata; }, originalNameGetter, originalNameSetter, false);
+            FullSignatureHashPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, System.Guid>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.FullSignatureHash, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (System.Guid)new System.Guid(); }, null), delegate(ReferenceServiceAPIMethod o) { return FullSignatureHashPropertyMetadata; }, fullSignatureHashGetter, fullSignatureHashSetter);
             // This descriptor reuses the FullSignatureHash property type under its own name.
-            CompatibilitySignatureHashPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, System.Guid>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.FullSignatureHash, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (System.Guid)new System.Guid(); }, null), delegate(ReferenceServiceAPIMethod o) { return CompatibilitySignatureHashPropertyMetadata; }, compatibilitySignatureHashGetter, compatibilitySignatureHashSetter);
-            FolderPropertyDescriptor = new PropertyDescriptors.ModelObjectPropertyDescriptor<ReferenceServiceAPIMethod, AbstractModelFolder>(new PropertyDescriptors.PropertyDescriptorInfo(PropertyType.ModelObjectReference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (AbstractModelFolder)null; }, null), delegate(ReferenceServiceAPIMethod o) { return FolderPropertyMetadata; }, folderGetter, folderSetter);
+            CompatibilitySignatureHashPropertyDescriptor = new PropertyDescriptors.PropertyDescriptor<ReferenceServiceAPIMethod, System.Guid>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.FullSignatureHash, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, delegate(Interfaces.IObject obj) { return (System.Guid)new System.Guid(); }, null), delegate(ReferenceServiceAPIMethod o) { return CompatibilitySignatureHashPropertyMetadata; }, compatibilitySignatureHashGetter, compatibilitySignatureHashSetter);
+            FolderPropertyDescriptor = new PropertyDescriptors.ModelObjectPropertyDescriptor<ReferenceServiceAPIMethod, AbstractModelFolder>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ModelObjectReference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, delegate(Interfaces.IObject obj) { return (AbstractModelFolder)null; }, null), delegate(ReferenceServiceAPIMethod o) { return FolderPropertyMetadata; }, folderGetter, folderSetter);
         }
 
         public ReferenceServiceAPIMethod(Reference parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : this((Interfaces.IParent<ReferenceServiceAPIMethod>)parent, name, originalKey) { }
@@ -1117,9 +1195,9 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(InputParametersCollectionMetadata))
-                loader.LoadChildren(this, InputParametersCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             if (loader.ShouldLoad(OutputParametersCollectionMetadata))
-                loader.LoadChildren(this, OutputParametersCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.OutputParameters);
         }
         public override void SaveChildren(Serialization.IXmlSerializer saver)
         {
@@ -1337,8 +1415,8 @@ namespace ServiceStudio.Model
                         FullSignatureHashPropertyDescriptor,
                         CompatibilitySignatureHashPropertyDescriptor,
                         FolderPropertyDescriptor,
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(InputParametersCollectionIndex, "InputParameters"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(OutputParametersCollectionIndex, "OutputParameters"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
                     };
                 }
                 return specificProperties;
@@ -1445,6 +1523,7 @@ namespace ServiceStudio.Model
         #region Kind
         public sealed partial class Kind : AbstractActionSignatureKind<Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName { get { return "ReferenceServiceAPIMethod"; } }
             public override string DisplayName { get { return "Service Action"; } }
             public override Icon Icon { get { return _icon; } }

@@ -13,7 +13,6 @@ using ServiceStudio.Import;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ComponentModel;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Undo;
 
@@ -32,7 +31,7 @@ namespace ServiceStudio.Model
 			{
 				// Initialize binds the collection to this widget and its RowsCollectionMetadata,
 				// so later edits go through the tracked collection.
-				Rows = BridaNia.RuntimeCommon.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
 #pragma warning disable 534 // C5.ICollection<T>.Add(T item) has a return value that is not used. Consider using the 'Func.AndCheckResult(bool)' extension method to check the return value.
 				Rows.Add(new ReferenceShowRecordRow(this));
 #pragma warning restore 534
@@ -42,7 +41,7 @@ namespace ServiceStudio.Model
 			{
 				// Rows is initialized first here too, so the cast child can be added even if the
 				// collection was never created.
-				Rows = BridaNia.RuntimeCommon.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
 				Rows.Add((ReferenceShowRecordRow)child).AndCheckResult();
 			}
 			
@@ -50,7 +49,7 @@ namespace ServiceStudio.Model
 			{
 				// Rows is initialized before the removal. The row is picked by indexInParent, and
 				// an index outside Rows fails in RemoveAt.
-				Rows = BridaNia.RuntimeCommon.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
 				Rows.RemoveAt(indexInParent);
 			}
 			

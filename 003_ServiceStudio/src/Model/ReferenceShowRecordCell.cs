@@ -9,7 +9,6 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ComponentModel;
 
 namespace ServiceStudio.Model
 {

@@ -16,15 +16,12 @@ using BridaNia.Model;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using BridaNia.Model.Common;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using FRAMEWORKWidgets = ServiceStudio.Model.WebWidgets;
 using VariableSharedKey = System.Tuple<ServiceStudio.Model.AbstractObject, BridaNia.ObjectKeys.ObjectKey>;
 using System.Drawing.Design;
 using System.ComponentModel;
-using ServiceStudio.ComponentModel;
-using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
 
 namespace ServiceStudio.Model
 {

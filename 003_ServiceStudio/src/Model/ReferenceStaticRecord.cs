@@ -26,6 +26,14 @@ namespace ServiceStudio.Model {
 	/// <summary>
 	///   A reference element that represents a static record in the Aggregate </summary>
 	public sealed partial class ReferenceStaticRecord : AbstractStaticRecord, BridaNia.Model.Data.IRecordSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IReferenceElementWithUsage, Interfaces.IParent<ReferenceStaticRecordAttributeValue> {
+		private byte[] _image;
+		private ObjectKey _originalKey;
+		private bool _isUnused;
+		private ISSCollection<ReferenceStaticRecordAttributeValue> _attributeValues;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 
 		#region Fields, Properties, Events, Constructors & Destructors
 
@@ -689,7 +697,7 @@ namespace ServiceStudio.Model {
 		/// would be reused.
 		/// </summary>
 		private void ClearUnused() {
-			OwnerESpace.InvalidateSaveCache(CollectionIndex.ReferenceStaticRecords);
+			OwnerESpace.InvalidateSaveCache(CollectionIndex.StaticRecords);
 			InvalidateHashes(HashType.Compilation);
 			_isUnused = null;
 		}

@@ -30,6 +30,10 @@ namespace ServiceStudio.Model
 
     public sealed class ReferenceStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferenceElement, IRecordAttributeValueSignature
     {
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public sealed class Kind : AbstractStaticRecordAttributeValueKind<Kind>
         {

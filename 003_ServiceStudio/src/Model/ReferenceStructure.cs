@@ -27,6 +27,10 @@ namespace ServiceStudio.Model
         IObjectWithChangeTracking,
         IParent<ReferenceStructureAttribute>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         #region Fields and Metadatas
 
         #region name
@@ -37,7 +41,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty,
             false, false, false, false, false, true, true, false, false, false, false, true, false, false);
         public static readonly PropertyDescriptor NamePropertyDescriptor = new NamePropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NAME, "Name", "Name", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null,
                 false, false, false, true, true, false, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return NamePropertyMetadata; },
             obj => obj.Name,
@@ -53,7 +57,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, String.Empty,
             false, false, false, false, true, false, true, false, true, false, false, false, false, true);
         public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CREATED_BY, "CreatedBy", "Created By", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null,
                 false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return CreatedByPropertyMetadata; },
             obj => obj.CreatedBy,
@@ -70,7 +74,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, String.Empty,
             false, false, false, false, true, false, true, false, true, false, false, false, false, true);
         public static readonly PropertyDescriptor LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LAST_MODIFIED_BY, "LastModifiedBy", "Last Modified By", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null,
                 false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return LastModifiedByPropertyMetadata; },
             obj => obj.LastModifiedBy,
@@ -87,7 +91,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, String.Empty,
             false, false, false, false, true, false, true, false, true, false, false, false, false, true);
         public static readonly PropertyDescriptor LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LAST_MODIFIED_DATE, "LastModifiedDate", "Last Modified Date", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null,
                 false, false, false, false, false, true, false, delegate(IObject obj) { return DateTime.MinValue; }, null),
             delegate(ReferenceStructure o) { return LastModifiedDatePropertyMetadata; },
             obj => obj.LastModifiedDate,
@@ -103,7 +107,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, String.Empty,
             false, false, false, false, true, false, true, false, true, false, false, false, false, true);
         public static readonly PropertyDescriptor LastMergedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LAST_MERGED_BY, "LastMergedBy", "Last Merged By", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null,
                 false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return LastMergedByPropertyMetadata; },
             obj => obj.LastMergedBy,
@@ -120,7 +124,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, String.Empty,
             false, false, false, false, true, false, true, false, true, false, false, false, false, true);
         public static readonly PropertyDescriptor LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LAST_MERGED_DATE, "LastMergedDate", "Last Merged Date", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null,
                 false, false, false, false, false, true, false, delegate(IObject obj) { return DateTime.MinValue; }, null),
             delegate(ReferenceStructure o) { return LastMergedDatePropertyMetadata; },
             obj => obj.LastMergedDate,
@@ -136,7 +140,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata OriginalKeyPropertyMetadata = new PropertyMetadata("OriginalKey", "OriginalKey", true, String.Empty,
             true, false, false, false, false, false, false, true, false, false, false, false, false, true);
         public static readonly PropertyDescriptor OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferenceStructure,ObjectKey>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ENTITY, "OriginalKey", "OriginalKey", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Entity, "OriginalKey", "OriginalKey", null, null,
                 false, false, false, false, false, false, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return OriginalKeyPropertyMetadata; },
             obj => obj.OriginalKey,
@@ -152,7 +156,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata OriginalNamePropertyMetadata = new PropertyMetadata("OriginalName", "OriginalName", true, String.Empty,
             false, false, false, false, false, false, false, true, false, false, false, true, false, false);
         public static readonly PropertyDescriptor OriginalNamePropertyDescriptor = new StringPropertyDescriptor<ReferenceStructure>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TEXT, "OriginalName", "Original Name", null, null,
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "OriginalName", "Original Name", null, null,
                 false, false, false, true, true, false, false, delegate(IObject obj) { return null; }, null),
             delegate(ReferenceStructure o) { return OriginalNamePropertyMetadata; },
             obj => obj.OriginalName,
@@ -731,7 +735,7 @@ namespace ServiceStudio.Model
             {
                 // Before loading, the collection must still be the read-only placeholder, unless
                 // the feature flag allows this collection to already hold system objects.
-                if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     DebugExtensions.MustBeTrue(_attributes.IsReadOnly);
                 else
                     DebugExtensions.MustBeTrue(_attributes.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));

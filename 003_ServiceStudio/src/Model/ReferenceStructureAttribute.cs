@@ -18,6 +18,12 @@ namespace ServiceStudio.Model
 
     public sealed partial class ReferenceStructureAttribute : AbstractStructureAttribute, IUserVisibleReferenceElement, IReferenceElementWithUsage
     {
+        private ObjectKey _originalKey;
+        private bool _isUnused;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region AbstractStructureAttribute
 
         public sealed override AbstractStructureAttributeKind AbstractStructureAttributeKind

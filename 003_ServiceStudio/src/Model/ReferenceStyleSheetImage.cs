@@ -32,6 +32,10 @@ namespace ServiceStudio.Model
                                            , IDraggableType
                                            , ICustomCommandTarget
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Kind
 
         public sealed override AbstractObjectKind AbstractObjectKind

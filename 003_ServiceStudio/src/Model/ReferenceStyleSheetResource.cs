@@ -18,6 +18,10 @@ namespace ServiceStudio.Model {
     /// </summary>
     public sealed class ReferenceStyleSheetResource : AbstractObject,
         ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IReferer {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public sealed class Kind : AbstractObjectKind<Kind> {
 

@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.HtmlModel;
     using BridaNia.MetaModel;
     using ServiceStudio.Serialization;
-    using BridaNia.C5;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.ObjectKeys;
@@ -30,6 +29,9 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets {
         public sealed partial class ReferenceTable: AbstractReferenceTable, ITableWidgetSignature, ITable, ILegacyWidgetWithFormatting, IParent<WebWidgets.ReferenceTableRow> {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region AbstractObject Overrides
             internal override void MergeSequencesOrder() {
                 base.MergeSequencesOrder();
@@ -40,7 +42,7 @@ namespace ServiceStudio.Model
 
                 // Row order is merged only when the rows collection is not skipped for this match,
                 // and the update event fires only when the order actually changed.
-                if (!Match.SkipProperty(Rows_CollectionIndex) && this.Rows != null && this.Rows.MergeOrderWith(matchReferenceTable.Rows))
+                if (!Match.SkipProperty(CollectionIndex.Rows) && this.Rows != null && this.Rows.MergeOrderWith(matchReferenceTable.Rows))
                     this.OnCollectionUpdate(ReferenceTable.RowsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
@@ -65,7 +67,7 @@ namespace ServiceStudio.Model
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 // Only ReferenceTableRow children are accepted in the rows collection, and only if
                 // that kind also allows this table as its parent.
-                if (collectionIndex == Rows_CollectionIndex)
+                if (collectionIndex == CollectionIndex.Rows)
                     return ReferenceTableRow.KindInstance == childKind && childKind.IsAllowedIn(this);
                 else
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -74,14 +76,14 @@ namespace ServiceStudio.Model
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 // Returns the backing field directly, so it may be the shared empty sequence when
                 // no rows were ever added.
-                if (collectionIndex == Rows_CollectionIndex)
+                if (collectionIndex == CollectionIndex.Rows)
                     return (ISSCollection)_rows;
                 else
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == Rows_CollectionIndex) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     // The collection must still be the read-only empty sequence from the
                     // constructor unless collections that may contain system objects are allowed
                     // to be writable already.
@@ -388,7 +390,7 @@ namespace ServiceStudio.Model
                 // Rows load through the child loader, which ends up in
                 // InitializeCollectionDuringLoad for this index.
                 if (loader.ShouldLoad(RowsCollectionMetadata))
-                    loader.LoadChildren(this, Rows_CollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.Rows);
             }
 
             //Needed for partial classes that implement properties, in order to know how to serialize them
@@ -517,7 +519,7 @@ namespace ServiceStudio.Model
                     if (specificProperties == null) {
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>() {
                             HeightPropertyDescriptor,
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(Rows_CollectionIndex, "Rows")
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Rows, "Rows")
                         };
                     }
                     return specificProperties;

@@ -29,6 +29,8 @@ namespace ServiceStudio.Model {
 	/// </summary>
 	public static partial class WebWidgets {
 		public sealed partial class ReferenceTableCell : WebWidgets.AbstractReferenceCellWithColumnAndRowSpan, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableCell {
+			private string _width;
+			private IEnumerable<PropertyDescriptor> properties;
 			/// <summary>
 			/// The static getter and setter let the undo operation read and restore _width without
 			/// going back through SetWidth. This keeps undo replay from normalising the value again

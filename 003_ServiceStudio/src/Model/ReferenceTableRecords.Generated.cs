@@ -19,18 +19,15 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.PropertyDescriptors;
 
     using Expression = ServiceStudio.Expressions.Expression;
-    using BooleanSelector = BridaNia.Internal.Db.BooleanSelector;
-    using IntegerSelector = BridaNia.Internal.Db.IntegerSelector;
-    using LongIntegerSelector = BridaNia.Internal.Db.LongIntegerSelector;
-    using DecimalSelector = BridaNia.Internal.Db.DecimalSelector;
-    using TextSelector = BridaNia.Internal.Db.TextSelector;
-    using DateTimeSelector = BridaNia.Internal.Db.DateTimeSelector;
 
 
     public static partial class WebWidgets
     {
         public sealed partial class ReferenceTableRecords : AbstractReferenceTable, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecords, ILegacyWidgetWithFormatting
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Merge
             /// <summary>
             /// Copies each plain property from the matched foreign widget unless the match marks it
@@ -175,8 +172,8 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                             {
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex._HeaderRow, "HeaderRow"),
-                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex._DataRow, "DataRow")
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.HeaderRow, "HeaderRow"),
+                                new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.DataRow, "DataRow")
                             };
                     }
                     return specificProperties;
@@ -239,7 +236,7 @@ namespace ServiceStudio.Model
             /// </summary>
             void RemoveHeaderRow()
             {
-                DebugExtensions.MustBeSet(HeaderRow);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(HeaderRow);
                 HeaderRow = null;
             }
 
@@ -250,7 +247,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsDataRow ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecords.DataRow { get { return DataRow; } }
             void RemoveDataRow()
             {
-                DebugExtensions.MustBeSet(DataRow);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(DataRow);
                 DataRow = null;
             }
             #endregion

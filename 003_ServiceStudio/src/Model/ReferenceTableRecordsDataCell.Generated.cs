@@ -18,13 +18,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Commands;
     using ServiceStudio.Model.PropertyDescriptors;
 
-    using Expression = ServiceStudio.Expressions.Expression;
-    using BooleanSelector = BridaNia.Internal.Db.BooleanSelector;
-    using IntegerSelector = BridaNia.Internal.Db.IntegerSelector;
-    using LongIntegerSelector = BridaNia.Internal.Db.LongIntegerSelector;
-    using DecimalSelector = BridaNia.Internal.Db.DecimalSelector;
-    using TextSelector = BridaNia.Internal.Db.TextSelector;
-    using DateTimeSelector = BridaNia.Internal.Db.DateTimeSelector;
 
 
     public static partial class WebWidgets

@@ -6,8 +6,11 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class WebWidgets
     {
-        public sealed partial class ReferenceTableRecordsHeaderRow : ServiceStudio.Model.WebWidgets.AbstractReferenceTableRecordsRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow
+        public sealed partial class ReferenceTableRecordsHeaderRow : ServiceStudio.Model.WebWidgets.AbstractReferenceTableRecordsRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractRow
         {
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Constructor
 
             /// <summary>Default constructor, creates a new instance of ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow with the specified parent.</summary>

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     /// <summary>
@@ -8,6 +9,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceTableRecordsHeaderRow : ServiceStudio.Model.WebWidgets.AbstractReferenceTableRecordsRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell>
         {
+            private static readonly System.Func<ReferenceTableRecordsHeaderRow, ISSSequence<ReferenceTableRecordsHeaderCell>> _cellsGetter;
+            private static readonly System.Action<ReferenceTableRecordsHeaderRow, ISSSequence<ReferenceTableRecordsHeaderCell>> _cellsSetter;
+            public static readonly CollectionMetadata CellsCollectionMetadata;
             /// <summary>
             /// Prepares the Cells collection before its children are loaded; any other collection
             /// index is left to the base class.

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     /// <summary>

@@ -8,6 +8,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceTableRow : ServiceStudio.Model.WebWidgets.AbstractReferenceRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRow, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting
         {
+            private ISSSequence<ReferenceTableCell> _cells;
+            private string _style;
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// A null TextResources yields an empty sequence, so callers never get null.
             /// </summary>

@@ -26,6 +26,8 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.ITextWidgetSignature, IText, IObjectWithExtendedProperties
 		{
+            private string _value;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Interface Translation.IWidgetSignature implementation
 
             /// <summary>

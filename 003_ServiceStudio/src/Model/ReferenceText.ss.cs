@@ -234,6 +234,7 @@ namespace ServiceStudio.Model {
 			/// instance factory declared here.
 			/// </summary>
 			public sealed partial class Kind : AbstractSingleRecordTableKind<ShowRecord.Kind> {
+				private static readonly Icon _icon;
 				#region AbstractObject Members
 
 				public override string TagName {

@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Flows;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
@@ -26,8 +25,12 @@ using BridaNia.Model.UI.Web;
 
 namespace ServiceStudio.Model;
 
-public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme, IParent<ReferenceInvisibleWebStyleSheet>, IParent<ReferenceThemeValues>, IParent<ReferenceWebStyleSheet>
+public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme, IParent<ReferenceInvisibleWebStyleSheet>, IParent<ReferenceThemeValues>, IParent<ReferenceWebStyleSheet>, IWebThemeSignature, IObjectWithInvisibleWebStyleSheet, ITopLevelReferenceElement
 {
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region IThemeSignature Members
 
     string IThemeSignature.CreatedBy

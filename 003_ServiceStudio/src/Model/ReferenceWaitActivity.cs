@@ -928,7 +928,7 @@ namespace ServiceStudio.Model
 
             // Text resources are visited only when a Timeout exists and its kind reports
             // translation resources for it.
-            if (Timeout != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Expression, "Timeout", Timeout))
+            if (Timeout != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Timeout", Timeout))
                 Timeout.ApplyToTextResources(action);
         }
         #endregion

@@ -5,15 +5,11 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
-using ServiceStudio.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
-using ServiceStudio.WebWidgets;
-using ServiceStudio.Properties;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Plugins;
-using ServiceStudio.Model.Interfaces;
+using global::ServiceStudio.Model.Interfaces;
 
 
 

@@ -21,6 +21,15 @@ namespace ServiceStudio.Model
    public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock,
       ServiceStudio.Model.Interfaces.IReferenceWebBlock
    {
+      private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters;
+      private ISSSequence<Variables.ReferenceReferenceParameter> _referenceParameters;
+      private ISSCollection<Variables.ReferenceCustomRuntimeProperty> _customRuntimeProperties;
+      private Variables.ReferenceValidRuntimeProperty _validRuntimeProperty;
+      private JavaScript _javaScript;
+      private ReferenceWebStyleSheet _styleSheet;
+      private ISSSequence<AbstractReferenceTopLevelWidget> _referenceWidgets;
+      private ISSCollection<ReferenceWebBlockCustomEvent> _customEvents;
+      private RichJavaScript _onRenderJavascript;
       #region IChildParent
       
       /// <summary>

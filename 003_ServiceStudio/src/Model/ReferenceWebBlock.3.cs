@@ -20,6 +20,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Common;
 using System;
 using System.Diagnostics.CodeAnalysis;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -42,31 +43,31 @@ namespace ServiceStudio.Model
             // its own IsAllowedIn check against this block.
             switch(collectionIndex)
             {
-                case CollectionIndex.ReferenceWebBlock_InputParameters:
+                case CollectionIndex.InputParameters:
                     return childKind == ReferenceSerializableInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceParameters:
+                case CollectionIndex.ReferenceParameters:
                     return childKind == ReferenceReferenceParameter.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_CustomRuntimeProperties:
+                case CollectionIndex.CustomRuntimeProperties:
                     return childKind == ReferenceCustomRuntimeProperty.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_ValidRuntimeProperty:
+                case CollectionIndex.ValidRuntimeProperty:
                     return childKind == ReferenceValidRuntimeProperty.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_JavaScript:
+                case CollectionIndex.JavaScript:
                     return childKind == JavaScript.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_StyleSheet:
+                case CollectionIndex.StyleSheet:
                     return childKind == ReferenceWebStyleSheet.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceWidgets:
+                case CollectionIndex.ReferenceWidgets:
                     return childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferableWebBlock_CustomEvents:
+                case CollectionIndex.CustomEvents:
                     return childKind == ReferenceWebBlockCustomEvent.Kind.Instance && childKind.IsAllowedIn(this);
 
-                case CollectionIndex.ReferableWebBlock_OnRenderJavascript:
+                case CollectionIndex.OnRenderJavascript:
                     return childKind == RichJavaScript.Kind.Instance && childKind.IsAllowedIn(this);
 
                 default:
@@ -85,31 +86,31 @@ namespace ServiceStudio.Model
             // it is empty when the slot is null.
             switch(collectionIndex)
             {
-                case CollectionIndex.ReferenceWebBlock_InputParameters:
+                case CollectionIndex.InputParameters:
                     return _inputParameters;
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceParameters:
+                case CollectionIndex.ReferenceParameters:
                     return _referenceParameters;
 
-                case CollectionIndex.ReferenceWebBlock_CustomRuntimeProperties:
+                case CollectionIndex.CustomRuntimeProperties:
                     return _customRuntimeProperties;
 
-                case CollectionIndex.ReferenceWebBlock_ValidRuntimeProperty:
+                case CollectionIndex.ValidRuntimeProperty:
                     return _validRuntimeProperty.ToSSSequence();
 
-                case CollectionIndex.ReferenceWebBlock_JavaScript:
+                case CollectionIndex.JavaScript:
                     return _javaScript.ToSSSequence();
 
-                case CollectionIndex.ReferenceWebBlock_StyleSheet:
+                case CollectionIndex.StyleSheet:
                     return _styleSheet.ToSSSequence();
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceWidgets:
+                case CollectionIndex.ReferenceWidgets:
                     return _referenceWidgets;
 
-                case CollectionIndex.ReferableWebBlock_CustomEvents:
+                case CollectionIndex.CustomEvents:
                     return _customEvents;
 
-                case CollectionIndex.ReferableWebBlock_OnRenderJavascript:
+                case CollectionIndex.OnRenderJavascript:
                     return _onRenderJavascript.ToSSSequence();
 
                 default:
@@ -126,16 +127,16 @@ namespace ServiceStudio.Model
         {
             switch(collectionIndex)
             {
-                 case CollectionIndex.ReferenceWebBlock_InputParameters:
+                 case CollectionIndex.InputParameters:
                     // With the feature off, the collection must still be read-only at this point.
                     // With it on, it may also be writable when this index can hold system objects.
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     // Empty means nothing was put in before loading, so a fresh collection of
@@ -146,7 +147,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
 
                     // Keep the old reference before the field is replaced; the copy below reads
                     // from it.
@@ -160,14 +161,14 @@ namespace ServiceStudio.Model
                     _inputParameters.AddAll(inputParameters);
                     return;
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceParameters:
+                case CollectionIndex.ReferenceParameters:
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     // Same rule as for input parameters: if the collection is empty, create a
@@ -178,7 +179,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(_referenceParameters.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
 
                     ISSSequence<ReferenceReferenceParameter> referenceParameters = _referenceParameters;
                     
@@ -187,14 +188,14 @@ namespace ServiceStudio.Model
                     _referenceParameters.AddAll(referenceParameters);
                     return;
 
-                case CollectionIndex.ReferenceWebBlock_CustomRuntimeProperties:
+                case CollectionIndex.CustomRuntimeProperties:
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     if (_customRuntimeProperties.IsEmpty())
@@ -203,7 +204,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(_customRuntimeProperties.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
 
                     ISSCollection<ReferenceCustomRuntimeProperty> customRuntimeProperties = _customRuntimeProperties;
                     
@@ -213,14 +214,14 @@ namespace ServiceStudio.Model
                     _customRuntimeProperties.AddAll(customRuntimeProperties);
                     return;
 
-                 case CollectionIndex.ReferenceWebBlock_ReferenceWidgets:
+                 case CollectionIndex.ReferenceWidgets:
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_referenceWidgets.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWidgets.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_referenceWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     if (_referenceWidgets.IsEmpty())
@@ -229,7 +230,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(_referenceWidgets.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWidgets.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
 
                     ISSSequence<AbstractReferenceTopLevelWidget> referenceWidgets = _referenceWidgets;
                     
@@ -238,14 +239,14 @@ namespace ServiceStudio.Model
                     _referenceWidgets.AddAll(referenceWidgets);
                     return;
 
-                case CollectionIndex.ReferableWebBlock_CustomEvents:
+                case CollectionIndex.CustomEvents:
                     if (!Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_customEvents.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_customEvents.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     if (_customEvents.IsEmpty())
@@ -254,7 +255,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                    DebugExtensions.MustBeTrue(_customEvents.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.All(x => x.FromSystemStructure)); // This should only be reached if looking for system properties.
 
                     ISSCollection<ReferenceWebBlockCustomEvent> customEvents = _customEvents;
                     
@@ -281,31 +282,31 @@ namespace ServiceStudio.Model
             // have no items.
             switch(collectionIndex)
             {
-                case CollectionIndex.ReferenceWebBlock_InputParameters:
+                case CollectionIndex.InputParameters:
                     return InputParameters.IsEmpty();
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceParameters:
+                case CollectionIndex.ReferenceParameters:
                     return ReferenceParameters.IsEmpty();
 
-                case CollectionIndex.ReferenceWebBlock_CustomRuntimeProperties:
+                case CollectionIndex.CustomRuntimeProperties:
                     return CustomRuntimeProperties.IsEmpty();
 
-                case CollectionIndex.ReferenceWebBlock_ValidRuntimeProperty:
+                case CollectionIndex.ValidRuntimeProperty:
                     return ValidRuntimeProperty == null;
 
-                case CollectionIndex.ReferenceWebBlock_JavaScript:
+                case CollectionIndex.JavaScript:
                     return JavaScript == null;
 
-                case CollectionIndex.ReferenceWebBlock_StyleSheet:
+                case CollectionIndex.StyleSheet:
                     return StyleSheet == null;
 
-                case CollectionIndex.ReferenceWebBlock_ReferenceWidgets:
+                case CollectionIndex.ReferenceWidgets:
                     return ReferenceWidgets.IsEmpty();
 
-                case CollectionIndex.ReferableWebBlock_CustomEvents:
+                case CollectionIndex.CustomEvents:
                     return CustomEvents.IsEmpty();
 
-                case CollectionIndex.ReferableWebBlock_OnRenderJavascript:
+                case CollectionIndex.OnRenderJavascript:
                     return OnRenderJavascript == null;
 
                 default:

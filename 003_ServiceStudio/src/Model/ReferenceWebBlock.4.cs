@@ -19,8 +19,8 @@ using BridaNia.Model.UI.Web;
 using MetaFactory = BridaNia.Model.UI.Web.MetaFactory;
 using DataActionView = BridaNia.Model.UI.Aggregates.DataActionView;
 using ScreenActionView = BridaNia.Model.UI.Aggregates.ScreenActionView;
-using ServiceStudio.Plugins;
 using ServiceStudio.Framework;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
             // Change tracking is turned off only when the child asks to ignore it; the original
             // change metadata and its owner are passed along so listeners can see which nested
             // change caused this update.
-            OnCollectionUpdate(ReferenceWidgetsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, changeTrackingYesNo: !ignoreChangeTracking);
+            OnCollectionUpdate(ReferenceWidgetsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
             OnAfterChildUpdated(child);
         }
@@ -140,7 +140,7 @@ namespace ServiceStudio.Model
 
         void IParent<ReferenceWebBlockCustomEvent>.OnChildUpdate(ReferenceWebBlockCustomEvent child, Metadata? originalChangeMetadata, AbstractObject? originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            OnCollectionUpdate(CustomEventsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, changeTrackingYesNo: !ignoreChangeTracking);
+            OnCollectionUpdate(CustomEventsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
             OnAfterChildUpdated(child);
         }
@@ -194,7 +194,7 @@ namespace ServiceStudio.Model
 
         void IParent<RichJavaScript>.OnChildUpdate(RichJavaScript child, Metadata? originalChangeMetadata, AbstractObject? originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            OnCollectionUpdate(OnRenderJavascriptCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, changeTrackingYesNo: !ignoreChangeTracking);
+            OnCollectionUpdate(OnRenderJavascriptCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
             OnAfterChildUpdated(child);
         }

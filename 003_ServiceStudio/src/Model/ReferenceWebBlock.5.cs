@@ -6,7 +6,6 @@ using ServiceStudio.Undo;
 using System;
 using System.Drawing;
 using EditableObject = ServiceStudio.Model.Interfaces.IObject;
-using ReferenceWidget = ServiceStudio.Model.Interfaces.IReferenceWidget;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Interfaces;
@@ -170,24 +169,24 @@ namespace ServiceStudio.Model
         // sharing an index would make the two collections indistinguishable to code that looks
         // them up by index. The second argument is a display name, and it is null for most
         // collections here.
-        public static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-        public static CollectionMetadata ReferenceParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceParameters, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceReferenceParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-        public static CollectionMetadata CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomRuntimeProperties, "RuntimeProperties", false, false, false, false, true, true, false, null, "All", false, typeof(Variables.ReferenceCustomRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
+        public static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceSerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+        public static CollectionMetadata ReferenceParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceParameters, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceReferenceParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+        public static CollectionMetadata CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomRuntimeProperties, "RuntimeProperties", false, false, false, false, true, true, false, null, "All", false, typeof(Variables.ReferenceCustomRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
         // The Kind type passed here is that of the single child element, not a collection element
         // type, matching the single-object accessor above.
-        public static CollectionMetadata ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(CollectionIndex.ValidRuntimeProperty, null, false, false, true, true, false, false, false, null, "All", false, typeof(Variables.ReferenceValidRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
+        public static CollectionMetadata ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ValidRuntimeProperty, null, false, false, true, true, false, false, false, null, "All", false, typeof(Variables.ReferenceValidRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
         // JavaScript and StyleSheet use "Interface" where every other collection uses "All". Keep
         // that string as it stands when copying one of these entries as a template for another.
-        public static CollectionMetadata JavaScriptCollectionMetadata = new CollectionMetadata(CollectionIndex.JavaScript, null, false, false, true, true, false, true, false, null, "Interface", false, typeof(Model.JavaScript.Kind), false, false, false, false, false, false, false, false, false, false);
-        public static CollectionMetadata StyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.StyleSheet, null, false, false, true, true, false, false, false, null, "Interface", false, typeof(ReferenceWebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static CollectionMetadata JavaScriptCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.JavaScript, null, false, false, true, true, false, true, false, null, "Interface", false, typeof(Model.JavaScript.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static CollectionMetadata StyleSheetCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.StyleSheet, null, false, false, true, true, false, false, false, null, "Interface", false, typeof(ReferenceWebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
         // This is the only collection typed by AbstractReferenceTopLevelWidgetKind rather than a
         // nested Kind type, because its elements are of several concrete widget types.
-        public static CollectionMetadata ReferenceWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceWidgets, null, false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, false);
-        public static CollectionMetadata CustomEventsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomEvents, null, false, false, false, false, true, true, false, null, "All", false, typeof(ReferenceWebBlockCustomEvent.Kind), false, false, false, true, false, true, false, false, false, false);
+        public static CollectionMetadata ReferenceWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceWidgets, null, false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, false);
+        public static CollectionMetadata CustomEventsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomEvents, null, false, false, false, false, true, true, false, null, "All", false, typeof(ReferenceWebBlockCustomEvent.Kind), false, false, false, true, false, true, false, false, false, false);
         // OnRenderJavascript holds a RichJavaScript, while the JavaScript slot holds a plain
         // JavaScript object. Each metadata entry names its own Kind type, so the two are not
         // interchangeable.
-        public static CollectionMetadata OnRenderJavascriptCollectionMetadata = new CollectionMetadata(CollectionIndex.OnRenderJavascript, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, false, false);
+        public static CollectionMetadata OnRenderJavascriptCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnRenderJavascript, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, false, false);
 
         #endregion
 

@@ -33,8 +33,11 @@ namespace ServiceStudio.Model
         IObjectWithDescription, IObjectWithChangeTracking, IServerWebBlock, IServerPlaceholdersProvider, IReferedByName, IWebBlock,
         IInputParametersProvider, IPlaceholdersProvider, IWebWidgetOwner, IWidgetOwner, ITopLevelWidgetParent, IContentObject,
         IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, INodeWithFlowInNameUsedInReference, IReferenceParametersProvider,
-        IObjectWithSizeProperties, ICustomEventsProvider, IBreakpointable, IObjectWithCustomizableIcon, IReferenceWebBlock
+        IObjectWithSizeProperties, ICustomEventsProvider, IBreakpointable, IObjectWithCustomizableIcon, IReferenceWebBlock, IArgumentParametersProvider<IServerPlaceholderWidget>, IInputOrReferenceParametersProvider<IReferenceParameter>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         IEnumerable<IReferenceParameter> IArgumentParametersProvider<IReferenceParameter>.Parameters
         {
             get { return ReferenceParameters.Cast<IReferenceParameter>(); }

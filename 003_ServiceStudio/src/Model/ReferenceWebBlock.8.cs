@@ -12,7 +12,6 @@ using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Editors;
 using Action= ServiceStudio.Model.Actions.Action;
-using ModelResources = ServiceStudio.Model.Resources;
 using ServiceStudio.Import;
 
 using ServiceStudio.Commands;
@@ -24,7 +23,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.Actions;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 
 
@@ -49,6 +47,7 @@ namespace ServiceStudio.Model
 		IObjectWithCustomizableIcon,
 		IReferenceWebBlock
 	{
+		private string _placeholdersString;
 
 		private VisitorResult CallOnEnterOfVisitor(RecursiveWidgetVisitor visitor)
 		{
@@ -505,7 +504,7 @@ namespace ServiceStudio.Model
 
 			public override global::BridaNia.MetaModel.Enumerations.RuntimeKind RuntimeKind
 			{
-				get { return Enumerations.RuntimeKind.WebBlock; }
+				get { return global::BridaNia.MetaModel.Enumerations.RuntimeKind.WebBlock; }
 			}
 
 			public override bool IsCompilationUnit

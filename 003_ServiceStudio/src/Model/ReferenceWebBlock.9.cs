@@ -12,7 +12,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebWidgets;
 
 namespace ServiceStudio.Model
 {

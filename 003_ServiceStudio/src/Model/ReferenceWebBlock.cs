@@ -20,6 +20,26 @@ namespace ServiceStudio.Model {
 		IBlockSignature,
 		IWebBlockSignature,
 		IObjectWithCustomizableIcon {
+		private string _name;
+		private string _description;
+		private int? _cache;
+		private bool _hasValidationBehavior;
+		private byte[] _image;
+		private bool _callsNotifyWidget;
+		private bool _containsInvalidEmailWidgets;
+		private bool _hidden;
+		private bool _isNotAjaxSelfRefreshable;
+		private bool _includeRuntimeJavascript;
+		private string _createdBy;
+		private string _lastModifiedBy;
+		private DateTime _lastModifiedDate;
+		private string _lastMergedBy;
+		private DateTime _lastMergedDate;
+		private ObjectKey _originalKey;
+		private string _originalName;
+		private Guid _fullSignatureHash;
+		private Guid _compatibilitySignatureHash;
+		private IEnumerable<PropertyDescriptor> properties;
 		/// <summary>
 		/// These explicit members expose the stored properties through the signature interfaces
 		/// without adding public API of their own.

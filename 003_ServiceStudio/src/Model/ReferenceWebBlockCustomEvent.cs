@@ -9,7 +9,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.Verify;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -20,11 +19,25 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.ObjectKeys;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, IBlockEventSignature, IParent<ReferenceGenericInputParameter>
+    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, IBlockEventSignature, IParent<ReferenceGenericInputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private ObjectKey _originalKey;
+        private ISSSequence<ReferenceGenericInputParameter> _inputParameters;
+        private static readonly Func<ReferenceWebBlockCustomEvent, ObjectKey> _originalKeyGetter;
+        private static readonly Func<ReferenceWebBlockCustomEvent, ISSSequence<ReferenceGenericInputParameter>> _inputParametersGetter;
+        private static readonly Action<ReferenceWebBlockCustomEvent, ObjectKey> _originalKeySetter;
+        private static readonly Action<ReferenceWebBlockCustomEvent, ISSSequence<ReferenceGenericInputParameter>> _inputParametersSetter;
+        public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+        public static readonly CollectionMetadata InputParametersCollectionMetadata;
+        public static readonly PropertyDescriptor<ReferenceWebBlockCustomEvent, ObjectKey> OriginalKeyPropertyDescriptor;
         public sealed class Kind : AbstractCustomEventKind<Kind>
         {
             public override string TagName
@@ -306,12 +319,12 @@ namespace ServiceStudio.Model
                 yield return InputParametersCollectionMetadata;
                 yield break;
             }
-            if (typeof(Type) == typeof(ServiceStudio.Variables.AbstractInputParameter))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
                 yield break;
             }
-            if (typeof(Type) == typeof(ServiceStudio.Variables.ReferenceGenericInputParameter))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
                 yield break;
@@ -394,12 +407,12 @@ namespace ServiceStudio.Model
                 yield return InputParametersCollectionMetadata;
                 yield break;
             }
-            if (typeof(Type) == typeof(ServiceStudio.Variables.AbstractInputParameter))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
                 yield break;
             }
-            if (typeof(Type) == typeof(ServiceStudio.Variables.ReferenceGenericInputParameter))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
                 yield break;
@@ -408,7 +421,7 @@ namespace ServiceStudio.Model
         }
         #endregion
 
-        public ISSSequence<ServiceStudio.Variables.ReferenceGenericInputParameter> InputParameters
+        public ISSSequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter> InputParameters
         {
             [System.Diagnostics.DebuggerNonUserCode]
             get { return _inputParameters; }
@@ -430,7 +443,7 @@ namespace ServiceStudio.Model
             ReferenceWebBlockCustomEvent foreign = (ReferenceWebBlockCustomEvent)Match.ForeignObject;
             // When the merge match says to skip the input parameter collection, the local order is
             // kept as is.
-            if (!Match.SkipProperty(CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters))
+            if (!Match.SkipProperty(CollectionIndex.InputParameters))
             {
                 // A null sequence here skips the order merge. A collection update is raised only
                 // when MergeOrderWith reports that the order actually changed.
@@ -454,7 +467,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters)
+            if (collectionIndex == CollectionIndex.InputParameters)
             {
                 // The child must be exactly the reference generic input parameter kind and must
                 // also accept this event as its parent.
@@ -465,7 +478,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters)
+            if (collectionIndex == CollectionIndex.InputParameters)
             {
                 return _inputParameters;
             }
@@ -474,7 +487,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters)
+            if (collectionIndex == CollectionIndex.InputParameters)
             {
                 // Load-time rule: the incoming collection must still be read-only, or, when the
                 // feature flag allows writable collections with system objects, this collection
@@ -488,9 +501,9 @@ namespace ServiceStudio.Model
  				// On load the collection may already hold system-defined parameters; when empty it
  				// is simply replaced by a sequence sized to the capacity, otherwise those entries
  				// are kept and placed first.
- 				if (_inputParameters.IsEmpty<ServiceStudio.Variables.ReferenceGenericInputParameter>())
+ 				if (_inputParameters.IsEmpty<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>())
  				{
- 					_inputParameters = this.CreateSSSequence<ServiceStudio.Variables.ReferenceGenericInputParameter>(InputParametersCollectionMetadata, capacity);
+ 					_inputParameters = this.CreateSSSequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>(InputParametersCollectionMetadata, capacity);
  				}
  				else
  				{
@@ -499,7 +512,7 @@ namespace ServiceStudio.Model
  					// sequence is sized for both, for example 2 existing plus a capacity of 3
  					// gives 5, so the loaded children fit without regrowth.
  					var tmpCollection = _inputParameters;
- 					_inputParameters = this.CreateSSSequence<ServiceStudio.Variables.ReferenceGenericInputParameter>(InputParametersCollectionMetadata, capacity + tmpCollection.Count);
+ 					_inputParameters = this.CreateSSSequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>(InputParametersCollectionMetadata, capacity + tmpCollection.Count);
  					_inputParameters.AddAll(tmpCollection);
  				}
                 // Returning here keeps the base class from initializing a collection it does not
@@ -511,9 +524,9 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters)
+            if (collectionIndex == CollectionIndex.InputParameters)
             {
-                return InputParameters.IsEmpty<ServiceStudio.Variables.ReferenceGenericInputParameter>();
+                return InputParameters.IsEmpty<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>();
             }
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -581,7 +594,7 @@ namespace ServiceStudio.Model
             OriginalKeyPropertyMetadata = new PropertyMetadata("OriginalKey", "OriginalKey", true, string.Empty, true, false, false, false, false, false, false, true, false, false, false, false, false, true, null);
             _inputParametersGetter = obj => obj._inputParameters;
             _inputParametersSetter = (obj, val) => obj._inputParameters = val;
-            InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Variables.ReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
             Func<ReferenceWebBlockCustomEvent, ObjectKey> originalKeyPropertyGetter = obj => obj.OriginalKey;
             Action<ReferenceWebBlockCustomEvent, ObjectKey> originalKeyPropertySetter = (obj, val) => obj.OriginalKey = val;
             OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferenceWebBlockCustomEvent, ObjectKey>(
@@ -606,7 +619,7 @@ namespace ServiceStudio.Model
         private ReferenceWebBlockCustomEvent(ObjectKey key)
             : base(key)
         {
-            _inputParameters = Collections.EmptySequence<ServiceStudio.Variables.ReferenceGenericInputParameter>();
+            _inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>();
         }
 
         /// <summary>
@@ -617,10 +630,10 @@ namespace ServiceStudio.Model
         public ReferenceWebBlockCustomEvent(ServiceStudio.Undo.IUndoDeserializer reader)
             : base(reader)
         {
-            _inputParameters = Collections.EmptySequence<ServiceStudio.Variables.ReferenceGenericInputParameter>();
+            _inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>();
             reader.Read(out _originalKey);
             reader.Read(out _inputParameters);
-            if (_inputParameters == null) _inputParameters = Collections.EmptySequence<ServiceStudio.Variables.ReferenceGenericInputParameter>();
+            if (_inputParameters == null) _inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>();
         }
 
         #endregion
@@ -664,7 +677,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(InputParametersCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters);}
+                loader.LoadChildren(this, CollectionIndex.InputParameters);}
 
         public override void SaveChildren(IXmlSerializer saver)
         {
@@ -698,7 +711,7 @@ namespace ServiceStudio.Model
             {
                 if (!IsReadOnly)
                 {
-                    return this.AbstractObjectKind.AllowImportOf(this, ServiceStudio.Variables.AbstractGenericInputParameterKind<ServiceStudio.Variables.ReferenceGenericInputParameter.Kind>.Instance, tagName => null);
+                    return this.AbstractObjectKind.AllowImportOf(this, global::ServiceStudio.Model.Variables.AbstractGenericInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter.Kind>.Instance, tagName => null);
                 }
                 return false;
             }
@@ -706,7 +719,7 @@ namespace ServiceStudio.Model
 
         AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind
         {
-            get { return ServiceStudio.Variables.AbstractGenericInputParameterKind<ServiceStudio.Variables.ReferenceGenericInputParameter.Kind>.Instance; }
+            get { return global::ServiceStudio.Model.Variables.AbstractGenericInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter.Kind>.Instance; }
         }
 
         /// <summary>
@@ -806,7 +819,7 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>
                     {
                         ReferenceWebBlockCustomEvent.OriginalKeyPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceWebBlockCustomEvent_InputParameters, "InputParameters"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
                         };
                 }
                 return specificProperties;

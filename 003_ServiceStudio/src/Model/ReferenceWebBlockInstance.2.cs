@@ -1,4 +1,5 @@
 using System.Linq;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -7,8 +8,11 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Implements the Web Block Instance widget, which treats the instantiation of a Web Block.
         /// </summary>
-        public sealed partial class ReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IClientPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance
+        public sealed partial class ReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IClientPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>
         {
+            public static readonly PropertyDescriptors.ReferedByNamePropertyDescriptor<ReferenceWebBlockInstance, Interfaces.IClientWebBlock> SourceWebBlockPropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<ReferenceWebBlockInstance> PreviousSourceWebBlockValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceWebBlockInstance, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor;
             /// <summary>
             /// Static field accessors give direct access to the backing fields without going
             /// through the property setters.
@@ -302,7 +306,7 @@ namespace ServiceStudio.Model
 
                 // Cleanup is expected only while change tracking is off. The field is cleared
                 // directly, with no setter, no previous value recorded and no update event raised.
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 
                 // The reference is compared by identity, not by name, so only the exact removed
                 // object clears it.

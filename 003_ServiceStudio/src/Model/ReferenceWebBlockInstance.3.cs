@@ -26,6 +26,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind
             {
+                private static readonly Icon _icon;
                 #region Properties
 
                 /// <summary>

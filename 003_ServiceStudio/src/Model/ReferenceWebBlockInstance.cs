@@ -1,3 +1,4 @@
+using static BridaNia.Model.Enumerations.CultureExtensions;
 namespace ServiceStudio.Model
 {	
 	using global::System;
@@ -35,7 +36,13 @@ namespace ServiceStudio.Model
 			global::ServiceStudio.Model.Interfaces.IPlaceholdersConsumer,
 			global::ServiceStudio.Model.Interfaces.IClientPlaceholdersConsumer,
 			global::ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IParent<ReferenceArgument>, IParent<ServiceStudio.Model.NRWebWidgets.ReferencePlaceholderArgument>
-		{		
+		{
+			private IClientWebBlock _sourceWebBlock;
+			private PreviousValue _previousSourceWebBlockValue;
+			private DesignMode _designMode;
+			private ISSCollection<ReferenceArgument> _arguments;
+			private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments;
+			private IEnumerable<PropertyDescriptor> properties;		
 	
 			#region IWidgetSignature
 

@@ -25,6 +25,9 @@ namespace ServiceStudio.Model {
     
     public sealed partial class ReferenceWebFlow : AbstractObject, IPassiveTopLevelReferenceElement,
         IReferenceWebFlow, IObjectWithDescription, IObjectWithModelFolder {
+        private ISSCollection<ReferenceWebScreen> _referenceWebScreens;
+        private ISSCollection<ReferenceWebBlock> _referenceWebBlocks;
+        private ReferenceFlowExceptionHandlingFlow _flowExceptionHandler;
         
         /// <summary>
         /// Lists the collections that may hold an element of the given type, either directly or
@@ -509,10 +512,10 @@ namespace ServiceStudio.Model {
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             if ((collectionIndex == CollectionIndex.ReferenceWebBlocks)) {
                 if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                    DebugExtensions.MustBeTrue((_referenceWebBlocks.IsReadOnly || collectionIndex.MayContainSystemObjects()));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((_referenceWebBlocks.IsReadOnly || collectionIndex.MayContainSystemObjects()));
                 }
                 else {
-                    DebugExtensions.MustBeTrue(_referenceWebBlocks.IsReadOnly);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWebBlocks.IsReadOnly);
                 }
                 // The common case: nothing was pre-filled, so a fresh collection of exactly the
                 // given capacity replaces the placeholder.
@@ -522,7 +525,7 @@ namespace ServiceStudio.Model {
                 }
                 // Only system-structure items may exist before load. Anything else would mean the
                 // collection was filled twice.
-                DebugExtensions.MustBeTrue(_referenceWebBlocks.All(((x) => 
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWebBlocks.All(((x) => 
                                 x.FromSystemStructure)));
                 ISSCollection<ReferenceWebBlock> oldCollection = _referenceWebBlocks;
                 // The new collection is sized for the old items plus the items to load. For
@@ -535,10 +538,10 @@ namespace ServiceStudio.Model {
             }
             if ((collectionIndex == CollectionIndex.ReferenceWebScreens)) {
                 if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                    DebugExtensions.MustBeTrue((_referenceWebScreens.IsReadOnly || collectionIndex.MayContainSystemObjects()));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((_referenceWebScreens.IsReadOnly || collectionIndex.MayContainSystemObjects()));
                 }
                 else {
-                    DebugExtensions.MustBeTrue(_referenceWebScreens.IsReadOnly);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWebScreens.IsReadOnly);
                 }
                 // Same steps as for the blocks above: replace when empty, otherwise copy the
                 // system-structure screens into a larger collection.
@@ -546,7 +549,7 @@ namespace ServiceStudio.Model {
                     _referenceWebScreens = Collections.CreateSSCollection<ReferenceWebScreen>(this, ReferenceWebScreensCollectionMetadata, capacity);
                     return;
                 }
-                DebugExtensions.MustBeTrue(_referenceWebScreens.All(((x) => 
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceWebScreens.All(((x) => 
                                 x.FromSystemStructure)));
                 ISSCollection<ReferenceWebScreen> oldCollection = _referenceWebScreens;
                 // Capacity is the incoming count plus the screens already present. For example, 3
@@ -584,7 +587,7 @@ namespace ServiceStudio.Model {
                 // placeholder with a real collection is recorded for undo.
                 this.ReferenceWebScreens = Collections.Initialize(this._referenceWebScreens, this, ReferenceWebScreensCollectionMetadata);
                 // The add must succeed. A false result means the child was already present.
-                DebugExtensions.AndCheckResult(this.ReferenceWebScreens.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceWebScreens.Add(child));
             }
             );
             // Child-added hooks run before the collection update notice, so handlers of that
@@ -602,7 +605,7 @@ namespace ServiceStudio.Model {
             int oldPositionWithin = -1;
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                 // The remove must succeed. A false result means the child was not in this flow.
-                DebugExtensions.AndCheckResult(this.ReferenceWebScreens.Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceWebScreens.Remove(child));
             }
             );
             OnCollectionUpdate(ReferenceWebScreensCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
@@ -637,7 +640,7 @@ namespace ServiceStudio.Model {
         void IParent<ReferenceWebBlock>.AddChild(ReferenceWebBlock child, bool isLazyLoading) {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                 this.ReferenceWebBlocks = Collections.Initialize(this._referenceWebBlocks, this, ReferenceWebBlocksCollectionMetadata);
-                DebugExtensions.AndCheckResult(this.ReferenceWebBlocks.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceWebBlocks.Add(child));
             }
             );
             OnAfterChildAdded(child);
@@ -651,7 +654,7 @@ namespace ServiceStudio.Model {
         void IParent<ReferenceWebBlock>.RemoveChild(ReferenceWebBlock child) {
             int oldPositionWithin = -1;
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-                DebugExtensions.AndCheckResult(this.ReferenceWebBlocks.Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ReferenceWebBlocks.Remove(child));
             }
             );
             OnCollectionUpdate(ReferenceWebBlocksCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);

@@ -5,6 +5,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -34,7 +35,7 @@ namespace ServiceStudio.Model
             // the handler already in place.
             OnAfterChildAdded(child);
 
-            OnCollectionUpdate(this.FlowExceptionHandlerCollectionMetadata,
+            OnCollectionUpdate(FlowExceptionHandlerCollectionMetadata,
                                 UpdateReason.ChildCreated,
                                 null,
                                 null);
@@ -54,7 +55,7 @@ namespace ServiceStudio.Model
                     this.FlowExceptionHandler = null;
                 });
 
-            OnCollectionUpdate(this.FlowExceptionHandlerCollectionMetadata,
+            OnCollectionUpdate(FlowExceptionHandlerCollectionMetadata,
                                 UpdateReason.ChildDeleted,
                                 null,
                                 null);
@@ -65,7 +66,7 @@ namespace ServiceStudio.Model
 
         void IParent<ReferenceFlowExceptionHandlingFlow>.OnChildUpdate(ReferenceFlowExceptionHandlingFlow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
-            OnCollectionUpdate(this.FlowExceptionHandlerCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+            OnCollectionUpdate(FlowExceptionHandlerCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
 

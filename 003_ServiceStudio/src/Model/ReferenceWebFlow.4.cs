@@ -19,6 +19,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class ReferenceWebFlow : AbstractObject, ITopLevelReferenceElement, IScreenFlow, IReferenceWebFlow
     {
+        private static List<IPropertyDescriptor> specificProperties;
         //NOTE: Be careful when adding properties to this element because, on read only spaces, it might make "internal" the element of the parent type
         //because it doesn't have properties.
         #region Initialization

@@ -28,6 +28,8 @@ namespace ServiceStudio.Model
         IWebFlowSignature,
         IPassiveTopLevelReferenceElement
     {
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         protected override List<PropertyDescriptors.IPropertyDescriptor> PropertyCollection
         {
             get

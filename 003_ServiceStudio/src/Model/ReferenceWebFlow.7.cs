@@ -6,7 +6,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 
 using CollectionMetadata = ServiceStudio.Undo.CollectionMetadata;
-using ServiceAction = ServiceStudio.Model.ServerWeb.ServiceAction;
 using DataStructureWithDictionary = ServiceStudio.Common.Pair<ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Model.WeakReferences.WeakReferenceDictionary>;
 
 namespace ServiceStudio.Model

@@ -10,16 +10,12 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
-using System.Extensions;
 using JetBrains.Annotations;
-using ServiceStudio.Annotations;
 using ServiceStudio.Verify;
-using System.AttributeUsages;
 using System.Diagnostics;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.PluginAPI.Commands;
-using System.Domain;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
@@ -31,6 +27,22 @@ namespace ServiceStudio.Model
     public sealed partial class ReferenceWebFlow
     : AbstractObject, IUIFlowSignature, IFlowSignature, IObjectSignature, IWebFlowSignature, IPassiveTopLevelReferenceElement, IScreenFlow, IReferenceWebFlow
     {
+        private string _name;
+        private string _description;
+        private HTTPSecurityWithCertificates _httpSecurity;
+        private bool _integratedAuthentication;
+        private bool _internalAccess;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private AbstractModelFolder _folder;
+        private IEnumerable<PropertyDescriptor> properties;
         #region IUIFlowSignature
 
         string IUIFlowSignature.CreatedBy

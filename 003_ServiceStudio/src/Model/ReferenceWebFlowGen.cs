@@ -2,6 +2,75 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceWebFlow : AbstractObject, BridaNia.Model.UI.IUIFlowSignature, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.IWebFlowSignature, ServiceStudio.Model.Interfaces.IPassiveTopLevelReferenceElement, ServiceStudio.Model.Interfaces.ITopLevelReferenceElementParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithWritableOriginalName, ServiceStudio.Model.Interfaces.IObjectWithOriginalName, ServiceStudio.Model.Interfaces.IReadOnlyObjectWithMutableName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IScreenFlow, ServiceStudio.Model.Interfaces.IReferenceWebFlow, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
     {
+        private static readonly System.Func<ReferenceWebFlow, string> _nameGetter;
+        private static readonly System.Func<ReferenceWebFlow, string> _descriptionGetter;
+        private static readonly System.Func<ReferenceWebFlow, BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates> _httpSecurityGetter;
+        private static readonly System.Func<ReferenceWebFlow, bool> _integratedAuthenticationGetter;
+        private static readonly System.Func<ReferenceWebFlow, bool> _internalAccessGetter;
+        private static readonly System.Func<ReferenceWebFlow, string> _createdByGetter;
+        private static readonly System.Func<ReferenceWebFlow, string> _lastModifiedByGetter;
+        private static readonly System.Func<ReferenceWebFlow, System.DateTime> _lastModifiedDateGetter;
+        private static readonly System.Func<ReferenceWebFlow, string> _lastMergedByGetter;
+        private static readonly System.Func<ReferenceWebFlow, System.DateTime> _lastMergedDateGetter;
+        private static readonly System.Func<ReferenceWebFlow, BridaNia.ObjectKeys.ObjectKey> _originalKeyGetter;
+        private static readonly System.Func<ReferenceWebFlow, string> _originalNameGetter;
+        private static readonly System.Func<ReferenceWebFlow, System.Guid> _fullSignatureHashGetter;
+        private static readonly System.Func<ReferenceWebFlow, System.Guid> _compatibilitySignatureHashGetter;
+        private static readonly System.Func<ReferenceWebFlow, AbstractModelFolder> _folderGetter;
+        private static readonly System.Func<ReferenceWebFlow, ISSCollection<ReferenceWebScreen>> _referenceWebScreensGetter;
+        private static readonly System.Func<ReferenceWebFlow, ISSCollection<ReferenceWebBlock>> _referenceWebBlocksGetter;
+        private static readonly System.Func<ReferenceWebFlow, ReferenceFlowExceptionHandlingFlow> _flowExceptionHandlerGetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _nameSetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _descriptionSetter;
+        private static readonly System.Action<ReferenceWebFlow, BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates> _httpSecuritySetter;
+        private static readonly System.Action<ReferenceWebFlow, bool> _integratedAuthenticationSetter;
+        private static readonly System.Action<ReferenceWebFlow, bool> _internalAccessSetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _createdBySetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _lastModifiedBySetter;
+        private static readonly System.Action<ReferenceWebFlow, System.DateTime> _lastModifiedDateSetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _lastMergedBySetter;
+        private static readonly System.Action<ReferenceWebFlow, System.DateTime> _lastMergedDateSetter;
+        private static readonly System.Action<ReferenceWebFlow, BridaNia.ObjectKeys.ObjectKey> _originalKeySetter;
+        private static readonly System.Action<ReferenceWebFlow, string> _originalNameSetter;
+        private static readonly System.Action<ReferenceWebFlow, System.Guid> _fullSignatureHashSetter;
+        private static readonly System.Action<ReferenceWebFlow, System.Guid> _compatibilitySignatureHashSetter;
+        private static readonly System.Action<ReferenceWebFlow, AbstractModelFolder> _folderSetter;
+        private static readonly System.Action<ReferenceWebFlow, ISSCollection<ReferenceWebScreen>> _referenceWebScreensSetter;
+        private static readonly System.Action<ReferenceWebFlow, ISSCollection<ReferenceWebBlock>> _referenceWebBlocksSetter;
+        private static readonly System.Action<ReferenceWebFlow, ReferenceFlowExceptionHandlingFlow> _flowExceptionHandlerSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata HTTPSecurityPropertyMetadata;
+        public static readonly PropertyMetadata IntegratedAuthenticationPropertyMetadata;
+        public static readonly PropertyMetadata InternalAccessPropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+        public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+        public static readonly PropertyMetadata FullSignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata ReferenceWebScreensCollectionMetadata;
+        public static readonly CollectionMetadata ReferenceWebBlocksCollectionMetadata;
+        public static readonly CollectionMetadata FlowExceptionHandlerCollectionMetadata;
+        public static readonly PropertyDescriptors.NamePropertyDescriptor<ReferenceWebFlow> NamePropertyDescriptor;
+        public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<ReferenceWebFlow> DescriptionPropertyDescriptor;
+        public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceWebFlow, BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates> HTTPSecurityPropertyDescriptor;
+        public static readonly PropertyDescriptors.BooleanPropertyDescriptor<ReferenceWebFlow> IntegratedAuthenticationPropertyDescriptor;
+        public static readonly PropertyDescriptors.BooleanPropertyDescriptor<ReferenceWebFlow> InternalAccessPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceWebFlow> CreatedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceWebFlow> LastModifiedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ReferenceWebFlow> LastModifiedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceWebFlow> LastMergedByPropertyDescriptor;
+        public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ReferenceWebFlow> LastMergedDatePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceWebFlow, BridaNia.ObjectKeys.ObjectKey> OriginalKeyPropertyDescriptor;
+        public static readonly PropertyDescriptors.StringPropertyDescriptor<ReferenceWebFlow> OriginalNamePropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceWebFlow, System.Guid> FullSignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceWebFlow, System.Guid> CompatibilitySignatureHashPropertyDescriptor;
+        public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<ReferenceWebFlow, AbstractModelFolder> FolderPropertyDescriptor;
         // Runs once per type, before first use: every static accessor, metadata and descriptor
         // below is ready before any ReferenceWebFlow instance reads or writes a property.
         static ReferenceWebFlow()

@@ -40,6 +40,10 @@ namespace ServiceStudio.Model {
         IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription,
         IObjectWithChangeTracking, IObjectWithCustomizableIcon, IReferenceWebScreen,
         IParent<ReferenceSerializableInputParameter>, IArgumentParametersProvider<IInputParameter>, IInputOrReferenceParametersProvider<IInputParameter> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public sealed class Kind : AbstractObjectKind<Kind> {
             private static readonly Icon icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/WebScreen.ico");

@@ -27,7 +27,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.DragDrop;
     using BridaNia.RuntimeCommon;
 
-    using PluginIMetaInfo = PluginAPI.Model.IMetaInfo;
 
     public sealed partial class ReferenceWebStyleSheet :
         AbstractStyleSheet,
@@ -43,6 +42,33 @@ namespace ServiceStudio.Model
         ICustomCommandTarget,
         IReferer
     {
+        private string _value;
+        private string _userValue;
+        private string _generatedValue;
+        private ISSSequence<ReferenceStyleSheetImage> _referenceStyleSheetImages;
+        private ISSSequence<ReferenceStyleSheetResource> _referenceStyleSheetResources;
+        private static readonly Func<ReferenceWebStyleSheet, string> _valueGetter;
+        private static readonly Func<ReferenceWebStyleSheet, string> _userValueGetter;
+        private static readonly Func<ReferenceWebStyleSheet, string> _generatedValueGetter;
+        private static readonly Func<ReferenceWebStyleSheet, ISSSequence<ReferenceStyleSheetImage>> _referenceStyleSheetImagesGetter;
+        private static readonly Func<ReferenceWebStyleSheet, ISSSequence<ReferenceStyleSheetResource>> _referenceStyleSheetResourcesGetter;
+        private static readonly Action<ReferenceWebStyleSheet, string> _valueSetter;
+        private static readonly Action<ReferenceWebStyleSheet, string> _userValueSetter;
+        private static readonly Action<ReferenceWebStyleSheet, string> _generatedValueSetter;
+        private static readonly Action<ReferenceWebStyleSheet, ISSSequence<ReferenceStyleSheetImage>> _referenceStyleSheetImagesSetter;
+        private static readonly Action<ReferenceWebStyleSheet, ISSSequence<ReferenceStyleSheetResource>> _referenceStyleSheetResourcesSetter;
+        public static readonly PropertyMetadata ValuePropertyMetadata;
+        public static readonly PropertyMetadata UserValuePropertyMetadata;
+        public static readonly PropertyMetadata GeneratedValuePropertyMetadata;
+        public static readonly CollectionMetadata ReferenceStyleSheetImagesCollectionMetadata;
+        public static readonly CollectionMetadata ReferenceStyleSheetResourcesCollectionMetadata;
+        public static readonly StyleSheetPropertyDescriptor<ReferenceWebStyleSheet> ValuePropertyDescriptor;
+        public static readonly StyleSheetPropertyDescriptor<ReferenceWebStyleSheet> UserValuePropertyDescriptor;
+        public static readonly StyleSheetPropertyDescriptor<ReferenceWebStyleSheet> GeneratedValuePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed override AbstractStyleSheetKind AbstractStyleSheetKind => AbstractStyleSheetKind<ReferenceWebStyleSheet.Kind>.Instance;
 
         private void SetValue(string value, SetReason reason)
@@ -356,9 +382,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages:
+                case CollectionIndex.ReferenceStyleSheetImages:
                     return (childKind == AbstractObjectKind<ReferenceStyleSheetImage.Kind>.Instance) && childKind.IsAllowedIn(this);
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources:
+                case CollectionIndex.ReferenceStyleSheetResources:
                     return (childKind == AbstractObjectKind<ReferenceStyleSheetResource.Kind>.Instance) && childKind.IsAllowedIn(this);
                 default:
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -369,9 +395,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages:
+                case CollectionIndex.ReferenceStyleSheetImages:
                     return _referenceStyleSheetImages;
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources:
+                case CollectionIndex.ReferenceStyleSheetResources:
                     return _referenceStyleSheetResources;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -382,7 +408,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages:
+                case CollectionIndex.ReferenceStyleSheetImages:
                     // While the feature flag is off, a collection being loaded must still be the
                     // read-only empty sequence set by the constructor. With the flag on, it may
                     // also be writable if this collection index may hold system objects.
@@ -414,7 +440,7 @@ namespace ServiceStudio.Model
                         _referenceStyleSheetImages.AddAll(oldCollection);
                     }
                     break;
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources:
+                case CollectionIndex.ReferenceStyleSheetResources:
                     // Same load rules as the image collection above, for the resource collection.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -452,9 +478,9 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages:
+                case CollectionIndex.ReferenceStyleSheetImages:
                     return ReferenceStyleSheetImages.IsEmpty();
-                case CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources:
+                case CollectionIndex.ReferenceStyleSheetResources:
                     return ReferenceStyleSheetResources.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -583,7 +609,7 @@ namespace ServiceStudio.Model
             _referenceStyleSheetResourcesGetter = obj => obj._referenceStyleSheetResources;
             _referenceStyleSheetResourcesSetter = (obj, val) => obj._referenceStyleSheetResources = val;
             ReferenceStyleSheetImagesCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages,
+                index: CollectionIndex.ReferenceStyleSheetImages,
                 canHaveMultipleOccurrencesPerObject: false,
                 supportsAddInModal: false,
                 canBeSerialized: true,
@@ -595,7 +621,7 @@ namespace ServiceStudio.Model
                 createSemanticallyEmptyElement: false,
                 kindsAllowed: typeof(ReferenceStyleSheetImage.Kind));
             ReferenceStyleSheetResourcesCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources,
+                index: CollectionIndex.ReferenceStyleSheetResources,
                 canHaveMultipleOccurrencesPerObject: false,
                 supportsAddInModal: false,
                 canBeSerialized: true,
@@ -787,11 +813,11 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(ReferenceStyleSheetImagesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages);
+                loader.LoadChildren(this, CollectionIndex.ReferenceStyleSheetImages);
             }
             if (loader.ShouldLoad(ReferenceStyleSheetResourcesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources);
+                loader.LoadChildren(this, CollectionIndex.ReferenceStyleSheetResources);
             }
         }
 
@@ -902,8 +928,8 @@ namespace ServiceStudio.Model
                         ValuePropertyDescriptor,
                         UserValuePropertyDescriptor, 
                         GeneratedValuePropertyDescriptor, 
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetImages, "ReferenceStyleSheetImages"), 
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceWebStyleSheetReferenceStyleSheetResources, "ReferenceStyleSheetResources") 
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceStyleSheetImages, "ReferenceStyleSheetImages"), 
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceStyleSheetResources, "ReferenceStyleSheetResources") 
                     };
                 }
                 

@@ -18,8 +18,32 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode
+        public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode, IInputParametersConsumer, IObjectWithPropertiesReferedByName
         {
+            private static readonly Func<RefreshQuery, IRefreshQueryTarget> _targetGetter;
+            private static readonly Func<RefreshQuery, PreviousValue> _previousTargetValueGetter;
+            private static readonly Func<RefreshQuery, ISSCollection<Argument>> _argumentsGetter;
+            private static readonly Func<RefreshQuery, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Func<RefreshQuery, AbstractExpression> _maxRecordsGetter;
+            private static readonly Func<RefreshQuery, AbstractExpression> _startIndexGetter;
+            private static readonly Action<RefreshQuery, IRefreshQueryTarget> _targetSetter;
+            private static readonly Action<RefreshQuery, PreviousValue> _previousTargetValueSetter;
+            private static readonly Action<RefreshQuery, ISSCollection<Argument>> _argumentsSetter;
+            private static readonly Action<RefreshQuery, ISSSequence<AbstractMetadata>> _metadataSetter;
+            private static readonly Action<RefreshQuery, AbstractExpression> _maxRecordsSetter;
+            private static readonly Action<RefreshQuery, AbstractExpression> _startIndexSetter;
+            public static readonly PropertyMetadata TargetPropertyMetadata;
+            public static readonly PropertyMetadata PreviousTargetValuePropertyMetadata;
+            public static readonly PropertyMetadata MaxRecordsPropertyMetadata;
+            public static readonly PropertyMetadata StartIndexPropertyMetadata;
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly CollectionMetadata MaxRecordsCollectionMetadata;
+            public static readonly CollectionMetadata StartIndexCollectionMetadata;
+            public static readonly RefreshQueryTargetPropertyDescriptor TargetPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<RefreshQuery> PreviousTargetValuePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<RefreshQuery> MaxRecordsPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<RefreshQuery> StartIndexPropertyDescriptor;
             #region Initializers
             /// <summary>
             /// Both MaxRecords and StartIndex must be Integer expressions. Any other expression
@@ -63,16 +87,16 @@ namespace ServiceStudio.Model
                 _metadataGetter = obj => obj._metadata;
                 _metadataSetter = (obj, val) => obj._metadata = val;
 
-                ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.RefreshQuery_Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, false, false, false);
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.RefreshQuery_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
                 _maxRecordsGetter = obj => obj._maxRecords;
                 _maxRecordsSetter = (obj, val) => obj._maxRecords = val;
                 _startIndexGetter = obj => obj._startIndex;
                 _startIndexSetter = (obj, val) => obj._startIndex = val;
 
-                MaxRecordsCollectionMetadata = new CollectionMetadata(CollectionIndex.RefreshQuery_MaxRecords, "MaxRecords", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
-                StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.RefreshQuery_StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                MaxRecordsCollectionMetadata = new CollectionMetadata(CollectionIndex.MaxRecords, "MaxRecords", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
                 Func<RefreshQuery, IRefreshQueryTarget> targetGetter = obj => obj.Target;
                 Action<RefreshQuery, IRefreshQueryTarget> targetSetter = (obj, val) => obj.Target = val;
@@ -91,11 +115,11 @@ namespace ServiceStudio.Model
                     o => PreviousTargetValuePropertyMetadata, previousTargetValueGetter, TargetPropertyDescriptor);
                 MaxRecordsPropertyDescriptor = new ExpressionPropertyDescriptor<RefreshQuery>(
                     new PropertyDescriptorInfo(PropertyType.Expression, "MaxRecords", "Max. Records", null, null, false, false, false, true, true, true, false, obj => null, null),
-                    o => MaxRecordsPropertyMetadata, maxRecordsGetter, null, null, CollectionIndex.RefreshQuery_MaxRecords, MaxRecordsPropertyMetadata, false);
+                    o => MaxRecordsPropertyMetadata, maxRecordsGetter, null, null, CollectionIndex.MaxRecords, MaxRecordsPropertyMetadata, false);
                 // Unlike MaxRecords, StartIndex is gated by the AggregateStartIndex model feature.
                 StartIndexPropertyDescriptor = new ExpressionPropertyDescriptor<RefreshQuery>(
                     new PropertyDescriptorInfo(PropertyType.Expression, "StartIndex", "Start Index", null, null, false, false, false, true, true, true, false, obj => null, ServiceStudio.ModelFeatures.ModelFeatures.AggregateStartIndex),
-                    o => StartIndexPropertyMetadata, startIndexGetter, null, null, CollectionIndex.RefreshQuery_StartIndex, StartIndexPropertyMetadata, false);
+                    o => StartIndexPropertyMetadata, startIndexGetter, null, null, CollectionIndex.StartIndex, StartIndexPropertyMetadata, false);
             }
             #endregion
             #region Constructors
@@ -279,11 +303,11 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)CollectionIndex.RefreshQuery_Arguments);
+                    loader.LoadChildren(this, (ushort)CollectionIndex.Arguments);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)CollectionIndex.RefreshQuery_Metadata);
+                    loader.LoadChildren(this, (ushort)CollectionIndex.Metadata);
                 }
             }
 
@@ -526,12 +550,12 @@ namespace ServiceStudio.Model
                 // The expression's text resources are visited only when the object kind reports
                 // translation resources for that property.
                 if (MaxRecords != null
-                    && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Normal, "MaxRecords", MaxRecords))
+                    && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "MaxRecords", MaxRecords))
                 {
                     MaxRecords.ApplyToTextResources(action);
                 }
                 if (StartIndex != null
-                    && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Normal, "StartIndex", StartIndex))
+                    && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "StartIndex", StartIndex))
                 {
                     StartIndex.ApplyToTextResources(action);
                 }

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using ServiceStudio.DragDrop;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using System.Linq;
@@ -27,6 +26,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class RefreshQuery
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Re-links the node to its target after import or merge and keeps the argument list
             /// aligned with it. Runs the base refresh first, so inherited state is current before
@@ -222,7 +224,7 @@ namespace ServiceStudio.Model
                 {
                     // OnAfterFetch nodes that refer to the parent have cached verification that
                     // depends on this target, so that cache is dropped.
-                    foreach (OnAfterFetch fetch in this.GetParent().ReferersOfType<OnAfterFetch>())
+                    foreach (global::ServiceStudio.Model.NREvents.OnAfterFetch fetch in this.GetParent().ReferersOfType<global::ServiceStudio.Model.NREvents.OnAfterFetch>())
                     {
                         fetch.InvalidateSelfVerifyCache();
                     }
@@ -236,7 +238,7 @@ namespace ServiceStudio.Model
                         {
                             if (abstractQuery.MaxRecords != null)
                             {
-                                this.MaxRecordsPropertyDescriptor.SetValue(this, abstractQuery.MaxRecords);
+                                MaxRecordsPropertyDescriptor.SetValue(this, abstractQuery.MaxRecords);
                             }
                             foreach (var queryArg in abstractQuery.GetArguments())
                             {
@@ -255,8 +257,8 @@ namespace ServiceStudio.Model
                         if (abstractQuery is NRNodes.WebScreenDataSet abstractQuerynr)
                         {
                             //Start Index and Max Records
-                            this.StartIndexPropertyDescriptor.SetValue(this, abstractQuerynr.StartIndex);
-                            this.MaxRecordsPropertyDescriptor.SetValue(this, abstractQuerynr.MaxRecords);
+                            StartIndexPropertyDescriptor.SetValue(this, abstractQuerynr.StartIndex);
+                            MaxRecordsPropertyDescriptor.SetValue(this, abstractQuerynr.MaxRecords);
                         }
                     }
                     else

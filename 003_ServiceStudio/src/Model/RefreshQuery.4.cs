@@ -21,7 +21,6 @@ namespace ServiceStudio.Model
     using System.Runtime.CompilerServices;
     using ServiceStudio;
     using NRFlows = ServiceStudio.Model.ScreenActionFlows;
-    using Flows = ServiceStudio.Model.Flows;
 
     public static partial class Nodes
     {

@@ -25,6 +25,13 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode, IParent<AbstractMetadata>, IParent<Argument>
         {
+            private ISSCollection<Argument> _arguments;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private ServiceStudio.Expressions.AbstractExpression _maxRecords;
+            private ServiceStudio.Expressions.AbstractExpression _startIndex;
+            private IRefreshQueryTarget _target;
+            private PreviousValue _previousTargetValue;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Properties & Methods for IFlowNode
             
             ISequence<IMetadata> IFlowNode.Metadata
@@ -494,7 +501,7 @@ namespace ServiceStudio.Model
                 Nodes.RefreshQuery originalNode = (Nodes.RefreshQuery)Match.ForeignObject;
                 
                 // Merge Metadata sequence
-                if (!Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.IntermediateObject_Metadata) && (Metadata != null && Metadata.MergeOrderWith(originalNode.Metadata))) { OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null); }
+                if (!Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) && (Metadata != null && Metadata.MergeOrderWith(originalNode.Metadata))) { OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null); }
             }
             
             public sealed override IEnumerable<CollectionMetadata> ChildCollections
@@ -519,8 +526,8 @@ namespace ServiceStudio.Model
             {
                 switch(collectionIndex)
                 {
-                    case CollectionIndex.IntermediateObject_Arguments: return childKind == AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.IntermediateObject_Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                    case CollectionIndex.Arguments: return childKind == AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default:
                         if(collectionIndex == MaxRecordsPropertyDescriptor.CollectionIndex)
                             return childKind is Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -538,8 +545,8 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.IntermediateObject_Arguments: return _arguments;
-                    case CollectionIndex.IntermediateObject_Metadata: return _metadata;
+                    case CollectionIndex.Arguments: return _arguments;
+                    case CollectionIndex.Metadata: return _metadata;
                     default:
                         if(collectionIndex == MaxRecordsPropertyDescriptor.CollectionIndex)
                             return MaxRecords.ToSSSequence();
@@ -559,11 +566,11 @@ namespace ServiceStudio.Model
             {
                 switch(collectionIndex)
                 {
-                    case CollectionIndex.IntermediateObject_Arguments:
+                    case CollectionIndex.Arguments:
                         // Whether a placeholder may be writable depends on a feature flag. With
                         // the flag off it must be read-only; with it on, a writable placeholder is
                         // allowed only where the collection index may hold system objects.
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         }
                         else {
@@ -580,8 +587,8 @@ namespace ServiceStudio.Model
                             _arguments.AddAll(arguments);}
                         break;
                         
-                    case CollectionIndex.IntermediateObject_Metadata:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                    case CollectionIndex.Metadata:
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         }
                         else {
@@ -606,8 +613,8 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.IntermediateObject_Arguments: return Arguments.IsEmpty();
-                    case CollectionIndex.IntermediateObject_Metadata: return Metadata.IsEmpty();
+                    case CollectionIndex.Arguments: return Arguments.IsEmpty();
+                    case CollectionIndex.Metadata: return Metadata.IsEmpty();
                     default:
                         if (collectionIndex == MaxRecordsPropertyDescriptor.CollectionIndex)
                             return MaxRecords == null;

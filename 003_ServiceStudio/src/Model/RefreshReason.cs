@@ -12,6 +12,25 @@ namespace ServiceStudio.Model
     {
         ChangedProperty,
         ImportedObject,
-        MergedObject
+        MergedObject,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        NewObject = 3,
+        ValueChanged = 4,
+        Normal = 5,
+        UserProperty = 6,
+        EditedBuffer = 7,
+        RefreshAll = 8,
+        CreateObject = 9,
+        ChangedObject = 10,
+        NewlyLoadedObject = 11,
+        UserAction = 12,
+        UserEdit = 13,
+        AfterInit = 14,
+        RefreshedByUser = 15,
+        Init = 16,
+        UserChange = 17,
+        SelfChange = 18,
+        UserEdition = 19,
+        UndoRedo = 20,
     }
 }

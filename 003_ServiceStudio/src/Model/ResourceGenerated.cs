@@ -1,4 +1,5 @@
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
+using BridaNia.RuntimeCommon;
 #pragma warning disable 0618
 namespace ServiceStudio.Model
 {
@@ -10,7 +11,6 @@ namespace ServiceStudio.Model
 	using System.Text;
 	using System.Text.RegularExpressions;
 	
-	using RuntimeCommon;
 	using SkiaSharp;
 	using Common;
 	using Import;
@@ -22,7 +22,6 @@ namespace ServiceStudio.Model
 	using DragDrop;
 	using Undo;
 	using Properties;
-	using Plugins;
 	using CopyPaste;
 	using Scope;
 	using Merge;
@@ -34,7 +33,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.ModelFeatures;
     using PluginAPI.DragDrop;
     using PluginAPI.Model;
-    using ObjectKeys;
+    using global::BridaNia.ObjectKeys;
     using Commands;
     using LightweightExpressions;
     using Serialization;
@@ -48,6 +47,18 @@ namespace ServiceStudio.Model
 		BridaNia.Model.Data.IResource, BridaNia.Model.Data.IResourceSignature,
 		ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<AbstractMetadata>
 	{
+		private string _name;
+		private string _createdBy;
+		private string _lastModifiedBy;
+		private DateTime _lastModifiedDate;
+		private string _lastMergedBy;
+		private DateTime _lastMergedDate;
+		private bool _public;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		#region Kind
 		public sealed class Kind : AbstractResourceKind<Resource.Kind>
 		{
@@ -59,12 +70,12 @@ namespace ServiceStudio.Model
 			{
 				get { return "Resource"; }
 			}
-			protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+			protected override AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key)
 			{ 
 				return new Resource(key);
 			}
 			
-			protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+			protected override AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key)
 			{ 
 				return new Resource(key);
 			}
@@ -97,9 +108,9 @@ namespace ServiceStudio.Model
                 get { return "Resource"; }
             }
             
-            public override SoftwareUnitClass SoftwareUnitClass
+            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
-                get { return (SoftwareUnitClass)208; }
+                get { return (global::BridaNia.Model.Implementation.SoftwareUnitClass)208; }
             }
             
 			public override IEnumerable<Triplet<string,bool,string>> RuntimeProperties
@@ -851,7 +862,7 @@ namespace ServiceStudio.Model
 		#region CTORS
 		public Resource(ESpace parent, String name, byte[] binary) : this((IParent<Resource>)parent, name, binary){}
 		
-		private Resource(ObjectKey key) : base(key)
+		private Resource(global::BridaNia.ObjectKeys.ObjectKey key) : base(key)
 		{
 			_metadata = Collections.EmptySequence<AbstractMetadata>();
 		}
@@ -1251,7 +1262,7 @@ namespace ServiceStudio.Model
 		}
 		#endregion
 
-		protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+		protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
 		{
 			base.InnerAddModelFeaturesUsages(addUsage);
             // The elements-metadata feature is reported when any child has no model feature or a
@@ -1487,7 +1498,7 @@ namespace ServiceStudio.Model
 
 		public override string NameForExpression => RelativeURLPath + Name;
 
-		internal override void AddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+		internal override void AddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
 		{
 			base.AddModelFeaturesUsages(addUsage);
 			this.AddStrongDependencyUsageIfNeeded(PublicPropertyDescriptor, addUsage);

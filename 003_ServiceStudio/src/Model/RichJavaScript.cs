@@ -31,6 +31,12 @@ using ServiceStudio.DragDrop;
 /// External JavaScript Code
 /// </summary>
 public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject, IParent<AbstractMetadata> {
+    private AbstractExpression? _value;
+    private ISSSequence<AbstractMetadata> _metadata;
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
 
     private void SetValue(AbstractExpression? value, SetReason reason) {
         // Setting the same expression again does nothing, so no undo entry or update event is

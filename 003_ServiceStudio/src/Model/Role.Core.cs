@@ -12,7 +12,7 @@ using ServiceStudio.Model.API.V1;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
-using Action = ServiceStudio.Model.Actions.Action;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {

@@ -4,8 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using C5;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Collections;
-using ServiceStudio.Commands;
+using global::ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -38,6 +37,35 @@ namespace ServiceStudio.Model
     public sealed partial class Role :
         AbstractRole, IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<Role, string> _createdByGetter;
+        private static readonly Func<Role, string> _lastModifiedByGetter;
+        private static readonly Func<Role, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<Role, string> _lastMergedByGetter;
+        private static readonly Func<Role, DateTime> _lastMergedDateGetter;
+        private static readonly Func<Role, bool> _publicGetter;
+        private static readonly Func<Role, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<Role, string> _createdBySetter;
+        private static readonly Action<Role, string> _lastModifiedBySetter;
+        private static readonly Action<Role, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<Role, string> _lastMergedBySetter;
+        private static readonly Action<Role, DateTime> _lastMergedDateSetter;
+        private static readonly Action<Role, bool> _publicSetter;
+        private static readonly Action<Role, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata PublicPropertyMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly StringPropertyDescriptor<Role> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Role> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Role> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Role> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Role> LastMergedDatePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<Role> PublicPropertyDescriptor;
         /// <summary>
         /// Wires the field accessors used by undo, then the property and collection metadata, then
         /// the descriptors that refer to that metadata; the descriptors must come after the

@@ -274,6 +274,12 @@ namespace ServiceStudio.Model
     public partial class Role :
         AbstractRole
     {
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private bool _public;
         #region -Identifiers-
         /// <inheritdoc/>
         public sealed override AbstractRoleKind AbstractRoleKind

@@ -11,7 +11,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.ModelFeatures;
-using BridaNia.Common;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic;
@@ -19,14 +18,15 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Serialization;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using Action = ServiceStudio.Model.Actions.Action;
-using ClientVariable = ServiceStudio.Model.ClientVariable;
-using SiteProperty = ServiceStudio.Model.SiteProperty;
 
 namespace ServiceStudio.Model
 {
     // Element
     public partial class Role
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Property descriptors
         /// <summary>
         /// Built once and then cached; Metadata is exposed through a wrapper descriptor that works

@@ -9,9 +9,6 @@ using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
 using DateTime = System.DateTime;
 using BridaNia.Model;
-using Action = ServiceStudio.Model.Actions.Action;
-using ClientVariable = ServiceStudio.Model.ClientVariable;
-using SiteProperty = ServiceStudio.Model.SiteProperty;
 
 namespace ServiceStudio.Model
 {

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
                 get { return ((Role)OwnerObject); }
             }
 
-            public RoleScopeEntry(ScopeEntry parent, AbstractObject context, Role owner) :
+            public RoleScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Role owner) :
                 base(parent, context, owner)
             {
             }

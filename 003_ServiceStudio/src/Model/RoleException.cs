@@ -42,6 +42,10 @@ namespace ServiceStudio.Model
 /// </summary>
 public sealed class RoleException : AbstractException, BridaNia.Model.Logic.IException, BridaNia.Model.Logic.IRoleException
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> IException.Metadata
         {
             get

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	using ServiceStudio.ExpressionParser;
 	using ServiceStudio.Expressions;
-	using ServiceStudio.Identifiers;
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
@@ -17,7 +16,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Verify;
 	using ServiceStudio.WeakReferences;
 	using System.Collections;
-	using WeakMetadata = ServiceStudio.Properties.StringsWeakMetadata.Model;
 
 	public static partial class Nodes
 	{
@@ -435,7 +433,7 @@ namespace ServiceStudio.Model
 				{
 					// The message slot holds at most one expression, so adding asserts that it is
 					// empty and removing asserts that it is set.
-					DebugExtensions.MustNotBeSet(Message);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Message);
 					SetMessage(child, SetReason.PropertyChanged);
 					OnAfterChildAdded(child);
 					return;
@@ -447,7 +445,7 @@ namespace ServiceStudio.Model
 			{
 				if (ReferenceEquals(child.AssociatedProperty.AsPropertyDescriptor, MessagePropertyDescriptor))
 				{
-					DebugExtensions.MustBeSet(Message);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Message);
 					SetMessage((AbstractExpression)null, SetReason.PropertyChanged);
 					return;
 				}
@@ -562,7 +560,7 @@ namespace ServiceStudio.Model
 				base.CleanupReferences(previousObject);
 				// This path writes the field directly, skipping undo and referer updates, and
 				// asserts that change tracking is off so no undo history is expected.
-				DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 				if (_exception != null && previousObject == ((IObject)_exception).AsAbstractObject)
 				{
 					_exception = null;
@@ -633,7 +631,7 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// Message translations are visited only when the message exists and has text
 				// resources for the Message property.
-				if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Text, "Message", Message))
+				if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Message", Message))
 				{
 					Message.ApplyToTextResources(action);
 				}

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
             /// Yields at most one name, and nothing when no previous destination value is set, so
             /// callers may get an empty sequence.
             /// </summary>
-            internal override IEnumerable<string> GetPreviousNames()
+            public override IEnumerable<string> GetPreviousNames()
             {
                 if  (PreviousDestinationValue != null)
                 {

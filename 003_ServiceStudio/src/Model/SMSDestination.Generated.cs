@@ -2,7 +2,7 @@ using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System.Collections;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio;
@@ -32,7 +32,11 @@ namespace ServiceStudio.Model {
 	public static partial class Nodes {
 	
 
-		public sealed partial class SMSDestination: AbstractDestinationNode, IParent<Argument> {
+		public sealed partial class SMSDestination: AbstractDestinationNode, IParent<Argument>, IInputParametersConsumer {
+			private ISSCollection<Argument> _arguments;
+			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+			private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+			private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Maps a requested child type to the collections on this node that may hold such
 			/// children directly. Argument-typed requests only ever resolve to the Arguments
@@ -114,7 +118,7 @@ namespace ServiceStudio.Model {
 			/// Collection index 80 identifies Arguments in every index-based switch below. These
 			/// checks must stay in step with this metadata.
 			/// </summary>
-			public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata((Implementation.CollectionIndex)80, "Arguments",
+			public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)80, "Arguments",
 				false, false, false,
 				false, false, false, false, null,
 				"All", false, typeof(Argument.Kind),
@@ -143,7 +147,7 @@ namespace ServiceStudio.Model {
 			}
 
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-				if (collectionIndex == (Implementation.CollectionIndex)80) {
+				if (collectionIndex == (global::BridaNia.Model.Implementation.CollectionIndex)80) {
 					return childKind == AbstractObjectKind<Argument.Kind>.Instance &&
 										childKind.IsAllowedIn(this);
 				} else {
@@ -152,7 +156,7 @@ namespace ServiceStudio.Model {
 			}
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-				if (collectionIndex == (Implementation.CollectionIndex)80) {
+				if (collectionIndex == (global::BridaNia.Model.Implementation.CollectionIndex)80) {
 					return _arguments;
 				} else {
           return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -166,7 +170,7 @@ namespace ServiceStudio.Model {
 			/// existing arguments reserves 5.
 			/// </summary>
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-				if (collectionIndex == (Implementation.CollectionIndex)80) {
+				if (collectionIndex == (global::BridaNia.Model.Implementation.CollectionIndex)80) {
 										if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 						DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
 					}
@@ -192,7 +196,7 @@ namespace ServiceStudio.Model {
 			}
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-				if (collectionIndex == (Implementation.CollectionIndex)80) {
+				if (collectionIndex == (global::BridaNia.Model.Implementation.CollectionIndex)80) {
           			return Arguments.IsEmpty();
         } else {
           	return base.ChildCollectionIsEmpty(collectionIndex);

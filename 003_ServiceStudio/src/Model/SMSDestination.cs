@@ -24,11 +24,8 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Resources;
-using ServiceStudio.Plugins;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Exceptions;
 namespace ServiceStudio.Model
@@ -40,6 +37,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class SMSDestination : Nodes.AbstractDestinationNode, IObjectWithPropertiesReferedByName, IReferer
         {
+            private IEnumerable<PropertyDescriptor> properties;
 
             /// <summary>
             /// Returns the <code>AbstractDestinationNodeKind</code> of this object.

@@ -23,8 +23,12 @@ namespace ServiceStudio.Model
         ISMSPropertiesReferer,
         IObjectWithDestinationProperty,
         IObjectWithPropertiesReferedByName,
-        IIntermediateObject, IParent<AbstractMetadata>, IParent<Argument>, IParent<SMSPatternToken>
+        IIntermediateObject, IParent<AbstractMetadata>, IParent<Argument>, IParent<SMSPatternToken>, IInputParametersConsumer
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 /// <summary>
 /// Defines the kind of an <see cref="SMSPattern"/> object.
 /// </summary>
@@ -576,15 +580,15 @@ namespace ServiceStudio.Model
     private static readonly Action<SMSPattern, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
     public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(
-        BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments, "Arguments",
+        BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments",
         false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind),
         false, false, false, false, false, false, false, false, false, false);
     public static readonly CollectionMetadata PatternTokensCollectionMetadata = new CollectionMetadata(
-        BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens, null,
+        BridaNia.Model.Implementation.CollectionIndex.PatternTokens, null,
         false, false, true, false, false, false, false, null, "All", false, typeof(SMSPatternToken.Kind),
         false, false, false, false, false, false, false, false, false, false);
     public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-        BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata, null,
+        BridaNia.Model.Implementation.CollectionIndex.Metadata, null,
         false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind),
         false, true, false, false, true, false, false, false, false, false);
 
@@ -644,14 +648,14 @@ namespace ServiceStudio.Model
     {
         base.MergeSequencesOrder();
         SMSPattern otherAsType = (SMSPattern)Match.ForeignObject;
-        if (!MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens))
+        if (!MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.PatternTokens))
         {
             if (PatternTokens != null && this.PatternTokens.MergeOrderWith<SMSPatternToken>(otherAsType.PatternTokens))
             {
                 OnCollectionUpdate(PatternTokensCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
         }
-        if (!MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata))
+        if (!MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.Metadata))
         {
             if (Metadata != null && this.Metadata.MergeOrderWith<AbstractMetadata>(otherAsType.Metadata))
             {
@@ -677,13 +681,13 @@ namespace ServiceStudio.Model
     {
         switch (collectionIndex)
         {
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments: 
+            case BridaNia.Model.Implementation.CollectionIndex.Arguments: 
                 // Arguments and tokens accept only the exact kind instance. Metadata accepts any
                 // metadata kind. All three also require the kind's own placement rules.
                 return ReferenceEquals(childKind, AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this);
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens: 
+            case BridaNia.Model.Implementation.CollectionIndex.PatternTokens: 
                 return ReferenceEquals(childKind, AbstractObjectKind<SMSPatternToken.Kind>.Instance) && childKind.IsAllowedIn(this);
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata: 
+            case BridaNia.Model.Implementation.CollectionIndex.Metadata: 
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             default: 
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -694,11 +698,11 @@ namespace ServiceStudio.Model
     {
         switch (collectionIndex)
         {
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments: 
+            case BridaNia.Model.Implementation.CollectionIndex.Arguments: 
                 return _arguments;
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens: 
+            case BridaNia.Model.Implementation.CollectionIndex.PatternTokens: 
                 return _patternTokens;
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata: 
+            case BridaNia.Model.Implementation.CollectionIndex.Metadata: 
                 return _metadata;
             default: 
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -715,7 +719,7 @@ namespace ServiceStudio.Model
     {
         switch (collectionIndex)
         {
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments: 
+            case BridaNia.Model.Implementation.CollectionIndex.Arguments: 
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -736,7 +740,7 @@ namespace ServiceStudio.Model
                 _arguments.AddAll<Argument>(children);
                 return;
             }
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens: 
+            case BridaNia.Model.Implementation.CollectionIndex.PatternTokens: 
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -757,7 +761,7 @@ namespace ServiceStudio.Model
                 _patternTokens.AddAll<SMSPatternToken>(children);
                 return;
             }
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata: 
+            case BridaNia.Model.Implementation.CollectionIndex.Metadata: 
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -788,11 +792,11 @@ namespace ServiceStudio.Model
     {
         switch (collectionIndex)
         {
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments: 
+            case BridaNia.Model.Implementation.CollectionIndex.Arguments: 
                 return Arguments.IsEmpty<Argument>();
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens: 
+            case BridaNia.Model.Implementation.CollectionIndex.PatternTokens: 
                 return PatternTokens.IsEmpty<SMSPatternToken>();
-            case BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata: 
+            case BridaNia.Model.Implementation.CollectionIndex.Metadata: 
                 return Metadata.IsEmpty<AbstractMetadata>();
             default: 
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -1073,15 +1077,15 @@ namespace ServiceStudio.Model
         base.InnerLoadChildren(loader);
         if (loader.ShouldLoad(ArgumentsCollectionMetadata))
         {
-            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Arguments);
         }
         if (loader.ShouldLoad(PatternTokensCollectionMetadata))
         {
-            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.PatternTokens);
         }
         if (loader.ShouldLoad(MetadataCollectionMetadata))
         {
-            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata);
+            loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
     }
 
@@ -1471,9 +1475,9 @@ namespace ServiceStudio.Model
                 specificProperties = new List<IPropertyDescriptor>() {
                     PatternPropertyDescriptor,
                     DestinationPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Arguments, "Arguments"),
-                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_PatternTokens, "PatternTokens"),
-                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.SMSPattern_SMSPattern_Metadata, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.PatternTokens, "PatternTokens"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                 };
             }
             return specificProperties;

@@ -14,7 +14,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Visitors;
 using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -36,6 +35,10 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class SMSPatternToken : AbstractObject, IDraggableObject, ICommandTarget, IImportTarget, IPasteTarget, ISSSerializable, Interfaces.IParent<AbstractMetadata>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         
         #region Kind
 

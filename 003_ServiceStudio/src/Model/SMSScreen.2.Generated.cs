@@ -15,11 +15,28 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using NRNodes = ServiceStudio.Model.Nodes;
+    using BridaNia.RuntimeCommon;
 
     public static partial class Nodes
     {
         public sealed partial class SMSScreen : ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IParent<Permission>
         {
+            private ISSCollection<Permission> _permissions;
+            private static readonly Func<SMSScreen, bool> _isFrequentDestinationGetter;
+            private static readonly Func<SMSScreen, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> _deliveryReportGetter;
+            private static readonly Func<SMSScreen, BridaNia.Model.Implementation.Enumerations.Priority> _priorityGetter;
+            private static readonly Func<SMSScreen, ISSCollection<Permission>> _permissionsGetter;
+            private static readonly Action<SMSScreen, bool> _isFrequentDestinationSetter;
+            private static readonly Action<SMSScreen, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> _deliveryReportSetter;
+            private static readonly Action<SMSScreen, BridaNia.Model.Implementation.Enumerations.Priority> _prioritySetter;
+            private static readonly Action<SMSScreen, ISSCollection<Permission>> _permissionsSetter;
+            public static readonly PropertyMetadata IsFrequentDestinationPropertyMetadata;
+            public static readonly PropertyMetadata DeliveryReportPropertyMetadata;
+            public static readonly PropertyMetadata PriorityPropertyMetadata;
+            public static readonly CollectionMetadata PermissionsCollectionMetadata;
+            public static readonly PropertyDescriptors.BooleanPropertyDescriptor<SMSScreen> IsFrequentDestinationPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<SMSScreen, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> DeliveryReportPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<SMSScreen, BridaNia.Model.Implementation.Enumerations.Priority> PriorityPropertyDescriptor;
             /// <summary>
             /// Lists the child collections of this screen that can hold an object of the requested
             /// type directly, not through a nested child. A type can map to several collections,
@@ -325,7 +342,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.SMSScreenPermissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                     return childKind == AbstractObjectKind<Permission.Kind>.Instance && childKind.IsAllowedIn(this);
                     
                     default:
@@ -342,7 +359,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.SMSScreenPermissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                     return _permissions;
                     
                     default:
@@ -361,15 +378,15 @@ namespace ServiceStudio.Model
                 // system-structure permissions were already put there, they are carried over.
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.SMSScreenPermissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                     {
                         // Under the feature flag, a collection that may contain system objects is
                         // allowed to be writable already. Otherwise it must still be the read-only
                         // placeholder at this point.
-                        if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_permissions.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         else
-                        DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
                         // With nothing to keep, a fresh collection of the requested capacity
                         // replaces the placeholder.
                         if (Collections.IsEmpty(_permissions))
@@ -381,7 +398,7 @@ namespace ServiceStudio.Model
                         // Only system-structure permissions may be present before load. They are
                         // copied first, and the capacity grows by their count. For example,
                         // capacity 4 with 2 existing permissions gives a collection of 6.
-                        DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
                         var oldCollection = _permissions;
                         _permissions = Collections.CreateSSCollection<Permission>(this, PermissionsCollectionMetadata, capacity + oldCollection.Count);
                         _permissions.AddAll(oldCollection);
@@ -398,7 +415,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.SMSScreenPermissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                     return Collections.IsEmpty(Permissions);
                     
                     default:
@@ -494,7 +511,7 @@ namespace ServiceStudio.Model
                 PriorityPropertyMetadata = new PropertyMetadata("Priority", "Priority", true, "Priority.High", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                 _permissionsGetter = obj => obj._permissions;
                 _permissionsSetter = (obj, val) => obj._permissions = val;
-                PermissionsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.SMSScreenPermissions, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, false, false, true, false, false, false);
+                PermissionsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Permissions, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, false, false, true, false, false, false);
 
                 IsFrequentDestinationPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<SMSScreen>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsFrequentDestination", "Is Frequent Destination", null, null, false, false, false, true, true, false, false, obj => false, null),

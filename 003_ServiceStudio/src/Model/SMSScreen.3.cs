@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Serialization;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Properties;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model;
@@ -16,7 +15,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Keys;
     using ServiceStudio.Verify;
     using ServiceStudio.Import;
-    using ServiceStudio.Plugins;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Merge;
     using ServiceStudio.Common;
@@ -38,6 +36,9 @@ namespace ServiceStudio.Model
             AbstractNonQueueSMSContentNode,
             ISMSDestinationWithUrl
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Runs the base load first so inherited children exist before the Permissions
             /// collection is read. Permissions load only when the loader accepts

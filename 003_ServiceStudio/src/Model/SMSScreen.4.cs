@@ -62,6 +62,7 @@ namespace ServiceStudio.Model
             
             public sealed partial class Kind : AbstractNonQueueSMSContentNodeKind<SMSScreen.Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The icon is loaded once per type in the static constructor and shared by every
                 /// Kind instance.

@@ -4,12 +4,11 @@ using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
-using BridaNia.C5;
+using C5;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Properties;
-using NamespacedHash = BridaNia.C5.HashDictionary<string, BridaNia.C5.HashDictionary<string, bool>>;
+using NamespacedHash = global::C5.HashDictionary<string, global::C5.HashDictionary<string, bool>>;
 
 namespace ServiceStudio.Model
 {

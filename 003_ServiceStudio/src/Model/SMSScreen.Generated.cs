@@ -1,5 +1,5 @@
 using BridaNia.Model;
-using BridaNia.C5;
+using C5;
 using C5;
 using ServiceStudio;
 using ServiceStudio.Commands;

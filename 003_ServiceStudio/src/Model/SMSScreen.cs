@@ -8,6 +8,10 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class SMSScreen : Nodes.AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl,
             ServiceStudio.Model.Interfaces.IServerScreenFlowNodeWithLabeledNavigationLinks {
+            private bool _isFrequentDestination;
+            private BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance _deliveryReport;
+            private BridaNia.Model.Implementation.Enumerations.Priority _priority;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// The reason parameter is not read here; the public setter always passes
             /// SetReason.PropertyChanged.

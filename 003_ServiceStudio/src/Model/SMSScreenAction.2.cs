@@ -21,6 +21,9 @@ namespace ServiceStudio.Model
     {
 		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination, IParent<Variables.URLSerializableInputParameter>
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Maps a requested element type to the child collections of this action that may
 			/// directly hold instances of it. Each branch ends the sequence once it matches.
@@ -367,7 +370,7 @@ namespace ServiceStudio.Model
 			private static readonly Func<SMSScreenAction, ISSSequence<Variables.URLSerializableInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
 			private static readonly Action<SMSScreenAction, ISSSequence<Variables.URLSerializableInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
 			public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-				CollectionIndex.SMSScreenActionInputParameters,
+				CollectionIndex.InputParameters,
 				"InputParameters",
 				false,
 				false,
@@ -399,7 +402,7 @@ namespace ServiceStudio.Model
 				SMSScreenAction ourHalf = (SMSScreenAction)Match.ForeignObject;
 				// The null check guards against merging into a collection that was never
 				// initialised. The property can also be skipped for this merge.
-				if (!Match.SkipProperty(CollectionIndex.SMSScreenActionInputParameters) &&
+				if (!Match.SkipProperty(CollectionIndex.InputParameters) &&
 					InputParameters != null)
 				{
 					// A collection update is raised only when the merge actually reordered
@@ -430,7 +433,7 @@ namespace ServiceStudio.Model
 
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == CollectionIndex.SMSScreenActionInputParameters)
+				if (collectionIndex == CollectionIndex.InputParameters)
 				{
 					// The parameter collection accepts only the URL-serialisable input parameter
 					// kind, and only where that kind itself allows being placed in this action.
@@ -443,14 +446,14 @@ namespace ServiceStudio.Model
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex,
 				bool skipUnloadedObjects)
 			{
-				if (collectionIndex == CollectionIndex.SMSScreenActionInputParameters)
+				if (collectionIndex == CollectionIndex.InputParameters)
 					return _inputParameters;
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 			}
 
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == CollectionIndex.SMSScreenActionInputParameters)
+				if (collectionIndex == CollectionIndex.InputParameters)
 				{
 					// Whether the current collection must be read-only depends on a feature flag.
 					// With the flag off it must always be read-only here; with it on, a writable
@@ -495,7 +498,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == CollectionIndex.SMSScreenActionInputParameters)
+				if (collectionIndex == CollectionIndex.InputParameters)
 					return InputParameters.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
@@ -610,7 +613,7 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(InputParametersCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.SMSScreenActionInputParameters);
+					loader.LoadChildren(this, CollectionIndex.InputParameters);
 				}
 			}
 
@@ -704,7 +707,7 @@ namespace ServiceStudio.Model
 					{
 						specificProperties = new List<IPropertyDescriptor>
 						{
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSScreenActionInputParameters, "InputParameters")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters")
 						};
 					}
 					return specificProperties;

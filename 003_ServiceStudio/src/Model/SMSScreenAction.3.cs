@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractScreenActionFlowKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override String TagName { get { return "Flows.SMSScreenAction"; } }
                 public override String DisplayName { get { return "Screen Action"; } }
                 public override Icon Icon { get { return _icon; } }

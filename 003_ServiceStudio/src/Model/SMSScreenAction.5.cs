@@ -28,7 +28,7 @@ namespace ServiceStudio.Model {
 				/// plus all properties from <see cref="AbstractFlow.GetAssignablePropertyDescriptors"/>
 				/// </remarks>
 				/// <value>Enumerable of assignable property descriptors.</value>
-				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors {
+				protected override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors {
 					// The getter is an iterator, so the three base sources are read again on every
 					// enumeration and nothing is cached. Items come in a fixed order, AbstractFlow
 					// first, then AbstractActionFlow, then AbstractScreenActionFlow; nothing here

@@ -25,6 +25,8 @@ namespace ServiceStudio.Model
 
     public static partial class SMSWidgets {
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget, IWidgetWithEditableText {
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             
             protected override List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection
             {
@@ -110,6 +112,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public new sealed partial class Kind: AbstractSMSWidgetKind<IfBranch.Kind>
             {
+                private static readonly Icon _icon;
                 public sealed override string TagName
                 {
                     get
@@ -259,6 +262,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public new sealed partial class Kind: AbstractTopLevelWidgetKind<If.Kind>
             {
+                private static readonly Icon _icon;
                 public sealed override string TagName
                 {
                     get

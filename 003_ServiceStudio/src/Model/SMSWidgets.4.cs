@@ -28,6 +28,7 @@ namespace ServiceStudio.Model {
             
             #region Declarations
             public sealed partial class Kind : SMSWidgets.AbstractTopLevelWidgetKind<ServiceStudio.Model.SMSWidgets.InlineExpression.Kind> {
+                private static readonly Icon _icon;
                 
                 public override string TagName {
                     get {

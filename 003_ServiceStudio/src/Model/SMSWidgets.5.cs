@@ -30,6 +30,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The icon is loaded once per type in the static constructor, so every Paragraph
                 /// kind shares the same Icon instance.

@@ -92,24 +92,6 @@ namespace ServiceStudio.Model
             [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
-                /// <summary>
-                /// A paragraph exposes only custom style and name as promoted properties.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                }
-
-                /// <summary>
-                /// The metadata collection comes first, then the child widgets that the paragraph
-                /// contains.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                }
             }
 
             #endregion
@@ -176,37 +158,8 @@ namespace ServiceStudio.Model
             [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
-                /// <summary>
-                /// Exposes one spoken property named "Record". The false value is passed as given.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> GetSpokenProperties()
-                {
-                    yield return Triplet.Create("Record", false, "Record");
-                }
 
                 #region Promotions
-
-                /// <summary>
-                /// Lists the properties promoted onto this widget kind. Only MasterEntity among the
-                /// hidden master aliases is promoted here; the other aliases are not in this list.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
-                }
-
-                /// <summary>
-                /// Record details carry metadata and child widgets, just like a paragraph.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                }
 
                 /// <summary>
                 /// Runs when the widget is written to XML. Only the attribute dictionary is
@@ -273,26 +226,6 @@ namespace ServiceStudio.Model
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 #region Promotions
-
-                /// <summary>
-                /// Value is promoted alongside custom style and name, so the displayed text is
-                /// edited as a property of the widget itself.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
-                }
-
-                /// <summary>
-                /// Text has no child widgets collection, only metadata, so it cannot contain other
-                /// widgets.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                }
 
                 #endregion
             }

@@ -10,11 +10,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<SMSWidgets.InlineExpression.Kind>
             {
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
-                    get {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    }
-                }
                 /// <summary>
                 /// Each pair binds a property descriptor to its metadata; the descriptor is cast to
                 /// the base PropertyDescriptor type so all pairs share one element type.

@@ -40,12 +40,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<SMSWidgets.ListRecords.Kind>
             {
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
-                    get {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return SMSWidgets.ListRecords.ChildWidgetsCollectionMetadata;
-                    }
-                }
                 public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadata {
                     get {
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);

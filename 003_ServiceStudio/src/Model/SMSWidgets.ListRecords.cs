@@ -7,7 +7,6 @@ using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Attributes;
 using BridaNia.Model.Implementation.Enumerations;
 
 using ServiceStudio.Commands;
@@ -19,12 +18,10 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
-using StringBinding = ServiceStudio.PluginAPI.Model.UI.StringBinding;
 
 namespace ServiceStudio.Model {
 

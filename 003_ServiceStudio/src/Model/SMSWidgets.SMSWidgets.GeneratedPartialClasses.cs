@@ -10,14 +10,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractSMSWidgetKind<SMSWidgets.IfBranch.Kind>
             {
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
-                    get {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        // The branch holds child widgets in addition to the shared metadata
-                        // collection that every non-reference widget declares first.
-                        yield return SMSWidgets.IfBranch.ChildWidgetsCollectionMetadata;
-                    }
-                }
                 public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadata {
                     get {
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);

@@ -114,24 +114,24 @@ namespace ServiceStudio.Model
 				/// The properties shown in the editor, in this order: custom style, name, then
 				/// value.
 				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+				public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
 				{
 					get
 					{
-						yield return Pair.Create( (PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata );
-						yield return Pair.Create( (PropertyDescriptor) Text.NamePropertyDescriptor, Text.NamePropertyMetadata );
-						yield return Pair.Create( (PropertyDescriptor) Text.ValuePropertyDescriptor, Text.ValuePropertyMetadata );
+						yield return global::BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata );
+						yield return global::BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor) Text.NamePropertyDescriptor, Text.NamePropertyMetadata );
+						yield return global::BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor) Text.ValuePropertyDescriptor, Text.ValuePropertyMetadata );
 					}
 				}
 
 				/// <summary>
 				/// List of properties that can be set as preload variables in the runtime
 				/// </summary>
-				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+				public override IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
 				{
 					// An empty sequence, so this widget exposes no property that can be set as a
 					// preload variable at runtime.
-					get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+					get { return Enumerable.Empty<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>>(); }
 				}
 
 				/// <summary>

@@ -37,6 +37,24 @@ namespace ServiceStudio.Model
 		///</summary>
 		public sealed partial class ListRecords : AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget, global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource, IHtmlElementWidget, IObjectWithTypeDependentOnRecordDefinition
 		{
+			private static readonly Func<ListRecords, string> _nameGetter;
+			private static readonly Func<ListRecords, ListType> _typeGetter;
+			private static readonly Func<ListRecords, string> _emptyMessageGetter;
+			private static readonly Func<ListRecords, AbstractEntity> _masterEntityGetter;
+			private static readonly Func<ListRecords, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter;
+			private static readonly Func<ListRecords, AbstractExpression> _sourceRecordListGetter;
+			private static readonly Func<ListRecords, AbstractExpression> _lineCountGetter;
+			private static readonly Func<ListRecords, AbstractExpression> _startIndexGetter;
+			private static readonly Action<ListRecords, string> _nameSetter;
+			private static readonly Action<ListRecords, ListType> _typeSetter;
+			private static readonly Action<ListRecords, string> _emptyMessageSetter;
+			private static readonly Action<ListRecords, AbstractEntity> _masterEntitySetter;
+			private static readonly Action<ListRecords, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter;
+			private static readonly Action<ListRecords, AbstractExpression> _sourceRecordListSetter;
+			private static readonly Action<ListRecords, AbstractExpression> _lineCountSetter;
+			private static readonly Action<ListRecords, AbstractExpression> _startIndexSetter;
+			private static readonly Func<ListRecords, SMSListRecordsLineSeparator> _lineSeparatorGetter;
+			private static readonly Action<ListRecords, SMSListRecordsLineSeparator> _lineSeparatorSetter;
 
 			/// <summary>
 			/// Source Record List must be a list, while Line Count and Start Index must be
@@ -222,25 +240,25 @@ namespace ServiceStudio.Model
 			///CollectionMetadata for the ChildWidgets property
 			///This serves as access metadata for all collection types for the current model class.
 			///</summary>
-			public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractTopLevelSMSWidget_ListRecords_Widgets, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.Widgets, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
 			///<summary>
 			///CollectionMetadata for the SourceRecordList property
 			///This serves as access metadata for all collection types for the current model class.
 			///</summary>
-			public static readonly CollectionMetadata SourceRecordListCollectionMetadata = new CollectionMetadata(CollectionIndex.WidgetWithDataSource_SourceRecordList, "SourceRecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+			public static readonly CollectionMetadata SourceRecordListCollectionMetadata = new CollectionMetadata(CollectionIndex.SourceRecordList, "SourceRecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
 
 			///<summary>
 			///CollectionMetadata for the LineCount property
 			///This serves as access metadata for all collection types for the current model class.
 			///</summary>
-			public static readonly CollectionMetadata LineCountCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractTopLevelSMSWidget_ListRecords_LineCount, "LineCount", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata LineCountCollectionMetadata = new CollectionMetadata(CollectionIndex.LineCount, "LineCount", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
 			///<summary>
 			///CollectionMetadata for the StartIndex property
 			///This serves as access metadata for all collection types for the current model class.
 			///</summary>
-			public static readonly CollectionMetadata StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.AbstractTopLevelSMSWidget_ListRecords_StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata StartIndexCollectionMetadata = new CollectionMetadata(CollectionIndex.StartIndex, "StartIndex", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
 			#endregion Collection properties Metadata
 
@@ -256,7 +274,7 @@ namespace ServiceStudio.Model
 			///A property Descriptor for the SourceRecordList Property
 			///This serves as a metadata descriptor for all properties and properties of related objects
 			///</summary>
-			public static readonly WidgetSourceRecordListPropertyDescriptor<ListRecords> SourceRecordListPropertyDescriptor = new WidgetSourceRecordListPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Expression, "SourceRecordList", "Source Record List", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (ListRecords o) => SourceRecordListPropertyMetadata, (ListRecords obj) => obj.SourceRecordList, null, null, CollectionIndex.WidgetWithDataSource_SourceRecordList, ListRecords.SourceRecordListPropertyMetadata);
+			public static readonly WidgetSourceRecordListPropertyDescriptor<ListRecords> SourceRecordListPropertyDescriptor = new WidgetSourceRecordListPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Expression, "SourceRecordList", "Source Record List", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (ListRecords o) => SourceRecordListPropertyMetadata, (ListRecords obj) => obj.SourceRecordList, null, null, CollectionIndex.SourceRecordList, ListRecords.SourceRecordListPropertyMetadata);
 
 			///<summary>
 			///A property Descriptor for the Type Property
@@ -280,13 +298,13 @@ namespace ServiceStudio.Model
 			///A property Descriptor for the LineCount Property
 			///This serves as a metadata descriptor for all properties and properties of related objects
 			///</summary>
-			public static readonly ExpressionPropertyDescriptor<ListRecords> LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Integer, "LineCount", "Line Count", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((ListRecords)obj).LineCountDefaultValue, null), (ListRecords o) => LineCountPropertyMetadata, (ListRecords obj) => obj.LineCount, null, null, CollectionIndex.AbstractTopLevelSMSWidget_ListRecords_LineCount, ListRecords.LineCountPropertyMetadata, false);
+			public static readonly ExpressionPropertyDescriptor<ListRecords> LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Integer, "LineCount", "Line Count", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((ListRecords)obj).LineCountDefaultValue, null), (ListRecords o) => LineCountPropertyMetadata, (ListRecords obj) => obj.LineCount, null, null, CollectionIndex.LineCount, ListRecords.LineCountPropertyMetadata, false);
 
 			///<summary>
 			///A property Descriptor for the StartIndex Property
 			///This serves as a metadata descriptor for all properties and properties of related objects
 			///</summary>
-			public static readonly ExpressionPropertyDescriptor<ListRecords> StartIndexPropertyDescriptor = new ExpressionPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Integer, "StartIndex", "Start Index", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((ListRecords)obj).StartIndexDefaultValue, null), (ListRecords o) => StartIndexPropertyMetadata, (ListRecords obj) => obj.StartIndex, null, null, CollectionIndex.AbstractTopLevelSMSWidget_ListRecords_StartIndex, ListRecords.StartIndexPropertyMetadata, false);
+			public static readonly ExpressionPropertyDescriptor<ListRecords> StartIndexPropertyDescriptor = new ExpressionPropertyDescriptor<ListRecords>(new PropertyDescriptorInfo(PropertyType.Integer, "StartIndex", "Start Index", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((ListRecords)obj).StartIndexDefaultValue, null), (ListRecords o) => StartIndexPropertyMetadata, (ListRecords obj) => obj.StartIndex, null, null, CollectionIndex.StartIndex, ListRecords.StartIndexPropertyMetadata, false);
 
 			///<summary>
 			///A property Descriptor for the MasterEntity Property

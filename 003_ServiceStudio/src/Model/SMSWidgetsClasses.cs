@@ -19,7 +19,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Visitors;
 using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
@@ -38,6 +37,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ListRecords : SMSWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.ITopLevelSMSWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IRecordListCompositeWidget, ServiceStudio.Model.Interfaces.ICompositeWidget, ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.PluginAPI.Model.UI.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithIterator, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <inheritdoc />
 			public override void SavePropertyAttributes(IXmlSerializer saver)
 			{
@@ -98,7 +100,7 @@ namespace ServiceStudio.Model
 				}
 				if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.ListRecords_ChildWidgets);
+					loader.LoadChildren(this, CollectionIndex.ChildWidgets);
 				}
 			}
 
@@ -402,19 +404,19 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// Only the empty message is a plain text resource itself; the expressions below
 				// are checked and then asked for their own text resources.
-				if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.PlainText, "EmptyMessage", EmptyMessage))
+				if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "EmptyMessage", EmptyMessage))
 				{
-					action("EmptyMessage", TextResourceType.PlainText, EmptyMessage);
+					action("EmptyMessage", TextResourceType.Property, EmptyMessage);
 				}
-				if (SourceRecordList != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.PlainText, "SourceRecordList", SourceRecordList))
+				if (SourceRecordList != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "SourceRecordList", SourceRecordList))
 				{
 					SourceRecordList.ApplyToTextResources(action);
 				}
-				if (LineCount != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.PlainText, "LineCount", LineCount))
+				if (LineCount != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "LineCount", LineCount))
 				{
 					LineCount.ApplyToTextResources(action);
 				}
-				if (StartIndex != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.PlainText, "StartIndex", StartIndex))
+				if (StartIndex != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "StartIndex", StartIndex))
 				{
 					StartIndex.ApplyToTextResources(action);
 				}
@@ -485,7 +487,7 @@ namespace ServiceStudio.Model
 					{
 						// Built once per instance on first use; the order here is the order the
 						// properties appear in before customisation.
-						specificProperties = [NamePropertyDescriptor, SourceRecordListPropertyDescriptor, TypePropertyDescriptor, EmptyMessagePropertyDescriptor, LineSeparatorPropertyDescriptor, LineCountPropertyDescriptor, StartIndexPropertyDescriptor, MasterEntityPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.ListRecords_ChildWidgets, "ChildWidgets")
+						specificProperties = [NamePropertyDescriptor, SourceRecordListPropertyDescriptor, TypePropertyDescriptor, EmptyMessagePropertyDescriptor, LineSeparatorPropertyDescriptor, LineCountPropertyDescriptor, StartIndexPropertyDescriptor, MasterEntityPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets")
 						];
 					}
 					return specificProperties;
@@ -571,6 +573,9 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Paragraph : SMSWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.ITopLevelSMSWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithWritableName
 		{
+			private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+			private string _name;
+			private IEnumerable<PropertyDescriptor> properties;
 			/// <inheritdoc />
 			public sealed override SMSWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind
 			{

@@ -9,7 +9,6 @@ namespace ServiceStudio.Model
     using System.Xml.Serialization;
     using C5;
     using BridaNia.MetaModel.ModelFeatures;
-    using BridaNia.Model.Common;
     using BridaNia.Model.Implementation;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
@@ -27,6 +26,17 @@ namespace ServiceStudio.Model
 
     public sealed partial class SampleRecord : AbstractSampleRecord, IParent<AbstractMetadata>, IParent<SampleRecordAttributeValue>
     {
+        private ISSCollection<SampleRecordAttributeValue> _attributeValues;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static readonly Func<SampleRecord, ISSCollection<SampleRecordAttributeValue>> _attributeValuesGetter;
+        private static readonly Func<SampleRecord, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<SampleRecord, ISSCollection<SampleRecordAttributeValue>> _attributeValuesSetter;
+        private static readonly Action<SampleRecord, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly CollectionMetadata AttributeValuesCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         sealed public override AbstractSampleRecordKind AbstractSampleRecordKind
         {
             get

@@ -8,6 +8,12 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class SampleRecordAttributeValue : AbstractSampleRecordAttributeValue, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 	{
+		private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+		private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+		private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+		private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
+		private EntityAttribute _attribute;
+		private ISSSequence<AbstractMetadata> _metadata;
 		public sealed override AbstractSampleRecordAttributeValueKind AbstractSampleRecordAttributeValueKind
 		{
 			[global::System.Diagnostics.DebuggerNonUserCode]
@@ -274,7 +280,7 @@ namespace ServiceStudio.Model
 				// children.
 				if (_metadata.IsEmpty())
 				{
-					_metadata = global::ServiceStudio.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+					_metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 				}
 				else
 				{
@@ -282,7 +288,7 @@ namespace ServiceStudio.Model
 					ISSSequence<AbstractMetadata> oldCollection = _metadata;
 					// Room is made for both sets of entries. With capacity 3 and 2 system entries,
 					// the new sequence is sized 5.
-					_metadata = global::ServiceStudio.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + oldCollection.Count);
+					_metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + oldCollection.Count);
 					_metadata.AddAll(oldCollection);
 				}
 			}

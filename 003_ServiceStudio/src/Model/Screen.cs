@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRNodes
     {
-    public sealed partial class WebScreen : AbstractWebInteractiveContentNode, IScreen, IMobileScreen, IScreenFlowNode, IClientSideDestination, IDestinationWithUrl, IDestination, IWebScreenWithCustomURL, IUserVisibleReferenceableElement, IWebScreen, IElementContainer, ITopLevelReferenceableElement, IObject, IParent<Permission>, IModelObjectWithName, IOutlinedObject, IWidget, IReferenceableElement, IObjectWithWritableName, IActivityListWithPropertyAffinity, IScreenElement, IWebDestination, INodeWithFlowInNameUsedInReference, INode, IObjectWithDescription, ISatisfyDependency, IDownloadAndOpenTarget, IObjectWithChangeTracking, IEventHandlerTarget, IWidgetOwner, ISingleActionExecutorSource, ISinglePreRunnerExecutorSource, ISingleRunnerExecutorSource, IEventHandlersProvider, ISingleUserInputs, ISingleLocalVariableProvider, ISingleExceptionHandler, ISSSerializable, IInputParametersProvider, IBPECreator, UndoMapping.ITrackableObject, IObjectWithIdentifier, IReferedByName, IXmlSerializable, IGenericInput, IObjectWithInputParameters, DragDrop.IDraggableModelObject<global::ServiceStudio.PluginAPI.Model.UI.IContentNode>, Commands.ICustomCommandTarget, DragDrop.IDropTarget, Import.IImportTarget, CopyPaste.IPasteTarget, IPermissionTarget, IOutlinedContainer, IButtonContainer, INodeWithOverridableLabel, IWebScreenOrBlock, IInputParametersContainer, DragDrop.IDraggableObject, DragDrop.IDraggableType, IObjectWithConnectionRelativePath, IWidgetsParent, IMobileWindowOrScreen, IRenderInFlyout, IRefactorableName, ITitleExpressionProvider, IDynamicTitlesTarget, SuppressErrors.ISingleErrorSuppressorsContainer, SuppressErrors.IAstErrorSuppressorsContainer, SuppressErrors.INodeWithErrorSuppressors, SuppressErrors.ISingleErrorSuppressorProvider, SuppressErrors.IModelStateErrorSuppressor, IVariablesTarget, ITableSelectTarget, ILogicWithAttachments, IExpressionTarget, ILocaleVariableProvider
+    public sealed partial class WebScreen : AbstractWebInteractiveContentNode, IScreen, IMobileScreen, IScreenFlowNode, IClientSideDestination, IDestinationWithUrl, IDestination, IWebScreenWithCustomURL, IUserVisibleReferenceableElement, IWebScreen, IElementContainer, ITopLevelReferenceableElement, IObject, IParent<Permission>, IModelObjectWithName, IOutlinedObject, IWidget, IReferenceableElement, IObjectWithWritableName, IActivityListWithPropertyAffinity, IScreenElement, IWebDestination, INodeWithFlowInNameUsedInReference, INode, IObjectWithDescription, ISatisfyDependency, IDownloadAndOpenTarget, IObjectWithChangeTracking, IEventHandlerTarget, IWidgetOwner, ISingleActionExecutorSource, ISinglePreRunnerExecutorSource, ISingleRunnerExecutorSource, IEventHandlersProvider, ISingleUserInputs, ISingleLocalVariableProvider, ISingleExceptionHandler, ISSSerializable, IInputParametersProvider, IBPECreator, UndoMapping.ITrackableObject, IObjectWithIdentifier, IReferedByName, IXmlSerializable, global::ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput, IObjectWithInputParameters, global::ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<global::ServiceStudio.PluginAPI.Model.UI.IContentNode>, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, DragDrop.IDropTarget, Import.IImportTarget, CopyPaste.IPasteTarget, IPermissionTarget, IOutlinedContainer, IButtonContainer, INodeWithOverridableLabel, IWebScreenOrBlock, IInputParametersContainer, DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, IObjectWithConnectionRelativePath, IWidgetsParent, IMobileWindowOrScreen, IRenderInFlyout, IRefactorableName, ITitleExpressionProvider, IDynamicTitlesTarget, SuppressErrors.ISingleErrorSuppressorsContainer, SuppressErrors.IAstErrorSuppressorsContainer, SuppressErrors.INodeWithErrorSuppressors, SuppressErrors.ISingleErrorSuppressorProvider, SuppressErrors.IModelStateErrorSuppressor, IVariablesTarget, ITableSelectTarget, ILogicWithAttachments, IExpressionTarget, ILocaleVariableProvider
     {
         #region Private Static Functions
 
@@ -146,7 +146,7 @@ namespace ServiceStudio.Model
         /// or the Title, if there isn't an AlternativeTitle.
         /// </summary>
         /// <returns></returns>
-        [PublicAPI]
+        [global::JetBrains.Annotations.PublicAPI]
         public string GetTitleWithoutHTML() {
             // The expression's Description is preferred; the raw Title is returned only when there
             // is no title expression or its description is null.
@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
             if (titleExpression != null) {
                 // The label shows the variable's name when the associated property is a local
                 // variable, and otherwise the property's own name.
-                LocalVariable titleExpressionVar = titleExpression.AssociatedProperty.AsLocalVariable;
+                global::ServiceStudio.Model.Variables.LocalVariable titleExpressionVar = titleExpression.AssociatedProperty.AsLocalVariable;
                 string titleExpressionVarName = titleExpressionVar == null
                                                     ? titleExpression.AssociatedProperty.Name
                                                     : titleExpressionVar.Name;
@@ -189,7 +189,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Expression property "TitleExpression".
         /// </summary>
-        [PublicAPI]
+        [global::JetBrains.Annotations.PublicAPI]
         public AbstractExpression TitleExpression {
             get { return _titleExpression; }
         }
@@ -197,7 +197,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Set expression "Title".
         /// </summary>
-        [PublicAPI]
+        [global::JetBrains.Annotations.PublicAPI]
         public void SetTitleExpression(string value) {
             AbstractExpression.SetExpression(this, TitleExpressionPropertyDescriptor, value);
         }
@@ -305,7 +305,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Expressions in this node or its children.
         /// </summary>
-        [PublicAPI]
+        [global::JetBrains.Annotations.PublicAPI]
         public sealed override IEnumerable<CollectionMetadata> Expressions {
             get {
                 yield return TitleExpressionCollectionMetadata;

@@ -38,6 +38,7 @@ namespace ServiceStudio.Model
     using System.Text;
     using ServiceStudio.Framework.ModelFeatures.Extensions;
     using ServiceStudio.Common.FeatureManagement;
+    using static BridaNia.Model.Enumerations.CultureExtensions;
 
     public sealed partial class Script : AbstractScript, IScript, IScriptSignature, IShareable<IScript, IScriptSignature>,
         ITopLevelReferenceableElement, IObjectWithWritableName, IObjectWithDescription, IDownloadAndOpenTarget,
@@ -56,9 +57,9 @@ namespace ServiceStudio.Model
             set { this.Description = value; }
         }
 
-        IFolder IScript.Folder
+        BridaNia.Model.IFolder IScript.Folder
         {
-            get { return (IFolder)this.Folder; }
+            get { return (BridaNia.Model.IFolder)this.Folder; }
             // TryCast converts the interface value to the model folder type. The "Folder" string
             // is passed along as the property name.
             set { this.Folder = this.TryCast<AbstractModelFolder>(value, "Folder"); }
@@ -125,7 +126,7 @@ namespace ServiceStudio.Model
             return ModelFactory.Create<T>(this, null, name, managedBy);
         }
 
-        void IScript.CreateOrUpdateTranslation(Culture culture, string id, string value)
+        void IScript.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value)
         {
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }
@@ -494,6 +495,62 @@ namespace ServiceStudio.Model
     //----------------------------------------------------------------
     public sealed partial class Script
     {
+        private ISSSequence<ScriptDependency> _scriptDependencies;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private string _name;
+        private bool _hasSyntaxErrors;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private bool _public;
+        private JavaScript _javaScript;
+        private static readonly Func<Script, string> _nameGetter;
+        private static readonly Func<Script, bool> _hasSyntaxErrorsGetter;
+        private static readonly Func<Script, string> _createdByGetter;
+        private static readonly Func<Script, string> _lastModifiedByGetter;
+        private static readonly Func<Script, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<Script, string> _lastMergedByGetter;
+        private static readonly Func<Script, DateTime> _lastMergedDateGetter;
+        private static readonly Func<Script, bool> _publicGetter;
+        private static readonly Func<Script, JavaScript> _javaScriptGetter;
+        private static readonly Func<Script, ISSSequence<ScriptDependency>> _scriptDependenciesGetter;
+        private static readonly Func<Script, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<Script, string> _nameSetter;
+        private static readonly Action<Script, bool> _hasSyntaxErrorsSetter;
+        private static readonly Action<Script, string> _createdBySetter;
+        private static readonly Action<Script, string> _lastModifiedBySetter;
+        private static readonly Action<Script, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<Script, string> _lastMergedBySetter;
+        private static readonly Action<Script, DateTime> _lastMergedDateSetter;
+        private static readonly Action<Script, bool> _publicSetter;
+        private static readonly Action<Script, JavaScript> _javaScriptSetter;
+        private static readonly Action<Script, ISSSequence<ScriptDependency>> _scriptDependenciesSetter;
+        private static readonly Action<Script, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata HasSyntaxErrorsPropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata PublicPropertyMetadata;
+        public static readonly CollectionMetadata JavaScriptCollectionMetadata;
+        public static readonly CollectionMetadata ScriptDependenciesCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly NamePropertyDescriptor<Script> NamePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<Script> HasSyntaxErrorsPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Script> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Script> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Script> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Script> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Script> LastMergedDatePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<Script> PublicPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         private const long JavaScriptRuntimeKinds = 123;
 
         static Script()

@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
     /// later.
     /// </summary>
     public sealed class ScriptActionCallback : AbstractObject, IIntermediateObjectWithCommands, IObjectWithPropertiesReferedByName,
-        IParent<Argument>, IParent<AbstractMetadata>, IArgumentParametersConsumer<IInputParameter>, IInputParametersConsumer
+        IParent<Argument>, IParent<AbstractMetadata>, IArgumentParametersConsumer<IInputParameter>, IInputParametersConsumer, IIntermediateObject
     {
         #region Fields
 

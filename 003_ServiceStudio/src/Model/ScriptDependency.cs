@@ -22,6 +22,9 @@ using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model {
   public sealed partial class ScriptDependency : AbstractScriptDependency, IParent<AbstractMetadata> {
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
 
 #region Class : Kind
 
@@ -167,7 +170,7 @@ namespace ServiceStudio.Model {
     internal override void MergeSequencesOrder() {
       base.MergeSequencesOrder();
       ScriptDependency foreignObject = (ScriptDependency)Match.ForeignObject;
-      if (!Match.SkipProperty(CollectionIndex.ScriptDependency_Metadata)) {
+      if (!Match.SkipProperty(CollectionIndex.Metadata)) {
         if ((Metadata != null) && Metadata.MergeOrderWith(foreignObject.Metadata))
           OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
       }
@@ -175,7 +178,7 @@ namespace ServiceStudio.Model {
 
     public static readonly CollectionMetadata MetadataCollectionMetadata =
         new CollectionMetadata(
-            CollectionIndex.ScriptDependency_Metadata /*collectionIndex*/, null /*definingType*/,
+            CollectionIndex.Metadata /*collectionIndex*/, null /*definingType*/,
             false /*uniqueNames*/, false /*isAggregation*/, true /*ownsChildren*/, false /*isAnonymous*/,
             false /*isRelativelyAnonymous*/, false /*isIndexable*/, false /*isSorted*/,
             null /*accessor*/, "All" /*name*/, false /*getIntermediate*/,
@@ -200,7 +203,7 @@ namespace ServiceStudio.Model {
     /// </summary>
     public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
       switch ((CollectionIndex) collectionIndex) {
-        case CollectionIndex.ScriptDependency_Metadata:{
+        case CollectionIndex.Metadata:{
           if (!(childKind is AbstractMetadataKind)) return false;
           return childKind.IsAllowedIn(this);
         }
@@ -210,7 +213,7 @@ namespace ServiceStudio.Model {
     
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
       switch ((CollectionIndex) collectionIndex) {
-        case CollectionIndex.ScriptDependency_Metadata:
+        case CollectionIndex.Metadata:
           return _metadata;
       }
       return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -218,7 +221,7 @@ namespace ServiceStudio.Model {
     
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
       switch ((CollectionIndex) collectionIndex) {
-        case CollectionIndex.ScriptDependency_Metadata:
+        case CollectionIndex.Metadata:
           // During load the metadata collection must still be the read-only empty or system
           // sequence; when system objects may be present it may be writable only if this
           // collection index allows system objects.
@@ -246,7 +249,7 @@ namespace ServiceStudio.Model {
     
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
       switch ((CollectionIndex) collectionIndex) {
-        case CollectionIndex.ScriptDependency_Metadata:
+        case CollectionIndex.Metadata:
           return Metadata.IsEmpty();
       }
       return base.ChildCollectionIsEmpty(collectionIndex);
@@ -337,7 +340,7 @@ namespace ServiceStudio.Model {
     
     protected override void InnerLoadChildren(IXmlDeserializer loader) {
       base.InnerLoadChildren(loader);
-      if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ScriptDependency_Metadata);
+      if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
     }
     /// <summary>
     /// The current count is passed so the saver does not have to enumerate the sequence again.
@@ -399,7 +402,7 @@ namespace ServiceStudio.Model {
         if (specificProperties == null) {
           specificProperties = new List<IPropertyDescriptor>
               {
-                  new ChildrenWrapperPropertyDescriptor(CollectionIndex.ScriptDependency_Metadata, "Metadata"),
+                  new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
             };
         }
         return specificProperties;

@@ -1,5 +1,4 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Encryption;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
@@ -41,6 +40,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTutorialKind<Kind>
             {
+                private Icon _icon;
                 #region Constructors
 
                 /// <summary>
@@ -318,24 +318,6 @@ namespace ServiceStudio.Model
                     CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
                 }
             }
-
-            /// <summary>
-            /// All the collections holding the children of a tutorial.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> ChildrenCollections
-            {
-                get
-                {
-                    // This list must be a superset of every collection returned by
-                    // GetChildrenCollectionsOfType, or typed lookups point at a collection that is
-                    // never enumerated here. Applies-to comes first, unlike the kind's Children,
-                    // which omits it.
-                    yield return AppliesToCollectionMetadata;
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                }
-            }
             #endregion
 
             #region ITrackableObject Implementation
@@ -469,6 +451,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTaskFlowKind<Kind>
             {
+                private static readonly Icon _icon;
                 #region Constructors
 
                 /// <summary>

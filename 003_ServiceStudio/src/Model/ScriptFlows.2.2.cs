@@ -8,7 +8,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Properties;

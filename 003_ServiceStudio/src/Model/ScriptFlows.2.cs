@@ -5,7 +5,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -604,7 +603,7 @@ namespace ServiceStudio.Model {
             // The Message null check must come first, because the translation check receives the
             // expression itself. Resources are visited only when the message has dynamic-text
             // translation resources.
-            if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.DynamicText, "Message", Message)) Message.ApplyToTextResources(action);
+            if (Message != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Message", Message)) Message.ApplyToTextResources(action);
         }
 
         #endregion
@@ -644,7 +643,7 @@ namespace ServiceStudio.Model {
             {
                 // Adding is valid only while no message is set; in debug this checks that the slot
                 // is free.
-                DebugExtensions.MustNotBeSet(Message);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Message);
                 SetMessage(child, SetReason.PropertyChanged);
                 // The child-added hook runs after the value is stored, so handlers see the new
                 // Message.
@@ -658,7 +657,7 @@ namespace ServiceStudio.Model {
             if (child.AssociatedProperty.AsPropertyDescriptor == MessagePropertyDescriptor)
             {
                 // Removing is valid only while a message is set.
-                DebugExtensions.MustBeSet(Message);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Message);
                 // The null is cast to AbstractExpression so that the expression overload is chosen
                 // over SetMessage(string).
                 SetMessage((ServiceStudio.Expressions.AbstractExpression)(object)null, SetReason.PropertyChanged);

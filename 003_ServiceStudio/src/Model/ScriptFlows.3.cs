@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class TaskValidations : AbstractTaskValidations
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             /// <summary>
             /// Built on first read and reused afterwards. There is no lock here, so outside callers
@@ -105,6 +108,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Tutorial : AbstractTutorial
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             
             public sealed override AbstractTutorialKind AbstractTutorialKind
             {

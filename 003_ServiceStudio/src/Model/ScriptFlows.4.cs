@@ -3,7 +3,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -16,6 +15,60 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Tutorial : AbstractTutorial, IObjectWithModelFolder
         {
+            private static readonly Func<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialType> _tutorialTypeGetter;
+            private static readonly Func<Tutorial, bool> _openInBrowserGetter;
+            private static readonly Func<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialColumn> _tutorialColumnGetter;
+            private static readonly Func<Tutorial, string> _categoryGetter;
+            private static readonly Func<Tutorial, string> _keywordsGetter;
+            private static readonly Func<Tutorial, bool> _isReadOnlyTutorialGetter;
+            private static readonly Func<Tutorial, string> _pdfResourceNameGetter;
+            private static readonly Func<Tutorial, string> _forumTopicGetter;
+            private static readonly Func<Tutorial, int?> _componentIdGetter;
+            private static readonly Func<Tutorial, int?> _helpTopicIdGetter;
+            private static readonly Func<Tutorial, BridaNia.Model.Implementation.Enumerations.BaselineType> _baselineTypeGetter;
+            private static readonly Func<Tutorial, string> _baselineResourceNameGetter;
+            private static readonly Func<Tutorial, string> _baselineESpaceNameGetter;
+            private static readonly Func<Tutorial, string> _baselineESpaceInitialObjectGetter;
+            private static readonly Func<Tutorial, string> _baselineSolutionNameGetter;
+            private static readonly Func<Tutorial, string> _baselineSolutionResourceNameGetter;
+            private static readonly Func<Tutorial, AbstractModelFolder> _folderGetter;
+            private static readonly Func<Tutorial, AppliesTo> _appliesToGetter;
+            private static readonly Action<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialType> _tutorialTypeSetter;
+            private static readonly Action<Tutorial, bool> _openInBrowserSetter;
+            private static readonly Action<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialColumn> _tutorialColumnSetter;
+            private static readonly Action<Tutorial, string> _categorySetter;
+            private static readonly Action<Tutorial, string> _keywordsSetter;
+            private static readonly Action<Tutorial, bool> _isReadOnlyTutorialSetter;
+            private static readonly Action<Tutorial, string> _pdfResourceNameSetter;
+            private static readonly Action<Tutorial, string> _forumTopicSetter;
+            private static readonly Action<Tutorial, int?> _componentIdSetter;
+            private static readonly Action<Tutorial, int?> _helpTopicIdSetter;
+            private static readonly Action<Tutorial, BridaNia.Model.Implementation.Enumerations.BaselineType> _baselineTypeSetter;
+            private static readonly Action<Tutorial, string> _baselineResourceNameSetter;
+            private static readonly Action<Tutorial, string> _baselineESpaceNameSetter;
+            private static readonly Action<Tutorial, string> _baselineESpaceInitialObjectSetter;
+            private static readonly Action<Tutorial, string> _baselineSolutionNameSetter;
+            private static readonly Action<Tutorial, string> _baselineSolutionResourceNameSetter;
+            private static readonly Action<Tutorial, AbstractModelFolder> _folderSetter;
+            private static readonly Action<Tutorial, AppliesTo> _appliesToSetter;
+            public static readonly CollectionMetadata AppliesToCollectionMetadata;
+            public static readonly EnumPropertyDescriptor<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialType> TutorialTypePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<Tutorial> OpenInBrowserPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialColumn> TutorialColumnPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> CategoryPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> KeywordsPropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<Tutorial> IsReadOnlyTutorialPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> PDFResourceNamePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> ForumTopicPropertyDescriptor;
+            public static readonly NullableIntegerPropertyDescriptor<Tutorial> ComponentIdPropertyDescriptor;
+            public static readonly NullableIntegerPropertyDescriptor<Tutorial> HelpTopicIdPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<Tutorial, BridaNia.Model.Implementation.Enumerations.BaselineType> BaselineTypePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> BaselineResourceNamePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> BaselineESpaceNamePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> BaselineESpaceInitialObjectPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> BaselineSolutionNamePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Tutorial> BaselineSolutionResourceNamePropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<Tutorial, AbstractModelFolder> FolderPropertyDescriptor;
             /// <summary>
             /// Runs once per type, before any Tutorial is used, and fills every static accessor,
             /// metadata and descriptor. Descriptors near the end capture the metadata fields in

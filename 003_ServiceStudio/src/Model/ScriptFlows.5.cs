@@ -14,7 +14,6 @@ using System.Text;
 using BridaNia.RuntimeCommon;
 using ScriptFlows = ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 // Generated code
 namespace ServiceStudio.Model
 {
@@ -22,6 +21,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TutorialBlock : ScriptFlows.AbstractTaskFlow, Interfaces.IReferedByName, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithModelFolder, Interfaces.IReferer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Constructor
             public TutorialBlock(IUndoDeserializer reader)
                 : base(reader)

@@ -1,10 +1,8 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Serialization;
-using ServiceStudio.Shortcuts;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;

@@ -30,6 +30,7 @@ namespace ServiceStudio.Model {
 		
 		[UsedImplicitly]
 		public abstract partial class AbstractTaskValidations : AbstractScriptActionFlow, IParent<LocalVariable> {
+			private IEnumerable<PropertyDescriptor> properties;
 
 
 			#region FlowKind
@@ -284,6 +285,16 @@ namespace ServiceStudio.Model {
 
 		public abstract partial class AbstractTaskValidations
 		{
+			private static readonly Func<AbstractTaskValidations, bool> _hasValidationsGetter;
+			private static readonly Func<AbstractTaskValidations, ISSSequence<LocalVariable>> _localVariablesGetter;
+			private static readonly Func<AbstractTaskValidations, bool> _hasValidationsValueIsValidGetter;
+			private static readonly Action<AbstractTaskValidations, bool> _hasValidationsSetter;
+			private static readonly Action<AbstractTaskValidations, ISSSequence<LocalVariable>> _localVariablesSetter;
+			private static readonly Action<AbstractTaskValidations, bool> _hasValidationsValueIsValidSetter;
+			public static readonly PropertyMetadata HasValidationsWasSkippedPropertyMetadata;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#pragma warning disable S4487, S3963, S3604
 			/// <summary>
 			/// The getter and setter delegates let undo operations read and restore private fields

@@ -1,4 +1,3 @@
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
@@ -19,6 +18,10 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTutorial : AbstractTaskFlow, IObjectWithDescription, IObjectWithWritableName
         {
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// The descriptor array is built once on first access and cached. The base descriptors
             /// come before the five specific to tutorials.

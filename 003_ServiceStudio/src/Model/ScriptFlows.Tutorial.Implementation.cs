@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Forms;
-using GoldParser.Semantic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
@@ -10,7 +8,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using SerializationNodes = ServiceStudio.Serialization.Nodes;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using static BridaNia.RuntimeCommon.PatternsHelper;
 
@@ -27,7 +24,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Self-descriptive definition of AppliesTo collection
 			/// </summary>
-			[ModelCollection]
+			[global::BridaNia.Model.Checker.ModelCollection]
 			public AppliesTo AppliesTo
 			{
 			    get

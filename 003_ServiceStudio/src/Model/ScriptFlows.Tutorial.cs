@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Undo.Interfaces;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
@@ -24,7 +23,7 @@ namespace ServiceStudio.Model
             /// different orders, so callers should not depend on the order.
             /// </summary>
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override  System.Collections.Generic.IEnumerable<ServiceStudio.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>(){
+            public sealed override  System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>(){
 {
                 // AbstractNode may appear in both node collections, and also under AppliesTo
                 // through its descendants. Compare the direct variant below, which lists only the
@@ -400,7 +399,7 @@ namespace ServiceStudio.Model
             /// AppliesTo drops out.
             /// </summary>
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override  System.Collections.Generic.IEnumerable<ServiceStudio.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>(){
+            public sealed override  System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>(){
 {
                 if (typeof(Type) == typeof(ServiceStudio.Model.AbstractNode)) 
                 {
@@ -582,7 +581,7 @@ namespace ServiceStudio.Model
             /// Enumerates the AppliesTo slot first, then the inherited collections: nodes shown in
             /// the tree, nodes not shown, and metadata.
             /// </summary>
-            public sealed override  System.Collections.Generic.IEnumerable<ServiceStudio.CollectionMetadata> ChildCollections { 
+            public sealed override  System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections { 
                 get
                 {
                     yield return   global::ServiceStudio.Model.ScriptFlows.Tutorial.AppliesToCollectionMetadata;
@@ -594,7 +593,7 @@ namespace ServiceStudio.Model
 
             public override  bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex,ServiceStudio.Model.AbstractObjectKind childKind)
             {
-                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.ScriptFlows_Tutorial_AppliesTo) 
+                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.AppliesTo) 
                 {
                     // Two checks must both pass: the kind must be exactly the AppliesTo kind, and
                     // that kind must itself allow this tutorial as a parent.
@@ -608,7 +607,7 @@ namespace ServiceStudio.Model
 
             protected override  ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex,bool skipUnloadedObjects)
             {
-                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.ScriptFlows_Tutorial_AppliesTo) 
+                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.AppliesTo) 
                 {
                     // Reads the field directly and wraps it in a sequence, so callers get zero or
                     // one element. skipUnloadedObjects has no effect on this slot.
@@ -621,7 +620,7 @@ namespace ServiceStudio.Model
 
             public override  bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.ScriptFlows_Tutorial_AppliesTo) 
+                if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.AppliesTo) 
                 {
                     // For this slot, "empty" simply means no AppliesTo child is set.
                     return AppliesTo==null;
@@ -640,7 +639,7 @@ namespace ServiceStudio.Model
                 {
                     // The AppliesTo slot holds at most one child. Adding a second child without
                     // removing the first breaks this debug check instead of silently replacing it.
-                    DebugExtensions.MustNotBeSet(AppliesTo);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(AppliesTo);
                     AppliesTo=child;
                 });
                 // Notifications run only after the guarded change has finished, so listeners see
@@ -660,7 +659,7 @@ namespace ServiceStudio.Model
                 {
                     // Removing from an empty slot trips this debug check. The child argument is
                     // not compared with the stored value, so whatever is set gets cleared.
-                    DebugExtensions.MustBeSet(AppliesTo);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(AppliesTo);
                     AppliesTo=null;
                 });
                 // After a removal, the collection update comes first and the child-removed hook
@@ -692,7 +691,7 @@ namespace ServiceStudio.Model
                 return Collections.ToSSSequence<global::ServiceStudio.Model.ScriptFlows.AppliesTo>(AppliesTo);
             }
 
-            public override  ServiceStudio.CollectionMetadata GetChildCollectionMetadataForKind(ServiceStudio.Model.AbstractObjectKind kind)
+            public override  global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(ServiceStudio.Model.AbstractObjectKind kind)
             {
                 // Matches only the exact AppliesTo kind instance. Any other kind is resolved by
                 // the base class.

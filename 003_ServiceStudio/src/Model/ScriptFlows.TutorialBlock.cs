@@ -25,6 +25,17 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TutorialBlock: AbstractTaskFlow, IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithModelFolder
         {
+            private string _name;
+            private AbstractModelFolder _folder;
+            private static readonly Func<TutorialBlock, string> _nameGetter;
+            private static readonly Func<TutorialBlock, AbstractModelFolder> _folderGetter;
+            private static readonly Action<TutorialBlock, string> _nameSetter;
+            private static readonly Action<TutorialBlock, AbstractModelFolder> _folderSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly NamePropertyDescriptor<TutorialBlock> NamePropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<TutorialBlock, AbstractModelFolder> FolderPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Fills the static accessors once per type. The raw getters and setters touch the
             /// fields directly, so undo can restore a value without clash resolution, change hooks

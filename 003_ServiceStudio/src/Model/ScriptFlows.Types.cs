@@ -1,4 +1,3 @@
-using GoldParser.Semantic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
@@ -14,7 +13,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.Model

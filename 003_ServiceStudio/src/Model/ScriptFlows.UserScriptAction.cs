@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ScriptFlows = ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 // Generated code
 namespace ServiceStudio.Model
 {
@@ -20,6 +19,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class UserScriptAction : ScriptFlows.AbstractScriptActionFlow, Interfaces.IExecuteScriptActionTarget, Interfaces.IAction, Interfaces.ICallable, Interfaces.IInputParametersProvider, Interfaces.IReferedByName, Interfaces.IReferedInScope, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithDescription, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithModelFolder, Interfaces.IReferer
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region ScriptFlow abstract implementation
             /// <inheritdoc />
             public sealed override AbstractScriptActionFlowKind AbstractScriptActionFlowKind

@@ -24,6 +24,8 @@ namespace ServiceStudio.Model
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1034", Justification = "This is auto generated code, so we trust the code analyzer idea of using a nested type here.")]
         public sealed partial class ContextualTutorial
         {
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Standard Methods
             #region IDEVisitors & IDE Properties
             public sealed override ServiceStudio.Model.ScriptFlows.AbstractTutorialKind AbstractTutorialKind

@@ -7,6 +7,10 @@ using ServiceStudio.Merge;
 namespace ServiceStudio.Model {
 	public static partial class ScriptNodes {
 		public sealed partial class ExecuteScriptAction : AbstractNode, global::ServiceStudio.Model.Interfaces.IReferedInScope, global::ServiceStudio.Model.Interfaces.IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::BridaNia.Model.IObjectSignature, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName, global::ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, global::ServiceStudio.Model.Interfaces.IReferer {
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
+			private bool refreshingName; // set while the name is being refreshed
 			protected override void CallEventsForMergedProperties(global::System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet) {
 				base.CallEventsForMergedProperties(wasSet);
 				if (wasSet(NamePropertyMetadata))
@@ -59,10 +63,10 @@ namespace ServiceStudio.Model {
 				else
 					SetCustomNameIsSuffix(foreign.CustomNameIsSuffix, SetReason.Merge);
 			}
-			protected sealed override bool InnerExcludeFromScope(global::BridaNia.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition) {
+			protected sealed override bool InnerExcludeFromScope(global::ServiceStudio.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition) {
 				return false;
 			}
-			public sealed override global::ServiceStudio.Scope.ScopeEntry AsScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, global::BridaNia.Model.AbstractObject context) {
+			public sealed override global::ServiceStudio.Scope.ScopeEntry AsScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, global::ServiceStudio.Model.AbstractObject context) {
 				return new ExecuteScriptActionScopeEntry(parent, context, this);
 			}
 			protected override global::ServiceStudio.Scope.ScopeCache CreateTopLevelScopeEntriesCache() {
@@ -153,7 +157,7 @@ namespace ServiceStudio.Model {
 			/// value is used. A non-empty prefix is fixed to the kind's name rules and trimmed, and
 			/// an empty or null prefix is returned as it is.
 			/// </summary>
-			private static global::System.String GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, global::BridaNia.Model.AbstractObjectKind kind) {
+			private static global::System.String GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, global::ServiceStudio.Model.AbstractObjectKind kind) {
 				global::System.String prefix;
 				if (nameProvider != null)
 					prefix = nameProvider.GetBaseNameForCalculatedName(kind);
@@ -301,9 +305,9 @@ namespace ServiceStudio.Model {
 				if (Metadata.Any(c => (c.AbstractObjectKind.ModelFeature == null) || (c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata)))
 					addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
 			}
-			public new global::ServiceStudio.ScriptFlows.AbstractScriptActionFlow Parent {
+			public new global::ServiceStudio.Model.ScriptFlows.AbstractScriptActionFlow Parent {
 				get {
-					return (global::ServiceStudio.ScriptFlows.AbstractScriptActionFlow)GetParent();
+					return (global::ServiceStudio.Model.ScriptFlows.AbstractScriptActionFlow)GetParent();
 				}
 			}
 			protected override void InnerVerifyNode(global::System.Action<global::ServiceStudio.Verify.VerifyMessage> addMessage) {
@@ -320,17 +324,17 @@ namespace ServiceStudio.Model {
 					return base.Icon;
 				}
 			}
-			public override global::System.Boolean ExcludeFromScope(global::BridaNia.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition) {
+			public override global::System.Boolean ExcludeFromScope(global::ServiceStudio.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition) {
 				// A null context never excludes the node. Otherwise the node is in scope only when
 				// its action exposes output parameters.
 				if (context == null)
 					return false;
 				return (ScriptAction == null) || ScriptAction.OutputParameters.IsEmpty();
 			}
-			public global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Variables.AbstractGenericOutputParameter> GetOutputParameters() {
+			public global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.Variables.AbstractGenericOutputParameter> GetOutputParameters() {
 				if (ScriptAction != null)
-					return ScriptAction.OutputParameters.OfType<global::ServiceStudio.Variables.AbstractGenericOutputParameter>();
-				return Enumerable.Empty<global::ServiceStudio.Variables.AbstractGenericOutputParameter>();
+					return ScriptAction.OutputParameters.OfType<global::ServiceStudio.Model.Variables.AbstractGenericOutputParameter>();
+				return Enumerable.Empty<global::ServiceStudio.Model.Variables.AbstractGenericOutputParameter>();
 			}
 			/// <summary>
 			/// A callback child exists only when the action names a callback predicate. A missing
@@ -389,6 +393,10 @@ namespace ServiceStudio.Model {
 			}
 		}
 		public sealed partial class ExecuteTutorialBlock : AbstractNode, global::ServiceStudio.Model.Interfaces.ITaskNode, global::ServiceStudio.Model.Interfaces.INode, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::BridaNia.Model.IObjectSignature, global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, global::ServiceStudio.Model.Interfaces.IReferer {
+			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+			private global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata;
+			private ScriptFlows.TutorialBlock _tutorialBlock;
+			private PreviousValue _previousTutorialBlockValue;
 			public sealed override global::ServiceStudio.Model.AbstractNodeKind AbstractNodeKind {
 				get {
 					return ServiceStudio.Model.AbstractNodeKind<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock.Kind>.Instance;
@@ -399,12 +407,12 @@ namespace ServiceStudio.Model {
 			/// caused by reference replacement on a live node keeps the old target's name as a
 			/// previous value, while any non-null value drops the previous value.
 			/// </summary>
-			private void SetTutorialBlock(global::ServiceStudio.ScriptFlows.TutorialBlock value, SetReason reason) {
+			private void SetTutorialBlock(global::ServiceStudio.Model.ScriptFlows.TutorialBlock value, SetReason reason) {
 				if (_tutorialBlock != value) {
 					EnterWriteLock();
 					try {
-						global::ServiceStudio.ScriptFlows.TutorialBlock oldValue = _tutorialBlock;
-						global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock, global::ServiceStudio.ScriptFlows.TutorialBlock>(this, _tutorialBlockGetter, _tutorialBlockSetter, TutorialBlockPropertyDescriptor.PropertyCSharpType);
+						global::ServiceStudio.Model.ScriptFlows.TutorialBlock oldValue = _tutorialBlock;
+						global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock, global::ServiceStudio.Model.ScriptFlows.TutorialBlock>(this, _tutorialBlockGetter, _tutorialBlockSetter, TutorialBlockPropertyDescriptor.PropertyCSharpType);
 						_tutorialBlock = value;
 						if (_tutorialBlock != null)
 							_tutorialBlock.AddReferer(this);
@@ -444,7 +452,7 @@ namespace ServiceStudio.Model {
 					}
 				}
 			}
-			public global::ServiceStudio.ScriptFlows.TutorialBlock TutorialBlock {
+			public global::ServiceStudio.Model.ScriptFlows.TutorialBlock TutorialBlock {
 				get {
 					return _tutorialBlock;
 				}
@@ -538,13 +546,13 @@ namespace ServiceStudio.Model {
 				}
 				AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 			}
-			public global::ServiceStudio.Serialization.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata {
+			public global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata {
 				get {
 					return _metadata;
 				}
 				private set {
 					if (_metadata != value) {
-						global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock, global::ServiceStudio.Serialization.ISSSequence<global::ServiceStudio.Model.AbstractMetadata>>(this, _metadataGetter, _metadataSetter);
+						global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock, global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata>>(this, _metadataGetter, _metadataSetter);
 						_metadata = value;
 					}
 				}
@@ -578,11 +586,11 @@ namespace ServiceStudio.Model {
 					#pragma warning disable
 					((global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)?( _metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex) ): _metadata.IsReadOnly).MustBeTrue();
 					if (_metadata.IsEmpty())
-						_metadata = ServiceStudio.Serialization.Collections.CreateSSSequence<global::ServiceStudio.Model.AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+						_metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<global::ServiceStudio.Model.AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 					else {
 						_metadata.All(x => x.FromSystemStructure).MustBeTrue();
-						global::ServiceStudio.Serialization.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> existingAndMandatory = _metadata;
-						_metadata = ServiceStudio.Serialization.Collections.CreateSSSequence<global::ServiceStudio.Model.AbstractMetadata>(this, MetadataCollectionMetadata, capacity + existingAndMandatory.Count);
+						global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> existingAndMandatory = _metadata;
+						_metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<global::ServiceStudio.Model.AbstractMetadata>(this, MetadataCollectionMetadata, capacity + existingAndMandatory.Count);
 						_metadata.AddAll(existingAndMandatory);
 					}
 				} else

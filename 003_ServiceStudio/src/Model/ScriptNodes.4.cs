@@ -20,25 +20,18 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Properties;
 
 using ServiceStudio.Common.FeatureManagement;
 using Nodes = ServiceStudio.Model.Nodes;
-using SystemTypes = ServiceStudio.Model.SystemTypes;
 using Variables = ServiceStudio.Model.Variables;
 using NRNodes = ServiceStudio.Model.NRNodes;
-using Behavior = ServiceStudio.Model.Behavior;
 using PropertyMetadata = ServiceStudio.Model.PropertyMetadata;
-using Views = ServiceStudio.Model.Views;
-using ESpaceNodes = ServiceStudio.Model.ESpaceNodes;
 using ServiceStudio.Common;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Plugins;
 using static ServiceStudio.Services.ScriptPasteServices;
 
-using ServiceStudio.FeatureManagement;
 
 namespace ServiceStudio.Model
 {
@@ -51,6 +44,18 @@ namespace ServiceStudio.Model
             ITaskNode,
             IObjectWithPreparation, ServiceStudio.Model.Interfaces.IParent<InteractionScript>, ServiceStudio.Model.Interfaces.IParent<ScriptFlows.TaskPreparation>, ServiceStudio.Model.Interfaces.IParent<ScriptFlows.TaskValidations>, ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<Variables.ScriptTaskOutputParameter>
         {
+            private static readonly Func<Task, string> _titleGetter;
+            private static readonly Func<Task, bool> _autoAdvanceGetter;
+            private static readonly Func<Task, bool> _showInTaskListGetter;
+            private static readonly Func<Task, bool> _showAsInfoTaskGetter;
+            private static readonly Action<Task, string> _titleSetter;
+            private static readonly Action<Task, bool> _autoAdvanceSetter;
+            private static readonly Action<Task, bool> _showInTaskListSetter;
+            private static readonly Action<Task, bool> _showAsInfoTaskSetter;
+            public static readonly StringPropertyDescriptor<Task> TitlePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<Task> AutoAdvancePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<Task> ShowInTaskListPropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<Task> ShowAsInfoTaskPropertyDescriptor;
             /// <summary>
             /// Runs while a saved task is being read, before its children are added. It replaces
             /// read-only placeholders with sequences sized for the expected count.
@@ -59,18 +64,18 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Task_OutputParameters:
+                    case CollectionIndex.OutputParameters:
                         // Which check applies depends on a feature flag. With the flag on, the
                         // collection may already be writable when its kind may hold system
                         // objects. With it off, it must still be the read-only placeholder set up
                         // in the constructor.
                         if(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
                         }
                         // When nothing is present yet, the saved capacity alone is enough for the
                         // new sequence.
@@ -83,7 +88,7 @@ namespace ServiceStudio.Model
                             // Loading may find this collection already holding entries. Every such
                             // entry must come from the system structure, because only those can be
                             // placed here before the saved children are read.
-                            DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
                             // The old sequence is kept so its entries can be copied into the new
                             // one. The new sequence is sized for both sets, for example a saved
                             // capacity of 3 plus 2 system entries gives 5.
@@ -94,14 +99,14 @@ namespace ServiceStudio.Model
                             _outputParameters.AddAll(oldCollection);
                         }
                         break;
-                    case CollectionIndex.Task_Widgets:
+                    case CollectionIndex.Widgets:
                         if(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_widgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_widgets.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.IsReadOnly);
                         }
                         if(Collections.IsEmpty(_widgets))
                         {
@@ -112,7 +117,7 @@ namespace ServiceStudio.Model
                             // Same rule as for output parameters: only system structure widgets
                             // may exist before load. They are copied first, and the new capacity
                             // covers both sets.
-                            DebugExtensions.MustBeTrue(_widgets.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_widgets.All(x => x.FromSystemStructure));
                             var oldCollection = _widgets;
                             _widgets = Collections.CreateSSSequence<TutorialWidgets.AbstractTopLevelWidget>(this, WidgetsCollectionMetadata, capacity + oldCollection.Count);
                             _widgets.AddAll(oldCollection);
@@ -133,20 +138,20 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Task_OutputParameters:
+                    case CollectionIndex.OutputParameters:
                         return Collections.IsEmpty(this.OutputParameters);
-                    case CollectionIndex.Task_Preparation:
+                    case CollectionIndex.Preparation:
                         return this.Preparation == null;
-                    case CollectionIndex.Task_TaskValidations:
+                    case CollectionIndex.TaskValidations:
                         return this.TaskValidations == null;
-                    case CollectionIndex.Task_Widgets:
+                    case CollectionIndex.Widgets:
                         // Widgets are a cacheable collection, so emptiness is read through the
                         // cache helper instead of counting _widgets directly. Children that are
                         // not loaded yet still count as present.
                         return !this.CacheableCollectionHasChildren(
                             () => this._widgets,
-                            CollectionIndex.Task_Widgets);
-                    case CollectionIndex.Task_InteractionScript:
+                            CollectionIndex.Widgets);
+                    case CollectionIndex.InteractionScript:
                         return InteractionScript == null;
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -164,7 +169,7 @@ namespace ServiceStudio.Model
                         // the first add. The result must be assigned back before Add is called.
                         OutputParameters = Collections.Initialize(OutputParameters, this, OutputParametersCollectionMetadata);
                         // Add is expected to succeed. A rejected duplicate fails the debug check.
-                        DebugExtensions.AndCheckResult(OutputParameters.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.Add(child));
                     });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildCreated);
@@ -174,7 +179,7 @@ namespace ServiceStudio.Model
             {
                 // The index is taken before removal. After RemoveAt it would no longer be valid,
                 // and OnAfterChildRemoved still needs it.
-                var indexInParent = DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => OutputParameters.RemoveAt(indexInParent));
                 // Removal raises the collection update before OnAfterChildRemoved. Adding does
                 // these two steps in the reverse order.
@@ -210,7 +215,7 @@ namespace ServiceStudio.Model
                     {
                         // Preparation is a single slot. Adding a second one without first removing
                         // the current one fails the debug check.
-                        DebugExtensions.MustNotBeSet(Preparation);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Preparation);
                         Preparation = child;
                     });
                 OnAfterChildAdded(child);
@@ -226,7 +231,7 @@ namespace ServiceStudio.Model
                     {
                         // Removing requires the slot to be filled. Removing twice fails the debug
                         // check.
-                        DebugExtensions.MustBeSet(Preparation);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Preparation);
                         Preparation = null;
                     });
                 OnCollectionUpdate(PreparationCollectionMetadata, UpdateReason.ChildDeleted);
@@ -259,7 +264,7 @@ namespace ServiceStudio.Model
                     {
                         // TaskValidations is a single slot, following the same one-child rule as
                         // Preparation.
-                        DebugExtensions.MustNotBeSet(TaskValidations);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(TaskValidations);
                         TaskValidations = child;
                     });
                 OnAfterChildAdded(child);
@@ -272,7 +277,7 @@ namespace ServiceStudio.Model
                 var indexInParent = -1;
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                     {
-                        DebugExtensions.MustBeSet(TaskValidations);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(TaskValidations);
                         TaskValidations = null;
                     });
                 OnCollectionUpdate(TaskValidationsCollectionMetadata, UpdateReason.ChildDeleted);
@@ -315,7 +320,7 @@ namespace ServiceStudio.Model
                         {
                             _widgetsIsLoaded = true;
                         }
-                        DebugExtensions.AndCheckResult(Widgets.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Widgets.Add(child));
                     });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(WidgetsCollectionMetadata, UpdateReason.ChildCreated);
@@ -325,7 +330,7 @@ namespace ServiceStudio.Model
             {
                 // The position is needed after removal for the removal callback, so it is captured
                 // first.
-                var indexInParent = DebugExtensions.AndCheckResult(Widgets.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Widgets.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => Widgets.RemoveAt(indexInParent));
                 OnCollectionUpdate(WidgetsCollectionMetadata, UpdateReason.ChildDeleted);
                 OnAfterChildRemoved(child, indexInParent);
@@ -355,7 +360,7 @@ namespace ServiceStudio.Model
                     {
                         // A task holds exactly one interaction script. OnAfterInit already creates
                         // one, so any further add must come after the current one is removed.
-                        DebugExtensions.MustNotBeSet(InteractionScript);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(InteractionScript);
                         this.InteractionScript = child;
                     });
                 OnAfterChildAdded(child);
@@ -368,7 +373,7 @@ namespace ServiceStudio.Model
                 var indexInParent = -1;
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                     {
-                        DebugExtensions.MustBeSet(InteractionScript);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(InteractionScript);
                         this.InteractionScript = null;
                     });
                 OnCollectionUpdate(InteractionScriptCollectionMetadata, UpdateReason.ChildDeleted);
@@ -616,7 +621,7 @@ namespace ServiceStudio.Model
             /// these values.
             /// </summary>
             public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Task_OutputParameters,
+                CollectionIndex.OutputParameters,
                 null,
                 false, false, true, false, true, true, false,
                 null,
@@ -626,7 +631,7 @@ namespace ServiceStudio.Model
                 true, false, false, true, false, true, false, false, false, false);
 
             public static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Task_Preparation,
+                CollectionIndex.Preparation,
                 "Preparation",
                 false, false, true, true, true, true, false,
                 null,
@@ -636,7 +641,7 @@ namespace ServiceStudio.Model
                 false, false, false, false, false, false, false, false, false, false);
 
             public static readonly CollectionMetadata TaskValidationsCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Task_TaskValidations,
+                CollectionIndex.TaskValidations,
                 null,
                 false, false, true, true, true, true, false,
                 null,
@@ -650,7 +655,7 @@ namespace ServiceStudio.Model
             /// type test in GetChildCollectionMetadataForKind.
             /// </summary>
             public static readonly CollectionMetadata WidgetsCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Task_Widgets,
+                CollectionIndex.Widgets,
                 "Widgets",
                 false, true, true, false, false, true, false,
                 null,
@@ -664,7 +669,7 @@ namespace ServiceStudio.Model
             /// when looking up a collection by kind.
             /// </summary>
             public static readonly CollectionMetadata InteractionScriptCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Task_InteractionScript,
+                CollectionIndex.InteractionScript,
                 null,
                 false, false, true, true, false, true, false,
                 null,

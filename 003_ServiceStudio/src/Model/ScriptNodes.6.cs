@@ -17,7 +17,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Properties;
 using System.Xml.Serialization;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
 

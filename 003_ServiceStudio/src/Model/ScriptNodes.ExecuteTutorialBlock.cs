@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
 	public static partial class ScriptNodes
@@ -7,6 +8,9 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class ExecuteTutorialBlock : AbstractNode, ServiceStudio.Model.Interfaces.ITaskNode, ServiceStudio.Model.Interfaces.INode, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			/// A utility method implemented by all nodes, flows and entities to add one of their children.
 			void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoading)
 			{
@@ -18,7 +22,7 @@ namespace ServiceStudio.Model
 					// The collection starts as the shared empty sequence, so it must be replaced
 					// with a real collection owned by this node before the first add. On later
 					// calls the existing collection is kept.
-					Metadata = Collections.Initialize(Metadata, (BridaNia.Model.AbstractObject)this, MetadataCollectionMetadata);
+					Metadata = Collections.Initialize(Metadata, (global::ServiceStudio.Model.AbstractObject)this, MetadataCollectionMetadata);
 					Metadata.Add(child).AndCheckResult();
 				});
 				OnAfterChildAdded(child);
@@ -64,7 +68,7 @@ namespace ServiceStudio.Model
 			/// Any metadata kind is routed to the single Metadata collection. Other kinds fall back
 			/// to the base type.
 			/// </summary>
-			public override CollectionMetadata GetChildCollectionMetadataForKind(BridaNia.Model.AbstractObjectKind kind)
+			public override CollectionMetadata GetChildCollectionMetadataForKind(global::ServiceStudio.Model.AbstractObjectKind kind)
 			{
 				if (kind is AbstractMetadataKind)
 				{
@@ -267,7 +271,7 @@ namespace ServiceStudio.Model
 			#region INTERNAL_CONSTRUCTORS
 			/// This constructor is basically the same as the programmatic constructor, but also sets the new instance's key. 
 			/// This should only be used for creating the root object with a specific key
-			[BridaNia.ModelAPI.ModelAPIConstructor]
+			[global::ServiceStudio.Model.API.ModelAPI.ModelAPIConstructor]
 			internal ExecuteTutorialBlock(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key) : base(parent, key)
 			{
 				_metadata = Collections.EmptySequence<AbstractMetadata>();
@@ -360,7 +364,7 @@ namespace ServiceStudio.Model
 				{
 					// This collection index must match the one in MetadataCollectionMetadata and
 					// in the children descriptor in SpecificPropertyCollection.
-					loader.LoadChildren((BridaNia.Model.AbstractObject)this, (BridaNia.Model.Implementation.CollectionIndex)398);
+					loader.LoadChildren((global::ServiceStudio.Model.AbstractObject)this, (BridaNia.Model.Implementation.CollectionIndex)398);
 				}
 			}
 
@@ -375,7 +379,7 @@ namespace ServiceStudio.Model
 			}
 			#endregion
 			#region PHASING
-			public override void ReplaceReferences(BridaNia.Model.AbstractObject previousObject, BridaNia.Model.AbstractObject newObject)
+			public override void ReplaceReferences(global::ServiceStudio.Model.AbstractObject previousObject, global::ServiceStudio.Model.AbstractObject newObject)
 			{
 				base.ReplaceReferences(previousObject, newObject); // Replace reference inside of a collection
 				if (_tutorialBlock != null && previousObject == _tutorialBlock)
@@ -389,7 +393,7 @@ namespace ServiceStudio.Model
 
 			/// Phasing cleanup method for when an object is removed from the universe.
 			/// <param name="previousObject">The object that was removed</param>
-			public override void CleanupReferences(BridaNia.Model.AbstractObject previousObject)
+			public override void CleanupReferences(global::ServiceStudio.Model.AbstractObject previousObject)
 			{
 				base.CleanupReferences(previousObject); // Cleanup reference inside of a collection
 				// Cleanup runs with change tracking off, so the field is cleared directly without

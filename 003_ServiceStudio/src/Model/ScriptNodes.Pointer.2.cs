@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Pointer : AbstractPointer
         {
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// This dispatches to the visitor's overload for Pointer, so visitors see the concrete
             /// type when leaving this node.

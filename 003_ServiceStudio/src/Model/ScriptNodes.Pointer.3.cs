@@ -15,6 +15,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Pointer : AbstractPointer
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Loads each expression property stored as a child element; a property whose metadata
 			/// is not loaded as an element is skipped here and left to other loading paths.
@@ -344,37 +347,37 @@ namespace ServiceStudio.Model
 			{
 				base.ApplyToTextResources(action);
 
-				if (Target != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "Target", Target))
+				if (Target != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Target", Target))
 				{
 					Target.ApplyToTextResources(action);
 				}
 
-				if (TextPosition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "TextPosition", TextPosition))
+				if (TextPosition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "TextPosition", TextPosition))
 				{
 					TextPosition.ApplyToTextResources(action);
 				}
 
-				if (FolderName != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "FolderName", FolderName))
+				if (FolderName != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "FolderName", FolderName))
 				{
 					FolderName.ApplyToTextResources(action);
 				}
 
-				if (TargetX != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "TargetX", TargetX))
+				if (TargetX != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "TargetX", TargetX))
 				{
 					TargetX.ApplyToTextResources(action);
 				}
 
-				if (TargetY != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "TargetY", TargetY))
+				if (TargetY != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "TargetY", TargetY))
 				{
 					TargetY.ApplyToTextResources(action);
 				}
 
-				if (CustomObjectKindName != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "CustomObjectKindName", CustomObjectKindName))
+				if (CustomObjectKindName != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "CustomObjectKindName", CustomObjectKindName))
 				{
 					CustomObjectKindName.ApplyToTextResources(action);
 				}
 
-				if (PropertyValue != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Content, "PropertyValue", PropertyValue))
+				if (PropertyValue != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "PropertyValue", PropertyValue))
 				{
 					PropertyValue.ApplyToTextResources(action);
 				}

@@ -7,6 +7,8 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Pointer : AbstractPointer
 		{
+			private static readonly System.Func<Pointer, BridaNia.Model.Implementation.Enumerations.PointerLocation> _locationGetter = obj => obj._location;
+			private static readonly System.Action<Pointer, BridaNia.Model.Implementation.Enumerations.PointerLocation> _locationSetter = (obj, val) => obj._location = val;
 			public sealed override AbstractPointerKind AbstractPointerKind
 			{
 				get

@@ -6,7 +6,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Nodes;
-using BridaNia.Model.Common;
 using ServiceStudio.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Plugins;
@@ -18,6 +17,11 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Task : AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithTaskValidations, ITaskNode, IObjectWithPreparation
 		{
+			public static readonly PropertyMetadata WidgetsPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, IEnumerable<TutorialWidgets.AbstractTopLevelWidget>> WidgetsPropertyDescriptor; // assigned nowhere in the first commit
+			private bool _showInTaskList;
+			private bool _showAsInfoTask;
+			private bool _widgetsIsLoaded;
 
 			public bool ShowAsInfoTask
 			{
@@ -55,7 +59,7 @@ namespace ServiceStudio.Model
 				}
 				// The add result is only checked in debug builds; a duplicate widget is rejected
 				// by the set-backed sequence rather than added twice.
-				DebugExtensions.AndCheckResult(_widgets.Add(child));
+				global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_widgets.Add(child));
 			}
 			public void RemoveWidgetAt(int indexInParent)
 			{
@@ -67,7 +71,7 @@ namespace ServiceStudio.Model
 			{
 				// Initialization assumes no interaction script is attached yet; replacing an
 				// existing one must go through the property setter instead.
-				DebugExtensions.MustNotBeSet(this.InteractionScript);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.InteractionScript);
 				this.InteractionScript = child;
 			}
 			internal static readonly ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter> OutputParametersCollection = new ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter>(false, false, "OutputParameters", Ressources.Model.Task.OutputParametersProperty, o => (o)._outputParameters);
@@ -78,7 +82,7 @@ namespace ServiceStudio.Model
 				_outputParameters = Collections.Initialize<Variables.ScriptTaskOutputParameter>(_outputParameters, this, OutputParametersCollectionMetadata);
 				// The sequence is created as a set, so adding a parameter already present returns
 				// false and leaves the collection unchanged.
-				DebugExtensions.AndCheckResult(_outputParameters.Add(child));
+				global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_outputParameters.Add(child));
 			}
 			public void RemoveOutputParameterAt(int indexInParent)
 			{
@@ -91,7 +95,7 @@ namespace ServiceStudio.Model
 			private void InitializeTaskPreparation(ScriptFlows.TaskPreparation child)
 			{
 				// The preparation flow may be assigned here only once, while it is still unset.
-				DebugExtensions.MustNotBeSet(this.Preparation);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Preparation);
 				this.Preparation = child;
 			}
 			
@@ -100,7 +104,7 @@ namespace ServiceStudio.Model
 			private void InitializeTaskValidations(ScriptFlows.TaskValidations child)
 			{
 				// The validations flow may be assigned here only once, while it is still unset.
-				DebugExtensions.MustNotBeSet(this.TaskValidations);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.TaskValidations);
 				this.TaskValidations = child;
 			}
 			

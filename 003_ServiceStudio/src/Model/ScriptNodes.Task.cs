@@ -28,6 +28,9 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class Task : Nodes.AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, ITaskNode
 		{
+			private string _title;
+			private bool _autoAdvance;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			/// <summary>
 			/// This is the configured title for the task
 			/// </summary>

@@ -2,14 +2,12 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
 using ServiceStudio;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
 using ServiceStudio.Properties;
-using ServiceStudio.Plugins;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
@@ -18,7 +16,6 @@ using BridaNia.Model.Implementation;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using System.Diagnostics;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
@@ -36,6 +33,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ClearPointers: AbstractNode, ServiceStudio.Model.Interfaces.IObject
         {
+			private static List<IPropertyDescriptor> inheritedProperties;
 #region Constructors
 
 			public ClearPointers(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent) : base(parent)
@@ -242,6 +240,18 @@ namespace ServiceStudio.Model
 
         public sealed partial class DragDropPointer: AbstractPointer
         {
+            private PointerLocation _dragSourceLocation;
+            private PointerLocation _dropTargetLocation;
+            private AbstractExpression _dragSourceTarget;
+            private AbstractExpression _dragSourceTextPosition;
+            private AbstractExpression _dragSourceCustomObjectKindName;
+            private AbstractExpression _dragSourceFolderName;
+            private AbstractExpression _dropTargetTarget;
+            private AbstractExpression _dropTargetTextPosition;
+            private AbstractExpression _dropTargetFolderName;
+            private AbstractExpression _dropTargetX;
+            private AbstractExpression _dropTargetY;
+            private IEnumerable<PropertyDescriptor> properties;
 #region Properties
 
             /// <summary>

@@ -23,13 +23,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Commands;
-    using System.Collections.Generic.LightLinq;
     using BridaNia.Internal;
     using C5;
     using BridaNia.FrameworkExtensions;
     using System.Text.RegularExpressions;
-    using ServiceStudio.Resources;
-    using BridaNia.Model.Common;
     using ServiceStudio.Telemetry;
     using ServiceStudio.CrashAPI;
     using static ServiceStudio.Model.ExpressionNodesModelExtensions;
@@ -39,6 +36,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class DragDropPointer : AbstractPointer
         {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected override List<IPropertyDescriptor> PropertyCollection
             {
                 get
@@ -237,6 +236,15 @@ namespace ServiceStudio.Model
 
         public sealed partial class ExecuteScriptAction : AbstractNode, IReferedInScope, IReferedByName, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IReferer, IParent<Argument>, IParent<ScriptActionCallback>
         {
+            private string _name;
+            private IExecuteScriptActionTarget _scriptAction;
+            private PreviousValue _previousScriptActionValue;
+            private string _customName;
+            private bool _customNameIsSuffix;
+            private ISSCollection<Argument> _arguments;
+            private ScriptActionCallback _callback;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractNodeKind AbstractNodeKind
             {
                 get
@@ -733,7 +741,7 @@ namespace ServiceStudio.Model
                 ScriptNodes.ExecuteScriptAction matchOfForeignObject = ((ScriptNodes.ExecuteScriptAction)(this.Match.ForeignObject));
                 // Merging is skipped when the match excludes metadata or when there is no local
                 // sequence. ChildMoved is raised only when the merge actually reordered items.
-                if ((!(this.Match.SkipProperty(CollectionIndex.IntermediateObject_Metadata)) 
+                if ((!(this.Match.SkipProperty(CollectionIndex.Metadata)) 
                             && ((this.Metadata != null) 
                             && (this.Metadata.MergeOrderWith(matchOfForeignObject.Metadata) == true))))
                 {
@@ -758,19 +766,19 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Action_Arguments:
+                    case CollectionIndex.Arguments:
                     {
                         return ((childKind == ServiceStudio.Model.AbstractObjectKind<Argument.Kind>.Instance) 
                                         && childKind.IsAllowedIn(this));
                     }
                     // The callback uses the ServerAction_Callback index, and only
                     // ScriptActionCallback kinds allowed in this node are accepted there.
-                    case CollectionIndex.ServerAction_Callback:
+                    case CollectionIndex.Callback:
                     {
                         return ((childKind == ServiceStudio.Model.AbstractObjectKind<ScriptActionCallback.Kind>.Instance) 
                                         && childKind.IsAllowedIn(this));
                     }
-                    case CollectionIndex.IntermediateObject_Metadata:
+                    case CollectionIndex.Metadata:
                     {
                         return ((childKind is AbstractMetadataKind) 
                                         && childKind.IsAllowedIn(this));
@@ -786,17 +794,17 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Action_Arguments:
+                    case CollectionIndex.Arguments:
                     {
                         return _arguments;
                     }
-                    case CollectionIndex.ServerAction_Callback:
+                    case CollectionIndex.Callback:
                     {
                         // The single callback is wrapped as a sequence so callers can treat it
                         // like any other child collection.
                         return _callback.ToSSSequence();
                     }
-                    case CollectionIndex.IntermediateObject_Metadata:
+                    case CollectionIndex.Metadata:
                     {
                         return _metadata;
                     }
@@ -811,12 +819,12 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Action_Arguments:
+                    case CollectionIndex.Arguments:
                     {
                         // Before loading, the collection must still be the read-only placeholder,
                         // unless the feature flag allows a writable collection for indexes that
                         // may contain system objects.
-                        if ((FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false))
+                        if ((ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false))
                         {
                             DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
                         }
@@ -841,9 +849,9 @@ namespace ServiceStudio.Model
                         }
                         break;
                     }
-                    case CollectionIndex.IntermediateObject_Metadata:
+                    case CollectionIndex.Metadata:
                     {
-                        if ((FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false))
+                        if ((ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false))
                         {
                             DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         }
@@ -876,17 +884,17 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.Action_Arguments:
+                    case CollectionIndex.Arguments:
                     {
                         return Arguments.IsEmpty();
                     }
-                    case CollectionIndex.ServerAction_Callback:
+                    case CollectionIndex.Callback:
                     {
                         // The callback slot is empty when Callback is null. No collection is
                         // involved.
                         return (Callback == null);
                     }
-                    case CollectionIndex.IntermediateObject_Metadata:
+                    case CollectionIndex.Metadata:
                     {
                         return Metadata.IsEmpty();
                     }

@@ -8,7 +8,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using System.Diagnostics.CodeAnalysis;
@@ -108,7 +107,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override Boolean GenerateScriptingMetadata { get { return false; } }
 
-                public override Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.ScriptTaskVar; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.ScriptTaskVar; } }
 
                 /// <summary>
                 /// Only name, default value, description and type are editable, listed in this

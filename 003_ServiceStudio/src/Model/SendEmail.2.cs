@@ -9,6 +9,8 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 namespace ServiceStudio.Model
 {
 	public static partial class Nodes
@@ -228,9 +230,9 @@ namespace ServiceStudio.Model
 						// placeholder at load time. With it on, it may instead be a writable
 						// collection, as long as this index may contain system objects.
 						if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-							DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly);
 						} else {
-							DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.IsReadOnly || collectionIndex.MayContainSystemObjects());
 						}
 						// An empty collection is replaced by a new one sized to the count the
 						// loader announced. A non-empty one can only hold system-structure
@@ -243,7 +245,7 @@ namespace ServiceStudio.Model
 							// Only system-structure objects may already be present before loading.
 							// Copying any other kind would duplicate children that the loader is
 							// about to add.
-							DebugExtensions.MustBeTrue(_arguments.All(x=>x.FromSystemStructure));
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x=>x.FromSystemStructure));
 							var oldCollection = _arguments;
 							_arguments = Collections.CreateSSCollection<Argument>(this, ArgumentsCollectionMetadata, capacity + oldCollection.Count);
 							_arguments.AddAll(oldCollection);
@@ -251,16 +253,16 @@ namespace ServiceStudio.Model
 						break;
 					case SendEmail.MetadataNodeLabelCollectionIndex:
 						if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-							DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
 						} else {
-							DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
 						}
 						// This mirrors the argument branch: start fresh when empty, otherwise keep
 						// the system-structure metadata and add room for the loaded items.
 						if(_metadata.IsEmpty()) {
 							_metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 						} else {
-							DebugExtensions.MustBeTrue(_metadata.All(x=>x.FromSystemStructure));
+							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x=>x.FromSystemStructure));
 							var oldCollection = _metadata;
 							_metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + oldCollection.Count);
 							_metadata.AddAll(oldCollection);
@@ -483,25 +485,25 @@ namespace ServiceStudio.Model
 			{
 				PropertyDescriptor propertyId = child.AssociatedProperty.AsPropertyDescriptor;
 				if(propertyId == FromPropertyDescriptor) {
-					DebugExtensions.MustNotBeSet(From);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(From);
 					SetFrom(child, SetReason.PropertyChanged);
 					OnAfterChildAdded(child);
 					return;
 				}
 				if(propertyId == ToPropertyDescriptor) {
-					DebugExtensions.MustNotBeSet(To);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(To);
 					SetTo(child, SetReason.PropertyChanged);
 					OnAfterChildAdded(child);
 					return;
 				}
 				if(propertyId == CCPropertyDescriptor) {
-					DebugExtensions.MustNotBeSet(CC);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(CC);
 					SetCC(child, SetReason.PropertyChanged);
 					OnAfterChildAdded(child);
 					return;
 				}
 				if(propertyId == BCCPropertyDescriptor) {
-					DebugExtensions.MustNotBeSet(BCC);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(BCC);
 					SetBCC(child, SetReason.PropertyChanged);
 					OnAfterChildAdded(child);
 					return;
@@ -517,22 +519,22 @@ namespace ServiceStudio.Model
 			{
 				PropertyDescriptor propertyId = child.AssociatedProperty.AsPropertyDescriptor;
 				if(propertyId == FromPropertyDescriptor) {
-					DebugExtensions.MustBeSet(From);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(From);
 					SetFrom((AbstractExpression)null, SetReason.PropertyChanged);
 					return;
 				}
 				if(propertyId == ToPropertyDescriptor) {
-					DebugExtensions.MustBeSet(To);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(To);
 					SetTo((AbstractExpression)null, SetReason.PropertyChanged);
 					return;
 				}
 				if(propertyId == CCPropertyDescriptor) {
-					DebugExtensions.MustBeSet(CC);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(CC);
 					SetCC((AbstractExpression)null, SetReason.PropertyChanged);
 					return;
 				}
 				if(propertyId == BCCPropertyDescriptor) {
-					DebugExtensions.MustBeSet(BCC);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(BCC);
 					SetBCC((AbstractExpression)null, SetReason.PropertyChanged);
 					return;
 				}

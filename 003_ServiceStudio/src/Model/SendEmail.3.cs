@@ -30,8 +30,12 @@ namespace ServiceStudio.Model
 {
 	public static partial class Nodes
 	{
-		public sealed partial class SendEmail : AbstractNode, ISendEmailNode
+		public sealed partial class SendEmail : AbstractNode, ISendEmailNode, IInputParametersConsumer
 		{
+			private bool refreshingName; // set while the name is being refreshed
+			private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+			private bool settingName; // set while the name is being set
+			private static List<IPropertyDescriptor> specificProperties;
 			public override void SavePropertyAttributes(IXmlSerializer saver)
 			{
 				base.SavePropertyAttributes(saver);
@@ -110,11 +114,11 @@ namespace ServiceStudio.Model
 				}
 				if (loader.ShouldLoad(ArgumentsCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.SendEmail_Arguments);
+					loader.LoadChildren(this, CollectionIndex.Arguments);
 				}
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
 				{
-					loader.LoadChildren(this, CollectionIndex.SendEmail_Metadata);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 				}
 			}
 
@@ -461,7 +465,7 @@ namespace ServiceStudio.Model
 				{
 					// After a merged expression is set, its match record is moved to the local
 					// copy so later merge steps resolve to this node's expression.
-					AbstractExpression.SetExpression(this, this.FromPropertyDescriptor, matchObject.From, this.MatchTree.ForeignToLocal);
+					AbstractExpression.SetExpression(this, FromPropertyDescriptor, matchObject.From, this.MatchTree.ForeignToLocal);
 					if (matchObject.From != null)
 					{
 						From.Match = matchObject.From.Match;
@@ -474,7 +478,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-					AbstractExpression.SetExpression(this, this.ToPropertyDescriptor, matchObject.To, this.MatchTree.ForeignToLocal);
+					AbstractExpression.SetExpression(this, ToPropertyDescriptor, matchObject.To, this.MatchTree.ForeignToLocal);
 					if (matchObject.To != null)
 					{
 						To.Match = matchObject.To.Match;
@@ -487,7 +491,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-					AbstractExpression.SetExpression(this, this.CCPropertyDescriptor, matchObject.CC, this.MatchTree.ForeignToLocal);
+					AbstractExpression.SetExpression(this, CCPropertyDescriptor, matchObject.CC, this.MatchTree.ForeignToLocal);
 					if (matchObject.CC != null)
 					{
 						CC.Match = matchObject.CC.Match;
@@ -500,7 +504,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-					AbstractExpression.SetExpression(this, this.BCCPropertyDescriptor, matchObject.BCC, this.MatchTree.ForeignToLocal);
+					AbstractExpression.SetExpression(this, BCCPropertyDescriptor, matchObject.BCC, this.MatchTree.ForeignToLocal);
 					if (matchObject.BCC != null)
 					{
 						BCC.Match = matchObject.BCC.Match;
@@ -516,28 +520,28 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				if (From != null)
 				{
-					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "From", From))
+					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "From", From))
 					{
 						From.ApplyToTextResources(action);
 					}
 				}
 				if (To != null)
 				{
-					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "To", To))
+					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "To", To))
 					{
 						To.ApplyToTextResources(action);
 					}
 				}
 				if (CC != null)
 				{
-					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "CC", CC))
+					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "CC", CC))
 					{
 						CC.ApplyToTextResources(action);
 					}
 				}
 				if (BCC != null)
 				{
-					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "BCC", BCC))
+					if (this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "BCC", BCC))
 					{
 						BCC.ApplyToTextResources(action);
 					}
@@ -865,8 +869,8 @@ namespace ServiceStudio.Model
 																							BCCPropertyDescriptor,
 																							StoreContentPropertyDescriptor,
 																							EmailScreenPropertyDescriptor,
-																							new ChildrenWrapperPropertyDescriptor(CollectionIndex.SendEmail_Arguments, "Arguments"),	CustomNamePropertyDescriptor,
-																							CustomNameIsSuffixPropertyDescriptor,																						new ChildrenWrapperPropertyDescriptor(CollectionIndex.SendEmail_Metadata, "Metadata") };
+																							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),	CustomNamePropertyDescriptor,
+																							CustomNameIsSuffixPropertyDescriptor,																						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
 					}
 
 					return specificProperties;

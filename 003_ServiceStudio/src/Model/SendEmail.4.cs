@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Drawing;
-using ObjectKeysExtensions = BridaNia.ObjectKeys.ObjectKeysExtensions;
 using System.Linq;
 using System.Collections.Generic;
 using C5;
@@ -9,7 +8,6 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.TextResources;
-using ServiceStudio.Resources;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
@@ -23,14 +21,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
 using static BridaNia.Internal.Db.DataTypeMapping;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Extensions.ESCE;
-using ImportId = ServiceStudio.Import.Id;
 namespace ServiceStudio.Model
 {
 public static partial class Nodes
@@ -452,7 +448,7 @@ public static partial class Nodes
         #endregion
 
         /// <summary><see cref="IXmlSerializable.Serialize"/></summary>
-        public new void Serialize(XmlWriter writer, SerializationContext context)
+        public new void Serialize(global::Microsoft.Xml.XmlWriter writer, SerializationContext context)
         {
             base.Serialize(writer, context);
             // Each mode writes a different part of the node. SSStream writes scalar properties,
@@ -523,7 +519,7 @@ public static partial class Nodes
         }
 
         /// <summary><see cref="IXmlSerializable.Load"/></summary>
-        public new void Load(XmlReader reader, SerializationContext context)
+        public new void Load(global::Microsoft.Xml.XmlReader reader, SerializationContext context)
         {
             // The base class reads its own data first, so the reader is left positioned at this
             // node's content.
@@ -611,22 +607,6 @@ public static partial class Nodes
         }
 
         #region Object-Pathname references collectors
-
-        /// <summary>
-        /// Lists the child collections that can hold pathname references. The order follows the XIF
-        /// layout.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> GetObjectPathnameReferences()
-        {
-            yield return AbstractObject.TextResourcesCollectionMetadata;
-            yield return SendEmail.ArgumentsCollectionMetadata;
-            yield return SendEmail.MetadataCollectionMetadata;
-            yield return AbstractNode.LinksCollectionMetadata;
-            yield return SendEmail.FromCollectionMetadata;
-            yield return SendEmail.ToCollectionMetadata;
-            yield return SendEmail.CCCollectionMetadata;
-            yield return SendEmail.BCCCollectionMetadata;
-        }
 
         #endregion
 

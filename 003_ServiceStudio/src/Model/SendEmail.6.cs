@@ -21,9 +21,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Flows;
 
-using URL = ServiceStudio.PluginAPI.UIRenderer.URL;
 
 namespace ServiceStudio.Model
 {
@@ -33,6 +31,18 @@ namespace ServiceStudio.Model
             : AbstractNode,
             ServiceStudio.Model.Interfaces.IReferer, IParent<AbstractMetadata>, IParent<Argument>, IParent<TypeConversion>
         {
+            private bool _storeContent;
+            private EmailScreen _emailScreen;
+            private PreviousValue _previousEmailScreenValue;
+            private string _customName;
+            private bool _customNameIsSuffix;
+            private ISSCollection<Argument> _arguments;
+            private TypeConversion _attachmentsTypeConversion;
+            private string _name;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private AbstractExpression _from;
+            private AbstractExpression _to;
+            private IEnumerable<PropertyDescriptor> properties;
             #region StoreContent
 
             /// <summary>
@@ -48,7 +58,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, bool>(this, this._storeContentGetter, this._storeContentSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, bool>(this, _storeContentGetter, _storeContentSetter,
                             StoreContentPropertyDescriptor.PropertyCSharpType);
                         this._storeContent = value;
                         this.OnPropertyUpdate(NRNodes.SendEmail.StoreContentPropertyMetadata);
@@ -77,7 +87,7 @@ namespace ServiceStudio.Model
                         NRNodes.EmailScreen oldValue = this._emailScreen;
                         // The undo record is taken before the field changes so undo restores the
                         // previous screen through the getter and setter pair.
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, NRNodes.EmailScreen>(this, this._emailScreenGetter, this._emailScreenSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, NRNodes.EmailScreen>(this, _emailScreenGetter, _emailScreenSetter,
                             EmailScreenPropertyDescriptor.PropertyCSharpType);
                         this._emailScreen = value;
                         if (this._emailScreen != null)
@@ -136,7 +146,7 @@ namespace ServiceStudio.Model
                             this.OwnerESpace.UnregisterNamedReference(this, this._previousEmailScreenValue);
                         }
                         
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, PreviousValue>(this, this._previousEmailScreenValueGetter, this._previousEmailScreenValueSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, PreviousValue>(this, _previousEmailScreenValueGetter, _previousEmailScreenValueSetter,
                             PreviousEmailScreenValuePropertyDescriptor.PropertyCSharpType);
                         this._previousEmailScreenValue = value;
                         
@@ -167,7 +177,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, AbstractExpression>(this, this._attachmentsGetter, this._attachmentsSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, AbstractExpression>(this, _attachmentsGetter, _attachmentsSetter,
                             AttachmentsPropertyDescriptor.PropertyCSharpType);
                         this._attachments = value;
                         
@@ -198,7 +208,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, System.String>(this, this._customNameGetter, this._customNameSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, System.String>(this, _customNameGetter, _customNameSetter,
                             CustomNamePropertyDescriptor.PropertyCSharpType);
                         this._customName = value;
                         this.OnPropertyUpdate(NRNodes.SendEmail.CustomNamePropertyMetadata);
@@ -221,7 +231,7 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, bool>(this, this._customNameIsSuffixGetter, this._customNameIsSuffixSetter,
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, bool>(this, _customNameIsSuffixGetter, _customNameIsSuffixSetter,
                             CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
                         this._customNameIsSuffix = value;
                         this.OnPropertyUpdate(NRNodes.SendEmail.CustomNameIsSuffixPropertyMetadata);
@@ -563,7 +573,7 @@ namespace ServiceStudio.Model
                     {
                         // Arguments is replaced as a whole, with undo recorded, and no update
                         // event is raised here; callers raise collection events themselves.
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, ISSCollection<Argument>>(this, this._argumentsGetter, this._argumentsSetter);
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, ISSCollection<Argument>>(this, _argumentsGetter, _argumentsSetter);
                         this._arguments = value;
                     }
                 }
@@ -580,7 +590,7 @@ namespace ServiceStudio.Model
                 {
                     if (!object.ReferenceEquals(this._attachmentsTypeConversion, value))
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, TypeConversion>(this, this._attachmentsTypeConversionGetter, this._attachmentsTypeConversionSetter);
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, TypeConversion>(this, _attachmentsTypeConversionGetter, _attachmentsTypeConversionSetter);
                         this._attachmentsTypeConversion = value;
                     }
                 }
@@ -597,7 +607,7 @@ namespace ServiceStudio.Model
                 {
                     if (!object.ReferenceEquals(this._metadata, value))
                     {
-                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, ISSSequence<AbstractMetadata>>(this, this._metadataGetter, this._metadataSetter);
+                        Undo.Operations.CreateChangeField<NRNodes.SendEmail, ISSSequence<AbstractMetadata>>(this, _metadataGetter, _metadataSetter);
                         this._metadata = value;
                     }
                 }

@@ -7,20 +7,15 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using System.Windows.Threading;
 using GoldParser;
-using BridaNia.C5;
 
 using BridaNia.MetaModel;
 
-using BridaNia.Expressions;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Help;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
@@ -30,7 +25,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.View;
 using ServiceStudio.Properties;
 
 using BridaNia.Internal.Db;
@@ -47,8 +41,9 @@ namespace ServiceStudio.Model
 	public static partial class NRNodes
 	{
         [GeneratorKillSwitch(Flags=GenerationFlags.XamlCode)]
-        public sealed partial class SendEmail
+        public sealed partial class SendEmail : IInputParametersConsumer
 	    {
+            private bool refreshingName; // set while the name is being refreshed
             public override void LoadPropertyAttributes (IObjectAttributeReader loader)
             {
                 base.LoadPropertyAttributes (loader);
@@ -456,11 +451,11 @@ namespace ServiceStudio.Model
             {
                 base.ApplyToTextResources (action);
 
-                if (From != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.UserText, "From", From)) { From.ApplyToTextResources (action); }
-                if (To != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.UserText, "To", To)) { To.ApplyToTextResources (action); }
-                if (CC != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.UserText, "CC", CC)) { CC.ApplyToTextResources (action); }
-                if (BCC != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.UserText, "BCC", BCC)) { BCC.ApplyToTextResources (action); }
-                if (Attachments != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.UserText, "Attachments", Attachments)) { Attachments.ApplyToTextResources (action); }
+                if (From != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.Property, "From", From)) { From.ApplyToTextResources (action); }
+                if (To != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.Property, "To", To)) { To.ApplyToTextResources (action); }
+                if (CC != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.Property, "CC", CC)) { CC.ApplyToTextResources (action); }
+                if (BCC != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.Property, "BCC", BCC)) { BCC.ApplyToTextResources (action); }
+                if (Attachments != null && this.AbstractObjectKind.HasTranslationResources (this, TextResourceType.Property, "Attachments", Attachments)) { Attachments.ApplyToTextResources (action); }
             }
 
             #region Scoping

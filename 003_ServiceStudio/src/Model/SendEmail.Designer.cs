@@ -63,6 +63,7 @@ public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes
   #endregion
   #region Kind
   public sealed partial class Kind : AbstractNodeKind<SendEmail.Kind> {
+    private static readonly Icon _icon;
     public override string TagName {
       get { return "Nodes.SendEmail"; }
     }

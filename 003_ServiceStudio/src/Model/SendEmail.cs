@@ -5,18 +5,13 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
-using SRSProperties = ServiceStudio.Resources.PropertiesTokens;
-using SRSValues = ServiceStudio.Resources.ModelTokens;
-using SRSHelpTopics = ServiceStudio.Resources.HelpTopics;
 using System.ComponentModel;
 using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using BridaNia.Model.Logic.Nodes;
-using LinksImpl = ServiceStudio.Model.Logic.Links;
 using Xml = BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using Links = ServiceStudio.Model.Logic.Links;
 using ServiceStudio.Model.API.V1;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
@@ -28,6 +23,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class SendEmail
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region IFlowNode implementation
 
             /// <summary>
@@ -168,10 +164,10 @@ namespace ServiceStudio.Model
                         }
                         // The undo record captures the field before it is overwritten, so this
                         // call has to come before the assignment.
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._nameGetter, this._nameSetter, NamePropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
                         this._name = value;
                         RefreshNameCacheProperties();
-                        this.OnPropertyUpdate(this.NamePropertyMetadata);
+                        this.OnPropertyUpdate(NamePropertyMetadata);
                     }
                     finally
                     {
@@ -216,9 +212,9 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._fromGetter, this._fromSetter, FromPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _fromGetter, _fromSetter, FromPropertyDescriptor.PropertyCSharpType);
                         this._from = value;
-                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(this.FromPropertyMetadata);
+                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(FromPropertyMetadata);
                     }
                     finally
                     {
@@ -234,9 +230,9 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._toGetter, this._toSetter, ToPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _toGetter, _toSetter, ToPropertyDescriptor.PropertyCSharpType);
                         this._to = value;
-                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(this.ToPropertyMetadata);
+                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(ToPropertyMetadata);
                     }
                     finally
                     {
@@ -252,9 +248,9 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._ccGetter, this._ccSetter, CCPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _ccGetter, _ccSetter, CCPropertyDescriptor.PropertyCSharpType);
                         this._cc = value;
-                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(this.CCPropertyMetadata);
+                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(CCPropertyMetadata);
                     }
                     finally
                     {
@@ -270,9 +266,9 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._bccGetter, this._bccSetter, BCCPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _bccGetter, _bccSetter, BCCPropertyDescriptor.PropertyCSharpType);
                         this._bcc = value;
-                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(this.BCCPropertyMetadata);
+                        if (!this.SkipPropertyUpdate(value)) this.OnPropertyUpdate(BCCPropertyMetadata);
                     }
                     finally
                     {
@@ -288,9 +284,9 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._storeContentGetter, this._storeContentSetter, StoreContentPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _storeContentGetter, _storeContentSetter, StoreContentPropertyDescriptor.PropertyCSharpType);
                         this._storeContent = value;
-                        this.OnPropertyUpdate(this.StoreContentPropertyMetadata);
+                        this.OnPropertyUpdate(StoreContentPropertyMetadata);
                     }
                     finally
                     {
@@ -311,7 +307,7 @@ namespace ServiceStudio.Model
                     try
                     {
                         EmailScreen oldValue = this._emailScreen;
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._emailScreenGetter, this._emailScreenSetter, EmailScreenPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _emailScreenGetter, _emailScreenSetter, EmailScreenPropertyDescriptor.PropertyCSharpType);
                         this._emailScreen = value;
                         if (this._emailScreen != null) this._emailScreen.AddReferer(this);
                         if (oldValue != null) oldValue.RemoveReferer(this);
@@ -337,7 +333,7 @@ namespace ServiceStudio.Model
                         }
                         
 
-                        this.OnPropertyUpdate(this.EmailScreenPropertyMetadata);
+                        this.OnPropertyUpdate(EmailScreenPropertyMetadata);
                     }
                     finally
                     {
@@ -362,14 +358,14 @@ namespace ServiceStudio.Model
                         {
                             this.OwnerESpace.UnregisterNamedReference(this, this._previousEmailScreenValue);
                         }
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._previousEmailScreenValueGetter, this._previousEmailScreenValueSetter, PreviousEmailScreenValuePropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _previousEmailScreenValueGetter, _previousEmailScreenValueSetter, PreviousEmailScreenValuePropertyDescriptor.PropertyCSharpType);
                         this._previousEmailScreenValue = value;
                         if (this._previousEmailScreenValue != null)
                         {
                             this.OwnerESpace.RegisterNamedReference(this, this._previousEmailScreenValue);
                         }
 
-                        this.OnPropertyUpdate(this.PreviousEmailScreenValuePropertyMetadata);
+                        this.OnPropertyUpdate(PreviousEmailScreenValuePropertyMetadata);
                     }
                     finally
                     {
@@ -398,10 +394,10 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._customNameGetter, this._customNameSetter, CustomNamePropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _customNameGetter, _customNameSetter, CustomNamePropertyDescriptor.PropertyCSharpType);
                         this._customName = value;
 
-                        this.OnPropertyUpdate(this.CustomNamePropertyMetadata);
+                        this.OnPropertyUpdate(CustomNamePropertyMetadata);
                     }
                     finally
                     {
@@ -417,10 +413,10 @@ namespace ServiceStudio.Model
                     this.EnterWriteLock();
                     try
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._customNameIsSuffixGetter, this._customNameIsSuffixSetter, CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _customNameIsSuffixGetter, _customNameIsSuffixSetter, CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
                         this._customNameIsSuffix = value;
 
-                        this.OnPropertyUpdate(this.CustomNameIsSuffixPropertyMetadata);
+                        this.OnPropertyUpdate(CustomNameIsSuffixPropertyMetadata);
                     }
                     finally
                     {
@@ -461,7 +457,7 @@ namespace ServiceStudio.Model
                     {
                         // Built once and cached. The order matches the name lookup below and puts
                         // these properties after the base ones.
-                        this.properties = base.Properties.Concat(new PropertyDescriptor[] { this.NamePropertyDescriptor, this.FromPropertyDescriptor, this.ToPropertyDescriptor, this.CCPropertyDescriptor, this.BCCPropertyDescriptor, this.StoreContentPropertyDescriptor, this.EmailScreenPropertyDescriptor, this.PreviousEmailScreenValuePropertyDescriptor, this.CustomNamePropertyDescriptor, this.CustomNameIsSuffixPropertyDescriptor }).ToArray();
+                        this.properties = base.Properties.Concat(new PropertyDescriptor[] { NamePropertyDescriptor, FromPropertyDescriptor, ToPropertyDescriptor, CCPropertyDescriptor, BCCPropertyDescriptor, StoreContentPropertyDescriptor, EmailScreenPropertyDescriptor, PreviousEmailScreenValuePropertyDescriptor, CustomNamePropertyDescriptor, CustomNameIsSuffixPropertyDescriptor }).ToArray();
                     }
                     return this.properties;
                 }
@@ -528,13 +524,13 @@ namespace ServiceStudio.Model
             protected override void ValidateProperties(Action<VerifyMessage> addMessage)
             {
                 base.ValidateProperties(addMessage);
-                this.FromPropertyDescriptor.Validate(this, addMessage);
-                this.ToPropertyDescriptor.Validate(this, addMessage);
-                this.CCPropertyDescriptor.Validate(this, addMessage);
-                this.BCCPropertyDescriptor.Validate(this, addMessage);
+                FromPropertyDescriptor.Validate(this, addMessage);
+                ToPropertyDescriptor.Validate(this, addMessage);
+                CCPropertyDescriptor.Validate(this, addMessage);
+                BCCPropertyDescriptor.Validate(this, addMessage);
                 // The email screen is checked only for presence, while the address expressions get
                 // full validation.
-                this.EmailScreenPropertyDescriptor.ValidateMandatory(this, addMessage);
+                EmailScreenPropertyDescriptor.ValidateMandatory(this, addMessage);
             }
 
             #endregion

@@ -1,5 +1,4 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Import;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;

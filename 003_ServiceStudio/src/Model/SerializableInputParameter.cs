@@ -8,9 +8,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Plugin;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
@@ -116,7 +114,7 @@ namespace ServiceStudio.Model
 
                 public override Boolean HasSiblingCreationCommand { get { return true; } }
 
-                public override Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.InputParameter; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.InputParameter; } }
 
                 /// <summary>
                 /// Besides the common fields this kind exposes the lambda parameter type, whether

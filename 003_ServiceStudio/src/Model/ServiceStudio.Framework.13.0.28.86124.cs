@@ -19,7 +19,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model.V1.Internal;
 using ServiceStudio.Telemetry;
 using BridaNia.Model.UI;
@@ -32,7 +32,6 @@ using ServiceStudio.PluginAPI.Commands;
 using System.Text.RegularExpressions;
 using System.Media;
 using System.Windows;
-using System.Windows.Controls;
 using ServiceStudio.Properties;
 using System.Xml.XPath;
 
@@ -400,12 +399,12 @@ namespace ServiceStudio.Model
                             && SSCollectionsExtensions.MergeOrderWith(ChildWidgets, otherObject.ChildWidgets)))) {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
                 }
-                if (((Merge.MergeExtensions.SkipProperty(Match, ExtendedPropertiesCollectionIndex) == false) 
+                if (((Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.ExtendedProperties) == false) 
                             && ((this.ExtendedProperties != null) 
                             && SSCollectionsExtensions.MergeOrderWith(this.ExtendedProperties, otherObject.ExtendedProperties)))) {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                 }
-                if (((Merge.MergeExtensions.SkipProperty(Match, ExtendedEventsCollectionIndex) == false) 
+                if (((Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.ExtendedEvents) == false) 
                             && ((ExtendedEvents != null) 
                             && SSCollectionsExtensions.MergeOrderWith(ExtendedEvents, otherObject.ExtendedEvents)))) {
                     OnCollectionUpdate(ExtendedEventsCollectionMetadata, UpdateReason.ChildMoved);
@@ -435,13 +434,13 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 switch (collectionIndex) {
-                    case ChildWidgetsCollectionIndex:
+                    case CollectionIndex.ChildWidgets:
                         return ((childKind is AbstractTopLevelWidgetKind) 
                                     && childKind.IsAllowedIn(this));
-                    case ExtendedPropertiesCollectionIndex:
+                    case CollectionIndex.ExtendedProperties:
                         return ((childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance) 
                                     && childKind.IsAllowedIn(this));
-                    case ExtendedEventsCollectionIndex:
+                    case CollectionIndex.ExtendedEvents:
                         return ((childKind == AbstractObjectKind<ExtendedEvent.Kind>.Instance) 
                                     && childKind.IsAllowedIn(this));
                     default:
@@ -460,11 +459,11 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 switch (collectionIndex) {
-                    case ChildWidgetsCollectionIndex:
+                    case CollectionIndex.ChildWidgets:
                         return _childWidgets;
-                    case ExtendedPropertiesCollectionIndex:
+                    case CollectionIndex.ExtendedProperties:
                         return _extendedProperties;
-                    case ExtendedEventsCollectionIndex:
+                    case CollectionIndex.ExtendedEvents:
                         return _extendedEvents;
                     default:
                         if ((collectionIndex == StylePropertyDescriptor.CollectionIndex)) {
@@ -481,7 +480,7 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
                 switch (collectionIndex) {
-                    case ChildWidgetsCollectionIndex:
+                    case CollectionIndex.ChildWidgets:
                         // With the feature off, the current list must be read-only. With it on,
                         // the list may also be writable when this index is declared as possibly
                         // holding system objects. Either way, a failed check means the list was
@@ -510,7 +509,7 @@ namespace ServiceStudio.Model
                             _childWidgets.AddAll(oldWidgets);
                         }
                         break;
-                    case ExtendedPropertiesCollectionIndex:
+                    case CollectionIndex.ExtendedProperties:
                         // Same rule as for ChildWidgets: read-only unless the flag is on and the
                         // index may hold system objects.
                         if ((FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
@@ -533,7 +532,7 @@ namespace ServiceStudio.Model
                             this._extendedProperties.AddAll(oldExtendedProperties);
                         }
                         break;
-                    case ExtendedEventsCollectionIndex:
+                    case CollectionIndex.ExtendedEvents:
                         // Same read-only rule as for the other two lists.
                         if ((FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)) {
                             _extendedEvents.IsReadOnly.MustBeTrue();
@@ -563,11 +562,11 @@ namespace ServiceStudio.Model
             }
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                    case ChildWidgetsCollectionIndex:
+                    case CollectionIndex.ChildWidgets:
                         return Collections.IsEmpty(ChildWidgets);
-                    case ExtendedPropertiesCollectionIndex:
+                    case CollectionIndex.ExtendedProperties:
                         return Collections.IsEmpty(this.ExtendedProperties);
-                    case ExtendedEventsCollectionIndex:
+                    case CollectionIndex.ExtendedEvents:
                         return Collections.IsEmpty(ExtendedEvents);
                     default:
                         if ((collectionIndex == StylePropertyDescriptor.CollectionIndex)) {

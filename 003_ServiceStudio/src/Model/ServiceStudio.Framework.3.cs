@@ -1,8 +1,6 @@
 namespace ServiceStudio.Model
 {
   using ModelNodes = Model.Nodes;
-  using NRMetaDataNodes = NR.MetadataNodes;
-  using NRProviderExportNodes = NR.ProviderExportNodes;
   using System;
   using System.Collections.Generic;
   using System.Linq;
@@ -21,7 +19,6 @@ namespace ServiceStudio.Model
   using ServiceStudio.Verify;
   using BridaNia.MetaModel.Enumerations;
   using BridaNia.Model;
-  using BridaNia.Model.Common;
   using BridaNia.Model.Concurrency;
   using BridaNia.Model.Implementation;
   using BridaNia.Model.Implementation.Enumerations;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using BridaNia.C5;
+using C5;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;

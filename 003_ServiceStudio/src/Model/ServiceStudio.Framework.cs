@@ -13,6 +13,7 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Collections.Generic;
 using Collections = ServiceStudio.Serialization.Collections;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model;
 
@@ -321,7 +322,7 @@ public static partial class Flows
           // exactly the requested capacity.
           if (_inputParameters.IsEmpty())
           {
-            _inputParameters = Serialization.Collections.CreateSSSequence<Variables.ProcessInput>(this, InputParametersCollectionMetadata, capacity);
+            _inputParameters = global::ServiceStudio.Model.Collections.CreateSSSequence<Variables.ProcessInput>(this, InputParametersCollectionMetadata, capacity);
           }
           else
           {
@@ -332,7 +333,7 @@ public static partial class Flows
             // The capacity covers both the carried-over elements and the incoming ones. For
             // example, 2 system inputs with a load capacity of 5 gives room for 7, and the 2
             // system inputs keep positions 0 and 1.
-            _inputParameters = Serialization.Collections.CreateSSSequence<Variables.ProcessInput>(this, InputParametersCollectionMetadata, capacity + temp.Count);
+            _inputParameters = global::ServiceStudio.Model.Collections.CreateSSSequence<Variables.ProcessInput>(this, InputParametersCollectionMetadata, capacity + temp.Count);
             _inputParameters.AddAll(temp);
           }
           break;
@@ -343,13 +344,13 @@ public static partial class Flows
           else { (_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); }
           if (_outputParameters.IsEmpty())
           {
-            _outputParameters = Serialization.Collections.CreateSSSequence<Variables.ProcessOutput>(this, OutputParametersCollectionMetadata, capacity);
+            _outputParameters = global::ServiceStudio.Model.Collections.CreateSSSequence<Variables.ProcessOutput>(this, OutputParametersCollectionMetadata, capacity);
           }
           else
           {
             (_outputParameters.All(x => x.FromSystemStructure)).MustBeTrue();
             var temp = _outputParameters;
-            _outputParameters = Serialization.Collections.CreateSSSequence<Variables.ProcessOutput>(this, OutputParametersCollectionMetadata, capacity + temp.Count);
+            _outputParameters = global::ServiceStudio.Model.Collections.CreateSSSequence<Variables.ProcessOutput>(this, OutputParametersCollectionMetadata, capacity + temp.Count);
             _outputParameters.AddAll(temp);
           }
           break;
@@ -360,13 +361,13 @@ public static partial class Flows
           else { (_processCallbacks.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); }
           if (_processCallbacks.IsEmpty())
           {
-            _processCallbacks = Serialization.Collections.CreateSSCollection<Flows.AbstractProcessCallback>(this, ProcessCallbacksCollectionMetadata, capacity);
+            _processCallbacks = global::ServiceStudio.Model.Collections.CreateSSCollection<Flows.AbstractProcessCallback>(this, ProcessCallbacksCollectionMetadata, capacity);
           }
           else
           {
             (_processCallbacks.All(x => x.FromSystemStructure)).MustBeTrue();
             var temp = _processCallbacks;
-            _processCallbacks = Serialization.Collections.CreateSSCollection<Flows.AbstractProcessCallback>(this, ProcessCallbacksCollectionMetadata, capacity + temp.Count);
+            _processCallbacks = global::ServiceStudio.Model.Collections.CreateSSCollection<Flows.AbstractProcessCallback>(this, ProcessCallbacksCollectionMetadata, capacity + temp.Count);
             _processCallbacks.AddAll(temp);
           }
           break;
@@ -377,13 +378,13 @@ public static partial class Flows
           else { (_processActions.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); }
           if (_processActions.IsEmpty())
           {
-            _processActions = Serialization.Collections.CreateSSCollection<AbstractProcessAction>(this, ProcessActionsCollectionMetadata, capacity);
+            _processActions = global::ServiceStudio.Model.Collections.CreateSSCollection<AbstractProcessAction>(this, ProcessActionsCollectionMetadata, capacity);
           }
           else
           {
             (_processActions.All(x => x.FromSystemStructure)).MustBeTrue();
             var temp = _processActions;
-            _processActions = Serialization.Collections.CreateSSCollection<AbstractProcessAction>(this, ProcessActionsCollectionMetadata, capacity + temp.Count);
+            _processActions = global::ServiceStudio.Model.Collections.CreateSSCollection<AbstractProcessAction>(this, ProcessActionsCollectionMetadata, capacity + temp.Count);
             _processActions.AddAll(temp);
           }
           break;
@@ -394,13 +395,13 @@ public static partial class Flows
           else { (_processEntities.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); }
           if (_processEntities.IsEmpty())
           {
-            _processEntities = Serialization.Collections.CreateSSCollection<SyntheticEntity>(this, ProcessEntitiesCollectionMetadata, capacity);
+            _processEntities = global::ServiceStudio.Model.Collections.CreateSSCollection<SyntheticEntity>(this, ProcessEntitiesCollectionMetadata, capacity);
           }
           else
           {
             (_processEntities.All(x => x.FromSystemStructure)).MustBeTrue();
             var temp = _processEntities;
-            _processEntities = Serialization.Collections.CreateSSCollection<SyntheticEntity>(this, ProcessEntitiesCollectionMetadata, capacity + temp.Count);
+            _processEntities = global::ServiceStudio.Model.Collections.CreateSSCollection<SyntheticEntity>(this, ProcessEntitiesCollectionMetadata, capacity + temp.Count);
             _processEntities.AddAll(temp);
           }
           break;

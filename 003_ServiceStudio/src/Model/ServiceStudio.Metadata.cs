@@ -19,6 +19,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model {
     using System.Collections.Generic;
     using ServiceStudio.CopyPaste;
@@ -41,22 +42,22 @@ public static partial class Nodes {
 			// The match's foreign object is assumed to be the same node type; the cast throws
 			// otherwise.
 			WaitForMessage foreignObject = (WaitForMessage)Match.ForeignObject;
-			if (!Match.SkipProperty(CollectionIndex.DatabaseSite_InputParameters) && InputParameters!=null) {
+			if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters!=null) {
 				if (InputParameters.MergeOrderWith(foreignObject.InputParameters)) {
 					OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
 				}
 			}
-			if (!Match.SkipProperty(CollectionIndex.NonQueueSMSPreparation_LocalVariables) && LocalVariables!=null) {
+			if (!Match.SkipProperty(CollectionIndex.LocalVariables) && LocalVariables!=null) {
 				if (LocalVariables.MergeOrderWith(foreignObject.LocalVariables)) {
 					OnCollectionUpdate(LocalVariablesCollectionMetadata, UpdateReason.ChildMoved);
 				}
 			}
-			if (!Match.SkipProperty(CollectionIndex.NonQueueSMSDestination_SMSPatterns) && SMSPatterns!=null) {
+			if (!Match.SkipProperty(CollectionIndex.SMSPatterns) && SMSPatterns!=null) {
 				if (SMSPatterns.MergeOrderWith(foreignObject.SMSPatterns)) {
 					OnCollectionUpdate(SMSPatternsCollectionMetadata, UpdateReason.ChildMoved);
 				}
 			}
-			if (!Match.SkipProperty(CollectionIndex.Metadata_Metadata) && this.Metadata!=null) {
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata!=null) {
 				if (this.Metadata.MergeOrderWith(foreignObject.Metadata)) {
 					OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
 				}
@@ -87,19 +88,19 @@ public static partial class Nodes {
 		/// </summary>
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 			switch(collectionIndex) {
-				case CollectionIndex.DatabaseSite_InputParameters:
+				case CollectionIndex.InputParameters:
 					return childKind == Variables.AbstractSerializableInputParameterKind<Variables.SerializableInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.NonQueueSMSPreparation_LocalVariables:
+				case CollectionIndex.LocalVariables:
 					return childKind == Variables.AbstractScopedVariableWithDefaultValueKind<Variables.LocalVariable.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.NonQueueSMSPreparation_Preparation:
+				case CollectionIndex.Preparation:
 					return childKind == Flows.AbstractSMSPreparationFlowKind<Flows.NonQueueSMSPreparation.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.SMSScreenActionNode_ScreenActions:
+				case CollectionIndex.ScreenActions:
 					return childKind == Flows.AbstractScreenActionFlowKind<Flows.SMSScreenAction.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.NonQueueSMSDestination_SMSPatterns:
+				case CollectionIndex.SMSPatterns:
 					return childKind == AbstractObjectKind<SMSPattern.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.ServerActionScreenFlowNode_Permissions:
+				case CollectionIndex.Permissions:
 					return childKind == AbstractObjectKind<Model.Permission.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.Metadata_Metadata:
+				case CollectionIndex.Metadata:
 					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
 			// Collection indexes not listed here, such as text resources and links, are decided by
@@ -109,28 +110,28 @@ public static partial class Nodes {
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
 			switch(collectionIndex) {
-				case CollectionIndex.DatabaseSite_InputParameters:
+				case CollectionIndex.InputParameters:
 					return _inputParameters;
-				case CollectionIndex.NonQueueSMSPreparation_LocalVariables:
+				case CollectionIndex.LocalVariables:
 					return _localVariables;
-				case CollectionIndex.NonQueueSMSPreparation_Preparation:
+				case CollectionIndex.Preparation:
 					// The single preparation flow is wrapped as a sequence so callers can treat it
 					// like the other child collections.
 					return Collections.ToSSSequence<Flows.NonQueueSMSPreparation>(_preparation);
-				case CollectionIndex.SMSScreenActionNode_ScreenActions:
+				case CollectionIndex.ScreenActions:
 					return _screenActions;
-				case CollectionIndex.NonQueueSMSDestination_SMSPatterns:
+				case CollectionIndex.SMSPatterns:
 					// Callers that pass skipUnloadedObjects get whatever is cached without forcing
 					// a load, so the returned collection may not yet reflect stored patterns.
 					if(!skipUnloadedObjects) {
 						// The lambda reads the field each time, so it sees the instance the loader
 						// may have replaced, not a copy captured earlier.
-						EnsureCacheableCollectionIsLoaded(() => { return _smsPatterns; }, CollectionIndex.NonQueueSMSDestination_SMSPatterns, ref _smsPatternsIsLoaded);
+						EnsureCacheableCollectionIsLoaded(() => { return _smsPatterns; }, CollectionIndex.SMSPatterns, ref _smsPatternsIsLoaded);
 					}
 					return _smsPatterns;
-				case CollectionIndex.ServerActionScreenFlowNode_Permissions:
+				case CollectionIndex.Permissions:
 					return _permissions;
-				case CollectionIndex.Metadata_Metadata:
+				case CollectionIndex.Metadata:
 					return _metadata;
 				default:
 					return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -139,14 +140,14 @@ public static partial class Nodes {
 
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
 			switch(collectionIndex) {
-				case CollectionIndex.DatabaseSite_InputParameters:
+				case CollectionIndex.InputParameters:
 					// With the feature off, the collection must still be the read-only placeholder
 					// when load starts; with it on, it may instead already hold system objects for
 					// indexes that allow them.
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					// An empty placeholder is simply replaced by a fresh sequence sized to the
 					// number of children the loader announced.
@@ -156,7 +157,7 @@ public static partial class Nodes {
 					else {
 						// A non-empty collection at this point may only contain system-structure
 						// objects added before load; user children arrive afterwards.
-						DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
 						var previousInputParameters = _inputParameters;
 						// Capacity covers both groups: for example 3 system parameters and a load
 						// capacity of 5 give room for 8 without regrowing.
@@ -166,81 +167,81 @@ public static partial class Nodes {
 						_inputParameters.AddAll(previousInputParameters);
 					}
 					break;
-				case CollectionIndex.NonQueueSMSPreparation_LocalVariables:
+				case CollectionIndex.LocalVariables:
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					if(_localVariables.IsEmpty()) {
 						_localVariables = Collections.CreateSSSequence<Variables.LocalVariable>(this,LocalVariablesCollectionMetadata, capacity);
 					}
 					else {
-						DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
 						var previousLocalVariables = _localVariables;
 						_localVariables = Collections.CreateSSSequence<Variables.LocalVariable>(this,LocalVariablesCollectionMetadata, capacity + previousLocalVariables.Count);
 						_localVariables.AddAll(previousLocalVariables);
 					}
 					break;
-				case CollectionIndex.SMSScreenActionNode_ScreenActions:
+				case CollectionIndex.ScreenActions:
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_screenActions.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_screenActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					if(_screenActions.IsEmpty()) {
 						_screenActions = Collections.CreateSSCollection<Flows.SMSScreenAction>(this,ScreenActionsCollectionMetadata, capacity);
 					}
 					else {
-						DebugExtensions.MustBeTrue(_screenActions.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.All(x => x.FromSystemStructure));
 						var previousScreenActions = _screenActions;
 						_screenActions = Collections.CreateSSCollection<Flows.SMSScreenAction>(this,ScreenActionsCollectionMetadata, capacity + previousScreenActions.Count);
 						_screenActions.AddAll(previousScreenActions);
 					}
 					break;
-				case CollectionIndex.NonQueueSMSDestination_SMSPatterns:
+				case CollectionIndex.SMSPatterns:
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_smsPatterns.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_smsPatterns.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_smsPatterns.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_smsPatterns.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					if(_smsPatterns.IsEmpty()) {
 						_smsPatterns = Collections.CreateSSSequence<SMSPattern>(this,SMSPatternsCollectionMetadata, capacity);
 					}
 					else {
-						DebugExtensions.MustBeTrue(_smsPatterns.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_smsPatterns.All(x => x.FromSystemStructure));
 						var previousSMSPatterns = _smsPatterns;
 						_smsPatterns = Collections.CreateSSSequence<SMSPattern>(this,SMSPatternsCollectionMetadata, capacity + previousSMSPatterns.Count);
 						_smsPatterns.AddAll(previousSMSPatterns);
 					}
 					break;
-				case CollectionIndex.ServerActionScreenFlowNode_Permissions:
+				case CollectionIndex.Permissions:
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					if(_permissions.IsEmpty()) {
 						_permissions = Collections.CreateSSCollection<Model.Permission>(this,PermissionsCollectionMetadata, capacity);
 					}
 					else {
-						DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_permissions.All(x => x.FromSystemStructure));
 						var previousPermissions = _permissions;
 						_permissions = Collections.CreateSSCollection<Model.Permission>(this,PermissionsCollectionMetadata, capacity + previousPermissions.Count);
 						_permissions.AddAll(previousPermissions);
 					}
 					break;
-				case CollectionIndex.Metadata_Metadata:
+				case CollectionIndex.Metadata:
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-						DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
 					} else {
-						DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					if(_metadata.IsEmpty()) {
 						_metadata = Collections.CreateSSSequence<AbstractMetadata>(this,MetadataCollectionMetadata, capacity);
 					}
 					else {
-						DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
 						var previousMetadata = _metadata;
 						_metadata = Collections.CreateSSSequence<AbstractMetadata>(this,MetadataCollectionMetadata, capacity + previousMetadata.Count);
 						_metadata.AddAll(previousMetadata);
@@ -254,24 +255,24 @@ public static partial class Nodes {
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 			switch(collectionIndex) {
-				case CollectionIndex.DatabaseSite_InputParameters:
+				case CollectionIndex.InputParameters:
 					return InputParameters.IsEmpty();
-				case CollectionIndex.NonQueueSMSPreparation_LocalVariables:
+				case CollectionIndex.LocalVariables:
 					return LocalVariables.IsEmpty();
-				case CollectionIndex.NonQueueSMSPreparation_Preparation:
+				case CollectionIndex.Preparation:
 					// Preparation holds at most one flow, so the collection counts as empty
 					// exactly when that slot is null.
 					return Preparation == null;
-				case CollectionIndex.SMSScreenActionNode_ScreenActions:
+				case CollectionIndex.ScreenActions:
 					return ScreenActions.IsEmpty();
-				case CollectionIndex.NonQueueSMSDestination_SMSPatterns:
+				case CollectionIndex.SMSPatterns:
 					// Emptiness of the cacheable pattern collection is asked of the cache helper
 					// rather than the field, so an unloaded collection is not mistaken for an
 					// empty one.
-					return !CacheableCollectionHasChildren(() => { return _smsPatterns; }, CollectionIndex.NonQueueSMSDestination_SMSPatterns);
-				case CollectionIndex.ServerActionScreenFlowNode_Permissions:
+					return !CacheableCollectionHasChildren(() => { return _smsPatterns; }, CollectionIndex.SMSPatterns);
+				case CollectionIndex.Permissions:
 					return Permissions.IsEmpty();
-				case CollectionIndex.Metadata_Metadata:
+				case CollectionIndex.Metadata:
 					return this.Metadata.IsEmpty();
 				default:
 					return base.ChildCollectionIsEmpty(collectionIndex);

@@ -4,6 +4,12 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebBlock : Nodes.AbstractWebInteractiveContentNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.IUIFlowNodeSignature, BridaNia.Model.UI.IBlock, BridaNia.Model.UI.IBlockSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.IBlock, BridaNia.Model.UI.IBlockSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IWebFlowNodeSignature, BridaNia.Model.UI.Web.IWebBlock, BridaNia.Model.UI.Web.IWebBlockSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Web.IWebBlock, BridaNia.Model.UI.Web.IWebBlockSignature>, ServiceStudio.Model.Interfaces.IServerWebBlock, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IServerPlaceholdersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IWebBlock, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IPlaceholdersProvider, ServiceStudio.Model.Interfaces.IWebWidgetOwner, ServiceStudio.Model.Interfaces.IWidgetOwner, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference, ServiceStudio.Model.Interfaces.IReferenceParametersProvider, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.ICustomEventsProvider, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IAjaxRefreshTarget, ServiceStudio.Model.Interfaces.IReferableWidget, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IValidationWidget, ServiceStudio.PluginAPI.Model.UI.IWebBlock, ServiceStudio.PluginAPI.Model.UI.IContentNode, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IContentNode>, ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning
         {
+            private ISSSequence<Variables.ReferenceParameter> _referenceParameters;
+            private ISSCollection<Variables.CustomRuntimeProperty> _customRuntimeProperties;
+            private Variables.ValidRuntimeProperty _validRuntimeProperty;
+            private Flows.OnSubmitAction _onSubmitAction;
+            private RichJavaScript _onRenderJavascript;
+            private ISSCollection<WebBlockCustomEvent> _customEvents;
             // An ordered sequence, unlike the collections below. MergeSequencesOrder depends on
             // this to reconcile its order with the merged original.
             public ISSSequence<Variables.ReferenceParameter> ReferenceParameters
@@ -154,12 +160,12 @@ namespace ServiceStudio.Model
                     // Text resources come first. They are inherited from AbstractObject, but they
                     // are yielded before the block's own collections.
                     yield return global::ServiceStudio.Model.AbstractObject.TextResourcesCollectionMetadata;
-                    yield return this.ReferenceParametersCollectionMetadata;
-                    yield return this.CustomRuntimePropertiesCollectionMetadata;
-                    yield return this.ValidRuntimePropertyCollectionMetadata;
-                    yield return this.OnSubmitActionCollectionMetadata;
-                    yield return this.OnRenderJavascriptCollectionMetadata;
-                    yield return this.CustomEventsCollectionMetadata;
+                    yield return ReferenceParametersCollectionMetadata;
+                    yield return CustomRuntimePropertiesCollectionMetadata;
+                    yield return ValidRuntimePropertyCollectionMetadata;
+                    yield return OnSubmitActionCollectionMetadata;
+                    yield return OnRenderJavascriptCollectionMetadata;
+                    yield return CustomEventsCollectionMetadata;
                     yield return global::ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode.InputParametersCollectionMetadata;
                     yield return global::ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode.JavaScriptCollectionMetadata;
                     yield return global::ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode.PreparationCollectionMetadata;

@@ -20,6 +20,7 @@ using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Import;
 using BridaNia.Model.Concurrency;
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.NREvents;
 
 
@@ -354,7 +355,7 @@ namespace ServiceStudio.Model {
         DataScreenActionFlow mergeTarget = (DataScreenActionFlow) Match.ForeignObject;
         // Nothing is merged when the match says to skip the output parameters property. The null
         // check below covers a flow whose output parameter sequence was never created.
-        if (!Match.SkipProperty(CollectionIndex.ScreenActionFlow_OutputParameters)) {
+        if (!Match.SkipProperty(CollectionIndex.OutputParameters)) {
           if (OutputParameters != null && OutputParameters.MergeOrderWith(mergeTarget.OutputParameters)) {
             OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved);
           }
@@ -382,11 +383,11 @@ namespace ServiceStudio.Model {
       /// </summary>
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
         switch (collectionIndex) {
-          case CollectionIndex.ScreenActionFlow_OutputParameters:
+          case CollectionIndex.OutputParameters:
             return childKind == GenericOutputParameter.Kind.Instance && childKind.IsAllowedIn(this);
-          case CollectionIndex.AbstractClientSideEvent_OnAfterFetch:
+          case CollectionIndex.OnAfterFetch:
             return childKind == OnAfterFetch.Kind.Instance && childKind.IsAllowedIn(this);
-          case CollectionIndex.DataScreenActionFlow_ViewDataDependencies:
+          case CollectionIndex.ViewDataDependencies:
             return childKind == ViewDataSourceDependency.Kind.Instance && childKind.IsAllowedIn(this);
           default:
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -398,11 +399,11 @@ namespace ServiceStudio.Model {
       /// </summary>
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
         switch (collectionIndex) {
-          case CollectionIndex.ScreenActionFlow_OutputParameters:
+          case CollectionIndex.OutputParameters:
             return _outputParameters;
-          case CollectionIndex.AbstractClientSideEvent_OnAfterFetch:
+          case CollectionIndex.OnAfterFetch:
             return _onAfterFetch.ToSSSequence();
-          case CollectionIndex.DataScreenActionFlow_ViewDataDependencies:
+          case CollectionIndex.ViewDataDependencies:
             return _viewDataDependencies;
           default:
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -417,15 +418,15 @@ namespace ServiceStudio.Model {
       /// </summary>
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
         switch (collectionIndex) {
-          case CollectionIndex.ScreenActionFlow_OutputParameters: {
+          case CollectionIndex.OutputParameters: {
               // Before loading, the collection must still be the read-only placeholder. The one
               // exception is when the feature lets collections that may hold system objects be
               // writable.
-              Debug.MustBeTrue(_outputParameters.IsReadOnly || (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly && collectionIndex.MayContainSystemObjects()));
+              global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly && collectionIndex.MayContainSystemObjects()));
               if (_outputParameters.IsEmpty()) {
                 _outputParameters = Collections.CreateSSSequence<GenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity);
               } else {
-                Debug.MustBeTrue(this._outputParameters.All(x => x.FromSystemStructure));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._outputParameters.All(x => x.FromSystemStructure));
                 var previousOutputParameters = _outputParameters;
                 _outputParameters = Collections.CreateSSSequence<GenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity + previousOutputParameters.Count);
                 // The previous items are added ahead of the loaded ones, so system parameters keep
@@ -433,12 +434,12 @@ namespace ServiceStudio.Model {
                 _outputParameters.AddAll(previousOutputParameters);
               }
               break; }
-          case CollectionIndex.DataScreenActionFlow_ViewDataDependencies: {
-              Debug.MustBeTrue(_viewDataDependencies.IsReadOnly || (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly && collectionIndex.MayContainSystemObjects()));
+          case CollectionIndex.ViewDataDependencies: {
+              global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_viewDataDependencies.IsReadOnly || (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly && collectionIndex.MayContainSystemObjects()));
               if (_viewDataDependencies.IsEmpty()) {
                 _viewDataDependencies = Collections.CreateSSCollection<ViewDataSourceDependency>(this, ViewDataDependenciesCollectionMetadata, capacity);
               } else {
-                Debug.MustBeTrue(this._viewDataDependencies.All(x => x.FromSystemStructure));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._viewDataDependencies.All(x => x.FromSystemStructure));
                 var previousViewDataDependencies = _viewDataDependencies;
                 _viewDataDependencies = Collections.CreateSSCollection<ViewDataSourceDependency>(this, ViewDataDependenciesCollectionMetadata, capacity + previousViewDataDependencies.Count);
                 _viewDataDependencies.AddAll(previousViewDataDependencies);
@@ -451,12 +452,12 @@ namespace ServiceStudio.Model {
       }
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
         switch (collectionIndex) {
-          case CollectionIndex.ScreenActionFlow_OutputParameters:
+          case CollectionIndex.OutputParameters:
             return OutputParameters.IsEmpty();
-          case CollectionIndex.AbstractClientSideEvent_OnAfterFetch:
+          case CollectionIndex.OnAfterFetch:
             // A single-valued slot counts as empty only when the event is null.
             return OnAfterFetch == null;
-          case CollectionIndex.DataScreenActionFlow_ViewDataDependencies:
+          case CollectionIndex.ViewDataDependencies:
             return ViewDataDependencies.IsEmpty();
           default:
             return base.ChildCollectionIsEmpty(collectionIndex);

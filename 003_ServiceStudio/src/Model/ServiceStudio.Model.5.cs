@@ -23,25 +23,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Lists every child collection this node owns, starting with the inherited text
-            /// resources and ending with the inherited metadata and links collections. Each call
-            /// builds a new lazy sequence, so enumerating it twice yields the same entries again.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionMetadataInfo
-            {
-                get
-                {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return ConditionalStart.ActivityOutputParametersCollectionMetadata;
-                    yield return ConditionalStart.ActivityCallbacksCollectionMetadata;
-                    yield return ConditionalStart.ActivityActionsCollectionMetadata;
-                    yield return ConditionalStart.EventFiltersCollectionMetadata;
-                    yield return AbstractProcessActivity.MetadataCollectionMetadata;
-                    yield return AbstractNode.LinksCollectionMetadata;
-                }
-            }
-
-            /// <summary>
             /// Returns the collection metadata for the given the type
             /// </summary>
             private static IEnumerable<CollectionMetadata> CollectionMetadataForType<Type>()
@@ -244,6 +225,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind>
             {
+                private static readonly Icon _icon;
                 #region AbstractObjectKind Prop overrides
 
                 /// <summary>

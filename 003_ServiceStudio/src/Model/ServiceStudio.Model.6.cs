@@ -4,6 +4,37 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceTable : WebWidgets.AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
         {
+            private static readonly System.Func<AbstractReferenceTable, string> _cellHeightGetter;
+            private static readonly System.Func<AbstractReferenceTable, int?> _cellSpacingGetter;
+            private static readonly System.Func<AbstractReferenceTable, string> _widthGetter;
+            private static readonly System.Func<AbstractReferenceTable, string> _marginLeftGetter;
+            private static readonly System.Func<AbstractReferenceTable, string> _marginTopGetter;
+            private static readonly System.Func<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly System.Func<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly System.Func<AbstractReferenceTable, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly System.Action<AbstractReferenceTable, string> _cellHeightSetter;
+            private static readonly System.Action<AbstractReferenceTable, int?> _cellSpacingSetter;
+            private static readonly System.Action<AbstractReferenceTable, string> _widthSetter;
+            private static readonly System.Action<AbstractReferenceTable, string> _marginLeftSetter;
+            private static readonly System.Action<AbstractReferenceTable, string> _marginTopSetter;
+            private static readonly System.Action<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly System.Action<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly System.Action<AbstractReferenceTable, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata CellHeightPropertyMetadata;
+            public static readonly PropertyMetadata CellSpacingPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<AbstractReferenceTable> CellHeightPropertyDescriptor;
+            public static readonly PropertyDescriptors.NullableIntegerPropertyDescriptor<AbstractReferenceTable> CellSpacingPropertyDescriptor;
+            public static readonly PropertyDescriptors.WidthPropertyDescriptor<AbstractReferenceTable> WidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.HorizontalMarginPropertyDescriptor<AbstractReferenceTable> MarginLeftPropertyDescriptor;
+            public static readonly PropertyDescriptors.VerticalMarginPropertyDescriptor<AbstractReferenceTable> MarginTopPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<AbstractReferenceTable, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
             public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
             {
                 // The kind is matched by reference against the singleton kind instance, not by

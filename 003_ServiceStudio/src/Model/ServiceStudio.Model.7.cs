@@ -3,6 +3,87 @@ using System;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class Image : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, Interfaces.IObjectWithExtendedProperties, Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, Interfaces.ILegacyWidgetWithFormatting, Interfaces.IWidget, Interfaces.IContentObject, Interfaces.IImageWebWidget, Interfaces.IImageWidget, Interfaces.IHtmlElementWidget, HtmlModel.IHtmlElement, Interfaces.IGridChildWidget, Interfaces.IObjectWithSizeProperties, Interfaces.WebWidgetInterfaces.IImage, Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, Interfaces.IAbstractServerWebWidget, Interfaces.IServerWidget, Interfaces.IAbstractWebWidget, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithPropertiesReferedByName, Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.Legacy.IImage, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget {
+            private static readonly Func<Image, string> _nameGetter;
+            private static readonly Func<Image, AbstractImage> _actualImageGetter;
+            private static readonly Func<Image, PreviousValue> _previousActualImageValueGetter;
+            private static readonly Func<Image, BridaNia.Model.Implementation.Enumerations.ImageType> _typeGetter;
+            private static readonly Func<Image, BridaNia.Model.Implementation.Enumerations.ImageCache> _cacheGetter;
+            private static readonly Func<Image, AbstractEntityAttribute> _attributeGetter;
+            private static readonly Func<Image, PreviousValue> _previousAttributeValueGetter;
+            private static readonly Func<Image, string> _styleGetter;
+            private static readonly Func<Image, string> _marginLeftGetter;
+            private static readonly Func<Image, string> _marginTopGetter;
+            private static readonly Func<Image, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<Image, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Func<Image, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _labelGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _urlGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _filenameGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _entityIdentifierGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _widthGetter;
+            private static readonly Func<Image, Expressions.AbstractExpression> _heightGetter;
+            private static readonly Action<Image, string> _nameSetter;
+            private static readonly Action<Image, AbstractImage> _actualImageSetter;
+            private static readonly Action<Image, PreviousValue> _previousActualImageValueSetter;
+            private static readonly Action<Image, BridaNia.Model.Implementation.Enumerations.ImageType> _typeSetter;
+            private static readonly Action<Image, BridaNia.Model.Implementation.Enumerations.ImageCache> _cacheSetter;
+            private static readonly Action<Image, AbstractEntityAttribute> _attributeSetter;
+            private static readonly Action<Image, PreviousValue> _previousAttributeValueSetter;
+            private static readonly Action<Image, string> _styleSetter;
+            private static readonly Action<Image, string> _marginLeftSetter;
+            private static readonly Action<Image, string> _marginTopSetter;
+            private static readonly Action<Image, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<Image, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly Action<Image, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _labelSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _urlSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _filenameSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _entityIdentifierSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _widthSetter;
+            private static readonly Action<Image, Expressions.AbstractExpression> _heightSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata LabelPropertyMetadata;
+            public static readonly PropertyMetadata ActualImagePropertyMetadata;
+            public static readonly PropertyMetadata PreviousActualImageValuePropertyMetadata;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata URLPropertyMetadata;
+            public static readonly PropertyMetadata FilenamePropertyMetadata;
+            public static readonly PropertyMetadata CachePropertyMetadata;
+            public static readonly PropertyMetadata AttributePropertyMetadata;
+            public static readonly PropertyMetadata PreviousAttributeValuePropertyMetadata;
+            public static readonly PropertyMetadata EntityIdentifierPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata HeightPropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly CollectionMetadata LabelCollectionMetadata;
+            public static readonly CollectionMetadata URLCollectionMetadata;
+            public static readonly CollectionMetadata FilenameCollectionMetadata;
+            public static readonly CollectionMetadata EntityIdentifierCollectionMetadata;
+            public static readonly CollectionMetadata WidthCollectionMetadata;
+            public static readonly CollectionMetadata HeightCollectionMetadata;
+            public static readonly PropertyDescriptors.NamePropertyDescriptor<Image> NamePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> LabelPropertyDescriptor;
+            public static readonly PropertyDescriptors.ReferedByNamePropertyDescriptor<Image, AbstractImage> ActualImagePropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<Image> PreviousActualImageValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<Image, BridaNia.Model.Implementation.Enumerations.ImageType> TypePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> URLPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> FilenamePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<Image, BridaNia.Model.Implementation.Enumerations.ImageCache> CachePropertyDescriptor;
+            public static readonly PropertyDescriptors.ReferedByNamePropertyDescriptor<Image, AbstractEntityAttribute> AttributePropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<Image> PreviousAttributeValuePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> EntityIdentifierPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> WidthPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<Image> HeightPropertyDescriptor;
+            public static readonly PropertyDescriptors.StylePropertyDescriptor<Image> StylePropertyDescriptor;
+            public static readonly PropertyDescriptors.HorizontalMarginPropertyDescriptor<Image> MarginLeftPropertyDescriptor;
+            public static readonly PropertyDescriptors.VerticalMarginPropertyDescriptor<Image> MarginTopPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<Image, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<Image, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
             // Runs once per type, before first use. Every static accessor, metadata and descriptor
             // of the widget is set here, and the order matters: a descriptor built below reads the
             // metadata fields and other descriptors as they stand when it is built.
@@ -169,7 +250,7 @@ namespace ServiceStudio.Model {
                 // false. This is the only difference among these six collection entries, so match
                 // the right group when adding a new expression setting.
                 LabelCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Label, "Label", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
-                URLCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Url, "URL", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                URLCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.URL, "URL", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
                 FilenameCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Filename, "Filename", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
                 EntityIdentifierCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.EntityIdentifier, "EntityIdentifier", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
                 WidthCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Width, "Width", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
@@ -256,7 +337,7 @@ namespace ServiceStudio.Model {
                     // URL and Filename are separate expression settings, each with its own
                     // collection index. Neither one takes its value from the other.
                     return URLPropertyMetadata;
-                }), urlGetter, null, null, BridaNia.Model.Implementation.CollectionIndex.Url, URLPropertyMetadata, false);
+                }), urlGetter, null, null, BridaNia.Model.Implementation.CollectionIndex.URL, URLPropertyMetadata, false);
                 FilenamePropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.Image>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Filename", "Filename", null, null, false, false, false, true, true, true, false, (Interfaces.IObject obj) => {
                     return null;
                 }, null), ((WebWidgets.Image o) => {

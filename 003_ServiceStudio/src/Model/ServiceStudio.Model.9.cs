@@ -21,7 +21,6 @@ namespace ServiceStudio.Model {
 
 
 
-    using ServiceStudio.Model.Visitors;
 
 
 

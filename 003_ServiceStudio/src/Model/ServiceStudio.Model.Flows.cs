@@ -13,7 +13,7 @@ using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Internal;
 using BridaNia.Model.Logic;
-using BridaNia.C5;
+using C5;
 
 using ServiceStudio.Model.Interfaces;
 
@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
             /// sequence, not when the method is called.
             /// </summary>
             [global::System.Diagnostics.DebuggerNonUserCode]
-            public sealed override global::System.Collections.Generic.IEnumerable<global::BridaNia.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+            public sealed override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
             {
                 // Nodes may sit in either flow collection, and both must be searched. The
                 // visible-in-tree collection comes first, so callers that stop at the first match

@@ -20,7 +20,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Model.PropertyDescriptors;
     using System.Diagnostics.CodeAnalysis;
-    using UserWidgets = ServiceStudio.Model.UserWidgets;
 
     /// <summary>
     /// Nested types give each legacy web widget its own design-time metadata, and each Kind is

@@ -26,16 +26,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractNodeKind<Assign.Kind>
       {
-        /// <summary>
-        /// Collection metadata for an assignment step. The links collection from AbstractNode
-        /// always comes first, then the assignments, then the node's own metadata collection.
-        /// </summary>
-        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-        {
-          yield return AbstractNode.LinksCollectionMetadata;
-          yield return Assign.AssignmentsCollectionMetadata;
-          yield return Assign.MetadataCollectionMetadata;
-        }
 
         /// <summary>
         /// Assign contributes only its label after the shared position and disabled-state
@@ -61,11 +51,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractNodeKind<AttachEmailContent.Kind>
       {
-        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-        {
-          yield return AbstractNode.LinksCollectionMetadata;
-          yield return AttachEmailContent.MetadataCollectionMetadata;
-        }
 
         /// <summary>
         /// Name, file name, content and MIME type are listed in this sequence after the three
@@ -90,37 +75,6 @@ namespace ServiceStudio.Model
     {
       public sealed partial class Kind : AbstractNodeKind<Comment.Kind>
       {
-        /// <summary>
-        /// Comment keeps only the shared links collection and its own metadata collection, the same
-        /// shape as AttachEmailContent, so it has no child steps of its own.
-        /// </summary>
-        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-        {
-          yield return AbstractNode.LinksCollectionMetadata;
-          yield return Comment.MetadataCollectionMetadata;
-        }
-
-        /// <summary>
-        /// Properties are yielded in a fixed sequence, and every kind here begins with X, Y and
-        /// IsDisabled from AbstractNode; keep that shared prefix first and append kind-specific
-        /// properties after it so the order stays consistent across kinds.
-        /// </summary>
-        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-        {
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.TextPropertyDescriptor, Comment.TextPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.IsReminderPropertyDescriptor, Comment.IsReminderPropertyMetadata);
-          // The authorship and merge properties follow Text and IsReminder; the pairs alternate
-          // between who made a change and when, first for the last modification and then for the
-          // last merge.
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.CreatedByPropertyDescriptor, Comment.CreatedByPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastModifiedByPropertyDescriptor, Comment.LastModifiedByPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastModifiedDatePropertyDescriptor, Comment.LastModifiedDatePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastMergedByPropertyDescriptor, Comment.LastMergedByPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastMergedDatePropertyDescriptor, Comment.LastMergedDatePropertyMetadata);
-        }
       }
     }
 

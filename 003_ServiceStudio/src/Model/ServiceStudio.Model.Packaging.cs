@@ -289,6 +289,7 @@ namespace ServiceStudio.Model
             #region Kind
             public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<ListBox.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName
                 {
                     // The tag name is used to identify this kind and must stay stable. Changing it

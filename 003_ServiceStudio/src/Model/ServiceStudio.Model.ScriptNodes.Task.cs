@@ -8,7 +8,6 @@ using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Metadata;
 using static ServiceStudio.Model.Links;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
@@ -21,6 +20,14 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Task : Nodes.AbstractContentNode, IReferedInScope, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IObjectWithTaskValidations, ITaskNode, INode, IObjectWithPreparation
 		{
+			public static readonly PropertyMetadata InteractionScriptPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyMetadata OutputParametersPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyMetadata PreparationPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyMetadata TaskValidationsPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, InteractionScript> InteractionScriptPropertyDescriptor; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ISSSequence<Variables.ScriptTaskOutputParameter>> OutputParametersPropertyDescriptor; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ScriptFlows.TaskPreparation> PreparationPropertyDescriptor; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ScriptFlows.TaskValidations> TaskValidationsPropertyDescriptor; // assigned nowhere in the first commit
 			// OutputParameters
 			public ISSSequence<ServiceStudio.Model.Variables.ScriptTaskOutputParameter> OutputParameters
 			{
@@ -76,7 +83,7 @@ namespace ServiceStudio.Model
 					// moved. An unchanged order therefore produces no update event.
 					if (OutputParameters != null && OutputParameters.MergeOrderWith(typedMatch.OutputParameters))
 					{
-						OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved, changedChild: default, parent: default, off: default);
+						OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved, default, default, default);
 					}
 				}
 				// Reading Widgets here goes through its getter, which loads the cacheable
@@ -86,7 +93,7 @@ namespace ServiceStudio.Model
 				{
 					if (Widgets != null && Widgets.MergeOrderWith(typedMatch.Widgets))
 					{
-						OnCollectionUpdate(WidgetsCollectionMetadata, UpdateReason.ChildMoved, changedChild: default, parent: default, off: default);
+						OnCollectionUpdate(WidgetsCollectionMetadata, UpdateReason.ChildMoved, default, default, default);
 					}
 				}
 

@@ -137,7 +137,7 @@ namespace ServiceStudio.Model
                     {
                         // The change is recorded before the field is overwritten, so undo can
                         // restore the previous collection.
-                        Undo.Operations.CreateChangeField<SendEmailActivity, ISSCollection<global::ServiceStudio.Model.Argument>>(this, this._argumentsGetter, this._argumentsSetter);
+                        Undo.Operations.CreateChangeField<SendEmailActivity, ISSCollection<global::ServiceStudio.Model.Argument>>(this, _argumentsGetter, _argumentsSetter);
                         _arguments = value;
                     }
                 }
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == ArgumentsCollectionIndex)
+                if (collectionIndex == CollectionIndex.Arguments)
                 {
                     return (childKind == AbstractObjectKind<Argument.Kind>.Instance && childKind.IsAllowedIn(this));
                 }
@@ -202,7 +202,7 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == ArgumentsCollectionIndex)
+                if (collectionIndex == CollectionIndex.Arguments)
                 {
                     return _arguments;
                 }
@@ -232,7 +232,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == ArgumentsCollectionIndex)
+                if (collectionIndex == CollectionIndex.Arguments)
                 {
                     //Initial conditions
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -277,7 +277,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex.Equals(ArgumentsCollectionIndex))
+                if (collectionIndex.Equals(CollectionIndex.Arguments))
                 {
                     return _arguments.IsEmpty();
                 }

@@ -10,13 +10,11 @@ namespace ServiceStudio.Model {
     using System.CodeDom.Compiler;
     using BridaNia.Model.Implementation;
     using SdosPropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
-    using BridaNia.Common;
     using BridaNia.ObjectKeys;
-    using BridaNia.C5;
+    using C5;
     using ServiceStudio.Serialization;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Expressions;
-    using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.RuntimeCommon;
 
     #region L1 - Forward Declarations

@@ -11,13 +11,11 @@ namespace ServiceStudio.Model {
     using System.ComponentModel;
     using BridaNia.Model.Implementation;
     using SdosPropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
-    using BridaNia.Common;
     using BridaNia.ObjectKeys;
-    using BridaNia.C5;
+    using C5;
     using ServiceStudio.Serialization;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Expressions;
-    using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.RuntimeCommon;
 
     #region L1 - Forward Declarations
@@ -25,6 +23,19 @@ namespace ServiceStudio.Model {
     
     public static partial class Variables {
         public sealed partial class WebReferenceGenericOutputParameter : Variables.AbstractGenericOutputParameter {
+            private static readonly Func<WebReferenceGenericOutputParameter, string> _originalDescriptionGetter;
+            private static readonly Func<WebReferenceGenericOutputParameter, string> _originalNameGetter;
+            private static readonly Func<WebReferenceGenericOutputParameter, string> _minOccursGetter;
+            private static readonly Func<WebReferenceGenericOutputParameter, string> _maxOccursGetter;
+            private static readonly Func<WebReferenceGenericOutputParameter, bool> _nillableGetter;
+            private static readonly Func<WebReferenceGenericOutputParameter, string> _originalNameSpaceGetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, string> _originalDescriptionSetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, string> _originalNameSetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, string> _minOccursSetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, string> _maxOccursSetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, bool> _nillableSetter;
+            private static readonly Action<WebReferenceGenericOutputParameter, string> _originalNameSpaceSetter;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
             
             #region L4 - Methods
 
@@ -95,7 +106,7 @@ namespace ServiceStudio.Model {
                 _metadataGetter = (Variables.WebReferenceGenericOutputParameter obj) => obj._metadata;
                 _metadataSetter = (Variables.WebReferenceGenericOutputParameter obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
                 MetadataCollectionMetadata = new CollectionMetadata(
-                    CollectionIndex.WebReferenceGenericOutputParameter_Metadata, 
+                    CollectionIndex.Metadata, 
                     null, 
                     false, false, true, false, false, false, false, 
                     null, 

@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
 using System.Xml.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Metadata;
 using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -159,6 +158,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
+                private static readonly Model.Icon _icon;
                 static Kind()
                 {
                     // Runs once before the first use of Kind, so the Icon getter never returns the
@@ -394,6 +394,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractContainerKind<Kind>
             {
+                private static readonly Model.Icon _icon;
                 #region AbstractObjectKind overrides
 
                 public override string TagName

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model {
     public static partial class SystemActions {
         /// <summary>
@@ -15,8 +16,8 @@ namespace ServiceStudio.Model {
                 // Each step finds the direct child whose key matches a fixed local key, ignoring
                 // the parent part of the key. A missing or non-unique match yields no object, so
                 // the step is skipped and that parameter keeps whatever type it already had.
-                Variables.GenericInputParameter VC_0 = ((Variables.GenericInputParameter)(DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((BridaNia.ObjectKeys.LocalKeyValue)339).ToObjectKey())))); if (VC_0 != ((Variables.GenericInputParameter)(default(AbstractObject)))) VC_0.Type = ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Struct, ParameterTypeResolver);
-                Variables.GenericInputParameter VC_1 = ((Variables.GenericInputParameter)(DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((BridaNia.ObjectKeys.LocalKeyValue)328).ToObjectKey())))); if (VC_1 != ((Variables.GenericInputParameter)(default(AbstractObject)))) VC_1.Type = ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Struct, ParameterTypeResolver);
+                Variables.GenericInputParameter VC_0 = ((Variables.GenericInputParameter)(DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((BridaNia.ObjectKeys.LocalKeyValue)339).ToObjectKey())))); if (VC_0 != ((Variables.GenericInputParameter)(default(AbstractObject)))) VC_0.Type = ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Structure, ParameterTypeResolver);
+                Variables.GenericInputParameter VC_1 = ((Variables.GenericInputParameter)(DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((BridaNia.ObjectKeys.LocalKeyValue)328).ToObjectKey())))); if (VC_1 != ((Variables.GenericInputParameter)(default(AbstractObject)))) VC_1.Type = ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Structure, ParameterTypeResolver);
                 // Unlike its neighbours, this parameter and the one for key 327 are fixed to
                 // DateTime. The two for keys 339 and 328 are Struct, and every other one is Text.
                 Variables.GenericInputParameter VC_2 = ((Variables.GenericInputParameter)(DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((BridaNia.ObjectKeys.LocalKeyValue)336).ToObjectKey())))); if (VC_2 != ((Variables.GenericInputParameter)(default(AbstractObject)))) VC_2.Type = ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.DateTime, ParameterTypeResolver);

@@ -1,9 +1,13 @@
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class SystemRole : AbstractRole, BridaNia.Model.Logic.IRoleSignature, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
+        private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         BridaNia.Model.IFolderSignature BridaNia.Model.Logic.IRoleSignature.Folder
         {
             get

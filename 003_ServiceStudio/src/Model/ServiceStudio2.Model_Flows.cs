@@ -7,7 +7,7 @@ using System.Diagnostics;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using GoldParser;
-using BridaNia.C5;
+using C5;
 using System.Reactive.Subjects;
 using BridaNia.ObjectKeys;
 using System.Runtime.CompilerServices;

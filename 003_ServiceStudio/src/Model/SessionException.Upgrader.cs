@@ -3,7 +3,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using DataTypeElement= ServiceStudio.Model.Structures.DataTypeElement;
 using System.Security.Policy;
 using System.Security.Principal;
 using BridaNia.Internal.Db;
@@ -11,13 +10,10 @@ using System.Xml.XPath;
 using System.Security.Cryptography;
 
 
-using Ste=BridaNia.MetaModel.Enumerations.SqlTypeEnum;
 using Cp = BridaNia.Model.Implementation.CoreProperty;
 using ServiceStudio.Expressions.ExpressionElements;
-using NumericExpression = ServiceStudio.Expressions.ExpressionElements.NumericLiteral;
 using StringExpression = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
 using SymbolArgList = System.Collections.Generic.List<BridaNia.Symbols.Symbol>;
-using VariableType = ServiceStudio.Model.Signatures.RuleTypeSignature;
 
 using SymbolMap = System.Collections.Generic.Dictionary<BridaNia.Symbols.Symbol, BridaNia.Symbols.Symbol>;
 using MobileChunkSet = System.Collections.Generic.HashSet<ServiceStudio.Modules.Cli.IMobileChunk>;
@@ -28,14 +24,12 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
 using System.Linq;
-using StructureElement=ServiceStudio.Model.Structures.DataTypeElement;
 using ServiceStudio.Model.Signatures;
 using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using EntityAttribute = ServiceStudio.Model.Entities.EntityPhysicalAttribute;
 
 namespace ServiceStudio.Model
 {

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model {
 			/// where it may be placed and which properties the editor shows.
 			/// </summary>
 			public sealed partial class Kind : AbstractGlobalVariableKind<Kind> {
+				private static readonly Icon _icon;
 				public override string TagName {
 					get { return "Variables.SessionVariable"; }
 				}
@@ -191,6 +192,7 @@ namespace ServiceStudio.Model {
 			/// or another part of the class.
 			/// </summary>
 			public sealed partial class Kind : AbstractGlobalVariableKind<Kind> {
+				private static readonly Icon _icon;
 				public override string TagName {
 					get { return "Variables.SiteProperty"; }
 				}

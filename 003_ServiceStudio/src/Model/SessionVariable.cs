@@ -26,6 +26,7 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.Data;
 
 using BridaNia.ServiceStudio;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {
@@ -44,7 +45,7 @@ namespace ServiceStudio.Model {
             /// The setter accepts only an AbstractSerializableType; TryCast is given the name
             /// "DataType" for the value it cannot convert.
             /// </summary>
-            ITypeSignature ISessionVariable.DataType {
+            global::BridaNia.Model.Types.ITypeSignature ISessionVariable.DataType {
                 get { return Type; }
                 set { Type = this.TryCast<AbstractSerializableType>(value, "DataType"); }
             }
@@ -70,8 +71,8 @@ namespace ServiceStudio.Model {
             /// Setting the folder through the interface requires an AbstractModelFolder; TryCast is
             /// given the name "Folder" for the value it cannot convert.
             /// </summary>
-            IFolder ISessionVariable.Folder {
-                get { return (IFolder)Folder; }
+            BridaNia.Model.IFolder ISessionVariable.Folder {
+                get { return (BridaNia.Model.IFolder)Folder; }
                 set { Folder = this.TryCast<AbstractModelFolder>(value, "Folder"); }
             }
 
@@ -137,7 +138,7 @@ namespace ServiceStudio.Model {
                 return ModelFactory.Create<T>(this, null, name, managedBy);
             }
 
-            void ISessionVariable.CreateOrUpdateTranslation(Culture culture, string id, string value) {
+            void ISessionVariable.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value) {
                 CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             }
 

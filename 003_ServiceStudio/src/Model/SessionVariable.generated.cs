@@ -8,7 +8,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
@@ -19,14 +18,8 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Types;
-using ExpressionFlags = ServiceStudio.Model.ExpressionsTable.ExpressionFlags;
-using ExpressionFormat = ServiceStudio.Model.ExpressionsTable.ExpressionFormat;
-using ExpressionItem = ServiceStudio.Model.ExpressionsTable.ExpressionItem;
-using ExpressionItemReferenceType = ServiceStudio.Model.ExpressionsTable.ExpressionItemReferenceType;
 using ExpressionItemType = BridaNia.Model.Expressions.ExpressionItemType;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
-using IIdentifier = BridaNia.ObjectKeys.IIdentifier;
-using ESpaceReferencePrefix = BridaNia.Internal.Db.ESpaceReferencePrefix;
 using BooleanWithInheritance = BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance;
 namespace ServiceStudio.Model
 {
@@ -34,6 +27,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class SessionVariable : AbstractGlobalVariable, IWatchable
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region Specific properties
 			protected sealed override List<IPropertyDescriptor> SpecificPropertyCollection
 			{
@@ -140,6 +136,13 @@ namespace ServiceStudio.Model
 
 		public sealed partial class SiteProperty : AbstractGlobalVariable, IObjectWithTypeProperty, ISiteProperty
 		{
+			private bool _isReadOnlySiteProperty;
+			private AbstractConstantDBType _type;
+			private PreviousValue _previousTypeValue;
+			private bool _isSecret;
+			private BooleanWithInheritance _isMultitenant;
+			private AbstractModelFolder _folder;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region ISiteProperty implementation
 			string ISiteProperty.CreatedBy { get => CreatedBy; set => CreatedBy = value; }
 			IBasicType ISiteProperty.DataType {
@@ -600,7 +603,7 @@ namespace ServiceStudio.Model
 
 			public BooleanWithInheritance IsMultitenantDefaultValue
 			{
-				get{return BooleanWithInheritance.Inherit;}
+				get{return BooleanWithInheritance.Inherited;}
 			}
 			#endregion
 		}

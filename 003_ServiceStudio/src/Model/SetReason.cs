@@ -27,6 +27,31 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reason for invoking OnPropertyChanged, for merge porpuses. Not an actual property change.
         /// </summary>
-        Merge
+        Merge,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Default = 3,
+        UserAction = 4,
+        User = 5,
+        AdjustWithinContext = 6,
+        UI = 7,
+        Parsing = 8,
+        UserInput = 9,
+        InitializingDefaultValue = 10,
+        Propagation = 11,
+        Normal = 12,
+        FirstTimeCreation = 13,
+        Creation = 14,
+        EditProperty = 15,
+        External = 16,
+        WidgetCreationOnDesigner = 17,
+        UserEdit = 18,
+        UserSet = 19,
+        UndoRedo = 20,
+        Assign = 21,
+        DialogSetValue = 22,
+        Construction = 23,
+        UserChange = 24,
+        CreatedInEditor = 25,
+        WholeConstruct = 26,
     }
 }

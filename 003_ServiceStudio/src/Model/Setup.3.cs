@@ -13,7 +13,6 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AbstractSDPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.AbstractPropertyDescriptor;
 
 namespace ServiceStudio.Model {
 
@@ -53,7 +52,7 @@ namespace ServiceStudio.Model {
 
                 public override string DocName => "Setup";
 
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.TestFlow;
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.TestFlow;
                 
                 /// <summary>
                 /// The authorship, modification, merge and description properties are yielded in

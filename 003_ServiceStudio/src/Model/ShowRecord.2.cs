@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using BridaNia.Serialization;
 
 using System.ComponentModel;
 using BridaNia.ObjectKeys;

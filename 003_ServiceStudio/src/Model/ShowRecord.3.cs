@@ -21,7 +21,6 @@ using System;
 using System.CodeDom;
 using System.Drawing;
 using System.Collections;
-using ServiceStudio.Model.Expressions;
 
 namespace ServiceStudio.Model
 {
@@ -36,7 +35,7 @@ namespace ServiceStudio.Model
 		/// Design-time model of a widget that shows one record as a table with a caption column and
 		/// a value column.
 		/// </summary>
-		public sealed partial class ShowRecord : AbstractSingleRecordTable, IWidget, IWebWidget, IWebWidgetSignature, IShowRecordWidget, IShowRecordWidgetSignature, ISingleRecordTable, IWidgetSignature
+		public sealed partial class ShowRecord : AbstractSingleRecordTable, IWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, global::BridaNia.Model.UI.Web.Widgets.IShowRecordWidget, global::BridaNia.Model.UI.Web.Widgets.IShowRecordWidgetSignature, global::ServiceStudio.Model.Interfaces.ISingleRecordTable, IWidgetSignature
         {
 
             #region Kinds
@@ -181,7 +180,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// One cell of a ShowRecord table. It can hold child widgets.
 		/// </summary>
-		public sealed partial class ShowRecordCell : AbstractSingleRecordCell, IWidget, IWebWidget, IWebWidgetSignature, ICellWidget, ICellWidgetSignature, IShowRecordCell, IAbstractSingleRecordCell, IAbstractCell, IObjectWithWidgets
+		public sealed partial class ShowRecordCell : AbstractSingleRecordCell, IWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, global::BridaNia.Model.UI.Web.Widgets.ICellWidget, global::BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, IShowRecordCell, IAbstractSingleRecordCell, IAbstractCell, IObjectWithWidgets
         {
 
             #region Kinds

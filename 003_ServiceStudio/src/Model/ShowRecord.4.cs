@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using BridaNia.Internal.Common;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
@@ -30,6 +29,8 @@ namespace ServiceStudio.Model
       ServiceStudio.Model.Interfaces.IRecordCompositeWidget,
       ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, IParent<AbstractTopLevelWidget>
     {
+      private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+      private AbstractExpression _sourceRecord;
       [DebuggerNonUserCode]
       public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
       {

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
 	{
 		partial class ShowRecord : IParent<ShowRecordRow>
 		{
+			private AbstractExpression _sourceRecord;
 			/// <summary>
 			/// Types that may appear somewhere beneath a row; a lookup here is only reached after
 			/// the two narrower checks below fail.
@@ -210,7 +211,7 @@ namespace ServiceStudio.Model
 				var foreignShowRecord = (ShowRecord)Match.ForeignObject;
 				// Rows are merged only when not skipped and present; a change event fires only
 				// when the merge really moved something.
-				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.ShowRecord_Rows) && Rows != null && SSCollectionsExtensions.MergeOrderWith(Rows, foreignShowRecord.Rows)) {
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Rows) && Rows != null && SSCollectionsExtensions.MergeOrderWith(Rows, foreignShowRecord.Rows)) {
 					OnCollectionUpdate(RowsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 				}
 			}
@@ -228,7 +229,7 @@ namespace ServiceStudio.Model
 
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == CollectionIndex.ShowRecord_Rows) {
+				if (collectionIndex == CollectionIndex.Rows) {
 					// Rows take only show-record row kinds that are also allowed under this
 					// widget.
 					return childKind == AbstractSingleRecordRowKind<ShowRecordRow.Kind>.Instance && childKind.IsAllowedIn(this);
@@ -242,7 +243,7 @@ namespace ServiceStudio.Model
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == CollectionIndex.ShowRecord_Rows) {
+				if (collectionIndex == CollectionIndex.Rows) {
 					return _rows;
 				}
 				if (collectionIndex == SourceRecordPropertyDescriptor.CollectionIndex) {
@@ -259,7 +260,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == CollectionIndex.ShowRecord_Rows) {
+				if (collectionIndex == CollectionIndex.Rows) {
 					// When the feature is off the preloaded sequence must be read-only; when on,
 					// it may instead be a collection that may contain system objects.
 					if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -289,7 +290,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == CollectionIndex.ShowRecord_Rows) {
+				if (collectionIndex == CollectionIndex.Rows) {
 					return Collections.IsEmpty<ShowRecordRow>(Rows);
 				}
 				if (collectionIndex == SourceRecordPropertyDescriptor.CollectionIndex) {

@@ -1,6 +1,5 @@
 using System;
 using BridaNia.RuntimeCommon;
-using BridaNia.Serialization;
 
 namespace ServiceStudio.Model
 {

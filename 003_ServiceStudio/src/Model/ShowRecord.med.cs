@@ -10,6 +10,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ShowRecord : AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IHtmlElementWidget, ICompositeWidget, IRecordCompositeWidget, IWidgetWithDataSource, IObjectWithWritableName
         {
+            private System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+            private System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+            private System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
             #region Widget Overrides
 
             /// <summary>
@@ -68,7 +71,7 @@ namespace ServiceStudio.Model
 
                 // Writing the fields directly is only valid while the owner is not tracking
                 // changes; with tracking on, the removal would leave no undo record.
-                DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
                 if ((_type != null) && ReferenceEquals(previousObject, _type))
                 {
                     _type = null;
@@ -229,7 +232,7 @@ namespace ServiceStudio.Model
                 {
                     // Expression references inside the copy are turned into local objects through
                     // the match tree.
-                    Expressions.AbstractExpression.SetExpression(this,
+                    ServiceStudio.Expressions.AbstractExpression.SetExpression(this,
                                                                  SourceRecordPropertyDescriptor,
                                                                  mf.SourceRecord,
                                                                  (obj) => MatchTree.ForeignToLocal(obj));
@@ -251,7 +254,7 @@ namespace ServiceStudio.Model
 
                 // The expression's text resources are visited only when it exists and the kind
                 // reports translation resources for it.
-                if (SourceRecord != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Normal, nameof(SourceRecord), SourceRecord)) { SourceRecord.ApplyToTextResources(action); }
+                if (SourceRecord != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, nameof(SourceRecord), SourceRecord)) { SourceRecord.ApplyToTextResources(action); }
             }
 
             #endregion
@@ -317,7 +320,7 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
             {
-                get { return (this.specificProperties = this.specificProperties ?? new System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> { NamePropertyDescriptor, SourceRecordPropertyDescriptor, TypePropertyDescriptor, MasterEntityPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ShowRecord_ChildWidgets, "ChildWidgets") }); }
+                get { return (this.specificProperties = this.specificProperties ?? new System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> { NamePropertyDescriptor, SourceRecordPropertyDescriptor, TypePropertyDescriptor, MasterEntityPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets") }); }
             }
 
             /// <summary>

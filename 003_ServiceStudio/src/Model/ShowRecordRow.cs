@@ -17,7 +17,6 @@ namespace ServiceStudio.Model
     using System.Linq;
     using GenerationMarkers = BridaNia.Model.GenerationMarkers;
     using BridaNia.Model.Implementation;
-    using FeatureFlagStates = BridaNia.ExternalLibraries.Common.FeatureFlagStates;
     using ServiceStudio.Model.HtmlModel;
     using C5;
 

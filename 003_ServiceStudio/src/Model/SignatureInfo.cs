@@ -7,7 +7,6 @@ using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimeCommon;
 
 using XName = System.Xml.Linq.XName;
 using XNamespace = System.Xml.Linq.XNamespace;

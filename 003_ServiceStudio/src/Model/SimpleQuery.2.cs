@@ -22,11 +22,8 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Resources;
-using ServiceStudio.Plugins;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
 namespace ServiceStudio.Model
 {

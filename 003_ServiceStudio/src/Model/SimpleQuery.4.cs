@@ -7,7 +7,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using BridaNia;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -16,7 +15,6 @@ using System.Collections.Generic;
 using C5;
 
 
-using System.Collections.Generic.Extensions;
 using System.Collections.Generic;
 
 #endregion

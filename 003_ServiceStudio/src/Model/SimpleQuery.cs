@@ -22,8 +22,11 @@ namespace ServiceStudio.Model
         /// Represents a query that returns 0 or more records of an entity or a structure.
         /// </summary>
         public sealed partial class SimpleQuery :
-            AbstractQuery, IInputParametersProvider, IArgumentParametersConsumer<IInputParameter>, IParent<Argument>
+            AbstractQuery, IInputParametersProvider, IArgumentParametersConsumer<IInputParameter>, IParent<Argument>, IInputParametersConsumer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Creation
 
             public SimpleQuery(AbstractEntity parent, string name)
@@ -46,11 +49,11 @@ namespace ServiceStudio.Model
             {
                 // Every collection starts empty rather than null. The accessors and serializers
                 // below use Count and Cast without null checks.
-                _queryParameters = BridaNia.RuntimeCommon.Collections.EmptySequence<Variables.SimpleQueryParameter>();
-                _queryRecords = BridaNia.RuntimeCommon.Collections.EmptySequence<SimpleQueryRecord>();
-                _queryConditions = BridaNia.RuntimeCommon.Collections.EmptySequence<QueryCondition>();
-                _queryOrderItems = BridaNia.RuntimeCommon.Collections.EmptySequence<AbstractQueryOrderItem>();
-                _arguments = BridaNia.RuntimeCommon.Collections.EmptyCollection<Argument>();
+                _queryParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SimpleQueryParameter>();
+                _queryRecords = global::ServiceStudio.Model.Collections.EmptySequence<SimpleQueryRecord>();
+                _queryConditions = global::ServiceStudio.Model.Collections.EmptySequence<QueryCondition>();
+                _queryOrderItems = global::ServiceStudio.Model.Collections.EmptySequence<AbstractQueryOrderItem>();
+                _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
                 // OnAfterInit runs under the write lock, and the finally block releases the lock
                 // even if initialization throws.
                 EnterWriteLock();
@@ -70,22 +73,22 @@ namespace ServiceStudio.Model
             /// </summary>
             private SimpleQuery(ObjectKey key) : base(key)
             {
-                _queryParameters = BridaNia.RuntimeCommon.Collections.EmptySequence<Variables.SimpleQueryParameter>();
-                _queryRecords = BridaNia.RuntimeCommon.Collections.EmptySequence<SimpleQueryRecord>();
-                _queryConditions = BridaNia.RuntimeCommon.Collections.EmptySequence<QueryCondition>();
-                _queryOrderItems = BridaNia.RuntimeCommon.Collections.EmptySequence<AbstractQueryOrderItem>();
-                _arguments = BridaNia.RuntimeCommon.Collections.EmptyCollection<Argument>();
+                _queryParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SimpleQueryParameter>();
+                _queryRecords = global::ServiceStudio.Model.Collections.EmptySequence<SimpleQueryRecord>();
+                _queryConditions = global::ServiceStudio.Model.Collections.EmptySequence<QueryCondition>();
+                _queryOrderItems = global::ServiceStudio.Model.Collections.EmptySequence<AbstractQueryOrderItem>();
+                _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
             }
 
             [ModelAPIConstructor]
             internal SimpleQuery(IParent<AbstractNode> parent, ObjectKey key, string name)
                 : base(parent, key, name)
             {
-                _queryParameters = BridaNia.RuntimeCommon.Collections.EmptySequence<Variables.SimpleQueryParameter>();
-                _queryRecords = BridaNia.RuntimeCommon.Collections.EmptySequence<SimpleQueryRecord>();
-                _queryConditions = BridaNia.RuntimeCommon.Collections.EmptySequence<QueryCondition>();
-                _queryOrderItems = BridaNia.RuntimeCommon.Collections.EmptySequence<AbstractQueryOrderItem>();
-                _arguments = BridaNia.RuntimeCommon.Collections.EmptyCollection<Argument>();
+                _queryParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SimpleQueryParameter>();
+                _queryRecords = global::ServiceStudio.Model.Collections.EmptySequence<SimpleQueryRecord>();
+                _queryConditions = global::ServiceStudio.Model.Collections.EmptySequence<QueryCondition>();
+                _queryOrderItems = global::ServiceStudio.Model.Collections.EmptySequence<AbstractQueryOrderItem>();
+                _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
                 EnterWriteLock();
                 try
                 {
@@ -123,14 +126,14 @@ namespace ServiceStudio.Model
             /// The first argument is the collection index persisted for this collection.
             /// QueryRecords uses 98 although it is declared after QueryParameters, which uses 99.
             /// </summary>
-            public static readonly CollectionMetadata QueryParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)(ushort)99, "InputParameters", false, false, true, false, false, false, false, "Parameters", "All", false, typeof(ServiceStudio.Model.Variables.SimpleQueryParameter.Kind), false, false, false, true, false, false, false, false, false, false);
-            public static readonly CollectionMetadata QueryRecordsCollectionMetadata = new CollectionMetadata((CollectionIndex)(ushort)98, "OutputStructure", false, false, true, false, false, false, false, "Entities / Structures", "All", false, typeof(ServiceStudio.Model.SimpleQueryRecord.Kind), false, false, false, true, false, false, false, false, false, false);
-            public static readonly CollectionMetadata QueryConditionsCollectionMetadata = new CollectionMetadata((CollectionIndex)(ushort)100, "Conditions", false, false, true, false, false, false, false, "Conditions", "All", false, typeof(ServiceStudio.Model.QueryCondition.Kind), false, false, false, false, false, false, false, false, false, false);
-            public static readonly CollectionMetadata QueryOrderItemsCollectionMetadata = new CollectionMetadata((CollectionIndex)(ushort)101, "OrderBy", false, false, true, false, false, false, false, "Order By", "All", false, typeof(ServiceStudio.Model.AbstractQueryOrderItemKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata QueryParametersCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)99, "InputParameters", false, false, true, false, false, false, false, "Parameters", "All", false, typeof(ServiceStudio.Model.Variables.SimpleQueryParameter.Kind), false, false, false, true, false, false, false, false, false, false);
+            public static readonly CollectionMetadata QueryRecordsCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)98, "OutputStructure", false, false, true, false, false, false, false, "Entities / Structures", "All", false, typeof(ServiceStudio.Model.SimpleQueryRecord.Kind), false, false, false, true, false, false, false, false, false, false);
+            public static readonly CollectionMetadata QueryConditionsCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)100, "Conditions", false, false, true, false, false, false, false, "Conditions", "All", false, typeof(ServiceStudio.Model.QueryCondition.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata QueryOrderItemsCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)101, "OrderBy", false, false, true, false, false, false, false, "Order By", "All", false, typeof(ServiceStudio.Model.AbstractQueryOrderItemKind), false, false, false, false, false, false, false, false, false, false);
             /// <summary>
             /// Arguments pass null where the other collections pass a display caption.
             /// </summary>
-            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata((CollectionIndex)(ushort)80, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.Argument.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)80, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.Argument.Kind), false, false, false, false, false, false, false, false, false, false);
             #endregion
 
             #region Persistency
@@ -140,11 +143,11 @@ namespace ServiceStudio.Model
             {
                 // These empty defaults are overwritten by the reads below. They only keep the
                 // fields non-null if a read throws.
-                _queryParameters = BridaNia.RuntimeCommon.Collections.EmptySequence<Variables.SimpleQueryParameter>();
-                _queryRecords = BridaNia.RuntimeCommon.Collections.EmptySequence<SimpleQueryRecord>();
-                _queryConditions = BridaNia.RuntimeCommon.Collections.EmptySequence<QueryCondition>();
-                _queryOrderItems = BridaNia.RuntimeCommon.Collections.EmptySequence<AbstractQueryOrderItem>();
-                _arguments = BridaNia.RuntimeCommon.Collections.EmptyCollection<Argument>();
+                _queryParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SimpleQueryParameter>();
+                _queryRecords = global::ServiceStudio.Model.Collections.EmptySequence<SimpleQueryRecord>();
+                _queryConditions = global::ServiceStudio.Model.Collections.EmptySequence<QueryCondition>();
+                _queryOrderItems = global::ServiceStudio.Model.Collections.EmptySequence<AbstractQueryOrderItem>();
+                _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
 
              // The five collections are read in the same order Serialize writes them: parameters,
              // records, conditions, order items, arguments.
@@ -153,30 +156,30 @@ namespace ServiceStudio.Model
              // collection being non-null.
              if (_queryParameters == null)
              {
-               _queryParameters = BridaNia.RuntimeCommon.Collections.EmptySequence<Variables.SimpleQueryParameter>();
+               _queryParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SimpleQueryParameter>();
              }
 
              reader.Read(out _queryRecords);
              if (_queryRecords == null)
              {
-               _queryRecords = BridaNia.RuntimeCommon.Collections.EmptySequence<SimpleQueryRecord>();
+               _queryRecords = global::ServiceStudio.Model.Collections.EmptySequence<SimpleQueryRecord>();
              }
 
              reader.Read(out _queryConditions);
              if (_queryConditions == null)
              {
-               _queryConditions = BridaNia.RuntimeCommon.Collections.EmptySequence<QueryCondition>();
+               _queryConditions = global::ServiceStudio.Model.Collections.EmptySequence<QueryCondition>();
              }
 
              reader.Read(out _queryOrderItems);
              if (_queryOrderItems == null)
              {
-               _queryOrderItems = BridaNia.RuntimeCommon.Collections.EmptySequence<AbstractQueryOrderItem>();
+               _queryOrderItems = global::ServiceStudio.Model.Collections.EmptySequence<AbstractQueryOrderItem>();
              }
              reader.Read(out _arguments);
              if (_arguments == null)
              {
-               _arguments = BridaNia.RuntimeCommon.Collections.EmptyCollection<Argument>();
+               _arguments = global::ServiceStudio.Model.Collections.EmptyCollection<Argument>();
              }
             }
 
@@ -280,11 +283,11 @@ namespace ServiceStudio.Model
                         // collections will point at different children.
                         specificProperties = new List<IPropertyDescriptor>
                          {
-                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)(ushort)99,"QueryParameters"),
-                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)(ushort)98,"QueryRecords"),
-                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)(ushort)100,"QueryConditions"),
-                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)(ushort)101,"QueryOrderItems"),
-                         new ChildrenWrapperPropertyDescriptor((CollectionIndex)(ushort)80,"Arguments")
+                         new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)99,"QueryParameters"),
+                         new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)98,"QueryRecords"),
+                         new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)100,"QueryConditions"),
+                         new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)101,"QueryOrderItems"),
+                         new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)(ushort)80,"Arguments")
                 };
                     }
 

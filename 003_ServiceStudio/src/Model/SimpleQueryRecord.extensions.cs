@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
             {
                 // The join icon is shown when this record is the left side of an inner join, the
                 // right side of an outer join, or either side of a cross join.
-                if (Parent.QueryConditions.Any(qc => ((qc.JoinType == JoinType.InnerJoin) && (qc.LeftTable == this)) ||
+                if (Parent.QueryConditions.Any(qc => ((qc.JoinType == JoinType.Inner) && (qc.LeftTable == this)) ||
                                                     ((qc.JoinType == JoinType.OuterJoinRightSide) && (qc.RightTable == this)) ||
                                                     ((qc.JoinType == JoinType.CrossJoin) && ((qc.LeftTable == this) ||
                                                                                               (qc.RightTable == this)))))

@@ -17,7 +17,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model.Implementation.Keys;
@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
 
         // Multi-tenancy counts as used when set to Yes explicitly, or when left as Inherit and the
         // owning module is itself multitenant; No never counts.
-        if (IsMultitenant == BooleanWithInheritance.Yes || IsMultitenant == BooleanWithInheritance.Inherit && OwnerESpace.IsMultitenant)
+        if (IsMultitenant == BooleanWithInheritance.Yes || IsMultitenant == BooleanWithInheritance.Inherited && OwnerESpace.IsMultitenant)
         {
           addUsage(ModelFeatures.ModelFeatures.MultiTenant, IsMultitenantPropertyDescriptor);
         }
@@ -118,7 +118,7 @@ namespace ServiceStudio.Model
           {
             return true;
           }
-          else if (IsMultitenant == BooleanWithInheritance.Yes || IsMultitenant == BooleanWithInheritance.Inherit && OwnerESpace.IsMultitenant)
+          else if (IsMultitenant == BooleanWithInheritance.Yes || IsMultitenant == BooleanWithInheritance.Inherited && OwnerESpace.IsMultitenant)
           {
             return true;
           }
@@ -154,7 +154,7 @@ namespace ServiceStudio.Model
       /// <summary>
       /// Inherit takes the module setting; otherwise only Yes is true.
       /// </summary>
-      public bool EffectiveIsMultitenant => IsMultitenant == BooleanWithInheritance.Inherit ? OwnerESpace.IsMultitenant : IsMultitenant == BooleanWithInheritance.Yes;
+      public bool EffectiveIsMultitenant => IsMultitenant == BooleanWithInheritance.Inherited ? OwnerESpace.IsMultitenant : IsMultitenant == BooleanWithInheritance.Yes;
 
       public override string GetNameUsedInReference(AbstractObject referer)
       {

@@ -12,7 +12,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
 using System.Windows;
-using NRFlows;
 
 namespace ServiceStudio.Model
 {
@@ -23,7 +22,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class SiteProperty
     : AbstractGlobalVariable
-    , ISiteProperty
+    , global::BridaNia.Model.Data.ISiteProperty
     {
       public sealed partial class Kind : AbstractGlobalVariableKind<Kind>
         {
@@ -99,7 +98,7 @@ namespace ServiceStudio.Model
           /// </summary>
           public override bool IsReadOnly { get {
             return Owner.IsReadOnly // Read-only property
-              || Context.IsInside<DataScreenActionFlow>() // Cannot edit from data actions
+              || Context.IsInside<global::ServiceStudio.Model.NRFlows.DataScreenActionFlow>() // Cannot edit from data actions
               || Owner.OwnerESpace.IsLibraryEspace; // Cannot edit from library espace
           } }
         }

@@ -27,6 +27,33 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class SiteProperty: AbstractGlobalVariable, BridaNia.Model.Data.ISiteProperty, IObjectWithPropertiesReferedByName, IObjectWithModelFolder
 		{
+			private static readonly Func<SiteProperty, bool> _isReadOnlySitePropertyGetter;
+			private static readonly Func<SiteProperty, AbstractConstantDBType> _typeGetter;
+			private static readonly Func<SiteProperty, PreviousValue> _previousTypeValueGetter;
+			private static readonly Func<SiteProperty, bool> _isSecretGetter;
+			private static readonly Func<SiteProperty, BooleanWithInheritance> _isMultitenantGetter;
+			private static readonly Func<SiteProperty, AbstractModelFolder> _folderGetter;
+			private static readonly Action<SiteProperty, bool> _isReadOnlySitePropertySetter;
+			private static readonly Action<SiteProperty, AbstractConstantDBType> _typeSetter;
+			private static readonly Action<SiteProperty, PreviousValue> _previousTypeValueSetter;
+			private static readonly Action<SiteProperty, bool> _isSecretSetter;
+			private static readonly Action<SiteProperty, BooleanWithInheritance> _isMultitenantSetter;
+			private static readonly Action<SiteProperty, AbstractModelFolder> _folderSetter;
+			public static readonly PropertyMetadata IsReadOnlySitePropertyPropertyMetadata;
+			public static readonly PropertyMetadata TypePropertyMetadata;
+			public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+			public static readonly PropertyMetadata IsSecretPropertyMetadata;
+			public static readonly PropertyMetadata IsMultitenantPropertyMetadata;
+			public static readonly PropertyMetadata FolderPropertyMetadata;
+			public static readonly BooleanPropertyDescriptor<SiteProperty> IsReadOnlySitePropertyPropertyDescriptor;
+			public static readonly TypePropertyDescriptor<SiteProperty, AbstractConstantDBType> TypePropertyDescriptor;
+			public static readonly PreviousValuePropertyDescriptor<SiteProperty> PreviousTypeValuePropertyDescriptor;
+			public static readonly IsSecretPropertyDescriptor IsSecretPropertyDescriptor;
+			public static readonly EnumPropertyDescriptor<SiteProperty, BooleanWithInheritance> IsMultitenantPropertyDescriptor;
+			public static readonly ModelObjectPropertyDescriptor<SiteProperty, AbstractModelFolder> FolderPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			static SiteProperty()
 			{
 				_isReadOnlySitePropertyGetter = obj => obj._isReadOnlySiteProperty;
@@ -345,7 +372,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
 			{
 				base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 

@@ -2,7 +2,6 @@ using static global::ServiceStudio.Model.WebWidgets;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WebWidgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;

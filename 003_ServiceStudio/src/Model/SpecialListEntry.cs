@@ -25,6 +25,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class SpecialListEntry : AbstractSpecialListEntry, IReferenceableElement, IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed override AbstractSpecialListEntryKind AbstractSpecialListEntryKind { get { return AbstractSpecialListEntryKind<Kind>.Instance; } }
         public ComboBox Parent { get { return (ComboBox)GetParent(); } }
 
@@ -150,7 +153,7 @@ namespace ServiceStudio.Model
                 case (CollectionIndex)398:
                     // With the feature flag on, a collection able to hold system objects may
                     // already be writable; otherwise it must still be the read-only placeholder.
-                    if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }

@@ -1,11 +1,9 @@
-using ObjectKeysExtensions = BridaNia.ObjectKeys.ObjectKeysExtensions;
 using System.Linq;
 using C5;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.TextResources;
-using ServiceStudio.Resources;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
@@ -19,7 +17,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
 using static BridaNia.Internal.Db.DataTypeMapping;
@@ -41,6 +38,7 @@ public static partial class Nodes
         /// </summary>
         public sealed partial class Kind : AbstractNodeKind<Start.Kind>
         {
+            private static readonly Icon _icon;
             /// <summary>
             /// For general purposes within the Studio, the tag allows for a quick comparison to distinguish an AbstractObject
             /// by its underlying type. (some cases where this is done: worker thread start, preview)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using C5;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.Model;
 using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
@@ -15,7 +14,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Structure;
@@ -30,6 +28,13 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class StaticRecord : AbstractReferenceableStaticRecord, IRecord, IParent<StaticRecordAttributeValue>
 	{
+		private ISSCollection<StaticRecordAttributeValue> _attributeValues;
+		private static readonly Func<StaticRecord, ISSCollection<StaticRecordAttributeValue>> _attributeValuesGetter;
+		private static readonly Action<StaticRecord, ISSCollection<StaticRecordAttributeValue>> _attributeValuesSetter;
+		public static readonly CollectionMetadata AttributeValuesCollectionMetadata;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 
 		#region IRecord
 		string IRecord.CreatedBy
@@ -395,7 +400,7 @@ namespace ServiceStudio.Model
 			StaticRecord._attributeValuesSetter = (obj, val) => obj._attributeValues = val;
 
 			StaticRecord.AttributeValuesCollectionMetadata = new CollectionMetadata(
-				collectionIndex: CollectionIndex.StaticRecordAttributeValues,
+				collectionIndex: CollectionIndex.AttributeValues,
 				collectionName: "AttributeValues",
 				isCustomModeled: true,
 				mayHaveInternalReferenceableElements: false,
@@ -447,7 +452,7 @@ namespace ServiceStudio.Model
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(StaticRecord.AttributeValuesCollectionMetadata))
 			{
-				loader.LoadChildren(this, (global::BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.StaticRecordAttributeValues);
+				loader.LoadChildren(this, (global::BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.AttributeValues);
 			}
 		}
 
@@ -487,7 +492,7 @@ namespace ServiceStudio.Model
 				{
 					specificProperties = new List<IPropertyDescriptor>
 					{
-						new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.StaticRecordAttributeValues, "AttributeValues")
+						new ChildrenWrapperPropertyDescriptor((global::BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.AttributeValues, "AttributeValues")
 					};
 				}
 

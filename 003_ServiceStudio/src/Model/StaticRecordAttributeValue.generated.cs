@@ -33,8 +33,14 @@ namespace ServiceStudio.Model
     /// Class: StaticRecordAttributeValue
     /// Parent: StaticRecord
     /// </summary>
-    public sealed partial class StaticRecordAttributeValue : AbstractStaticRecordAttributeValue, BridaNia.Model.Data.IRecordAttributeValue
+    public sealed partial class StaticRecordAttributeValue : AbstractStaticRecordAttributeValue, BridaNia.Model.Data.IRecordAttributeValue, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
+        private EntityAttribute _attribute;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region IRecordAttributeValue
 
         IEntityAttribute IRecordAttributeValue.Attribute => this.Attribute;
@@ -211,7 +217,7 @@ namespace ServiceStudio.Model
         {
             // Only the intermediate-object type maps to the metadata collection. Any other type is
             // checked by the selector helper, and the sequence then yields nothing.
-            if (typeof(Type) == typeof(IIntermediateObject))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
                 yield return MetadataCollectionMetadata;
                 yield break;
@@ -225,7 +231,7 @@ namespace ServiceStudio.Model
         [DebuggerNonUserCode]
         public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
         {
-            if (typeof(Type) == typeof(IIntermediateObject))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
                 yield return MetadataCollectionMetadata;
                 yield break;
@@ -338,7 +344,7 @@ namespace ServiceStudio.Model
         }
 
 
-        void IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoading)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.AddChild(AbstractMetadata child, bool isLazyLoading)
         {
             // The collection is created on demand inside the scope-cache change, so the first
             // child replaces the empty read-only sequence. The add result is asserted so a failed
@@ -355,7 +361,7 @@ namespace ServiceStudio.Model
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child)
         {
             // The index is captured before removal, because the after-removal hook needs the
             // child's former position. The update event is raised before that hook.
@@ -367,18 +373,18 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
+        CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
         {
             return MetadataCollectionMetadata;
         }
 
-        ISSCollection<AbstractMetadata> IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
+        ISSCollection<AbstractMetadata> global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
         {
             return Metadata;
         }
@@ -480,7 +486,7 @@ namespace ServiceStudio.Model
                 );
 
         public StaticRecordAttributeValue(StaticRecord parent, EntityAttribute attribute)
-        : this((IParent<StaticRecordAttributeValue>) parent, attribute)
+        : this((global::ServiceStudio.Model.Interfaces.IParent<StaticRecordAttributeValue>) parent, attribute)
         {
         }
 

@@ -38,6 +38,15 @@ namespace ServiceStudio.Model
     public sealed partial class Structure : AbstractReferenceableStructure,
         IStructure, IObjectWithWritableName, IParent<StructureAttribute>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private string _name;
+        private static readonly Func<Structure, string> _nameGetter;
+        private static readonly Action<Structure, string> _nameSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly NamePropertyDescriptor<Structure> NamePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         ISequence<IMetadata> IType.Metadata
         {
             get

@@ -44,7 +44,7 @@ public sealed class StructureAttribute : AbstractReferenceableStructureAttribute
     IDraggableObject,
     IDraggableType<StructureAttribute>,
     ICustomCommandTarget,
-    IObjectCommandTarget {
+    IObjectCommandTarget, global::BridaNia.Model.Types.IAttribute {
 
     public StructureAttribute(SystemStructure parent, string name) : this((IParent<StructureAttribute>) parent, name) { }
     public StructureAttribute(Structure parent, string name) : this((IParent<StructureAttribute>) parent, name) { }

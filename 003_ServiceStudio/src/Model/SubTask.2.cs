@@ -6,7 +6,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI;
-using CommandTrigger = ServiceStudio.PluginAPI.Commands.CommandTrigger;
 
 namespace ServiceStudio.Model
 {

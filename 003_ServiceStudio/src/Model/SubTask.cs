@@ -13,6 +13,12 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName, IParent<Variables.LocalVariable>
         {
+            private string _name;
+            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ScriptFlows.TaskPreparation _preparation;
+            private ScriptFlows.TaskValidations _taskValidations;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractTutorialWidgetKind AbstractTutorialWidgetKind
             {
                 get { return AbstractTutorialWidgetKind<Kind>.Instance; }

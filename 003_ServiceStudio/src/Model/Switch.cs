@@ -14,6 +14,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using AbstractNRNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -22,6 +23,16 @@ namespace ServiceStudio.Model
         [LoadObjects]
         public sealed partial class Switch : AbstractNode, BridaNia.Model.Logic.Nodes.ISwitchNode, IObjectWithWritableLabel, IParent<AbstractMetadata>, IParent<SwitchCondition>
         {
+            private static readonly Func<Switch, ISSCollection<SwitchCondition>> _conditionsGetter = obj => obj._conditions;
+            private static readonly Func<Switch, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
+            private static readonly Action<Switch, ISSCollection<SwitchCondition>> _conditionsSetter = (obj, val) => obj._conditions = val;
+            private static readonly Action<Switch, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
+            public static readonly CollectionMetadata ConditionsCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
+            private ISSSequence<AbstractMetadata> _metadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Properties
 
             public new ISSCollection<SwitchCondition> Conditions
@@ -136,7 +147,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     case CollectionIndex.Conditions:
-                        if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             // When this feature flag is on, a collection that may hold system
                             // objects can already be writable before load, so only the other
@@ -168,7 +179,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case CollectionIndex.Metadata:
-                        if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                        if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
@@ -247,7 +258,7 @@ namespace ServiceStudio.Model
                 AbstractObject originalChangeMetadataOwner,
                 bool ignoreChangeTracking)
             {
-                OnCollectionUpdate(ConditionsCollectionMetadata, UpdateReason.ChildUpdated, origContext: originalChangeMetadata, origMetadataOwner: originalChangeMetadataOwner, ignoreChangeTracking: ignoreChangeTracking);
+                OnCollectionUpdate(ConditionsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata: originalChangeMetadata, originalChangeMetadataOwner: originalChangeMetadataOwner, ignoreChangeTracking: ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
             
@@ -291,7 +302,7 @@ namespace ServiceStudio.Model
                 AbstractObject originalChangeMetadataOwner,
                 bool ignoreChangeTracking)
             {
-                OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, origContext: originalChangeMetadata, origMetadataOwner: originalChangeMetadataOwner, ignoreChangeTracking: ignoreChangeTracking);
+                OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata: originalChangeMetadata, originalChangeMetadataOwner: originalChangeMetadataOwner, ignoreChangeTracking: ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
             
@@ -589,7 +600,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptors.PropertyDescriptor> addUsage)
+            protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptors.PropertyDescriptor> addUsage)
             {
                 base.InnerAddModelFeaturesUsages(addUsage);
 

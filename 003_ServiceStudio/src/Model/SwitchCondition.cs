@@ -1,4 +1,3 @@
-using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -25,7 +24,6 @@ using C5;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using static ServiceStudio.Merge.Contexts.RefreshReason;
-using ServiceStudio.Merge.Contexts;
 using ServiceStudio.Hashes;
 using static ServiceStudio.Model.API.V1.ModelExtensions;
 using BridaNia.Model.Logic.Nodes;
@@ -33,6 +31,10 @@ using BridaNia.Model.Logic.Nodes;
 namespace ServiceStudio.Model {
   //<Body>
   public sealed partial class SwitchCondition: AbstractObject, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, ISwitchCondition, IIntermediateObject, IObjectThatCanBeUnused, IParent<AbstractMetadata> {
+    private IEnumerable<PropertyDescriptor> properties;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
 
     BridaNia.Model.IFlowNode BridaNia.Model.IConnector.Source {
       get {
@@ -745,7 +747,7 @@ namespace ServiceStudio.Model {
     //<ApplyToTextResources>
     internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action) {
       base.ApplyToTextResources(action);
-      if (Value != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Literal, "Value", Value))
+      if (Value != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Value", Value))
         Value.ApplyToTextResources(action);
     }
     //</ApplyToTextResources>

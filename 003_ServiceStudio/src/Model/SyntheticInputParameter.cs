@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.API;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -31,8 +30,14 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Provides the synthetic input parameter variable (the automatically generated variable that mirrors the parameter in the "parent" process/block).
     /// </summary>
-    public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject, IParent<AbstractMetadata>
+    public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject, IParent<AbstractMetadata>, BridaNia.Model.IInputParameter
     {
+      private static readonly Func<SyntheticInputParameter, Interfaces.IInputParameter> _concreteInputParameterGetter;
+      private static readonly Func<SyntheticInputParameter, ISSSequence<AbstractMetadata>> _metadataGetter;
+      private static readonly Action<SyntheticInputParameter, Interfaces.IInputParameter> _concreteInputParameterSetter;
+      private static readonly Action<SyntheticInputParameter, ISSSequence<AbstractMetadata>> _metadataSetter;
+      public static readonly ModelObjectPropertyDescriptor<SyntheticInputParameter, Interfaces.IInputParameter> ConcreteInputParameterPropertyDescriptor;
+      private IEnumerable<PropertyDescriptor> properties;
       static SyntheticInputParameter()
       {
         // Static accessors and metadata are shared by every instance and are used by the undo
@@ -42,7 +47,7 @@ namespace ServiceStudio.Model
         ConcreteInputParameterPropertyMetadata = new PropertyMetadata("ConcreteInputParameter", "InputParameter", false, string.Empty, true, true, false, false, false, true, false, false, false, false, false, false, false, true, null);
         _metadataGetter = obj => obj._metadata;
         _metadataSetter = (obj, val) => obj._metadata = val;
-        MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         ConcreteInputParameterPropertyDescriptor = new ModelObjectPropertyDescriptor<SyntheticInputParameter, Interfaces.IInputParameter>(
           new PropertyDescriptorInfo(PropertyType.InputParameter, "ConcreteInputParameter", "ConcreteInputParameter", null, null, true, false, false, false, false, false, true, obj => null, null),
           o => ConcreteInputParameterPropertyMetadata,
@@ -285,7 +290,7 @@ namespace ServiceStudio.Model
 
         // Order is merged only when the metadata collection is not skipped and exists; a
         // moved-child update fires only if the order really changed.
-        if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata) && Metadata != null)
+        if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && Metadata != null)
         {
           if (Metadata.MergeOrderWith(foreignSyntheticInputParameter.Metadata))
           {
@@ -306,7 +311,7 @@ namespace ServiceStudio.Model
 
       public override Boolean AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
       {
-        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata)
+        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
         {
           return childKind is AbstractMetadataKind &&
                  childKind.IsAllowedIn(this);
@@ -316,7 +321,7 @@ namespace ServiceStudio.Model
 
       protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, Boolean skipUnloadedObjects)
       {
-        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata)
+        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
         {
           return _metadata;
         }
@@ -325,7 +330,7 @@ namespace ServiceStudio.Model
 
       internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, Int32 capacity)
       {
-        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata)
+        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
         {
           // On load the metadata collection must still be the read-only placeholder, or, when the
           // feature allows it, a collection that may hold system objects.
@@ -363,7 +368,7 @@ namespace ServiceStudio.Model
 
       public override Boolean ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
       {
-        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata)
+        if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
         {
           return Collections.IsEmpty(Metadata);
         }
@@ -487,7 +492,7 @@ namespace ServiceStudio.Model
 
         if (loader.ShouldLoad(MetadataCollectionMetadata))
         {
-          loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CollectionIndex_SyntheticInputParameter_Metadata);
+          loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
       }
 

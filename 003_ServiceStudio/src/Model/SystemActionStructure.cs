@@ -19,6 +19,10 @@ namespace ServiceStudio.Model
 {
     public sealed partial class SystemActionStructure : AbstractStructure, IXmlSerializable, IObjectWithWritableName, IParent<SystemActionStructureAttribute>, IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         #region Metadata
 
         //
@@ -107,8 +111,8 @@ namespace ServiceStudio.Model
         /// Attributes accept only this structure's attribute kind; metadata accepts any metadata
         /// kind.
         /// </summary>
-        public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(AttributesCollectionIndex, "Attributes", false, false, true, false, true, true, false, null, "All", false, typeof(SystemActionStructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.Attributes, "Attributes", false, false, true, false, true, true, false, null, "All", false, typeof(SystemActionStructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public static readonly NamePropertyDescriptor<SystemActionStructure> NamePropertyDescriptor = new NamePropertyDescriptor<SystemActionStructure>(
             new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
@@ -615,12 +619,12 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(AttributesCollectionMetadata))
             {
-                loader.LoadChildren(this, AttributesCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Attributes);
             }
 
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, MetadataCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -815,9 +819,9 @@ namespace ServiceStudio.Model
 
                         LastMergedDatePropertyDescriptor,
 
-                        new ChildrenWrapperPropertyDescriptor( AttributesCollectionIndex , "Attributes"),
+                        new ChildrenWrapperPropertyDescriptor( CollectionIndex.Attributes , "Attributes"),
 
-                        new ChildrenWrapperPropertyDescriptor( MetadataCollectionIndex , "Metadata"),
+                        new ChildrenWrapperPropertyDescriptor( CollectionIndex.Metadata , "Metadata"),
 
                     };
                 }
@@ -1039,11 +1043,11 @@ namespace ServiceStudio.Model
             SystemActionStructure match = (SystemActionStructure)Match.ForeignObject;
             // Order merging is skipped for an excluded or null collection; a ChildMoved update is
             // raised only when MergeOrderWith reports a change.
-            if (!Match.SkipProperty(AttributesCollectionIndex) && Attributes != null && Attributes.MergeOrderWith(match.Attributes))
+            if (!Match.SkipProperty(CollectionIndex.Attributes) && Attributes != null && Attributes.MergeOrderWith(match.Attributes))
             {
                 OnCollectionUpdate(AttributesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
-            if (!Match.SkipProperty(MetadataCollectionIndex) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -1066,14 +1070,14 @@ namespace ServiceStudio.Model
             switch (collectionIndex)
             {
 
-                case AttributesCollectionIndex:
+                case CollectionIndex.Attributes:
                     {
                         // The kind must be exactly this structure's attribute kind and also
                         // allowed in this parent.
                         return childKind == AbstractStructureAttributeKind<SystemActionStructureAttribute.Kind>.Instance && childKind.IsAllowedIn(this);
                     }
 
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     {
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     }
@@ -1089,10 +1093,10 @@ namespace ServiceStudio.Model
             {
 
                 // Returns the raw field, which may still be the empty placeholder.
-                case AttributesCollectionIndex:
+                case CollectionIndex.Attributes:
                     return _attributes;
 
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return _metadata;
 
                 default:
@@ -1105,7 +1109,7 @@ namespace ServiceStudio.Model
             switch (collectionIndex)
             {
 
-                case AttributesCollectionIndex:
+                case CollectionIndex.Attributes:
                     {
                         // When collections that hold system objects may be writable, a collection
                         // at this point must be read-only or belong to an index that may contain
@@ -1142,7 +1146,7 @@ namespace ServiceStudio.Model
                         return;
                     }
 
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     {
                         // Same read-only check as for attributes, applied to the metadata
                         // collection.
@@ -1182,10 +1186,10 @@ namespace ServiceStudio.Model
             switch (collectionIndex)
             {
 
-                case AttributesCollectionIndex:
+                case CollectionIndex.Attributes:
                     return Attributes.IsEmpty();
 
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
 
                 default:

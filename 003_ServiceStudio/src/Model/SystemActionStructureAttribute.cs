@@ -34,6 +34,16 @@ namespace ServiceStudio.Model
 		, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
 		, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>
 	{
+		private string _createdBy;
+		private string _lastModifiedBy;
+		private DateTime _lastModifiedDate;
+		private string _lastMergedBy;
+		private DateTime _lastMergedDate;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
 		/// <summary>
 		/// Every instance reports the same singleton kind.
 		/// </summary>
@@ -431,7 +441,7 @@ namespace ServiceStudio.Model
 				// The debug check depends on a feature flag. When it is on, a collection that is
 				// not read-only is accepted as long as the index may hold system objects. When it
 				// is off, the collection must still be read-only at this point.
-				if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+				if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				{
 					DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
 				}
@@ -689,6 +699,19 @@ namespace ServiceStudio.Model
 		public SystemActionStructureAttribute(SystemActionStructure parent, string name)
 			: this((IParent<SystemActionStructureAttribute>)parent, name)
 		{
+		}
+
+		// Constructor for new objects; the typed constructors above route through here.
+		public SystemActionStructureAttribute(IParent<SystemActionStructureAttribute> parent, string name) : base(parent.AsAbstractObject, name)
+		{
+		    _metadata = Collections.EmptySequence<AbstractMetadata>();
+		}
+
+		// Constructor for new objects whose key is already known.
+		[ModelAPIConstructor]
+		internal SystemActionStructureAttribute(IParent<SystemActionStructureAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+		{
+		    _metadata = Collections.EmptySequence<AbstractMetadata>();
 		}
 
 		/// <summary>

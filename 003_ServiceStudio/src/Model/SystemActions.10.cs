@@ -42,7 +42,7 @@ namespace ServiceStudio.Model {
           LocalKeyValue.FromInt(339).ToObjectKey(),
           "MSISDN"
         ) {
-          Type = ConstantTypeSignature.Resolve(TypeKind.Phone_Number, ParameterTypeResolver)
+          Type = ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
         };
 
         var actionStructureAttributeLargeAccount = new SystemActionStructureAttribute(
@@ -50,7 +50,7 @@ namespace ServiceStudio.Model {
           LocalKeyValue.FromInt(328).ToObjectKey(),
           "LargeAccount"
         ) {
-          Type = ConstantTypeSignature.Resolve(TypeKind.Phone_Number, ParameterTypeResolver)
+          Type = ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
         };
 
         var actionStructureAttributeMessage = new SystemActionStructureAttribute(

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.IO.Compression;
-using Flows;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
 

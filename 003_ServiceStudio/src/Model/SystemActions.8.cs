@@ -4,7 +4,6 @@ using System.Collections;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 
-using BridaNia.Model.Common;
 
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;

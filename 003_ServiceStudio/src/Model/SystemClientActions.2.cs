@@ -73,7 +73,7 @@ namespace ServiceStudio.Model {
 					yield return Flows.AbstractSystemAction.StructuresCollectionMetadata;
 					yield break;
 				}
-				if (typeof(Type) == typeof(AbstractStandaloneActionFlow)) {
+				if (typeof(Type) == typeof(global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlow)) {
 					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
 					yield return AbstractFlow.MetadataCollectionMetadata;
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;

@@ -7,8 +7,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using ServiceStudio.Model.API;
 using Services = BridaNia.Model.Logic.Services;
-using RefreshQueryTree = ServiceStudio.Model.RefreshQueryTree;
-using RefreshQueryFlags = ServiceStudio.Model.RefreshQueryFlags;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model.API.V1;
 using Nodes = ServiceStudio.Model.Nodes;
@@ -18,6 +16,7 @@ using NRFlows = global::ServiceStudio.Model.NRFlows;
 using NRNodes = global::ServiceStudio.Model.NRNodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

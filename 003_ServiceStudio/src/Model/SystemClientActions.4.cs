@@ -13,11 +13,8 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Logic;
 using Flows = ServiceStudio.Model.Flows;
 using Variables = ServiceStudio.Model.Variables;
-using Structures = ServiceStudio.Model.Structures;
-using Types = ServiceStudio.Model.Types;
 using Data = ServiceStudio.Model.Data;
 using Nodes = ServiceStudio.Model.Nodes;
-using SettingsManager = ServiceStudio.Model.SettingsManager;
 #endregion
 
 namespace ServiceStudio.Model {

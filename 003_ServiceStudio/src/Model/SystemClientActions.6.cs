@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation;

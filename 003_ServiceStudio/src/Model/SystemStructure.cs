@@ -33,6 +33,13 @@ namespace ServiceStudio.Model
                                              , IParent<StructureAttribute>
                                              , IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private string _name;
+        private ISSSequence<StructureAttribute> _attributes;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         #region System Structure Objects
 
         #region System Objects
@@ -454,13 +461,13 @@ namespace ServiceStudio.Model
             // Each collection is reordered only if the match does not skip it and the collection
             // exists. The moved event fires only when MergeOrderWith reports that the order
             // actually changed.
-            if (!this.Match.SkipProperty(Implementation.CollectionIndex.StructureAttributes)
+            if (!this.Match.SkipProperty(Implementation.CollectionIndex.Attributes)
                 && Attributes != null
                 && (Attributes.MergeOrderWith(foreignSystemStructure.Attributes)))
             {
                 OnCollectionUpdate(AttributesCollectionMetadata, UpdateReason.ChildMoved);
             }
-            if (!this.Match.SkipProperty(Implementation.CollectionIndex.SystemStructureMetadata)
+            if (!this.Match.SkipProperty(Implementation.CollectionIndex.Metadata)
                 && Metadata != null
                 && (Metadata.MergeOrderWith(foreignSystemStructure.Metadata)))
             {
@@ -496,11 +503,11 @@ namespace ServiceStudio.Model
             {
                 // Only the StructureAttribute kind is accepted here, and that kind must also allow
                 // this parent.
-                case Implementation.CollectionIndex.StructureAttributes :
+                case Implementation.CollectionIndex.Attributes :
                     return
                         childKind == AbstractReferenceableStructureAttributeKind<StructureAttribute.Kind>.Instance &&
                         childKind.IsAllowedIn(this);
-                case Implementation.CollectionIndex.SystemStructureMetadata :
+                case Implementation.CollectionIndex.Metadata :
                     // Any metadata kind is accepted, provided it allows this parent.
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -519,8 +526,8 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case Implementation.CollectionIndex.StructureAttributes : return _attributes;
-                case Implementation.CollectionIndex.SystemStructureMetadata : return _metadata;
+                case Implementation.CollectionIndex.Attributes : return _attributes;
+                case Implementation.CollectionIndex.Metadata : return _metadata;
             }
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -534,7 +541,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case Implementation.CollectionIndex.StructureAttributes :
+                case Implementation.CollectionIndex.Attributes :
                     // With the feature flag off, the collection must still be the read-only empty
                     // sequence from the constructor. With it on, a writable collection is
                     // tolerated only if this index may contain system objects.
@@ -565,7 +572,7 @@ namespace ServiceStudio.Model
                         _attributes.AddAll(oldValue);
                     }
                     break;
-                case Implementation.CollectionIndex.SystemStructureMetadata :
+                case Implementation.CollectionIndex.Metadata :
                     // The same read-only checks as for attributes, applied to the metadata
                     // collection.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -606,8 +613,8 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case Implementation.CollectionIndex.StructureAttributes : return Attributes.IsEmpty();
-                case Implementation.CollectionIndex.SystemStructureMetadata : return Metadata.IsEmpty();
+                case Implementation.CollectionIndex.Attributes : return Attributes.IsEmpty();
+                case Implementation.CollectionIndex.Metadata : return Metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
             }
@@ -751,10 +758,10 @@ namespace ServiceStudio.Model
         private static readonly Func<SystemStructure, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<SystemStructure, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         private static readonly CollectionMetadata AttributesCollectionMetadata =
-            new CollectionMetadata(Implementation.CollectionIndex.StructureAttributes, nameof(SystemStructure.Attributes), false, false, true, false, true, true, false, null,
+            new CollectionMetadata(Implementation.CollectionIndex.Attributes, nameof(SystemStructure.Attributes), false, false, true, false, true, true, false, null,
                               "All", false, typeof(StructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
         private static readonly CollectionMetadata MetadataCollectionMetadata =
-            new CollectionMetadata(Implementation.CollectionIndex.SystemStructureMetadata, null, false, false, true, false, false, false, false, null,
+            new CollectionMetadata(Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null,
                               "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         #region PropertyDescriptors
@@ -897,11 +904,11 @@ namespace ServiceStudio.Model
             // Attributes are loaded before metadata, matching the order used when saving.
             if (loader.ShouldLoad(SystemStructure.AttributesCollectionMetadata))
             {
-                loader.LoadChildren(this, Implementation.CollectionIndex.StructureAttributes);
+                loader.LoadChildren(this, Implementation.CollectionIndex.Attributes);
             }
             if (loader.ShouldLoad(SystemStructure.MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, Implementation.CollectionIndex.SystemStructureMetadata);
+                loader.LoadChildren(this, Implementation.CollectionIndex.Metadata);
             }
         }
         #endregion
@@ -1036,7 +1043,7 @@ namespace ServiceStudio.Model
                 // metadata collections.
                 if (specificProperties == null)
                 {
-                    specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(Implementation.CollectionIndex.StructureAttributes, nameof(Attributes)), new ChildrenWrapperPropertyDescriptor(Implementation.CollectionIndex.SystemStructureMetadata, nameof(Metadata)) };
+                    specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(Implementation.CollectionIndex.Attributes, nameof(Attributes)), new ChildrenWrapperPropertyDescriptor(Implementation.CollectionIndex.Metadata, nameof(Metadata)) };
                 }
                 return specificProperties;
             }

@@ -26,6 +26,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Table : AbstractTable, Interfaces.WebWidgetInterfaces.ITable, IObjectWithWritableName
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			public Table(ListRecords parent, string name) : this((IParent<WebWidgets.AbstractTopLevelWidget>)parent, name)
 			{
 			}
@@ -66,12 +69,12 @@ namespace ServiceStudio.Model
 			/// This key-only constructor skips OnAfterInit, so the table starts with no rows; rows
 			/// are expected to arrive by loading.
 			/// </summary>
-			private Table(ObjectKey key) : base(key) {
+			private Table(global::BridaNia.ObjectKeys.ObjectKey key) : base(key) {
 				_rows = Collections.EmptySequence<TableRow>();
 			}
 
 			[ModelAPIConstructor]
-			internal Table(IParent<WebWidgets.AbstractTopLevelWidget> parent, ObjectKey key, string name) : base(parent, key) {
+			internal Table(IParent<WebWidgets.AbstractTopLevelWidget> parent, global::BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent, key) {
 				_rows = Collections.EmptySequence<TableRow>();
 
 				EnterWriteLock();

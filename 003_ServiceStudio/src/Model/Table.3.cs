@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTableKind<Table.Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// Tag under which this kind is identified; renaming it changes how existing tables
                 /// are matched to this kind, so keep it stable.
@@ -58,12 +59,12 @@ namespace ServiceStudio.Model
                 /// The loader and merge paths both rebuild an existing element from its key, so
                 /// each creates a Table with the given key rather than a fresh one.
                 /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                protected override AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key)
                 {
                     return new Table(key);
                 }
 
-                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                protected override AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key)
                 {
                     return new Table(key);
                 }

@@ -25,7 +25,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
@@ -70,6 +69,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IAbstractWebWidget,
             ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.TableRow>
         {
+            private ISSSequence<TableRow> _rows;
             // This lists the child collections that may hold objects of type Type at any depth,
             // including objects nested inside rows. Types are matched by exact equality, not by
             // assignability, so a subtype missing from the list yields nothing. Because this is an
@@ -498,10 +498,10 @@ namespace ServiceStudio.Model
                     // When the feature flag is on, the sequence may be writable, but only if index
                     // 111 may contain system objects. Otherwise it must be read-only.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        ServiceStudio.Common.DebugExtensions.MustBeTrue(_rows.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_rows.IsReadOnly);
                     }
                     else {
-                        ServiceStudio.Common.DebugExtensions.MustBeTrue(_rows.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_rows.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
 
                     // An empty sequence holds nothing to keep, so a fresh one of the load capacity
@@ -511,7 +511,7 @@ namespace ServiceStudio.Model
                     }
                     else {
                         // Only system-structure rows may exist before loading.
-                        ServiceStudio.Common.DebugExtensions.MustBeTrue(_rows.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_rows.All(x => x.FromSystemStructure));
 
                         var oldCollection = _rows;
                         // The new capacity covers both the rows already present and the rows being
@@ -545,7 +545,7 @@ namespace ServiceStudio.Model
                 // Rows records an undo step only when the instance actually changes.
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, delegate {
                     Rows = Rows.Initialize(this, RowsCollectionMetadata);
-                    ServiceStudio.Common.DebugExtensions.AndCheckResult(Rows.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Rows.Add(child));
                 });
 
                 // The callbacks run after the wrapper completes, so the row is already in Rows
@@ -561,7 +561,7 @@ namespace ServiceStudio.Model
                 // former position, and the row can no longer be found once RemoveAt has run. The
                 // result is checked, so a row that is not in Rows fails the check here, before
                 // anything changes.
-                int indexInParent = ServiceStudio.Common.DebugExtensions.AndCheckResult(Rows.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Rows.IndexOf(child));
 
                 // Removal always passes false for lazy loading, because a row is never removed as
                 // part of a lazy load.

@@ -18,6 +18,9 @@ namespace ServiceStudio.Model
 		// Represents a Table Body cell.
 		public sealed partial class TableCell
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// Double dispatch: the overload of OnEnter taken for a TableCell decides how a visitor
 			/// handles this cell; its result tells the recursive walk how to go on.

@@ -15,7 +15,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using Delegate = ServiceStudio.Scope.Delegate;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

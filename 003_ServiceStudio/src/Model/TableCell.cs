@@ -32,6 +32,8 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class TableCell : AbstractCellWithColumnAndRowSpan, Interfaces.WebWidgetInterfaces.ITableCell, ICellWidget, ICellWidgetSignature
 		{
+			private string _width;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region IUIModel<IWidget> Members
 
 			ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);

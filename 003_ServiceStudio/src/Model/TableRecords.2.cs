@@ -3,7 +3,6 @@ using System;
 
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
@@ -15,7 +14,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Plugins;
 using ServiceStudio.Verify;
 using BridaNia.Model;
 using System.Collections.Concurrent;
@@ -23,7 +21,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.PropertyDescriptors;
 
-using Classification = ServiceStudio.Common.Expressions.Classification;
 
 namespace ServiceStudio.Model
 {
@@ -35,6 +32,10 @@ namespace ServiceStudio.Model
             Interfaces.WebWidgetInterfaces.ITableRecords, IParent<TableRecordsDataRow>, IParent<TableRecordsHeaderRow>
 
         {
+            private AbstractExpression _sourceRecordList;
+            private AbstractExpression _emptyMessage;
+            private AbstractExpression _lineCount;
+            private AbstractExpression _startIndex;
             #region IParent<TableRecordsHeaderRow>
             //--------------------------------------------------------------
             //--------------------------------------------------------------
@@ -57,8 +58,8 @@ namespace ServiceStudio.Model
                 this.OnAfterChildAdded(child);
 
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.HeaderRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildCreated,
+                    metadata: TableRecords.HeaderRowCollectionMetadata,
+                    reason: UpdateReason.ChildCreated,
                     originalChangeMetadata: null,
                     originalChangeMetadataOwner: null,
                     ignoreChangeTracking: false
@@ -82,8 +83,8 @@ namespace ServiceStudio.Model
                 // hook, so listeners learn of the deletion while the child still counts as just
                 // removed.
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.HeaderRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildDeleted,
+                    metadata: TableRecords.HeaderRowCollectionMetadata,
+                    reason: UpdateReason.ChildDeleted,
                     originalChangeMetadata: null,
                     originalChangeMetadataOwner: null,
                     ignoreChangeTracking: false);
@@ -99,8 +100,8 @@ namespace ServiceStudio.Model
             void IParent<TableRecordsHeaderRow>.OnChildUpdate(TableRecordsHeaderRow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.HeaderRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildUpdated,
+                    metadata: TableRecords.HeaderRowCollectionMetadata,
+                    reason: UpdateReason.ChildUpdated,
                     originalChangeMetadata: originalChangeMetadata,
                     originalChangeMetadataOwner: originalChangeMetadataOwner,
                     ignoreChangeTracking: ignoreChangeTracking);
@@ -143,8 +144,8 @@ namespace ServiceStudio.Model
                 this.OnAfterChildAdded(child);
 
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.DataRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildCreated,
+                    metadata: TableRecords.DataRowCollectionMetadata,
+                    reason: UpdateReason.ChildCreated,
                     originalChangeMetadata: null,
                     originalChangeMetadataOwner: null,
                     ignoreChangeTracking: false
@@ -165,8 +166,8 @@ namespace ServiceStudio.Model
                 // The order matches header row removal: the collection update comes first, then
                 // the after-removed hook.
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.DataRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildDeleted,
+                    metadata: TableRecords.DataRowCollectionMetadata,
+                    reason: UpdateReason.ChildDeleted,
                     originalChangeMetadata: null,
                     originalChangeMetadataOwner: null,
                     ignoreChangeTracking: false);
@@ -181,8 +182,8 @@ namespace ServiceStudio.Model
             void IParent<TableRecordsDataRow>.OnChildUpdate(TableRecordsDataRow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 this.OnCollectionUpdate(
-                    childCollectionMetadata: TableRecords.DataRowCollectionMetadata,
-                    updateReason: UpdateReason.ChildUpdated,
+                    metadata: TableRecords.DataRowCollectionMetadata,
+                    reason: UpdateReason.ChildUpdated,
                     originalChangeMetadata: originalChangeMetadata,
                     originalChangeMetadataOwner: originalChangeMetadataOwner,
                     ignoreChangeTracking: ignoreChangeTracking);
@@ -429,19 +430,19 @@ namespace ServiceStudio.Model
 
                 if(pd == SourceRecordListPropertyDescriptor)
                 {
-                    this.SourceRecordListPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+                    SourceRecordListPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 
                     return;
                 }
                 if(pd == LineCountPropertyDescriptor)
                 {
-                    this.LineCountPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+                    LineCountPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 
                     return;
                 }
                 if(pd == StartIndexPropertyDescriptor)
                 {
-                    this.StartIndexPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+                    StartIndexPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 
                     return;
                 }

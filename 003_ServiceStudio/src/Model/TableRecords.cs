@@ -11,7 +11,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
-using ServiceStudio.Help;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;

@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Metadata;
     using ServiceStudio.Undo;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.Model;

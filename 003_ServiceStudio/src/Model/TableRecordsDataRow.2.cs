@@ -6,6 +6,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TableRecordsDataRow : AbstractTableRecordsRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsDataRow
         {
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Visitor Pattern
 
             /// <summary>
@@ -71,7 +74,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                 {
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CellsCollectionIndex, "Cells")
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells")
                 };
                     }
                     return specificProperties;

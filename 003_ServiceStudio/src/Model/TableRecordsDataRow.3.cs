@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
                 Cells = Collections.Initialize<WebWidgets.TableRecordsDataCell>(Cells, this, CellsCollectionMetadata, null);
                 // The result of Add is passed on to be checked, so a failed add shows up through
                 // that check and is not silently dropped.
-                DebugExtensions.AndCheckResult(Cells.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Cells.Add(child));
             }
             
             /// <summary>
@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
             /// exact type object, not on assignability: a subclass or an interface without its own
             /// branch falls through to the final check and yields nothing.
             /// </summary>
-            public IEnumerable<CollectionMetadata> GetChildrenCollections<Type>() where Type : class, IObject
+            public IEnumerable<CollectionMetadata> GetChildrenCollections<Type>() where Type : class, global::ServiceStudio.Model.Interfaces.IObject
             {
                 // Each branch is a plain typeof comparison, so the order of branches carries no
                 // meaning and at most one branch runs per call. Because this is an iterator, none
@@ -315,7 +315,7 @@ namespace ServiceStudio.Model
             /// be referenced as elements of kind Type. Kinds reachable only deeper down, such as
             /// Argument or Button, have no branch here and fall through to the final check.
             /// </summary>
-            public IEnumerable<CollectionMetadata> GetReferenceableChildrenCollections<Type>() where Type : class, IObject
+            public IEnumerable<CollectionMetadata> GetReferenceableChildrenCollections<Type>() where Type : class, global::ServiceStudio.Model.Interfaces.IObject
             {
                 if(typeof(Type) == typeof(AbstractWidget))
                 {

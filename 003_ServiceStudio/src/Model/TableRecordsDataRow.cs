@@ -10,13 +10,13 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Common;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
 		public sealed partial class TableRecordsDataRow : AbstractTableRecordsRow, ITableRecordsDataRow, ServiceStudio.Model.Interfaces.IParent<TableRecordsDataCell> {

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class TableRecordsHeaderCell : AbstractTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderCell, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
+        public sealed partial class TableRecordsHeaderCell : AbstractTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderCell, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, BridaNia.Model.UI.IWidget
         {
             #region IWidget Members
 

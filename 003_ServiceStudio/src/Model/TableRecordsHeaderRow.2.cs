@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private sealed partial class TableRecordsHeaderRowScopeCache
                 :
-                    AbstractRowScopeCache
+                    AbstractTableRecordsRowScopeCache
             {
             }
 
@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
             // This only means that view mockups cannot reference the extended properties of a row.
             private partial class TableRecordsHeaderRowScopeEntry
                 :
-                    AbstractRowScopeEntry
+                    AbstractTableRecordsRowScopeEntry
             {
 
                 /// <summary>
@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind
                 :
-                    AbstractRowKind<TableRecordsHeaderRow.Kind>
+                    AbstractTableRecordsRowKind<TableRecordsHeaderRow.Kind>
             {
 
                 /// <summary>
@@ -85,20 +85,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Import/Export
-            /// <summary>
-            /// Import conversion that turns a header row into a reference header row; the base
-            /// class handles the copying.
-            /// </summary>
-            public sealed class FromTableRecordsHeaderRowToReferenceTableRecordsRowConversion
-                :
-                    Import.FromReferenceableElementToReferenceElementConversion<FromTableRecordsHeaderRowToReferenceTableRecordsRowConversion>
-            {
-                public override AbstractObjectKind SourceKind => AbstractRowKind<TableRecordsHeaderRow.Kind>.Instance;
-                /// <summary>
-                /// The target is the reference header-row kind, not the plain reference row kind.
-                /// </summary>
-                public override AbstractObjectKind TargetKind => AbstractReferenceRowKind<ReferenceTableRecordsHeaderRow.Kind>.Instance;
-            }
             #endregion
         }
     }

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
         ///                Consequently, it will not be possible to access children via methods like getChildWidget (<code>getChildWidget(myContainer0, index:0);</code>).
         ///            </div>
         /// </summary>
-        public sealed partial class TableRecordsHeaderRow : AbstractTableRecordsRow, Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow {
+        public sealed partial class TableRecordsHeaderRow : AbstractTableRecordsRow, Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow, IRowWidget {
 
             /// <summary>
             /// Public-API view of the row's metadata. The lambda re-reads Metadata each time it is

@@ -17,7 +17,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -68,6 +67,19 @@ namespace ServiceStudio.Model
             global::ServiceStudio.Model.Interfaces.IAbstractWebWidget,
             global::ServiceStudio.Model.Interfaces.IObjectWithWritableName
         {
+            private static readonly Func<TableRow, string> _nameGetter;
+            private static readonly Func<TableRow, string> _styleGetter;
+            private static readonly Func<TableRow, ISSSequence<TableCell>> _cellsGetter;
+            private static readonly Action<TableRow, string> _nameSetter;
+            private static readonly Action<TableRow, string> _styleSetter;
+            private static readonly Action<TableRow, ISSSequence<TableCell>> _cellsSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly NamePropertyDescriptor<TableRow> NamePropertyDescriptor;
+            public static readonly StylePropertyDescriptor<TableRow> StylePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             static TableRow()
             {
                 // Field accessors for name and style are stored as delegates so undo operations

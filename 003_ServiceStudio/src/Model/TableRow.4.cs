@@ -1,13 +1,10 @@
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Internal.Common;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -51,7 +48,7 @@ namespace ServiceStudio.Model
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("Behavior", caption: "Behavior", defaultExpanded: true)]
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("Configuration", caption: "Configuration", defaultExpanded: false)]
         [global::ServiceStudio.ComponentModel.PropertyCategoryDefinition("PublicProperties", caption: "PublicProperties", defaultExpanded: false)]
-        [global::ServiceStudio.ComponentModel.DefaultProperty("Name")]
+        [global::System.ComponentModel.DefaultProperty("Name")]
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.TableCell))]
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.CustomWidget))]
         //WebWidgets.TableRow

@@ -25,12 +25,14 @@ namespace ServiceStudio.Model
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Commands;
-    using BridaNia.Model.Metadata;
 
     public static partial class WebWidgets
     {
         public sealed partial class TableRow : IParent<TableCell>
         {
+            private string _name;
+            private string _style;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Model Interface Using Class --------------------------------------
 
             T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
@@ -284,7 +286,7 @@ namespace ServiceStudio.Model
                 // validation method.
                 base.ValidateProperties(addMessage);
                 // name property does not have verification method
-                this.StylePropertyDescriptor.Validate(this, addMessage);
+                StylePropertyDescriptor.Validate(this, addMessage);
             }
 
             #endregion
@@ -310,19 +312,19 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(Action.Def.Argument))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(Action.Def.CustomEventHandler))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(CustomProperty))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -337,49 +339,49 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IAjaxRefreshTarget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ICompositeWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ICustomEventsConsumer))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ICustomObject))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IHtmlElementWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IIfWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IInlineExpressionWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IInputParametersConsumer))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -395,7 +397,7 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IIntermediateObjectWithCommands))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -408,19 +410,19 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IObjectWithCalculatedName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IObjectWithChangeTracking))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IObjectWithDestinationProperty))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -433,55 +435,55 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IObjectWithTypeConversions))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IObjectWithTypeProperty))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IObjectWithWritableName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IPlaceholderWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IRecordCompositeWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IRecordListCompositeWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IReferableWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IReferedByName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -494,67 +496,67 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IReferenceParametersConsumer))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IServerPlaceholderWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IValidationWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IWatchable))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IWebBlockInstanceWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IWidgetWithVariables))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ReferenceParameterArgument))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(WebWidgetEvents.AbstractSubmitWidgetOnClickEvent))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(WebWidgetEvents.OnNotify))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -705,13 +707,13 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IAjaxRefreshTarget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IHtmlElementWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -739,19 +741,19 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IObjectWithWritableName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IReferableWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(IReferedByName))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
@@ -764,13 +766,13 @@ namespace ServiceStudio.Model
 
                 if (typeof(Type) == typeof(IWatchable))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
-                    yield return this.CellsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
 

@@ -17,7 +17,6 @@ using System.Xml.Serialization;
 using ServiceStudio.UserSettings;
 using BridaNia.Model;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Variables;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
@@ -49,6 +48,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Kind : Nodes.AbstractContentNodeKind<Kind>
         {
+            private static readonly Icon _icon;
             static Kind()
             {
                 // The icon is loaded once per type in the static constructor and shared by every

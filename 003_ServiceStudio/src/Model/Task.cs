@@ -20,12 +20,14 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.ScriptFlows;
-using MetadataIndex = BridaNia.MetaModel.MetadataIndex;
 #pragma warning disable CA1005 // ignore warning that an array of size 1 will be created
 namespace ServiceStudio.Model {
   public static partial class ScriptNodes {
     [SuppressMessage("Microsoft.Naming", "CA1724:TypeNamesShouldNotMatchNamespaces")]
     public sealed partial class Task : Nodes.AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IObjectWithTaskValidations, ITaskNode {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       /// <summary>
       /// Private constructor that takes only a key; it runs none of the default-value
       /// initialization the parent-based constructor performs.
@@ -250,7 +252,7 @@ namespace ServiceStudio.Model {
         return new TaskScopeCache(this);
       }
 
-      protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<String, IImportAdditionalData> additionalDataGetter) {
+      protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<String, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
         // Imported or merged tasks get an interaction script created when they have none, before
         // the base refresh runs.
         if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject) {
@@ -459,7 +461,7 @@ namespace ServiceStudio.Model {
         }
       }
 
-      internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<String, IImportAdditionalData> additionalDataGetter) {
+      internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<String, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
         base.RefreshState(reason, wasSet, additionalDataGetter);
         // Pointer verification depends on ShowAsInfoTask, so every descendant pointer's cached
         // result is dropped when it changes.

@@ -1,4 +1,3 @@
-using ServiceStudio.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using System;
@@ -6,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using ScriptNodes = ServiceStudio.Model.TutorialNodes;
-using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
-using TutorialWindowsModel = ServiceStudio.Model.TutorialWindows;
 using ServiceStudio.Scope;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
@@ -469,7 +466,7 @@ namespace ServiceStudio.Model
 			/// Builds from a key alone, with no parent and no OnAfterInit call.
 			/// </summary>
 			private TaskPreparation(ObjectKey key) : base(key) { }
-			[global::BridaNia.RuntimeCommon.ModelAPIConstructorAttribute]
+			[global::ServiceStudio.Model.ModelAPIConstructorAttribute]
 			internal TaskPreparation(IParent<TaskPreparation> parent, ObjectKey key) : base(parent.AsAbstractObject, key)
 			{
 				EnterWriteLock();

@@ -1,7 +1,6 @@
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.Commands;

@@ -7,15 +7,12 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
-using ScriptNodes = ServiceStudio.Model.TutorialNodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Commands;
-using ServiceStudio.Flows;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using Expressions = ServiceStudio.Expressions;
 using BridaNia.ObjectKeys;
-using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
 using ServiceStudio.CopyPaste;
 
 namespace ServiceStudio.Model
@@ -27,6 +24,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class TaskValidations : AbstractTaskValidations
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 			public sealed override AbstractTaskValidationsKind AbstractTaskValidationsKind
 			{
 				get

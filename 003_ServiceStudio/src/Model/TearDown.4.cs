@@ -1,7 +1,6 @@
 using ServiceStudio.Common;
 using ServiceStudio.PluginAPI.Common;
 using ServiceStudio.Properties;
-using ServiceStudio.Properties.Resources;
 
 namespace ServiceStudio.Model
 {

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
 	using global::System.Text;
 	using global::System.Threading;
 	using ObjectKey = global::BridaNia.ObjectKeys.ObjectKey;
-	using global::ServiceStudio.Attributes;
 	using TearDown = global::ServiceStudio.Model.TestFlows.TearDown;
 
 	public static partial class TestFlows

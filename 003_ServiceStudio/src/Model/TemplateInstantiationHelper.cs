@@ -5,8 +5,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
-using ContainerWidget = ServiceStudio.Model.Interfaces.ContainerWidget;
-using IUiFlow = ServiceStudio.Model.Interfaces.IUiFlow;
 
 namespace ServiceStudio.Model {
 	internal partial class TemplateInstantiationHelper {

@@ -20,6 +20,16 @@ using BridaNia.MetaModel;
 namespace ServiceStudio.Model {
     public sealed partial class TestAttributeValue : AbstractExternalAttributeValue, Interfaces.IObjectWithTestValue
     {
+        private AbstractExpression _testValue;
+        private static readonly Func<TestAttributeValue, AbstractExpression> _testValueGetter;
+        private static readonly Action<TestAttributeValue, AbstractExpression> _testValueSetter;
+        public static readonly PropertyMetadata TestValuePropertyMetadata;
+        public static readonly CollectionMetadata TestValueCollectionMetadata;
+        public static readonly TestValuePropertyDescriptor<TestAttributeValue> TestValuePropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         /// <summary>
         /// Returns the shared singleton kind for this element type, so kind comparisons such as
@@ -198,9 +208,9 @@ namespace ServiceStudio.Model {
             TestValuePropertyMetadata = new PropertyMetadata("TestValue", "", false, "", true, false, false, false, true, false, true, false, true, false, true, false, false, false, null);
             _testValueGetter = delegate(TestAttributeValue obj) { return obj._testValue; };
             _testValueSetter = delegate(TestAttributeValue obj, AbstractExpression val) { obj._testValue = val; };
-            TestValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestAttributeValue_TestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, false, false);
+            TestValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, false, false);
             Func<TestAttributeValue, AbstractExpression> getter = delegate(TestAttributeValue obj) { return obj.TestValue; };
-            TestValuePropertyDescriptor = new TestValuePropertyDescriptor<TestAttributeValue>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AbstractExpression, "TestValue", "Test Value", null, null, false, true, false, true, false, true, false, (Func<Interfaces.IObject, object>)delegate(Interfaces.IObject obj) { return null; }, null), delegate(TestAttributeValue o) { return TestValuePropertyMetadata; }, getter, null, null, BridaNia.Model.Implementation.CollectionIndex.TestAttributeValue_TestValue, TestValuePropertyMetadata);
+            TestValuePropertyDescriptor = new TestValuePropertyDescriptor<TestAttributeValue>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AbstractExpression, "TestValue", "Test Value", null, null, false, true, false, true, false, true, false, (Func<Interfaces.IObject, object>)delegate(Interfaces.IObject obj) { return null; }, null), delegate(TestAttributeValue o) { return TestValuePropertyMetadata; }, getter, null, null, BridaNia.Model.Implementation.CollectionIndex.TestValue, TestValuePropertyMetadata);
         }
 
    protected override void InitializeUserState() {

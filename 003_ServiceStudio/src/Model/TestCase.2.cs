@@ -15,7 +15,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Plugins;
 
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
-using CrashAPI;
 using Action = System.Action;
 using ServiceStudio.CrashAPI;
 

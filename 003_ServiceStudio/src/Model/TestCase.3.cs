@@ -4,13 +4,10 @@ using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Resources;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
-using NotNull = BridaNia.RuntimeCommon.NotNullParameterAttribute;
 using ObjectKeys = BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

@@ -28,6 +28,10 @@ namespace ServiceStudio.Model {
     /// Represents a Service Studio TestCaseFolder.
     /// </summary>
     public sealed partial class TestCaseFolder : AbstractObject, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription, IReferer, IParent<AbstractMetadata>, IParent<TestFlows.Setup>, IParent<TestFlows.TearDown>, IParent<TestFlows.TestCaseInsideFolder> {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// The kind of test case folder.
         /// </summary>
@@ -982,14 +986,14 @@ namespace ServiceStudio.Model {
             get {
                 // Reading TestCases triggers the lazy load of the cached collection the first
                 // time.
-                EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.TestCasesCollectionIndex, ref _testCasesIsLoaded);
+                EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.TestCases, ref _testCasesIsLoaded);
                 return _testCases;
             }
             private set {
                 if (!Object.ReferenceEquals(_testCases, value)) {
                     // The cacheable variant of the undo record is used because this collection can
                     // be lazily loaded.
-                    Operations.CreateChangeCacheableCollectionField(this, _testCasesGetter, _testCasesSetter, CollectionIndex.TestCasesCollectionIndex);
+                    Operations.CreateChangeCacheableCollectionField(this, _testCasesGetter, _testCasesSetter, CollectionIndex.TestCases);
                     _testCases = value;
                 }
             }
@@ -1020,7 +1024,7 @@ namespace ServiceStudio.Model {
 
             TestCaseFolder foreignObject = (TestCaseFolder)Match.ForeignObject;
             // merge metadata collection 
-            if (!Match.SkipProperty(CollectionIndex.MetadataCollectionIndex) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
         }
 
@@ -1038,15 +1042,15 @@ namespace ServiceStudio.Model {
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case CollectionIndex.SetupCollectionIndex:
+                case CollectionIndex.Setup:
                     // Each slot accepts only its exact kind, and the kind must also allow this
                     // folder as its parent.
                     return childKind == TestFlows.AbstractTestFlowKind<TestFlows.Setup.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.TearDownCollectionIndex:
+                case CollectionIndex.TearDown:
                     return childKind == TestFlows.AbstractTestFlowKind<TestFlows.TearDown.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.TestCasesCollectionIndex:
+                case CollectionIndex.TestCases:
                     return childKind == TestFlows.AbstractTestCaseKind<TestFlows.TestCaseInsideFolder.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default:
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -1055,17 +1059,17 @@ namespace ServiceStudio.Model {
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case CollectionIndex.SetupCollectionIndex:
+                case CollectionIndex.Setup:
                     return Setup.ToSSSequence();
-                case CollectionIndex.TearDownCollectionIndex:
+                case CollectionIndex.TearDown:
                     return TearDown.ToSSSequence();
-                case CollectionIndex.TestCasesCollectionIndex:
+                case CollectionIndex.TestCases:
                     // When skipUnloadedObjects is set, test cases that have not been loaded lazily
                     // stay unloaded, and the raw field is returned as it is.
                     if (!skipUnloadedObjects)
-                        EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.TestCasesCollectionIndex, ref _testCasesIsLoaded);
+                        EnsureCacheableCollectionIsLoaded(() => _testCases, CollectionIndex.TestCases, ref _testCasesIsLoaded);
                     return _testCases;
-                case CollectionIndex.MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return _metadata;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -1074,7 +1078,7 @@ namespace ServiceStudio.Model {
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case CollectionIndex.TestCasesCollectionIndex:
+                case CollectionIndex.TestCases:
                     // When a load begins, the collection must still be the read-only placeholder.
                     // With the feature flag on, a collection that may hold system objects is also
                     // accepted.
@@ -1096,7 +1100,7 @@ namespace ServiceStudio.Model {
                         _testCases.AddAll(tmp);
                     }
                     break;
-                case CollectionIndex.MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _metadata.IsReadOnly.MustBeTrue();
                     else
@@ -1120,16 +1124,16 @@ namespace ServiceStudio.Model {
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case CollectionIndex.SetupCollectionIndex:
+                case CollectionIndex.Setup:
                     return Setup == null;
-                case CollectionIndex.TearDownCollectionIndex:
+                case CollectionIndex.TearDown:
                     return TearDown == null;
-                case CollectionIndex.TestCasesCollectionIndex:
+                case CollectionIndex.TestCases:
                     // The check goes through the cacheable-collection helper rather than
                     // _testCases, because the field may still be the empty placeholder before lazy
                     // loading.
-                    return !this.CacheableCollectionHasChildren<TestFlows.TestCaseInsideFolder>(() => _testCases, CollectionIndex.TestCasesCollectionIndex);
-                case CollectionIndex.MetadataCollectionIndex:
+                    return !this.CacheableCollectionHasChildren<TestFlows.TestCaseInsideFolder>(() => _testCases, CollectionIndex.TestCases);
+                case CollectionIndex.Metadata:
                     return _metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -1488,7 +1492,7 @@ namespace ServiceStudio.Model {
             , null
         );
         public static readonly CollectionMetadata SetupCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.SetupCollectionIndex,
+            CollectionIndex.Setup,
             null,
             false,
             false,
@@ -1513,7 +1517,7 @@ namespace ServiceStudio.Model {
             false
         );
         public static readonly CollectionMetadata TearDownCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.TearDownCollectionIndex,
+            CollectionIndex.TearDown,
             null,
             false,
             false,
@@ -1538,7 +1542,7 @@ namespace ServiceStudio.Model {
             false
         );
         public static readonly CollectionMetadata TestCasesCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.TestCasesCollectionIndex,
+            CollectionIndex.TestCases,
             "Actions",
             true,
             true,
@@ -1563,7 +1567,7 @@ namespace ServiceStudio.Model {
             false
         );
         public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-            CollectionIndex.MetadataCollectionIndex,
+            CollectionIndex.Metadata,
             null,
             false,
             false,
@@ -1685,7 +1689,7 @@ namespace ServiceStudio.Model {
         );
         public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LastModifiedByPropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<TestCaseFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                global::BridaNia.MetaModel.Enumerations.PropertyType.ModifiedBy, 
+                global::BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, 
                 "LastModifiedBy", // tag name
                 "Last Modified By", // compiler's name
                 null, // Compiler's type
@@ -1707,7 +1711,7 @@ namespace ServiceStudio.Model {
         );
         public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LastModifiedDatePropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<TestCaseFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                global::BridaNia.MetaModel.Enumerations.PropertyType.ModifiedDate, 
+                global::BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, 
                 "LastModifiedDate", // tag name
                 "Last Modified Date", // compiler's name
                 null, // Compiler's type
@@ -1728,7 +1732,7 @@ namespace ServiceStudio.Model {
         );
         public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LastMergedByPropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<TestCaseFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                global::BridaNia.MetaModel.Enumerations.PropertyType.LastMergedByEnv, 
+                global::BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, 
                 "LastMergedBy", // tag name
                 "Last Merged By", // compiler's name
                 null, // Compiler's type
@@ -1750,7 +1754,7 @@ namespace ServiceStudio.Model {
         );
         public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LastMergedDatePropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<TestCaseFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                global::BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDateEnv, 
+                global::BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, 
                 "LastMergedDate", // tag name
                 "Last Merged Date", // compiler's name
                 null, // Compiler's type
@@ -1910,18 +1914,18 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(TestCaseFolder.SetupCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.SetupCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Setup);
             }
             if(loader.ShouldLoad(TestCaseFolder.TearDownCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.TearDownCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.TearDown);
             }
             if(loader.ShouldLoad(TestCaseFolder.TestCasesCollectionMetadata)) {
                 // The loader reports whether the cacheable children were actually read, and that
                 // result sets the lazy-load flag.
-                _testCasesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.TestCasesCollectionIndex);
+                _testCasesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.TestCases);
             }
             if(loader.ShouldLoad(TestCaseFolder.MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, CollectionIndex.MetadataCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -2130,10 +2134,10 @@ namespace ServiceStudio.Model {
                         TestCaseFolder.LastMergedByPropertyDescriptor,
                         TestCaseFolder.LastMergedDatePropertyDescriptor,
                         TestCaseFolder.FolderPropertyDescriptor,
-                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.SetupCollectionIndex, "Setup")
-                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.TearDownCollectionIndex, "TearDown")
-                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.TestCasesCollectionIndex, "TestCases")
-                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.MetadataCollectionIndex, "Metadata")
+                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.Setup, "Setup")
+                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.TearDown, "TearDown")
+                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.TestCases, "TestCases")
+                        , new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(global::BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

@@ -81,39 +81,6 @@ namespace ServiceStudio.Model{
             /// </summary>
             public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
-                /// <summary>
-                /// Setup stores only nodes, metadata and local variables; unlike a stub it has no
-                /// parameters or text resources.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> CollectionMetadataEnumerable
-                {
-                    get
-                    {
-                        yield return NodesShownInESpaceTreeCollectionMetadata;
-                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                        yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    }
-                }
-
-                /// <summary>
-                /// Each pair binds a descriptor to its metadata. Apart from the sessions flag and
-                /// the description, they come from the action flow, so the audit fields read like
-                /// those of an action.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> TestSpecificProperties
-                {
-                    get
-                    {
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    }
-                }
             }
             #endregion Setup.Kind
         #endregion Setup
@@ -128,33 +95,6 @@ namespace ServiceStudio.Model{
             /// </summary>
             public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
-                protected override IEnumerable<CollectionMetadata> CollectionMetadataEnumerable
-                {
-                    get
-                    {
-                        yield return NodesShownInESpaceTreeCollectionMetadata;
-                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                        yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    }
-                }
-
-                /// <summary>
-                /// Same pairs, in the same order, as Setup.Kind.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> TestSpecificProperties
-                {
-                    get
-                    {
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    }
-                }
             }
             #endregion TearDown.Kind
         #endregion TearDown

@@ -3,7 +3,6 @@
 namespace ServiceStudio.Model
 {
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.DataTypes;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Undo;
@@ -21,22 +20,6 @@ namespace ServiceStudio.Model
             public sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
                 #region *** GetCollections ***
-
-                /// <summary>
-                /// The editor gets the child collections of a top-level test case from this
-                /// sequence. The flow node, metadata and local variable collections come from the
-                /// shared flow base types. Setup and TearDown come from AbstractTestCase.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollections()
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return TestFlows.AbstractTestCase.SetupCollectionMetadata;
-                    yield return TestFlows.AbstractTestCase.TearDownCollectionMetadata;
-                    yield break;
-                }
 
                 #endregion
 
@@ -87,20 +70,6 @@ namespace ServiceStudio.Model
             {
                 #region *** GetCollections ***
 
-                /// <summary>
-                /// The collections are the same as TestCase.Kind's, in the same order.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollections()
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return TestFlows.AbstractTestCase.SetupCollectionMetadata;
-                    yield return TestFlows.AbstractTestCase.TearDownCollectionMetadata;
-                    yield break;
-                }
-
                 #endregion
 
                 #region *** GetProperties ***
@@ -139,22 +108,6 @@ namespace ServiceStudio.Model
             public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
                 #region *** GetCollections ***
-
-                /// <summary>
-                /// The first four collections are the same as for both test case kinds. The last
-                /// two are specific to stubs and replace the Setup and TearDown collections that
-                /// test cases have.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollections()
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return TestFlows.TestStub.InputParametersCollectionMetadata;
-                    yield return TestFlows.TestStub.OutputParametersCollectionMetadata;
-                    yield break;
-                }
 
                 #endregion
 

@@ -10,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.TestNodes;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -23,6 +22,13 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TestCase : TestFlows.AbstractTestCase, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IReferer
         {
+            private static readonly Func<TestCase, AbstractModelFolder> _folderGetter;
+            private static readonly Action<TestCase, AbstractModelFolder> _folderSetter;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly ModelObjectPropertyDescriptor<TestCase, AbstractModelFolder> FolderPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             [DebuggerNonUserCode]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<T>()
             {
@@ -472,7 +478,7 @@ namespace ServiceStudio.Model
                 // directly instead of through SetFolder. This records no undo step and raises no
                 // property event. Only an identical reference is cleared; a different folder
                 // stays.
-                DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
                 if (this._folder != null && object.ReferenceEquals(previousObject, this._folder))
                 {
                     this._folder = null;

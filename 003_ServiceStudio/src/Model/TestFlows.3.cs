@@ -186,6 +186,10 @@ namespace ServiceStudio.Model
 
         public sealed partial class TestStub : AbstractTestFlow, ITestableAction
         {
+            private INonStubTestableAction _action;
+            private PreviousValue _previousActionValue;
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             public sealed override AbstractTestFlowKind AbstractTestFlowKind
             {
                 get { return AbstractTestFlowKind<Kind>.Instance; }

@@ -8,6 +8,8 @@ namespace ServiceStudio.Model
             : AbstractTestFlow
             , Interfaces.ITestableAction, ServiceStudio.Model.Interfaces.IParent<Variables.GenericInputParameter>, ServiceStudio.Model.Interfaces.IParent<Variables.GenericOutputParameter>
         {
+            private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
             [System.Diagnostics.DebuggerNonUserCode]
             public override sealed System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
@@ -201,11 +203,11 @@ namespace ServiceStudio.Model
                         // checks.
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                         }
 
                         // An empty pre-load collection is simply replaced with a new sequence
@@ -219,7 +221,7 @@ namespace ServiceStudio.Model
                             // A non-empty sequence at this point may hold only system-structure
                             // parameters. Their relative order is kept, and the parameters being
                             // loaded are appended after them.
-                            DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
                             var oldSequence = _inputParameters;
                             // The capacity is the incoming count plus the system parameters
                             // already present. For example, 3 loaded plus 2 existing gives 5, so
@@ -239,11 +241,11 @@ namespace ServiceStudio.Model
                     {
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
                         }
 
                         if (_outputParameters.IsEmpty())
@@ -255,7 +257,7 @@ namespace ServiceStudio.Model
                             // This mirrors the input-parameter branch. Only system-structure
                             // output parameters may exist before loading, and they are kept ahead
                             // of the loaded ones.
-                            DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
                             var oldSequence = _outputParameters;
                             // The capacity is the incoming count plus the existing system
                             // parameters. For example, 4 loaded plus 1 existing gives 5.
@@ -297,7 +299,7 @@ namespace ServiceStudio.Model
                         InputParameters = InputParameters.Initialize(this, InputParametersCollectionMetadata);
                         // AndCheckResult asserts that Add succeeded, so adding the same parameter
                         // twice fails the debug check instead of passing silently.
-                        DebugExtensions.AndCheckResult(InputParameters.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(InputParameters.Add(child));
                     });
                 // The notifications run after the wrapper returns. The child-added hook runs
                 // before the collection update, which is the reverse of RemoveChild.
@@ -310,7 +312,7 @@ namespace ServiceStudio.Model
                 // The index is captured before removal because RemoveAt needs it and the
                 // after-removed hook reports it. The child must already be in the sequence, which
                 // the assertion checks.
-                int indexInParent = DebugExtensions.AndCheckResult(InputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(InputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(
                     isLazyLoading: false,
                     () =>
@@ -355,7 +357,7 @@ namespace ServiceStudio.Model
                         // Same as the input-parameter AddChild: the sequence is created through
                         // the property so that undo is recorded.
                         OutputParameters = OutputParameters.Initialize(this, OutputParametersCollectionMetadata);
-                        DebugExtensions.AndCheckResult(OutputParameters.Add(child));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.Add(child));
                     });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildCreated, originalChangeMetadata: null, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
@@ -365,7 +367,7 @@ namespace ServiceStudio.Model
             {
                 // The index is taken before removal, and the child must be present in
                 // OutputParameters.
-                int indexInParent = DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(OutputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(
                     isLazyLoading: false,
                     () =>

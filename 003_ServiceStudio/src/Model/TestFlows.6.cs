@@ -31,6 +31,27 @@ namespace ServiceStudio.Model
             , DragDrop.IDropTarget
             , IInputParametersProvider, IReferedByName, IObjectWithPropertiesReferedByName, IReferer
         {
+            private static readonly Func<TestStub, INonStubTestableAction> _actionGetter;
+            private static readonly Func<TestStub, PreviousValue> _previousActionValueGetter;
+            private static readonly Func<TestStub, AbstractModelFolder> _folderGetter;
+            private static readonly Func<TestStub, ISSSequence<GenericInputParameter>> _inputParametersGetter;
+            private static readonly Func<TestStub, ISSSequence<GenericOutputParameter>> _outputParametersGetter;
+            private static readonly Action<TestStub, INonStubTestableAction> _actionSetter;
+            private static readonly Action<TestStub, PreviousValue> _previousActionValueSetter;
+            private static readonly Action<TestStub, AbstractModelFolder> _folderSetter;
+            private static readonly Action<TestStub, ISSSequence<GenericInputParameter>> _inputParametersSetter;
+            private static readonly Action<TestStub, ISSSequence<GenericOutputParameter>> _outputParametersSetter;
+            public static readonly PropertyMetadata ActionPropertyMetadata;
+            public static readonly PropertyMetadata PreviousActionValuePropertyMetadata;
+            public static readonly PropertyMetadata FolderPropertyMetadata;
+            public static readonly CollectionMetadata InputParametersCollectionMetadata;
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+            public static readonly ReferedByNamePropertyDescriptor<TestStub, INonStubTestableAction> ActionPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<TestStub> PreviousActionValuePropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<TestStub, AbstractModelFolder> FolderPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Static
             static TestStub()
             {
@@ -511,7 +532,7 @@ namespace ServiceStudio.Model
             }
 
             protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet,
-                Func<string, IImportAdditionalData> additionalDataGetter)
+                Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
             {
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 

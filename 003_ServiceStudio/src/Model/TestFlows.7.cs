@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
             /// until the result is enumerated. Each enumeration re-runs the type tests from the
             /// top. The constraint lets callers ask only about kinds that carry metadata.
             /// </summary>
-            private IEnumerable<CollectionMetadata> GetCollectionsShownInESpaceTree<Type>() where Type : IObjectWithMetadata
+            private IEnumerable<CollectionMetadata> GetCollectionsShownInESpaceTree<Type>() where Type : global::ServiceStudio.Model.Interfaces.IObjectWithMetadata
             {
                 // Every test here is exact type equality, not assignability. A subclass or
                 // implementer of a listed kind does not match its parent's branch and falls

@@ -13,27 +13,13 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Setup : AbstractTestFlow
         {
-            /// <summary>
-            /// Lists the collections a set-up step is allowed to change: text resources, local
-            /// variables, the model node collections and metadata. Anything not yielded here is
-            /// left out of the set.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> DefineWhereCollectionsCanBeChanged() {
-                // Metadata
-                yield return TextResourcesCollectionMetadata;
-                //  Locals
-                yield return LocalVariablesCollectionMetadata;
-                // Model
-                yield return NodesShownInESpaceTreeCollectionMetadata;
-                yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return MetadataCollectionMetadata;
-            }
         }
 
         public sealed partial class TearDown : AbstractTestFlow
         {
             public sealed new partial class Kind : AbstractTestFlowKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName { get { return "TestFlows.TearDown"; } }
                 public override string DisplayName { get { return "Tear Down"; } }
                 public override Icon Icon { get { return _icon; } }

@@ -13,8 +13,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using OSDataStruct = BridaNia.Internal.Db.BridaNia_Internal_Db_ODataList;
-using OSDataRecord = BridaNia.Internal.Db.BridaNia_Internal_Db_ODataListRecord;
 using ExtensionsMethods = ServiceStudio.Model.TestFlows.TestFlowsExtensionMethods;
 using BridaNia.Model;
 

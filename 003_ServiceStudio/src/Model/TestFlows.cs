@@ -18,6 +18,8 @@ namespace ServiceStudio.Model {
     public static partial class TestFlows {
 
         public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder {
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptor> properties;
 
             /// <summary>
             /// Every instance reports the single shared kind object for TestCase.Kind, so kinds can

@@ -17,7 +17,6 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using System.ComponentModel;
-    using ServiceStudio.Identifiers;
     using ServiceStudio.ServerCommunications.API;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model.Interfaces;

@@ -18,7 +18,6 @@ namespace ServiceStudio.Model {
     using BridaNia.ServiceStudio;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
-    using ServiceStudio.Identifiers;
     using ServiceStudio.ServerCommunications.API;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model.Interfaces;
@@ -441,22 +440,6 @@ namespace ServiceStudio.Model {
                 // This runs even when a block above matched, after its items are yielded, and only
                 // if the caller enumerates the sequence to the end.
                 AbstractObject.CheckIfTypeIsInTypesForReferencesWalk(typeof(Type));
-            }
-
-            /// <summary>
-            /// Collection corresponding to the property: TagDefinitions.TagDefinition.TextResources
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> TagDefinition_TextResourcesCollectionMetadata {
-                // Text resources can sit on the object itself, on local variables, on either kind
-                // of node or in metadata, so all five collections are walked. The order fixes the
-                // order in which callers find them.
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                }
             }
             #endregion
             #endregion

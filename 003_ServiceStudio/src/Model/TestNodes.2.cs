@@ -31,6 +31,25 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class DataAssert : AbstractAssert
 		{
+			private static readonly Func<DataAssert, AbstractRecord> _recordDefinitionGetter;
+			private static readonly Func<DataAssert, bool> _ignoreExtraRecordsGetter;
+			private static readonly Func<DataAssert, ISSSequence<ExpectedRecord>> _expectedRecordsGetter;
+			private static readonly Func<DataAssert, AbstractExpression> _obtainedGetter;
+			private static readonly Action<DataAssert, AbstractRecord> _recordDefinitionSetter;
+			private static readonly Action<DataAssert, bool> _ignoreExtraRecordsSetter;
+			private static readonly Action<DataAssert, ISSSequence<ExpectedRecord>> _expectedRecordsSetter;
+			private static readonly Action<DataAssert, AbstractExpression> _obtainedSetter;
+			public static readonly PropertyMetadata ObtainedPropertyMetadata;
+			public static readonly PropertyMetadata RecordDefinitionPropertyMetadata;
+			public static readonly PropertyMetadata IgnoreExtraRecordsPropertyMetadata;
+			public static readonly CollectionMetadata ExpectedRecordsCollectionMetadata;
+			public static readonly CollectionMetadata ObtainedCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<DataAssert> ObtainedPropertyDescriptor;
+			public static readonly ModelObjectPropertyDescriptor<DataAssert, AbstractRecord> RecordDefinitionPropertyDescriptor;
+			public static readonly BooleanPropertyDescriptor<DataAssert> IgnoreExtraRecordsPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			static DataAssert()
 			{
 				_recordDefinitionGetter = obj => obj._recordDefinition;
@@ -350,7 +369,7 @@ namespace ServiceStudio.Model
 			{				
 					base.ApplyToTextResources(action);
 					if (Obtained != null
-						&& AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "Obtained", Obtained)
+						&& AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Obtained", Obtained)
 					)
 					{
 						Obtained.ApplyToTextResources(action);

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
 public static partial class TestNodes {
 
   public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IReferedByName, BridaNia.Model.IObjectSignature, IBreakpointable, IWatchable, IObjectWithTypeDependentOnRecordDefinition, IObjectWithWritableName, IObjectWithCalculatedName, IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument> {
+    private IEnumerable<PropertyDescriptor> properties;
     [System.Diagnostics.DebuggerNonUserCode]
     protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) {
       visitor.OnExit(this);
@@ -156,7 +157,7 @@ public static partial class TestNodes {
         if ((this._arguments != value)) {
           // The old field value is recorded for undo before replacing it. Assigning the same
           // instance records nothing.
-          ServiceStudio.Undo.Operations.CreateChangeField(this, this._argumentsGetter, this._argumentsSetter);
+          ServiceStudio.Undo.Operations.CreateChangeField(this, _argumentsGetter, _argumentsSetter);
           this._arguments = value;
         }
       }
@@ -169,7 +170,7 @@ public static partial class TestNodes {
       private set {
         if ((this._metadata != value)) {
           // Undo records the previous metadata sequence before it is replaced.
-          ServiceStudio.Undo.Operations.CreateChangeField(this, this._metadataGetter, this._metadataSetter);
+          ServiceStudio.Undo.Operations.CreateChangeField(this, _metadataGetter, _metadataSetter);
           this._metadata = value;
         }
       }

@@ -19,6 +19,11 @@ namespace ServiceStudio.Model
 		[HasScope]
 		public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope
 		{
+			private bool refreshingName; // set while the name is being refreshed
+			private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			protected override ScopeCache CreateTopLevelScopeEntriesCache() { return new ExecuteQueryScopeCache(this); }
 
 			public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
@@ -351,6 +356,7 @@ namespace ServiceStudio.Model
 
 			public sealed partial class Kind : AbstractAssertKind<Kind>
 			{
+                private static readonly Common.Icon _icon;
                 public override String TagName { get { return "TestNodes.Assert"; } }
 				public override String DisplayName { get { return "Assert"; } }
 				public override Common.Icon Icon { get { return _icon; } }

@@ -1,7 +1,6 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +18,7 @@ namespace ServiceStudio.Model
             #region Kind Properties and Methods
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName => "TestNodes.ExecuteQuery";
                 public override string DisplayName => "Execute Query";
 

@@ -6,15 +6,12 @@ using ServiceStudio.Scope;
 using RuntimeTypeKind = BridaNia.RuntimeCommon.TypeKind;
 using PropertyMetadata = global::ServiceStudio.Model.PropertyMetadata;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
-using PropertyValue = ServiceStudio.Model.PropertyDescriptors.PropertyValue;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Wizards;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Import;
-using BridaNia.Internal.Common;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Model.Interfaces;
 
@@ -39,16 +36,6 @@ namespace ServiceStudio.Model {
 					yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
 					yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
 					yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
-				}
-				
-				/// <summary>
-				/// Declares the outputs shown to later steps as name, flag and type name; these
-				/// names must stay in step with the runtime properties yielded by the scope entry.
-				/// </summary>
-				public override IEnumerable<Triplet<string, bool,string>> GetEnumerableList() 
-				{
-					yield return Triplet.Create("List", false, "RecordList");
-					yield return Triplet.Create("Count", false, "LongInteger");
 				}
 			}
 			#endregion

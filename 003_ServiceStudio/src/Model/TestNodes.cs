@@ -23,7 +23,6 @@ namespace ServiceStudio.Model
     using System;
     using System.Linq;
     using System.Collections.Generic;
-    using System.Collections.Generic.Extensions;
     using C5;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.Model.Implementation;
@@ -32,6 +31,19 @@ namespace ServiceStudio.Model
 	public static partial class TestNodes {
 
 		public abstract partial class AbstractAssert : AbstractNode, IBreakpointable, IParent<AbstractMetadata>, IObjectWithWritableLabel {
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
+			private string _label;
+			private ISSSequence<AbstractMetadata> _metadata;
+			private static readonly Func<AbstractAssert, string> _labelGetter;
+			private static readonly Func<AbstractAssert, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Action<AbstractAssert, string> _labelSetter;
+			private static readonly Action<AbstractAssert, ISSSequence<AbstractMetadata>> _metadataSetter;
+			public static readonly PropertyMetadata LabelPropertyMetadata;
+			public static readonly CollectionMetadata MetadataCollectionMetadata;
+			public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractAssert> LabelPropertyDescriptor;
 
 			public abstract AbstractAssertKind AbstractAssertKind { get; }
 
@@ -117,7 +129,7 @@ namespace ServiceStudio.Model
 				if (collectionIndex == 398) {
 					// With this feature on, a collection that may hold system objects may already
 					// be writable, so the read-only check is relaxed for it.
-					if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+					if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
 						DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					} else {
 						DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
@@ -206,7 +218,7 @@ namespace ServiceStudio.Model
 
             protected AbstractAssert(AbstractEntity parent) : this((IParent<AbstractNode>) parent) {}
             protected AbstractAssert(AbstractFlow parent) : this((IParent<AbstractNode>) parent) {}
-            protected AbstractAssert(ServiceStudio.NRNodes.AbstractWebInteractiveContentNode parent) : this((IParent<AbstractNode>) parent) {}
+            protected AbstractAssert(global::ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode parent) : this((IParent<AbstractNode>) parent) {}
             /// <summary>
             /// Every constructor starts Metadata as the shared empty sequence. AddChild and
             /// InitializeCollectionDuringLoad replace it with an owned one.
@@ -352,6 +364,13 @@ namespace ServiceStudio.Model
         }
 
 		public sealed partial class Assert : AbstractAssert {
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+			private AbstractExpression _condition;
+			private static readonly Func<Assert, AbstractExpression> _conditionGetter;
+			private static readonly Action<Assert, AbstractExpression> _conditionSetter;
+			public static readonly PropertyMetadata ConditionPropertyMetadata;
+			public static readonly CollectionMetadata ConditionCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<Assert> ConditionPropertyDescriptor;
 
 			public sealed override AbstractAssertKind AbstractAssertKind { get { return AbstractAssertKind<Kind>.Instance; } }
 
@@ -546,7 +565,7 @@ namespace ServiceStudio.Model
 				// against the descriptor's index.
 				ConditionCollectionMetadata = new CollectionMetadata(200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<Assert, AbstractExpression> conditionGet = (obj) => obj.Condition;
-				ConditionPropertyDescriptor = new PropertyDescriptors.ExpressionPropertyDescriptor<Assert>(
+				ConditionPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<Assert>(
 					new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", "ServiceStudio.Framework/Images/Expression.ico", null, false, false, false, true, true, false, false, (obj_) => { return null; }),
 					(_) => ConditionPropertyMetadata, 
 					conditionGet, null, null, 200, ConditionPropertyMetadata, false);
@@ -554,7 +573,7 @@ namespace ServiceStudio.Model
 
 			public Assert(AbstractEntity parent) : this((IParent<AbstractNode>) parent) {}
 			public Assert(AbstractFlow parent) : this((IParent<AbstractNode>) parent) {}
-			public Assert(ServiceStudio.NRNodes.AbstractWebInteractiveContentNode parent) : this((IParent<AbstractNode>) parent) {}
+			public Assert(global::ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode parent) : this((IParent<AbstractNode>) parent) {}
 		}
 	}
 }

@@ -30,6 +30,15 @@ public static partial class TutorialWidgets
     [IconResourceKey("Widget.TutorialText")]
     public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
     {
+        private static readonly Func<Text, string> _valueGetter;
+        private static readonly Func<Text, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleGetter;
+        private static readonly Action<Text, string> _valueSetter;
+        private static readonly Action<Text, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleSetter;
+        public static readonly PropertyMetadata ValuePropertyMetadata;
+        public static readonly StringPropertyDescriptor<Text> ValuePropertyDescriptor;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Does validations regarding the properties of the object.
         /// </summary>

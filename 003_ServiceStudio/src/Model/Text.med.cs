@@ -22,6 +22,16 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget, IObjectWithWritableName
         {
+            private string _name;
+            private string _value;
+            private static readonly Func<Text, string> _nameGetter;
+            private static readonly Func<Text, string> _valueGetter;
+            private static readonly Action<Text, string> _nameSetter;
+            private static readonly Action<Text, string> _valueSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly NamePropertyDescriptor<Text> NamePropertyDescriptor;
+            private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
+            private System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractTopLevelWidgetKind<Kind>.Instance; } }
 
             /// <summary>
@@ -422,9 +432,9 @@ namespace ServiceStudio.Model
 
                 // Only the Value text is offered for translation, and only when the kind reports
                 // resources for it.
-                if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Normal, nameof(Value), Value))
+                if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, nameof(Value), Value))
                 {
-                    action.Invoke(nameof(Value), BridaNia.Model.Implementation.TextResourceType.Normal, Value);
+                    action.Invoke(nameof(Value), BridaNia.Model.Implementation.TextResourceType.Property, Value);
                 }
             }
 

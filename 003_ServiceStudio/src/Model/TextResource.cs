@@ -34,6 +34,8 @@ namespace ServiceStudio.Model {
         /// </summary>
         public bool IsEmpty(AbstractObject owner)=>Translations.IsEmpty() && TranslationBehavior == owner.GetDefaultTranslationBehavior(Name);
 
+        private readonly TextResources owner;
+
         internal TextResource(TextResources owner) {
             this.owner = owner;
         }

@@ -18,7 +18,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -28,8 +27,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
 
-    using Expression = Model.Expressions.Expression;
-    using Message = ServiceStudio.Model.Message;
+    using static BridaNia.Model.Enumerations.CultureExtensions;
 
 #region Standard region.
 
@@ -75,6 +73,11 @@ namespace ServiceStudio.Model
         global::ServiceStudio.PluginAPI.Model.IReferenceableObject,
         global::ServiceStudio.PluginAPI.Model.IModelObjectWithName
     {
+        private ISSSequence<ExtendedProperty> _extendedProperties;
+        private string _name;
+        private string _value;
+        private string _style;
+        private IEnumerable<PropertyDescriptor> properties;
 
 #region IWidget Members
 

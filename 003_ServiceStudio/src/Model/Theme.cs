@@ -25,6 +25,76 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.ITheme, BridaNia.Model.UI.IThemeSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature>, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithWritableName, IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IReferer, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IParent<AbstractMetadata>, IParent<InvisibleWebStyleSheet>, IParent<ThemeValues>, IParent<WebStyleSheet>
     {
+        private ISSCollection<ThemeValues> _themeValues;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private Flows.WebFlow _errorHandlingFlow;
+        private PreviousValue _previousErrorHandlingFlowValue;
+        private Flows.ServerFlowExceptionHandlingFlow _onExceptionHandler;
+        private PreviousValue _previousOnExceptionHandlerValue;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private bool _public;
+        private WebStyleSheet _styleSheet;
+        private InvisibleWebStyleSheet _invisibleStyleSheet;
+        private static readonly Func<Theme, Flows.WebFlow> _errorHandlingFlowGetter;
+        private static readonly Func<Theme, PreviousValue> _previousErrorHandlingFlowValueGetter;
+        private static readonly Func<Theme, Flows.ServerFlowExceptionHandlingFlow> _onExceptionHandlerGetter;
+        private static readonly Func<Theme, PreviousValue> _previousOnExceptionHandlerValueGetter;
+        private static readonly Func<Theme, string> _createdByGetter;
+        private static readonly Func<Theme, string> _lastModifiedByGetter;
+        private static readonly Func<Theme, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<Theme, string> _lastMergedByGetter;
+        private static readonly Func<Theme, DateTime> _lastMergedDateGetter;
+        private static readonly Func<Theme, bool> _publicGetter;
+        private static readonly Func<Theme, WebStyleSheet> _styleSheetGetter;
+        private static readonly Func<Theme, InvisibleWebStyleSheet> _invisibleStyleSheetGetter;
+        private static readonly Func<Theme, ISSCollection<ThemeValues>> _themeValuesGetter;
+        private static readonly Func<Theme, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<Theme, Flows.WebFlow> _errorHandlingFlowSetter;
+        private static readonly Action<Theme, PreviousValue> _previousErrorHandlingFlowValueSetter;
+        private static readonly Action<Theme, Flows.ServerFlowExceptionHandlingFlow> _onExceptionHandlerSetter;
+        private static readonly Action<Theme, PreviousValue> _previousOnExceptionHandlerValueSetter;
+        private static readonly Action<Theme, string> _createdBySetter;
+        private static readonly Action<Theme, string> _lastModifiedBySetter;
+        private static readonly Action<Theme, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<Theme, string> _lastMergedBySetter;
+        private static readonly Action<Theme, DateTime> _lastMergedDateSetter;
+        private static readonly Action<Theme, bool> _publicSetter;
+        private static readonly Action<Theme, WebStyleSheet> _styleSheetSetter;
+        private static readonly Action<Theme, InvisibleWebStyleSheet> _invisibleStyleSheetSetter;
+        private static readonly Action<Theme, ISSCollection<ThemeValues>> _themeValuesSetter;
+        private static readonly Action<Theme, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata ErrorHandlingFlowPropertyMetadata;
+        public static readonly PropertyMetadata PreviousErrorHandlingFlowValuePropertyMetadata;
+        public static readonly PropertyMetadata OnExceptionHandlerPropertyMetadata;
+        public static readonly PropertyMetadata PreviousOnExceptionHandlerValuePropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata PublicPropertyMetadata;
+        public static readonly CollectionMetadata StyleSheetCollectionMetadata;
+        public static readonly CollectionMetadata InvisibleStyleSheetCollectionMetadata;
+        public static readonly CollectionMetadata ThemeValuesCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly ReferedByNamePropertyDescriptor<Theme, Flows.WebFlow> ErrorHandlingFlowPropertyDescriptor;
+        public static readonly PreviousValuePropertyDescriptor<Theme> PreviousErrorHandlingFlowValuePropertyDescriptor;
+        public static readonly ThemeOnExceptionHandlerPropertyDescriptor OnExceptionHandlerPropertyDescriptor;
+        public static readonly PreviousValuePropertyDescriptor<Theme> PreviousOnExceptionHandlerValuePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Theme> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Theme> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Theme> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<Theme> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<Theme> LastMergedDatePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<Theme> PublicPropertyDescriptor;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed class Kind : AbstractThemeKind<Theme.Kind>
         {
             public override string TagName
@@ -355,10 +425,10 @@ namespace ServiceStudio.Model
             _metadataSetter = (Theme obj, ISSSequence<AbstractMetadata> val) => {
                 obj._metadata = val;
             };
-            StyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.ThemeStyleSheet, "StyleSheet", false, false, true, true, false, true, false, null, "Interface", false, typeof(WebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
-            InvisibleStyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.ThemeInvisibleStyleSheet, "InvisibleStyleSheet", false, false, true, true, false, false, false, null, "Interface", false, typeof(InvisibleWebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
-            ThemeValuesCollectionMetadata = new CollectionMetadata(CollectionIndex.ThemeThemeValues, null, false, false, false, false, false, false, false, null, "All", false, typeof(ThemeValues.Kind), false, false, false, false, false, false, false, false, false, false);
-            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ThemeMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            StyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.StyleSheet, "StyleSheet", false, false, true, true, false, true, false, null, "Interface", false, typeof(WebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
+            InvisibleStyleSheetCollectionMetadata = new CollectionMetadata(CollectionIndex.InvisibleStyleSheet, "InvisibleStyleSheet", false, false, true, true, false, false, false, null, "Interface", false, typeof(InvisibleWebStyleSheet.Kind), false, false, false, false, false, false, false, false, false, false);
+            ThemeValuesCollectionMetadata = new CollectionMetadata(CollectionIndex.ThemeValues, null, false, false, false, false, false, false, false, null, "All", false, typeof(ThemeValues.Kind), false, false, false, false, false, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             Func<Theme, Flows.WebFlow> errorHandlingFlowGetter = (Theme obj) => {
                 return obj.ErrorHandlingFlow;
             };
@@ -1197,7 +1267,7 @@ namespace ServiceStudio.Model
         {
             base.MergeSequencesOrder();
             var foreignTheme = (Theme)Match.ForeignObject;
-            if (MergeExtensions.SkipProperty(Match, CollectionIndex.ThemeMetadata) == false)
+            if (MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) == false)
             {
                 if (Metadata != null)
                 {
@@ -1475,13 +1545,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ThemeStyleSheet:
+                case CollectionIndex.StyleSheet:
                     return childKind == AbstractStyleSheetKind<WebStyleSheet.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ThemeInvisibleStyleSheet:
+                case CollectionIndex.InvisibleStyleSheet:
                     return childKind == AbstractStyleSheetKind<InvisibleWebStyleSheet.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ThemeThemeValues:
+                case CollectionIndex.ThemeValues:
                     return childKind == AbstractThemeValuesKind<ThemeValues.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.ThemeMetadata:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default:
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -1491,13 +1561,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ThemeStyleSheet:
+                case CollectionIndex.StyleSheet:
                     return Collections.ToSSSequence(_styleSheet);
-                case CollectionIndex.ThemeInvisibleStyleSheet:
+                case CollectionIndex.InvisibleStyleSheet:
                     return Collections.ToSSSequence(_invisibleStyleSheet);
-                case CollectionIndex.ThemeThemeValues:
+                case CollectionIndex.ThemeValues:
                     return _themeValues;
-                case CollectionIndex.ThemeMetadata:
+                case CollectionIndex.Metadata:
                     return _metadata;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -1512,7 +1582,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ThemeThemeValues:
+                case CollectionIndex.ThemeValues:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -1534,7 +1604,7 @@ namespace ServiceStudio.Model
                     ((C5.IExtensible<ThemeValues>)_themeValues).AddAll(loadedThemeValues);
                     return;
                 }
-                case CollectionIndex.ThemeMetadata:
+                case CollectionIndex.Metadata:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -1564,13 +1634,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.ThemeStyleSheet:
+                case CollectionIndex.StyleSheet:
                     return StyleSheet == null;
-                case CollectionIndex.ThemeInvisibleStyleSheet:
+                case CollectionIndex.InvisibleStyleSheet:
                     return InvisibleStyleSheet == null;
-                case CollectionIndex.ThemeThemeValues:
+                case CollectionIndex.ThemeValues:
                     return Collections.IsEmpty(this.ThemeValues);
-                case CollectionIndex.ThemeMetadata:
+                case CollectionIndex.Metadata:
                     return Collections.IsEmpty<AbstractMetadata>(this.Metadata);
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -1862,19 +1932,19 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(StyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ThemeStyleSheet);
+                loader.LoadChildren(this, CollectionIndex.StyleSheet);
             }
             if (loader.ShouldLoad(InvisibleStyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ThemeInvisibleStyleSheet);
+                loader.LoadChildren(this, CollectionIndex.InvisibleStyleSheet);
             }
             if (loader.ShouldLoad(ThemeValuesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ThemeThemeValues);
+                loader.LoadChildren(this, CollectionIndex.ThemeValues);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.ThemeMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
         public override void SaveChildren(IXmlSerializer saver)
@@ -2306,7 +2376,7 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>()
                     {
                         PublicPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeStyleSheet, "StyleSheet"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.StyleSheet, "StyleSheet"),
                         ErrorHandlingFlowPropertyDescriptor,
                         OnExceptionHandlerPropertyDescriptor,
                         CreatedByPropertyDescriptor,
@@ -2314,9 +2384,9 @@ namespace ServiceStudio.Model
                         LastModifiedDatePropertyDescriptor,
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeInvisibleStyleSheet, "InvisibleStyleSheet"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeThemeValues, "ThemeValues"),
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeMetadata, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.InvisibleStyleSheet, "InvisibleStyleSheet"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeValues, "ThemeValues"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;
@@ -2547,7 +2617,7 @@ namespace ServiceStudio.Model
                         // With no grid, the values form a single column: GridColumns 1,
                         // ColumnWidth 1, GutterWidth 0 and GridWidth 0. Any other grid type resets
                         // to the defaults and clears MinWidth and MaxWidth.
-                        if (UseGrid == GridType.None)
+                        if (UseGrid == GridType.No)
                         {
                             GridColumns = 1;
                             GutterWidth = 0;
@@ -2600,7 +2670,7 @@ namespace ServiceStudio.Model
         protected override void CustomizePropertiesOrder(List<IPropertyDescriptor> properties)
         {
             base.CustomizePropertiesOrder(properties);
-            IPropertyDescriptor styleSheetProperty = GetChildPropertyDescriptor(CollectionIndex.ThemeStyleSheet);
+            IPropertyDescriptor styleSheetProperty = GetChildPropertyDescriptor(CollectionIndex.StyleSheet);
             CollectionsExtensions.MoveAfter<IPropertyDescriptor>(properties, PublicPropertyDescriptor, DescriptionPropertyDescriptor);
             CollectionsExtensions.MoveAfter<IPropertyDescriptor>(properties, styleSheetProperty, BaseThemePropertyDescriptor);
             CollectionsExtensions.MoveAfter<IPropertyDescriptor>(properties, OnExceptionHandlerPropertyDescriptor, styleSheetProperty);

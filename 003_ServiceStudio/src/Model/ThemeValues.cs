@@ -12,7 +12,7 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal;
-using BridaNia.C5;
+using C5;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Commands;
@@ -25,23 +25,17 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
 using CS = ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor;
 using ServiceStudio.Undo;
-using ServiceStudio.Utility;
-using VS = ServiceStudio.Model.PropertyDescriptors.ValidateStringPropertyDescriptor;
 using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;
 using OMData = BridaNia.Model.Data;
-using ServiceStudio.Model.Visitors;
 using System.IO;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.NewRuntime;
-using ReferenceTheme = ServiceStudio.Model.Themes.ReferenceTheme;
 
 #endregion
 
@@ -52,6 +46,9 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed class ThemeValues : AbstractThemeValues, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Constructors
 
         /// <summary>
@@ -103,7 +100,7 @@ namespace ServiceStudio.Model
 
             public override ModelFeature ModelFeature => ModelFeatures.ModelFeatures.ThemeEditor;
 
-	        public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.ThemeValues;
+	        public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.ThemeValues;
 
 	        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
             {

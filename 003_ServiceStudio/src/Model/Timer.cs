@@ -33,18 +33,43 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class Timer : AbstractObject, ITimer, IWatchable, IObjectWithExtendedActions, IObjectWithChangeTracking,
+    public sealed partial class Timer : AbstractObject, global::BridaNia.Model.Logic.ITimer, IWatchable, IObjectWithExtendedActions, IObjectWithChangeTracking,
         IObjectWithInheritedIsMultitenant, IObjectWithDescription, IObjectWithWritableName, IObjectWithCalculatedName,
         IObjectWithPropertiesReferedByName, IReferer, IObjectWithModelFolder,
         IParent<AbstractTimerAction>, IParent<Argument>, IParent<AbstractMetadata>,
         IInputParametersConsumer, IArgumentParametersConsumer<IInputParameter>
     {
+        private bool refreshingName; // set while the name is being refreshed
+        private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
+        private ISSCollection<AbstractTimerAction> _timerActions;
+        private ISSCollection<Argument> _arguments;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private string _description;
+        private IGlobalExecuteActionTarget _action;
+        private PreviousValue _previousActionValue;
+        private string _schedule;
+        private int? _timeout;
+        private Priority _priority;
+        private BooleanWithInheritance _isMultitenant;
+        private string _customName;
+        private bool _customNameIsSuffix;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private AbstractModelFolder _folder;
+        private string _name;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region ITimer
 
         /// <summary>
         /// The setter throws through TryCast if the value is not a global action target.
         /// </summary>
-        BridaNia.Model.Logic.IActionSignature ITimer.Action
+        BridaNia.Model.Logic.IActionSignature global::BridaNia.Model.Logic.ITimer.Action
         {
             get {
                 return (BridaNia.Model.Logic.IActionSignature)Action;
@@ -54,7 +79,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.CreatedBy
+        string global::BridaNia.Model.Logic.ITimer.CreatedBy
         {
             get {
                 return CreatedBy;
@@ -64,7 +89,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.Description
+        string global::BridaNia.Model.Logic.ITimer.Description
         {
             get {
                 return Description;
@@ -74,7 +99,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        BridaNia.Model.IFolder ITimer.Folder
+        BridaNia.Model.IFolder global::BridaNia.Model.Logic.ITimer.Folder
         {
             get {
                 return (BridaNia.Model.IFolder)Folder;
@@ -84,7 +109,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        BridaNia.Model.Enumerations.BooleanWithInheritance ITimer.IsMultiTenant
+        BridaNia.Model.Enumerations.BooleanWithInheritance global::BridaNia.Model.Logic.ITimer.IsMultiTenant
         {
             get {
                 return IsMultitenant;
@@ -94,7 +119,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.LastMergedBy
+        string global::BridaNia.Model.Logic.ITimer.LastMergedBy
         {
             get {
                 return LastMergedBy;
@@ -104,7 +129,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        DateTime ITimer.LastMergedDate
+        DateTime global::BridaNia.Model.Logic.ITimer.LastMergedDate
         {
             get {
                 return LastMergedDate;
@@ -114,7 +139,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.LastModifiedBy
+        string global::BridaNia.Model.Logic.ITimer.LastModifiedBy
         {
             get {
                 return LastModifiedBy;
@@ -124,7 +149,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        DateTime ITimer.LastModifiedDate
+        DateTime global::BridaNia.Model.Logic.ITimer.LastModifiedDate
         {
             get {
                 return LastModifiedDate;
@@ -134,7 +159,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.Name
+        string global::BridaNia.Model.Logic.ITimer.Name
         {
             get {
                 return Name;
@@ -144,7 +169,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        BridaNia.Model.Enumerations.Priority ITimer.Priority
+        BridaNia.Model.Enumerations.Priority global::BridaNia.Model.Logic.ITimer.Priority
         {
             get {
                 return Priority;
@@ -154,7 +179,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        string ITimer.Schedule
+        string global::BridaNia.Model.Logic.ITimer.Schedule
         {
             get {
                 return Schedule;
@@ -164,14 +189,14 @@ namespace ServiceStudio.Model
             }
         }
 
-        IEnumerable<string> ITimer.TextResourcesIds
+        IEnumerable<string> global::BridaNia.Model.Logic.ITimer.TextResourcesIds
         {
             get {
                 return GetTextResourcesIds();
             }
         }
 
-        int? ITimer.TimeoutInMinutes
+        int? global::BridaNia.Model.Logic.ITimer.TimeoutInMinutes
         {
             get {
                 return Timeout;
@@ -181,14 +206,14 @@ namespace ServiceStudio.Model
             }
         }
 
-        IEnumerable<BridaNia.Model.IArgument> ITimer.Arguments
+        IEnumerable<BridaNia.Model.IArgument> global::BridaNia.Model.Logic.ITimer.Arguments
         {
             get {
                 return Arguments.OfType<BridaNia.Model.IArgument>();
             }
         }
 
-        BridaNia.Model.ISequence<BridaNia.Model.IMetadata> ITimer.Metadata
+        BridaNia.Model.ISequence<BridaNia.Model.IMetadata> global::BridaNia.Model.Logic.ITimer.Metadata
         {
             get {
                 return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(
@@ -198,7 +223,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        IEnumerable<BridaNia.Model.ITextResource> ITimer.TextResources
+        IEnumerable<BridaNia.Model.ITextResource> global::BridaNia.Model.Logic.ITimer.TextResources
         {
             get {
                 // A timer with no text resources exposes an empty sequence instead of null.
@@ -209,24 +234,24 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Returns null only if no WakeTimer child exists. OnAfterInit normally adds one.
         /// </summary>
-        BridaNia.Model.Logic.IActionSignature ITimer.WakeTimerAction
+        BridaNia.Model.Logic.IActionSignature global::BridaNia.Model.Logic.ITimer.WakeTimerAction
         {
             get {
                 return TimerActions.OfType<TimerActions.WakeTimer>().FirstOrDefault();
             }
         }
 
-        T ITimer.CreateMetadata<T>(string name, string managedBy)
+        T global::BridaNia.Model.Logic.ITimer.CreateMetadata<T>(string name, string managedBy)
         {
             return ModelFactory.Create<T>(this, null, name, managedBy);
         }
 
-        void ITimer.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
+        void global::BridaNia.Model.Logic.ITimer.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
         {
             CreateOrUpdateTranslation(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(culture), id, value);
         }
 
-        void ITimer.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
+        void global::BridaNia.Model.Logic.ITimer.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
         {
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
@@ -3561,7 +3586,7 @@ namespace ServiceStudio.Model
 
             // Isolated modules reject an explicit True only. Unset is not reported here, even
             // though it may inherit true from the module.
-            if (!IsReadOnly && OwnerESpace.IsInIsolated && IsMultitenant == BooleanWithInheritance.True)
+            if (!IsReadOnly && OwnerESpace.IsInIsolated && IsMultitenant == BooleanWithInheritance.Yes)
             {
                 addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant,
                     IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant)));
@@ -3577,7 +3602,7 @@ namespace ServiceStudio.Model
             base.AddModelFeaturesUsages(addUsage);
             // This uses the same effective rule as EffectiveIsMultitenant, so an inherited setting
             // also counts as using the multi-tenant feature.
-            if(IsMultitenant == BooleanWithInheritance.True ||
+            if(IsMultitenant == BooleanWithInheritance.Yes ||
                (IsMultitenant == BooleanWithInheritance.Unset && OwnerESpace.IsMultitenant))
             {
                 addUsage(ServiceStudio.ModelFeatures.ModelFeatures.MultiTenant, IsMultitenantPropertyDescriptor);
@@ -3599,7 +3624,7 @@ namespace ServiceStudio.Model
                     return true;
                 }
                 // If multitenant is set to true, only hide it if is not used in scope anymore (ex: if is in a table.
-                if (IsMultitenant == BooleanWithInheritance.True ||
+                if (IsMultitenant == BooleanWithInheritance.Yes ||
                     (IsMultitenant == BooleanWithInheritance.Unset && OwnerESpace.IsMultitenant))
 
                 {
@@ -3647,7 +3672,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return IsMultitenant == BooleanWithInheritance.Unset ? OwnerESpace.IsMultitenant : IsMultitenant == BooleanWithInheritance.True;
+                return IsMultitenant == BooleanWithInheritance.Unset ? OwnerESpace.IsMultitenant : IsMultitenant == BooleanWithInheritance.Yes;
             }
         }
 

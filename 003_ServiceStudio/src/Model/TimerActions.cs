@@ -90,7 +90,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
 
-    using Constants = global::ServiceStudio.Constants;
 
     using IInputParameter = Variables.AbstractInputParameter;
     using IOutputParameter = Variables.AbstractOutputParameter;
@@ -126,15 +125,15 @@ namespace ServiceStudio.Model {
 
             #region Visitors
 
-            [DebuggerNonUserCode]
+            [global::System.Diagnostics.DebuggerNonUserCode]
             public override sealed void Accept(Visitor visitor) { visitor.Visit(this); }
 
-            [DebuggerNonUserCode]
+            [global::System.Diagnostics.DebuggerNonUserCode]
             protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor) {
                 return visitor.OnEnter(this);
             }
 
-            [DebuggerNonUserCode]
+            [global::System.Diagnostics.DebuggerNonUserCode]
             protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) { 
                 visitor.OnExit(this);
             }
@@ -148,7 +147,7 @@ namespace ServiceStudio.Model {
 			/// Returns the collections that may hold children of the given type at any depth. The
 			/// result is lazy, so nothing runs until it is enumerated.
 			/// </summary>
-			[DebuggerNonUserCode]
+			[global::System.Diagnostics.DebuggerNonUserCode]
 			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
 				// The branches test for exact type equality, not assignability, so a type not
 				// listed here falls through to the final check even if it derives from a listed
@@ -230,7 +229,7 @@ namespace ServiceStudio.Model {
 			/// members. Keep these branches matching the recursive version above, except where
 			/// nesting changes the answer.
 			/// </summary>
-			[DebuggerNonUserCode]
+			[global::System.Diagnostics.DebuggerNonUserCode]
 			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
 				if (typeof(Type) == typeof(AbstractVariable)) {
 					yield return AbstractElementActionSignature.InputParametersCollectionMetadata;

@@ -5,8 +5,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using C5;
 using BridaNia.Model.Expressions;
-using ScriptFlows;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
@@ -43,7 +41,7 @@ static readonly PropertyMetadata ToolTipPropertyMetadata = new PropertyMetadata(
 
 static readonly Func<TutorialWidgets.ToolTipContainer, ServiceStudio.Expressions.AbstractExpression> _toolTipGetter = (obj) => obj._toolTip;
 static readonly Action<TutorialWidgets.ToolTipContainer, ServiceStudio.Expressions.AbstractExpression> _toolTipSetter = (obj, val) => obj._toolTip = val;
-static readonly CollectionMetadata ToolTipCollectionMetadata = new CollectionMetadata(CollectionIndex.ToolTip,
+static readonly CollectionMetadata ToolTipCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ToolTip,
             										null,
             										false,
             										false,
@@ -68,12 +66,12 @@ static readonly CollectionMetadata ToolTipCollectionMetadata = new CollectionMet
                                                     false);
             
 static readonly ExpressionPropertyDescriptor<TutorialWidgets.ToolTipContainer> ToolTipPropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.ToolTipContainer>(
-                                                                                        new PropertyDescriptorInfo(PropertyType.Container, "ToolTip", "ToolTip", null, null, false, false, false, true, true, false, false, obj => null, null), 
+                                                                                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Container, "ToolTip", "ToolTip", null, null, false, false, false, true, true, false, false, obj => null, null), 
                                                 					o => ToolTipPropertyMetadata,
                                                 					(TutorialWidgets.ToolTipContainer obj) => obj.ToolTip,
                                                 					null, 
                                                 					null,
-                                                					CollectionIndex.ToolTip,
+                                                					BridaNia.Model.Implementation.CollectionIndex.ToolTip,
                                                 					ToolTipPropertyMetadata,
                                                 					false);
 // Constructors for ToolTipContainer
@@ -292,7 +290,7 @@ public sealed partial class ToolTipContainer
 #region TranslationResources
 public sealed partial class ToolTipContainer 
 {
-	    internal override void ApplyToTextResources (VisitTextResource action)
+	    internal override void ApplyToTextResources (global::BridaNia.Model.Implementation.VisitTextResource action)
 	    {	
 	        base.ApplyToTextResources(action);
 		    // Text resources are visited only when a tooltip exists and is marked as carrying
@@ -320,7 +318,8 @@ public sealed partial class ToolTipContainer
 
 #region Properties
 public sealed partial class ToolTipContainer 
-{ 
+{
+		private static List<IPropertyDescriptor> inheritedProperties; 
 		// Override the SpecificProperties and the PropertyCollection
 		private static List<IPropertyDescriptor> specificProperties = null;
 		protected override List<IPropertyDescriptor> SpecificPropertyCollection			
@@ -379,6 +378,7 @@ public sealed partial class ToolTipContainer
 
 		public sealed partial class TutorialLink : AbstractLink
 		{
+		private ScriptFlows.AbstractTutorial _tutorial;
 		#region delegates for property Tutorial
 		static readonly Func<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial> _tutorialGetter = (obj) => obj._tutorial;
 		static readonly Action<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial> _tutorialSetter = (obj, val) => obj._tutorial = val;
@@ -388,7 +388,7 @@ public sealed partial class ToolTipContainer
 		
 		static readonly ModelObjectPropertyDescriptor<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial> TutorialPropertyDescriptor = 
 		                                                                        new ModelObjectPropertyDescriptor<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial>(
-		                                                                            new PropertyDescriptorInfo(PropertyType.Reference, "Tutorial", "Tutorial", null, null, false, false, false, true, true, false, false, obj => null, null), 
+		                                                                            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Reference, "Tutorial", "Tutorial", null, null, false, false, false, true, true, false, false, obj => null, null), 
 		                                                						_metadataGetter: o => TutorialPropertyMetadata,
 		                                                						_getter: (TutorialWidgets.TutorialLink obj) => obj.Tutorial,
 		                                                						_setter: (obj, val) => obj.Tutorial = val
@@ -620,6 +620,7 @@ public sealed partial class ToolTipContainer
 
 		public sealed partial class TutorialLink : AbstractLink
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 
 public override IEnumerable<PropertyDescriptor> Properties 
 {
@@ -727,6 +728,7 @@ public sealed partial class TutorialLink : AbstractLink
 #region Properties
 		public sealed partial class TutorialLink : AbstractLink
 		{
+		private static List<IPropertyDescriptor> inheritedProperties;
 		protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
 		{
 			base.InnerRefreshState(reason, wasSet, additionalDataGetter);

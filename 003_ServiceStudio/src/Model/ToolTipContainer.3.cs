@@ -1,4 +1,3 @@
-using ScriptFlows;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;

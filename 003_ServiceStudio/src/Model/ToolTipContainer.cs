@@ -35,6 +35,7 @@ public static partial class TutorialWidgets
     [ModelFeatureDependency(ModelFeatureDependencyType.AllInList, AllModelFeatureBitmask.Tutorials)]
     public sealed partial class ToolTipContainer : AbstractContainer, IContainerWidget
     {
+        private IEnumerable<PropertyDescriptor> properties;
         /// <summary/>
         public sealed override TutorialWidgets.AbstractContainerKind AbstractContainerKind
         {
@@ -58,13 +59,13 @@ public static partial class TutorialWidgets
                 {
                     // The change is recorded in undo history before the field is overwritten, so
                     // the undo step keeps the previous expression.
-                    Operations.CreateChangeField(this, _toolTipGetter, _toolTipSetter, this.ToolTipPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _toolTipGetter, _toolTipSetter, ToolTipPropertyDescriptor.PropertyCSharpType);
                     this._toolTip = value;
                     // Whether the property-update event is raised depends on SkipPropertyUpdate
                     // for the new value; the field changes either way.
                     if (!this.SkipPropertyUpdate(value))
                     {
-                        this.OnPropertyUpdate(this.ToolTipPropertyMetadata);
+                        this.OnPropertyUpdate(ToolTipPropertyMetadata);
                     }
                 }
                 finally
@@ -115,7 +116,7 @@ public static partial class TutorialWidgets
                 // after all the base properties.
                 if (this.properties == null)
                 {
-                    this.properties = base.Properties.Concat(this.ToolTipPropertyDescriptor).ToArray();
+                    this.properties = base.Properties.Concat(ToolTipPropertyDescriptor).ToArray();
                 }
                 return this.properties;
             }
@@ -126,9 +127,9 @@ public static partial class TutorialWidgets
         {
             // ToolTip is matched by name ahead of the base lookup, so a base property with the
             // same name would never be returned.
-            if (name == this.ToolTipPropertyDescriptor.Name)
+            if (name == ToolTipPropertyDescriptor.Name)
             {
-                return this.ToolTipPropertyDescriptor;
+                return ToolTipPropertyDescriptor;
             }
             return base.GetPropertyByName(name);
         }
@@ -146,7 +147,7 @@ public static partial class TutorialWidgets
             base.ValidateProperties(addMessage);
             // The base validation runs first, then the ToolTip descriptor's own checks, so all the
             // messages go to the same callback.
-            this.ToolTipPropertyDescriptor.Validate(this, addMessage);
+            ToolTipPropertyDescriptor.Validate(this, addMessage);
         }
 
         /// <summary>
@@ -371,7 +372,7 @@ public static partial class TutorialWidgets
         {
             // The string goes through the shared expression helper instead of the private setter,
             // which takes an AbstractExpression.
-            AbstractExpression.SetExpression(this, this.ToolTipPropertyDescriptor, value);
+            AbstractExpression.SetExpression(this, ToolTipPropertyDescriptor, value);
         }
         #endregion ToolTip children
 
@@ -412,7 +413,7 @@ public static partial class TutorialWidgets
         /// <param name="child">Child to add</param>
         protected sealed override void AddExpression(AbstractExpression child)
         {
-            if(child.AssociatedProperty.AsPropertyDescriptor == this.ToolTipPropertyDescriptor)
+            if(child.AssociatedProperty.AsPropertyDescriptor == ToolTipPropertyDescriptor)
             {
                 // An add is only valid when no tooltip exists yet; the slot holds exactly one
                 // expression, so a second add must go through remove first.
@@ -433,7 +434,7 @@ public static partial class TutorialWidgets
         /// <param name="child">Child to remove</param>
         protected sealed override void RemoveExpression(AbstractExpression child) 
         {
-            if(child.AssociatedProperty.AsPropertyDescriptor == this.ToolTipPropertyDescriptor)
+            if(child.AssociatedProperty.AsPropertyDescriptor == ToolTipPropertyDescriptor)
             {
                 // A remove is only valid when a tooltip is present; clearing goes through
                 // SetToolTip so the undo record and event still apply.
@@ -452,9 +453,9 @@ public static partial class TutorialWidgets
         /// <returns></returns>
         protected sealed override CollectionMetadata GetExpressionCollectionId(AbstractExpression child)
         {
-            if (child.AssociatedProperty.AsPropertyDescriptor == this.ToolTipPropertyDescriptor)
+            if (child.AssociatedProperty.AsPropertyDescriptor == ToolTipPropertyDescriptor)
             {
-                return this.ToolTipCollectionMetadata;
+                return ToolTipCollectionMetadata;
             }
             return base.GetExpressionCollectionId(child);
         }
@@ -470,7 +471,7 @@ public static partial class TutorialWidgets
         public sealed override RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty)
         {
             RequiredTypes requiredExpressionType;
-            if(exprProperty.AsPropertyDescriptor == this.ToolTipPropertyDescriptor)
+            if(exprProperty.AsPropertyDescriptor == ToolTipPropertyDescriptor)
             {
                 // The tooltip must evaluate to Text, resolved against the owner eSpace; for
                 // example, an Integer expression would not meet these required types.
@@ -490,11 +491,11 @@ public static partial class TutorialWidgets
         /// <param name="addMessage"></param>
         public sealed override void ValidateMandatoryOfExpression(IExpressionPropertyDescriptor exprProperty, Action<VerifyMessage> addMessage)
         {
-            if(exprProperty.AsPropertyDescriptor == this.ToolTipPropertyDescriptor)
+            if(exprProperty.AsPropertyDescriptor == ToolTipPropertyDescriptor)
             {
                 // The mandatory checks for ToolTip are left to its descriptor, and the base is not
                 // consulted for it.
-                this.ToolTipPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+                ToolTipPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
                 return;
             }
 

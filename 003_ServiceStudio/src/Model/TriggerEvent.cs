@@ -20,6 +20,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -47,11 +48,11 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.TriggerEventArguments:
+                    case CollectionIndex.Arguments:
                         // Only the Argument kind is accepted, and only where that kind is allowed
                         // under this node.
                         return childKind == Argument.Kind.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.TriggerEventMetadata:
+                    case CollectionIndex.Metadata:
                         // Any metadata kind is accepted, subject to the same allowed check.
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default:
@@ -63,9 +64,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.TriggerEventArguments:
+                    case CollectionIndex.Arguments:
                         return _arguments;
-                    case CollectionIndex.TriggerEventMetadata:
+                    case CollectionIndex.Metadata:
                         return _metadata;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -76,7 +77,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.TriggerEventArguments:
+                    case CollectionIndex.Arguments:
                         // A collection that has not been initialized yet must still be the
                         // read-only placeholder; with the feature on, it may also be writable when
                         // the collection can hold system objects.
@@ -114,7 +115,7 @@ namespace ServiceStudio.Model
                             _arguments.AddAll(previousCollection);
                         }
                         break;
-                    case CollectionIndex.TriggerEventMetadata:
+                    case CollectionIndex.Metadata:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _metadata.IsReadOnly.MustBeTrue();
@@ -156,9 +157,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.TriggerEventArguments:
+                    case CollectionIndex.Arguments:
                         return Arguments.IsEmpty();
-                    case CollectionIndex.TriggerEventMetadata:
+                    case CollectionIndex.Metadata:
                         return Metadata.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -344,8 +345,8 @@ namespace ServiceStudio.Model
             /// </summary>
             static TriggerEvent()
             {
-                ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.TriggerEventArguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.Argument.Kind), false, false, false, false, false, false, false, false, false, false);
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.TriggerEventMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.Argument.Kind), false, false, false, false, false, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
                 NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, false, true, false, false, false, false, true, false, false, null);
                 NamePropertyDescriptor = new NamePropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.Identifier, "Name", "Name",
@@ -576,8 +577,8 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 // Each collection is loaded only when the loader asks for it, which leads to
                 // InitializeCollectionDuringLoad for that index.
-                if (loader.ShouldLoad(ArgumentsCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.TriggerEventArguments);
-                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.TriggerEventMetadata);
+                if (loader.ShouldLoad(ArgumentsCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Arguments);
+                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
             }
 
             public override void SaveChildren(IXmlSerializer saver)

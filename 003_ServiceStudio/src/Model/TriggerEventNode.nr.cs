@@ -22,6 +22,15 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class TriggerEvent : AbstractNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.ITriggerNode, ServiceStudio.Model.Interfaces.IObjectThatTriggersEvent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
 		{
+			private string _name;
+			private string _description;
+			private WebBlockCustomEvent _event;
+			private PreviousValue _previousEventValue;
+			private string _customName;
+			private bool _customNameIsSuffix;
+			private ISSCollection<Argument> _arguments;
+			private ISSSequence<AbstractMetadata> _metadata;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Interface visibility
 
 			IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IFlowNode.TextResources

@@ -24,6 +24,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Tutorial: P.AbstractTutorial, IObjectWithModelFolder
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             #region PRIVATE PROPERTIES
 
             /// <summary>
@@ -303,7 +306,7 @@ namespace ServiceStudio.Model
                 base.CleanupReferences(previousObject);
                 // Asserts change tracking is off, since the field is cleared directly below
                 // without going through SetFolder.
-                DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
                 if (this._folder != null && ReferenceEquals(previousObject, this._folder))
                 {
                     // Direct assignment records nothing and raises no property update.
@@ -626,7 +629,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private void ClearAppliesTo()
             {
-                DebugExtensions.MustBeSet(this.AppliesTo);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.AppliesTo);
                 this.AppliesTo = null;
             }
         }

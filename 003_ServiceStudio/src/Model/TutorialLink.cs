@@ -1,7 +1,7 @@
 using System.Reactive.Linq;
 using System.ComponentModel;
 using System.Reactive;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;

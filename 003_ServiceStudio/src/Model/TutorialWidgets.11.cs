@@ -127,6 +127,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
             {
+                private static readonly Model.Icon _icon;
                 public Kind()
                 {
                 }
@@ -197,7 +198,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return BridaNia.Model.Implementation.SoftwareUnitClass.TutorialWidgetsLink;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.TutorialWidgets_Link;
                     }
                 }
                 /// <summary>

@@ -20,8 +20,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.PropertyDescriptors;
-using Colors = ServiceStudio.Model.WebStyles.Colors;
-using Font = ServiceStudio.Model.WebStyles.Font;
 using BridaNia.Model.Implementation;
 using C5;
 using BridaNia.Model;
@@ -53,63 +51,6 @@ namespace ServiceStudio.Model
             }
 
             #endregion
-            protected override IEnumerable<CollectionMetadata> GetChildrenPerType<Type>()
-            {
-                // Maps each queried type to the child collections holding objects of that type; a
-                // type with no branch falls through to the check at the end.
-                if (typeof(Type) == typeof(AbstractWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IHtmlElementWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IIfWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IInlineExpressionWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IIntermediateObject))
-                {
-                    // Only the metadata collection holds intermediate objects, so a search for
-                    // IIntermediateObject never enters the child widgets.
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IObjectWithChangeTracking))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IObjectWithMetadata))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IWatchable))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(IWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(HighlightContainer))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                }
-                else
-                {
-                    // Reached for any type not listed above, so the type is passed to the
-                    // element-selector check instead of silently yielding nothing.
-                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
         }
         /// <summary>
         /// Class to represent a PDFLink in e-Space.
@@ -165,6 +106,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind: TutorialWidgets.AbstractLinkKind<TutorialWidgets.PDFLink.Kind>
             {
+                private static readonly Model.Icon _icon;
                 static Kind()
                 {
                     // Loaded once per kind in the static constructor and shared by every instance
@@ -289,21 +231,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override IEnumerable<CollectionMetadata> GetChildrenPerType<Type>()
-            {
-                // A link has no child widgets, so only intermediate-object queries return a
-                // collection here; every other type goes to the selector check.
-                if (typeof(Type) == typeof(IIntermediateObject))
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                }
-                else
-                {
-                    // Reached for every type except IIntermediateObject, with nothing yielded for
-                    // it.
-                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
         }
         /// <summary>
         /// Class to represent a Sub-Task in e-Space.
@@ -368,6 +295,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind: AbstractTutorialWidgetKind<TutorialWidgets.SubTask.Kind>
             {
+                private static readonly Model.Icon _icon;
                 static Kind()
                 {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/SubTask.ico");

@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind: AbstractTopLevelWidgetKind<Kind>
             {
+                private static readonly Model.Icon _icon;
                 public override string TagName
                 {
                     get {

@@ -1,8 +1,5 @@
-using ServiceStudio.Identifiers;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using System;

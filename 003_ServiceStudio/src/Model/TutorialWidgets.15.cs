@@ -4,14 +4,12 @@ using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Collections;
-using BridaNia.RuntimeCommon;
+using global::BridaNia.RuntimeCommon;
 using System.IO;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Identifiers;
-using BridaNia.Internal.Db;
+using global::BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -78,6 +76,7 @@ namespace ServiceStudio.Model
         #region ToolTipContainer
         public sealed partial class ToolTipContainer : AbstractContainer {
             public sealed partial class Kind : AbstractContainerKind<Kind> {
+                private static readonly Model.Icon _icon;
                 /// <summary>
                 /// The icon is loaded once per type in the static constructor and shared by every
                 /// instance of this kind.
@@ -247,15 +246,6 @@ namespace ServiceStudio.Model
                     yield return AbstractObject.TextResourcesCollectionMetadata;
                     yield return AbstractContainer.ChildWidgetsCollectionMetadata;
                     yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ToolTipCollectionMetadata;
-                }
-            }
-            /// <summary>
-            /// Only the tooltip collection is reported as supported. The child widget and metadata
-            /// collections are not included.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> SupportedCollections {
-                get {
                     yield return ToolTipCollectionMetadata;
                 }
             }

@@ -6,7 +6,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget
         {
-            public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ServiceStudio.Scope.ScopeEntry parent, BridaNia.Model.Implementation.AbstractObject context)
+            private List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
+            public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ServiceStudio.Scope.ScopeEntry parent, global::ServiceStudio.Model.AbstractObject context)
             {
                 return new ServiceStudio.Model.TutorialWidgets.List.ListScopeEntry(parent, context, this);
             }

@@ -17,6 +17,9 @@ namespace ServiceStudio.Model
     /// </summary>
     public abstract partial class AbstractLink
     {
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         #region Refresh state
 
         #region Value

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
 			{ 
 				get
 				{
-					return this.TextPropertyDescriptor;
+					return TextPropertyDescriptor;
 				}
 			}
 		}
@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
 				get
 				{
 					yield return BridaNia.Model.Implementation.Enumerations.DesignMode.EXTENDED;
-					yield return BridaNia.Model.Implementation.Enumerations.DesignMode.COLLAPSED;
+					yield return BridaNia.Model.Implementation.Enumerations.DesignMode.Collapsed;
 				}
 			}
 			/// <summary>
@@ -57,6 +57,12 @@ namespace ServiceStudio.Model
 
 		public sealed partial class HighlightContainer : TutorialWidgets.AbstractContainer, ServiceStudio.Model.Interfaces.IContainerWidget
 		{
+			private ServiceStudio.Expressions.AbstractExpression _target;
+			private ServiceStudio.Expressions.AbstractExpression _toolTip;
+			private ServiceStudio.Expressions.AbstractExpression _textPosition;
+			private BridaNia.Model.Implementation.Enumerations.PointerLocation _location;
+			private ServiceStudio.Expressions.AbstractExpression _folderName;
+			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			public sealed override TutorialWidgets.AbstractContainerKind AbstractContainerKind
 			{
 				get
@@ -212,7 +218,7 @@ namespace ServiceStudio.Model
 					// property order.
 					if (this.properties == null)
 					{
-						this.properties = System.Linq.Enumerable.ToArray(BridaNia.RuntimeCommon.CollectionsExtensions.Concat(base.Properties, new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { this.TargetPropertyDescriptor, this.ToolTipPropertyDescriptor, this.LocationPropertyDescriptor, this.TextPositionPropertyDescriptor, this.FolderNamePropertyDescriptor }));
+						this.properties = System.Linq.Enumerable.ToArray(BridaNia.RuntimeCommon.CollectionsExtensions.Concat(base.Properties, new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { TargetPropertyDescriptor, ToolTipPropertyDescriptor, LocationPropertyDescriptor, TextPositionPropertyDescriptor, FolderNamePropertyDescriptor }));
 					}
 					return this.properties;
 				}
@@ -221,25 +227,25 @@ namespace ServiceStudio.Model
 			{
 				// Own property names are checked before the base, so a base property sharing one
 				// of these names is hidden by the local descriptor.
-				if (name == this.TargetPropertyDescriptor.Name)
+				if (name == TargetPropertyDescriptor.Name)
 				{
-					return this.TargetPropertyDescriptor;
+					return TargetPropertyDescriptor;
 				}
-				if (name == this.ToolTipPropertyDescriptor.Name)
+				if (name == ToolTipPropertyDescriptor.Name)
 				{
-					return this.ToolTipPropertyDescriptor;
+					return ToolTipPropertyDescriptor;
 				}
-				if (name == this.LocationPropertyDescriptor.Name)
+				if (name == LocationPropertyDescriptor.Name)
 				{
-					return this.LocationPropertyDescriptor;
+					return LocationPropertyDescriptor;
 				}
-				if (name == this.TextPositionPropertyDescriptor.Name)
+				if (name == TextPositionPropertyDescriptor.Name)
 				{
-					return this.TextPositionPropertyDescriptor;
+					return TextPositionPropertyDescriptor;
 				}
-				if (name == this.FolderNamePropertyDescriptor.Name)
+				if (name == FolderNamePropertyDescriptor.Name)
 				{
-					return this.FolderNamePropertyDescriptor;
+					return FolderNamePropertyDescriptor;
 				}
 				return base.GetPropertyByName(name);
 			}
@@ -250,10 +256,10 @@ namespace ServiceStudio.Model
 			protected override void ValidateProperties(System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
 			{
 				base.ValidateProperties(addMessage);
-				this.TargetPropertyDescriptor.Validate(this, addMessage);
-				this.ToolTipPropertyDescriptor.Validate(this, addMessage);
-				this.TextPositionPropertyDescriptor.Validate(this, addMessage);
-				this.FolderNamePropertyDescriptor.Validate(this, addMessage);
+				TargetPropertyDescriptor.Validate(this, addMessage);
+				ToolTipPropertyDescriptor.Validate(this, addMessage);
+				TextPositionPropertyDescriptor.Validate(this, addMessage);
+				FolderNamePropertyDescriptor.Validate(this, addMessage);
 			}
 			/// <summary>
 			/// The IIntermediateObject case also lists the metadata collection, because such
@@ -381,10 +387,10 @@ namespace ServiceStudio.Model
 					yield return AbstractObject.TextResourcesCollectionMetadata;
 					yield return TutorialWidgets.AbstractContainer.ChildWidgetsCollectionMetadata;
 					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-					yield return this.TargetCollectionMetadata;
-					yield return this.ToolTipCollectionMetadata;
-					yield return this.TextPositionCollectionMetadata;
-					yield return this.FolderNameCollectionMetadata;
+					yield return TargetCollectionMetadata;
+					yield return ToolTipCollectionMetadata;
+					yield return TextPositionCollectionMetadata;
+					yield return FolderNameCollectionMetadata;
 				}
 			}
 			/// <summary>
@@ -393,19 +399,19 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == this.TargetPropertyDescriptor.CollectionIndex)
+				if (collectionIndex == TargetPropertyDescriptor.CollectionIndex)
 				{
 					return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
 				}
-				else if (collectionIndex == this.ToolTipPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == ToolTipPropertyDescriptor.CollectionIndex)
 				{
 					return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
 				}
-				else if (collectionIndex == this.TextPositionPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == TextPositionPropertyDescriptor.CollectionIndex)
 				{
 					return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
 				}
-				else if (collectionIndex == this.FolderNamePropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == FolderNamePropertyDescriptor.CollectionIndex)
 				{
 					return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
 				}
@@ -417,19 +423,19 @@ namespace ServiceStudio.Model
 			/// </summary>
 			protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == this.TargetPropertyDescriptor.CollectionIndex)
+				if (collectionIndex == TargetPropertyDescriptor.CollectionIndex)
 				{
 					return Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.Target);
 				}
-				else if (collectionIndex == this.ToolTipPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == ToolTipPropertyDescriptor.CollectionIndex)
 				{
 					return Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.ToolTip);
 				}
-				else if (collectionIndex == this.TextPositionPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == TextPositionPropertyDescriptor.CollectionIndex)
 				{
 					return Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.TextPosition);
 				}
-				else if (collectionIndex == this.FolderNamePropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == FolderNamePropertyDescriptor.CollectionIndex)
 				{
 					return Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.FolderName);
 				}
@@ -440,19 +446,19 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == this.TargetPropertyDescriptor.CollectionIndex)
+				if (collectionIndex == TargetPropertyDescriptor.CollectionIndex)
 				{
 					return this.Target == null;
 				}
-				else if (collectionIndex == this.ToolTipPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == ToolTipPropertyDescriptor.CollectionIndex)
 				{
 					return this.ToolTip == null;
 				}
-				else if (collectionIndex == this.TextPositionPropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == TextPositionPropertyDescriptor.CollectionIndex)
 				{
 					return this.TextPosition == null;
 				}
-				else if (collectionIndex == this.FolderNamePropertyDescriptor.CollectionIndex)
+				else if (collectionIndex == FolderNamePropertyDescriptor.CollectionIndex)
 				{
 					return this.FolderName == null;
 				}
@@ -471,7 +477,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public void SetTarget(string value)
 			{
-				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.TargetPropertyDescriptor, value);
+				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, TargetPropertyDescriptor, value);
 			}
 			public ServiceStudio.Expressions.AbstractExpression ToolTip
 			{
@@ -482,7 +488,7 @@ namespace ServiceStudio.Model
 			}
 			public void SetToolTip(string value)
 			{
-				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.ToolTipPropertyDescriptor, value);
+				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, ToolTipPropertyDescriptor, value);
 			}
 			public ServiceStudio.Expressions.AbstractExpression TextPosition
 			{
@@ -493,7 +499,7 @@ namespace ServiceStudio.Model
 			}
 			public void SetTextPosition(string value)
 			{
-				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.TextPositionPropertyDescriptor, value);
+				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, TextPositionPropertyDescriptor, value);
 			}
 			public ServiceStudio.Expressions.AbstractExpression FolderName
 			{
@@ -504,33 +510,33 @@ namespace ServiceStudio.Model
 			}
 			public void SetFolderName(string value)
 			{
-				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.FolderNamePropertyDescriptor, value);
+				ServiceStudio.Expressions.AbstractExpression.SetExpression(this, FolderNamePropertyDescriptor, value);
 			}
 			public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> Expressions
 			{
 				get
 				{
-					yield return this.TargetCollectionMetadata;
-					yield return this.ToolTipCollectionMetadata;
-					yield return this.TextPositionCollectionMetadata;
-					yield return this.FolderNameCollectionMetadata;
+					yield return TargetCollectionMetadata;
+					yield return ToolTipCollectionMetadata;
+					yield return TextPositionCollectionMetadata;
+					yield return FolderNameCollectionMetadata;
 				}
 			}
 			public sealed override ServiceStudio.Expressions.AbstractExpression GetExpression(BridaNia.Model.Implementation.CollectionIndex expressionIndex)
 			{
-				if (expressionIndex == this.TargetPropertyDescriptor.CollectionIndex)
+				if (expressionIndex == TargetPropertyDescriptor.CollectionIndex)
 				{
 					return this.Target;
 				}
-				else if (expressionIndex == this.ToolTipPropertyDescriptor.CollectionIndex)
+				else if (expressionIndex == ToolTipPropertyDescriptor.CollectionIndex)
 				{
 					return this.ToolTip;
 				}
-				else if (expressionIndex == this.TextPositionPropertyDescriptor.CollectionIndex)
+				else if (expressionIndex == TextPositionPropertyDescriptor.CollectionIndex)
 				{
 					return this.TextPosition;
 				}
-				else if (expressionIndex == this.FolderNamePropertyDescriptor.CollectionIndex)
+				else if (expressionIndex == FolderNamePropertyDescriptor.CollectionIndex)
 				{
 					return this.FolderName;
 				}
@@ -544,27 +550,27 @@ namespace ServiceStudio.Model
 			protected sealed override void AddExpression(ServiceStudio.Expressions.AbstractExpression child)
 			{
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor2 = child.AssociatedProperty.AsPropertyDescriptor;
-				if ((object)propertyDescriptor2 == (object)this.TargetPropertyDescriptor)
+				if ((object)propertyDescriptor2 == (object)TargetPropertyDescriptor)
 				{
-					DebugExtensions.MustNotBeSet(this.Target);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Target);
 					this.SetTarget(child, SetReason.PropertyChanged);
 					this.OnAfterChildAdded(child);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.ToolTipPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)ToolTipPropertyDescriptor)
 				{
-					DebugExtensions.MustNotBeSet(this.ToolTip);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.ToolTip);
 					this.SetToolTip(child, SetReason.PropertyChanged);
 					this.OnAfterChildAdded(child);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.TextPositionPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)TextPositionPropertyDescriptor)
 				{
-					DebugExtensions.MustNotBeSet(this.TextPosition);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.TextPosition);
 					this.SetTextPosition(child, SetReason.PropertyChanged);
 					this.OnAfterChildAdded(child);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.FolderNamePropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)FolderNamePropertyDescriptor)
 				{
-					DebugExtensions.MustNotBeSet(this.FolderName);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.FolderName);
 					this.SetFolderName(child, SetReason.PropertyChanged);
 					this.OnAfterChildAdded(child);
 				}
@@ -580,24 +586,24 @@ namespace ServiceStudio.Model
 			protected sealed override void RemoveExpression(ServiceStudio.Expressions.AbstractExpression child)
 			{
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor2 = child.AssociatedProperty.AsPropertyDescriptor;
-				if ((object)propertyDescriptor2 == (object)this.TargetPropertyDescriptor)
+				if ((object)propertyDescriptor2 == (object)TargetPropertyDescriptor)
 				{
-					DebugExtensions.MustBeSet(this.Target);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Target);
 					this.SetTarget(null, SetReason.PropertyChanged);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.ToolTipPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)ToolTipPropertyDescriptor)
 				{
-					DebugExtensions.MustBeSet(this.ToolTip);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.ToolTip);
 					this.SetToolTip(null, SetReason.PropertyChanged);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.TextPositionPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)TextPositionPropertyDescriptor)
 				{
-					DebugExtensions.MustBeSet(this.TextPosition);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.TextPosition);
 					this.SetTextPosition(null, SetReason.PropertyChanged);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.FolderNamePropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)FolderNamePropertyDescriptor)
 				{
-					DebugExtensions.MustBeSet(this.FolderName);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.FolderName);
 					this.SetFolderName(null, SetReason.PropertyChanged);
 				}
 				else
@@ -612,21 +618,21 @@ namespace ServiceStudio.Model
 			protected sealed override CollectionMetadata GetExpressionCollectionId(ServiceStudio.Expressions.AbstractExpression child)
 			{
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor2 = child.AssociatedProperty.AsPropertyDescriptor;
-				if ((object)propertyDescriptor2 == (object)this.TargetPropertyDescriptor)
+				if ((object)propertyDescriptor2 == (object)TargetPropertyDescriptor)
 				{
-					return this.TargetCollectionMetadata;
+					return TargetCollectionMetadata;
 				}
-				else if ((object)propertyDescriptor2 == (object)this.ToolTipPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)ToolTipPropertyDescriptor)
 				{
-					return this.ToolTipCollectionMetadata;
+					return ToolTipCollectionMetadata;
 				}
-				else if ((object)propertyDescriptor2 == (object)this.TextPositionPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)TextPositionPropertyDescriptor)
 				{
-					return this.TextPositionCollectionMetadata;
+					return TextPositionCollectionMetadata;
 				}
-				else if ((object)propertyDescriptor2 == (object)this.FolderNamePropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)FolderNamePropertyDescriptor)
 				{
-					return this.FolderNameCollectionMetadata;
+					return FolderNameCollectionMetadata;
 				}
 				return base.GetExpressionCollectionId(child);
 			}
@@ -639,7 +645,7 @@ namespace ServiceStudio.Model
 			{
 				// Reference comparison: a different descriptor instance with the same name is
 				// treated as a different property and gets no override.
-				if ((object)exprProperty != (object)this.TargetPropertyDescriptor)
+				if ((object)exprProperty != (object)TargetPropertyDescriptor)
 				{
 					return;
 				}
@@ -661,23 +667,23 @@ namespace ServiceStudio.Model
 			{
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor2 = exprProperty.AsPropertyDescriptor;
 				ServiceStudio.Expressions.RequiredTypes result;
-				if ((object)propertyDescriptor2 == (object)this.TargetPropertyDescriptor)
+				if ((object)propertyDescriptor2 == (object)TargetPropertyDescriptor)
 				{
 					result = ServiceStudio.Expressions.RequiredTypes.Any;
 				}
-				else if ((object)propertyDescriptor2 == (object)this.ToolTipPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)ToolTipPropertyDescriptor)
 				{
 					// ToolTip and FolderName must be Text and TextPosition must be Integer, all
 					// resolved in the owning eSpace.
-					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.TEXT);
+					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.Text);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.TextPositionPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)TextPositionPropertyDescriptor)
 				{
-					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.INTEGER);
+					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.Integer);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.FolderNamePropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)FolderNamePropertyDescriptor)
 				{
-					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.TEXT);
+					result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.Text);
 				}
 				else
 				{
@@ -696,17 +702,17 @@ namespace ServiceStudio.Model
 			public sealed override void ValidateMandatoryOfExpression(ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor exprProperty, System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
 			{
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor2 = exprProperty.AsPropertyDescriptor;
-				if ((object)propertyDescriptor2 == (object)this.TargetPropertyDescriptor)
+				if ((object)propertyDescriptor2 == (object)TargetPropertyDescriptor)
 				{
-					this.TargetPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+					TargetPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.TextPositionPropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)TextPositionPropertyDescriptor)
 				{
-					this.TextPositionPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+					TextPositionPropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 				}
-				else if ((object)propertyDescriptor2 == (object)this.FolderNamePropertyDescriptor)
+				else if ((object)propertyDescriptor2 == (object)FolderNamePropertyDescriptor)
 				{
-					this.FolderNamePropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+					FolderNamePropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
 				}
 				else
 				{

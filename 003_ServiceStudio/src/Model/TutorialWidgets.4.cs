@@ -169,7 +169,7 @@ namespace ServiceStudio.Model
             {
                 base.ApplyToTextResources(action);
 
-                if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Expression, nameof(Condition), Condition))
+                if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(Condition), Condition))
                 {
                     Condition.ApplyToTextResources(action);
                 }
@@ -254,6 +254,9 @@ namespace ServiceStudio.Model
         }
         public sealed partial class If
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Refresh State
 
             protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
@@ -550,7 +553,7 @@ namespace ServiceStudio.Model
 
                 // Order is merged only when the property is not skipped and the local sequence
                 // exists; an event fires only when the order really changed.
-                if (!Match.SkipProperty(ChildWidgetsCollectionIndex) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignIfBranch.ChildWidgets))
+                if (!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignIfBranch.ChildWidgets))
                 {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -567,7 +570,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == ChildWidgetsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // Only top-level widget kinds that allow this branch as their container may go
                     // into the child widgets.
@@ -579,14 +582,14 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == ChildWidgetsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                     return _childWidgets;
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == ChildWidgetsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                 {
                     // With the feature off, a collection initialized during load must still be the
                     // read-only empty placeholder; with it on it may also be one that can hold
@@ -623,7 +626,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == ChildWidgetsCollectionIndex)
+                if (collectionIndex == CollectionIndex.ChildWidgets)
                     return ChildWidgets.IsEmpty();
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
@@ -690,7 +693,7 @@ namespace ServiceStudio.Model
         public sealed partial class IfBranch
         {
             public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(
-            ChildWidgetsCollectionIndex,
+            CollectionIndex.ChildWidgets,
             "Widgets",
             false, false, true, false, false, true, false,
             null, "All",
@@ -736,7 +739,7 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ChildWidgetsCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.ChildWidgets);
                 }
             }
 

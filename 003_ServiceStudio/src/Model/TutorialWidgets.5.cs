@@ -7,37 +7,40 @@ namespace ServiceStudio.Model
     
     public sealed partial class Image : ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName
     {
+      private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+      private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+      private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       public override void SavePropertyAttributes(ServiceStudio.Serialization.IXmlSerializer saver)
       {
         base.SavePropertyAttributes(saver);
-        if ((saver.ShouldSave(this, this.ActualImagePropertyMetadata)))
+        if ((saver.ShouldSave(this, ActualImagePropertyMetadata)))
         {
           // Both the reference and the previous-value metadata are passed, so the saver can write
           // the image reference together with its fallback slot.
-          saver.SaveReference(this, this.ActualImagePropertyMetadata, this.PreviousActualImageValuePropertyMetadata, _actualImage != null ? _actualImage : null);
+          saver.SaveReference(this, ActualImagePropertyMetadata, PreviousActualImageValuePropertyMetadata, _actualImage != null ? _actualImage : null);
         }
         // The previous value is written only while no image is bound. It keeps the name of an
         // unresolved reference in the file so that a later rename or refresh can bind it again.
         // Once an image is set, the reference above is enough.
-        if ((saver.ShouldSave(this, this.PreviousActualImageValuePropertyMetadata) && _previousActualImageValue != null && _actualImage == null))
+        if ((saver.ShouldSave(this, PreviousActualImageValuePropertyMetadata) && _previousActualImageValue != null && _actualImage == null))
         {
-          saver.AddAttribute(this.PreviousActualImageValuePropertyMetadata, _previousActualImageValue);
+          saver.AddAttribute(PreviousActualImageValuePropertyMetadata, _previousActualImageValue);
         }
         // Width is written here as an attribute only when it is not saved as a child element.
         // SaveChildren covers the element case with the same test, so each value is written
         // exactly once.
-        if ((! saver.SaveExpressionOrSQLExpressionAsElement(this.WidthPropertyMetadata)))
+        if ((! saver.SaveExpressionOrSQLExpressionAsElement(WidthPropertyMetadata)))
         {
-          if ((saver.ShouldSave(this, this.WidthPropertyMetadata)))
+          if ((saver.ShouldSave(this, WidthPropertyMetadata)))
           {
-            saver.AddAttribute(this.WidthPropertyMetadata, _width);
+            saver.AddAttribute(WidthPropertyMetadata, _width);
           }
         }
-        if ((! saver.SaveExpressionOrSQLExpressionAsElement(this.HeightPropertyMetadata)))
+        if ((! saver.SaveExpressionOrSQLExpressionAsElement(HeightPropertyMetadata)))
         {
-          if ((saver.ShouldSave(this, this.HeightPropertyMetadata)))
+          if ((saver.ShouldSave(this, HeightPropertyMetadata)))
           {
-            saver.AddAttribute(this.HeightPropertyMetadata, _height);
+            saver.AddAttribute(HeightPropertyMetadata, _height);
           }
         }
       }
@@ -47,13 +50,13 @@ namespace ServiceStudio.Model
         base.InnerLoadChildren(loader);
         // This mirrors SaveChildren: width and height stored as elements are read back into their
         // own collection slots. The attribute form is not handled here.
-        if (loader.LoadExpressionOrSQLExpressionAsElement(this.WidthPropertyMetadata))
+        if (loader.LoadExpressionOrSQLExpressionAsElement(WidthPropertyMetadata))
         {
-          loader.LoadChildren(this, this.WidthPropertyDescriptor.CollectionIndex);
+          loader.LoadChildren(this, WidthPropertyDescriptor.CollectionIndex);
         }
-        if (loader.LoadExpressionOrSQLExpressionAsElement(this.HeightPropertyMetadata))
+        if (loader.LoadExpressionOrSQLExpressionAsElement(HeightPropertyMetadata))
         {
-          loader.LoadChildren(this, this.HeightPropertyDescriptor.CollectionIndex);
+          loader.LoadChildren(this, HeightPropertyDescriptor.CollectionIndex);
         }
       }
       
@@ -62,18 +65,18 @@ namespace ServiceStudio.Model
         base.SaveChildren(saver);
         // This is the counterpart of the attribute branch in SavePropertyAttributes. The two
         // conditions must stay opposite, or the width would be saved twice or not at all.
-        if (saver.SaveExpressionOrSQLExpressionAsElement(this.WidthPropertyMetadata))
+        if (saver.SaveExpressionOrSQLExpressionAsElement(WidthPropertyMetadata))
         {
-          if ((saver.ShouldSave(this, this.WidthPropertyMetadata)))
+          if ((saver.ShouldSave(this, WidthPropertyMetadata)))
           {
-            saver.SaveChild(this.WidthPropertyMetadata, this.WidthPropertyDescriptor.CollectionIndex, this.Width);
+            saver.SaveChild(WidthPropertyMetadata, WidthPropertyDescriptor.CollectionIndex, this.Width);
           }
         }
-        if (saver.SaveExpressionOrSQLExpressionAsElement(this.HeightPropertyMetadata))
+        if (saver.SaveExpressionOrSQLExpressionAsElement(HeightPropertyMetadata))
         {
-          if ((saver.ShouldSave(this, this.HeightPropertyMetadata)))
+          if ((saver.ShouldSave(this, HeightPropertyMetadata)))
           {
-            saver.SaveChild(this.HeightPropertyMetadata, this.HeightPropertyDescriptor.CollectionIndex, this.Height);
+            saver.SaveChild(HeightPropertyMetadata, HeightPropertyDescriptor.CollectionIndex, this.Height);
           }
         }
       }
@@ -138,7 +141,7 @@ namespace ServiceStudio.Model
           }
           else
           {
-            if (BridaNia.RuntimeCommon.StringUtils.EqualsIgnoreCase(nameUsedInReference, this.PreviousActualImageValue.PreviousNameUsedInReference) && this.ActualImagePropertyDescriptor.IsValid(this, renamedObj) && IsValidValueForPropertyRebind(this.ActualImagePropertyDescriptor, renamedObj))
+            if (BridaNia.RuntimeCommon.StringUtils.EqualsIgnoreCase(nameUsedInReference, this.PreviousActualImageValue.PreviousNameUsedInReference) && ActualImagePropertyDescriptor.IsValid(this, renamedObj) && IsValidValueForPropertyRebind(ActualImagePropertyDescriptor, renamedObj))
             {
               this.ActualImage = asActualImage;
               // The previous value is cleared once the image is bound, so the name stops being
@@ -204,8 +207,8 @@ namespace ServiceStudio.Model
       {
         // Preview text may be null. An empty string is passed instead, so the parser always gets a
         // string.
-        ServiceStudio.Model.HtmlModel.CssParser.ParseWidth(ServiceStudio.Model.Interfaces.WidgetExtensions.TryGetPreviewText(this.Width, true) ?? "", dictionary);
-        ServiceStudio.Model.HtmlModel.CssParser.ParseHeight(ServiceStudio.Model.Interfaces.WidgetExtensions.TryGetPreviewText(this.Height, true) ?? "", dictionary);
+        ServiceStudio.Model.HtmlModel.CssParser.ParseWidth(global::ServiceStudio.Model.WidgetExtensions.TryGetPreviewText(this.Width, true) ?? "", dictionary);
+        ServiceStudio.Model.HtmlModel.CssParser.ParseHeight(global::ServiceStudio.Model.WidgetExtensions.TryGetPreviewText(this.Height, true) ?? "", dictionary);
       }
       /// <summary>
       /// An image passes no inherited CSS properties on to its content.
@@ -217,21 +220,21 @@ namespace ServiceStudio.Model
       protected override void CallEventsForMergedProperties(System.Func<ServiceStudio.Model.PropertyMetadata, bool> wasSet)
       {
         base.CallEventsForMergedProperties(wasSet);
-        if (wasSet(this.ActualImagePropertyMetadata))
+        if (wasSet(ActualImagePropertyMetadata))
         {
-          this.OnPropertyUpdate(this.ActualImagePropertyMetadata);
+          this.OnPropertyUpdate(ActualImagePropertyMetadata);
         }
-        if (wasSet(this.PreviousActualImageValuePropertyMetadata))
+        if (wasSet(PreviousActualImageValuePropertyMetadata))
         {
-          this.OnPropertyUpdate(this.PreviousActualImageValuePropertyMetadata);
+          this.OnPropertyUpdate(PreviousActualImageValuePropertyMetadata);
         }
-        if (wasSet(this.WidthPropertyMetadata))
+        if (wasSet(WidthPropertyMetadata))
         {
-          this.OnPropertyUpdate(this.WidthPropertyMetadata);
+          this.OnPropertyUpdate(WidthPropertyMetadata);
         }
-        if (wasSet(this.HeightPropertyMetadata))
+        if (wasSet(HeightPropertyMetadata))
         {
-          this.OnPropertyUpdate(this.HeightPropertyMetadata);
+          this.OnPropertyUpdate(HeightPropertyMetadata);
         }
       }
       
@@ -243,17 +246,17 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.TutorialWidgets.Image foreignImage = (ServiceStudio.Model.TutorialWidgets.Image)this.Match.ForeignObject;
         // The previous value is merged before the image itself, because a failed image match below
         // replaces it with the foreign image's name.
-        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, this.PreviousActualImageValuePropertyMetadata))
+        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, PreviousActualImageValuePropertyMetadata))
         {
-          skippedProperties.Add(this.PreviousActualImageValuePropertyMetadata);
+          skippedProperties.Add(PreviousActualImageValuePropertyMetadata);
         }
         else
         {
           this.SetPreviousActualImageValue(foreignImage.PreviousActualImageValue, ServiceStudio.Model.SetReason.Merge);
         }
-        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, this.ActualImagePropertyMetadata))
+        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, ActualImagePropertyMetadata))
         {
-          skippedProperties.Add(this.ActualImagePropertyMetadata);
+          skippedProperties.Add(ActualImagePropertyMetadata);
         }
         else
         {
@@ -279,13 +282,13 @@ namespace ServiceStudio.Model
       {
         base.MergeExpressionsAndSQLExpressions(skippedProperties);
         ServiceStudio.Model.TutorialWidgets.Image foreignImage = (ServiceStudio.Model.TutorialWidgets.Image)this.Match.ForeignObject;
-        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, this.WidthPropertyMetadata, foreignImage?.Width))
+        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, WidthPropertyMetadata, foreignImage?.Width))
         {
-          skippedProperties.Add(this.WidthPropertyMetadata);
+          skippedProperties.Add(WidthPropertyMetadata);
         }
         else
         {
-          ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.WidthPropertyDescriptor, foreignImage.Width, obj => this.MatchTree.ForeignToLocal(obj));
+          ServiceStudio.Expressions.AbstractExpression.SetExpression(this, WidthPropertyDescriptor, foreignImage.Width, obj => this.MatchTree.ForeignToLocal(obj));
           if (foreignImage.Width != null)
           {
             // The foreign expression's match record is moved to the local expression and pointed
@@ -294,13 +297,13 @@ namespace ServiceStudio.Model
             this.Width.Match.LocalObject = this.Width;
           }
         }
-        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, this.HeightPropertyMetadata, foreignImage?.Height))
+        if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, HeightPropertyMetadata, foreignImage?.Height))
         {
-          skippedProperties.Add(this.HeightPropertyMetadata);
+          skippedProperties.Add(HeightPropertyMetadata);
         }
         else
         {
-          ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.HeightPropertyDescriptor, foreignImage.Height, obj => this.MatchTree.ForeignToLocal(obj));
+          ServiceStudio.Expressions.AbstractExpression.SetExpression(this, HeightPropertyDescriptor, foreignImage.Height, obj => this.MatchTree.ForeignToLocal(obj));
           if (foreignImage.Height != null)
           {
             this.Height.Match = foreignImage.Height.Match;
@@ -312,11 +315,11 @@ namespace ServiceStudio.Model
       internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action)
       {
         base.ApplyToTextResources(action);
-        if (this.Width != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Test, "Width", this.Width))
+        if (this.Width != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Width", this.Width))
         {
           this.Width.ApplyToTextResources(action);
         }
-        if (this.Height != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Test, "Height", this.Height))
+        if (this.Height != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Height", this.Height))
         {
           this.Height.ApplyToTextResources(action);
         }
@@ -337,7 +340,7 @@ namespace ServiceStudio.Model
         base.InnerRefreshState(reason, wasSet, additionalDataGetter);
         // Changing the image or its size invalidates this widget's preview and the previews of
         // widgets that refer to it.
-        if (wasSet(this.ActualImagePropertyMetadata) || wasSet(this.WidthPropertyMetadata) || wasSet(this.HeightPropertyMetadata))
+        if (wasSet(ActualImagePropertyMetadata) || wasSet(WidthPropertyMetadata) || wasSet(HeightPropertyMetadata))
         {
           this.IncreasePreviewGeneration(ServiceStudio.Model.ContentObjectChangeType.Self);
           this.IncreaseReferersPreviewGeneration();
@@ -351,7 +354,7 @@ namespace ServiceStudio.Model
             if (this.ActualImage != null)
             {
               // A valid bound image takes priority, and the stored previous value is dropped.
-              if (this.ActualImagePropertyDescriptor.IsValid(this, this.ActualImage))
+              if (ActualImagePropertyDescriptor.IsValid(this, this.ActualImage))
               {
                 this.PreviousActualImageValue = null;
               }
@@ -359,7 +362,7 @@ namespace ServiceStudio.Model
               {
                 // An invalid image is replaced by a lookup using the previous value, which may
                 // give null.
-                this.ActualImage = (ServiceStudio.Model.AbstractImage)this.ActualImagePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousActualImageValue);
+                this.ActualImage = (ServiceStudio.Model.AbstractImage)ActualImagePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousActualImageValue);
                 if (this.ActualImage == null)
                 {
                   // When the lookup finds nothing, the reference is registered with the owner so a
@@ -374,7 +377,7 @@ namespace ServiceStudio.Model
             }
             else
             {
-              this.ActualImage = (ServiceStudio.Model.AbstractImage)this.ActualImagePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousActualImageValue);
+              this.ActualImage = (ServiceStudio.Model.AbstractImage)ActualImagePropertyDescriptor.GetValueByPreviousValue(this, this.PreviousActualImageValue);
               if (this.ActualImage == null)
               {
                 this.OwnerESpace.RegisterNamedReference(this, this.PreviousActualImageValue);
@@ -390,7 +393,7 @@ namespace ServiceStudio.Model
         {
           // Coercion runs after the previous value has been resolved, so it works on the final
           // image.
-          this.ActualImagePropertyDescriptor.CoerceValueAndKeepPrevious(this);
+          ActualImagePropertyDescriptor.CoerceValueAndKeepPrevious(this);
         }
       }
       
@@ -403,9 +406,9 @@ namespace ServiceStudio.Model
           {
             specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
             {
-              this.ActualImagePropertyDescriptor,
-              this.WidthPropertyDescriptor,
-              this.HeightPropertyDescriptor
+              ActualImagePropertyDescriptor,
+              WidthPropertyDescriptor,
+              HeightPropertyDescriptor
             };
           }
           return specificProperties;
@@ -448,6 +451,10 @@ namespace ServiceStudio.Model
     
     public sealed partial class InlineExpression : ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget
     {
+      private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+      private ServiceStudio.Expressions.AbstractExpression _value;
+      private BridaNia.Model.Implementation.Enumerations.TutorialStyle _style;
+      private string _example;
       public sealed override ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind
       {
         get
@@ -583,15 +590,15 @@ namespace ServiceStudio.Model
       {
         // The names of this widget's own properties are checked before the base class. A base
         // property with the same name would be hidden.
-        if (name == this.ValuePropertyDescriptor.Name)
+        if (name == ValuePropertyDescriptor.Name)
         {
           return ValuePropertyDescriptor;
         }
-        else if (name == this.StylePropertyDescriptor.Name)
+        else if (name == StylePropertyDescriptor.Name)
         {
           return StylePropertyDescriptor;
         }
-        else if (name == this.ExamplePropertyDescriptor.Name)
+        else if (name == ExamplePropertyDescriptor.Name)
         {
           return ExamplePropertyDescriptor;
         }
@@ -601,7 +608,7 @@ namespace ServiceStudio.Model
       protected override void ValidateProperties(System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
       {
         base.ValidateProperties(addMessage);
-        this.ValuePropertyDescriptor.Validate(this, addMessage);
+        ValuePropertyDescriptor.Validate(this, addMessage);
       }
       
       [System.Diagnostics.DebuggerNonUserCode()]
@@ -640,7 +647,7 @@ namespace ServiceStudio.Model
       
       public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, ServiceStudio.Model.AbstractObjectKind childKind)
       {
-        if (collectionIndex == this.ValuePropertyDescriptor.CollectionIndex)
+        if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         {
           // The Value slot accepts only expression kinds that allow this widget as a parent.
           return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -653,10 +660,10 @@ namespace ServiceStudio.Model
       
       protected override ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == this.ValuePropertyDescriptor.CollectionIndex)
+        if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         {
           // The Value slot is a collection of zero or one expression.
-          return ServiceStudio.Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.Value);
+          return global::ServiceStudio.Model.Collections.ToSSSequence<ServiceStudio.Expressions.AbstractExpression>(this.Value);
         }
         else
         {
@@ -666,7 +673,7 @@ namespace ServiceStudio.Model
       
       public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
       {
-        if (collectionIndex == this.ValuePropertyDescriptor.CollectionIndex)
+        if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         {
           // An empty slot means no value expression has been set.
           return this.Value == null;
@@ -686,7 +693,7 @@ namespace ServiceStudio.Model
       
       public void SetValue(string value)
       {
-        ServiceStudio.Expressions.AbstractExpression.SetExpression(this, this.ValuePropertyDescriptor, value);
+        ServiceStudio.Expressions.AbstractExpression.SetExpression(this, ValuePropertyDescriptor, value);
       }
       
       public sealed override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> Expressions
@@ -699,7 +706,7 @@ namespace ServiceStudio.Model
       
       public sealed override ServiceStudio.Expressions.AbstractExpression GetExpression(BridaNia.Model.Implementation.CollectionIndex expressionIndex)
       {
-        if (expressionIndex == this.ValuePropertyDescriptor.CollectionIndex)
+        if (expressionIndex == ValuePropertyDescriptor.CollectionIndex)
         {
           return this.Value;
         }
@@ -711,7 +718,7 @@ namespace ServiceStudio.Model
       
       protected sealed override void AddExpression(ServiceStudio.Expressions.AbstractExpression child)
       {
-        if (child.AssociatedProperty.AsPropertyDescriptor == this.ValuePropertyDescriptor)
+        if (child.AssociatedProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
           // There is a single Value slot. Adding a second value expression while one is set breaks
           // this debug check.
@@ -729,7 +736,7 @@ namespace ServiceStudio.Model
       
       protected sealed override void RemoveExpression(ServiceStudio.Expressions.AbstractExpression child)
       {
-        if (child.AssociatedProperty.AsPropertyDescriptor == this.ValuePropertyDescriptor)
+        if (child.AssociatedProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
           ServiceStudio.DebugExtensions.MustBeSet(this.Value);
           // Removing the expression leaves Value null, which makes ChildCollectionIsEmpty report
@@ -744,7 +751,7 @@ namespace ServiceStudio.Model
       
       protected sealed override ServiceStudio.Model.CollectionMetadata GetExpressionCollectionId(ServiceStudio.Expressions.AbstractExpression child)
       {
-        if (child.AssociatedProperty.AsPropertyDescriptor == this.ValuePropertyDescriptor)
+        if (child.AssociatedProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
           return ValueCollectionMetadata;
         }
@@ -754,10 +761,10 @@ namespace ServiceStudio.Model
       public sealed override ServiceStudio.Expressions.RequiredTypes GetRequiredExpressionTypes(ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor exprProperty)
       {
         ServiceStudio.Expressions.RequiredTypes result;
-        if (exprProperty.AsPropertyDescriptor == this.ValuePropertyDescriptor)
+        if (exprProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
           // The Value expression must produce text.
-          result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.String);
+          result = new ServiceStudio.Expressions.RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.Text);
         }
         else
         {
@@ -768,9 +775,9 @@ namespace ServiceStudio.Model
       
       public sealed override void ValidateMandatoryOfExpression(ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor exprProperty, System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
       {
-        if (exprProperty.AsPropertyDescriptor == this.ValuePropertyDescriptor)
+        if (exprProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
-          this.ValuePropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
+          ValuePropertyDescriptor.AddMandatoryVerifyMessages(this, addMessage);
         }
         else
         {

@@ -6,7 +6,6 @@ using System.Linq;
 
 using ServiceStudio.Expressions;
 
-using ScriptNodes;
 
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
@@ -19,6 +18,22 @@ namespace ServiceStudio.Model
 
 		#region Concrete Classes
 		public sealed partial class InlineExpression : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.INonReferenceInlineExpressionWidget {
+			private static readonly Func<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleGetter;
+			private static readonly Func<InlineExpression, string> _exampleGetter;
+			private static readonly Func<InlineExpression, AbstractExpression> _valueGetter;
+			private static readonly Action<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleSetter;
+			private static readonly Action<InlineExpression, string> _exampleSetter;
+			private static readonly Action<InlineExpression, AbstractExpression> _valueSetter;
+			public static readonly PropertyMetadata ValuePropertyMetadata;
+			public static readonly PropertyMetadata StylePropertyMetadata;
+			public static readonly PropertyMetadata ExamplePropertyMetadata;
+			public static readonly CollectionMetadata ValueCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<InlineExpression> ValuePropertyDescriptor;
+			public static readonly PropertyDescriptors.EnumPropertyDescriptor<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle> StylePropertyDescriptor;
+			public static readonly PropertyDescriptors.StringPropertyDescriptor<InlineExpression> ExamplePropertyDescriptor;
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			static InlineExpression() {
 				_styleGetter = delegate(InlineExpression obj) { return obj._style; };
 				_styleSetter = delegate(InlineExpression obj, BridaNia.Model.Implementation.Enumerations.TutorialStyle val) { obj._style = val; };
@@ -29,7 +44,7 @@ namespace ServiceStudio.Model
 				ExamplePropertyMetadata = new PropertyMetadata("Example", null, false, global::System.String.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_valueGetter = delegate(InlineExpression obj) { return obj._value; };
 				_valueSetter = delegate(InlineExpression obj, ServiceStudio.Expressions.AbstractExpression val) { obj._value = val; };
-				ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TutorialWidgets_InlineExpression_Value, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Value, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<InlineExpression, ServiceStudio.Expressions.AbstractExpression> _valueGetterFunc = delegate(InlineExpression obj) { return obj.Value; };
 				Func<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleGetterFunc = delegate(InlineExpression obj) { return obj.Style; };
 				Action<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleSetterFunc = delegate(InlineExpression obj, BridaNia.Model.Implementation.Enumerations.TutorialStyle val) { obj.Style = val; };
@@ -38,7 +53,7 @@ namespace ServiceStudio.Model
 				ValuePropertyDescriptor = new ExpressionPropertyDescriptor<InlineExpression>(
 					new RuntimeModel.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BinaryExpression, "Value", "Expression", null, null, false, false, false, true, true, false, false, delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; }, null),
 					(o) => ValuePropertyMetadata,
-					_valueGetterFunc, null, null, BridaNia.Model.Implementation.CollectionIndex.TutorialWidgets_InlineExpression_Value, ValuePropertyMetadata, false
+					_valueGetterFunc, null, null, BridaNia.Model.Implementation.CollectionIndex.Value, ValuePropertyMetadata, false
 				);
 				StylePropertyDescriptor = new RuntimeModel.PropertyDescriptors.EnumPropertyDescriptor<InlineExpression, BridaNia.Model.Implementation.Enumerations.TutorialStyle>(
 					new RuntimeModel.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "Style", "Style Classes", null, null, false, false, false, true, true, false, false, delegate(ServiceStudio.Model.Interfaces.IObject obj) { return (BridaNia.Model.Implementation.Enumerations.TutorialStyle)((InlineExpression)obj).StyleDefaultValue; }, null),
@@ -204,7 +219,7 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// Text resources are visited only for a non-null value that actually carries
 				// translation resources.
-				if (this.Value != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.TextResource, ValuePropertyMetadata.Name, this.Value))
+				if (this.Value != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, ValuePropertyMetadata.Name, this.Value))
 					Value.ApplyToTextResources(action);
 			}
 			public sealed override ServiceStudio.Scope.ScopeEntry AsScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context) { return new InlineExpressionScopeEntry(parent, context, this); }
@@ -254,6 +269,13 @@ namespace ServiceStudio.Model
 		}
 
 		public sealed partial class Link : TutorialWidgets.AbstractLink {
+			private AbstractExpression _url;
+			private static readonly Func<Link, AbstractExpression> _urlGetter;
+			private static readonly Action<Link, AbstractExpression> _urlSetter;
+			public static readonly PropertyMetadata URLPropertyMetadata;
+			public static readonly CollectionMetadata URLCollectionMetadata;
+			public static readonly ExpressionPropertyDescriptor<Link> URLPropertyDescriptor;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			public sealed override TutorialWidgets.AbstractLinkKind AbstractLinkKind { get { return TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>.Instance; } }
 			/// <summary>
 			/// Assigning the same instance again is a no-op: no undo record and no update event.
@@ -357,11 +379,11 @@ namespace ServiceStudio.Model
 			protected sealed override void AddExpression(ServiceStudio.Expressions.AbstractExpression child) {
 				// The URL slot holds at most one expression: adding expects it to be empty and
 				// removing expects it to be set, and these checks are debug-only.
-				if (child.AssociatedProperty.AsPropertyDescriptor == URLPropertyDescriptor) { DebugExtensions.MustNotBeSet(URL); SetURL(child, SetReason.PropertyChanged); OnAfterChildAdded(child); }
+				if (child.AssociatedProperty.AsPropertyDescriptor == URLPropertyDescriptor) { global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(URL); SetURL(child, SetReason.PropertyChanged); OnAfterChildAdded(child); }
 				else { base.AddExpression(child); }
 			}
 			protected sealed override void RemoveExpression(ServiceStudio.Expressions.AbstractExpression child) {
-				if (child.AssociatedProperty.AsPropertyDescriptor == URLPropertyDescriptor) { DebugExtensions.MustBeSet(URL); SetURL(null, SetReason.PropertyChanged); }
+				if (child.AssociatedProperty.AsPropertyDescriptor == URLPropertyDescriptor) { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(URL); SetURL(null, SetReason.PropertyChanged); }
 				else { base.RemoveExpression(child); }
 			}
 			protected sealed override CollectionMetadata GetExpressionCollectionId(ServiceStudio.Expressions.AbstractExpression child) {
@@ -385,12 +407,12 @@ namespace ServiceStudio.Model
 				URLPropertyMetadata = new PropertyMetadata("URL", null, false, global::System.String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_urlGetter = delegate(Link obj) { return obj._url; };
 				_urlSetter = delegate(Link obj, ServiceStudio.Expressions.AbstractExpression val) { obj._url = val; };
-				URLCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TutorialWidgets_Link_URL, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				URLCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.URL, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<Link, ServiceStudio.Expressions.AbstractExpression> _urlGetterFunc = delegate(Link obj) { return obj.URL; };
 				URLPropertyDescriptor = new ExpressionPropertyDescriptor<Link>(
 					new RuntimeModel.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BinaryExpression, "URL", "URL", null, null, false, false, false, true, true, false, false, delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; }, null),
 					(o) => URLPropertyMetadata,
-					_urlGetterFunc, null, null, BridaNia.Model.Implementation.CollectionIndex.TutorialWidgets_Link_URL, URLPropertyMetadata, false
+					_urlGetterFunc, null, null, BridaNia.Model.Implementation.CollectionIndex.URL, URLPropertyMetadata, false
 				);
 			}
 			public Link(ScriptNodes.Task parent) : this((IParent<AbstractTopLevelWidget>) parent) { }

@@ -45,10 +45,10 @@ namespace ServiceStudio.Model
             /// Only changes to the items collection are passed on as widget collection updates;
             /// others stop at the base handling.
             /// </summary>
-            protected override void InnerOnAfterCollectionUpdate(CollectionMetadata collection, BridaNia.Model.Implementation.UpdateReason reason)
+            protected override void InnerOnAfterCollectionUpdate(CollectionMetadata collection, global::ServiceStudio.Model.UpdateReason reason)
             {
                 base.InnerOnAfterCollectionUpdate(collection, reason);
-                if ((collection == this.ItemsCollectionMetadata))
+                if ((collection == ItemsCollectionMetadata))
                 {
                     WidgetExtensions.OnWidgetCollectionUpdated(this, reason);
                 }

@@ -63,6 +63,10 @@ namespace ServiceStudio.Model
 
         public sealed partial class SubTask: global::ServiceStudio.Model.AbstractTutorialWidget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IContentObject, ITopLevelTutorialWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IObjectWithTaskValidations, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<ScriptFlows.TaskPreparation>, IParent<ScriptFlows.TaskValidations>, IParent<TutorialWidgets.AbstractTopLevelWidget>, IParent<Variables.LocalVariable>
         {
+            public static readonly NamePropertyDescriptor<SubTask> NamePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             
 
 
@@ -305,13 +309,13 @@ public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObj
                 obj._childWidgets = val;
             };
 
-            public readonly static CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(CollectionIndex.TutorialWidgets_SubTask_LocalVariables, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, true, false, false, false, false, false);
+            public readonly static CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(CollectionIndex.LocalVariables, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, true, false, false, false, false, false);
 
-            public readonly static CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(CollectionIndex.TutorialWidgets_SubTask_Preparation, null, false, false, true, true, true, true, false, null, "Tutorials", false, typeof(ScriptFlows.TaskPreparation.Kind), false, false, false, false, false, false, false, false, false, false);
+            public readonly static CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(CollectionIndex.Preparation, null, false, false, true, true, true, true, false, null, "Tutorials", false, typeof(ScriptFlows.TaskPreparation.Kind), false, false, false, false, false, false, false, false, false, false);
 
-            public readonly static CollectionMetadata TaskValidationsCollectionMetadata = new CollectionMetadata(CollectionIndex.TutorialWidgets_SubTask_TaskValidations, null, false, false, true, true, true, true, false, null, "Tutorials", false, typeof(ScriptFlows.TaskValidations.Kind), false, false, false, false, false, false, false, false, false, false);
+            public readonly static CollectionMetadata TaskValidationsCollectionMetadata = new CollectionMetadata(CollectionIndex.TaskValidations, null, false, false, true, true, true, true, false, null, "Tutorials", false, typeof(ScriptFlows.TaskValidations.Kind), false, false, false, false, false, false, false, false, false, false);
 
-            public readonly static CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.TutorialWidgets_SubTask_ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(TutorialWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            public readonly static CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(TutorialWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
             static SubTask()
             {
                 // Name edits go through SetName, so the same checks and change events apply as for
@@ -434,19 +438,19 @@ public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObj
                 base.InnerLoadChildren(loader);
 
                 if (loader.ShouldLoad(LocalVariablesCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.TutorialWidgets_SubTask_LocalVariables);
+                    loader.LoadChildren(this, CollectionIndex.LocalVariables);
                 }
 
                 if (loader.ShouldLoad(PreparationCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.TutorialWidgets_SubTask_Preparation);
+                    loader.LoadChildren(this, CollectionIndex.Preparation);
                 }
 
                 if (loader.ShouldLoad(TaskValidationsCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.TutorialWidgets_SubTask_TaskValidations);
+                    loader.LoadChildren(this, CollectionIndex.TaskValidations);
                 }
 
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.TutorialWidgets_SubTask_ChildWidgets);
+                    loader.LoadChildren(this, CollectionIndex.ChildWidgets);
                 }
             }
 
@@ -628,10 +632,10 @@ public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObj
                     // NamePropertyDescriptor are not picked up.
                     if (specificProperties == null) {
                         specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>() { NamePropertyDescriptor,
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.TutorialWidgets_SubTask_LocalVariables, "LocalVariables"),
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.TutorialWidgets_SubTask_Preparation, "Preparation"),
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.TutorialWidgets_SubTask_TaskValidations, "TaskValidations"),
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.TutorialWidgets_SubTask_ChildWidgets, "ChildWidgets") };
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.LocalVariables, "LocalVariables"),
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.TaskValidations, "TaskValidations"),
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets") };
                     }
 
                     return specificProperties;

@@ -30,6 +30,13 @@ namespace ServiceStudio.Model
     {
     public sealed partial class SubTasksContainer : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, IParent<TutorialWidgets.SubTask>
     {
+    private ISSSequence<SubTask> _subTasks;
+    private static readonly Func<SubTasksContainer, ISSSequence<SubTask>> _subTasksGetter;
+    private static readonly Action<SubTasksContainer, ISSSequence<SubTask>> _subTasksSetter;
+    public static readonly CollectionMetadata SubTasksCollectionMetadata;
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     [DebuggerNonUserCode]
 protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
     {
@@ -679,6 +686,8 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 
     public sealed partial class Text : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.ITextWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetWithEditableText
     {
+                    private string _value;
+                    private IEnumerable<PropertyDescriptor> properties;
             
                     public sealed override TutorialWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind  => TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.Text.Kind>.Instance;
                     

@@ -24,6 +24,7 @@ public static partial class TutorialWidgets
 {
   public sealed partial class Image : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
   {
+    private IEnumerable<PropertyDescriptor> properties;
     public override sealed AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractTopLevelWidgetKind<TutorialWidgets.Image.Kind>.Instance; } }
   
     #region Reference 'ActualImage': Image (Image)
@@ -535,7 +536,7 @@ public static partial class TutorialWidgets
           getter: obj => obj.Width,
           null,
           null,
-          collectionIndex: CollectionIndex.ImageWidth, 
+          collectionIndex: CollectionIndex.Width, 
           property: WidthPropertyMetadata,
           isMandatory: false);
       HeightPropertyDescriptor = new ExpressionPropertyDescriptor<TutorialWidgets.Image>( 
@@ -557,11 +558,11 @@ public static partial class TutorialWidgets
           getter: obj => obj.Height,
           null,
           null,
-          collectionIndex: CollectionIndex.ImageHeight, 
+          collectionIndex: CollectionIndex.Height, 
           property: HeightPropertyMetadata,
           isMandatory: false);
       WidthCollectionMetadata = new CollectionMetadata(
-          CollectionIndex.ImageWidth,
+          CollectionIndex.Width,
           "Width",
           false, false, false, true, false, false, false,
           null,
@@ -570,7 +571,7 @@ public static partial class TutorialWidgets
           typeof(AbstractExpressionKind),
           false, false, false, false, false, false, false, false, false, false);
       HeightCollectionMetadata = new CollectionMetadata(
-          CollectionIndex.ImageHeight,
+          CollectionIndex.Height,
           "Height",
           false, false, false, true, false, false, false,
           null,
@@ -685,6 +686,9 @@ public static partial class TutorialWidgets
   
   public sealed partial class IfBranch : AbstractTutorialWidget, ServiceStudio.Model.Interfaces.ITopLevelTutorialWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IIfBranchWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IExpandableWidget
   {
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
     #region Property Collection
     protected override List<IPropertyDescriptor> SpecificPropertyCollection { get {
       if (specificProperties == null) {

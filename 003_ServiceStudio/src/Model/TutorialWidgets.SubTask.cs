@@ -33,15 +33,6 @@ namespace ServiceStudio.Model {
                     yield return TaskValidationsCollectionMetadata;
                     yield return ChildWidgetsCollectionMetadata;
                 }
-
-                /// <summary>
-                /// Exposes custom style and name; the name property matches the writable name the
-                /// sub-task declares through IObjectWithWritableName.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDescriptors() {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                }
             }
         }
     }

@@ -25,12 +25,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Identifiers;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
@@ -57,7 +55,10 @@ using ServiceStudio.UserSettings;
         /// Defines the properties that all kind of Container Widgets must have.
         /// </summary>
         public abstract partial class AbstractContainer : AbstractTopLevelWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IParent<AbstractTopLevelWidget>
-        {        
+        {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;        
             /// <summary>Resolves the AbstractTopLevelWidgetKind as an AbstractContainerKind</summary>
             /// <value>Reference to the AbstractContainerKind for this Element</value>
             public abstract AbstractContainerKind AbstractContainerKind { get; }
@@ -166,7 +167,7 @@ using ServiceStudio.UserSettings;
                     // Before the load, the collection must still be the shared read-only empty
                     // sequence. Once the feature flag is on, a collection whose index may hold
                     // system objects may already be a writable sequence.
-                    if(!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
                     }
@@ -454,7 +455,8 @@ using ServiceStudio.UserSettings;
         /// Defines the properties that all kind of Link Widgets must have.
         /// </summary>
         public abstract partial class AbstractLink : AbstractTopLevelWidget, IHtmlElementWidget
-        {        
+        {
+            private IEnumerable<PropertyDescriptor> properties;        
             /// <summary>Resolves the AbstractTopLevelWidgetKind as an AbstractLinkKind</summary>
             /// <value>Reference to the AbstractLinkKind for this Element</value>
             public abstract AbstractLinkKind AbstractLinkKind { get; }
@@ -901,7 +903,7 @@ using ServiceStudio.UserSettings;
                 base.ApplyToTextResources(action);
                 // Text resources are visited only when a Value exists and its kind reports
                 // translation resources for this property.
-                if(Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.ESpaceText, "Value" , Value))
+                if(Value != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value" , Value))
                 {
                     Value.ApplyToTextResources(action);
                 }   

@@ -8,6 +8,8 @@ namespace ServiceStudio.Model
         CastOK,
         CastWarning,
         CastError,
-        CastInvalidRecords
+        CastInvalidRecords,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        CastSuccess = 4,
     }
 }

@@ -14,6 +14,9 @@ namespace ServiceStudio.Model
         AllowWarnings = 1,
         AllowImplicitCasts = 1 << 1,
         AllowSubtypingConversions = 1 << 2,
-        AllowImplicitCastsInSubtypingConversions = 1 << 3
+        AllowImplicitCastsInSubtypingConversions = 1 << 3,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        AllowAnonAndNamedRecordConversions = 1 << 4,
+        AllowBasicTypeToIdentifierConversion = 1 << 5,
     }
 }

@@ -44,6 +44,48 @@ namespace ServiceStudio.Model {
     /// </summary>
     public sealed partial class TypeConversion : AbstractObject, IIntermediateObject, IParent<AttributeMapping>,
                           IParent<AbstractMetadata>, IObjectWithPropertiesReferedByName {
+        private static readonly Func<TypeConversion, ISSSequence<AttributeMapping>> _attributesMappingsGetter = obj => obj._attributesMappings;
+        private static readonly Func<TypeConversion, bool> _isListConversionGetter = obj => obj._isListConversion;
+        private static readonly Func<TypeConversion, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
+        private static readonly Func<TypeConversion, PreviousValue> _previousSourceElementTypeValueGetter = obj => obj._previousSourceElementTypeValue;
+        private static readonly Func<TypeConversion, PreviousValue> _previousTargetElementTypeValueGetter = obj => obj._previousTargetElementTypeValue;
+        private static readonly Func<TypeConversion, AbstractType> _sourceElementTypeGetter = obj => obj._sourceElementType;
+        private static readonly Func<TypeConversion, AbstractType> _targetElementTypeGetter = obj => obj._targetElementType;
+        private static readonly Func<TypeConversion, bool> _useImplicitConversionGetter = obj => obj._useImplicitConversion;
+        private static readonly Action<TypeConversion, ISSSequence<AttributeMapping>> _attributesMappingsSetter = (obj, val) => obj._attributesMappings = val;
+        private static readonly Action<TypeConversion, bool> _isListConversionSetter = (obj, val) => obj._isListConversion = val;
+        private static readonly Action<TypeConversion, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
+        private static readonly Action<TypeConversion, PreviousValue> _previousSourceElementTypeValueSetter = (obj, val) => obj._previousSourceElementTypeValue = val;
+        private static readonly Action<TypeConversion, PreviousValue> _previousTargetElementTypeValueSetter = (obj, val) => obj._previousTargetElementTypeValue = val;
+        private static readonly Action<TypeConversion, AbstractType> _sourceElementTypeSetter = (obj, val) => obj._sourceElementType = val;
+        private static readonly Action<TypeConversion, AbstractType> _targetElementTypeSetter = (obj, val) => obj._targetElementType = val;
+        private static readonly Action<TypeConversion, bool> _useImplicitConversionSetter = (obj, val) => obj._useImplicitConversion = val;
+        public static readonly PropertyMetadata IsListConversionPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata PreviousSourceElementTypeValuePropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata PreviousTargetElementTypeValuePropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata SourceElementTypePropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata TargetElementTypePropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata UseImplicitConversionPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly CollectionMetadata AttributesMappingsCollectionMetadata; // assigned nowhere in the first commit
+        public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
+        public static readonly BooleanPropertyDescriptor<TypeConversion> IsListConversionPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousSourceElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousTargetElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptor<TypeConversion, AbstractType> SourceElementTypePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptor<TypeConversion, AbstractType> TargetElementTypePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly BooleanPropertyDescriptor<TypeConversion> UseImplicitConversionPropertyDescriptor; // assigned nowhere in the first commit
+        private bool _isListConversion;
+        private bool _useImplicitConversion;
+        private AbstractType _sourceElementType;
+        private PreviousValue _previousSourceElementTypeValue;
+        private AbstractType _targetElementType;
+        private PreviousValue _previousTargetElementTypeValue;
+        private ISSSequence<AttributeMapping> _attributesMappings;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         public sealed class Kind : AbstractObjectKind<Kind>, IIntermediateObjectKind {
             public override String TagName { get { return "TypeConversion"; } }
             public override string DisplayName { get { return "TypeConversion"; } }
@@ -376,7 +418,7 @@ namespace ServiceStudio.Model {
             var foreignObject = (TypeConversion)Match.ForeignObject;
             // Checks if the field 'AttributesMappings' in the foreign object equals the field 'AttributesMappings' in this object,
             // ignoring the location of new objects:
-            if (!Match.SkipProperty(AttributesMappingsCollectionIndex) &&
+            if (!Match.SkipProperty(CollectionIndex.AttributesMappings) &&
                 AttributesMappings != null) {
                 if (AttributesMappings.MergeOrderWith(foreignObject.AttributesMappings)) {
                     OnCollectionUpdate(AttributesMappingsCollectionMetadata, UpdateReason.ChildMoved);
@@ -384,7 +426,7 @@ namespace ServiceStudio.Model {
             }
             // Checks if the field 'Metadata' in the foreign object equals the field 'Metadata' in this object,
             // ignoring the location of new objects:
-            if (!Match.SkipProperty(MetadataCollectionIndex) &&
+            if (!Match.SkipProperty(CollectionIndex.Metadata) &&
                 Metadata != null) {
                 if (Metadata.MergeOrderWith(foreignObject.Metadata)) {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -401,9 +443,9 @@ namespace ServiceStudio.Model {
         // adding and removing elements
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case AttributesMappingsCollectionIndex:
+                case CollectionIndex.AttributesMappings:
                     return childKind == AbstractObjectKind<AttributeMapping.Kind>.Instance && childKind.IsAllowedIn(this);
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default:
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -411,9 +453,9 @@ namespace ServiceStudio.Model {
         }
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case AttributesMappingsCollectionIndex:
+                case CollectionIndex.AttributesMappings:
                     return _attributesMappings;
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return _metadata;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -422,7 +464,7 @@ namespace ServiceStudio.Model {
         // this method is called when we are about to load a batch of children...
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case AttributesMappingsCollectionIndex:
+                case CollectionIndex.AttributesMappings:
                     // a TypeConversion's collections are also read only, but we still allow deserializing things that
                     // are part of the system structure (this is needed for backwards compatibility)
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -443,7 +485,7 @@ namespace ServiceStudio.Model {
                         _attributesMappings.AddAll(previousValues);
                     }
                     break;
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     // a TypeConversion's collections are also read only, but we still allow deserializing things that
                     // are part of the system structure (this is needed for backwards compatibility)
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -471,9 +513,9 @@ namespace ServiceStudio.Model {
         }
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case AttributesMappingsCollectionIndex:
+                case CollectionIndex.AttributesMappings:
                     return AttributesMappings.IsEmpty();
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return Metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -655,10 +697,10 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(AttributesMappingsCollectionMetadata)) {
-                loader.LoadChildren(this, AttributesMappingsCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.AttributesMappings);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, MetadataCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 

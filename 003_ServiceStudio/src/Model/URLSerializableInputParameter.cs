@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 

@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.Common;
 using BridaNia;
 using ServiceStudio.Properties;
 using BridaNia.Model;

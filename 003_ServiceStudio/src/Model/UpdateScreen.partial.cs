@@ -9,7 +9,6 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimeCommon;
 
 using Visitor = ServiceStudio.Model.Logic.Visitors.Visitor;
 

@@ -11,8 +11,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Commands;
-using ServiceStudio.Collections;
-using ServiceStudio.Commands.LegacyIntelliWarp;
+using global::ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Common;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -256,7 +255,7 @@ namespace ServiceStudio.Model
                 // column count and width are zeroed to match the no-grid setting.
                 eSpace.GetAllChildrenOfType<AbstractTheme>().Apply(theme =>
                 {
-                    theme.UseGrid = GridType.NOGRID;
+                    theme.UseGrid = GridType.No;
                     theme.GridColumns = 0;
                     theme.ColumnWidth = 0;
                 });

@@ -9,12 +9,15 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 namespace ServiceStudio.Model 
 {
    public static partial class Flows
    {
       public sealed partial class UserAction
       {
+         private AbstractModelFolder _folder;
+         private IEnumerable<PropertyDescriptor> properties;
          /// <summary>
          /// Wraps the live Metadata collection through a delegate, so the sequence reads the
          /// current items rather than a snapshot.
@@ -176,7 +179,7 @@ namespace ServiceStudio.Model
                   var oldValue = _folder;
                   // The undo record is created before the field is written, so it can capture the
                   // previous value.
-                  ServiceStudio.Undo.Operations.CreateChangeField<UserAction, ServiceStudio.Model.AbstractModelFolder>(this, this._folderGetter, this._folderSetter, this.FolderPropertyDescriptor.PropertyCSharpType);
+                  ServiceStudio.Undo.Operations.CreateChangeField<UserAction, ServiceStudio.Model.AbstractModelFolder>(this, _folderGetter, _folderSetter, FolderPropertyDescriptor.PropertyCSharpType);
                   _folder = value;
                   // Adding the new referer before removing the old one keeps the action referenced
                   // at every point, even when the change is undone or redone.

@@ -222,6 +222,7 @@ namespace ServiceStudio.Model
     }
     public partial class UserException  // Introspection
     {
+        private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
         /// <summary>
         /// Built once per instance and cached; base properties come first, then the six declared
         /// here in a fixed order.
@@ -519,6 +520,7 @@ namespace ServiceStudio.Model
     }
     public partial class UserException // Specific Property collections
     {
+        private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
         protected override System.Collections.Generic.List<IPropertyDescriptor> SpecificPropertyCollection
         {
             get
@@ -541,6 +543,8 @@ namespace ServiceStudio.Model
     }
     public partial class UserException // Property collections
     {
+        private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+        private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
         protected override System.Collections.Generic.List<IPropertyDescriptor> PropertyCollection
         {
             get

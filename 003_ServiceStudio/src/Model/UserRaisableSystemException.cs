@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model
 {
-    public partial class UserRaisableSystemException
+    public partial class UserRaisableSystemException : BridaNia.Model.Logic.IException
     {
         /// <summary>
         /// The public model sees metadata through the IMetadata interface, while the list

@@ -7,16 +7,14 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Links;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Properties;
 using static ServiceStudio.Model.ScriptNodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -50,7 +48,7 @@ namespace ServiceStudio.Model
         [ContainsAmong(typeof(AbstractVariable))]
         [NoClassification]
         [CollectionMetadata(CollectionOptions.CopyPaste | CollectionOptions.Undo)]
-        private ISSSequence<GenericInputParameter> _inputParameters = new SSSequence<GenericInputParameter>();
+        private ISSSequence<GenericInputParameter> _inputParameters = new global::ServiceStudio.Model.Collections.SSSequence<GenericInputParameter>();
 
         /// <summary>
         /// Output parameters can also hold abort message and abort timeout elements, which input
@@ -59,12 +57,12 @@ namespace ServiceStudio.Model
         [ContainsAmong(typeof(AbstractVariable), typeof(AbortMessage), typeof(AbortTimeout))]
         [NoClassification]
         [CollectionMetadata(CollectionOptions.CopyPaste | CollectionOptions.Undo)]
-        private ISSSequence<GenericOutputParameter> _outputParameters = new SSSequence<GenericOutputParameter>();
+        private ISSSequence<GenericOutputParameter> _outputParameters = new global::ServiceStudio.Model.Collections.SSSequence<GenericOutputParameter>();
 
         [ContainsAmong(typeof(AbstractVariable))]
         [NoClassification]
         [CollectionMetadata(CollectionOptions.CopyPaste | CollectionOptions.Undo)]
-        private ISSSequence<LocalVariable> _localVariables = new SSSequence<LocalVariable>();
+        private ISSSequence<LocalVariable> _localVariables = new global::ServiceStudio.Model.Collections.SSSequence<LocalVariable>();
 
         private bool _hasValidationsValueIsValid = false;
 

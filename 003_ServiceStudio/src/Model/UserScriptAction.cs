@@ -19,6 +19,7 @@ namespace ServiceStudio.Model {
         /// Represents an action
         /// </summary>
         public sealed partial class UserScriptAction : AbstractScriptActionFlow, IExecuteScriptActionTarget, IAction, ICallable, IInputParametersProvider, IReferedByName, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<LocalVariable> {
+            private Icon icon; // cached effective icon (see GetEffectiveIcon)
             #region Object back-end
 
             #region Fields
@@ -122,7 +123,7 @@ namespace ServiceStudio.Model {
             /// Collection metadata for <see cref="UserScriptAction.LocalVariables"/>
             /// </summary>
             public static readonly new CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.LocalVariable, "LocalVariables",
+                CollectionIndex.LocalVariables, "LocalVariables",
                 false, false, true, false, true, true, false,
                 null, "All", false,
                 typeof(LocalVariable.Kind),
@@ -144,11 +145,11 @@ namespace ServiceStudio.Model {
                         // sequence set up in the constructor. With it on, it may also be a
                         // writable list, provided this collection index is one that may contain
                         // system objects.
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                         }
                         else {
-                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         // The empty case is the usual one: the constructor left a shared empty
                         // sequence, which is replaced so that loaded items can be added.
@@ -157,7 +158,7 @@ namespace ServiceStudio.Model {
                         }
                         else {
                             //This can only happen for system types or struct copies
-                            DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
                             // Existing items are kept and put ahead of the loaded ones. The new
                             // sequence is sized to hold both. Example: 2 items already present and
                             // a capacity of 3 give room for 5.
@@ -169,18 +170,18 @@ namespace ServiceStudio.Model {
                         }
                         break;
                     case CollectionIndex.OutputParameters:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
                         }
                         else {
-                            DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         if (Collections.IsEmpty(_outputParameters)) {
                             _outputParameters = Collections.CreateSSSequence<GenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity);
                         }
                         else {
                             //This can only happen for system types or struct copies
-                            DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_outputParameters.All(x => x.FromSystemStructure));
                             // Same merge as for input parameters. Existing output parameters keep
                             // their places at the front, and the capacity grows by their count.
                             ISSSequence<GenericOutputParameter> currentOutputParameters = _outputParameters;
@@ -188,19 +189,19 @@ namespace ServiceStudio.Model {
                             _outputParameters.AddAll(currentOutputParameters);
                         }
                         break;
-                    case CollectionIndex.LocalVariable:
-                        if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
+                    case CollectionIndex.LocalVariables:
+                        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly);
                         }
                         else {
-                            DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         if (Collections.IsEmpty(_localVariables)) {
                             _localVariables = Collections.CreateSSSequence<LocalVariable>(this, LocalVariablesCollectionMetadata, capacity);
                         }
                         else {
                             //This can only happen for system types or struct copies
-                            DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_localVariables.All(x => x.FromSystemStructure));
                             // Same merge as for input parameters. Existing local variables stay in
                             // front, and the new sequence is sized for them plus the loaded ones.
                             ISSSequence<LocalVariable> currentLocalVariables = _localVariables;
@@ -224,7 +225,7 @@ namespace ServiceStudio.Model {
                         return Collections.IsEmpty(this.InputParameters);
                     case CollectionIndex.OutputParameters:
                         return Collections.IsEmpty(this.OutputParameters);
-                    case CollectionIndex.LocalVariable:
+                    case CollectionIndex.LocalVariables:
                         return Collections.IsEmpty(this.LocalVariables);
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);
@@ -244,7 +245,7 @@ namespace ServiceStudio.Model {
                     this.InputParameters = Collections.Initialize(this.InputParameters, this, InputParametersCollectionMetadata);
                     // Add is expected to succeed. A false result, for example from a duplicate
                     // child, fails the debug check.
-                    DebugExtensions.AndCheckResult(this.InputParameters.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.InputParameters.Add(child));
                 });
                 // The after-add hook runs before the collection update is raised, so listeners see
                 // a child that is already fully attached.
@@ -255,7 +256,7 @@ namespace ServiceStudio.Model {
             void IParent<GenericInputParameter>.RemoveChild(GenericInputParameter child) {
                 // The index is taken before removal because the after-remove hook needs the old
                 // position. A child not in the list fails the debug check.
-                int indexInParent = DebugExtensions.AndCheckResult(this.InputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.InputParameters.IndexOf(child));
                 // Removal is never treated as lazy loading, so the scope-cache handling always
                 // applies.
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
@@ -293,7 +294,7 @@ namespace ServiceStudio.Model {
             void IParent<GenericOutputParameter>.AddChild(GenericOutputParameter child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     this.OutputParameters = Collections.Initialize(this.OutputParameters, this, OutputParametersCollectionMetadata);
-                    DebugExtensions.AndCheckResult(this.OutputParameters.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.OutputParameters.Add(child));
                 });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -304,7 +305,7 @@ namespace ServiceStudio.Model {
             /// scope-cache wrapper, raise the update, then call the hook with the old index.
             /// </summary>
             void IParent<GenericOutputParameter>.RemoveChild(GenericOutputParameter child) {
-                int indexInParent = DebugExtensions.AndCheckResult(this.OutputParameters.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.OutputParameters.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.OutputParameters.RemoveAt(indexInParent);
                 });
@@ -335,7 +336,7 @@ namespace ServiceStudio.Model {
             void IParent<LocalVariable>.AddChild(LocalVariable child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     this.LocalVariables = Collections.Initialize(this.LocalVariables, this, LocalVariablesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(this.LocalVariables.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.LocalVariables.Add(child));
                 });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(LocalVariablesCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -345,7 +346,7 @@ namespace ServiceStudio.Model {
             /// Same order as removing an input parameter, applied to local variables.
             /// </summary>
             void IParent<LocalVariable>.RemoveChild(LocalVariable child) {
-                int indexInParent = DebugExtensions.AndCheckResult(this.LocalVariables.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.LocalVariables.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.LocalVariables.RemoveAt(indexInParent);
                 });
@@ -406,12 +407,12 @@ namespace ServiceStudio.Model {
             /// </summary>
             private UserScriptAction(ObjectKey key)
                 : base(key) {
-                this._inputParameters = BridaNia.Model.Implementation.Collections.EmptySequence<GenericInputParameter>();
-                this._outputParameters = BridaNia.Model.Implementation.Collections.EmptySequence<GenericOutputParameter>();
-                this._localVariables = BridaNia.Model.Implementation.Collections.EmptySequence<LocalVariable>();
+                this._inputParameters = global::ServiceStudio.Model.Collections.EmptySequence<GenericInputParameter>();
+                this._outputParameters = global::ServiceStudio.Model.Collections.EmptySequence<GenericOutputParameter>();
+                this._localVariables = global::ServiceStudio.Model.Collections.EmptySequence<LocalVariable>();
                 // Both icons start empty rather than null.
                 this.icon = Icon.Empty;
-                this.validationsIcon = Icon.Empty;
+                validationsIcon = Icon.Empty;
             }
             
             /// <inheritdoc />

@@ -25,6 +25,9 @@ namespace ServiceStudio.Model
         public sealed partial class ValidRuntimeProperty : Variables.AbstractValidRuntimeProperty,
             IReferenceableElement, IParent<AbstractMetadata>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             CollectionMetadata IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
             {
                 return MetadataCollectionMetadata;
@@ -66,7 +69,7 @@ namespace ServiceStudio.Model
             // ---------------------------------------
             public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata
             (
-                BridaNia.Model.Implementation.CollectionIndex.ValidRuntimePropertyMetadata, null, false, false, true, false, false, false, false, null,
+                BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null,
                 "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false
             );
 
@@ -119,7 +122,7 @@ namespace ServiceStudio.Model
             protected override void InnerLoadChildren(IXmlDeserializer loader)
             {
                 base.InnerLoadChildren(loader);
-                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ValidRuntimePropertyMetadata);
+                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
             }
 
 
@@ -212,7 +215,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>
                                                 {
-                                                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ValidRuntimePropertyMetadata,
+                                                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata,
                                                                                           "Metadata")
                                                 };
                     }

@@ -23,6 +23,23 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Validate : AbstractNode, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
+			private ISSSequence<AbstractMetadata> _metadata;
+			private AbstractExpression _condition;
+			private static readonly Func<Validate, string> _labelGetter;
+			private static readonly Func<Validate, ISSSequence<AbstractMetadata>> _metadataGetter;
+			private static readonly Func<Validate, AbstractExpression> _conditionGetter;
+			private static readonly Action<Validate, string> _labelSetter;
+			private static readonly Action<Validate, ISSSequence<AbstractMetadata>> _metadataSetter;
+			private static readonly Action<Validate, AbstractExpression> _conditionSetter;
+			public static readonly PropertyMetadata LabelPropertyMetadata;
+			public static readonly PropertyMetadata ConditionPropertyMetadata;
+			public static readonly Model.CollectionMetadata MetadataCollectionMetadata;
+			public static readonly Model.CollectionMetadata ConditionCollectionMetadata;
+			public static readonly StringPropertyDescriptor<Validate> LabelPropertyDescriptor;
+			public static readonly ExpressionPropertyDescriptor<Validate> ConditionPropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			[DebuggerNonUserCode]
 			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
 			{
@@ -508,7 +525,7 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// The condition's texts are visited only when it is set and its kind declares
 				// translatable expression text.
-				if (Condition != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.ExpressionText, "Condition", Condition))
+				if (Condition != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Condition", Condition))
 				{
 					Condition.ApplyToTextResources(action);
 				}

@@ -6,7 +6,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Identifiers;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -19,6 +18,7 @@ namespace ServiceStudio.Model {
     public static partial class ScriptNodes {
         public sealed partial class Validate : AbstractNode, IObjectWithWritableLabel {
             public sealed partial class Kind : AbstractNodeKind<ScriptNodes.Validate.Kind> {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// Tag used to identify this node kind; changing it alters how saved nodes are
                 /// matched on load.

@@ -29,6 +29,8 @@ namespace ServiceStudio.Model {
   public static partial class ScriptNodes {
     [SuppressMessage("Microsoft.Naming", "CA1724:TypeNamesShouldNotMatchNamespaces")]
     public sealed partial class Validate : AbstractNode, IObjectWithWritableLabel {
+      private string _label;
+      private IEnumerable<PropertyDescriptor> properties;
       public sealed override AbstractNodeKind AbstractNodeKind {
         get { return AbstractNodeKind<Kind>.Instance; }
       }

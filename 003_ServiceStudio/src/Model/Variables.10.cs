@@ -11,7 +11,6 @@ using System.Collections;
 using ServiceStudio.DragDrop;
 
 using IIntermediateObject = ServiceStudio.Model.Interfaces.IIntermediateObject;
-using ServiceStudio.FeatureManagement;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
 using BridaNia.Model.Implementation;
@@ -26,6 +25,8 @@ namespace ServiceStudio.Model
 	{
         public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IOutputParameter, BridaNia.Model.IOutputParameterSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IParameter, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IReferedByName
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Built once per closed type under a type-wide lock and then shared. The cached list
             /// holds the inherited descriptors in a fixed order, then the specific ones, then any
@@ -112,6 +113,16 @@ namespace ServiceStudio.Model
         
         public sealed partial class JSInputParameter : AbstractInputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IInputParameter, BridaNia.Model.IInputParameterSignature, ServiceStudio.Model.Interfaces.IInputParameter, ServiceStudio.Model.Interfaces.IInputOrReferenceParameter, ServiceStudio.Model.Interfaces.IArgumentParameter, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IInputOrOutputParameter, ServiceStudio.Model.Interfaces.IParameter, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
+            private ISSSequence<AbstractMetadata> _metadata;
+            private AbstractType _type;
+            private PreviousValue _previousTypeValue;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private AbstractModelFolder _folder;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// The API setter goes through TryCast, so a value that is not an AbstractType is
             /// handled by TryCast with "DataType" as the property name. The value never reaches

@@ -27,6 +27,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSInputParameter : AbstractInputParameter, IObjectWithModelFolder, IReferer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
             {
                 return new JSInputParameterScopeEntry(parent, context, this);
@@ -143,7 +146,7 @@ namespace ServiceStudio.Model
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
 							FolderPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.JSOutputParameter_Metadata, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;
@@ -243,6 +246,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class JSOutputParameter : AbstractOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IParameterSignature, BridaNia.Model.IOutputParameter, ISSSerializable, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IObjectWithModelFolder, IReferer
         {
+            private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
             {
                 get
@@ -752,7 +756,7 @@ namespace ServiceStudio.Model
 
                 // A null metadata sequence is skipped, while the foreign sequence is not checked
                 // here.
-                if (!Match.SkipProperty(CollectionIndex.JSOutputParameter_Metadata) && Metadata != null)
+                if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null)
                 {
                     if (Metadata.MergeOrderWith(foreignObject.Metadata))
                         OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -778,14 +782,14 @@ namespace ServiceStudio.Model
             {
                 // The metadata collection accepts only metadata kinds that are allowed in this
                 // parameter. Every other collection is handled by the base class.
-                if (collectionIndex == CollectionIndex.JSOutputParameter_Metadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == CollectionIndex.JSOutputParameter_Metadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return _metadata;
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
@@ -793,7 +797,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == CollectionIndex.JSOutputParameter_Metadata)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // With this feature on, the collection may already be writable when it can
                     // hold system objects. Otherwise it must still be the read-only placeholder

@@ -9,13 +9,11 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Plugins;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -35,8 +33,6 @@ namespace ServiceStudio.Model
     using StringUtils = BridaNia.RuntimeCommon.StringUtils;
     using Conditional = System.Diagnostics.ConditionalAttribute;
     using DebuggerNonUserCode = System.Diagnostics.DebuggerNonUserCodeAttribute;
-    using Plugins = ServiceStudio.Plugins;
-    using UIServices = ServiceStudio.Plugins.UIServices;
 
     /// <summary>
     /// Contains the nested classes that can host <see cref="IScopedVariable" /> objects.
@@ -65,13 +61,13 @@ namespace ServiceStudio.Model
                 // PreviousTypeValue is merged before Type on purpose. The Type branch below may
                 // overwrite it with a fresh PreviousValue when the foreign type cannot be resolved
                 // locally, and that value must not be clobbered afterwards.
-                if (MergeExtensions.SkipProperty(this.Match, this.PreviousTypeValuePropertyMetadata))
-                    skippedProperties.Add(this.PreviousTypeValuePropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, PreviousTypeValuePropertyMetadata))
+                    skippedProperties.Add(PreviousTypeValuePropertyMetadata);
                 else
                     this.SetPreviousTypeValue(foreignObject.PreviousTypeValue, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.TypePropertyMetadata))
-                    skippedProperties.Add(this.TypePropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, TypePropertyMetadata))
+                    skippedProperties.Add(TypePropertyMetadata);
                 else
                 {
                     // The foreign type belongs to the other model tree, so it has to be translated
@@ -95,33 +91,33 @@ namespace ServiceStudio.Model
                     this.SetType(localValue, SetReason.Merge);
                 }
 
-                if (MergeExtensions.SkipProperty(this.Match, this.CreatedByPropertyMetadata))
-                    skippedProperties.Add(this.CreatedByPropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, CreatedByPropertyMetadata))
+                    skippedProperties.Add(CreatedByPropertyMetadata);
                 else
                     this.SetCreatedBy(foreignObject.CreatedBy, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.LastModifiedByPropertyMetadata))
-                    skippedProperties.Add(this.LastModifiedByPropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, LastModifiedByPropertyMetadata))
+                    skippedProperties.Add(LastModifiedByPropertyMetadata);
                 else
                     this.SetLastModifiedBy(foreignObject.LastModifiedBy, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.LastModifiedDatePropertyMetadata))
-                    skippedProperties.Add(this.LastModifiedDatePropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, LastModifiedDatePropertyMetadata))
+                    skippedProperties.Add(LastModifiedDatePropertyMetadata);
                 else
                     this.SetLastModifiedDate(foreignObject.LastModifiedDate, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.LastMergedByPropertyMetadata))
-                    skippedProperties.Add(this.LastMergedByPropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, LastMergedByPropertyMetadata))
+                    skippedProperties.Add(LastMergedByPropertyMetadata);
                 else
                     this.SetLastMergedBy(foreignObject.LastMergedBy, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.LastMergedDatePropertyMetadata))
-                    skippedProperties.Add(this.LastMergedDatePropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, LastMergedDatePropertyMetadata))
+                    skippedProperties.Add(LastMergedDatePropertyMetadata);
                 else
                     this.SetLastMergedDate(foreignObject.LastMergedDate, SetReason.Merge);
 
-                if (MergeExtensions.SkipProperty(this.Match, this.FolderPropertyMetadata))
-                    skippedProperties.Add(this.FolderPropertyMetadata);
+                if (MergeExtensions.SkipProperty(this.Match, FolderPropertyMetadata))
+                    skippedProperties.Add(FolderPropertyMetadata);
                 else
                 {
                     var value = foreignObject.Folder;
@@ -138,7 +134,7 @@ namespace ServiceStudio.Model
             /// <inheritdoc/>
             public sealed override AbstractType VariableType => this.Type;
             /// <inheritdoc/>
-            public sealed override PropertyMetadata VariableTypePropertyMetadata => this.TypePropertyMetadata;
+            public sealed override PropertyMetadata VariableTypePropertyMetadata => TypePropertyMetadata;
 
             /// <inheritdoc/>
             public sealed override Scope.ScopeEntry AsScopeEntry(Scope.ScopeEntry parent, AbstractObject context) => new JSOutputParameterScopeEntry(parent, context, this);
@@ -229,8 +225,8 @@ namespace ServiceStudio.Model
                 // type is inferred only for interactive edits on an editable object whose type
                 // property is not read-only.
                 var typeProperty = ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.UseExecuteDuringLoadOrImportForAcknowledgeNewChildOnImporter ?
-                                   reason == SetReason.PropertyChanged && !this.IsReadOnly && !this.IsLoadingOrImporting && ! this.IsImporting && !this.PropertyIsReadOnly(this.TypePropertyDescriptor) :
-                                   reason == SetReason.PropertyChanged && !this.IsReadOnly && !this.IsLoadingOrImporting && !this.PropertyIsReadOnly(this.TypePropertyDescriptor);
+                                   reason == SetReason.PropertyChanged && !this.IsReadOnly && !this.IsLoadingOrImporting && ! this.IsImporting && !this.PropertyIsReadOnly(TypePropertyDescriptor) :
+                                   reason == SetReason.PropertyChanged && !this.IsReadOnly && !this.IsLoadingOrImporting && !this.PropertyIsReadOnly(TypePropertyDescriptor);
 
                 if (typeProperty)
                 {
@@ -349,7 +345,7 @@ namespace ServiceStudio.Model
 
                 // This is not safe, development can specify manually the types of variables
                 if (!this.TypeIsAllowedInProperty(this.Type))
-                    addMessage(new VerifyMessage(this, this.TypePropertyDescriptor, VerifyMessageId.InvalidPropertyValue_UnsupportedJSNodeOutputVariableType, this.Type.GetType().Name));
+                    addMessage(new VerifyMessage(this, TypePropertyDescriptor, VerifyMessageId.InvalidPropertyValue_UnsupportedJSNodeOutputVariableType, this.Type.GetType().Name));
             }
 
             /// <inheritdoc />
@@ -362,6 +358,7 @@ namespace ServiceStudio.Model
         [Serializable]
         public sealed partial class LocalVariable : Variables.AbstractScopedVariableWithDefaultValue, BridaNia.Model.ILocalVariable, IObjectWithTypeProperty
         {
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// The explicit ILocalVariable members forward to the public properties. This keeps
             /// their normalization, undo and write-lock behaviour.
@@ -499,8 +496,8 @@ namespace ServiceStudio.Model
                         // order matters: the undo step must see the previous value.
                         Operations.CreateChangeField(
                             this,
-                            this._descriptionGetter,
-                            this._descriptionSetter,
+                            _descriptionGetter,
+                            _descriptionSetter,
                             DescriptionPropertyDescriptor.PropertyCSharpType);
 
                         this._description = value;
@@ -537,8 +534,8 @@ namespace ServiceStudio.Model
                         var previousValue = _type;
                         Operations.CreateChangeField(
                             this,
-                            this._typeGetter,
-                            this._typeSetter,
+                            _typeGetter,
+                            _typeSetter,
                             TypePropertyDescriptor.PropertyCSharpType);
 
                         this._type = value;
@@ -599,8 +596,8 @@ namespace ServiceStudio.Model
 
                         Operations.CreateChangeField(
                             this,
-                            this._previousTypeValueGetter,
-                            this._previousTypeValueSetter,
+                            _previousTypeValueGetter,
+                            _previousTypeValueSetter,
                             PreviousTypeValuePropertyDescriptor.PropertyCSharpType);
 
                         this._previousTypeValue = value;
@@ -636,8 +633,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField(
                             this,
-                            this._createdByGetter,
-                            this._createdBySetter,
+                            _createdByGetter,
+                            _createdBySetter,
                             CreatedByPropertyDescriptor.PropertyCSharpType);
 
                         this._createdBy = value;
@@ -668,8 +665,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField(
                             this,
-                            this._lastModifiedByGetter,
-                            this._lastModifiedBySetter,
+                            _lastModifiedByGetter,
+                            _lastModifiedBySetter,
                             LastModifiedByPropertyDescriptor.PropertyCSharpType);
 
                         this._lastModifiedBy = value;
@@ -701,8 +698,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField(
                             this,
-                            this._lastModifiedDateGetter,
-                            this._lastModifiedDateSetter,
+                            _lastModifiedDateGetter,
+                            _lastModifiedDateSetter,
                             LastModifiedDatePropertyDescriptor.PropertyCSharpType);
 
                         this._lastModifiedDate = value;
@@ -733,8 +730,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField(
                             this,
-                            this._lastMergedByGetter,
-                            this._lastMergedBySetter,
+                            _lastMergedByGetter,
+                            _lastMergedBySetter,
                             LastMergedByPropertyDescriptor.PropertyCSharpType);
 
                         this._lastMergedBy = value;
@@ -764,8 +761,8 @@ namespace ServiceStudio.Model
                     {
                         Operations.CreateChangeField(
                             this,
-                            this._lastMergedDateGetter,
-                            this._lastMergedDateSetter,
+                            _lastMergedDateGetter,
+                            _lastMergedDateSetter,
                             LastMergedDatePropertyDescriptor.PropertyCSharpType);
 
                         this._lastMergedDate = value;

@@ -17,6 +17,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -24,6 +25,14 @@ namespace ServiceStudio.Model
     {
         public sealed partial class LocalVariable : IParent<AbstractMetadata>
         {
+            public static readonly DescriptionPropertyDescriptor<LocalVariable> DescriptionPropertyDescriptor;
+            public static readonly TypePropertyDescriptor<LocalVariable, AbstractType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<LocalVariable> PreviousTypeValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<LocalVariable> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<LocalVariable> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<LocalVariable> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<LocalVariable> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<LocalVariable> LastMergedDatePropertyDescriptor;
             #region IParent<Metadata,Metadata> Members
 
             [DebuggerNonUserCode]
@@ -282,6 +291,37 @@ namespace ServiceStudio.Model
             // Constructor for new objects
             public LocalVariable(TutorialWidgets.SubTask parent,
                                  string name) : this((IParent<LocalVariable>) parent, name) {}
+
+            // Constructor for new objects; the typed constructors above route through here.
+            public LocalVariable(IParent<LocalVariable> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            // Constructor for new objects whose key is already known.
+            [ModelAPIConstructor]
+            internal LocalVariable(IParent<LocalVariable> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
 
             /// <summary>
             /// This constructor starts with the shared empty sequence, so Metadata is never null

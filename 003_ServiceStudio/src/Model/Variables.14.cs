@@ -18,6 +18,9 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ReferenceGenericInputParameter : AbstractGenericInputParameter, ISignatureVisibleReferenceElement, IExtensionReferenceParameter, IInputParameterWithTestValue, IReferedByName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             // Called from Merge. Does not check for modifications
             internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties)
             {
@@ -37,7 +40,7 @@ namespace ServiceStudio.Model
                 {
                     // Foreign objects referenced inside the expression are remapped to their local
                     // counterparts through the match tree before being set here.
-                    Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignObject.TestValue,
+                    ServiceStudio.Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignObject.TestValue,
                                                                  (AbstractObject obj) => (AbstractObject)MatchTree.ForeignToLocal(obj));
 
                     // The merged expression takes over the foreign expression's match and points
@@ -184,6 +187,22 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ReferenceGenericOutputParameter : AbstractGenericOutputParameter, ISignatureVisibleReferenceElement, IExtensionReferenceParameter, IReferenceElementWithUsage
         {
+            private static readonly Func<ReferenceGenericOutputParameter, int> _indexGetter = obj => obj._index;
+            private static readonly Func<ReferenceGenericOutputParameter, ObjectKey> _originalKeyGetter = obj => obj._originalKey;
+            private static readonly Action<ReferenceGenericOutputParameter, int> _indexSetter = (obj, val) => obj._index = val;
+            private static readonly Action<ReferenceGenericOutputParameter, ObjectKey> _originalKeySetter = (obj, val) => obj._originalKey = val;
+            private int _index;
+            private ObjectKey _originalKey;
+            private bool _isUnused;
+            public static readonly PropertyMetadata IndexPropertyMetadata;
+            public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+            public static readonly PropertyMetadata IsUnusedPropertyMetadata;
+            public static readonly IntegerPropertyDescriptor<ReferenceGenericOutputParameter> IndexPropertyDescriptor;
+            public static readonly PropertyDescriptor<ReferenceGenericOutputParameter, ObjectKey> OriginalKeyPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public sealed override AbstractGenericOutputParameterKind AbstractGenericOutputParameterKind => AbstractGenericOutputParameterKind<ReferenceGenericOutputParameter.Kind>.Instance;
 
             // Field setters
@@ -417,17 +436,17 @@ namespace ServiceStudio.Model
             {
                 base.Serialize(writer);
 
-                if (writer.ShouldSerialize(this.IndexPropertyMetadata))
+                if (writer.ShouldSerialize(IndexPropertyMetadata))
                 {
                     writer.Write(_index);
                 }
-                if (writer.ShouldSerialize(this.OriginalKeyPropertyMetadata))
+                if (writer.ShouldSerialize(OriginalKeyPropertyMetadata))
                 {
                     writer.Write(_originalKey);
                 }
                 // Writes through the IsUnused getter, which computes the value if it is not
                 // cached, so the output is always a concrete bool.
-                if (writer.ShouldSerialize(this.IsUnusedPropertyMetadata))
+                if (writer.ShouldSerialize(IsUnusedPropertyMetadata))
                 {
                     writer.Write(IsUnused);
                 }
@@ -662,6 +681,7 @@ namespace ServiceStudio.Model
         ///</summary>
         public sealed partial class ReferenceProcessInput : AbstractProcessInput, ISignatureVisibleReferenceElement
         {
+            private ObjectKey _originalKey;
             public sealed override AbstractProcessInputKind AbstractProcessInputKind => AbstractProcessInputKind<ReferenceProcessInput.Kind>.Instance;
             /// <summary>
             /// Same pattern as the output parameter: equal values are ignored, and the undo entry

@@ -22,6 +22,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceSerializableInputParameter : AbstractSerializableInputParameter, ISignatureVisibleReferenceElement
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Hidden property
 
             static Func<ReferenceSerializableInputParameter, bool> _hiddenGetter = (ReferenceSerializableInputParameter obj) => { return obj._hidden; };
@@ -242,6 +245,12 @@ namespace ServiceStudio.Model
 
         public sealed partial class ReferenceSerializableOutputParameter : AbstractSerializableOutputParameter, ISignatureVisibleReferenceElement, IReferenceElementWithUsage
         {
+            private ObjectKey _originalKey;
+            private bool _isUnused;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// The kind is a shared singleton per class.
             /// </summary>

@@ -15,8 +15,11 @@ namespace ServiceStudio.Model
         /// Represents a parameter of a ScriptNodes.Task.
         /// This parameter will belong to a tree and cannot be shared with other tasks.
         /// </summary>
-        public sealed partial class ScriptTaskOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, Interfaces.IParent<AbstractMetadata>
+        public sealed partial class ScriptTaskOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, Interfaces.IParent<AbstractMetadata>, BridaNia.Model.IOutputParameter
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region IParameterSignature
 
             /// <summary>
@@ -657,6 +660,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, BridaNia.Model.IParameter
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region IParameterSignature
 
             /// <summary>

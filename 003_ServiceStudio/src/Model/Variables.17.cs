@@ -13,7 +13,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using BridaNia.C5;
+using C5;
 using BridaNia.MetaModel;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
         [ScopeEntryInfo("SerializableInputParameter")]
         public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, IParent<AbstractMetadata>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Constructor
 
@@ -46,7 +49,7 @@ namespace ServiceStudio.Model
                     // user-created was added to it before the load. When the feature flag lets
                     // collections holding system objects be writable, a collection that may
                     // contain system objects is also accepted.
-                    if (!FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                     }
@@ -205,7 +208,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly StringPropertyDescriptor<Variables.SerializableInputParameter> CreatedByPropertyDescriptor =
                 new StringPropertyDescriptor<Variables.SerializableInputParameter>(
-                        new PropertyDescriptorInfo(PropertyType.CreatedBy, nameof(CreatedBy), "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, nameof(CreatedBy), "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
                         o => CreatedByPropertyMetadata,
                         o => o.CreatedBy,
                         (o, val) => o.CreatedBy = val
@@ -231,7 +234,7 @@ namespace ServiceStudio.Model
             #region PropertyDescriptor
             public static readonly StringPropertyDescriptor<Variables.SerializableInputParameter> LastModifiedByPropertyDescriptor =
                 new StringPropertyDescriptor<Variables.SerializableInputParameter>(
-                        new PropertyDescriptorInfo(PropertyType.LastModifiedBy, nameof(LastModifiedBy), "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, nameof(LastModifiedBy), "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
                         o => LastModifiedByPropertyMetadata,
                         o => o.LastModifiedBy,
                         (o, val) => o.LastModifiedBy = val
@@ -260,7 +263,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly DateTimePropertyDescriptor<Variables.SerializableInputParameter> LastModifiedDatePropertyDescriptor =
                 new DateTimePropertyDescriptor<Variables.SerializableInputParameter>(
-                        new PropertyDescriptorInfo(PropertyType.LastModifiedDate, nameof(LastModifiedDate), "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, nameof(LastModifiedDate), "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
                         o => LastModifiedDatePropertyMetadata,
                         o => o.LastModifiedDate,
                         (o, val) => o.LastModifiedDate = val
@@ -286,7 +289,7 @@ namespace ServiceStudio.Model
             #region PropertyDescriptor
             public static readonly StringPropertyDescriptor<Variables.SerializableInputParameter> LastMergedByPropertyDescriptor =
                 new StringPropertyDescriptor<Variables.SerializableInputParameter>(
-                        new PropertyDescriptorInfo(PropertyType.LastMergedBy, nameof(LastMergedBy), "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, nameof(LastMergedBy), "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
                         o => LastMergedByPropertyMetadata,
                         o => o.LastMergedBy,
                         (o, val) => o.LastMergedBy = val
@@ -312,7 +315,7 @@ namespace ServiceStudio.Model
             #region PropertyDescriptor
             public static readonly DateTimePropertyDescriptor<Variables.SerializableInputParameter> LastMergedDatePropertyDescriptor =
                 new DateTimePropertyDescriptor<Variables.SerializableInputParameter>(
-                        new PropertyDescriptorInfo(PropertyType.LastMergedDate, nameof(LastMergedDate), "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+                        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, nameof(LastMergedDate), "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
                         o => LastMergedDatePropertyMetadata,
                         o => o.LastMergedDate,
                         (o, val) => o.LastMergedDate = val
@@ -373,6 +376,19 @@ namespace ServiceStudio.Model
 
             public SerializableInputParameter(NRNodes.EmailScreen parent, string name) : this((IParent<SerializableInputParameter>)parent, name)
             {
+            }
+
+            // Constructor for new objects; the typed constructors above route through here.
+            public SerializableInputParameter(IParent<SerializableInputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+            }
+
+            // Constructor for new objects whose key is already known.
+            [ModelAPIConstructor]
+            internal SerializableInputParameter(IParent<SerializableInputParameter> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
             }
 
             /// <summary>
@@ -628,7 +644,7 @@ namespace ServiceStudio.Model
                 ReferersOfType<SyntheticInputParameter>().Where(e => e.ConcreteInputParameter == this).Apply(o => o.InvalidateHashes(HashType.CompilationInterface));
             }
 
-            protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
+            protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage)
             {
                 base.InnerAddModelFeaturesUsages(addUsage);
                 // The elements-metadata feature usage is recorded when any child's kind has no

@@ -21,6 +21,28 @@ namespace ServiceStudio.Model {
         //------------------------------------------------------------------------------------------
 
         public sealed partial class SerializableOutputParameter : AbstractSerializableOutputParameter {
+            private static readonly Func<SerializableOutputParameter, string> _createdByGetter;
+            private static readonly Func<SerializableOutputParameter, string> _lastModifiedByGetter;
+            private static readonly Func<SerializableOutputParameter, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<SerializableOutputParameter, string> _lastMergedByGetter;
+            private static readonly Func<SerializableOutputParameter, DateTime> _lastMergedDateGetter;
+            private static readonly Action<SerializableOutputParameter, string> _createdBySetter;
+            private static readonly Action<SerializableOutputParameter, string> _lastModifiedBySetter;
+            private static readonly Action<SerializableOutputParameter, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<SerializableOutputParameter, string> _lastMergedBySetter;
+            private static readonly Action<SerializableOutputParameter, DateTime> _lastMergedDateSetter;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly StringPropertyDescriptor<SerializableOutputParameter> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<SerializableOutputParameter> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<SerializableOutputParameter> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<SerializableOutputParameter> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<SerializableOutputParameter> LastMergedDatePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
 
             /// <summary>
             /// Getters and setters go straight to the backing fields so that undo, redo and merge
@@ -55,7 +77,7 @@ namespace ServiceStudio.Model {
                 // ChildrenWrapperPropertyDescriptor, otherwise metadata children load into or
                 // display from a different collection.
                 MetadataCollectionMetadata = new CollectionMetadata(
-                    CollectionIndex.CollectionIndex_398,
+                    CollectionIndex.Metadata,
                     null, false, false, true, false, false, false, false, null,
                     "All",
                     false,
@@ -67,7 +89,7 @@ namespace ServiceStudio.Model {
                 CreatedByPropertyDescriptor = new StringPropertyDescriptor<SerializableOutputParameter>(
                     new PropertyDescriptorInfo(
                         
-                        PropertyType.CreatedByPropertyType,
+                        BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy,
                         "CreatedBy", "Created By", null, null,
                         false, false, false, false, false, true, false,
                         obj => { return null; }
@@ -79,7 +101,7 @@ namespace ServiceStudio.Model {
                 LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<SerializableOutputParameter>(
                     new PropertyDescriptorInfo(
                         
-                        PropertyType.LastModifiedByPropertyType,
+                        BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
                         "LastModifiedBy", "Last Modified By", null, null,
                         false, false, false, false, false, true, false,
                         obj => { return null; }
@@ -91,7 +113,7 @@ namespace ServiceStudio.Model {
                 LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<SerializableOutputParameter>(
                     new PropertyDescriptorInfo(
                         
-                        PropertyType.LastModifiedDatePropertyType,
+                        BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
                         "LastModifiedDate", "Last Modified Date", null, null,
                         false, false, false, false, false, true, false,
                         obj => { return default(DateTime); }
@@ -103,7 +125,7 @@ namespace ServiceStudio.Model {
                 LastMergedByPropertyDescriptor = new StringPropertyDescriptor<SerializableOutputParameter>(
                     new PropertyDescriptorInfo(
                         
-                        PropertyType.LastMergedByPropertyType,
+                        BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
                         "LastMergedBy", "Last Merged By", null, null,
                         false, false, false, false, false, true, false,
                         obj => { return null; }
@@ -115,7 +137,7 @@ namespace ServiceStudio.Model {
                 LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<SerializableOutputParameter>(
                     new PropertyDescriptorInfo(
                         
-                        PropertyType.LastMergedDatePropertyType,
+                        BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
                         "LastMergedDate", "Last Merged Date", null, null,
                         false, false, false, false, false, true, false,
                         obj => { return default(DateTime); }
@@ -224,7 +246,7 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, CollectionIndex.CollectionIndex_398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -339,7 +361,7 @@ namespace ServiceStudio.Model {
             protected override System.Collections.Generic.List<IPropertyDescriptor> SpecificPropertyCollection {
                 get { return specificProperties ?? (specificProperties = new System.Collections.Generic.List<IPropertyDescriptor> { 
                     CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor(CollectionIndex.CollectionIndex_398, "Metadata") }); }
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") }); }
             }
 
             [CanBeNull]

@@ -14,6 +14,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject, IObjectWithTypeProperty
         {
+            private List<IPropertyDescriptor> specificProperties;
+            private List<IPropertyDescriptor> inheritedProperties;
+            private List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// The variable type is always taken from the concrete parameter, so this throws if the
             /// concrete parameter is null; use IsValidParameter first when the link may be missing.
@@ -87,7 +90,7 @@ namespace ServiceStudio.Model
                         this.specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
                             {
                                 ConcreteInputParameterPropertyDescriptor,
-                                new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.SyntheticInputParameter_Metadata, "Metadata")
+                                new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                             };
                     }
                     return this.specificProperties;
@@ -268,6 +271,12 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class URLSerializableInputParameter : AbstractURLSerializableInputParameter, BridaNia.Model.IParameter, IObjectWithChangeTracking
         {
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <inheritdoc/>
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IParameter.Metadata
             {

@@ -7,7 +7,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -26,7 +25,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Plugins;
-using ImportAPIOldKeys = ServiceStudio.Model.ImportAPIOldKeys;
 
 namespace ServiceStudio.Model
 {

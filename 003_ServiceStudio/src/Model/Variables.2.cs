@@ -4,7 +4,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -77,7 +76,17 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public abstract partial class AbstractConstantDBInputParameter {
+        public abstract partial class AbstractConstantDBInputParameter : BridaNia.Model.IParameterSignature, IObjectWithDescription, IObjectWithTypeProperty {
+            private string _description;
+            private AbstractConstantDBType? _type;
+            private PreviousValue? _previousTypeValue;
+            public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<AbstractConstantDBInputParameter> DescriptionPropertyDescriptor;
+            public static readonly PropertyDescriptors.TypePropertyDescriptor<AbstractConstantDBInputParameter, AbstractConstantDBType> TypePropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<AbstractConstantDBInputParameter> PreviousTypeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType => Type;
             public abstract AbstractConstantDBInputParameterKind AbstractConstantDBInputParameterKind { get; }
 
@@ -739,7 +748,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public abstract partial class AbstractGenericInputParameter {
+        public abstract partial class AbstractGenericInputParameter : BridaNia.Model.IParameterSignature {
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType => Type;
         }
     }

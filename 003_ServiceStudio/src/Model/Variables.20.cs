@@ -21,7 +21,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins;
 
 using System;
-using EN = ServiceStudio.Metadata.RuntimeEntities;
 using static ServiceStudio.Commands.StandardCommands;
 
 namespace ServiceStudio.Model {
@@ -29,6 +28,15 @@ namespace ServiceStudio.Model {
 
  
         public sealed partial class WebReferenceGenericInputParameter : AbstractGenericInputParameter, ServiceStudio.Model.Interfaces.IWebReferenceObjectWithSerializationAttributes {
+            public static readonly OriginalDescriptionPropertyDescriptor<WebReferenceGenericInputParameter> OriginalDescriptionPropertyDescriptor;
+            public static readonly TestValuePropertyDescriptor<WebReferenceGenericInputParameter> TestValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<WebReferenceGenericInputParameter> OriginalNamePropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<WebReferenceGenericInputParameter, DefaultValueBehavior> DefaultValueBehaviorPropertyDescriptor;
+            public static readonly DefaultValuePropertyDescriptor<WebReferenceGenericInputParameter> OriginalDefaultValuePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<WebReferenceGenericInputParameter> MinOccursPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<WebReferenceGenericInputParameter> MaxOccursPropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<WebReferenceGenericInputParameter> NillablePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<WebReferenceGenericInputParameter> OriginalNameSpacePropertyDescriptor;
 
             #region Constructors
 
@@ -255,14 +263,14 @@ namespace ServiceStudio.Model {
             ;
 
             static public readonly PropertyMetadata TestAttributeValuesCollectionMetadata = 
-                new CollectionMetadata(CollectionIndex.TestAttributeValues, "",
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestAttributeValues, "",
                     false, false, false, false, false, false, false,
                     null, "All", false, typeof(TestAttributeValue.Kind),
                     false, true, false, false, true, false, true, false, false, false)
             ;
 
             static public readonly PropertyMetadata MetadataCollectionMetadata =
-                new CollectionMetadata(CollectionIndex.Metadata, null,
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null,
                     false, false, true, false, false, false, false,
                     null, "All", false, typeof(AbstractMetadataKind),
                     false, true, false, false, true, false, false, false, false, false)
@@ -273,7 +281,7 @@ namespace ServiceStudio.Model {
             /// CollectionIndex.TestValue. The test value descriptor uses the same index.
             /// </summary>
             static public readonly PropertyMetadata TestValueCollectionMetadata = 
-                new CollectionMetadata(CollectionIndex.TestValue, "",
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestValue, "",
                     false, false, false, true, false, false, false,
                     null, null, false, typeof(AbstractExpressionKind),
                     false, true, true, false, true, false, true, false, true, false)
@@ -284,7 +292,7 @@ namespace ServiceStudio.Model {
             /// CollectionIndex.OriginalDefaultValue, which its descriptor also uses.
             /// </summary>
             static public readonly PropertyMetadata OriginalDefaultValueCollectionMetadata = 
-                new CollectionMetadata(CollectionIndex.OriginalDefaultValue, "OriginalDefaultValue",
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue, "OriginalDefaultValue",
                     false, false, false, true, false, false, false,
                     null, null, false, typeof(AbstractExpressionKind),
                     false, false, false, false, true, false, false, false, false, false)
@@ -334,7 +342,7 @@ namespace ServiceStudio.Model {
                     propertyMetadata: o => TestValuePropertyMetadata,
                     getter: obj => obj.TestValue,
                     orderFinalizer: null,
-                    collectionIndex: CollectionIndex.TestValue,
+                    collectionIndex: BridaNia.Model.Implementation.CollectionIndex.TestValue,
                     testValuePropertyMetadata: TestValuePropertyMetadata
                 );
 
@@ -387,7 +395,7 @@ namespace ServiceStudio.Model {
                     ),
                     propertyMetadata: o => OriginalDefaultValuePropertyMetadata,
                     getter: obj => obj.OriginalDefaultValue,
-                    collectionIndex: CollectionIndex.OriginalDefaultValue,
+                    collectionIndex: BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue,
                     testValuePropertyMetadata: OriginalDefaultValuePropertyMetadata
                 );
 

@@ -18,6 +18,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractScopedVariableWithDefaultValue : AbstractScopedVariable, IObjectWithDefaultValue
         {
+        internal virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractObject> YieldReferencedTypes() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.AbstractObject>();
+        protected virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractObject> OnGetAdditionalSerializableProperties() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.AbstractObject>();
             private AbstractObject MatchForeignToLocal(AbstractObject obj)
             {
                 return MatchTree.ForeignToLocal(obj);
@@ -30,6 +32,15 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractGlobalClientVariable : AbstractVariable, IObjectWithChangeTracking, IObjectWithDefaultValue, IObjectWithDescription, IParent<AbstractMetadata>
         {
+            private AbstractExpression? _defaultValue;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private string _description;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// This is the collection index that identifies the metadata child collection. Every
             /// child-collection override below dispatches on it.

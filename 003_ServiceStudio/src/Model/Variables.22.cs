@@ -6,21 +6,18 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Serialization.Collections;
-using ServiceStudio.Serialization;
+using global::ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text;
-using Expression = ServiceStudio.Expressions.Expression;
-using BridaNia.ObjectKeys;
+using global::BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
@@ -28,12 +25,14 @@ using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Undo.Interfaces;
 using static ServiceStudio.Merge.MatchTree;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {
         public abstract partial class AbstractGlobalVariable : AbstractVariable, IObjectWithChangeTracking, IObjectWithDefaultValue, IObjectWithDescription {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// These are static accessors and metadata shared by all instances, and they are set
             /// once in the static constructor.
@@ -131,7 +130,7 @@ namespace ServiceStudio.Model {
 
                 _metadataGetter = obj => obj._metadata;
                 _metadataSetter = (obj, val) => obj._metadata = val;
-                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.MetadataCollection, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
                 _defaultValueGetter = obj => obj._defaultValue;
                 _defaultValueSetter = (obj, val) => obj._defaultValue = val;
@@ -467,7 +466,7 @@ namespace ServiceStudio.Model {
                             LastModifiedDatePropertyDescriptor,
                             LastMergedByPropertyDescriptor,
                             LastMergedDatePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.MetadataCollection, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;

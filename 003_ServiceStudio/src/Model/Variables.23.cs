@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.ServerCommunications.API;
     using ServiceStudio.Verify;
     using ServiceStudio.Commands;
-    using BridaNia.C5;
+    using C5;
     using ServiceStudio.WeakReferences;
     using System.Linq;
     using BridaNia.Model.Implementation;
@@ -44,6 +44,9 @@ namespace ServiceStudio.Model
             IQueryParameter,
             IParent<AbstractMetadata>
         {
+            private string _description;
+            private AbstractDatabaseType _type;
+            private IEnumerable<PropertyDescriptor> properties;
             public string Description
             {
                 get

@@ -20,6 +20,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceParameter : AbstractVariableWithoutStorage, IReferenceParameter, IObjectWithPropertiesReferedByName, IReferer
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Tries to re-attach Type after a referenced object is renamed. It returns false only
             /// when this parameter was waiting on the renamed name but the object could not be
@@ -310,6 +313,13 @@ namespace ServiceStudio.Model
         }
         public abstract partial class AbstractVariableWithoutStorage : AbstractScopedVariable, IObjectWithDescription
         {
+            private string _description;
+            public static readonly PropertyMetadata DescriptionPropertyMetadata;
+            public static readonly DescriptionPropertyDescriptor<AbstractVariableWithoutStorage> DescriptionPropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             private static readonly Func<AbstractVariableWithoutStorage, string> _descriptionGetter = obj => obj._description;
             private static readonly Action<AbstractVariableWithoutStorage, string> _descriptionSetter = (obj, val) => obj._description = val;
 
@@ -523,6 +533,13 @@ namespace ServiceStudio.Model
         }
         public sealed partial class CustomRuntimeProperty : AbstractCustomRuntimeProperty
         {
+            public static readonly PropertyDescriptor<CustomRuntimeProperty, ISSSequence<AbstractMetadata>> MetadataPropertyDescriptor; // assigned nowhere in the first commit
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
             private static readonly Action<CustomRuntimeProperty, AbstractExpression> _variableSetter = (obj, val) => obj._variable = val;
             private static readonly Action<CustomRuntimeProperty, string> _createdBySetter = (obj, val) => obj._createdBy = val;
             private static readonly Action<CustomRuntimeProperty, string> _lastModifiedBySetter = (obj, val) => obj._lastModifiedBy = val;

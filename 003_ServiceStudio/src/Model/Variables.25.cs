@@ -26,18 +26,12 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Hashes;
 using System.Runtime.CompilerServices;
-using ServiceStudio.Identifiers;
-using ModelExtensions = ServiceStudio.Model.Model.ModelExtensions;
-using ServiceStudio.Model.Visitors;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.TextResources;
-using ServiceStudio.Model.Visitors;
 using static ServiceStudio.Model.TextResources;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
-using DocumentationToolsDTO = ServiceStudio.Model.Model.DocumentationToolsDTO;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {
@@ -45,6 +39,8 @@ namespace ServiceStudio.Model {
 	{
 		public sealed partial class ReferenceReferenceParameter : AbstractReferenceParameter, IUserVisibleReferenceElement
 		{
+			private List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			#region PropertyCollection
 
 			protected override System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> PropertyCollection
@@ -178,6 +174,11 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class SimpleQueryParameter : AbstractQueryParameter
 		{
+			private bool _isSearchParam;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+			private static List<IPropertyDescriptor> specificProperties;
+			private List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			public sealed override AbstractQueryParameterKind AbstractQueryParameterKind
 			{
 				get { return AbstractQueryParameterKind<Kind>.Instance; }
@@ -609,7 +610,7 @@ namespace ServiceStudio.Model {
 					// An auto join is added only when the type itself was changed, or when this
 					// object is the root of an import; other property changes and objects imported
 					// as children of a larger import are left alone.
-					if (reason == RefreshReason.PropertyChanged && wasSet(TypePropertyMetadata) ||
+					if (reason == RefreshReason.ChangedProperty && wasSet(TypePropertyMetadata) ||
 						reason == RefreshReason.ImportedObject && additionalDataGetter("IsRootOfImport").IsNotNull())
 					{
 						this.Parent.AddAutoJoin(this);
@@ -645,6 +646,7 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class ValidRuntimeProperty : AbstractValidRuntimeProperty, IReferenceableElement
 		{
+			private ISSSequence<AbstractMetadata> _metadata;
 			public sealed override AbstractValidRuntimePropertyKind AbstractValidRuntimePropertyKind
 			{
 				get { return AbstractValidRuntimePropertyKind<Kind>.Instance; }

@@ -15,7 +15,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ScriptNodes;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -109,6 +108,7 @@ namespace ServiceStudio.Model
         
         public abstract partial class AbstractOutputParameter : AbstractScopedVariableWithDefaultValue, IOutputParameterSignature, IInputOrOutputParameter, IObjectWithDescription
         {
+        public abstract global::ServiceStudio.Model.Variables.AbstractOutputParameterKind AbstractOutputParameterKind { get; }
             #region Providers
 
             /// <summary>
@@ -184,7 +184,7 @@ namespace ServiceStudio.Model
                 /// Outputs of an ExecuteScriptAction are read-only in expressions. The check is on
                 /// the parent entry's owner, not on this parameter.
                 /// </summary>
-                public override bool IsReadOnly => parent.OwnerObject is ExecuteScriptAction;
+                public override bool IsReadOnly => parent.OwnerObject is global::ServiceStudio.Model.ScriptNodes.ExecuteScriptAction;
             }
 
             #endregion
@@ -200,6 +200,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractProcessInput : AbstractConstantDBInputParameter, IInputParameterSignature
         {
+        public abstract global::ServiceStudio.Model.Variables.AbstractProcessInputKind AbstractProcessInputKind { get; }
             #region Provides
 
             protected class AbstractProcessInputScopeCache : AbstractConstantDBInputParameterScopeCache

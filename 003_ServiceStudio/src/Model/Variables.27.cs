@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -17,6 +17,7 @@ namespace ServiceStudio.Model {
   public static partial class Variables {
     public sealed partial class ClientVariable {
       public sealed new partial class Kind : Variables.AbstractGlobalClientVariableKind<Variables.ClientVariable.Kind> {
+        private static readonly Icon _icon;
         public override string TagName {
           get { return "Variables.ClientVariable"; }
         }
@@ -208,7 +209,7 @@ namespace ServiceStudio.Model {
         /// folder. The type and folder are skipped while null, so a variable with neither yields
         /// only the inherited children.
         /// </summary>
-        IEnumerable<AbstractObject> IObject.Children {
+        IEnumerable<AbstractObject> global::ServiceStudio.Model.Interfaces.IObject.Children {
           get {
             foreach (AbstractObject child in base.Children) {
               yield return child;
@@ -224,7 +225,7 @@ namespace ServiceStudio.Model {
         /// Only intermediate-object queries get the metadata collection; any other requested type
         /// goes to the element-selector type check and yields nothing here.
         /// </summary>
-        IEnumerable<CollectionMetadata> IObject.ChildCollectionMetadatas<Type>() {
+        IEnumerable<CollectionMetadata> global::ServiceStudio.Model.Interfaces.IObject.ChildCollectionMetadatas<Type>() {
           if (typeof(Type) == typeof(Interfaces.IIntermediateObject))
             yield return Variables.AbstractGlobalClientVariable.MetadataCollectionMetadata;
           
@@ -246,7 +247,7 @@ namespace ServiceStudio.Model {
       }
 
     public sealed partial class ConstantDBInputParameter {
-      public sealed new partial class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, IHasSiblingCreationCommandKind {
+      public sealed new partial class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind {
         public override string TagName {
           get { return "Variables.ConstantDBInputParameter"; }
         }

@@ -6,7 +6,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ModelFeatures.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;

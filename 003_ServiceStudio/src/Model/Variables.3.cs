@@ -22,6 +22,10 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractProcessOutput : AbstractOutputParameter, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName
         {
+        public abstract global::ServiceStudio.Model.Variables.AbstractProcessOutputKind AbstractProcessOutputKind { get; }
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Serialization
 
             public override void SavePropertyAttributes(IXmlSerializer saver)
@@ -322,8 +326,12 @@ namespace ServiceStudio.Model
             #endregion
         }
 
-        public abstract partial class AbstractSerializableInputParameter : AbstractInputParameter, IObjectWithTypeProperty, IObjectWithDescription
+        public abstract partial class AbstractSerializableInputParameter : AbstractInputParameter, IObjectWithTypeProperty, IObjectWithDescription, BridaNia.Model.IParameterSignature
         {
+            private string _description;
+            private AbstractSerializableType _type;
+            private PreviousValue _previousTypeValue;
+            private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType
             {
                 get

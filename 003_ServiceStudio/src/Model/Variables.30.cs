@@ -59,16 +59,6 @@ namespace ServiceStudio.Model
                 if (typeof(TType) == typeof(IIntermediateObject)) yield return MetadataCollectionMetadata;
                 else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(TType));
             }
-
-            protected override IEnumerable<CollectionMetadata> InterfaceTabDescendantsCollectionMetadata
-            {
-                get
-                {
-                    yield return TextResourcesCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                    yield return DefaultValueCollectionMetadata;
-                }
-            }
         }
         
         public sealed partial class JSOutputParameter : AbstractOutputParameter

@@ -19,12 +19,10 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 
-using ServiceStudio.Resources;
 #pragma warning disable 109, 114, 219, 429, 162
 namespace ServiceStudio.Model {
 	using global::BridaNia.ObjectKeys;
 	using global::BridaNia.RuntimeCommon;
-	using global::ServiceStudio.Attributes;
 	using global::ServiceStudio.Commands;
 	using global::ServiceStudio.CopyPaste;
 	using global::ServiceStudio.Import;
@@ -32,14 +30,12 @@ namespace ServiceStudio.Model {
 	using global::ServiceStudio.Model.PropertyDescriptors;
 	using global::ServiceStudio.ModelFeatures;
 	using global::ServiceStudio.Presenter;
-	using global::ServiceStudio.Resources;
 	using global::ServiceStudio.Scope;
 	using global::ServiceStudio.Serialization;
 	using global::ServiceStudio.Undo;
 	
 	
 	
-	using RegexPresenter = global::ServiceStudio.Presenter.RegexPresenter;
 	public static partial class Variables {
 		/// <summary>
 		/// An output parameter of a client-side script action. Each property setter below reports

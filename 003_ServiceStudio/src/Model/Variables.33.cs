@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using JetBrains.Annotations;
 using System.Xml.Serialization;
@@ -27,7 +26,6 @@ using static ServiceStudio.Scope.ScopeExtensions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using UnknownObjects = ServiceStudio.Model.Upgrade.UnknownObjects;
 
 
 namespace ServiceStudio.Model {

@@ -1,20 +1,17 @@
 using System.Collections;
 using System.Collections.Generic;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Metadata;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractQueryParameter :
             AbstractVariable, IQueryParameter, IInputParameterWithTestValue
         {
+        public abstract global::ServiceStudio.Model.Variables.AbstractQueryParameterKind AbstractQueryParameterKind { get; }
             #region Model
 
             protected class AbstractQueryParameterScopeCache : AbstractVariable.AbstractVariableScopeCache
@@ -69,6 +70,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractNonBuiltinRuntimeProperty : AbstractVariableWithoutStorage ,IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IReferer, IWatchable
 #pragma warning restore CS0660, CS0661
         {
+        public abstract global::ServiceStudio.Model.Variables.AbstractNonBuiltinRuntimePropertyKind AbstractNonBuiltinRuntimePropertyKind { get; }
             #region Model
 
             protected class AbstractNonBuiltinRuntimePropertyScopeCache : AbstractVariableWithoutStorageScopeCache

@@ -13,8 +13,6 @@ using static BridaNia.MetaModel.Properties.MetaProperties;
 using ServiceStudio.Scope;
 using BridaNia.MetaModel;
 using ServiceStudio.Properties;
-using ExpressionParser;
-using ServiceStudio.Model.Extensions;
 using BridaNia.Model.Concurrency;
 using BridaNia.Internal;
 using Newtonsoft.Json;
@@ -64,7 +62,7 @@ public static partial class Variables
         /// source and target kinds below must stay paired, or the conversion will target the wrong
         /// element kind.
         /// </summary>
-        public sealed class FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion : FromReferenceableElementToReferenceElementConversion<
+        public sealed class FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion : global::ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<
             FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion>
         {
             public override AbstractObjectKind SourceKind =>
@@ -188,21 +186,6 @@ public static partial class Variables
         }
 
         #region Kind Enumerations
-
-        protected override IEnumerable<CollectionMetadata> AbstractObjectChildren<Type>()
-        {
-            // Only the intermediate-object view lists the Metadata collection as a child. Every
-            // other requested type falls through to the selector check and yields nothing.
-            if (typeof(Type) == typeof(IIntermediateObject))
-            {
-                yield return ValidRuntimeProperty.MetadataCollectionMetadata;
-                yield break;
-            }
-
-            // The call runs only for types other than IIntermediateObject, and this iterator then
-            // ends without yielding, so those types see no child collections from this element.
-            AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-        }
 
         #endregion
     }

@@ -88,15 +88,6 @@ namespace ServiceStudio.Model
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.DefaultValuePropertyDescriptor, Variables.AbstractGlobalClientVariable.DefaultValuePropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ClientVariable.FolderPropertyDescriptor, Variables.ClientVariable.FolderPropertyMetadata);
                 }
-
-                /// <summary>
-                /// Only the metadata collection is exposed here. It is declared on the global
-                /// client variable base, not on this class.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
-                {
-                    yield return Variables.AbstractGlobalClientVariable.MetadataCollectionMetadata;
-                }
             }
         }
 
@@ -133,15 +124,6 @@ namespace ServiceStudio.Model
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedByPropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedByPropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedDatePropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedDatePropertyMetadata);
                 }
-
-                /// <summary>
-                /// This yields the metadata collection declared on ConstantDBInputParameter, not
-                /// the one on a base class.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
-                {
-                    yield return Variables.ConstantDBInputParameter.MetadataCollectionMetadata;
-                }
             }
         }
 
@@ -153,16 +135,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public partial class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, IDiscoverable
             {
-                /// <summary>
-                /// Custom properties come before the general metadata collection. Any code that
-                /// walks these collections by position depends on this order, so keep it when
-                /// adding entries.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
-                {
-                    yield return Variables.CustomActionInput.CustomPropertiesCollectionMetadata;
-                    yield return Variables.CustomActionInput.MetadataCollectionMetadata;
-                }
 
                 public IEnumerable<IKindConversion> GetKindConversions()
                 {

@@ -31,10 +31,8 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
 using ServiceStudio.Properties;
-using BridaNia.Model.Common;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Undo;
 using ServiceStudio.ExpressionParser;
 
@@ -43,6 +41,32 @@ namespace ServiceStudio.Model {
     {
         public sealed partial class ActivityOutput: AbstractActivityOutput, IParameter, IOutputParameter, IActivityOutputParameter, Interfaces.IParent<AbstractMetadata>
         {
+            private static readonly Func<ActivityOutput, string> _createdByGetter;
+            private static readonly Func<ActivityOutput, string> _lastModifiedByGetter;
+            private static readonly Func<ActivityOutput, DateTime> _lastModifiedDateGetter;
+            private static readonly Func<ActivityOutput, string> _lastMergedByGetter;
+            private static readonly Func<ActivityOutput, DateTime> _lastMergedDateGetter;
+            private static readonly Func<ActivityOutput, ISSSequence<AbstractMetadata>> _metadataGetter;
+            private static readonly Action<ActivityOutput, string> _createdBySetter;
+            private static readonly Action<ActivityOutput, string> _lastModifiedBySetter;
+            private static readonly Action<ActivityOutput, DateTime> _lastModifiedDateSetter;
+            private static readonly Action<ActivityOutput, string> _lastMergedBySetter;
+            private static readonly Action<ActivityOutput, DateTime> _lastMergedDateSetter;
+            private static readonly Action<ActivityOutput, ISSSequence<AbstractMetadata>> _metadataSetter;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            public static readonly StringPropertyDescriptor<ActivityOutput> CreatedByPropertyDescriptor;
+            public static readonly StringPropertyDescriptor<ActivityOutput> LastModifiedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<ActivityOutput> LastModifiedDatePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<ActivityOutput> LastMergedByPropertyDescriptor;
+            public static readonly DateTimePropertyDescriptor<ActivityOutput> LastMergedDatePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region --- Constructors ---
             
             ISSCollection<AbstractMetadata> Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
@@ -83,7 +107,7 @@ namespace ServiceStudio.Model {
 
                 _metadataGetter = obj => obj._metadata;
                 _metadataSetter = (obj, val) => obj._metadata = val;
-                MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
                 // The descriptors read and write through the public properties, not the fields, so
                 // any logic in those setters also runs when editing goes through a descriptor.
@@ -275,7 +299,7 @@ namespace ServiceStudio.Model {
             // Metadata children are loaded only when the loader accepts that collection, and only
             // after the base children.
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                                                        loader.LoadChildren(this, (CollectionIndex)MetadataCollectionIndex);
+                                                        loader.LoadChildren(this, (CollectionIndex)CollectionIndex.Metadata);
                                                     }
                 }
 
@@ -427,7 +451,7 @@ namespace ServiceStudio.Model {
                                                     LastModifiedDatePropertyDescriptor,
                                                     LastMergedByPropertyDescriptor,
                                                     LastMergedDatePropertyDescriptor,
-                                                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)MetadataCollectionIndex, "Metadata")
+                                                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)CollectionIndex.Metadata, "Metadata")
                                                  };
                     }
                     return specificProperties;

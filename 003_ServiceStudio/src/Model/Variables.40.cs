@@ -3,7 +3,6 @@ using System.ComponentModel;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 
-using ServiceStudio.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
@@ -15,7 +14,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;

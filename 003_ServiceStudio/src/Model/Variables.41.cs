@@ -55,32 +55,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractProcessOutputKind<Kind>, IHasSiblingCreationCommandKind
             {
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractOutputParameter.DescriptionPropertyDescriptor, AbstractOutputParameter.DescriptionPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessOutput.TypePropertyDescriptor, AbstractProcessOutput.TypePropertyMetadata);
-                    // The audit descriptors here are reached through ProcessOutput, while the
-                    // process input kind reaches its audit descriptors through
-                    // AbstractProcessInput. In both kinds the metadata comes from the concrete
-                    // class.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ProcessOutput.CreatedByPropertyDescriptor, Variables.ProcessOutput.CreatedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ProcessOutput.LastModifiedByPropertyDescriptor, Variables.ProcessOutput.LastModifiedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ProcessOutput.LastModifiedDatePropertyDescriptor, Variables.ProcessOutput.LastModifiedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ProcessOutput.LastMergedByPropertyDescriptor, Variables.ProcessOutput.LastMergedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ProcessOutput.LastMergedDatePropertyDescriptor, Variables.ProcessOutput.LastMergedDatePropertyMetadata);
-                }
-
-                /// <summary>
-                /// The process output kind lists one child collection, and the process input kind
-                /// overrides none. Walkers that build panels or serialize children see only what is
-                /// yielded here.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return ProcessOutput.MetadataCollectionMetadata;
-                }
 
             }
 
@@ -94,20 +68,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractActivityOutputKind<Kind>
             {
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractOutputParameter.DescriptionPropertyDescriptor, AbstractOutputParameter.DescriptionPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractActivityOutput.TypePropertyDescriptor, AbstractActivityOutput.TypePropertyMetadata);
-                    // ActivityInput is the one property this kind adds on top of the shared Name,
-                    // DefaultValue, Description and Type run.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractActivityOutput.ActivityInputPropertyDescriptor, AbstractActivityOutput.ActivityInputPropertyMetadata);
-                    // OriginalKey is taken from ReferenceActivityOutput, not from
-                    // AbstractActivityOutput, so it belongs to this reference kind only and comes
-                    // last in its list.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ReferenceActivityOutput.OriginalKeyPropertyDescriptor, ReferenceActivityOutput.OriginalKeyPropertyMetadata);
-                }
 
             }
 
@@ -121,37 +81,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
             {
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-                {
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    // LambdaParameterType is yielded only for generic input parameters, and it
-                    // sits between Name and Description.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractInputParameter.LambdaParameterTypePropertyDescriptor, AbstractInputParameter.LambdaParameterTypePropertyMetadata);
-                    // This pairs the description descriptor with
-                    // DescriptionPropertyMetadataDefault, not with a kind-specific metadata field
-                    // like the other kinds use.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractGenericInputParameter.DescriptionPropertyDescriptor, AbstractGenericInputParameter.DescriptionPropertyMetadataDefault);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractGenericInputParameter.TypePropertyDescriptor, AbstractGenericInputParameter.TypePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractInputParameter.IsMandatoryPropertyDescriptor, AbstractInputParameter.IsMandatoryPropertyMetadata);
-                    // DefaultValue comes after IsMandatory here, while the process input, process
-                    // output and activity output kinds yield it second, right after Name.
-                    // Consumers that walk the sequence in order see a different position for this
-                    // element, so each kind's order has to be kept separately.
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ReferenceGenericInputParameter.IndexPropertyDescriptor, ReferenceGenericInputParameter.IndexPropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ReferenceGenericInputParameter.TestValuePropertyDescriptor, ReferenceGenericInputParameter.TestValuePropertyMetadata);
-                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ReferenceGenericInputParameter.OriginalKeyPropertyDescriptor, ReferenceGenericInputParameter.OriginalKeyPropertyMetadata);
-                }
-
-                /// <summary>
-                /// Only the test attribute values collection is listed for generic input
-                /// parameters. Their other data goes through the property pairs above, so adding a
-                /// child collection means yielding it here as well.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return ReferenceGenericInputParameter.TestAttributeValuesCollectionMetadata;
-                }
 
             }
 

@@ -22,7 +22,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Resources;
 
 
     public static partial class Variables

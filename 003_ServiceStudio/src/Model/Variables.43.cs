@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// description, type, and authorship and merge details. This kind overrides no
             /// collections metadata, unlike the two global variable kinds below.
             /// </summary>
-            public sealed partial class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractSerializableOutputParameterKind<Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// This is an iterator, so the pairs are built again each time the sequence is

@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
     using System.Linq;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using BridaNia.HubEdition.RuntimePlatform;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
@@ -18,10 +17,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
-    using IPropertyReader = ServiceStudio.Serialization.IPropertyReader;
-    using IPropertyReaderFilter = ServiceStudio.Serialization.IPropertyReaderFilter;
-    using IPropertyWriter = ServiceStudio.Serialization.IPropertyWriter;
-    using IPropertyWriterFilter = ServiceStudio.Serialization.IPropertyWriterFilter;
     using BridaNia.Internal.Db;
     using System.Reactive.Subjects;
     
@@ -102,16 +97,6 @@ namespace ServiceStudio.Model
             [System.SerializableAttribute()]
             public sealed partial class Kind : AbstractGenericOutputParameterKind<Variables.WebReferenceGenericOutputParameter.Kind>
             {
-                /// <inheritdoc />
-                public override IEnumerable<CollectionMetadata> GetAllCollectionsMetadata()
-                {
-                    {
-                        // This is the only collection this kind reports; the input parameter kind
-                        // above overrides no collection listing, so only the output side reports a
-                        // metadata collection here.
-                        yield return Variables.WebReferenceGenericOutputParameter.MetadataCollectionMetadata;
-                    }
-                }
                 
                 /// <inheritdoc />
                 public override IEnumerator<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator()
@@ -153,15 +138,6 @@ namespace ServiceStudio.Model
             [System.SerializableAttribute()]
             public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Variables.CustomRuntimeProperty.Kind>
             {
-                /// <inheritdoc />
-                public override IEnumerable<CollectionMetadata> GetAllCollectionsMetadata()
-                {
-                    {
-                        // The collection metadata is declared on this class itself, so it applies
-                        // only to custom runtime properties.
-                        yield return Variables.CustomRuntimeProperty.MetadataCollectionMetadata;
-                    }
-                }
                 
                 /// <inheritdoc />
                 public override IEnumerator<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator()

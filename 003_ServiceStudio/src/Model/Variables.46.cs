@@ -3,7 +3,7 @@
 /* Begin Imports *************************************************************/
 #region Using Directives
 
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 
 using System.Collections;
@@ -19,7 +19,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
-using BridaNia.Common;
 
 #endregion
 /* End Imports ***************************************************************/

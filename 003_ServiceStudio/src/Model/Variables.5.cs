@@ -6,6 +6,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -14,6 +15,10 @@ public static partial class Variables
 {
     public sealed partial class AdvancedQueryParameter : Variables.AbstractQueryParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IInputParameter, BridaNia.Model.IInputParameterSignature, BridaNia.Model.Logic.ISQLInputParameter
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         void BridaNia.Model.Logic.ISQLInputParameter.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
         {
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
@@ -454,6 +459,10 @@ public static partial class Variables
 
     public sealed partial class ClientVariable : Variables.AbstractGlobalClientVariable, BridaNia.Model.Data.IClientVariable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.PluginAPI.IClientVariable, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.IClientVariable>
     {
+        private AbstractSerializableType _type;
+        private PreviousValue _previousTypeValue;
+        private AbstractModelFolder _folder;
+        private IEnumerable<PropertyDescriptor> properties;
         string BridaNia.Model.Data.IClientVariable.CreatedBy
         {
             get =>

@@ -19,6 +19,21 @@ namespace ServiceStudio.Model
 
 		public sealed partial class ClientVariable : AbstractGlobalClientVariable, BridaNia.Model.Data.IClientVariable, IObjectWithPropertiesReferedByName, IObjectWithModelFolder, IWatchable, ServiceStudio.PluginAPI.IClientVariable
 		{
+			private static readonly Func<ClientVariable, AbstractSerializableType> _typeGetter;
+			private static readonly Func<ClientVariable, PreviousValue> _previousTypeValueGetter;
+			private static readonly Func<ClientVariable, AbstractModelFolder> _folderGetter;
+			private static readonly Action<ClientVariable, AbstractSerializableType> _typeSetter;
+			private static readonly Action<ClientVariable, PreviousValue> _previousTypeValueSetter;
+			private static readonly Action<ClientVariable, AbstractModelFolder> _folderSetter;
+			public static readonly PropertyMetadata TypePropertyMetadata;
+			public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+			public static readonly PropertyMetadata FolderPropertyMetadata;
+			public static readonly TypePropertyDescriptor<ClientVariable, AbstractSerializableType> TypePropertyDescriptor;
+			public static readonly PreviousValuePropertyDescriptor<ClientVariable> PreviousTypeValuePropertyDescriptor;
+			public static readonly ModelObjectPropertyDescriptor<ClientVariable, AbstractModelFolder> FolderPropertyDescriptor;
+			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+			private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+			private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
 			/// <summary>
 			/// The getter and setter delegates let undo operations read and restore the private
 			/// fields without reflection.
@@ -565,6 +580,11 @@ namespace ServiceStudio.Model
 		#region ConstantDBInputParameter Kind
 		public sealed partial class ConstantDBInputParameter : AbstractConstantDBInputParameter, BridaNia.Model.IParameter
 		{
+			private string _createdBy;
+			private string _lastModifiedBy;
+			private DateTime _lastModifiedDate;
+			private string _lastMergedBy;
+			private DateTime _lastMergedDate;
 			public override sealed Variables.AbstractConstantDBInputParameterKind AbstractConstantDBInputParameterKind
 			{
 				get { return Variables.AbstractConstantDBInputParameterKind<Kind>.Instance; }

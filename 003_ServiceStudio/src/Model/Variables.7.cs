@@ -17,7 +17,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
-    using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using static ServiceStudio.Model.Variables;
@@ -32,25 +31,19 @@ namespace ServiceStudio.Model {
     using PluginAPI.Model;
     using PluginAPI.Descriptors;
     using Descriptors = ServiceStudio.PluginAPI.Descriptors;
-    using Controls;
     using BridaNia.Model.Plugins;
-    using ServiceStudio.Plugins;
     
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
     using BridaNia.RuntimeCommon;
     using BridaNia.FrameworkExtensions;
-    using BridaNia.Common;
     using BridaNia.Internal.Db;
     using PluginAPI.Model.Integration;
-    using BridaNia.C5;
+    using C5;
     
-    using UndoManager = Controls.UndoManager;
     using IdentifierAlias = BridaNia.Model.V1.IIdentifier;
     
-    using Property = ServiceStudio.PluginAPI.Described.Property;
-    using DescribedProperty = ServiceStudio.PluginAPI.Described.DescribedProperty;
     using Array = System.Array;
     
     using System.IO.Pipes;
@@ -66,14 +59,11 @@ namespace ServiceStudio.Model {
     
     
     
-    using BT = ServiceStudio.Model.Types.BuiltinTypeKind;
     
     using C = BridaNia.Model.Implementation.Compiled;
     
     using E = BridaNia.Model.Implementation.SSExecutor;    
-    using IndexedPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.IndexedPropertyDescriptor;
     
-    using IndexedAndCascadingPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.IndexedAndCascadingPropertyDescriptor;
     using PropertyPriority = BridaNia.Model.V1.PropertyPriority;
     
     
@@ -81,6 +71,8 @@ namespace ServiceStudio.Model {
     public static partial class Variables {
         public sealed partial class ConstantDBInputParameter : Variables.AbstractConstantDBInputParameter
         {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected override List<PropertyDescriptors.IPropertyDescriptor> PropertyCollection
             {
                 get
@@ -160,16 +152,25 @@ namespace ServiceStudio.Model {
                 // A metadata item whose kind already maps to ElementsMetadata does not trigger the
                 // report by itself. With an empty Metadata sequence, nothing is added here.
                 if (Metadata.Any(c => (c.AbstractObjectKind.ModelFeature == null)
-                                      || (c.AbstractObjectKind.ModelFeature != ModelFeatures.ModelFeatures.ElementsMetadata)))
+                                      || (c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata)))
                 {
                     // The property descriptor is null because the usage belongs to the element as
                     // a whole, not to one property.
-                    addUsage(ModelFeatures.ModelFeatures.ElementsMetadata, null);
+                    addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
                 }
             }
         }
 
         public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, Model.Interfaces.IParent<CustomProperty> {
+            private ISSSequence<CustomProperty> _customProperties;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private Guid _customObjectImplKey;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// This explicit interface implementation exposes Type as DataType. The setter goes
             /// through TryCast, so only values that cast to AbstractSerializableType are stored,
@@ -235,7 +236,7 @@ namespace ServiceStudio.Model {
                     try {
                         // The field change is recorded before the assignment so that undo can
                         // restore the old value through the getter and setter pair.
-                        Operations.CreateChangeField(this, this._customObjectImplKeyGetter, this._customObjectImplKeySetter, CustomObjectImplKeyPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _customObjectImplKeyGetter, _customObjectImplKeySetter, CustomObjectImplKeyPropertyDescriptor.PropertyCSharpType);
                         this._customObjectImplKey = value;
                         // The notification is raised while the write lock is still held, and the
                         // lock is released in finally even if the update throws.
@@ -254,7 +255,7 @@ namespace ServiceStudio.Model {
                 if (this._createdBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, this._createdByGetter, this._createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
                         this._createdBy = value;
                         OnPropertyUpdate(CreatedByPropertyMetadata);
                     } finally {
@@ -268,7 +269,7 @@ namespace ServiceStudio.Model {
                 if (this._lastModifiedBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, this._lastModifiedByGetter, this._lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
                         this._lastModifiedBy = value;
                         OnPropertyUpdate(LastModifiedByPropertyMetadata);
                     } finally {
@@ -283,7 +284,7 @@ namespace ServiceStudio.Model {
                 if (this._lastModifiedDate != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, this._lastModifiedDateGetter, this._lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
                         this._lastModifiedDate = value;
                         OnPropertyUpdate(LastModifiedDatePropertyMetadata);
                     } finally {
@@ -297,7 +298,7 @@ namespace ServiceStudio.Model {
                 if (this._lastMergedBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, this._lastMergedByGetter, this._lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
                         this._lastMergedBy = value;
                         OnPropertyUpdate(LastMergedByPropertyMetadata);
                     } finally {
@@ -310,7 +311,7 @@ namespace ServiceStudio.Model {
                 if (this._lastMergedDate != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, this._lastMergedDateGetter, this._lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
                         this._lastMergedDate = value;
                         OnPropertyUpdate(LastMergedDatePropertyMetadata);
                     } finally {
@@ -454,7 +455,7 @@ namespace ServiceStudio.Model {
             }
             PropertyMetadata Model.Interfaces.ICustomObject.CustomObjectImplKeyPropertyMetadata {
                 get {
-                    return this.CustomObjectImplKeyPropertyMetadata;
+                    return CustomObjectImplKeyPropertyMetadata;
                 }
             }
             /// <summary>
@@ -582,7 +583,7 @@ namespace ServiceStudio.Model {
                     if (this._customProperties != value) {
                         // Only the reference change is recorded for undo. Item changes within the
                         // sequence are tracked by the sequence itself.
-                        Operations.CreateChangeField(this, this._customPropertiesGetter, this._customPropertiesSetter);
+                        Operations.CreateChangeField(this, _customPropertiesGetter, _customPropertiesSetter);
                         this._customProperties = value;
                     }
                 }
@@ -593,7 +594,7 @@ namespace ServiceStudio.Model {
                 }
                 private set {
                     if (this._metadata != value) {
-                        Operations.CreateChangeField(this, this._metadataGetter, this._metadataSetter);
+                        Operations.CreateChangeField(this, _metadataGetter, _metadataSetter);
                         this._metadata = value;
                     }
                 }
@@ -606,12 +607,12 @@ namespace ServiceStudio.Model {
                 CustomActionInput fmatch = (CustomActionInput)(this.Match.ForeignObject);
                 // The order is merged only when the collection is not skipped and exists. A
                 // ChildMoved update is raised only when MergeOrderWith reports a change.
-                if ((this.Match.SkipProperty(CustomPropertiesCollectionIndex) == false)
+                if ((this.Match.SkipProperty(CollectionIndex.CustomProperties) == false)
                             && (this.CustomProperties != null)
                             && (this.CustomProperties.MergeOrderWith(fmatch.CustomProperties))) {
                     this.OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                 }
-                if ((this.Match.SkipProperty(MetadataCollectionIndex) == false)
+                if ((this.Match.SkipProperty(CollectionIndex.Metadata) == false)
                             && (this.Metadata != null)
                             && (this.Metadata.MergeOrderWith(fmatch.Metadata))) {
                     this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -632,13 +633,13 @@ namespace ServiceStudio.Model {
             // AcceptsKindInCollection.
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 switch (collectionIndex) {
-                    case CustomPropertiesCollectionIndex:
+                    case CollectionIndex.CustomProperties:
                         // The custom properties collection accepts exactly the CustomProperty
                         // kind. Metadata accepts any metadata kind. Both also require that the
                         // kind allows this parent.
                         return (childKind == AbstractObjectKind<CustomProperty.Kind>.Instance)
                                     && childKind.IsAllowedIn(this);
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return (childKind is AbstractMetadataKind)
                                     && childKind.IsAllowedIn(this);
                 }
@@ -647,9 +648,9 @@ namespace ServiceStudio.Model {
             // TryGetChildCollection.
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 switch (collectionIndex) {
-                    case CustomPropertiesCollectionIndex:
+                    case CollectionIndex.CustomProperties:
                         return this._customProperties;
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return this._metadata;
                 }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -657,7 +658,7 @@ namespace ServiceStudio.Model {
             // InitializeCollectionDuringLoad.
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
                 switch (collectionIndex) {
-                    case CustomPropertiesCollectionIndex:
+                    case CollectionIndex.CustomProperties:
                         // Before load, the existing collection must be the read-only placeholder,
                         // or must be allowed to hold system objects when that feature flag is on.
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false) {
@@ -678,7 +679,7 @@ namespace ServiceStudio.Model {
                             this._customProperties.AddAll(old);
                         }
                         return;
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false) {
                             this._metadata.IsReadOnly.MustBeTrue();
                         } else {
@@ -701,9 +702,9 @@ namespace ServiceStudio.Model {
             // ChildCollectionIsEmpty.
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                    case CustomPropertiesCollectionIndex:
+                    case CollectionIndex.CustomProperties:
                         return this.CustomProperties.IsEmpty();
-                    case MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return this.Metadata.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);

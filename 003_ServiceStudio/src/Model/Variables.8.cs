@@ -25,13 +25,11 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
-using Theme;
 using SS = ServiceStudio.Properties.Resources;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using BridaNia.Model;
 using BridaNia.Communication.Identity;
 using BridaNia.Model.Plugins;
-using ISSCollection = ServiceStudio.Serialization.ISSCollection;
 using ISSSequence = ServiceStudio.Serialization.ISSSequence;
 using ServiceStudio.Model.PropertyDescriptors;
 
@@ -41,6 +39,9 @@ namespace ServiceStudio.Model
     {
         public partial class CustomActionInput : Variables.AbstractSerializableInputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IInputParameter, BridaNia.Model.IInputParameterSignature, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.PluginAPI.Model.Integration.ICustomActionInput, ServiceStudio.PluginAPI.Model.ICustomObjectWithType, ServiceStudio.PluginAPI.Model.IModelObjectWithType, ServiceStudio.PluginAPI.Model.IModelObjectWithDescription
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public CustomProperty DefaultCustomProperty
             {
                 // The descriptor comes from the plugin provider keyed by CustomObjectImplKey. It
@@ -127,7 +128,7 @@ namespace ServiceStudio.Model
                         {
                             propertyCollection = new List<PropertyDescriptors.IPropertyDescriptor>();
 
-                            propertyCollection.AddRange(this.inheritedProperties);
+                            propertyCollection.AddRange(inheritedProperties);
                             propertyCollection.AddRange(this.SpecificPropertyCollection);
                             this.CustomizePropertiesOrder(propertyCollection);
                         }
@@ -304,6 +305,13 @@ namespace ServiceStudio.Model
         }
         public partial class CustomActionOutput : Variables.AbstractSerializableOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IOutputParameter, BridaNia.Model.IOutputParameterSignature, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.PluginAPI.Model.Integration.ICustomActionOutput, ServiceStudio.PluginAPI.Model.ICustomObjectWithType, ServiceStudio.PluginAPI.Model.IModelObjectWithType, ServiceStudio.PluginAPI.Model.IModelObjectWithDescription
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private Guid _customObjectImplKey;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
             {
                 get
@@ -613,7 +621,7 @@ namespace ServiceStudio.Model
                 action.Execute(Parent, this);
             }
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override void Accept(ServiceStudio.Visitor visitor)
+            public sealed override void Accept(global::ServiceStudio.Model.Visitor visitor)
             {
                 visitor.Visit(this);
             }

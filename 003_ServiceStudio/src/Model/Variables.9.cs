@@ -37,6 +37,9 @@ namespace ServiceStudio.Model {
         /// modifier and last merger with dates.
         /// </summary>
         public sealed partial class GenericInputParameter : AbstractGenericInputParameter, IParent<AbstractMetadata>, IParent<TestAttributeValue> {
+            private AbstractExpression _testValue;
+            private ISSCollection<TestAttributeValue> _testAttributeValues;
+            private ISSSequence<AbstractMetadata> _metadata;
 
             #region Base Overrides
 
@@ -107,7 +110,7 @@ namespace ServiceStudio.Model {
                 // Match.ForeignObject is the counterpart of this object in the merge and is
                 // assumed to be of the same type.
                 var input = (GenericInputParameter)Match.ForeignObject;
-                if (!Match.SkipProperty(CollectionIndex.GenericInputMetadata) &&
+                if (!Match.SkipProperty(CollectionIndex.Metadata) &&
                     Metadata != null && Metadata.MergeOrderWith(input.Metadata)) {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -137,7 +140,7 @@ namespace ServiceStudio.Model {
                     case CollectionIndex.GenericInputValues: {
                             return childKind == AbstractExternalAttributeValueKind<TestAttributeValue.Kind>.Instance && childKind.IsAllowedIn(this);
                         }
-                    case CollectionIndex.GenericInputMetadata: {
+                    case CollectionIndex.Metadata: {
                             return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                         }
 
@@ -158,7 +161,7 @@ namespace ServiceStudio.Model {
                     case CollectionIndex.GenericInputValues: {
                             return _testAttributeValues;
                         }
-                    case CollectionIndex.GenericInputMetadata: {
+                    case CollectionIndex.Metadata: {
                             return _metadata;
                         }
                     default: {
@@ -209,7 +212,7 @@ namespace ServiceStudio.Model {
                             }
                             break;
                         }
-                    case CollectionIndex.GenericInputMetadata: {
+                    case CollectionIndex.Metadata: {
                             if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                                 DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                             } else {
@@ -245,7 +248,7 @@ namespace ServiceStudio.Model {
                             return TestAttributeValues.IsEmpty();
                         }
 
-                    case CollectionIndex.GenericInputMetadata: {
+                    case CollectionIndex.Metadata: {
                             return Metadata.IsEmpty();
                         }
                     default: {
@@ -469,7 +472,7 @@ namespace ServiceStudio.Model {
 
             public static new readonly CollectionMetadata TestAttributeValuesCollectionMetadata = new CollectionMetadata(CollectionIndex.GenericInputValues, "", false, false, false, false, false, false, false, null, "All", false, typeof(TestAttributeValue.Kind), false, true, false, false, true, false, true, false, false, false);
 
-            public static new readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.GenericInputMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            public static new readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             /// <summary>
             /// Index 195 must stay equal to the index given to TestValuePropertyDescriptor, since

@@ -15,13 +15,11 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.Help;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -33,6 +31,17 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractProcessOutput : AbstractOutputParameter, BridaNia.Model.IOutputParameterSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
         {
+            private AbstractConstantDBType? _type;
+            private PreviousValue? _previousTypeValue;
+            private static readonly Func<AbstractProcessOutput, AbstractConstantDBType?> _typeGetter;
+            private static readonly Func<AbstractProcessOutput, PreviousValue?> _previousTypeValueGetter;
+            private static readonly Action<AbstractProcessOutput, AbstractConstantDBType?> _typeSetter;
+            private static readonly Action<AbstractProcessOutput, PreviousValue?> _previousTypeValueSetter;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly TypePropertyDescriptor<AbstractProcessOutput, AbstractConstantDBType> TypePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractProcessOutput> PreviousTypeValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType
             {
                 get

@@ -208,7 +208,7 @@ namespace ServiceStudio.Model
 			/// filled by the loader.
 			/// </summary>
 			[NonSerialized]
-			private ISSSequence<AbstractMetadata> _metadata = new SSSequence<AbstractMetadata>(x => x.FromSystemStructure);
+			private ISSSequence<AbstractMetadata> _metadata = new global::ServiceStudio.Model.Collections.SSSequence<AbstractMetadata>(x => x.FromSystemStructure);
 		}
 	}
 }

@@ -19,27 +19,17 @@ namespace ServiceStudio.Model {
     using System.Collections;
     using System.Linq.Expressions;
     using System.Text;
-    using System.Windows.Shapes;
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
     using static ServiceStudio.Controls.UC_ExpressionEditor;
-    using ServiceStudio.Help;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
-    using GoldParser.RegexRunner;
-    using Plugins = BridaNia.ExternalLibraries.SDK;
-    using Font = System.Windows.Media.Font;
     using ServiceStudio.Properties;
     using Action = System.Action;
-    using Button = System.Windows.Controls.Button;
-    using ComboBox = System.Windows.Controls.ComboBox;
     using Timer = System.Timers.Timer;
     using Type = System.Type;
-    using Path = System.Windows.Shapes.Path;
-    using Pen =  System.Windows.Media.Pen;
-    using Point =  System.Windows.Point;
 
     public static partial class Variables {
 
@@ -65,7 +55,7 @@ namespace ServiceStudio.Model {
 			/// </summary>
 			private void LoadMetadataCollectionFromMetadata(AbstractMetadata child) {
                 this.Metadata = Collections.Initialize<AbstractMetadata>(this.Metadata, this, Variables.CustomRuntimeProperty.MetadataCollectionMetadata);
-                DebugExtensions.AndCheckResult(this.Metadata.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Metadata.Add(child));
             }
 
             /// <summary>

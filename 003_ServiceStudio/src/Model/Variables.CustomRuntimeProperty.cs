@@ -14,6 +14,9 @@ namespace ServiceStudio.Model
         [CodeGenRuntimeProperty(Storage = StorageAttribute.StorageMode.CUSTOM)]
         public sealed partial class CustomRuntimeProperty : AbstractCustomRuntimeProperty
         {
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Merges the Variable reference from the foreign side of the match, after the base
             /// merge has handled the other expressions. The result is either recorded as skipped or
@@ -53,7 +56,7 @@ namespace ServiceStudio.Model
             /// declares default text resources for "Variable". Otherwise only the base resources
             /// are visited.
             /// </summary>
-            internal override void ApplyToTextResources(VisitTextResource action)
+            internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
                 if (Variable != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "Variable", Variable))
@@ -80,17 +83,17 @@ namespace ServiceStudio.Model
             /// Custom runtime properties are never hidden from scope, whatever the context or the
             /// property being edited.
             /// </summary>
-            protected sealed override bool InnerExcludeFromScope(AbstractObject context, ModelPropertyDescriptors.PropertyDescriptor propertyInEdition)
+            protected sealed override bool InnerExcludeFromScope(AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition)
             {
                 return false;
             }
-            public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
+            public sealed override global::ServiceStudio.Scope.ScopeEntry AsScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context)
             {
                 return new CustomRuntimePropertyScopeEntry(parent, context, this);
             }
 
 
-            protected override ScopeCache CreateTopLevelScopeEntriesCache()
+            protected override global::ServiceStudio.Scope.ScopeCache CreateTopLevelScopeEntriesCache()
             {
                 return new CustomRuntimePropertyScopeCache(this);
             }
@@ -99,14 +102,14 @@ namespace ServiceStudio.Model
             /// Built lazily on first read and cached. The order here is the order in which these
             /// descriptors are appended after the inherited ones in PropertyCollection.
             /// </summary>
-            protected override List<ModelPropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
+            protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
             {
                 get
                 {
                     if (specificProperties == null)
                     {
                         specificProperties =
-                            new List<ModelPropertyDescriptors.IPropertyDescriptor>
+                            new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                             {
                                 VariablePropertyDescriptor,
                                 CreatedByPropertyDescriptor,
@@ -122,7 +125,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override List<ModelPropertyDescriptors.IPropertyDescriptor> PropertyCollection
+            protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection
             {
                 get
                 {
@@ -133,7 +136,7 @@ namespace ServiceStudio.Model
                         if (inheritedProperties == null)
                         {
                             inheritedProperties =
-                                new List<ModelPropertyDescriptors.IPropertyDescriptor>
+                                new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                                 {
                                     AbstractVariable.NamePropertyDescriptor,
                                     AbstractVariableWithoutStorage.DescriptionPropertyDescriptor,
@@ -143,7 +146,7 @@ namespace ServiceStudio.Model
 
                         if (propertyCollection == null)
                         {
-                            propertyCollection = new List<ModelPropertyDescriptors.IPropertyDescriptor>();
+                            propertyCollection = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>();
                             // Inherited descriptors go first (name, description, type), then the
                             // specific ones. CustomizePropertiesOrder may then rearrange the
                             // combined list before it is cached.
@@ -160,7 +163,7 @@ namespace ServiceStudio.Model
             /// Compile time calls this method to collect model features usages,
             /// this method adds Elements Metadata if we have any non builtin metadata
             /// </summary>
-            protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, ModelPropertyDescriptors.PropertyDescriptor> addUsage)
+            protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> addUsage)
             {
                 base.InnerAddModelFeaturesUsages(addUsage);
                 // Only call addUsage if there is any custom metadata
@@ -174,7 +177,7 @@ namespace ServiceStudio.Model
             /// Local variables and widgets are always in scope. Another custom runtime property is
             /// in scope only when the parent scope entry is owned by a widget.
             /// </summary>
-            public override bool IncludeInMyScope(ScopeEntry parent, AbstractObject obj)
+            public override bool IncludeInMyScope(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject obj)
             {
                 // Custom Runtime Properties own everything declared below
                 if (obj is LocalVariable ||

@@ -7,7 +7,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Linq;
-using Abstracts = ServiceStudio.Model.Abstracts;
 
 #pragma warning disable 1591
 

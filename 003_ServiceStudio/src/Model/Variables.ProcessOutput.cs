@@ -5,7 +5,6 @@ using BridaNia.MetaModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Abstracts = ServiceStudio.Model.Abstracts;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Types;
@@ -23,8 +22,14 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        public sealed partial class ProcessOutput : Variables.AbstractProcessOutput
+        public sealed partial class ProcessOutput : Variables.AbstractProcessOutput, BridaNia.Model.IParameter
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
             #region Explicit Interface Members
 
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
@@ -289,19 +294,19 @@ namespace ServiceStudio.Model
             }
             
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override void Accept(ServiceStudio.Model.Visitors.Visitor visitor)
+            public sealed override void Accept(global::ServiceStudio.Model.Visitor visitor)
             {
                 visitor.Visit(this);
             }
             
             [System.Diagnostics.DebuggerNonUserCode]
-            protected sealed override ServiceStudio.Model.Visitors.VisitorResult CallOnEnterOfVisitor(ServiceStudio.Model.Visitors.RecursiveVisitor visitor)
+            protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
             {
                 return visitor.OnEnter(this);
             }
             
             [System.Diagnostics.DebuggerNonUserCode]
-            protected sealed override void CallOnExitOfVisitor(ServiceStudio.Model.Visitors.RecursiveVisitor visitor)
+            protected sealed override void CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
             {
                 visitor.OnExit(this);
             }
@@ -401,6 +406,17 @@ namespace ServiceStudio.Model
     {
         partial class ProcessOutput : Model.Interfaces.IParent<AbstractMetadata>
         {
+            private ISSSequence<AbstractMetadata> _metadata;
+            public static readonly PropertyMetadata CreatedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<ProcessOutput> CreatedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<ProcessOutput> LastModifiedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ProcessOutput> LastModifiedDatePropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<ProcessOutput> LastMergedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<ProcessOutput> LastMergedDatePropertyDescriptor;
             #region Child collections
 
             #region Children collections
@@ -465,12 +481,12 @@ namespace ServiceStudio.Model
                         // COLLECTIONS - only collections with index bigger than or equal to ETContained (e.g. IndexesCollection) may be 
                         // read-only BEFORE calling 'initialize' while being loaded (only at the beginning or when loading updates), and only
                         // if it is a system object (connection with structure...)
-                        DebugExtensions.MustBeTrue(this._metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     else
                     {
                         // We don't need to check if it may contain system objects because it throws in the first place.
-                        DebugExtensions.MustBeTrue(this._metadata.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._metadata.IsReadOnly);
                     }
 
                     // With no existing items, capacity is taken as given.
@@ -480,7 +496,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                         var existingItems = this._metadata;
                         // The capacity grows by the kept items, so 3 loaded plus 2 system items
                         // gives capacity 5.
@@ -514,7 +530,7 @@ namespace ServiceStudio.Model
                     {
                         {
                             this.Metadata = Collections.Initialize(this.Metadata, this, MetadataCollectionMetadata);
-                            DebugExtensions.AndCheckResult(this.Metadata.Add(child));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.Metadata.Add(child));
                         }
                     });
                 this.OnAfterChildAdded(child);
@@ -526,14 +542,14 @@ namespace ServiceStudio.Model
                 {
                     // The index is read before removal because the removal notification needs the
                     // child's old position.
-                    int indexInParent = DebugExtensions.AndCheckResult(_metadata.IndexOf(child));
+                    int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(_metadata.IndexOf(child));
                     this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => _metadata.RemoveAt(indexInParent));
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);
                     OnAfterChildRemoved(child, indexInParent);
                 }
             }
 
-            void Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            void Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);

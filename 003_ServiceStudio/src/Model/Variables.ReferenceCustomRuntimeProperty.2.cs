@@ -19,27 +19,17 @@ namespace ServiceStudio.Model {
     using System.Collections;
     using System.Linq.Expressions;
     using System.Linq;
-    using System.Windows.Shapes;
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
     using static ServiceStudio.Controls.UC_ExpressionEditor;
-    using ServiceStudio.Help;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
-    using GoldParser.RegexRunner;
-    using Plugins = BridaNia.ExternalLibraries.SDK;
-    using Font = System.Windows.Media.Font;
     using ServiceStudio.Properties;
     using Action = System.Action;
-    using Button = System.Windows.Controls.Button;
-    using ComboBox = System.Windows.Controls.ComboBox;
     using Timer = System.Timers.Timer;
     using Type = System.Type;
-    using Path = System.Windows.Shapes.Path;
-    using Pen =  System.Windows.Media.Pen;
-    using Point =  System.Windows.Point;
 
     public static partial class Variables {
 
@@ -130,12 +120,12 @@ namespace ServiceStudio.Model {
                 /// key linking back to the referenced property. The original key is the only one
                 /// specific to this kind.
                 /// </summary>
-                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
-                        yield return Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
-                        yield return Pair.Create(Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyDescriptor, Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyDescriptor, Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyDescriptor, Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyDescriptor, Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyMetadata);
                     }
                 }
 
@@ -143,9 +133,9 @@ namespace ServiceStudio.Model {
                 /// Declares no runtime properties and no child collections, so nothing can be
                 /// nested under a reference.
                 /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
                     get {
-                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                        return Enumerable.Empty<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
                     }
                 }
 

@@ -19,6 +19,10 @@ namespace ServiceStudio.Model
         [CodeGenRuntimeProperty(Storage = StorageAttribute.StorageMode.CUSTOM)]
         public sealed partial class ReferenceCustomRuntimeProperty : AbstractCustomRuntimeProperty, ISignatureVisibleReferenceElement
         {
+            private IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
             [CodeGenMethod(MetadataVisibilityWorkaround = true)]
             public sealed override AbstractCustomRuntimePropertyKind AbstractCustomRuntimePropertyKind => AbstractCustomRuntimePropertyKind<Kind>.Instance;
@@ -34,7 +38,7 @@ namespace ServiceStudio.Model
             private static readonly Func<ReferenceCustomRuntimeProperty, ObjectKey> _originalKeyGetter;
             private static readonly Action<ReferenceCustomRuntimeProperty, ObjectKey> _originalKeySetter;
             public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
-            public static readonly ModelPropertyDescriptors.PropertyDescriptor<ReferenceCustomRuntimeProperty, ObjectKey> OriginalKeyPropertyDescriptor;
+            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceCustomRuntimeProperty, ObjectKey> OriginalKeyPropertyDescriptor;
 
             /// <summary>
             /// Does nothing when the key is unchanged, so no undo step or update event is created
@@ -103,13 +107,13 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Cached on first read: base properties followed by OriginalKey.
             /// </summary>
-            public override IEnumerable<ModelPropertyDescriptors.PropertyDescriptor> Properties
+            public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties
             {
                 get
                 {
                     if (properties == null)
                     {
-                        properties = base.Properties.Concat(new ModelPropertyDescriptors.PropertyDescriptor[] {
+                        properties = base.Properties.Concat(new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] {
                             OriginalKeyPropertyDescriptor,
                         }).ToArray();
                     }
@@ -120,7 +124,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// OriginalKey is resolved here; every other name falls through to the base lookup.
             /// </summary>
-            public override ModelPropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
+            public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
             {
                 if (name == OriginalKeyPropertyDescriptor.Name)
                 {
@@ -129,7 +133,7 @@ namespace ServiceStudio.Model
                 return base.GetPropertyByName(name);
             }
             
-            protected override void ValidateProperties(Action<VerifyMessage> addMessage)
+            protected override void ValidateProperties(Action<global::ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.ValidateProperties(addMessage);
 
@@ -152,8 +156,8 @@ namespace ServiceStudio.Model
                 // undo-recording setter.
                 Func<ReferenceCustomRuntimeProperty, ObjectKey> getter = obj => obj.OriginalKey;
                 Action<ReferenceCustomRuntimeProperty, ObjectKey> setter = (obj, val) => obj.OriginalKey = val;
-                OriginalKeyPropertyDescriptor = new ModelPropertyDescriptors.PropertyDescriptor<ReferenceCustomRuntimeProperty, ObjectKey>(
-                    new ModelPropertyDescriptors.PropertyDescriptorInfo(PropertyType.Key, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
+                OriginalKeyPropertyDescriptor = new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceCustomRuntimeProperty, ObjectKey>(
+                    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Key, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
                     o => OriginalKeyPropertyMetadata, getter, setter);
             }
 
@@ -254,29 +258,29 @@ namespace ServiceStudio.Model
 
             public sealed override PropertyMetadata VariableTypePropertyMetadata => AbstractNonBuiltinRuntimeProperty.TypePropertyMetadata;
 
-            protected sealed override bool InnerExcludeFromScope(AbstractObject context, ModelPropertyDescriptors.PropertyDescriptor propertyInEdition)
+            protected sealed override bool InnerExcludeFromScope(AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyInEdition)
             {
                 return false;
             }
 
-            public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
+            public sealed override global::ServiceStudio.Scope.ScopeEntry AsScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context)
             {
                 return new ReferenceCustomRuntimePropertyScopeEntry(parent, context, this);
             }
 
-            protected override ScopeCache CreateTopLevelScopeEntriesCache()
+            protected override global::ServiceStudio.Scope.ScopeCache CreateTopLevelScopeEntriesCache()
             {
                 return new ReferenceCustomRuntimePropertyScopeCache(this);
             }
 
-            protected override List<ModelPropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
+            protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
             {
                 get
                 {
                     if (specificProperties == null)
                     {
                         specificProperties =
-                            new List<ModelPropertyDescriptors.IPropertyDescriptor>
+                            new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                             {
                                 OriginalKeyPropertyDescriptor,
                             };
@@ -286,7 +290,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override List<ModelPropertyDescriptors.IPropertyDescriptor> PropertyCollection
+            protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection
             {
                 get
                 {
@@ -297,7 +301,7 @@ namespace ServiceStudio.Model
                         if (inheritedProperties == null)
                         {
                             inheritedProperties =
-                                new List<ModelPropertyDescriptors.IPropertyDescriptor>
+                                new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                                 {
                                     AbstractVariable.NamePropertyDescriptor,
                                     AbstractVariableWithoutStorage.DescriptionPropertyDescriptor,
@@ -307,7 +311,7 @@ namespace ServiceStudio.Model
 
                         if (propertyCollection == null)
                         {
-                            propertyCollection = new List<ModelPropertyDescriptors.IPropertyDescriptor>();
+                            propertyCollection = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>();
                             propertyCollection.AddRange(inheritedProperties);
                             propertyCollection.AddRange(SpecificPropertyCollection);
                             CustomizePropertiesOrder(propertyCollection);

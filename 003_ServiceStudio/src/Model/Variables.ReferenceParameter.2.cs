@@ -19,27 +19,17 @@ namespace ServiceStudio.Model {
     using System.Collections;
     using System.Linq.Expressions;
     using System.Linq;
-    using System.Windows.Shapes;
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
     using static ServiceStudio.Controls.UC_ExpressionEditor;
-    using ServiceStudio.Help;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
-    using GoldParser.RegexRunner;
-    using Plugins = BridaNia.ExternalLibraries.SDK;
-    using Font = System.Windows.Media.Font;
     using ServiceStudio.Properties;
     using Action = System.Action;
-    using Button = System.Windows.Controls.Button;
-    using ComboBox = System.Windows.Controls.ComboBox;
     using Timer = System.Timers.Timer;
     using Type = System.Type;
-    using Path = System.Windows.Shapes.Path;
-    using Pen =  System.Windows.Media.Pen;
-    using Point =  System.Windows.Point;
 
     public static partial class Variables {
 
@@ -116,25 +106,25 @@ namespace ServiceStudio.Model {
                 /// change-tracking fields for creator, last modifier and date, and last merger and
                 /// date, which come from the change-tracking interface.
                 /// </summary>
-                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
-                        yield return Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
-                        yield return Pair.Create(Variables.AbstractReferenceParameter.TypePropertyDescriptor, Variables.AbstractReferenceParameter.TypePropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceParameter.CreatedByPropertyDescriptor, Variables.ReferenceParameter.CreatedByPropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceParameter.LastModifiedByPropertyDescriptor, Variables.ReferenceParameter.LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceParameter.LastModifiedDatePropertyDescriptor, Variables.ReferenceParameter.LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceParameter.LastMergedByPropertyDescriptor, Variables.ReferenceParameter.LastMergedByPropertyMetadata);
-                        yield return Pair.Create(Variables.ReferenceParameter.LastMergedDatePropertyDescriptor, Variables.ReferenceParameter.LastMergedDatePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractReferenceParameter.TypePropertyDescriptor, Variables.AbstractReferenceParameter.TypePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.CreatedByPropertyDescriptor, Variables.ReferenceParameter.CreatedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastModifiedByPropertyDescriptor, Variables.ReferenceParameter.LastModifiedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastModifiedDatePropertyDescriptor, Variables.ReferenceParameter.LastModifiedDatePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastMergedByPropertyDescriptor, Variables.ReferenceParameter.LastMergedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastMergedDatePropertyDescriptor, Variables.ReferenceParameter.LastMergedDatePropertyMetadata);
                     }
                 }
 
                 /// <summary>
                 /// Declares no runtime properties and no child collections.
                 /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
                     get {
-                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                        return Enumerable.Empty<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
                     }
                 }
 

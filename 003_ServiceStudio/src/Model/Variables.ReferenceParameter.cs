@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
         [CodeGen(PropertyMetadataGenerationMode = PropertyMetadataGenerationModeAttribute.Mode.Partial)]
         public sealed partial class ReferenceParameter : AbstractReferenceParameter
         {
+            private IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> properties;
             public sealed override AbstractReferenceParameterKind AbstractReferenceParameterKind => AbstractReferenceParameterKind<Kind>.Instance;
 
             // Author and merge strings are normalized by FixEmptyStringAndRemoveNewLines before
@@ -163,13 +164,13 @@ namespace ServiceStudio.Model
 
             // Cached on first read: base properties followed by the five author and merge tracking
             // descriptors.
-            public override IEnumerable<ModelPropertyDescriptors.PropertyDescriptor> Properties
+            public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties
             {
                 get
                 {
                     if (properties == null)
                     {
-                        properties = base.Properties.Concat(new ModelPropertyDescriptors.PropertyDescriptor[] {
+                        properties = base.Properties.Concat(new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] {
                             CreatedByPropertyDescriptor,
                             LastModifiedByPropertyDescriptor,
                             LastModifiedDatePropertyDescriptor,
@@ -183,7 +184,7 @@ namespace ServiceStudio.Model
 
             // Looks up the five tracking properties by descriptor name; any other name falls
             // through to the base lookup.
-            public override ModelPropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
+            public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
             {
                 if (name == CreatedByPropertyDescriptor.Name)
                 {

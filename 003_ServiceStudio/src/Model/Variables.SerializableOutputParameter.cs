@@ -20,8 +20,15 @@ namespace ServiceStudio.Model
     {
         [BridaNia.Model.ExternalConcept("SerializableOutputParameter", "ServiceStudio.Framework.Model", false, false)]
         [DebuggerDisplay("SerializableOutputParameter - {Name.Value,nq}")]
-        public sealed partial class SerializableOutputParameter : AbstractSerializableOutputParameter, IParent<AbstractMetadata>
+        public sealed partial class SerializableOutputParameter : AbstractSerializableOutputParameter, IParent<AbstractMetadata>, BridaNia.Model.IOutputParameter, BridaNia.Model.IParameter
         {
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             #region IOutputParameter
             /// <see cref="BridaNia.Model.IParameter.DataType"/>
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType

@@ -15,6 +15,9 @@ namespace ServiceStudio.Model
 
         public sealed partial class URLSerializableInputParameter : AbstractURLSerializableInputParameter
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Serialization
 
             /// <summary>

@@ -10,6 +10,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using IReferedByName = ServiceStudio.Model.Interfaces.IReferedByName;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model;
 
@@ -22,25 +23,29 @@ public static partial class Variables
     [OriginalTypeName("Variables.SWebReferenceGenericInputParameter")]
     public sealed partial class WebReferenceGenericInputParameter : AbstractGenericInputParameter, BridaNia.Model.IInputParameter, Interfaces.IInputParameter, IArgumentParameter, IReferedByName, IObjectWithDefaultValue, IInputParameterWithTestValue, IObjectWithTestValue, IObjectWithOriginalName, IObjectWithOriginalDescription, IInputOrReferenceParameter, IWebReferenceObjectWithSerializationAttributes, IParent<TestAttributeValue>, IParent<AbstractMetadata>
     {
+        private static readonly Func<WebReferenceGenericInputParameter, AbstractExpression> _originalDefaultValueGetter = obj => obj._originalDefaultValue;
+        private static readonly Func<WebReferenceGenericInputParameter, AbstractExpression> _testValueGetter = obj => obj._testValue;
+        private static readonly Action<WebReferenceGenericInputParameter, AbstractExpression> _originalDefaultValueSetter = (obj, val) => obj._originalDefaultValue = val;
+        private static readonly Action<WebReferenceGenericInputParameter, AbstractExpression> _testValueSetter = (obj, val) => obj._testValue = val;
         #region InitializeCollectionDuringLoad
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.Variables_WebReferenceGenericInputParameter_TestAttributeValues:
+                case CollectionIndex.TestAttributeValues:
                     // Before loading, the collection must still be the read-only placeholder,
                     // unless the feature flag is on and this index may hold system objects.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_testAttributeValues.IsReadOnly);
-                    else DebugExtensions.MustBeTrue(_testAttributeValues.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testAttributeValues.IsReadOnly);
+                    else global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testAttributeValues.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     // Loading replaces the placeholder collection with a writable one sized by the
                     // caller's capacity.
                     if (_testAttributeValues.IsEmpty())
                         _testAttributeValues = this.CreateSSCollection<TestAttributeValue>(TestAttributeValuesCollectionMetadata, capacity);
                     else
                     {
-                        DebugExtensions.MustBeTrue(_testAttributeValues.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_testAttributeValues.All(x => x.FromSystemStructure));
                         // Only system-structure entries may already be present here; they are kept
                         // and copied into the new collection, which is sized for both. For
                         // example, a capacity of 3 with 2 existing entries gives room for 5.
@@ -50,17 +55,17 @@ public static partial class Variables
                     }
                     break;
 
-                case CollectionIndex.Variables_WebReferenceGenericInputParameter_Metadata:
+                case CollectionIndex.Metadata:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                        DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
-                    else DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
+                    else global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     // Metadata uses a sequence rather than a collection, so the order of entries
                     // is kept. RemoveChild depends on that through IndexOf.
                     if (_metadata.IsEmpty())
                         _metadata = this.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity);
                     else
                     {
-                        DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                         // Same rule as for test attribute values: existing system-structure
                         // metadata is kept, and the new sequence is sized to capacity plus their
                         // count.
@@ -84,8 +89,8 @@ public static partial class Variables
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.Variables_WebReferenceGenericInputParameter_TestAttributeValues: return TestAttributeValues.IsEmpty();
-                case CollectionIndex.Variables_WebReferenceGenericInputParameter_Metadata: return Metadata.IsEmpty();
+                case CollectionIndex.TestAttributeValues: return TestAttributeValues.IsEmpty();
+                case CollectionIndex.Metadata: return Metadata.IsEmpty();
             }
 
             // The expression slots have no collection, so they count as empty when their

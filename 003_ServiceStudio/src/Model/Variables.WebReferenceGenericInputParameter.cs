@@ -12,7 +12,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WebReferences;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Undo;
 using ServiceStudio.Hashes;
 using BridaNia.RuntimeCommon;
@@ -74,6 +73,21 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebReferenceGenericInputParameter
         {
+            private static readonly System.Func<WebReferenceGenericInputParameter, DefaultValueBehavior> _defaultValueBehaviorGetter = obj => obj._defaultValueBehavior;
+            private static readonly System.Func<WebReferenceGenericInputParameter, string> _maxOccursGetter = obj => obj._maxOccurs;
+            private static readonly System.Func<WebReferenceGenericInputParameter, string> _minOccursGetter = obj => obj._minOccurs;
+            private static readonly System.Func<WebReferenceGenericInputParameter, bool> _nillableGetter = obj => obj._nillable;
+            private static readonly System.Func<WebReferenceGenericInputParameter, string> _originalDescriptionGetter = obj => obj._originalDescription;
+            private static readonly System.Func<WebReferenceGenericInputParameter, string> _originalNameGetter = obj => obj._originalName;
+            private static readonly System.Func<WebReferenceGenericInputParameter, string> _originalNameSpaceGetter = obj => obj._originalNameSpace;
+            private static readonly System.Action<WebReferenceGenericInputParameter, DefaultValueBehavior> _defaultValueBehaviorSetter = (obj, val) => obj._defaultValueBehavior = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, string> _maxOccursSetter = (obj, val) => obj._maxOccurs = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, string> _minOccursSetter = (obj, val) => obj._minOccurs = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, bool> _nillableSetter = (obj, val) => obj._nillable = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, string> _originalDescriptionSetter = (obj, val) => obj._originalDescription = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, string> _originalNameSetter = (obj, val) => obj._originalName = val;
+            private static readonly System.Action<WebReferenceGenericInputParameter, string> _originalNameSpaceSetter = (obj, val) => obj._originalNameSpace = val;
+            private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// The value is normalized before it is compared, so an input that normalizes to the
             /// stored text is treated as no change. An undo entry is recorded before the field is
@@ -502,6 +516,8 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebReferenceGenericInputParameter
         {
+            private static readonly System.Func<WebReferenceGenericInputParameter, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
+            private static readonly System.Action<WebReferenceGenericInputParameter, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
             /// <summary>
             /// Swapping the collection instance records an undo entry. Changes to items inside it
             /// are not recorded by this setter.

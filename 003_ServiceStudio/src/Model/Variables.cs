@@ -1,4 +1,3 @@
-using Entities;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio;
 using ServiceStudio.Model;

@@ -19,7 +19,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.ModelFeatures;
 using ObjectKeys = BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.UserSettings;
 

@@ -38,6 +38,12 @@ namespace ServiceStudio.Model
 		#region Operations
 		public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, IParent<AbstractMetadata>
 		{
+			public static readonly StringPropertyDescriptor<GenericOutputParameter> CreatedByPropertyDescriptor;
+			public static readonly StringPropertyDescriptor<GenericOutputParameter> LastModifiedByPropertyDescriptor;
+			public static readonly DateTimePropertyDescriptor<GenericOutputParameter> LastModifiedDatePropertyDescriptor;
+			public static readonly StringPropertyDescriptor<GenericOutputParameter> LastMergedByPropertyDescriptor;
+			public static readonly DateTimePropertyDescriptor<GenericOutputParameter> LastMergedDatePropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
 			#region Getters and Setters
 			#region Metadata
 
@@ -466,6 +472,19 @@ namespace ServiceStudio.Model
 			public GenericOutputParameter(TestFlows.TestStub parent, String name) : this((IParent<GenericOutputParameter>)parent, name)
 			{
 			}
+			// Constructor for new objects; the typed constructors above route through here.
+			public GenericOutputParameter(IParent<GenericOutputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			}
+
+			// Constructor for new objects whose key is already known.
+			[ModelAPIConstructor]
+			internal GenericOutputParameter(IParent<GenericOutputParameter> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			}
+
 			/// <summary>
 			/// Starts with the shared empty sequence instead of null.
 			/// </summary>

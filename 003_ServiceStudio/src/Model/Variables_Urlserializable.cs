@@ -6,6 +6,7 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {
@@ -14,6 +15,8 @@ namespace ServiceStudio.Model {
         #region AbstractSerializableOutputParameter
 
         public abstract partial class AbstractSerializableOutputParameter: Variables.AbstractOutputParameter {
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             protected override List<IPropertyDescriptor> PropertyCollection {
                 get {
@@ -54,6 +57,7 @@ namespace ServiceStudio.Model {
         #region AbstractURLSerializableInputParameter
 
         public abstract partial class AbstractURLSerializableInputParameter: Variables.AbstractInputParameter, BridaNia.Model.IParameter, BridaNia.Model.IInputParameter, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata> {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Privates
 
             private void SetDescription(string /*?*/ value, SetReason reason) {

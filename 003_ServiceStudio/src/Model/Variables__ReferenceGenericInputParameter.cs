@@ -19,6 +19,27 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceGenericInputParameter : Variables.AbstractGenericInputParameter, BridaNia.Model.IInputParameterSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IExtensionReferenceParameter, ServiceStudio.Model.Interfaces.IInputParameterWithTestValue, ServiceStudio.Model.Interfaces.IObjectWithTestValue, ServiceStudio.Model.Interfaces.IInputParameter, ServiceStudio.Model.Interfaces.IInputOrReferenceParameter, ServiceStudio.Model.Interfaces.IArgumentParameter, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IInputOrOutputParameter, ServiceStudio.Model.Interfaces.IParameter, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<TestAttributeValue>
         {
+            private int _index;
+            private AbstractExpression _testValue;
+            private ObjectKey _originalKey;
+            private ISSCollection<TestAttributeValue> _testAttributeValues;
+            private static readonly Func<ReferenceGenericInputParameter, int> _indexGetter;
+            private static readonly Func<ReferenceGenericInputParameter, ObjectKey> _originalKeyGetter;
+            private static readonly Func<ReferenceGenericInputParameter, ISSCollection<TestAttributeValue>> _testAttributeValuesGetter;
+            private static readonly Func<ReferenceGenericInputParameter, AbstractExpression> _testValueGetter;
+            private static readonly Action<ReferenceGenericInputParameter, int> _indexSetter;
+            private static readonly Action<ReferenceGenericInputParameter, ObjectKey> _originalKeySetter;
+            private static readonly Action<ReferenceGenericInputParameter, ISSCollection<TestAttributeValue>> _testAttributeValuesSetter;
+            private static readonly Action<ReferenceGenericInputParameter, AbstractExpression> _testValueSetter;
+            public static readonly PropertyMetadata IndexPropertyMetadata;
+            public static readonly PropertyMetadata TestValuePropertyMetadata;
+            public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+            public static readonly CollectionMetadata TestAttributeValuesCollectionMetadata;
+            public static readonly CollectionMetadata TestValueCollectionMetadata;
+            public static readonly PropertyDescriptors.IntegerPropertyDescriptor<ReferenceGenericInputParameter> IndexPropertyDescriptor;
+            public static readonly PropertyDescriptors.TestValuePropertyDescriptor<ReferenceGenericInputParameter> TestValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceGenericInputParameter, ObjectKey> OriginalKeyPropertyDescriptor;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             private void SetOriginalKey(ObjectKey value, SetReason reason)
             {
                 // Assigning the same key again records no undo step and raises no update event.
@@ -178,7 +199,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.TestValuePropertyDescriptor;
+                    return TestValuePropertyDescriptor;
                 }
             }
  

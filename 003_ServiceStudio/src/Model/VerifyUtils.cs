@@ -3,15 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using BridaNia.C5;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ScriptFlows;
-using ScriptNodes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Expressions.ExpressionElements;
@@ -20,7 +17,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
-using Nodes;
 
 namespace ServiceStudio.Model {
 
@@ -501,7 +497,7 @@ namespace ServiceStudio.Model {
         {
             HashSet<TutorialBlock> embeddedTutorialBlocksClone = new HashSet<TutorialBlock>();
 
-            foreach (TutorialBlock embeddedBlock in tutorialBlock.GetAllChildrenOfType<ExecuteTutorialBlock>().Select(executeTutorialBlock => executeTutorialBlock.TutorialBlock).Where(childTutorialBlock => childTutorialBlock != null).Distinct())
+            foreach (TutorialBlock embeddedBlock in tutorialBlock.GetAllChildrenOfType<global::ServiceStudio.Model.ScriptNodes.ExecuteTutorialBlock>().Select(executeTutorialBlock => executeTutorialBlock.TutorialBlock).Where(childTutorialBlock => childTutorialBlock != null).Distinct())
             {
                 if (notAllowedBlocks.Contains(embeddedBlock.Key))
                 {
@@ -573,7 +569,7 @@ namespace ServiceStudio.Model {
             if (widgetWithParentEditRecord != null && attribute is AbstractEntityAttribute &&
                 widgetWithParentEditRecord.AsAbstractWidget.GetFirstParentCompositeWidget() is AbstractWidget compositeWidget)
             {
-                AbstractDataSet dataSet = compositeWidget.TryGetDataSet();
+                global::ServiceStudio.Model.Nodes.AbstractDataSet dataSet = compositeWidget.TryGetDataSet();
                 if (dataSet != null)
                 {
                     AbstractEntity masterEntity = dataSet.GetMasterEntity();

@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
         /// property. A write made through the descriptor therefore also runs SetDependency, with
         /// its deletion on null.
         /// </summary>
-        internal new static ModelObjectPropertyDescriptor<ViewDataSourceDependency, IViewDataSourceWithDataFetchStatus> DependencyPropertyDescriptor { get; } = new ModelObjectPropertyDescriptor<ViewDataSourceDependency, IViewDataSourceWithDataFetchStatus>(new PropertyDescriptorInfo(PropertyType.Reference, "Dependency", "Dependency", null, null, false, false, false, true, true, false, true, obj => null, null), o => DependencyPropertyMetadata, obj => obj.Dependency, (obj, val) => obj.Dependency = val);
+        internal new static ModelObjectPropertyDescriptor<ViewDataSourceDependency, IViewDataSourceWithDataFetchStatus> DependencyPropertyDescriptor { get; } = new ModelObjectPropertyDescriptor<ViewDataSourceDependency, IViewDataSourceWithDataFetchStatus>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Reference, "Dependency", "Dependency", null, null, false, false, false, true, true, false, true, obj => null, null), o => DependencyPropertyMetadata, obj => obj.Dependency, (obj, val) => obj.Dependency = val);
         #endregion
 
         #endregion
@@ -247,7 +247,7 @@ namespace ServiceStudio.Model
         static readonly Action<ViewDataSourceDependency, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         #endregion
 
-        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.ViewDataSourceDependency_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         ISSSequence<AbstractMetadata> _metadata;
 
@@ -280,7 +280,7 @@ namespace ServiceStudio.Model
 
             var foreign = (ViewDataSourceDependency)Match.ForeignObject;
 
-            if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ViewDataSourceDependency_Metadata)
+            if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 && Metadata != null
                 && Metadata.MergeOrderWith(foreign.Metadata))
             {
@@ -301,7 +301,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.ViewDataSourceDependency_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -313,7 +313,7 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.ViewDataSourceDependency_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -327,7 +327,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.ViewDataSourceDependency_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // The collection has to be read-only before it is replaced here. Only the feature
                 // switch also allows a collection that may contain system objects.
@@ -358,7 +358,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.ViewDataSourceDependency_Metadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return Metadata.IsEmpty();
 
             else
@@ -492,7 +492,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.ViewDataSourceDependency_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -642,7 +642,7 @@ namespace ServiceStudio.Model
                     specificProperties = new List<IPropertyDescriptor>
                     {
                         DependencyPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ViewDataSourceDependency_Metadata, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
 

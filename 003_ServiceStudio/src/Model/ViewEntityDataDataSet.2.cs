@@ -1,4 +1,3 @@
-using BridaNia.Internal.Common;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;

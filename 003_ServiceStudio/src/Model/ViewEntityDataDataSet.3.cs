@@ -1,5 +1,4 @@
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;

@@ -5,7 +5,6 @@ using C5;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.SMSWidgets;
 using static ServiceStudio.Model.TutorialWidgets;
-using ServiceStudio.Model.Visitors;
 using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.NRWebWidgets;
 using static ServiceStudio.Model.Links;

@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
     using System.Runtime;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
-    using BridaNia.Model.Common;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.PropertyDescriptors;
@@ -29,15 +28,15 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     // Child - ServiceStudio.Model.Variables.ActivityOutput
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityOutputParameters:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityOutputParameters:
                         // When the feature flag is on, a collection that may hold system objects
                         // can already be writable at this point. Without the flag, every
                         // collection must still be the read-only placeholder.
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityOutputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityOutputParameters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityOutputParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityOutputParameters.IsReadOnly);
                         }
                         // An empty placeholder is replaced by a fresh sequence of exactly the
                         // requested capacity.
@@ -46,7 +45,7 @@ namespace ServiceStudio.Model
                         }
                         else {
                             // Safety check: Collections from SystemObject or SystemStructure can not be initialized (required for deserialization).
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityOutputParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityOutputParameters.All(x => x.FromSystemStructure));
                             {
                                 // A non-empty collection can only hold system-structure items.
                                 // They are kept by copying them into the new sequence, which is
@@ -62,19 +61,19 @@ namespace ServiceStudio.Model
                         return;
                     
                     // Child - ServiceStudio.Model.Flows.AbstractActivityCallback
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityCallbacks:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks:
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityCallbacks.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityCallbacks.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityCallbacks.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityCallbacks.IsReadOnly);
                         }
                         if (Collections.IsEmpty(this._activityCallbacks)) {
                             this._activityCallbacks = Collections.CreateSSCollection<ServiceStudio.Model.Flows.AbstractActivityCallback>(this, ActivityCallbacksCollectionMetadata, capacity);
                         }
                         else {
                             // Safety check: Collections from SystemObject or SystemStructure can not be initialized (required for deserialization).
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityCallbacks.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityCallbacks.All(x => x.FromSystemStructure));
                             {
                                 // Same rule as for the output parameters: the system items are
                                 // carried over and the capacity grows by their count.
@@ -86,19 +85,19 @@ namespace ServiceStudio.Model
                         return;
                     
                     // Child - AbstractActivityElementAction
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityActions:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityActions:
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityActions.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityActions.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityActions.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityActions.IsReadOnly);
                         }
                         if (Collections.IsEmpty(this._activityActions)) {
                             this._activityActions = Collections.CreateSSCollection<AbstractActivityElementAction>(this, ActivityActionsCollectionMetadata, capacity);
                         }
                         else {
                             // Safety check: Collections from SystemObject or SystemStructure can not be initialized (required for deserialization).
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._activityActions.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._activityActions.All(x => x.FromSystemStructure));
                             {
                                 // Same rule as for the output parameters: the system items are
                                 // carried over and the capacity grows by their count.
@@ -110,19 +109,19 @@ namespace ServiceStudio.Model
                         return;
                     
                     // Child - EventFilter
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityEventFilters:
+                    case BridaNia.Model.Implementation.CollectionIndex.EventFilters:
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._eventFilters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._eventFilters.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         else {
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._eventFilters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._eventFilters.IsReadOnly);
                         }
                         if (Collections.IsEmpty(this._eventFilters)) {
                             this._eventFilters = Collections.CreateSSCollection<EventFilter>(this, EventFiltersCollectionMetadata, capacity);
                         }
                         else {
                             // Safety check: Collections from SystemObject or SystemStructure can not be initialized (required for deserialization).
-                            global::ServiceStudio.Model.DebugExtensions.MustBeTrue(this._eventFilters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._eventFilters.All(x => x.FromSystemStructure));
                             {
                                 // Same rule as for the output parameters: the system items are
                                 // carried over and the capacity grows by their count.
@@ -147,19 +146,19 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     // Child - ServiceStudio.Model.Variables.ActivityOutput
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityOutputParameters:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityOutputParameters:
                         return Collections.IsEmpty(this.ActivityOutputParameters);
                     
                     // Child - ServiceStudio.Model.Flows.AbstractActivityCallback
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityCallbacks:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks:
                         return Collections.IsEmpty(this.ActivityCallbacks);
                     
                     // Child - AbstractActivityElementAction
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityActivityActions:
+                    case BridaNia.Model.Implementation.CollectionIndex.ActivityActions:
                         return Collections.IsEmpty(this.ActivityActions);
                     
                     // Child - EventFilter
-                    case BridaNia.Model.Implementation.CollectionIndex.WaitActivityEventFilters:
+                    case BridaNia.Model.Implementation.CollectionIndex.EventFilters:
                         return Collections.IsEmpty(this.EventFilters);
                     
                     default:

@@ -17,15 +17,13 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Processes.Nodes;
     using ServiceStudio.Expressions;
     using BridaNia.Model.Expressions;
-    using ServiceStudio.Collections;
-    using BridaNia.MetaModel;
+    using global::BridaNia.MetaModel;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
     using ServiceStudio.DragDrop;
     using System.Runtime.CompilerServices;
     using ServiceStudio.Model.PropertyDescriptors;
-    using PropertyInfo = BridaNia.ObjectKeys.PropertyInfo;
-    using ServiceStudio.Model.API.V1;
+    using global::ServiceStudio.Model.API.V1;
     using ServiceStudio.Commands;
     using ServiceStudio.Import;
     using ServiceStudio.CopyPaste;
@@ -139,7 +137,7 @@ namespace ServiceStudio.Model
             /// No setter is given; Timeout is changed as an expression child under
             /// WaitActivity_Timeout, not by direct assignment.
             /// </summary>
-            public static readonly PropertyDescriptor TimeoutPropertyDescriptor = new ExpressionPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Expression, "Timeout", "Timeout", null, "Advanced", false, false, false, true, true, true, false, /*DefaultValue*/ (obj) => null, null), (o) => TimeoutPropertyMetadata, (obj) => obj.Timeout, default,default, BridaNia.Model.Implementation.CollectionIndex.WaitActivity_Timeout, TimeoutPropertyMetadata, false);
+            public static readonly PropertyDescriptor TimeoutPropertyDescriptor = new ExpressionPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Expression, "Timeout", "Timeout", null, "Advanced", false, false, false, true, true, true, false, /*DefaultValue*/ (obj) => null, null), (o) => TimeoutPropertyMetadata, (obj) => obj.Timeout, default,default, BridaNia.Model.Implementation.CollectionIndex.Timeout, TimeoutPropertyMetadata, false);
 
             public static readonly PropertyDescriptor SkippablePropertyDescriptor = new BooleanPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Bool, "Skippable", "Allow Skip", null, "Advanced", false, false, false, true, true, false, false, /*DefaultValue*/ (obj) => ((WaitActivity)obj).SkippableDefaultValue, null), (o) => SkippablePropertyMetadata, (obj) => obj.Skippable, (obj, val) => obj.Skippable = (bool)val);
 
@@ -151,7 +149,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private void InitializeDefaultValues()
             {
-                if (EventTrigger == BridaNia.Model.Implementation.Enumerations.Trigger.NONE)
+                if (EventTrigger == BridaNia.Model.Implementation.Enumerations.Trigger.None)
                     EventTrigger = EventTriggerDefaultValue;
                 // Skippable is only ever raised from false to the default, so a default of false
                 // leaves it unchanged here.
@@ -160,22 +158,22 @@ namespace ServiceStudio.Model
             }
 
             public WaitActivity(AbstractEntity parent, string name)
-                : this((IParent<AbstractNode>) parent, name)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>) parent, name)
             { }
 
             public WaitActivity(AbstractFlow parent, string name)
-                : this((IParent<AbstractNode>) parent, name)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>) parent, name)
             { }
 
             public WaitActivity(NRNodes.AbstractWebInteractiveContentNode parent, string name)
-                : this((IParent<AbstractNode>) parent, name)
+                : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>) parent, name)
             { }
 
             /// <summary>
             /// Main constructor; the other public constructors narrow the parent type and forward
             /// here.
             /// </summary>
-            public WaitActivity(IParent<AbstractNode> parent, string name)
+            public WaitActivity(global::ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, string name)
                 : base(parent, name)
             {
                 // Child collections start as shared empty instances so they are never null, even
@@ -218,7 +216,7 @@ namespace ServiceStudio.Model
             /// Same setup as the public constructor but with a supplied key, used by the model API.
             /// </summary>
             [ModelAPIConstructor]
-            internal WaitActivity(IParent<AbstractNode> parent, ObjectKey key, string name)
+            internal WaitActivity(global::ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, ObjectKey key, string name)
                 : base(parent, key, name)
             {
                 _activityOutputParameters = Collections.EmptySequence<Variables.ActivityOutput>();

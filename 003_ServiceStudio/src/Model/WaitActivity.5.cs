@@ -5,7 +5,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.PluginAPI.Commands;
@@ -14,10 +13,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using SQL = BridaNia.ObjectKeys.SQLNames;
-using CoreVariables = BridaNia.Internal.Db.Variable;
-using ExpressionAttributes = ServiceStudio.Properties.ExpressionAttributes;
-using ServiceStudio.Resources;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using IAction = ServiceStudio.Model.Interfaces.IAction;
@@ -27,7 +22,6 @@ using ITopLevelReferenceableElement = ServiceStudio.Model.Interfaces.ITopLevelRe
 using IGlobalExecuteActionTarget = ServiceStudio.Model.Interfaces.IGlobalExecuteActionTarget;
 using IExecuteActionTarget = ServiceStudio.Model.Interfaces.IExecuteActionTarget;
 using IDownloadAndOpenTarget = ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget;
-using IEmbeddedResourceTarget = ServiceStudio.Model.Interfaces.IEmbeddedResourceTarget;
 using IInputParametersProvider = ServiceStudio.Model.Interfaces.IInputParametersProvider;
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 using IInputOrOutputParameter = ServiceStudio.Model.Interfaces.IInputOrOutputParameter;
@@ -38,7 +32,6 @@ using IObjectWithMetadata = ServiceStudio.Model.Interfaces.IObjectWithMetadata;
 using IObjectWithPropertiesReferedByName = ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName;
 using IObjectWithTypeProperty = ServiceStudio.Model.Interfaces.IObjectWithTypeProperty;
 using IObjectWithWritableName = ServiceStudio.Model.Interfaces.IObjectWithWritableName;
-using ITextResourcesOwner = ServiceStudio.Model.Interfaces.ITextResourcesOwner;
 using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 using IReferedByName = ServiceStudio.Model.Interfaces.IReferedByName;
 using IReferenceableElement = ServiceStudio.Model.Interfaces.IReferenceableElement;
@@ -310,6 +303,7 @@ namespace ServiceStudio.Model
 
             protected partial class AbstractNamedProcessActivityScopeEntry : AbstractProcessActivityScopeEntry
             {
+        public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Scope.ScopeEntry> Entries => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Scope.ScopeEntry>();
                 /// <summary>
                 /// Offers ActivityId as a runtime property in expression scopes. Its type is
                 /// resolved lazily through the delegate, so the owner's current type is used

@@ -679,7 +679,7 @@ namespace ServiceStudio.Model
 					if (this._inputParameters != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, ISSSequence<Variables.SerializableInputParameter>>(this, this._inputParametersGetter, this._inputParametersSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, ISSSequence<Variables.SerializableInputParameter>>(this, _inputParametersGetter, _inputParametersSetter);
 
 						this._inputParameters = value;
 					}
@@ -698,7 +698,7 @@ namespace ServiceStudio.Model
 					if (this._localVariables != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, ISSSequence<Variables.LocalVariable>>(this, this._localVariablesGetter, this._localVariablesSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, ISSSequence<Variables.LocalVariable>>(this, _localVariablesGetter, _localVariablesSetter);
 
 						this._localVariables = value;
 					}
@@ -717,7 +717,7 @@ namespace ServiceStudio.Model
 					if (this._preparation != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, Flows.NonQueueSMSPreparation>(this, this._preparationGetter, this._preparationSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, Flows.NonQueueSMSPreparation>(this, _preparationGetter, _preparationSetter);
 
 						this._preparation = value;
 					}
@@ -736,7 +736,7 @@ namespace ServiceStudio.Model
 					if (this._screenActions != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, ISSCollection<Flows.SMSScreenAction>>(this, this._screenActionsGetter, this._screenActionsSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, ISSCollection<Flows.SMSScreenAction>>(this, _screenActionsGetter, _screenActionsSetter);
 
 						this._screenActions = value;
 					}
@@ -763,7 +763,7 @@ namespace ServiceStudio.Model
 					if (this._smsPatterns != value)
 					{
 						//Operation Factory
-						new ChangeCacheableCollectionField<Nodes.WaitForMessage, ISSSequence<SMSPattern>>(this, this._smsPatternsGetter, this._smsPatternsSetter, CollectionIndex.SMSPatterns);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeCacheableCollectionField<Nodes.WaitForMessage, ISSSequence<SMSPattern>>(this, _smsPatternsGetter, _smsPatternsSetter, CollectionIndex.SMSPatterns);
 
 						this._smsPatterns = value;
 					}
@@ -782,7 +782,7 @@ namespace ServiceStudio.Model
 					if (this._permissions != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, ISSCollection<Permission>>(this, this._permissionsGetter, this._permissionsSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, ISSCollection<Permission>>(this, _permissionsGetter, _permissionsSetter);
 
 						this._permissions = value;
 					}
@@ -801,7 +801,7 @@ namespace ServiceStudio.Model
 					if (this._metadata != value)
 					{
 						//Operation Factory
-						new ChangeField<Nodes.WaitForMessage, ISSSequence<AbstractMetadata>>(this, this._metadataGetter, this._metadataSetter);
+						new global::ServiceStudio.Undo.OperationClasses.ChangeField<Nodes.WaitForMessage, ISSSequence<AbstractMetadata>>(this, _metadataGetter, _metadataSetter);
 
 						this._metadata = value;
 					}

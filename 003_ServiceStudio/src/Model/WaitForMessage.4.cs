@@ -14,10 +14,8 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Shortcuts;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.C5;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -33,6 +31,9 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class WaitForMessage : AbstractNode, ISMSDestinationWithUrl, IInputParametersProvider, IObjectWithDescription, IObjectWithWritableName {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Every collection field starts empty before any read, so none is ever left null, even
             /// if the reader stops early.

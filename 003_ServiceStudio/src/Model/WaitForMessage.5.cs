@@ -1,6 +1,4 @@
 using static global::ServiceStudio.Model.Flows;
-using Flows;
-using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;

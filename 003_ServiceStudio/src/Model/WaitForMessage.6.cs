@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName
                 {
                     // This tag name identifies the kind in serialized models, so changing it would

@@ -247,6 +247,7 @@ namespace ServiceStudio.Model
                 
                 private abstract partial class EntityUsage : ExpressionElementVisitor
                 {
+        protected abstract bool IgnoreElement(global::ServiceStudio.Expressions.ExpressionElements.ReferenceExpressionElement element);
                     protected EntityUsage(ParsedExpression expression)
                     {
                         this.expression = expression;

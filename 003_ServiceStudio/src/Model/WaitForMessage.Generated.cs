@@ -105,12 +105,12 @@ namespace ServiceStudio.Model
             /// Collections.Initialize.
             /// </summary>
             public WaitForMessage(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, string name) : base(parent) {
-                this._inputParameters = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.SerializableInputParameter>();
-                this._localVariables = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.LocalVariable>();
-                this._screenActions = BridaNia.Model.Implementation.Collections.EmptyCollection<Flows.SMSScreenAction>();
-                this._smsPatterns = BridaNia.Model.Implementation.Collections.EmptySequence<SMSPattern>();
-                this._permissions = BridaNia.Model.Implementation.Collections.EmptyCollection<Permission>();
-                this._metadata = BridaNia.Model.Implementation.Collections.EmptySequence<AbstractMetadata>();
+                this._inputParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SerializableInputParameter>();
+                this._localVariables = global::ServiceStudio.Model.Collections.EmptySequence<Variables.LocalVariable>();
+                this._screenActions = global::ServiceStudio.Model.Collections.EmptyCollection<Flows.SMSScreenAction>();
+                this._smsPatterns = global::ServiceStudio.Model.Collections.EmptySequence<SMSPattern>();
+                this._permissions = global::ServiceStudio.Model.Collections.EmptyCollection<Permission>();
+                this._metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
                 // The name and default permissions are set while holding the write lock, and the
                 // finally block releases it even if SetName or OnAfterInit throws.
                 this.EnterWriteLock();
@@ -138,12 +138,12 @@ namespace ServiceStudio.Model
             /// fill in its state.
             /// </summary>
             private WaitForMessage(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
-                this._inputParameters = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.SerializableInputParameter>();
-                this._localVariables = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.LocalVariable>();
-                this._screenActions = BridaNia.Model.Implementation.Collections.EmptyCollection<Flows.SMSScreenAction>();
-                this._smsPatterns = BridaNia.Model.Implementation.Collections.EmptySequence<SMSPattern>();
-                this._permissions = BridaNia.Model.Implementation.Collections.EmptyCollection<Permission>();
-                this._metadata = BridaNia.Model.Implementation.Collections.EmptySequence<AbstractMetadata>();
+                this._inputParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SerializableInputParameter>();
+                this._localVariables = global::ServiceStudio.Model.Collections.EmptySequence<Variables.LocalVariable>();
+                this._screenActions = global::ServiceStudio.Model.Collections.EmptyCollection<Flows.SMSScreenAction>();
+                this._smsPatterns = global::ServiceStudio.Model.Collections.EmptySequence<SMSPattern>();
+                this._permissions = global::ServiceStudio.Model.Collections.EmptyCollection<Permission>();
+                this._metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             }
 
             /// <summary>
@@ -152,12 +152,12 @@ namespace ServiceStudio.Model
             /// </summary>
             [ModelAPIConstructor]
             internal WaitForMessage(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent, key) {
-                this._inputParameters = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.SerializableInputParameter>();
-                this._localVariables = BridaNia.Model.Implementation.Collections.EmptySequence<Variables.LocalVariable>();
-                this._screenActions = BridaNia.Model.Implementation.Collections.EmptyCollection<Flows.SMSScreenAction>();
-                this._smsPatterns = BridaNia.Model.Implementation.Collections.EmptySequence<SMSPattern>();
-                this._permissions = BridaNia.Model.Implementation.Collections.EmptyCollection<Permission>();
-                this._metadata = BridaNia.Model.Implementation.Collections.EmptySequence<AbstractMetadata>();
+                this._inputParameters = global::ServiceStudio.Model.Collections.EmptySequence<Variables.SerializableInputParameter>();
+                this._localVariables = global::ServiceStudio.Model.Collections.EmptySequence<Variables.LocalVariable>();
+                this._screenActions = global::ServiceStudio.Model.Collections.EmptyCollection<Flows.SMSScreenAction>();
+                this._smsPatterns = global::ServiceStudio.Model.Collections.EmptySequence<SMSPattern>();
+                this._permissions = global::ServiceStudio.Model.Collections.EmptyCollection<Permission>();
+                this._metadata = global::ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
                 this.EnterWriteLock();
                 try {
                     this.SetName(name);

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Serialization;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Properties;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model;
@@ -16,7 +15,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Keys;
     using ServiceStudio.Verify;
     using ServiceStudio.Import;
-    using ServiceStudio.Plugins;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Merge;
     using ServiceStudio.Common;
@@ -38,6 +36,7 @@ namespace ServiceStudio.Model
             AbstractNode,
             ISMSDestinationWithUrl
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region Kind
 
             /// <summary>
@@ -63,7 +62,7 @@ namespace ServiceStudio.Model
             /// when nothing changed, so no undo step or update event is recorded. Otherwise it
             /// writes under the write lock, recording undo before the field changes.
             /// </summary>
-            void SetName(string value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetName(string value, global::ServiceStudio.Model.SetReason reason)
             {
                 // Names are normalized for empty input and cannot contain line breaks.
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
@@ -106,7 +105,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetDescription(string value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetDescription(string value, global::ServiceStudio.Model.SetReason reason)
             {
                 // Unlike Name, a description keeps its line breaks, with only their form
                 // normalized.
@@ -132,7 +131,7 @@ namespace ServiceStudio.Model
             /// Booleans and dates need no normalizing, so a plain inequality check decides whether
             /// anything is recorded.
             /// </summary>
-            void SetIsFrequentDestination(Boolean value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetIsFrequentDestination(Boolean value, global::ServiceStudio.Model.SetReason reason)
             {
                 if (_isFrequentDestination != value)
                 {
@@ -150,7 +149,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetCreatedBy(string value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetCreatedBy(string value, global::ServiceStudio.Model.SetReason reason)
             {
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
 
@@ -170,7 +169,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetLastModifiedBy(string value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetLastModifiedBy(string value, global::ServiceStudio.Model.SetReason reason)
             {
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
 
@@ -190,7 +189,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetLastModifiedDate(DateTime value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetLastModifiedDate(DateTime value, global::ServiceStudio.Model.SetReason reason)
             {
                 if (_lastModifiedDate != value)
                 {
@@ -208,7 +207,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetLastMergedBy(string value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetLastMergedBy(string value, global::ServiceStudio.Model.SetReason reason)
             {
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
 
@@ -228,7 +227,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            void SetLastMergedDate(DateTime value, ServiceStudio.Model.Properties.SetReason reason)
+            void SetLastMergedDate(DateTime value, global::ServiceStudio.Model.SetReason reason)
             {
                 if (_lastMergedDate != value)
                 {

@@ -20,7 +20,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
@@ -33,8 +32,11 @@ namespace ServiceStudio.Model
 {
     public static partial class NRNodes
     {
-        public sealed partial class WebBlock : AbstractWebInteractiveContentNode, IWebBlock, IObjectWithInputParameters, IClientWebBlock, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, INodeWithFlowInNameUsedInReference, IDraggableModelObject<IContentNode>,  IClientPlaceholdersProvider, ICustomEventsProvider, IObjectWithUnusedParametersWarning
+        public sealed partial class WebBlock : AbstractWebInteractiveContentNode, IWebBlock, global::ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, IClientWebBlock, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, INodeWithFlowInNameUsedInReference, IDraggableModelObject<IContentNode>,  IClientPlaceholdersProvider, ICustomEventsProvider, IObjectWithUnusedParametersWarning, IArgumentParametersProvider<IClientPlaceholderWidget>, IArgumentParametersProvider<ICustomEvent>
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Serialization
 
             public override void Serialize(IBinarySerializer writer)
@@ -772,7 +774,7 @@ namespace ServiceStudio.Model
                 switch (collectionIndex)
                 {
                     // For global keys, the widgets collection shows only the placeholder widgets.
-                    case CollectionIndex.AbstractWebContentNode_Widgets:
+                    case CollectionIndex.Widgets:
                         return Placeholders.Cast<AbstractObject>();
                     default:
                         return base.GetChildCollectionForGlobalKey(collectionIndex);

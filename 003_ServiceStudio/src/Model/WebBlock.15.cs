@@ -7,7 +7,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -15,6 +14,7 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -234,6 +234,12 @@ namespace ServiceStudio.Model
         
         public sealed partial class WebExternalSite : AbstractNode, BridaNia.Model.UI.Mobile.IExternalSite, IWebDestinationWithUrl
         {
+            private string _name;
+            private string _description;
+            private string _fixedURL;
+            private ISSSequence<ConstantDBInputParameter> _inputParameters;
+            private ISSSequence<AbstractMetadata> _metadata;
+            private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata {
                 get {
                     return new ServiceStudio.Model.API.SequenceOfModelObjects
@@ -433,7 +439,7 @@ namespace ServiceStudio.Model
             }
             
             [System.Diagnostics.DebuggerNonUserCode()]
-            public sealed override void Accept(ServiceStudio.Model.Visitors.Visitor visitor)
+            public sealed override void Accept(global::ServiceStudio.Model.Visitor visitor)
             {
                 visitor.Visit(this);
             }

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public new sealed partial class Kind : AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>, IWebBlockKind
             {
+                private static readonly Icon _icon;
                 public override string TagName
                 {
                     // Tag under which this element type is stored; changing it changes how saved
@@ -103,7 +104,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override RuntimeKind RuntimeKind
+                public override global::BridaNia.MetaModel.Enumerations.RuntimeKind RuntimeKind
                 {
                     get
                     {

@@ -13,6 +13,7 @@ using BridaNia.Model.Implementation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -41,17 +42,17 @@ namespace ServiceStudio.Model
                 // Derived or look-alike kinds are rejected.
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockReferenceParametersWebBlock:
+                    case CollectionIndex.ReferenceParameters:
                         return ReferenceEquals(childKind, Variables.AbstractReferenceParameterKind<Variables.ReferenceParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockCustomRuntimePropertiesWebBlock:
+                    case CollectionIndex.CustomRuntimeProperties:
                         return ReferenceEquals(childKind, Variables.AbstractCustomRuntimePropertyKind<Variables.CustomRuntimeProperty.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockValidRuntimePropertyWebBlock:
+                    case CollectionIndex.ValidRuntimeProperty:
                         return ReferenceEquals(childKind, Variables.AbstractValidRuntimePropertyKind<Variables.ValidRuntimeProperty.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockOnSubmitActionWebBlock:
+                    case CollectionIndex.OnSubmitAction:
                         return ReferenceEquals(childKind, Flows.AbstractContentNodeActionFlowKind<Flows.OnSubmitAction.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockOnRenderJavascriptWebBlock:
+                    case CollectionIndex.OnRenderJavascript:
                         return ReferenceEquals(childKind, AbstractObjectKind<RichJavaScript.Kind>.Instance) && childKind.IsAllowedIn(this);
-                    case CollectionIndex.WebBlockCustomEventsWebBlock:
+                    case CollectionIndex.CustomEvents:
                         return ReferenceEquals(childKind, AbstractCustomEventKind<WebBlockCustomEvent.Kind>.Instance) && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -70,17 +71,17 @@ namespace ServiceStudio.Model
                 // itself.
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockReferenceParametersWebBlock:
+                    case CollectionIndex.ReferenceParameters:
                         return _referenceParameters;
-                    case CollectionIndex.WebBlockCustomRuntimePropertiesWebBlock:
+                    case CollectionIndex.CustomRuntimeProperties:
                         return _customRuntimeProperties;
-                    case CollectionIndex.WebBlockValidRuntimePropertyWebBlock:
+                    case CollectionIndex.ValidRuntimeProperty:
                         return _validRuntimeProperty.ToSSSequence();
-                    case CollectionIndex.WebBlockOnSubmitActionWebBlock:
+                    case CollectionIndex.OnSubmitAction:
                         return _onSubmitAction.ToSSSequence();
-                    case CollectionIndex.WebBlockOnRenderJavascriptWebBlock:
+                    case CollectionIndex.OnRenderJavascript:
                         return _onRenderJavascript.ToSSSequence();
-                    case CollectionIndex.WebBlockCustomEventsWebBlock:
+                    case CollectionIndex.CustomEvents:
                         return _customEvents;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -97,17 +98,17 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockReferenceParametersWebBlock:
+                    case CollectionIndex.ReferenceParameters:
                         // Whether the placeholder must be read-only depends on a feature switch.
                         // With the switch on, a writable collection is accepted only for indexes
                         // that may hold system objects.
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         // An empty placeholder is simply replaced with a sequence of the requested
                         // capacity, since there is nothing to carry over.
@@ -119,7 +120,7 @@ namespace ServiceStudio.Model
                         {
                             // Any items already here when loading starts must be system-structure
                             // objects; they are kept, and the loaded items are added after them.
-                            DebugExtensions.MustBeTrue(_referenceParameters.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_referenceParameters.All(x => x.FromSystemStructure));
                             var previousCollection = _referenceParameters;
                             // The new sequence is sized for both sets of items. For example, 2
                             // items already present and a load capacity of 5 give a capacity of 7.
@@ -131,14 +132,14 @@ namespace ServiceStudio.Model
                             _referenceParameters.AddAll(previousCollection);
                         }
                         break;
-                    case CollectionIndex.WebBlockCustomRuntimePropertiesWebBlock:
+                    case CollectionIndex.CustomRuntimeProperties:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         if (_customRuntimeProperties.IsEmpty())
                         {
@@ -149,20 +150,20 @@ namespace ServiceStudio.Model
                             // Same rule as for reference parameters: only system-structure items
                             // may already be present. This collection is unordered, so carrying
                             // them over fixes no position.
-                            DebugExtensions.MustBeTrue(_customRuntimeProperties.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customRuntimeProperties.All(x => x.FromSystemStructure));
                             var previousCollection = _customRuntimeProperties;
                             _customRuntimeProperties = Collections.CreateSSCollection<Variables.CustomRuntimeProperty>(this, CustomRuntimePropertiesCollectionMetadata, capacity + previousCollection.Count);
                             _customRuntimeProperties.AddAll(previousCollection);
                         }
                         break;
-                    case CollectionIndex.WebBlockCustomEventsWebBlock:
+                    case CollectionIndex.CustomEvents:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            DebugExtensions.MustBeTrue(_customEvents.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.IsReadOnly);
                         }
                         else
                         {
-                            DebugExtensions.MustBeTrue(_customEvents.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
                         if (_customEvents.IsEmpty())
                         {
@@ -172,7 +173,7 @@ namespace ServiceStudio.Model
                         {
                             // Same rule as for reference parameters: only system-structure items
                             // may already be present before the load adds its own.
-                            DebugExtensions.MustBeTrue(_customEvents.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customEvents.All(x => x.FromSystemStructure));
                             var previousCollection = _customEvents;
                             _customEvents = Collections.CreateSSCollection<WebBlockCustomEvent>(this, CustomEventsCollectionMetadata, capacity + previousCollection.Count);
                             _customEvents.AddAll(previousCollection);
@@ -192,17 +193,17 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.WebBlockReferenceParametersWebBlock:
+                    case CollectionIndex.ReferenceParameters:
                         return ReferenceParameters.IsEmpty();
-                    case CollectionIndex.WebBlockCustomRuntimePropertiesWebBlock:
+                    case CollectionIndex.CustomRuntimeProperties:
                         return CustomRuntimeProperties.IsEmpty();
-                    case CollectionIndex.WebBlockValidRuntimePropertyWebBlock:
+                    case CollectionIndex.ValidRuntimeProperty:
                         return ValidRuntimeProperty == null;
-                    case CollectionIndex.WebBlockOnSubmitActionWebBlock:
+                    case CollectionIndex.OnSubmitAction:
                         return OnSubmitAction == null;
-                    case CollectionIndex.WebBlockOnRenderJavascriptWebBlock:
+                    case CollectionIndex.OnRenderJavascript:
                         return OnRenderJavascript == null;
-                    case CollectionIndex.WebBlockCustomEventsWebBlock:
+                    case CollectionIndex.CustomEvents:
                         return CustomEvents.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);

@@ -19,6 +19,57 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class WebBlock : AbstractWebInteractiveContentNode, BridaNia.Model.UI.Web.IWebBlock, IServerWebBlock
 		{
+			private static readonly Func<WebBlock, string> _descriptionGetter;
+			private static readonly Func<WebBlock, byte[]> _imageGetter;
+			private static readonly Func<WebBlock, bool> _isNotAjaxSelfRefreshableGetter;
+			private static readonly Func<WebBlock, bool> _includeRuntimeJavascriptGetter;
+			private static readonly Func<WebBlock, int?> _cacheGetter;
+			private static readonly Func<WebBlock, bool> _hasValidationBehaviorGetter;
+			private static readonly Func<WebBlock, bool> _callsNotifyWidgetGetter;
+			private static readonly Func<WebBlock, bool> _containsInvalidEmailWidgetsGetter;
+			private static readonly Func<WebBlock, bool> _publicGetter;
+			private static readonly Func<WebBlock, ISSSequence<Variables.ReferenceParameter>> _referenceParametersGetter;
+			private static readonly Func<WebBlock, ISSCollection<Variables.CustomRuntimeProperty>> _customRuntimePropertiesGetter;
+			private static readonly Func<WebBlock, Variables.ValidRuntimeProperty> _validRuntimePropertyGetter;
+			private static readonly Func<WebBlock, Flows.OnSubmitAction> _onSubmitActionGetter;
+			private static readonly Func<WebBlock, RichJavaScript> _onRenderJavascriptGetter;
+			private static readonly Func<WebBlock, ISSCollection<WebBlockCustomEvent>> _customEventsGetter;
+			private static readonly Func<WebBlock, bool> _callsNotifyWidgetValueIsValidGetter;
+			private static readonly Func<WebBlock, bool> _containsInvalidEmailWidgetsValueIsValidGetter;
+			private static readonly Action<WebBlock, string> _descriptionSetter;
+			private static readonly Action<WebBlock, byte[]> _imageSetter;
+			private static readonly Action<WebBlock, bool> _isNotAjaxSelfRefreshableSetter;
+			private static readonly Action<WebBlock, bool> _includeRuntimeJavascriptSetter;
+			private static readonly Action<WebBlock, int?> _cacheSetter;
+			private static readonly Action<WebBlock, bool> _hasValidationBehaviorSetter;
+			private static readonly Action<WebBlock, bool> _callsNotifyWidgetSetter;
+			private static readonly Action<WebBlock, bool> _containsInvalidEmailWidgetsSetter;
+			private static readonly Action<WebBlock, bool> _publicSetter;
+			private static readonly Action<WebBlock, ISSSequence<Variables.ReferenceParameter>> _referenceParametersSetter;
+			private static readonly Action<WebBlock, ISSCollection<Variables.CustomRuntimeProperty>> _customRuntimePropertiesSetter;
+			private static readonly Action<WebBlock, Variables.ValidRuntimeProperty> _validRuntimePropertySetter;
+			private static readonly Action<WebBlock, Flows.OnSubmitAction> _onSubmitActionSetter;
+			private static readonly Action<WebBlock, RichJavaScript> _onRenderJavascriptSetter;
+			private static readonly Action<WebBlock, ISSCollection<WebBlockCustomEvent>> _customEventsSetter;
+			private static readonly Action<WebBlock, bool> _callsNotifyWidgetValueIsValidSetter;
+			private static readonly Action<WebBlock, bool> _containsInvalidEmailWidgetsValueIsValidSetter;
+			public static readonly PropertyMetadata DescriptionPropertyMetadata;
+			public static readonly PropertyMetadata ImagePropertyMetadata;
+			public static readonly PropertyMetadata IsNotAjaxSelfRefreshablePropertyMetadata;
+			public static readonly PropertyMetadata IncludeRuntimeJavascriptPropertyMetadata;
+			public static readonly PropertyMetadata CachePropertyMetadata;
+			public static readonly PropertyMetadata HasValidationBehaviorPropertyMetadata;
+			public static readonly PropertyMetadata CallsNotifyWidgetPropertyMetadata;
+			public static readonly PropertyMetadata CallsNotifyWidgetWasSkippedPropertyMetadata;
+			public static readonly PropertyMetadata ContainsInvalidEmailWidgetsPropertyMetadata;
+			public static readonly PropertyMetadata ContainsInvalidEmailWidgetsWasSkippedPropertyMetadata;
+			public static readonly PropertyMetadata PublicPropertyMetadata;
+			public static readonly CollectionMetadata ReferenceParametersCollectionMetadata;
+			public static readonly CollectionMetadata CustomRuntimePropertiesCollectionMetadata;
+			public static readonly CollectionMetadata ValidRuntimePropertyCollectionMetadata;
+			public static readonly CollectionMetadata OnSubmitActionCollectionMetadata;
+			public static readonly CollectionMetadata OnRenderJavascriptCollectionMetadata;
+			public static readonly CollectionMetadata CustomEventsCollectionMetadata;
 			/// <summary>
 			/// Descriptors bind each property to its display name, its group ("Advanced" or
 			/// "Design-time") and its default-value delegate; the boolean flags are positional and
@@ -107,24 +158,24 @@ namespace ServiceStudio.Model
 				{
 					// Reference parameters keep their own order: the comparer sorts them
 					// intrinsically and children may not be reordered.
-					ReferenceParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceParameter_List, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.ReferenceParameter.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
+					ReferenceParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceParameters, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.ReferenceParameter.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
 				}
 				{
 					// Custom runtime properties are transient and not editable, and they appear in
 					// the XML under the name "RuntimeProperties".
-					CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomRuntimeProperty_List, "RuntimeProperties", isSecondaryProperty: false, isHidden: false, isEditable: false, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.CustomRuntimeProperty.Kind), isTransient: true, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
+					CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomRuntimeProperties, "RuntimeProperties", isSecondaryProperty: false, isHidden: false, isEditable: false, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.CustomRuntimeProperty.Kind), isTransient: true, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
 				}
 				{
 					// Valid runtime properties are both transient and read-only, and, unlike the
 					// other child lists, they are not marked as deartifact or as changed on
 					// customization.
-					ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(CollectionIndex.ValidRuntimeProperty_List, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: true, isDeartfact: false, didChangeOnCustomization: false, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.ValidRuntimeProperty.Kind), isTransient: true, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
+					ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(CollectionIndex.ValidRuntimeProperty, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: true, isDeartfact: false, didChangeOnCustomization: false, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Variables.ValidRuntimeProperty.Kind), isTransient: true, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
 				}
 				{
 					// The submit action list is not intrinsically sorted and is hidden from the
 					// dependency analyzer API, but it is allowed there when the block is
 					// read-only.
-					OnSubmitActionCollectionMetadata = new CollectionMetadata(CollectionIndex.OnSubmitAction_List, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: true, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Flows.OnSubmitAction.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: false, isAllowedInDependencyAnalyzerAPIWhenReadOnly: true, isIntrinsicallySorted: false, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
+					OnSubmitActionCollectionMetadata = new CollectionMetadata(CollectionIndex.OnSubmitAction, null, isSecondaryProperty: false, isHidden: false, isEditable: true, isReadOnly: true, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(Flows.OnSubmitAction.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: false, isAllowedInDependencyAnalyzerAPIWhenReadOnly: true, isIntrinsicallySorted: false, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
 				}
 				{
 					// The render script is a secondary object and is not shown to the dependency
@@ -134,7 +185,7 @@ namespace ServiceStudio.Model
 				{
 					// Custom events are written in the XML as "WebBlockEvents" and cannot be
 					// edited directly.
-					CustomEventsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebBlockCustomEvent_List, "WebBlockEvents", isSecondaryProperty: false, isHidden: false, isEditable: false, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(WebBlockCustomEvent.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
+					CustomEventsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomEvents, "WebBlockEvents", isSecondaryProperty: false, isHidden: false, isEditable: false, isReadOnly: false, isDeartfact: true, didChangeOnCustomization: true, isAllowedToChangeChildrenOrder: false, referenceParametersWarningEventName: null, xmlReferenceParametersGroup: "All", isExtensionGenerated: false, kindsEnumeration: typeof(WebBlockCustomEvent.Kind), isTransient: false, isSecondaryObject: false, resourceDependant: false, isDisplayedInDependencyAnalyzerAPI: true, isAllowedInDependencyAnalyzerAPIWhenReadOnly: false, isIntrinsicallySorted: true, isArtifactCollection: false, isObsolete: false, obsoleteWarningLevel: ObsoleteWarningLevel.Undefined, isAllowedToChangeComparerOrder: false);
 				}
 				// Validity flags for the two read-only computed properties, stored apart from
 				// their values.

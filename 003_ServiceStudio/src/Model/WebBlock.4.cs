@@ -25,8 +25,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebBlock : AbstractWebInteractiveContentNode,
             IServerWebBlock, IReferenceParametersProvider, ICustomEventsProvider, IWebWidgetOwner, ITopLevelWebWidgetParent,
-            IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IAjaxRefreshTarget
+            IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IAjaxRefreshTarget, IArgumentParametersProvider<ICustomEvent>, IInputOrReferenceParametersProvider<IReferenceParameter>
         {
+            private Icon icon; // cached effective icon (see GetEffectiveIcon)
+            private bool _callsNotifyWidgetValueIsValid;
+            private bool _containsInvalidEmailWidgetsValueIsValid;
             /// <summary>
             /// Fields are read in exactly the order Serialize writes them; reordering either side
             /// corrupts the undo data. Collections are first set to empty defaults, and any null

@@ -14,8 +14,11 @@ namespace ServiceStudio.Model
     
     public static partial class Nodes
     {
-        public sealed partial class WebBlock : Nodes.AbstractWebInteractiveContentNode, ServiceStudio.Model.Interfaces.IServerWebBlock
+        public sealed partial class WebBlock : Nodes.AbstractWebInteractiveContentNode, ServiceStudio.Model.Interfaces.IServerWebBlock, ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             protected override System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
             {
                 get

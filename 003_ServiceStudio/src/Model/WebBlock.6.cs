@@ -18,7 +18,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.ServiceStudio.ShortcutKeys;
     using ServiceStudio.Common;
-    using Labeling;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.PluginAPI.DragDrop;
@@ -40,7 +39,7 @@ namespace ServiceStudio.Model {
         /// check or they resolve through the base.
         /// </summary>
         public override System.Collections.Generic.IEnumerable<ServiceStudio.Model.AbstractObject> GetChildCollectionForGlobalKey(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-            if (collectionIndex == PlaceholdersCollectionIndex) {
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Placeholders) {
                 return Placeholders.Cast<ServiceStudio.Model.AbstractObject>();
             }
             return base.GetChildCollectionForGlobalKey(collectionIndex);

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Identifiers;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -18,8 +17,6 @@ using System.Runtime.Versioning;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Flows;
-using ServiceStudio.WebWidgets;
 
 namespace ServiceStudio.Model
 {

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
             /// typeof(Type) is compared with ==, so a subclass or implementer gets no entry of its
             /// own unless it is listed here. A type that is not listed yields an empty sequence.
             /// </summary>
-            public static new IEnumerable<CollectionMetadata> GetMetadataFor<Type>() where Type: IModelObject
+            public static new IEnumerable<CollectionMetadata> GetMetadataFor<Type>() where Type: global::ServiceStudio.PluginAPI.Model.IModelObject
             {
                 // Each branch ends with yield break, so at most one branch contributes and the
                 // order of the checks never merges results. A type listed twice would only ever

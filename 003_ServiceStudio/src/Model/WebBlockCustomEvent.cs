@@ -41,6 +41,11 @@ namespace ServiceStudio.Model
                                               IEventHandlerTarget, IModelObjectWithName,
                                               IParent<Variables.GenericInputParameter>, IParent<AbstractMetadata>
     {
+        private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Static accessors let the undo system read and restore the private collection fields
         /// without reflection.

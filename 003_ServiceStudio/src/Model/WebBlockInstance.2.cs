@@ -9,7 +9,6 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
@@ -26,7 +25,11 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
-        public sealed partial class WebBlockInstance: AbstractTopLevelWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance {
+        public sealed partial class WebBlockInstance: AbstractTopLevelWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, IArgumentParametersConsumer<IClientPlaceholderWidget>, IArgumentParametersConsumer<ICustomEvent>, IInputParametersConsumer {
+            private bool refreshingName; // set while the name is being refreshed
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 
             #region Generic
 

@@ -44,6 +44,7 @@ namespace ServiceStudio.Model
       [SuppressMessage("Microsoft", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "Kind instantiation should not pass null")]
       public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
       {
+        private static readonly Icon _icon;
         /// <summary>
         /// Tag name for this kind; changing it would break matching with stored data that uses it.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using static ServiceStudio.Model.Filter;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using static BridaNia.Model.Service;

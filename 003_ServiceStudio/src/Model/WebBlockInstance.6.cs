@@ -45,6 +45,19 @@ namespace ServiceStudio.Model {
             IWidgetWithParentEditRecordAndValidation,
             IParent<CustomEventHandler>,
             IArgumentParametersConsumer<ICustomEvent> {
+            private static readonly Func<WebBlockInstance, IValidationWidget> _parentEditRecordGetter;
+            private static readonly Func<WebBlockInstance, PreviousValue> _previousParentEditRecordValueGetter;
+            private static readonly Func<WebBlockInstance, WebWidgetEvents.OnNotify> _onNotifyGetter;
+            private static readonly Func<WebBlockInstance, ISSCollection<CustomEventHandler>> _customEventHandlersGetter;
+            private static readonly Action<WebBlockInstance, IValidationWidget> _parentEditRecordSetter;
+            private static readonly Action<WebBlockInstance, PreviousValue> _previousParentEditRecordValueSetter;
+            private static readonly Action<WebBlockInstance, WebWidgetEvents.OnNotify> _onNotifySetter;
+            private static readonly Action<WebBlockInstance, ISSCollection<CustomEventHandler>> _customEventHandlersSetter;
+            public static readonly PropertyMetadata ParentEditRecordPropertyMetadata;
+            public static readonly PropertyMetadata PreviousParentEditRecordValuePropertyMetadata;
+            public static readonly CollectionMetadata OnNotifyCollectionMetadata;
+            public static readonly CollectionMetadata CustomEventHandlersCollectionMetadata;
+            public static readonly PreviousValuePropertyDescriptor<WebBlockInstance> PreviousParentEditRecordValuePropertyDescriptor;
 
             #region Events
 

@@ -9,7 +9,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using SkiaSharp;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -33,6 +32,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class WebBlockInstance : WebWidgets.AbstractWebBlockInstance, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidget, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature, ServiceStudio.Model.Interfaces.IWidgetThatCanSubmit, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractWebBlockInstance, ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IServerPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
         {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
             #region Properties and fields
                         
 			// Built once per instance and cached in specificProperties. Items added after the
@@ -45,8 +47,8 @@ namespace ServiceStudio.Model
                         specificProperties = new List<IPropertyDescriptor>
                         {
                             ParentEditRecordPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebBlockInstanceOnNotify, "OnNotify"),
-                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebBlockInstanceCustomEventHandlers, "CustomEventHandlers"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnNotify, "OnNotify"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEventHandlers, "CustomEventHandlers"),
                         };
                     }
 					return specificProperties;
@@ -70,7 +72,7 @@ namespace ServiceStudio.Model
                             {
                                 AbstractWebBlockInstance.NamePropertyDescriptor,
                                 AbstractWebBlockInstance.SourceWebBlockPropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebBlockInstanceArguments, "Arguments"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments"),
                             };
                         }
                         // The order here matters. Inherited descriptors go in first, then specific

@@ -20,30 +20,6 @@ namespace ServiceStudio.Model
                 internal  Kind() { }
 
                 /// <summary>
-                /// Each triplet pairs a name with a flag and a type name; block instances declare a
-                /// single "Id" entry of type "Text", matching the text widget.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> GetSupportedBuiltinEvents()
-                {
-                    yield return Triplet.Create("Id", true, "Text");
-                }
-
-                /// <summary>
-                /// The first collection comes from AbstractNonReferenceWidget, while the rest
-                /// belong to the block instance base, so the yield order fixes the order the editor
-                /// receives them in.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ArgumentsCollectionMetadata;
-                    yield return PlaceholderArgumentsCollectionMetadata;
-                    yield return ReferenceParameterArgumentsCollectionMetadata;
-                    yield return OnNotifyCollectionMetadata;
-                    yield return CustomEventHandlersCollectionMetadata;
-                }
-
-                /// <summary>
                 /// Each descriptor is cast to PropertyDescriptor so every yielded pair has the same
                 /// element type; the yield order sets the order the editor receives the properties
                 /// in.

@@ -38,6 +38,35 @@ using ServiceStudio.PluginAPI.Model.UI;
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
         public sealed partial class WebBlockInstance : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance{
+            private static readonly Func<WebBlockInstance, string> _nameGetter;
+            private static readonly Func<WebBlockInstance, IClientWebBlock> _sourceWebBlockGetter;
+            private static readonly Func<WebBlockInstance, PreviousValue> _previousSourceWebBlockValueGetter;
+            private static readonly Func<WebBlockInstance, DesignMode> _designModeGetter;
+            private static readonly Func<WebBlockInstance, string> _customNameGetter;
+            private static readonly Func<WebBlockInstance, bool> _customNameIsSuffixGetter;
+            private static readonly Func<WebBlockInstance, ISSCollection<Argument>> _argumentsGetter;
+            private static readonly Func<WebBlockInstance, ISSSequence<PlaceholderArgument>> _placeholderArgumentsGetter;
+            private static readonly Func<WebBlockInstance, ISSCollection<CustomEventHandler>> _customEventHandlersGetter;
+            private static readonly Action<WebBlockInstance, string> _nameSetter;
+            private static readonly Action<WebBlockInstance, IClientWebBlock> _sourceWebBlockSetter;
+            private static readonly Action<WebBlockInstance, PreviousValue> _previousSourceWebBlockValueSetter;
+            private static readonly Action<WebBlockInstance, DesignMode> _designModeSetter;
+            private static readonly Action<WebBlockInstance, string> _customNameSetter;
+            private static readonly Action<WebBlockInstance, bool> _customNameIsSuffixSetter;
+            private static readonly Action<WebBlockInstance, ISSCollection<Argument>> _argumentsSetter;
+            private static readonly Action<WebBlockInstance, ISSSequence<PlaceholderArgument>> _placeholderArgumentsSetter;
+            private static readonly Action<WebBlockInstance, ISSCollection<CustomEventHandler>> _customEventHandlersSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata SourceWebBlockPropertyMetadata;
+            public static readonly PropertyMetadata PreviousSourceWebBlockValuePropertyMetadata;
+            public static readonly PropertyMetadata DesignModePropertyMetadata;
+            public static readonly PropertyMetadata CustomNamePropertyMetadata;
+            public static readonly PropertyMetadata CustomNameIsSuffixPropertyMetadata;
+            public static readonly NamePropertyDescriptor<WebBlockInstance> NamePropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<WebBlockInstance> PreviousSourceWebBlockValuePropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<WebBlockInstance, DesignMode> DesignModePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<WebBlockInstance> CustomNamePropertyDescriptor;
+            public static readonly BooleanPropertyDescriptor<WebBlockInstance> CustomNameIsSuffixPropertyDescriptor;
             /// <summary>
             /// Wires field accessors, metadata and property descriptors once per type. Descriptors
             /// are built last because they capture the metadata created above them.
@@ -302,7 +331,7 @@ namespace ServiceStudio.Model {
                 base.CleanupReferences(previousObject);
                 // Cleanup writes the field directly and skips the setter and undo tracking. It may
                 // only run while the owning eSpace is not tracking changes.
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
                 // Only a reference to the block being removed is dropped. References to any other
                 // object are left alone.
                 if( _sourceWebBlock != null && previousObject == _sourceWebBlock.AsAbstractObject ) {

@@ -27,8 +27,26 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class WebDestination : AbstractDestinationNode, IObjectWithPropertiesReferedByName, IReferer
-        { 
+        public sealed partial class WebDestination : AbstractDestinationNode, IObjectWithPropertiesReferedByName, IReferer, IInputParametersConsumer
+        {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
+            private static readonly Func<WebDestination, IWebDestination> _destinationGetter;
+            private static readonly Func<WebDestination, PreviousValue> _previousDestinationValueGetter;
+            private static readonly Func<WebDestination, Enumerations.TransitionTypeWithInheritance> _transitionGetter;
+            private static readonly Func<WebDestination, ISSCollection<Argument>> _argumentsGetter;
+            private static readonly Action<WebDestination, IWebDestination> _destinationSetter;
+            private static readonly Action<WebDestination, PreviousValue> _previousDestinationValueSetter;
+            private static readonly Action<WebDestination, Enumerations.TransitionTypeWithInheritance> _transitionSetter;
+            private static readonly Action<WebDestination, ISSCollection<Argument>> _argumentsSetter;
+            public static readonly PropertyMetadata DestinationPropertyMetadata;
+            public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata;
+            public static readonly PropertyMetadata TransitionPropertyMetadata;
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+            public static readonly DestinationPropertyDescriptor<WebDestination, IWebDestination> DestinationPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<WebDestination> PreviousDestinationValuePropertyDescriptor;
+            public static readonly TransitionPropertyDescriptor<WebDestination> TransitionPropertyDescriptor; 
         
             /// <summary>
             /// Wires the static accessors to the backing fields and builds the metadata and
@@ -48,19 +66,19 @@ namespace ServiceStudio.Model
                 _argumentsGetter = (obj) => obj._arguments;
                 _argumentsSetter = (obj, val) => obj._arguments = val;
 
-                DestinationPropertyMetadata = new BridaNia.Model.Implementation.PropertyMetadata(name: @"Destination", displayName: @"Destination", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
+                DestinationPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"Destination", displayName: @"Destination", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
                 // The previous destination is internal and not persistable, so it never appears as
                 // a user property; it is runtime-mergeable but not design-time mergeable.
-                PreviousDestinationValuePropertyMetadata = new BridaNia.Model.Implementation.PropertyMetadata(name: @"PreviousDestinationValue", displayName: @"", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true, isAttributeMetadata: false, isCascadeDeleteEnabled: true, isInternal: true, isEnvironmentSpecific: false, isOptional: false, isDeprecated: false, isPersistable: false, isPlugin: false, isDesignTimeMergeable: false, isRuntimeMergeable: true);
-                TransitionPropertyMetadata = new BridaNia.Model.Implementation.PropertyMetadata(name: @"Transition", displayName: null, isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
+                PreviousDestinationValuePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"PreviousDestinationValue", displayName: @"", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true, isAttributeMetadata: false, isCascadeDeleteEnabled: true, isInternal: true, isEnvironmentSpecific: false, isOptional: false, isDeprecated: false, isPersistable: false, isPlugin: false, isDesignTimeMergeable: false, isRuntimeMergeable: true);
+                TransitionPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"Transition", displayName: null, isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
 
                 // Arguments are flagged infinitely recursive and may not hold null or empty
                 // elements.
-                ArgumentsCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(collectionIndex: CollectionIndex.Arguments, name: @"Arguments", isReadOnly: false, isSynchronized: false, isComplete: false, limitCollectionIndex: false, isExpandable: false, limitExpand: false, isInternalCollection: false, keepSorted: null, sortString: "All", isRuntimeMergeable: false, kindTypeAttachedProp: typeof(Argument.Kind), ignoreCascadeDelete: false, isTypedCollection: false, isFlowNodeMetadataCollection: false, isPluginCollection: false, validateEqualityForIdempotency: false, allowNullOrEmptyElements: false, isKeyingElement: false, isInfiniteRecursive: true, isReferenceTypeDoNotCopyData: false, isAtomic: false);
+                ArgumentsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(collectionIndex: CollectionIndex.Arguments, name: @"Arguments", isReadOnly: false, isSynchronized: false, isComplete: false, limitCollectionIndex: false, isExpandable: false, limitExpand: false, isInternalCollection: false, keepSorted: null, sortString: "All", isRuntimeMergeable: false, kindTypeAttachedProp: typeof(Argument.Kind), ignoreCascadeDelete: false, isTypedCollection: false, isFlowNodeMetadataCollection: false, isPluginCollection: false, validateEqualityForIdempotency: false, allowNullOrEmptyElements: false, isKeyingElement: false, isInfiniteRecursive: true, isReferenceTypeDoNotCopyData: false, isAtomic: false);
 
                 DestinationPropertyDescriptor = new DestinationPropertyDescriptor<WebDestination, IWebDestination>(
                      info: new PropertyDescriptorInfo(
-                 type: PropertyType.WebDestination,
+                 type: BridaNia.MetaModel.Enumerations.PropertyType.WebDestination,
                  name: @"Destination",
                  displayName: @"Destination",
                  icon: "ServiceStudio.Framework/Images/WebLink.ico",
@@ -82,7 +100,7 @@ namespace ServiceStudio.Model
 
                 PreviousDestinationValuePropertyDescriptor = new PreviousValuePropertyDescriptor<WebDestination>(
                  info: new PropertyDescriptorInfo(
-                 type: PropertyType.AbstractObject,
+                 type: BridaNia.MetaModel.Enumerations.PropertyType.AbstractObject,
                  name: @"PreviousDestinationValue",
                  displayName: @"PreviousDestinationValue",
                  icon: null,
@@ -102,7 +120,7 @@ namespace ServiceStudio.Model
 
                 TransitionPropertyDescriptor = new TransitionPropertyDescriptor<WebDestination>(
                         info: new PropertyDescriptorInfo(
-                        type:PropertyType.TransitionTypeWithInheritance,
+                        type:BridaNia.MetaModel.Enumerations.PropertyType.TransitionTypeWithInheritance,
                         name: @"Transition",
                         displayName: @"Transition",
                         icon: null,
@@ -717,7 +735,7 @@ namespace ServiceStudio.Model
                 // destination.
                 if (!OwnerESpace.IsNewRuntime)
                 {
-                    return base.IsValidPredefinedValueForProperty(descriptor, value) && !(value is BridaNia.Model.Logic.Nodes.PreviousScreen);
+                    return base.IsValidPredefinedValueForProperty(descriptor, value) && !(value is global::ServiceStudio.Model.PreviousScreen);
                 }
                 return base.IsValidPredefinedValueForProperty(descriptor, value);
             }

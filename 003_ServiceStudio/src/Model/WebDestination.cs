@@ -18,8 +18,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation;
     using Enumerations = BridaNia.Model.Implementation.Enumerations;
     using Model;
-    using Plugins;
-    using Common.DataStructures;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.RuntimeCommon;
 
@@ -30,6 +28,11 @@ namespace ServiceStudio.Model {
     public sealed partial class WebDestination : Nodes.AbstractDestinationNode,
             IFlowNode, IActionNode, IDestinationNode, IParent<Argument>
     {
+        private ISSCollection<Argument> _arguments;
+        private IWebDestination _destination;
+        private PreviousValue _previousDestinationValue;
+        private Enumerations.TransitionTypeWithInheritance _transition;
+        private IEnumerable<PropertyDescriptor> properties;
         #region Polymorphic casting
         /// <summary>
         /// A new sequence wrapper is built on each read; it reads Metadata through the lambda, so
@@ -439,14 +442,14 @@ namespace ServiceStudio.Model {
         public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
             return
-                (collectionIndex == ArgumentsCollectionIndex)
+                (collectionIndex == CollectionIndex.Arguments)
                     ? ReferenceEquals(childKind, AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this)
                     : base.AcceptsKindInCollection(collectionIndex, childKind);
         }
         protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
             return
-                (collectionIndex == ArgumentsCollectionIndex)
+                (collectionIndex == CollectionIndex.Arguments)
                     ? _arguments
                     : base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
@@ -458,7 +461,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == ArgumentsCollectionIndex)
+            if (collectionIndex == CollectionIndex.Arguments)
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -488,7 +491,7 @@ namespace ServiceStudio.Model {
         }
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
         {
-            return (collectionIndex == ArgumentsCollectionIndex)
+            return (collectionIndex == CollectionIndex.Arguments)
                     ? this.Arguments.IsEmpty()
                     : base.ChildCollectionIsEmpty(collectionIndex);
         }

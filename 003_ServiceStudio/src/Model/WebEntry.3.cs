@@ -24,6 +24,7 @@ AbstractNode
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The XML tag name.
                 /// </summary>
@@ -82,7 +83,7 @@ AbstractNode
                 }
                 public override BridaNia.MetaModel.Enumerations.RuntimeKind RuntimeKind
                 {
-                    get { return BridaNia.MetaModel.Enumerations.RuntimeKind.WEB; }
+                    get { return BridaNia.MetaModel.Enumerations.RuntimeKind.Web; }
                 }
                 /// <summary>
                 /// Each entry is a compilation unit of its own, so changing it affects what gets
@@ -182,7 +183,7 @@ AbstractNode
             public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
                                                                                 PropertyJournalTypeTag.Text,
                                                                                 default(TextJournalData),
-                                                                                PropertyType.BROWSABLE,
+                                                                                BridaNia.MetaModel.Enumerations.PropertyType.Browsable,
                                                                                 FrameworkResources.Name_PropertyMetadataText,
                                                                                 null);
             /// <summary>
@@ -204,7 +205,7 @@ AbstractNode
                     null
                     );
             public static readonly PropertyMetadata DescriptionPropertyMetadata =
-                new PropertyMetadata(PropertyJournalTypeTag.Text, default(TextJournalData), PropertyType.BROWSABLE, FrameworkResources.Description_PropertyMetadataText, null);
+                new PropertyMetadata(PropertyJournalTypeTag.Text, default(TextJournalData), BridaNia.MetaModel.Enumerations.PropertyType.Browsable, FrameworkResources.Description_PropertyMetadataText, null);
             /// <summary>
             /// Stored as long text and edited in a multiline box, so it has no single-line length
             /// limit.
@@ -223,7 +224,7 @@ AbstractNode
                     DataType.LongText,
                     null);
             public static readonly PropertyMetadata IsDefaultPropertyMetadata =
-                new PropertyMetadata(PropertyJournalTypeTag.Boolean, default(BooleanJournalData), PropertyType.BROWSABLE, FrameworkResources.IsDefault_PropertyMetadataText, null);
+                new PropertyMetadata(PropertyJournalTypeTag.Boolean, default(BooleanJournalData), BridaNia.MetaModel.Enumerations.PropertyType.Browsable, FrameworkResources.IsDefault_PropertyMetadataText, null);
             [ICompilablePropertyEditor(typeof(CompilableSimpleBooleanPropertyEditor<WebEntry>))]
             public static readonly PropertyDescriptor IsDefaultPropertyDescriptor =
                 new BooleanPropertyDescriptor<WebEntry>(

@@ -53,6 +53,9 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithDescription,
             ServiceStudio.Model.Interfaces.IObjectWithWritableName
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             #region Constructor
 
             public WebExternalSite(IUndoDeserializer reader)

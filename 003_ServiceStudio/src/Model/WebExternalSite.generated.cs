@@ -15,6 +15,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class WebExternalSite : AbstractNode, BridaNia.Model.UI.Web.IExternalSite
 		{
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			public sealed override AbstractNodeKind AbstractNodeKind { get { return AbstractNodeKind<Kind>.Instance; } }
 			#region Properties
 			#region Name

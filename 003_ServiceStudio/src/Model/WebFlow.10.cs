@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Annotations;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Serialization;

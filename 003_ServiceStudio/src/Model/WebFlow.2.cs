@@ -32,6 +32,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebFlow : AbstractServerScreenFlow, IFlow, IUIFlow, BridaNia.Model.UI.Web.IWebFlow, ServiceStudio.PluginAPI.Model.UI.IWebFlow, IDraggableType, ICustomCommandTarget, Interfaces.IObjectWithCustomToolOrder, ServiceStudio.Model.Interfaces.IWebFlow
         {
+            private AbstractTheme _theme;
+            private PreviousValue _previousThemeValue;
+            private bool _integratedAuthentication;
+            private bool _internalAccess;
+            private IEnumerable<PropertyDescriptor> properties;
             #region Instantiation
 
             IEnumerable<BridaNia.Model.UI.IScreen> IUIFlow.Instantiate(IEnumerable<BridaNia.Model.UI.IScreen> templateScreens, IEnumerable<IKey> newScreensKeys)
@@ -400,11 +405,11 @@ namespace ServiceStudio.Model
                     {
                         if (IntegratedAuthentication)
                         {
-                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.WebFlowIntegratedAuth, this);
+                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.IntegratedAuthentication, this);
                         }
                         else
                         {
-                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.WebFlowIntegratedAuth, this);
+                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.IntegratedAuthentication, this);
                         }
                     }
 
@@ -415,20 +420,20 @@ namespace ServiceStudio.Model
                         // the certificate feature in case it was registered earlier.
                         if (HTTPSecurity == BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates.Encrypted)
                         {
-                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSEncrypted, this);
-                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSAuthenticatedWithCertificates, this);
+                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
+                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.HTTPSWithClientCertificates, this);
                         }
                         else if (HTTPSecurity == BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates.AuthenticatedWithCertificates)
                         {
-                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSEncrypted, this);
-                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSAuthenticatedWithCertificates, this);
+                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
+                            OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPSWithClientCertificates, this);
                         }
                         else
                         {
                             // Any other value unregisters both features, so going from either
                             // HTTPS level back to plain leaves no stale registration.
-                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSEncrypted, this);
-                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.WebFlowHTTPSAuthenticatedWithCertificates, this);
+                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
+                            OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.HTTPSWithClientCertificates, this);
                         }
                     }
                 }

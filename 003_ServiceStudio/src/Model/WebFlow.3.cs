@@ -1,14 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Collections = BridaNia.C5;
-using BridaNia.C5;
+using Collections = global::C5;
+using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
-using ServiceStudio.Metadata;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model

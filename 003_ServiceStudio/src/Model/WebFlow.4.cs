@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
-using BridaNia.C5;
+using C5;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;

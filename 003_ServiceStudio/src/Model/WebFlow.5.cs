@@ -24,9 +24,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.NewRuntime;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.API;
-    using ExecutionException = ExecutionExceptions.ExecutionException;
-    using M = Messages;
-    using N = Names;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile;
     using BridaNia.Model.Enumerations;

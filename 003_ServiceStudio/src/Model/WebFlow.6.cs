@@ -10,6 +10,9 @@ namespace ServiceStudio.Model {
 	public static partial class NRFlows {
 		
 		public sealed partial class WebFlow : Flows.AbstractScreenFlow, BridaNia.Model.UI.IUIFlow, BridaNia.Model.UI.Mobile.IMobileFlow, ServiceStudio.Model.Interfaces.IWebFlow, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IWebFlow {
+			private AbstractTheme _theme;
+			private PreviousValue _previousThemeValue;
+			private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 			
 			BridaNia.Model.UI.IOnExceptionActionSignature BridaNia.Model.UI.IUIFlowSignature.OnExceptionHandler {
 				get { return this.FlowExceptionHandler; }
@@ -268,7 +271,7 @@ namespace ServiceStudio.Model {
 				if (PreviousThemeValue != null && PropertyIsUserVisible(ThemePropertyDescriptor)) {
 					// A previous value implies the theme is unset, because assigning any theme
 					// clears the previous value.
-					DebugExtensions.MustNotBeSet(this.Theme);
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Theme);
 					addMessage(new ServiceStudio.Verify.VerifyMessage(this, ThemePropertyDescriptor, ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious, new string[] { ThemePropertyDescriptor.GetDisplayName(this), PreviousThemeValue.PreviousNameUsedInReference }));
 				}
 			}

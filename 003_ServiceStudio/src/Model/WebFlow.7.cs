@@ -15,7 +15,6 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using static global::ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.DragDrop;
-using ILogger = ServiceStudio.Common.ILogger;
 
 using NRNodes = ServiceStudio.Model.NRNodes;
 using NREvents = ServiceStudio.Model.NREvents;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Base;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
@@ -18,6 +17,9 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class WebFlow : Flows.AbstractScreenFlow, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.UI.IUIFlow, BridaNia.Model.UI.IUIFlowSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.IUIFlow, BridaNia.Model.UI.IUIFlowSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Mobile.IMobileFlow, BridaNia.Model.UI.Mobile.IMobileFlowSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Mobile.IMobileFlow, BridaNia.Model.UI.Mobile.IMobileFlowSignature>, ServiceStudio.Model.Interfaces.IPassiveTopLevelReferenceableElement, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IWebFlow, ServiceStudio.Model.Interfaces.IScreenFlow, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController, ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IWebFlow
 		{
+			private List<IPropertyDescriptor> specificProperties;
+			private List<IPropertyDescriptor> inheritedProperties;
+			private List<IPropertyDescriptor> propertyCollection;
 			// Runs only after an import or merge. It tries to resolve the theme, which may still
 			// point to a theme the target does not contain, and then coerces it to a valid value.
 			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
@@ -85,7 +87,7 @@ namespace ServiceStudio.Model
 						this.specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
 						{
 							ThemePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.FlowServerAndClientExceptionHandlers, "FlowExceptionHandler")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExceptionHandlers, "FlowExceptionHandler")
 						};
 					}
 					return this.specificProperties;

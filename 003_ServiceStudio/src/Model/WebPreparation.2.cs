@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Metadata;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;

@@ -6,12 +6,10 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.ModelExtensions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
@@ -33,11 +31,21 @@ using System.Text.Encodings.Web;
 using System.Linq.Expressions;
 using System.Text.Json;
 using System.Xml.Serialization;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
 	public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithOriginalDescription, IObjectWithDescription, IObjectWithModelFolder, IReferer, IParent<WebReferenceExternalSchema>, IParent<WebReferenceImport>, IParent<WebReferenceMethod>, IParent<WebReferenceStructure>
 	{
+		private ISSCollection<WebReferenceMethod> _webReferenceMethods;
+		private ISSCollection<WebReferenceStructure> _webReferenceStructures;
+		private ISSCollection<WebReferenceImport> _imports;
+		private ISSCollection<WebReferenceExternalSchema> _externalSchemas;
+		private ISSSequence<AbstractMetadata> _metadata;
+		private bool _webReferenceMethodsIsLoaded;
+		private bool _webReferenceStructuresIsLoaded;
+		private bool _importsIsLoaded;
+		private bool _externalSchemasIsLoaded;
 		#region trackCollectionGetter
 		/// <summary>
 		/// Maps a requested child type to the collections that may hold children of that type
@@ -181,7 +189,7 @@ namespace ServiceStudio.Model
 			get
 			{
 				EnsureCacheableCollectionIsLoaded(() => _webReferenceMethods 
-				, CollectionIndex.WebReference_WebReferenceMethods
+				, CollectionIndex.WebReferenceMethods
 				, ref _webReferenceMethodsIsLoaded);
 				
 				return _webReferenceMethods;
@@ -192,7 +200,7 @@ namespace ServiceStudio.Model
 				// assigning the same one creates no change operation.
 				if (_webReferenceMethods != value)
 				{
-					Operations.CreateChangeCacheableCollectionField(this, _webReferenceMethodsGetter, _webReferenceMethodsSetter, CollectionIndex.WebReference_WebReferenceMethods);
+					Operations.CreateChangeCacheableCollectionField(this, _webReferenceMethodsGetter, _webReferenceMethodsSetter, CollectionIndex.WebReferenceMethods);
 					_webReferenceMethods = value;
 				}
 			}
@@ -203,7 +211,7 @@ namespace ServiceStudio.Model
 			get
 			{
 				EnsureCacheableCollectionIsLoaded(() => _webReferenceStructures 
-				, CollectionIndex.WebReference_WebReferenceStructures
+				, CollectionIndex.WebReferenceStructures
 				, ref _webReferenceStructuresIsLoaded);
 				
 				return _webReferenceStructures;
@@ -212,7 +220,7 @@ namespace ServiceStudio.Model
 			{
 				if (_webReferenceStructures != value)
 				{
-					Operations.CreateChangeCacheableCollectionField(this, _webReferenceStructuresGetter, _webReferenceStructuresSetter, CollectionIndex.WebReference_WebReferenceStructures);
+					Operations.CreateChangeCacheableCollectionField(this, _webReferenceStructuresGetter, _webReferenceStructuresSetter, CollectionIndex.WebReferenceStructures);
 					_webReferenceStructures = value;
 				}
 			}
@@ -223,7 +231,7 @@ namespace ServiceStudio.Model
 			get
 			{
 				EnsureCacheableCollectionIsLoaded(() => _imports 
-				, CollectionIndex.WebReference_Imports
+				, CollectionIndex.Imports
 				, ref _importsIsLoaded);
 				
 				return _imports;
@@ -232,7 +240,7 @@ namespace ServiceStudio.Model
 			{
 				if (_imports != value)
 				{
-					Operations.CreateChangeCacheableCollectionField(this, _importsGetter, _importsSetter, CollectionIndex.WebReference_Imports);
+					Operations.CreateChangeCacheableCollectionField(this, _importsGetter, _importsSetter, CollectionIndex.Imports);
 					_imports = value;
 				}
 			}
@@ -243,7 +251,7 @@ namespace ServiceStudio.Model
 			get
 			{
 				EnsureCacheableCollectionIsLoaded(() => _externalSchemas 
-				, CollectionIndex.WebReference_ExternalSchemas
+				, CollectionIndex.ExternalSchemas
 				, ref _externalSchemasIsLoaded);
 				
 				return _externalSchemas;
@@ -252,7 +260,7 @@ namespace ServiceStudio.Model
 			{
 				if (_externalSchemas != value)
 				{
-					Operations.CreateChangeCacheableCollectionField(this, _externalSchemasGetter, _externalSchemasSetter, CollectionIndex.WebReference_ExternalSchemas);
+					Operations.CreateChangeCacheableCollectionField(this, _externalSchemasGetter, _externalSchemasSetter, CollectionIndex.ExternalSchemas);
 					_externalSchemas = value;
 				}
 			}
@@ -289,7 +297,7 @@ namespace ServiceStudio.Model
 			
 			// Metadata is skipped when the match excludes its property, and also when it is null,
 			// so a reference with no metadata sequence never takes part in the merge.
-			if (!Match.SkipProperty(MetadataCollectionIndex) && Metadata != null && Metadata.MergeOrderWith(webReference.Metadata))
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(webReference.Metadata))
 			{
 				// Report a move only when MergeOrderWith returned true, so an unchanged order
 				// raises no ChildMoved update on the Metadata collection.
@@ -325,13 +333,13 @@ namespace ServiceStudio.Model
 		{
 			switch (collectionIndex)
 			{
-				case CollectionIndex.WebReference_WebReferenceMethods:
+				case CollectionIndex.WebReferenceMethods:
 				return childKind == AbstractActionSignatureKind<WebReferenceMethod.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.WebReference_WebReferenceStructures:
+				case CollectionIndex.WebReferenceStructures:
 				return childKind == AbstractReferenceableStructureKind<WebReferenceStructure.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.WebReference_Imports:
+				case CollectionIndex.Imports:
 				return childKind == AbstractWebReferenceExternalDataKind<WebReferenceImport.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.WebReference_ExternalSchemas:
+				case CollectionIndex.ExternalSchemas:
 				return childKind == AbstractWebReferenceExternalDataKind<WebReferenceExternalSchema.Kind>.Instance && childKind.IsAllowedIn(this);
 				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -349,45 +357,45 @@ namespace ServiceStudio.Model
 		{
 			switch (collectionIndex)
 			{
-				case CollectionIndex.WebReference_WebReferenceMethods:
+				case CollectionIndex.WebReferenceMethods:
 				{
 					if(!skipUnloadedObjects)
 					{
 						EnsureCacheableCollectionIsLoaded(() => _webReferenceMethods 
-						, CollectionIndex.WebReference_WebReferenceMethods
+						, CollectionIndex.WebReferenceMethods
 						, ref _webReferenceMethodsIsLoaded);
 					}
 					
 					return _webReferenceMethods;
 				}
-				case CollectionIndex.WebReference_WebReferenceStructures:
+				case CollectionIndex.WebReferenceStructures:
 				{
 					if(!skipUnloadedObjects)
 					{
 						EnsureCacheableCollectionIsLoaded(() => _webReferenceStructures 
-						, CollectionIndex.WebReference_WebReferenceStructures
+						, CollectionIndex.WebReferenceStructures
 						, ref _webReferenceStructuresIsLoaded);
 					}
 					
 					return _webReferenceStructures;
 				}
-				case CollectionIndex.WebReference_Imports:
+				case CollectionIndex.Imports:
 				{
 					if(!skipUnloadedObjects)
 					{
 						EnsureCacheableCollectionIsLoaded(() => _imports 
-						, CollectionIndex.WebReference_Imports
+						, CollectionIndex.Imports
 						, ref _importsIsLoaded);
 					}
 					
 					return _imports;
 				}
-				case CollectionIndex.WebReference_ExternalSchemas:
+				case CollectionIndex.ExternalSchemas:
 				{
 					if(!skipUnloadedObjects)
 					{
 						EnsureCacheableCollectionIsLoaded(() => _externalSchemas 
-						, CollectionIndex.WebReference_ExternalSchemas
+						, CollectionIndex.ExternalSchemas
 						, ref _externalSchemasIsLoaded);
 					}
 					
@@ -408,7 +416,7 @@ namespace ServiceStudio.Model
 		{
 			switch (collectionIndex)
 			{
-				case CollectionIndex.WebReference_WebReferenceMethods:
+				case CollectionIndex.WebReferenceMethods:
 				{
 					// Before loading, the collection must still be read-only. With the feature on,
 					// a collection whose index may contain system objects is also accepted.
@@ -441,7 +449,7 @@ namespace ServiceStudio.Model
 					
 					break;
 				}
-				case CollectionIndex.WebReference_WebReferenceStructures:
+				case CollectionIndex.WebReferenceStructures:
 				{
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
@@ -466,7 +474,7 @@ namespace ServiceStudio.Model
 					
 					break;
 				}
-				case CollectionIndex.WebReference_Imports:
+				case CollectionIndex.Imports:
 				{
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
@@ -491,7 +499,7 @@ namespace ServiceStudio.Model
 					
 					break;
 				}
-				case CollectionIndex.WebReference_ExternalSchemas:
+				case CollectionIndex.ExternalSchemas:
 				{
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
@@ -555,16 +563,16 @@ namespace ServiceStudio.Model
 		{
 			switch (collectionIndex)
 			{
-				case CollectionIndex.WebReference_WebReferenceMethods:
+				case CollectionIndex.WebReferenceMethods:
 				// Cacheable collections are checked through their own helper, while Metadata is
 				// always in memory and is read directly.
-				return !CacheableCollectionHasChildren<WebReferenceMethod>(() => _webReferenceMethods, CollectionIndex.WebReference_WebReferenceMethods);
-				case CollectionIndex.WebReference_WebReferenceStructures:
-				return !CacheableCollectionHasChildren<WebReferenceStructure>(() => _webReferenceStructures, CollectionIndex.WebReference_WebReferenceStructures);
-				case CollectionIndex.WebReference_Imports:
-				return !CacheableCollectionHasChildren<WebReferenceImport>(() => _imports, CollectionIndex.WebReference_Imports);
-				case CollectionIndex.WebReference_ExternalSchemas:
-				return !CacheableCollectionHasChildren<WebReferenceExternalSchema>(() => _externalSchemas, CollectionIndex.WebReference_ExternalSchemas);
+				return !CacheableCollectionHasChildren<WebReferenceMethod>(() => _webReferenceMethods, CollectionIndex.WebReferenceMethods);
+				case CollectionIndex.WebReferenceStructures:
+				return !CacheableCollectionHasChildren<WebReferenceStructure>(() => _webReferenceStructures, CollectionIndex.WebReferenceStructures);
+				case CollectionIndex.Imports:
+				return !CacheableCollectionHasChildren<WebReferenceImport>(() => _imports, CollectionIndex.Imports);
+				case CollectionIndex.ExternalSchemas:
+				return !CacheableCollectionHasChildren<WebReferenceExternalSchema>(() => _externalSchemas, CollectionIndex.ExternalSchemas);
 				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
 				return Metadata.IsEmpty();
 				default:

@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

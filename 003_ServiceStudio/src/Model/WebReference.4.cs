@@ -14,6 +14,89 @@ namespace ServiceStudio.Model {
         IObjectWithOriginalName,
         ISSSerializable
     {
+        private static readonly Func<WebReference, string> _nameGetter;
+        private static readonly Func<WebReference, string> _originalDescriptionGetter;
+        private static readonly Func<WebReference, string> _descriptionGetter;
+        private static readonly Func<WebReference, string> _urlGetter;
+        private static readonly Func<WebReference, bool> _usesOldStyleEnumsGetter;
+        private static readonly Func<WebReference, bool> _usesOldStyleChoiceGetter;
+        private static readonly Func<WebReference, string> _prefixGetter;
+        private static readonly Func<WebReference, string> _originalNameGetter;
+        private static readonly Func<WebReference, bool> _integratedAuthenticationGetter;
+        private static readonly Func<WebReference, string> _wsdlGetter;
+        private static readonly Func<WebReference, string> _endpointGetter;
+        private static readonly Func<WebReference, string> _createdByGetter;
+        private static readonly Func<WebReference, string> _lastModifiedByGetter;
+        private static readonly Func<WebReference, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<WebReference, string> _lastMergedByGetter;
+        private static readonly Func<WebReference, DateTime> _lastMergedDateGetter;
+        private static readonly Func<WebReference, AbstractModelFolder> _folderGetter;
+        private static readonly Func<WebReference, ISSCollection<WebReferenceMethod>> _webReferenceMethodsGetter;
+        private static readonly Func<WebReference, ISSCollection<WebReferenceStructure>> _webReferenceStructuresGetter;
+        private static readonly Func<WebReference, ISSCollection<WebReferenceImport>> _importsGetter;
+        private static readonly Func<WebReference, ISSCollection<WebReferenceExternalSchema>> _externalSchemasGetter;
+        private static readonly Func<WebReference, ISSSequence<AbstractMetadata>> _metadataGetter;
+        private static readonly Action<WebReference, string> _nameSetter;
+        private static readonly Action<WebReference, string> _originalDescriptionSetter;
+        private static readonly Action<WebReference, string> _descriptionSetter;
+        private static readonly Action<WebReference, string> _urlSetter;
+        private static readonly Action<WebReference, bool> _usesOldStyleEnumsSetter;
+        private static readonly Action<WebReference, bool> _usesOldStyleChoiceSetter;
+        private static readonly Action<WebReference, string> _prefixSetter;
+        private static readonly Action<WebReference, string> _originalNameSetter;
+        private static readonly Action<WebReference, bool> _integratedAuthenticationSetter;
+        private static readonly Action<WebReference, string> _wsdlSetter;
+        private static readonly Action<WebReference, string> _endpointSetter;
+        private static readonly Action<WebReference, string> _createdBySetter;
+        private static readonly Action<WebReference, string> _lastModifiedBySetter;
+        private static readonly Action<WebReference, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<WebReference, string> _lastMergedBySetter;
+        private static readonly Action<WebReference, DateTime> _lastMergedDateSetter;
+        private static readonly Action<WebReference, AbstractModelFolder> _folderSetter;
+        private static readonly Action<WebReference, ISSCollection<WebReferenceMethod>> _webReferenceMethodsSetter;
+        private static readonly Action<WebReference, ISSCollection<WebReferenceStructure>> _webReferenceStructuresSetter;
+        private static readonly Action<WebReference, ISSCollection<WebReferenceImport>> _importsSetter;
+        private static readonly Action<WebReference, ISSCollection<WebReferenceExternalSchema>> _externalSchemasSetter;
+        private static readonly Action<WebReference, ISSSequence<AbstractMetadata>> _metadataSetter;
+        public static readonly PropertyMetadata NamePropertyMetadata;
+        public static readonly PropertyMetadata OriginalDescriptionPropertyMetadata;
+        public static readonly PropertyMetadata DescriptionPropertyMetadata;
+        public static readonly PropertyMetadata URLPropertyMetadata;
+        public static readonly PropertyMetadata UsesOldStyleEnumsPropertyMetadata;
+        public static readonly PropertyMetadata UsesOldStyleChoicePropertyMetadata;
+        public static readonly PropertyMetadata PrefixPropertyMetadata;
+        public static readonly PropertyMetadata OriginalNamePropertyMetadata;
+        public static readonly PropertyMetadata IntegratedAuthenticationPropertyMetadata;
+        public static readonly PropertyMetadata WSDLPropertyMetadata;
+        public static readonly PropertyMetadata EndpointPropertyMetadata;
+        public static readonly PropertyMetadata CreatedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
+        public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
+        public static readonly PropertyMetadata LastMergedByPropertyMetadata;
+        public static readonly PropertyMetadata LastMergedDatePropertyMetadata;
+        public static readonly PropertyMetadata FolderPropertyMetadata;
+        public static readonly CollectionMetadata WebReferenceMethodsCollectionMetadata;
+        public static readonly CollectionMetadata WebReferenceStructuresCollectionMetadata;
+        public static readonly CollectionMetadata ImportsCollectionMetadata;
+        public static readonly CollectionMetadata ExternalSchemasCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly NamePropertyDescriptor<WebReference> NamePropertyDescriptor;
+        public static readonly OriginalDescriptionPropertyDescriptor<WebReference> OriginalDescriptionPropertyDescriptor;
+        public static readonly DescriptionPropertyDescriptor<WebReference> DescriptionPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> URLPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<WebReference> UsesOldStyleEnumsPropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<WebReference> UsesOldStyleChoicePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> PrefixPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> OriginalNamePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<WebReference> IntegratedAuthenticationPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> WSDLPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> EndpointPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> CreatedByPropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> LastModifiedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<WebReference> LastModifiedDatePropertyDescriptor;
+        public static readonly StringPropertyDescriptor<WebReference> LastMergedByPropertyDescriptor;
+        public static readonly DateTimePropertyDescriptor<WebReference> LastMergedDatePropertyDescriptor;
+        public static readonly ModelObjectPropertyDescriptor<WebReference, AbstractModelFolder> FolderPropertyDescriptor;
         /// <summary>
         /// The cast to IParent&lt;WebReference&gt; makes this call the other constructor overload.
         /// Without it, the call would name this same constructor again, and a constructor cannot
@@ -131,7 +214,7 @@ namespace ServiceStudio.Model {
             ExternalSchemasCollectionMetadata = new CollectionMetadata(CollectionIndex.ExternalSchemas, "ExternalSchemas", false, true, false, false, false, true, false, null, "All", false, typeof(WebReferenceExternalSchema.Kind), false, false, false, false, false, false, false, false, true, false);
             // The metadata collection is the only one with a null name, so any lookup by name will
             // not find it.
-            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.MetadataCollection, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             // Name is written through SetName rather than by assigning the property, so the
             // descriptor goes through whatever rules SetName applies instead of storing the value
             // straight into the field.

@@ -21,6 +21,9 @@ namespace ServiceStudio.Model
 {
     public sealed partial class WebReference
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         protected override List<IPropertyDescriptor> SpecificPropertyCollection
         {
             get
@@ -31,23 +34,23 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<IPropertyDescriptor>
                     {
-                        this.NamePropertyDescriptor,
-                        this.DescriptionPropertyDescriptor,
-                        this.URLPropertyDescriptor,
-                        this.UsesOldStyleEnumsPropertyDescriptor,
-                        this.UsesOldStyleChoicePropertyDescriptor,
-                        this.PrefixPropertyDescriptor,
-                        this.OriginalNamePropertyDescriptor,
-                        this.IntegratedAuthenticationPropertyDescriptor,
-                        this.WSDLPropertyDescriptor,
-                        this.EndpointPropertyDescriptor,
-                        this.OriginalDescriptionPropertyDescriptor,
-                        this.CreatedByPropertyDescriptor,
-                        this.LastModifiedByPropertyDescriptor,
-                        this.LastModifiedDatePropertyDescriptor,
-                        this.LastMergedByPropertyDescriptor,
-                        this.LastMergedDatePropertyDescriptor,
-                        this.FolderPropertyDescriptor,
+                        NamePropertyDescriptor,
+                        DescriptionPropertyDescriptor,
+                        URLPropertyDescriptor,
+                        UsesOldStyleEnumsPropertyDescriptor,
+                        UsesOldStyleChoicePropertyDescriptor,
+                        PrefixPropertyDescriptor,
+                        OriginalNamePropertyDescriptor,
+                        IntegratedAuthenticationPropertyDescriptor,
+                        WSDLPropertyDescriptor,
+                        EndpointPropertyDescriptor,
+                        OriginalDescriptionPropertyDescriptor,
+                        CreatedByPropertyDescriptor,
+                        LastModifiedByPropertyDescriptor,
+                        LastModifiedDatePropertyDescriptor,
+                        LastMergedByPropertyDescriptor,
+                        LastMergedDatePropertyDescriptor,
+                        FolderPropertyDescriptor,
 
                         new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebReferenceMethods,nameof(WebReferenceMethods)),
                         new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebReferenceStructures,nameof(WebReferenceStructures)),
@@ -113,6 +116,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Kind : AbstractObjectKind<Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName
             {
                 get
@@ -305,11 +309,11 @@ namespace ServiceStudio.Model
             {
                 if (IntegratedAuthentication)
                 {
-                    OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.WindowsIntegratedAuthentication, this);
+                    OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.IntegratedAuthentication, this);
                 }
                 else
                 {
-                    OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.WindowsIntegratedAuthentication, this);
+                    OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.IntegratedAuthentication, this);
                 }
             }
             base.RefreshState(reason, wasSet, additionalDataGetter);

@@ -11,7 +11,6 @@ using ServiceStudio.Properties;
 using static ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;

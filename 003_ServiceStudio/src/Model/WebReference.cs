@@ -11,6 +11,24 @@ namespace ServiceStudio.Model
 
     public sealed partial class WebReference : AbstractObject, Interfaces.IObjectWithOriginalName
     {
+        private string _name;
+        private string _originalDescription;
+        private string _description;
+        private string _url;
+        private bool _usesOldStyleEnums;
+        private bool _usesOldStyleChoice;
+        private string _prefix;
+        private string _originalName;
+        private bool _integratedAuthentication;
+        private string _wsdl;
+        private string _endpoint;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private AbstractModelFolder _folder;
+        private IEnumerable<PropertyDescriptor> properties;
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get { return AbstractObjectKind<Kind>.Instance; }

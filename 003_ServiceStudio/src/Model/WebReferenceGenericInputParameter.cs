@@ -30,8 +30,11 @@ namespace ServiceStudio.Model
 {
 	public static partial class Variables
 	{
-		public sealed partial class WebReferenceGenericInputParameter : AbstractGenericInputParameter
+		public sealed partial class WebReferenceGenericInputParameter : AbstractGenericInputParameter, IObjectWithDescription
 		{
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			public override void SavePropertyAttributes(IXmlSerializer saver)
 			{
 				base.SavePropertyAttributes(saver);
@@ -247,7 +250,7 @@ namespace ServiceStudio.Model
 				{
 					// The foreign expression is copied with references remapped from the foreign
 					// tree to the local one.
-					Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignWebReferenceInputParameter.TestValue, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, TestValuePropertyDescriptor, foreignWebReferenceInputParameter.TestValue, obj => MatchTree.ForeignToLocal(obj));
 					if(foreignWebReferenceInputParameter.TestValue != null)
 					{
 						// The copied expression takes over the foreign match so later merge steps
@@ -263,7 +266,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(this, OriginalDefaultValuePropertyDescriptor, foreignWebReferenceInputParameter.OriginalDefaultValue, obj => MatchTree.ForeignToLocal(obj));
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(this, OriginalDefaultValuePropertyDescriptor, foreignWebReferenceInputParameter.OriginalDefaultValue, obj => MatchTree.ForeignToLocal(obj));
 					if(foreignWebReferenceInputParameter.OriginalDefaultValue != null)
 					{
 						OriginalDefaultValue.Match = foreignWebReferenceInputParameter.OriginalDefaultValue.Match;
@@ -278,7 +281,7 @@ namespace ServiceStudio.Model
 				// marked as holding translatable text.
 				if(OriginalDefaultValue != null)
 				{
-					if(AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, nameof(OriginalDefaultValue), OriginalDefaultValue))
+					if(AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, nameof(OriginalDefaultValue), OriginalDefaultValue))
 					{
 						OriginalDefaultValue.ApplyToTextResources(action);
 					}

@@ -1,7 +1,6 @@
 namespace ServiceStudio.Model
 {
     using System.Linq;
-    using BridaNia.Common;
     using BridaNia.Model.Implementation;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Merge;
@@ -10,6 +9,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebReferenceGenericOutputParameter : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// Normalizes the value before comparing, so an input that differs only by what the
             /// normalizer rewrites records no undo step and raises no update. The reason argument
@@ -379,7 +379,7 @@ namespace ServiceStudio.Model
                 {
                     // The kind must be metadata and must also allow itself in this particular
                     // parent.
-                    case BridaNia.Model.Implementation.CollectionIndex.WebReferenceGenericOutputParameter_Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default: return base.AcceptsKindInCollection(collectionIndex, childKind);
                 }
             }
@@ -389,7 +389,7 @@ namespace ServiceStudio.Model
                 {
                     // Returns the raw field, which may be the shared empty sequence, whatever
                     // skipUnloadedObjects says.
-                    case BridaNia.Model.Implementation.CollectionIndex.WebReferenceGenericOutputParameter_Metadata: return _metadata;
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata: return _metadata;
                 }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
@@ -397,7 +397,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case BridaNia.Model.Implementation.CollectionIndex.WebReferenceGenericOutputParameter_Metadata:
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                         // Before loading, the field is expected to be read-only, meaning the empty
                         // placeholder. When the feature flag is on, a collection that may hold
                         // system objects is also allowed.
@@ -430,7 +430,7 @@ namespace ServiceStudio.Model
                 {
                     // Throws if Metadata is null. Every constructor shown starts it as the empty
                     // sequence.
-                    case BridaNia.Model.Implementation.CollectionIndex.WebReferenceGenericOutputParameter_Metadata: return Metadata.IsEmpty();
+                    case BridaNia.Model.Implementation.CollectionIndex.Metadata: return Metadata.IsEmpty();
                     default: return base.ChildCollectionIsEmpty(collectionIndex);
                 }
             }

@@ -30,6 +30,9 @@ namespace ServiceStudio.Model
       Interfaces.IObjectWithOriginalDescription,
       Interfaces.IObjectWithDescription
     {
+      private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+      private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       /// <summary>
       /// Writes the web-reference attributes after the base attributes; each one is written only
       /// when the saver reports it should be saved for this object.

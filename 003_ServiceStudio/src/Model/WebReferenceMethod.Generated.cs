@@ -8,8 +8,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Collections;
-    using ServiceStudio.Import;
+    using global::ServiceStudio.Import;
     using ServiceStudio.WeakReferences;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common.FeatureManagement;
@@ -18,16 +17,35 @@ namespace ServiceStudio.Model
     using ServiceStudio.Verify;
     using ServiceStudio.Hashes;
     using System.Collections;
-    using BridaNia.Model.Common;
-    using ServiceStudio.Scope;
+    using global::ServiceStudio.Scope;
     using BridaNia.MetaModel;
     using ServiceStudio.Merge;
     using ServiceStudio.ModelFeatures;
     
     
     
-    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>
+    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>, ITestableObject
     {
+         private ISSSequence<Variables.WebReferenceGenericInputParameter> _inputParameters;
+         private ISSSequence<Variables.WebReferenceGenericOutputParameter> _outputParameters;
+         private ISSSequence<AbstractMetadata> _metadata;
+         private string _name;
+         private string _originalDescription;
+         private string _description;
+         private string _originalName;
+         private int? _timeout;
+         private int? _cache;
+         private string _originalWSDLName;
+         private bool _isFunction;
+         private string _createdBy;
+         private string _lastModifiedBy;
+         private DateTime _lastModifiedDate;
+         private string _lastMergedBy;
+         private DateTime _lastMergedDate;
+         private IEnumerable<PropertyDescriptor> properties;
+         private static List<IPropertyDescriptor> specificProperties;
+         private static List<IPropertyDescriptor> inheritedProperties;
+         private static List<IPropertyDescriptor> propertyCollection;
          /// <summary>
          /// The kind singleton identifies this object as a web service method among action
          /// signatures.
@@ -203,7 +221,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultName
 public static readonly NamePropertyDescriptor<WebReferenceMethod> NamePropertyDescriptor = new NamePropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.Name,
+            BridaNia.MetaModel.Enumerations.PropertyType.Name,
             "Name",
             "Name",
             null,
@@ -297,7 +315,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultOrig
 public static readonly OriginalDescriptionPropertyDescriptor<WebReferenceMethod> OriginalDescriptionPropertyDescriptor = new OriginalDescriptionPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.OriginalDescription,
+            BridaNia.MetaModel.Enumerations.PropertyType.OriginalDescription,
             "OriginalDescription",
             "Original Description",
             null,
@@ -379,7 +397,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultDesc
 public static readonly DescriptionPropertyDescriptor<WebReferenceMethod> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.Description,
+            BridaNia.MetaModel.Enumerations.PropertyType.Description,
             "Description",
             "Description",
             null,
@@ -463,7 +481,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultOrig
 public static readonly StringPropertyDescriptor<WebReferenceMethod> OriginalNamePropertyDescriptor = new StringPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.OriginalName,
+            BridaNia.MetaModel.Enumerations.PropertyType.OriginalName,
             "OriginalName",
             "Original Name",
             null,
@@ -545,7 +563,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultTime
 public static readonly NullableIntegerPropertyDescriptor<WebReferenceMethod> TimeoutPropertyDescriptor = new NullableIntegerPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.Integer,
+            BridaNia.MetaModel.Enumerations.PropertyType.Integer,
             "Timeout",
             "Timeout in Seconds",
             null,
@@ -626,7 +644,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultCach
 public static readonly NullableIntegerPropertyDescriptor<WebReferenceMethod> CachePropertyDescriptor = new NullableIntegerPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.Integer,
+            BridaNia.MetaModel.Enumerations.PropertyType.Integer,
             "Cache",
             "Cache in Minutes",
             null,
@@ -707,7 +725,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultOrig
 public static readonly StringPropertyDescriptor<WebReferenceMethod> OriginalWSDLNamePropertyDescriptor = new StringPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.OriginalName,
+            BridaNia.MetaModel.Enumerations.PropertyType.OriginalName,
             "OriginalWSDLName",
             "Original WSDL Name",
             null,
@@ -791,7 +809,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultIsFu
 public static readonly BooleanPropertyDescriptor<WebReferenceMethod> IsFunctionPropertyDescriptor = new BooleanPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.Boolean,
+            BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
             "IsFunction",
             "Function",
             null,
@@ -871,7 +889,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultCrea
 public static readonly StringPropertyDescriptor<WebReferenceMethod> CreatedByPropertyDescriptor = new StringPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.User,
+            BridaNia.MetaModel.Enumerations.PropertyType.User,
             "CreatedBy",
             "Created By",
             null,
@@ -951,7 +969,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultLast
 public static readonly StringPropertyDescriptor<WebReferenceMethod> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.LastModifiedUser,
+            BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
             "LastModifiedBy",
             "Last Modified By",
             null,
@@ -1031,7 +1049,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultLast
 public static readonly DateTimePropertyDescriptor<WebReferenceMethod> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.LastModifiedDate,
+            BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
             "LastModifiedDate",
             "Last Modified Date",
             null,
@@ -1110,7 +1128,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultLast
 public static readonly StringPropertyDescriptor<WebReferenceMethod> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.LastMergedUser,
+            BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
             "LastMergedBy",
             "Last Merged By",
             null,
@@ -1188,7 +1206,7 @@ static readonly Func<ServiceStudio.Model.Interfaces.IObject, Object> DefaultLast
 public static readonly DateTimePropertyDescriptor<WebReferenceMethod> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebReferenceMethod>
     (
         new PropertyDescriptorInfo(
-            PropertyType.LastMergedDate,
+            BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
             "LastMergedDate",
             "Last Merged Date",
             null,
@@ -1604,17 +1622,17 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
         /// <summary>
         /// Metadata of the InputParameters collection
         /// </summary>
-        public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.WebReferenceMethod_InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.WebReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+        public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.WebReferenceGenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 
         /// <summary>
         /// Metadata of the OutputParameters collection
         /// </summary>
-        public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.WebReferenceMethod_OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.WebReferenceGenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+        public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.WebReferenceGenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
 
         /// <summary>
         /// Metadata of the Metadata collection
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.WebReferenceMethod_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         
         /// <summary>
         /// Collection of InputParameters
@@ -1687,17 +1705,17 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
             // The match's foreign object must also be a WebReferenceMethod, otherwise this cast
             // throws.
             var foreignObject = (WebReferenceMethod)Match.ForeignObject;
-            if (!Match.SkipProperty(CollectionIndex.WebReferenceMethod_InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(foreignObject.InputParameters))
+            if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(foreignObject.InputParameters))
             {
                 OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
-            if (!Match.SkipProperty(CollectionIndex.WebReferenceMethod_OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(foreignObject.OutputParameters))
+            if (!Match.SkipProperty(CollectionIndex.OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(foreignObject.OutputParameters))
             {
                 OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
-            if (!Match.SkipProperty(CollectionIndex.WebReferenceMethod_Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -1731,17 +1749,17 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
             switch(collectionIndex)
             {
             
-                case CollectionIndex.WebReferenceMethod_InputParameters:
+                case CollectionIndex.InputParameters:
 
                     
                     // Each collection accepts exactly one kind, compared by singleton identity,
                     // and that kind must also allow this object as its parent.
                     return childKind == Variables.AbstractGenericInputParameterKind<Variables.WebReferenceGenericInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.WebReferenceMethod_OutputParameters:
+                case CollectionIndex.OutputParameters:
 
                     
                     return childKind == Variables.AbstractGenericOutputParameterKind<Variables.WebReferenceGenericOutputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.WebReferenceMethod_Metadata:
+                case CollectionIndex.Metadata:
 
                     
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -1755,15 +1773,15 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
             switch(collectionIndex)
             {
             
-                case CollectionIndex.WebReferenceMethod_InputParameters:
+                case CollectionIndex.InputParameters:
 
                     
                     return _inputParameters;
-                case CollectionIndex.WebReferenceMethod_OutputParameters:
+                case CollectionIndex.OutputParameters:
 
                     
                     return _outputParameters;
-                case CollectionIndex.WebReferenceMethod_Metadata:
+                case CollectionIndex.Metadata:
 
                     
                     return _metadata;
@@ -1782,7 +1800,7 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
             switch (collectionIndex)
             {
             
-                case (CollectionIndex.WebReferenceMethod_InputParameters):
+                case (CollectionIndex.InputParameters):
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
@@ -1807,7 +1825,7 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
                     _inputParameters = Collections.CreateSSSequence<Variables.WebReferenceGenericInputParameter>(this, InputParametersCollectionMetadata, capacity + oldCollection1.Count);
                     _inputParameters.AddAll(oldCollection1);
                     break;
-                case (CollectionIndex.WebReferenceMethod_OutputParameters):
+                case (CollectionIndex.OutputParameters):
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_outputParameters.IsReadOnly);
@@ -1827,7 +1845,7 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
                     _outputParameters = Collections.CreateSSSequence<Variables.WebReferenceGenericOutputParameter>(this, OutputParametersCollectionMetadata, capacity + oldCollection2.Count);
                     _outputParameters.AddAll(oldCollection2);
                     break;
-                case (CollectionIndex.WebReferenceMethod_Metadata):
+                case (CollectionIndex.Metadata):
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
@@ -1863,11 +1881,11 @@ CachePropertyDescriptor.ValidateMinValue(this, 0, addMessage);
             switch (collectionIndex)
             {
             
-                case (CollectionIndex.WebReferenceMethod_InputParameters):
+                case (CollectionIndex.InputParameters):
                     return InputParameters.IsEmpty();
-                case (CollectionIndex.WebReferenceMethod_OutputParameters):
+                case (CollectionIndex.OutputParameters):
                     return OutputParameters.IsEmpty();
-                case (CollectionIndex.WebReferenceMethod_Metadata):
+                case (CollectionIndex.Metadata):
                     return Metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -2579,7 +2597,7 @@ else
                 {
                     // The list is built once, and it ends with wrapper descriptors for the three
                     // child collections.
-                    specificProperties = new List<IPropertyDescriptor>{NamePropertyDescriptor, DescriptionPropertyDescriptor, OriginalNamePropertyDescriptor, TimeoutPropertyDescriptor, CachePropertyDescriptor, OriginalDescriptionPropertyDescriptor, OriginalWSDLNamePropertyDescriptor, IsFunctionPropertyDescriptor, CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebReferenceMethod_InputParameters, "InputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebReferenceMethod_OutputParameters, "OutputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebReferenceMethod_Metadata, "Metadata")};
+                    specificProperties = new List<IPropertyDescriptor>{NamePropertyDescriptor, DescriptionPropertyDescriptor, OriginalNamePropertyDescriptor, TimeoutPropertyDescriptor, CachePropertyDescriptor, OriginalDescriptionPropertyDescriptor, OriginalWSDLNamePropertyDescriptor, IsFunctionPropertyDescriptor, CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")};
                 }
                 return specificProperties;
             }
@@ -2614,9 +2632,9 @@ else
             base.InnerAddModelFeaturesUsages(addUsage);
             // Elements-metadata usage is recorded when any metadata child has a feature that is
             // null or different from ElementsMetadata.
-            if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ModelFeatures.ModelFeatures.ElementsMetadata))
+            if (Metadata.Any(c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata))
             {
-                addUsage(ModelFeatures.ModelFeatures.ElementsMetadata, null);
+                addUsage(global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata, null);
             }
         }
 
@@ -2782,15 +2800,15 @@ else
             {
                 // Each collection is loaded only when the loader wants it, which may leave it as
                 // the empty placeholder.
-                loader.LoadChildren(this, CollectionIndex.WebReferenceMethod_InputParameters);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
             if (loader.ShouldLoad(OutputParametersCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.WebReferenceMethod_OutputParameters);
+                loader.LoadChildren(this, CollectionIndex.OutputParameters);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.WebReferenceMethod_Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 

@@ -1,4 +1,3 @@
-using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
@@ -7,7 +6,6 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -38,6 +38,10 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithDescription,
         ServiceStudio.Model.Interfaces.IParent<WebReferenceStructureAttribute>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> inheritedProperties;
         
         /// <summary>
         /// Exposes the metadata collection through the public model API as a live view, so the

@@ -32,6 +32,10 @@ namespace ServiceStudio.Model
 
     public sealed class WebReferenceStructureAttribute : AbstractReferenceableStructureAttribute, BridaNia.Model.Types.IAttribute, BridaNia.Model.Data.IStructureAttribute, IObjectWithOriginalName, IWebReferenceObjectWithSerializationAttributes, IObjectWithDefaultValue, IObjectWithOriginalDescription, IObjectWithDescription
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region API
 
         BridaNia.Model.ISequence<IMetadata> BridaNia.Model.Types.IAttribute.Metadata
@@ -1052,7 +1056,7 @@ namespace ServiceStudio.Model
         internal override void ApplyToTextResources(VisitTextResource action)
         {
             base.ApplyToTextResources(action);
-            if (OriginalDefaultValue != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Regular, OriginalDefaultValuePropertyMetadata.Name, OriginalDefaultValue))
+            if (OriginalDefaultValue != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, OriginalDefaultValuePropertyMetadata.Name, OriginalDefaultValue))
             {
                 OriginalDefaultValue.ApplyToTextResources(action);
             }

@@ -265,21 +265,21 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(WebReferenceMethodsCollectionMetadata)) {
-                _webReferenceMethodsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebReference_WebReferenceMethodVariables);
+                _webReferenceMethodsIsLoaded = loader.LoadCacheableChildren(this, BridaNia.Model.Implementation.CollectionIndex.WebReference_WebReferenceMethodVariables);
             }
             if (loader.ShouldLoad(WebReferenceStructuresCollectionMetadata)) {
-                _webReferenceStructuresIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebReference_WebReferenceStructureVariables);
+                _webReferenceStructuresIsLoaded = loader.LoadCacheableChildren(this, BridaNia.Model.Implementation.CollectionIndex.WebReference_WebReferenceStructureVariables);
             }
             if (loader.ShouldLoad(ImportsCollectionMetadata)) {
-                _importsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebReference_WebReferenceImportVariables);
+                _importsIsLoaded = loader.LoadCacheableChildren(this, BridaNia.Model.Implementation.CollectionIndex.WebReference_WebReferenceImportVariables);
             }
             if (loader.ShouldLoad(ExternalSchemasCollectionMetadata)) {
-                _externalSchemasIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebReference_WebReferenceExternalSchemaVariables);
+                _externalSchemasIsLoaded = loader.LoadCacheableChildren(this, BridaNia.Model.Implementation.CollectionIndex.WebReference_WebReferenceExternalSchemaVariables);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
                 // Metadata is not cacheable. It is loaded as ordinary children and has no IsLoaded
                 // flag.
-                loader.LoadChildren(this, CollectionIndex.WebReference_Metadata);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
             }
 
         }
@@ -636,7 +636,7 @@ namespace ServiceStudio.Model {
         /// Exposes the folder metadata through the folder interface, so generic folder handling
         /// reaches the same property that is saved and merged here.
         /// </summary>
-        IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata {
+        global::BridaNia.MetaModel.IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata {
             get { return FolderPropertyMetadata; }
         }
 

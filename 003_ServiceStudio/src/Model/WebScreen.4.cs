@@ -12,7 +12,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Flows;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Commands;

@@ -23,7 +23,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Impl;
 using ServiceStudio.Serialization;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
@@ -31,6 +30,7 @@ using ServiceStudio.WeakReferences;
 using CssColor = BridaNia.Model.UI.CssColor;
 using URLStructure = BridaNia.Model.Enumerations.URLStructure;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -3,7 +3,6 @@ using BridaNia.FrameworkExtensions;
 
 namespace ServiceStudio.Model
 {
-    using BridaNia.C5;
     using BridaNia.Model;
     using BridaNia.MetaModel;
     using BridaNia.ObjectKeys;
@@ -81,6 +80,9 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget,
             ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             [ModelAPIConstructorAttribute]
             internal WebScreen(IParent<AbstractNode> parent, ObjectKey key, string name) : base(parent, key, name)
             {

@@ -11,7 +11,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ModelValidationConstants = ServiceStudio.Model.Verify.Constants;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using System;
@@ -30,8 +29,12 @@ namespace ServiceStudio.Model
             BridaNia.Model.UI.Web.IScreenAction,
             // Interfaces
             IObjectWithCustomCreateForProperty,
-            IExecutableWebDestinationWithNoOutputs
+            IExecutableWebDestinationWithNoOutputs, IInputOrReferenceParametersProvider<IInputParameter>
         {
+            private bool _isCalledByAjaxValueIsValid;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public WebScreenAction(Nodes.AbstractWebInteractiveContentNode parent, string name)
                 : this((IParent<WebScreenAction>)parent, name)
             {
@@ -353,7 +356,7 @@ namespace ServiceStudio.Model
             );
 
             public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-                BridaNia.Model.Implementation.CollectionIndex.SD_WebScreenAction_0_Input_Parameters,
+                BridaNia.Model.Implementation.CollectionIndex.InputParameters,
                 "InputParameters",
                 false, false, true, false, true, true, false, null, "All", false,
                 typeof(Variables.URLSerializableInputParameter.Kind),
@@ -361,7 +364,7 @@ namespace ServiceStudio.Model
             );
 
             public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
-                BridaNia.Model.Implementation.CollectionIndex.SD_WebScreenAction_0_Output_Parameters,
+                BridaNia.Model.Implementation.CollectionIndex.OutputParameters,
                 "OutputParameters",
                 false, false, true, false, true, true, false, null, "All", false,
                 typeof(Variables.GenericOutputParameter.Kind),
@@ -497,6 +500,8 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon,
             ServiceStudio.Model.Interfaces.IObjectWithCustomLocalsScopeFolder
         {
+        public abstract global::ServiceStudio.Model.Flows.AbstractServiceAPIMethodKind AbstractServiceAPIMethodKind { get; }
+            private IEnumerable<PropertyDescriptor> properties;
             #region Stub
             internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
             {
@@ -784,9 +789,9 @@ namespace ServiceStudio.Model
             {
                 return collectionIndex switch
                 {
-                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SD_OnDemandFunction_2_Input_Parameters =>
+                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.InputParameters =>
                         childKind == Variables.AbstractSerializableInputParameterKind<Variables.SerializableInputParameter.Kind>.Instance && childKind.IsAllowedIn(this),
-                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SD_OnDemandFunction_2_Output_Parameters =>
+                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.OutputParameters =>
                         childKind == Variables.AbstractSerializableOutputParameterKind<Variables.SerializableOutputParameter.Kind>.Instance && childKind.IsAllowedIn(this),
                     _ => base.AcceptsKindInCollection(collectionIndex, childKind),
                 };
@@ -799,9 +804,9 @@ namespace ServiceStudio.Model
                 // other indexes go to the base.
                 return collectionIndex switch
                 {
-                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SD_OnDemandFunction_2_Input_Parameters =>
+                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.InputParameters =>
                         this._inputParameters,
-                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SD_OnDemandFunction_2_Output_Parameters =>
+                    _ when collectionIndex == BridaNia.Model.Implementation.CollectionIndex.OutputParameters =>
                         this._outputParameters,
                     _ => base.TryGetChildCollection(collectionIndex, skipUnloadedObjects)
                 };

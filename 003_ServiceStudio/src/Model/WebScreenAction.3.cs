@@ -1,13 +1,11 @@
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Commands.LegacyIntelliWarp;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Metadata;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
@@ -20,6 +18,7 @@ namespace ServiceStudio.Model {
 
             #region Kind Class
             new public sealed partial class Kind : AbstractScreenActionFlowKind<Kind> {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// A custom event handler builds its own action. Any other referer is cast to a

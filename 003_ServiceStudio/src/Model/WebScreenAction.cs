@@ -11,9 +11,12 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using BridaNia.Model;
     using ServiceStudio.Common.FeatureManagement;
+    using BridaNia.RuntimeCommon;
 
     public static partial class Flows {
         public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, Interfaces.IParent<Variables.GenericOutputParameter>, Interfaces.IParent<Variables.URLSerializableInputParameter> {
+            private ISSSequence<Variables.URLSerializableInputParameter> _inputParameters;
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
             /// <summary>
             /// Maps a requested element type to the child collections of this flow that may hold it
             /// directly. Matching is by exact type equality, not assignability, so only the types

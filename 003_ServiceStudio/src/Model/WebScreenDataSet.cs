@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using C5;
-using ServiceStudio.AI;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -41,6 +40,20 @@ public static partial class NRNodes
     public sealed partial class WebScreenDataSet : Nodes.AbstractDataSet, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, IAggregate,
 BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, IViewDataSource, IObjectWithWritableName, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IServerAPIWithSignature, IObjectWithOnAfterFetch, IViewDataSourceWithDependencies, IParent<NREvents.OnAfterFetch>, IParent<ViewDataSourceDependency>
     {
+        private ISSCollection<ViewDataSourceDependency> _viewDataDependencies;
+        private static readonly Func<WebScreenDataSet, DataSourceFetch> _fetchGetter;
+        private static readonly Func<WebScreenDataSet, NREvents.OnAfterFetch> _onAfterFetchGetter;
+        private static readonly Func<WebScreenDataSet, ISSCollection<ViewDataSourceDependency>> _viewDataDependenciesGetter;
+        private static readonly Action<WebScreenDataSet, DataSourceFetch> _fetchSetter;
+        private static readonly Action<WebScreenDataSet, NREvents.OnAfterFetch> _onAfterFetchSetter;
+        private static readonly Action<WebScreenDataSet, ISSCollection<ViewDataSourceDependency>> _viewDataDependenciesSetter;
+        public static readonly PropertyMetadata FetchPropertyMetadata;
+        public static readonly CollectionMetadata OnAfterFetchCollectionMetadata;
+        public static readonly CollectionMetadata ViewDataDependenciesCollectionMetadata;
+        public static readonly EnumPropertyDescriptor<WebScreenDataSet, DataSourceFetch> FetchPropertyDescriptor;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         
         /// <summary>
         /// Data dependencies of other screens (and data sources) that this data source data depends on.<br />
@@ -96,10 +109,10 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.WebScreenDataSet_OnAfterFetch:
+                case CollectionIndex.OnAfterFetch:
                     return ((childKind == NREvents.AbstractClientSideEventKind<NREvents.OnAfterFetch.Kind>.Instance) 
                                 && childKind.IsAllowedIn(this));
-                case CollectionIndex.WebScreenDataSet_ViewDataDependencies:
+                case CollectionIndex.ViewDataDependencies:
                     return ((childKind == AbstractObjectKind<ViewDataSourceDependency.Kind>.Instance) 
                                 && childKind.IsAllowedIn(this));
                 default:
@@ -113,11 +126,11 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.WebScreenDataSet_OnAfterFetch:
+                case CollectionIndex.OnAfterFetch:
                     // The single optional event is exposed as a sequence of zero or one items so
                     // callers can treat it like any other child collection.
                     return Collections.ToSSSequence(_onAfterFetch);
-                case CollectionIndex.WebScreenDataSet_ViewDataDependencies:
+                case CollectionIndex.ViewDataDependencies:
                     return _viewDataDependencies;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -131,18 +144,18 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             // Dependency lists loaded from a file may already hold system-structure objects added
             // before loading began, so the collection is rebuilt here rather than replaced
             // outright.
-            if ((collectionIndex == CollectionIndex.WebScreenDataSet_ViewDataDependencies))
+            if ((collectionIndex == CollectionIndex.ViewDataDependencies))
             {
                 // When the feature flag is off, the dependency collection must still be the shared
                 // read-only empty instance at this point; with the flag on, a writable collection
                 // is tolerated only if this index may hold system objects.
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
-                    DebugExtensions.MustBeTrue(_viewDataDependencies.IsReadOnly);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_viewDataDependencies.IsReadOnly);
                 }
                 else
                 {
-                    DebugExtensions.MustBeTrue(_viewDataDependencies.IsReadOnly
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_viewDataDependencies.IsReadOnly
                                     || collectionIndex.MayContainSystemObjects());
                 }
                 // No entries yet: allocate a fresh collection sized to the number of children the
@@ -154,7 +167,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
                 }
                 // Anything already present must come from the system structure; those entries are
                 // carried over ahead of the loaded ones.
-                DebugExtensions.MustBeTrue(_viewDataDependencies.All(x => x.FromSystemStructure));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_viewDataDependencies.All(x => x.FromSystemStructure));
                 ISSCollection<ViewDataSourceDependency> temp = _viewDataDependencies;
                 // Capacity covers both the existing entries and the incoming ones, e.g. 3 existing
                 // plus capacity 5 gives room for 8.
@@ -171,10 +184,10 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.WebScreenDataSet_OnAfterFetch:
+                case CollectionIndex.OnAfterFetch:
                     // The event collection counts as empty exactly when the single slot is null.
                     return (OnAfterFetch == null);
-                case CollectionIndex.WebScreenDataSet_ViewDataDependencies:
+                case CollectionIndex.ViewDataDependencies:
                     return ViewDataDependencies.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -191,7 +204,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             {
                 // At most one OnAfterFetch event can exist, so adding a second one while the slot
                 // is filled is a debug failure.
-                DebugExtensions.MustNotBeSet(OnAfterFetch);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(OnAfterFetch);
                 OnAfterFetch = child;
             });
             this.OnAfterChildAdded(child);
@@ -207,7 +220,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             int oldPosition = -1;
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
             {
-                DebugExtensions.MustBeSet(OnAfterFetch);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(OnAfterFetch);
                 OnAfterFetch = null;
             });
             // Removal notifies the collection first and the child-removed hook second, the reverse
@@ -250,7 +263,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
                 ViewDataDependencies = Collections.Initialize(ViewDataDependencies, this, ViewDataDependenciesCollectionMetadata);
                 // Add must succeed; a false result, such as for a duplicate child, trips the debug
                 // check.
-                DebugExtensions.AndCheckResult(ViewDataDependencies.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ViewDataDependencies.Add(child));
             });
             this.OnAfterChildAdded(child);
             this.OnCollectionUpdate(ViewDataDependenciesCollectionMetadata, UpdateReason.ChildCreated);
@@ -266,7 +279,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             {
                 // Remove must find the child; removing something that is not in the collection
                 // trips the debug check.
-                DebugExtensions.AndCheckResult(ViewDataDependencies.Remove(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ViewDataDependencies.Remove(child));
             });
             this.OnCollectionUpdate(ViewDataDependenciesCollectionMetadata, UpdateReason.ChildDeleted);
             this.OnAfterChildRemoved(child, oldPosition);
@@ -335,8 +348,8 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             _onAfterFetchSetter = (obj, val) => obj._onAfterFetch = val;
             _viewDataDependenciesGetter = obj => obj._viewDataDependencies;
             _viewDataDependenciesSetter = (obj, val) => obj._viewDataDependencies = val;
-            OnAfterFetchCollectionMetadata = new CollectionMetadata(CollectionIndex.WebScreenDataSet_OnAfterFetch, "OnAfterFetch", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnAfterFetch.Kind), false, false, false, false, true, false, false, false, false, false);
-            ViewDataDependenciesCollectionMetadata = new CollectionMetadata(CollectionIndex.WebScreenDataSet_ViewDataDependencies, null, false, false, false, false, false, false, false, null, "All", false, typeof(ViewDataSourceDependency.Kind), false, false, false, false, true, false, false, false, false, false);
+            OnAfterFetchCollectionMetadata = new CollectionMetadata(CollectionIndex.OnAfterFetch, "OnAfterFetch", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnAfterFetch.Kind), false, false, false, false, true, false, false, false, false, false);
+            ViewDataDependenciesCollectionMetadata = new CollectionMetadata(CollectionIndex.ViewDataDependencies, null, false, false, false, false, false, false, false, null, "All", false, typeof(ViewDataSourceDependency.Kind), false, false, false, false, true, false, false, false, false, false);
             Func<WebScreenDataSet, DataSourceFetch> fetchValueGetter = obj => obj.Fetch;
             Action<WebScreenDataSet, DataSourceFetch> fetchValueSetter = (obj, val) => obj.Fetch = val;
             FetchPropertyDescriptor = new PropertyDescriptors.EnumPropertyDescriptor<WebScreenDataSet, DataSourceFetch>(
@@ -518,11 +531,11 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(OnAfterFetchCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.WebScreenDataSet_OnAfterFetch);
+                loader.LoadChildren(this, CollectionIndex.OnAfterFetch);
             }
             if (loader.ShouldLoad(ViewDataDependenciesCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.WebScreenDataSet_ViewDataDependencies);
+                loader.LoadChildren(this, CollectionIndex.ViewDataDependencies);
             }
         }
         
@@ -635,8 +648,8 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
                     specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
                                 {
                                     FetchPropertyDescriptor,
-                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.WebScreenDataSet_OnAfterFetch, "OnAfterFetch"),
-                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.WebScreenDataSet_ViewDataDependencies, "ViewDataDependencies")
+                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.OnAfterFetch, "OnAfterFetch"),
+                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ViewDataDependencies, "ViewDataDependencies")
                                 };
                 }
                 return specificProperties;

@@ -28,7 +28,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Flows;
 using BridaNia.Model.Types;
-using ServiceStudio.Common.Utils;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
@@ -36,6 +35,24 @@ using ServiceStudio.ExpressionParser;
 
 namespace ServiceStudio.Model {
     public sealed partial class WebService : AbstractObject, IObjectWithWritableName, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithModelFolder, IReferer, IParent<WebServiceMethod>, IParent<AbstractMetadata> {
+        private string _name;
+        private string _description;
+        private HTTPSecurityWithCertificates _httpSecurity;
+        private bool _integratedAuthentication;
+        private bool _internalAccess;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private AbstractModelFolder _folder;
+        private ISSCollection<WebServiceMethod> _webServiceMethods;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private bool _webServiceMethodsIsLoaded;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Every instance reports the one shared kind singleton, so kind checks elsewhere can
         /// compare by reference.
@@ -1190,7 +1207,7 @@ namespace ServiceStudio.Model {
 
         #region Support for GetDisplayNameUsedInReference
 
-        IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata => FolderPropertyMetadata;
+        global::BridaNia.MetaModel.IPropertyMetadata IObjectWithModelFolder.FolderPropertyMetadata => FolderPropertyMetadata;
 
         /// <summary>
         /// In custom views, the service appears under its folder. With no folder, this returns
@@ -1364,13 +1381,13 @@ namespace ServiceStudio.Model {
                     // ADFS support counts as both. Any other value releases both, so switching
                     // between values never leaves a stale registration.
                     if (HTTPSecurity == HTTPSecurityWithCertificates.TwoWay) {
-                        OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPSecurity, this);
+                        OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
                         OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.AdaptiveConnections, this);
                     } else if (HTTPSecurity == HTTPSecurityWithCertificates.ADFSSupport) {
-                        OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPSecurity, this);
+                        OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
                         OwnerESpace.RegisterLicensedFeature(LicensedFeatureClass.AdaptiveConnections, this);
                     } else {
-                        OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.HTTPSecurity, this);
+                        OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.HTTPS, this);
                         OwnerESpace.UnregisterLicensedFeature(LicensedFeatureClass.AdaptiveConnections, this);
                     }
                 }
@@ -1382,6 +1399,7 @@ namespace ServiceStudio.Model {
 
         #region Kind Inner Class
         public sealed partial class Kind : AbstractObjectKind<WebService.Kind> {
+            private static readonly Icon _icon;
             static Kind() {
                 _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/WebService.ico");
             }

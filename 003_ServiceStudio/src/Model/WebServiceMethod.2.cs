@@ -19,7 +19,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Model.Exceptions;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
@@ -34,6 +33,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebServiceMethod : Flows.AbstractStandaloneActionFlow, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithWritableName
         {
+            public static readonly NamePropertyDescriptor<WebServiceMethod> NamePropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<WebServiceMethod> DescriptionPropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             private string _name;
 
             private static readonly global::System.Func<global::ServiceStudio.Model.Flows.WebServiceMethod, string> _nameGetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj) => obj._name;

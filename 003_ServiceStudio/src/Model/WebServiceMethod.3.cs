@@ -28,6 +28,7 @@ namespace ServiceStudio.Model {
                 ServiceStudio.Model.Interfaces.IObjectWithDescription, 
                 ServiceStudio.Model.Interfaces.IObjectWithWritableName {
             public sealed partial class Kind : AbstractStandaloneActionFlowKind<Kind> {
+                private static readonly Icon _icon;
 
                 /// <summary>
                 /// Tag name under which this kind is identified, for example when the element is

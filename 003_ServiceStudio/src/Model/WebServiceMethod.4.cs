@@ -13,7 +13,6 @@ using ServiceStudio.WeakReferences;
 using C5;
 using NRNodes = ServiceStudio.Model.Nodes;
 using Variables = ServiceStudio.Model.Variables;
-using Settings = ServiceStudio.Model.Settings;
 using Nodes = ServiceStudio.Model.Nodes;
 using ProcessNodes = ServiceStudio.Model.ProcessNodes;
 

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
         [LifecyclePipeline("Web Flow Lifecycle")]
         [LifecyclePipeline("Consumed Element Lifecycle")]
         [LifecyclePipeline("Method Lifecycle")]
-        public sealed partial class WebServiceMethod : AbstractStandaloneActionFlow<WebServiceMethod.Kind>, IInputParametersProvider, IReferedByName
+        public sealed partial class WebServiceMethod : AbstractStandaloneActionFlow<WebServiceMethod.Kind>, global::ServiceStudio.Model.Interfaces.IInputParametersProvider, global::ServiceStudio.Model.Interfaces.IReferedByName
         {
             public sealed partial class Kind : AbstractStandaloneActionFlowKind<Kind>
             {

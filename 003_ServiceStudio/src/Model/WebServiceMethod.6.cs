@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -61,7 +60,7 @@ namespace ServiceStudio.Model {
 				/// plus <see cref="NamePropertyDescriptor"/> plust <see cref="DescriptionPropertyDescriptor"/>            
 				/// </remarks>
 				/// <value>Enumerable of assignable property descriptors.</value>
-				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors {
+				protected override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors {
 					// Properties are yielded in layers from the most general flow type down to
 					// standalone action flows, then the two own properties; nothing here filters
 					// out duplicates across the layers.
@@ -80,8 +79,8 @@ namespace ServiceStudio.Model {
 						// Name and description are editable on this flow because it implements
 						// IObjectWithWritableName and IObjectWithDescription, and they always
 						// follow the inherited descriptors.
-						yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-						yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+						yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+						yield return global::BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
 					}
 				}
 			}

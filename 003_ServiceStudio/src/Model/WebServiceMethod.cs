@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebServiceMethod : AbstractStandaloneActionFlow, IObjectWithDescription, IObjectWithWritableName
         {
+            private IEnumerable<PropertyDescriptor> properties;
 
             public sealed override AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind
             {

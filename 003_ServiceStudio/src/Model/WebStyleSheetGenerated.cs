@@ -17,7 +17,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel;
 using System.Text.RegularExpressions;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 using Nodes = ServiceStudio.Model.Nodes;
 using ServiceStudio.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
@@ -32,6 +32,22 @@ using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public sealed partial class WebStyleSheet : AbstractStyleSheet, IReferenceableElement, IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IObjectWithChangeTracking, IParent<AbstractMetadata>, IParent<AbstractLightweightExpression>, IObjectWithLightweightExpressions {
+        private bool _comesFromElsewhere;
+        private AbstractLightweightExpression _cssSource;
+        private AbstractLightweightExpression _finalCssSource;
+        private AbstractLightweightExpression _userCssSource;
+        private AbstractLightweightExpression _generatedCssSource;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ISSSequence<AbstractMetadata> _metadata;
+        private bool _finalCssSourceValueIsValid;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         public sealed override AbstractStyleSheetKind AbstractStyleSheetKind {
             get { return Kind.Instance; }
@@ -939,7 +955,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata MetadataCollectionMetadata =
             new CollectionMetadata(
-                CollectionIndex.WebStyleSheet_Metadata,
+                CollectionIndex.Metadata,
                 null,
                 false,
                 false,
@@ -987,7 +1003,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata CssSourceCollectionMetadata =
             new CollectionMetadata(
-                CollectionIndex.WebStyleSheet_CssSource,
+                CollectionIndex.CssSource,
                 "Value",
                 false,
                 false,
@@ -1018,7 +1034,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata FinalCssSourceCollectionMetadata =
             new CollectionMetadata(
-                CollectionIndex.WebStyleSheet_FinalCssSource,
+                CollectionIndex.FinalCssSource,
                 null,
                 false,
                 false,
@@ -1049,7 +1065,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata UserCssSourceCollectionMetadata =
             new CollectionMetadata(
-                CollectionIndex.WebStyleSheet_UserCssSource,
+                CollectionIndex.UserCssSource,
                 null,
                 false,
                 false,
@@ -1080,7 +1096,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         public static readonly CollectionMetadata GeneratedCssSourceCollectionMetadata =
             new CollectionMetadata(
-                CollectionIndex.WebStyleSheet_GeneratedCssSource,
+                CollectionIndex.GeneratedCssSource,
                 null,
                 false,
                 false,
@@ -1131,7 +1147,7 @@ namespace ServiceStudio.Model {
                 obj => obj.CssSource,
                 null,
                 null,
-                CollectionIndex.WebStyleSheet_CssSource,
+                CollectionIndex.CssSource,
                 CssSourcePropertyMetadata,
                 PropertyType.Text);
 
@@ -1142,7 +1158,7 @@ namespace ServiceStudio.Model {
                 obj => obj.FinalCssSource,
                 null,
                 null,
-                CollectionIndex.WebStyleSheet_FinalCssSource,
+                CollectionIndex.FinalCssSource,
                 FinalCssSourcePropertyMetadata,
                 PropertyType.Text);
 
@@ -1153,7 +1169,7 @@ namespace ServiceStudio.Model {
                 obj => obj.UserCssSource,
                 null,
                 null,
-                CollectionIndex.WebStyleSheet_UserCssSource,
+                CollectionIndex.UserCssSource,
                 UserCssSourcePropertyMetadata,
                 PropertyType.Text);
 
@@ -1164,7 +1180,7 @@ namespace ServiceStudio.Model {
                 obj => obj.GeneratedCssSource,
                 null,
                 null,
-                CollectionIndex.WebStyleSheet_GeneratedCssSource,
+                CollectionIndex.GeneratedCssSource,
                 GeneratedCssSourcePropertyMetadata,
                 PropertyType.Text);
 
@@ -1408,7 +1424,7 @@ namespace ServiceStudio.Model {
             }
 
             if (loader.ShouldLoad( MetadataCollectionMetadata)){
-                loader.LoadChildren(this, (ushort)CollectionIndex.WebStyleSheet_Metadata);
+                loader.LoadChildren(this, (ushort)CollectionIndex.Metadata);
             }
 
         }
@@ -1711,7 +1727,7 @@ namespace ServiceStudio.Model {
                         , LastModifiedDatePropertyDescriptor
                         , LastMergedByPropertyDescriptor
                         , LastMergedDatePropertyDescriptor
-                        , new ChildrenWrapperPropertyDescriptor(CollectionIndex.WebStyleSheet_Metadata, "Metadata")
+                        , new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

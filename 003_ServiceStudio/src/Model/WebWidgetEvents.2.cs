@@ -23,12 +23,14 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using GuiCommands = ServiceStudio.PluginAPI.Commands;
-using Utils = ServiceStudio.Model.Utils;
 using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgetEvents {
 		public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent {
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
 			{
 				base.InnerRefreshState(reason, wasSet, additionalDataGetter);
@@ -89,7 +91,7 @@ namespace ServiceStudio.Model {
 				{
 					specificProperties ??= new List<IPropertyDescriptor> {
 						DestinationPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.ArgumentsCollection, nameof(Arguments))
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, nameof(Arguments))
 					};
 					return specificProperties;
 				}
@@ -148,6 +150,7 @@ namespace ServiceStudio.Model {
 
 		public abstract partial class AbstractBuiltinAjaxEvent : AbstractAjaxEvent, IBuiltinEvent
 		{
+        public abstract global::ServiceStudio.Model.WebWidgetEvents.AbstractBuiltinAjaxEventKind AbstractBuiltinAjaxEventKind { get; }
 			IEnumerable<IArgument> IBuiltinEvent.Arguments
 			{
 				get
@@ -226,6 +229,9 @@ namespace ServiceStudio.Model {
 
 		public abstract partial class AbstractSubmitWidgetOnClickEvent
 		{
+        public abstract global::BridaNia.Model.Implementation.Enumerations.Method GetMethod();
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetMethodPropertyDescriptor();
+        public abstract global::ServiceStudio.Model.WebWidgetEvents.AbstractSubmitWidgetOnClickEventKind AbstractSubmitWidgetOnClickEventKind { get; }
 			IObjectSignature IBuiltinEvent.Destination
 			{
 				get { return this.Destination; }
@@ -275,6 +281,21 @@ namespace ServiceStudio.Model {
 
 		public abstract partial class AbstractSubmitWidgetOnClickEvent : AbstractBuiltinWebWidgetEvent, IBuiltinEvent, IParent<Argument>
 		{
+			private PreviousValue _previousDestinationValue;
+			private ISSCollection<Argument> _arguments;
+			private IWebDestination _destination;
+			private static readonly Func<AbstractSubmitWidgetOnClickEvent, IWebDestination> _destinationGetter;
+			private static readonly Func<AbstractSubmitWidgetOnClickEvent, PreviousValue> _previousDestinationValueGetter;
+			private static readonly Func<AbstractSubmitWidgetOnClickEvent, ISSCollection<Argument>> _argumentsGetter;
+			private static readonly Action<AbstractSubmitWidgetOnClickEvent, IWebDestination> _destinationSetter;
+			private static readonly Action<AbstractSubmitWidgetOnClickEvent, PreviousValue> _previousDestinationValueSetter;
+			private static readonly Action<AbstractSubmitWidgetOnClickEvent, ISSCollection<Argument>> _argumentsSetter;
+			public static readonly PropertyMetadata DestinationPropertyMetadata;
+			public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata;
+			public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+			public static readonly DestinationPropertyDescriptor<AbstractSubmitWidgetOnClickEvent, IWebDestination> DestinationPropertyDescriptor;
+			public static readonly PreviousValuePropertyDescriptor<AbstractSubmitWidgetOnClickEvent> PreviousDestinationValuePropertyDescriptor;
+			private IEnumerable<PropertyDescriptor> properties;
 			private void SetDestination(IWebDestination value, SetReason reason)
 			{
 				// Setting the same instance is a no-op, so no undo record or change notification
@@ -402,7 +423,7 @@ namespace ServiceStudio.Model {
 
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == CollectionIndex.ArgumentsCollection)
+				if (collectionIndex == CollectionIndex.Arguments)
 					return ReferenceEquals(childKind, AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this);
 
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -411,14 +432,14 @@ namespace ServiceStudio.Model {
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
 				return collectionIndex switch {
-					CollectionIndex.ArgumentsCollection => this._arguments,
+					CollectionIndex.Arguments => this._arguments,
 					_ => base.TryGetChildCollection(collectionIndex, skipUnloadedObjects)
 				};
 			}
 
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == CollectionIndex.ArgumentsCollection)
+				if (collectionIndex == CollectionIndex.Arguments)
 				{
 					// The placeholder collection must still be read-only at load time. With the
 					// feature enabled, a collection index that may hold system objects is also
@@ -448,7 +469,7 @@ namespace ServiceStudio.Model {
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == CollectionIndex.ArgumentsCollection)
+				if (collectionIndex == CollectionIndex.Arguments)
 					return Arguments.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
@@ -521,7 +542,7 @@ namespace ServiceStudio.Model {
 				PreviousDestinationValuePropertyMetadata = new PropertyMetadata("PreviousDestinationValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
 				_argumentsGetter = obj => obj._arguments;
 				_argumentsSetter = (obj, val) => obj._arguments = val;
-				ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.ArgumentsCollection, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, true, false, false);
+				ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, true, false, false);
 
 				Func<AbstractSubmitWidgetOnClickEvent, IWebDestination> destinationGetter = obj => obj.Destination;
 				Action<AbstractSubmitWidgetOnClickEvent, IWebDestination> destinationSetter = (obj, val) => obj.Destination = val;

@@ -49,22 +49,22 @@ namespace ServiceStudio.Model
 
 				public override SoftwareUnitClass SoftwareUnitClass { get { return (SoftwareUnitClass)BridaNiaDefinedSoftwareUnitType.EmailLinkOnClick; } }
 
-				public override IEnumerable<RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+				public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
 				{
 					get
 					{
 						// Destination is the only designer property this kind exposes.
-						yield return RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
+						yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
 					}
 				}
 
-				public override IEnumerable<RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+				public override IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
 				{
 					get
 					{
 						// No runtime properties are exposed, so callers get an empty sequence
 						// rather than null.
-						return Enumerable.Empty<RuntimeCommon.Triplet<string, bool, string>>();
+						return Enumerable.Empty<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
 					}
 				}
 				

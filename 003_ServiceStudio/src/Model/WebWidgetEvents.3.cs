@@ -28,12 +28,9 @@ using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Events;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ExpressionPropertyMetadata = BridaNia.MetaModel.ExpressionPropertyMetadata;
-using IArgument = ServiceStudio.PluginAPI.Model.UI.IArgument;
 using IEventHandler = ServiceStudio.PluginAPI.Model.UI.IEventHandler;
 using IEventHandlerTarget = ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget;
 using IOnClick = BridaNia.Model.UI.Web.Events.IOnClick;
-using IEspaceElement = ServiceStudio.Model.Interfaces.IESpaceElement;
 using INamedObject = BridaNia.Model.INamedObject;
 
 namespace ServiceStudio.Model {
@@ -44,6 +41,9 @@ namespace ServiceStudio.Model {
 
         public sealed partial class EventHandler: AbstractAjaxEvent, IBuiltinEvent, IEventHandler
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Static definitions
 
             private static readonly Func<EventHandler, string> _eventNameGetter = obj => obj._eventName;
@@ -334,6 +334,10 @@ namespace ServiceStudio.Model {
 
         public sealed partial class LinkOnClick :AbstractSubmitWidgetOnClickEvent, IBuiltinEvent, ILinkOnClick
         {
+            private BridaNia.Model.Implementation.Enumerations.Method _method;
+            private BridaNia.Model.Implementation.Enumerations.Validation _validation;
+            private AbstractExpression _confirmationMessage;
+            private IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.Web.Events interface members
 
             IEnumerable<BridaNia.Model.IArgument> IBuiltinEvent.Arguments

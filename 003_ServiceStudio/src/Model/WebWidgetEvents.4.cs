@@ -33,6 +33,9 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class LinkOnClick : AbstractSubmitWidgetOnClickEvent, BridaNia.Model.UI.Web.Events.ILinkOnClick
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             #region Constructors
             #region Main constructor
 
@@ -300,7 +303,7 @@ namespace ServiceStudio.Model
                 // The message's text resources are visited only when it exists and its kind says
                 // this property has translation resources.
                 if (ConfirmationMessage != null && this.AbstractObjectKind.HasTranslationResources(
-                    this, TextResourceType.DefaultValue, "ConfirmationMessage", ConfirmationMessage))
+                    this, TextResourceType.Property, "ConfirmationMessage", ConfirmationMessage))
                 {
                     this.ConfirmationMessage.ApplyToTextResources(action);
                 }  
@@ -362,7 +365,7 @@ namespace ServiceStudio.Model
                         {
                             // Arguments appears as a wrapper over the children collection so it
                             // can be listed among the properties.
-                            inheritedProperties = new List<IPropertyDescriptor> { AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.WebWidgetEventsLinkOnClick_Arguments, "Arguments") };
+                            inheritedProperties = new List<IPropertyDescriptor> { AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments") };
                         }
                         if (propertyCollection == null)
                         {
@@ -483,7 +486,7 @@ namespace ServiceStudio.Model
                 // First throws if the Arguments wrapper is missing, so the inherited list must
                 // always contain it.
                 var childrenWrapperPropertyDescriptor = properties.OfType<ChildrenWrapperPropertyDescriptor>()
-                    .First(p => p.CollectionIndex == BridaNia.Model.Implementation.CollectionIndex.WebWidgetEventsLinkOnClick_Arguments);
+                    .First(p => p.CollectionIndex == BridaNia.Model.Implementation.CollectionIndex.Arguments);
 
                 // The order of these moves matters. ConfirmationMessage is placed right after
                 // Destination first, then Destination right after Arguments. The result is
@@ -578,7 +581,7 @@ namespace ServiceStudio.Model
         
         // Collection metadata
         public static readonly CollectionMetadata ConfirmationMessageCollectionMetadata = new CollectionMetadata(
-            BridaNia.Model.Implementation.CollectionIndex.WebWidgetEventsLinkOnClick_ConfirmationMessage,
+            BridaNia.Model.Implementation.CollectionIndex.ConfirmationMessage,
             "ConfirmationMessage",
             false,
             false,
@@ -645,7 +648,7 @@ namespace ServiceStudio.Model
             public static ExpressionPropertyDescriptor<WebWidgetEvents.LinkOnClick> ConfirmationMessagePropertyDescriptor =
                 new ExpressionPropertyDescriptor<WebWidgetEvents.LinkOnClick>(
                   new PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ObjectCollection,
+                    BridaNia.MetaModel.Enumerations.PropertyType.Object,
                     "ConfirmationMessage",
                     "Confirmation Message",
                     null,
@@ -657,7 +660,7 @@ namespace ServiceStudio.Model
                   (obj) => obj.ConfirmationMessage,
                   null,
                   null,
-                  BridaNia.Model.Implementation.CollectionIndex.WebWidgetEventsLinkOnClick_ConfirmationMessage,
+                  BridaNia.Model.Implementation.CollectionIndex.ConfirmationMessage,
                   WebWidgetEvents.LinkOnClick.ConfirmationMessagePropertyMetadata,
                   false);
 }

@@ -17,8 +17,23 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgetEvents
     {
-        public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent, IParent<Argument>
+        public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent, IParent<Argument>, BridaNia.Model.UI.Web.Events.IBuiltinEvent, IInputParametersConsumer, IObjectWithPropertiesReferedByName
         {
+            private IExecutableWebDestination _destination;
+            private PreviousValue _previousDestinationValue;
+            private ISSCollection<Argument> _arguments;
+            private static readonly Func<AbstractAjaxEvent, IExecutableWebDestination> _destinationGetter;
+            private static readonly Func<AbstractAjaxEvent, PreviousValue> _previousDestinationValueGetter;
+            private static readonly Func<AbstractAjaxEvent, ISSCollection<Argument>> _argumentsGetter;
+            private static readonly Action<AbstractAjaxEvent, IExecutableWebDestination> _destinationSetter;
+            private static readonly Action<AbstractAjaxEvent, PreviousValue> _previousDestinationValueSetter;
+            private static readonly Action<AbstractAjaxEvent, ISSCollection<Argument>> _argumentsSetter;
+            public static readonly PropertyMetadata DestinationPropertyMetadata;
+            public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata;
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata;
+            public static readonly DestinationPropertyDescriptor<AbstractAjaxEvent, IExecutableWebDestination> DestinationPropertyDescriptor;
+            public static readonly PreviousValuePropertyDescriptor<AbstractAjaxEvent> PreviousDestinationValuePropertyDescriptor;
+            private IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.Web.Events.IBuiltinEvent Implementation
 
             global::BridaNia.Model.IObjectSignature BridaNia.Model.UI.Web.Events.IBuiltinEvent.Destination

@@ -1,5 +1,4 @@
 using ServiceStudio.Model.PropertyDescriptors;
-using Entities;
 using ServiceStudio.ModelFeatures;
 using System;
 using ServiceStudio.Model.Interfaces;

@@ -28,6 +28,23 @@ namespace ServiceStudio.Model
         AbstractSubmitWidgetOnClickEvent,
         IBuiltinEvent
         {
+            private AbstractExpression _confirmationMessage;
+            private static readonly Func<ButtonOnClick, Method> _methodGetter;
+            private static readonly Func<ButtonOnClick, Validation> _validationGetter;
+            private static readonly Func<ButtonOnClick, AbstractExpression> _confirmationMessageGetter;
+            private static readonly Action<ButtonOnClick, Method> _methodSetter;
+            private static readonly Action<ButtonOnClick, Validation> _validationSetter;
+            private static readonly Action<ButtonOnClick, AbstractExpression> _confirmationMessageSetter;
+            public static readonly PropertyMetadata MethodPropertyMetadata;
+            public static readonly PropertyMetadata ValidationPropertyMetadata;
+            public static readonly PropertyMetadata ConfirmationMessagePropertyMetadata;
+            public static readonly CollectionMetadata ConfirmationMessageCollectionMetadata;
+            internal static readonly EnumPropertyDescriptor<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Method> MethodPropertyDescriptor;
+            internal static readonly EnumPropertyDescriptor<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Validation> ValidationPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<ButtonOnClick> ConfirmationMessagePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             // GetCollectionsThatMayHaveChildrenOfType<Type> and GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>
 
             [DebuggerNonUserCode]
@@ -232,12 +249,12 @@ namespace ServiceStudio.Model
 
             public global::BridaNia.Model.Implementation.Enumerations.Method MethodDefaultValue
             {
-                get { return Enumerations.Method.Submit; }
+                get { return global::BridaNia.Model.Implementation.Enumerations.Method.Submit; }
             }
 
             public global::BridaNia.Model.Implementation.Enumerations.Validation ValidationDefaultValue
             {
-                get { return Enumerations.Validation.Server; }
+                get { return global::BridaNia.Model.Implementation.Enumerations.Validation.Server; }
             }
 
             #region PropertyDescriptors, CollectionMetadataDescriptors, TranslationResourcesGetter and Private members
@@ -257,32 +274,32 @@ namespace ServiceStudio.Model
                 ConfirmationMessagePropertyMetadata = new PropertyMetadata("ConfirmationMessage", "ConfirmationMessage", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                 _confirmationMessageGetter = (obj) => obj._confirmationMessage;
                 _confirmationMessageSetter = (obj, val) => obj._confirmationMessage = val;
-                ConfirmationMessageCollectionMetadata = new CollectionMetadata(CollectionIndex.ButtonOnClickConfirmationMessage, "ConfirmationMessage", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                ConfirmationMessageCollectionMetadata = new CollectionMetadata(CollectionIndex.ConfirmationMessage, "ConfirmationMessage", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
                 // Reflection
-                var methodGetter = (Func<ButtonOnClick, Enumerations.Method>)(obj => obj.Method);
-                var methodSetter = (Action<ButtonOnClick, Enumerations.Method>)((obj, val) => obj.Method = val);
-                var validationGetter = (Func<ButtonOnClick, Enumerations.Validation>)(obj => obj.Validation);
-                var validationSetter = (Action<ButtonOnClick, Enumerations.Validation>)((obj, val) => obj.Validation = val);
+                var methodGetter = (Func<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Method>)(obj => obj.Method);
+                var methodSetter = (Action<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Method>)((obj, val) => obj.Method = val);
+                var validationGetter = (Func<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Validation>)(obj => obj.Validation);
+                var validationSetter = (Action<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Validation>)((obj, val) => obj.Validation = val);
                 // Expression Property Descriptor
                 var confirmationMessageGetter = (Func<ButtonOnClick, AbstractExpression>)(obj => obj.ConfirmationMessage);
                 
                 MethodPropertyDescriptor =
-                new EnumPropertyDescriptor<ButtonOnClick, Enumerations.Method>(
-                new PropertyDescriptorInfo(PropertyType.Method, "Method", "Method", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).MethodDefaultValue), o => MethodPropertyMetadata, methodGetter, methodSetter);
+                new EnumPropertyDescriptor<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Method>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Method, "Method", "Method", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).MethodDefaultValue), o => MethodPropertyMetadata, methodGetter, methodSetter);
                 ValidationPropertyDescriptor =
-                new EnumPropertyDescriptor<ButtonOnClick, Enumerations.Validation>(
-                new PropertyDescriptorInfo(PropertyType.Method, "Validation", "Validation", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).ValidationDefaultValue), o => ValidationPropertyMetadata, validationGetter, validationSetter);
+                new EnumPropertyDescriptor<ButtonOnClick, global::BridaNia.Model.Implementation.Enumerations.Validation>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Method, "Validation", "Validation", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).ValidationDefaultValue), o => ValidationPropertyMetadata, validationGetter, validationSetter);
                 ConfirmationMessagePropertyDescriptor =
                 new ExpressionPropertyDescriptor<ButtonOnClick>(
-                new PropertyDescriptorInfo(PropertyType.ConfirmationMessage, "ConfirmationMessage", "Confirmation Message", null, null, false, false, false, true, true, true, false, o => null), o => ConfirmationMessagePropertyMetadata, confirmationMessageGetter, null, null, CollectionIndex.ButtonOnClickConfirmationMessage, ConfirmationMessagePropertyMetadata, false);
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ConfirmationMessage, "ConfirmationMessage", "Confirmation Message", null, null, false, false, false, true, true, true, false, o => null), o => ConfirmationMessagePropertyMetadata, confirmationMessageGetter, null, null, CollectionIndex.ConfirmationMessage, ConfirmationMessagePropertyMetadata, false);
               
             }
             private void InitializeDefaultValues()
             {
-                if (Method == default(Enumerations.Method))
+                if (Method == default(global::BridaNia.Model.Implementation.Enumerations.Method))
                     Method = MethodDefaultValue;
-                if (Validation == default(Enumerations.Validation))
+                if (Validation == default(global::BridaNia.Model.Implementation.Enumerations.Validation))
                     Validation = ValidationDefaultValue;
             }
             #endregion
@@ -337,8 +354,8 @@ namespace ServiceStudio.Model
             {
                 base.LoadPropertyAttributes(loader);
 
-                _method = loader.GetEnum<Enumerations.Method>(MethodPropertyMetadata);
-                _validation = loader.GetEnum<Enumerations.Validation>(ValidationPropertyMetadata);
+                _method = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.Method>(MethodPropertyMetadata);
+                _validation = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.Validation>(ValidationPropertyMetadata);
 
                 if (!loader.LoadExpressionOrSQLExpressionAsElement(ConfirmationMessagePropertyMetadata))
                 {
@@ -450,7 +467,7 @@ namespace ServiceStudio.Model
                 // expressions
                 if (ConfirmationMessage != null)
                 {
-                    if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Friendly, "ConfirmationMessage", ConfirmationMessage))
+                    if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "ConfirmationMessage", ConfirmationMessage))
                     {
                         ConfirmationMessage.ApplyToTextResources(action);
                     }
@@ -503,7 +520,7 @@ namespace ServiceStudio.Model
                         if (inheritedProperties == null)
                             inheritedProperties = new List<IPropertyDescriptor> { 
 							DestinationPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ButtonOnClickArguments, "Arguments") };
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Arguments, "Arguments") };
 
                         if (propertyCollection == null)
                         {
@@ -524,7 +541,7 @@ namespace ServiceStudio.Model
                 if (base.PropertyIsReadOnly(prop))
                     return true;
                 //Validation is set to None if Method is set to Stay in Page.
-                return prop == ValidationPropertyDescriptor && Method == Enumerations.Method.StayInPage;
+                return prop == ValidationPropertyDescriptor && Method == global::BridaNia.Model.Implementation.Enumerations.Method.StayInPage;
             }
 
             // button_refreshState
@@ -535,8 +552,8 @@ namespace ServiceStudio.Model
                 if (wasSet(MethodPropertyMetadata))
                 {
                     //Validation is set to None if Method is set to Stay in Page.
-                    if (Method == Enumerations.Method.StayInPage)
-                        Validation = Enumerations.Validation.None;
+                    if (Method == global::BridaNia.Model.Implementation.Enumerations.Method.StayInPage)
+                        Validation = global::BridaNia.Model.Implementation.Enumerations.Validation.None;
 
                     //The cache must be cleared because some internal functions may depend on the parameter being in the client or not
                     Arguments.Where(arg => arg.Value != null).Apply(arg => arg.Value.InvalidateSelfVerifyCache());
@@ -550,15 +567,15 @@ namespace ServiceStudio.Model
                     {
                         var screenAction = destination as Flows.WebScreenAction;
                         if (screenAction != null && screenAction.HasAjaxRefreshes)
-                            Method = Enumerations.Method.Ajax;
-                        else if (Method == Enumerations.Method.StayInPage)
-                            Method = Enumerations.Method.Submit;
+                            Method = global::BridaNia.Model.Implementation.Enumerations.Method.Ajax;
+                        else if (Method == global::BridaNia.Model.Implementation.Enumerations.Method.StayInPage)
+                            Method = global::BridaNia.Model.Implementation.Enumerations.Method.Submit;
                     }
-                    else if (Method == Enumerations.Method.Submit)
+                    else if (Method == global::BridaNia.Model.Implementation.Enumerations.Method.Submit)
                     {
 
                         if (!Arguments.Any(arg => arg.Parameter != null && arg.Parameter.Type != null && !arg.Parameter.Type.IsConstantDbType()) && Destination != GetParent().Owner)
-                            Method = Enumerations.Method.StayInPage;
+                            Method = global::BridaNia.Model.Implementation.Enumerations.Method.StayInPage;
                     }
                 }
             }

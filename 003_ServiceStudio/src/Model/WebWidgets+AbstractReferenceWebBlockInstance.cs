@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 	{
 
 		#region AbstractReferenceWebBlockInstance
-		public abstract partial class AbstractReferenceWebBlockInstance : WebWidgets.AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferencePlaceholderArgument>
+		public abstract partial class AbstractReferenceWebBlockInstance : WebWidgets.AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferencePlaceholderArgument>, ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>
 		{
 			#region AbstractReferenceWebBlockInstance_generatedCode
 			public BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue {
@@ -207,7 +207,7 @@ namespace ServiceStudio.Model
 				base.CleanupReferences(previousObject);
 				// Clearing the field directly skips the setter and any change tracking, so this
 				// must only run while the owning espace is not tracking changes.
-				DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 				if (_sourceWebBlock != null && previousObject == _sourceWebBlock.AsAbstractObject)
 					_sourceWebBlock = null;
 			}
@@ -357,7 +357,7 @@ namespace ServiceStudio.Model
 			private static Func<AbstractReferenceWebBlockInstance, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter;
 			private static Action<AbstractReferenceWebBlockInstance, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter;
 	
-			public static CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebWidgetArguments, null, false, false, false, false, false, false, false, null, "All", false, typeof(ReferenceArgument.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.Arguments, null, false, false, false, false, false, false, false, null, "All", false, typeof(ReferenceArgument.Kind), false, false, false, false, false, false, false, false, false, false);
 			public static CollectionMetadata PlaceholderArgumentsCollectionMetadata = new CollectionMetadata(CollectionIndex.PlaceholderArguments, null, false, false, true, false, false, false, false, null, "All", false, typeof(WebWidgets.ReferencePlaceholderArgument.Kind), false, false, false, false, false, true, false, false, false, false);
 			private static Func<AbstractReferenceWebBlockInstance, ISSCollection<ReferenceArgument>> _argumentsGetter;
 			private static Action<AbstractReferenceWebBlockInstance, ISSCollection<ReferenceArgument>> _argumentsSetter;

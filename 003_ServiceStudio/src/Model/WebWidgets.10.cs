@@ -205,6 +205,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecord : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, IWidgetWithVisibility, IObjectWithExtendedProperties,
             IWidgetWithParentEditRecord, IParent<ExtendedProperty>
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region IObjectSignature
 
             // Wrapper for IWidget's Metadata property which uses the more abstract IMetadata

@@ -20,18 +20,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Text.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
       {
-        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
-        {
-          get
-          {
-            // The custom style property is shared by all widgets and comes from AbstractWidget
-            // rather than Text, hence the cast to the base descriptor type.
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Text.NamePropertyDescriptor, WebWidgets.Text.NamePropertyMetadata);
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Text.ValuePropertyDescriptor, WebWidgets.Text.ValuePropertyMetadata);
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Text.StylePropertyDescriptor, WebWidgets.Text.StylePropertyMetadata);
-          }
-        }
 
         public override IEnumerable<CollectionMetadata> CollectionMetadata
         {
@@ -54,15 +42,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractRowKind<WebWidgets.TableRow.Kind>
       {
-        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
-        {
-          get
-          {
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.TableRow.NamePropertyDescriptor, WebWidgets.TableRow.NamePropertyMetadata);
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.TableRow.StylePropertyDescriptor, WebWidgets.TableRow.StylePropertyMetadata);
-          }
-        }
 
         public override IEnumerable<CollectionMetadata> CollectionMetadata
         {
@@ -73,17 +52,6 @@ namespace ServiceStudio.Model
             // the same collection definition.
             yield return WebWidgets.AbstractRow.ExtendedPropertiesCollectionMetadata;
             yield return WebWidgets.TableRow.CellsCollectionMetadata;
-          }
-        }
-
-        public override IEnumerable<Triplet<string, bool, string>> FormattingProperties
-        {
-          get
-          {
-            // Only the row's "Id" is offered for formatting, as a Text value; the
-            // TableRowScopeEntry below exposes the same name and type to expressions, so a change
-            // to one should be made to the other.
-            yield return Triplet.Create<string, bool, string>("Id", true, "Text");
           }
         }
       }
@@ -114,13 +82,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractTableRecordsRowKind<WebWidgets.TableRecordsHeaderRow.Kind>
       {
-        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
-        {
-          get
-          {
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-          }
-        }
 
         public override IEnumerable<CollectionMetadata> CollectionMetadata
         {

@@ -6,7 +6,7 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.UI.Web.Widgets;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -1,6 +1,9 @@
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecord : WebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName {
+            private System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             // Returns false only when a rename matched the pending name but the object could not
             // be bound; true means either bound or not concerned.
             protected virtual bool Rebind(
@@ -26,10 +29,10 @@ namespace ServiceStudio.Model {
                             // pending.
                             if ((BridaNia.RuntimeCommon.StringUtils.EqualsIgnoreCase(
                                       nameUsedInChallenged,
-                                      this.PreviousParentEditRecordValue.PreviousNameUsedInReference)) && (this.ParentEditRecordPropertyDescriptor
+                                      this.PreviousParentEditRecordValue.PreviousNameUsedInReference)) && (ParentEditRecordPropertyDescriptor
                                       .IsValid(this, renamedObj)) && (this
                                       .IsValidValueForPropertyRebind(
-                                          this.ParentEditRecordPropertyDescriptor, renamedObj))) {
+                                          ParentEditRecordPropertyDescriptor, renamedObj))) {
                                 this.ParentEditRecord = obj;
                                 // Clearing the previous value ends the pending reference, so
                                 // UnboundReferencesNames stops yielding the name.
@@ -88,16 +91,16 @@ namespace ServiceStudio.Model {
                     wasSet);
                 // Each merged property raises its own update after the base ones, so listeners see
                 // every property that the merge set.
-                if (wasSet(this.ParentEditRecordPropertyMetadata))
-                    this.OnPropertyUpdate(this.ParentEditRecordPropertyMetadata);
-                if (wasSet(this.PreviousParentEditRecordValuePropertyMetadata))
-                    this.OnPropertyUpdate(this.PreviousParentEditRecordValuePropertyMetadata);
-                if (wasSet(this.StylePropertyMetadata))
-                    this.OnPropertyUpdate(this.StylePropertyMetadata);
-                if (wasSet(this.VisiblePropertyMetadata))
-                    this.OnPropertyUpdate(this.VisiblePropertyMetadata);
-                if (wasSet(this.EnabledPropertyMetadata))
-                    this.OnPropertyUpdate(this.EnabledPropertyMetadata); }
+                if (wasSet(ParentEditRecordPropertyMetadata))
+                    this.OnPropertyUpdate(ParentEditRecordPropertyMetadata);
+                if (wasSet(PreviousParentEditRecordValuePropertyMetadata))
+                    this.OnPropertyUpdate(PreviousParentEditRecordValuePropertyMetadata);
+                if (wasSet(StylePropertyMetadata))
+                    this.OnPropertyUpdate(StylePropertyMetadata);
+                if (wasSet(VisiblePropertyMetadata))
+                    this.OnPropertyUpdate(VisiblePropertyMetadata);
+                if (wasSet(EnabledPropertyMetadata))
+                    this.OnPropertyUpdate(EnabledPropertyMetadata); }
             internal override void
                 MergeRegularProperties(
                         System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
@@ -109,17 +112,17 @@ namespace ServiceStudio.Model {
                 // The previous value is merged before the parent edit record because the branch
                 // below may overwrite it when the foreign reference has no local match.
                 if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match,
-                        this.PreviousParentEditRecordValuePropertyMetadata))
+                        PreviousParentEditRecordValuePropertyMetadata))
                     skippedProperties.Add(
-                        this.PreviousParentEditRecordValuePropertyMetadata);
+                        PreviousParentEditRecordValuePropertyMetadata);
                 else
                     this.SetPreviousParentEditRecordValue(
                         b.PreviousParentEditRecordValue,
                         SetReason.Merge);
                 if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match,
-                        this.ParentEditRecordPropertyMetadata))
+                        ParentEditRecordPropertyMetadata))
                     skippedProperties.Add(
-                        this.ParentEditRecordPropertyMetadata);
+                        ParentEditRecordPropertyMetadata);
                 else {
                     ServiceStudio.Model.Interfaces.IValidationWidget obj;
 
@@ -151,9 +154,9 @@ namespace ServiceStudio.Model {
                 // Returning here skips nothing else, as Style is the last property merged by this
                 // method.
                 if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match,
-                        this.StylePropertyMetadata)) {
+                        StylePropertyMetadata)) {
                     skippedProperties.Add(
-                        this.StylePropertyMetadata);
+                        StylePropertyMetadata);
                     return; }
                 this.SetStyle(b.Style,
                     SetReason.Merge); }
@@ -166,13 +169,13 @@ namespace ServiceStudio.Model {
                 // The foreign expression is passed so SkipProperty can weigh its value; the
                 // null-conditional avoids a fault when there is no foreign object.
                 if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match,
-                        this.VisiblePropertyMetadata, abstractTopLevelWidgetWithParentEditRecord
+                        VisiblePropertyMetadata, abstractTopLevelWidgetWithParentEditRecord
                             ?.Visible))
-                    skippedProperties.Add(this.VisiblePropertyMetadata);
+                    skippedProperties.Add(VisiblePropertyMetadata);
                 else {
                     ServiceStudio.Expressions.AbstractExpression.SetExpression(
                         this,
-                        this.VisiblePropertyDescriptor,
+                        VisiblePropertyDescriptor,
                         abstractTopLevelWidgetWithParentEditRecord.Visible,
                         (AbstractObject obj) => {
                             return this.MatchTree.ForeignToLocal(
@@ -185,16 +188,16 @@ namespace ServiceStudio.Model {
                         this.Visible.Match.LocalObject =
                             this.Visible; }}
                 if (ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match,
-                        this.EnabledPropertyMetadata, abstractTopLevelWidgetWithParentEditRecord
+                        EnabledPropertyMetadata, abstractTopLevelWidgetWithParentEditRecord
                             ?.Enabled)) {
                     skippedProperties.Add(
-                        this.EnabledPropertyMetadata);
+                        EnabledPropertyMetadata);
                     // Returning here is safe only because Enabled is the last expression merged by
                     // this method.
                     return; }
                 ServiceStudio.Expressions.AbstractExpression.SetExpression(
                     this,
-                    this.EnabledPropertyDescriptor,
+                    EnabledPropertyDescriptor,
                     abstractTopLevelWidgetWithParentEditRecord.Enabled,
                     (AbstractObject obj) => {
                         return this.MatchTree
@@ -211,10 +214,10 @@ namespace ServiceStudio.Model {
                     action);
                 // Expressions are visited for text resources only when present and when the kind
                 // reports translation resources for that property name.
-                if (this.Visible != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Expression, "Visible", this.Visible))
+                if (this.Visible != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Visible", this.Visible))
                     this.Visible.ApplyToTextResources(
                         action);
-                if (this.Enabled != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Expression, "Enabled", this.Enabled))
+                if (this.Enabled != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Enabled", this.Enabled))
                     this.Enabled.ApplyToTextResources(
                         action); }
             protected override void
@@ -226,7 +229,7 @@ namespace ServiceStudio.Model {
                     wasSet, additionalDataGetter);
                 // Style and visibility change how the widget renders, so its own preview and the
                 // previews of everything that refers to it are invalidated.
-                if (wasSet(this.StylePropertyMetadata) || wasSet(this.VisiblePropertyMetadata)) {
+                if (wasSet(StylePropertyMetadata) || wasSet(VisiblePropertyMetadata)) {
                     this.IncreasePreviewGeneration(ServiceStudio.Model.ContentObjectChangeType.Self);
                     this.IncreaseReferersPreviewGeneration(); }
                 // Only after import or merge can the parent edit record point at an object from
@@ -239,7 +242,7 @@ namespace ServiceStudio.Model {
                         // the widget retries by the remembered previous value before giving up and
                         // registering the name as unresolved.
                         if (this.ParentEditRecord != null) {
-                            if (this.ParentEditRecordPropertyDescriptor.IsValid(this,
+                            if (ParentEditRecordPropertyDescriptor.IsValid(this,
                                     this.ParentEditRecord))
                                 this.PreviousParentEditRecordValue = null;
                             else {
@@ -254,7 +257,7 @@ namespace ServiceStudio.Model {
                                         this.PreviousParentEditRecordValue);
                                 else
                                     this.PreviousParentEditRecordValue = null; }} else {
-                            this.ParentEditRecord = this.ParentEditRecordPropertyDescriptor
+                            this.ParentEditRecord = ParentEditRecordPropertyDescriptor
                                 .GetValueByPreviousValue(this,
                                     this.PreviousParentEditRecordValue);
                             if (this.ParentEditRecord == null)
@@ -266,7 +269,7 @@ namespace ServiceStudio.Model {
                 // parent edit record, and it keeps the previous value when the current one is
                 // coerced away.
                 if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
-                    this.ParentEditRecordPropertyDescriptor.CoerceValueAndKeepPrevious(
+                    ParentEditRecordPropertyDescriptor.CoerceValueAndKeepPrevious(
                         this); }
             protected override
                 System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection {
@@ -339,6 +342,10 @@ namespace ServiceStudio.Model {
                         .AbstractTopLevelWidgetWithParentEditRecordKind; }}
         }
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecordAndValidation : WebWidgets.AbstractTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IWidgetThatCanSubmit, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IParent<WebWidgetEvents.OnChange> {
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidationKind AbstractTopLevelWidgetWithParentEditRecordAndValidationKind { get; }
+            private static readonly System.Func<AbstractTopLevelWidgetWithParentEditRecordAndValidation, WebWidgetEvents.OnChange> _onChangeGetter;
+            private static readonly System.Action<AbstractTopLevelWidgetWithParentEditRecordAndValidation, WebWidgetEvents.OnChange> _onChangeSetter;
+            public static readonly CollectionMetadata OnChangeCollectionMetadata;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata>
                 BridaNia.Model.UI.IWidget.Metadata {
                 get {
@@ -379,8 +386,8 @@ namespace ServiceStudio.Model {
                     if ((object)this._onChange != (object)value) {
                         ServiceStudio.Undo.Operations.CreateChangeField<WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation, WebWidgetEvents.OnChange>(
                             this,
-                            this._onChangeGetter,
-                            this._onChangeSetter);
+                            _onChangeGetter,
+                            _onChangeSetter);
                         this._onChange = value; }}}
             public override bool AcceptsKindInCollection(
                     BridaNia.Model.Implementation.CollectionIndex collectionIndex,
@@ -417,7 +424,7 @@ namespace ServiceStudio.Model {
                 // The assignment runs inside the scope-cache guard because adding an event alters
                 // scopes; MustNotBeSet asserts the single slot was free.
                 base.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                    ServiceStudio.Model.DebugExtensions.MustNotBeSet((object)this.OnChange);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet((object)this.OnChange);
                     this.OnChange =
                         child; });
                 this.OnAfterChildAdded(
@@ -428,7 +435,7 @@ namespace ServiceStudio.Model {
                 WebWidgetEvents.OnChange child) { int chlIdx = -1;
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(false,
                     () => {
-                        ServiceStudio.Model.DebugExtensions.MustBeSet((object)this.OnChange);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet((object)this.OnChange);
                         this.OnChange = null; });
                 this.OnCollectionUpdate(AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata,
                     UpdateReason.ChildDeleted, null, null,
@@ -474,7 +481,7 @@ namespace ServiceStudio.Model {
                         obj._onChange = val; };
                 ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata =
                     new
-                        BridaNia.Model.Implementation.CollectionMetadata(
+                        global::ServiceStudio.Model.CollectionMetadata(
                             BridaNia.Model.Implementation.CollectionIndex.OnChange,
                             "OnChange", false, false, true, true, false, false, false,
                             null, "All", false,

@@ -19,7 +19,9 @@ namespace ServiceStudio.Model {
 
     public static partial class WebWidgets {
 
-        public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IAbstractWebBlockInstance {
+        public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IAbstractWebBlockInstance, IArgumentParametersConsumer<IReferenceParameter>, IArgumentParametersConsumer<IServerPlaceholderWidget>, IInputParametersConsumer {
+            private bool refreshingName; // set while the name is being refreshed
+            private static List<IPropertyDescriptor> specificProperties;
 
             public override void LoadPropertyAttributes(IObjectAttributeReader loader) {
                 base.LoadPropertyAttributes(loader);
@@ -105,7 +107,7 @@ namespace ServiceStudio.Model {
 
                 // Cleanup must happen outside change tracking, since the field is cleared directly
                 // without undo or update events.
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
                 if (_sourceWebBlock != null && ReferenceEquals(previousObject, _sourceWebBlock.AsAbstractObject)) {
                     _sourceWebBlock = null;
                 }

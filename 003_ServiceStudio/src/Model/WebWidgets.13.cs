@@ -27,6 +27,8 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets {
         public abstract partial class AbstractWebBlockInstance : ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWidgetWithVariables, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode {
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// The property list is built once and shared across all instances, so it is guarded by
             /// a type-wide lock. Inherited properties come first, then the block-instance ones, and

@@ -20,6 +20,43 @@ namespace ServiceStudio.Model
     {
         public sealed partial class CheckBox: ancestorsAndDescendants.AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox, ServiceStudio.PluginAPI.Model.UI.Legacy.ICheckBox
         {
+            private IEnumerable<PropertyDescriptor> properties;
+            private static readonly Func<CheckBox, EffectiveMarginLeftType> _effectiveMarginLeftGetter = obj => obj._effectiveMarginLeft;
+            private static readonly Func<CheckBox, EffectiveWidthType> _effectiveWidthGetter = obj => obj._effectiveWidth;
+            private static readonly Func<CheckBox, string> _marginLeftGetter = obj => obj._marginLeft;
+            private static readonly Func<CheckBox, string> _marginTopGetter = obj => obj._marginTop;
+            private static readonly Func<CheckBox, string> _nameGetter = obj => obj._name;
+            private static readonly Func<CheckBox, AbstractExpression> _variableGetter = obj => obj._variable;
+            private static readonly Func<CheckBox, string> _widthGetter = obj => obj._width;
+            private static readonly Action<CheckBox, EffectiveMarginLeftType> _effectiveMarginLeftSetter = (obj, val) => obj._effectiveMarginLeft = val;
+            private static readonly Action<CheckBox, EffectiveWidthType> _effectiveWidthSetter = (obj, val) => obj._effectiveWidth = val;
+            private static readonly Action<CheckBox, string> _marginLeftSetter = (obj, val) => obj._marginLeft = val;
+            private static readonly Action<CheckBox, string> _marginTopSetter = (obj, val) => obj._marginTop = val;
+            private static readonly Action<CheckBox, string> _nameSetter = (obj, val) => obj._name = val;
+            private static readonly Action<CheckBox, AbstractExpression> _variableSetter = (obj, val) => obj._variable = val;
+            private static readonly Action<CheckBox, string> _widthSetter = (obj, val) => obj._width = val;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata MarginTopPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata NamePropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata VariablePropertyMetadata; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata WidthPropertyMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata VariableCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveWidthType> EffectiveWidthPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly HorizontalMarginPropertyDescriptor<CheckBox> MarginLeftPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly VerticalMarginPropertyDescriptor<CheckBox> MarginTopPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly NamePropertyDescriptor<CheckBox> NamePropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly VariableExpressionPropertyDescriptor<CheckBox> VariablePropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly WidthPropertyDescriptor<CheckBox> WidthPropertyDescriptor; // assigned nowhere in the first commit
+            private string _name;
+            private string _width;
+            private string _marginLeft;
+            private string _marginTop;
+            private EffectiveWidthType _effectiveWidth;
+            private EffectiveMarginLeftType _effectiveMarginLeft;
+            private AbstractExpression _variable;
             /// <summary>
             /// The reason argument is accepted but not consulted here; every change that passes the
             /// equality check is recorded the same way.
@@ -272,7 +309,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public ServiceStudio.Model.HtmlModel.AbstractGridLayoutHelper GridLayout
+            public global::ServiceStudio.Model.AbstractGridLayoutHelper GridLayout
             {
                 get
                 {
@@ -280,7 +317,7 @@ namespace ServiceStudio.Model
                     {
                         // Created lazily and cached; callers must call InvalidateGridLayout after
                         // changes that affect layout, or this stale helper keeps being returned.
-                        gridLayout = ServiceStudio.Model.HtmlModel.AbstractGridLayoutHelper.CreateInstance(this);
+                        gridLayout = global::ServiceStudio.Model.AbstractGridLayoutHelper.CreateInstance(this);
                     }
                     return gridLayout;
                 }
@@ -547,7 +584,7 @@ namespace ServiceStudio.Model
                 {
                     // Adding a Variable expression expects the slot to be empty; a second add
                     // without a remove breaks this rule.
-                    DebugExtensions.MustNotBeSet(Variable);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Variable);
                     // The child is stored first and OnAfterChildAdded runs after, so handlers see
                     // the expression already attached.
                     SetVariable(child, SetReason.PropertyChanged);
@@ -564,7 +601,7 @@ namespace ServiceStudio.Model
                 if(child.AssociatedProperty.AsPropertyDescriptor == VariablePropertyDescriptor)
                 {
                     // Removal expects a Variable to be present and then clears the slot with null.
-                    DebugExtensions.MustBeSet(Variable);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Variable);
                     SetVariable(null, SetReason.PropertyChanged);
                 }
                 else

@@ -9,18 +9,15 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Concurrency;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using EffectiveVisibilityType = BridaNia.Model.Implementation.Enumerations.EffectiveVisibilityType;
-using IntegrationPositioningConverter = ServiceStudio.Model.Properties.IntegrationPositioningConverter;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins.UI;
@@ -202,7 +199,7 @@ namespace ServiceStudio.Model
             /// Drops into a slot are handed to the parent widget with an Inside position, so all
             /// drop rules live in the custom widget.
             /// </summary>
-            DropResult IWidgetThatCanHandleDrop.TryHandleDrop(DropParameters dropParameters, AbstractWidget realDropTarget, out DropHandleType handleType)
+            DropResult IWidgetThatCanHandleDrop.TryHandleDrop(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, out DropHandleType handleType)
             {
                 return Parent.TryHandleDrop(dropParameters, realDropTarget, DropRelativePosition.Inside, out handleType);
             }
@@ -211,7 +208,7 @@ namespace ServiceStudio.Model
             /// A drop before or after the slot is also resolved by the parent, which receives the
             /// relative position.
             /// </summary>
-            DropResult IWidgetThatCanHandleDrop.TryHandleDropBeforeOrAfter(DropParameters dropParameters, AbstractWidget realDropTarget, bool after, out DropHandleType handleType)
+            DropResult IWidgetThatCanHandleDrop.TryHandleDropBeforeOrAfter(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, bool after, out DropHandleType handleType)
             {
                 return Parent.TryHandleDrop(dropParameters, realDropTarget, after ? DropRelativePosition.After : DropRelativePosition.Before, out handleType);
             }

@@ -25,12 +25,10 @@ using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using static ServiceStudio.Model.Variables;
-using HtmlAgilityPack;
 using ServiceStudio.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 
 namespace ServiceStudio.Model
@@ -40,6 +38,13 @@ namespace ServiceStudio.Model
 
         public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget
         {
+            private ISSSequence<CustomProperty> _customProperties;
+            private ISSSequence<CustomPlaceholderWidget> _childPlaceholders;
+            private ISSSequence<WebWidgetEvents.EventHandler> _eventHandlers;
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private EffectiveWidthType _effectiveWidth;
+            private EffectiveMarginLeftType _effectiveMarginLeft;
+            private IEnumerable<PropertyDescriptor> properties;
             public EffectiveWidthType EffectiveWidth
             {
                 get { return _effectiveWidth; }

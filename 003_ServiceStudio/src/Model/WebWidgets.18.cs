@@ -12,14 +12,11 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
-using ExpressionParserUtils = ServiceStudio.ExpressionParser.Utils;
 using SSExpressionParser = ServiceStudio.ExpressionParser;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
@@ -36,6 +33,10 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class EditRecordRow : AbstractSingleRecordRow, IEditRecordRow, IParent<WebWidgets.EditRecordCell>, BridaNia.Model.UI.IWidget, IWidgetSignature, IRowWidget, IRowWidgetSignature
 		{
+			private ISSSequence<EditRecordCell> _cells;
+			private static readonly System.Func<EditRecordRow, ISSSequence<EditRecordCell>> _cellsGetter;
+			private static readonly System.Action<EditRecordRow, ISSSequence<EditRecordCell>> _cellsSetter;
+			public static readonly CollectionMetadata CellsCollectionMetadata;
 			#region Properties implementing BridaNia.Model.UI.IWidget
 			ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, (c => c));
 			

@@ -12,6 +12,9 @@ namespace ServiceStudio.Model
   {
     public sealed partial class EditRecordRow: AbstractSingleRecordRow, IEditRecordRow
     {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       protected override void CallOnExitOfVisitor(RecursiveWidgetVisitor visitor)
       {
         // The cast makes the call pick the IEditRecordRow overload of OnExit.

@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model;
 #nullable enable
 public static partial class WebWidgets
 {
     public abstract partial class AbstractReferenceInput
     {
+        private IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> properties;
         /// <summary>
         /// A missing TextResources is treated as an empty sequence, never as null.
         /// </summary>
-        IEnumerable<ITextResource?> IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
+        IEnumerable<global::BridaNia.Model.ITextResource?> IWidgetSignature.TextResources => TextResources?.Resources ?? global::System.Linq.Enumerable.Empty<global::BridaNia.Model.ITextResource>();
 
         void IWidgetSignature.CreateOrUpdateTranslation(Model.Enumerations.Culture culture, string id, string value)
         {
@@ -24,7 +26,7 @@ public static partial class WebWidgets
         public abstract AbstractReferenceInputKind AbstractReferenceInputKind { get; }
 
         public sealed override AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind => AbstractReferenceInputKind;
-        private void SetMandatory(AbstractExpression value, SetReason reason)
+        private void SetMandatory(global::ServiceStudio.Expressions.AbstractExpression value, SetReason reason)
         {
             if (_mandatory != value)
             {
@@ -207,7 +209,7 @@ public static partial class WebWidgets
         /// The descriptor array is built on first access and cached. Its order is the base
         /// properties followed by the six below.
         /// </summary>
-        public override IEnumerable<PropertyDescriptor> Properties
+        public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties
             => properties ??= base.Properties
                                     .Concat(
                                         MandatoryPropertyDescriptor,
@@ -222,7 +224,7 @@ public static partial class WebWidgets
         /// The names are checked here before falling back to the base, so a local descriptor takes
         /// the place of a base one with the same name.
         /// </summary>
-        public override PropertyDescriptor? GetPropertyByName(string name)
+        public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor? GetPropertyByName(string name)
         {
             if (name == MandatoryPropertyDescriptor.Name)
             {
@@ -254,7 +256,7 @@ public static partial class WebWidgets
         #endregion
         #region Validations
 
-        protected override void ValidateProperties(Action<VerifyMessage> addMessage)
+        protected override void ValidateProperties(Action<global::ServiceStudio.Verify.VerifyMessage> addMessage)
         {
             base.ValidateProperties(addMessage);
 
@@ -274,7 +276,7 @@ public static partial class WebWidgets
         /// <summary>
         /// Only width and the left and top margins take part in the grid; height does not.
         /// </summary>
-        public Dimension SupportedGridDimensions
+        public global::ServiceStudio.Model.Interfaces.Dimension SupportedGridDimensions
             => Dimension.Width | Dimension.MarginLeft | Dimension.MarginTop;
 
         /// <summary>

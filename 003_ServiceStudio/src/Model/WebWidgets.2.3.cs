@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
 	using System.Linq.Expressions;
 	using BridaNia.Model.Implementation;
 	using ServiceStudio.Model.PropertyDescriptors;
+	using static BridaNia.Model.Enumerations.CultureExtensions;
 
 	public static partial class WebWidgets
 	{
@@ -37,13 +38,19 @@ namespace ServiceStudio.Model
         /// <remarks>Generated class, code inside regions will be preserved.</remarks>
         public abstract partial class AbstractReferenceSingleRecordRow : AbstractReferenceRow, IWidgetSignature, IAbstractSingleRecordRow, ILegacyWidgetWithFormatting
 		{
+			private string _style;
+			private static readonly Func<AbstractReferenceSingleRecordRow, string> _styleGetter;
+			private static readonly Action<AbstractReferenceSingleRecordRow, string> _styleSetter;
+			public static readonly PropertyMetadata StylePropertyMetadata;
+			public static readonly StylePropertyDescriptor<AbstractReferenceSingleRecordRow> StylePropertyDescriptor;
+			private IEnumerable<PropertyDescriptor> properties;
 
 			#region Declaration
 
-			IEnumerable<ITextResource> IWidgetSignature.TextResources
+			IEnumerable<global::BridaNia.Model.ITextResource> IWidgetSignature.TextResources
 			{
 				// With no text resources, an empty sequence is returned rather than null.
-				get { return TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); }
+				get { return TextResources?.Resources ?? Enumerable.Empty<global::BridaNia.Model.ITextResource>(); }
 			}
 
 			void IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)

@@ -6,7 +6,6 @@ using System.Linq;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using System.IO;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
@@ -17,12 +16,9 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.HtmlModel;
-using HtmlAttribute = ServiceStudio.Model.HtmlModel.HtmlAttribute;
 using ServiceStudio.PluginAPI.DragDrop;
-using HC = BridaNia.HubEdition.RuntimeCommon.HtmlConstants;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Verify.Extensions;
-using ServiceStudio.Resources;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
@@ -31,6 +27,10 @@ namespace ServiceStudio.Model {
             BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature,
             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IButton,
             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSubmitWidget  {
+            public static readonly CollectionMetadata ExampleCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata MarginLeftCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata MarginTopCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata WidthCollectionMetadata; // assigned nowhere in the first commit
 
             /// <summary>
             /// A new wrapper is built on each read. The delegate reads Metadata lazily, so the

@@ -7,15 +7,16 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using C5;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using Object = ServiceStudio.PluginAPI.Model.Object;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -26,6 +27,13 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractCell : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>
         {
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private string _name;
+            private string _height;
+            private BridaNia.Model.Implementation.Enumerations.VerticalAlignment _verticalAlignment;
+            private string _style;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region ModelAPI Public Properties
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
@@ -354,13 +362,13 @@ namespace ServiceStudio.Model
                 AbstractCell foreign = (AbstractCell)Match.ForeignObject;
 
                 // A null collection or a property marked as skipped leaves the order untouched.
-                if (!Match.SkipProperty(ChildWidgetsCollectionIndex) && ChildWidgets != null) {
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) && ChildWidgets != null) {
                     // ChildMoved is raised only when merging actually changed the order.
                     if (ChildWidgets.MergeOrderWith(foreign.ChildWidgets)) {
                         OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
                     }
                 }
-                if (!Match.SkipProperty(ExtendedPropertiesCollectionIndex) && ExtendedProperties != null) {
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) && ExtendedProperties != null) {
                     if (ExtendedProperties.MergeOrderWith(foreign.ExtendedProperties)) {
                         OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                     }
@@ -372,13 +380,13 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ExtendedPropertiesCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties:
                         // A kind is accepted only if it matches this collection and also allows
                         // being placed in this cell.
                         return childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance 
                             && childKind.IsAllowedIn(this);
                  
-                    case ChildWidgetsCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ChildWidgets:
                         // Any top-level widget kind fits this collection, provided the kind allows
                         // being placed in this cell.
                         return childKind is AbstractTopLevelWidgetKind 
@@ -393,9 +401,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ExtendedPropertiesCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties:
                         return _extendedProperties;
-                    case ChildWidgetsCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ChildWidgets:
                         return _childWidgets;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -406,13 +414,13 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ExtendedPropertiesCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties:
                         // When this feature is on, a collection that may contain system objects is
                         // allowed to be writable at this point. Otherwise it must still be the
                         // read-only placeholder before loading replaces it.
-                        if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                            DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
-                        else DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
+                        if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        else global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
 
                         // An empty collection is simply replaced with a new one sized to the
                         // capacity the loader announced.
@@ -423,7 +431,7 @@ namespace ServiceStudio.Model
                             // A non-empty collection at load time is expected to hold only items
                             // from the system structure. Anything else here means it was filled
                             // before loading and would be mixed with the loaded items.
-                            DebugExtensions.MustBeTrue(_extendedProperties.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.All(x => x.FromSystemStructure));
                             
                             var old = _extendedProperties;
                             _extendedProperties = Collections.CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata,
@@ -433,10 +441,10 @@ namespace ServiceStudio.Model
                             _extendedProperties.AddAll(old);
                         }
                         break;
-                    case ChildWidgetsCollectionIndex:
-                        if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
-                        else DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+                    case BridaNia.Model.Implementation.CollectionIndex.ChildWidgets:
+                        if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        else global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
 
                         // An empty collection is simply replaced with a new one sized to the
                         // capacity the loader announced.
@@ -447,7 +455,7 @@ namespace ServiceStudio.Model
                             // A non-empty collection at load time is expected to hold only
                             // system-structure widgets. These are preserved by copying them into
                             // the new sequence.
-                            DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.All(x => x.FromSystemStructure));
                             
                             var old = _childWidgets;
                             // The capacity covers both the incoming widgets and the existing ones,
@@ -468,9 +476,9 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case ExtendedPropertiesCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties:
                         return ExtendedProperties.IsEmpty();
-                    case ChildWidgetsCollectionIndex:
+                    case BridaNia.Model.Implementation.CollectionIndex.ChildWidgets:
                         return ChildWidgets.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);

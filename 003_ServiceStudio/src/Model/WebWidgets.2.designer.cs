@@ -6,8 +6,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
-    using BridaNia.Types;
-    using BridaNia.ObjectKeys;
+    using global::BridaNia.ObjectKeys;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;

@@ -27,6 +27,9 @@ namespace ServiceStudio.Model
 			PluginAPI.Model.UI.Legacy.IImage,
 			PluginAPI.Model.UI.IBuiltinWidget
 		{
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 
 			protected override void OnAfterMovedInParent(int oldIndexInParent, int newIndexInParent)
 			{
@@ -295,7 +298,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(LabelPropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						LabelPropertyDescriptor,
 						foreign.Label,
@@ -310,7 +313,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(URLPropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						URLPropertyDescriptor,
 						foreign.URL,
@@ -325,7 +328,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(FilenamePropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						FilenamePropertyDescriptor,
 						foreign.Filename,
@@ -340,7 +343,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(EntityIdentifierPropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						EntityIdentifierPropertyDescriptor,
 						foreign.EntityIdentifier,
@@ -355,7 +358,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(WidthPropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						WidthPropertyDescriptor,
 						foreign.Width,
@@ -370,7 +373,7 @@ namespace ServiceStudio.Model
 				{ skippedProperties.Add(HeightPropertyMetadata); }
 				else
 				{
-					Expressions.AbstractExpression.SetExpression(
+					ServiceStudio.Expressions.AbstractExpression.SetExpression(
 						this,
 						HeightPropertyDescriptor,
 						foreign.Height,
@@ -394,7 +397,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(Label),
 						Label))
 					{
@@ -405,7 +408,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(URL),
 						URL))
 					{
@@ -416,7 +419,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(Filename),
 						Filename))
 					{
@@ -427,7 +430,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(EntityIdentifier),
 						EntityIdentifier))
 					{
@@ -438,7 +441,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(Width),
 						Width))
 					{
@@ -449,7 +452,7 @@ namespace ServiceStudio.Model
 				{
 					if (AbstractObjectKind.HasTranslationResources(
 						this,
-						TextResourceType.Any,
+						TextResourceType.Property,
 						nameof(Height),
 						Height))
 					{

@@ -25,7 +25,7 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
                 // lands in HTML markup.
                 if (this.Value.RootExpressionElement.IsDangerousFor(global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement.InlineLanguage.HTML))
                 {
-                    addMessage.Invoke(new global::ServiceStudio.Verify.VerifyMessage(this, this.ValuePropertyDescriptor, global::ServiceStudio.Verify.VerifyMessageId.HTMLInjection));
+                    addMessage.Invoke(new global::ServiceStudio.Verify.VerifyMessage(this, ValuePropertyDescriptor, global::ServiceStudio.Verify.VerifyMessageId.HTMLInjection));
                 }
             }
         }
@@ -44,7 +44,7 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
                 {
                     // Only the first tag found is reported; the message carries that tag and the
                     // display name of the escape setting so the user knows which switch to change.
-                    addMessage.Invoke(new global::ServiceStudio.Verify.VerifyMessage(this, this.ValuePropertyDescriptor, global::ServiceStudio.Verify.VerifyMessageId.ExpressionShouldBeEscaped, match.Value, this.EscapeContentPropertyDescriptor.GetDisplayName(this)));
+                    addMessage.Invoke(new global::ServiceStudio.Verify.VerifyMessage(this, ValuePropertyDescriptor, global::ServiceStudio.Verify.VerifyMessageId.ExpressionShouldBeEscaped, match.Value, EscapeContentPropertyDescriptor.GetDisplayName(this)));
                 }
             }
         }
@@ -54,11 +54,11 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
     {
         get
         {
-            return this.ValuePropertyDescriptor;
+            return ValuePropertyDescriptor;
         }
     }
 
-    internal override void RefreshState(global::ServiceStudio.Model.Interfaces.RefreshReason reason, global::System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet, global::System.Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
+    internal override void RefreshState(global::ServiceStudio.Model.RefreshReason reason, global::System.Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet, global::System.Func<string, global::ServiceStudio.Import.IImportAdditionalData> additionalDataGetter)
     {
         base.RefreshState(reason, wasSet, additionalDataGetter);
         
@@ -70,7 +70,7 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
             // We set it manually in the case where only the expression that defines the property changes.
             if (global::BridaNia.RuntimeCommon.StringUtils.IsEmpty(Example))
             {
-                this.IncreasePreviewGeneration(Interfaces.ContentObjectChangeType.Self);
+                this.IncreasePreviewGeneration(global::ServiceStudio.Model.ContentObjectChangeType.Self);
             }
         }
     }
@@ -144,6 +144,7 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
 }
 
 public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IInputWidget, BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractInput, ServiceStudio.Model.Interfaces.ISubmittableWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.IWidgetWithMandatory, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName {
+    private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::BridaNia.Model.ISequence<global::BridaNia.Model.IMetadata> global::BridaNia.Model.UI.IWidget.Metadata
     { get { return new ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IMetadata, AbstractMetadata>(() => this.Metadata, c => c); } }
@@ -338,13 +339,13 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             {
                 // The undo step records the old value and must be taken before the field is
                 // written, or undo would restore the new value.
-                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::ServiceStudio.Expressions.AbstractExpression>(this, this._nullValueGetter, this._nullValueSetter, this.NullValuePropertyDescriptor.PropertyCSharpType);
+                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::ServiceStudio.Expressions.AbstractExpression>(this, _nullValueGetter, _nullValueSetter, NullValuePropertyDescriptor.PropertyCSharpType);
                 this._nullValue = value;
                 // Some values skip the update notice even though the field and the undo step have
                 // already changed.
                 if (!this.SkipPropertyUpdate(value))
                 {
-                    this.OnPropertyUpdate(this.NullValuePropertyMetadata);
+                    this.OnPropertyUpdate(NullValuePropertyMetadata);
                 }
             }
             finally
@@ -364,11 +365,11 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             this.EnterWriteLock();
             try
             {
-                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::System.Nullable<int>>(this, this._maxLengthGetter, this._maxLengthSetter, this.MaxLengthPropertyDescriptor.PropertyCSharpType);
+                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::System.Nullable<int>>(this, _maxLengthGetter, _maxLengthSetter, MaxLengthPropertyDescriptor.PropertyCSharpType);
                 this._maxLength = value;
                 // Unlike the expression setters, the integer and enum setters always send the
                 // update notice once the value differs.
-                this.OnPropertyUpdate(this.MaxLengthPropertyMetadata);
+                this.OnPropertyUpdate(MaxLengthPropertyMetadata);
             }
             finally
             {
@@ -385,9 +386,9 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             this.EnterWriteLock();
             try
             {
-                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::System.Nullable<int>>(this, this._heightGetter, this._heightSetter, this.HeightPropertyDescriptor.PropertyCSharpType);
+                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::System.Nullable<int>>(this, _heightGetter, _heightSetter, HeightPropertyDescriptor.PropertyCSharpType);
                 this._height = value;
-                this.OnPropertyUpdate(this.HeightPropertyMetadata);
+                this.OnPropertyUpdate(HeightPropertyMetadata);
             }
             finally
             {
@@ -405,9 +406,9 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             this.EnterWriteLock();
             try
             {
-                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, BridaNia.Model.Implementation.Enumerations.InputType>(this, this._typeGetter, this._typeSetter, this.TypePropertyDescriptor.PropertyCSharpType);
+                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, BridaNia.Model.Implementation.Enumerations.InputType>(this, _typeGetter, _typeSetter, TypePropertyDescriptor.PropertyCSharpType);
                 this._type = value;
-                this.OnPropertyUpdate(this.TypePropertyMetadata);
+                this.OnPropertyUpdate(TypePropertyMetadata);
             }
             finally
             {
@@ -426,11 +427,11 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             this.EnterWriteLock();
             try
             {
-                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::ServiceStudio.Expressions.AbstractExpression>(this, this._promptGetter, this._promptSetter, this.PromptPropertyDescriptor.PropertyCSharpType);
+                global::ServiceStudio.Undo.Operations.CreateChangeField<Input, global::ServiceStudio.Expressions.AbstractExpression>(this, _promptGetter, _promptSetter, PromptPropertyDescriptor.PropertyCSharpType);
                 this._prompt = value;
                 if (!this.SkipPropertyUpdate(value))
                 {
-                    this.OnPropertyUpdate(this.PromptPropertyMetadata);
+                    this.OnPropertyUpdate(PromptPropertyMetadata);
                 }
             }
             finally
@@ -500,7 +501,7 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
             // the five properties of this class.
             if (this.properties == null)
             {
-                this.properties = global::System.Linq.Enumerable.ToArray(global::BridaNia.RuntimeCommon.CollectionsExtensions.Concat(base.Properties, new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { this.NullValuePropertyDescriptor, this.MaxLengthPropertyDescriptor, this.HeightPropertyDescriptor, this.TypePropertyDescriptor, this.PromptPropertyDescriptor }));
+                this.properties = global::System.Linq.Enumerable.ToArray(global::BridaNia.RuntimeCommon.CollectionsExtensions.Concat(base.Properties, new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { NullValuePropertyDescriptor, MaxLengthPropertyDescriptor, HeightPropertyDescriptor, TypePropertyDescriptor, PromptPropertyDescriptor }));
             }
             return this.properties;
         }
@@ -511,11 +512,11 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
     {
         // Names of this class are tried first, so one equal to a base property name would hide the
         // base one.
-        if ((name == NullValuePropertyDescriptor.Name)) return this.NullValuePropertyDescriptor;
-        if ((name == MaxLengthPropertyDescriptor.Name)) return this.MaxLengthPropertyDescriptor;
-        if ((name == HeightPropertyDescriptor.Name)) return this.HeightPropertyDescriptor;
-        if ((name == TypePropertyDescriptor.Name)) return this.TypePropertyDescriptor;
-        if ((name == PromptPropertyDescriptor.Name)) return this.PromptPropertyDescriptor;
+        if ((name == NullValuePropertyDescriptor.Name)) return NullValuePropertyDescriptor;
+        if ((name == MaxLengthPropertyDescriptor.Name)) return MaxLengthPropertyDescriptor;
+        if ((name == HeightPropertyDescriptor.Name)) return HeightPropertyDescriptor;
+        if ((name == TypePropertyDescriptor.Name)) return TypePropertyDescriptor;
+        if ((name == PromptPropertyDescriptor.Name)) return PromptPropertyDescriptor;
         return base.GetPropertyByName(name);
     }
 
@@ -523,13 +524,13 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
     protected override void ValidateProperties(global::System.Action<global::ServiceStudio.Verify.VerifyMessage> addMessage)
     {
         base.ValidateProperties(addMessage);
-        this.NullValuePropertyDescriptor.Validate(this, addMessage);
+        NullValuePropertyDescriptor.Validate(this, addMessage);
         // The maximum length must be at least 1.
-        this.MaxLengthPropertyDescriptor.ValidateMinValue(this, 1, addMessage);
+        MaxLengthPropertyDescriptor.ValidateMinValue(this, 1, addMessage);
         // Text lines must be from 1 to 500.
-        this.HeightPropertyDescriptor.ValidateMinValue(this, 1, addMessage);
-        this.HeightPropertyDescriptor.ValidateMaxValue(this, 500, addMessage);
-        this.PromptPropertyDescriptor.Validate(this, addMessage);
+        HeightPropertyDescriptor.ValidateMinValue(this, 1, addMessage);
+        HeightPropertyDescriptor.ValidateMaxValue(this, 500, addMessage);
+        PromptPropertyDescriptor.Validate(this, addMessage);
     }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]

@@ -76,6 +76,9 @@ public static partial class WebWidgets {
         ServiceStudio.Model.Interfaces.IServerWidget,
         ServiceStudio.Model.Interfaces.IAbstractWebWidget,
         ServiceStudio.Model.Interfaces.IObjectWithWritableName {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         // Model API constructor. The whole setup runs under the write lock, so no reader can see a
         // widget that has a key but no name and no default values yet. The finally block releases
         // the lock even if naming or initialization throws.

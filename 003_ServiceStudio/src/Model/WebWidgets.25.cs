@@ -29,6 +29,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Link : AbstractSubmitWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ILink, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             public Link(IUndoDeserializer reader)
                 : base(reader)
             {
@@ -186,7 +189,7 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (Title != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.ExpressionLiteral, TitlePropertyMetadata.Name, Title))
+                if (Title != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, TitlePropertyMetadata.Name, Title))
                     Title.ApplyToTextResources(action);
             }
 

@@ -7,12 +7,9 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -30,6 +27,14 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ListRecords : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, Interfaces.WebWidgetInterfaces.IListRecords, IObjectWithExtendedProperties
         {
+            private string _name;
+            private ListType _type;
+            private AbstractEntity _masterEntity;
+            private BridaNia.Model.Implementation.Enumerations.ListRecordsLineSeparator _lineSeparator;
+            private string _style;
+            private string _emptyMessageStyle;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private IEnumerable<PropertyDescriptor> properties;
             private void SetName(string value, SetReason reason)
             {
                 // The name is normalized before any comparison. Because of this, values that

@@ -23,6 +23,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, IRadioButton, IWidgetWithVariables, IWidgetThatCanSubmit, IObjectWithWritableName
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Rebuilds the widget from an undo snapshot. Fields are read in one fixed order: name,
             /// variable, selected value, width, left margin, top margin, effective width, effective
@@ -510,14 +513,14 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 if (Variable != null)
                 {
-                    if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.AbstractObjectProperty, "Variable", Variable))
+                    if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Variable", Variable))
                     {
                         Variable.ApplyToTextResources(action);
                     }
                 }
                 if (SelectedValue != null)
                 {
-                    if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.AbstractObjectProperty, "SelectedValue", SelectedValue))
+                    if (this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "SelectedValue", SelectedValue))
                     {
                         SelectedValue.ApplyToTextResources(action);
                     }

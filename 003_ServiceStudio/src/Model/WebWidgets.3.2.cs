@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
 	using System.Linq.Expressions;
 	using BridaNia.Model.Implementation;
 	using ServiceStudio.Model.PropertyDescriptors;
+	using static BridaNia.Model.Enumerations.CultureExtensions;
 
 	public static partial class WebWidgets
 	{
@@ -37,6 +38,7 @@ namespace ServiceStudio.Model
         /// <remarks>Generated class, code inside regions will be preserved.</remarks>
         public abstract partial class AbstractReferenceSingleRecordTable : AbstractReferenceTable, IWidgetSignature, IAbstractSingleRecordTable
 		{
+			private IEnumerable<PropertyDescriptor> properties;
 
 			#region Declaration
 
@@ -45,9 +47,9 @@ namespace ServiceStudio.Model
 			void IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
 			{ CreateOrUpdateTranslationBehavior(id, behavior); }
 
-			IEnumerable<ITextResource> IWidgetSignature.TextResources
+			IEnumerable<global::BridaNia.Model.ITextResource> IWidgetSignature.TextResources
 			{
-				get { return TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); }
+				get { return TextResources?.Resources ?? Enumerable.Empty<global::BridaNia.Model.ITextResource>(); }
 			}
 
 			public override sealed AbstractReferenceTableKind AbstractReferenceTableKind

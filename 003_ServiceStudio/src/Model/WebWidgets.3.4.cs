@@ -17,7 +17,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.Model.UI;
-using ServiceStudio.Collections;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
 using ServiceStudio.PluginAPI;
@@ -41,6 +40,7 @@ namespace ServiceStudio.Model
 
 			public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
 			{
+				private static readonly Icon _icon;
 				/// <summary>
 				/// The icon is loaded once in the static constructor and shared by every List
 				/// Records kind, so the Icon getter never reloads it.

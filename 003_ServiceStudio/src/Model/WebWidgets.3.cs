@@ -7,7 +7,6 @@ namespace ServiceStudio.Model {
     using C5Extensions = C5.CollectionExtensions;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model;
-    using BridaNia.Model.Common;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
@@ -29,7 +28,8 @@ namespace ServiceStudio.Model {
 #region AbstractContainer
 
         public abstract partial class AbstractContainer: AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget,
-            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractContainer {
+            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractContainer, Interfaces.IParent<ExtendedProperty>, Interfaces.IParent<AbstractTopLevelWidget> {
+            private IEnumerable<PropertyDescriptor> properties;
 
             ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(
                 () => this.Metadata,
@@ -496,12 +496,12 @@ namespace ServiceStudio.Model {
 
                 if (!Match.SkipProperty(PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) &&
                         ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignMe.ChildWidgets)) {
-                    OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, changeMetadataOwner: null, ignoreChangeTracking: false);
+                    OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
                 }
 
                 if (!Match.SkipProperty(PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) &&
                         ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreignMe.ExtendedProperties)) {
-                    OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, changeMetadataOwner: null, ignoreChangeTracking: false);
+                    OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
                 }
             }
 

@@ -8,6 +8,31 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         #region EditRecord
         public sealed partial class EditRecord : AbstractSingleRecordTable, BridaNia.Model.UI.Web.Widgets.IEditRecordWidget, BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.ISingleRecordTable, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.Model.Interfaces.IRecordCompositeWidget, ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithDataSource, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IValidationWidget, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecord, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor {
+            private static readonly Func<EditRecord, AbstractRecord> _typeGetter;
+            private static readonly Func<EditRecord, PreviousValue> _previousTypeValueGetter;
+            private static readonly Func<EditRecord, AbstractEntity> _masterEntityGetter;
+            private static readonly Func<EditRecord, string> _styleGetter;
+            private static readonly Func<EditRecord, string> _defaultCaptionStyleGetter;
+            private static readonly Func<EditRecord, string> _defaultValueStyleGetter;
+            private static readonly Func<EditRecord, ISSSequence<EditRecordRow>> _rowsGetter;
+            private static readonly Func<EditRecord, AbstractExpression> _sourceRecordGetter;
+            private static readonly Action<EditRecord, AbstractRecord> _typeSetter;
+            private static readonly Action<EditRecord, PreviousValue> _previousTypeValueSetter;
+            private static readonly Action<EditRecord, AbstractEntity> _masterEntitySetter;
+            private static readonly Action<EditRecord, string> _styleSetter;
+            private static readonly Action<EditRecord, string> _defaultCaptionStyleSetter;
+            private static readonly Action<EditRecord, string> _defaultValueStyleSetter;
+            private static readonly Action<EditRecord, ISSSequence<EditRecordRow>> _rowsSetter;
+            private static readonly Action<EditRecord, AbstractExpression> _sourceRecordSetter;
+            public static readonly CollectionMetadata SourceRecordCollectionMetadata;
+            public static readonly PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<EditRecord> SourceRecordPropertyDescriptor;
+            public static readonly PropertyDescriptors.TypePropertyDescriptor<EditRecord, AbstractRecord> TypePropertyDescriptor;
+            public static readonly PropertyDescriptors.TypeRecordDefinitionPropertyDescriptor<EditRecord, AbstractRecord> TypeRecordDefinitionPropertyDescriptor;
+            public static readonly PropertyDescriptors.PreviousValuePropertyDescriptor<EditRecord> PreviousTypeValuePropertyDescriptor;
+            public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<EditRecord, AbstractEntity> MasterEntityPropertyDescriptor;
+            public static readonly PropertyDescriptors.StylePropertyDescriptor<EditRecord> StylePropertyDescriptor;
+            public static readonly PropertyDescriptors.StylePropertyDescriptor<EditRecord> DefaultCaptionStylePropertyDescriptor;
+            public static readonly PropertyDescriptors.StylePropertyDescriptor<EditRecord> DefaultValueStylePropertyDescriptor;
             /// <summary>
             /// Registers field accessors, property and collection metadata, and property
             /// descriptors once per type. Descriptors are created after the metadata they refer to,
@@ -42,10 +67,10 @@ namespace ServiceStudio.Model {
                 DefaultValueStylePropertyMetadata = new PropertyMetadata(/*name:*/ "DefaultValueStyle", /*serializedName:*/ "ValueStyle", /*hasDefaultValue:*/ false, /*defaultValue:*/ "\"EditRecord_Value\"", /*isPersistant:*/ true, /*isModelObjectProperty:*/ false, /*isDesigner:*/ false, /*isContentObjectProperty:*/ false, /*isFunctionalAspectLogic:*/ false, /*isUniverse:*/ false, /*isTableRecordField:*/ false, /*isReferer:*/ false, /*isCreatedDynamically:*/ false, /*isReference:*/ false, /*cloneValues:*/ false, false, false, false, null);
                 _rowsGetter = (obj) => obj._rows;
                 _rowsSetter = (obj, val) => obj._rows = val;
-                RowsCollectionMetadata = new CollectionMetadata(/*index:*/ BridaNia.Model.Implementation.CollectionIndex.EditRecord_Rows, /*name:*/ "Rows", /*isParentRelation:*/ false, /*isPersistant:*/ false, /*isUniverse:*/ true, /*isTableRecordField:*/ false, /*isReferer:*/ false, /*isCreatedDynamically:*/ false, /*isReference:*/ false, /*serializedName:*/ null, /*annotation:*/ "All", /*emitLegacyPlaceholder:*/ false, /*collectionKind:*/ typeof(EditRecordRow.Kind), /*functionalAspectIsConstant:*/ false, /*functionalAspectIsLogic:*/ false, /*aspectIsServerSide:*/ false, /*aspectIsClientSide:*/ false, /*aspectIsOffline:*/ false, /*aspectIsDuringPageInit:*/ false, /*aspectIsAfterPageInit:*/ false, /*areObjectLifeCyclesBlocked:*/ false, /*isBlackBox:*/ false, /*processAsLogic:*/ false);
+                RowsCollectionMetadata = new CollectionMetadata(/*index:*/ BridaNia.Model.Implementation.CollectionIndex.Rows, /*name:*/ "Rows", /*isParentRelation:*/ false, /*isPersistant:*/ false, /*isUniverse:*/ true, /*isTableRecordField:*/ false, /*isReferer:*/ false, /*isCreatedDynamically:*/ false, /*isReference:*/ false, /*serializedName:*/ null, /*annotation:*/ "All", /*emitLegacyPlaceholder:*/ false, /*collectionKind:*/ typeof(EditRecordRow.Kind), /*functionalAspectIsConstant:*/ false, /*functionalAspectIsLogic:*/ false, /*aspectIsServerSide:*/ false, /*aspectIsClientSide:*/ false, /*aspectIsOffline:*/ false, /*aspectIsDuringPageInit:*/ false, /*aspectIsAfterPageInit:*/ false, /*areObjectLifeCyclesBlocked:*/ false, /*isBlackBox:*/ false, /*processAsLogic:*/ false);
                 _sourceRecordGetter = (obj) => obj._sourceRecord;
                 _sourceRecordSetter = (obj, val) => obj._sourceRecord = val;
-                SourceRecordCollectionMetadata = new CollectionMetadata(/*index:*/ BridaNia.Model.Implementation.CollectionIndex.EditRecord_SourceRecord, /*name:*/ "SourceRecord", /*isParentRelation:*/ false, /*isPersistant:*/ false, /*isUniverse:*/ false, /*isTableRecordField:*/ true, /*isReferer:*/ false, /*isCreatedDynamically:*/ false, /*isReference:*/ false, /*serializedName:*/ null, /*annotation:*/ null, /*emitLegacyPlaceholder:*/ false, /*collectionKind:*/ typeof(AbstractExpressionKind), /*functionalAspectIsConstant:*/ false, /*functionalAspectIsLogic:*/ false, /*aspectIsServerSide:*/ false, /*aspectIsClientSide:*/ true, /*aspectIsOffline:*/ true, /*aspectIsDuringPageInit:*/ false, /*aspectIsAfterPageInit:*/ false, /*areObjectLifeCyclesBlocked:*/ false, /*isBlackBox:*/ false, /*processAsLogic:*/ false);
+                SourceRecordCollectionMetadata = new CollectionMetadata(/*index:*/ BridaNia.Model.Implementation.CollectionIndex.SourceRecord, /*name:*/ "SourceRecord", /*isParentRelation:*/ false, /*isPersistant:*/ false, /*isUniverse:*/ false, /*isTableRecordField:*/ true, /*isReferer:*/ false, /*isCreatedDynamically:*/ false, /*isReference:*/ false, /*serializedName:*/ null, /*annotation:*/ null, /*emitLegacyPlaceholder:*/ false, /*collectionKind:*/ typeof(AbstractExpressionKind), /*functionalAspectIsConstant:*/ false, /*functionalAspectIsLogic:*/ false, /*aspectIsServerSide:*/ false, /*aspectIsClientSide:*/ true, /*aspectIsOffline:*/ true, /*aspectIsDuringPageInit:*/ false, /*aspectIsAfterPageInit:*/ false, /*areObjectLifeCyclesBlocked:*/ false, /*isBlackBox:*/ false, /*processAsLogic:*/ false);
                 Func<EditRecord, AbstractExpression> sourceRecordPropertyDescriptorGetter = (obj) => obj.SourceRecord;
                 Func<EditRecord, AbstractRecord> typePropertyDescriptorGetter = (obj) => obj.Type;
                 Action<EditRecord, AbstractRecord> typePropertyDescriptorSetter = (obj, val) => obj.Type = val;
@@ -62,7 +87,7 @@ namespace ServiceStudio.Model {
                 // The source record descriptor is tied to the EditRecord_SourceRecord collection
                 // index, which is also used when the expression is loaded and saved as a child
                 // element.
-                SourceRecordPropertyDescriptor = new PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<EditRecord>(new PropertyDescriptors.PropertyDescriptorInfo(/*type:*/ BridaNia.MetaModel.Enumerations.PropertyType.Expression, /*name:*/ "SourceRecord", /*displayName:*/ "Source Record", /*description:*/ null, /*category:*/ null, /*isStatic:*/ false, /*isReadOnly:*/ false, /*isLicenseChecker:*/ false, /*isPersistent:*/ true, /*isVisibleInUI:*/ true, /*canUpdateUniverse:*/ true, /*canDisableLogic:*/ false, /*defaultValue:*/ obj => null, /*referedModelFeature:*/ null), new Func<EditRecord, PropertyMetadata>(o => SourceRecordPropertyMetadata), sourceRecordPropertyDescriptorGetter, null, null, BridaNia.Model.Implementation.CollectionIndex.EditRecord_SourceRecord, SourceRecordPropertyMetadata);
+                SourceRecordPropertyDescriptor = new PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<EditRecord>(new PropertyDescriptors.PropertyDescriptorInfo(/*type:*/ BridaNia.MetaModel.Enumerations.PropertyType.Expression, /*name:*/ "SourceRecord", /*displayName:*/ "Source Record", /*description:*/ null, /*category:*/ null, /*isStatic:*/ false, /*isReadOnly:*/ false, /*isLicenseChecker:*/ false, /*isPersistent:*/ true, /*isVisibleInUI:*/ true, /*canUpdateUniverse:*/ true, /*canDisableLogic:*/ false, /*defaultValue:*/ obj => null, /*referedModelFeature:*/ null), new Func<EditRecord, PropertyMetadata>(o => SourceRecordPropertyMetadata), sourceRecordPropertyDescriptorGetter, null, null, BridaNia.Model.Implementation.CollectionIndex.SourceRecord, SourceRecordPropertyMetadata);
                 TypePropertyDescriptor = new PropertyDescriptors.TypePropertyDescriptor<EditRecord, AbstractRecord>(new PropertyDescriptors.PropertyDescriptorInfo(/*type:*/ BridaNia.MetaModel.Enumerations.PropertyType.TypeReference, /*name:*/ "Type", /*displayName:*/ "Record Definition", /*description:*/ null, /*category:*/ null, /*isStatic:*/ false, /*isReadOnly:*/ false, /*isLicenseChecker:*/ false, /*isPersistent:*/ true, /*isVisibleInUI:*/ true, /*canUpdateUniverse:*/ false, /*canDisableLogic:*/ false, /*defaultValue:*/ obj => null, /*referedModelFeature:*/ null), new Func<EditRecord, PropertyMetadata>(o => TypePropertyMetadata), typePropertyDescriptorGetter, typePropertyDescriptorSetter, previousTypeValuePropertyDescriptorGetter, previousTypeValuePropertyDescriptorSetter);
                 // Shares the getter, setter and previous-value accessors with
                 // TypePropertyDescriptor, so both descriptors read and write the same _type and
@@ -234,7 +259,7 @@ namespace ServiceStudio.Model {
                 if (loader.LoadExpressionOrSQLExpressionAsElement(SourceRecordPropertyMetadata))
                     loader.LoadChildren(this, SourceRecordPropertyDescriptor.CollectionIndex);
                 if (loader.ShouldLoad(RowsCollectionMetadata))
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.EditRecord_Rows);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Rows);
             }
 
             public override void SaveChildren(IXmlSerializer saver) {

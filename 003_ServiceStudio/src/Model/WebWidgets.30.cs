@@ -21,6 +21,7 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
+using ServiceStudio.Merge;
 
 
 namespace ServiceStudio.Model
@@ -29,6 +30,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox, ISubmittableWidget, IHtmlElementWidget, IWidget, IContentObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ILegacyWidgetWithFormatting, IGridChildWidget, IObjectWithSizeProperties, IWidgetWithMandatory, IAbstractTopLevelWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecord, IAbstractTopLevelWidgetWithParentEditRecord, IWidgetWithVisibility, IObjectWithExtendedProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
                 // The base merge runs first, so inherited properties are settled before this

@@ -4,6 +4,39 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceCustomWidget : WebWidgets.AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWebCustomWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IReferenceCustomObject, ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers, CustomWidgetCommonBehaviors.ICustomWidgetCommon
         {
+            private static readonly System.Func<ReferenceCustomWidget, System.Guid> _customObjectImplKeyGetter;
+            private static readonly System.Func<ReferenceCustomWidget, string> _widthGetter;
+            private static readonly System.Func<ReferenceCustomWidget, string> _marginLeftGetter;
+            private static readonly System.Func<ReferenceCustomWidget, string> _marginTopGetter;
+            private static readonly System.Func<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly System.Func<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly System.Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesGetter;
+            private static readonly System.Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersGetter;
+            private static readonly System.Func<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly System.Action<ReferenceCustomWidget, System.Guid> _customObjectImplKeySetter;
+            private static readonly System.Action<ReferenceCustomWidget, string> _widthSetter;
+            private static readonly System.Action<ReferenceCustomWidget, string> _marginLeftSetter;
+            private static readonly System.Action<ReferenceCustomWidget, string> _marginTopSetter;
+            private static readonly System.Action<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly System.Action<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly System.Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesSetter;
+            private static readonly System.Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersSetter;
+            private static readonly System.Action<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+            public static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly PropertyDescriptors.PropertyDescriptor<ReferenceCustomWidget, System.Guid> CustomObjectImplKeyPropertyDescriptor;
+            public static readonly PropertyDescriptors.WidthPropertyDescriptor<ReferenceCustomWidget> WidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.HorizontalMarginPropertyDescriptor<ReferenceCustomWidget> MarginLeftPropertyDescriptor;
+            public static readonly PropertyDescriptors.VerticalMarginPropertyDescriptor<ReferenceCustomWidget> MarginTopPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceCustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
             // Static setup wires field accessors, property and collection metadata, and property
             // descriptors; metadata must exist before the descriptors below capture it.
             static ReferenceCustomWidget()
@@ -38,9 +71,9 @@ namespace ServiceStudio.Model
                 _extendedPropertiesGetter = obj => obj._extendedProperties;
                 _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
 
-                CustomPropertiesCollectionMetadata = new CollectionMetadata(ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_CustomProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.ReferenceCustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
-                ChildPlaceholdersCollectionMetadata = new CollectionMetadata(ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_ChildPlaceholders, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomPlaceholderWidget.Kind), false, false, false, false, false, false, false, false, false, false);
-                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+                CustomPropertiesCollectionMetadata = new CollectionMetadata(global::BridaNia.Model.Implementation.CollectionIndex.CustomProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.ReferenceCustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+                ChildPlaceholdersCollectionMetadata = new CollectionMetadata(global::BridaNia.Model.Implementation.CollectionIndex.ChildPlaceholders, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomPlaceholderWidget.Kind), false, false, false, false, false, false, false, false, false, false);
+                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(global::BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
                 System.Func<ReferenceCustomWidget, System.Guid> getCustomObjectImplKey = obj => obj.CustomObjectImplKey;
                 System.Func<ReferenceCustomWidget, string> getWidth = obj => obj.Width;
@@ -93,19 +126,19 @@ namespace ServiceStudio.Model
                     ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor descriptor = this.GetCustomObjectDescriptor();
                     if (descriptor != null)
                     {
-                        BridaNia.Model.Implementation.AbstractObjectKind objectKind = CustomObjectExtensions.ToObjectKind(descriptor);
+                        global::ServiceStudio.Model.AbstractObjectKind objectKind = CustomObjectExtensions.ToObjectKind(descriptor);
                         // A descriptor whose kind differs from the generic ReferenceCustomWidget
                         // kind means a more specific subclass should have been built, so the plain
                         // ReferenceCustomWidget type is rejected in that case.
                         if (objectKind != ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidgetKind<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>.Instance)
                         {
-                            DebugExtensions.MustNotBe<System.Type, System.Type>(this.GetType(), typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget), System.String.Format("A concrete custom object of kind {0} must be created instead of WebWidgets.ReferenceCustomWidget", objectKind));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe<System.Type, System.Type>(this.GetType(), typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget), System.String.Format("A concrete custom object of kind {0} must be created instead of WebWidgets.ReferenceCustomWidget", objectKind));
                         }
 
                         // Whatever the kind, it must still be a ReferenceCustomWidget kind; these
                         // checks go through DebugExtensions and do not change construction
                         // otherwise.
-                        DebugExtensions.MustBe<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>(objectKind, System.String.Format("Kind {0} is not a WebWidgets.ReferenceCustomWidget kind", objectKind));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>(objectKind, System.String.Format("Kind {0} is not a WebWidgets.ReferenceCustomWidget kind", objectKind));
                     }
 
                     // The impl key is set before defaults and OnAfterInit run, because OnAfterInit
@@ -136,13 +169,13 @@ namespace ServiceStudio.Model
                     ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor = this.GetCustomObjectDescriptor();
                     if (customObjectDescriptor != null)
                     {
-                        BridaNia.Model.Implementation.AbstractObjectKind kind = CustomObjectExtensions.ToObjectKind(customObjectDescriptor);
+                        global::ServiceStudio.Model.AbstractObjectKind kind = CustomObjectExtensions.ToObjectKind(customObjectDescriptor);
                         if (kind != ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidgetKind<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>.Instance)
                         {
-                            DebugExtensions.MustNotBe<System.Type, System.Type>(this.GetType(), typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget), System.String.Format("A concrete custom object of kind {0} must be created instead of WebWidgets.ReferenceCustomWidget", kind));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBe<System.Type, System.Type>(this.GetType(), typeof(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget), System.String.Format("A concrete custom object of kind {0} must be created instead of WebWidgets.ReferenceCustomWidget", kind));
                         }
 
-                        DebugExtensions.MustBe<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>(kind, System.String.Format("Kind {0} is not a WebWidgets.ReferenceCustomWidget kind", kind));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.Kind>(kind, System.String.Format("Kind {0} is not a WebWidgets.ReferenceCustomWidget kind", kind));
                     }
 
                     this.CustomObjectImplKey = customObjectImplKey;
@@ -226,7 +259,7 @@ namespace ServiceStudio.Model
                 reader.Read(out this._marginTop);
                 reader.Read<BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(out this._effectiveWidth);
                 reader.Read<BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(out this._effectiveMarginLeft);
-                reader.Read<ServiceStudio.Serialization.ISSSequence<ReferenceCustomProperty>>(out this._customProperties);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ReferenceCustomProperty>>(out this._customProperties);
                 // A snapshot may carry no sequence for this collection; the field is reset to an
                 // empty sequence so later code never sees null.
                 if (this._customProperties == null)
@@ -234,13 +267,13 @@ namespace ServiceStudio.Model
                     this._customProperties = Collections.EmptySequence<ServiceStudio.Model.ReferenceCustomProperty>();
                 }
 
-                reader.Read<ServiceStudio.Serialization.ISSSequence<WebWidgets.ReferenceCustomPlaceholderWidget>>(out this._childPlaceholders);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<WebWidgets.ReferenceCustomPlaceholderWidget>>(out this._childPlaceholders);
                 if (this._childPlaceholders == null)
                 {
                     this._childPlaceholders = Collections.EmptySequence<ServiceStudio.Model.WebWidgets.ReferenceCustomPlaceholderWidget>();
                 }
 
-                reader.Read<ServiceStudio.Serialization.ISSSequence<ReferenceExtendedProperty>>(out this._extendedProperties);
+                reader.Read<global::ServiceStudio.Model.ISSSequence<ReferenceExtendedProperty>>(out this._extendedProperties);
                 if (this._extendedProperties == null)
                 {
                     this._extendedProperties = Collections.EmptySequence<ServiceStudio.Model.ReferenceExtendedProperty>();
@@ -367,17 +400,17 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.CustomPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_CustomProperties);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.CustomProperties);
                 }
 
                 if (loader.ShouldLoad(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.ChildPlaceholdersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_ChildPlaceholders);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ChildPlaceholders);
                 }
 
                 if (loader.ShouldLoad(ServiceStudio.Model.WebWidgets.ReferenceCustomWidget.ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.ModelCollectionIndex.ReferenceCustomWidget_ExtendedProperties);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
                 }
 
             }

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
     using global::BridaNia.Model.Enumerations;
     using global::BridaNia.Model;
     
-    using global::C5;
+    using C5;
     using global::Newtonsoft.Json;
     using global::BridaNia.ServiceStudio.Encryption;
     using global::ServiceStudio.Serialization;
@@ -35,6 +35,13 @@ namespace ServiceStudio.Model {
     using global::ServiceStudio.Common.FeatureManagement;
     public static partial class WebWidgets {
         public sealed partial class ReferenceEditRecordRow : WebWidgets.AbstractReferenceSingleRecordRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecordRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractRow, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceEditRecordCell> {
+            private ISSSequence<ReferenceEditRecordCell> _cells;
+            private static readonly Func<ReferenceEditRecordRow, ISSSequence<ReferenceEditRecordCell>> _cellsGetter;
+            private static readonly Action<ReferenceEditRecordRow, ISSSequence<ReferenceEditRecordCell>> _cellsSetter;
+            public static readonly CollectionMetadata CellsCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources {
                 get {
                     // A missing TextResources object yields an empty sequence rather than null.

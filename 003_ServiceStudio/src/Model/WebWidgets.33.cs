@@ -584,6 +584,8 @@ namespace ServiceStudio.Model
 
         public sealed partial class ReferenceEmailLink : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties
         {
+            private string _style;
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region API Implementation
 
             // Translations - TextResources
@@ -636,7 +638,7 @@ namespace ServiceStudio.Model
                         // The undo record is created before _style is overwritten, so the getter
                         // it is given still sees the old value. If this moves after the
                         // assignment, undo would capture the new value and become a no-op.
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._styleGetter, this._styleSetter, ReferenceEmailLink.StylePropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _styleGetter, _styleSetter, ReferenceEmailLink.StylePropertyDescriptor.PropertyCSharpType);
                         
                         _style = value;
                         

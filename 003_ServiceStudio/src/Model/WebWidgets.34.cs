@@ -5,6 +5,18 @@ namespace ServiceStudio.Model
     public static partial class WebWidgets
     {
         public sealed partial class ReferenceEmailLink : WebWidgets.AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink, ServiceStudio.Model.Interfaces.ILinkWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, IParent<ReferenceExtendedProperty>, IParent<WebWidgets.AbstractReferenceTopLevelWidget> {
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private static readonly System.Func<ReferenceEmailLink, string> _styleGetter;
+            private static readonly System.Func<ReferenceEmailLink, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter;
+            private static readonly System.Func<ReferenceEmailLink, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly System.Action<ReferenceEmailLink, string> _styleSetter;
+            private static readonly System.Action<ReferenceEmailLink, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter;
+            private static readonly System.Action<ReferenceEmailLink, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceEmailLink> StylePropertyDescriptor;
             [System.Diagnostics.DebuggerNonUserCode]
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
                 if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance)) {
@@ -209,9 +221,9 @@ namespace ServiceStudio.Model
                         // expected to be. With it on, a collection index that may contain system
                         // objects is also accepted.
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
                         } else {
-                            DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                         }
                         // With nothing inherited, the empty placeholder sequence is swapped for a
                         // real one owned by this object, sized to the capacity reported by the
@@ -224,7 +236,7 @@ namespace ServiceStudio.Model
                         // structure. If the check passes, they are kept at the front of the
                         // rebuilt sequence. For example, 2 inherited elements and a capacity of 5
                         // give a sequence sized for 7.
-                        DebugExtensions.MustBeTrue(System.Linq.Enumerable.All<WebWidgets.AbstractReferenceTopLevelWidget>((System.Collections.Generic.IEnumerable<WebWidgets.AbstractReferenceTopLevelWidget>)_childWidgets, (System.Func<WebWidgets.AbstractReferenceTopLevelWidget, bool>)((WebWidgets.AbstractReferenceTopLevelWidget x) => x.FromSystemStructure)));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(System.Linq.Enumerable.All<WebWidgets.AbstractReferenceTopLevelWidget>((System.Collections.Generic.IEnumerable<WebWidgets.AbstractReferenceTopLevelWidget>)_childWidgets, (System.Func<WebWidgets.AbstractReferenceTopLevelWidget, bool>)((WebWidgets.AbstractReferenceTopLevelWidget x) => x.FromSystemStructure)));
                         ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> baseElements = _childWidgets;
                         _childWidgets = Collections.CreateSSSequence<WebWidgets.AbstractReferenceTopLevelWidget>((AbstractObject)this, ChildWidgetsCollectionMetadata, new System.Nullable<int>(capacity + baseElements.Count));
                         ((C5.IExtensible<WebWidgets.AbstractReferenceTopLevelWidget>)_childWidgets).AddAll<WebWidgets.AbstractReferenceTopLevelWidget>((System.Collections.Generic.IEnumerable<WebWidgets.AbstractReferenceTopLevelWidget>)baseElements);
@@ -234,15 +246,15 @@ namespace ServiceStudio.Model
                     // Same rule as for the child widgets collection, applied to index 108, the
                     // ExtendedProperties collection.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
-                        DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
                     } else {
-                        DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     if (Collections.IsEmpty<ReferenceExtendedProperty>((ISSCollection<ReferenceExtendedProperty>)_extendedProperties)) {
                         _extendedProperties = Collections.CreateSSSequence<ReferenceExtendedProperty>((AbstractObject)this, ExtendedPropertiesCollectionMetadata, new System.Nullable<int>(capacity));
                         return;
                     }
-                    DebugExtensions.MustBeTrue(System.Linq.Enumerable.All<ReferenceExtendedProperty>((System.Collections.Generic.IEnumerable<ReferenceExtendedProperty>)_extendedProperties, (System.Func<ReferenceExtendedProperty, bool>)((ReferenceExtendedProperty x) => x.FromSystemStructure)));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(System.Linq.Enumerable.All<ReferenceExtendedProperty>((System.Collections.Generic.IEnumerable<ReferenceExtendedProperty>)_extendedProperties, (System.Func<ReferenceExtendedProperty, bool>)((ReferenceExtendedProperty x) => x.FromSystemStructure)));
                     ISSSequence<ReferenceExtendedProperty> baseElements = _extendedProperties;
                     _extendedProperties = Collections.CreateSSSequence<ReferenceExtendedProperty>((AbstractObject)this, ExtendedPropertiesCollectionMetadata, new System.Nullable<int>(capacity + baseElements.Count));
                     ((C5.IExtensible<ReferenceExtendedProperty>)_extendedProperties).AddAll<ReferenceExtendedProperty>((System.Collections.Generic.IEnumerable<ReferenceExtendedProperty>)baseElements);
@@ -275,7 +287,7 @@ namespace ServiceStudio.Model
                     // Initialize is expected to return the existing sequence once one exists.
                     // Assigning through the property records undo only when the reference changes.
                     ChildWidgets = Collections.Initialize<WebWidgets.AbstractReferenceTopLevelWidget>(ChildWidgets, (AbstractObject)this, ChildWidgetsCollectionMetadata, default(System.Nullable<int>));
-                    DebugExtensions.AndCheckResult(((C5.IList<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets).Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets).Add(child));
                 });
                 // The after-add hook runs before the collection update is raised, so listeners see
                 // a child that is fully attached.
@@ -288,7 +300,7 @@ namespace ServiceStudio.Model
             /// before the after-remove hook, which is the reverse of the add order.
             /// </summary>
             void IParent<WebWidgets.AbstractReferenceTopLevelWidget>.RemoveChild(WebWidgets.AbstractReferenceTopLevelWidget child) {
-                int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets).IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets).IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, (System.Action)delegate {
                     ((C5.IList<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets).RemoveAt(indexInParent);
                 });
@@ -315,7 +327,7 @@ namespace ServiceStudio.Model
             void IParent<ReferenceExtendedProperty>.AddChild(ReferenceExtendedProperty child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, (System.Action)delegate {
                     this.ExtendedProperties = Collections.Initialize<ReferenceExtendedProperty>(this.ExtendedProperties, (AbstractObject)this, ExtendedPropertiesCollectionMetadata, default(System.Nullable<int>));
-                    DebugExtensions.AndCheckResult(((C5.IList<ReferenceExtendedProperty>)this.ExtendedProperties).Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ReferenceExtendedProperty>)this.ExtendedProperties).Add(child));
                 });
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildCreated, (Metadata)null, (AbstractObject)null, false);
@@ -325,7 +337,7 @@ namespace ServiceStudio.Model
             /// collection.
             /// </summary>
             void IParent<ReferenceExtendedProperty>.RemoveChild(ReferenceExtendedProperty child) {
-                int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<ReferenceExtendedProperty>)this.ExtendedProperties).IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ReferenceExtendedProperty>)this.ExtendedProperties).IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, (System.Action)delegate {
                     ((C5.IList<ReferenceExtendedProperty>)this.ExtendedProperties).RemoveAt(indexInParent);
                 });

@@ -6,7 +6,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using System;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
@@ -16,6 +15,8 @@ using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Commands;
+using BridaNia.RuntimeCommon;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 
 
@@ -29,6 +30,10 @@ namespace ServiceStudio.Model
           , BridaNia.Model.UI.IWidgetSignature
         , ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIf, Interfaces.IParent<WebWidgets.ReferenceIfBranch>
     {
+      private ISSSequence<ReferenceIfBranch> _branches;
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       #region Methods and Properties
 
       #region Collections
@@ -372,7 +377,7 @@ namespace ServiceStudio.Model
         [DebuggerNonUserCode]
         get
         {
-          return Enumerations.DesignMode.Default;
+          return global::BridaNia.Model.Implementation.Enumerations.DesignMode.Default;
         }
       }
 
@@ -484,7 +489,7 @@ namespace ServiceStudio.Model
       /// </summary>
       partial void InitializeDefaultValues()
       {
-        if (DesignMode == Enumerations.DesignMode.Default)
+        if (DesignMode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.Default)
           DesignMode = DesignModeDefaultValue;
       }
       #region Constructors
@@ -771,7 +776,7 @@ namespace ServiceStudio.Model
         {
           // With a single branch in Content mode that branch is the false one, so there is no true
           // branch; in any other case the first branch is the true one.
-          if (DesignMode == Enumerations.DesignMode.Content &&
+          if (DesignMode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.Content &&
               Branches.Count == 1)
             return null;
           // Assumes at least one branch; an empty Branches sequence makes this index throw.
@@ -787,7 +792,7 @@ namespace ServiceStudio.Model
           // otherwise it is the true branch and there is no false one. With two or more branches
           // the second is always the false branch.
           if (Branches.Count == 1)
-            if (DesignMode == Enumerations.DesignMode.Content)
+            if (DesignMode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.Content)
               return Branches[0];
             else
               return null;
@@ -804,7 +809,7 @@ namespace ServiceStudio.Model
       /// </summary>
       IEnumerable<global::BridaNia.Model.Implementation.Enumerations.DesignMode> Interfaces.IWidgetWithDesignMode.ModesAllowed
       {
-        get { return Enumerable.Empty<Enumerations.DesignMode>(); }
+        get { return Enumerable.Empty<global::BridaNia.Model.Implementation.Enumerations.DesignMode>(); }
       }
 
       string Interfaces.IWidgetWithDesignMode.TooltipForMode(global::BridaNia.Model.Implementation.Enumerations.DesignMode? mode)

@@ -57,6 +57,9 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IIfBranchWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIfBranch, ServiceStudio.Model.Interfaces.IIfBranchWidget, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IExpandableWidget, ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>
     {
+      private static List<IPropertyDescriptor> specificProperties;
+      private static List<IPropertyDescriptor> inheritedProperties;
+      private static List<IPropertyDescriptor> propertyCollection;
       public ReferenceIfBranch(WebWidgets.ReferenceIf parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceIfBranch>)parent)
       {
       }
@@ -199,7 +202,7 @@ namespace ServiceStudio.Model
       {
         base.MergeSequencesOrder();
         var fObj = (WebWidgets.ReferenceIfBranch)this.Match.ForeignObject;
-        if (!this.Match.SkipProperty(CollectionIndex.ReferenceIfBranch_ChildWidgets))
+        if (!this.Match.SkipProperty(CollectionIndex.ChildWidgets))
         {
           if (ChildWidgets != null && ChildWidgets.MergeOrderWith(fObj.ChildWidgets))
             OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
@@ -455,7 +458,7 @@ namespace ServiceStudio.Model
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "It's a generated class.")]
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
       {
-        if (collectionIndex == CollectionIndex.ReferenceIfBranch_ChildWidgets)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
           return childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this);
         return base.AcceptsKindInCollection(collectionIndex, childKind);
       }
@@ -464,7 +467,7 @@ namespace ServiceStudio.Model
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "It's a compiled view.")]
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == CollectionIndex.ReferenceIfBranch_ChildWidgets)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
           return _childWidgets;
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
       }
@@ -473,7 +476,7 @@ namespace ServiceStudio.Model
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "It's a compiled view.")]
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
       {
-        if (collectionIndex == CollectionIndex.ReferenceIfBranch_ChildWidgets)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
         {
           if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             _childWidgets.IsReadOnly.MustBeTrue();
@@ -497,7 +500,7 @@ namespace ServiceStudio.Model
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "It's a compiled view.")]
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
       {
-        if (collectionIndex == CollectionIndex.ReferenceIfBranch_ChildWidgets)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
           return Collections.IsEmpty(ChildWidgets);
         return base.ChildCollectionIsEmpty(collectionIndex);
       }
@@ -564,7 +567,7 @@ namespace ServiceStudio.Model
       {
         base.InnerLoadChildren(loader);
         if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-          loader.LoadChildren(this, CollectionIndex.ReferenceIfBranch_ChildWidgets);
+          loader.LoadChildren(this, CollectionIndex.ChildWidgets);
       }
 
       public override void SaveChildren(IXmlSerializer saver)
@@ -609,7 +612,7 @@ namespace ServiceStudio.Model
           if (specificProperties == null) {
             specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
             {
-              new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceIfBranch_ChildWidgets, "ChildWidgets")
+              new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets")
             };
           }
           return specificProperties;

@@ -9,8 +9,6 @@ using ServiceStudio.Import;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using PropertyDescriptorInfo = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo;
 using ModelKey = BridaNia.ObjectKeys.ObjectKey;
-using ModelAPIConstructorAttribute = ServiceStudio.Model.Attributes.ModelAPIConstructorAttribute;
-using OSSerializationConstructorAttribute = ServiceStudio.Model.Attributes.OSSerializationConstructorAttribute;
 
 namespace ServiceStudio.Model
 {
@@ -21,6 +19,34 @@ namespace ServiceStudio.Model
         //
         public sealed partial class ReferenceListBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IListBox
         {
+            private static readonly Func<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode> _selectionModeGetter;
+            private static readonly Func<ReferenceListBox, string> _widthGetter;
+            private static readonly Func<ReferenceListBox, string> _marginLeftGetter;
+            private static readonly Func<ReferenceListBox, string> _marginTopGetter;
+            private static readonly Func<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Func<ReferenceListBox, string> _heightGetter;
+            private static readonly Action<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode> _selectionModeSetter;
+            private static readonly Action<ReferenceListBox, string> _widthSetter;
+            private static readonly Action<ReferenceListBox, string> _marginLeftSetter;
+            private static readonly Action<ReferenceListBox, string> _marginTopSetter;
+            private static readonly Action<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly Action<ReferenceListBox, string> _heightSetter;
+            public static readonly PropertyMetadata SelectionModePropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata HeightPropertyMetadata;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode> SelectionModePropertyDescriptor;
+            public static readonly PropertyDescriptors.WidthPropertyDescriptor<ReferenceListBox> WidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.HorizontalMarginPropertyDescriptor<ReferenceListBox> MarginLeftPropertyDescriptor;
+            public static readonly PropertyDescriptors.VerticalMarginPropertyDescriptor<ReferenceListBox> MarginTopPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceListBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<ReferenceListBox> HeightPropertyDescriptor;
             #region Constructors
 
             /// <summary>

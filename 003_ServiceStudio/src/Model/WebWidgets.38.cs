@@ -29,6 +29,9 @@ namespace ServiceStudio.Model
         public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, IListRecords, IListRecordsWidgetSignature
             
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             
             public ReferenceListRecords(IUndoDeserializer reader)
                 : base(reader)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication.Identity;
 using BridaNia.MetaModel;
 using BridaNia.Model;
@@ -35,6 +35,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
         {
+            private IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> properties;
 
             public Align Align
             {
@@ -77,12 +78,12 @@ namespace ServiceStudio.Model
                 visitor.OnExit(this);
             }
 
-            public override IEnumerable<PropertyDescriptor> Properties
+            public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties
             {
                 // The descriptor list is built once and cached in properties; base descriptors
                 // come first, then this type's, in a fixed order.
                 get =>
-                    properties ??= base.Properties.Concat(new PropertyDescriptor[]
+                    properties ??= base.Properties.Concat(new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]
                     {
                         NamePropertyDescriptor,
                         DescriptionPropertyDescriptor,
@@ -103,7 +104,7 @@ namespace ServiceStudio.Model
             /// Names are matched exactly and case-sensitively against this type's descriptors
             /// first, and unknown names are passed to the base class.
             /// </summary>
-            public override PropertyDescriptor GetPropertyByName(string name)
+            public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name)
             {
                 if (name == NamePropertyDescriptor.Name)
                 {

@@ -16,7 +16,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Metadata;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -25,6 +24,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using BridaNia.RuntimeCommon;
 #pragma warning disable CS1591
 
 namespace ServiceStudio.Model
@@ -36,6 +36,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Image : AbstractTopLevelWidget, IParent<ExtendedProperty>
         {
+            private AbstractExpression _label;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             void SetEffectiveWidth(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason)
             {
                 // Setting an equal value does nothing, so no undo entry and no property update are

@@ -30,8 +30,14 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractInput, IWidgetWithParentEditRecordAndValidation, ISubmittableWidget, IWidgetWithMandatory, ILegacyWidgetWithFormatting
+        public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractInput, IWidgetWithParentEditRecordAndValidation, ISubmittableWidget, IWidgetWithMandatory, ILegacyWidgetWithFormatting, IObjectWithWritableName
         {
+        public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetMaxLengthPropertyDescriptor();
+        public abstract int? GetMaxLength();
+        public abstract void SetMaxLength(int? value);
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected override void OnStartingToDelete()
             {
                 base.OnStartingToDelete();
@@ -196,9 +202,9 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Each expression is visited only when it is set and carries translation resources
                 // of the Sql kind under its property name.
-                if (Variable != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Sql, "Variable", Variable))
+                if (Variable != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Variable", Variable))
                     Variable.ApplyToTextResources(action);
-                if (Mandatory != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Sql, "Mandatory", Mandatory))
+                if (Mandatory != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Mandatory", Mandatory))
                     Mandatory.ApplyToTextResources(action);
             }
 
@@ -216,7 +222,7 @@ namespace ServiceStudio.Model
                 if (reason == RefreshReason.ImportedObject ||
                     reason == RefreshReason.MergedObject)
                     InvalidateLayoutCacheProperties();
-                if (reason == RefreshReason.PropertyChanged)
+                if (reason == RefreshReason.ChangedProperty)
                 {
                     // A width change moves this widget and can shift its neighbours, so the
                     // siblings' layout is invalidated as well as this widget's own cached values.
@@ -288,8 +294,8 @@ namespace ServiceStudio.Model
                                 AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor,
                                 AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor,
                                 AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Widget_OnChange, nameof(OnChange)),
-                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Element_ExtendedProperties, nameof(ExtendedProperties))
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnChange, nameof(OnChange)),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, nameof(ExtendedProperties))
                             };
                         if (propertyCollection == null)
                         {
@@ -377,6 +383,10 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, IAbstractCell
         {
+            private string _height;
+            private BridaNia.Model.Implementation.Enumerations.VerticalAlignment _verticalAlignment;
+            private string _style;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value)
             {

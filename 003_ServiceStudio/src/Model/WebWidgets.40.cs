@@ -8,6 +8,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using Reference = BridaNia.Model.Implementation.Reference<BridaNia.Model.IObjectSignature, ServiceStudio.Model.ReferenceElementSignature>;
 using Widgets = ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {

@@ -20,9 +20,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Visitors;
 using ServiceStudio.WeakReferences;
-using ExtendedPropertiesBehavior = ServiceStudio.Model.Interfaces.ExtendedPropertiesBehavior;
 
 namespace ServiceStudio.Model
 {
@@ -30,6 +28,17 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceRadioButton : AbstractReferenceTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidgetSignature, IRadioButton, IGridChildWidget, IObjectWithSizeProperties
         {
+            private static readonly Func<ReferenceRadioButton, string> _widthGetter;
+            private static readonly Func<ReferenceRadioButton, string> _marginLeftGetter;
+            private static readonly Func<ReferenceRadioButton, string> _marginTopGetter;
+            private static readonly Func<ReferenceRadioButton, EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<ReferenceRadioButton, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Action<ReferenceRadioButton, string> _widthSetter;
+            private static readonly Action<ReferenceRadioButton, string> _marginLeftSetter;
+            private static readonly Action<ReferenceRadioButton, string> _marginTopSetter;
+            private static readonly Action<ReferenceRadioButton, EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<ReferenceRadioButton, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region Custom code
             /// <summary>
             /// A missing text-resource holder yields an empty sequence instead of null.

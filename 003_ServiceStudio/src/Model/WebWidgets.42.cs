@@ -18,6 +18,7 @@ using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
 		public sealed partial class ReferenceTableRecords : AbstractReferenceTable, IWidgetSignature, IWebWidgetSignature, ITableRecordsWidgetSignature, ITableRecords, IParent<ReferenceTableRecordsDataRow>, IParent<ReferenceTableRecordsHeaderRow>  {
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Construction
 			/// <summary>
 			/// This explicit implementation exposes the typed header row through the signature
@@ -359,8 +360,8 @@ namespace ServiceStudio.Model {
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				switch (collectionIndex) {
 					// Start of user code "Particular Collections Accepted Kinds"
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_HeaderRow: return childKind == AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsHeaderRow.Kind>.Instance && childKind.IsAllowedIn(this);
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_DataRow: return childKind == AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsDataRow.Kind>.Instance && childKind.IsAllowedIn(this);
+					case BridaNia.Model.Implementation.CollectionIndex.HeaderRow: return childKind == AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsHeaderRow.Kind>.Instance && childKind.IsAllowedIn(this);
+					case BridaNia.Model.Implementation.CollectionIndex.DataRow: return childKind == AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsDataRow.Kind>.Instance && childKind.IsAllowedIn(this);
 					// End of user code
 					default:
 						// The line count slot accepts any expression kind that is allowed here.
@@ -379,8 +380,8 @@ namespace ServiceStudio.Model {
 				switch(collectionIndex) {
 					// Start of user code "Specific Collections"
 					// End of user code
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_HeaderRow: return _headerRow.ToSSSequence();
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_DataRow: return _dataRow.ToSSSequence();
+					case BridaNia.Model.Implementation.CollectionIndex.HeaderRow: return _headerRow.ToSSSequence();
+					case BridaNia.Model.Implementation.CollectionIndex.DataRow: return _dataRow.ToSSSequence();
 					default:
 						// Start of user code "Property Collections"
 						// End of user code
@@ -393,8 +394,8 @@ namespace ServiceStudio.Model {
 				switch(collectionIndex) {
 					// Start of user code "Specific Collections IsEmpty"
 					// End of user code
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_HeaderRow: return HeaderRow == null;
-					case BridaNia.Model.Implementation.CollectionIndex.ReferenceTableRecords_DataRow: return DataRow == null;
+					case BridaNia.Model.Implementation.CollectionIndex.HeaderRow: return HeaderRow == null;
+					case BridaNia.Model.Implementation.CollectionIndex.DataRow: return DataRow == null;
 					default:
 						// Start of user code "Property Collections IsEmpty"
 						// End of user code

@@ -30,8 +30,14 @@ namespace ServiceStudio.Model
     {
         #region A.1
 
-        public sealed partial class ReferenceTableRecordsDataRow : AbstractReferenceTableRecordsRow, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ITableRecordsDataRow, IParent<ReferenceTableRecordsDataCell>
+        public sealed partial class ReferenceTableRecordsDataRow : AbstractReferenceTableRecordsRow, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ITableRecordsDataRow, IParent<ReferenceTableRecordsDataCell>, IWidgetSignature, IAbstractRow
         {
+            private static readonly Func<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>> _cellsGetter;
+            private static readonly Action<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>> _cellsSetter;
+            public static readonly CollectionMetadata CellsCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// A row with no text resources yields an empty sequence instead of null.
             /// </summary>
@@ -611,7 +617,7 @@ namespace ServiceStudio.Model
             bool ITableRecordsDataRow.IsEmpty { get { return Collections.IsEmpty<ReferenceTableRecordsDataCell>(Cells); } }
         }
 
-        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ITableRecordsHeaderCell
+        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ITableRecordsHeaderCell, IWidgetSignature
         {
             IEnumerable<ITextResource> IWidgetSignature.TextResources { get { return TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); } }
             void IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value) { this.CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value); }

@@ -168,6 +168,12 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class ShowRecord : AbstractSingleRecordTable, IShowRecordWidget, IShowRecordWidgetSignature {
+			private string _style;
+			private string _defaultCaptionStyle;
+			private string _defaultValueStyle;
+			private AbstractRecord _type;
+			private AbstractEntity _masterEntity;
+			private IEnumerable<PropertyDescriptor> properties;
 			
 			// ********************************************************************************
 			// IWIDGET SIGNATURE

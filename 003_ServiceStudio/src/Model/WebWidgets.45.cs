@@ -2,7 +2,6 @@
 
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -14,6 +13,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
@@ -35,6 +36,9 @@ namespace ServiceStudio.Model
 			PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
 
 		{
+			private List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> specificProperties;
+			private List<IPropertyDescriptor> propertyCollection;
 			#region Merge
 
 			internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties)
@@ -75,7 +79,7 @@ namespace ServiceStudio.Model
 
 				// Only the source record's own text resources are visited, and only when it has
 				// translation resources for its public name.
-				if (SourceRecord != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.PublicName, "SourceRecord", this.SourceRecord))
+				if (SourceRecord != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "SourceRecord", this.SourceRecord))
 				{
 					this.SourceRecord.ApplyToTextResources(action);
 				}
@@ -149,7 +153,7 @@ namespace ServiceStudio.Model
 						DefaultValueStylePropertyDescriptor,
 						TypePropertyDescriptor,
 						MasterEntityPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(CollectionIndex.ShowRecordRows, "Rows"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Rows, "Rows"),
 					}
 					);
 				}
@@ -248,7 +252,7 @@ namespace ServiceStudio.Model
 
 			#region IShowRecordWidgetSignature Members
 
-			public BridaNia.Model.AbstractType ElementType
+			public global::ServiceStudio.Model.AbstractType ElementType
 			{
 				get
 				{
@@ -365,19 +369,19 @@ namespace ServiceStudio.Model
 			}
 
 			[DebuggerNonUserCode]
-			public sealed override void Accept(ServiceStudio.Model.Visitors.Visitor visitor)
+			public sealed override void Accept(global::ServiceStudio.Model.Visitor visitor)
 			{
 				visitor.Visit(this);
 			}
 
 			[DebuggerNonUserCode]
-			protected sealed override VisitorResult CallOnEnterOfVisitor(ServiceStudio.Model.Visitors.RecursiveVisitor visitor)
+			protected sealed override VisitorResult CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
 			{
 				return visitor.OnEnter(this);
 			}
 
 			[DebuggerNonUserCode]
-			protected sealed override void CallOnExitOfVisitor(ServiceStudio.Model.Visitors.RecursiveVisitor visitor)
+			protected sealed override void CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveVisitor visitor)
 			{
 				visitor.OnExit(this);
 			}

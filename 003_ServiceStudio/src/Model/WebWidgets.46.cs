@@ -546,11 +546,11 @@ namespace ServiceStudio.Model
                     // also allowed.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_cells.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_cells.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
 
                     // When no system cells are present, the collection is sized for exactly the
@@ -562,7 +562,7 @@ namespace ServiceStudio.Model
                     }
 
                     // Cells coming from the system structure are kept ahead of the loaded ones
-                    DebugExtensions.MustBeTrue(_cells.All(cell => cell.FromSystemStructure));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.All(cell => cell.FromSystemStructure));
                     ISSSequence<ServiceStudio.Model.WebWidgets.ShowRecordCell> systemCells = _cells;
                     // Extra capacity leaves room for the system cells plus the loaded ones, for
                     // example 2 system cells and 5 loaded cells give 7.
@@ -595,7 +595,7 @@ namespace ServiceStudio.Model
                     Cells = Collections.Initialize<ServiceStudio.Model.WebWidgets.ShowRecordCell>(Cells, this, CellsCollectionMetadata, default(int?));
                     // AndCheckResult checks in debug builds that Add returned true, meaning the
                     // cell was not rejected.
-                    DebugExtensions.AndCheckResult(((C5.IList<ServiceStudio.Model.WebWidgets.ShowRecordCell>)Cells).Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ServiceStudio.Model.WebWidgets.ShowRecordCell>)Cells).Add(child));
                 });
                 OnAfterChildAdded(child);
                 // Change notification fires only after the add hooks have run.
@@ -606,7 +606,7 @@ namespace ServiceStudio.Model
             {
                 // The index is read before removal because OnAfterChildRemoved needs the cell's
                 // former position.
-                int indexInParent = DebugExtensions.AndCheckResult(((C5.IList<ServiceStudio.Model.WebWidgets.ShowRecordCell>)Cells).IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ServiceStudio.Model.WebWidgets.ShowRecordCell>)Cells).IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
                 {
                     ((C5.IList<ServiceStudio.Model.WebWidgets.ShowRecordCell>)Cells).RemoveAt(indexInParent);
@@ -647,7 +647,7 @@ namespace ServiceStudio.Model
             }
 
             // CollectionMetadata used to access collection 'Cells'
-            public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ShowRecordRowCells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false, false);
             /// <summary>
             /// These static delegates let the undo system read and restore _cells without going
             /// through the setter, which would record the change again.

@@ -11,6 +11,18 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class TableRecords : AbstractTable, ITableRecordsWidget
 		{
+			private DesignMode _designMode;
+			private string _name;
+			private ListType _type;
+			private AbstractEntity _masterEntity;
+			private bool _showHeader;
+			private string _style;
+			private string _headerStyle;
+			private string _oddLineStyle;
+			private string _evenLineStyle;
+			private TableRecordsHeaderRow _headerRow;
+			private TableRecordsDataRow _dataRow;
+			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			#region Set Methods
 			private void SetDesignMode(DesignMode value, SetReason reason)
 			{
@@ -654,13 +666,13 @@ namespace ServiceStudio.Model
 					// The header-row slot accepts only the header-row kind, compared by reference
 					// to its single instance, and the kind must also allow this table as its
 					// parent.
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTHeaderRow
+					case CollectionIndex.HeaderRow
 					:
 					return (object)childKind == (object)AbstractTableRecordsRowKind<TableRecordsHeaderRow.Kind>.Instance && childKind.IsAllowedIn( this );
 
 					// The data-row slot likewise accepts only the single data-row kind instance,
 					// subject to the same parent check.
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTDataRow
+					case CollectionIndex.DataRow
 					:
 					return (object)childKind == (object)AbstractTableRecordsRowKind<TableRecordsDataRow.Kind>.Instance && childKind.IsAllowedIn( this );
 
@@ -692,11 +704,11 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTHeaderRow
+					case CollectionIndex.HeaderRow
 					:
 					return Collections.ToSSSequence<TableRecordsHeaderRow>(_headerRow);
 
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTDataRow
+					case CollectionIndex.DataRow
 					:
 					return Collections.ToSSSequence<TableRecordsDataRow>(_dataRow);
 
@@ -724,11 +736,11 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTHeaderRow
+					case CollectionIndex.HeaderRow
 					:
 					return HeaderRow == null;
 
-					case CollectionIndex.ListOfWidgetWebWidgetsTableRecordsTRowsOfTableRecordsTDataRow
+					case CollectionIndex.DataRow
 					:
 					return DataRow == null;
 

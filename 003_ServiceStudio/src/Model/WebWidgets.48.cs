@@ -20,7 +20,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
-using BridaNia.Model.Implementation.Collections;
 using static ServiceStudio.Model.Collections;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;

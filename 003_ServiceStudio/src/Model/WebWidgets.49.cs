@@ -235,10 +235,10 @@ namespace ServiceStudio.Model {
                     loader.LoadChildren(this, StartIndexPropertyDescriptor.CollectionIndex);
                 }
                 if (loader.ShouldLoad(HeaderRowCollectionMetadata)) {
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.TableRecordsHeaderRow);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.HeaderRow);
                 }
                 if (loader.ShouldLoad(DataRowCollectionMetadata)) {
-                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.TableRecordsDataRow);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.DataRow);
                 }
             }
 
@@ -287,7 +287,7 @@ namespace ServiceStudio.Model {
             // write is never recorded for undo.
             public override void CleanupReferences(AbstractObject previousObject) {
                 base.CleanupReferences(previousObject);
-                DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
                 if (_type != null && ReferenceEquals(previousObject, _type)) {
                     _type = null;
                 }

@@ -18,6 +18,37 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceContainer
         {
+            private static readonly System.Func<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.Align> _alignGetter;
+            private static readonly System.Func<AbstractReferenceContainer, string> _styleGetter;
+            private static readonly System.Func<AbstractReferenceContainer, string> _widthGetter;
+            private static readonly System.Func<AbstractReferenceContainer, string> _marginLeftGetter;
+            private static readonly System.Func<AbstractReferenceContainer, string> _marginTopGetter;
+            private static readonly System.Func<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly System.Func<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly System.Func<AbstractReferenceContainer, string> _heightGetter;
+            private static readonly System.Func<AbstractReferenceContainer, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter;
+            private static readonly System.Func<AbstractReferenceContainer, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly System.Func<AbstractReferenceContainer, AbstractExpression> _displayGetter;
+            private static readonly System.Action<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.Align> _alignSetter;
+            private static readonly System.Action<AbstractReferenceContainer, string> _styleSetter;
+            private static readonly System.Action<AbstractReferenceContainer, string> _widthSetter;
+            private static readonly System.Action<AbstractReferenceContainer, string> _marginLeftSetter;
+            private static readonly System.Action<AbstractReferenceContainer, string> _marginTopSetter;
+            private static readonly System.Action<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly System.Action<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly System.Action<AbstractReferenceContainer, string> _heightSetter;
+            private static readonly System.Action<AbstractReferenceContainer, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter;
+            private static readonly System.Action<AbstractReferenceContainer, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly System.Action<AbstractReferenceContainer, AbstractExpression> _displaySetter;
+            public static readonly EnumPropertyDescriptor<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor;
+            public static readonly StylePropertyDescriptor<AbstractReferenceContainer> StylePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<AbstractReferenceContainer> DisplayPropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<AbstractReferenceContainer> WidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<AbstractReferenceContainer> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<AbstractReferenceContainer> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<AbstractReferenceContainer, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly NonGridSizePropertyDescriptor<AbstractReferenceContainer> HeightPropertyDescriptor;
 
             /// <summary>
             /// Builds the field accessors, the metadata and the property editor descriptors once

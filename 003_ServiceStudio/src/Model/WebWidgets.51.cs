@@ -12,7 +12,9 @@ namespace ServiceStudio.Model {
         /// Abstract Cell With Column Span Class
         /// </summary>
         public abstract partial class AbstractCellWithColumnSpan: WebWidgets.AbstractCell
-        {    
+        {
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractRow GetParentRow();
+        public abstract int IndexInRowCellsCollection { get; }    
       }
     }
     }

@@ -10,7 +10,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -78,7 +77,7 @@ namespace ServiceStudio.Model
                     // AndCheckResult only checks the bool that Add returns. The child is added
                     // whether or not the check passes, so a duplicate or a rejected add is not
                     // stopped here.
-                    DebugExtensions.AndCheckResult(ChildWidgets.Add((AbstractReferenceTopLevelWidget) child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ChildWidgets.Add((AbstractReferenceTopLevelWidget) child));
                     // Returning here matters: a child matched by this class must not also reach
                     // base.AddChild, or the base class could handle it a second time.
                     return;
@@ -89,7 +88,7 @@ namespace ServiceStudio.Model
                     // way as the child widgets. A container that never gets an extended property
                     // may keep a null sequence.
                     ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
                     return;
                 }
                 base.AddChild(child);
@@ -238,7 +237,7 @@ namespace ServiceStudio.Model
                     // The sequence is created on first use and assigned through the tracked
                     // setter. This is the same pattern as the container's extended properties.
                     ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
                     return;
                 }
                 base.AddChild(child);

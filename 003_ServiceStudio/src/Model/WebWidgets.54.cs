@@ -15,9 +15,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
@@ -47,6 +45,7 @@ public static partial class WebWidgets
 	/// </summary>
 	public abstract partial class AbstractReferenceSingleRecordRow: WebWidgets.AbstractReferenceRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSingleRecordRow, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractRow, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
 	{
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractReferenceSingleRecordRowKind AbstractReferenceSingleRecordRowKind { get; }
 		protected class AbstractReferenceSingleRecordRowScopeCache: WebWidgets.AbstractReferenceRow.AbstractReferenceRowScopeCache
 		{
 			private WebWidgets.AbstractReferenceSingleRecordRow Owner
@@ -105,6 +104,7 @@ public static partial class WebWidgets
 	/// </summary>
 	public abstract partial class AbstractReferenceSingleRecordTable: WebWidgets.AbstractReferenceTable, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSingleRecordTable, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
 	{
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractReferenceSingleRecordTableKind AbstractReferenceSingleRecordTableKind { get; }
 		protected class AbstractReferenceSingleRecordTableScopeCache: WebWidgets.AbstractReferenceTable.AbstractReferenceTableScopeCache
 		{
 			private WebWidgets.AbstractReferenceSingleRecordTable Owner

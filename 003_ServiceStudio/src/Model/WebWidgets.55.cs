@@ -14,7 +14,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using TraceInformation = ServiceStudio.Model.Events.TraceInformation;
 
 namespace ServiceStudio.Model
 {

@@ -5,26 +5,19 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ServiceStudio.Identifiers;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.HtmlModel;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using Nodes = ServiceStudio.Model.ScreensModuleModel.Nodes;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Identifiers;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.Internal.Db;
 
 

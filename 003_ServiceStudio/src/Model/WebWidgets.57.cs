@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using BridaNia.Model;
 using ServiceStudio.Model;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Internal.API;
 
 using ServiceStudio.Import;
 using ServiceStudio.Model.Exceptions;
@@ -65,12 +64,12 @@ namespace ServiceStudio.Model
 			public sealed class FromButtonToReferenceButtonConversion : ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<WebWidgets.Button.FromButtonToReferenceButtonConversion>
 			{
 				#region Kind Overridden Override
-				public override BridaNia.Model.AbstractObjectKind SourceKind
+				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
 				{
 					get { return Button.Kind.Instance; }
 				}
 			
-				public override BridaNia.Model.AbstractObjectKind TargetKind
+				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
 				{
 					get { return ReferenceButton.Kind.Instance; }
 				}
@@ -83,12 +82,12 @@ namespace ServiceStudio.Model
 			public sealed class FromReferenceButtonToButtonConversion : ServiceStudio.Import.AutoRegistryKindConversion<WebWidgets.Button.FromReferenceButtonToButtonConversion>
 			{
 				#region Kind Overridden Override
-				public override BridaNia.Model.AbstractObjectKind SourceKind
+				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
 				{
 					get { return ReferenceButton.Kind.Instance; }
 				}
 			
-				public override BridaNia.Model.AbstractObjectKind TargetKind
+				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
 				{
 					get { return Button.Kind.Instance; }
 				}
@@ -567,7 +566,7 @@ namespace ServiceStudio.Model
 			#endregion
 			
 			#region BridaNiaModel_IObject
-			public override ServiceStudio.Model.Interfaces.IObjectSignature BaseInterface
+			public override global::BridaNia.Model.IObjectSignature BaseInterface
 			{
 				get { return this; }
 			}

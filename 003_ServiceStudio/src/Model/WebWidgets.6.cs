@@ -1,25 +1,30 @@
 using System;
 using System.Collections.Generic;
+using ServiceStudio.Merge;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model;
 #nullable enable
 public static partial class WebWidgets
 {
     public abstract partial class AbstractReferenceContainer
     {
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         /// <summary>
         /// Reads every layout and style attribute straight into the backing fields, so no change
         /// records or property-update events are raised while loading.
         /// </summary>
-        public override void LoadPropertyAttributes(IObjectAttributeReader loader)
+        public override void LoadPropertyAttributes(global::ServiceStudio.Serialization.IObjectAttributeReader loader)
         {
             base.LoadPropertyAttributes(loader);
-            _align = loader.GetEnum<Enumerations.Align>(AlignPropertyMetadata);
+            _align = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.Align>(AlignPropertyMetadata);
             _style = loader.GetString(StylePropertyMetadata);
             _width = loader.GetString(WidthPropertyMetadata);
             _marginLeft = loader.GetString(MarginLeftPropertyMetadata);
             _marginTop = loader.GetString(MarginTopPropertyMetadata);
-            _effectiveWidth = loader.GetEnum<Enumerations.EffectiveWidthType>(EffectiveWidthPropertyMetadata);
-            _effectiveMarginLeft = loader.GetEnum<Enumerations.EffectiveMarginLeftType>(EffectiveMarginLeftPropertyMetadata);
+            _effectiveWidth = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(EffectiveWidthPropertyMetadata);
+            _effectiveMarginLeft = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(EffectiveMarginLeftPropertyMetadata);
             _height = loader.GetString(HeightPropertyMetadata);
             
             // Display can be stored either as an expression element or as a plain attribute; only
@@ -41,7 +46,7 @@ public static partial class WebWidgets
         /// Each attribute is written only when ShouldSave approves it. Keep this list in step with
         /// LoadPropertyAttributes, or a saved value will not be read back.
         /// </summary>
-        public override void SavePropertyAttributes(IXmlSerializer saver)
+        public override void SavePropertyAttributes(global::ServiceStudio.Serialization.IXmlSerializer saver)
         {
             base.SavePropertyAttributes(saver);
             
@@ -90,7 +95,7 @@ public static partial class WebWidgets
             }
         }
 
-        protected override void InnerLoadChildren(IXmlDeserializer loader)
+        protected override void InnerLoadChildren(global::ServiceStudio.Serialization.IXmlDeserializer loader)
         {
             base.InnerLoadChildren(loader);
 
@@ -102,15 +107,15 @@ public static partial class WebWidgets
             }
             if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
             {
-                loader.LoadChildren(this, Model.CollectionIndex.UI_ChildWidgets);
+                loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ChildWidgets);
             }
             if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
             {
-                loader.LoadChildren(this, Model.CollectionIndex.UI_ExtendedProperties);
+                loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
             }
         }
 
-        public override void SaveChildren(IXmlSerializer saver)
+        public override void SaveChildren(global::ServiceStudio.Serialization.IXmlSerializer saver)
         {
             base.SaveChildren(saver);
             
@@ -135,20 +140,20 @@ public static partial class WebWidgets
 
         //Construct properties.
         #region Construct Properties
-        [DebuggerNonUserCode]
+        [global::System.Diagnostics.DebuggerNonUserCode]
         public string HtmlTag
         {
-            [DebuggerNonUserCode]
+            [global::System.Diagnostics.DebuggerNonUserCode]
             get
             {
                 return "div";
             }
         }
 
-        [DebuggerNonUserCode]
+        [global::System.Diagnostics.DebuggerNonUserCode]
         public virtual string[] CssClasses
         {
-            [DebuggerNonUserCode]
+            [global::System.Diagnostics.DebuggerNonUserCode]
             get
             {
                 // Style holds space-separated class names. For example, "a b" gives ["a", "b"].
@@ -159,7 +164,7 @@ public static partial class WebWidgets
         //Methods for obtaining the CSS properties that belong to the widget properties. Needed by CssPropertyDictionary
         #region CSS properties functions
 
-        void ExtraGetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
+        void ExtraGetCssPropertiesFromWidgetProperties(global::ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
         {
             this.FillCssPropertiesFromWidgetVisibility(dictionary);
         }
@@ -168,7 +173,7 @@ public static partial class WebWidgets
         /// The order matters because each parser fills the same dictionary: grid layout first, then
         /// text-align, then height, then visibility.
         /// </summary>
-        public virtual void GetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
+        public virtual void GetCssPropertiesFromWidgetProperties(global::ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
         {
             GridLayout.GetCssPropertiesFromWidgetProperties(dictionary);
             CssParser.ParseTextAlign(Align.ToCssProperty(), dictionary);
@@ -212,7 +217,7 @@ public static partial class WebWidgets
             GridLayout.OnAfterWidgetRemovedFromParent(oldIndexInParent);
         }
 
-        public virtual void GetInheritedCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
+        public virtual void GetInheritedCssPropertiesFromWidgetProperties(global::ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
         {
         }
 
@@ -382,7 +387,7 @@ public static partial class WebWidgets
             }
         }
 
-        protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData?> additionalDataGetter)
+        protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, global::ServiceStudio.Import.IImportAdditionalData?> additionalDataGetter)
         {
             base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 
@@ -404,7 +409,7 @@ public static partial class WebWidgets
         }
 
         //Get list of Widget specific properties
-        protected override List<IPropertyDescriptor> SpecificPropertyCollection
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
         {
             get {
                 // The list is built once on first access and then shared.
@@ -417,15 +422,15 @@ public static partial class WebWidgets
                         EffectiveWidthPropertyDescriptor,
                         EffectiveMarginLeftPropertyDescriptor,
                         HeightPropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor(CollectionIndex.UI_ChildWidgets, nameof(ChildWidgets)),
-                new ChildrenWrapperPropertyDescriptor(CollectionIndex.UI_ExtendedProperties, nameof(ExtendedProperties)),
+                new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, nameof(ChildWidgets)),
+                new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, nameof(ExtendedProperties)),
                     };
                 }
                 return specificProperties;
             }
         }//End Get list of Widget specific properties
 
-        protected override List<IPropertyDescriptor> PropertyCollection
+        protected override List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> PropertyCollection
         {
             get {
                 // Building the list is locked on the type, so concurrent first reads do not build
@@ -455,7 +460,7 @@ public static partial class WebWidgets
         #region Structure calculations
 
         // Cant be defined by interface members.
-        AbstractExpression IWidgetWithVisibility.Visible => Display;
+        global::ServiceStudio.Expressions.AbstractExpression global::ServiceStudio.Model.Interfaces.IWidgetWithVisibility.Visible => Display;
 
         #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

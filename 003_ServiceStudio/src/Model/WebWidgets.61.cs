@@ -8,13 +8,11 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Telemetry;
-using CustomWidgetCommonBehaviors;
 using C5;
 using BridaNia.FrameworkExtensions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
@@ -129,7 +127,7 @@ namespace ServiceStudio.Model {
         /// Decides whether a child may be dropped into a target by deferring to the target's custom
         /// widget descriptor.
         /// </summary>
-        public static bool AllowsChild(IChildWidget child, IDropTarget dropTarget) {
+        public static bool AllowsChild(IChildWidget child, global::ServiceStudio.DragDrop.IDropTarget dropTarget) {
             // The root and targets that are not IWidget never accept children, so the descriptor
             // is never asked about them.
             if (dropTarget.IsRoot || dropTarget is not IWidget realDropTarget)

@@ -1,6 +1,5 @@
 namespace ServiceStudio.Model
 {
-    using Collections = ServiceStudio.Collections;
     using C5;
     using BridaNia.Model;
     using BridaNia.Model.UI;
@@ -22,12 +21,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-    using Nodes = ServiceStudio.Expressions.Nodes;
 
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
-    using IExpressionNode = ServiceStudio.Expressions.Nodes.IExpressionNode;
 
     public static partial class WebWidgets
     {  

@@ -95,17 +95,6 @@ namespace ServiceStudio.Model
                     yield return VisibleCollectionMetadata;
                 }
             }
-            /// <summary>
-            /// Only Visible is yielded here, a subset of ElementsCollectionMetadata, which also
-            /// lists it.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsCollectionMetadata
-            {
-                get
-                {
-                    yield return VisibleCollectionMetadata;
-                }
-            }
             #endregion
         }
 

@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
 
-	using BridaNia.Model.Common;
 	using BridaNia.Model.UI.Web.Widgets;
 
 	partial class WebWidgets

@@ -359,6 +359,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The tag name is a literal string, so renaming the class does not change it.
                 /// </summary>

@@ -12,6 +12,8 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
+    using BridaNia.RuntimeCommon;
+    using static BridaNia.Model.Enumerations.CultureExtensions;
 
 
     public static partial class WebWidgets
@@ -20,6 +22,9 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractReferenceInput : WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation,
                                                                Interfaces.WebWidgetInterfaces.IAbstractInput
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Gets the metadata of the properties whose changes are reported after a merge or a refresh.
             /// </summary>
@@ -208,6 +213,9 @@ namespace ServiceStudio.Model
                                                      IObjectWithExtendedProperties,
                                                      IParent<ReferenceExtendedProperty>
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
             {
                 get
@@ -343,11 +351,11 @@ namespace ServiceStudio.Model
                     // also accepted.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
-                        DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
                     }
                     else
                     {
-                        DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }
                     // An empty collection is replaced by a fresh sequence owned by this row with
                     // the requested capacity.
@@ -360,7 +368,7 @@ namespace ServiceStudio.Model
                         // A non-empty collection at this point may only hold items from the system
                         // structure; they are carried over into the new sequence so the load
                         // appends after them instead of discarding them.
-                        DebugExtensions.MustBeTrue(_extendedProperties.All(x => x.FromSystemStructure));
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.All(x => x.FromSystemStructure));
                         var oldExtendedProperties = _extendedProperties;
                         // Capacity is the expected load count plus the system-structure items
                         // already present, so re-adding them does not force a regrowth. For
@@ -665,6 +673,7 @@ namespace ServiceStudio.Model
         }
         public abstract partial class AbstractReferenceSingleRecordCell : WebWidgets.AbstractReferenceCellWithColumnAndRowSpan, BridaNia.Model.UI.IWidgetSignature, Interfaces.WebWidgetInterfaces.IAbstractSingleRecordCell
         {
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
             {
                 get

@@ -6,11 +6,11 @@ using System.Drawing;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using C5 = BridaNia.C5;
+using C5 = global::C5;
 using RuntimeCommon = BridaNia.RuntimeCommon;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -70,6 +70,7 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : AbstractSubmitWidgetKind<Link.Kind>
 			{
+				private static readonly Icon _icon;
 				public override string TagName { get { return "WebWidgets.Link"; } }
 				public override string DisplayName { get { return "Link"; } }
 				public override Icon Icon { get { return _icon; } }

@@ -233,17 +233,6 @@ public static partial class WebWidgets
                 yield break;
             }
         }
-
-        /// <summary>
-        /// Lists every collection that carries metadata for this widget: text resources, child
-        /// widgets, then the shared widget metadata collection. The child widgets collection here
-        /// is the same one GetCollectionMetadata reports for most types.
-        /// </summary>
-        internal override IEnumerable<CollectionMetadata> GetMetadataCollectionMetadata() {
-            yield return AbstractObject.TextResourcesCollectionMetadata;
-            yield return WebWidgets.PlaceholderArgument.ChildWidgetsCollectionMetadata;
-            yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-        }
     }
 }
 }

@@ -12,7 +12,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using CustomWidgetCommonBehaviors;
 
 
 

@@ -23,13 +23,6 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.PluginAPI.Commands;
-using SelfClosingTagElement = ServiceStudio.Model.HtmlModel.SelfClosingTagElement;
-using ProcessingInstruction = ServiceStudio.Model.HtmlModel.ProcessingInstruction;
-using ClosingTagElement = ServiceStudio.Model.HtmlModel.ClosingTagElement;
-using OpeningTagElement = ServiceStudio.Model.HtmlModel.OpeningTagElement;
-using ContentObject = ServiceStudio.Model.Interfaces.ContentObject;
-using Widget = ServiceStudio.Model.Interfaces.Widget;
-using Window = ServiceStudio.Model.Interfaces.Window;
 using Container = ServiceStudio.Model.StylingModel.Container;
 using BridaNia.SOAP.Introspection;
 

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using C5;
-using BridaNia.C5;
+using C5;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
@@ -86,134 +86,6 @@ DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
 private void RemoveChild(ReferenceExtendedProperty child) {
 int indexInParent = ExtendedProperties.IndexOf(child);
 ExtendedProperties.RemoveAt(indexInParent);
-}
-/// <summary>
-/// This maps a requested element type to the collections of this link that can hold it. The match
-/// is by exact type equality, not by assignability, so a subclass or derived interface of a listed
-/// type falls through to the last branch and yields nothing. This is an iterator, so no branch runs
-/// until the caller enumerates the result.
-/// </summary>
-protected override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> GetContainedCollectionsForType<Type>() {
-if (typeof(Type) == typeof(AbstractWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICustomObject)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInlineExpressionWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
-yield return ExtendedPropertiesCollectionMetadata;
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDefaultValue)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-yield return ExtendedPropertiesCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerPlaceholderWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.ReferenceImage)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.ReferencePlaceholder)) {
-yield return ChildWidgetsCollectionMetadata;
-} else {
-CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-yield break;
-}
-}
-/// <summary>
-/// This mirrors the generic mapping above, but it does not match it branch for branch.
-/// IIntermediateObject yields only ExtendedProperties here. IObjectWithDefaultValue has no branch,
-/// so it reaches the final branch and yields nothing. Keep this in mind before treating the two
-/// methods as interchangeable.
-/// </summary>
-protected override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> GetContainedCollectionsForTypeNonGeneric<Type>() {
-if (typeof(Type) == typeof(AbstractWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICustomObject)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInlineExpressionWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
-yield return ExtendedPropertiesCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-yield return ExtendedPropertiesCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerPlaceholderWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.ReferenceImage)) {
-yield return ChildWidgetsCollectionMetadata;
-} else if (typeof(Type) == typeof(ServiceStudio.Model.WebWidgets.ReferencePlaceholder)) {
-yield return ChildWidgetsCollectionMetadata;
-} else {
-CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-yield break;
-}
-}
-/// <summary>
-/// This is the full list of collections the link owns. It includes the shared text resources
-/// collection from AbstractObject, which none of the per-type mappings return.
-/// </summary>
-protected override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> ContainedCollections {
-get {
-yield return AbstractObject.TextResourcesCollectionMetadata;
-yield return ChildWidgetsCollectionMetadata;
-yield return ExtendedPropertiesCollectionMetadata;
-}
 }
 }
 public sealed partial class ReferenceEmailWebBlockInstance : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailWebBlockInstance, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractWebBlockInstance, ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IServerPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget

@@ -9,7 +9,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ManagedInterfaces = ServiceStudio.Model.Interfaces;
-using System.Collections.Generic.New;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -37,6 +37,9 @@ namespace ServiceStudio.Model
         /// <remarks>Generated class, code inside regions will be preserved.</remarks>
         public abstract partial class AbstractReferenceSingleRecordCell : AbstractReferenceCellWithColumnAndRowSpan, IWidgetSignature, IAbstractSingleRecordCell, ILegacyWidgetWithFormatting
 		{
+			private static readonly Func<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> _typeGetter;
+			private static readonly Action<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> _typeSetter;
+			public static readonly EnumPropertyDescriptor<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> TypePropertyDescriptor;
 
 			#region Initialization
 

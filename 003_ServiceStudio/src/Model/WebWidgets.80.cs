@@ -13,7 +13,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.Model.UI;
-using ServiceStudio.Collections;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Actions;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Model.PropertyDescriptors;
 #region Namespaces
@@ -119,6 +118,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractReferenceServerWebWidgetKind <ReferencePlaceholderArgument.Kind >
             {
+                private static readonly Icon _icon;
                 #region Constructor
 
                 /// <summary>

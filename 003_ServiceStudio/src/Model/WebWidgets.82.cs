@@ -3,7 +3,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Help;
 using ServiceStudio.Model.HtmlModel;
 using System.Linq;
 using ServiceStudio.Scope;
@@ -12,7 +11,6 @@ using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using StringType = ServiceStudio.Model.PropertyDescriptors.StringType;
 
 namespace ServiceStudio.Model
 {

@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Common;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
@@ -19,26 +18,21 @@ using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Visitors;
-using BridaNia.Model.IO;
-using ServiceStudio.Model.HtmlModel;
+using global::ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Properties;
-using ServiceStudio.Undo;
+using global::ServiceStudio.Undo;
 using ServiceStudio;
 using BridaNia.Model;
-using BridaNia.Model.Common;
-using BridaNia.Model.Plugins;
+using global::BridaNia.Model.Plugins;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.UserSettings;
-using BridaNia.Model.IO.Logic;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI.Web.Widgets;
-using C5;
+using global::C5;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Service.Web.Http;
@@ -103,270 +97,7 @@ namespace ServiceStudio.Model
                 }
             }
             
-            /// <summary>
-            /// This returns the collections to search for elements of the requested type when
-            /// looking at actions. Each branch tests for exact type equality rather than
-            /// assignability. A type that only implements or derives from a listed type matches no
-            /// branch. The first matching branch yields its collections and stops. Because this is
-            /// an iterator, nothing runs, including the fallback check, until the result is
-            /// enumerated.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> GetActionsCollections<Type>()
-            {
-                if (typeof(Type) == typeof(AbstractWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ICustomObject))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IHtmlElementWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IIfWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IInlineExpressionWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                // IIntermediateObject items are looked up in extended properties only, not among
-                // child widgets.
-                if (typeof(Type) == typeof(IIntermediateObject))
-                {
-                    yield return ExtendedPropertiesCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithWritableName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IPlaceholderWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IReferedByName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                // Only for IReferenceElement does the cell search both collections. It visits
-                // child widgets before extended properties, so callers see elements in that order.
-                if (typeof(Type) == typeof(IReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield return ExtendedPropertiesCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IServerPlaceholderWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWatchable))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IAbstractTable))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ReferenceImage))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ReferencePlaceholder))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                
-                // When no branch matches, no collections are produced. The type is then passed to
-                // CheckIfTypeIsInTypesForESpaceElementSelector. This call runs only when the
-                // sequence is enumerated, and only after every listed type has been ruled out.
-                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-            }
             
-            /// <summary>
-            /// This is the property-side lookup for header cells. It follows the same exact-type,
-            /// first-match rules as the actions lookup. Unlike the actions lookup, it also handles
-            /// IObjectWithDefaultValue. It also returns two collections for IIntermediateObject.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> GetPropertyCollections<Type>()
-            {
-                if (typeof(Type) == typeof(AbstractWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ICustomObject))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IHtmlElementWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IIfWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IInlineExpressionWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                // For IIntermediateObject the property search returns extended properties first
-                // and then child widgets. The actions search, by contrast, returns extended
-                // properties alone.
-                if (typeof(Type) == typeof(IIntermediateObject))
-                {
-                    yield return ExtendedPropertiesCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithDefaultValue))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IObjectWithWritableName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IPlaceholderWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IReferedByName))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield return ExtendedPropertiesCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IServerPlaceholderWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWatchable))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IWidget))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(IAbstractTable))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ReferenceImage))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                if (typeof(Type) == typeof(ReferencePlaceholder))
-                {
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield break;
-                }
-                
-                // Unlisted types yield nothing here and fall through to the selector check once
-                // the sequence is enumerated.
-                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-            }
         }
         
         /// <summary>

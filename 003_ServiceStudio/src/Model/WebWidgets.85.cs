@@ -13,7 +13,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using C5;
 using ServiceStudio.Commands;
 using BridaNia.RuntimeCommon;
-using PluginExpressionModel = ServiceStudio.PluginAPI.Model.ExpressionModel;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 

@@ -252,25 +252,6 @@ namespace ServiceStudio.Model
                     AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            /// <inheritdoc/>
-            public override IEnumerable<CollectionMetadata> GetAllCollectionsMetadata()
-            {
-                // TextResources is listed only here. No typed lookup in this class returns it, so
-                // a caller that needs every collection must use this method.
-                yield return AbstractObject.TextResourcesCollectionMetadata;
-                // The order is fixed: TextResources, Rows, ExtendedProperties, Metadata,
-                // SourceRecord. Any caller that walks these in sequence sees that order.
-                yield return ShowRecord.RowsCollectionMetadata;
-                // ExtendedProperties is defined on AbstractTable and is inherited through the
-                // single-record table base.
-                yield return AbstractTable.ExtendedPropertiesCollectionMetadata;
-                // Metadata is defined on AbstractNonReferenceWidget. Among the typed lookups, only
-                // IIntermediateObject returns it.
-                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                // SourceRecord is listed only here. Neither typed lookup returns it for any
-                // requested type.
-                yield return ShowRecord.SourceRecordCollectionMetadata;
-            }
         }
         #endregion
         #endregion

@@ -17,6 +17,32 @@ namespace ServiceStudio.Model {
 
 	public static partial class WebWidgets {
 		public abstract partial class AbstractTable : AbstractTopLevelWidget {
+        public abstract global::ServiceStudio.Model.WebWidgets.AbstractRow AddEmptyRow();
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.WebWidgets.AbstractRow> AllRows { get; }
+            private static readonly Func<AbstractTable, string> _cellHeightGetter;
+            private static readonly Func<AbstractTable, int?> _cellSpacingGetter;
+            private static readonly Func<AbstractTable, string> _widthGetter;
+            private static readonly Func<AbstractTable, string> _marginLeftGetter;
+            private static readonly Func<AbstractTable, string> _marginTopGetter;
+            private static readonly Func<AbstractTable, EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<AbstractTable, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Func<AbstractTable, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Action<AbstractTable, string> _cellHeightSetter;
+            private static readonly Action<AbstractTable, int?> _cellSpacingSetter;
+            private static readonly Action<AbstractTable, string> _widthSetter;
+            private static readonly Action<AbstractTable, string> _marginLeftSetter;
+            private static readonly Action<AbstractTable, string> _marginTopSetter;
+            private static readonly Action<AbstractTable, EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<AbstractTable, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly Action<AbstractTable, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata CellHeightPropertyMetadata;
+            public static readonly PropertyMetadata CellSpacingPropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
 
             #region PropertyDescriptors
 

@@ -11,13 +11,11 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Data;
 using BridaNia.Internal.Db;
 using ServiceStudio.Undo;
-using ServiceStudio.Collections;
-using ServiceStudio.Serialization;
+using global::ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTypes;
-using ServiceStudio.DragDrop;
+using global::ServiceStudio.DragDrop;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using TableRecordsRow = ServiceStudio.Model.WebWidgets.TableRecordsRow;
 using TableRecordsHeaderRow = ServiceStudio.Model.WebWidgets.TableRecordsHeaderRow;
@@ -26,7 +24,6 @@ using TableRecordsHeaderCell = ServiceStudio.Model.WebWidgets.TableRecordsHeader
 using Assignment = BridaNia.Model.Logic.Assignment;
 using Call = BridaNia.Model.Logic.Call;
 using ExtendedProperty = ServiceStudio.Model.HtmlModel.ExtendedProperty;
-using ListRecords = ServiceStudio.Model.WebWidgets.ListRecords;
 using TableRecords = ServiceStudio.Model.WebWidgets.TableRecords;
 using BridaNia.RuntimeCommon;
 using PluginAPI = ServiceStudio.PluginAPI;
@@ -35,7 +32,6 @@ using ServiceStudio.Scope;
 using BridaNia.Internal.Db;
 using WebWidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Identifiers;
 
 namespace ServiceStudio.Model
 {

@@ -27,6 +27,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractContainer : WebWidgets.AbstractTopLevelWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, IWidgetWithVisibility, ITopLevelWebWidgetParent, IObjectWithSizeProperties, IObjectWithWritableName, IBuiltinWidget
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             protected AbstractContainer(IUndoDeserializer reader)
                 : base(reader)
             {
@@ -366,7 +369,7 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (Display != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Inline, "Display", Display))
+                if (Display != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Display", Display))
                     Display.ApplyToTextResources(action);
             }
 
@@ -376,7 +379,7 @@ namespace ServiceStudio.Model
                 // grid, so they are always recomputed.
                 if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
                     InvalidateLayoutCacheProperties();
-                else if (reason == RefreshReason.PropertyChanged)
+                else if (reason == RefreshReason.ChangedProperty)
                 {
                     // A width change can alter the placement of siblings, so they are invalidated
                     // as well. A change to the left margin affects only this widget's effective

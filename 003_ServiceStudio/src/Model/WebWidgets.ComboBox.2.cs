@@ -10,6 +10,50 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IComboBoxWidget, ServiceStudio.Model.Interfaces.ISubmittableWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVariables, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.IWidgetWithMandatory, ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.Legacy.IComboBox, ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
         {
+            private static readonly Func<ComboBox, string> _nameGetter;
+            private static readonly Func<ComboBox, AbstractAttribute> _sourceAttributeParentGetter;
+            private static readonly Func<ComboBox, PreviousValue> _previousSourceAttributeParentValueGetter;
+            private static readonly Func<ComboBox, AbstractAttribute> _sourceAttributeGetter;
+            private static readonly Func<ComboBox, PreviousValue> _previousSourceAttributeValueGetter;
+            private static readonly Func<ComboBox, AbstractNamedRecord> _sourceAttributeRecordGetter;
+            private static readonly Func<ComboBox, PreviousValue> _previousSourceAttributeRecordValueGetter;
+            private static readonly Func<ComboBox, AbstractNamedRecord> _sourceIdentifierAttributeRecordGetter;
+            private static readonly Func<ComboBox, PreviousValue> _previousSourceIdentifierAttributeRecordValueGetter;
+            private static readonly Func<ComboBox, AbstractAttribute> _sourceIdentifierAttributeParentGetter;
+            private static readonly Func<ComboBox, AbstractAttribute> _sourceIdentifierAttributeGetter;
+            private static readonly Func<ComboBox, PreviousValue> _previousSourceIdentifierAttributeValueGetter;
+            private static readonly Func<ComboBox, string> _widthGetter;
+            private static readonly Func<ComboBox, string> _marginLeftGetter;
+            private static readonly Func<ComboBox, string> _marginTopGetter;
+            private static readonly Func<ComboBox, EffectiveWidthType> _effectiveWidthGetter;
+            private static readonly Func<ComboBox, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+            private static readonly Func<ComboBox, ISSSequence<SpecialListEntry>> _specialListGetter;
+            private static readonly Func<ComboBox, AbstractExpression> _variableGetter;
+            private static readonly Func<ComboBox, AbstractExpression> _mandatoryGetter;
+            private static readonly Func<ComboBox, AbstractExpression> _sourceRecordListGetter;
+            private static readonly Func<ComboBox, AbstractExpression> _specialVariableGetter;
+            private static readonly Action<ComboBox, string> _nameSetter;
+            private static readonly Action<ComboBox, AbstractAttribute> _sourceAttributeParentSetter;
+            private static readonly Action<ComboBox, PreviousValue> _previousSourceAttributeParentValueSetter;
+            private static readonly Action<ComboBox, AbstractAttribute> _sourceAttributeSetter;
+            private static readonly Action<ComboBox, PreviousValue> _previousSourceAttributeValueSetter;
+            private static readonly Action<ComboBox, AbstractNamedRecord> _sourceAttributeRecordSetter;
+            private static readonly Action<ComboBox, PreviousValue> _previousSourceAttributeRecordValueSetter;
+            private static readonly Action<ComboBox, AbstractNamedRecord> _sourceIdentifierAttributeRecordSetter;
+            private static readonly Action<ComboBox, PreviousValue> _previousSourceIdentifierAttributeRecordValueSetter;
+            private static readonly Action<ComboBox, AbstractAttribute> _sourceIdentifierAttributeParentSetter;
+            private static readonly Action<ComboBox, AbstractAttribute> _sourceIdentifierAttributeSetter;
+            private static readonly Action<ComboBox, PreviousValue> _previousSourceIdentifierAttributeValueSetter;
+            private static readonly Action<ComboBox, string> _widthSetter;
+            private static readonly Action<ComboBox, string> _marginLeftSetter;
+            private static readonly Action<ComboBox, string> _marginTopSetter;
+            private static readonly Action<ComboBox, EffectiveWidthType> _effectiveWidthSetter;
+            private static readonly Action<ComboBox, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
+            private static readonly Action<ComboBox, ISSSequence<SpecialListEntry>> _specialListSetter;
+            private static readonly Action<ComboBox, AbstractExpression> _variableSetter;
+            private static readonly Action<ComboBox, AbstractExpression> _mandatorySetter;
+            private static readonly Action<ComboBox, AbstractExpression> _sourceRecordListSetter;
+            private static readonly Action<ComboBox, AbstractExpression> _specialVariableSetter;
             #region Init
             // The static constructor runs once, before any ComboBox is created or any static
             // member is read. Every instance property reads and writes through the getter and

@@ -34,6 +34,7 @@ namespace ServiceStudio.Model
 						ServiceStudio.PluginAPI.Model.IModelObjectWithName,
 						ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
 				{
+						private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 						#region SourceAttribute
 
 						// Links a new source attribute and records the old one as a broken
@@ -851,7 +852,7 @@ namespace ServiceStudio.Model
 				// asserts that invariant.
 				if (PreviousSourceAttributeParentValue != null && PropertyIsUserVisible(SourceAttributeParentPropertyDescriptor))
 				{
-						DebugExtensions.MustNotBeSet(SourceAttributeParent);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttributeParent);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributeParentPropertyDescriptor,
 								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributeParentPropertyDescriptor.GetDisplayName(this),
@@ -862,7 +863,7 @@ namespace ServiceStudio.Model
 				// replaced.
 				if (PreviousSourceAttributeValue != null && PropertyIsUserVisible(SourceAttributePropertyDescriptor))
 				{
-						DebugExtensions.MustNotBeSet(SourceAttribute);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttribute);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributePropertyDescriptor,
 								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributePropertyDescriptor.GetDisplayName(this),
@@ -871,7 +872,7 @@ namespace ServiceStudio.Model
 				}
 				if (PreviousSourceAttributeRecordValue != null && PropertyIsUserVisible(SourceAttributeRecordPropertyDescriptor))
 				{
-						DebugExtensions.MustNotBeSet(SourceAttributeRecord);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttributeRecord);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributeRecordPropertyDescriptor,
 								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributeRecordPropertyDescriptor.GetDisplayName(this),
@@ -880,7 +881,7 @@ namespace ServiceStudio.Model
 				}
 				if (PreviousSourceIdentifierAttributeRecordValue != null && PropertyIsUserVisible(SourceIdentifierAttributeRecordPropertyDescriptor))
 				{
-						DebugExtensions.MustNotBeSet(SourceIdentifierAttributeRecord);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceIdentifierAttributeRecord);
 						addMessage(new Verify.VerifyMessage(this, SourceIdentifierAttributeRecordPropertyDescriptor,
 								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceIdentifierAttributeRecordPropertyDescriptor.GetDisplayName(this),
@@ -889,7 +890,7 @@ namespace ServiceStudio.Model
 				}
 				if (PreviousSourceIdentifierAttributeValue != null && PropertyIsUserVisible(SourceIdentifierAttributePropertyDescriptor))
 				{
-						DebugExtensions.MustNotBeSet(SourceIdentifierAttribute);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceIdentifierAttribute);
 						addMessage(new Verify.VerifyMessage(this, SourceIdentifierAttributePropertyDescriptor,
 								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceIdentifierAttributePropertyDescriptor.GetDisplayName(this),

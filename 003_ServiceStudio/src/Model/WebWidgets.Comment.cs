@@ -30,6 +30,7 @@ namespace ServiceStudio.Model {
 
 			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind, IWidgetKind, IDraggableType
 			{
+				private static readonly Icon _icon;
 				public override string TagName => "WebWidgets.Comment";
 
 				public override string DisplayName => "Comment";

@@ -10,11 +10,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
-using ServiceStudio.Collections;
-using ServiceStudio.Model.Exceptions;
+using global::ServiceStudio.Model.Exceptions;
 using static ServiceStudio.Model.Filter;
 using System.Diagnostics.Contracts;
 using ServiceStudio.Model.Interfaces;
@@ -190,7 +188,7 @@ namespace ServiceStudio.Model
                 obj => obj.Display,
                 null,
                 null,
-                CollectionIndex.Collection223,
+                CollectionIndex.Display,
                 DisplayPropertyMetadata,
                 false
                 );
@@ -206,7 +204,7 @@ namespace ServiceStudio.Model
             // Collection223 must match the index given to DisplayPropertyDescriptor, or
             // GetExpressionCollectionId and the descriptor would disagree on where the expression
             // lives.
-            public static readonly CollectionMetadata DisplayCollectionMetadata = new CollectionMetadata(CollectionIndex.Collection223, "Display", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata DisplayCollectionMetadata = new CollectionMetadata(CollectionIndex.Display, "Display", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion
 
@@ -477,7 +475,7 @@ namespace ServiceStudio.Model
 
             // Child widgets are stored under Collection112 with the element name "Widgets", and
             // entries must be of AbstractTopLevelWidgetKind.
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.Collection112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
             private ISSSequence<AbstractTopLevelWidget> _childWidgets;
             private static readonly Func<AbstractContainer, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
@@ -489,7 +487,7 @@ namespace ServiceStudio.Model
 
             // Custom attributes are stored under Collection108 with entries of
             // ExtendedProperty.Kind.
-            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.Collection108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             private ISSSequence<ExtendedProperty> _extendedProperties;
             private static readonly Func<AbstractContainer, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = obj => obj._extendedProperties;

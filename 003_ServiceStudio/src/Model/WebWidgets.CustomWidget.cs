@@ -19,6 +19,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model;
 public static partial class WebWidgets
 {
@@ -39,7 +40,7 @@ public static partial class WebWidgets
             {
                 OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved);
             }
-            if (!Match.SkipProperty(CollectionIndex.CustomWidget_ChildPlaceholders) && _childPlaceholders != null && ChildPlaceholders.MergeOrderWith(foreignObject.ChildPlaceholders))
+            if (!Match.SkipProperty(CollectionIndex.ChildPlaceholders) && _childPlaceholders != null && ChildPlaceholders.MergeOrderWith(foreignObject.ChildPlaceholders))
             {
                 OnCollectionUpdate(ChildPlaceholdersCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -47,7 +48,7 @@ public static partial class WebWidgets
             {
                 OnCollectionUpdate(EventHandlersCollectionMetadata, UpdateReason.ChildMoved);
             }
-            if (!Match.SkipProperty(CollectionIndex.Widget_ExtendedProperties) && _extendedProperties != null && ExtendedProperties.MergeOrderWith(foreignObject.ExtendedProperties))
+            if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) && _extendedProperties != null && ExtendedProperties.MergeOrderWith(foreignObject.ExtendedProperties))
             {
                 OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -79,9 +80,9 @@ public static partial class WebWidgets
             return collectionIndex switch
             {
                 CollectionIndex.CustomWidget_SelectableProperties => childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this),
-                CollectionIndex.CustomWidget_ChildPlaceholders => childKind == CustomPlaceholderWidget.Kind.Instance && childKind.IsAllowedIn(this),
+                CollectionIndex.ChildPlaceholders => childKind == CustomPlaceholderWidget.Kind.Instance && childKind.IsAllowedIn(this),
                 CollectionIndex.Widget_Events => childKind == WebWidgetEvents.EventHandler.Kind.Instance && childKind.IsAllowedIn(this),
-                CollectionIndex.Widget_ExtendedProperties => childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this),
+                CollectionIndex.ExtendedProperties => childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this),
                 _ => base.AcceptsKindInCollection(collectionIndex, childKind),
             };
         }
@@ -95,9 +96,9 @@ public static partial class WebWidgets
             return collectionIndex switch
             {
                 CollectionIndex.CustomWidget_SelectableProperties => _customProperties,
-                CollectionIndex.CustomWidget_ChildPlaceholders => _childPlaceholders,
+                CollectionIndex.ChildPlaceholders => _childPlaceholders,
                 CollectionIndex.Widget_Events => _eventHandlers,
-                CollectionIndex.Widget_ExtendedProperties => _extendedProperties,
+                CollectionIndex.ExtendedProperties => _extendedProperties,
                 _ => base.TryGetChildCollection(collectionIndex, skipUnloadedObjects),
             };
         }
@@ -136,7 +137,7 @@ public static partial class WebWidgets
                         _customProperties.AddAll(existingCollection);
                     }
                     break;
-                case CollectionIndex.CustomWidget_ChildPlaceholders:
+                case CollectionIndex.ChildPlaceholders:
                     // The same read-only check as for custom properties applies to placeholders.
                     if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _childPlaceholders.IsReadOnly.MustBeTrue();
@@ -176,7 +177,7 @@ public static partial class WebWidgets
                         _eventHandlers.AddAll(existingCollection);
                     }
                     break;
-                case CollectionIndex.Widget_ExtendedProperties:
+                case CollectionIndex.ExtendedProperties:
                     // The same read-only check applies to extended properties.
                     if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _extendedProperties.IsReadOnly.MustBeTrue();
@@ -210,9 +211,9 @@ public static partial class WebWidgets
             return collectionIndex switch
             {
                 CollectionIndex.CustomWidget_SelectableProperties => CustomProperties.IsEmpty(),
-                CollectionIndex.CustomWidget_ChildPlaceholders => ChildPlaceholders.IsEmpty(),
+                CollectionIndex.ChildPlaceholders => ChildPlaceholders.IsEmpty(),
                 CollectionIndex.Widget_Events => EventHandlers.IsEmpty(),
-                CollectionIndex.Widget_ExtendedProperties => ExtendedProperties.IsEmpty(),
+                CollectionIndex.ExtendedProperties => ExtendedProperties.IsEmpty(),
                 _ => base.ChildCollectionIsEmpty(collectionIndex),
             };
         }

@@ -8,7 +8,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-using IReferedInScopeAttribute = ServiceStudio.Model.Attributes.IReferedInScopeAttribute;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
@@ -21,6 +20,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractTableKind<Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName { get { return "WebWidgets.TableRecords"; } }
                 public override string DisplayName { get { return "Table Records"; } }
                 public override Icon Icon { get { return Icon.TableRecords; } }

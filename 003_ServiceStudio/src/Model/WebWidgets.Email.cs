@@ -10,7 +10,6 @@ using ServiceStudioModel = ServiceStudio.Model;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
-using BridaNia.Model.Common;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

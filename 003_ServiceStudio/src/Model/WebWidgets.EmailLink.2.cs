@@ -5,8 +5,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.DebugExtensions;
-using ServiceStudio.Model.Interfaces;
+using global::ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -16,7 +15,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using Nodes = ServiceStudio.Model.Nodes;
 using Collections = ServiceStudio.Utils.GenericCollections;
-using ModelAPIConstructorAttribute = ServiceStudio.Model.ModelChanges.ModelAPIConstructorAttribute;
 using AbstractExpression = ServiceStudio.Expressions.AbstractExpression;
 using ExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<ServiceStudio.Model.WebWidgets.EmailLink>;
 
@@ -25,6 +23,29 @@ using ExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.Exp
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class EmailLink : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>, IParent<ServiceStudio.Model.WebWidgetEvents.EmailLinkOnClick> {
+            private AbstractExpression _visible;
+            private static readonly Func<EmailLink, string> _nameGetter;
+            private static readonly Func<EmailLink, string> _styleGetter;
+            private static readonly Func<EmailLink, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter;
+            private static readonly Func<EmailLink, WebWidgetEvents.EmailLinkOnClick> _onClickGetter;
+            private static readonly Func<EmailLink, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Func<EmailLink, AbstractExpression> _visibleGetter;
+            private static readonly Action<EmailLink, string> _nameSetter;
+            private static readonly Action<EmailLink, string> _styleSetter;
+            private static readonly Action<EmailLink, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter;
+            private static readonly Action<EmailLink, WebWidgetEvents.EmailLinkOnClick> _onClickSetter;
+            private static readonly Action<EmailLink, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+            private static readonly Action<EmailLink, AbstractExpression> _visibleSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly PropertyMetadata VisiblePropertyMetadata;
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
+            public static readonly CollectionMetadata OnClickCollectionMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly CollectionMetadata VisibleCollectionMetadata;
+            public static readonly NamePropertyDescriptor<EmailLink> NamePropertyDescriptor;
+            public static readonly StylePropertyDescriptor<EmailLink> StylePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor VisiblePropertyDescriptor;
             private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)108;
             private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)112;
             private const BridaNia.Model.Implementation.CollectionIndex OnClickCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)113;
@@ -127,7 +148,7 @@ namespace ServiceStudio.Model {
                         // Before load, the collection must still be the read-only empty
                         // placeholder set by the constructor, unless the feature flag allows a
                         // collection that may already hold system objects.
-                        DebugExtensions.MustBeTrue(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? (_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)) : _extendedProperties.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? (_extendedProperties.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)) : _extendedProperties.IsReadOnly);
                         if (Collections.IsEmpty(_extendedProperties))
                         {
                             this._extendedProperties = Collections.CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity);
@@ -137,7 +158,7 @@ namespace ServiceStudio.Model {
                             // A non-empty collection at load time may only contain objects from
                             // the system structure; they are kept and the loaded items are added
                             // after them.
-                            DebugExtensions.MustBeTrue(this._extendedProperties.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._extendedProperties.All(x => x.FromSystemStructure));
                             var originalCollection = this._extendedProperties;
                             // Capacity covers both the loaded items and the ones already present,
                             // e.g. 5 loaded plus 2 system objects gives a capacity of 7.
@@ -146,7 +167,7 @@ namespace ServiceStudio.Model {
                         }
                         break;
                     case ChildWidgetsCollectionIndex:
-                        DebugExtensions.MustBeTrue(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? (_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)) : _childWidgets.IsReadOnly);
+                        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? (_childWidgets.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)) : _childWidgets.IsReadOnly);
                         if (Collections.IsEmpty(_childWidgets))
                         {
                             this._childWidgets = Collections.CreateSSSequence<AbstractTopLevelWidget>(this, ChildWidgetsCollectionMetadata, capacity);
@@ -155,7 +176,7 @@ namespace ServiceStudio.Model {
                         {
                             // Same rule as for extended properties: items present before load must
                             // come from the system structure.
-                            DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
                             var originalCollection = this._childWidgets;
                             // Capacity is the loaded count plus the existing count so the copy
                             // below fits without growing.
@@ -192,7 +213,7 @@ namespace ServiceStudio.Model {
                     // Initialize swaps the read-only empty placeholder for a real collection the
                     // first time a child is added.
                     this.ChildWidgets =  Collections.Initialize(this.ChildWidgets, this, ChildWidgetsCollectionMetadata);
-                    DebugExtensions.AndCheckResult(ChildWidgets.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ChildWidgets.Add(child));
                 });
                 OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildCreated);
@@ -202,7 +223,7 @@ namespace ServiceStudio.Model {
             void IParent<AbstractTopLevelWidget>.RemoveChild(AbstractTopLevelWidget child) {
                 // The index is taken before removal because OnAfterChildRemoved needs the child's
                 // former position.
-                var indexInParent = DebugExtensions.AndCheckResult(this.ChildWidgets.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ChildWidgets.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.ChildWidgets.RemoveAt(indexInParent);
                 });
@@ -226,7 +247,7 @@ namespace ServiceStudio.Model {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     // The click event is a single slot, so adding a second one while one is set is
                     // a broken invariant.
-                    DebugExtensions.MustNotBeSet(OnClick);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(OnClick);
                     OnClick = child;
                 });
                 OnAfterChildAdded(child);
@@ -239,7 +260,7 @@ namespace ServiceStudio.Model {
                 // and -1 is passed.
                 var indexInParent = -1;
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-                    DebugExtensions.MustBeSet(OnClick);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(OnClick);
                     OnClick = null;
                 });
                 this.OnCollectionUpdate(OnClickCollectionMetadata, UpdateReason.ChildDeleted);
@@ -263,7 +284,7 @@ namespace ServiceStudio.Model {
             void IParent<ExtendedProperty>.AddChild(ExtendedProperty child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     this.ExtendedProperties =  Collections.Initialize(this.ExtendedProperties, this, ExtendedPropertiesCollectionMetadata);
-                    DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
                 });
                 OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildCreated);
@@ -271,7 +292,7 @@ namespace ServiceStudio.Model {
             }
 
             void IParent<ExtendedProperty>.RemoveChild(ExtendedProperty child) {
-                var indexInParent = DebugExtensions.AndCheckResult(this.ExtendedProperties.IndexOf(child));
+                var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ExtendedProperties.IndexOf(child));
                 OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.ExtendedProperties.RemoveAt(indexInParent);
                 });
@@ -336,7 +357,7 @@ namespace ServiceStudio.Model {
             protected override sealed void AddExpression(AbstractExpression child) {
                 if (child.AssociatedProperty.AsPropertyDescriptor == VisiblePropertyDescriptor) {
                     // Visible holds one expression; it must be empty before a new one is attached.
-                    DebugExtensions.MustNotBeSet(this.Visible);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Visible);
                     this.SetVisible(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                 }
@@ -347,7 +368,7 @@ namespace ServiceStudio.Model {
 
             protected override sealed void RemoveExpression(AbstractExpression child) {
                 if (child.AssociatedProperty.AsPropertyDescriptor == VisiblePropertyDescriptor) {
-                    DebugExtensions.MustBeSet(this.Visible);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Visible);
                     this.SetVisible((AbstractExpression)null, SetReason.PropertyChanged);
                 }
                 else {

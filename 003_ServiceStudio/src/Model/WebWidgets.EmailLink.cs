@@ -11,6 +11,12 @@ public static partial class WebWidgets
 {
 public sealed partial class EmailLink : WebWidgets.AbstractTopLevelWidget
 {
+    public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, ISSSequence<AbstractTopLevelWidget>> ChildWidgetsPropertyDescriptor; // assigned nowhere in the first commit
+    public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, ISSSequence<ExtendedProperty>> ExtendedPropertiesPropertyDescriptor; // assigned nowhere in the first commit
+    public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, WebWidgetEvents.EmailLinkOnClick> OnClickPropertyDescriptor; // assigned nowhere in the first commit
+    private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+    private WebWidgetEvents.EmailLinkOnClick _onClick;
+    private ISSSequence<ExtendedProperty> _extendedProperties;
 [DebuggerNonUserCode]
 public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 {

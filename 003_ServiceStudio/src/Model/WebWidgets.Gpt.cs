@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
@@ -25,7 +24,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// A reference widget for a list of records, with legacy formatting support.
         /// </summary>
-        [ModelClass("ReferenceListRecords", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget)]
+        [global::BridaNia.Model.Checker.ModelClass("ReferenceListRecords", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget)]
         public sealed partial class ReferenceListRecords :
             AbstractReferenceTopLevelWidget,
             IListRecordsWidgetSignature,
@@ -36,7 +35,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region ReferencePlaceholder
-        [ModelClass("ReferencePlaceholder", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget, true)]
+        [global::BridaNia.Model.Checker.ModelClass("ReferencePlaceholder", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget, true)]
         public sealed partial class ReferencePlaceholder :
             AbstractReferenceTopLevelWidget,
             IPlaceholderWidgetSignature,
@@ -44,6 +43,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, IReferencePlaceholderKind
             {
+                private static readonly Icon _icon;
                 /// <summary>
                 /// The tag is the name stored in serialized models, so changing it stops existing
                 /// placeholders from loading.

@@ -22,8 +22,11 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class If : AbstractTopLevelWidget, IIfWidget, IWidgetWithDesignMode, WebWidgetInterfaces.IIf, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.UI.IIf, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
 		{
+			private List<IPropertyDescriptor> specificProperties;
+			private List<IPropertyDescriptor> inheritedProperties;
+			private List<IPropertyDescriptor> propertyCollection;
 
-			public global::BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue => Enumerations.DesignMode.Automatic;
+			public global::BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue => global::BridaNia.Model.Implementation.Enumerations.DesignMode.Automatic;
 
 #pragma warning disable CS0414, CS0169, CS9264
 
@@ -40,13 +43,13 @@ namespace ServiceStudio.Model
 			private static Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static BridaNia.Model.Implementation.PropertyMetadata NamePropertyMetadata { get; } = new BridaNia.Model.Implementation.PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false, null);
+			public static global::ServiceStudio.Model.PropertyMetadata NamePropertyMetadata { get; } = new global::ServiceStudio.Model.PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false, null);
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static BridaNia.Model.Implementation.PropertyMetadata ConditionPropertyMetadata { get; } = new BridaNia.Model.Implementation.PropertyMetadata("Condition", "Condition", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
+			public static global::ServiceStudio.Model.PropertyMetadata ConditionPropertyMetadata { get; } = new global::ServiceStudio.Model.PropertyMetadata("Condition", "Condition", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static BridaNia.Model.Implementation.PropertyMetadata DesignModePropertyMetadata { get; } = new BridaNia.Model.Implementation.PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, true, null);
+			public static global::ServiceStudio.Model.PropertyMetadata DesignModePropertyMetadata { get; } = new global::ServiceStudio.Model.PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, true, null);
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, ISSSequence<IfBranch>> _branchesGetter = obj => obj._branches;
@@ -55,7 +58,7 @@ namespace ServiceStudio.Model
 			private static Action<If, ISSSequence<IfBranch>> _branchesSetter = (obj, val) => obj._branches = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static BridaNia.Model.Implementation.CollectionMetadata BranchesCollectionMetadata { get; } = new BridaNia.Model.Implementation.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)114, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static global::ServiceStudio.Model.CollectionMetadata BranchesCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)114, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, AbstractExpression> _conditionGetter = obj => obj._condition;
@@ -64,7 +67,7 @@ namespace ServiceStudio.Model
 			private static Action<If, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static BridaNia.Model.Implementation.CollectionMetadata ConditionCollectionMetadata { get; } = new BridaNia.Model.Implementation.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+			public static global::ServiceStudio.Model.CollectionMetadata ConditionCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
 			[DebuggerNonUserCode]
 			private static readonly Func<If, string> NameGetter = (If @this) => @this.Name;
@@ -85,17 +88,17 @@ namespace ServiceStudio.Model
 			private static readonly Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeGetter = (If @this) => @this.DesignMode;
 
 			[DebuggerNonUserCode]
-			private static readonly Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeSetter = (If @this, Enumerations.DesignMode val) => @this.DesignMode = val;
+			private static readonly Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeSetter = (If @this, global::BridaNia.Model.Implementation.Enumerations.DesignMode val) => @this.DesignMode = val;
 
 			[DebuggerNonUserCode]
-			public static readonly EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<If, Enumerations.DesignMode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "DesignMode", "Design Mode", (string)null, (string)null, false, false, false, false, false, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)((If)obj).DesignModeDefaultValue), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => DesignModePropertyMetadata, DesignModeGetter, DesignModeSetter);
+			public static readonly EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "DesignMode", "Design Mode", (string)null, (string)null, false, false, false, false, false, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)((If)obj).DesignModeDefaultValue), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => DesignModePropertyMetadata, DesignModeGetter, DesignModeSetter);
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			private void InitializeDefaultValues()
 			{
 				// DesignModeDefaultValue is Automatic, so this assignment leaves the value
 				// unchanged.
-				if (DesignMode == Enumerations.DesignMode.Automatic)
+				if (DesignMode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.Automatic)
 				{
 					DesignMode = DesignModeDefaultValue;
 				}
@@ -238,7 +241,7 @@ namespace ServiceStudio.Model
 			{
 				base.LoadPropertyAttributes(loader);
 				_name = loader.GetString(NamePropertyMetadata);
-				_designMode = loader.GetEnum<Enumerations.DesignMode>(DesignModePropertyMetadata);
+				_designMode = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.DesignMode>(DesignModePropertyMetadata);
 				// When the condition is not stored as a child element, it is read from an
 				// attribute string. Setting it is deferred through ExecuteDuringLoadOrImport so
 				// the expression text is handled in that load or import phase rather than straight
@@ -285,7 +288,7 @@ namespace ServiceStudio.Model
 			{
 				base.SaveChildren(saver);
 				if ((saver.SaveExpressionOrSQLExpressionAsElement(ConditionPropertyMetadata) && saver.ShouldSave(this, ConditionPropertyMetadata))) {
-					saver.SaveChild(ConditionPropertyMetadata, ConditionPropertyDescriptor.CollectionIndex, (BridaNia.Model.Implementation.AbstractObject)Condition);
+					saver.SaveChild(ConditionPropertyMetadata, ConditionPropertyDescriptor.CollectionIndex, (global::ServiceStudio.Model.AbstractObject)Condition);
 				}
 				if (saver.ShouldSave(this, BranchesCollectionMetadata)) {
 					saver.SaveChildren(this, BranchesCollectionMetadata, Branches, Branches.Count);
@@ -374,7 +377,7 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// Only a present condition that its kind marks as having translatable expression
 				// text is passed to the text resource action.
-				if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.ExpressionString, "Condition", Condition)) {
+				if (Condition != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Condition", Condition)) {
 					Condition.ApplyToTextResources(action);
 				}
 			}
@@ -515,9 +518,9 @@ namespace ServiceStudio.Model
 			IEnumerable<global::BridaNia.Model.Implementation.Enumerations.DesignMode> IWidgetWithDesignMode.ModesAllowed
 			{
 				get {
-					yield return Enumerations.DesignMode.Automatic;
-					yield return Enumerations.DesignMode.ForceVisible;
-					yield return Enumerations.DesignMode.ForceHidden;
+					yield return global::BridaNia.Model.Implementation.Enumerations.DesignMode.Automatic;
+					yield return global::BridaNia.Model.Implementation.Enumerations.DesignMode.ForceVisible;
+					yield return global::BridaNia.Model.Implementation.Enumerations.DesignMode.ForceHidden;
 				}
 			}
 
@@ -531,10 +534,10 @@ namespace ServiceStudio.Model
 				// A forced mode given by the caller wins over the stored one. ForceVisible and
 				// ForceHidden get their own icons, and Automatic falls back to the normal widget
 				// icon.
-				Enumerations.DesignMode mode = forcedDesignMode ?? DesignMode;
-				if ((mode == Enumerations.DesignMode.ForceVisible)) {
+				global::BridaNia.Model.Implementation.Enumerations.DesignMode mode = forcedDesignMode ?? DesignMode;
+				if ((mode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.ForceVisible)) {
 					return "ServiceStudio.Framework/Images/True.ico".ToIcon();
-				} else if ((mode == Enumerations.DesignMode.ForceHidden)) {
+				} else if ((mode == global::BridaNia.Model.Implementation.Enumerations.DesignMode.ForceHidden)) {
 					return "ServiceStudio.Framework/Images/False.ico".ToIcon();
 				} else {
 					return Icon;

@@ -42,20 +42,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.DesignModePropertyDescriptor, WebWidgets.If.DesignModePropertyMetadata);
                     }
                 }
-
-                /// <summary>
-                /// Each triplet maps an old property name to a new one; the middle flag is passed
-                /// through as-is and its meaning is defined by the consumer.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> LegacyPropertyRenames
-                {
-                    get
-                    {
-                        // A stored "Id" property is read as "Text"; without this entry, values
-                        // saved under the old name would not map onto the current property.
-                        yield return Triplet.Create<string, bool, string>("Id", true, "Text");
-                    }
-                }
             }
 
             /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Collections;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
@@ -26,20 +25,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
             {
-                /// <summary>
-                /// The collections a branch owns, yielded in this order; the child widgets
-                /// collection is what holds the content placed inside the branch.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionMetadataList
-                {
-                    get
-                    {
-                        // Metadata collection shared by all non-reference widgets, listed first as
-                        // it is for the image kind.
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return WebWidgets.IfBranch.ChildWidgetsCollectionMetadata;
-                    }
-                }
 
                 /// <summary>
                 /// A branch exposes only custom style; it has no name or condition of its own,

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Collections;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
@@ -26,18 +25,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Image.Kind>
             {
-                /// <summary>
-                /// Besides the shared metadata collection, an image owns extended properties, which
-                /// hold extra attributes alongside the fixed property list.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionMetadataList
-                {
-                    get
-                    {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return WebWidgets.Image.ExtendedPropertiesCollectionMetadata;
-                    }
-                }
 
                 /// <summary>
                 /// Only custom style is listed, so the designer offers just that one property on

@@ -27,6 +27,9 @@ public static partial class WebWidgets {
       IObjectWithExtendedProperties,
       IWidget,
       IObjectWithWritableName {
+    private static List<IPropertyDescriptor> specificProperties;
+    private static List<IPropertyDescriptor> inheritedProperties;
+    private static List<IPropertyDescriptor> propertyCollection;
 
     /// <summary>
     /// Only a false flag is overwritten, so a true value set before this call is kept. A false
@@ -246,7 +249,7 @@ public static partial class WebWidgets {
       }
       if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
       {
-        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedPropertiesOfAbstractExtensibleWidget);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
       }
     }
 
@@ -270,17 +273,17 @@ public static partial class WebWidgets {
     #region RecursiveVisitors
 
     [DebuggerNonUserCode]
-    public sealed override void Accept(BridaNia.Model.UI.Web.Widgets.WidgetVisitor visitor)
+    public sealed override void Accept(global::ServiceStudio.Model.WidgetVisitor visitor)
     {
       visitor.Visit(this);
     }
 
-    protected override VisitorResult CallOnEnterOfVisitor(BridaNia.Model.UI.Web.Widgets.RecursiveWidgetVisitor visitor)
+    protected override VisitorResult CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveWidgetVisitor visitor)
     {
       return visitor.OnEnter(this);
     }
 
-    protected override void CallOnExitOfVisitor(BridaNia.Model.UI.Web.Widgets.RecursiveWidgetVisitor visitor)
+    protected override void CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveWidgetVisitor visitor)
     {
       visitor.OnExit(this);
     }
@@ -427,7 +430,7 @@ public static partial class WebWidgets {
       // Literals are visited only when there is a value and its literals carry translation
       // resources.
       if (Value != null &&
-        AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.ExpressionLiterals, "Value", Value))
+        AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Value", Value))
       {
         Value.ApplyToTextResources(action);
       }
@@ -510,7 +513,7 @@ public static partial class WebWidgets {
     private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
     private readonly static Func<WebWidgets.InlineExpression, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = obj => obj._extendedProperties;
     private readonly static Action<WebWidgets.InlineExpression, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
-    public readonly static CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedPropertiesOfAbstractExtensibleWidget, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+    public readonly static CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
     private AbstractExpression _value;
     private readonly static Func<WebWidgets.InlineExpression, AbstractExpression> _valueGetter = obj => obj._value;
@@ -543,7 +546,7 @@ public static partial class WebWidgets {
             ExamplePropertyDescriptor,
             StylePropertyDescriptor,
             EscapeContentPropertyDescriptor,
-            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedPropertiesOfAbstractExtensibleWidget, "ExtendedProperties")
+            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
           };
         }
         return specificProperties;

@@ -22,6 +22,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -29,6 +30,10 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Placeholder : AbstractTopLevelWidget, IPlaceholder, IPlaceholderWidgetSignature, IArgumentParameter
         {
+            private bool _thisOrAncestorIsAjaxRefreshedValueIsValid;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Binary undo constructor. It reads fields in exactly the order Serialize writes them,
             /// so any reordering, addition or removal must be made in both places at once, or every

@@ -7,6 +7,18 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Placeholder : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget, BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature, Interfaces.IServerPlaceholderWidget, Interfaces.IPlaceholderWidget, Interfaces.IArgumentParameter, Interfaces.IReferedByName, Interfaces.IObject, Undo.ITrackableObject, Serialization.ISSSerializable, WeakReferences.IObjectWithIdentifier, Serialization.IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, Interfaces.IHtmlElementWidget, Interfaces.IWidget, Interfaces.IContentObject, HtmlModel.IHtmlElement, Interfaces.IObjectWithExtendedProperties, Interfaces.ILegacyWidgetWithFormatting, Interfaces.IUserVisibleReferenceableElement, Interfaces.IReferenceableElement, Interfaces.IGridChildWidgetWithHeight, Interfaces.IGridChildWidget, Interfaces.IObjectWithSizeProperties, Interfaces.ITopLevelWidgetParent, Interfaces.WebWidgetInterfaces.IPlaceholder, Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, Interfaces.IAbstractServerWebWidget, Interfaces.IServerWidget, Interfaces.IAbstractWebWidget, Interfaces.IObjectWithDescription, Interfaces.IObjectWithWritableName, PluginAPI.Model.UI.IBuiltinWidget, PluginAPI.Model.IReferenceableObject, PluginAPI.Model.IModelObjectWithName, PluginAPI.Model.UI.IObjectWithWidgets, Interfaces.IWidgetWithAlignment
         {
+            private string _marginLeft;
+            private string _marginTop;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            private string _height;
+            private string _name;
+            private string _description;
+            private BridaNia.Model.Implementation.Enumerations.Align _align;
+            private string _style;
+            private bool _thisOrAncestorIsAjaxRefreshed;
+            private string _width;
+            private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             private void SetMarginLeft(string value, SetReason reason) {
                 // Normalization comes before the comparison, so an input that normalizes to the
                 // stored value records no undo step and raises no update.

@@ -20,7 +20,10 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IPlaceholderArgumentWidget,
             ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
             ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget,
-            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholderArgument {
+            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholderArgument, Interfaces.IArgument<Interfaces.IServerPlaceholderWidget>, PluginAPI.Model.UI.IObjectWithWidgets {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             public PlaceholderArgument(Model.WebWidgets.AbstractWebBlockInstance parent)
                 : this((Model.Interfaces.IParent<Model.WebWidgets.PlaceholderArgument>)parent) {
             }

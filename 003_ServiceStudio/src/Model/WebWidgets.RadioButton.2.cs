@@ -8,14 +8,11 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using BridaNia.Common;
 using BridaNia.RuntimeCommon;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
@@ -41,6 +38,7 @@ namespace ServiceStudio.Model
             [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
             public sealed new partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<RadioButton.Kind>
             {
+                private static readonly Icon _icon;
                 public override string TagName
                 {
                     get

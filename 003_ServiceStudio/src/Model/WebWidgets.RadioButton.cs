@@ -7,7 +7,6 @@ using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
@@ -23,6 +22,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidget, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidgetSignature, ServiceStudio.Model.Interfaces.ISubmittableWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetThatCanSubmit, ServiceStudio.Model.Interfaces.IWidgetWithVariables, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IRadioButton, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName
         {
+            private IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.IWidget implementation
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
@@ -958,7 +958,7 @@ namespace ServiceStudio.Model
             // this widget as its parent.
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == OnChangeCollectionIndex)
+                if (collectionIndex == CollectionIndex.OnChange)
                 {
                     return childKind == WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnChange.Kind>.Instance && childKind.IsAllowedIn(this);
                 }
@@ -977,7 +977,7 @@ namespace ServiceStudio.Model
             // wrapper as-is. Any other index falls back to the base class.
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == OnChangeCollectionIndex)
+                if (collectionIndex == CollectionIndex.OnChange)
                 {
                     return Collections.ToSSSequence(_onChange);
                 }
@@ -995,7 +995,7 @@ namespace ServiceStudio.Model
             // A slot counts as empty exactly when its single value is null.
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == OnChangeCollectionIndex)
+                if (collectionIndex == CollectionIndex.OnChange)
                 {
                     return OnChange == null;
                 }

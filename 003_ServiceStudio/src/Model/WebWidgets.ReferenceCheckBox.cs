@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Loaded once per process when the Kind type is initialised and shared by every check box.
         /// </summary>
-        private static readonly ServiceStudio.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/CheckBox.ico");
+        private static readonly global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/CheckBox.ico");
 
         #region AbstractObject.Kind
 

@@ -99,13 +99,13 @@ namespace ServiceStudio.Model {
             /// The child widget collection is typed by AbstractReferenceTopLevelWidgetKind, so any
             /// top level reference widget kind may be nested here, including further placeholders.
             /// </summary>
-            private static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.Widgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, false);
+            private static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Widgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, false);
             /// <summary>
             /// Extended properties are restricted to ReferenceExtendedProperty.Kind, and this entry
             /// differs from the widget collection in two flag positions. Keep the two lines aligned
             /// by position when editing either one.
             /// </summary>
-            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             /// <summary>
             /// The descriptors below bind each editable property to a getter, a setter, its
@@ -113,7 +113,7 @@ namespace ServiceStudio.Model {
             /// shown to the user, for example "Style Classes" for Style.
             /// </summary>
             public static readonly NamePropertyDescriptor<ReferencePlaceholder> NamePropertyDescriptor = new NamePropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => NamePropertyMetadata,
 
                 obj => obj.Name,
@@ -121,7 +121,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly DescriptionPropertyDescriptor<ReferencePlaceholder> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
                 o => DescriptionPropertyMetadata,
 
                 obj => obj.Description,
@@ -133,7 +133,7 @@ namespace ServiceStudio.Model {
             /// resolves per object rather than to a fixed constant.
             /// </summary>
             public static readonly EnumPropertyDescriptor<ReferencePlaceholder, Align> AlignPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, Align>(
-                new PropertyDescriptorInfo(PropertyType.Align, "Align", "Align", null, null, false, false, false, true, false, false, false, obj => ((ReferencePlaceholder)obj).AlignDefaultValue, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Align, "Align", "Align", null, null, false, false, false, true, false, false, false, obj => ((ReferencePlaceholder)obj).AlignDefaultValue, null),
                 o => AlignPropertyMetadata,
 
                 obj => obj.Align,
@@ -141,7 +141,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly StylePropertyDescriptor<ReferencePlaceholder> StylePropertyDescriptor = new StylePropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => StylePropertyMetadata,
 
                 obj => obj.Style,
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly BooleanPropertyDescriptor<ReferencePlaceholder> ThisOrAncestorIsAjaxRefreshedPropertyDescriptor = new BooleanPropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.ThisOrAncestorIsAjaxRefreshed, "ThisOrAncestorIsAjaxRefreshed", "Is Ajax Refreshed", null, null, true, false, false, true, false, false, false, obj => false, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed, "ThisOrAncestorIsAjaxRefreshed", "Is Ajax Refreshed", null, null, true, false, false, true, false, false, false, obj => false, null),
                 o => ThisOrAncestorIsAjaxRefreshedPropertyMetadata,
 
                 obj => obj.ThisOrAncestorIsAjaxRefreshed,
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly WidthPropertyDescriptor<ReferencePlaceholder> WidthPropertyDescriptor = new WidthPropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => WidthPropertyMetadata,
 
                 obj => obj.Width,
@@ -165,7 +165,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly HorizontalMarginPropertyDescriptor<ReferencePlaceholder> MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => MarginLeftPropertyMetadata,
 
                 obj => obj.MarginLeft,
@@ -173,7 +173,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly VerticalMarginPropertyDescriptor<ReferencePlaceholder> MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => MarginTopPropertyMetadata,
 
                 obj => obj.MarginTop,
@@ -186,7 +186,7 @@ namespace ServiceStudio.Model {
             /// Align, EffectiveWidth and EffectiveMarginLeft.
             /// </summary>
             public static readonly EnumPropertyDescriptor<ReferencePlaceholder, EffectiveWidthType> EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, EffectiveWidthType>(
-                new PropertyDescriptorInfo(PropertyType.Align, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((ReferencePlaceholder)obj).EffectiveWidthDefaultValue, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Align, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((ReferencePlaceholder)obj).EffectiveWidthDefaultValue, null),
                 o => EffectiveWidthPropertyMetadata,
 
                 obj => obj.EffectiveWidth,
@@ -194,7 +194,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly EnumPropertyDescriptor<ReferencePlaceholder, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, EffectiveMarginLeftType>(
-                new PropertyDescriptorInfo(PropertyType.Align, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((ReferencePlaceholder)obj).EffectiveMarginLeftDefaultValue, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Align, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((ReferencePlaceholder)obj).EffectiveMarginLeftDefaultValue, null),
                 o => EffectiveMarginLeftPropertyMetadata,
 
                 obj => obj.EffectiveMarginLeft,
@@ -202,7 +202,7 @@ namespace ServiceStudio.Model {
             );
 
             public static readonly NonGridSizePropertyDescriptor<ReferencePlaceholder> HeightPropertyDescriptor = new NonGridSizePropertyDescriptor<ReferencePlaceholder>(
-                new PropertyDescriptorInfo(PropertyType.Height, "Height", "Height", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Height, "Height", "Height", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => HeightPropertyMetadata,
 
                 obj => obj.Height,
@@ -214,7 +214,7 @@ namespace ServiceStudio.Model {
             /// the key passed to the constructors and is not edited through the designer.
             /// </summary>
             public static readonly PropertyDescriptor<ReferencePlaceholder, ObjectKey> OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferencePlaceholder, ObjectKey>(
-                new PropertyDescriptorInfo(PropertyType.OriginalKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
                 o => OriginalKeyPropertyMetadata,
 
                 obj => obj.OriginalKey,

@@ -161,7 +161,7 @@ namespace ServiceStudio.Model
                     get
                     {
                         // Rows are classed with web blocks, not with screens.
-                        return BridaNia.Model.Implementation.SoftwareUnitClass.WEB_BLOCK;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.WEBBLOCK;
                     }
                 }
 

@@ -13,6 +13,34 @@ public static partial class WebWidgets
         ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecords,
         BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature
     {
+        private static readonly System.Func<ReferenceTableRecords, bool> _showHeaderGetter;
+        private static readonly System.Func<ReferenceTableRecords, string> _styleGetter;
+        private static readonly System.Func<ReferenceTableRecords, string> _headerStyleGetter;
+        private static readonly System.Func<ReferenceTableRecords, string> _oddLineStyleGetter;
+        private static readonly System.Func<ReferenceTableRecords, string> _evenLineStyleGetter;
+        private static readonly System.Func<ReferenceTableRecords, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter;
+        private static readonly System.Func<ReferenceTableRecords, ReferenceTableRecordsHeaderRow> _headerRowGetter;
+        private static readonly System.Func<ReferenceTableRecords, ReferenceTableRecordsDataRow> _dataRowGetter;
+        private static readonly System.Func<ReferenceTableRecords, Expressions.AbstractExpression> _lineCountGetter;
+        private static readonly System.Action<ReferenceTableRecords, bool> _showHeaderSetter;
+        private static readonly System.Action<ReferenceTableRecords, string> _styleSetter;
+        private static readonly System.Action<ReferenceTableRecords, string> _headerStyleSetter;
+        private static readonly System.Action<ReferenceTableRecords, string> _oddLineStyleSetter;
+        private static readonly System.Action<ReferenceTableRecords, string> _evenLineStyleSetter;
+        private static readonly System.Action<ReferenceTableRecords, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter;
+        private static readonly System.Action<ReferenceTableRecords, ReferenceTableRecordsHeaderRow> _headerRowSetter;
+        private static readonly System.Action<ReferenceTableRecords, ReferenceTableRecordsDataRow> _dataRowSetter;
+        private static readonly System.Action<ReferenceTableRecords, Expressions.AbstractExpression> _lineCountSetter;
+        public static readonly CollectionMetadata HeaderRowCollectionMetadata;
+        public static readonly CollectionMetadata DataRowCollectionMetadata;
+        public static readonly CollectionMetadata LineCountCollectionMetadata;
+        public static readonly ExpressionPropertyDescriptor<ReferenceTableRecords> LineCountPropertyDescriptor;
+        public static readonly PropertyDescriptors.BooleanPropertyDescriptor<ReferenceTableRecords> ShowHeaderPropertyDescriptor;
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTableRecords> StylePropertyDescriptor;
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTableRecords> HeaderStylePropertyDescriptor;
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTableRecords> OddLineStylePropertyDescriptor;
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTableRecords> EvenLineStylePropertyDescriptor;
+        public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceTableRecords, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor;
         static ReferenceTableRecords()
         {
             _showHeaderGetter = obj => obj._showHeader;

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.Internal.Db;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
@@ -26,9 +25,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-using ExpressionParserException = ServiceStudio.Expressions.ExpressionParsers.ExpressionParserException;
 using SSExpressions = ServiceStudio.Expressions;
-using StringExpressionHandler = ServiceStudio.Expressions.StringExpressionHandler;
 using UpdateReason = ServiceStudio.Model.Interfaces.UpdateReason;
 
 namespace ServiceStudio.Model
@@ -38,6 +35,14 @@ namespace ServiceStudio.Model
 		[DebuggerNonUserCode]
 		public sealed partial class ReferenceTableRow : WebWidgets.AbstractReferenceRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRow, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceTableCell>
 		{
+			private static readonly Func<ReferenceTableRow, string> _styleGetter;
+			private static readonly Func<ReferenceTableRow, ISSSequence<ReferenceTableCell>> _cellsGetter;
+			private static readonly Action<ReferenceTableRow, string> _styleSetter;
+			private static readonly Action<ReferenceTableRow, ISSSequence<ReferenceTableCell>> _cellsSetter;
+			public static readonly StylePropertyDescriptor<ReferenceTableRow> StylePropertyDescriptor;
+			private static List<IPropertyDescriptor> specificProperties;
+			private static List<IPropertyDescriptor> inheritedProperties;
+			private static List<IPropertyDescriptor> propertyCollection;
 			public ReferenceTableRow(WebWidgets.ReferenceTable parent)
 				: this((ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRow>)parent)
 			{

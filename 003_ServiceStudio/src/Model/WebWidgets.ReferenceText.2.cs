@@ -11,7 +11,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
@@ -21,10 +20,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using IAbstractContentWidget = ServiceStudio.Model.Interfaces.IAbstractContentWidget;
 using IAbstractPropertiesOwner = ServiceStudio.Model.Interfaces.IAbstractPropertiesOwner;
 using IWidget = ServiceStudio.Model.Interfaces.IWidget;
-using IWidgetWithNoProperties = ServiceStudio.Model.Interfaces.IWidgetWithNoProperties;
 using Properties = BridaNia.Model.UI.Web.Widgets.Properties;
 
 
@@ -34,6 +31,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.ITextWidgetSignature, IText, ITextWidget, IHtmlElementWidget, IHtmlElement, IWidgetWithEditableText, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             /// <summary>
             /// Static accessor delegates let the metadata layer read and write the backing fields
             /// directly, without going through the public setters and their change notifications.
@@ -57,10 +57,10 @@ namespace ServiceStudio.Model
             private static readonly System.Action<ReferenceText, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter = (obj, val) => { obj._extendedProperties = val; };
             /// <summary>
             /// The extended properties collection is registered under
-            /// CollectionIndex.TextExtendedProperties. That same index is used when loading
+            /// CollectionIndex.ExtendedProperties. That same index is used when loading
             /// children and in the property descriptor, so all three must stay in step.
             /// </summary>
-            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.TextExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             /// <summary>
             /// Each typed constructor only narrows which parents may hold a text element, then
@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 // Extended properties are stored as child elements, not attributes. That is why
                 // they load here and are absent from LoadPropertyAttributes.
-                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.TextExtendedProperties);
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -287,7 +287,7 @@ namespace ServiceStudio.Model
                 get {
                     // This list is built lazily once and then reused.
                     if (specificProperties == null) {
-                        specificProperties = new List<IPropertyDescriptor>(){new ChildrenWrapperPropertyDescriptor(CollectionIndex.TextExtendedProperties, "ExtendedProperties")};
+                        specificProperties = new List<IPropertyDescriptor>(){new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")};
                     }
                     return specificProperties;
                 }

@@ -29,6 +29,10 @@ namespace ServiceStudio.Model
 		[DebuggerNonUserCode]
 		public sealed partial class ReferenceText : WebWidgets.AbstractReferenceTopLevelWidget, IText, ITextWidgetSignature, IParent<ReferenceExtendedProperty>
 		{
+			private string _value;
+			private string _style;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			/// <summary>
 			/// Returns an empty sequence when TextResources is null, so callers never get null.
 			/// </summary>

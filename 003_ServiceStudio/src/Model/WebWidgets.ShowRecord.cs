@@ -20,7 +20,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;
 using System.Linq.Expressions;
-using BridaNia.C5;
+using C5;
 
 
 namespace ServiceStudio.Model

@@ -8,8 +8,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.WebWidgets;
-using ServiceStudio.Model.Interfaces;
+using global::ServiceStudio.Model.Interfaces;
 using Assert = ServiceStudio.Asserts.Assert;
 
 namespace ServiceStudio.Model
@@ -774,7 +773,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using System;
     using Assert = ServiceStudio.Asserts.Assert;
-    using BridaNia.ObjectKeys;
+    using global::BridaNia.ObjectKeys;
     using ServiceStudio.Commands;
     using BridaNia.Model;
     using BridaNia.Communication;
@@ -865,7 +864,7 @@ namespace ServiceStudio.Model
             /// Each of these helpers returns the live collection typed as an enumerable. It carries
             /// no guarantee of a snapshot.
             /// </summary>
-            private System.Collections.Generic.IEnumerable<BridaNia.Model.AbstractMetadata> GetMetadataAsEnumerable()
+            private System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractMetadata> GetMetadataAsEnumerable()
             {
                 return this.Metadata;
             }

@@ -15,6 +15,9 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTable : AbstractTopLevelWidget, Interfaces.WebWidgetInterfaces.IAbstractTable, PluginAPI.Model.UI.IBuiltinWidget
         {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
@@ -145,7 +148,7 @@ namespace ServiceStudio.Model
                                                                                                     MarginTopPropertyDescriptor,
                                                                                                     EffectiveWidthPropertyDescriptor,
                                                                                                     EffectiveMarginLeftPropertyDescriptor,
-                                                                                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
+                                                                                                    new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties"),
                                                                                                };
                     }
                     return specificProperties;
@@ -225,7 +228,7 @@ namespace ServiceStudio.Model
                 base.OnAfterCollectionUpdate(collection, reason);
                 // Only structural changes to the row list reshape the grid. Other collection
                 // updates leave the cached layout as it is.
-                if (collection.Index == CollectionIndex.RowList && (reason == UpdateReason.ChildCreated || reason == UpdateReason.ChildDeleted || reason == UpdateReason.ChildMoved))
+                if (collection.Index == BridaNia.Model.Implementation.CollectionIndex.RowList && (reason == UpdateReason.ChildCreated || reason == UpdateReason.ChildDeleted || reason == UpdateReason.ChildMoved))
                 {
                     OnTableLayoutChange();
                 }
@@ -306,6 +309,14 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractTableRecordsCell : AbstractCellWithColumnSpan, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.IWidgetSignature, Interfaces.WebWidgetInterfaces.IAbstractTableRecordsCell
         {
+            private static readonly Func<AbstractTableRecordsCell, string> _widthGetter;
+            private static readonly Action<AbstractTableRecordsCell, string> _widthSetter;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<AbstractTableRecordsCell> WidthPropertyDescriptor;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
             {
                 get { return new API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }

@@ -2,12 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -34,18 +33,21 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TableRecords
         {
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action) {
                 base.ApplyToTextResources(action);
-                if (this.SourceRecordList != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Other, "SourceRecordList", this.SourceRecordList)) {
+                if (this.SourceRecordList != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "SourceRecordList", this.SourceRecordList)) {
                     this.SourceRecordList.ApplyToTextResources(action);
                 }
-                if (this.EmptyMessage != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Other, "EmptyMessage", this.EmptyMessage)) {
+                if (this.EmptyMessage != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "EmptyMessage", this.EmptyMessage)) {
                     this.EmptyMessage.ApplyToTextResources(action);
                 }
-                if (this.LineCount != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Other, "LineCount", this.LineCount)) {
+                if (this.LineCount != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "LineCount", this.LineCount)) {
                     this.LineCount.ApplyToTextResources(action);
                 }
-                if (this.StartIndex != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Other, "StartIndex", this.StartIndex)) {
+                if (this.StartIndex != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "StartIndex", this.StartIndex)) {
                     this.StartIndex.ApplyToTextResources(action);
                 }
             }
@@ -67,7 +69,7 @@ namespace ServiceStudio.Model
             protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 
-                if ((wasSet(this.LineCountPropertyMetadata)) || (wasSet(this.ShowHeaderPropertyMetadata)) || (wasSet(this.StylePropertyMetadata)) || (wasSet(this.HeaderStylePropertyMetadata)) || (wasSet(this.OddLineStylePropertyMetadata)) || (wasSet(this.EvenLineStylePropertyMetadata)) || (wasSet(this.DesignModePropertyMetadata))) {
+                if ((wasSet(LineCountPropertyMetadata)) || (wasSet(ShowHeaderPropertyMetadata)) || (wasSet(StylePropertyMetadata)) || (wasSet(HeaderStylePropertyMetadata)) || (wasSet(OddLineStylePropertyMetadata)) || (wasSet(EvenLineStylePropertyMetadata)) || (wasSet(DesignModePropertyMetadata))) {
                     this.IncreasePreviewGeneration(ContentObjectChangeType.Self);
                     this.IncreaseReferersPreviewGeneration();
                 }
@@ -113,8 +115,8 @@ namespace ServiceStudio.Model
                                     OddLineStylePropertyDescriptor,
                                     EvenLineStylePropertyDescriptor,
                                     DesignModePropertyDescriptor,
-                                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.HeaderRow, "HeaderRow"),
-                                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.DataRow, "DataRow")
+                                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.HeaderRow, "HeaderRow"),
+                                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.DataRow, "DataRow")
                                 };
                     }
                     return specificProperties;
@@ -143,7 +145,7 @@ namespace ServiceStudio.Model
             }
 
             public override PropertyDescriptor GetStyleProperty() {
-                return this.StylePropertyDescriptor;
+                return StylePropertyDescriptor;
             }
 
             #region IPropertyObject Members
@@ -182,21 +184,21 @@ namespace ServiceStudio.Model
                     initializing = false;
                 }
 
-                if (wasSet(this.SourceRecordListPropertyMetadata) || wasSet(this.StartIndexPropertyMetadata) || wasSet(this.LineCountPropertyMetadata)) {
-                    ForEachAndMaxRecordsMismatch.GetBoundsCoherenceDependentObjects(this, wasSet(this.SourceRecordListPropertyMetadata)).Apply(o => {
+                if (wasSet(SourceRecordListPropertyMetadata) || wasSet(StartIndexPropertyMetadata) || wasSet(LineCountPropertyMetadata)) {
+                    ForEachAndMaxRecordsMismatch.GetBoundsCoherenceDependentObjects(this, wasSet(SourceRecordListPropertyMetadata)).Apply(o => {
                         o.InvalidateSelfVerifyCache();
                     });
                 }
 
-                if (wasSet(this.SourceRecordListPropertyMetadata)) {
+                if (wasSet(SourceRecordListPropertyMetadata)) {
                     this.SyncronizeType();
                 }
-                if (wasSet(this.HeaderStylePropertyMetadata) && HeaderRow != null) {
+                if (wasSet(HeaderStylePropertyMetadata) && HeaderRow != null) {
                     foreach (WebWidgets.TableRecordsHeaderCell cell in HeaderRow.Cells) {
                         cell.IncreasePreviewGeneration(ContentObjectChangeType.Self);
                     }
                 }
-                if (wasSet(this.OddLineStylePropertyMetadata) || wasSet(this.EvenLineStylePropertyMetadata)) {
+                if (wasSet(OddLineStylePropertyMetadata) || wasSet(EvenLineStylePropertyMetadata)) {
                     if (DataRow != null) {
                         foreach (WebWidgets.TableRecordsDataCell cell in DataRow.Cells) {
                             cell.IncreasePreviewGeneration(ContentObjectChangeType.Self);
@@ -204,7 +206,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-				if(wasSet(this.ShowHeaderPropertyMetadata)){
+				if(wasSet(ShowHeaderPropertyMetadata)){
 					 IncreaseChildCollectionsViewGeneration();
 					 this.IncreasePreviewGeneration(ContentObjectChangeType.ChildCollections);
 				}
@@ -220,7 +222,7 @@ namespace ServiceStudio.Model
                 if(!initializing)
                 {
                     if (reason == UpdateReason.ChildCreated || reason == UpdateReason.ChildDeleted) {
-                        if (collection.Index == CollectionIndex.HeaderRow || collection.Index == CollectionIndex.DataRow) {
+                        if (collection.Index == BridaNia.Model.Implementation.CollectionIndex.HeaderRow || collection.Index == BridaNia.Model.Implementation.CollectionIndex.DataRow) {
                             throw new InvalidOperationException();
                         }
                     }

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class TableRecordsDataCell : BridaNia.Model.UI.Web.Widgets.ICellWidget
+        public sealed partial class TableRecordsDataCell : BridaNia.Model.UI.Web.Widgets.ICellWidget, BridaNia.Model.UI.IWidget
         {
             #region ICellWidget Members
 

@@ -21,6 +21,13 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TableRecordsHeaderRow : IParent<TableRecordsHeaderCell>
         {
+            private ISSSequence<TableRecordsHeaderCell> _cells;
+            private static readonly Func<TableRecordsHeaderRow, ISSSequence<TableRecordsHeaderCell>> _cellsGetter;
+            private static readonly Action<TableRecordsHeaderRow, ISSSequence<TableRecordsHeaderCell>> _cellsSetter;
+            public static readonly CollectionMetadata CellsCollectionMetadata;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             static TableRecordsHeaderRow()
             {
                 // The getter and setter delegates let undo read and restore the private field

@@ -1,9 +1,7 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.Metadata;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -109,16 +107,16 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Properties that can be changed in the Properties pane for this element.
                 /// </summary>
-                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
                 {
                     // The yield order is the order in which the properties are listed, so
                     // reordering these lines changes the pane.
                     get
                     {
-                        yield return RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
                     }
                 }
 

@@ -98,6 +98,24 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Text : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.ITextWidget, ServiceStudio.Model.Interfaces.ITextWidget, IWidgetWithEditableText, IObjectWithExtendedProperties, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IText, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, IParent<ExtendedProperty>
         {
+            private static readonly Func<Text, string> _nameGetter;
+            private static readonly Func<Text, string> _valueGetter;
+            private static readonly Func<Text, string> _styleGetter;
+            private static readonly Func<Text, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter;
+            private static readonly Action<Text, string> _nameSetter;
+            private static readonly Action<Text, string> _valueSetter;
+            private static readonly Action<Text, string> _styleSetter;
+            private static readonly Action<Text, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata ValuePropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
+            public static readonly NamePropertyDescriptor<Text> NamePropertyDescriptor;
+            public static readonly StringPropertyDescriptor<Text> ValuePropertyDescriptor;
+            public static readonly StylePropertyDescriptor<Text> StylePropertyDescriptor;
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
             internal override void MergeSequencesOrder()
             {
                 base.MergeSequencesOrder();
@@ -107,7 +125,7 @@ namespace ServiceStudio.Model
                 {
                     if (SSCollectionsExtensions.MergeOrderWith<ServiceStudio.Model.ExtendedProperty>(ExtendedProperties, foreignSecondaryKindWidget.ExtendedProperties))
                     {
-                        this.OnCollectionUpdate(this.ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
+                        this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                     }
                 }
             }
@@ -122,7 +140,7 @@ namespace ServiceStudio.Model
                     {
                         default:
                             yield return WebWidgets.Text.TextResourcesCollectionMetadata;
-                            yield return this.ExtendedPropertiesCollectionMetadata;
+                            yield return ExtendedPropertiesCollectionMetadata;
                             yield return WebWidgets.Text.MetadataCollectionMetadata;
 
                             break;
@@ -207,12 +225,12 @@ namespace ServiceStudio.Model
                     isLazyLoading,
                     () =>
                     {
-                        ExtendedProperties = Collections.Initialize(ExtendedProperties, this, this.ExtendedPropertiesCollectionMetadata, null);
+                        ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ExtendedPropertiesCollectionMetadata, null);
                         (ExtendedProperties).Add(child).AndCheckResult();
                     });
 
                 OnAfterChildAdded(child);
-                this.OnCollectionUpdate(this.ExtendedPropertiesCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
+                this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
             }
 
             void IParent<ExtendedProperty>.RemoveChild(ExtendedProperty child)
@@ -223,19 +241,19 @@ namespace ServiceStudio.Model
                     false,
                     () => (ExtendedProperties).RemoveAt(indexInParent));
 
-                this.OnCollectionUpdate(this.ExtendedPropertiesCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
+                this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
                 OnAfterChildRemoved(child, indexInParent);
             }
 
             void IParent<ExtendedProperty>.OnChildUpdate(ExtendedProperty child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, Boolean ignoreChangeTracking)
             {
-                this.OnCollectionUpdate(this.ExtendedPropertiesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
 
             CollectionMetadata IParent<ExtendedProperty>.GetChildCollectionMetadata(ExtendedProperty child)
             {
-                return this.ExtendedPropertiesCollectionMetadata;
+                return ExtendedPropertiesCollectionMetadata;
             }
 
             ISSCollection<ExtendedProperty> IParent<ExtendedProperty>.GetChildCollection(ExtendedProperty child)
@@ -839,9 +857,9 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(BridaNia.Model.Implementation.VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Name, "Value", Value))
+                if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Value", Value))
                 {
-                    action("Value", TextResourceType.Name, Value);
+                    action("Value", TextResourceType.Property, Value);
                 }
             }
 
@@ -958,7 +976,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.ValuePropertyDescriptor;
+                    return ValuePropertyDescriptor;
                 }
             }
 

@@ -1,10 +1,8 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Telemetry;
@@ -14,18 +12,16 @@ using ServiceStudio.Model.HtmlModel;
 using static ServiceStudio.Model.Metadata;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Resources;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Resources;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Collections;
 using ServiceStudio.Commands;
-using BridaNia.C5;
+using C5;
 using ConversionMappingTable = ServiceStudio.Import.ConversionMappingTable<ServiceStudio.Model.AbstractIndexableChild>;
 using StringDictionary = System.Collections.Specialized.StringDictionary;
 using SFile = System.IO.File;
@@ -109,23 +105,23 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Properties that can be changed in the Properties pane for this element.
                 /// </summary>
-                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
                 {
                     get
                     {
-                        yield return RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
                         // Selects the block to embed. Listed before the design and naming options,
                         // which depend on which block was chosen.
-                        yield return RuntimeCommon.Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
                         // Controls whether CustomName is added to the generated name as a suffix.
-                        yield return RuntimeCommon.Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
 
                         // Kept at the end of the list, apart from the naming group, because the
                         // yield order is the pane order.
-                        yield return RuntimeCommon.Pair.Create(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
                     }
                 }
 

@@ -21,7 +21,6 @@ namespace ServiceStudio.Model
     using Interfaces;
     using static Interfaces.WebWidgetInterfaces;
 
-    using Logger;
 
     using Model;
 
@@ -46,7 +45,6 @@ namespace ServiceStudio.Model
 
     using Collection = System.Collections.IEnumerable;
 
-    using Placeholders;
 
 
 

@@ -17,7 +17,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -29,6 +28,9 @@ using ServiceStudio.ProcessWatcher;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class ShowRecordRow: AbstractSingleRecordRow, IShowRecordRow {
+            private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+            private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
             protected override VisitorResult CallOnEnterOfVisitor(RecursiveWidgetVisitor visitor) {
                 return visitor.OnEnter((IShowRecordRow)this);
             }
@@ -72,7 +74,7 @@ namespace ServiceStudio.Model {
                     // reads.
                     if(specificProperties == null) {
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> {
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ShowRecordRowCells, "Cells")
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Cells, "Cells")
                         };
                     }
 

@@ -18,7 +18,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -31,6 +30,11 @@ using ServiceStudio.ProcessWatcher;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class Table: AbstractTable, ITableWidget {
+            private string _name;
+            private BridaNia.Model.Implementation.Enumerations.Align _align;
+            private string _style;
+            private string _height;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// The explicit IWidget view wraps the live Metadata collection through a getter
             /// delegate, so each enumeration reflects the table's current metadata, not a snapshot

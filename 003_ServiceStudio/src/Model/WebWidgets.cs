@@ -1381,6 +1381,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract class AbstractTopLevelWidgetKind : AbstractServerWebWidgetKind, IDraggableKind
         {
+        protected virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> GetAllPropertyDescriptors() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor>();
             public override bool IsAllowedInKind(AbstractObjectKind parentKind)
             {
                 if (this.BaseIsAllowedInKind(parentKind))

@@ -2,12 +2,19 @@ using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model;
 public static partial class WebWidgets
 {
     public sealed partial class ReferenceShowRecordRow : WebWidgets.AbstractReferenceSingleRecordRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IShowRecordRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSingleRecordRow, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractRow, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IParent<ReferenceShowRecordCell>
     {
+        private static readonly Func<ReferenceShowRecordRow, ISSSequence<ReferenceShowRecordCell>> _cellsGetter;
+        private static readonly Action<ReferenceShowRecordRow, ISSSequence<ReferenceShowRecordCell>> _cellsSetter;
+        public static readonly CollectionMetadata CellsCollectionMetadata;
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         public sealed override IEnumerable<CollectionMetadata> ChildCollections
         {
             get
@@ -20,7 +27,7 @@ public static partial class WebWidgets
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection)
+            if (collectionIndex == CollectionIndex.Cells)
             {
                 // Only cells of the show-record kind go into the cells collection, and that kind
                 // must also allow this row as its host.
@@ -31,7 +38,7 @@ public static partial class WebWidgets
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection)
+            if (collectionIndex == CollectionIndex.Cells)
             {
                 return _cells;
             }
@@ -40,12 +47,12 @@ public static partial class WebWidgets
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection)
+            if (collectionIndex == CollectionIndex.Cells)
             {
                 // While loading, the cells collection is expected to still be the read-only
                 // placeholder; when the feature flag is on it may instead already hold system
                 // objects, because this collection index may contain them.
-                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) DebugExtensions.MustBeTrue(_cells.IsReadOnly); else DebugExtensions.MustBeTrue(_cells.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.IsReadOnly); else global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                 // With nothing loaded yet, the placeholder is simply replaced by a sequence sized
                 // for the incoming children.
                 if (Collections.IsEmpty(_cells))
@@ -55,7 +62,7 @@ public static partial class WebWidgets
                 }
                 // Any cells present before load must all come from the system structure; they are
                 // kept and the loaded cells are appended after them.
-                DebugExtensions.MustBeTrue(_cells.All(x => x.FromSystemStructure));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_cells.All(x => x.FromSystemStructure));
                 ISSSequence<ReferenceShowRecordCell> oldChildren = _cells;
                 // The new sequence is sized for both sets, so 3 system cells plus a capacity of 5
                 // reserves room for 8.
@@ -68,7 +75,7 @@ public static partial class WebWidgets
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection)
+            if (collectionIndex == CollectionIndex.Cells)
             {
                 return Collections.IsEmpty(Cells);
             }
@@ -85,7 +92,7 @@ public static partial class WebWidgets
                 // into a real owned sequence before the first add.
                 Cells = Collections.Initialize(Cells, this, CellsCollectionMetadata);
                 // Adding must succeed; a duplicate or rejected child trips the debug check.
-                DebugExtensions.AndCheckResult(Cells.Add(child));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Cells.Add(child));
             });
             // Notifications fire only after the scoped change has finished, so listeners see the
             // cell already in the collection.
@@ -97,7 +104,7 @@ public static partial class WebWidgets
         {
             // The index is taken before removal because it is gone afterwards and is passed on to
             // the removal hook; a child not in this row trips the debug check.
-            int indexInParent = DebugExtensions.AndCheckResult(Cells.IndexOf(child));
+            int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(Cells.IndexOf(child));
             OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () =>
             {
                 Cells.RemoveAt(indexInParent);
@@ -144,7 +151,7 @@ public static partial class WebWidgets
             _cellsSetter = (obj, val) => obj._cells = val;
             // The metadata ties the cells collection to its index, its serialized name and its
             // child kind; the index also decides which branch each collection override takes.
-            CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
+            CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
         }
 
 
@@ -186,7 +193,7 @@ public static partial class WebWidgets
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(CellsCollectionMetadata))
             {
-                loader.LoadChildren(this, CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection);
+                loader.LoadChildren(this, CollectionIndex.Cells);
             }
         }
 
@@ -247,7 +254,7 @@ public static partial class WebWidgets
                 // The list is built once on first access and reused afterwards.
                 if (specificProperties == null)
                 {
-                    specificProperties = [new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.WebWidgets_ReferenceShowRecordRow_CellCollection, "Cells"),];
+                    specificProperties = [new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Cells, "Cells"),];
                 }
                 return specificProperties;
             }
@@ -295,6 +302,26 @@ public static partial class WebWidgets
 
     public sealed partial class ReferenceTable : WebWidgets.AbstractReferenceTable, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITable, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IGridChildWidgetWithHeight, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
     {
+        private static readonly Func<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align> _alignGetter = obj => obj._align;
+        private static readonly Func<ReferenceTable, string> _heightGetter = obj => obj._height;
+        private static readonly Func<ReferenceTable, ISSSequence<ReferenceTableRow>> _rowsGetter = obj => obj._rows;
+        private static readonly Func<ReferenceTable, string> _styleGetter = obj => obj._style;
+        private static readonly Action<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align> _alignSetter = (obj, val) => obj._align = val;
+        private static readonly Action<ReferenceTable, string> _heightSetter = (obj, val) => obj._height = val;
+        private static readonly Action<ReferenceTable, ISSSequence<ReferenceTableRow>> _rowsSetter = (obj, val) => obj._rows = val;
+        private static readonly Action<ReferenceTable, string> _styleSetter = (obj, val) => obj._style = val;
+        public static readonly PropertyMetadata AlignPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata HeightPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata StylePropertyMetadata; // assigned nowhere in the first commit
+        public static readonly CollectionMetadata RowsCollectionMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<ReferenceTable> HeightPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTable> StylePropertyDescriptor; // assigned nowhere in the first commit
+        private ISSSequence<ReferenceTableRow> _rows;
+        private BridaNia.Model.Implementation.Enumerations.Align _align;
+        private string _style;
+        private string _height;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         // A missing text-resource container gives an empty sequence instead of null.
         System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? System.Linq.Enumerable.Empty<BridaNia.Model.ITextResource>();
 

@@ -307,6 +307,8 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class ReferenceLink : WebWidgets.AbstractReferenceSubmitWidget, global::BridaNia.Model.UI.IWidgetSignature, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, global::BridaNia.Model.UI.Web.Widgets.ILinkWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ILink, ServiceStudio.Model.Interfaces.ILinkWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractSubmitWidget, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget
 		{
+			private static readonly System.Func<ReferenceLink, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
+			private static readonly System.Action<ReferenceLink, ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter = (obj, val) => obj._childWidgets = val;
 			// A missing TextResources object becomes an empty sequence rather than null.
 			System.Collections.Generic.IEnumerable<global::BridaNia.Model.ITextResource> global::BridaNia.Model.UI.IWidgetSignature.TextResources
 			{
@@ -613,7 +615,7 @@ namespace ServiceStudio.Model
 						// The undo field change is recorded before the field is overwritten, so
 						// undo can restore the previous sequence through the getter and setter
 						// pair.
-						ServiceStudio.Undo.Operations.CreateChangeField<ReferenceLink, ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>(this, this._childWidgetsGetter, this._childWidgetsSetter);
+						ServiceStudio.Undo.Operations.CreateChangeField<ReferenceLink, ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>(this, _childWidgetsGetter, _childWidgetsSetter);
 						this._childWidgets = value;
 					}
 				}
@@ -687,11 +689,11 @@ namespace ServiceStudio.Model
 					// tolerated when the index may hold system objects.
 					if(!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
-						DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly);
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly);
 					}
 					else
 					{
-						DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
 					}
 					
 					// An empty placeholder is replaced outright by a sequence with exactly the
@@ -704,7 +706,7 @@ namespace ServiceStudio.Model
 					{
 						// A non-empty collection at this point may only hold system-structure
 						// items. They are carried over so loading does not drop them.
-						DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
+						global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._childWidgets.All(x => x.FromSystemStructure));
 						ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> existingItems = this._childWidgets;
 						// Capacity covers both the kept items and the ones about to load. For
 						// example, 2 existing system widgets and capacity 5 give room for 7.

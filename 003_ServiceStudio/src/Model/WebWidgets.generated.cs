@@ -12,7 +12,6 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Variables;
 using ServiceStudio.Expressions;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
@@ -28,8 +27,17 @@ namespace ServiceStudio.Model
     {
         #region AbstractInput
 
-        public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, Interfaces.WebWidgetInterfaces.IAbstractInput
+        public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, Interfaces.WebWidgetInterfaces.IAbstractInput, BridaNia.Model.UI.IWidget
         {
+            private string _name;
+            private string _width;
+            private string _marginLeft;
+            private string _marginTop;
+            private AbstractExpression _variable;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            private AbstractExpression _mandatory;
+            private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region API
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
@@ -517,7 +525,7 @@ namespace ServiceStudio.Model
                 {
                     // A Variable expression must not already exist when one is added; each slot
                     // holds one expression, not a list.
-                    DebugExtensions.MustNotBeSet(this.Variable);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Variable);
                     SetVariable(child, SetReason.PropertyChanged);
                     // The child-added hook runs after the field is set, so handlers see the new
                     // Variable in place.
@@ -528,7 +536,7 @@ namespace ServiceStudio.Model
                 {
                     // Mandatory is a single slot too, so an existing expression must be removed
                     // before another is added.
-                    DebugExtensions.MustNotBeSet(this.Mandatory);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Mandatory);
                     SetMandatory(child, SetReason.PropertyChanged);
                     OnAfterChildAdded(child);
                     return;
@@ -543,13 +551,13 @@ namespace ServiceStudio.Model
                 {
                     // Removal expects a Variable to be present and clears the slot to null through
                     // the same undo-recorded setter.
-                    DebugExtensions.MustBeSet(this.Variable);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Variable);
                     SetVariable(null, SetReason.PropertyChanged);
                     return;
                 }
                 if (childProperty == MandatoryPropertyDescriptor)
                 {
-                    DebugExtensions.MustBeSet(this.Mandatory);
+                    global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Mandatory);
                     SetMandatory(null, SetReason.PropertyChanged);
                     return;
                 }

@@ -32,37 +32,6 @@ namespace ServiceStudio.Model {
 		}
 		public sealed partial class Button: AbstractSubmitWidget, IButton {
 			public sealed new partial class Kind: AbstractSubmitWidgetKind<Button.Kind> {
-				/// <summary>
-				/// Both widget kinds yield Metadata and ExtendedProperties first, then their single
-				/// event collection: OnClick here, OnChange for check boxes.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> GetCollectionProperties() {
-					yield return MetadataCollectionMetadata;
-					yield return ExtendedPropertiesCollectionMetadata;
-					yield return OnClickCollectionMetadata;
-				}
-				/// <summary>
-				/// Callers receive the pairs in this yield order, so reordering changes the order
-				/// in which they are enumerated.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetSimpleProperties() {
-					yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-					yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-					yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-					yield return Pair.Create(ExamplePropertyDescriptor, ExamplePropertyMetadata);
-					yield return Pair.Create(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
-					yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-					yield return Pair.Create(HeightPropertyDescriptor, HeightPropertyMetadata);
-					yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-					yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-					yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
-					yield return Pair.Create(VisiblePropertyDescriptor, VisiblePropertyMetadata);
-					yield return Pair.Create(EnabledPropertyDescriptor, EnabledPropertyMetadata);
-					yield return Pair.Create(IsDefaultPropertyDescriptor, IsDefaultPropertyMetadata);
-					// The Effective* entries come after all the directly editable properties.
-					yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-					yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-				}
 				public override IEnumerable<Triplet<string, bool, string>> ScopeContext() {
 					// The single scope value a button exposes is "Id", with the flag set and the
 					// type name "Text"; anything that lists a button's runtime values sees only
@@ -73,14 +42,6 @@ namespace ServiceStudio.Model {
 		}
 		public sealed partial class CheckBox: AbstractTopLevelWidgetWithParentEditRecordAndValidation, ICheckBox {
 			public sealed new partial class Kind: AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<CheckBox.Kind> {
-				/// <summary>
-				/// Check boxes list no simple properties here, only these three collections.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> GetCollectionProperties() {
-					yield return MetadataCollectionMetadata;
-					yield return ExtendedPropertiesCollectionMetadata;
-					yield return OnChangeCollectionMetadata;
-				}
 			}
 		}
 	}

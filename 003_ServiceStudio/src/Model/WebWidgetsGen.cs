@@ -30,6 +30,8 @@ namespace ServiceStudio.Model {
 		#region AbstractReferenceCell
 		public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IAbstractCell, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IObjectWithSizeProperties, ITopLevelWebWidgetParent, IParent<ReferenceExtendedProperty>, IParent<WebWidgets.AbstractReferenceTopLevelWidget>
 		{
+			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
 			#region Properties
 			public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets
 			{

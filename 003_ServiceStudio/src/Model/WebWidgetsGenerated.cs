@@ -20,6 +20,7 @@ using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescr
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
+using BridaNia.RuntimeCommon;
 
 #pragma warning disable 108, 109, 1591
 
@@ -29,14 +30,18 @@ namespace ServiceStudio.Model {
 		
 		public sealed partial class ListRecords : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IListRecordsWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IRecordListCompositeWidget, ServiceStudio.Model.Interfaces.ICompositeWidget, ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithIterator, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IListRecords, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>
 		{
+			private AbstractExpression _sourceRecordList;
+			private AbstractExpression _emptyMessage;
+			private AbstractExpression _lineCount;
+			private AbstractExpression _startIndex;
 			// Called while loading, once per collection. Child widgets and extended properties are
 			// handled here. Any other collection index falls through to the base class.
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
 				switch(collectionIndex) {
-					case CollectionIndex.WebWidgets_ListRecords_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						// The feature flag loosens the assertion. Collections that may hold system
 						// objects are then allowed not to be read-only before they are created.
-						if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+						if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 							DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly || collectionIndex.MayContainSystemObjects());
 						else
 							DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
@@ -67,8 +72,8 @@ namespace ServiceStudio.Model {
 						// Returns so that the base class never creates this collection a second
 						// time.
 						return;
-					case CollectionIndex.WebWidgets_ListRecords_ExtendedProperties:
-						if (FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+					case CollectionIndex.ExtendedProperties:
+						if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 							DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
 						else
 							DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
@@ -105,9 +110,9 @@ namespace ServiceStudio.Model {
 			// slots report empty when their expression is null.
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 				switch (collectionIndex) {
-					case CollectionIndex.WebWidgets_ListRecords_ChildWidgets:
+					case CollectionIndex.ChildWidgets:
 						return ChildWidgets.IsEmpty();
-					case CollectionIndex.WebWidgets_ListRecords_ExtendedProperties:
+					case CollectionIndex.ExtendedProperties:
 						return ExtendedProperties.IsEmpty();
 				}
 				// The expression slots are compared against descriptor indexes rather than switch

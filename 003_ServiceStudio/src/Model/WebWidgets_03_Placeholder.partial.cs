@@ -1,18 +1,16 @@
 using System;
 using SkiaSharp;
 using ServiceStudio;
-using SysRes = ServiceStudio.Resources.ServiceStudioResources;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using C5;
-using BridaNia.C5;
+using C5;
 using System.ComponentModel;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
-using ServiceStudio.DataTypes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
@@ -183,18 +181,18 @@ namespace ServiceStudio.Model
             {
                 switch (type)
                 {
-                    case PropertyType.Name: return WebWidgets.ReferencePlaceholder.NamePropertyMetadata;
-                    case PropertyType.Description: return WebWidgets.ReferencePlaceholder.DescriptionPropertyMetadata;
-                    case PropertyType.Align: return WebWidgets.ReferencePlaceholder.AlignPropertyMetadata;
-                    case PropertyType.Style: return WebWidgets.ReferencePlaceholder.StylePropertyMetadata;
-                    case PropertyType.ThisOrAncestorIsAjaxRefreshed: return WebWidgets.ReferencePlaceholder.ThisOrAncestorIsAjaxRefreshedPropertyMetadata;
-                    case PropertyType.Width: return WebWidgets.ReferencePlaceholder.WidthPropertyMetadata;
-                    case PropertyType.MarginLeft: return WebWidgets.ReferencePlaceholder.MarginLeftPropertyMetadata;
-                    case PropertyType.MarginTop: return WebWidgets.ReferencePlaceholder.MarginTopPropertyMetadata;
-                    case PropertyType.EffectiveWidth: return WebWidgets.ReferencePlaceholder.EffectiveWidthPropertyMetadata;
-                    case PropertyType.EffectiveMarginLeft: return WebWidgets.ReferencePlaceholder.EffectiveMarginLeftPropertyMetadata;
-                    case PropertyType.Height: return WebWidgets.ReferencePlaceholder.HeightPropertyMetadata;
-                    case PropertyType.OriginalKey: return WebWidgets.ReferencePlaceholder.OriginalKeyPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Name: return WebWidgets.ReferencePlaceholder.NamePropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Description: return WebWidgets.ReferencePlaceholder.DescriptionPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Align: return WebWidgets.ReferencePlaceholder.AlignPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Style: return WebWidgets.ReferencePlaceholder.StylePropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed: return WebWidgets.ReferencePlaceholder.ThisOrAncestorIsAjaxRefreshedPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Width: return WebWidgets.ReferencePlaceholder.WidthPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft: return WebWidgets.ReferencePlaceholder.MarginLeftPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginTop: return WebWidgets.ReferencePlaceholder.MarginTopPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth: return WebWidgets.ReferencePlaceholder.EffectiveWidthPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft: return WebWidgets.ReferencePlaceholder.EffectiveMarginLeftPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Height: return WebWidgets.ReferencePlaceholder.HeightPropertyMetadata;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey: return WebWidgets.ReferencePlaceholder.OriginalKeyPropertyMetadata;
                 }
 
                 return base.GetPropertyMetadata(type);
@@ -208,18 +206,18 @@ namespace ServiceStudio.Model
             {
                 switch (type)
                 {
-                    case PropertyType.Name: return null;
-                    case PropertyType.Description: return null;
-                    case PropertyType.Align: return AlignDefaultValue;
-                    case PropertyType.Style: return null;
-                    case PropertyType.ThisOrAncestorIsAjaxRefreshed: return false;
-                    case PropertyType.Width: return null;
-                    case PropertyType.MarginLeft: return null;
-                    case PropertyType.MarginTop: return null;
-                    case PropertyType.EffectiveWidth: return EffectiveWidthDefaultValue;
-                    case PropertyType.EffectiveMarginLeft: return EffectiveMarginLeftDefaultValue;
-                    case PropertyType.Height: return null;
-                    case PropertyType.OriginalKey: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Name: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Description: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Align: return AlignDefaultValue;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Style: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed: return false;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Width: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginTop: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth: return EffectiveWidthDefaultValue;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft: return EffectiveMarginLeftDefaultValue;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Height: return null;
+                    case BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey: return null;
                 }
 
                 return base.GetDefaultValue(type);
@@ -235,64 +233,64 @@ namespace ServiceStudio.Model
                 DebugExtensions.And(property != null);
                 switch (property.Type)
                 {
-                    case PropertyType.Name:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Name:
                     {
                         _name = NamePropertyMetadata.Validator(reader.ReadStringProperty(), Name, OwnerBranch);
                         break;
                     }
-                    case PropertyType.Description:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Description:
                     {
                         _description = DescriptionPropertyMetadata.Validator(reader.ReadStringProperty(), Description, OwnerBranch);
                         break;
                     }
-                    case PropertyType.Align:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Align:
                     {
                         // Enums are read as strings and checked against the descriptor's allowed
                         // values, using the reader's string property table.
                         _align = EnumValidator<BridaNia.Model.Implementation.Enumerations.Align>(reader.ReadStringProperty(), AlignPropertyMetadata.Descriptor, reader.StringProperties);
                         break;
                     }
-                    case PropertyType.Style:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Style:
                     {
                         _style = StylePropertyMetadata.Validator(reader.ReadStringProperty(), Style, OwnerBranch);
                         break;
                     }
-                    case PropertyType.ThisOrAncestorIsAjaxRefreshed:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed:
                     {
                         _thisOrAncestorIsAjaxRefreshed = ThisOrAncestorIsAjaxRefreshedPropertyMetadata.Validator(reader.ReadBoolProperty(), ThisOrAncestorIsAjaxRefreshed, OwnerBranch);
                         break;
                     }
-                    case PropertyType.Width:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Width:
                     {
                         _width = WidthPropertyMetadata.Validator(reader.ReadStringProperty(), Width, OwnerBranch);
                         break;
                     }
-                    case PropertyType.MarginLeft:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft:
                     {
                         _marginLeft = MarginLeftPropertyMetadata.Validator(reader.ReadStringProperty(), MarginLeft, OwnerBranch);
                         break;
                     }
-                    case PropertyType.MarginTop:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginTop:
                     {
                         _marginTop = MarginTopPropertyMetadata.Validator(reader.ReadStringProperty(), MarginTop, OwnerBranch);
                         break;
                     }
-                    case PropertyType.EffectiveWidth:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth:
                     {
                         _effectiveWidth = EnumValidator<BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(reader.ReadStringProperty(), EffectiveWidthPropertyMetadata.Descriptor, reader.StringProperties);
                         break;
                     }
-                    case PropertyType.EffectiveMarginLeft:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft:
                     {
                         _effectiveMarginLeft = EnumValidator<BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(reader.ReadStringProperty(), EffectiveMarginLeftPropertyMetadata.Descriptor, reader.StringProperties);
                         break;
                     }
-                    case PropertyType.Height:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Height:
                     {
                         _height = HeightPropertyMetadata.Validator(reader.ReadStringProperty(), Height, OwnerBranch);
                         break;
                     }
-                    case PropertyType.OriginalKey:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey:
                     {
                         // The key is parsed from its string form and checked as a UI-type key. The
                         // current OriginalKey is passed in alongside it.
@@ -316,62 +314,62 @@ namespace ServiceStudio.Model
             {
                 switch (type)
                 {
-                    case PropertyType.Name:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Name:
                     {
                         writer.WriteStringProperty(XmlStringProperty.Name, Name);
                         break;
                     }
-                    case PropertyType.Description:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Description:
                     {
                         writer.WriteStringProperty(XmlStringProperty.Description, Description);
                         break;
                     }
-                    case PropertyType.Align:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Align:
                     {
                         EnumSerializer(writer, Align, AlignPropertyMetadata.Descriptor);
                         break;
                     }
-                    case PropertyType.Style:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Style:
                     {
                         writer.WriteStringProperty(XmlStringProperty.Style, Style);
                         break;
                     }
-                    case PropertyType.ThisOrAncestorIsAjaxRefreshed:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed:
                     {
                         writer.WriteBoolProperty(XmlBoolProperty.ThisOrAncestorIsAjaxRefreshed, ThisOrAncestorIsAjaxRefreshed);
                         break;
                     }
-                    case PropertyType.Width:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Width:
                     {
                         writer.WriteStringProperty(XmlStringProperty.Width, Width);
                         break;
                     }
-                    case PropertyType.MarginLeft:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft:
                     {
                         writer.WriteStringProperty(XmlStringProperty.MarginLeft, MarginLeft);
                         break;
                     }
-                    case PropertyType.MarginTop:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.MarginTop:
                     {
                         writer.WriteStringProperty(XmlStringProperty.MarginTop, MarginTop);
                         break;
                     }
-                    case PropertyType.EffectiveWidth:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth:
                     {
                         EnumSerializer(writer, EffectiveWidth, EffectiveWidthPropertyMetadata.Descriptor);
                         break;
                     }
-                    case PropertyType.EffectiveMarginLeft:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft:
                     {
                         EnumSerializer(writer, EffectiveMarginLeft, EffectiveMarginLeftPropertyMetadata.Descriptor);
                         break;
                     }
-                    case PropertyType.Height:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.Height:
                     {
                         writer.WriteStringProperty(XmlStringProperty.Height, Height);
                         break;
                     }
-                    case PropertyType.OriginalKey:
+                    case BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey:
                     {
                         // The key is converted to a string here. On load it is parsed back by
                         // KeyPropertyValidator.
@@ -393,18 +391,18 @@ namespace ServiceStudio.Model
             /// </summary>
             override protected void GetMergeState(DiffMerger merger)
             {
-                GetProperty(merger, PropertyType.Name);
-                GetProperty(merger, PropertyType.Description);
-                GetProperty(merger, PropertyType.Align);
-                GetProperty(merger, PropertyType.Style);
-                GetProperty(merger, PropertyType.ThisOrAncestorIsAjaxRefreshed);
-                GetProperty(merger, PropertyType.Width);
-                GetProperty(merger, PropertyType.MarginLeft);
-                GetProperty(merger, PropertyType.MarginTop);
-                GetProperty(merger, PropertyType.EffectiveWidth);
-                GetProperty(merger, PropertyType.EffectiveMarginLeft);
-                GetProperty(merger, PropertyType.Height);
-                GetProperty(merger, PropertyType.OriginalKey);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Name);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Description);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Align);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Style);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Width);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.MarginTop);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Height);
+                GetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey);
                 base.GetMergeState(merger);
             }
 
@@ -414,18 +412,18 @@ namespace ServiceStudio.Model
             /// </summary>
             override protected void SetMergeState(DiffMerger merger)
             {
-                SetProperty(merger, PropertyType.Name);
-                SetProperty(merger, PropertyType.Description);
-                SetProperty(merger, PropertyType.Align);
-                SetProperty(merger, PropertyType.Style);
-                SetProperty(merger, PropertyType.ThisOrAncestorIsAjaxRefreshed);
-                SetProperty(merger, PropertyType.Width);
-                SetProperty(merger, PropertyType.MarginLeft);
-                SetProperty(merger, PropertyType.MarginTop);
-                SetProperty(merger, PropertyType.EffectiveWidth);
-                SetProperty(merger, PropertyType.EffectiveMarginLeft);
-                SetProperty(merger, PropertyType.Height);
-                SetProperty(merger, PropertyType.OriginalKey);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Name);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Description);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Align);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Style);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.ThisOrAncestorIsAjaxRefreshed);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Width);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.MarginTop);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.EffectiveWidth);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.EffectiveMarginLeft);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.Height);
+                SetProperty(merger, BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey);
                 base.SetMergeState(merger);
             }
 
@@ -510,137 +508,6 @@ namespace ServiceStudio.Model
 
             protected override void RemoveReferenceExtendedPropertyFromExtendedPropertiesActions(int indexInParent)
             { ((C5.IList<ReferenceExtendedProperty>)ExtendedProperties).RemoveAt(indexInParent); }
-
-            /// <summary>
-            /// Maps a requested element type to the collections that can hold it. Only
-            /// IIntermediateObject and IReferenceElement also search the extended properties, and
-            /// the two list them in opposite orders. Any type not listed is passed to the selector
-            /// check and yields nothing.
-            /// </summary>
-            override protected IEnumerable<CollectionMetadata> OwnedCollections<Type>()
-            {
-                if (typeof(Type) == typeof(AbstractWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICustomObject))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInlineExpressionWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ExtendedPropertiesCollectionMetadata;
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDefaultValue))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceElement))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata;
-                    yield return WebWidgets.ReferencePlaceholder.ExtendedPropertiesCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerPlaceholderWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(WebWidgets.AbstractReferenceWebBlockInstance))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(WebWidgets.ReferenceImage))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                if (typeof(Type) == typeof(WebWidgets.ReferencePlaceholder))
-                {
-                    yield return WebWidgets.ReferencePlaceholder.ChildWidgetsCollectionMetadata; yield break;
-                }
-
-                // For unlisted types, the check runs the first time the sequence is enumerated,
-                // not when the method is called.
-                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                yield break;
-            }
 
         }
 

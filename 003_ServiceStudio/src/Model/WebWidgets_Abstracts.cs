@@ -14,12 +14,12 @@ using static ServiceStudio.Model.Collections;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Resources;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.C5;
+using C5;
+using BridaNia.RuntimeCommon;
 #pragma warning disable 1591
 namespace ServiceStudio.Model
 {
@@ -619,7 +619,7 @@ namespace ServiceStudio.Model
             private static readonly global::System.Action<AbstractWebBlockInstance, ISSCollection<Argument>> _argumentsSetter = (AbstractWebBlockInstance obj, ISSCollection<Argument> val) => { obj._arguments = val; };
 
             public static CollectionMetadata ArgumentsCollectionMetadata { get; private set; } = new CollectionMetadata(
-                global::BridaNia.Model.Implementation.CollectionIndex.Argument_Collection,
+                global::BridaNia.Model.Implementation.CollectionIndex.Arguments,
                 "Arguments",
                 false,
                 false,
@@ -651,7 +651,7 @@ namespace ServiceStudio.Model
             private static readonly global::System.Action<AbstractWebBlockInstance, ISSSequence<PlaceholderArgument>> _placeholderArgumentsSetter = (AbstractWebBlockInstance obj, ISSSequence<PlaceholderArgument> val) => { obj._placeholderArguments = val; };
 
             public static CollectionMetadata PlaceholderArgumentsCollectionMetadata { get; private set; } = new CollectionMetadata(
-                global::BridaNia.Model.Implementation.CollectionIndex.PlaceholderArgument_Collection,
+                global::BridaNia.Model.Implementation.CollectionIndex.PlaceholderArguments,
                 "PlaceholderArguments",
                 false,
                 false,
@@ -683,7 +683,7 @@ namespace ServiceStudio.Model
             private static readonly global::System.Action<AbstractWebBlockInstance, ISSCollection<ReferenceParameterArgument>> _referenceParameterArgumentsSetter = (AbstractWebBlockInstance obj, ISSCollection<ReferenceParameterArgument> val) => { obj._referenceParameterArguments = val; };
 
             public static CollectionMetadata ReferenceParameterArgumentsCollectionMetadata { get; private set; } = new CollectionMetadata(
-                global::BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArgument_Collection,
+                global::BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArguments,
                 null,
                 false,
                 false,

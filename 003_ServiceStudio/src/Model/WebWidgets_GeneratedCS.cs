@@ -20,8 +20,11 @@ namespace ServiceStudio.Model
 {
 	public static partial class WebWidgets
 	{
-		public sealed partial class Input : AbstractInput, IInput
+		public sealed partial class Input : AbstractInput, IInput, PluginAPI.Model.UI.Legacy.IInput
 		{
+            private static List<IPropertyDescriptor> specificProperties;
+            private static List<IPropertyDescriptor> inheritedProperties;
+            private static List<IPropertyDescriptor> propertyCollection;
 			#region Save / Load
             
             public override void SavePropertyAttributes (IXmlSerializer saver)
@@ -167,8 +170,8 @@ namespace ServiceStudio.Model
 				base.ApplyToTextResources(action);
 				// A translation resource is visited only when the expression exists and carries
 				// development translations.
-				if(NullValue != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.DevelopmentTranslation, "NullValue", NullValue)) NullValue.ApplyToTextResources(action);
-				if(Prompt != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.DevelopmentTranslation, "Prompt", Prompt)) Prompt.ApplyToTextResources(action);
+				if(NullValue != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "NullValue", NullValue)) NullValue.ApplyToTextResources(action);
+				if(Prompt != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Prompt", Prompt)) Prompt.ApplyToTextResources(action);
 			}
 			#endregion
 			#region Rename
@@ -247,8 +250,8 @@ namespace ServiceStudio.Model
 						if(inheritedProperties == null)
 						{
 							inheritedProperties = new System.Collections.Generic.List<IPropertyDescriptor>();
-							inheritedProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.ModelReferenceableElement_OnChange, "OnChange"));
-							inheritedProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.ModelReferenceableElement_ExtendedProperties, "ExtendedProperties"));
+							inheritedProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnChange, "OnChange"));
+							inheritedProperties.Add(new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"));
 							inheritedProperties.Add(AbstractInput.NamePropertyDescriptor);
 						}
 						if(propertyCollection == null)

@@ -1,8 +1,12 @@
 using System.Linq;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceCustomPlaceholderWidget> {
+            private ISSSequence<ReferenceCustomProperty> _customProperties;
+            private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
             /// <summary>
             /// Maps a requested child type to the collections that may hold such a child at any
             /// depth. It yields each collection once, in an order chosen per type. For a type that
@@ -166,7 +170,7 @@ namespace ServiceStudio.Model {
                     // undo step. A new instance records the old value through the getter/setter
                     // pair before the field is replaced, so undo can restore it.
                     if (this._childPlaceholders != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._childPlaceholdersGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _childPlaceholdersGetter, this.
                                     _childPlaceholdersSetter);
                         this._childPlaceholders = value;
                     }
@@ -181,7 +185,7 @@ namespace ServiceStudio.Model {
                     // The same undo rule as ChildPlaceholders applies: an undo field change is
                     // recorded only when the instance actually differs.
                     if (this._customProperties != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._customPropertiesGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _customPropertiesGetter, this.
                                     _customPropertiesSetter);
                         this._customProperties = value;
                     }
@@ -196,7 +200,7 @@ namespace ServiceStudio.Model {
                     // The same undo rule applies: the old sequence is captured for undo before it
                     // is overwritten.
                     if (this._extendedProperties != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, this._extendedPropertiesGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _extendedPropertiesGetter, this.
                                     _extendedPropertiesSetter);
                         this._extendedProperties = value;
                     }
@@ -316,10 +320,10 @@ namespace ServiceStudio.Model {
                         // may contain system objects.
                         if (!(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly))
                              {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_childPlaceholders.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childPlaceholders.IsReadOnly);
                         }
                         else {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue((_childPlaceholders.IsReadOnly || Model.
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((_childPlaceholders.IsReadOnly || Model.
                                         ModelExtensions.MayContainSystemObjects(collectionIndex)));
                         }
                         // An empty or uninitialized collection is simply replaced with a new
@@ -331,7 +335,7 @@ namespace ServiceStudio.Model {
                         else {
                             // Any items already present must all come from the system structure.
                             // Anything else would mean the load is duplicating user content.
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_childPlaceholders.All(x => (x.FromSystemStructure)
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childPlaceholders.All(x => (x.FromSystemStructure)
                                         ));
                             ISSSequence<ReferenceCustomPlaceholderWidget> oldChildPlaceholders = _childPlaceholders;
                             _childPlaceholders = ServiceStudio.Model.Collections.CreateSSSequence<ReferenceCustomPlaceholderWidget>(
@@ -348,10 +352,10 @@ namespace ServiceStudio.Model {
                         // controlled by the same feature flag.
                         if (!(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly))
                              {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_customProperties.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customProperties.IsReadOnly);
                         }
                         else {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue((_customProperties.IsReadOnly || Model.ModelExtensions.
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((_customProperties.IsReadOnly || Model.ModelExtensions.
                                         MayContainSystemObjects(collectionIndex)));
                         }
                         if (ServiceStudio.Model.Collections.IsEmpty(_customProperties)) {
@@ -361,7 +365,7 @@ namespace ServiceStudio.Model {
                         else {
                             // Items present before load must all be system-structure objects, and
                             // they are carried over in order.
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_customProperties.All(x => (x.FromSystemStructure)));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_customProperties.All(x => (x.FromSystemStructure)));
                             ISSSequence<ReferenceCustomProperty> oldCustomProperties = _customProperties;
                             _customProperties = ServiceStudio.Model.Collections.CreateSSSequence<ReferenceCustomProperty>(this, 
                                         CustomPropertiesCollectionMetadata, capacity+oldCustomProperties.Count);
@@ -375,10 +379,10 @@ namespace ServiceStudio.Model {
                         // controlled by the same feature flag.
                         if (!(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly))
                              {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly);
                         }
                         else {
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue((_extendedProperties.IsReadOnly || Model.ModelExtensions.
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue((_extendedProperties.IsReadOnly || Model.ModelExtensions.
                                         MayContainSystemObjects(collectionIndex)));
                         }
                         if (ServiceStudio.Model.Collections.IsEmpty(_extendedProperties)) {
@@ -388,7 +392,7 @@ namespace ServiceStudio.Model {
                         else {
                             // Pre-existing items must be system-structure objects, and they are
                             // preserved ahead of the loaded ones.
-                            BridaNia.Internal.Db.DebugExtensions.MustBeTrue(_extendedProperties.All(x => (x.FromSystemStructure)));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_extendedProperties.All(x => (x.FromSystemStructure)));
                             ISSSequence<ReferenceExtendedProperty> oldExtendedProperties = _extendedProperties;
                             _extendedProperties = ServiceStudio.Model.Collections.CreateSSSequence<ReferenceExtendedProperty>(
                                         this, ExtendedPropertiesCollectionMetadata, capacity+oldExtendedProperties.Count);
@@ -441,7 +445,7 @@ namespace ServiceStudio.Model {
                     ChildPlaceholders = this.ChildPlaceholders.Initialize(this, ChildPlaceholdersCollectionMetadata);
                     // AndCheckResult asserts that Add succeeded, so an add that the sequence
                     // rejects is flagged in debug builds.
-                    BridaNia.Internal.Db.DebugExtensions.AndCheckResult(this.ChildPlaceholders.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ChildPlaceholders.Add(child));
                 });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ChildPlaceholdersCollectionMetadata, UpdateReason.ChildCreated);
@@ -456,7 +460,7 @@ namespace ServiceStudio.Model {
                         ReferenceCustomPlaceholderWidget child) {
                 // The asserted result flags a child that is not in the collection, for which
                 // IndexOf would give an invalid index for RemoveAt.
-                int indexInParent = BridaNia.Internal.Db.DebugExtensions.AndCheckResult(ChildPlaceholders.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ChildPlaceholders.IndexOf(child));
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.ChildPlaceholders.RemoveAt(indexInParent);
                 });
@@ -494,7 +498,7 @@ namespace ServiceStudio.Model {
                         bool isLazyLoading) {
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     CustomProperties = this.CustomProperties.Initialize(this, CustomPropertiesCollectionMetadata);
-                    BridaNia.Internal.Db.DebugExtensions.AndCheckResult(this.CustomProperties.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.CustomProperties.Add(child));
                 });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildCreated);
@@ -505,7 +509,7 @@ namespace ServiceStudio.Model {
             /// collection update is raised.
             /// </summary>
             void ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>.RemoveChild(ReferenceCustomProperty child) {
-                int indexInParent = BridaNia.Internal.Db.DebugExtensions.AndCheckResult(CustomProperties.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(CustomProperties.IndexOf(child));
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.CustomProperties.RemoveAt(indexInParent);
                 });
@@ -538,7 +542,7 @@ namespace ServiceStudio.Model {
                         bool isLazyLoading) {
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
                     ExtendedProperties = this.ExtendedProperties.Initialize(this, ExtendedPropertiesCollectionMetadata);
-                    BridaNia.Internal.Db.DebugExtensions.AndCheckResult(this.ExtendedProperties.Add(child));
+                    global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ExtendedProperties.Add(child));
                 });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildCreated);
@@ -550,7 +554,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             void ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>.RemoveChild(ReferenceExtendedProperty 
                         child) {
-                int indexInParent = BridaNia.Internal.Db.DebugExtensions.AndCheckResult(ExtendedProperties.IndexOf(child));
+                int indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ExtendedProperties.IndexOf(child));
                 this.OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
                     this.ExtendedProperties.RemoveAt(indexInParent);
                 });

@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.DragDrop;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Merge;
-    using global::ServiceStudio.Model.Expressions;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.DragDrop;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Merge;
-    using global::ServiceStudio.Model.Expressions;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -45,6 +44,7 @@ namespace ServiceStudio.Model
         /// <seealso cref="global::System.Collections.Generic.IEnumerable{BridaNia.Model.IExtendedPropertySignature}"/>
         public sealed partial class ReferenceTableRecordsHeaderRow
         {
+            private ISSSequence<ReferenceTableRecordsHeaderCell> _cells;
             /// <summary>
             /// Gets the kind of this specific abstract reference table records row.
             /// </summary>
@@ -306,7 +306,7 @@ namespace ServiceStudio.Model
                 // A null Cells is skipped, and the update is raised only when merging actually
                 // moved a child, so a merge that changes nothing sends no notification.
                 if (
-                    !Match.SkipProperty(CollectionIndex.RefreshableContainer_Cells)
+                    !Match.SkipProperty(CollectionIndex.Cells)
                     &&
                     (this.Cells != null && this.Cells.MergeOrderWith(match.Cells))
                 )
@@ -340,7 +340,7 @@ namespace ServiceStudio.Model
             {
                 // Only the header cell kind is accepted in Cells, and only when that kind also
                 // allows this row as its parent; all other collections fall back to the base rule.
-                if (collectionIndex == CollectionIndex.RefreshableContainer_Cells)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     // Exact kind equality, so other cell kinds are rejected even if they could be
                     // placed in a row.
@@ -352,7 +352,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == CollectionIndex.RefreshableContainer_Cells)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     // Returns the field directly; the skip-unloaded flag affects only the base
                     // lookup.

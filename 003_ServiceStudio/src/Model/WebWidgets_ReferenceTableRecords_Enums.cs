@@ -108,7 +108,7 @@ public static partial class WebWidgets
 		/// private cell sequence of any row, so merge can work on other row instances and not just
 		/// this one.
 		/// </summary>
-		public override void MergeSerialize(JsonWriter writer, MergeContext context) {
+		public override void MergeSerialize(JsonWriter writer, global::ServiceStudio.Presenter.MergeContext context) {
 			var enumerator0 = new MergeEnumerator<ReferenceTableRecordsDataRow>(context, new List<Tuple<System.Type, Func<ReferenceTableRecordsDataCell, bool>, Func<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>>, Action<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>>, CollectionMergeInformation>>() {  
 						new Tuple<System.Type, Func<ReferenceTableRecordsDataCell, bool>, Func<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>>, Action<ReferenceTableRecordsDataRow, ISSSequence<ReferenceTableRecordsDataCell>>, CollectionMergeInformation>(typeof(ReferenceTableRecordsDataCell), x => x.FromSystemStructure, row => row._cells, (row, cells) => row._cells = cells, CellsCollectionMetadata.CollectionMergeInformation), 
 					});

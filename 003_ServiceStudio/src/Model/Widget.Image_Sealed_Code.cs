@@ -1,6 +1,5 @@
 #nullable disable
 using System;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Enumerations;

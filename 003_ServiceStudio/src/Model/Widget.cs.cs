@@ -20,6 +20,11 @@ namespace ServiceStudio.Model
 		#region InlineExpression
 		public sealed partial class InlineExpression: ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>
 		{
+			private string _name;
+			private string _example;
+			private string _style;
+			private bool _escapeContent;
+			private IEnumerable<PropertyDescriptor> properties;
 			#region Kind
 			public sealed override WebWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => WebWidgets.AbstractTopLevelWidgetKind<WebWidgets.InlineExpression.Kind>.Instance;
 			#endregion

@@ -1926,7 +1926,7 @@ namespace ServiceStudio.Model
                 AbstractRow firstRow = asSingleRecordTable.AllRows.FirstOrDefault();
                 if (firstRow != null)
                 {
-                    AbstractCell attributeCell = firstRow.AllCells.FirstOrDefault(cell => ((AbstractSingleRecordCell)cell).Type == SingleRecordCellType.Attribute);
+                    AbstractCell attributeCell = firstRow.AllCells.FirstOrDefault(cell => ((AbstractSingleRecordCell)cell).Type == SingleRecordCellType.ATTRIBUTE);
                     if (attributeCell != null)
                     {
                         InlineExpression ier = attributeCell.GetAllChildrenOfType<InlineExpression>().FirstIfSingleOrDefault();
@@ -2119,11 +2119,11 @@ namespace ServiceStudio.Model
             {
                 return null;
             }
-            else if (((BinaryOperation)expression).Operator == BinaryOperator.NotEqual)
+            else if (((BinaryOperation)expression).Operator == BinaryOperator.NEq)
             {
                 not = true;
             }
-            else if (((BinaryOperation)expression).Operator != BinaryOperator.Equal)
+            else if (((BinaryOperation)expression).Operator != BinaryOperator.Eq)
             {
                 return null;
             }

@@ -12,6 +12,9 @@ namespace ServiceStudio.Model
 		#region WebWidgets.ReferenceImage
 		public sealed partial class ReferenceImage : WebWidgets.AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IImageWebWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IReferer
 		{
+			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+			private List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			#region Serialization
 			public override void LoadPropertyAttributes(ServiceStudio.Serialization.IObjectAttributeReader loader)
 			{
@@ -192,7 +195,7 @@ namespace ServiceStudio.Model
 				// Cleanup writes the field directly, with no undo record and no property-update
 				// event. It is only valid while the owning module is not tracking changes, which
 				// this assertion checks in debug builds.
-				DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 				#region Reset ActualImage
 				if (this._actualImage != null && object.ReferenceEquals(previousObject, this._actualImage))
 				{
@@ -423,7 +426,7 @@ namespace ServiceStudio.Model
 					{
 						ServiceStudio.Expressions.AbstractExpression.SetExpression(
 							this,
-							this.URLPropertyDescriptor,
+							URLPropertyDescriptor,
 							typedMatch.URL,
 							obj => this.MatchTree.ForeignToLocal(obj)
 						);
@@ -447,7 +450,7 @@ namespace ServiceStudio.Model
 					{
 						ServiceStudio.Expressions.AbstractExpression.SetExpression(
 							this,
-							this.WidthPropertyDescriptor,
+							WidthPropertyDescriptor,
 							typedMatch.Width,
 							obj => this.MatchTree.ForeignToLocal(obj)
 						);
@@ -468,7 +471,7 @@ namespace ServiceStudio.Model
 					{
 						ServiceStudio.Expressions.AbstractExpression.SetExpression(
 							this,
-							this.HeightPropertyDescriptor,
+							HeightPropertyDescriptor,
 							typedMatch.Height,
 							obj => this.MatchTree.ForeignToLocal(obj)
 						);
@@ -513,7 +516,7 @@ namespace ServiceStudio.Model
 				if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
 				{
 					#region Reference Image
-					this.ActualImagePropertyDescriptor.CoerceValueAndKeepPrevious(this);
+					ActualImagePropertyDescriptor.CoerceValueAndKeepPrevious(this);
 					#endregion
 				}
 			}
@@ -530,7 +533,7 @@ namespace ServiceStudio.Model
 					{
 						specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
 						{
-							this.MarginLeftPropertyDescriptor,this.MarginTopPropertyDescriptor,this.EffectiveWidthPropertyDescriptor,this.EffectiveMarginLeftPropertyDescriptor,
+							MarginLeftPropertyDescriptor,MarginTopPropertyDescriptor,EffectiveWidthPropertyDescriptor,EffectiveMarginLeftPropertyDescriptor,
 							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
 								(BridaNia.Model.Implementation.CollectionIndex)108,
 								"ExtendedProperties"
@@ -675,7 +678,7 @@ namespace ServiceStudio.Model
 						{
 							// The undo record is created before the field is assigned, so it
 							// captures the previous value.
-							ServiceStudio.Undo.Operations.CreateChangeField(this, _valueGetter, _valueSetter, this.ValuePropertyDescriptor.PropertyCSharpType);
+							ServiceStudio.Undo.Operations.CreateChangeField(this, _valueGetter, _valueSetter, ValuePropertyDescriptor.PropertyCSharpType);
 						}
 						this._value = value;
 						// Some values suppress the property-update event even though the field has
@@ -704,7 +707,7 @@ namespace ServiceStudio.Model
 					try
 					{
 						{
-							ServiceStudio.Undo.Operations.CreateChangeField(this, _exampleGetter, _exampleSetter, this.ExamplePropertyDescriptor.PropertyCSharpType);
+							ServiceStudio.Undo.Operations.CreateChangeField(this, _exampleGetter, _exampleSetter, ExamplePropertyDescriptor.PropertyCSharpType);
 						}
 						this._example = value;
 						this.OnPropertyUpdate(ExamplePropertyMetadata);
@@ -726,7 +729,7 @@ namespace ServiceStudio.Model
 					try
 					{
 						{
-							ServiceStudio.Undo.Operations.CreateChangeField(this, _styleGetter, _styleSetter, this.StylePropertyDescriptor.PropertyCSharpType);
+							ServiceStudio.Undo.Operations.CreateChangeField(this, _styleGetter, _styleSetter, StylePropertyDescriptor.PropertyCSharpType);
 						}
 						this._style = value;
 						this.OnPropertyUpdate(StylePropertyMetadata);

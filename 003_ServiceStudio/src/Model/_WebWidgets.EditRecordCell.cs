@@ -18,7 +18,6 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ProcessWatcher;
 using BridaNia.Internal;
-using BridaNia.HubEdition.RuntimeCommon;
 
 #pragma warning disable 108, 109
 

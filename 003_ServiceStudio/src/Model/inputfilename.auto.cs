@@ -20,8 +20,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using Nodes = ServiceStudio.Model.ActionModel.Nodes;
-using JavascriptActions = ServiceStudio.Model.JavascriptModel.Actions;
 using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
 using WebWidgetEvents = global::ServiceStudio.Model.WebWidgetEvents;
 using WebWidgetNodes = global::ServiceStudio.Model.Nodes;
@@ -35,6 +33,7 @@ namespace ServiceStudio.Model {
 			/// editable properties, children and runtime properties.
 			/// </summary>
 			public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
+				private static readonly Icon _icon;
 				public override string TagName { get { return "WebWidgets.InputFilename";} }
 				public override string DisplayName { get { return "Upload";} }
 				public override Icon Icon { get { return _icon;} }

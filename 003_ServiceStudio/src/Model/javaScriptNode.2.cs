@@ -1,5 +1,4 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using SkiaSharp;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
@@ -7,7 +6,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Logic.Nodes;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Properties;
 using ServiceStudio.LightweightExpressions;
 using BridaNia.RuntimeCommon;

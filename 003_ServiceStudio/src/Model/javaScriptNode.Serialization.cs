@@ -20,7 +20,7 @@ using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model {
     public static partial class NRNodes {
   
-        public partial class JavascriptNode {
+        public partial class JavascriptNode : IInputParametersConsumer {
 
             #region Constructors
             public JavascriptNode(IParent<AbstractNode> parent, string name) : base(parent)

@@ -47,5 +47,13 @@ namespace ServiceStudio.ModelFeatures {
         /// Writes the feature usages into the given header.
         /// </summary>
         void Store(OmlHeader header);
+
+        /// <summary>
+        /// Updates the usages recorded for obj after it changed; ClearUsages drops them (obj left
+        /// the model).
+        /// </summary>
+        void RecalculateUsages(ServiceStudio.Model.AbstractObject obj);
+
+        void ClearUsages(ServiceStudio.Model.AbstractObject obj);
     }
 }

@@ -51,7 +51,7 @@ namespace ServiceStudio.ModelFeatures
         /// Holds the messages built for one ServerModelFeaturesInfo instance. A null array means
         /// there is nothing cached, since the info itself may legitimately be null.
         /// </summary>
-        private (VerifyMessage[] Cache, ServerModelFeaturesInfo? Info) verifyMessagesCache;
+        private (VerifyMessage[] Cache, global::ServiceStudio.ServerCommunications.API.ServerModelFeaturesInfo? Info) verifyMessagesCache;
 
         public IEnumerable<VerifyMessage> GetModelFeaturesVerifyMessages(IServerCommunicationsProvider? commProvider)
         {

@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using ServiceStudio.Commands;
+using ServiceStudio.Model;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Common.Observability;
 
@@ -17,6 +20,19 @@ namespace ServiceStudio.Presenter {
         IEditorPresenter SelectedEditor { get; }
 
         string DeveloperId { get; }
+
+        ESpace ActiveESpace { get; }
+
+        IEnumerable<ESpace> OpenedESpaces { get; }
+
+        event Action<ESpace> ESpaceLoaded;
+
+        void ReplaceText(AbstractObject obj, string textToFind, string textToReplace);
+
+        /// <summary>
+        /// Draws the user's attention to obj (e.g. a newly created element).
+        /// </summary>
+        void StartStarsAnimation(AbstractObject obj);
 
         /// <summary>
         /// A state taken here can later be passed to RestorePresenterState to restore layout and

@@ -29,10 +29,10 @@ using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using System.Reactive.Disposables;
 using BridaNia.RuntimeCommon;
-using BridaNia.C5;
 
 namespace ServiceStudio.SQLExpressions {
     public abstract partial class AbstractSQLExpression : AbstractObject, ITrackableObject, IPropertyObject, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ILCSAtomSequence, IReferer, IObjectWithPropertiesReferedByName {
+        protected BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
 
         public abstract AbstractSQLExpressionKind AbstractSQLExpressionKind { get; }
 

@@ -4,7 +4,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Resources;
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

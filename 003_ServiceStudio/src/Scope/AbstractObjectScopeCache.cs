@@ -5,6 +5,8 @@ namespace ServiceStudio.Scope
 {
     public abstract class AbstractObjectScopeCache : ScopeCache
     {
+        protected readonly AbstractObject owner;
+
         /// <summary>
         /// Keeps the owner so scope lookups can climb the object tree.
         /// </summary>

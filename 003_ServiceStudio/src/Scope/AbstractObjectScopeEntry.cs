@@ -10,6 +10,8 @@ namespace ServiceStudio.Scope
     public abstract class AbstractObjectScopeEntry: ScopeEntry
     {
         private readonly Icon icon;
+        // The model object this entry stands for.
+        protected readonly AbstractObject owner;
  
         //NOTE: This method is final to add the AbstractObject specific functionality
         public sealed override bool ExcludeFromScope()

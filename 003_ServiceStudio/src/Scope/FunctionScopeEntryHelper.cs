@@ -27,6 +27,7 @@ namespace ServiceStudio.Scope
         private long inputParametersGeneration = -1;
         private readonly bool isValidConstant;
         private readonly string name;
+        private readonly AbstractObject owner;
 
         #endregion
 

@@ -9,6 +9,8 @@ namespace ServiceStudio.Scope
 {
     public abstract partial class ScopeCache
     {
+        protected abstract global::ServiceStudio.Model.ESpace OwnerESpace { get; }
+        public abstract global::ServiceStudio.Scope.ScopeCache GetParent(global::ServiceStudio.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor property);
         /// <summary>
         /// Started marks an AddEntries run in progress, so a reentrant Initialize during that run
         /// returns without adding entries twice.

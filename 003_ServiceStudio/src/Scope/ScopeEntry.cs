@@ -25,6 +25,8 @@ namespace ServiceStudio.Scope
     public abstract partial class ScopeEntry : ICommandTarget, IDraggableObject, IComparable<ScopeEntry>, IObjectWithProxyForTelemetry
     {
         protected ScopeEntry parent;
+        // The object in whose context this entry is seen.
+        protected readonly AbstractObject context;
 
         public abstract string Name { get; }
 
@@ -135,7 +137,7 @@ namespace ServiceStudio.Scope
             return Enumerable.Empty<ScopeEntry>();
         }
 
-        public IEnumerable<ScopeEntry> Children
+        public virtual IEnumerable<ScopeEntry> Children
         {
             get
             {

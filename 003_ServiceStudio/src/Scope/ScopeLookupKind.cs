@@ -5,6 +5,15 @@ namespace ServiceStudio.Scope {
     public enum ScopeLookupKind {
         NotFunction,
         ServerFunction,
-        ClientFunction
+        ClientFunction,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Function = 3,
+        FunctionAndNoPropertyFallback = 4,
+        NotFunctionClient = 5,
+        Invokable = 6,
+        FunctionWithReference = 7,
+        NonGlobalFunction = 8,
+        NewRuntime = 9,
+        Traditional = 10,
     }
 }

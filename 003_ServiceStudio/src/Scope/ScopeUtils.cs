@@ -149,7 +149,7 @@ namespace ServiceStudio.Scope
                     return false;
 
                 // In link we need to check if OnClick method is post.
-                return linkParent.OnClick.Method == BridaNia.Model.Implementation.Enumerations.Method.Post;
+                return linkParent.OnClick.Method == BridaNia.Model.Implementation.Enumerations.Method.POST;
             }
             return false;
         }

@@ -6,6 +6,7 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Model;
 
 namespace ServiceStudio.Serialization
 {
@@ -51,6 +52,14 @@ namespace ServiceStudio.Serialization
             else
                 LoadChildren(elem => elem.Element(aggregatorTagName).Elements(), constructor);
             }
+
+        public override void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex)
+        {
+            // The collection's children sit under the element named after its index; a missing
+            // element throws, like a missing aggregator tag above.
+            string collectionTagName = collectionIndex.ToString();
+            LoadChildren(parent, elem => elem.Element(collectionTagName).Elements());
+        }
 
         public override void LoadChildrenInSeparateFragment<Type>(string fragment, Func<Type> constructor)
         {

@@ -93,7 +93,7 @@ namespace ServiceStudio.Serialization
         {
             // The key must be read before the object exists, since the instance is created with
             // it.
-            ObjectKey key = GetOwnKey(parent.Key);
+            ObjectKey key = GetOwnKey(objectTagName, parent);
             AbstractObject obj = AbstractObjectKind.WithTagName(objectTagName).CreateInstanceFromLoader(parent.OwnerESpace, key);
             
             // Not lazy loading: the parent link is set as part of a full load.
@@ -147,6 +147,24 @@ namespace ServiceStudio.Serialization
             obj.LoadChildren(this);
         }
 
+        /// <summary>
+        /// The key of the object about to be created under parent; loaders that key objects in
+        /// another way (by collection index, by signature) override it.
+        /// </summary>
+        protected virtual ObjectKey GetOwnKey(string objectTagName, AbstractObject parent)
+        {
+            return GetOwnKey(parent.Key);
+        }
+
+        /// <summary>
+        /// The key of an object read with no parent at hand (e.g. a top-level clipboard object):
+        /// the stored key must then carry its own parent.
+        /// </summary>
+        protected ObjectKey GetOwnKey()
+        {
+            return GetOwnKey((ObjectKey)null);
+        }
+
         protected ObjectKey GetOwnKey(ObjectKey parentKey)
         {
             string keyStr = GetString(FrameworkConstants.Properties.Key);
@@ -181,6 +199,22 @@ namespace ServiceStudio.Serialization
 
         public virtual bool ShouldLoad(CollectionMetadata collection)
         {
+            return true;
+        }
+
+        /// <summary>
+        /// Loads the children of parent's collection, kept under the element named after the
+        /// collection index (as BaseXmlSerializer writes them).
+        /// </summary>
+        public abstract void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex);
+
+        /// <summary>
+        /// By default cacheable children are stored inline like any other collection, so they are
+        /// loaded at once and the collection is complete.
+        /// </summary>
+        public virtual bool LoadCacheableChildren(AbstractObject parent, CollectionIndex collectionIndex)
+        {
+            LoadChildren(parent, collectionIndex);
             return true;
         }
 

@@ -249,6 +249,12 @@ namespace ServiceStudio.Serialization
             return collectionIndex.ToString();
         }
 
+        /// <summary>
+        /// Whether hashes of the given type are written; each serializer decides for the output it
+        /// produces.
+        /// </summary>
+        public abstract bool ShouldSerializeHash(Hashes.HashType hash, AbstractObject owner);
+
         public virtual bool ShouldSave(AbstractObject parent, CollectionMetadata collection)
         {
             return true;

@@ -13,7 +13,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
-using BridaNia.C5;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using BridaNia.MetaModel;
 using ServiceStudio.PluginAPI.Model;
@@ -21,6 +20,11 @@ using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Hashes;
+using ServiceStudio.SQLExpressions;
+using ServiceStudio.JavascriptExpressions;
+using ServiceStudio.LightweightExpressions;
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 
 namespace ServiceStudio.Serialization {
     /// <summary>
@@ -72,6 +76,18 @@ namespace ServiceStudio.Serialization {
         /// Lets the loader skip collections that are not needed.
         /// </summary>
         bool ShouldLoad(CollectionMetadata collection);
+
+        /// <summary>
+        /// Loads the children of parent's collection; pairs with the SaveChildren/SaveChild
+        /// overloads that take the parent.
+        /// </summary>
+        void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex);
+
+        /// <summary>
+        /// Loads a cacheable collection; returns false when its children are left to be loaded
+        /// later (lazily), true when the collection is complete.
+        /// </summary>
+        bool LoadCacheableChildren(AbstractObject parent, CollectionIndex collectionIndex);
     }
 
     /// <summary>
@@ -100,6 +116,40 @@ namespace ServiceStudio.Serialization {
         void AddAttribute(IPropertyMetadata property, ObjectKey value, bool fullFormat);
         void AddValue(string value);
         void SaveChild(string aggregatorTagName, IXmlSerializable child);
+        void SaveChild(AbstractObject parent, CollectionMetadata collection, AbstractObject child);
+        void SaveChild(IPropertyMetadata property, CollectionIndex collectionIndex, AbstractObject child);
+        void SaveChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) where Type : IObject;
+        void SaveCacheableChild<Type>(AbstractObject parent, CollectionMetadata collection, Type child) where Type : IObject;
+        void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) where Type : IObject;
+
+        /// <summary>
+        /// Writes two collections of parent; a serializer that concatenates twin collections
+        /// writes them as one.
+        /// </summary>
+        void SaveTwinCollections<Type>(AbstractObject parent, CollectionMetadata col1, IEnumerable<Type> children1,
+                                       CollectionMetadata col2, IEnumerable<Type> children2) where Type : IXmlSerializable;
+
+        /// <summary>
+        /// Writes the reference from referer to referedObject in referenceProperty.
+        /// </summary>
+        void SaveReference(IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject);
+
+        void AddOwnKey(AbstractObject obj);
+        void AddAttribute(IPropertyMetadata property, AbstractExpression value);
+        void AddAttribute(IPropertyMetadata property, AbstractSQLExpression value);
+        void AddAttribute(IPropertyMetadata property, JavascriptExpression value);
+        void AddAttribute(IPropertyMetadata property, AbstractLightweightExpression value);
+
+        /// <summary>
+        /// Whether the property or collection of obj is written at all by this serializer.
+        /// </summary>
+        bool ShouldSave(AbstractObject obj, IPropertyMetadata property);
+        bool ShouldSave(AbstractObject parent, CollectionMetadata collection);
+
+        /// <summary>
+        /// Whether hashes of the given type (of owner) are written by this serializer.
+        /// </summary>
+        bool ShouldSerializeHash(HashType hash, AbstractObject owner);
 
         void SaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children) where Type : IXmlSerializable;
 

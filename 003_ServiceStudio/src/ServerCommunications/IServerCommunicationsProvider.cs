@@ -27,7 +27,9 @@ namespace ServiceStudio.ServerCommunications {
     {
         NotLicensed,
         EvaluationOnly,
-        Unlimited
+        Unlimited,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        None = 3,
     }
     /// <summary>
     /// Mobile app licence level on the server.
@@ -102,7 +104,7 @@ namespace ServiceStudio.ServerCommunications {
 
         string ApplicationServerVersion { get; set; }
 
-        ServerModelFeaturesInfo ServerModelFeaturesInfo { get; }
+        global::ServiceStudio.ServerCommunications.API.ServerModelFeaturesInfo ServerModelFeaturesInfo { get; }
 
         IDictionary<ObjectKey, DatabaseProviderKey> GetExternalEntitiesDatabaseProviders(ObjectKey eSpaceKey);
         /// <summary>

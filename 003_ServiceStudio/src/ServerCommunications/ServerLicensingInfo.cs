@@ -381,7 +381,7 @@ namespace ServiceStudio.ServerCommunications {
 				initialParams.Add("Final-ForeignActivationCode", finalForeignActivationCode);
 			}
 
-			void AddLoginInfoTelemetryParams(Dictionary<String, String> initialParams, IExtendedLoginInfo loginInfo) {
+			void AddLoginInfoTelemetryParams(Dictionary<String, String> initialParams, global::ServiceStudio.Common.IExtendedLoginInfo loginInfo) {
 				if (loginInfo == null) {
 					initialParams.Add("Final-LoginInfo", "false");
 					return;

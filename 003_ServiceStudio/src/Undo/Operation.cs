@@ -12,6 +12,7 @@ namespace ServiceStudio.Undo
 	/// </summary>
 	public abstract class Operation : IDisposable
 	{
+        public virtual global::ServiceStudio.Undo.Operation GetInverse() => null;
 		public abstract void Undo();
 		public abstract void Redo();
 		public abstract void Dispose();

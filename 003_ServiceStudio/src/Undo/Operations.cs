@@ -47,7 +47,19 @@ namespace ServiceStudio.Undo
 			CustomPropertyCommonBehaviorsInitialization,
 			JavascriptNodeIsAsyncJS,
 			DataSetImplicitParameterInferredName,
-            IsUnused
+            IsUnused,
+            // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+            HierarchyPreviewGeneration = 31,
+            HierarchyWithCollectionsPreviewGeneration = 32,
+            WebBlockPreview = 33,
+            WebBlockPreviewChildren = 34,
+            WebBlockPreviewChildCollections = 35,
+            OmUpdate_AbsCntNode_PreviewGeneration = 36,
+            OmUpdate_AbsCntNode_PreviewGenerationChild = 37,
+            OmUpdate_AbsCntNode_PreviewGenerationChildCollections = 38,
+            SelfRendering = 39,
+            ChildCollectionsRendering = 40,
+            ChildrenRendering = 41,
 		}
 
 		public static void CreateChangeCacheableCollectionField<ObjectType, CollectionFieldType>(ObjectType obj, Func<ObjectType, CollectionFieldType> collectionFieldGetter, Action<ObjectType, CollectionFieldType> collectionFieldSetter, CollectionIndex collectionIndex)
@@ -64,14 +76,14 @@ namespace ServiceStudio.Undo
 			ChangeCacheableChildField<ObjectType, FieldType>.Create(obj, fieldGetter, fieldSetter, collectionIndex);
 		}
 
-		public static void CreateChangeField<ObjectType, FieldType>(ObjectType obj, Func<ObjectType, FieldType> fieldGetter, Action<ObjectType, FieldType> fieldSetter)
+		public static void CreateChangeField<ObjectType, FieldType>(this ObjectType obj, Func<ObjectType, FieldType> fieldGetter, Action<ObjectType, FieldType> fieldSetter)
 			where ObjectType : ITrackableObject
 		{
 			// The declared field type is used as the concrete type when none is given.
 			CreateChangeField(obj, fieldGetter, fieldSetter, typeof(FieldType));
 		}
 
-		public static void CreateChangeField<ObjectType, FieldType>(ObjectType obj, Func<ObjectType, FieldType> fieldGetter, Action<ObjectType, FieldType> fieldSetter, Type concreteType)
+		public static void CreateChangeField<ObjectType, FieldType>(this ObjectType obj, Func<ObjectType, FieldType> fieldGetter, Action<ObjectType, FieldType> fieldSetter, Type concreteType)
 			where ObjectType : ITrackableObject
 		{
 			// False is passed for ChangeField's last flag on every change made through these

@@ -750,7 +750,7 @@ namespace ServiceStudio.Undo
                 {
                     if (logCauseWhenCannotUndo)
                     {
-                        UndoManagerLogger.Log(LogLevel.Verbose, "UndoManager - CanUndo - No commands to undo");
+                        UndoManagerLogger.Log(LogLevel.Trace, "UndoManager - CanUndo - No commands to undo");
                     }
                     return false;   
                 }
@@ -764,11 +764,11 @@ namespace ServiceStudio.Undo
                 {
                     if (currentCommand == null)
                     {
-                        UndoManagerLogger.Log(LogLevel.Verbose, "UndoManager - CanUndo - Current command is null");
+                        UndoManagerLogger.Log(LogLevel.Trace, "UndoManager - CanUndo - Current command is null");
                     }
                     else
                     {
-                        UndoManagerLogger.Log(LogLevel.Verbose, "UndoManager - CanUndo - Current command didn't end", () => new TelemetryParameters
+                        UndoManagerLogger.Log(LogLevel.Trace, "UndoManager - CanUndo - Current command didn't end", () => new TelemetryParameters
                         {
                             { "CommandId", currentCommand.CommandId },
                             { "CommandDescription", currentCommand.Description }

@@ -4,6 +4,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Verify;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Verify
 {
@@ -38,7 +39,7 @@ namespace ServiceStudio.Verify
         {
             // The cast assumes every verified object also has an identifier. The parameter list is
             // built only when the logger calls the delegate.
-            VerifyMessageLogger.Log(LogLevel.Verbose, $"CustomVerifyMessage Constructor ({((ServiceStudio.WeakReferences.IObjectWithIdentifier)obj).Id})",
+            VerifyMessageLogger.Log(LogLevel.Trace, $"CustomVerifyMessage Constructor ({((ServiceStudio.WeakReferences.IObjectWithIdentifier)obj).Id})",
                 () =>
                 {
                     var parameters = new TelemetryParameters();

@@ -6,7 +6,7 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.Verify
 {
-    public partial class VerifyMessage : IMessage, IMessageObject, Serialization.IXmlSerializable, Commands.ICommandTarget
+    public partial class VerifyMessage : global::BridaNia.Communication.IMessage, IMessageObject, Serialization.IXmlSerializable, Commands.ICommandTarget
     {
         protected static readonly ServiceStudio.Common.Observability.Logger VerifyMessageLogger = new ServiceStudio.Common.Observability.Logger("643b5013-c2e9-5a71-a639-afbe69953edf", Runtime.Instance, null, null);
 

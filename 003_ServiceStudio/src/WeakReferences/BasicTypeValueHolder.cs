@@ -1,5 +1,6 @@
 using System;
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.WeakReferences

@@ -1,6 +1,7 @@
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.WeakReferences

@@ -2,6 +2,7 @@ using System;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.WeakReferences

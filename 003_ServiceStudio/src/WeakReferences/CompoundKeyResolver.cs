@@ -3,6 +3,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Oml.Referers;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.WeakReferences

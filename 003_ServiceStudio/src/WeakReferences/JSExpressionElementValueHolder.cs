@@ -1,5 +1,6 @@
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.Expressions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

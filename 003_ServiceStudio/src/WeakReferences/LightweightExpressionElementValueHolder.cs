@@ -1,5 +1,6 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.LightweightExpressions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

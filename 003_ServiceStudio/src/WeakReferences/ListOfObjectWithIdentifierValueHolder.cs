@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

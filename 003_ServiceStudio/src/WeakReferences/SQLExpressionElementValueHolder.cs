@@ -1,5 +1,6 @@
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Expressions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

@@ -3,6 +3,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using System;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

@@ -11,6 +11,7 @@ using ServiceStudio.LightweightExpressions;
 using ServiceStudio.SQLExpressions.SQLElements;
 using System.Collections;
 using ServiceStudio.Common;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.WeakReferences
 {

@@ -434,7 +434,9 @@ namespace BridaNia.SOAP.Introspection.CodeDom {
 	public enum FieldDirection {
 		In,
 		Out,
-		Ref
+		Ref,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		InOut = 3,
 	}
 	
 	public class CodeAttributeArgument : ConvertedObject {

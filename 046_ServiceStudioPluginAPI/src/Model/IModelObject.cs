@@ -21,6 +21,10 @@ namespace ServiceStudio.PluginAPI.Model
         /// Asks the host to verify the object again.
         /// </summary>
         void ForceValidate();
+        bool IsInside<T>();
+        bool IsOrIsInside<T>();
+        bool IsOrIsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;
+        bool IsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;
 
         /// <summary>
         /// The stored value of a descriptor property, by the property's name; null when unset.

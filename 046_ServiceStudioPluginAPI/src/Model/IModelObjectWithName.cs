@@ -2,6 +2,6 @@ namespace ServiceStudio.PluginAPI.Model
 {
     public interface IModelObjectWithName
     {
-        string Name { get; }
+        string Name { get; set; }
     }
 }

@@ -8,9 +8,9 @@ namespace ServiceStudio.PluginAPI.Model
     public interface IStructureField : IModelObjectWithType, IReferenceableObject, IModelObjectWithName
     {
         IStructureType ParentStructure { get; }
-        int? Length { get; }
-        int? Decimals { get; }
-        bool IsMandatory { get; }
+        int? Length { get; set; }
+        int? Decimals { get; set; }
+        bool IsMandatory { get; set; }
         bool IsAutoNumber { get; }
         string Label { get; }
         bool IsPictureField(IContentNode owner);

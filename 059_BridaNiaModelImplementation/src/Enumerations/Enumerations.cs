@@ -5,7 +5,17 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum ActivityInputType {
 		YesMandatory,
 		YesOptional,
-		No
+		No,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Embedded = 3,
+		Undefined = 4,
+		SingleActivityOutput = 5,
+		ReturnValue = 6,
+		EventOutput = 7,
+		Mandatory = 8,
+		Readonly = 9,
+		Required = 10,
+		Constant = 11,
 	}
 
 	public enum AggregationType {
@@ -14,14 +24,18 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Avg,
 		Max,
 		Min,
-		Count
+		Count,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Average = 6,
 	}
 
 	public enum AjaxRefreshAnimationEffectType {
 		None,
 		Highlight,
 		Fade,
-		VerticalSlide
+		VerticalSlide,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		RecordActionRowNumber = 4,
 	}
 
 	/// <summary>
@@ -32,19 +46,34 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Null,
 		Left,
 		Center,
-		Right
+		Right,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Inherit = 4,
+		Unknown = 5,
+		Default = 6,
+		Undefined = 7,
 	}
 
 	public enum AutoNumber {
 		No,
 		Yes,
-		YesIfEmpty
+		YesIfEmpty,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		UseExpression = 3,
+		OfRelationship = 4,
+		NotSet = 5,
+		Off = 6,
+		ON = 7,
+		NoAutoNumber = 8,
 	}
 
 	public enum BaselineType {
 		None,
 		ESpace,
-		Solution
+		Solution,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Baseline = 3,
+		FullTextAndVideo = 4,
 	}
 
 	/// <summary>
@@ -54,7 +83,10 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum BooleanWithInheritance {
 		Inherited,
 		No,
-		Yes
+		Yes,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Default = 3,
+		Unset = 4,
 	}
 
     /// <summary>
@@ -65,7 +97,13 @@ namespace BridaNia.Model.Implementation.Enumerations {
         AvoidSlowActionCalls,
         AvoidScreenDataAccesses,
         AvoidScreenDataDependentVariableUsage,
-        AvoidModelAssignment
+        AvoidModelAssignment,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        AccessScreenData = 5,
+        SlowActionCall = 6,
+        NoScalabilityIssues = 7,
+        AccessModelData = 8,
+        SettingVariablesUsedInScreenData = 9,
     }
 
 	public enum CompileAction {
@@ -84,7 +122,10 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Unspecified,
 		ServiceStudio,
 		IntegrationStudio,
-		IntegrationBuilder
+		IntegrationBuilder,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Classic = 4,
+		Unknown = 5,
 	}
 
 	public enum DataSourceFetch {
@@ -95,29 +136,88 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum DefaultValueBehavior {
 		Send,
 		SendNil,
-		DontSend
+		DontSend,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		AlwaysSend = 3,
+		SendIfMandatory = 4,
+		SendIfMandatoryOrNillable = 5,
+		NotAllowedNull = 6,
+		NotAllowedEmpty = 7,
+		Default = 8,
+		Custom = 9,
+		Null = 10,
+		Undefined = 11,
+		Unspecified = 12,
 	}
 
 	public enum DeleteRule {
 		Protect,
 		Delete,
-		Ignore
+		Ignore,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		SetNull = 3,
+		Restrict = 4,
+		ProtectFromDelete = 5,
+		DeleteRecord = 6,
+		Cascade = 7,
+		DO_NOT_ALLOW_DELETE = 8,
 	}
 
 	public enum DeployAction {
 		Ignore,
-		CopyToApplicationDir
+		CopyToApplicationDir,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		SkipDeploy = 2,
+		Copy = 3,
+		DoNotDeploy = 4,
 	}
 
 	public enum DesignMode {
 		ShowAll,
 		ShowTrueOrPreview,
-		ShowFalse
+		ShowFalse,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Popupmenu = 3,
+		False = 4,
+		DesignTime = 5,
+		RunTime = 6,
+		Unknown = 7,
+		SCREEN = 8,
+		INLINE = 9,
+		White = 10,
+		Original = 11,
+		Normal = 12,
+		WYSIWYG = 13,
+		Expanded = 14,
+		Collapsed = 15,
+		Free = 16,
+		Design = 17,
+		ServerSide = 18,
+		ClientSide = 19,
+		RunOnce = 20,
+		True = 21,
+		InDevelopment = 22,
+		Desktop = 23,
+		Tablet = 24,
+		Phone = 25,
+		EXTENDED = 26,
+		Default = 27,
+		Expand = 28,
+		Collapse = 29,
+		ModalDialog = 30,
+		Both = 31,
+		Content = 32,
+		Automatic = 33,
+		ForceVisible = 34,
+		ForceHidden = 35,
 	}
 
 	public enum DisplayColumns {
 		One,
-		Two
+		Two,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		TwoColumns = 2,
+		OneColumn = 3,
 	}
 
 	/// <summary>
@@ -169,7 +269,23 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		BasicTypes,
 		RecordTypes,
 		ListTypes,
-		Views
+		Views,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Logic = 45,
+		SystemActions = 46,
+		Undefined = 47,
+		ExternalLogic = 48,
+		WebLogic = 49,
+		USER_INTERFACE = 50,
+		SCREENS = 51,
+		BLOCKS = 52,
+		WIDGETS = 53,
+		STYLE_SHEETS = 54,
+		CONTINUOUS_PROCESSES = 55,
+		WEB_SERVICES = 56,
+		REST_APIS = 57,
+		APPLICATION_ACTIONS = 58,
+		TEMPLATES = 59,
 	}
 
 	public enum ESpaceTreeTab {
@@ -179,7 +295,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Tests,
 		Data,
 		Processes,
-		Interface
+		Interface,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Connections = 7,
 	}
 
 	/// <summary>
@@ -191,20 +309,75 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Auto_0,
 		Auto_Gutter,
 		UserDefinedCols,
-		UserDefinedColsWithGutter
+		UserDefinedColsWithGutter,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Gutter = 5,
+		FirstMarginWithGutter = 6,
+		Margin = 7,
+		Undefined = 8,
+		AutoMargin = 9,
+		Unset = 10,
+		Explicit = 11,
+		Empty = 12,
+		Unknown = 13,
+		Minified = 14,
+		Variable = 15,
+		NoLeftMargin = 16,
+		Same = 17,
+		NoMargin = 18,
+		Null = 19,
+		Any = 20,
+		None = 21,
+		Default = 22,
+		Zero = 23,
+		Auto = 24,
+		ContainerMargin = 25,
+		_0_px_ = 26,
+		Pixel = 27,
+		NotApplicable = 28,
 	}
 
 	public enum EffectiveWidthType {
 		UserDefined,
 		FillParent,
 		InlineBlock,
-		UserDefinedCols
+		UserDefinedCols,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		FillParentOverride = 4,
+		CustomSpaceOverride = 5,
+		AutoWidth = 6,
+		Undefined = 7,
+		Unset = 8,
+		Inherited = 9,
+		Automatic = 10,
+		Fixed = 11,
+		Auto = 12,
+		Column = 13,
+		Empty = 14,
+		Unknown = 15,
+		Naturally = 16,
+		Minified = 17,
+		Variable = 18,
+		FixedOrPercentWidth = 19,
+		Same = 20,
+		Stretches = 21,
+		Null = 22,
+		Any = 23,
+		None = 24,
+		Default = 25,
+		Fill = 26,
+		Stretch = 27,
+		_100_percent_ = 28,
+		Pixel = 29,
+		NotApplicable = 30,
 	}
 
 	public enum ExecuteActionAnimationEffectType {
 		None,
 		Highlight,
-		Fade
+		Fade,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Off = 3,
 	}
 
 	public enum ExternalEntityIdentifierBasicType
@@ -217,7 +390,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Info,
 		Success,
 		Warning,
-		Error
+		Error,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		None = 4,
 	}
 
 	public enum FrequencyUnit {
@@ -229,7 +404,21 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Inherited,
 		Fixed,
 		Fluid,
-		No
+		No,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Theme = 4,
+		Sitegrid = 5,
+		Flexbox = 6,
+		ThirtyTwo = 7,
+		Both = 8,
+		Desktop = 9,
+		Phones = 10,
+		NotSet = 11,
+		Grid = 12,
+		List = 13,
+		Sequential = 14,
+		Datagrid = 15,
+		SameAsBaseTheme = 16,
 	}
 
 	public enum HTTPSecurity {
@@ -240,7 +429,13 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum HTTPSecurityWithCertificates {
 		None,
 		SSL,
-		SSLWithClientCertificates
+		SSLWithClientCertificates,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		MutualAuthenticationTLS = 3,
+		Encrypted = 4,
+		AuthenticatedWithCertificates = 5,
+		TwoWay = 6,
+		ADFSSupport = 7,
 	}
 
 	/// <summary>
@@ -251,7 +446,10 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Inherited,
 		None,
 		SSL,
-		SSLWithClientCertificates
+		SSLWithClientCertificates,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Certificates = 4,
+		CertificatesWithAuthentication = 5,
 	}
 
 	public enum HTTPSecurityWithInheritance {
@@ -264,25 +462,46 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		Hour,
 		Day,
-		Week
+		Week,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Undefined = 4,
+		Yes = 5,
 	}
 
 	public enum ImageType {
 		Static,
 		External,
-		Database
+		Database,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Inline = 3,
+		Undefined = 4,
+		None = 5,
+		Thumbnail = 6,
+		Font = 7,
+		ExtentedFont = 8,
+		URL = 9,
+		GeneratedImage = 10,
 	}
 
 	public enum InputType {
 		Text,
 		Number,
 		Email,
-		Search
+		Search,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Datetime = 4,
+		Password = 5,
+		Date = 6,
+		TextArea_ObsoleteInputType = 7,
 	}
 
 	public enum JSONDateFormat {
 		ISO,
-		UNIX
+		UNIX,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Short = 2,
+		Invalid = 3,
+		Undefined = 4,
 	}
 
 	public enum JoinType {
@@ -290,12 +509,25 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Inner,
 		Right,
 		Left,
-		Full
+		Full,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		OuterJoin = 5,
+		CrossJoin = 6,
+		Filter = 7,
+		Unknown = 8,
+		OuterCross = 9,
+		NaturalJoin = 10,
+		WithOut = 11,
+		With = 12,
+		OuterJoinRightSide = 13,
 	}
 
 	public enum ListBoxSelectionMode {
 		Single,
-		Multiple
+		Multiple,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Unknown = 2,
+		SingleSelectReverseChoice = 3,
 	}
 
 	public enum ListRecordsLineSeparator {
@@ -307,18 +539,36 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum Method {
 		Submit,
 		Ajax,
-		Navigate
+		Navigate,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Redirect = 3,
+		GET = 4,
+		POST = 5,
+		Undefined = 6,
+		ReplaceCurrent = 7,
+		StayInPage = 8,
 	}
 
 	public enum NavigationLinkStatus {
 		Linked,
 		ActionLinked,
-		Unused
+		Unused,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Exact = 3,
+		None = 4,
+		Skipped = 5,
+		Valid = 6,
+		Set = 7,
+		Expression = 8,
+		Unset = 9,
+		Default = 10,
 	}
 
 	public enum PasswordType {
 		Text,
-		Numeric
+		Numeric,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Default = 2,
 	}
 
 	/// <summary>
@@ -333,40 +583,65 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		InTextPosition,
 		CustomObjectKindName,
 		InFolder,
-		PropertyValue
+		PropertyValue,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		drop = 9,
+		CSS_CLASS = 10,
+		MENU_ITEM = 11,
+		TextActionPlacement = 12,
+		TreeNode = 13,
+		SetPointer = 14,
+		Xpath = 15,
+		ExactTextLocation = 16,
+		FolderChildID = 17,
+		FilteredFolder = 18,
+		DEFAULT = 19,
 	}
 
 	public enum Priority {
 		Top,
 		High,
 		Normal,
-		Low
+		Low,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Average = 4,
+		Unset = 5,
 	}
 
 	public enum SMSDeliveryReport {
 		Off,
 		On,
-		FailureOnly
+		FailureOnly,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		None = 3,
 	}
 
 	public enum SMSDeliveryReportWithInheritance {
 		Inherited,
 		Off,
 		On,
-		FailureOnly
+		FailureOnly,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Default = 4,
+		System = 5,
 	}
 
 	public enum SMSEncoding {
 		Default,
 		Binary,
-		UTF
+		UTF,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Standard = 3,
+		None = 4,
 	}
 
 	public enum SMSEncodingWithInheritance {
 		Inherited,
 		Default,
 		Binary,
-		UTF
+		UTF,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Inherit = 4,
 	}
 
 	public enum SMSListRecordsLineSeparator {
@@ -380,7 +655,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum SMSMaxLength {
 		Max160,
 		Max320,
-		Max480
+		Max480,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Inherit = 3,
 	}
 
 	public enum SMSSlot {
@@ -391,7 +668,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Slot4,
 		Slot5,
 		Slot6,
-		Slot7
+		Slot7,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Slot1_or_SIM1 = 8,
 	}
 
 	/// <summary>
@@ -407,7 +686,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Slot4,
 		Slot5,
 		Slot6,
-		Slot7
+		Slot7,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Secondary = 9,
 	}
 
 	public enum SampleType {
@@ -418,7 +699,19 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum SingleRecordCellType {
 		Value,
 		Caption,
-		Dummy
+		Dummy,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Label = 3,
+		Widget = 4,
+		ATTRIBUTE = 5,
+		Link = 6,
+		Normal = 7,
+		HeaderOrFooter = 8,
+		Heading = 9,
+		Handle = 10,
+		SingleRecordCell = 11,
+		Data = 12,
+		DataSpanning = 13,
 	}
 
 	public enum SmsPatternType {
@@ -442,7 +735,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		TestFailed,
 		TestNeverProcessed,
 		TestPassedNeedsReprocessing,
-		TestFailedNeedsReprocessing
+		TestFailedNeedsReprocessing,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Unknown = 6,
 	}
 
 	public enum TransitionType {
@@ -451,7 +746,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SlideFromLeft,
 		SlideFromRight,
 		SlideFromBottom,
-		SlideFromTop
+		SlideFromTop,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Slide = 6,
 	}
 
 	/// <summary>
@@ -466,25 +763,50 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SlideFromLeft,
 		SlideFromRight,
 		SlideFromBottom,
-		SlideFromTop
+		SlideFromTop,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		@Inherit = 8,
+		FadeSlide = 9,
+		Slide = 10,
+		Previous = 11,
+		Unknown = 12,
+		Replace = 13,
+		DefaultableProperty = 14,
 	}
 
 	public enum Trigger {
 		CreateEntity,
 		UpdateEntity,
-		None
+		None,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Manual = 3,
+		Schedule = 4,
+		DESTROY = 5,
+		Anytime = 6,
+		Delete = 7,
+		Online = 8,
+		Immediate = 9,
+		Never = 10,
+		All = 11,
+		Async = 12,
 	}
 
 	public enum TutorialColumn {
 		First,
 		Second,
-		Third
+		Third,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Left = 3,
+		Column_A = 4,
 	}
 
 	public enum TutorialStyle {
 		None,
 		Literal,
-		Note
+		Note,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Info = 3,
+		Bold = 4,
 	}
 
 	public enum TutorialType {
@@ -492,7 +814,10 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		ForumPost,
 		Component,
 		PDF,
-		HelpTopic
+		HelpTopic,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Learn = 5,
+		Generic = 6,
 	}
 
 	public enum TutorialWindowPosition {
@@ -500,28 +825,45 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Center,
 		TopRight,
 		BottomRight,
-		TopLeft
+		TopLeft,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Right = 5,
+		DefaultValue = 6,
 	}
 
 	public enum URLStructure {
 		QueryString,
-		Path
+		Path,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Default = 2,
 	}
 
 	public enum UpdateEntityBehaviorType {
 		Full,
-		Optimized
+		Optimized,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Update = 2,
+		ExecuteAfterRetrievingExisting = 3,
+		AllAttributes = 4,
+		DefaultUseActiveForReference = 5,
+		OnlyStaticAndExternal = 6,
 	}
 
 	public enum Validation {
 		ClientAndServer,
 		Server,
-		None
+		None,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		No = 3,
+		Undefined = 4,
 	}
 
 	public enum ValidationBehavior {
 		None,
-		ValidateAndContinue
+		ValidateAndContinue,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		CheckFormIsValid = 2,
+		Inherit = 3,
 	}
 
 	/// <summary>
@@ -531,7 +873,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Null,
 		Top,
 		Middle,
-		Bottom
+		Bottom,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Undefined = 4,
 	}
 
 	public enum WaitFor {
@@ -542,6 +886,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum WebScreenRenderingMode {
 		Standards,
 		HTML5,
-		Quirks
+		Quirks,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		AsynchronousRendering = 3,
 	}
 }

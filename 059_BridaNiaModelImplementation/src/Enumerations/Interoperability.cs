@@ -4,6 +4,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	/// </summary>
 	public enum Interoperability {
 		No,
-		Yes
+		Yes,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Enabled = 2,
+		ExtensionPoint = 3,
 	}
 }

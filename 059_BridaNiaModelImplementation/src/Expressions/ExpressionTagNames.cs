@@ -46,7 +46,9 @@ namespace BridaNia.Model.Implementation.Expressions {
 		GT,
 		GE,
 		And,
-		Or
+		Or,
+		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		Modulo = 13,
 	}
 
 	public enum UnaryOperator {

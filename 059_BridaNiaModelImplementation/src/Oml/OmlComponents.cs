@@ -47,6 +47,10 @@ namespace BridaNia.Model.Implementation.Oml
         HTTPS,
         EnterpriseManagerWebService,
         Audit,
-        HTTPSWithClientCertificates
+        HTTPSWithClientCertificates,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        ExternalProcessing = 9,
+        WebAuthenticatedConnection = 10,
+        AdaptiveConnections = 11,
     }
 }

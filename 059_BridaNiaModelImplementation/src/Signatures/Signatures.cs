@@ -71,6 +71,10 @@ namespace BridaNia.Model.Implementation.Signatures
         Structure,
         List,
         NamedStructure,
-        Entity
+        Entity,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        AnonymousStructure = 4,
+        RecordList = 5,
+        ListTypeCompound = 6,
     }
 }

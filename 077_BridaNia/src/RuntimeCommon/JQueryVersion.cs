@@ -8,7 +8,18 @@ namespace BridaNia.RuntimeCommon {
     public enum JQueryVersion {
         NotApplicable,
         JQuery142,
-        JQuery183
+        JQuery183,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use. The
+        // released versions come first and in release order, since callers compare the numbers
+        // to tell a newer version (1.7.2 comes before 1.8.3 but cannot take a number below it).
+        Rel1_11_2 = 3,
+        jQuery20 = 4,
+        JQUERY_3_7_1 = 5,
+        V1_7_2 = 6,
+        V17ImagesEspace = 7,
+        BridaNiaInternal = 8,
+        Current = 9,
+        Latest = 10,
     }
 
     public static class DisplayNames {
@@ -21,6 +32,14 @@ namespace BridaNia.RuntimeCommon {
                 case JQueryVersion.JQuery183: return "1.8.3";
                 case JQueryVersion.JQuery142: return "1.4.2 OS";
                 case JQueryVersion.NotApplicable: return "Not Applicable";
+                case JQueryVersion.Rel1_11_2: return "1.11.2";
+                case JQueryVersion.jQuery20: return "2.0";
+                case JQueryVersion.JQUERY_3_7_1: return "3.7.1";
+                case JQueryVersion.V1_7_2: return "1.7.2";
+                case JQueryVersion.V17ImagesEspace: return "1.7 Images eSpace";
+                case JQueryVersion.BridaNiaInternal: return "BridaNia Internal";
+                case JQueryVersion.Current: return "Current";
+                case JQueryVersion.Latest: return "Latest";
                 default: throw new InvalidOperationException("There's a case missing in this switch: " + version);
             }
         }

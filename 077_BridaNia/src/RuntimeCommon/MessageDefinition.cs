@@ -31,7 +31,12 @@ namespace BridaNia.RuntimeCommon {
         Action,
         Running,
         Success,
-        Help
+        Help,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        BugReport = 10,
+        Fatal = 11,
+        Exception = 12,
+        Critical = 13,
     }
 
     /// <summary>

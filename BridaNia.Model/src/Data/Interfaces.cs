@@ -28,8 +28,8 @@ using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.Data {
     public partial interface IClientEntity : IClientEntitySignature, IEntity {
-        string TableNameOverride { get; }
-        string ViewNameOverride { get; }
+        string TableNameOverride { get; set; }
+        string ViewNameOverride { get; set; }
     }
 
     public partial interface IClientEntitySignature : IEntitySignature {
@@ -44,17 +44,17 @@ namespace BridaNia.Model.Data {
     public partial interface IClientVariable : IObject {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        ITypeSignature DataType { get; }
+        string CreatedBy { get; set; }
+        ITypeSignature DataType { get; set; }
         IExpression DefaultValue { get; }
-        string Description { get; }
-        IFolder Folder { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string Description { get; set; }
+        IFolder Folder { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetDefaultValue(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -65,40 +65,40 @@ namespace BridaNia.Model.Data {
         new ISequence<IEntityAttribute> Attributes { get; }
         IEntityAttribute CreateAttribute(string name = null, IKey key = null);
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string CreatedBy { get; }
-        new string Description { get; }
-        new bool ExposeProcessEvents { get; }
-        new bool ExposeReadOnly { get; }
-        new IFolder Folder { get; }
-        new IEntityAttributeSignature IdentifierAttribute { get; }
-        new IEntityAttributeSignature IsActiveAttribute { get; }
-        new BooleanWithInheritance IsMultiTenant { get; }
-        new bool IsRestrictedInQueries { get; }
-        new string Label { get; }
-        new IEntityAttributeSignature LabelAttribute { get; }
-        new string LabelPlural { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
-        new IEntityAttributeSignature OrderByAttribute { get; }
-        bool Public { get; }
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
+        new bool ExposeProcessEvents { get; set; }
+        new bool ExposeReadOnly { get; set; }
+        new IFolder Folder { get; set; }
+        new IEntityAttributeSignature IdentifierAttribute { get; set; }
+        new IEntityAttributeSignature IsActiveAttribute { get; set; }
+        new BooleanWithInheritance IsMultiTenant { get; set; }
+        new bool IsRestrictedInQueries { get; set; }
+        new string Label { get; set; }
+        new IEntityAttributeSignature LabelAttribute { get; set; }
+        new string LabelPlural { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
+        new IEntityAttributeSignature OrderByAttribute { get; set; }
+        bool Public { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
-        new bool ShowTenantIdentifier { get; }
+        new bool ShowTenantIdentifier { get; set; }
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
-        new UpdateEntityBehaviorType UpdateBehavior { get; }
-        new bool UseTranslations { get; }
+        new UpdateEntityBehaviorType UpdateBehavior { get; set; }
+        new bool UseTranslations { get; set; }
     }
 
     public partial interface IEntityAttribute : IEntityAttributeSignature {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new IBasicType DataType { get; }
-        new DeleteRule DeleteRule { get; }
-        new AutoNumber IsAutoNumber { get; }
-        new string Label { get; }
-        new string OriginalName { get; }
-        new string OriginalType { get; }
+        new IBasicType DataType { get; set; }
+        new DeleteRule DeleteRule { get; set; }
+        new AutoNumber IsAutoNumber { get; set; }
+        new string Label { get; set; }
+        new string OriginalName { get; set; }
+        new string OriginalType { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
@@ -133,7 +133,7 @@ namespace BridaNia.Model.Data {
         DateTime LastMergedDate { get; }
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string Name { get; set; }
         IEntityAttributeSignature OrderByAttribute { get; }
         bool ShowTenantIdentifier { get; }
         UpdateEntityBehaviorType UpdateBehavior { get; }
@@ -150,13 +150,13 @@ namespace BridaNia.Model.Data {
         new IEnumerable<IRecordAttributeValue> AttributeValues { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        new byte[] Icon { get; }
-        new string Identifier { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        new byte[] Icon { get; set; }
+        new string Identifier { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -189,18 +189,18 @@ namespace BridaNia.Model.Data {
     public partial interface IResource : IResourceSignature {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string CreatedBy { get; }
-        new DeployAction DeployAction { get; }
-        new string Description { get; }
-        new IFolder Folder { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
+        new string CreatedBy { get; set; }
+        new DeployAction DeployAction { get; set; }
+        new string Description { get; set; }
+        new IFolder Folder { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
-        new string TargetDirectory { get; }
+        new string TargetDirectory { get; set; }
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
     }
@@ -214,17 +214,17 @@ namespace BridaNia.Model.Data {
         DateTime LastMergedDate { get; }
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string Name { get; set; }
         byte[] ResourceContent { get; }
         string RuntimePath { get; }
         string TargetDirectory { get; }
     }
 
     public partial interface IServerEntity : IEntity, IServerEntitySignature {
-        new bool ExposeProcessEvents { get; }
-        new bool ExposeReadOnly { get; }
-        string TableNameOverride { get; }
-        string ViewNameOverride { get; }
+        new bool ExposeProcessEvents { get; set; }
+        new bool ExposeReadOnly { get; set; }
+        string TableNameOverride { get; set; }
+        string ViewNameOverride { get; set; }
     }
 
     public partial interface IServerEntitySignature : IEntitySignature {
@@ -240,18 +240,18 @@ namespace BridaNia.Model.Data {
     public partial interface ISessionVariable : IObject {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        ITypeSignature DataType { get; }
+        string CreatedBy { get; set; }
+        ITypeSignature DataType { get; set; }
         IExpression DefaultValue { get; }
-        string Description { get; }
-        IFolder Folder { get; }
+        string Description { get; set; }
+        IFolder Folder { get; set; }
         bool IsReadOnly { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetDefaultValue(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -284,14 +284,14 @@ namespace BridaNia.Model.Data {
     public partial interface IStaticEntity : IEntity, IStaticEntitySignature {
         IRecord CreateRecord(string name = null, IKey key = null);
         new IEnumerable<IRecord> Records { get; }
-        new bool UseTranslations { get; }
+        new bool UseTranslations { get; set; }
     }
 
     public partial interface IStaticEntitySignature : IEntitySignature {
         IEnumerable<IRecordSignature> Records { get; }
     }
 
-    public partial interface IStructure : IStructureSignature {
+    public partial interface IStructure : IStructureSignature, IRecordType {
         new ISequence<IStructureAttribute> Attributes { get; }
         IStructureAttribute CreateAttribute(string name = null, IKey key = null);
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
@@ -310,13 +310,13 @@ namespace BridaNia.Model.Data {
 
     public partial interface IStructureAttribute : IStructureAttributeSignature {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        new string Label { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
-        new string NameInJSON { get; }
+        string CreatedBy { get; set; }
+        new string Label { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        new string NameInJSON { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
@@ -327,7 +327,7 @@ namespace BridaNia.Model.Data {
         string NameInJSON { get; }
     }
 
-    public partial interface IStructureSignature : IObjectSignature {
+    public partial interface IStructureSignature : IRecordTypeSignature {
         IEnumerable<IStructureAttributeSignature> Attributes { get; }
         string CreatedBy { get; }
         string Description { get; }

@@ -126,6 +126,17 @@ namespace BridaNia.Model.Enumerations {
         RecordTypes,
         ListTypes,
         Views,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        USER_INTERFACE = 50,
+        SCREENS = 51,
+        BLOCKS = 52,
+        WIDGETS = 53,
+        STYLE_SHEETS = 54,
+        CONTINUOUS_PROCESSES = 55,
+        WEB_SERVICES = 56,
+        REST_APIS = 57,
+        APPLICATION_ACTIONS = 58,
+        TEMPLATES = 59,
     }
 
     public enum EffectiveMarginLeftType {

@@ -27,8 +27,26 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.Expressions {
+    public partial interface IBinaryOperation : IObject {
+        IExpressionElement LeftOperand { get; }
+        BinaryOperator Operator { get; }
+        IExpressionElement RightOperand { get; }
+    }
+
     public partial interface IBooleanLiteral : IExpressionElement {
         bool Value { get; }
+    }
+
+    public partial interface IDateLiteral : IObject {
+        DateTime Value { get; }
+    }
+
+    public partial interface IDateTimeLiteral : IObject {
+        DateTime Value { get; }
+    }
+
+    public partial interface IDecimalLiteral : IObject {
+        decimal Value { get; }
     }
 
     public partial interface IExpressionElement : IObject {

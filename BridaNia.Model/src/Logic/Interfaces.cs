@@ -53,11 +53,11 @@ namespace BridaNia.Model.Logic {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<ILocalVariable> LocalVariables { get; }
         ISequence<IMetadata> Metadata { get; }
         IEnumerable<IActionNode> Nodes { get; }
@@ -67,7 +67,7 @@ namespace BridaNia.Model.Logic {
     }
 
     public partial interface IClientAction : IFlow, IClientActionSignature {
-        new IFolder Folder { get; }
+        new IFolder Folder { get; set; }
         bool Function { get; set; }
         new byte[] Icon { get; set; }
         bool Public { get; set; }
@@ -95,16 +95,16 @@ namespace BridaNia.Model.Logic {
     public partial interface IRole : IRoleSignature {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string CreatedBy { get; }
-        new string Description { get; }
-        new IFolder Folder { get; }
-        new bool IsPersistent { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
+        new IFolder Folder { get; set; }
+        new bool IsPersistent { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
@@ -124,29 +124,30 @@ namespace BridaNia.Model.Logic {
         DateTime LastMergedDate { get; }
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string Name { get; set; }
         IActionSignature RevokeRoleAction { get; }
     }
 
     public partial interface ISQLInputParameter : BridaNia.Model.IInputParameter, IObject {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        new IBasicType DataType { get; }
-        bool ExpandInline { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        new IBasicType DataType { get; set; }
+        bool ExpandInline { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
     }
 
     public partial interface IServerAction : IServerActionSignature {
-        new IFolder Folder { get; }
-        bool Function { get; }
-        new byte[] Icon { get; }
-        bool Public { get; }
+        int? CacheInMinutes { get; set; }
+        new IFolder Folder { get; set; }
+        bool Function { get; set; }
+        new byte[] Icon { get; set; }
+        bool Public { get; set; }
     }
 
     public partial interface IServerActionSignature : IFlowSignature, IActionSignature {
@@ -161,9 +162,9 @@ namespace BridaNia.Model.Logic {
     }
 
     public partial interface IServiceAction : IObject, BridaNia.Model.Logic.IAction, IServiceActionSignature {
-        new IFolder Folder { get; }
-        new byte[] Icon { get; }
-        bool Public { get; }
+        new IFolder Folder { get; set; }
+        new byte[] Icon { get; set; }
+        bool Public { get; set; }
     }
 
     public partial interface IServiceActionSignature : IFlowSignature, IActionSignature {
@@ -192,8 +193,39 @@ namespace BridaNia.Model.Logic {
     }
 
     public partial interface ITimer : IObject {
+        IActionSignature Action { get; set; }
+        IEnumerable<IArgument> Arguments { get; }
+        T CreateMetadata<T>(string name, string managedBy);
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        string CreatedBy { get; set; }
+        string Description { get; set; }
+        IFolder Folder { get; set; }
+        BooleanWithInheritance IsMultiTenant { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        ISequence<IMetadata> Metadata { get; }
+        string Name { get; set; }
+        Priority Priority { get; set; }
+        string Schedule { get; set; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
+        int? TimeoutInMinutes { get; set; }
+        IActionSignature WakeTimerAction { get; }
     }
 
     public partial interface IUserException : IObject {
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        string CreatedBy { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        string Name { get; set; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
     }
 }

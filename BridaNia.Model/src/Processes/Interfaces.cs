@@ -29,13 +29,13 @@ using BridaNia.Model.Enumerations;
 namespace BridaNia.Model.Processes {
     public partial interface IActivityOutputParameter : BridaNia.Model.IOutputParameter, BridaNia.Model.IParameter, IActivityOutputParameterSignature {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        new IBasicType DataType { get; }
-        new ActivityInputType IsCloseActivityInput { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        new IBasicType DataType { get; set; }
+        new ActivityInputType IsCloseActivityInput { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
@@ -60,11 +60,11 @@ namespace BridaNia.Model.Processes {
         ICallback CreateOnProcessStart();
         BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
         IExpression Detail { get; }
-        new bool ExposeProcessEntity { get; }
-        new IFolder Folder { get; }
-        new byte[] Icon { get; }
+        new bool ExposeProcessEntity { get; set; }
+        new IFolder Folder { get; set; }
+        new byte[] Icon { get; set; }
         new ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
-        new string Label { get; }
+        new string Label { get; set; }
         IProcessTrigger LaunchOn { get; }
         IEnumerable<IProcessNode> Nodes { get; }
         ICallback OnActivityClose { get; }
@@ -75,7 +75,7 @@ namespace BridaNia.Model.Processes {
         ICallback OnProcessStart { get; }
         new ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
         IEnumerable<IRecordType> ProcessEntities { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         void SetDetail(string value);
     }
 

@@ -33,35 +33,39 @@ namespace BridaNia.Model.Types {
 
     public partial interface IAttribute : IAttributeSignature {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
-        ITypeSignature DataType { get; }
+        ITypeSignature DataType { get; set; }
+        new int? Decimals { get; set; }
         new IExpression DefaultValue { get; }
-        new string Description { get; }
-        new bool IsMandatory { get; }
+        new string Description { get; set; }
+        new bool IsMandatory { get; set; }
+        new int? Length { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetDefaultValue(string value);
     }
 
     public partial interface IAttributeSignature : IObjectSignature {
+        ITypeSignature DataType { get; }
         System.Nullable<int> Decimals { get; }
         IExpression DefaultValue { get; }
         string Description { get; }
         bool IsMandatory { get; }
         System.Nullable<int> Length { get; }
+        string Name { get; }
     }
 
-    public partial interface IBasicType : IObject {
+    public partial interface IBasicType : IType, IObject {
     }
 
-    public partial interface IIdentifierType : IObject {
+    public partial interface IIdentifierType : IType, IObject {
         IEntitySignature Entity { get; }
     }
 
-    public partial interface IListType : IObject {
+    public partial interface IListType : IType, IObject {
         ITypeSignature ElementType { get; }
     }
 
-    public partial interface IRecordType : IRecordTypeSignature {
+    public partial interface IRecordType : IRecordTypeSignature, IType {
         new IEnumerable<IAttribute> Attributes { get; }
     }
 

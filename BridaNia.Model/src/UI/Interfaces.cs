@@ -32,18 +32,18 @@ namespace BridaNia.Model.UI {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
-        new string CreatedBy { get; }
-        new string Description { get; }
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
         new IEnumerable<IBlockEvent> Events { get; }
-        new byte[] Icon { get; }
+        new byte[] Icon { get; set; }
         new ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
-        new string JavaScript { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
+        new string JavaScript { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
         ISequence<ILocalVariable> LocalVariables { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         new string StyleSheet { get; set; }
         new ISequence<BridaNia.Model.UI.IWidget> Widgets { get; }
     }
@@ -52,11 +52,11 @@ namespace BridaNia.Model.UI {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string Description { get; }
+        new string Description { get; set; }
         new ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
-        new bool IsMandatory { get; }
+        new bool IsMandatory { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        new string Name { get; }
+        new string Name { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
@@ -108,7 +108,7 @@ namespace BridaNia.Model.UI {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         IBlockEventSignature Event { get; }
-        IObjectSignature Handler { get; }
+        IObjectSignature Handler { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -119,16 +119,16 @@ namespace BridaNia.Model.UI {
         ILocalizedImage CreateLocalizedImage(ILocale locale, byte[] binary, string originalPath, IKey key = null);
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string CreatedBy { get; }
-        new string Description { get; }
-        new IFolder Folder { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
+        new IFolder Folder { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
         new IEnumerable<ILocalizedImage> LocalizedImages { get; }
         ISequence<IMetadata> Metadata { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         void SetImageContent(byte[] binary, string originalPath);
         void SetImageContent(byte[] binary, string originalPath, ImageFormat format, int width, int height);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
@@ -231,17 +231,17 @@ namespace BridaNia.Model.UI {
     public partial interface IScript : IScriptSignature {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        new string CreatedBy { get; }
-        new string Description { get; }
-        new IFolder Folder { get; }
-        bool HasSyntaxErrors { get; }
-        string JavaScript { get; }
-        new string LastMergedBy { get; }
-        new DateTime LastMergedDate { get; }
-        new string LastModifiedBy { get; }
-        new DateTime LastModifiedDate { get; }
+        new string CreatedBy { get; set; }
+        new string Description { get; set; }
+        new IFolder Folder { get; set; }
+        bool HasSyntaxErrors { get; set; }
+        string JavaScript { get; set; }
+        new string LastMergedBy { get; set; }
+        new DateTime LastMergedDate { get; set; }
+        new string LastModifiedBy { get; set; }
+        new DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         new ICollection<IScriptSignature> RequiredScripts { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -256,7 +256,7 @@ namespace BridaNia.Model.UI {
         DateTime LastMergedDate { get; }
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string Name { get; set; }
         IEnumerable<IScriptSignature> RequiredScripts { get; }
         string RuntimePath { get; }
     }
@@ -280,8 +280,10 @@ namespace BridaNia.Model.UI {
         new string LastModifiedBy { get; set; }
         new DateTime LastModifiedDate { get; set; }
         new IBlockSignature Layout { get; set; }
+        int? MaxWidth { get; set; }
         new IBlockSignature Menu { get; set; }
         ISequence<IMetadata> Metadata { get; }
+        int? MinWidth { get; set; }
         bool Public { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         new string StyleSheet { get; set; }
@@ -306,7 +308,9 @@ namespace BridaNia.Model.UI {
         string LastModifiedBy { get; }
         DateTime LastModifiedDate { get; }
         IBlockSignature Layout { get; }
+        int? MaxWidth { get; }
         IBlockSignature Menu { get; }
+        int? MinWidth { get; }
         string Name { get; set; }
         string StyleSheet { get; }
         int TotalWidth { get; }
@@ -345,7 +349,7 @@ namespace BridaNia.Model.UI {
 
     public partial interface IWidget : BridaNia.Model.UI.IWidgetSignature {
         T CreateMetadata<T>(string name, string managedBy = null) where T : IMetadata;
-        new string CustomStyle { get; }
+        new string CustomStyle { get; set; }
         void Delete(bool preserveChildren);
         ISequence<IMetadata> Metadata { get; }
     }

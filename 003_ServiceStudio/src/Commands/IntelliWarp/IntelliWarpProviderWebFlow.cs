@@ -27,6 +27,7 @@ namespace ServiceStudio.Commands.IntelliWarp
     using EventHandler = ServiceStudio.Model.NRWebWidgetEvents.EventHandler;
     using RuntimeCommon = BridaNia.RuntimeCommon;
     using UserAction = ServiceStudio.Model.Flows.UserAction;
+    using BridaNia.RuntimeCommon;
 
     internal partial class IntelliWarpProviderWebFlow : IntelliWarpProvider<WebFlow>
     {

@@ -14,6 +14,11 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 {
 	public abstract partial class LegacyIntelliWarpProvider : ILegacyIntelliWarp
 	{
+        public abstract global::ServiceStudio.Model.Flows.AbstractUserAction GetTemplateAction(string name);
+        public abstract global::ServiceStudio.Model.Flows.WebFlow GetTemplatesFlow();
+        public abstract global::ServiceStudio.Model.Flows.WebScreenAction GetTemplateScreenAction(string name);
+        public abstract global::ServiceStudio.Model.Nodes.WebScreen GetTemplateScreen(string name, global::ServiceStudio.Model.Interfaces.ITheme theme);
+        public abstract void AddExportToExcel(global::ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode screen, global::ServiceStudio.Model.AbstractObject root, string entityPrettyNamePlural, string entityPrettyNamePluralAllowingInvalidChars);
 		protected LegacyIntelliWarpProvider(ESpace eSpace)
 		{
 			this.eSpace = eSpace;

@@ -1,4 +1,3 @@
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;

@@ -34,7 +34,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public Reference GetESpaceReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(ESpaceName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ESpaceName);
             // Names are compared with case-sensitive ordinal equality. The first reference with
             // that name wins, and null is returned when none matches.
             return eSpace.References.FirstOrDefault(reference => reference.Name == ESpaceName);
@@ -42,7 +42,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceStructure GetStructureReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(StructureName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(StructureName);
             Reference eSpaceReference = GetESpaceReference(eSpace);
             if (eSpaceReference == null)
             {
@@ -55,7 +55,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceWebFlow GetFlowReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(FlowName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(FlowName);
             Reference eSpaceReference = GetESpaceReference(eSpace);
             if (eSpaceReference == null)
             {
@@ -69,7 +69,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceWebBlock GetBlockReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(BlockName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(BlockName);
             ReferenceWebFlow flowReference = GetFlowReference(eSpace);
             if (flowReference == null)
             {
@@ -84,7 +84,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceWebScreen GetScreenReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(ScreenName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ScreenName);
             ReferenceWebFlow flowReference = GetFlowReference(eSpace);
             if (flowReference == null)
             {
@@ -96,7 +96,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceAction GetActionReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(ActionName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ActionName);
             Reference eSpaceReference = GetESpaceReference(eSpace);
             if (eSpaceReference == null)
             {
@@ -108,7 +108,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 
         public ReferenceTheme GetThemeReference(ESpace eSpace)
         {
-            DebugExtensions.MustBeSet(ThemeName);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ThemeName);
             Reference eSpaceReference = GetESpaceReference(eSpace);
             if (eSpaceReference == null)
             {

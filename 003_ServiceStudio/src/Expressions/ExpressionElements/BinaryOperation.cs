@@ -22,10 +22,10 @@ namespace ServiceStudio.Expressions.ExpressionElements
     {
         #region IExpressionElement Implementation
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements
         {
-            [DoNotObfuscate] get =>
+            [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate] get =>
                 base.ChildElements.Concat(leftSide, rightSide);
         }
 
@@ -200,28 +200,28 @@ namespace ServiceStudio.Expressions.ExpressionElements
                         return BridaNia.Model.Expressions.BinaryOperator.Plus;
                     case BinaryOperator.Minus:
                         return BridaNia.Model.Expressions.BinaryOperator.Minus;
-                    case BinaryOperator.Times:
-                        return BridaNia.Model.Expressions.BinaryOperator.Times;
+                    case BinaryOperator.Mul:
+                        return BridaNia.Model.Expressions.BinaryOperator.Mul;
                     case BinaryOperator.Modulo:
                         return BridaNia.Model.Expressions.BinaryOperator.Modulo;
-                    case BinaryOperator.Divide:
-                        return BridaNia.Model.Expressions.BinaryOperator.Divide;
-                    case BinaryOperator.Equal:
-                        return BridaNia.Model.Expressions.BinaryOperator.Equal;
-                    case BinaryOperator.LessThan:
-                        return BridaNia.Model.Expressions.BinaryOperator.LessThan;
-                    case BinaryOperator.GreaterThan:
-                        return BridaNia.Model.Expressions.BinaryOperator.GreaterThan;
-                    case BinaryOperator.LessThanOrEqual:
-                        return BridaNia.Model.Expressions.BinaryOperator.LessThanOrEqual;
-                    case BinaryOperator.GreaterThanOrEqual:
-                        return BridaNia.Model.Expressions.BinaryOperator.GreaterThanOrEqual;
+                    case BinaryOperator.Div:
+                        return BridaNia.Model.Expressions.BinaryOperator.Div;
+                    case BinaryOperator.Eq:
+                        return BridaNia.Model.Expressions.BinaryOperator.Eq;
+                    case BinaryOperator.LT:
+                        return BridaNia.Model.Expressions.BinaryOperator.LT;
+                    case BinaryOperator.GT:
+                        return BridaNia.Model.Expressions.BinaryOperator.GT;
+                    case BinaryOperator.LE:
+                        return BridaNia.Model.Expressions.BinaryOperator.LE;
+                    case BinaryOperator.GE:
+                        return BridaNia.Model.Expressions.BinaryOperator.GE;
                     case BinaryOperator.And:
                         return BridaNia.Model.Expressions.BinaryOperator.And;
                     case BinaryOperator.Or:
                         return BridaNia.Model.Expressions.BinaryOperator.Or;
-                    case BinaryOperator.NotEqual:
-                        return BridaNia.Model.Expressions.BinaryOperator.NotEqual;
+                    case BinaryOperator.NEq:
+                        return BridaNia.Model.Expressions.BinaryOperator.NEq;
                     default:
                         throw new ArgumentException($"Unknown binary operator {this.@operator}");
                 }

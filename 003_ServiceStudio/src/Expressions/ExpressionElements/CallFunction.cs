@@ -25,10 +25,10 @@ namespace ServiceStudio.Expressions.ExpressionElements
     {
         #region IExpressionElement Implementation
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements
         {
-            [DoNotObfuscate]
+            [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
             get
             {
                 // Only the arguments are exposed as children; unlike the other elements here, base

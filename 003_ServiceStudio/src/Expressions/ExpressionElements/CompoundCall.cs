@@ -20,10 +20,10 @@ namespace ServiceStudio.Expressions.ExpressionElements
     {
         #region IExpressionElement Implementation
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements
         {
-            [DoNotObfuscate] get 
+            [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate] get 
             {
                 // Children are ordered as base children, call, indexer, rest, with absent parts
                 // left out, matching the save order in SaveChildren.

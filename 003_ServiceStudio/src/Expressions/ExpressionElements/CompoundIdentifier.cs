@@ -11,7 +11,6 @@ using BridaNia.Model.Implementation.Expressions;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

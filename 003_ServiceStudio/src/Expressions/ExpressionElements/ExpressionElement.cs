@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.MetaModel;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Implementation.Expressions;
@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ExpressionProperties = BridaNia.Model.Implementation.Expressions.ExpressionProperties;
 using BridaNia.Model.Types;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -22,7 +21,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions.Visitors;
-using BridaNia.Model.Common;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 
 namespace ServiceStudio.Expressions.ExpressionElements
@@ -91,6 +89,8 @@ namespace ServiceStudio.Expressions.ExpressionElements
         }
 
         public abstract string TagName { get; }
+
+        public abstract ExpressionElement CreateClone(ParsedExpression newOwnerExpression, Func<IReferer, AbstractObject, AbstractObject> mapper);
 
         IObjectIdentifier IObjectWithIdentifier.Id { get {
             return identifierData.GetIdentifier();

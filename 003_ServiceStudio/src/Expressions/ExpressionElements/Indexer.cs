@@ -22,7 +22,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
         private ExpressionElement indexerExpressionElement;
         private string formattingBeforeIndexerClosing;
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements => base.ChildElements.Concat(indexerExpressionElement);
 
         /// <summary>

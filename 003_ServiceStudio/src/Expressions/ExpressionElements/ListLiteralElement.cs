@@ -21,7 +21,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
         private ExpressionElement[] items;
         private string formattingBeforeClosing;
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements => items;
 
         public override void LoadPropertyAttributes(IObjectAttributeReader loader)

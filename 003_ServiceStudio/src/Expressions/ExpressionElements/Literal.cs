@@ -8,7 +8,6 @@ using BridaNia.Model.Expressions;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

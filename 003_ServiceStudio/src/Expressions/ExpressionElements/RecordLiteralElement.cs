@@ -22,7 +22,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
         private RecordLiteralFieldElement[] fields;
         private string formattingBeforeClosing;
 
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements => fields.Cast<ExpressionElement>();
 
         public override void LoadPropertyAttributes(IObjectAttributeReader loader)

@@ -28,7 +28,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
         /// The attribute is always listed; the value only when present, so a field without a value
         /// has one child fewer.
         /// </summary>
-        [DoNotObfuscate]
+        [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal override IEnumerable<ExpressionElement> ChildElements
         {
             get

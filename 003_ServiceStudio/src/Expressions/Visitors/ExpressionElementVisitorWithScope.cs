@@ -11,6 +11,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     public abstract class ExpressionElementVisitorWithScope : ReferenceExpressionElementVisitor
     {
+        protected abstract global::ServiceStudio.Expressions.Visitors.ExpressionElementVisitorWithScope CreateNewVisitor(global::ServiceStudio.Scope.ScopeEntryRoot ownerScope, global::ServiceStudio.Scope.ScopeEntry currentScope);
         private readonly ScopeEntry currentScope; // If there's no currentScope, the entire expression is a type expression
 
         protected ScopeEntry CurrentScope

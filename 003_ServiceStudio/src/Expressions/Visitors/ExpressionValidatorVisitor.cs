@@ -213,7 +213,7 @@ namespace ServiceStudio.Expressions.Visitors
             if (leftType != null && leftType.UnderlyingType == TypeKind.BinaryData && rightType != null && rightType.UnderlyingType == TypeKind.BinaryData)
             {
                 //2 binary values may only be compared for equality or inequality against NullBinary, whether it's in queries or not.
-                if (binaryOperator == BinaryOperator.DoubleEqual || binaryOperator == BinaryOperator.NotEqual)
+                if (binaryOperator == BinaryOperator.Eq || binaryOperator == BinaryOperator.NEq)
                 {
                     // Outside queries, binary values may be compared for equality only when one
                     // side is a NullBinary call.
@@ -229,7 +229,7 @@ namespace ServiceStudio.Expressions.Visitors
             // own.
             if (leftType != null && leftType.UnderlyingType == TypeKind.BinaryData && rightType != null && rightType.UnderlyingType == TypeKind.BinaryData)
             {
-                if (binaryOperator == BinaryOperator.DoubleEqual || binaryOperator == BinaryOperator.NotEqual)
+                if (binaryOperator == BinaryOperator.Eq || binaryOperator == BinaryOperator.NEq)
                 {
                     //In database, we really don't want this behavior, and thus resticting the comparison of 2 binary values. Either side expression restriction doesn't exist
                     //The restriction above, also verify this, but we can't lose this verification, if in the future they desire to alter it.
@@ -248,7 +248,7 @@ namespace ServiceStudio.Expressions.Visitors
                 AddTextualVerifyMessage(element, VerifyMessageId.OperatorIncompatibleTypes, operatorName, leftType.GetTypeDisplayName(), rightType.GetTypeDisplayName());
             }
 
-            if (binaryOperator == BinaryOperator.DoubleEqual || binaryOperator == BinaryOperator.NotEqual)
+            if (binaryOperator == BinaryOperator.Eq || binaryOperator == BinaryOperator.NEq)
             {
                 // A cast warning on equality between entity, record or structure identifiers means
                 // two different identifier types are compared; only the left type's kind is
@@ -264,7 +264,7 @@ namespace ServiceStudio.Expressions.Visitors
                 }
             }
 
-            if (binaryOperator == BinaryOperator.Division)
+            if (binaryOperator == BinaryOperator.Div)
             {
                 // Only a literal zero divisor is caught; a zero that comes from a variable or
                 // calculation passes.

@@ -2,8 +2,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Concurrency;
-using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Model.Extensions;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;

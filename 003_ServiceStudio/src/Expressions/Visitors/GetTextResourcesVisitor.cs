@@ -41,7 +41,7 @@ namespace ServiceStudio.Expressions.Visitors
             if (!StringUtils.IsEmpty(element.Value))
             {
                 var resourceName = Localization.GetExpressionTextLiteralResourceName(expressionIndex, element.Value, Suffixes);
-                action(resourceName, TextResourceType.Constant, element.Value);
+                action(resourceName, TextResourceType.ExpressionTextLiteral, element.Value);
             }
 
             // Text literals are leaves, so continuing visits nothing more beneath them.

@@ -13,7 +13,7 @@ namespace ServiceStudio.Framework.Model {
         protected override void InnerRefreshedObjectState(AbstractWidget widget, RefreshReason reason, Func<PropertyMetadata, bool> wasSet) {
             base.InnerRefreshedObjectState(widget, reason, wasSet);
 
-            if (reason == RefreshReason.PropertyChanged) {
+            if (reason == RefreshReason.ChangedProperty) {
                 InvalidateStyleSuggestionsCache(widget);
             }
         }

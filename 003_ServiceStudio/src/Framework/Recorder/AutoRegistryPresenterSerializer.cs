@@ -56,7 +56,7 @@ namespace ServiceStudio.Framework.Recorder
 
         protected abstract string Encode(IPresenterConcreteType presenter);
 
-        IPresenter IPresenterSerializer.Decode(IBaseAggregatorPresenter aggregator, Model.ESpace activeESpace, string recorded)
+        IPresenter IPresenterSerializer.Decode(IBaseAggregatorPresenter aggregator, global::ServiceStudio.Model.ESpace activeESpace, string recorded)
         { return (IPresenter)Decode(aggregator, activeESpace, recorded); }
 
         #endregion

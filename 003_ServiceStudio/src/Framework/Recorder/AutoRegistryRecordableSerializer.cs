@@ -153,7 +153,9 @@ namespace ServiceStudio.Framework.Recorder
 
         protected abstract string Encode(IRecordableConcreteType recordable);
 
-        IRecordable IRecordableSerializer.Decode(Model.AbstractObject owner, Presenter.IPresenter forPresenter, string recorded)
+        protected abstract IRecordableConcreteType Decode(global::ServiceStudio.Model.AbstractObject owner, Presenter.IPresenter forPresenter, string recorded);
+
+        IRecordable IRecordableSerializer.Decode(global::ServiceStudio.Model.AbstractObject owner, Presenter.IPresenter forPresenter, string recorded)
         { return (IRecordable)Decode(owner, forPresenter, recorded); }
 
         #endregion

@@ -12,7 +12,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Recorder;
 
 namespace ServiceStudio.Framework.Recorder
 {

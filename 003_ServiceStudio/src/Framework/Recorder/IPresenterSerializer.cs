@@ -9,6 +9,7 @@ namespace ServiceStudio.Framework.Recorder
     public interface IPresenterSerializer
     {
         bool AppliesTo(IPresenter presenter);
+        IPresenter Decode(IBaseAggregatorPresenter aggregator, ServiceStudio.Model.ESpace activeESpace, string recorded);
         string Encode(IPresenter presenter);
     }
 }

@@ -12,6 +12,7 @@ namespace ServiceStudio.Framework.Recorder
     public interface IRecordableSerializer
     {
         bool AppliesTo(IRecordable recordable);
+        IRecordable Decode(ServiceStudio.Model.AbstractObject owner, ServiceStudio.Presenter.IPresenter forPresenter, string recorded);
         string Encode(IRecordable recordable);
     }
 }

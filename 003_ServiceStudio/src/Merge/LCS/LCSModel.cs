@@ -55,6 +55,8 @@ namespace ServiceStudio.Merge.LCS
         /// <summary>
         /// Line is the coarsest level, Character the finest.
         /// </summary>
-        Line
+        Line,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        String = 4,
     }
 }

@@ -5,6 +5,7 @@ namespace ServiceStudio.Model.Exceptions
 
     public partial class CorruptObjectException : Exception
     {
+        private AbstractObject _corruptObject;
         private const string CorruptMessage = "A corrupt object was found.";
         /// <summary>
         /// Process-wide record of objects already reported corrupt, shared across threads and

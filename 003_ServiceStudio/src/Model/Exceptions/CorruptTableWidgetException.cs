@@ -1,6 +1,5 @@
 using static global::ServiceStudio.Model.WebWidgets;
 using System;
-using WebWidgets;
 
 namespace ServiceStudio.Model.Exceptions
 {

@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Logic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using ComponentStreamer = BridaNia.Model.Implementation.ComponentStreamer;

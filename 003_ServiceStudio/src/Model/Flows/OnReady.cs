@@ -9,7 +9,6 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Logic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using ComponentStreamer = BridaNia.Model.Implementation.ComponentStreamer;

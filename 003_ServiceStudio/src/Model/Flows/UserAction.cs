@@ -4,6 +4,13 @@ public static partial class Flows
 {
   public sealed partial class UserAction : AbstractUserAction, ServiceStudio.Model.Interfaces.IObjectWithModelFolder
   {
+    private static readonly System.Func<UserAction, AbstractModelFolder> _folderGetter;
+    private static readonly System.Action<UserAction, AbstractModelFolder> _folderSetter;
+    public static readonly PropertyMetadata FolderPropertyMetadata;
+    public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<UserAction, AbstractModelFolder> FolderPropertyDescriptor;
+    private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+    private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+    private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
     /// <summary>
     /// Maps a requested child type to the collections of this action that can hold such children
     /// directly; a type that matches no branch yields nothing and is handed to the selector type
@@ -378,7 +385,7 @@ public static partial class Flows
       base.CleanupReferences(previousObject);
       // Cleanup writes the field without tracking, so it is asserted to run only while the owning
       // eSpace is not tracking changes.
-      DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
+      global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
       if (_folder != null && ReferenceEquals(previousObject, _folder)) {
         _folder = null;
       }

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model.HtmlModel
         /// ReallyAllCssClasses is a separate member from AllCssClasses, so the two lists may
         /// differ.
         /// </summary>
+        ServiceStudio.Model.AbstractObject Owner { get; }
         IEnumerable<string> ReallyAllCssClasses { get; }
 
         string DesignTimeValue { get; }

@@ -3,7 +3,7 @@ namespace ServiceStudio.Model.HtmlModel
     /// <summary>
     /// An element context carries its HTML id and the provider used to resolve its CSS.
     /// </summary>
-    public interface IHtmlElementContext : IContext
+    public interface IHtmlElementContext : global::ServiceStudio.PluginAPI.Model.IContext
     {
         string HtmlId { get; }
         IHtmlContextProvider Provider { get; }

@@ -2,6 +2,7 @@ namespace ServiceStudio.Model.Interfaces
 {
     using System;
     using BridaNia.Model.Implementation.Enumerations;
+    using BridaNia.RuntimeCommon;
 
     public static class EventConsumerExtensions {
         /// <summary>
@@ -50,10 +51,10 @@ namespace ServiceStudio.Model.Interfaces
                 return string.Empty;
 
             switch (trigger) {
-                case Trigger.Create:
+                case Trigger.CreateEntity:
                     triggerName = "Create";
                     break;
-                case Trigger.Update:
+                case Trigger.UpdateEntity:
                     triggerName = "Update";
                     break;
                 default:

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAbstractWebWidget
+    public interface IAbstractWebWidget : IWidget
     {
     }
 }

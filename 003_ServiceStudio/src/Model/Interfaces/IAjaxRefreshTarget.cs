@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAjaxRefreshTarget
+    public interface IAjaxRefreshTarget : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAttributeReferenceProvider
+    public interface IAttributeReferenceProvider : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ICallable
+    public interface ICallable : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IClientActionFlow
+    public interface IClientActionFlow : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IClientSideDestination
+    public interface IClientSideDestination : IObject
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ICompositeWidget
+    public interface ICompositeWidget : IWidget
     {
+        AbstractEntity MasterEntity { get; }
     }
 }

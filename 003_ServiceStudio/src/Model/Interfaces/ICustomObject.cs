@@ -15,11 +15,13 @@ namespace ServiceStudio.Model.Interfaces
     {
         Guid CustomObjectImplKey { get; }
 
+        ServiceStudio.Model.PropertyMetadata CustomObjectImplKeyPropertyMetadata { get; }
         IEnumerable<ICustomProperty> GetCustomProperties();
 
         /// <summary>
         /// Replaces the current property order with the sequence given.
         /// </summary>
+        System.Collections.Generic.IEnumerable<System.Action> OnBeforeExpressionTypeChange(ICustomProperty customProperty, AbstractType oldType, AbstractType newType);
         void SetCustomPropertiesOrderTo(IEnumerable<ICustomProperty> orderList);
 
         PropertyDescriptor PropertyForCustomEditor { get; }

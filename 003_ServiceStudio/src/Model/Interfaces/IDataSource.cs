@@ -8,6 +8,7 @@ namespace ServiceStudio.Model.Interfaces
 	/// </summary>
 	public interface IDataSource : IReferedByName
 	{
+		AbstractType ElementType { get; }
 		IEnumerable<IDataSourceAttribute> PreviewableAttributes { get; }
 
 		/// <summary>

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IDataSourceAttribute
+    public interface IDataSourceAttribute : IObject
     {
         AbstractType Type { get; }
     }

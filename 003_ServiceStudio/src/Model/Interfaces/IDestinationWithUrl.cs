@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IDestinationWithUrl
+    public interface IDestinationWithUrl : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IDownloadAndOpenTarget
+    public interface IDownloadAndOpenTarget : IObject
     {
     }
 }

@@ -9,5 +9,6 @@ namespace ServiceStudio.Model.Interfaces
 	{
 		ObjectKey EntityKey { get; }
 		ObjectKey EntityOwnerKey { get; }
+		AbstractType IdentifierType { get; }
 	}
 }

@@ -12,6 +12,11 @@ namespace ServiceStudio.Model.Interfaces
 	{
 		PropertyDescriptor EventProviderPropertyDescriptor { get; }
 
+		/// <summary>
+		/// The entity whose events this consumer reacts to.
+		/// </summary>
+		AbstractEntity EventProvider { get; }
+
 		PropertyDescriptor EventTriggerPropertyDescriptor { get; }
 
 		Trigger EventTrigger { get; }

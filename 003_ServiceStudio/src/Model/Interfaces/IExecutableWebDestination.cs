@@ -9,6 +9,8 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IExecutableWebDestination : IExecutableWebDestinationWithNoOutputs, IEventHandlerTarget
     {
+        IInputOrOutputParameter AddNewOutputParameter(string name, AbstractType type);
+        System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractGenericOutputParameter> OutputParameters { get; }
         CollectionMetadata OutputParametersCollectionMetadata { get; }
     }
 }

@@ -16,5 +16,6 @@ namespace ServiceStudio.Model.Interfaces
         /// True when the action performs validations.
         /// </summary>
         public bool HasValidations { get; }
+        bool IsVisibleOnScriptActionFlow(ServiceStudio.Model.ScriptFlows.AbstractScriptActionFlow scriptActionFlow);
     }
 }

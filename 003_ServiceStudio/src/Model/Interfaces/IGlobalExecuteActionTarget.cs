@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IGlobalExecuteActionTarget
+    public interface IGlobalExecuteActionTarget : IObject
     {
     }
 }

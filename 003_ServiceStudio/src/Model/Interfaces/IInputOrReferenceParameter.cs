@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputOrReferenceParameter : IArgumentParameter
+    public interface IInputOrReferenceParameter : IArgumentParameter, IObjectWithTypeProperty
     {
     }
 }

@@ -11,5 +11,6 @@ namespace ServiceStudio.Model.Interfaces
         /// The object kind that newly added parameters are created as.
         /// </summary>
         AbstractObjectKind ParametersKind { get; }
+        TParameter AddNewParameter(string name, AbstractType type);
     }
 }

@@ -1,7 +1,7 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputParametersConsumer
+    public interface IInputParametersConsumer : IArgumentParametersConsumer<IInputParameter>
     {
-        IInputParametersProvider ParametersProvider { get; }
+        new IInputParametersProvider ParametersProvider { get; }
     }
 }

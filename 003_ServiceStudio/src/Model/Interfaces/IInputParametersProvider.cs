@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputParametersProvider
+    public interface IInputParametersProvider : IInputOrReferenceParametersProvider<IInputParameter>
     {
         ISSSequence<Variables.SerializableInputParameter> InputParameters { get; }
     }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INodeWithFlowInNameUsedInReference
+    public interface INodeWithFlowInNameUsedInReference : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INonStubTestableAction
+    public interface INonStubTestableAction : IObject
     {
     }
 }

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model.Interfaces {
     /// Root contract for model objects, combining tracking, serialization, identity, XML, command,
     /// import, paste, drag and drop support so any model element can take part in all of them.
     /// </summary>
-    public partial interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget {
+    public partial interface IObject : global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
     }
 
     public partial interface IIntermediateObject : IObject {
@@ -53,7 +53,7 @@ namespace ServiceStudio.Model.Interfaces {
          * On the other hand, if it implements all three interfaces, the ChildFeatureMetadata should be null,
          * and the AbstractObjectFeatureMetadata should be retrieved from the AbstractInternalModelKind.
          */
-        ModelFeature? ChildFeatureMetadata {
+        global::BridaNia.MetaModel.ModelFeatures.ModelFeature? ChildFeatureMetadata {
             get;
         }
 
@@ -90,7 +90,6 @@ namespace ServiceStudio.Model.Interfaces {
     public interface IObjectWithName : IObject {
         string Name {
             get;
-            set;
         }
 
         new string Description {
@@ -122,7 +121,7 @@ namespace ServiceStudio.Model.Interfaces {
     }
 
     public interface IObjectWithDocumentation : IObject {
-        PropertyDescriptor NamePropertyDescriptor {
+        global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor NamePropertyDescriptor {
             get;
         }
 
@@ -150,14 +149,11 @@ namespace ServiceStudio.Model.Interfaces {
     }
 
     /// <summary>
-    /// Name is redeclared with new, so a caller holding this interface and one holding
-    /// IObjectWithName reach distinct members unless the implementor maps both to the same
-    /// property.
+    /// The name is read here and written through SetName (see the other part of this interface).
     /// </summary>
-    public partial interface IObjectWithWritableName : IObjectWithName {
-        new string Name {
+    public partial interface IObjectWithWritableName : IObject {
+        string Name {
             get;
-            set;
         }
     }
 
@@ -251,7 +247,7 @@ namespace ServiceStudio.Model.Interfaces {
     public interface IObjectWithVisualSettings : IObject {
 
 
-        void SetVisualSettingsForValidElements(IEnumerable<UIElement> newElements, IEnumerable<UIText> newTexts);
+        void SetVisualSettingsForValidElements(IEnumerable<global::ServiceStudio.PluginAPI.GuidedTour.UIElement> newElements, IEnumerable<UIText> newTexts);
 
         /// <summary>
         /// importResult is passed by ref so the caller receives the match outcome alongside the
@@ -336,7 +332,7 @@ namespace ServiceStudio.Model.Interfaces {
     }
 
     public interface IObjectWithResultExpression : IObject {
-        Expression Result {
+        global::BridaNia.CodeGeneration.Expression Result {
             get;
         }
     }

@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IObjectWithDefaultValue : IObject
     {
         void SetDefaultValue(string value);
+        AbstractType Type { get; }
     }
 }

@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
     public partial interface IObjectWithDescription : IObject
     {
         string CompleteDescription { get; }
+        ServiceStudio.Model.PropertyMetadata DescriptionPropertyMetadata { get; }
     }
 }

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IObjectWithExtendedEvents : IObject
     {
+        System.Collections.Generic.IEnumerable<ExtendedEvent> ExtendedEvents { get; }
         IEnumerable<ISuggestion> GetExtendedEventNameSuggestions(bool allEvents = false);
     }
 }

@@ -6,6 +6,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IObjectWithExtendedProperties : IObject
     {
+        System.Collections.Generic.IEnumerable<AbstractExtendedProperty> ExtendedProperties { get; }
         CollectionMetadata ExtendedPropertiesCollectionMetadata { get; }
         IEnumerable<string> GetBasicExtendedPropertiesPredefinedValues();
     }

@@ -4,7 +4,7 @@ using ServiceStudio.LightweightExpressions;
 
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithLightweightExpressions
+    public interface IObjectWithLightweightExpressions : IObject
     {
         string DisplayName { get; }
         bool IsValidObjectForRebind(PropertyDescriptor associatedProperty, AbstractObject obj);

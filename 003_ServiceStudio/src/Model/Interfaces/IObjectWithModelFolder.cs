@@ -9,5 +9,7 @@ namespace ServiceStudio.Model.Interfaces
     public interface IObjectWithModelFolder : IObject
     {
         IPropertyMetadata FolderPropertyMetadata { get; }
+
+        AbstractModelFolder Folder { get; set; }
     }
 }

@@ -5,6 +5,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IObjectWithScriptDependencies : IObject
     {
+        System.Collections.Generic.IEnumerable<AbstractScriptDependency> ScriptDependencies { get; }
         string ScriptDependenciesGroupName { get; }
         bool CanHaveNewDependencies { get; }
     }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithTypeConversions
+    public interface IObjectWithTypeConversions : IObject
     {
     }
 }

@@ -8,5 +8,12 @@ namespace ServiceStudio.Model.Interfaces
     public interface IObjectWithTypeProperty : IObject
     {
         ITypePropertyDescriptor TypePropertyDescriptor { get; }
+        PropertyMetadata TypePropertyMetadata { get; }
+        AbstractType Type { get; set; }
+
+        /// <summary>
+        /// The given type if this object accepts it as its type, else null.
+        /// </summary>
+        AbstractType FilterValidType(AbstractType type);
     }
 }

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IPreparationFlow : IObject
     {
+        ServiceStudio.Model.Flows.AbstractFlowWithScope AsAbstractFlowWithScope { get; }
         IEnumerable<IReferedInScope> GetNodesVisibleFromOutside();    
     }
 }

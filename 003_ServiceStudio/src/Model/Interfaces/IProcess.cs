@@ -9,11 +9,13 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IProcess: IInputParametersProvider, IReferedInScope
     {
+        new System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractProcessInput> InputParameters { get; }
         string Name { get; }
         bool ExposeEntity { get; }
         /// <summary>
         /// These two methods maintain the attribute list of the exposed entity.
         /// </summary>
+        System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractProcessOutput> OutputParameters { get; }
         void RemoveUnusedEntityAttributes();
         void ReorderEntityAttributes();
     }

@@ -10,5 +10,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IPropertyObject : IObject
     {
         IPropertyModelObjectPropertyDescriptor AssociatedProperty { get; }
+        void MergeWith(IPropertyObject other, System.Func<IReferer, ServiceStudio.Model.AbstractObject, ServiceStudio.Model.AbstractObject> mapper);
     }
 }

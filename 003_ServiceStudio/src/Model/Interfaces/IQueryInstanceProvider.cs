@@ -9,5 +9,7 @@ namespace ServiceStudio.Model.Interfaces
     {
         int? TestMaxRecords {get;set;}
         IEnumerable<IQueryParameter> Parameters {get;}
+        System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<string, AbstractType>> Columns { get; }
+        ListType Type { get; }
     }
 }

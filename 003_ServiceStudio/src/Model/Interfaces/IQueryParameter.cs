@@ -8,5 +8,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IQueryParameter : IIdentifier, IObjectWithTestValue
     {
        void SetTestValue(string expression);
+       AbstractType Type { get; }
     }
 }

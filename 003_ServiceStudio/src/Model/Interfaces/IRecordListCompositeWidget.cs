@@ -12,5 +12,7 @@ namespace ServiceStudio.Model.Interfaces
         PropertyDescriptor SourceRecordListPropertyDescriptor { get; }
         void SetSourceRecordList(string value);
         PropertyDescriptor StartIndexPropertyDescriptor { get; }
+        ServiceStudio.Expressions.AbstractExpression SourceRecordList { get; }
+        ServiceStudio.Expressions.AbstractExpression StartIndex { get; }
     }
 }

@@ -6,6 +6,7 @@ namespace ServiceStudio.Model.Interfaces
     public interface IReferenceElementWithUsage: IObject
     {
         bool IsUnused { get; }
+        ServiceStudio.Model.PropertyMetadata IsUnusedPropertyMetadata { get; }
         ITopLevelReferenceElement Parent { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferenceWebBlock
+    public interface IReferenceWebBlock : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferenceWebFlow
+    public interface IReferenceWebFlow : IObject
     {
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferer
+    public interface IReferer : IObject
     {
         IEnumerable<AbstractObject> ReferedObjects { get; }
         void ReplaceReferences(AbstractObject previousObject, AbstractObject newObject);

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ISMSDestination
+    public interface ISMSDestination : IObject
     {
         ISMSDestination Destination { get; }
     }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ISMSDestinationWithUrl
+    public interface ISMSDestinationWithUrl : IObject
     {
     }
 }

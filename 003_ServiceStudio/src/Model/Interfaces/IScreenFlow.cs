@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IScreenFlow
+    public interface IScreenFlow : IObject
     {
         IEnumerable<AbstractObject> ReferedObjects { get; }
     }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IScreenFlowNode
+    public interface IScreenFlowNode : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IServerPlaceholdersProvider
+    public interface IServerPlaceholdersProvider : IObject
     {
     }
 }

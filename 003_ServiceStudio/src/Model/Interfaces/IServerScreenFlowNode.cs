@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IServerScreenFlowNode
+    public interface IServerScreenFlowNode : IObject
     {
     }
 }

@@ -9,8 +9,11 @@ namespace ServiceStudio.Model.Interfaces
     {
         bool CallsNotifyWidget { get; }
         bool ContainsInvalidEmailWidgets { get; }
+        System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractCustomRuntimeProperty> CustomRuntimeProperties { get; }
+        ServiceStudio.Model.Flows.OnSubmitAction OnSubmitAction { get; }
         IEnumerable<IInputOrReferenceParameter> Parameters { get; }
         bool HasValidationBehavior { get; }
         bool IncludeRuntimeJavascript { get; }
+        ServiceStudio.Model.Variables.AbstractValidRuntimeProperty ValidRuntimeProperty { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ITextWidget
+    public interface ITextWidget : IWidget
     {
     }
 }

@@ -3,8 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.Interfaces
 {

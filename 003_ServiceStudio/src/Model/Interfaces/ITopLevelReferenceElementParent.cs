@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ITopLevelReferenceElementParent
+    public interface ITopLevelReferenceElementParent : IObject
     {
     }
 }

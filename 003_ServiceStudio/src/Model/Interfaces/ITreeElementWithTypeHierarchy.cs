@@ -27,5 +27,6 @@ namespace ServiceStudio.Model.Interfaces
 		/// When true, the ad hoc children can be dragged elsewhere.
 		/// </summary>
 		bool IsAdhocChildrenDraggable { get; }
+		AbstractType Type { get; }
 	}
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IUserVisibleReferenceElement
+    public interface IUserVisibleReferenceElement : ISignatureVisibleReferenceElement
     {
     }
 }

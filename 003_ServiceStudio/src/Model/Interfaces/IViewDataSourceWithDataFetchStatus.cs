@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IViewDataSourceWithDataFetchStatus
+    public interface IViewDataSourceWithDataFetchStatus : IObject
     {
     }
 }

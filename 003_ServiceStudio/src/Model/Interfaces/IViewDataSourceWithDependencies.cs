@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IViewDataSourceWithDependencies
+    public interface IViewDataSourceWithDependencies : IObject
     {
         bool IsFetchOnDemand { get; }
     }

@@ -17,6 +17,7 @@ namespace ServiceStudio.Model.Interfaces
 	/// </summary>
 	public interface IWebCustomPlaceholderWidget:IWidget
 	{
+		System.Collections.Generic.IEnumerable<ServiceStudio.Model.AbstractWidget> ChildWidgets { get; }
 		bool IsIteratorPlaceholder { get; }
 		/// <summary>
 		/// The list that is iterated when IsIteratorPlaceholder is true.

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IWebDestination
+    public interface IWebDestination : IObject
     {
     }
 }

@@ -10,7 +10,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.Model.Interfaces
@@ -29,5 +28,7 @@ namespace ServiceStudio.Model.Interfaces
 		/// widget does not implement T directly.
 		/// </summary>
 		bool BehavesAs<T>();
+
+		AbstractWidget AsAbstractWidget { get; }
 	}
 }

@@ -15,5 +15,7 @@ namespace ServiceStudio.Model.Interfaces
         /// False means drops must be rejected on this widget's interior.
         /// </summary>
         bool CanDropInside();
+        DropResult TryHandleDrop(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, out DropHandleType handleType);
+        DropResult TryHandleDropBeforeOrAfter(DropParameters dropParameters, ServiceStudio.Model.AbstractWidget realDropTarget, bool after, out DropHandleType handleType);
     }
 }

@@ -2,9 +2,6 @@ using static global::ServiceStudio.Model.NRFlows;
 using System.Collections.Generic;
 using System.Linq;
 using Flows;
-using NRFlows;
-using SystemActions;
-using SystemClientActions;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>
@@ -15,13 +12,13 @@ namespace ServiceStudio.Model.NameClashing {
         public override IEnumerable<string> GetNamesToNameClash(AbstractClientActionFlow clashAgainst, AbstractObject parent) {
             // The names compared are the signature element indexes as strings, not display names.
             var serverActions = new List<string>{
-                AbstractSystemServerActionKind<OnBeginWebRequest.Kind>.Instance.SignatureElementIndex.ToString(),
-                AbstractSystemServerActionKind<OnDeliveryReport.Kind>.Instance.SignatureElementIndex.ToString(),
-                AbstractSystemServerActionKind<OnMobileOriginatedMessage.Kind>.Instance.SignatureElementIndex.ToString(),
-                AbstractSystemServerActionKind<OnMobileTerminatedMessage.Kind>.Instance.SignatureElementIndex.ToString(),
-                AbstractSystemServerActionKind<OnSessionStart.Kind>.Instance.SignatureElementIndex.ToString(),
-                NRFlows.AbstractSystemClientActionKind<OnApplicationReady.Kind>.Instance.SignatureElementIndex.ToString(),
-                NRFlows.AbstractSystemClientActionKind<OnApplicationResume.Kind>.Instance.SignatureElementIndex.ToString()
+                AbstractSystemServerActionKind<global::ServiceStudio.Model.SystemActions.OnBeginWebRequest.Kind>.Instance.SignatureElementIndex.ToString(),
+                AbstractSystemServerActionKind<global::ServiceStudio.Model.SystemActions.OnDeliveryReport.Kind>.Instance.SignatureElementIndex.ToString(),
+                AbstractSystemServerActionKind<global::ServiceStudio.Model.SystemActions.OnMobileOriginatedMessage.Kind>.Instance.SignatureElementIndex.ToString(),
+                AbstractSystemServerActionKind<global::ServiceStudio.Model.SystemActions.OnMobileTerminatedMessage.Kind>.Instance.SignatureElementIndex.ToString(),
+                AbstractSystemServerActionKind<global::ServiceStudio.Model.SystemActions.OnSessionStart.Kind>.Instance.SignatureElementIndex.ToString(),
+                NRFlows.AbstractSystemClientActionKind<global::ServiceStudio.Model.SystemClientActions.OnApplicationReady.Kind>.Instance.SignatureElementIndex.ToString(),
+                NRFlows.AbstractSystemClientActionKind<global::ServiceStudio.Model.SystemClientActions.OnApplicationResume.Kind>.Instance.SignatureElementIndex.ToString()
             };
             // Clashing names are the base names, then the client actions of the flow, then the
             // system action indexes.

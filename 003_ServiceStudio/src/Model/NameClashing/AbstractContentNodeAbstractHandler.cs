@@ -9,7 +9,7 @@ namespace ServiceStudio.Model.NameClashing{
         // Used to verify clashes of a change of name of a screen action's child object, which happens when generating automatic flows
         // We should not check if the child clashes against clashes inside the screen action itself, since those are not going to be generated
         public static IEnumerable<string> GetNamesToNameClashAgainstChildObjectInsideScreenAction(INodeWithScreenActions nodeWithScreenActions, AbstractObject childObj, AbstractContentNodeActionFlow screenAction ){
-            var objectNames = Enumerable.Empty<string>();
+            var objectNames = global::System.Linq.Enumerable.Empty<string>();
 
             // The node may be either content node kind; each matching kind adds its own names.
             if (nodeWithScreenActions is AbstractContentNode widgetsList1)
@@ -51,7 +51,7 @@ namespace ServiceStudio.Model.NameClashing{
 
         // Used for name clashing inside a Screen Preparation and ClientActions
         public static IEnumerable<string> GetNamesToNameClashAgainstChildObjectOutsideScreenActions(IObjectWithPreparation node, AbstractObject childObj){
-            var objectNames = Enumerable.Empty<string>();
+            var objectNames = global::System.Linq.Enumerable.Empty<string>();
 
             if (node is AbstractContentNode widgetsList1)
                 objectNames = objectNames.Concat(GetCommonNamesToNameClashAgainstChildObj(widgetsList1, childObj));

@@ -13,6 +13,9 @@ namespace ServiceStudio.Model.NameClashing
         where ConcreteType : AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType>, new()
         where ScreenActionFlowType : Flows.AbstractScreenActionFlow
     {
+        /// <summary>The name of the flow's preparation, reserved as well; null where the flow has none.</summary>
+        protected virtual string PreparationName => null;
+
         public override IEnumerable<string> GetNamesToNameClash(ScreenActionFlowType clashAgainst, global::ServiceStudio.Model.AbstractNode parent)
         {
             IEnumerable<string> names = NameClashHandler.GetAllNamesInsideObjOfType<ScreenActionFlowType>(parent, clashAgainst);

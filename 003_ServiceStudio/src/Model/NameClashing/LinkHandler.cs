@@ -1,7 +1,6 @@
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using static ServiceStudio.Model.Links;
-using ServiceStudio.Model.Actions;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using TestCase = ServiceStudio.Model.TestCase;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

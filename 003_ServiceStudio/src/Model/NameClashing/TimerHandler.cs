@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using BridaNia.RuntimeCommon;
-using Timers = ServiceStudio.Model.Timers;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

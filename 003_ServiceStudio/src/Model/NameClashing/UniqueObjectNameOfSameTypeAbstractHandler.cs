@@ -13,6 +13,8 @@ namespace ServiceStudio.Model.NameClashing {
         /// </summary>
         public override bool IsSingleHandler => true;
 
+        protected abstract IEnumerable<AbstractObject> GetAllObjectOfSameType(ObjectType clashAgainst, AbstractObject parent);
+
         // Names to clash against
         public override IEnumerable<string> GetNamesToNameClash(ObjectType clashAgainst, AbstractObject parent) {
             // The object being named is excluded by reference, so keeping its current name on

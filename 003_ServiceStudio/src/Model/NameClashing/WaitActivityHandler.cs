@@ -17,6 +17,6 @@ namespace ServiceStudio.Model.NameClashing {
         }
 
         // NOTE: keep this order
-        static readonly Pair<string, string>[] AllActivityElementActionPrefixesAndSuffixes = new Pair<string, string>[] { Pair.Create("Close ", string.Empty) };
+        internal static readonly Pair<string, string>[] AllActivityElementActionPrefixesAndSuffixes = new Pair<string, string>[] { Pair.Create("Close ", string.Empty) };
     }
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 
 using ModelInterfaces = ServiceStudio.Model.Interfaces;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

@@ -16,8 +16,12 @@ using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public abstract class AbstractTheme : AbstractObject, ITheme, IThemeSignature, IMobileThemeSignature, IObjectWithPropertiesReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, ServiceStudio.PluginAPI.Model.UI.ITheme
+    public abstract class AbstractTheme : AbstractObject, ITheme, IThemeSignature, IMobileThemeSignature, IObjectWithPropertiesReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, ServiceStudio.PluginAPI.Model.UI.ITheme, global::ServiceStudio.Model.Interfaces.ITheme
     {
+        protected abstract void SetInvisibleStyleSheet(string value);
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractThemeValues> GetThemeValuesByProps(global::System.Collections.Generic.HashSet<string> props);
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractThemeValues> ThemeStyleValues { get; }
+        public abstract void AddOrUpdateThemeValue(global::ServiceStudio.Framework.Model.ThemeProperty prop, string value);
         #region Scope cache
 
         /// <summary>

@@ -114,14 +114,14 @@ namespace ServiceStudio.Model.NewRuntime {
 
 			public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
 				get {
-					return Enumerable.Empty<Triplet<string, bool, string>>();
+					return global::System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
 				}
 			}
 
 			/// <summary>
 			/// The collections of this instance in the containment hierarchy
 			/// </summary>
-			public override IEnumerable<Framework.Collections.CollectionMetadata> Children {
+			public override IEnumerable<global::ServiceStudio.Model.CollectionMetadata> Children {
 				get {
 					yield return ReferenceTheme.StyleSheetCollectionMetadata;
 					yield return ReferenceTheme.InvisibleStyleSheetCollectionMetadata;

@@ -51,7 +51,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// A conversion from this kind to a ReferenceWebFlow, whose perceived target is still this
         /// kind.
         /// </summary>
-        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion : FromTopLevelReferenceElementToTopLevelReferenceElementParentConversion<FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion>
+        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion : global::ServiceStudio.Import.FromTopLevelReferenceElementToTopLevelReferenceElementParentConversion<FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion>
         {
             public override AbstractObjectKind SourceKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
             public override AbstractObjectKind TargetKind { get { return ReferenceWebFlow.Kind.Instance; } }
@@ -68,7 +68,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// A conversion from this kind to a generic Reference, whose perceived target is still this
         /// kind.
         /// </summary>
-        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceConversion : FromTopLevelReferenceElementToReferenceConversion<FromReferenceFlowExceptionHandlingFlowToReferenceConversion>
+        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceConversion : global::ServiceStudio.Import.FromTopLevelReferenceElementToReferenceConversion<FromReferenceFlowExceptionHandlingFlowToReferenceConversion>
         {
             public override AbstractObjectKind SourceKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
             public override AbstractObjectKind TargetKind { get { return Reference.Kind.Instance; } }

@@ -17,6 +17,9 @@ namespace ServiceStudio.Model.NewRuntime
     [SuppressMessage("ReSharper", "CollectionNeverUpdated.Local")]
     public sealed partial class ReferenceFlowExceptionHandlingFlow
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
 
         protected override List<IPropertyDescriptor> SpecificPropertyCollection
         {
@@ -68,7 +71,7 @@ namespace ServiceStudio.Model.NewRuntime
 
 
         public ReferenceFlowExceptionHandlingFlow(ReferenceWebFlow parent, String name, BridaNia.ObjectKeys.ObjectKey originalKey)
-            : this(parent as IParent<ReferenceFlowExceptionHandlingFlow>, name, originalKey)
+            : this(parent as global::ServiceStudio.Model.Interfaces.IParent<ReferenceFlowExceptionHandlingFlow>, name, originalKey)
         { }
 
         /// <summary>
@@ -76,7 +79,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// built object.
         /// </summary>
         [ModelAPIConstructor]
-        public ReferenceFlowExceptionHandlingFlow(IParent<ReferenceFlowExceptionHandlingFlow> parent, String name, BridaNia.ObjectKeys.ObjectKey originalKey)
+        public ReferenceFlowExceptionHandlingFlow(global::ServiceStudio.Model.Interfaces.IParent<ReferenceFlowExceptionHandlingFlow> parent, String name, BridaNia.ObjectKeys.ObjectKey originalKey)
             : base(parent.AsAbstractObject, name, originalKey)
         {
  

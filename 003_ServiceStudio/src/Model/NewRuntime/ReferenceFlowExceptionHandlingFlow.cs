@@ -29,6 +29,8 @@ namespace ServiceStudio.Model.NewRuntime
          AbstractReferenceFlowExceptionHandlingFlow    ,
          BridaNia.Model.UI.IOnExceptionActionSignature
      {
+        private bool _isAsync;
+        private IEnumerable<PropertyDescriptor> properties;
         #region Interface.
         #pragma warning disable CS1591
 

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// <summary>
 		/// Starts as the shared empty collection and is replaced on first add or during load.
 		/// </summary>
-		private Framework.Collections.ISSCollection<ReferenceThemeValues> _themeValues = Collections.EmptyCollection<ReferenceThemeValues>();
+		private global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues> _themeValues = Collections.EmptyCollection<ReferenceThemeValues>();
 
 		/// <summary>
 		/// These caches are static and shared by every instance, being filled lazily on first use.
@@ -124,16 +124,16 @@ namespace ServiceStudio.Model.NewRuntime {
 		private static global::System.Action<ReferenceTheme, ReferenceWebStyleSheet> _styleSheetSetter = new global::System.Action<ReferenceTheme, ReferenceWebStyleSheet>((obj, val) => obj._styleSheet = val);
 		private static global::System.Func<ReferenceTheme, ReferenceInvisibleWebStyleSheet> _invisibleStyleSheetGetter = new global::System.Func<ReferenceTheme, ReferenceInvisibleWebStyleSheet>(obj => obj._invisibleStyleSheet);
 		private static global::System.Action<ReferenceTheme, ReferenceInvisibleWebStyleSheet> _invisibleStyleSheetSetter = new global::System.Action<ReferenceTheme, ReferenceInvisibleWebStyleSheet>((obj, val) => obj._invisibleStyleSheet = val);
-		private static global::System.Func<ReferenceTheme, Framework.Collections.ISSCollection<ReferenceThemeValues>> _themeValuesGetter = new global::System.Func<ReferenceTheme, Framework.Collections.ISSCollection<ReferenceThemeValues>>(obj => obj._themeValues);
-		private static global::System.Action<ReferenceTheme, Framework.Collections.ISSCollection<ReferenceThemeValues>> _themeValuesSetter = new global::System.Action<ReferenceTheme, Framework.Collections.ISSCollection<ReferenceThemeValues>>((obj, val) => obj._themeValues = val);
+		private static global::System.Func<ReferenceTheme, global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>> _themeValuesGetter = new global::System.Func<ReferenceTheme, global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>>(obj => obj._themeValues);
+		private static global::System.Action<ReferenceTheme, global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>> _themeValuesSetter = new global::System.Action<ReferenceTheme, global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>>((obj, val) => obj._themeValues = val);
 
 		// Collections
 
 		/// <summary>
 		/// Contains metadata for <see cref="StyleSheet"/>
 		/// </summary>
-		public static readonly Framework.Collections.CollectionMetadata StyleSheetCollectionMetadata = new Framework.Collections.CollectionMetadata(
-			global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet,
+		public static readonly global::ServiceStudio.Model.CollectionMetadata StyleSheetCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(
+			global::BridaNia.Model.Implementation.CollectionIndex.StyleSheet,
 			null,
 			false,
 			false,
@@ -161,8 +161,8 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// <summary>
 		/// Contains metadata for <see cref="InvisibleStyleSheet"/>
 		/// </summary>
-		public static readonly Framework.Collections.CollectionMetadata InvisibleStyleSheetCollectionMetadata = new Framework.Collections.CollectionMetadata(
-			global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet,
+		public static readonly global::ServiceStudio.Model.CollectionMetadata InvisibleStyleSheetCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(
+			global::BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet,
 			null,
 			false,
 			false,
@@ -190,8 +190,8 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// <summary>
 		/// Contains metadata for <see cref="ThemeValues"/>
 		/// </summary>
-		public static readonly Framework.Collections.CollectionMetadata ThemeValuesCollectionMetadata = new Framework.Collections.CollectionMetadata(
-			global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues,
+		public static readonly global::ServiceStudio.Model.CollectionMetadata ThemeValuesCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(
+			global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues,
 			null,
 			false,
 			false,

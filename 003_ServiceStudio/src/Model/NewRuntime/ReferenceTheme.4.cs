@@ -209,9 +209,9 @@ namespace ServiceStudio.Model.NewRuntime {
 						OriginalNamePropertyDescriptor,
 						FullSignatureHashPropertyDescriptor,
 						CompatibilitySignatureHashPropertyDescriptor,
-						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet, "StyleSheet"),
-						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet, "InvisibleStyleSheet"),
-						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues, "ThemeValues")
+						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.StyleSheet, "StyleSheet"),
+						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet, "InvisibleStyleSheet"),
+						new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ThemeValues, "ThemeValues")
 					};
 				}
 				return specificProperties;

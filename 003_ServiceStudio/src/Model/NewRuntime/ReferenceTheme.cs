@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model.NewRuntime {
 
 	public sealed partial class ReferenceTheme : Model.NewRuntime.AbstractTheme, global::BridaNia.Model.UI.IThemeSignature, global::BridaNia.Model.UI.Mobile.IMobileThemeSignature, global::ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, IReferenceTheme, global::ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, global::ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>, ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet> {
@@ -424,7 +425,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// of one of the given types.
 		/// </summary>
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		sealed public override global::System.Collections.Generic.IEnumerable<Framework.Collections.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
+		sealed public override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
 			// Both style sheet slots can hold style sheets or intermediate objects; theme values
 			// are reported only for reference elements.
 			if (typeof(Type) == typeof(AbstractStyleSheet)) {
@@ -455,7 +456,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// (i.e. immediately below in the containment hierarchy) of one of the given types.
 		/// </summary>
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		sealed public override global::System.Collections.Generic.IEnumerable<Framework.Collections.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
+		sealed public override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
 			// Identical to the indirect variant because all three child collections sit directly
 			// below this element.
 			if (typeof(Type) == typeof(AbstractStyleSheet)) {
@@ -509,7 +510,7 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		}
 
-		public Framework.Collections.ISSCollection<ReferenceThemeValues> ThemeValues {
+		public global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues> ThemeValues {
 			get {
 				return _themeValues;
 			}
@@ -518,7 +519,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			// collection after lazy initialization.
 			private set {
 				if (_themeValues != value) {
-					Undo.Operations.CreateChangeField<ReferenceTheme, Framework.Collections.ISSCollection<ReferenceThemeValues>>(this, _themeValuesGetter, _themeValuesSetter);
+					Undo.Operations.CreateChangeField<ReferenceTheme, global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>>(this, _themeValuesGetter, _themeValuesSetter);
 					_themeValues = value;
 				}
 			}
@@ -528,7 +529,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// <summary>
 		/// The child collections of this instance in the containment hierarchy
 		/// </summary>
-		sealed public override global::System.Collections.Generic.IEnumerable<Framework.Collections.CollectionMetadata> ChildCollections {
+		sealed public override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> ChildCollections {
 			get {
 				yield return StyleSheetCollectionMetadata;
 				yield return InvisibleStyleSheetCollectionMetadata;
@@ -538,19 +539,19 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		public override bool AcceptsKindInCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, Model.AbstractObjectKind childKind) {
 			switch (collectionIndex) {
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet: return (childKind == AbstractStyleSheetKind<ReferenceWebStyleSheet.Kind>.Instance) && childKind.IsAllowedIn(this);
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet: return (childKind == AbstractStyleSheetKind<ReferenceInvisibleWebStyleSheet.Kind>.Instance) && childKind.IsAllowedIn(this);
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues: return (childKind == AbstractThemeValuesKind<ReferenceThemeValues.Kind>.Instance) && childKind.IsAllowedIn(this);
+				case global::BridaNia.Model.Implementation.CollectionIndex.StyleSheet: return (childKind == AbstractStyleSheetKind<ReferenceWebStyleSheet.Kind>.Instance) && childKind.IsAllowedIn(this);
+				case global::BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet: return (childKind == AbstractStyleSheetKind<ReferenceInvisibleWebStyleSheet.Kind>.Instance) && childKind.IsAllowedIn(this);
+				case global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues: return (childKind == AbstractThemeValuesKind<ReferenceThemeValues.Kind>.Instance) && childKind.IsAllowedIn(this);
 				default: return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
 		}
 
-		protected override Framework.Collections.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
+		protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
 			switch (collectionIndex) {
 				// The single style sheet slots are presented as sequences of zero or one element.
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet: return Collections.ToSSSequence(_styleSheet);
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet: return Collections.ToSSSequence(_invisibleStyleSheet);
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues: return _themeValues;
+				case global::BridaNia.Model.Implementation.CollectionIndex.StyleSheet: return Collections.ToSSSequence(_styleSheet);
+				case global::BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet: return Collections.ToSSSequence(_invisibleStyleSheet);
+				case global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues: return _themeValues;
 				default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 			}
 		}
@@ -560,7 +561,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// items already present are kept and the capacity grows by their count.
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues) {
+			if (collectionIndex == global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues) {
 				// With the feature off the existing collection must still be the read-only empty
 				// placeholder; with it on, a collection that may hold system objects is also
 				// accepted.
@@ -588,9 +589,9 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		public override bool ChildCollectionIsEmpty(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
 			switch (collectionIndex) {
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet: return this.StyleSheet == null;
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet: return this.InvisibleStyleSheet == null;
-				case global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues: return this.ThemeValues.IsEmpty();
+				case global::BridaNia.Model.Implementation.CollectionIndex.StyleSheet: return this.StyleSheet == null;
+				case global::BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet: return this.InvisibleStyleSheet == null;
+				case global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues: return this.ThemeValues.IsEmpty();
 				default: return base.ChildCollectionIsEmpty(collectionIndex);
 			}
 		}
@@ -601,7 +602,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		/// </summary>
 		void ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet>.AddChild(ReferenceWebStyleSheet child, bool isLazyLoading) {
 			OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-				DebugExtensions.MustNotBeSet(StyleSheet);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(StyleSheet);
 				StyleSheet = child;
 			});
 			// The child-added hook runs before the collection update event, while removal raises
@@ -615,7 +616,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			int originalPosition = -1;
 
 			OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-				DebugExtensions.MustBeSet(StyleSheet);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(StyleSheet);
 				StyleSheet = null;
 			});
 
@@ -628,16 +629,16 @@ namespace ServiceStudio.Model.NewRuntime {
 			OnAfterChildUpdated(child);
 		}
 
-		Framework.Collections.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet>.GetChildCollectionMetadata(ReferenceWebStyleSheet child) {
+		global::ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet>.GetChildCollectionMetadata(ReferenceWebStyleSheet child) {
 			return StyleSheetCollectionMetadata;
 		}
 
-		Framework.Collections.ISSCollection<ReferenceWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet>.GetChildCollection(ReferenceWebStyleSheet child) {
+		global::ServiceStudio.Model.ISSCollection<ReferenceWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet>.GetChildCollection(ReferenceWebStyleSheet child) {
 			return Collections.ToSSSequence(StyleSheet);
 		}
 		void ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>.AddChild(ReferenceInvisibleWebStyleSheet child, bool isLazyLoading) {
 			OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-				DebugExtensions.MustNotBeSet(InvisibleStyleSheet);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(InvisibleStyleSheet);
 				InvisibleStyleSheet = child;
 			});
 			OnAfterChildAdded(child);
@@ -648,7 +649,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			int originalPosition = -1;
 
 			OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-				DebugExtensions.MustBeSet(InvisibleStyleSheet);
+				global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(InvisibleStyleSheet);
 				InvisibleStyleSheet = null;
 			});
 
@@ -661,11 +662,11 @@ namespace ServiceStudio.Model.NewRuntime {
 			OnAfterChildUpdated(child);
 		}
 
-		Framework.Collections.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>.GetChildCollectionMetadata(ReferenceInvisibleWebStyleSheet child) {
+		global::ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>.GetChildCollectionMetadata(ReferenceInvisibleWebStyleSheet child) {
 			return InvisibleStyleSheetCollectionMetadata;
 		}
 
-		Framework.Collections.ISSCollection<ReferenceInvisibleWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>.GetChildCollection(ReferenceInvisibleWebStyleSheet child) {
+		global::ServiceStudio.Model.ISSCollection<ReferenceInvisibleWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>.GetChildCollection(ReferenceInvisibleWebStyleSheet child) {
 			return Collections.ToSSSequence(InvisibleStyleSheet);
 		}
 		/// <summary>
@@ -675,7 +676,7 @@ namespace ServiceStudio.Model.NewRuntime {
 		void ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>.AddChild(ReferenceThemeValues child, bool isLazyLoading) {
 			OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
 				this.ThemeValues = Collections.Initialize(this.ThemeValues, this, ThemeValuesCollectionMetadata);
-				DebugExtensions.AndCheckResult(this.ThemeValues.Add(child));
+				global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ThemeValues.Add(child));
 			});
 			OnAfterChildAdded(child);
 			OnCollectionUpdate(ThemeValuesCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -685,7 +686,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			int originalPosition = -1;
 
 			OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-				DebugExtensions.AndCheckResult(this.ThemeValues.Remove(child));
+				global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ThemeValues.Remove(child));
 			});
 
 			OnCollectionUpdate(ThemeValuesCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
@@ -697,23 +698,23 @@ namespace ServiceStudio.Model.NewRuntime {
 			OnAfterChildUpdated(child);
 		}
 
-		Framework.Collections.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>.GetChildCollectionMetadata(ReferenceThemeValues child) {
+		global::ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>.GetChildCollectionMetadata(ReferenceThemeValues child) {
 			return ThemeValuesCollectionMetadata;
 		}
 
-		Framework.Collections.ISSCollection<ReferenceThemeValues> ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>.GetChildCollection(ReferenceThemeValues child) {
+		global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues> ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>.GetChildCollection(ReferenceThemeValues child) {
 			return this.ThemeValues;
 		}
 
-		public override Framework.Collections.CollectionMetadata GetChildCollectionMetadataForKind(Model.AbstractObjectKind kind) {
+		public override global::ServiceStudio.Model.CollectionMetadata GetChildCollectionMetadataForKind(Model.AbstractObjectKind kind) {
 			if (kind == AbstractStyleSheetKind<ReferenceWebStyleSheet.Kind>.Instance) {
-				return this.StyleSheetCollectionMetadata;
+				return StyleSheetCollectionMetadata;
 			}
 			if (kind == AbstractStyleSheetKind<ReferenceInvisibleWebStyleSheet.Kind>.Instance) {
-				return this.InvisibleStyleSheetCollectionMetadata;
+				return InvisibleStyleSheetCollectionMetadata;
 			}
 			if (kind == AbstractThemeValuesKind<ReferenceThemeValues.Kind>.Instance) {
-				return this.ThemeValuesCollectionMetadata;
+				return ThemeValuesCollectionMetadata;
 			}
 			return base.GetChildCollectionMetadataForKind(kind);
 		}
@@ -746,7 +747,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			deserializer.Read(out _compatibilitySignatureHash);
 			deserializer.Read<ReferenceWebStyleSheet>(out _styleSheet);
 			deserializer.Read<ReferenceInvisibleWebStyleSheet>(out _invisibleStyleSheet);
-			deserializer.Read<Framework.Collections.ISSCollection<ReferenceThemeValues>>(out _themeValues);
+			deserializer.Read<global::ServiceStudio.Model.ISSCollection<ReferenceThemeValues>>(out _themeValues);
 			// A missing collection is replaced with the shared empty one so ThemeValues is never
 			// null.
 			if (_themeValues == null) {
@@ -854,13 +855,13 @@ namespace ServiceStudio.Model.NewRuntime {
 		protected override void InnerLoadChildren(global::ServiceStudio.Serialization.IXmlDeserializer loader) {
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(StyleSheetCollectionMetadata)) {
-				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_StyleSheet);
+				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.StyleSheet);
 			}
 			if (loader.ShouldLoad(InvisibleStyleSheetCollectionMetadata)) {
-				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_InvisibleStyleSheet);
+				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.InvisibleStyleSheet);
 			}
 			if (loader.ShouldLoad(ThemeValuesCollectionMetadata)) {
-				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ReferenceTheme_ThemeValues);
+				loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.ThemeValues);
 			}
 		}
 

@@ -13,7 +13,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
 using NRWebWidgets;
-using Variables;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model;
@@ -22,6 +21,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.NewRuntime
 {

@@ -1,4 +1,5 @@
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.NewRuntime
 {

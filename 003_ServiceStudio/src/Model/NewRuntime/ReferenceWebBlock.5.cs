@@ -16,7 +16,6 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using NRWebWidgets = ServiceStudio.Model.NewRuntime.WebWidgets;
 
 namespace ServiceStudio.Model.NewRuntime
 {
@@ -29,8 +28,9 @@ namespace ServiceStudio.Model.NewRuntime
         IInputParametersProvider, IReferedByName, IPlaceholdersProvider, IWebWidgetOwner,
         ITopLevelWidgetParent, IContentObject, IObjectWithWebStyleSheet,
         ITopLevelWebWidgetParent, IScreenFlowNode, INodeWithFlowInNameUsedInReference, IClientPlaceholdersProvider, ICustomEventsProvider,
-        IObjectWithJsController, IObjectWithJsModel, IObjectWithJsModule, IObjectWithJsMvc, IObjectWithCustomizableIcon
+        IObjectWithJsController, IObjectWithJsModel, IObjectWithJsModule, IObjectWithJsMvc, IObjectWithCustomizableIcon, IArgumentParametersProvider<ICustomEvent>
     {
+        private Icon icon; // cached effective icon (see GetEffectiveIcon)
         /// <summary>
         /// Forwards to the general constructor, with the reference flow as the typed parent.
         /// </summary>
@@ -56,7 +56,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private ReferenceWebBlock(ObjectKey key) : base(key)
         {
-            this._inputParameters = Collections.EmptySequence<ReferenceSerializableInputParameter>();
+            this._inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter>();
             this._referenceWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
             this._customEvents = Collections.EmptyCollection<ReferenceWebBlockCustomEvent>();
             this.icon = ServiceStudio.Model.Icon.Empty;
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model.NewRuntime
         public ReferenceWebBlock(IUndoDeserializer reader) : base(reader) {
             // The empty defaults are set before reading so that the collections are never null,
             // even if a read below returns null.
-            this._inputParameters = Collections.EmptySequence<ReferenceSerializableInputParameter>();
+            this._inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter>();
             this._referenceWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
             this._customEvents = Collections.EmptyCollection<ReferenceWebBlockCustomEvent>();
             this.icon = ServiceStudio.Model.Icon.Empty;
@@ -94,7 +94,7 @@ namespace ServiceStudio.Model.NewRuntime
             // A stored null sequence becomes an empty one, so later code can enumerate
             // InputParameters without a null check.
             if ( this._inputParameters == null ) {
-                this._inputParameters = Collections.EmptySequence<ReferenceSerializableInputParameter>();
+                this._inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter>();
             }
             reader.Read(out this._styleSheet);
             reader.Read(out this._referenceWidgets);
@@ -302,27 +302,27 @@ namespace ServiceStudio.Model.NewRuntime
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(InputParametersCollectionMetadata)) {
-                loader.LoadChildren(this, InputParametersCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
 
             if(loader.ShouldLoad(StyleSheetCollectionMetadata)) {
-                loader.LoadChildren(this, StyleSheetCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.StyleSheet);
             }
 
             if(loader.ShouldLoad(ReferenceWidgetsCollectionMetadata)) {
-                loader.LoadChildren(this, ReferenceWidgetsCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.ReferenceWidgets);
             }
 
             if(loader.ShouldLoad(JavaScriptCollectionMetadata)) {
-                loader.LoadChildren(this, JavaScriptCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.JavaScript);
             }
 
             if(loader.ShouldLoad(OnRenderJavascriptCollectionMetadata)) {
-                loader.LoadChildren(this, OnRenderJavascriptCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.OnRenderJavascript);
             }
 
             if(loader.ShouldLoad(CustomEventsCollectionMetadata)) {
-                loader.LoadChildren(this, CustomEventsCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.CustomEvents);
             }
 
         }
@@ -364,8 +364,8 @@ namespace ServiceStudio.Model.NewRuntime
         /// A new parameter may be offered only when the block is writable and its kind allows
         /// importing reference input parameters. The tag lookup passed in always answers null.
         /// </summary>
-        Boolean IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter { get { return !IsReadOnly && this.AbstractObjectKind.AllowImportOf(this, AbstractSerializableInputParameterKind<ReferenceSerializableInputParameter.Kind>.Instance, tagName => null); } }
-        AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind { get { return AbstractSerializableInputParameterKind<ReferenceSerializableInputParameter.Kind>.Instance; } }
+        Boolean IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter { get { return !IsReadOnly && this.AbstractObjectKind.AllowImportOf(this, AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance, tagName => null); } }
+        AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind { get { return AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance; } }
         /// <summary>
         /// This always throws, even when MayAddNewParameter is true, so callers must not rely on
         /// that flag to add parameters here.

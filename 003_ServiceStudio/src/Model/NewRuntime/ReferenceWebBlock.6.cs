@@ -17,9 +17,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using Reference = ServiceStudio.Model.Reference;
-using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.NewRuntime.Flows;
-using System;
+using global::System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -41,8 +39,11 @@ namespace ServiceStudio.Model.NewRuntime
         IClientPlaceholdersProvider,
         ICustomEventsProvider,
         IObjectWithCustomizableIcon,
-        IObjectWithJsMvc
+        IObjectWithJsMvc, IArgumentParametersProvider<IClientPlaceholderWidget>
     {
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
@@ -680,6 +681,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName
             {
                 get { return "NewRuntime.ReferenceWebBlock"; }

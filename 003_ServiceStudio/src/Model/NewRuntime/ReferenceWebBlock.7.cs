@@ -429,7 +429,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
         /// <term>reference</term> <see cref="ReferenceWidgets"/> list.
         /// </summary>
-        private ISSSequence<ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget> _referenceWidgets = null;
+        private ISSSequence<global::ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget> _referenceWidgets = null;
 
         #endregion
 
@@ -718,7 +718,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
         /// </value>
         /// <term>reference</term>
-        private ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_Append(ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget child)
+        private global::ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_Append(global::ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget child)
         {
             // Widgets follow the same lazy creation as input parameters: null until the first
             // append.
@@ -738,7 +738,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
         /// </value>
         /// <term>reference</term>
-        private ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_RemovedAt(int indexInParent)
+        private global::ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_RemovedAt(int indexInParent)
         {
             var child = ReferenceWidgets[indexInParent];
             ReferenceWidgets.RemoveAt(indexInParent);
@@ -803,7 +803,7 @@ namespace ServiceStudio.Model.NewRuntime
         {
             // Rich JavaScript needs the module as IModule, so the cast assumes Module implements
             // it.
-            return new RichJavaScript((IModule)Module);
+            return new RichJavaScript((global::BridaNia.Model.Applications.IModule)Module);
         }
 
         #endregion

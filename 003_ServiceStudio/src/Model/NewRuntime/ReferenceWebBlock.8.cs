@@ -1,10 +1,7 @@
-using NRWebWidgets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utility;
-using ServiceStudio.Wizards;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,35 +40,6 @@ namespace ServiceStudio.Model.NewRuntime
                     yield return JavaScriptCollectionMetadata;
                     yield return OnRenderJavascriptCollectionMetadata;
                     yield return CustomEventsCollectionMetadata;
-                }
-            }
-
-            /// <summary>
-            /// Each pair binds a property descriptor to its metadata. A property left out here is
-            /// not described for this kind, even if the base class declares the descriptor.
-            /// </summary>
-            public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> PropertyData
-            {
-                get
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HiddenPropertyDescriptor, HiddenPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HasScreenDestinationPropertyDescriptor, HasScreenDestinationPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    // OriginalKey and OriginalName are listed alongside Name, so a reference
-                    // carries both its current and its original identity.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                    // Both signature hashes are exposed as properties of the reference; the full
-                    // hash and the compatibility hash are kept as separate entries.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
                 }
             }
         }

@@ -1,4 +1,3 @@
-using ServiceStudio.Attributes;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model.NewRuntime

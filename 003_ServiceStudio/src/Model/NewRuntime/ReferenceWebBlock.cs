@@ -8,10 +8,8 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
@@ -25,6 +23,7 @@ namespace ServiceStudio.Model.NewRuntime
     /// </devdoc>
     public sealed partial class ReferenceWebBlock: AbstractReferenceWebBlock, IBlockSignature, IObjectWithDescription, IObjectWithCustomizableIcon, IMobileBlockSignature
     {
+        private IEnumerable<PropertyDescriptor> properties;
         #region IBlockSignature members
 
         string IBlockSignature.CreatedBy { get { return CreatedBy; } }

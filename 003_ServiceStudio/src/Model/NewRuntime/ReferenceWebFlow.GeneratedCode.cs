@@ -19,11 +19,15 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using static ServiceStudio.Collections.Collections;
+using static ServiceStudio.Model.Collections;
 
 namespace ServiceStudio.Model.NewRuntime {
 
-	public sealed partial class ReferenceWebFlow : AbstractObject, IUIFlowSignature, IMobileFlowSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithWritableName, INRReferenceWebFlow, IObjectWithModelFolder, IParent<ReferenceWebScreen>, IParent<ReferenceWebBlock>, IParent<ReferenceFlowExceptionHandlingFlow> {
+	public sealed partial class ReferenceWebFlow : AbstractObject, IUIFlowSignature, IMobileFlowSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithWritableName, INRReferenceWebFlow, IObjectWithModelFolder, IParent<ReferenceWebScreen>, IParent<ReferenceWebBlock>, IParent<ReferenceFlowExceptionHandlingFlow>, IFlowSignature {
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
+		private static List<IPropertyDescriptor> specificProperties;
+		private IEnumerable<PropertyDescriptor> properties;
 
 		#region Fields
 

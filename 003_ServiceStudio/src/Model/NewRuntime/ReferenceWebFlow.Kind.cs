@@ -7,7 +7,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Collections.Collections;
+using static ServiceStudio.Model.Collections;
 using BridaNia.Model;
 
 namespace ServiceStudio.Model.NewRuntime

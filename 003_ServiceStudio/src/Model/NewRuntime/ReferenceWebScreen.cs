@@ -34,10 +34,60 @@ namespace ServiceStudio.Model.NewRuntime
                                              IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IInputParameter>,
                                              IInputOrReferenceParametersProvider<ServiceStudio.Model.Interfaces.IInputParameter>
     {
+        private string _name;
+        private string _description;
+        private byte[] _image;
+        private string _pageName;
+        private URLStructure _urlStructure;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private DateTime _lastMergedDate;
+        private ObjectKey _originalKey;
+        private string _originalName;
+        private Guid _fullSignatureHash;
+        private Guid _compatibilitySignatureHash;
+        private ISSSequence<ReferenceSerializableInputParameter> _inputParameters;
+        private static readonly Func<ReferenceWebScreen, string> _nameGetter;
+        private static readonly Func<ReferenceWebScreen, string> _descriptionGetter;
+        private static readonly Func<ReferenceWebScreen, byte[]> _imageGetter;
+        private static readonly Func<ReferenceWebScreen, string> _pageNameGetter;
+        private static readonly Func<ReferenceWebScreen, URLStructure> _urlStructureGetter;
+        private static readonly Func<ReferenceWebScreen, string> _createdByGetter;
+        private static readonly Func<ReferenceWebScreen, string> _lastModifiedByGetter;
+        private static readonly Func<ReferenceWebScreen, DateTime> _lastModifiedDateGetter;
+        private static readonly Func<ReferenceWebScreen, string> _lastMergedByGetter;
+        private static readonly Func<ReferenceWebScreen, DateTime> _lastMergedDateGetter;
+        private static readonly Func<ReferenceWebScreen, ObjectKey> _originalKeyGetter;
+        private static readonly Func<ReferenceWebScreen, string> _originalNameGetter;
+        private static readonly Func<ReferenceWebScreen, Guid> _fullSignatureHashGetter;
+        private static readonly Func<ReferenceWebScreen, Guid> _compatibilitySignatureHashGetter;
+        private static readonly Func<ReferenceWebScreen, ISSSequence<ReferenceSerializableInputParameter>> _inputParametersGetter;
+        private static readonly Action<ReferenceWebScreen, string> _nameSetter;
+        private static readonly Action<ReferenceWebScreen, string> _descriptionSetter;
+        private static readonly Action<ReferenceWebScreen, byte[]> _imageSetter;
+        private static readonly Action<ReferenceWebScreen, string> _pageNameSetter;
+        private static readonly Action<ReferenceWebScreen, URLStructure> _urlStructureSetter;
+        private static readonly Action<ReferenceWebScreen, string> _createdBySetter;
+        private static readonly Action<ReferenceWebScreen, string> _lastModifiedBySetter;
+        private static readonly Action<ReferenceWebScreen, DateTime> _lastModifiedDateSetter;
+        private static readonly Action<ReferenceWebScreen, string> _lastMergedBySetter;
+        private static readonly Action<ReferenceWebScreen, DateTime> _lastMergedDateSetter;
+        private static readonly Action<ReferenceWebScreen, ObjectKey> _originalKeySetter;
+        private static readonly Action<ReferenceWebScreen, string> _originalNameSetter;
+        private static readonly Action<ReferenceWebScreen, Guid> _fullSignatureHashSetter;
+        private static readonly Action<ReferenceWebScreen, Guid> _compatibilitySignatureHashSetter;
+        private static readonly Action<ReferenceWebScreen, ISSSequence<ReferenceSerializableInputParameter>> _inputParametersSetter;
+        private IEnumerable<PropertyDescriptor> properties;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
         #region Kind class
 
         public sealed partial class Kind : AbstractObjectKind<Kind>
         {
+            private static readonly Icon _icon;
             public override string TagName { get { return "NewRuntime.ReferenceWebScreen"; } }
 
             public override string DisplayName { get { return "Screen"; } }
@@ -1484,7 +1534,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> NamePropertyDescriptor =
             new NamePropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => NamePropertyMetadata,
                 o => o.Name,
                 (o, val) => o.SetName(val));
@@ -1497,7 +1547,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> DescriptionPropertyDescriptor =
             new DescriptionPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
                 o => DescriptionPropertyMetadata,
                 o => o.Description,
                 (o, val) => o.Description = val);
@@ -1510,7 +1560,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, byte[]> ImagePropertyDescriptor =
             new IconPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, false, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, false, false, false, obj => null, null),
                 o => ImagePropertyMetadata,
                 o => o.Image,
                 (o, val) => o.Image = val,
@@ -1524,7 +1574,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> PageNamePropertyDescriptor =
             new StringPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.Text, "PageName", "Page Name", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "PageName", "Page Name", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => PageNamePropertyMetadata,
                 o => o.PageName,
                 (o, val) => o.PageName = val, false);
@@ -1542,7 +1592,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, URLStructure> URLStructurePropertyDescriptor =
             new EnumPropertyDescriptor<ReferenceWebScreen, URLStructure>(
-                new PropertyDescriptorInfo(PropertyType.TextComplexEnumeration, "URLStructure", "URL Structure", null, null, false, false, false, true, false, false, false, obj => ((ReferenceWebScreen)obj).URLStructureDefaultValue, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextComplexEnumeration, "URLStructure", "URL Structure", null, null, false, false, false, true, false, false, false, obj => ((ReferenceWebScreen)obj).URLStructureDefaultValue, null),
                 o => URLStructurePropertyMetadata,
                 o => o.URLStructure,
                 (o, val) => o.URLStructure = val);
@@ -1555,7 +1605,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> CreatedByPropertyDescriptor =
             new StringPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => CreatedByPropertyMetadata,
                 o => o.CreatedBy,
                 (o, val) => o.CreatedBy = val, false);
@@ -1568,7 +1618,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> LastModifiedByPropertyDescriptor =
             new StringPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => LastModifiedByPropertyMetadata,
                 o => o.LastModifiedBy,
                 (o, val) => o.LastModifiedBy = val, false);
@@ -1581,7 +1631,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, DateTime> LastModifiedDatePropertyDescriptor =
             new DateTimePropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
                 o => LastModifiedDatePropertyMetadata,
                 o => o.LastModifiedDate,
                 (o, val) => o.LastModifiedDate = val);
@@ -1594,7 +1644,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> LastMergedByPropertyDescriptor =
             new StringPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => LastMergedByPropertyMetadata,
                 o => o.LastMergedBy,
                 (o, val) => o.LastMergedBy = val, false);
@@ -1607,7 +1657,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, DateTime> LastMergedDatePropertyDescriptor =
             new DateTimePropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null),
                 o => LastMergedDatePropertyMetadata,
                 o => o.LastMergedDate,
                 (o, val) => o.LastMergedDate = val);
@@ -1620,7 +1670,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, ObjectKey> OriginalKeyPropertyDescriptor =
             new PropertyDescriptor<ReferenceWebScreen, ObjectKey>(
-                new PropertyDescriptorInfo(PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null),
                 o => OriginalKeyPropertyMetadata,
                 o => o.OriginalKey,
                 (o, val) => o.OriginalKey = val);
@@ -1633,7 +1683,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, string> OriginalNamePropertyDescriptor =
             new StringPropertyDescriptor<ReferenceWebScreen>(
-                new PropertyDescriptorInfo(PropertyType.OriginalName, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.OriginalName, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => OriginalNamePropertyMetadata,
                 o => o.OriginalName,
                 (o, val) => o.OriginalName = val, false);
@@ -1646,7 +1696,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, Guid> FullSignatureHashPropertyDescriptor =
             new PropertyDescriptor<ReferenceWebScreen, Guid>(
-                new PropertyDescriptorInfo(PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null),
                 o => FullSignatureHashPropertyMetadata,
                 o => o.FullSignatureHash,
                 (o, val) => o.FullSignatureHash = val);
@@ -1659,7 +1709,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         public static readonly PropertyDescriptor<ReferenceWebScreen, Guid> CompatibilitySignatureHashPropertyDescriptor =
             new PropertyDescriptor<ReferenceWebScreen, Guid>(
-                new PropertyDescriptorInfo(PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null),
                 o => CompatibilitySignatureHashPropertyMetadata,
                 o => o.CompatibilitySignatureHash,
                 (o, val) => o.CompatibilitySignatureHash = val);

@@ -20,16 +20,19 @@ using ServiceStudio.Merge;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.NewRuntime.Nodes;
-using ServiceStudio.Model.NewRuntime.Flows;
-using ServiceStudio.UserSettings;
-using ServiceStudio.Import;
+using global::ServiceStudio.UserSettings;
+using global::ServiceStudio.Import;
+using static BridaNia.Model.Enumerations.CultureExtensions;
 
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>
+    public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>
     {
+        private IEnumerable<PropertyDescriptor> properties;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
         #region Private Members
 
         /// <summary>
@@ -715,7 +718,7 @@ namespace ServiceStudio.Model.NewRuntime
         public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
         {
 
-            if (typeof(Type) == typeof(ServiceStudio.Model.NewRuntime.AbstractStyleSheet))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.AbstractStyleSheet))
             {
                 yield return StyleSheetCollectionMetadata;
                 yield return InvisibleStyleSheetCollectionMetadata;
@@ -750,7 +753,7 @@ namespace ServiceStudio.Model.NewRuntime
                 yield return ThemeValuesCollectionMetadata;
             }
 
-            else if (typeof(Type) == typeof(ServiceStudio.Model.NewRuntime.WebStyleSheet))
+            else if (typeof(Type) == typeof(global::ServiceStudio.Model.WebStyleSheet))
             {
                 yield return StyleSheetCollectionMetadata;
             }
@@ -769,7 +772,7 @@ namespace ServiceStudio.Model.NewRuntime
         public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
         {
 
-            if (typeof(Type) == typeof(ServiceStudio.Model.NewRuntime.AbstractStyleSheet))
+            if (typeof(Type) == typeof(global::ServiceStudio.Model.AbstractStyleSheet))
             {
                 yield return StyleSheetCollectionMetadata;
                 yield return InvisibleStyleSheetCollectionMetadata;
@@ -801,7 +804,7 @@ namespace ServiceStudio.Model.NewRuntime
                 yield return ThemeValuesCollectionMetadata;
             }
 
-            else if (typeof(Type) == typeof(ServiceStudio.Model.NewRuntime.WebStyleSheet))
+            else if (typeof(Type) == typeof(global::ServiceStudio.Model.WebStyleSheet))
             {
                 yield return StyleSheetCollectionMetadata;
             }
@@ -876,7 +879,7 @@ namespace ServiceStudio.Model.NewRuntime
         {
             base.MergeSequencesOrder();
             Theme foreignObject = (Theme)this.Match.ForeignObject;
-            if (!this.Match.SkipProperty(MetadataCollectionIndex) && this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
+            if (!this.Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
             {
                 this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -904,16 +907,16 @@ namespace ServiceStudio.Model.NewRuntime
             switch (collectionIndex)
             {
 
-                case StyleSheetCollectionIndex:
+                case CollectionIndex.StyleSheet:
                     return childKind == AbstractStyleSheetKind<WebStyleSheet.Kind>.Instance && childKind.IsAllowedIn(this);
 
-                case InvisibleStyleSheetCollectionIndex:
+                case CollectionIndex.InvisibleStyleSheet:
                     return childKind == AbstractStyleSheetKind<InvisibleWebStyleSheet.Kind>.Instance && childKind.IsAllowedIn(this);
 
-                case ThemeValuesCollectionIndex:
+                case CollectionIndex.ThemeValues:
                     return childKind == AbstractThemeValuesKind<ThemeValues.Kind>.Instance && childKind.IsAllowedIn(this);
 
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
                 default:
@@ -926,13 +929,13 @@ namespace ServiceStudio.Model.NewRuntime
         {
             switch (collectionIndex)
             {
-                case StyleSheetCollectionIndex:
+                case CollectionIndex.StyleSheet:
                     return this._styleSheet.ToSSSequence();
-                case InvisibleStyleSheetCollectionIndex:
+                case CollectionIndex.InvisibleStyleSheet:
                     return this._invisibleStyleSheet.ToSSSequence();
-                case ThemeValuesCollectionIndex:
+                case CollectionIndex.ThemeValues:
                     return this._themeValues;
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return this._metadata;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -948,7 +951,7 @@ namespace ServiceStudio.Model.NewRuntime
         {
             switch (collectionIndex)
             {
-                case ThemeValuesCollectionIndex:
+                case CollectionIndex.ThemeValues:
                     {
                         // When the feature flag is off, the collection must still be the read-only
                         // empty placeholder. When it is on, it may also be a collection that holds
@@ -978,7 +981,7 @@ namespace ServiceStudio.Model.NewRuntime
                         }
                         return;
                     }
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     {
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
@@ -1015,20 +1018,20 @@ namespace ServiceStudio.Model.NewRuntime
         {
             switch (collectionIndex)
             {
-                case StyleSheetCollectionIndex:
+                case CollectionIndex.StyleSheet:
                     return this.StyleSheet == null;
-                case InvisibleStyleSheetCollectionIndex:
+                case CollectionIndex.InvisibleStyleSheet:
                     return this.InvisibleStyleSheet == null;
-                case ThemeValuesCollectionIndex:
+                case CollectionIndex.ThemeValues:
                     return this.ThemeValues.IsEmpty();
-                case MetadataCollectionIndex:
+                case CollectionIndex.Metadata:
                     return this.Metadata.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>.AddChild(ServiceStudio.Model.NewRuntime.WebStyleSheet child, bool isLazyLoading)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>.AddChild(global::ServiceStudio.Model.WebStyleSheet child, bool isLazyLoading)
         {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
             {
@@ -1043,7 +1046,7 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnCollectionUpdate(StyleSheetCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>.RemoveChild(ServiceStudio.Model.NewRuntime.WebStyleSheet child)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>.RemoveChild(global::ServiceStudio.Model.WebStyleSheet child)
         {
             // The style sheet is a single child, not a list, so no index exists and -1 is
             // reported.
@@ -1060,24 +1063,24 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnAfterChildRemoved(child, indexInParent);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>.OnChildUpdate(ServiceStudio.Model.NewRuntime.WebStyleSheet child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>.OnChildUpdate(global::ServiceStudio.Model.WebStyleSheet child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             this.OnCollectionUpdate(StyleSheetCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
                     this.OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>.GetChildCollectionMetadata(ServiceStudio.Model.NewRuntime.WebStyleSheet child)
+        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>.GetChildCollectionMetadata(global::ServiceStudio.Model.WebStyleSheet child)
         {
             return StyleSheetCollectionMetadata;
         }
 
-        ISSCollection<ServiceStudio.Model.NewRuntime.WebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>.GetChildCollection(ServiceStudio.Model.NewRuntime.WebStyleSheet child)
+        ISSCollection<global::ServiceStudio.Model.WebStyleSheet> ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>.GetChildCollection(global::ServiceStudio.Model.WebStyleSheet child)
         {
                     return this.StyleSheet.ToSSSequence();
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>.AddChild(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet child, bool isLazyLoading)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>.AddChild(global::ServiceStudio.Model.InvisibleWebStyleSheet child, bool isLazyLoading)
         {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
             {
@@ -1092,7 +1095,7 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnCollectionUpdate(InvisibleStyleSheetCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>.RemoveChild(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet child)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>.RemoveChild(global::ServiceStudio.Model.InvisibleWebStyleSheet child)
         {
             int indexInParent = -1;
 
@@ -1107,24 +1110,24 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnAfterChildRemoved(child, indexInParent);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>.OnChildUpdate(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>.OnChildUpdate(global::ServiceStudio.Model.InvisibleWebStyleSheet child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             this.OnCollectionUpdate(InvisibleStyleSheetCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
                     this.OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>.GetChildCollectionMetadata(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet child)
+        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>.GetChildCollectionMetadata(global::ServiceStudio.Model.InvisibleWebStyleSheet child)
         {
             return InvisibleStyleSheetCollectionMetadata;
         }
 
-        ISSCollection<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>.GetChildCollection(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet child)
+        ISSCollection<global::ServiceStudio.Model.InvisibleWebStyleSheet> ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>.GetChildCollection(global::ServiceStudio.Model.InvisibleWebStyleSheet child)
         {
                     return this.InvisibleStyleSheet.ToSSSequence();
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>.AddChild(ServiceStudio.Model.NewRuntime.ThemeValues child, bool isLazyLoading)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>.AddChild(global::ServiceStudio.Model.ThemeValues child, bool isLazyLoading)
         {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
             {
@@ -1139,7 +1142,7 @@ namespace ServiceStudio.Model.NewRuntime
             this.OnCollectionUpdate(ThemeValuesCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>.RemoveChild(ServiceStudio.Model.NewRuntime.ThemeValues child)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>.RemoveChild(global::ServiceStudio.Model.ThemeValues child)
         {
             // ThemeValues is unordered, so no index is reported and -1 is used.
             int indexInParent = -1;
@@ -1154,24 +1157,24 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnAfterChildRemoved(child, indexInParent);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>.OnChildUpdate(ServiceStudio.Model.NewRuntime.ThemeValues child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>.OnChildUpdate(global::ServiceStudio.Model.ThemeValues child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             this.OnCollectionUpdate(ThemeValuesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
                     this.OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>.GetChildCollectionMetadata(ServiceStudio.Model.NewRuntime.ThemeValues child)
+        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>.GetChildCollectionMetadata(global::ServiceStudio.Model.ThemeValues child)
         {
             return ThemeValuesCollectionMetadata;
         }
 
-        ISSCollection<ServiceStudio.Model.NewRuntime.ThemeValues> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>.GetChildCollection(ServiceStudio.Model.NewRuntime.ThemeValues child)
+        ISSCollection<global::ServiceStudio.Model.ThemeValues> ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>.GetChildCollection(global::ServiceStudio.Model.ThemeValues child)
         {
             return this.ThemeValues;
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>.AddChild(ServiceStudio.Model.NewRuntime.AbstractMetadata child, bool isLazyLoading)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>.AddChild(global::ServiceStudio.Model.AbstractMetadata child, bool isLazyLoading)
         {
             this.OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
             {
@@ -1186,7 +1189,7 @@ namespace ServiceStudio.Model.NewRuntime
             this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildCreated);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>.RemoveChild(ServiceStudio.Model.NewRuntime.AbstractMetadata child)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>.RemoveChild(global::ServiceStudio.Model.AbstractMetadata child)
         {
             // The index is read before removal so it can be reported to OnAfterChildRemoved.
             // AndCheckResult fails if the child is not in the sequence.
@@ -1202,19 +1205,19 @@ namespace ServiceStudio.Model.NewRuntime
                     this.OnAfterChildRemoved(child, indexInParent);
         }
 
-        void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>.OnChildUpdate(ServiceStudio.Model.NewRuntime.AbstractMetadata child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>.OnChildUpdate(global::ServiceStudio.Model.AbstractMetadata child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 
                     this.OnAfterChildUpdated(child);
         }
 
-        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>.GetChildCollectionMetadata(ServiceStudio.Model.NewRuntime.AbstractMetadata child)
+        CollectionMetadata ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>.GetChildCollectionMetadata(global::ServiceStudio.Model.AbstractMetadata child)
         {
             return MetadataCollectionMetadata;
         }
 
-        ISSCollection<ServiceStudio.Model.NewRuntime.AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>.GetChildCollection(ServiceStudio.Model.NewRuntime.AbstractMetadata child)
+        ISSCollection<global::ServiceStudio.Model.AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>.GetChildCollection(global::ServiceStudio.Model.AbstractMetadata child)
         {
             return this.Metadata;
         }
@@ -1399,19 +1402,19 @@ namespace ServiceStudio.Model.NewRuntime
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(StyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, StyleSheetCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.StyleSheet);
             }
             if (loader.ShouldLoad(InvisibleStyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, InvisibleStyleSheetCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.InvisibleStyleSheet);
             }
             if (loader.ShouldLoad(ThemeValuesCollectionMetadata))
             {
-                loader.LoadChildren(this, ThemeValuesCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.ThemeValues);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, MetadataCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -1775,7 +1778,7 @@ namespace ServiceStudio.Model.NewRuntime
         #region StyleSheet
         public readonly static CollectionMetadata StyleSheetCollectionMetadata =
     new CollectionMetadata(
-        StyleSheetCollectionIndex,
+        CollectionIndex.StyleSheet,
         "StyleSheet",
         false,
         false,
@@ -1787,7 +1790,7 @@ namespace ServiceStudio.Model.NewRuntime
         null,
         "Interface",
         false,
-        typeof(ServiceStudio.Model.NewRuntime.WebStyleSheet.Kind),
+        typeof(global::ServiceStudio.Model.WebStyleSheet.Kind),
         false,
         false,
         false,
@@ -1803,7 +1806,7 @@ namespace ServiceStudio.Model.NewRuntime
         #region InvisibleStyleSheet
         public readonly static CollectionMetadata InvisibleStyleSheetCollectionMetadata =
     new CollectionMetadata(
-        InvisibleStyleSheetCollectionIndex,
+        CollectionIndex.InvisibleStyleSheet,
         "InvisibleStyleSheet",
         false,
         false,
@@ -1815,7 +1818,7 @@ namespace ServiceStudio.Model.NewRuntime
         null,
         "Interface",
         false,
-        typeof(ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet.Kind),
+        typeof(global::ServiceStudio.Model.InvisibleWebStyleSheet.Kind),
         false,
         false,
         false,
@@ -1831,7 +1834,7 @@ namespace ServiceStudio.Model.NewRuntime
         #region ThemeValues
         public readonly static CollectionMetadata ThemeValuesCollectionMetadata =
     new CollectionMetadata(
-        ThemeValuesCollectionIndex,
+        CollectionIndex.ThemeValues,
         null,
         false,
         false,
@@ -1843,7 +1846,7 @@ namespace ServiceStudio.Model.NewRuntime
         null,
         "All",
         false,
-        typeof(ServiceStudio.Model.NewRuntime.ThemeValues.Kind),
+        typeof(global::ServiceStudio.Model.ThemeValues.Kind),
         false,
         false,
         false,
@@ -1859,7 +1862,7 @@ namespace ServiceStudio.Model.NewRuntime
         #region Metadata
         public readonly static CollectionMetadata MetadataCollectionMetadata =
     new CollectionMetadata(
-        MetadataCollectionIndex,
+        CollectionIndex.Metadata,
         null,
         false,
         false,
@@ -1871,7 +1874,7 @@ namespace ServiceStudio.Model.NewRuntime
         null,
         "All",
         false,
-        typeof(ServiceStudio.Model.NewRuntime.AbstractMetadataKind),
+        typeof(global::ServiceStudio.Model.AbstractMetadataKind),
         false,
         true,
         false,
@@ -1892,7 +1895,7 @@ namespace ServiceStudio.Model.NewRuntime
         public readonly static PropertyDescriptors.StringPropertyDescriptor<Theme> CreatedByPropertyDescriptor =
             new PropertyDescriptors.StringPropertyDescriptor<Theme>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ThemeCreatedBy,
+                    BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy,
                     "CreatedBy",
                     "Created By",
                     configurationName: null,
@@ -1917,7 +1920,7 @@ namespace ServiceStudio.Model.NewRuntime
         public readonly static PropertyDescriptors.StringPropertyDescriptor<Theme> LastModifiedByPropertyDescriptor =
             new PropertyDescriptors.StringPropertyDescriptor<Theme>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ThemeLastModifiedBy,
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
                     "LastModifiedBy",
                     "Last Modified By",
                     configurationName: null,
@@ -1942,7 +1945,7 @@ namespace ServiceStudio.Model.NewRuntime
         public readonly static PropertyDescriptors.DateTimePropertyDescriptor<Theme> LastModifiedDatePropertyDescriptor =
             new PropertyDescriptors.DateTimePropertyDescriptor<Theme>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ThemeLastModifiedDate,
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
                     "LastModifiedDate",
                     "Last Modified Date",
                     configurationName: null,
@@ -1967,7 +1970,7 @@ namespace ServiceStudio.Model.NewRuntime
         public readonly static PropertyDescriptors.StringPropertyDescriptor<Theme> LastMergedByPropertyDescriptor =
             new PropertyDescriptors.StringPropertyDescriptor<Theme>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ThemeLastMergedBy,
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
                     "LastMergedBy",
                     "Last Merged By",
                     configurationName: null,
@@ -1992,7 +1995,7 @@ namespace ServiceStudio.Model.NewRuntime
         public readonly static PropertyDescriptors.DateTimePropertyDescriptor<Theme> LastMergedDatePropertyDescriptor =
             new PropertyDescriptors.DateTimePropertyDescriptor<Theme>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    BridaNia.MetaModel.Enumerations.PropertyType.ThemeLastMergedDate,
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
                     "LastMergedDate",
                     "Last Merged Date",
                     configurationName: null,
@@ -2127,15 +2130,15 @@ namespace ServiceStudio.Model.NewRuntime
                 {
                     this.specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>() {
                         PublicPropertyDescriptor, //custom order dependency
-                        new ChildrenWrapperPropertyDescriptor(StyleSheetCollectionIndex, "StyleSheet"), //custom order dependency
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.StyleSheet, "StyleSheet"), //custom order dependency
                         CreatedByPropertyDescriptor,
                         LastModifiedByPropertyDescriptor,
                         LastModifiedDatePropertyDescriptor,
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(InvisibleStyleSheetCollectionIndex, "InvisibleStyleSheet"),
-                        new ChildrenWrapperPropertyDescriptor(ThemeValuesCollectionIndex, "ThemeValues"),
-                        new ChildrenWrapperPropertyDescriptor(MetadataCollectionIndex, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.InvisibleStyleSheet, "InvisibleStyleSheet"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ThemeValues, "ThemeValues"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return this.specificProperties;
@@ -2332,7 +2335,7 @@ namespace ServiceStudio.Model.NewRuntime
                     // Turning it on restores the defaults and clears MinWidth and MaxWidth.
                     if (wasSet(UseGridPropertyMetadata))
                     {
-                        if (UseGrid == GridType.None) //grid was changed to off
+                        if (UseGrid == GridType.No) //grid was changed to off
                         {
                             GridColumns = 1;
                             GutterWidth = 0;
@@ -2396,7 +2399,7 @@ namespace ServiceStudio.Model.NewRuntime
         protected override void CustomizePropertiesOrder(List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> properties)
         {
             base.CustomizePropertiesOrder(properties);
-            var stylesheetProp = GetChildPropertyDescriptor(StyleSheetCollectionIndex);
+            var stylesheetProp = GetChildPropertyDescriptor(CollectionIndex.StyleSheet);
             // Public is placed right after Description.
             properties.MoveAfter(PublicPropertyDescriptor, DescriptionPropertyDescriptor);
             // The StyleSheet entry is placed right after BaseTheme.

@@ -28,6 +28,9 @@ public static partial class Nodes
         IObjectWithTypeDependentOnRecordDefinition,
         IWatchable
     {
+        private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
+        private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
         public PropertyMetadata GetNamePropertyMetadata()
         {
             return NamePropertyMetadata;
@@ -122,7 +125,7 @@ public static partial class Nodes
 
             // This only runs with change tracking off, so the field is cleared directly and no
             // undo record or property event is created.
-            DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
             if (_type != null && previousObject == _type)
             {
                 _type = null;

@@ -22,6 +22,9 @@ public static partial class Nodes
         IObjectWithWritableName,
         IObjectWithCalculatedName
     {
+        private BridaNia.Model.Implementation.Enumerations.ExecuteActionAnimationEffectType _animationEffect;
+        private int? _timeout;
+        private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         #region IFlowNode and it's interfaces
 
         BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata { get { return new Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); } }

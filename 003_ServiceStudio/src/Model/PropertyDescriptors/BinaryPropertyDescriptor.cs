@@ -15,7 +15,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             : base(info, metadataGetter, propertyGetter, propertySetter)
         { }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, byte[] propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, byte[] propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // Binary data has no text form, so an empty string is always shown.
             return "";

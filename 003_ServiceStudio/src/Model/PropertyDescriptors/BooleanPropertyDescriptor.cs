@@ -23,7 +23,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return true;
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // The order fixes the list shown: Yes first, then No.
             return new PredefinedValue[]
@@ -33,7 +33,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             };
         }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, bool propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, bool propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // Fixed English labels, used for both predefined values and the current value.
             return propValue ? "Yes" : "No";

@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using StringUtils = BridaNia.RuntimeCommon.StringUtils;
 using ServiceStudio.Model.Interfaces;
-using WebWidgets;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model.PropertyDescriptors
@@ -46,7 +45,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return propValue.AttributeType.Icon;
         }
 
-        protected override string InnerGetStringRepresentation(ComboBox obj, AbstractAttribute propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ComboBox obj, AbstractAttribute propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // With a source list set, nothing is returned here, so no record header is prepended
             // to the element's display.

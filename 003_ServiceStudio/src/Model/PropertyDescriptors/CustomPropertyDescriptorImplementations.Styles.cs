@@ -78,20 +78,20 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.GetDefaultValue(obj);
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // Materialised with ToArray so the iterator, and its context check, runs once per call
             // rather than on each enumeration.
             return InnerGetPredefinedValues(obj, context).ToArray();
         }
 
-        private IEnumerable<PredefinedValue> InnerGetPredefinedValues(ObjectType obj, IContext context)
+        private IEnumerable<PredefinedValue> InnerGetPredefinedValues(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // A null context is allowed and passes through as a null htmlContext; any other
             // context must be an HTML element context.
             if (context != null)
             {
-                DebugExtensions.MustBe<ServiceStudio.Model.HtmlModel.IHtmlElementContext>((object)context, "context");
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<ServiceStudio.Model.HtmlModel.IHtmlElementContext>((object)context, "context");
             }
             ServiceStudio.Model.HtmlModel.IHtmlElementContext htmlContext = (ServiceStudio.Model.HtmlModel.IHtmlElementContext)(object)context;
 

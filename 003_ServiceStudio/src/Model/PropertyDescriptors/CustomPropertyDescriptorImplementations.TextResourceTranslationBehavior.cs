@@ -23,7 +23,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             this.resourceName = resourceName;
         }
 
-        protected override string InnerGetStringRepresentation(AbstractObject obj, BridaNia.MetaModel.Enumerations.TranslationBehavior propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(AbstractObject obj, BridaNia.MetaModel.Enumerations.TranslationBehavior propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             return propValue.DisplayName();
         }

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// sheets of included blocks, separated by blank lines, after a comment header. If all are
         /// empty the value is returned unchanged.
         /// </summary>
-        protected override string InnerGetStringRepresentation(ObjectType obj, string propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, string propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             string result = propValue;
             ReferenceWebBlock parentWebBlock = obj.GetParent() as ReferenceWebBlock;

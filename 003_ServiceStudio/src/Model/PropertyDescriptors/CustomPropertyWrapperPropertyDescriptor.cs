@@ -135,7 +135,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.CanConvertToModel(obj, propValue);
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // The custom property's own predefined values replace the base list whenever there are
             // any.
@@ -147,7 +147,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return obj.ConvertToModel(propValue);
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // Custom objects can supply their own text; this casts obj to ICustomObject, so it
             // must be one when the override is on.

@@ -2,7 +2,7 @@ using System;
 
 using ServiceStudio.Model.Interfaces;
 
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model.PropertyDescriptors

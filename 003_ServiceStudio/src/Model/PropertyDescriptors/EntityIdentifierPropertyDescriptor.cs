@@ -20,10 +20,10 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             // rejected.
             return !value.IsTenantIdAttribute && value.Type != null
                 && (value.Type.UnderlyingType == TypeKind.Integer
-                || value.Type.UnderlyingType == TypeKind.Long_Integer
+                || value.Type.UnderlyingType == TypeKind.LongInteger
                 || value.Type.UnderlyingType == TypeKind.Text
                 || value.Type.UnderlyingType == TypeKind.Email
-                || value.Type.UnderlyingType == TypeKind.Phone_Number
+                || value.Type.UnderlyingType == TypeKind.PhoneNumber
                 || value.Type.UnderlyingType == TypeKind.URL);
         }
 

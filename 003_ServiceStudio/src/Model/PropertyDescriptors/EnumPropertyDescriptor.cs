@@ -5,7 +5,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
-using Nodes;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 
@@ -53,7 +52,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             if (typeof(EnumType) == typeof(AjaxRefreshAnimationEffectType))
             {
                 // If the record is associated with the Ajax REFRESH it cannot be bound to RowNumber
-                if (((AjaxRefresh)(object)obj).RowNumber != null)
+                if (((global::ServiceStudio.Model.Nodes.AjaxRefresh)(object)obj).RowNumber != null)
                 {
                     values = values.Where((EnumType value) => !value.Equals(BridaNia.Model.Implementation.Enumerations.AjaxRefreshAnimationEffectType.RecordActionRowNumber)).ToArray();
                 }
@@ -94,18 +93,18 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.SetValue(obj, propValue);
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             EnumType[] enumValues = GetEnumValues(obj);
             return Array.ConvertAll(enumValues, val => ToPresenter(obj, val, null));
         }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, EnumType propValue, IContext context,
+        protected override string InnerGetStringRepresentation(ObjectType obj, EnumType propValue, global::ServiceStudio.PluginAPI.Model.IContext context,
             bool forPredefinedValue, bool withExtraInfo)
         {
             // NotSet uses the plain display name; other join types are named by the condition,
             // with the previous naming used when it is not user-visible.
-            if (typeof(EnumType) == typeof(JoinType) && !propValue.Equals(JoinType.NotSet))
+            if (typeof(EnumType) == typeof(JoinType) && !propValue.Equals(JoinType.None))
             {
                 if (obj is QueryCondition condition)
                 {

@@ -1,5 +1,4 @@
 using static global::ServiceStudio.Model.Nodes;
-using Nodes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using System;
@@ -15,7 +14,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         {
         }
 
-        protected override string InnerGetStringRepresentation(ErrorHandler obj, AbstractException propValue, IContext context,
+        protected override string InnerGetStringRepresentation(ErrorHandler obj, AbstractException propValue, global::ServiceStudio.PluginAPI.Model.IContext context,
             bool forPredefinedValue, bool withExtraInfo)
         {
             string result = base.InnerGetStringRepresentation(obj, propValue, context, forPredefinedValue, withExtraInfo);

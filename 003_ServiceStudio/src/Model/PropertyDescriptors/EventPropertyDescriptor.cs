@@ -1,5 +1,4 @@
 using static global::ServiceStudio.Model.NRNodes;
-using NRNodes;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using System;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.CanConvertToModel(obj, propValue);
         }
 
-        protected override CommandResult SetValue(ObjectType obj, object propValue)
+        protected override global::ServiceStudio.Commands.CommandResult SetValue(ObjectType obj, object propValue)
         {
             // Clearing the value also resets the trigger to None, so the provider and the trigger
             // never disagree.
@@ -63,7 +63,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.SetValue(obj, propValueAsEntity);
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context,
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context,
             bool forPredefinedValue, bool withExtraInfo)
         {
             if (propValue is Pair<AbstractEntity, Trigger> pair)
@@ -77,7 +77,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         // doesn't allow it to depend directly on another property that can also be changed through it's SetValue
         // To workaround this, we must use eventTriggerPropertyDescriptor.GetValue(...)
         protected override string InnerGetStringRepresentation(ObjectType obj, AbstractEntity provider,
-            IContext context, bool forPredefinedValue, bool withExtraInfo)
+            global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             return InnerGetStringRepresentation(obj, provider, eventTriggerPropertyDescriptor.GetValue(obj));
         }
@@ -96,7 +96,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// Offers one entry for every allowed trigger and every visible entity that exposes process
         /// events, e.g. 2 triggers and 3 entities give 6 entries, plus NoValue when optional.
         /// </summary>
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // OrderBy is deferred, so the entity query runs again for each trigger.
             var allEntities = obj.OwnerESpace

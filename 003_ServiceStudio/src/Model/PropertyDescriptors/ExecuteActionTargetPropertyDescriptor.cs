@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using Flows;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {
@@ -36,7 +35,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             {
                 // Timers cannot target action signatures or system actions, so these are left out
                 // of their choices.
-                targets = targets.Where(target => !(target is AbstractActionSignature || target is AbstractSystemAction));
+                targets = targets.Where(target => !(target is AbstractActionSignature || target is global::ServiceStudio.Model.Flows.AbstractSystemAction));
             }
             return targets;
         }

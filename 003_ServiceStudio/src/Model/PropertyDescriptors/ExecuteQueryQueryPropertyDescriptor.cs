@@ -1,5 +1,4 @@
 using static global::ServiceStudio.Model.Nodes;
-using Nodes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
@@ -43,7 +42,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         }
 
         protected override string InnerGetStringRepresentation(TestNodes.ExecuteQuery obj, AbstractQuery propValue,
-            IContext context, bool forPredefinedValue, bool withExtraInfo)
+            global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             if (propValue == null)
             {

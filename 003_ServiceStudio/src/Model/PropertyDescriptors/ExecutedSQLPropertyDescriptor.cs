@@ -1,5 +1,4 @@
 using static global::ServiceStudio.Model.Nodes;
-using Nodes;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model;

@@ -8,7 +8,6 @@ using ServiceStudio.Model.Interfaces;
 using System.Linq;
 using System.Collections;
 using ServiceStudio.Expressions.Visitors;
-using ServiceStudio.Model.Implementations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Templates;
@@ -48,14 +47,14 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return true;
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // Materialized so that the lazy iterator's context check and stylesheet lookup run
             // once, here, and not again on each enumeration by callers.
             return InnerGetPredefinedValues(obj, context).ToArray();
         }
 
-        private IEnumerable<PredefinedValue> InnerGetPredefinedValues(ObjectType obj, IContext context)
+        private IEnumerable<PredefinedValue> InnerGetPredefinedValues(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // A null context is let through and becomes a null htmlContext; a non-null context
             // must be an IHtmlElementContext.

@@ -1,6 +1,5 @@
 using System;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Implementations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
@@ -62,7 +61,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         protected virtual bool RealInnerIsValid(ObjectType obj, RealPropertyType value) {
             return InnerIsValid(obj, value);
         }
-        protected virtual string GetStringRepresentation(ObjectType obj, RealPropertyType propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected virtual string GetStringRepresentation(ObjectType obj, RealPropertyType propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             return InnerGetStringRepresentation(obj, propValue, context, forPredefinedValue, withExtraInfo);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Implementations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
@@ -31,7 +30,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
         /// The extra entry holds an action instead of a handler and is marked not a real value, so
         /// choosing it runs a command that only sets the theme flag.
         /// </summary>
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context) {
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             var option = new PredefinedValue(useThemeErrorHandlerMessage, Icon.Empty, new Action<Presenter.PresenterContext>(presenterContext => {
                 Command.Execute(presenterContext, "Change Theme Error Handler", () => {
                     obj.OwnerESpace.UseThemeErrorHandler = true;
@@ -51,7 +50,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             return base.SetValue(eSpace, propValue);
         }
         
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
             // An empty reference while the theme flag is on is shown as the theme handler,
             // matching the label of the predefined option.
             if(obj.OwnerESpace.UseThemeErrorHandler && propValue == null) {

@@ -51,7 +51,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
         protected override bool HasPredefinedValuesIgnoringProviders(ObjectType obj) => true;
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // The stored model value "Adaptive" is shown to the user as "(Auto)".
             if (Equals(propValue, "Adaptive"))
@@ -62,7 +62,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.GetStringRepresentation(obj, propValue, context, forPredefinedValue, withExtraInfo);
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // "(Auto)" comes first in the list when allowed, followed by "0" as the default.
             if (AllowAdaptive(obj))

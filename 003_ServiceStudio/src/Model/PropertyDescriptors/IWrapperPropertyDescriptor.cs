@@ -6,6 +6,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// WrappedProperty and SecondWrappedProperty are the descriptors this wrapper delegates to.
         /// </summary>
         PropertyDescriptor AsPropertyDescriptor { get; }
+        ServiceStudio.Model.AbstractObject WrappedObject { get; }
         PropertyDescriptor WrappedProperty { get; }
         PropertyDescriptor SecondWrappedProperty { get; }
         /// <summary>

@@ -27,13 +27,13 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
         public string WithIconValue { get; }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             return base.GetStringRepresentation(obj, propValue, context, forPredefinedValue, withExtraInfo);
         }
 
         protected override string InnerGetStringRepresentation(ObjectType obj, byte[] propValue,
-            IContext context, bool forPredefinedValue, bool withExtraInfo)
+            global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // This reads obj.Image rather than propValue, so the label reflects the object's
             // current image.
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         }
 
         protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(
-            ObjectType obj, IContext context)
+            ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // Offers the non-empty images of other providers as presets, labelled with the owner's
             // name.

@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Verify;
 using System;
 using System.Text.RegularExpressions;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             {
                 var aggregator = Runtime.Instance.GetAggregator(obj.OwnerESpace);
                 var result = Runtime.Instance.ShowMessage(aggregator, ModelMessageId.SetSitePropertyAsSecret, obj.Name);
-                if (result == ShowMessageResult.OK)
+                if (result == ShowMessageResult.Ok)
                 {
                     obj.SetDefaultValue(null);
                 }

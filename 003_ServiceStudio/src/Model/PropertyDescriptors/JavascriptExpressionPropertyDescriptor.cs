@@ -72,7 +72,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return null;
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             if (propValue == null)
             {

@@ -4,7 +4,6 @@ using ServiceStudio.Model.Interfaces;
 using Commands = ServiceStudio.Commands;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
 using Model = ServiceStudio.Model;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

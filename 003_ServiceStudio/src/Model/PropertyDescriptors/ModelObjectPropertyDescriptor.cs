@@ -27,14 +27,14 @@ namespace ServiceStudio.Model.PropertyDescriptors
         }
 
         #region Standard Overrides
-        protected override string InnerGetStringRepresentation(ObjectType obj, PropType propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+        protected override string InnerGetStringRepresentation(ObjectType obj, PropType propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
             if (propValue != null) {
                 return propValue.AsAbstractObject.GetDisplayNameUsedInReference(obj.AsAbstractObject);
             }
             return null;
         }
 
-        protected override ServiceStudio.Icon GetIconForValue(PropType propValue) {
+        protected override global::ServiceStudio.Model.Icon GetIconForValue(PropType propValue) {
             if (propValue != null) {
                 return propValue.AsAbstractObject.Icon;
             }
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
                 .Where(value => IsValid(obj, value) && !ExcludeFromPredefinedValues(obj, value));
         }
 
-        protected override IEnumerable<PropertyDescriptor.PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context) {
+        protected override IEnumerable<PropertyDescriptor.PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             IEnumerable<PropertyDescriptor.PredefinedValue> toReturn =
                 SortPredefinedValues(InnerGetPredefinedValues(obj).Select(value => ToPresenter(obj, value)));
 

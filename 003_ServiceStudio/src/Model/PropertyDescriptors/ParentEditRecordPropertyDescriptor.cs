@@ -35,7 +35,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.InnerIsValid(obj, value);
         }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, IValidationWidget propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, IValidationWidget propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // Web blocks show their plain name in place of the base representation.
             var webBlock = propValue as Nodes.WebBlock;

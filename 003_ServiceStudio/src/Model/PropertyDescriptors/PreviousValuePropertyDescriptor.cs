@@ -1,4 +1,5 @@
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {
@@ -20,7 +21,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             this.referedByNameProperty = referedByNameProperty.AndCheckNotNull();
         }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, PreviousValue propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, PreviousValue propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             if (propValue != null)
             {

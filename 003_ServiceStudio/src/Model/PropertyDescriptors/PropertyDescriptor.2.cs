@@ -1,5 +1,4 @@
-using ServiceStudio.Collections;
-using ServiceStudio.Commands;
+using global::ServiceStudio.Commands;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
@@ -7,9 +6,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins;
-using ServiceStudio.Reflection;
-using ServiceStudio.Telemetry.Data;
+using global::ServiceStudio.Telemetry.Data;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using System;
@@ -139,7 +136,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 		/// <inheritdoc />
 		public override IEnumerable<VerifyMessage> GetVisibleAssociatedVerifyMessages(IObject obj)
 		{
-			IBaseAggregatorPresenter aggregator = Runtime.Instance.GetAggregator(((ICommandTarget)obj).OwnerESpace);
+			global::ServiceStudio.Presenter.IBaseAggregatorPresenter aggregator = Runtime.Instance.GetAggregator(((ICommandTarget)obj).OwnerESpace);
 			return obj.AsAbstractObject.GetVisibleSelfVerifyMessages(aggregator).Where(msg => msg.PropertyNames.Contains(Name));
 		}
 
@@ -154,7 +151,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 			return null;
 		}
 
-		protected override String GetStringRepresentation(IObject obj, Object propValue, IContext context, Boolean forPredefinedValue, Boolean withExtraInfo)
+		protected override String GetStringRepresentation(IObject obj, Object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, Boolean forPredefinedValue, Boolean withExtraInfo)
 		{
 			// A value of some other type, such as a PreviousValue handled by a subclass, is shown
 			// through its own ToString instead of the typed cast below.
@@ -167,7 +164,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 		}
 
 		/// <inheritdoc cref="PropertyDescriptor.GetStringRepresentation" />
-		protected virtual String InnerGetStringRepresentation(ObjectType obj, PropType propValue, IContext context, Boolean forPredefinedValue, Boolean withExtraInfo)
+		protected virtual String InnerGetStringRepresentation(ObjectType obj, PropType propValue, global::ServiceStudio.PluginAPI.Model.IContext context, Boolean forPredefinedValue, Boolean withExtraInfo)
 		{
 			// A string override supplied by the object wins over the value; with a null obj or
 			// value and no override the result is null.
@@ -194,11 +191,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
 		protected virtual Boolean HasPredefinedValuesIgnoringProviders(ObjectType obj) => false;
 
 		/// <inheritdoc />
-		protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context) =>
+		protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context) =>
 			GetPredefinedValuesIgnoringProviders((ObjectType)obj, context);
 
 		/// <inheritdoc cref="PropertyDescriptor.GetPredefinedValuesIgnoringProviders(ServiceStudio.Model.Interfaces.IObject,Composition.IContext)" />
-		protected virtual IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+		protected virtual IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
 		{
 			return Enumerable.Empty<PredefinedValue>();
 		}

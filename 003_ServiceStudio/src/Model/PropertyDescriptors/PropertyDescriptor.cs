@@ -16,15 +16,12 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.WebWidgets;
-using ServiceStudio.Telemetry;
+using global::ServiceStudio.Telemetry;
 using Action = System.Action;
 using NRWebWidgets = ServiceStudio.NRWebWidgets;
 using NRFlows = ServiceStudio.NRFlows;
 using NRNodes = ServiceStudio.NRNodes;
-using ServiceStudio.Properties;
 using ServiceStudio.Merge;
 using System.Linq.Expressions;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -35,7 +32,7 @@ using ServiceStudio.Common.FeatureManagement;
 using HtmlModel = ServiceStudio.Model.HtmlModel;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 using DebugExtensions = ServiceStudio.DebugExtensions;
-using ServiceStudio.Framework.Recorder;
+using global::ServiceStudio.Framework.Recorder;
 using Variables = ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model.PropertyDescriptors
@@ -247,7 +244,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             catch { }
         }
 
-        public IEnumerable<PredefinedValue> GetPredefinedValues(IObject obj, IContext context)
+        public IEnumerable<PredefinedValue> GetPredefinedValues(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             var predefinedValues = SuggestionProvider.GetPredefinedValues(obj,this, ()=> GetBuiltinPredefinedValues(obj, context));
             UpdateLastFetchedPredefinedValues(obj, predefinedValues);
@@ -260,7 +257,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             SuggestionProvider.PreparePredefinedValues(obj, prop);
         }
 
-        public IEnumerable<PredefinedValue> GetBuiltinPredefinedValues(IObject obj, IContext context)
+        public IEnumerable<PredefinedValue> GetBuiltinPredefinedValues(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             return this.GetPredefinedValuesIgnoringProviders(obj, context);
         }
@@ -270,7 +267,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return new HashSet<ScopeEntry>();
         }
 
-        protected abstract IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context);
+        protected abstract IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context);
 
         protected PredefinedValue ToPresenter(IObject obj, object propValue, IDictionary<string, object> extraInfo = null)
         {
@@ -284,11 +281,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
         public virtual bool NeedsExtraContext => false;
 
-        protected abstract string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo);
+        protected abstract string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo);
 
         public string GetStringRepresentation(IObject obj, object propValue, bool forPredefinedValue) => this.GetStringRepresentation(obj, propValue, null, forPredefinedValue);
 
-        public string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue) => this.GetStringRepresentation(obj, propValue, context, forPredefinedValue, context != null);
+        public string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue) => this.GetStringRepresentation(obj, propValue, context, forPredefinedValue, context != null);
 
         public string GetStringRepresentationWithoutExtraInfo(IObject obj, object propValue) => this.GetStringRepresentation(obj, propValue, null, false, false);
 
@@ -659,7 +656,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
                 ExtraInfo = extraInfo;
             }
 
-            private PredefinedValue(string stringRepresentation)
+            internal PredefinedValue(string stringRepresentation)
                 : this(stringRepresentation, Icon.Empty, null, false)
             {
                 this.IsCategory = true;
@@ -859,7 +856,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// </summary>
         private static IEnumerable<Pair<ScopeEntry, ScopeEntry>> GetAutoAssignablePairs(Nodes.Assign assign, ScopeEntry variableAncestor, ScopeEntry valueAncestor, ScopeEntry currentVariable)
         {
-            var assignedVariables = assign.SafeGetChildCollection<Assignment>(BridaNia.Model.Implementation.CollectionIndex.AssignAssignmentAssignments)
+            var assignedVariables = assign.SafeGetChildCollection<Assignment>(BridaNia.Model.Implementation.CollectionIndex.Assignments)
                                     .Select(assignment => assignment.Variable.TryGetSingleVariableScopeEntry())
                                     .Where(variable => variable != null && variable != currentVariable)
                                     .LegacyToHashSet();

@@ -17,6 +17,12 @@ namespace ServiceStudio.Model.PropertyDescriptors {
         /// </summary>
         public static bool IsStyleProperty(this PropertyType propType) => propType.IsOneOf(PropertyType.ThemeClass, PropertyType.ExtendedStyle);
 
+        /// <summary>
+        /// The descriptor paired with the metadata of its property, as kinds list their properties.
+        /// </summary>
+        public static Pair<PropertyDescriptor, PropertyMetadata> Pair(this PropertyDescriptor prop, PropertyMetadata metadata) =>
+            BridaNia.RuntimeCommon.Pair.Create(prop, metadata);
+
         public static PropertyDescriptor GetCustomWidgetStyleProperty(this WebWidgetInterfaces.ICustomWidget widget) => widget.GetStyleProperty();
 
         public static PropertyDescriptor GetCustomWidgetStyleProperty(this NRWebWidgetInterfaces.ICustomWidget widget) => widget.GetStyleProperty();

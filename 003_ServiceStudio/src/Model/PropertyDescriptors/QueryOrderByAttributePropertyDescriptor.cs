@@ -1,8 +1,6 @@
 using ServiceStudio.Presenter;
-using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
-using ServiceStudio.Collections;
-using ServiceStudio.Model.Interfaces;
+using global::ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
 using System;
 using System.Linq;

@@ -1,13 +1,11 @@
 using System;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
 using ServiceStudio.Presenter;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Collections;
 
 namespace ServiceStudio.Model.PropertyDescriptors {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Presenter;

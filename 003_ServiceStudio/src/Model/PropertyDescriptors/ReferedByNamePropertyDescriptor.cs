@@ -102,7 +102,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         protected override String GetStringRepresentation(
             IObject obj,
             Object propValue,
-            IContext context,
+            global::ServiceStudio.PluginAPI.Model.IContext context,
             Boolean forPredefinedValue,
             Boolean withExtraInfo)
         {

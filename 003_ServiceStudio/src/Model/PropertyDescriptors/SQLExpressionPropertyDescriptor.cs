@@ -58,7 +58,7 @@ public partial class SQLExpressionPropertyDescriptor : PropertyDescriptor<Advanc
 	/// <summary>
 	/// Returns the expression's own text, so the display matches what was entered.
 	/// </summary>
-	protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+	protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
 		if (propValue == null) {
 			return null;
 		}

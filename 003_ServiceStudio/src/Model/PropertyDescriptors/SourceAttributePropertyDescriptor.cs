@@ -53,11 +53,11 @@ public sealed partial class SourceAttributePropertyDescriptor<ObjectType> : Refe
 		}
 		}
 
-	protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+	protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
 		return InnerGetStringRepresentation((ObjectType)obj, propValue as AbstractAttribute, context, forPredefinedValue, withExtraInfo);
 	}
 
-	protected override string InnerGetStringRepresentation(ObjectType obj, AbstractAttribute propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+	protected override string InnerGetStringRepresentation(ObjectType obj, AbstractAttribute propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
 		PreviousValue valuePreviousValue = PreviousValueGetter == null ? null : PreviousValueGetter(obj);
 		AbstractAttribute fieldParent = sourceAttributeParentPropertyDescriptor.GetValue(obj);
 		PreviousValue fieldParentPreviousValue = previousAttributeParentGetter == null ? null : previousAttributeParentGetter(obj);
@@ -172,7 +172,7 @@ public sealed partial class SourceAttributePropertyDescriptor<ObjectType> : Refe
 		}
 	}
 
-	protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context) {
+	protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
 		List<PredefinedValue> predefinedValues = new List<PredefinedValue>();
 		AbstractExpression sourceExpr = sourceRecordListPropertyDescriptor.GetValue(obj);
 		if (sourceExpr != null) {

@@ -15,6 +15,6 @@ public class SourceOperationPropertyDescriptor<ObjectType> : ModelObjectProperty
 	/// </summary>
 	protected override bool CanConvertToModel(ObjectType obj, object propValue) {
 		var operation = propValue as ITableOperation;
-		return operation != null && obj.FindParentOrSelf<AbstractDataSet>() == operation.AsAbstractObject.FindParent<AbstractDataSet>();
+		return operation != null && obj.FindParentOrSelf<global::ServiceStudio.Model.Nodes.AbstractDataSet>() == operation.AsAbstractObject.FindParent<global::ServiceStudio.Model.Nodes.AbstractDataSet>();
 	}
 }

@@ -1,6 +1,5 @@
 namespace ServiceStudio.Model.PropertyDescriptors {
 
-    using BridaNia.HubEdition.RuntimePlatform;
     using BridaNia.Internal.Db;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.Model.Implementation;

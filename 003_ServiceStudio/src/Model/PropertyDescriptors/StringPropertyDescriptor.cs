@@ -10,7 +10,7 @@ public partial class StringPropertyDescriptor<ObjectType> : PropertyDescriptor<O
 
 	public StringPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, string> propertyGetter, Action<ObjectType, string> propertySetter, bool translateByDefault = false)
 		: base(info, metadataGetter, propertyGetter, propertySetter) {
-		defaultTranslationBehavior = translateByDefault ? TranslationBehavior.True : TranslationBehavior.False;
+		defaultTranslationBehavior = translateByDefault ? TranslationBehavior.Translate : TranslationBehavior.DontTranslate;
 	}
 
 	/// <summary>
@@ -29,7 +29,7 @@ public partial class StringPropertyDescriptor<ObjectType> : PropertyDescriptor<O
 	/// back to the default when parsing fails. Other text is cut to 10000 characters when it has no
 	/// newline within that range. Multiline text is passed through unchanged.
 	/// </summary>
-	protected override string InnerGetStringRepresentation(ObjectType obj, string propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+	protected override string InnerGetStringRepresentation(ObjectType obj, string propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
 		string value;
 		if (IsReadOnly(obj) && propValue != null && propValue.Length > 10000) {
 			if (PropertyType == PropertyType.Xml) {

@@ -141,7 +141,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return false;
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             // An unset value with no remembered previous name shows an empty label instead of the
             // base text.
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return "(None)";
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             IEnumerable<PredefinedValue> predefined = SortPredefinedValues(InnerGetPredefinedValues(obj).Select(value => ToPresenter(obj, value, null)));
             // The empty choice is appended after sorting, so it always appears last.

@@ -141,7 +141,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 			return value is ReferenceTheme && value.GetParent().Name == "RichWidgets";
 		}
 
-		protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+		protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
 		{
 			// ref. #138605 - when no value is present for the theme property and it cannot be pre-resolved from the base theme - UI must reflect the 
 			// actual theme being used out from the module or object defaults.
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 			return "(None)";
 		}
 
-		protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+		protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
 		{
 			var values = SortPredefinedValues(InnerGetPredefinedValues(obj)
 					.Select((AbstractTheme value) => ToPresenter(obj, value, null)));

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         #region Overrides of PropertyDescriptor<Timer,string>
 
         // Override the StringRepresentation to enable the display of property values with spaces in capited letters.
-        protected override string InnerGetStringRepresentation(Timer obj, string propValue, IContext context,
+        protected override string InnerGetStringRepresentation(Timer obj, string propValue, global::ServiceStudio.PluginAPI.Model.IContext context,
             bool forPredefinedValue, bool withExtraInfo)
         {
             // The stored value "WhenPublished" is displayed with a space; every other schedule

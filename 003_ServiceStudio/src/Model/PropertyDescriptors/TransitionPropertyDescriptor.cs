@@ -36,7 +36,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return false;
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             var predefinedValues = base.GetPredefinedValuesIgnoringProviders(obj, context);
             if(IsTargetDestinationPreviousScreen(obj))

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             }
             else if (!obj.PropertyIsReadOnly(this) && !(propValue == null && obj.AsAbstractObject.PropertyIsOptional(this)) &&
                 !((TypeClass) propValue).IsUserVisible && !(propValue is Interfaces.IAnonymousType)) {
-                return ServiceStudio.Model.TypePropertyDescriptor.AllowHiddenTypes;
+                return global::ServiceStudio.Model.PropertyDescriptors.TypePropertyDescriptor.AllowHiddenTypes;
             }
             return true;
         }
@@ -270,7 +270,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             return result;
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(Interfaces.IObject obj, IContext context) {
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(Interfaces.IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             // JSONDeserialize gets no basic types and no unknown-record entry, while list and
             // Object types stay allowed.
             if (obj is Nodes.JSONDeserialize) {
@@ -288,7 +288,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             return predefinedValues;
         }
 
-        protected override string GetStringRepresentation(Interfaces.IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+        protected override string GetStringRepresentation(Interfaces.IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
             string typeDisplayName;
             // Outside the predefined list, a type value shows its DisplayName. List entries use
             // the base representation.

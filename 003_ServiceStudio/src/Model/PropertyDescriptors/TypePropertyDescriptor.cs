@@ -1,4 +1,5 @@
 using System;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model.PropertyDescriptors {
     public static class TypePropertyDescriptor {
         /// <summary>

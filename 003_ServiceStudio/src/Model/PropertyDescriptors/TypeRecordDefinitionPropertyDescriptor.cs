@@ -277,7 +277,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.GetMandatoryVerifyMessages(obj);
         }
 
-        protected override string InnerGetStringRepresentation(ObjectType obj, AbstractType propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ObjectType obj, AbstractType propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             if (propValue is AnonymousStructure anonymousStructure)
                 return anonymousStructure.ShortDisplayName;

@@ -95,12 +95,12 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return null;
         }
 
-        protected override string InnerGetStringRepresentation(ESpace obj, string propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string InnerGetStringRepresentation(ESpace obj, string propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             return propValue ?? "(Current eSpace)";
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo)
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo)
         {
             var eSpace = (ESpace)obj;
             // The incoming value is ignored, and the name is always read from the eSpace. A null
@@ -121,7 +121,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return true;
         }
 
-        protected override System.Collections.Generic.IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ESpace eSpace, IContext context)
+        protected override System.Collections.Generic.IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ESpace eSpace, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // Library eSpaces cannot use themselves as provider, so the current-eSpace option is
             // left out for them.

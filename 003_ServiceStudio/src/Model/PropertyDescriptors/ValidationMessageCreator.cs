@@ -5,6 +5,7 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model.PropertyDescriptors{
     public partial class ValidationMessageCreator : IValidationMessageCreator{
+        private AbstractObject obj;
         /// <summary>
         /// Null means messages are attached to the object as a whole rather than to one property.
         /// </summary>

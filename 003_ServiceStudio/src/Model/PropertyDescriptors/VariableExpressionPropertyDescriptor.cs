@@ -57,7 +57,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             // Objects that are not widgets fall back to their parent when it is a web block
             // instance; anything else yields null and skips the multi-widget check.
             return objWithVariable as AbstractWidget ??
-                (objWithVariable.GetParent() as AbstractWebBlockInstance);
+                (objWithVariable.GetParent() as global::ServiceStudio.Model.WebWidgets.AbstractWebBlockInstance);
         }
 
         protected override bool Validate(
@@ -130,7 +130,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
                         var compound = rootExpressionElement as CompoundIdentifier;
 
-                        bool widgetIsRadioButton = ownerWid is RadioButton;
+                        bool widgetIsRadioButton = ownerWid is global::ServiceStudio.Model.WebWidgets.RadioButton;
                         // Collects every variable expression on the same screen whose whole
                         // compound path refers to the same objects, this expression included.
                         var relatedExpressions =

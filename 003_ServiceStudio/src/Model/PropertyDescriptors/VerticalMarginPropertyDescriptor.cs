@@ -48,7 +48,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         protected override IEnumerable<string> AllowedDecimalUnits
             => base.AllowedDecimalUnits.Concat(["%"]);
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context)
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             foreach (PredefinedValue value in GetSizeUnitPredefinedValues(DefaultPxValues, "px"))
             {

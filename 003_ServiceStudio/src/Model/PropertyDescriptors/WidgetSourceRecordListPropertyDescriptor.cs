@@ -21,7 +21,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         private static readonly Type[] RecordListWidgetsTypes =
         {
             typeof(ListRecords),
-            typeof(TableRecords),
+            typeof(global::ServiceStudio.Model.WebWidgets.TableRecords),
             typeof(CustomWidget)
         };
 

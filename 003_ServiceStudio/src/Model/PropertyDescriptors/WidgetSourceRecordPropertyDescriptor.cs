@@ -20,10 +20,10 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// </summary>
         private static readonly Type[] RecordWidgetsTypes =
         {
-            typeof(EditRecord),
+            typeof(global::ServiceStudio.Model.WebWidgets.EditRecord),
             typeof(ShowRecord),
             typeof(ListRecords),
-            typeof(TableRecords),
+            typeof(global::ServiceStudio.Model.WebWidgets.TableRecords),
             typeof(CustomWidget)
         };
 

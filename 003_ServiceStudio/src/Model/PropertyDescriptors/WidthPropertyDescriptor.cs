@@ -56,7 +56,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return HasFillParentPredefinedValue(obj) || obj.GridLayout.SupportsWidthInCols;
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue,
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue,
             bool withExtraInfo) {
             if (Equals(propValue, FillParent.Object))
                 return FillParent.StringRepresentation;
@@ -64,9 +64,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return base.GetStringRepresentation(obj, propValue, context, forPredefinedValue, withExtraInfo);
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, IContext context) {
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             // Wrap content is offered only for top level widget parents, tables and buttons.
-            if (obj is ITopLevelWebWidgetParent || obj is AbstractTable || obj is Button)
+            if (obj is ITopLevelWebWidgetParent || obj is global::ServiceStudio.Model.WebWidgets.AbstractTable || obj is Button)
                 yield return WrapContent;
 
             if (obj.GridLayout.SupportsWidthInCols) {
@@ -97,7 +97,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
             // When ObjectType is an AbstractInput, or is the InputFilename class, we're applying the WidthPropertyDescriptor to an
             // InputFilename, which is not an IAbstractInput and therefore is not matched by `IsAssignableFrom`
-            if (objType.IsAssignableFrom(typeof(AbstractInput)) || objType == typeof(InputFilename))
+            if (objType.IsAssignableFrom(typeof(global::ServiceStudio.Model.WebWidgets.AbstractInput)) || objType == typeof(global::ServiceStudio.Model.WebWidgets.InputFilename))
                 return base.AllowedIntegerUnits(obj).Concat("char");
 
             return base.AllowedIntegerUnits(obj);
@@ -128,7 +128,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// </summary>
         public override CommandResult SetValue(IObject obj, object propValue) {
             // If we've split a table into cells, and the user sets a cell's width, we should instead update the column width of the table
-            if (obj is AbstractSingleRecordCell cell)
+            if (obj is global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordCell cell)
                 obj = cell.GetParentTable();
 
             return base.SetValue(obj, propValue);

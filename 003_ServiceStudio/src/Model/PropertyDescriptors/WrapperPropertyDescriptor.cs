@@ -161,7 +161,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             get { return wrappedProp.SupportsTypeConversion; }
         }
 
-        protected override string GetStringRepresentation(IObject obj, object propValue, IContext context, bool forPredefinedValue, bool withExtraInfo) {
+        protected override string GetStringRepresentation(IObject obj, object propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
             return wrappedProp.GetStringRepresentation(wrappedObj, propValue, context, forPredefinedValue);
         }
 
@@ -175,13 +175,13 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             throw new System.InvalidOperationException();
         }
 
-        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context) {
+        protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             if (wrappedObj != null && wrappedProp.HasPredefinedValues(wrappedObj))
                 return additionalPossibleValues.Concat(wrappedProp.GetPredefinedValues(wrappedObj));
             else
                 return additionalPossibleValues;
         }
-        protected sealed override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(WrappedObjectType obj, IContext context) {
+        protected sealed override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(WrappedObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context) {
             throw new System.InvalidOperationException();
         }
 

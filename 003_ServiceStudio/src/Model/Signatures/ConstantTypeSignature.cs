@@ -205,12 +205,12 @@ namespace ServiceStudio.Model.Signatures
                 case SignatureType.FindResultRecord: return GetRecordTypeForEntityWithKey(eSpace, FixedKeys.FindResult);
                 case SignatureType.FindResultRecordList: return GetRecordListTypeForEntityWithKey(eSpace, FixedKeys.FindResult);
 
-                case SignatureType.Generic: return GetGenericTypeOfType<GenericType>(eSpace, GenericIndex);
-                case SignatureType.GenericRecord: return GetGenericTypeOfType<RecordGenericType>(eSpace, GenericIndex);
-                case SignatureType.GenericRecordList: return GetGenericTypeOfType<RecordListGenericType>(eSpace, GenericIndex);
-                case SignatureType.GenericLongIntegerIdentifier: return GetGenericTypeOfType<LongIntegerEntityIdentifierGenericType>(eSpace, GenericIndex);
-                case SignatureType.GenericEntityIdentifier: return GetGenericTypeOfType<EntityIdentifierGenericType>(eSpace, GenericIndex);
-                case SignatureType.GenericTextEntityIdentifier: return GetGenericTypeOfType<TextEntityIdentifierGenericType>(eSpace, GenericIndex);
+                case SignatureType.Generic: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.GenericType>(eSpace, GenericIndex);
+                case SignatureType.GenericRecord: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.RecordGenericType>(eSpace, GenericIndex);
+                case SignatureType.GenericRecordList: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.RecordListGenericType>(eSpace, GenericIndex);
+                case SignatureType.GenericLongIntegerIdentifier: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.LongIntegerEntityIdentifierGenericType>(eSpace, GenericIndex);
+                case SignatureType.GenericEntityIdentifier: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.EntityIdentifierGenericType>(eSpace, GenericIndex);
+                case SignatureType.GenericTextEntityIdentifier: return GetGenericTypeOfType<global::ServiceStudio.Model.GenericTypes.TextEntityIdentifierGenericType>(eSpace, GenericIndex);
                 // Reached only by a SignatureType value with no case above, such as a newly added
                 // member or an out-of-range cast integer.
                 default:
@@ -223,7 +223,7 @@ namespace ServiceStudio.Model.Signatures
         /// </summary>
         /// <param name="eSpace"></param>
         /// <returns></returns>
-        public static TypeResolver GetDefaultTypeResolver(ESpace eSpace)
+        public static global::ServiceStudio.WebReferences.TypeResolver GetDefaultTypeResolver(ESpace eSpace)
         {
             // The returned delegate captures eSpace, so every signature it resolves is resolved
             // against that same eSpace.
@@ -233,7 +233,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a given typeSignature using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(ConstantTypeSignature typeSignature, TypeResolver resolver)
+        public static AbstractType Resolve(ConstantTypeSignature typeSignature, global::ServiceStudio.WebReferences.TypeResolver resolver)
         {
             return resolver(typeSignature);
         }
@@ -241,7 +241,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a basicType using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(TypeKind basicType, TypeResolver resolver)
+        public static AbstractType Resolve(TypeKind basicType, global::ServiceStudio.WebReferences.TypeResolver resolver)
         {
             // Goes through the TypeKind constructor, so it builds a BasicType signature with
             // GenericIndex 0.
@@ -251,7 +251,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a non-generic typeSignature using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(SignatureType type, TypeResolver resolver)
+        public static AbstractType Resolve(SignatureType type, global::ServiceStudio.WebReferences.TypeResolver resolver)
         {
             // GenericIndex is fixed at 0 here, so for Generic* types this overload always looks up
             // index 0.

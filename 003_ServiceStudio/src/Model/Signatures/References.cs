@@ -1,5 +1,5 @@
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -55,7 +55,7 @@ namespace ServiceStudio.Model.Signatures
             // The name is set only on creation, so a name the developer gave an existing User
             // entity is kept.
             if (referenceUserEntity != null && isNew) referenceUserEntity.SetName("User");
-            referenceUserEntity?.IsMultitenant = BooleanWithInheritance.ON;
+            referenceUserEntity?.IsMultitenant = BooleanWithInheritance.Yes;
             referenceUserEntity?.OriginalName = "User";
             referenceUserEntity?.OriginalKey = FixedKeys.User;
             referenceUserEntity?.Description = "End-user of the applications. Shared between eSpaces with the same user provider (defined in Service Studio).";
@@ -381,7 +381,7 @@ namespace ServiceStudio.Model.Signatures
             // The identifier is Text and not auto-numbered, unlike the Integer auto-number Id of
             // User.
             referenceRuntimeKindEntityAttr?.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
-            referenceRuntimeKindEntityAttr?.IsAutoNumber = AutoNumber.OFF;
+            referenceRuntimeKindEntityAttr?.IsAutoNumber = AutoNumber.Off;
             referenceRuntimeKindEntityAttr?.Label = "Id";
             if (!referenceRuntimeKindEntity.Hidden)
                 referenceRuntimeKindEntityAttr?.OriginalKey = FixedKeys.RuntimeKind_Id;

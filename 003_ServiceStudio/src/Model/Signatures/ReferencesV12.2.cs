@@ -210,7 +210,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // Log Message Message
-            ReferenceGenericInputParameter logMessageParameter = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.LogMessage_Message);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter logMessageParameter = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.LogMessage_Message);
             if (logMessageParameter != null)
             {
                 logMessageParameter.SetName("Message");
@@ -218,7 +218,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // Log Message ModuleName
-            logMessageParameter = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.LogMessage_ModuleName);
+            logMessageParameter = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.LogMessage_ModuleName);
             if (logMessageParameter != null)
             {
                 logMessageParameter.SetName("ModuleName");
@@ -243,7 +243,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append List
-            ReferenceGenericInputParameter listAppendList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppend_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAppendList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppend_RecordList);
             if (listAppendList != null)
             {
                 listAppendList.SetName("List");
@@ -251,7 +251,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append Element
-            ReferenceGenericInputParameter listAppendElement = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppend_Record);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAppendElement = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppend_Record);
             if (listAppendElement != null)
             {
                 listAppendElement.SetName("Element");
@@ -267,7 +267,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append All List
-            ReferenceGenericInputParameter listAppendAllList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppendAll_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAppendAllList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppendAll_RecordList);
             if (listAppendAllList != null)
             {
                 listAppendAllList.SetName("List");
@@ -277,7 +277,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append All Record List
-            ReferenceGenericInputParameter listAppendAllRecordList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppendAll_RecordsToAppend);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAppendAllRecordList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAppendAll_RecordsToAppend);
             // The parameter keyed RecordsToAppend is renamed SourceList, so the key and the
             // displayed name no longer match.
             if (listAppendAllRecordList != null)
@@ -295,7 +295,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Clear List
-            ReferenceGenericInputParameter listClearList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListClear_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listClearList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListClear_RecordList);
             if (listClearList != null)
             {
                 listClearList.SetName("List");
@@ -311,7 +311,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Source List
-            ReferenceGenericInputParameter listFilterSourceList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_SourceList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listFilterSourceList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_SourceList);
             if (listFilterSourceList != null)
             {
                 listFilterSourceList.SetName("SourceList");
@@ -319,7 +319,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Condition
-            ReferenceGenericInputParameter listFilterCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listFilterCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_Condition);
             if (listFilterCondition != null)
             {
                 listFilterCondition.SetName("Condition");
@@ -327,7 +327,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Filtered List
-            ReferenceGenericOutputParameter listFilterList = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_FilteredList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter listFilterList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListFilter_FilteredList);
             if (listFilterList != null)
             {
                 listFilterList.SetName("FilteredList");
@@ -343,7 +343,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort List
-            ReferenceGenericInputParameter listSortList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listSortList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_List);
             if (listSortList != null)
             {
                 listSortList.SetName("List");
@@ -351,7 +351,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort By
-            ReferenceGenericInputParameter listSortBy = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_By);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listSortBy = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_By);
             if (listSortBy != null)
             {
                 listSortBy.SetName("By");
@@ -359,7 +359,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort Attribute
-            ReferenceGenericInputParameter listSortAttribute = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_Ascending);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listSortAttribute = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListSort_Ascending);
             // The variable listSortAttribute holds the Ascending parameter. Its description states
             // that the default is ascending (True).
             if (listSortAttribute != null)
@@ -377,7 +377,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All List
-            ReferenceGenericInputParameter listAllListRecord = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAllListRecord = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_List);
             if (listAllListRecord != null)
             {
                 listAllListRecord.SetName("List");
@@ -385,7 +385,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All Condition
-            ReferenceGenericInputParameter listAllCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAllCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_Condition);
             if (listAllCondition != null)
             {
                 listAllCondition.SetName("Condition");
@@ -393,7 +393,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All Result
-            ReferenceGenericOutputParameter listAllResult = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_Result);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter listAllResult = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAll_Result);
             if (listAllResult != null)
             {
                 listAllResult.SetName("Result");
@@ -409,7 +409,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any List
-            ReferenceGenericInputParameter listAnyListRecord = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAnyListRecord = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_List);
             if (listAnyListRecord != null)
             {
                 listAnyListRecord.SetName("List");
@@ -417,7 +417,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any Condition
-            ReferenceGenericInputParameter listAnyCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listAnyCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_Condition);
             if (listAnyCondition != null)
             {
                 listAnyCondition.SetName("Condition");
@@ -425,7 +425,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any Result
-            ReferenceGenericOutputParameter listAnyResult = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_Result);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter listAnyResult = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListAny_Result);
             if (listAnyResult != null)
             {
                 listAnyResult.SetName("Result");
@@ -444,7 +444,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of List
-            ReferenceGenericInputParameter listIndexOfList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listIndexOfList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_List);
             if (listIndexOfList != null)
             {
                 listIndexOfList.SetName("List");
@@ -452,7 +452,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of Condition
-            ReferenceGenericInputParameter listIndexOfCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listIndexOfCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_Condition);
             if (listIndexOfCondition != null)
             {
                 listIndexOfCondition.SetName("Condition");
@@ -460,7 +460,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of Position
-            ReferenceGenericOutputParameter listIndexOfPosition = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter listIndexOfPosition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListIndexOf_Position);
             if (listIndexOfPosition != null)
             {
                 listIndexOfPosition.SetName("Position");
@@ -477,7 +477,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Duplicate Source List
-            ReferenceGenericInputParameter listDuplicateSourceList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListDuplicate_SourceList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listDuplicateSourceList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListDuplicate_SourceList);
             if (listDuplicateSourceList != null)
             {
                 listDuplicateSourceList.SetName("SourceList");
@@ -485,7 +485,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Duplicate Duplicated List
-            ReferenceGenericOutputParameter listDuplicateDuplicatedList = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListDuplicate_DuplicatedList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter listDuplicateDuplicatedList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListDuplicate_DuplicatedList);
             if (listDuplicateDuplicatedList != null)
             {
                 listDuplicateDuplicatedList.SetName("DuplicatedList");
@@ -501,7 +501,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert List 
-            ReferenceGenericInputParameter listInsertList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listInsertList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_RecordList);
             if (listInsertList != null)
             {
                 listInsertList.SetName("List");
@@ -509,7 +509,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert Element 
-            ReferenceGenericInputParameter listInsertElement = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_Record);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listInsertElement = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_Record);
             if (listInsertElement != null)
             {
                 listInsertElement.SetName("Element");
@@ -517,7 +517,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert Position 
-            ReferenceGenericInputParameter listInsertPosition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listInsertPosition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListInsert_Position);
             if (listInsertPosition != null)
             {
                 listInsertPosition.SetName("Position");
@@ -533,7 +533,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Remove List 
-            ReferenceGenericInputParameter listRemoveList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListRemove_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listRemoveList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListRemove_RecordList);
             if (listRemoveList != null)
             {
                 listRemoveList.SetName("List");
@@ -541,7 +541,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Remove Position
-            ReferenceGenericInputParameter listRemovePosition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListRemove_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter listRemovePosition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ListRemove_Position);
             if (listRemovePosition != null)
             {
                 listRemovePosition.SetName("Position");
@@ -557,7 +557,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // Set Current Locale Locale
-            ReferenceGenericInputParameter setCurrentLocaleLocale = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.SetCurrentLocale_Locale);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter setCurrentLocaleLocale = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.SetCurrentLocale_Locale);
             if (setCurrentLocaleLocale != null)
             {
                 // Only the name of the Locale parameter is set. Its description is left as it was.
@@ -579,7 +579,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append List
-            ReferenceGenericInputParameter ClientListAppendList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppend_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAppendList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppend_RecordList);
             if (ClientListAppendList != null)
             {
                 ClientListAppendList.SetName("List");
@@ -587,7 +587,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append Element
-            ReferenceGenericInputParameter ClientListAppendElement = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppend_Record);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAppendElement = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppend_Record);
             if (ClientListAppendElement != null)
             {
                 ClientListAppendElement.SetName("Element");
@@ -603,7 +603,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append All List
-            ReferenceGenericInputParameter clientListAppendAllList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppendAll_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter clientListAppendAllList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppendAll_RecordList);
             if (clientListAppendAllList != null)
             {
                 clientListAppendAllList.SetName("List");
@@ -613,7 +613,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Append All Record List
-            ReferenceGenericInputParameter clientListAppendAllRecordList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppendAll_RecordsToAppend);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter clientListAppendAllRecordList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAppendAll_RecordsToAppend);
             if (clientListAppendAllRecordList != null)
             {
                 clientListAppendAllRecordList.SetName("SourceList");
@@ -629,7 +629,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Source List
-            ReferenceGenericInputParameter ClientListFilterSourceList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_SourceList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListFilterSourceList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_SourceList);
             if (ClientListFilterSourceList != null)
             {
                 ClientListFilterSourceList.SetName("SourceList");
@@ -637,7 +637,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Condition
-            ReferenceGenericInputParameter ClientListFilterCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListFilterCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_Condition);
             if (ClientListFilterCondition != null)
             {
                 ClientListFilterCondition.SetName("Condition");
@@ -645,7 +645,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Filter Filtered List
-            ReferenceGenericOutputParameter ClientListFilterList = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_FilteredList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter ClientListFilterList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListFilter_FilteredList);
             if (ClientListFilterList != null)
             {
                 ClientListFilterList.SetName("FilteredList");
@@ -661,7 +661,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort List
-            ReferenceGenericInputParameter ClientListSortList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListSortList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_List);
             if (ClientListSortList != null)
             {
                 ClientListSortList.SetName("List");
@@ -669,7 +669,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort By
-            ReferenceGenericInputParameter ClientListSortBy = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_By);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListSortBy = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_By);
             if (ClientListSortBy != null)
             {
                 ClientListSortBy.SetName("By");
@@ -677,7 +677,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Sort Attribute
-            ReferenceGenericInputParameter ClientListSortAttribute = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_Ascending);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListSortAttribute = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListSort_Ascending);
             if (ClientListSortAttribute != null)
             {
                 ClientListSortAttribute.SetName("Ascending");
@@ -693,7 +693,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All List
-            ReferenceGenericInputParameter ClientListAllList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAllList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_List);
             if (ClientListAllList != null)
             {
                 ClientListAllList.SetName("List");
@@ -701,7 +701,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All Condition
-            ReferenceGenericInputParameter ClientListAllCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAllCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_Condition);
             if (ClientListAllCondition != null)
             {
                 ClientListAllCondition.SetName("Condition");
@@ -709,7 +709,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List All Result
-            ReferenceGenericOutputParameter ClientListAllResult = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_Result);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter ClientListAllResult = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAll_Result);
             if (ClientListAllResult != null)
             {
                 ClientListAllResult.SetName("Result");
@@ -725,7 +725,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any List
-            ReferenceGenericInputParameter ClientListAnyList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAnyList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_List);
             if (ClientListAnyList != null)
             {
                 ClientListAnyList.SetName("List");
@@ -733,7 +733,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any Condition
-            ReferenceGenericInputParameter ClientListAnyCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListAnyCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_Condition);
             if (ClientListAnyCondition != null)
             {
                 ClientListAnyCondition.SetName("Condition");
@@ -741,7 +741,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Any Result
-            ReferenceGenericOutputParameter ClientListAnyResult = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_Result);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter ClientListAnyResult = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListAny_Result);
             if (ClientListAnyResult != null)
             {
                 ClientListAnyResult.SetName("Result");
@@ -757,7 +757,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of List
-            ReferenceGenericInputParameter ClientListIndexOfList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_List);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListIndexOfList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_List);
             if (ClientListIndexOfList != null)
             {
                 ClientListIndexOfList.SetName("List");
@@ -765,7 +765,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of Condition
-            ReferenceGenericInputParameter ClientListIndexOfCondition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_Condition);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListIndexOfCondition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_Condition);
             if (ClientListIndexOfCondition != null)
             {
                 ClientListIndexOfCondition.SetName("Condition");
@@ -773,7 +773,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Index Of Position
-            ReferenceGenericOutputParameter ClientListIndexOf = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter ClientListIndexOf = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListIndexOf_Position);
             if (ClientListIndexOf != null)
             {
                 ClientListIndexOf.SetName("Position");
@@ -789,7 +789,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Clear List
-            ReferenceGenericInputParameter ClientListClearList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListClear_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListClearList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListClear_RecordList);
             if (ClientListClearList != null)
             {
                 ClientListClearList.SetName("List");
@@ -805,7 +805,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Duplicate Source List
-            ReferenceGenericInputParameter ClientListDuplicateSourceList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListDuplicate_SourceList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListDuplicateSourceList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListDuplicate_SourceList);
             if (ClientListDuplicateSourceList != null)
             {
                 ClientListDuplicateSourceList.SetName("SourceList");
@@ -813,7 +813,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Duplicate Duplicated List
-            ReferenceGenericOutputParameter ClientListDuplicateDuplicatedList = reference.GetAllChildrenOfType<ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListDuplicate_DuplicatedList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter ClientListDuplicateDuplicatedList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericOutputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListDuplicate_DuplicatedList);
             if (ClientListDuplicateDuplicatedList != null)
             {
                 ClientListDuplicateDuplicatedList.SetName("DuplicatedList");
@@ -829,7 +829,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert List 
-            ReferenceGenericInputParameter ClientListInsertList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListInsertList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_RecordList);
             if (ClientListInsertList != null)
             {
                 ClientListInsertList.SetName("List");
@@ -837,7 +837,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert Element 
-            ReferenceGenericInputParameter ClientListInsertElement = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_Record);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListInsertElement = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_Record);
             if (ClientListInsertElement != null)
             {
                 ClientListInsertElement.SetName("Element");
@@ -845,7 +845,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Insert Position 
-            ReferenceGenericInputParameter ClientListInsertPosition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListInsertPosition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListInsert_Position);
             if (ClientListInsertPosition != null)
             {
                 ClientListInsertPosition.SetName("Position");
@@ -861,7 +861,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Remove List 
-            ReferenceGenericInputParameter ClientListRemoveList = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListRemove_RecordList);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListRemoveList = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListRemove_RecordList);
             if (ClientListRemoveList != null)
             {
                 ClientListRemoveList.SetName("List");
@@ -869,7 +869,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // List Remove Position
-            ReferenceGenericInputParameter ClientListRemovePosition = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListRemove_Position);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientListRemovePosition = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_ListRemove_Position);
             if (ClientListRemovePosition != null)
             {
                 ClientListRemovePosition.SetName("Position");
@@ -886,7 +886,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // Log Message Message
-            ReferenceGenericInputParameter ClientLogMessageMessage = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_LogMessage_Message);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientLogMessageMessage = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_LogMessage_Message);
             if (ClientLogMessageMessage != null)
             {
                 ClientLogMessageMessage.SetName("Message");
@@ -894,7 +894,7 @@ namespace ServiceStudio.Model.Signatures
             }
 
             // Log Message ModuleName
-            ReferenceGenericInputParameter ClientLogMessageModuleName = reference.GetAllChildrenOfType<ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_LogMessage_ModuleName);
+            global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter ClientLogMessageModuleName = reference.GetAllChildrenOfType<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>().FirstOrDefault(o => o.OriginalKey == BridaNia.Model.Implementation.FixedKeys.ClientSide_LogMessage_ModuleName);
             if (ClientLogMessageModuleName != null)
             {
                 ClientLogMessageModuleName.SetName("ModuleName");

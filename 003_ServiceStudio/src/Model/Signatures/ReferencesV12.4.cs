@@ -1,7 +1,5 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using Variables = BridaNia.Model.Operation.Variable;
-using Exceptions = BridaNia.Model.Operation.Expression.ExceptionRef;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 

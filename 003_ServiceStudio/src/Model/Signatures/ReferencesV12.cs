@@ -61,7 +61,7 @@ namespace ServiceStudio.Model.Signatures
             if (referenceEntity != null && isEntityNewlyCreated)
                 referenceEntity.SetName("User");
             if (referenceEntity != null)
-                referenceEntity.IsMultitenant = BooleanWithInheritance.True;
+                referenceEntity.IsMultitenant = BooleanWithInheritance.Yes;
             if (referenceEntity != null)
                 referenceEntity.OriginalName = "User";
             if (referenceEntity != null)

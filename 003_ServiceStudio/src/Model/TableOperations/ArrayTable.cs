@@ -269,8 +269,8 @@ namespace ServiceStudio.Model.TableOperations
 
         private void CheckBounds(int rowNum, int columnNum)
         {
-            DebugExtensions.MustBeTrue(rowNum >= 0 && rowNum < rowCount);
-            DebugExtensions.MustBeTrue(columnNum >= 0 && columnNum < columnCount);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(rowNum >= 0 && rowNum < rowCount);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(columnNum >= 0 && columnNum < columnCount);
         }
     }
 }

@@ -81,8 +81,8 @@ namespace ServiceStudio.Model.TableOperations
             this.layout = layout;
 
             // Only blocks starting at column 0 and covering all columns are valid here.
-            DebugExtensions.MustBeEqualTo(block.Start.Column, 0);
-            DebugExtensions.MustBeEqualTo(block.ColumnSpan, layout.Columns);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeEqualTo(block.Start.Column, 0);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeEqualTo(block.ColumnSpan, layout.Columns);
 
             this.RowStart = block.Start.Row;
             this.RowSpan  = block.RowSpan;
@@ -110,7 +110,7 @@ namespace ServiceStudio.Model.TableOperations
         /// </summary>
         public static HorizontalTableBlock? FromSelection(ServiceStudio.Model.TableOperations.LayoutGridView.TableLayoutView layout, System.Collections.Generic.IEnumerable<ServiceStudio.Model.TableOperations.LayoutGridView.TableLayoutView.Cell> selection)
         {
-            DebugExtensions.MustNotBeEmpty(selection);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeEmpty(selection);
 
             int rowStart = selection.Min(cell => cell.LayoutBlock.Start.Row);
             int rowEnd = selection.Max(cell => cell.LayoutBlock.End.Row);

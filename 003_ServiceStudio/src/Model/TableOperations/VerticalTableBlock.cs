@@ -1,8 +1,8 @@
 using static global::ServiceStudio.Model.WebWidgets;
 using System.Collections.Generic;
 using System.Linq;
-using WebWidgets;
 using ServiceStudio.Model.TableOperations.LayoutGridView;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.TableOperations
 {

@@ -29,6 +29,11 @@ public static partial class TestFlows
 {
     public abstract partial class AbstractTestFlow : AbstractStandaloneActionFlow, ServiceStudio.Model.Interfaces.IObjectWithDescription
     {
+        private string _description;
+        private IEnumerable<PropertyDescriptor> properties;
+        private List<IPropertyDescriptor> specificProperties;
+        private List<IPropertyDescriptor> inheritedProperties;
+        private List<IPropertyDescriptor> propertyCollection;
 
         /// <summary>
         /// Gets the InternalKind of this object. Used for cases where the type cannot be determined at compile time.
@@ -86,7 +91,7 @@ public static partial class TestFlows
         /// PropertyDescriptor object to Description property
         /// </summary>
         public static readonly DescriptionPropertyDescriptor<ServiceStudio.Model.TestFlows.AbstractTestFlow> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ServiceStudio.Model.TestFlows.AbstractTestFlow>(
-            new PropertyDescriptors.PropertyDescriptorInfo(ServiceStudio.Model.PropertyTypeExtensions.GetPropertyType(ServiceStudio.Model.TestFlows.AbstractTestFlow.DescriptionPropertyMetadata), // Property Type
+            new PropertyDescriptors.PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyTypeExtensions.GetPropertyType(ServiceStudio.Model.TestFlows.AbstractTestFlow.DescriptionPropertyMetadata), // Property Type
                        "Description", // Name
                        "Description", // Friendly Name
                        null, // Category

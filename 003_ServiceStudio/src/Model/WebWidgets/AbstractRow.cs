@@ -15,7 +15,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using KeyCategory = BridaNia.ObjectKeys.KeyCategory;
 using ServiceStudio.Model.HtmlModel;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 

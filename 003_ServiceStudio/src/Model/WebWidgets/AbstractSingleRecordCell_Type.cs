@@ -30,6 +30,10 @@ public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, WidgetInterfaces.IAbstractSingleRecordCell
 	{
+		private IEnumerable<PropertyDescriptor> properties;
+		private static List specificProperties;
+		private static List inheritedProperties;
+		private static List propertyCollection;
 		/// <summary>
 		/// Records an undoable change and raises the update event only when the value actually
 		/// differs; setting the same type is a no-op.
@@ -75,7 +79,7 @@ public static partial class WebWidgets
 
 		#region Properties
 
-		public override IEnumerable<PropertyDescriptor> Properties
+		public override global::System.Collections.Generic.IEnumerable<PropertyDescriptor> Properties
 		{
 			get
 			{

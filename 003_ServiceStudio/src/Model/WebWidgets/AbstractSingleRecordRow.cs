@@ -43,13 +43,13 @@ public static partial class WebWidgets
 			return ModelFactory.Create<T>(this, null, name, managedBy);
 		}
 
-		IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
+		global::System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
 		{
 			get
 			{
 				// A row without text resources yields an empty sequence instead of null.
-				IEnumerable<BridaNia.Model.ITextResource> resources = TextResources?.Resources;
-				return resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
+				global::System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> resources = TextResources?.Resources;
+				return resources ?? global::System.Linq.Enumerable.Empty<BridaNia.Model.ITextResource>();
 			}
 		}
 

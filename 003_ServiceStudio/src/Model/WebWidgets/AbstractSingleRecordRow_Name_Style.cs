@@ -26,6 +26,8 @@ public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordRow : AbstractRow, WidgetInterfaces.IAbstractSingleRecordRow
 	{
+		private string _name;
+		private IEnumerable<PropertyDescriptor> properties;
 		private void SetName(string value, SetReason reason)
 		{
 			// Normalized first, so the equality check below compares cleaned values.
@@ -105,7 +107,7 @@ public static partial class WebWidgets
 	        set { SetStyle(value, SetReason.PropertyChanged); }
 	    }
 
-	    public override IEnumerable<PropertyDescriptor> Properties
+	    public override global::System.Collections.Generic.IEnumerable<PropertyDescriptor> Properties
 		{
 			get
 			{

@@ -14,6 +14,7 @@ namespace ServiceStudio.SQLExpressions.SQLElements
 {
     public abstract partial class SQLExpressionElement : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable
     {
+        public abstract global::ServiceStudio.Model.AbstractObject GetObjectReference();
         public delegate SQLExpressionElement SQLExpressionElementConstructor(AbstractSQLExpression sql);
 
         public delegate SQLExpressionElement SQLExpressionElementUndoConstructor(IUndoDeserializer reader, AbstractSQLExpression sql);
@@ -34,6 +35,8 @@ namespace ServiceStudio.SQLExpressions.SQLElements
         public AbstractSQLExpression OwnerSQLExpression => owner;
         public abstract ElementKinds Kind { get; }
         
+        private AbstractSQLExpression owner;
+
         internal SQLExpressionElement(AbstractSQLExpression owner)
         {
             this.owner = owner;

@@ -3,7 +3,6 @@ using System.Linq;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
-using BridaNia.ObjectModel;
 using ServiceStudio.Properties;
 using BridaNia.Internal.Db;
 using ServiceStudio.Expressions;
@@ -11,7 +10,6 @@ using BridaNia.Model.Plugins;
 using Loader = ServiceStudio.Serialization.IXmlDeserializer;
 using Saver = ServiceStudio.Serialization.IXmlSerializer;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation.Expressions;
 
 namespace ServiceStudio.SQLExpressions.SQLElements {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo.Serialization;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Undo.ObjectLookups
 {

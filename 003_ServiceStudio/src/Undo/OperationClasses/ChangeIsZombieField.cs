@@ -1,6 +1,5 @@
 #nullable disable
 using BridaNia.Model.Plugins;
-using ServiceStudio.Controller;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 

@@ -3,6 +3,7 @@ using System;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Undo.OperationClasses
 {
@@ -20,7 +21,7 @@ namespace ServiceStudio.Undo.OperationClasses
             cacheType.MustNotBeEqualTo(Operations.CacheType.Hash);
             cacheType.MustNotBeEqualTo(Operations.CacheType.Signature);
             cacheType.MustNotBeEqualTo(Operations.CacheType.NeedsSignature);
-            DebugExtensions.MustBeTrue(cacheType != Operations.CacheType.SaveCache || dependency != null);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(cacheType != Operations.CacheType.SaveCache || dependency != null);
 
             this.obj = ValueHolderFactory<ObjectType>.Create(obj);
             this.setValueFunc = setValueFunc;

@@ -3,6 +3,7 @@ using System;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Undo.OperationClasses
 {

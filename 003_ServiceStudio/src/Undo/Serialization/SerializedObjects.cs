@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Linq.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Undo.ObjectLookups;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Undo.Serialization
 {

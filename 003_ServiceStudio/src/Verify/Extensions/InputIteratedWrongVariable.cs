@@ -5,7 +5,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Resources;
 
 namespace ServiceStudio.Verify.Extensions
 {

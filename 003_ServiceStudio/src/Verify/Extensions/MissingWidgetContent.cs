@@ -1,7 +1,6 @@
 using System.Linq;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Resources;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Verify.Extensions

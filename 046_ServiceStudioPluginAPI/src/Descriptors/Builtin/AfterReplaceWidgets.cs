@@ -13,6 +13,13 @@ namespace ServiceStudio.PluginAPI.Descriptors.Builtin
         /// </summary>
         None,
         Text,
-        Label
+        Label,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        OnlyNaturalChildren = 3,
+        ListAndRecord = 4,
+        ShowAfterData = 5,
+        Custom = 6,
+        All = 7,
+        ThisWidget = 8,
     }
 }

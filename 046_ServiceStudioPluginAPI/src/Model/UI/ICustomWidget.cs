@@ -20,7 +20,7 @@ namespace ServiceStudio.PluginAPI.Model.UI
 
         void SetVisible(bool value);
 
-        string MarginTop { get; }
+        string MarginTop { get; set; }
 
         void AddExtendedProperty(string name, string value);
 

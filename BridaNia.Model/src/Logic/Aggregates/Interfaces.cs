@@ -30,6 +30,7 @@ namespace BridaNia.Model.Logic.Aggregates {
     public partial interface IAggregate : IFlowNode {
         IDatabaseAggregate AsDatabaseAggregate { get; }
         IFullAggregate AsFullAggregate { get; }
+        int? CacheInMinutes { get; set; }
         new T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         new void CreateOrUpdateTranslation(Culture culture, string id, string value);
         string Description { get; set; }
@@ -43,17 +44,18 @@ namespace BridaNia.Model.Logic.Aggregates {
         IExpression StartIndex { get; }
         new IEnumerable<ITextResource> TextResources { get; }
         new IEnumerable<string> TextResourcesIds { get; }
+        int? Timeout { get; set; }
         ITypeSignature Type { get; }
     }
 
     public partial interface IAggregateAttribute : IObject {
-        AggregationType AggregationType { get; }
+        AggregationType AggregationType { get; set; }
         IExpression Attribute { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         ITypeSignature DataType { get; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetAttribute(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -65,7 +67,7 @@ namespace BridaNia.Model.Logic.Aggregates {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         ITypeSignature DataType { get; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         void SetValue(string value);
         IEnumerable<ITextResource> TextResources { get; }
@@ -103,11 +105,11 @@ namespace BridaNia.Model.Logic.Aggregates {
         IExpression Attribute { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        bool IsDynamic { get; }
+        bool IsDynamic { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetAttribute(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
-        Sort SortDirection { get; }
+        Sort SortDirection { get; set; }
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
     }

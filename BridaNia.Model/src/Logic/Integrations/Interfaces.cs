@@ -33,6 +33,25 @@ namespace BridaNia.Model.Logic.Integrations {
     }
 
     public partial interface IConsumedAction : IObject {
+        int? CacheInMinutes { get; set; }
+        IExtendedProperty CreateExtendedProperty();
+        BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
+        T CreateMetadata<T>(string name, string managedBy);
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
+        string CreatedBy { get; set; }
+        string Description { get; set; }
+        ISequence<IExtendedProperty> ExtendedProperties { get; }
+        ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        ISequence<IMetadata> Metadata { get; }
+        ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
     }
 
     public partial interface IExposedAction : IObject, BridaNia.Model.Logic.IAction {

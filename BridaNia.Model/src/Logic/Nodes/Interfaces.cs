@@ -33,15 +33,15 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IAggregateNode : IObject {
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IAjaxRefreshNode : IActionNode {
-        AjaxRefreshAnimationEffectType AnimationEffect { get; }
+        AjaxRefreshAnimationEffectType AnimationEffect { get; set; }
         IExpression RowNumber { get; }
         void SetRowNumber(string value);
-        IActionNode Target { get; }
-        IObject WidgetOrWebBlock { get; }
+        IActionNode Target { get; set; }
+        IObject WidgetOrWebBlock { get; set; }
     }
 
     public partial interface IAssignNode : IActionNode {
@@ -58,11 +58,11 @@ namespace BridaNia.Model.Logic.Nodes {
         IExpression FileContent { get; }
         IExpression FileName { get; }
         IExpression MimeType { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetFileContent(string value);
         void SetFileName(string value);
         void SetMimeType(string value);
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface ICommentConnector : IConnector {
@@ -72,30 +72,30 @@ namespace BridaNia.Model.Logic.Nodes {
     public partial interface ICommentNode : IObject {
         IEnumerable<BridaNia.Model.Logic.Nodes.ICommentConnector> Connectors { get; }
         BridaNia.Model.Logic.Nodes.ICommentConnector CreateConnector(IActionNode target);
-        string CreatedBy { get; }
-        bool IsReminder { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        bool IsReminder { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         string Text { get; set; }
     }
 
     public partial interface IDecisionOutcomeNode : IObject, IActionNode {
-        IConnector Connector { get; }
+        IConnector Connector { get; set; }
     }
 
     public partial interface IDestinationNode : IActionNode {
         IEnumerable<IArgument> Arguments { get; }
-        IObjectSignature Destination { get; }
-        TransitionTypeWithInheritance Transition { get; }
+        IObjectSignature Destination { get; set; }
+        TransitionTypeWithInheritance Transition { get; set; }
     }
 
     public partial interface IDownloadNode : IObject, IActionNode {
         IExpression FileContent { get; }
         IExpression FileName { get; }
         IExpression MimeType { get; }
-        bool SaveToDisk { get; }
+        bool SaveToDisk { get; set; }
         void SetFileContent(string value);
         void SetFileName(string value);
         void SetMimeType(string value);
@@ -105,22 +105,22 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IExcelToRecordListNode : IObject {
-        IListType DataType { get; }
-        string Description { get; }
+        IListType DataType { get; set; }
+        string Description { get; set; }
         IExpression FileContent { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetFileContent(string value);
         void SetSheetName(string value);
         IExpression SheetName { get; }
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IExceptionHandlerNode : IObject, IActionNode {
-        bool AbortTransaction { get; }
-        IException Exception { get; }
-        bool LogError { get; }
-        string Name { get; }
-        IActionNode Target { get; }
+        bool AbortTransaction { get; set; }
+        IException Exception { get; set; }
+        bool LogError { get; set; }
+        string Name { get; set; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IExecuteClientActionNode : IObject, IActionNode {
@@ -131,11 +131,12 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IExecuteServerActionNode : IObject {
-        IActionSignature Action { get; }
-        ExecuteActionAnimationEffectType AnimationEffect { get; }
+        IActionSignature Action { get; set; }
+        ExecuteActionAnimationEffectType AnimationEffect { get; set; }
         IEnumerable<IArgument> Arguments { get; }
-        string Name { get; }
-        IActionNode Target { get; }
+        string Name { get; set; }
+        int? ServerRequestTimeout { get; set; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IForEachNode : IObject, IActionNode {
@@ -152,20 +153,20 @@ namespace BridaNia.Model.Logic.Nodes {
 
     public partial interface IIfNode : IActionNode {
         IExpression Condition { get; }
-        IActionNode FalseTarget { get; }
-        string Label { get; }
+        IActionNode FalseTarget { get; set; }
+        string Label { get; set; }
         void SetCondition(string value);
-        IActionNode TrueTarget { get; }
+        IActionNode TrueTarget { get; set; }
     }
 
     public partial interface IJSONDeserializeNode : IObject, IActionNode {
-        ITypeSignature DataType { get; }
-        JSONDateFormat DateFormat { get; }
-        string Description { get; }
+        ITypeSignature DataType { get; set; }
+        JSONDateFormat DateFormat { get; set; }
+        string Description { get; set; }
         IExpression JSONString { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetJSONString(string value);
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IJSONSerializeNode : IObject, IActionNode {
@@ -182,18 +183,18 @@ namespace BridaNia.Model.Logic.Nodes {
         IEnumerable<IArgument> Arguments { get; }
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
-        string CreatedBy { get; }
-        string Description { get; }
+        string CreatedBy { get; set; }
+        string Description { get; set; }
         ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
         bool IsAsynchronous { get; }
-        string JavaScript { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
-        string Name { get; }
+        string JavaScript { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        string Name { get; set; }
         ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface IMessageNode : IObject, IActionNode {
@@ -205,7 +206,7 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IRaiseExceptionNode : IObject, IActionNode {
-        IException Exception { get; }
+        IException Exception { get; set; }
         IExpression ExceptionMessage { get; }
         void SetExceptionMessage(string value);
     }
@@ -213,7 +214,7 @@ namespace BridaNia.Model.Logic.Nodes {
     public partial interface IRecordListToExcelNode : IObject, IActionNode {
         void AddAttributeSelection(string attribute);
         IEnumerable<string> AttributeSelection { get; }
-        string Description { get; }
+        string Description { get; set; }
         string Name { get; set; }
         IExpression RecordList { get; }
         void RemoveAttributeSelection(string attribute);
@@ -223,50 +224,65 @@ namespace BridaNia.Model.Logic.Nodes {
 
     public partial interface IRefreshDataNode : IActionNode {
         IEnumerable<IArgument> Arguments { get; }
-        IObject DataSource { get; }
+        IObject DataSource { get; set; }
         IExpression MaxRecords { get; }
         void SetMaxRecords(string value);
         void SetStartIndex(string value);
         IExpression StartIndex { get; }
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface ISQLNode : IObject, IActionNode {
         IEnumerable<IArgument> Arguments { get; }
+        int? CacheInMinutes { get; set; }
         ISQLInputParameter CreateInputParameter(string name = null, IKey key = null);
         ISQLOutput CreateOutput(IRecordTypeSignature entityOrStructure, string name = null);
-        string CreatedBy { get; }
-        string Description { get; }
+        string CreatedBy { get; set; }
+        string Description { get; set; }
         ISequence<ISQLInputParameter> InputParameters { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         IExpression MaxRecords { get; }
-        string Name { get; }
+        string Name { get; set; }
         ISequence<ISQLOutput> Outputs { get; }
         void SetMaxRecords(string value);
-        string Statement { get; }
+        string Statement { get; set; }
         IActionNode Target { get; set; }
+        int? Timeout { get; set; }
         IListType Type { get; }
     }
 
     public partial interface ISQLOutput : IObject {
+        T CreateMetadata<T>(string name, string managedBy);
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        string CreatedBy { get; set; }
+        IRecordTypeSignature EntityOrStructure { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        ISequence<IMetadata> Metadata { get; }
+        string Name { get; set; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
     }
 
     public partial interface ISendEmailNode : IObject, IActionNode {
         IEnumerable<IArgument> Arguments { get; }
         IExpression Bcc { get; }
         IExpression Cc { get; }
-        IWebEmail Email { get; }
+        IWebEmail Email { get; set; }
         IExpression From { get; }
-        bool LogContent { get; }
-        string Name { get; }
+        bool LogContent { get; set; }
+        string Name { get; set; }
         void SetBcc(string value);
         void SetCc(string value);
         void SetFrom(string value);
         void SetTo(string value);
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
         IExpression To { get; }
     }
 
@@ -275,7 +291,7 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface ISwitchCondition : IActionConnector {
-        string Label { get; }
+        string Label { get; set; }
         void SetValue(string value);
         IExpression Value { get; }
     }
@@ -283,15 +299,15 @@ namespace BridaNia.Model.Logic.Nodes {
     public partial interface ISwitchNode : IObject, IActionNode {
         ISequence<ISwitchCondition> Conditions { get; }
         ISwitchCondition CreateCondition();
-        string Label { get; }
-        IActionNode OtherwiseTarget { get; }
+        string Label { get; set; }
+        IActionNode OtherwiseTarget { get; set; }
     }
 
     public partial interface ITriggerNode : IObject, IActionNode {
         IEnumerable<IArgument> Arguments { get; }
-        string Description { get; }
-        IBlockEvent Event { get; }
-        string Name { get; }
-        IActionNode Target { get; }
+        string Description { get; set; }
+        IBlockEvent Event { get; set; }
+        string Name { get; set; }
+        IActionNode Target { get; set; }
     }
 }

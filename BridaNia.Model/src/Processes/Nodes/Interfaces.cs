@@ -31,8 +31,10 @@ namespace BridaNia.Model.Processes.Nodes {
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         IActivityOutputParameter CreateOutputParameter(string name = null, IKey key = null);
+        string Description { get; set; }
+        string Label { get; set; }
         IEnumerable<ILocalVariable> LocalVariables { get; }
-        string Name { get; }
+        string Name { get; set; }
         IEnumerable<IActionNode> Nodes { get; }
         ISequence<IActivityOutputParameter> OutputParameters { get; }
         void SetStartDate(string value);
@@ -47,8 +49,8 @@ namespace BridaNia.Model.Processes.Nodes {
     public partial interface ICommentNode : IObject {
         IEnumerable<BridaNia.Model.Processes.Nodes.ICommentConnector> Connectors { get; }
         BridaNia.Model.Processes.Nodes.ICommentConnector CreateConnector(IProcessNode target);
-        bool IsReminder { get; }
-        string Text { get; }
+        bool IsReminder { get; set; }
+        string Text { get; set; }
     }
 
     public partial interface IConditionalStartNode : IFlowNode, IConditionalStartNodeSignature {
@@ -57,6 +59,8 @@ namespace BridaNia.Model.Processes.Nodes {
         IActivityOutputParameter CreateOutputParameter(string name = null, IKey key = null);
         new string Description { get; set; }
         new string Label { get; set; }
+        ICallback OnReady { get; }
+        ICallback OnStart { get; }
         new ISequence<IActivityOutputParameter> OutputParameters { get; }
         bool Public { get; set; }
         IActivityTrigger StartOn { get; }
@@ -72,18 +76,25 @@ namespace BridaNia.Model.Processes.Nodes {
     }
 
     public partial interface IDecisionNode : IFlowNode, IObject {
+        ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
+        T CreateNode<T>(string name = null, IKey key = null);
+        string Description { get; set; }
+        string Label { get; set; }
+        IEnumerable<ILocalVariable> LocalVariables { get; }
+        string Name { get; set; }
+        IEnumerable<IActionNode> Nodes { get; }
     }
 
     public partial interface IEndNode : IFlowNode, IObject {
-        bool TerminateProcess { get; }
+        bool TerminateProcess { get; set; }
     }
 
     public partial interface IExecuteProcessNode : IProcessNode {
         IEnumerable<IArgument> Arguments { get; }
-        string Description { get; }
-        string Label { get; }
-        string Name { get; }
-        IProcessSignature Process { get; }
+        string Description { get; set; }
+        string Label { get; set; }
+        string Name { get; set; }
+        IProcessSignature Process { get; set; }
         ICollection<IProcessNode> Targets { get; }
     }
 
@@ -151,12 +162,12 @@ namespace BridaNia.Model.Processes.Nodes {
         IEnumerable<IArgument> Arguments { get; }
         IExpression Bcc { get; }
         IExpression Cc { get; }
-        string Description { get; }
-        IWebEmail Email { get; }
+        string Description { get; set; }
+        IWebEmail Email { get; set; }
         IExpression From { get; }
-        string Label { get; }
-        bool LogContent { get; }
-        string Name { get; }
+        string Label { get; set; }
+        bool LogContent { get; set; }
+        string Name { get; set; }
         void SetBcc(string value);
         void SetCc(string value);
         void SetFrom(string value);
@@ -170,19 +181,19 @@ namespace BridaNia.Model.Processes.Nodes {
     }
 
     public partial interface IWaitNode : IFlowNode, IWaitNodeSignature {
-        new bool AllowSkip { get; }
+        new bool AllowSkip { get; set; }
         IActivityTrigger CloseOn { get; }
         ICallback CreateOnClose();
         ICallback CreateOnReady();
         ICallback CreateOnSkip();
         IActivityOutputParameter CreateOutputParameter(string name = null, IKey key = null);
-        new string Description { get; }
-        new string Label { get; }
+        new string Description { get; set; }
+        new string Label { get; set; }
         ICallback OnClose { get; }
         ICallback OnReady { get; }
         ICallback OnSkip { get; }
         new ISequence<IActivityOutputParameter> OutputParameters { get; }
-        bool Public { get; }
+        bool Public { get; set; }
         void SetTimeout(string value);
         ICollection<IProcessNode> Targets { get; }
         new IExpression Timeout { get; }

@@ -28,13 +28,13 @@ using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.UI.Mobile {
     public partial interface IComment : IObject {
-        string CreatedBy { get; }
-        bool IsReminder { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
-        string Text { get; }
+        string CreatedBy { get; set; }
+        bool IsReminder { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        string Text { get; set; }
     }
 
     public partial interface IContent : IObject, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.Mobile.IContentSignature {
@@ -56,19 +56,20 @@ namespace BridaNia.Model.UI.Mobile {
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
-        DataSourceFetch Fetch { get; }
+        DataSourceFetch Fetch { get; set; }
         ISequence<ILocalVariable> LocalVariables { get; }
         IEnumerable<IActionNode> Nodes { get; }
         IUILifeCycleEvent OnAfterFetch { get; }
         ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
+        int? ServerRequestTimeout { get; set; }
     }
 
     public partial interface IExternalSite : IFlowNode, IObject {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
-        string Description { get; }
+        string Description { get; set; }
         ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
-        string Name { get; }
-        string URL { get; }
+        string Name { get; set; }
+        string URL { get; set; }
     }
 
     public partial interface IMobileBlock : IBlock, IMobileBlockSignature {
@@ -101,7 +102,7 @@ namespace BridaNia.Model.UI.Mobile {
         IEnumerable<IMobileScreen> Instantiate(IEnumerable<IMobileScreen> templateScreen, IEnumerable<IKey> newScreensKeys);
         IMobileScreen Instantiate(IMobileScreen templateScreen, IKey newScreenKey);
         new IEnumerable<IMobileFlowNode> Nodes { get; }
-        IMobileThemeSignature Theme { get; }
+        IMobileThemeSignature Theme { get; set; }
     }
 
     public partial interface IMobileFlowNode : IFlowNode, IObject, IMobileFlowNodeSignature {
@@ -143,10 +144,10 @@ namespace BridaNia.Model.UI.Mobile {
 
     public partial interface IMobileTheme : ITheme, IMobileThemeSignature {
         new IMobileThemeSignature BaseTheme { get; set; }
-        new IMobileBlockSignature Footer { get; }
-        new IMobileBlockSignature Header { get; }
-        new IMobileBlockSignature Layout { get; }
-        new IMobileBlockSignature Menu { get; }
+        new IMobileBlockSignature Footer { get; set; }
+        new IMobileBlockSignature Header { get; set; }
+        new IMobileBlockSignature Layout { get; set; }
+        new IMobileBlockSignature Menu { get; set; }
     }
 
     public partial interface IMobileThemeSignature : IThemeSignature {

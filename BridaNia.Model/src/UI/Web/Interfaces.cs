@@ -28,13 +28,13 @@ using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.UI.Web {
     public partial interface IComment : IObject {
-        string CreatedBy { get; }
-        bool IsReminder { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
-        string Text { get; }
+        string CreatedBy { get; set; }
+        bool IsReminder { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        string Text { get; set; }
     }
 
     public partial interface IContent : IObject, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.Web.IContentSignature {
@@ -53,24 +53,24 @@ namespace BridaNia.Model.UI.Web {
     }
 
     public partial interface IEntry : IFlowNode, IObject {
-        string Description { get; }
-        bool IsDefault { get; }
-        string Name { get; }
-        IUIFlowNode Target { get; }
+        string Description { get; set; }
+        bool IsDefault { get; set; }
+        string Name { get; set; }
+        IUIFlowNode Target { get; set; }
     }
 
     public partial interface IExternalSite : IFlowNode, IObject {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
-        string CreatedBy { get; }
-        string Description { get; }
+        string CreatedBy { get; set; }
+        string Description { get; set; }
         ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
-        bool IsFrequentDestination { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
-        string Name { get; }
-        string URL { get; }
+        bool IsFrequentDestination { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
+        string Name { get; set; }
+        string URL { get; set; }
     }
 
     public partial interface IGoToDestination : IFlowNode {
@@ -81,17 +81,17 @@ namespace BridaNia.Model.UI.Web {
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string CreatedBy { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string CreatedBy { get; set; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<IMetadata> Metadata { get; }
         IEnumerable<IActionNode> Nodes { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
-        bool UserReadOnlySessionsInScreens { get; }
+        bool UserReadOnlySessionsInScreens { get; set; }
     }
 
     public partial interface IScreenAction : IObject {
@@ -101,32 +101,41 @@ namespace BridaNia.Model.UI.Web {
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
-        string CreatedBy { get; }
-        string Description { get; }
+        string CreatedBy { get; set; }
+        string Description { get; set; }
         ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
         bool IsCalledByAjax { get; }
-        string LastMergedBy { get; }
-        DateTime LastMergedDate { get; }
-        string LastModifiedBy { get; }
-        DateTime LastModifiedDate { get; }
+        string LastMergedBy { get; set; }
+        DateTime LastMergedDate { get; set; }
+        string LastModifiedBy { get; set; }
+        DateTime LastModifiedDate { get; set; }
         ISequence<ILocalVariable> LocalVariables { get; }
         ISequence<IMetadata> Metadata { get; }
-        string Name { get; }
+        string Name { get; set; }
         IEnumerable<IActionNode> Nodes { get; }
         ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
-        bool UserReadOnlySessionsInScreens { get; }
+        bool UserReadOnlySessionsInScreens { get; set; }
     }
 
     public partial interface IWebBlock : IBlock, IWebBlockSignature {
-        new bool HasValidationBehavior { get; }
-        new bool IncludeRuntimeJavaScript { get; }
-        new bool IsNotAjaxSelfRefreshable { get; }
+        int? CacheInMinutes { get; set; }
+        IPreparation CreatePreparation();
+        BridaNia.Model.UI.Web.IScreenAction CreateScreenAction(string name = null, IKey key = null);
+        new T CreateWidget<T>(string name = null, IKey key = null);
+        new bool HasValidationBehavior { get; set; }
+        new bool IncludeRuntimeJavaScript { get; set; }
+        new bool IsNotAjaxSelfRefreshable { get; set; }
+        IPreparation Preparation { get; }
+        IEnumerable<BridaNia.Model.UI.Web.IScreenAction> ScreenActions { get; }
+        ICollection<IUIFlowNode> Targets { get; }
+        new ISequence<IWebWidget> Widgets { get; }
     }
 
     public partial interface IWebBlockSignature : IBlockSignature {
+        int? CacheInMinutes { get; }
         bool HasInputs { get; }
         bool HasNotification { get; }
         bool HasValidationBehavior { get; }
@@ -150,13 +159,13 @@ namespace BridaNia.Model.UI.Web {
         IWebEmail CreateEmail(string name = null, IKey key = null);
         T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         IWebScreen CreateScreen(string name = null, IKey key = null);
-        new HTTPSecurityWithCertificates HTTPSecurity { get; }
+        new HTTPSecurityWithCertificates HTTPSecurity { get; set; }
         IEnumerable<IWebScreen> Instantiate(IEnumerable<IWebScreen> templateScreen, IEnumerable<IKey> newScreensKeys);
         IWebScreen Instantiate(IWebScreen templateScreen, IKey newScreenKey);
-        new bool IntegratedAuthentication { get; }
-        new bool InternalAccessOnly { get; }
+        new bool IntegratedAuthentication { get; set; }
+        new bool InternalAccessOnly { get; set; }
         new IEnumerable<IWebFlowNode> Nodes { get; }
-        IWebThemeSignature Theme { get; }
+        IWebThemeSignature Theme { get; set; }
     }
 
     public partial interface IWebFlowNode : IFlowNode, IObject, IWebFlowNodeSignature {
@@ -173,15 +182,16 @@ namespace BridaNia.Model.UI.Web {
     }
 
     public partial interface IWebScreen : IScreen, IWebScreenSignature {
+        int? CacheInMinutes { get; set; }
         IExtendedProperty CreateExtendedProperty();
         IPreparation CreatePreparation();
         BridaNia.Model.UI.Web.IScreenAction CreateScreenAction(string name = null, IKey key = null);
         new T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
         ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new HTTPSecurityWithCertificatesAndInheritance HTTPSecurity { get; }
-        BooleanWithInheritance IntegratedAuthentication { get; }
-        bool IsFrequentDestination { get; }
-        string JavaScript { get; }
+        new HTTPSecurityWithCertificatesAndInheritance HTTPSecurity { get; set; }
+        BooleanWithInheritance IntegratedAuthentication { get; set; }
+        bool IsFrequentDestination { get; set; }
+        string JavaScript { get; set; }
         IPreparation Preparation { get; }
         IEnumerable<BridaNia.Model.UI.Web.IScreenAction> ScreenActions { get; }
         void SetTitle(string value);
@@ -195,20 +205,20 @@ namespace BridaNia.Model.UI.Web {
     }
 
     public partial interface IWebTheme : IObject, ITheme, IWebThemeSignature {
-        new IWebThemeSignature BaseTheme { get; }
-        new IWebBlockSignature Email { get; }
-        IWebFlow ExceptionHandlingFlow { get; }
-        new IImageSignature FalseImage { get; }
-        new IWebBlockSignature Footer { get; }
-        new IWebBlockSignature Header { get; }
-        new IWebBlockSignature InfoBalloon { get; }
-        new IImageSignature InfoBalloonImage { get; }
-        new IWebBlockSignature Layout { get; }
-        new IWebBlockSignature Menu { get; }
-        new bool Mobile { get; }
-        new IOnExceptionAction OnExceptionHandler { get; }
-        new IWebBlockSignature PopUpEditor { get; }
-        new IImageSignature TrueImage { get; }
+        new IWebThemeSignature BaseTheme { get; set; }
+        new IWebBlockSignature Email { get; set; }
+        IWebFlow ExceptionHandlingFlow { get; set; }
+        new IImageSignature FalseImage { get; set; }
+        new IWebBlockSignature Footer { get; set; }
+        new IWebBlockSignature Header { get; set; }
+        new IWebBlockSignature InfoBalloon { get; set; }
+        new IImageSignature InfoBalloonImage { get; set; }
+        new IWebBlockSignature Layout { get; set; }
+        new IWebBlockSignature Menu { get; set; }
+        new bool Mobile { get; set; }
+        new IOnExceptionAction OnExceptionHandler { get; set; }
+        new IWebBlockSignature PopUpEditor { get; set; }
+        new IImageSignature TrueImage { get; set; }
     }
 
     public partial interface IWebThemeSignature : IThemeSignature {

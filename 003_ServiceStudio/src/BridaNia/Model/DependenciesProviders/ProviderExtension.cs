@@ -1,7 +1,6 @@
 using System.Reactive.Disposables;
 using BridaNia.Internal.Db;
 
-using BridaNia.Model.Common;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;

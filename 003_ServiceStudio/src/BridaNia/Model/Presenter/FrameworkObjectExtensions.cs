@@ -1,6 +1,5 @@
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Common;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;

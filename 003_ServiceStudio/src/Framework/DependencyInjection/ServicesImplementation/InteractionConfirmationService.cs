@@ -8,7 +8,6 @@ using static ServiceStudio.Model.NRFlows;
 using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources;
 
 namespace ServiceStudio.Framework.DependencyInjection.ServicesImplementation
 {

@@ -1,7 +1,6 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utility;
 
 namespace ServiceStudio.Framework.Expressions.Visitors
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ServiceStudio.Merge.LCS;
-using LCS=BridaNia.ExternalLibraries.LCS_API.NET;
 
 namespace ServiceStudio.Framework.Merge.LCS
 {

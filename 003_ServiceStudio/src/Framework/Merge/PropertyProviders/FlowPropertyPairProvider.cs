@@ -12,7 +12,7 @@ namespace ServiceStudio.Framework.Merge.PropertyProviders
     /// contain a flow.
     /// </summary>
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed class FlowPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,FlowPropertyPairProvider>, IMergePropertyPairProvider
+    public sealed class FlowPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,FlowPropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

@@ -12,7 +12,7 @@ namespace ServiceStudio.Framework.Merge.PropertyProviders
     /// Adds a position pair for a single node matched on both local and foreign sides.
     /// </summary>
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed class NodePositionPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,NodePositionPropertyPairProvider>, IMergePropertyPairProvider
+    public sealed class NodePositionPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,NodePositionPropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

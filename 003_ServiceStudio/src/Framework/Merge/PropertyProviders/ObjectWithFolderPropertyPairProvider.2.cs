@@ -3,7 +3,6 @@ using static ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders

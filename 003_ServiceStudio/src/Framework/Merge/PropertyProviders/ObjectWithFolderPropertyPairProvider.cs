@@ -7,7 +7,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed partial class ObjectWithFolderPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,ObjectWithFolderPropertyPairProvider>, IMergePropertyPairProvider
+    public sealed partial class ObjectWithFolderPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,ObjectWithFolderPropertyPairProvider>, IMergePropertyPairProvider
     {
         /// <summary>
         /// Yields nothing when the object is missing on the local or foreign side.

@@ -9,7 +9,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-	public sealed class ReferenceElementHiddenPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,ReferenceElementHiddenPropertyPairProvider>, IMergePropertyPairProvider
+	public sealed class ReferenceElementHiddenPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,ReferenceElementHiddenPropertyPairProvider>, IMergePropertyPairProvider
     {
         /// <summary>
         /// Hidden merge units are excluded here because their differences are rolled up into the

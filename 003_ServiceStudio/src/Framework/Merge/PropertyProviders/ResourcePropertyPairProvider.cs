@@ -7,7 +7,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed class ResourcePropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,ResourcePropertyPairProvider>, IMergePropertyPairProvider
+    public sealed class ResourcePropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,ResourcePropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

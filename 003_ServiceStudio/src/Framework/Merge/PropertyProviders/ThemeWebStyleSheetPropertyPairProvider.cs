@@ -8,7 +8,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    sealed class ThemeWebStyleSheetPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,ThemeWebStyleSheetPropertyPairProvider>, IMergePropertyPairProvider
+    sealed class ThemeWebStyleSheetPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,ThemeWebStyleSheetPropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

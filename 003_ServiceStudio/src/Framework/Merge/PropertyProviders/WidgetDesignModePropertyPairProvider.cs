@@ -7,7 +7,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed class WidgetDesignModePropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,WidgetDesignModePropertyPairProvider>, IMergePropertyPairProvider
+    public sealed class WidgetDesignModePropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,WidgetDesignModePropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

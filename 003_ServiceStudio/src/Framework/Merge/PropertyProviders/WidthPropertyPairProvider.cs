@@ -7,7 +7,7 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
     [BindKnownService(typeof(IMergePropertyPairProvider))]
-    public sealed class WidthPropertyPairProvider: DependencyInjectionKnownServicesAutoRegistry.Of<IMergePropertyPairProvider,WidthPropertyPairProvider>, IMergePropertyPairProvider
+    public sealed class WidthPropertyPairProvider: DependencyInjection.AutoRegistryDependency.Of<IMergePropertyPairProvider,WidthPropertyPairProvider>, IMergePropertyPairProvider
     {
         public bool AppliesTo(Match match)
         {

@@ -48,7 +48,7 @@ public class CommonVersionWithDatesService : ICommonVersionService
             if (!localVersion.IsModifiedDateValid)
             {
                 logger.Log(
-                    LogLevel.Info,
+                    LogLevel.Information,
                     $"[{nameof(CommonVersionWithDatesService)}.{nameof(GetCommonVersions)}] " +
                     $"Iteration stopped due to local version with invalid modified date",
                     null);
@@ -87,7 +87,7 @@ public class CommonVersionWithDatesService : ICommonVersionService
     {
         // Only the first 15 versions are serialized, to keep the telemetry payload bounded.
         const int maxNumberOfVersionsToLog = 15;
-        logger.Log(LogLevel.Info, message, () => new TelemetryParameters
+        logger.Log(LogLevel.Information, message, () => new TelemetryParameters
         {
             { "versions", JsonSerializer.Serialize(versions.Take(maxNumberOfVersionsToLog)) },
         });
@@ -95,7 +95,7 @@ public class CommonVersionWithDatesService : ICommonVersionService
     
     private void LogMergeVersionTelemetry(string message, IVersion version)
     {
-        logger.Log(LogLevel.Info, message, () => new TelemetryParameters
+        logger.Log(LogLevel.Information, message, () => new TelemetryParameters
         {
             { "versionHash", new Hash(version.GeneralHash).ToString() },
             { "versionUUID", version.GeneralHash.ToString() },

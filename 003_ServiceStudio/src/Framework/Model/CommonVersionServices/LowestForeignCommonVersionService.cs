@@ -112,7 +112,7 @@ public class LowestForeignCommonVersionService : ICommonVersionService
     
     private void LogVersionsTelemetry(IList<IVersion> versions, string message)
     {
-        logger.Log(LogLevel.Info, message, () => new TelemetryParameters
+        logger.Log(LogLevel.Information, message, () => new TelemetryParameters
         {
             { "versions", JsonSerializer.Serialize(versions.Take(MaxLocalVersionsToCheckForTheLowestCommonVersion)) },
         });
@@ -120,7 +120,7 @@ public class LowestForeignCommonVersionService : ICommonVersionService
     
     private void LogMergeVersionTelemetry(string message, IVersion version)
     {
-        logger.Log(LogLevel.Info, message, () => new TelemetryParameters
+        logger.Log(LogLevel.Information, message, () => new TelemetryParameters
         {
             { "versionHash", new Hash(version.GeneralHash).ToString() },
             { "versionUUID", version.GeneralHash.ToString() },

@@ -16,23 +16,23 @@ namespace ServiceStudio.Model.API.V1
         /// </summary>
         private static readonly Dictionary<ESpaceTreeFolder, Model.Enumerations.ESpaceTreeFolder> ssToApi = new()
         {
-            { ESpaceTreeFolder.ENTITIES, Model.Enumerations.ESpaceTreeFolder.ENTITIES },
-            { ESpaceTreeFolder.SITE_PROPERTIES, Model.Enumerations.ESpaceTreeFolder.SITE_PROPERTIES },
+            { ESpaceTreeFolder.Entities, Model.Enumerations.ESpaceTreeFolder.Entities },
+            { ESpaceTreeFolder.SiteProperties, Model.Enumerations.ESpaceTreeFolder.SiteProperties },
             { ESpaceTreeFolder.USER_INTERFACE, Model.Enumerations.ESpaceTreeFolder.USER_INTERFACE },
             { ESpaceTreeFolder.SCREENS, Model.Enumerations.ESpaceTreeFolder.SCREENS },
             { ESpaceTreeFolder.BLOCKS, Model.Enumerations.ESpaceTreeFolder.BLOCKS },
             { ESpaceTreeFolder.WIDGETS, Model.Enumerations.ESpaceTreeFolder.WIDGETS },
             { ESpaceTreeFolder.STYLE_SHEETS, Model.Enumerations.ESpaceTreeFolder.STYLE_SHEETS },
-            { ESpaceTreeFolder.PROCESSES, Model.Enumerations.ESpaceTreeFolder.PROCESSES },
-            { ESpaceTreeFolder.TIMERS, Model.Enumerations.ESpaceTreeFolder.TIMERS },
+            { ESpaceTreeFolder.Processes, Model.Enumerations.ESpaceTreeFolder.Processes },
+            { ESpaceTreeFolder.Timers, Model.Enumerations.ESpaceTreeFolder.Timers },
             { ESpaceTreeFolder.CONTINUOUS_PROCESSES, Model.Enumerations.ESpaceTreeFolder.CONTINUOUS_PROCESSES },
-            { ESpaceTreeFolder.CONDITIONS, Model.Enumerations.ESpaceTreeFolder.CONDITIONS },
+            { ESpaceTreeFolder.Conditions, Model.Enumerations.ESpaceTreeFolder.Conditions },
             { ESpaceTreeFolder.WEB_SERVICES, Model.Enumerations.ESpaceTreeFolder.WEB_SERVICES },
             { ESpaceTreeFolder.REST_APIS, Model.Enumerations.ESpaceTreeFolder.REST_APIS },
-            { ESpaceTreeFolder.SERVER_ACTIONS, Model.Enumerations.ESpaceTreeFolder.SERVER_ACTIONS },
-            { ESpaceTreeFolder.CLIENT_ACTIONS, Model.Enumerations.ESpaceTreeFolder.CLIENT_ACTIONS },
+            { ESpaceTreeFolder.ServerActions, Model.Enumerations.ESpaceTreeFolder.ServerActions },
+            { ESpaceTreeFolder.ClientActions, Model.Enumerations.ESpaceTreeFolder.ClientActions },
             { ESpaceTreeFolder.APPLICATION_ACTIONS, Model.Enumerations.ESpaceTreeFolder.APPLICATION_ACTIONS },
-            { ESpaceTreeFolder.EXCEPTIONS, Model.Enumerations.ESpaceTreeFolder.EXCEPTIONS },
+            { ESpaceTreeFolder.Exceptions, Model.Enumerations.ESpaceTreeFolder.Exceptions },
             { ESpaceTreeFolder.TEMPLATES, Model.Enumerations.ESpaceTreeFolder.TEMPLATES },
         };
 
@@ -42,23 +42,23 @@ namespace ServiceStudio.Model.API.V1
         /// </summary>
         private static readonly Dictionary<Model.Enumerations.ESpaceTreeFolder, ESpaceTreeFolder> ApiToSS = new()
         {
-            { Model.Enumerations.ESpaceTreeFolder.ENTITIES, ESpaceTreeFolder.ENTITIES },
-            { Model.Enumerations.ESpaceTreeFolder.SITE_PROPERTIES, ESpaceTreeFolder.SITE_PROPERTIES },
+            { Model.Enumerations.ESpaceTreeFolder.Entities, ESpaceTreeFolder.Entities },
+            { Model.Enumerations.ESpaceTreeFolder.SiteProperties, ESpaceTreeFolder.SiteProperties },
             { Model.Enumerations.ESpaceTreeFolder.USER_INTERFACE, ESpaceTreeFolder.USER_INTERFACE },
             { Model.Enumerations.ESpaceTreeFolder.SCREENS, ESpaceTreeFolder.SCREENS },
             { Model.Enumerations.ESpaceTreeFolder.BLOCKS, ESpaceTreeFolder.BLOCKS },
             { Model.Enumerations.ESpaceTreeFolder.WIDGETS, ESpaceTreeFolder.WIDGETS },
             { Model.Enumerations.ESpaceTreeFolder.STYLE_SHEETS, ESpaceTreeFolder.STYLE_SHEETS },
-            { Model.Enumerations.ESpaceTreeFolder.PROCESSES, ESpaceTreeFolder.PROCESSES },
-            { Model.Enumerations.ESpaceTreeFolder.TIMERS, ESpaceTreeFolder.TIMERS },
+            { Model.Enumerations.ESpaceTreeFolder.Processes, ESpaceTreeFolder.Processes },
+            { Model.Enumerations.ESpaceTreeFolder.Timers, ESpaceTreeFolder.Timers },
             { Model.Enumerations.ESpaceTreeFolder.CONTINUOUS_PROCESSES, ESpaceTreeFolder.CONTINUOUS_PROCESSES },
-            { Model.Enumerations.ESpaceTreeFolder.CONDITIONS, ESpaceTreeFolder.CONDITIONS },
+            { Model.Enumerations.ESpaceTreeFolder.Conditions, ESpaceTreeFolder.Conditions },
             { Model.Enumerations.ESpaceTreeFolder.WEB_SERVICES, ESpaceTreeFolder.WEB_SERVICES },
             { Model.Enumerations.ESpaceTreeFolder.REST_APIS, ESpaceTreeFolder.REST_APIS },
-            { Model.Enumerations.ESpaceTreeFolder.SERVER_ACTIONS, ESpaceTreeFolder.SERVER_ACTIONS },
-            { Model.Enumerations.ESpaceTreeFolder.CLIENT_ACTIONS, ESpaceTreeFolder.CLIENT_ACTIONS },
+            { Model.Enumerations.ESpaceTreeFolder.ServerActions, ESpaceTreeFolder.ServerActions },
+            { Model.Enumerations.ESpaceTreeFolder.ClientActions, ESpaceTreeFolder.ClientActions },
             { Model.Enumerations.ESpaceTreeFolder.APPLICATION_ACTIONS, ESpaceTreeFolder.APPLICATION_ACTIONS },
-            { Model.Enumerations.ESpaceTreeFolder.EXCEPTIONS, ESpaceTreeFolder.EXCEPTIONS },
+            { Model.Enumerations.ESpaceTreeFolder.Exceptions, ESpaceTreeFolder.Exceptions },
             { Model.Enumerations.ESpaceTreeFolder.TEMPLATES, ESpaceTreeFolder.TEMPLATES },
         };
 

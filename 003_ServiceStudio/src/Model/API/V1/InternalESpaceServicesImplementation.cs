@@ -63,11 +63,11 @@ namespace ServiceStudio.Model.API.V1
                 false, feature.Uuid);
         }
 
-        private static ModelFeatureStatus Convert(BridaNia.MetaModel.ModelFeatures.ModelFeatureStatus status)
+        private static global::BridaNia.MetaModel.ModelFeatures.ModelFeatureStatus Convert(BridaNia.MetaModel.ModelFeatures.ModelFeatureStatus status)
         {
             // Direct numeric cast, which assumes both status enumerations share the same
             // underlying values.
-            return (ModelFeatureStatus)status;
+            return (global::BridaNia.MetaModel.ModelFeatures.ModelFeatureStatus)status;
         }
     }
 }

@@ -31,9 +31,9 @@ namespace ServiceStudio.Model.API.V1
         {
             get => node.EventTrigger switch
             {
-                BridaNia.Model.Implementation.Enumerations.Trigger.CREATE    => EntityActionKind.Create,
+                BridaNia.Model.Implementation.Enumerations.Trigger.CreateEntity    => EntityActionKind.Create,
                 BridaNia.Model.Implementation.Enumerations.Trigger.DESTROY   => EntityActionKind.Destroy,
-                BridaNia.Model.Implementation.Enumerations.Trigger.UPDATE    => EntityActionKind.Update,
+                BridaNia.Model.Implementation.Enumerations.Trigger.UpdateEntity    => EntityActionKind.Update,
                 _ => throw new InvalidOperationException("There's a case missing in this switch")
             };
 
@@ -44,7 +44,7 @@ namespace ServiceStudio.Model.API.V1
                 switch (value)
                 {
                     case EntityActionKind.Create:
-                        node.EventTrigger = BridaNia.Model.Implementation.Enumerations.Trigger.CREATE;
+                        node.EventTrigger = BridaNia.Model.Implementation.Enumerations.Trigger.CreateEntity;
                         break;
 
                     case EntityActionKind.Destroy:
@@ -52,7 +52,7 @@ namespace ServiceStudio.Model.API.V1
                         break;
 
                     case EntityActionKind.Update:
-                        node.EventTrigger = BridaNia.Model.Implementation.Enumerations.Trigger.UPDATE;
+                        node.EventTrigger = BridaNia.Model.Implementation.Enumerations.Trigger.UpdateEntity;
                         break;
                 }
             }

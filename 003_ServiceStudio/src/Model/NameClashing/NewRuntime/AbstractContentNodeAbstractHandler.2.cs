@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRFlows = ServiceStudio.Model.NRFlows;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     /// <summary>

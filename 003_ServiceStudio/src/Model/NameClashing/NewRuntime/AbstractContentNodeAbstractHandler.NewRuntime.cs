@@ -1,4 +1,3 @@
-using Flows;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Flows;
-using NRFlows;
 using NRNodes;
 using ServiceStudio.Model.Interfaces;
 
@@ -18,8 +16,8 @@ namespace ServiceStudio.Model.NameClashing.NewRuntime
         {
             IEnumerable<string> names = NameClashHandler.GetGlobalScopeNames(node.OwnerESpace, node, false, false, false);
             names = names.Concat(NameClashHandler.GetAllNamesInsideObjOfType<AbstractVariable>(node, child));
-            names = names.Concat(NameClashHandler.GetAllNamesInsideObjOfType<DataScreenActionFlow>(node, child));
-            names = names.Concat(NameClashHandler.GetAllNamesInsideObjOfType<WebScreenDataSet>(node, child));
+            names = names.Concat(NameClashHandler.GetAllNamesInsideObjOfType<global::ServiceStudio.Model.NRFlows.DataScreenActionFlow>(node, child));
+            names = names.Concat(NameClashHandler.GetAllNamesInsideObjOfType<global::ServiceStudio.Model.NRNodes.WebScreenDataSet>(node, child));
             // The child itself is left out so its own name is not counted as a clash, and unnamed
             // widgets add nothing.
             names = names.Concat(node.AllWidgets.OfType<IObjectWithWritableName>()

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     public sealed class AbstractVariableInsideAbstractContentNodeHandler : AutoRegistryNameClashHandler<AbstractVariableInsideAbstractContentNodeHandler, AbstractVariable, NRNodes.AbstractWebContentNode> {

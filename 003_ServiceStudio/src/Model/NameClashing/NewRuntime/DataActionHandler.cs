@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRFlows = ServiceStudio.Model.NRFlows;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     public class DataActionHandler : AutoRegistryNameClashHandler<DataActionHandler, NRFlows.AbstractServerScreenActionFlow, NRNodes.AbstractWebInteractiveContentNode> {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRFlows = ServiceStudio.Model.NRFlows;
 using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.NewRuntime;
 

@@ -1,4 +1,4 @@
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     /// <summary>

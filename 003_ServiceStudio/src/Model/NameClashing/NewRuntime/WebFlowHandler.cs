@@ -1,4 +1,4 @@
-using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
+using NRFlows = ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     /// <summary>

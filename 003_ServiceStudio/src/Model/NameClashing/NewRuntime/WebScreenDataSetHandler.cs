@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     public class WebScreenDataSetHandler : AutoRegistryNameClashHandler<WebScreenDataSetHandler, NRNodes.WebScreenDataSet, NRNodes.AbstractWebInteractiveContentNode> {

@@ -1,6 +1,5 @@
-using ServiceStudio.Model.NewRuntime.Nodes;
 
-using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     /// <summary>

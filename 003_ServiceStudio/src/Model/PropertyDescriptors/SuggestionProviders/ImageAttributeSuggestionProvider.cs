@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using WebWidgets;
 
 namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {
     /// <summary>

@@ -5,6 +5,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Common;
 
 namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {
     /// <summary>

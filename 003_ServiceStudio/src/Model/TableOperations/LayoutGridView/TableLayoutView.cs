@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using WebWidgets;
 using ServiceStudio.Clone;
 
 namespace ServiceStudio.Model.TableOperations.LayoutGridView

@@ -51,6 +51,10 @@ namespace ServiceStudio.PluginAPI.Model.UI.Legacy
         /// <summary>
         /// Image Dynamically rendered from a Database structure
         /// </summary>
-        Database
+        Database,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Thumbnail = 3,
+        Font = 4,
+        ExtentedFont = 5,
     };
 }

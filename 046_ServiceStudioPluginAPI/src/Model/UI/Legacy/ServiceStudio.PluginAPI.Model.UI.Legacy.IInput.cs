@@ -95,6 +95,9 @@ namespace ServiceStudio.PluginAPI.Model.UI.Legacy
         /// <summary>
         /// Search input.
         /// </summary>
-        Search = 3
+        Search = 3,
+        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        Datetime = 4,
+        Password = 5,
     }
 }

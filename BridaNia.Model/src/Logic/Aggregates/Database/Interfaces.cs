@@ -28,6 +28,9 @@ using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.Logic.Aggregates.Database {
     public partial interface IAliasedSource : IObject {
+        ICollection<IAttributeSignature> AttributesInPreview { get; }
+        string Name { get; set; }
+        IDataSource Source { get; set; }
     }
 
     public partial interface IDatabaseAggregate : IObject, IAggregate {
@@ -55,9 +58,9 @@ namespace BridaNia.Model.Logic.Aggregates.Database {
 
     public partial interface IJoin : IObject {
         IExpression Condition { get; }
-        JoinType JoinType { get; }
-        BridaNia.Model.Logic.Aggregates.Database.IAliasedSource LeftSource { get; }
-        BridaNia.Model.Logic.Aggregates.Database.IAliasedSource RightSource { get; }
+        JoinType JoinType { get; set; }
+        BridaNia.Model.Logic.Aggregates.Database.IAliasedSource LeftSource { get; set; }
+        BridaNia.Model.Logic.Aggregates.Database.IAliasedSource RightSource { get; set; }
         void SetCondition(string value);
     }
 }

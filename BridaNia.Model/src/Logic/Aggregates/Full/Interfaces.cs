@@ -29,10 +29,18 @@ using BridaNia.Model.Enumerations;
 namespace BridaNia.Model.Logic.Aggregates.Full {
     public partial interface IAddSourceOperation : IOperation {
         ICollection<IAttributeSignature> AttributesInPreview { get; }
-        IDataSource Source { get; }
+        IDataSource Source { get; set; }
     }
 
     public partial interface IAliasedSource : IObject {
+        T CreateMetadata<T>(string name, string managedBy);
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        ISequence<IMetadata> Metadata { get; }
+        string Name { get; set; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IOperation SourceOperation { get; set; }
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
     }
 
     public partial interface ICombineSourcesOperation : IOperation {
@@ -45,7 +53,7 @@ namespace BridaNia.Model.Logic.Aggregates.Full {
         BridaNia.Model.Logic.Aggregates.Full.IAliasedSource CreateSource(string name = null, IKey key = null);
         ISequence<IFilter> Filters { get; }
         ISequence<BridaNia.Model.Logic.Aggregates.Full.IJoin> Joins { get; }
-        string Name { get; }
+        string Name { get; set; }
         ISequence<ISort> Sorts { get; }
         IEnumerable<BridaNia.Model.Logic.Aggregates.Full.IAliasedSource> Sources { get; }
     }
@@ -69,10 +77,10 @@ namespace BridaNia.Model.Logic.Aggregates.Full {
         IExpression Condition { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        JoinType JoinType { get; }
-        BridaNia.Model.Logic.Aggregates.Full.IAliasedSource LeftSource { get; }
+        JoinType JoinType { get; set; }
+        BridaNia.Model.Logic.Aggregates.Full.IAliasedSource LeftSource { get; set; }
         ISequence<IMetadata> Metadata { get; }
-        BridaNia.Model.Logic.Aggregates.Full.IAliasedSource RightSource { get; }
+        BridaNia.Model.Logic.Aggregates.Full.IAliasedSource RightSource { get; set; }
         void SetCondition(string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }

@@ -29,23 +29,23 @@ using BridaNia.Model.Enumerations;
 namespace BridaNia.Model.UI.Mobile.Events {
     public partial interface IBuiltinEvent : IObject {
         IEnumerable<IArgument> Arguments { get; }
-        ValidationBehavior BuiltInValidations { get; }
+        ValidationBehavior BuiltInValidations { get; set; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        IObjectSignature Destination { get; }
+        IObjectSignature Destination { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
-        TransitionTypeWithInheritance Transition { get; }
+        TransitionTypeWithInheritance Transition { get; set; }
     }
 
     public partial interface IEvent : IObject {
         IEnumerable<IArgument> Arguments { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        string Event { get; }
-        IObject Handler { get; }
+        string Event { get; set; }
+        IObject Handler { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }

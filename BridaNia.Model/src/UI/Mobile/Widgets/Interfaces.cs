@@ -37,11 +37,11 @@ namespace BridaNia.Model.UI.Mobile.Widgets {
     }
 
     public partial interface IIfWidget : BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature, IMobileWidget {
-        bool Animate { get; }
+        bool Animate { get; set; }
         new IExpression Condition { get; }
-        new DesignMode DesignMode { get; }
+        new DesignMode DesignMode { get; set; }
         new BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidget FalseBranch { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetCondition(string value);
         new BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidget TrueBranch { get; }
     }
@@ -54,6 +54,12 @@ namespace BridaNia.Model.UI.Mobile.Widgets {
     }
 
     public partial interface IMobileBlockInstanceWidget : IObject, BridaNia.Model.UI.IWidget, IMobileBlockInstanceWidgetSignature {
+        new IEnumerable<IArgument> Arguments { get; }
+        new DesignMode DesignMode { get; set; }
+        IEnumerable<IEventHandler> EventHandlers { get; }
+        string Name { get; set; }
+        new ISequence<BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget> PlaceholdersContent { get; }
+        new IMobileBlockSignature SourceBlock { get; set; }
     }
 
     public partial interface IMobileBlockInstanceWidgetSignature : BridaNia.Model.UI.IWidgetSignature {
@@ -80,23 +86,23 @@ namespace BridaNia.Model.UI.Mobile.Widgets {
     }
 
     public partial interface IPlaceholderWidget : BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature {
-        new Align Align { get; }
+        new Align Align { get; set; }
         IEvent CreateEvent();
         IExtendedProperty CreateExtendedProperty();
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
-        new string Description { get; }
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new string Description { get; set; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         ISequence<IEvent> Events { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string Height { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        new string Name { get; }
+        new string Height { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        new string Name { get; set; }
         void SetStyleClasses(string value);
         new IExpression StyleClasses { get; }
         new ISequence<IMobileWidget> Widgets { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IPlaceholderWidgetSignature : IMobileWidgetSignature {
@@ -117,10 +123,10 @@ namespace BridaNia.Model.UI.Mobile.Widgets {
     public partial interface ITextWidget : IObject, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.Mobile.Widgets.ITextWidgetSignature {
         IExtendedProperty CreateExtendedProperty();
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetStyleClasses(string value);
         new IExpression StyleClasses { get; }
-        new string Text { get; }
+        new string Text { get; set; }
     }
 
     public partial interface ITextWidgetSignature : BridaNia.Model.UI.IWidgetSignature {

@@ -31,7 +31,7 @@ namespace BridaNia.Model.UI.Web.Events {
         IEnumerable<IArgument> Arguments { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        IObjectSignature Destination { get; }
+        IObjectSignature Destination { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -40,20 +40,20 @@ namespace BridaNia.Model.UI.Web.Events {
 
     public partial interface ILinkOnClick : IObject {
         IExpression ConfirmationMessage { get; }
-        Method Method { get; }
+        Method Method { get; set; }
         void SetConfirmationMessage(string value);
-        Validation Validation { get; }
+        Validation Validation { get; set; }
     }
 
     public partial interface IOnChange : IObject {
-        IObject Destination { get; }
+        IObject Destination { get; set; }
     }
 
     public partial interface IOnClick : IObject {
-        IObject Destination { get; }
+        IObject Destination { get; set; }
     }
 
     public partial interface IOnNotify : IObject {
-        IObject Destination { get; }
+        IObject Destination { get; set; }
     }
 }

@@ -29,25 +29,25 @@ using BridaNia.Model.Enumerations;
 namespace BridaNia.Model.UI.Web.Widgets {
     public partial interface IButtonWidget : IButtonWidgetSignature {
         IExtendedProperty CreateExtendedProperty();
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         IExpression Enabled { get; }
-        new string Example { get; }
+        new string Example { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string Height { get; }
-        new bool IsDefault { get; }
+        new string Height { get; set; }
+        new bool IsDefault { get; set; }
         new IExpression Label { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        string Name { get; set; }
         BridaNia.Model.UI.Web.Events.IBuiltinEvent OnClick { get; }
         void SetEnabled(string value);
         void SetLabel(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
-        IObject ValidationParent { get; }
+        new string StyleClasses { get; set; }
+        IObject ValidationParent { get; set; }
         new IExpression Visible { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IButtonWidgetSignature : IObjectSignature {
@@ -66,6 +66,7 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface ICellWidget : ICellWidgetSignature {
+        new int? ColumnSpan { get; set; }
         IExtendedProperty CreateExtendedProperty();
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
@@ -126,22 +127,22 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface IContainerWidget : IContainerWidgetSignature {
-        new Align Align { get; }
+        new Align Align { get; set; }
         IExtendedProperty CreateExtendedProperty();
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
         new IExpression Display { get; }
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string Height { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string Height { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        string Name { get; set; }
         IOnClick OnClick { get; }
         void SetDisplay(string value);
-        new string StyleClasses { get; }
+        new string StyleClasses { get; set; }
         new ISequence<IWebWidget> Widgets { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IContainerWidgetSignature : IObjectSignature {
@@ -159,33 +160,35 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface IEditRecordWidget : IEditRecordWidgetSignature, IWebWidget {
-        new string CellHeight { get; }
+        new string CellHeight { get; set; }
+        int? CellSpacing { get; set; }
         IExtendedProperty CreateExtendedProperty();
         IRowWidget CreateRow(string name = null, IKey key = null);
-        new DisplayColumns DisplayColumns { get; }
-        new EffectiveWidthType EffectiveCaptionWidth { get; }
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveValueWidth { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new DisplayColumns DisplayColumns { get; set; }
+        new EffectiveWidthType EffectiveCaptionWidth { get; set; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveValueWidth { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string LabelStyle { get; }
-        new string LabelWidth { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
+        new string LabelStyle { get; set; }
+        new string LabelWidth { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
         IRecordTypeSignature MasterEntity { get; }
-        string Name { get; }
-        IRecordTypeSignature RecordDefinition { get; }
+        string Name { get; set; }
+        IRecordTypeSignature RecordDefinition { get; set; }
         new ISequence<IRowWidget> Rows { get; }
         void SetSourceRecord(string value);
         IExpression SourceRecord { get; }
-        new string StyleClasses { get; }
-        new string ValueStyle { get; }
-        new string VaueWidth { get; }
-        new string Width { get; }
+        new string StyleClasses { get; set; }
+        new string ValueStyle { get; set; }
+        new string VaueWidth { get; set; }
+        new string Width { get; set; }
     }
 
     public partial interface IEditRecordWidgetSignature : IWebWidgetSignature {
         string CellHeight { get; }
+        int? CellSpacing { get; }
         DisplayColumns DisplayColumns { get; }
         EffectiveWidthType EffectiveCaptionWidth { get; }
         EffectiveMarginLeftType EffectiveMarginLeft { get; }
@@ -205,12 +208,12 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IExpressionWidget : IExpressionWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
-        bool EscapeContent { get; }
-        new string Example { get; }
+        bool EscapeContent { get; set; }
+        new string Example { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetValue(string value);
-        new string StyleClasses { get; }
+        new string StyleClasses { get; set; }
         new IExpression Value { get; }
     }
 
@@ -232,9 +235,9 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IIfWidget : BridaNia.Model.UI.Web.Widgets.IIfWidgetSignature, IWebWidget {
         IExpression Condition { get; }
-        new DesignMode DesignMode { get; }
+        new DesignMode DesignMode { get; set; }
         new BridaNia.Model.UI.Web.Widgets.IIfBranchWidget FalseBranch { get; }
-        string Name { get; }
+        string Name { get; set; }
         void SetCondition(string value);
         new BridaNia.Model.UI.Web.Widgets.IIfBranchWidget TrueBranch { get; }
     }
@@ -247,19 +250,19 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IInputFilenameWidget : IInputFilenameWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         IExpression Enabled { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        string Name { get; set; }
         void SetEnabled(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
-        IObject ValidationParent { get; }
+        new string StyleClasses { get; set; }
+        IObject ValidationParent { get; set; }
         new IExpression Visible { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IInputFilenameWidgetSignature : IWebWidgetSignature {
@@ -275,25 +278,26 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IInputPasswordWidget : IInputPasswordWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         IExpression Enabled { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
         new IExpression Mandatory { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        int? MaxLength { get; set; }
+        string Name { get; set; }
         IOnChange OnChange { get; }
-        PasswordType PasswordType { get; }
+        PasswordType PasswordType { get; set; }
         void SetEnabled(string value);
         void SetMandatory(string value);
         void SetVariable(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
-        IObject ValidationParent { get; }
+        new string StyleClasses { get; set; }
+        IObject ValidationParent { get; set; }
         IExpression Variable { get; }
         new IExpression Visible { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IInputPasswordWidgetSignature : IWebWidgetSignature {
@@ -310,15 +314,15 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IInputWidget : IInputWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         IExpression Enabled { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
         new IExpression Mandatory { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        System.Nullable<int> MaxLength { get; }
-        string Name { get; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        System.Nullable<int> MaxLength { get; set; }
+        string Name { get; set; }
         IExpression NullValue { get; }
         IOnChange OnChange { get; }
         new IExpression Prompt { get; }
@@ -328,13 +332,13 @@ namespace BridaNia.Model.UI.Web.Widgets {
         void SetPrompt(string value);
         void SetVariable(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
-        new System.Nullable<int> TextLines { get; }
-        InputType Type { get; }
-        IObject ValidationParent { get; }
+        new string StyleClasses { get; set; }
+        new System.Nullable<int> TextLines { get; set; }
+        InputType Type { get; set; }
+        IObject ValidationParent { get; set; }
         IExpression Variable { get; }
         new IExpression Visible { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IInputWidgetSignature : IWebWidgetSignature {
@@ -357,15 +361,15 @@ namespace BridaNia.Model.UI.Web.Widgets {
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
         IExpression Enabled { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new bool IsDefault { get; }
-        string Name { get; }
+        new bool IsDefault { get; set; }
+        string Name { get; set; }
         ILinkOnClick OnClick { get; }
         void SetEnabled(string value);
         void SetTitle(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
+        new string StyleClasses { get; set; }
         IExpression Title { get; }
-        IObject ValidationParent { get; }
+        IObject ValidationParent { get; set; }
         new IExpression Visible { get; }
         new ISequence<IWebWidget> Widgets { get; }
     }
@@ -420,20 +424,20 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface IPlaceholderWidget : BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature, IWebWidget {
-        new Align Align { get; }
+        new Align Align { get; set; }
         IExtendedProperty CreateExtendedProperty();
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
-        new string Description { get; }
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new string Description { get; set; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string Height { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        new string Name { get; }
-        new string StyleClasses { get; }
+        new string Height { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        new string Name { get; set; }
+        new string StyleClasses { get; set; }
         new ISequence<IWebWidget> Widgets { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IPlaceholderWidgetSignature : IWebWidgetSignature {
@@ -454,24 +458,24 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IRadioButtonWidget : IRadioButtonWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         IExpression Enabled { get; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        string Name { get; set; }
         IOnChange OnChange { get; }
         void SetEnabled(string value);
         void SetValue(string value);
         void SetVariable(string value);
         void SetVisible(string value);
-        new string StyleClasses { get; }
-        IObject ValidationParent { get; }
+        new string StyleClasses { get; set; }
+        IObject ValidationParent { get; set; }
         IExpression Value { get; }
         IExpression Variable { get; }
         new IExpression Visible { get; }
-        new string Width { get; }
+        new string Width { get; set; }
     }
 
     public partial interface IRadioButtonWidgetSignature : IWebWidgetSignature {
@@ -501,30 +505,30 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface IShowRecordWidget : IShowRecordWidgetSignature, IWebWidget {
-        new string CellHeight { get; }
-        new Nullable<int> CellSpacing { get; }
+        new string CellHeight { get; set; }
+        new Nullable<int> CellSpacing { get; set; }
         IExtendedProperty CreateExtendedProperty();
         IRowWidget CreateRow(string name = null, IKey key = null);
-        new DisplayColumns DisplayColumns { get; }
-        new EffectiveWidthType EffectiveCaptionWidth { get; }
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveValueWidth { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new DisplayColumns DisplayColumns { get; set; }
+        new EffectiveWidthType EffectiveCaptionWidth { get; set; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveValueWidth { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string LabelStyle { get; }
-        new string LabelWidth { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
+        new string LabelStyle { get; set; }
+        new string LabelWidth { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
         IRecordTypeSignature MasterEntity { get; }
-        string Name { get; }
+        string Name { get; set; }
         new ISequence<IRowWidget> Rows { get; }
         void SetSourceRecord(string value);
         IExpression SourceRecord { get; }
-        new string StyleClasses { get; }
+        new string StyleClasses { get; set; }
         IRecordTypeSignature Type { get; }
-        new string ValueStyle { get; }
-        new string VaueWidth { get; }
-        new string Width { get; }
+        new string ValueStyle { get; set; }
+        new string VaueWidth { get; set; }
+        new string Width { get; set; }
     }
 
     public partial interface IShowRecordWidgetSignature : IWebWidgetSignature {
@@ -549,6 +553,7 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface ITableRecordsWidget : ITableRecordsWidgetSignature, IWebWidget {
         new string CellHeight { get; set; }
+        new int? CellSpacing { get; set; }
         IExtendedProperty CreateExtendedProperty();
         new IRowWidget DataRow { get; }
         new DesignMode DesignMode { get; set; }
@@ -598,21 +603,21 @@ namespace BridaNia.Model.UI.Web.Widgets {
     }
 
     public partial interface ITableWidget : ITableWidgetSignature, IWebWidget {
-        new Align Align { get; }
-        new string CellHeight { get; }
-        new System.Nullable<int> CellSpacing { get; }
+        new Align Align { get; set; }
+        new string CellHeight { get; set; }
+        new System.Nullable<int> CellSpacing { get; set; }
         IExtendedProperty CreateExtendedProperty();
         IRowWidget CreateRow(string name = null, IKey key = null);
-        new EffectiveMarginLeftType EffectiveMarginLeft { get; }
-        new EffectiveWidthType EffectiveWidth { get; }
+        new EffectiveMarginLeftType EffectiveMarginLeft { get; set; }
+        new EffectiveWidthType EffectiveWidth { get; set; }
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new string Height { get; }
-        new string MarginLeft { get; }
-        new string MarginTop { get; }
-        string Name { get; }
+        new string Height { get; set; }
+        new string MarginLeft { get; set; }
+        new string MarginTop { get; set; }
+        string Name { get; set; }
         new ISequence<IRowWidget> Rows { get; }
-        new string StyleClasses { get; }
-        new string Width { get; }
+        new string StyleClasses { get; set; }
+        new string Width { get; set; }
     }
 
     public partial interface ITableWidgetSignature : IWebWidgetSignature {
@@ -633,9 +638,9 @@ namespace BridaNia.Model.UI.Web.Widgets {
     public partial interface ITextWidget : BridaNia.Model.UI.Web.Widgets.ITextWidgetSignature, IWebWidget {
         IExtendedProperty CreateExtendedProperty();
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        string Name { get; }
-        new string StyleClasses { get; }
-        new string Text { get; }
+        string Name { get; set; }
+        new string StyleClasses { get; set; }
+        new string Text { get; set; }
     }
 
     public partial interface ITextWidgetSignature : IWebWidgetSignature {
@@ -646,13 +651,13 @@ namespace BridaNia.Model.UI.Web.Widgets {
 
     public partial interface IWebBlockInstanceWidget : IWebBlockInstanceWidgetSignature, IWebWidget {
         new IEnumerable<IArgument> Arguments { get; }
-        new DesignMode DesignMode { get; }
+        new DesignMode DesignMode { get; set; }
         IEnumerable<IEventHandler> EventHandlers { get; }
-        string Name { get; }
+        string Name { get; set; }
         IOnNotify OnNotify { get; }
         new ISequence<BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidget> PlaceholdersContent { get; }
-        new IWebBlockSignature SourceBlock { get; }
-        IObject ValidationParent { get; }
+        new IWebBlockSignature SourceBlock { get; set; }
+        IObject ValidationParent { get; set; }
     }
 
     public partial interface IWebBlockInstanceWidgetSignature : IWebWidgetSignature {

@@ -1,0 +1,62 @@
+using System;
+
+namespace ServiceStudio.Model
+{
+    // Markers the model code generator leaves on what it writes (Model/NRNodes.7.cs): [user] on a class and on the
+    // members written by hand inside generated code, [captured] on the storage fields it captured from the
+    // definition. Nothing reads them at run time.
+
+    [AttributeUsage(AttributeTargets.All, Inherited = false)]
+    public sealed class userAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class capturedAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks property metadata that is not part of the public model API.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = false)]
+    public sealed class NotPublicAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a member that changes the model, so it must run inside a model transaction.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, Inherited = false)]
+    public sealed class ModelModifierAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Records why a finding of a code check is waived on the member.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = false)]
+    public sealed class WaivedAttribute : Attribute
+    {
+        public WaivedAttribute(string reason)
+        {
+            Reason = reason;
+        }
+
+        public string Reason { get; }
+    }
+
+    /// <summary>
+    /// Names a lifecycle pipeline (e.g. "Element Lifecycle") that the element takes part in.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public sealed class LifecyclePipelineAttribute : Attribute
+    {
+        public LifecyclePipelineAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+}

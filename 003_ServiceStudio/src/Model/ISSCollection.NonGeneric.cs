@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using BridaNia.Model.Implementation;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// The element-type-free view of ISSCollection&lt;Type&gt;: merge, serialization, undo and key resolution
+    /// handle a child collection through it without knowing its element type.
+    /// </summary>
+    public interface ISSCollection : IKeyedCollection, ITrackableObject, ISSSerializable, IObjectWithIdentifier
+    {
+        AbstractObject this[ObjectKey key] { get; }
+        bool TryGetValue(ObjectKey key, out AbstractObject item);
+        IEnumerable<AbstractObject> AsAbstractObjectEnumerable { get; }
+        void Delete(bool trackChanges, AbstractObject owner);
+    }
+
+    /// <summary>
+    /// The element-type-free view of ISSSequence&lt;Type&gt;: a collection whose elements also have positions.
+    /// </summary>
+    public interface ISSSequence : ISSCollection, IKeyedSequence
+    {
+        AbstractObject this[int index] { get; }
+        bool TryGetValue(ObjectKey key, out AbstractObject item, out int index);
+    }
+}

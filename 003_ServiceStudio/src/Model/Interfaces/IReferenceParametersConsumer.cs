@@ -1,0 +1,10 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// An object whose arguments fill the reference parameters of its provider (045's reference parameter argument
+    /// descriptors, the child-type filters of the generated widgets).
+    /// </summary>
+    public interface IReferenceParametersConsumer : IArgumentParametersConsumer<IReferenceParameter>
+    {
+    }
+}
