@@ -8,7 +8,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
-using V1LibraryImplementation = BridaNia.Model.V1.LibraryImplementation;
 using BridaNiaImplementation = BridaNia.Model.Implementation;
 
 using RuntimeCommon = BridaNia.RuntimeCommon;

@@ -11,7 +11,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;

@@ -24,21 +24,6 @@ namespace ServiceStudio
             {
                 #region AbstractObject Interface
 
-                /// <summary>
-                /// Lists the same collections, in the same order, as CommentKind.Children, so the
-                /// instance and its kind describe one shape. Changing one without the other makes
-                /// them disagree.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return TextResourcesCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                        yield return LinksCollectionMetadata;
-                    }
-                }
-
                 #region Runtime
 
                 /// <summary>

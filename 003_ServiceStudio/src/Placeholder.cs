@@ -34,6 +34,7 @@ using System.Drawing;
 using System.Linq;
 using Pair = BridaNia.RuntimeCommon.Pair;
 using Triplet = BridaNia.RuntimeCommon.Triplet;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 
 namespace ServiceStudio
 {

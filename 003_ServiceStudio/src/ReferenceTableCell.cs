@@ -39,26 +39,6 @@ namespace ServiceStudio
         {
             public sealed partial class ReferenceTableCell : AbstractReferenceCellWithColumnAndRowSpan, IWidgetSignature, ITableCell, ILegacyWidgetWithFormatting, IHtmlElementWidget, IObjectWithExtendedProperties, IAbstractServerWebWidget, IServerWidget, IObjectWithWidgets
             {
-                /// <summary>
-                /// Child collections this cell exposes to the model, in the order they are yielded:
-                /// text resources first, then the widgets placed inside the cell, then extended
-                /// properties. Code that walks a cell's children by collection sees them in this
-                /// order.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        // Text resources come from AbstractObject rather than from the cell base
-                        // types, so a cell carries its own translatable text alongside its child
-                        // widgets.
-                        yield return AbstractObject.TextResourcesCollectionMetadata;
-                        yield return AbstractReferenceCell.ChildWidgetsCollectionMetadata;
-                        // Extended properties are listed last here, while the Table Records kind
-                        // lists its extended properties before its rows.
-                        yield return AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
-                    }
-                }
             }
         }
     }

@@ -4,7 +4,6 @@ using BridaNia.Model;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using BridaNia.Model.Presenter;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Common;
@@ -40,8 +39,8 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
-using OSA = BridaNia.Model.Architecture;
 using InfClient = BridaNia.Communication.Identity;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 #nullable enable annotations
 
@@ -1134,6 +1133,7 @@ namespace ServiceStudio
 
         public abstract partial class DummyImplementation : Runtime
         {
+            protected ESpace templatesESpace;
             protected DummyImplementation(string[] args, Func<string[], bool> allowToLoadAnyModelFeatureRegardlessOfStatus) : base(args, new ProtectedResourcesAccessService(), false, allowToLoadAnyModelFeatureRegardlessOfStatus)
             {
                 if (!FeaturesProvider.Values.DeprecateServicePointManagerUsages)

@@ -65,7 +65,7 @@ namespace ServiceStudio
 						DefaultValueStyle = DefaultValueStyleDefaultValue;
 				}
 
-				public ShowRecord(AbstractWebContentNode parent, string name) : this((IParent<AbstractTopLevelWidget>)parent, name) { }
+				public ShowRecord(Nodes.AbstractWebContentNode parent, string name) : this((IParent<AbstractTopLevelWidget>)parent, name) { }
 				public ShowRecord(CustomPlaceholderWidget parent, string name) : this((IParent<AbstractTopLevelWidget>)parent, name) { }
 				public ShowRecord(AbstractCell parent, string name) : this((IParent<AbstractTopLevelWidget>)parent, name) { }
 				public ShowRecord(AbstractContainer parent, string name) : this((IParent<AbstractTopLevelWidget>)parent, name) { }
@@ -516,56 +516,56 @@ namespace ServiceStudio
                     // Index 111 is the one InnerLoadChildren passes when loading rows; the two
                     // must agree.
                     RowsCollectionMetadata = new CollectionMetadata(
-                        index: (CollectionIndex)111,
-                        name: "Rows",
-                        itemsDeleteable: false,
+                        (CollectionIndex)111,
+                        "Rows",
+                        false,
                         // Due to possibly multiple implementations, we let collection be serialized and deserialized to ensure correct implementations.
-                        isServerProperty: false,
-                        isPropertyTrigger:true,
-                        isGenericSerializable: false,
-                        hasPersistence: false,
-                        isTransient: false,
-                        hasOrdering: false,
-                        searchCaption: null,
-                        emptyCollectionExpression: "All",
-                        isPartialCollection: false,
-                        type: typeof(ShowRecordRow.Kind),
-                        isSWLocaleDependent: false,
-                        isSafeFromMTReferences: false,
-                        isSearchable: false,
-                        isCollectionCacheable: false,
-                        isOnlyAddedInExtendedProperties: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        allowMTSerializationInRuntimeHandlers: false);
+                        false,
+                        true,
+                        false,
+                        false,
+                        false,
+                        false,
+                        null,
+                        "All",
+                        false,
+                        typeof(ShowRecordRow.Kind),
+                        false,
+                        false,
+                        false,
+                        false,
+                        false,
+                        false,
+                        false,
+                        false);
 
                     _sourceRecordGetter = (ShowRecord obj) => obj._sourceRecord;
                     _sourceRecordSetter = (ShowRecord obj, AbstractExpression val) => {obj._sourceRecord = val;};
                     // Index 224 is shared with SourceRecordPropertyDescriptor below; both must
                     // name the same slot.
                     SourceRecordCollectionMetadata = new CollectionMetadata(
-                        index: (CollectionIndex)224,
-                        name: "SourceRecord",
-                        itemsDeleteable: false,
+                        (CollectionIndex)224,
+                        "SourceRecord",
+                        false,
                         // Due to possibly multiple implementations, we let collection be serialized and deserialized to ensure correct implementations.
-                        isServerProperty: false,
-                        isPropertyTrigger:false,
-                        isGenericSerializable: true,
-                        hasPersistence: false,
-                        isTransient: false,
-                        hasOrdering: false,
-                        searchCaption: null,
-                        emptyCollectionExpression: null,
-                        isPartialCollection: false,
-                        type: typeof(AbstractExpressionKind),
-                        isSWLocaleDependent: false,
-                        isSafeFromMTReferences: false,
-                        isSearchable: true,
-                        isCollectionCacheable: true,
-                        isOnlyAddedInExtendedProperties: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        allowMTSerializationInRuntimeHandlers: false);
+                        false,
+                        false,
+                        true,
+                        false,
+                        false,
+                        false,
+                        null,
+                        null,
+                        false,
+                        typeof(AbstractExpressionKind),
+                        false,
+                        false,
+                        true,
+                        true,
+                        false,
+                        false,
+                        false,
+                        false);
 
                     // These delegates go through the public properties, so edits made through the
                     // descriptors pass through the property setters.
@@ -584,7 +584,7 @@ namespace ServiceStudio
                     // The setter is null, so the source record can be read through this descriptor
                     // but not assigned through it.
                     SourceRecordPropertyDescriptor = new WidgetSourceRecordPropertyDescriptor<ShowRecord>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.Expression,
                                 name: "SourceRecord",
@@ -601,14 +601,14 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => SourceRecordPropertyMetadata,
-                        getter: SourceRecordGetter,
-                        setter: null,
-                        referenceValidator: null,
-                        index: (CollectionIndex)224,
-                        metadata: SourceRecordPropertyMetadata
+                        SourceRecordGetter,
+                        null,
+                        null,
+                        (CollectionIndex)224,
+                        SourceRecordPropertyMetadata
                 );
                     StylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.ClassExpression,
                                 name: "Style",
@@ -625,10 +625,10 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => StylePropertyMetadata,
-                        getter: StyleGetter,
-                        setter: StyleSetter);
+                        StyleGetter,
+                        StyleSetter);
                     DefaultCaptionStylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.ClassExpression,
                                 name: "DefaultCaptionStyle",
@@ -645,10 +645,10 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => DefaultCaptionStylePropertyMetadata,
-                        getter: DefaultCaptionStyleGetter,
-                        setter: DefaultCaptionStyleSetter);
+                        DefaultCaptionStyleGetter,
+                        DefaultCaptionStyleSetter);
                     DefaultValueStylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.ClassExpression,
                                 name: "DefaultValueStyle",
@@ -665,12 +665,12 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => DefaultValueStylePropertyMetadata,
-                        getter: DefaultValueStyleGetter,
-                        setter: DefaultValueStyleSetter);
+                        DefaultValueStyleGetter,
+                        DefaultValueStyleSetter);
                     // Type and master entity are both marked security relevant and cannot change
                     // sorting, unlike the style properties.
                     TypePropertyDescriptor = new ModelObjectPropertyDescriptor<ShowRecord,AbstractRecord>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.AbstractRecordReference,
                                 name: "Type",
@@ -687,12 +687,12 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => TypePropertyMetadata,
-                        getter: TypeGetter,
-                        setter: TypeSetter);
+                        TypeGetter,
+                        TypeSetter);
                     // MasterEntity uses the record reference property type even though its value
                     // is an entity.
                     MasterEntityPropertyDescriptor = new ModelObjectPropertyDescriptor<ShowRecord,AbstractEntity>(
-                        descriptorInfo: new PropertyDescriptorInfo
+                        new PropertyDescriptorInfo
                             (
                                 type: MetaModel.Enumerations.PropertyType.AbstractRecordReference,
                                 name: "MasterEntity",
@@ -709,8 +709,8 @@ namespace ServiceStudio
                                 feature: null
                             ),
                         metadataGetter: (ShowRecord o) => MasterEntityPropertyMetadata,
-                        getter: MasterEntityGetter,
-                        setter: MasterEntitySetter);
+                        MasterEntityGetter,
+                        MasterEntitySetter);
                 }
 			}
         }

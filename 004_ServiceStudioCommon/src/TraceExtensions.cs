@@ -17,6 +17,16 @@ namespace ServiceStudio.Common {
             }
         }
 
+        public static void WriteLineVerbose(this TraceSwitch traceSwitch, string format, params object[] args) {
+            traceSwitch.WriteLine(format, args);
+        }
+
+        public static void WriteLineInfo(this TraceSwitch traceSwitch, string format, params object[] args) {
+            if (traceSwitch != null && traceSwitch.TraceInfo) {
+                Trace.WriteLine(Format(format, args), traceSwitch.DisplayName);
+            }
+        }
+
         public static void WriteLineError(this TraceSwitch traceSwitch, string format, params object[] args) {
             if (traceSwitch != null && traceSwitch.TraceError) {
                 Trace.WriteLine(Format(format, args), traceSwitch.DisplayName);

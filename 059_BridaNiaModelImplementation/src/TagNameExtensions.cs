@@ -45,6 +45,6 @@ namespace BridaNia.Model.Implementation {
 		/// An empty concrete class yields the base name alone, so FormatTagName("Base", "") is
 		/// "Base" and GetBaseTag round-trips it.
 		/// </summary>
-		public static string FormatTagName(string baseCustomObjectClass, string concreteCustomObjectClass) => StringUtils.IsEmpty(concreteCustomObjectClass) ? baseCustomObjectClass : $"{baseCustomObjectClass}{TagFormatSeparator}{concreteCustomObjectClass}";
+		public static string FormatTagName(this string baseCustomObjectClass, string concreteCustomObjectClass) => StringUtils.IsEmpty(concreteCustomObjectClass) ? baseCustomObjectClass : $"{baseCustomObjectClass}{TagFormatSeparator}{concreteCustomObjectClass}";
 	}
 }

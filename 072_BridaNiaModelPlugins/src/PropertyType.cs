@@ -53,6 +53,10 @@ namespace BridaNia.Model.Plugins
         Text,
         TextHeading,
         VideoFile,
-        Web
+        Web,
+        Widget,
+        Parameter,
+        GeneralType,
+        Media
     }
 }

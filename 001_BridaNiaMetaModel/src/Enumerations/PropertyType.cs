@@ -423,6 +423,20 @@ namespace BridaNia.MetaModel.Enumerations
         TypesListElements,
         User,
         UserVisible,
-        List_Item
+        List_Item,
+        Attributes,
+        BridaniaObject,
+        EnumProperty,
+        EventActivityTrigger,
+        EventEntity,
+        ExpressionText,
+        HtmlAttributes,
+        IsNillableProperty,
+        Number_Integer_Allow_Empty,
+        ObjectDescription,
+        ParameterDataBehavior,
+        StringLocalizableProperty,
+        StringProperty,
+        TypeSelectorProperty
     }
 }

@@ -69,9 +69,9 @@ namespace ServiceStudio.Clone {
         private static bool CloneAllowed(AbstractObject source, IImportTarget newParent, ref IKindConversion conversionToUse,
             IDictionary<ObjectKey, Func<string, IImportAdditionalData>> extraAdditionalDatas) => source != newParent.Object
             && (conversionToUse == null
-                ? newParent.CanImportKind(source.AbstractObjectKind, source.AbstractObjectKind.GetImportAdditionalData(source, extraAdditionalDatas, onlyIfServerData: true),
+                ? newParent.CanImportKind(source.AbstractObjectKind, source.AbstractObjectKind.GetImportAdditionalData(source, extraAdditionalDatas, true),
                     out conversionToUse)
-                : KindConversion.GetAllowedConversions(newParent, source.AbstractObjectKind, source.AbstractObjectKind.GetImportAdditionalData(source, extraAdditionalDatas, onlyIfServerData: true)).Contains(conversionToUse));
+                : KindConversion.GetAllowedConversions(newParent, source.AbstractObjectKind, source.AbstractObjectKind.GetImportAdditionalData(source, extraAdditionalDatas, true)).Contains(conversionToUse));
 
         public static AbstractObject CloneObject(AbstractObject source, IImportTarget newParent)
             => CloneObject(source, newParent, null, Enumerable.Empty<Pair<ObjectKey, IImportAdditionalData>>(), null);
@@ -617,6 +617,8 @@ namespace ServiceStudio.Clone {
         /// serialized text. That is why the string readers throw.
         /// </summary>
         private sealed class SecondPassDeserializer : BaseObjectAttributeReader, IObjectConverter, IObjectCriticalPropertiesConverter {
+            internal AbstractObject originalObjectBeingReaded;
+            private AbstractObject newClonedObjectBeingCreated;
             private readonly Importer importer;
             private readonly FirstPassDeserializer firstPassDeserializer;
             private readonly ImportAdditionalDataGetter importAdditionalDataGetter;

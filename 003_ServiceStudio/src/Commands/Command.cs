@@ -22,6 +22,18 @@ namespace ServiceStudio.Commands
 {
     public static class Command
     {
+        // Names of commands (their command classes live in the upper layers), for [SupportsCommand] and [CommandShortcut]
+        // on model classes.
+        public const string Cut = nameof(Cut);
+        public const string Copy = nameof(Copy);
+        public const string CutWithDescendants = nameof(CutWithDescendants);
+        public const string CopyWithDescendants = nameof(CopyWithDescendants);
+        public const string Delete = nameof(Delete);
+        public const string EditXmlValue = nameof(EditXmlValue);
+        public const string RemoveFormatting = nameof(RemoveFormatting);
+        public const string GoToDefinition = nameof(GoToDefinition);
+        public const string FindUsages = nameof(FindUsages);
+
         private static readonly TraceSwitch CommandsTraceSwitch = new OSTraceSwitch("Commands", string.Empty);
         private static readonly Logger CommandLogger = new Logger("8c7ef629-c056-540d-b4d7-4e21699d71f5", Runtime.Instance, null, null);
         private static readonly TimeSpan TimeBetweenMemoryFootprintCaptures = TimeSpan.FromSeconds(10);

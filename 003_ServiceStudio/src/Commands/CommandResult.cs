@@ -11,11 +11,15 @@ using ServiceStudio.Telemetry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Commands
 {
     public partial class CommandResult
     {
+        private Triplet<ServiceStudio.Model.AbstractObject, CollectionMetadata, string>[] eSpaceTreeFolders;
+        private readonly AbstractObject targetSelectableAncestor;
+        private ServiceStudio.Model.AbstractObject[] objects;
         public ServiceStudio.Model.AbstractObject[] Objects => objects;
 
         private readonly PropertyDescriptor property;

@@ -7,6 +7,10 @@ namespace ServiceStudio.Commands {
     /// </summary>
     public interface IPropertyCommandTarget : ICommandTarget
     {
+        /// <summary>
+        /// The object that holds RealPropertyDescriptor's value.
+        /// </summary>
+        ServiceStudio.Model.AbstractObject RealPropertyOwner { get; }
         PropertyDescriptor RealPropertyDescriptor { get; }
         PropertyDescriptor PropertyDescriptor { get; }
     }

@@ -10,6 +10,7 @@ namespace ServiceStudio.Commands
     /// </summary>
     public interface IWidgetCommandTarget : ICommandTargetWrapper, IHtmlElementContext
     {
+        AbstractWidget Widget { get; }
         IWidgetCommandTarget Parent { get; }
         IEnumerable<IWidgetCommandTarget> Children { get; }
         IEnumerable<IWidgetCommandTarget> GetChildrenInOrder();

@@ -18,6 +18,15 @@ namespace ServiceStudio.Commands
 {
     public sealed partial class Menu
     {
+        internal Container topMenusContainer;
+        internal AbstractEntityAttribute subMenuParentMenuAttribute;
+        internal SerializableInputParameter subMenuIdParam;
+        internal AbstractEntity subMenuEntity;
+        internal AbstractEntityAttribute subMenuCaptionAttribute;
+        internal SerializableInputParameter menuIdParam;
+        internal AbstractEntity menuEntity;
+        internal AbstractEntityAttribute menuCaptionAttribute;
+        internal WebBlock menuBlock;
         /// <summary>
         /// Holds the block found even when no full menu can be built. FillMenu uses it ahead of
         /// menuBlock as the source for the dummy menu instance, so entries can still be placed in a

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
@@ -6,6 +7,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
+using System;
 
 namespace ServiceStudio.Commands;
 

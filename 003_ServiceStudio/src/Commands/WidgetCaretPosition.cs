@@ -3,6 +3,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Commands;
 

@@ -362,6 +362,9 @@ namespace ServiceStudio.CopyPaste
 
         internal sealed partial class Serializer : BaseXmlSerializer
         {
+            private readonly Func<AbstractObject, bool> isInClipboard;
+            private readonly IDictionary<AbstractObject, IList<XAttribute>> externalReferences;
+            internal Action<AbstractObject, IDictionary<string,IImportAdditionalData>> addToObjectsInClipboard;
             public Serializer(AbstractObject objToSerialize, 
                               Action<AbstractObject, IDictionary<string,IImportAdditionalData>> addToObjectsInClipboard,
                               Func<AbstractObject, bool> isInClipboard,
@@ -1352,7 +1355,8 @@ namespace ServiceStudio.CopyPaste
         }
 
         private sealed partial class FirstPassDeserializer : BaseXElementXmlDeserializer
-        {   
+        {
+            private readonly Dictionary<AbstractObject, PastedAbstractObjectInfo> pastedAbstractObjectsInfo;   
             private readonly Importer importer;
             private readonly ICollection<PastedXmlSerializableInfo> pastedXmlSerializablesInfo;
             private readonly ImportAdditionalDataGetter additionalDataGetter;
@@ -1661,11 +1665,11 @@ namespace ServiceStudio.CopyPaste
                 // reference has been loaded.
                 ObjectCloner.AddPendingFinalizesAfterImport(
                     target.OwnerESpace,
-                    pass1: () => 
+                    () => 
                     {
                         importer.FinalizeImportPart1();
                     },
-                    pass2: () =>
+                    () =>
                     {
                         importer.FinalizeImportPart2(realTarget, additionalDataGetter);
                     }

@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.DragDrop
 {

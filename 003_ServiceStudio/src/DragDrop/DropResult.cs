@@ -70,6 +70,8 @@ namespace ServiceStudio.DragDrop
 
         public readonly DropFeedback Feedback;
         public readonly IEnumerable<AbstractObjectKind> NewOrUpdatedObjectKinds;
+        public readonly IEnumerable<AbstractObject> NewOrUpdatedObjects;
+        public readonly IEnumerable<AbstractObject> ObjectsToSelect;
         public readonly bool AllowReorder;
         public readonly TextSelection TextSelection;
         public readonly PropertyDescriptor PropertyToSelect;

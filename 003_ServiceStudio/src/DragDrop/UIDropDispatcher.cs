@@ -9,6 +9,8 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.DragDrop {
     public sealed partial class UIDropDispatcher {
+        private readonly Dictionary<Type, HandleDropDelegate> TypeToDropHandlerMap;
+
         public UIDropDispatcher() {
             this.TypeToDropHandlerMap = new Dictionary<Type, HandleDropDelegate>();
         }

@@ -129,7 +129,7 @@ namespace ServiceStudio.Expressions
         {
             // When loaded by parent, the key's local part holds the property index, so no separate
             // field is read.
-            associatedProperty = Key.LocalPart;
+            associatedProperty = (BridaNia.Model.Implementation.CollectionIndex)Key.LocalPart;
             isInsideScript = parent.IsOrIsInside<AbstractScriptActionFlow>();
 
             base.InnerLoadParent(parent, isLazyLoading);

@@ -11,6 +11,7 @@ namespace ServiceStudio.Expressions
 {
 	public partial class ExpressionTypeReference
 	{
+		internal AbstractType type;
 		protected ExpressionTypeReference(IUndoDeserializer reader)
 		{
 			reader.Read(out this.type);
@@ -129,6 +130,7 @@ namespace ServiceStudio.Expressions
 
 	public partial class ImplicitParameterReference
 	{
+		internal DataSetImplicitParameter param;
 		protected ImplicitParameterReference(IUndoDeserializer reader)
 		{
 			reader.Read(out this.param);

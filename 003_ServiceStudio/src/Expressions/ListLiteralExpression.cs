@@ -319,7 +319,7 @@ namespace ServiceStudio.Expressions
 
             // The order is merged only when the match does not skip the Items property. ChildMoved
             // is raised only if MergeOrderWith reports a change.
-            if (!Match.SkipProperty((ushort)CollectionIndex.Items) &&
+            if (!Match.SkipProperty(CollectionIndex.Items) &&
                 Items != null &&
                 Items.MergeOrderWith(match.Items))
             {
@@ -550,7 +550,7 @@ namespace ServiceStudio.Expressions
                 {
                     specificProperties = new List<IPropertyDescriptor>()
                                           {
-                                              new ChildrenWrapperPropertyDescriptor((ushort)ListLiteralExpression.ChildCollectionIndex.Items, "Items")
+                                              new ChildrenWrapperPropertyDescriptor(CollectionIndex.Items, "Items")
                                           };
                 }
                 return specificProperties;

@@ -16,6 +16,7 @@ using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Expressions {
 
 	public sealed partial class ObjectElementReference : ExpressionElementReference, IObjectBinding {
+		internal AbstractObject referedObject;
 
 		public override ExpressionElementReferenceType Type { 
 			get { return ExpressionElementReferenceType.AbstractObject; }

@@ -34,6 +34,11 @@ namespace ServiceStudio.Expressions
 {
     public sealed partial class ParsedExpression : AbstractExpression, IObjectWithPropertiesReferedByName, IReferer, ITrackableObject
     {
+        private readonly Dictionary<ElementIdentifier, ExpressionElement> expressionElements;
+        private Dictionary<string, HashSet<ReferenceExpressionElement>> invalidReferences;
+        private Dictionary<ObjectKey, HashSet<ReferenceExpressionElement>> references;
+        internal ExpressionElement expressionElement;
+        private bool expressionChanged;
         private bool _rebindIsPending;
         #region Clone
 
@@ -659,6 +664,8 @@ namespace ServiceStudio.Expressions
         /// </summary>
         private partial class GetOccurrencesInContextVisitor : ExpressionElementVisitor
         {
+            private HashSet<ReferenceExpressionElement> occurrences;
+            internal AbstractObject obj;
             public IEnumerable<ReferenceExpressionElement> Occurrences
             {
                 get { return occurrences; }
@@ -1743,6 +1750,9 @@ namespace ServiceStudio.Expressions
 
             protected static string ToText(Literal lit) => lit.Value;
 
+            /// <summary>Folds two literal operands into one literal; null for a type pair the operator does not handle.</summary>
+            public abstract Literal Evaluate(Literal left, Literal right);
+
             /// <summary>
             /// Both sides are simplified first. Two literal results are folded into a single
             /// literal. If only one side is a literal, SpecificRules may return one of the two
@@ -2046,6 +2056,8 @@ namespace ServiceStudio.Expressions
 
         sealed private partial class ChangeRootElementOperation : Operation
         {
+            private readonly ServiceStudio.WeakReferences.ValueHolder<ExpressionElement> previousValue;
+            private readonly ServiceStudio.WeakReferences.ValueHolder<ParsedExpression> obj;
             public static void Create(ParsedExpression obj)
             {
                 CreateAndAdd(obj, () => new ChangeRootElementOperation(obj));

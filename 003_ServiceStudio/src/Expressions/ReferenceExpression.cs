@@ -29,7 +29,7 @@ using ServiceStudio.Common.FeatureManagement;
 namespace ServiceStudio.Expressions
 {
     // EXPRB466
-    public sealed partial class ReferenceExpression : AbstractExpression, IReferenceElement
+    public sealed partial class ReferenceExpression : AbstractExpression, IReferenceElement, ServiceStudio.Model.Interfaces.IReferer
     {
         private ExpressionTypeReference _type;
         #region Constructors
@@ -145,16 +145,16 @@ namespace ServiceStudio.Expressions
         {
             if (GetParent() is IPropertyThatCanAffectPreview expr && expr.AffectsPreview && !other.IsInsideParentWithSkipValidation)
             {
-                Text = other.TryGetPreviewText(usesStylePropertyDescriptor: true);
+                Text = other.TryGetPreviewText(true);
             }
             else if (AssociatedProperty == ReferencePlaceholder.StylePropertyDescriptor)
             {
-                Text = other.TryGetPreviewText(usesStylePropertyDescriptor: false);
+                Text = other.TryGetPreviewText(false);
             }
             else if (FeaturesProvider.Values.FixStaticRecordReferenceDefaultValue &&
                      other.TryGetStaticRecord() is not null)
             {
-                string previewText = other.TryGetPreviewText(usesStylePropertyDescriptor: true);
+                string previewText = other.TryGetPreviewText(true);
                 // An empty preview text falls back to the raw text, so the merged value never ends
                 // up blank just because no preview exists.
                 Text = string.IsNullOrEmpty(previewText) ? other.GetText() : previewText;

@@ -148,6 +148,10 @@ namespace ServiceStudio.Hashes
     /// not on storage layout.
     /// </summary>
     internal class HashSerializer : BinarySerializer {
+        private readonly Func<Metadata, AbstractObject, Metadata, AbstractObject, bool> metadataFilter;
+        private readonly Func<AbstractObject, Hash> hashSelector;
+        internal AbstractObject rootObject;
+        internal Func<AbstractObject, MergeId> mergeIdSelector;
         private HashType hashType;
 
         public HashSerializer(AbstractObject rootObject, Func<AbstractObject, MergeId> mergeIdSelector,

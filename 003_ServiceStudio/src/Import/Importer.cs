@@ -25,6 +25,7 @@ namespace ServiceStudio.Import
     [SuppressMessage("ReSharper", "PropertyCanBeMadeInitOnly.Local")]
     sealed partial class Importer : IImporter
     {
+        private HashSet<Pair<ITopLevelReferenceElement, AbstractObject>> hiddenReferencesToUpgrade;
         private readonly IDictionary<AbstractObject, AbstractObject> originalObjects = new Dictionary<AbstractObject, AbstractObject>();
         private readonly IDictionary<ObjectKey, ObjectKey> oldKeysToNewKeys = new Dictionary<ObjectKey, ObjectKey>();
         private readonly IDictionary<ObjectKey, ObjectKey> newKeysToOldKeys = new Dictionary<ObjectKey, ObjectKey>();
@@ -453,11 +454,11 @@ namespace ServiceStudio.Import
                     // When the loaded object is within the hidden object ESpace, the ESpace is acknowledging new children and will execute
                     // the acknowledgement during LoadDuringImport.
                     // But if obj.GetParent() is in another place, we need to execute the acknowledgement during the import using:
-                    obj.GetParent().ExecuteDuringImport(() => obj.GetParent().AcknowledgeNewChild(obj, isNewChild: true));
+                    obj.GetParent().ExecuteDuringImport(() => obj.GetParent().AcknowledgeNewChild(obj, true));
                 }
                 else
                 {
-                    obj.GetParent().AcknowledgeNewChild(obj, isNewChild: true);
+                    obj.GetParent().AcknowledgeNewChild(obj, true);
                 }
             });
 

@@ -29,6 +29,9 @@ namespace ServiceStudio.JavascriptExpressions
 {
     public sealed partial class JavascriptExpression : AbstractObject, ILCSAtomSequence, IPropertyObject, IObjectWithPropertiesReferedByName, IReferer
     {
+        private Dictionary<string, HashSet<ReferenceElement>> invalidReferences;
+        private Dictionary<ObjectKey, HashSet<ReferenceElement>> references;
+        internal IList<JavascriptElement> jsElements;
         private BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
         internal JavascriptExpression(AbstractObject parent, JavascriptExpressionPropertyDescriptor associatedProperty) : base(parent, js => ((JavascriptExpression)js).associatedProperty = associatedProperty.CollectionIndex)
         {
@@ -91,7 +94,7 @@ namespace ServiceStudio.JavascriptExpressions
         {
             // When loading from XML, the property index comes from the key's local part, because
             // Kind uses the collection index as the key.
-            associatedProperty = Key.LocalPart;
+            associatedProperty = (CollectionIndex)Key.LocalPart;
             base.InnerLoadParent(parent, isLazyLoading);
         }
 

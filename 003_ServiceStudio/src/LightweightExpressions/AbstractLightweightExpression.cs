@@ -15,11 +15,32 @@ using BridaNia.Model;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.LightweightExpressions {
 	public abstract partial class AbstractLightweightExpression : AbstractObject, ILCSAtomSequence, IPropertyObject, IExpression {
 		protected BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
         public abstract global::ServiceStudio.LightweightExpressions.AbstractLightweightExpressionKind AbstractLightweightExpressionKind { get; }
+
+        /// <summary>
+        /// The expression's text as written in the model.
+        /// </summary>
+        public abstract string GetText();
+
+        /// <summary>
+        /// Parses the text again, rebuilding the elements and their references.
+        /// </summary>
+        public abstract void Reparse();
+
+        /// <summary>
+        /// Takes the content of another expression; mapper maps the foreign objects it refers to into
+        /// this module.
+        /// </summary>
+        protected abstract void MergeWith(AbstractLightweightExpression other, Func<ServiceStudio.Model.Interfaces.IReferer, AbstractObject, AbstractObject> mapper);
+
+        protected abstract IEnumerable<LCSAtom> InnerGetAtoms(LCSStringMinimumDetailLevel detailLevel);
+
+        public abstract IEnumerable<ServiceStudio.Presenter.TextSelection> GetReferedObjectLocations(AbstractObject obj);
 
 		/// <summary>
 		/// The property's collection index is stored through the callback passed to the base
@@ -44,7 +65,7 @@ namespace ServiceStudio.LightweightExpressions {
 		protected override void InnerLoadParent(AbstractObject parent, bool isLazyLoading) {
 			// On load the property index is taken from the key's local part, not from the written
 			// value, so the key and the owning property must agree.
-			associatedProperty = Key.LocalPart;
+			associatedProperty = (BridaNia.Model.Implementation.CollectionIndex)Key.LocalPart;
 			base.InnerLoadParent(parent, isLazyLoading);
 		}
 

@@ -375,7 +375,7 @@ namespace ServiceStudio.LightweightExpressions {
                 // The undo record is created before the elements are swapped, so that it captures
                 // the current list. On undo, LightweightElementsSetter reinstates that list
                 // without touching referers, because the setter passes false.
-                CreateChangeField<LightweightExpression, IList<LightweightElement>>(this, LightweightElementsGetter, LightweightElementsSetter);
+                Operations.CreateChangeField<LightweightExpression, IList<LightweightElement>>(this, LightweightElementsGetter, LightweightElementsSetter);
                 this.SetElements(elements, true);
                 return true;
             }

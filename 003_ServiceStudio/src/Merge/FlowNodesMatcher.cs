@@ -15,6 +15,8 @@ namespace ServiceStudio.Merge
 	/// </summary>
 	internal sealed partial class FlowNodesMatcher : SpecificChildrenTypeMatcher<AbstractFlow, AbstractNode>
 	{
+		internal AbstractFlow localFlow;
+		internal AbstractFlow foreignFlow;
         private static Formula CreateFormula()
         {
 			return new FormulaBasic(Decay);

@@ -20,6 +20,14 @@ using BridaNia.ObjectKeys;
 namespace ServiceStudio.Merge{
     public sealed partial class MatchTree : IDisposable
     {
+        private ESpace baseESpaceToDispose;
+        private readonly Dictionary<AbstractObject, HashSet<CollectionMetadata>> deletions = new Dictionary<AbstractObject, HashSet<CollectionMetadata>>();
+        private readonly Dictionary<AbstractObject, HashSet<PropertyMetadata>> propertyChangesOutsideMergeTree = new Dictionary<AbstractObject, HashSet<PropertyMetadata>>();
+        private readonly List<Pair<AbstractObject, IReferer>> addedReferers = new List<Pair<AbstractObject, IReferer>>();
+        private readonly List<Pair<AbstractObject, IReferer>> removedReferers = new List<Pair<AbstractObject, IReferer>>();
+        private readonly HashSet<AbstractObject> expressionsAndSQLExpressionNeedingRefreshStateCall = new HashSet<AbstractObject>();
+        private Dictionary<AbstractObject, AbstractObject> foreignToLocalOverride;
+        private Dictionary<AbstractObject, AbstractObject> localToForeignOverride;
         private static readonly ILogger Logger = new Logger("1a206a46-12e0-5ad0-8fbe-34b0a9a5766f", Runtime.Instance);
         private readonly List<Match> allMatches = new List<Match>();
         public Match RootAtESpace { get; private set; }

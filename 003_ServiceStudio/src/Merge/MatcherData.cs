@@ -16,6 +16,9 @@ namespace ServiceStudio.Merge
         public ISSCollection SourceCollection { get; private set; }
         public ISSCollection TargetCollection { get; private set; }
 
+        // Filled on the first lookup (InitTargetsDictionary); null until then.
+        private Dictionary<MergeId, List<AbstractObject>>? targetsByMergeId;
+
         public MatcherData(ISSCollection sourceCollection, ISSCollection targetCollection)
         {
             SourceCollection = sourceCollection;

@@ -12,8 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Enumerations;
-using MergeAction = ServiceStudio.Framework.Merge.MergeAction;
-using MergeActionExtension = ServiceStudio.Framework.Merge.MergeActionExtension;
+using MergeAction = ServiceStudio.Merge.MergeAction;
+using MergeActionExtension = ServiceStudio.Merge.MergeActionExtension;
 using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Merge
@@ -192,7 +192,7 @@ namespace ServiceStudio.Merge
             return true;
         }
 
-        public static void SetIsChecked(Match match, bool? value, bool checkDependencies, bool checkAllChildren)
+        public static void SetIsChecked(this Match match, bool? value, bool checkDependencies, bool checkAllChildren)
         {
             SetIsChecked(match, value.ToMergeUnitCheck(), checkDependencies, checkAllChildren);
         }

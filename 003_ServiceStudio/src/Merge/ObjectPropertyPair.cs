@@ -88,7 +88,7 @@ namespace ServiceStudio.Merge
             var value = GetValue(MergeSource.Foreign) as AbstractObject;
             if (value != null)
             {
-                value.Match.GetForeignDependencies(visited, foreignDependencies, considerOnlyObjectsWithDifferences: true);
+                value.Match.GetForeignDependencies(visited, foreignDependencies, true);
             }
         }
 

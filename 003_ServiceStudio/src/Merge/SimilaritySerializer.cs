@@ -12,6 +12,7 @@ namespace ServiceStudio.Merge
     /// </summary>
     class SimilaritySerializer : BaseBinarySerializer
     {
+        internal AbstractObject root;
         private readonly List<object> buffer;
 
         public SimilaritySerializer(AbstractObject root)

@@ -5,6 +5,9 @@ namespace ServiceStudio.Merge {
 	internal abstract partial class SpecificChildrenTypeMatcher<ParentType, ChildrenType> : global::ServiceStudio.Model.Interfaces.IChildrenMatcher
 		where ParentType : AbstractObject
 		where ChildrenType : AbstractObject {
+		private System.Collections.Generic.Dictionary<ChildrenType, ChildrenType> localToForeign;
+		private readonly MatchTree tree;
+		private bool initialized;
 
 		/// <summary>Fills the local-to-foreign lookup table; called once, on the first match.</summary>
 		protected abstract void Init();

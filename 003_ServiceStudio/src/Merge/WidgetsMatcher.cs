@@ -12,6 +12,10 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Merge {
     sealed partial class WidgetsMatcher : SpecificChildrenTypeMatcher<AbstractContentNode, AbstractWidget> {
+        private HashSet<AbstractWidget> widgetsWithKeyColision;
+        private HashSet<AbstractWidget> movedLocalWidgets;
+        internal AbstractContentNode localContentNode;
+        internal AbstractContentNode foreignContentNode;
         public WidgetsMatcher(AbstractContentNode localContentNode, AbstractContentNode foreignContentNode) : base(localContentNode, foreignContentNode) {
             this.localContentNode = localContentNode;
             this.foreignContentNode = foreignContentNode;

@@ -23,7 +23,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using Key = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
-using ErrorManagement = ServiceStudio.ErrorManagement.ErrorManagement; using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; using Versions = ServiceStudio.Model.Nodes.Versions; using Processes = ServiceStudio.Model.Nodes.Processes; using P = ServiceStudio.Model.Nodes.Processes; using UIFormats = ServiceStudio.Model.Nodes.SystemStructures.UI;
+using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; 
 using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
@@ -81,7 +81,7 @@ namespace ServiceStudio.Model
 
             // The order is merged only when the merge does not skip this collection and a local
             // sequence exists; listeners hear of it only if the order changed.
-            if(Match.SkipProperty((CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex) == false)
+            if(Match.SkipProperty(CollectionIndex.SyntheticInputParameters) == false)
                 if (SyntheticInputParameters != null)
                     if(SyntheticInputParameters.MergeOrderWith(_foreignObject.SyntheticInputParameters))
                         OnCollectionUpdate(SyntheticInputParametersCollectionMetadata, UpdateReason.ChildMoved);
@@ -91,7 +91,7 @@ namespace ServiceStudio.Model
         {
             // Accepts only synthetic input parameters, and only where that kind is allowed under
             // this action.
-            if(collectionIndex == (CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex)
+            if(collectionIndex == CollectionIndex.SyntheticInputParameters)
                 return childKind == Variables.AbstractInputParameterKind<Variables.SyntheticInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
 
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -99,7 +99,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if(collectionIndex == (CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex)
+            if(collectionIndex == CollectionIndex.SyntheticInputParameters)
                 return _syntheticInputParameters;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if(collectionIndex == (CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex)
+            if(collectionIndex == CollectionIndex.SyntheticInputParameters)
             {
                 // Before loading, the placeholder sequence must be read-only, or, when the feature
                 // allows, the collection may hold system objects.
@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if(collectionIndex == (CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex)
+            if(collectionIndex == CollectionIndex.SyntheticInputParameters)
                 return SyntheticInputParameters.IsEmpty();
 
             return base.ChildCollectionIsEmpty(collectionIndex);
@@ -195,7 +195,7 @@ namespace ServiceStudio.Model
             _syntheticInputParametersSetter = (obj, val) => obj._syntheticInputParameters = val;
             // Metadata is built once per type; the getter and setter above let undo swap the
             // sequence field directly.
-            SyntheticInputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex, "SyntheticInputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SyntheticInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            SyntheticInputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.SyntheticInputParameters, "SyntheticInputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SyntheticInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
         }
 
         public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
@@ -241,7 +241,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if(loader.ShouldLoad(SyntheticInputParametersCollectionMetadata))
-                loader.LoadChildren(this, (CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex);
+                loader.LoadChildren(this, CollectionIndex.SyntheticInputParameters);
         }
         public override void SaveChildren(IXmlSerializer saver)
         {
@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                     {
-                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)Variables.SyntheticInputParameter.Kind.SyntheticInputParameterCollectionIndex, "SyntheticInputParameters")
+                        new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.SyntheticInputParameters, "SyntheticInputParameters")
                     };
                 }
                 return specificProperties;

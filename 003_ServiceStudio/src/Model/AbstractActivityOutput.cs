@@ -4,9 +4,7 @@ using System;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using BridaNiaModel=BridaNia.Model;
-using BridaNiaInterfaces=BridaNia.Model.Interfaces;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1.Internal;
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
@@ -64,9 +62,9 @@ namespace ServiceStudio.Model {
 
         (Variables.AbstractActivityOutput obj, ActivityInputType val) => obj.ActivityInput = val;
 
-        TypePropertyDescriptor = new TypePropertyDescriptor<Variables.AbstractActivityOutput, AbstractConstantDBType>(details : new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ConstantDBTypeReference, "Type", "Data Type", null, null, false, false, false, true, true, false, false, (obj) => ((Variables.AbstractActivityOutput)obj).TypeDefaultValue, null), metadataGetter: (Variables.AbstractActivityOutput o) => TypePropertyMetadata, typeGetter: Typegetter, typeSetter: Typesetter, previousTypeValueGetter: PreviousTypeValuegetter, previousTypeValueSetter: PreviousTypeValuesetter);
-        PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Variables.AbstractActivityOutput>(details : new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => default(PreviousValue), null), metadataGetter: (Variables.AbstractActivityOutput o) => PreviousTypeValuePropertyMetadata, previousTypeValueGetter: PreviousTypeValuegetter, typePropertyDescriptorOfParentObject: TypePropertyDescriptor);
-        ActivityInputPropertyDescriptor = new EnumPropertyDescriptor<Variables.AbstractActivityOutput, ActivityInputType>(details : new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EnumValue, "ActivityInput", "Is Close Activity Input", null, null, false, false, false, true, true, false, false, (obj) => ((Variables.AbstractActivityOutput)obj).ActivityInputDefaultValue, null), metadataGetter: (Variables.AbstractActivityOutput o) => ActivityInputPropertyMetadata, valueGetter: ActivityInputgetter, valueSetter: ActivityInputsetter);
+        TypePropertyDescriptor = new TypePropertyDescriptor<Variables.AbstractActivityOutput, AbstractConstantDBType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ConstantDBTypeReference, "Type", "Data Type", null, null, false, false, false, true, true, false, false, (obj) => ((Variables.AbstractActivityOutput)obj).TypeDefaultValue, null), metadataGetter: (Variables.AbstractActivityOutput o) => TypePropertyMetadata, Typegetter, Typesetter, PreviousTypeValuegetter, PreviousTypeValuesetter);
+        PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Variables.AbstractActivityOutput>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => default(PreviousValue), null), metadataGetter: (Variables.AbstractActivityOutput o) => PreviousTypeValuePropertyMetadata, PreviousTypeValuegetter, TypePropertyDescriptor);
+        ActivityInputPropertyDescriptor = new EnumPropertyDescriptor<Variables.AbstractActivityOutput, ActivityInputType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EnumValue, "ActivityInput", "Is Close Activity Input", null, null, false, false, false, true, true, false, false, (obj) => ((Variables.AbstractActivityOutput)obj).ActivityInputDefaultValue, null), metadataGetter: (Variables.AbstractActivityOutput o) => ActivityInputPropertyMetadata, ActivityInputgetter, ActivityInputsetter);
       }
 
       AbstractConstantDBType _type;
@@ -110,7 +108,7 @@ namespace ServiceStudio.Model {
               var oldValue = this._type;
               // Records the old value for undo before the field is overwritten; moving it after
               // the assignment would make undo restore the new value.
-              CreateChangeField<AbstractActivityOutput, AbstractConstantDBType>(this, _typeGetter, _typeSetter, Variables.AbstractActivityOutput.TypePropertyDescriptor.PropertyCSharpType);
+              Operations.CreateChangeField<AbstractActivityOutput, AbstractConstantDBType>(this, _typeGetter, _typeSetter, Variables.AbstractActivityOutput.TypePropertyDescriptor.PropertyCSharpType);
               this._type = value;
 
               // Referer links follow the field: the new type gains this object as a referer and
@@ -166,7 +164,7 @@ namespace ServiceStudio.Model {
               if (_previousTypeValue != null)
                 OwnerESpace.UnregisterNamedReference(this, this._previousTypeValue);
 
-              CreateChangeField<AbstractActivityOutput, PreviousValue>(this, _previousTypeValueGetter, _previousTypeValueSetter, Variables.AbstractActivityOutput.PreviousTypeValuePropertyDescriptor.PropertyCSharpType);
+              Operations.CreateChangeField<AbstractActivityOutput, PreviousValue>(this, _previousTypeValueGetter, _previousTypeValueSetter, Variables.AbstractActivityOutput.PreviousTypeValuePropertyDescriptor.PropertyCSharpType);
               this._previousTypeValue = value;
 
               if (this._previousTypeValue != null)
@@ -193,7 +191,7 @@ namespace ServiceStudio.Model {
             EnterWriteLock();
             try
             {
-              CreateChangeField<AbstractActivityOutput, ActivityInputType>(this, _activityInputGetter, _activityInputSetter, Variables.AbstractActivityOutput.ActivityInputPropertyDescriptor.PropertyCSharpType);
+              Operations.CreateChangeField<AbstractActivityOutput, ActivityInputType>(this, _activityInputGetter, _activityInputSetter, Variables.AbstractActivityOutput.ActivityInputPropertyDescriptor.PropertyCSharpType);
               this._activityInput = value;
 
               OnPropertyUpdate(ActivityInputPropertyMetadata);

@@ -448,7 +448,7 @@ namespace ServiceStudio.Model
 				EnterWriteLock();
 				try
 				{
-					CreateChangeField(this, _descriptionGetter, _descriptionSetter, DescriptionPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _descriptionGetter, _descriptionSetter, DescriptionPropertyDescriptor.PropertyCSharpType);
 					_description = value;
 					OnPropertyUpdate(GetDescriptionPropertyMetadata());
 				}
@@ -482,7 +482,7 @@ namespace ServiceStudio.Model
 				EnterWriteLock();
 				try
 				{
-					CreateChangeField(this, _isMandatoryGetter, _isMandatorySetter, IsMandatoryPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _isMandatoryGetter, _isMandatorySetter, IsMandatoryPropertyDescriptor.PropertyCSharpType);
 					_isMandatory = value;
 
 					OnPropertyUpdate(IsMandatoryPropertyMetadata);
@@ -513,7 +513,7 @@ namespace ServiceStudio.Model
 				EnterWriteLock();
 				try
 				{
-					CreateChangeField(this, _lengthGetter, _lengthSetter, LengthPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _lengthGetter, _lengthSetter, LengthPropertyDescriptor.PropertyCSharpType);
 					_length = value;
 
 					// SkipPropertyUpdate decides whether listeners hear about the new expression.
@@ -540,7 +540,7 @@ namespace ServiceStudio.Model
 				EnterWriteLock();
 				try
 				{
-					CreateChangeField(this, _decimalsGetter, _decimalsSetter, DecimalsPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _decimalsGetter, _decimalsSetter, DecimalsPropertyDescriptor.PropertyCSharpType);
 					_decimals = value;
 
 					if (!this.SkipPropertyUpdate(value)) OnPropertyUpdate(DecimalsPropertyMetadata);
@@ -565,7 +565,7 @@ namespace ServiceStudio.Model
 				EnterWriteLock();
 				try
 				{
-					CreateChangeField(this, _defaultValueGetter, _defaultValueSetter, DefaultValuePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _defaultValueGetter, _defaultValueSetter, DefaultValuePropertyDescriptor.PropertyCSharpType);
 					_defaultValue = value;
 
 					if (!this.SkipPropertyUpdate(value)) OnPropertyUpdate(DefaultValuePropertyMetadata);

@@ -31,6 +31,8 @@ namespace ServiceStudio.Model
 	public abstract partial class AbstractBuiltinWebWidgetEvent : AbstractObject, IBuiltinEvent, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, IIntermediateObjectWithCommands, IIntermediateObject, IObjectThatTriggersEvent, IParent<AbstractMetadata> {
         protected abstract global::ServiceStudio.Model.Interfaces.IWebDestination DestinationValue { get; }
         public abstract bool IsAjax { get; }
+        public abstract IDestinationPropertyDescriptor DestinationProperty { get; }
+        public abstract bool IsValidDestination(Interfaces.IDestination destination);
 		private ISSSequence<AbstractMetadata> _metadata;
 		private static readonly Func<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataGetter;
 		private static readonly Action<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataSetter;
@@ -100,7 +102,7 @@ namespace ServiceStudio.Model
 				parent: this,  
 				key: null,  
 				name: name,  
-				extraParameters: new object[] { managedBy });
+				new object[] { managedBy });
 		}
 
 		void IBuiltinEvent.CreateOrUpdateTranslation(Culture culture, string id, string value) {
@@ -199,17 +201,17 @@ namespace ServiceStudio.Model
 			var match = (AbstractBuiltinWebWidgetEvent)Match.ForeignObject;
 			// Reordering follows the foreign object only when the merge does not skip this
 			// property, and listeners are notified only when the order really changed.
-			if (!Match.SkipProperty(MetadataIndex) && this.Metadata != null && this.Metadata.MergeOrderWith(match.Metadata)) {
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(match.Metadata)) {
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
 			}
 		}
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-			if(collectionIndex == MetadataIndex) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+			if(collectionIndex == CollectionIndex.Metadata) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			return base.AcceptsKindInCollection(collectionIndex, childKind);
 		}
 		
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-			if(collectionIndex == MetadataIndex) return _metadata;
+			if(collectionIndex == CollectionIndex.Metadata) return _metadata;
 			return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 		}
 		
@@ -218,7 +220,7 @@ namespace ServiceStudio.Model
 		/// system objects in collections that are not read-only.
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == MetadataIndex)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				{
@@ -254,7 +256,7 @@ namespace ServiceStudio.Model
 		}
 		
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if(collectionIndex == MetadataIndex) return this.Metadata.IsEmpty();
+			if(collectionIndex == CollectionIndex.Metadata) return this.Metadata.IsEmpty();
 			return base.ChildCollectionIsEmpty(collectionIndex);
 		}
 
@@ -262,8 +264,8 @@ namespace ServiceStudio.Model
 			// The change runs inside the scope-cache-affecting wrapper. A lazy-loaded add forces a
 			// minor build number increment.
 			OwnerESpace.DoModelChangeAffectingScopeCaches(
-				forceMinorBuildNumberIncrement: isLazyLoading,
-				change: () => {
+				isLazyLoading,
+				() => {
 				// Initialize replaces the empty placeholder sequence with a real one before the
 				// first Add; the result of Add is checked.
 				this.Metadata = this.Metadata.Initialize(this, MetadataCollectionMetadata);
@@ -278,8 +280,8 @@ namespace ServiceStudio.Model
 			// former position.
 			var indexInParent = Metadata.IndexOf(child).AndCheckResult();
 			OwnerESpace.DoModelChangeAffectingScopeCaches(
-				forceMinorBuildNumberIncrement: false,
-				change: () => this.Metadata.RemoveAt(indexInParent)
+				false,
+				() => this.Metadata.RemoveAt(indexInParent)
 			);
 			OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);
 			OnAfterChildRemoved(child, indexInParent);
@@ -314,28 +316,28 @@ namespace ServiceStudio.Model
 			// inverse reference.
 			MetadataCollectionMetadata = new CollectionMetadata(
 #pragma warning restore 196
-				id:MetadataIndex, 
-				collectionKind:null, 
-				hasContainment:false, 
-				hasContainer:false,
-				supportsOrder:true, 
-				hasExternalConstructor:false, 
-				autogeneratesDestructor:false, 
-				hasCustomDestructor:false, 
-				hasInverseReference:false, 
-				opposingCollection:null, 
-				friendlyName:"All", 
-				hasUserGeneratedName:false, 
-				explicitKindClasses:typeof(AbstractMetadataKind), 
-				notifyPropertyUpdates:false, 
-				isPartOfKey:true,
-				isComposition: false,
-				isInvariantUIElementsCollection: false,
-				hasDynamicOrBuiltinElementKind: true,
-				autoInitialize: false,
-				isActionLocationsCollection: false,
-				isThemeApplicationConditionCompositionsCollection: false,
-				isWidgetContextCollection: false,
+				CollectionIndex.Metadata, 
+				null, 
+				false, 
+				false,
+				true, 
+				false, 
+				false, 
+				false, 
+				false, 
+				null, 
+				"All", 
+				false, 
+				typeof(AbstractMetadataKind), 
+				false, 
+				true,
+				false,
+				false,
+				true,
+				false,
+				false,
+				false,
+				false,
 				false
 			);
 		}
@@ -396,7 +398,7 @@ namespace ServiceStudio.Model
 		protected override void InnerLoadChildren(IXmlDeserializer loader) {
 			base.InnerLoadChildren(loader);
 			if(loader.ShouldLoad(MetadataCollectionMetadata)) {
-				loader.LoadChildren(this, MetadataIndex);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 		}
 
@@ -413,7 +415,7 @@ namespace ServiceStudio.Model
 			get {
 				if (specificProperties == null) {
 					specificProperties = new List<IPropertyDescriptor>() {
-						new ChildrenWrapperPropertyDescriptor(MetadataIndex, "Metadata") 
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") 
 					};
 				}
 				return specificProperties;

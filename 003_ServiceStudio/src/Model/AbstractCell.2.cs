@@ -22,6 +22,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 

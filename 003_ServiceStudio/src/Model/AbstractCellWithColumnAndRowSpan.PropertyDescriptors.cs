@@ -98,7 +98,7 @@ namespace ServiceStudio.Model
                         null,
                         null,
                         false, false, false, true, true, true, false,
-                        getter: obj => (null as int?),
+                        obj => (null as int?),
                         null), o =>
                             RowSpanPropertyMetadata, obj => obj.RowSpan, (obj, val) => obj.RowSpan = val);
 

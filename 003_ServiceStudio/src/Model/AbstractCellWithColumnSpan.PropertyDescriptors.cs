@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
                         null,
                         null,
                         false, false, false, true, true, true, false,
-                        getter: obj => (null as int?),
+                        obj => (null as int?),
                         null), o =>
                             ColumnSpanPropertyMetadata, obj => obj.ColumnSpan, (obj, val) => obj.ColumnSpan = val);
 

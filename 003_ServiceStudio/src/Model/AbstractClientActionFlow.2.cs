@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
-using CommonsEnumerations = BridaNia.Model.Common.Enumerations;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model.Logic;
@@ -33,7 +32,7 @@ namespace ServiceStudio.Model
             Interfaces.IObjectWithCustomLocalsScopeFolder,
             ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction,
             ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>,
-            Interfaces.IObjectWithCustomToolOrder
+            Interfaces.IObjectWithCustomToolOrder, ServiceStudio.Model.Interfaces.IExecuteActionTarget
         {
             /// <summary>
             /// An ExecuteAction referer never sees this flow, even where the base rule would allow

@@ -73,6 +73,7 @@ namespace ServiceStudio.Model
 
             protected class AbstractClientActionFlowScopeEntry : AbstractStandaloneActionFlowScopeEntry
             {
+                internal Scope.FunctionScopeEntryHelper helper;
                 AbstractClientActionFlow Owner
                 {
                     get

@@ -29,6 +29,8 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow, IClientActionFlowWithChildJsController, IClientActionFlow, IClientAction, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction, IDraggableObject, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDescription, IObjectWithWritableName
 		{
+			private IEnumerable<TestFlows.AbstractTestCase> dependentTestCases;
+			private IEnumerable<Flows.AbstractUserAction> dependentUserActions;
 			private static List<IPropertyDescriptor> specificProperties;
 			private static List<IPropertyDescriptor> inheritedProperties;
 			private static List<IPropertyDescriptor> propertyCollection;

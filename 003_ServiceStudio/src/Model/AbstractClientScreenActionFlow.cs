@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 {
     using Action = global::ServiceStudio.Model.NRFlows.AbstractClientScreenActionFlowKind;
     using ExpKind = Expressions.AbstractExpressionKind;
-    using ObjKind = Kinds.AbstractObjectKind;
+    using ObjKind = ServiceStudio.Model.AbstractObjectKind;
 
     public static partial class NRFlows
     {

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model {
 				parent: this,  
 				key: null,  
 				name: name,  
-				extraParameters: new object[] { managedBy });
+				new object[] { managedBy });
 		}
 		#endregion
 

@@ -19,7 +19,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using MIK=BridaNia.Model.Implementation.Keys;
 using MIT=BridaNia.Model.Types;
-using MIM=BridaNia.Model.Logic.Members;
 using MIP=BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model
@@ -28,6 +27,8 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractContentNode
 		{
+			private long widgetCountGeneration;
+			private ServiceStudio.Scope.ScopeCacheWithVisiblePreparationNodes topLevelScopeEntriesCacheWithVisiblePreparationNodes;
 			/// <summary>
 			/// Returns a cache that also exposes visible preparation nodes, created lazily on first
 			/// request and reused until invalidated. The context and property arguments are

@@ -51,6 +51,7 @@ namespace ServiceStudio.Model
       IObjectWithDescription,
       IObjectWithWritableName
     {
+      private CustomObjectDescriptor customObjectDescriptor;
       private ISSSequence<CustomProperty> _customProperties;
       private ISSSequence<Variables.CustomActionInput> _inputParameters;
       private ISSSequence<Variables.CustomActionOutput> _outputParameters;

@@ -18,8 +18,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nodes = ServiceStudio.Model.Nodes;
-using NRNodes = ServiceStudio.Model.NodeRendering.Nodes;
-using ProcessNodes = ServiceStudio.Model.ProcessLogic.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
+using ProcessNodes = ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model
 {

@@ -31,7 +31,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Expressions;
-using ModelExtensions = BridaNia.Model.Presenter.ModelExtensions;
 using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model
@@ -46,6 +45,8 @@ namespace ServiceStudio.Model
                 IFullAggregate,
                     IDatabaseAggregate
         {
+            private Dictionary<string, string> historicalImplicitParams;
+            private bool skipImplicitParametersRefresh;
             protected override void CustomizePropertiesOrder(List<IPropertyDescriptor> properties)
             {
                 // Start index and max records are reordered as a pair only when both are visible

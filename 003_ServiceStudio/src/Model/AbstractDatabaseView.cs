@@ -23,7 +23,7 @@ using BridaNia.MetaModel;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 namespace ServiceStudio.Model {
-		public abstract partial class AbstractDatabaseView: AbstractObject, IObjectWithDescription, IObjectWithModelFolder, IObjectWithWritableName {
+		public abstract partial class AbstractDatabaseView: AbstractObject, IObjectWithDescription, IObjectWithModelFolder, IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer {
 		private string _name;
 		private string _description;
 		private AbstractModelFolder _folder;

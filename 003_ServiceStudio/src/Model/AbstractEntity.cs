@@ -18,7 +18,7 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Data;
-using IFolder = ServiceStudio.Model.Interfaces.IFolder;
+using IFolder = ServiceStudio.Model.IFolder;
 using IType = ServiceStudio.PluginAPI.Model.IType;
 using BridaNia.Model.Types;
 using ServiceStudio.Expressions;
@@ -33,7 +33,6 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Merge;
 using System.Runtime.CompilerServices;
-using static ServiceStudio.ExpressionParser.ExpressionUnaryOperators;
 using ServiceStudio.PluginAPI.Commands;
 using ActionType = ServiceStudio.Model.EntityActions.ActionType;
 using ServiceStudio.Framework.DependencyInjection;
@@ -42,6 +41,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Commands;
 using BridaNia.MetaModel;
 using ServiceStudio.Commands.LegacyIntelliWarp;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model
 {
@@ -65,6 +65,7 @@ namespace ServiceStudio.Model
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityAttribute> EntityAttributes { get; }
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityIndex> GetEntityIndices();
         public abstract void CreateSampleRecord();
+        public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractStaticRecord> GetStaticRecords();
         private static readonly Func<AbstractEntity, bool> _isStaticEntityGetter;
         private static readonly Func<AbstractEntity, UpdateEntityBehaviorType> _updateBehaviorGetter;
         private static readonly Func<AbstractEntity, bool> _exposeProcessEventsGetter;
@@ -299,78 +300,78 @@ namespace ServiceStudio.Model
 
             ViewDataCollectionMetadata = new CollectionMetadata(
                 collectionIndex: CollectionIndex.ViewData,
-                tag: null,
-                isPrivateSet: false,
-                unloadChildren: false,
-                unloadChildUnloadableObjects: true,
-                deleteChildren: true,
-                areChildRecordKeysProtectedByDatabase: false,
-                isLocalizable: true,
-                isCustomizable: false,
-                customizationOwner: null,
-                customizationKind: "All",
-                isOrdered: false,
-                mainChildKind: typeof(AbstractNodeKind),
-                recordRefersToChildKeys: false,
-                restrictExceptForMainKindPostLoad: true,
-                skipPreLoad: false,
-                mayContainSystemObjects: false,
-                containsSystemObjects: false,
-                containsCustomizableSystemObjects: false,
-                lazyLoadChildren: true,
-                lazyLoadChildUnloadableObjects: true,
-                ignoreInvalidKindsWhenLoading: true,
-                isInternal: false
+                null,
+                false,
+                false,
+                true,
+                true,
+                false,
+                true,
+                false,
+                null,
+                "All",
+                false,
+                typeof(AbstractNodeKind),
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                true,
+                true,
+                true,
+                false
             );
             EntityActionsCollectionMetadata = new CollectionMetadata(
                 collectionIndex: CollectionIndex.EntityActions,
-                tag: nameof(EntityActions),
-                isPrivateSet: false,
-                unloadChildren: false,
-                unloadChildUnloadableObjects: false,
-                deleteChildren: false,
-                areChildRecordKeysProtectedByDatabase: true,
-                isLocalizable: true,
-                isCustomizable: false,
-                customizationOwner: null,
-                customizationKind: "All",
-                isOrdered: false,
-                mainChildKind: typeof(AbstractEntityActionKind),
-                recordRefersToChildKeys: false,
-                restrictExceptForMainKindPostLoad: false,
-                skipPreLoad: false,
-                mayContainSystemObjects: false,
-                containsSystemObjects: false,
-                containsCustomizableSystemObjects: false,
-                lazyLoadChildren: false,
-                lazyLoadChildUnloadableObjects: true,
-                ignoreInvalidKindsWhenLoading: false,
-                isInternal: false
+                nameof(EntityActions),
+                false,
+                false,
+                false,
+                false,
+                true,
+                true,
+                false,
+                null,
+                "All",
+                false,
+                typeof(AbstractEntityActionKind),
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                false
             );
             IdentifierTypeCollectionMetadata = new CollectionMetadata(
                 collectionIndex: CollectionIndex.IdentifierType,
-                tag: "EntityIdentifierType",
-                isPrivateSet: false,
-                unloadChildren: false,
-                unloadChildUnloadableObjects: true,
-                deleteChildren: true,
-                areChildRecordKeysProtectedByDatabase: false,
-                isLocalizable: false,
-                isCustomizable: false,
-                customizationOwner: null,
-                customizationKind: "Data",
-                isOrdered: false,
-                mainChildKind: typeof(EntityIdentifierType.Kind),
-                recordRefersToChildKeys: false,
-                restrictExceptForMainKindPostLoad: false,
-                skipPreLoad: false,
-                mayContainSystemObjects: false,
-                containsSystemObjects: false,
-                containsCustomizableSystemObjects: false,
-                lazyLoadChildren: false,
-                lazyLoadChildUnloadableObjects: true,
-                ignoreInvalidKindsWhenLoading: true,
-                isInternal: false
+                "EntityIdentifierType",
+                false,
+                false,
+                true,
+                true,
+                false,
+                false,
+                false,
+                null,
+                "Data",
+                false,
+                typeof(EntityIdentifierType.Kind),
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                true,
+                false
             );
 
             IsStaticEntityPropertyDescriptor = new(

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Flows;
+using static ServiceStudio.Model.Flows;
 using Newtonsoft.Json;
-using Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Data;
 using BridaNia.Model.Implementation.Enumerations;
@@ -15,7 +15,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
@@ -43,11 +42,15 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractEntityAttribute : AbstractAttribute, IAttributeSignature, IEntityAttributeSignature, IDataSourceAttribute, IReferedByName, IObjectWithTypeProperty, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer, IStructureField
     {
+        public static readonly NamePropertyDescriptor<AbstractEntityAttribute> NamePropertyDescriptor;
         public abstract bool IsTenantIdAttribute { get; }
         private string _name;
         private string _label;
@@ -147,9 +150,9 @@ namespace ServiceStudio.Model
 
         IBasicType IEntityAttributeSignature.DataType { get { return Type; } }
 
-        BridaNia.Model.Enumerations.DeleteRule IEntityAttributeSignature.DeleteRule { get { return DeleteRule; } }
+        BridaNia.Model.Enumerations.DeleteRule IEntityAttributeSignature.DeleteRule { get { return (BridaNia.Model.Enumerations.DeleteRule)DeleteRule; } }
 
-        BridaNia.Model.Enumerations.AutoNumber IEntityAttributeSignature.IsAutoNumber { get { return IsAutoNumber; } }
+        BridaNia.Model.Enumerations.AutoNumber IEntityAttributeSignature.IsAutoNumber { get { return (BridaNia.Model.Enumerations.AutoNumber)IsAutoNumber; } }
 
         String IEntityAttributeSignature.Label { get { return Label; } }
 
@@ -1276,7 +1279,7 @@ namespace ServiceStudio.Model
                                         {
                                             TypeKind.Integer,
                                             TypeKind.Text,
-                                            TypeKind.Long,
+                                            TypeKind.LongInteger,
                                             TypeKind.EntityReference,
                                             TypeKind.LegacyListReference,
                                             TypeKind.StructureReference

@@ -25,7 +25,7 @@ using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
 
-    public abstract partial class AbstractException : AbstractObject, BridaNia.Model.Logic.IException, IObjectWithModelFolder, IParent<AbstractMetadata> {
+    public abstract partial class AbstractException : AbstractObject, BridaNia.Model.Logic.IException, IObjectWithModelFolder, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer {
         public abstract global::ServiceStudio.Model.AbstractExceptionKind AbstractExceptionKind { get; }
         private AbstractModelFolder _folder;
         private ISSSequence<AbstractMetadata> _metadata;
@@ -333,20 +333,20 @@ namespace ServiceStudio.Model {
         public static readonly Model.PropertyDescriptors.ModelObjectPropertyDescriptor<AbstractException, AbstractModelFolder> FolderPropertyDescriptor =
             new Model.PropertyDescriptors.ModelObjectPropertyDescriptor<AbstractException, AbstractModelFolder>(
                 new Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    type:                 BridaNia.MetaModel.Enumerations.PropertyType.Reference,
+                    BridaNia.MetaModel.Enumerations.PropertyType.Reference,
                     name:                 "Folder",
                     displayName:          "Folder",
-                    defaultValue:         null,
-                    behavior:             null,
-                    isMandatory:          false,
-                    isHidden:             false,
-                    isPrivate:            false,
-                    isInternal:           false,
-                    isReadOnly:           false,
-                    isSuggested:          true,
-                    nullable:             false,
-                    defaultSetter:        obj => null,
-                    feature:              null),
+                    null,
+                    null,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
+                    obj => null,
+                    null),
                 o => FolderPropertyMetadata,
                 obj => { return obj.Folder; },
                 (obj,val) => {obj.Folder = val;});

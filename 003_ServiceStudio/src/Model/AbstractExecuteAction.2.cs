@@ -21,7 +21,7 @@ using Action = System.Action;
 using IParent = ServiceStudio.Model.Interfaces.IParent;
 using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
 using Argument = ServiceStudio.Model.Argument;
-using NRFlows = ServiceStudio.NRModel.Flows;
+using NRFlows = ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Model
 {

@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractExecuteAction : AbstractNode, IDownloadAndOpenTarget, IArgumentParametersConsumer, ITypeSuggestionsProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IInputParametersConsumer
         {
+            private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
             private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
             private static List<IPropertyDescriptor> specificProperties;
@@ -724,7 +725,7 @@ namespace ServiceStudio.Model
                         // Record literal types in the arguments are updated after the action
                         // changes. Errors are swallowed and reported under the given label, so a
                         // failure does not stop the refresh.
-                        ExecutionExtensions.ExecuteWithSilentErrorHandling(Safe.Action(() => Arguments?.Cast<IArgument>().Apply(x => x.GetAllDescendantsOfType<RecordLiteralExpression>().Apply(a => a.UpdateExpressionType(onlyIfMissingExpressionDependencies: true)))), "AbstractExecuteAction - RefreshState - UpdateExpressionType");
+                        ExecutionExtensions.ExecuteWithSilentErrorHandling(Safe.Action(() => Arguments?.Cast<IArgument>().Apply(x => x.GetAllDescendantsOfType<RecordLiteralExpression>().Apply(a => a.UpdateExpressionType(true)))), "AbstractExecuteAction - RefreshState - UpdateExpressionType");
                     }
                     // Runs even when Action became null, because the parent's cached flags may
                     // depend on the action that was removed.

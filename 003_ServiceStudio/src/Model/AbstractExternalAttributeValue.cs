@@ -18,7 +18,7 @@ using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractExternalAttributeValue : AbstractAttributeValue, Interfaces.IParent<AbstractMetadata>
+    public abstract partial class AbstractExternalAttributeValue : AbstractAttributeValue, Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         public abstract global::ServiceStudio.Model.AbstractExternalAttributeValueKind AbstractExternalAttributeValueKind { get; }
         private ISSSequence<AbstractMetadata> _metadata;
@@ -415,7 +415,7 @@ namespace ServiceStudio.Model
         /// The 398 here is the same index tested in the collection overrides above. Changing one
         /// without the others breaks routing of child operations.
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false) ;
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false) ;
         private static readonly Func<AbstractExternalAttributeValue, ISSSequence<AbstractMetadata>> _metadataGetter = (AbstractExternalAttributeValue obj) => obj._metadata;
                             
         private static readonly Action<AbstractExternalAttributeValue, ISSSequence<AbstractMetadata>> _metadataSetter = (AbstractExternalAttributeValue obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
@@ -569,7 +569,7 @@ namespace ServiceStudio.Model
 
             if(loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, 398);
+                loader.LoadChildren(this, (CollectionIndex)398);
             }
         }        
 

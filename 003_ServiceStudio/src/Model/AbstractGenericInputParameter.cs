@@ -23,6 +23,7 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {
@@ -388,22 +389,22 @@ namespace ServiceStudio.Model
                          "Description", name: "Description", propertyMetadataNameOverride: null,
                          hasMetadataOfType: false, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: true, acceptsNullReference: true, isRequired: true, showNotNullError: false,
                          automaticDefaultValueFactory: (IObject obj) => null),
-                    getPropertyMetadata: (AbstractGenericInputParameter o) => o.GetDescriptionPropertyMetadata(),
-                    getValue: (obj) => obj.Description, setValue: (obj, value) => obj.Description = value);
+                    (AbstractGenericInputParameter o) => o.GetDescriptionPropertyMetadata(),
+                    (obj) => obj.Description, (obj, value) => obj.Description = value);
                 TypePropertyDescriptor = new TypePropertyDescriptor<AbstractGenericInputParameter, AbstractType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Type,
                         "Type", name: "Data Type", propertyMetadataNameOverride: null,
                         hasMetadataOfType: false, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: true, acceptsNullReference: true, isRequired: false, showNotNullError: false,
                         automaticDefaultValueFactory: (IObject obj) => ((AbstractGenericInputParameter)obj).TypeDefaultValue),
-                    getPropertyMetadata: (AbstractGenericInputParameter o) => TypePropertyMetadata,
-                    getValue: (obj) => obj.Type, setValue: (obj, value) => obj.Type = value,
-                    getPreviousValue: (obj) => obj.PreviousTypeValue, setPreviousPropertyValue: (obj, value) => obj.PreviousTypeValue = value);
+                    (AbstractGenericInputParameter o) => TypePropertyMetadata,
+                    (obj) => obj.Type, (obj, value) => obj.Type = value,
+                    (obj) => obj.PreviousTypeValue, (obj, value) => obj.PreviousTypeValue = value);
                 PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractGenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousTypeValue,
                         "PreviousTypeValue", name: "PreviousTypeValue", propertyMetadataNameOverride: null,
                         hasMetadataOfType: true, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: false, acceptsNullReference: false, isRequired: false, showNotNullError: false,
                         automaticDefaultValueFactory: (IObject obj) => null),
-                    getPropertyMetadata: (AbstractGenericInputParameter o) => PreviousTypeValuePropertyMetadata,
-                    getValue: (obj) => obj.PreviousTypeValue,
-                    associateProperty: TypePropertyDescriptor);
+                    (AbstractGenericInputParameter o) => PreviousTypeValuePropertyMetadata,
+                    (obj) => obj.PreviousTypeValue,
+                    TypePropertyDescriptor);
                 #endregion Property Descriptors
             }
             #endregion Reflection

@@ -149,9 +149,9 @@ namespace ServiceStudio.Model {
 		static readonly Func<AbstractGenericType, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 		static readonly Action<AbstractGenericType, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata,
-			propertyMetadata: null, isSetterModifiesModelElement: false, skipOnMerge: false, propagateDelete: true, setPreventsDelete: false,
-			propagateConfirmationRequired: false, lazyLoad: false, addCollectionToConventionsContext: false, owner: null, name: "All", allowCycles: false,
-			ownerKind: typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			null, false, false, true, false,
+			false, false, false, null, "All", false,
+			typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		public static readonly IntegerPropertyDescriptor<AbstractGenericType> GenericIndexPropertyDescriptor = new IntegerPropertyDescriptor<AbstractGenericType>(
 			new PropertyDescriptorInfo(PropertyType.Integer, "GenericIndex", "GenericIndex", (string)null, (string)null, true, false, false, true, true, false, false,
 				obj => 0, (ModelFeature)null),

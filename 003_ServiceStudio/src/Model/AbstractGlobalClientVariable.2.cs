@@ -441,13 +441,13 @@ namespace ServiceStudio.Model {
                     }
                     // An empty collection is simply replaced with one sized for the load.
                     if (_metadata.IsEmpty()) {
-                        _metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+                        _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                     } else {
                         // Existing children must all come from the system structure; they are kept
                         // in front of the loaded children, so capacity grows by their count.
                         _metadata.All(x => x.FromSystemStructure).MustBeTrue();
                         ISSSequence<AbstractMetadata> currentChildren = _metadata;
-                        _metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + currentChildren.Count);
+                        _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + currentChildren.Count);
                         _metadata.AddAll(currentChildren);
                     }
                 } else {

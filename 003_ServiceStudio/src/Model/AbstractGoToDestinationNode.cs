@@ -21,7 +21,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using C5;
 using IParent = ServiceStudio.Model.Interfaces.IParent;
-using NRNodes = ServiceStudio.NRModel.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
@@ -385,6 +385,8 @@ namespace ServiceStudio.Model
 		    {
 		        return GetDestination() != null ? Flows.AbstractScreenFlow.GetDisplayNameUsedInReference(GetDestination(), referer) : DisplayName;
 		    }
+
+		    public abstract IDestinationPropertyDescriptor DestinationProperty { get; }
 
 		    public bool IsValidDestination(IDestination destination)
 		    {

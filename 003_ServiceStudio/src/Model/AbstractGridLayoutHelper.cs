@@ -14,6 +14,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 
 namespace ServiceStudio.Model
 {
@@ -1264,7 +1265,7 @@ namespace ServiceStudio.Model
 
             while (true)
             {
-                parentWidget = parentWidget.FindParent<IGridChildWidget>(direct: true);
+                parentWidget = parentWidget.FindParent<IGridChildWidget>(true);
                 
                 // Example: the first time this code is called (initialized) - there is no parent
                 if (parentWidget == null || !Dimension.Width.IsSetIn(parentWidget.SupportedGridDimensions))

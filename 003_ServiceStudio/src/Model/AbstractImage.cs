@@ -32,10 +32,13 @@ using BridaNia.Model.UI;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractImage : AbstractObject, IImage, IReferedInScope, IPasteTarget, IImportTarget, IDropTarget, IDraggableObject, IObjectWithURL, IObjectReferredInLightweightExpressions, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IImageSignature {
+	public abstract partial class AbstractImage : AbstractObject, IImage, IReferedInScope, IPasteTarget, IImportTarget, IDropTarget, IDraggableObject, IObjectWithURL, IObjectReferredInLightweightExpressions, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IImageSignature, ServiceStudio.Model.Interfaces.IReferer {
+		private ByteArrayValueHolder __binary;
+		private bool isInitialized;
 		private string _name;
 		private string _description;
 		private int _width;
@@ -183,6 +186,8 @@ namespace ServiceStudio.Model {
 		}
 
 		#endregion
+
+		public abstract string NameForExpression { get; }
 
 		#region IObjectWithURL
 

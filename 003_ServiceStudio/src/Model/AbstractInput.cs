@@ -8,7 +8,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 
 using BridaNia.Model.UI.Web.Widgets;
-using ErrorType = BridaNia.Model.UI.ErrorType;
 using BridaNia.Model.Implementation.Enumerations;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 

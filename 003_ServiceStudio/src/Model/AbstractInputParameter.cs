@@ -22,6 +22,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 namespace ServiceStudio.Model
 {

@@ -34,7 +34,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Commands;
 
-using WebWidgetEvents = ServiceStudio.Model.ScreenWebElements.Events.Web;
+using WebWidgetEvents = ServiceStudio.Model.WebWidgetEvents;
 
 using IParent = ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>;
 #endregion
@@ -57,7 +57,7 @@ namespace ServiceStudio.Model {
     ///</summary>
     public abstract partial class AbstractLink : AbstractObject, IConnector, IActionConnector, IProcessConnector, IIgnoredInMultipleSelection, IReferer, IParent
     {
-        public static readonly PropertyDescriptor<AbstractLink, AbstractNode> TargetNodePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly ModelObjectPropertyDescriptor<AbstractLink, AbstractNode> TargetNodePropertyDescriptor; // assigned nowhere in the first commit
         private ISSSequence<AbstractMetadata> _metadata;
         private AbstractNode _targetNode;
         private IEnumerable<PropertyDescriptor> properties;
@@ -594,26 +594,26 @@ namespace ServiceStudio.Model {
         static readonly Func<AbstractLink, ISSSequence<AbstractMetadata>> _metadataGetter = (AbstractLink obj) => obj._metadata;
         static readonly Action<AbstractLink, ISSSequence<AbstractMetadata>> _metadataSetter = (AbstractLink obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
         // The meta information for this collection, used by runtime to get to this metadata
-        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(index: BridaNia.Model.Implementation.CollectionIndex.Elements,
-                                                rawName: null,
-                                                acceptsOnlySimpleConcept: false,
-                                                containsDisplaySetting: false,
-                                                hasDependency: true,
-                                                isOverride: false, sameSequenceAsOverride: false, isDisplayed: false, isCollectionTag: false,
-                                                containerTag: null,
-                                                defaultContainerName: "All",
-                                                canAddDirectly: false,
-                                                defaultObject: typeof(AbstractMetadataKind),
-                                                hasUpgraded: false,
-                                                isEnforceMerge: true,
-                                                isPropertiesCollection: false,
-                                                isLayout: false,
-                                                canHaveMultiple: true,
-                                                isCollectionIndex: false,
-                                                isDataTypeCollection: false,
-                                                acceptsSingleTag: false,
-                                                acceptsMultipleTags: false,
-                                                canBeFlattened: false);
+        internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Elements,
+                                                null,
+                                                false,
+                                                false,
+                                                true,
+                                                false, false, false, false,
+                                                null,
+                                                "All",
+                                                false,
+                                                typeof(AbstractMetadataKind),
+                                                false,
+                                                true,
+                                                false,
+                                                false,
+                                                true,
+                                                false,
+                                                false,
+                                                false,
+                                                false,
+                                                false);
 
         #endregion Metadata
         #endregion Collection Indices
@@ -848,7 +848,7 @@ namespace ServiceStudio.Model {
                 {
                     specificProperties = new System.Collections.Generic.List<IPropertyDescriptor> {
                             TargetNodePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(index: BridaNia.Model.Implementation.CollectionIndex.Elements, name: "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Elements, name: "Metadata")
                         };
                 }
                 return specificProperties;

@@ -17,6 +17,7 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractLocalizedImage : AbstractObject
     {
+        private ByteArrayValueHolder __binary;
         private string _originalFormat;
         private static readonly Func<AbstractLocalizedImage, string> _originalFormatGetter;
         private static readonly Func<AbstractLocalizedImage, byte[]> _binaryGetter;
@@ -473,21 +474,21 @@ namespace ServiceStudio.Model
                 new PropertyDescriptors.PropertyDescriptorInfo(
                     propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Text, 
                     name: @"OriginalFormat", 
-                    titleMessageId: @"OriginalFormat", 
-                    titlePrimaryKey: null, 
-                    titleSecondaryKey: null,
-                    canReset: true, 
-                    mayContainSystemObjects: false, 
-                    readOnlyProperty: false, 
-                    hideProperty: true, 
-                    hideInGetter: true, 
-                    isEditableInGetter: true, 
-                    isModelFeaturesFlag: false,
-                    defaultValueGetter: obj => null
+                    @"OriginalFormat", 
+                    null, 
+                    null,
+                    true, 
+                    false, 
+                    false, 
+                    true, 
+                    true, 
+                    true, 
+                    false,
+                    obj => null
                     ),
-                ownerMetadataGetter: o => OriginalFormatPropertyMetadata, 
-                objectGetter: originalFormatGetter, 
-                valueSetter: null
+                o => OriginalFormatPropertyMetadata, 
+                originalFormatGetter, 
+                null
                 );
 
             // The binary descriptor is also hidden, and unlike the format it is not editable in a
@@ -496,21 +497,21 @@ namespace ServiceStudio.Model
                 new PropertyDescriptors.PropertyDescriptorInfo(
                     propertyType: BridaNia.MetaModel.Enumerations.PropertyType.BinaryData, 
                     name: @"Binary", 
-                    titleMessageId: @"Image Content", 
-                    titlePrimaryKey: null, 
-                    titleSecondaryKey: null,
-                    canReset: true, 
-                    mayContainSystemObjects: false, 
-                    readOnlyProperty: false, 
-                    hideProperty: true, 
-                    hideInGetter: true, 
-                    isEditableInGetter: false, 
-                    isModelFeaturesFlag: false,
-                    defaultValueGetter: obj => null
+                    @"Image Content", 
+                    null, 
+                    null,
+                    true, 
+                    false, 
+                    false, 
+                    true, 
+                    true, 
+                    false, 
+                    false,
+                    obj => null
                     ),
-                ownerMetadataGetter: o => BinaryPropertyMetadata, 
-                objectGetter: binaryGetter, 
-                valueSetter: null 
+                o => BinaryPropertyMetadata, 
+                binaryGetter, 
+                null 
                 );
    
         }

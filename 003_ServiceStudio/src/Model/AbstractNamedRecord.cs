@@ -23,6 +23,7 @@ using BridaNia.Model;
 using BridaNia.Model.Types;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Enumerations;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.ObjectKeys;

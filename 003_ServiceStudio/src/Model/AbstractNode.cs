@@ -228,7 +228,7 @@ namespace ServiceStudio.Model {
         public void InvalidateVerifyCaches() {
             var expressions = new System.Collections.Generic.HashSet<ParsedExpression>();
             expressions.AddRange(GetParsedExpressions());
-            expressions.AddRange(GetAllChildrenOfType<IIntermediateObject>().SelectMany(obj => obj.AsAbstractObject.GetParsedExpressions()));
+            expressions.AddRange(this.GetAllChildrenOfType<IIntermediateObject>().SelectMany(obj => obj.AsAbstractObject.GetParsedExpressions()));
 
             expressions.SelectMany(e => e.ReferedObjects).Distinct().Apply(obj => obj.InvalidateSelfVerifyCache());
 
@@ -636,24 +636,24 @@ namespace ServiceStudio.Model {
 
         public static readonly IntegerPropertyDescriptor<AbstractNode> XPropertyDescriptor = new IntegerPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: BridaNia.MetaModel.Enumerations.PropertyType.Generic,
+                                        BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "X",
                                         displayName: "Horizontal Position",
-                                        displayNameForDeveloper: default,
-                                        description: default,
-                                        nameLocalizationKey: default,
-                                        isList: false,
-                                        isReadOnly: false,
-                                        isScreenCacheable: false,
-                                        isAggregateCacheable: false,
-                                        isMergable: false,
-                                        isScopeKeyable: false,
+                                        default,
+                                        default,
+                                        default,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
                                         defaultValue: obj => ((AbstractNode)obj).XDefaultValue,
-                                        feature: default
+                                        default
                                     ),
-                    getMetadata: o => XPropertyMetadata,
-                    getValue: obj => obj.X,
-                    setValueInternal: (obj, val) => obj.X = val);
+                    o => XPropertyMetadata,
+                    obj => obj.X,
+                    (obj, val) => obj.X = val);
 
         #endregion
 
@@ -706,24 +706,24 @@ namespace ServiceStudio.Model {
 
         public static readonly IntegerPropertyDescriptor<AbstractNode> YPropertyDescriptor = new IntegerPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: BridaNia.MetaModel.Enumerations.PropertyType.Generic,
+                                        BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "Y",
                                         displayName: "Vertical Position",
-                                        displayNameForDeveloper: default,
-                                        description: default,
-                                        nameLocalizationKey: default,
-                                        isList: false,
-                                        isReadOnly: false,
-                                        isScreenCacheable: false,
-                                        isAggregateCacheable: false,
-                                        isMergable: false,
-                                        isScopeKeyable: false,
+                                        default,
+                                        default,
+                                        default,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
                                         defaultValue: obj => ((AbstractNode)obj).YDefaultValue,
-                                        feature: default
+                                        default
                                     ),
-                    getMetadata: o => YPropertyMetadata,
-                    getValue: obj => obj.Y,
-                    setValueInternal: (obj, val) => obj.Y = val);
+                    o => YPropertyMetadata,
+                    obj => obj.Y,
+                    (obj, val) => obj.Y = val);
 
         #endregion
 
@@ -770,24 +770,24 @@ namespace ServiceStudio.Model {
         #region IsDisabledPropertyDescriptor
         public static readonly BooleanPropertyDescriptor<AbstractNode> IsDisabledPropertyDescriptor = new BooleanPropertyDescriptor<AbstractNode>(
                     info: new PropertyDescriptorInfo(
-                                        type: BridaNia.MetaModel.Enumerations.PropertyType.UserVisible,
+                                        BridaNia.MetaModel.Enumerations.PropertyType.UserVisible,
                                         name: "IsDisabled",
                                         displayName: "IsDisabled",
-                                        displayNameForDeveloper: default,
-                                        description: default,
-                                        nameLocalizationKey: default,
-                                        isList: false,
-                                        isReadOnly: false,
-                                        isScreenCacheable: false,
-                                        isAggregateCacheable: false,
-                                        isMergable: false,
-                                        isScopeKeyable: false,
+                                        default,
+                                        default,
+                                        default,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
+                                        false,
                                         defaultValue: obj => false,
-                                        feature: default
+                                        default
                                     ),
-                    getMetadata: o => IsDisabledPropertyMetadata,
-                    getValue: obj => obj.IsDisabled,
-                    setValueInternal: (obj, val) => obj.IsDisabled = val);
+                    o => IsDisabledPropertyMetadata,
+                    obj => obj.IsDisabled,
+                    (obj, val) => obj.IsDisabled = val);
         #endregion
 
         public bool IsDisabled {
@@ -877,25 +877,25 @@ namespace ServiceStudio.Model {
         }
 
         public static readonly CollectionMetadata LinksCollectionMetadata = new CollectionMetadata(
-            index: CollectionIndex.Links,
-            name: "Connectors",
-            ownsObjects: true,
-            isCollatedProperty: false,
-            isIntermediate: false,
-            isOverridden: false,
-            isUpdated: false,
-            isInherited: false,
-            supportsConditionalExpression: false,
-            capacity: null,
-            scope: "All",
-            isEditable: false,
-            specificKindType: typeof(AbstractLinkKind),
-            isUnique: false, isMergable: false,
-            isSessionConstant: false,
-            addToMigration: true,
-            forceDeepClone: false,
-            symmetric: true,
-            mayContainUserMetadata: false);
+            CollectionIndex.Links,
+            "Connectors",
+            true,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            null,
+            "All",
+            false,
+            typeof(AbstractLinkKind),
+            false, false,
+            false,
+            true,
+            false,
+            true,
+            false);
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             return collectionIndex == CollectionIndex.Links ? childKind is AbstractLinkKind && childKind.IsAllowedIn(this) :

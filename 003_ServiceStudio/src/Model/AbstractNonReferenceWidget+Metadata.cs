@@ -17,7 +17,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation;
     using BridaNia.Model.UI;
     using PropertyDescriptorCollection = System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor>;
-    using BuiltInPropertyInfoDictionary = System.Collections.Generic.IDictionary<BridaNia.Model.IObjectSignature, ServiceStudio.ModelExtensions.Frontend.BuiltInPropertyInfo>;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Merge;
     

@@ -19,7 +19,6 @@ namespace ServiceStudio.Model {
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using PropertyDescriptorCollection = System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor>;
-    using BuiltInPropertyInfoDictionary = System.Collections.Generic.IDictionary<BridaNia.Model.IObjectSignature, ServiceStudio.ModelExtensions.Frontend.BuiltInPropertyInfo>;
     
     
     /// <summary>

@@ -17,7 +17,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using BridaNia.ObjectKeys;
     using PropertyDescriptorCollection = System.Collections.Generic.IEnumerable<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor>;
-    using ScopeCacheDictionary = System.Collections.Generic.Dictionary<System.Guid, ScopeCache>;
     using ScopeEntryCollection = System.Collections.Generic.IList<ServiceStudio.Scope.ScopeEntry>;
     using TabIndexOccupationMap = System.Collections.Generic.Dictionary<string, int>;
     

@@ -33,6 +33,15 @@ namespace ServiceStudio.Model
         PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IComparable,
         ServiceStudio.Framework.Recorder.IRecordable, IObjectWithProxyForTelemetry, ServiceStudio.Common.Observability.ILoggable, ServiceStudio.Framework.Commands.IObjectCommandTarget
     {
+        private VerifyCache verifyCache;
+        private long viewGeneration;
+        private readonly ObjectKey key;
+        private AbstractObjectIdentifier id;
+        private bool isLoadingOrImporting;
+        private bool isImporting;
+        private Dictionary<string, string> rawProperties;
+        private bool disableViewGenerationIncrease;
+        private long childCollectionsViewGeneration;
         protected AbstractObject(AbstractObject? parent, ObjectKey? key, Action<AbstractObject>? doBeforeAddToParent,
             Action<AbstractObject>? doAfterCreateKey)
         {

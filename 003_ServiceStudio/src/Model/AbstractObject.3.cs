@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common.Observability;
@@ -22,7 +23,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.ScriptNodes;
-using ActionParameter = ServiceStudio.Model.Services_Actions.ActionParameter;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -47,6 +48,8 @@ namespace ServiceStudio.Model
         IObjectWithProxyForTelemetry,
         Framework.Commands.IObjectCommandTarget
     {
+        private long viewGenerationOfLastReferersRefresh;
+        private bool wasDeleted;
         /// <summary>
         /// Raises this object's scope-entry children generation and propagates the change to the
         /// objects whose scope children depend on it. Which objects those are depends on this

@@ -20,6 +20,12 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IComparable, ServiceStudio.Framework.Recorder.IRecordable, ServiceStudio.Common.Observability.ILoggable, IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget
     {
+        protected AbstractObject parent;
+        private HashSet<CollectionIndex> saveCaches;
+        private bool nameClashPending;
+        private bool insideOnBeforeNameChange;
+        private bool isSettingName;
+        private Guid lastModifiedByCommand;
         private CollectionMetadata _collectionMetadata;
         internal void OnCollectionUpdate(CollectionMetadata metadata, UpdateReason reason, Metadata originalChangeMetadata = null, AbstractObject originalChangeMetadataOwner = null, bool ignoreChangeTracking = false)
         {

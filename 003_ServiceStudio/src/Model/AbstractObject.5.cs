@@ -61,6 +61,9 @@ namespace ServiceStudio.Model {
 			IObjectWithProxyForTelemetry,
 			IObjectCommandTarget, IParent<AbstractExpression>, IParent<TextResources>
 	{
+		private ScopeEntryRoot scope;
+		private bool insideGetMergeId;
+		private ScopeCache topLevelScopeEntriesCache;
 		private bool _isZombie;
 
 		#region ISSSerializable Region
@@ -85,7 +88,7 @@ namespace ServiceStudio.Model {
 			// The text-resources collection is only served by kinds that store text resources. For
 			// any other index this returns null, and GetChildCollection turns that null into an
 			// exception.
-			if (AbstractObjectKind.StoresTextResources && collectionIndex == TextResources.Kind.TextResourcesIndex)
+			if (AbstractObjectKind.StoresTextResources && collectionIndex == CollectionIndex.TextResources)
 				return _textResources.ToSSSequence();
 			else
 				return null;
@@ -99,7 +102,7 @@ namespace ServiceStudio.Model {
 		/// The collection counts as empty exactly when no TextResources child has been created.
 		/// </summary>
 		public virtual bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if (AbstractObjectKind.StoresTextResources && collectionIndex == TextResources.Kind.TextResourcesIndex)
+			if (AbstractObjectKind.StoresTextResources && collectionIndex == CollectionIndex.TextResources)
 				return textResources == null;
 			else
 				throw new InvalidOperationException("Invalid Collection Index: " + collectionIndex);
@@ -246,7 +249,7 @@ namespace ServiceStudio.Model {
 		public virtual bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 			// Accepts only the TextResources kind in the text-resources collection, and only if
 			// that kind allows this element as its parent.
-			return AbstractObjectKind.StoresTextResources && collectionIndex == TextResources.Kind.TextResourcesIndex && childKind == Model.AbstractObjectKind<TextResources.Kind>.Instance && childKind.IsAllowedIn(this);
+			return AbstractObjectKind.StoresTextResources && collectionIndex == CollectionIndex.TextResources && childKind == Model.AbstractObjectKind<TextResources.Kind>.Instance && childKind.IsAllowedIn(this);
 		}
 		#endregion Commands
 
@@ -690,6 +693,14 @@ namespace ServiceStudio.Model {
 		/// the property's default. Setting the default on an element with no stored resources
 		/// therefore allocates nothing.
 		/// </summary>
+		/// <summary>
+		/// The model API's TranslationBehavior has the same values as the metamodel's, so the API
+		/// implementations hand it on by a cast.
+		/// </summary>
+		public void CreateOrUpdateTranslationBehavior(string name, BridaNia.Model.Enumerations.TranslationBehavior translationBehavior) {
+			CreateOrUpdateTranslationBehavior(name, (TranslationBehavior)translationBehavior);
+		}
+
 		public void CreateOrUpdateTranslationBehavior(string name, TranslationBehavior translationBehavior) {
 			TranslationBehavior current;
 			var textResource = GetTextResource(name);

@@ -27,9 +27,16 @@ using BridaNia.Model;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common.Observability;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IComparable, IRecordable, ILoggable, IObjectWithProxyForTelemetry, IObjectCommandTarget, IModelObject {
+        private int referenceElementDepth = -1;
+        private bool? isInsideSimpleQuery;
+        private bool? isInsideDataSet;
+        private bool? isInsideParentWithSkipValidation;
+        private bool? isInsideClientSide;
+        private AbstractObject replacement;
         public static string NameClash(AbstractObject obj, string name) {
             // Names read from a file or import are kept as given. Clash resolution would rename
             // stored elements.

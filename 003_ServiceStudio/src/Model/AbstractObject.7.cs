@@ -25,12 +25,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.ModelFeatures.ModelFeatures;
-using constants = BridaNia.Model.Implementation.Constants;
 using FeaturesProvider = ServiceStudio.Common.FeatureManagement.FeaturesProvider;
 
 namespace ServiceStudio.Model
 {
-    using CollectionMetadataTuple = Tuple<ObjectKind, CollectionMetadata>;
 
     public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IComparable, ServiceStudio.Framework.Recorder.IRecordable, ILoggable, IObjectWithProxyForTelemetry, IObjectCommandTarget
     {

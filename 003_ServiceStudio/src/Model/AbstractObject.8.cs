@@ -182,6 +182,7 @@ namespace ServiceStudio.Model {
         #region Parent Dependent Actions
 
         private sealed partial class AddToParentAction : ParentDependentAction {
+            internal bool isLazyLoading;
             
             /// <summary>
             /// Two shared instances, one per lazy-loading flag, so callers get a cached action from
@@ -226,6 +227,9 @@ namespace ServiceStudio.Model {
         }
 
         private partial class NotifyParentOfUpdateAction : ParentDependentAction {
+            internal AbstractObject originalChangeMetadataOwner;
+            internal Metadata originalChangeMetadata;
+            internal bool ignoreChangeTracking;
             
             /// <summary>
             /// Holds the metadata and owner of the original change, along with the change-tracking
@@ -265,6 +269,9 @@ namespace ServiceStudio.Model {
         #region Last Modified Tracking
 
         private partial class TouchLastModifiedOperation : ServiceStudio.Undo.Operation {
+            private ServiceStudio.WeakReferences.AbstractObjectIdentifier objId;
+            internal System.Guid newCommandId;
+            private System.Guid oldCommandId;
             
             /// <summary>
             /// Stores the object's Id rather than the object, and Undo and Redo resolve it again

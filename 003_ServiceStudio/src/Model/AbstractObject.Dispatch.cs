@@ -13,6 +13,11 @@ namespace ServiceStudio.Model
         public abstract AbstractObjectKind AbstractObjectKind { get; }
 
         /// <summary>
+        /// True while the object is in its module's toolbar list (the ESpace sets and clears it).
+        /// </summary>
+        internal bool IsToolbarObject { get; set; }
+
+        /// <summary>
         /// Double dispatch for <see cref="Visitor"/>; each class overrides it to call the Visit overload of its own type.
         /// </summary>
         public virtual void Accept(Visitor visitor)

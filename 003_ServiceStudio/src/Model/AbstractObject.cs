@@ -32,6 +32,16 @@ namespace ServiceStudio.Model
         ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, System.IComparable, ServiceStudio.Framework.Recorder.IRecordable,
         ServiceStudio.Common.Observability.ILoggable, IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget
     {
+        protected bool isNew;
+        private AbstractObject ownerCompilationUnit;
+        private bool compilationInterfaceHashNeverInvalidated = true;
+        private HashType invalidatingHashes;
+        internal Match match;
+        internal Match forcedMatch;
+        private HashAggregator hashAggregator;
+        private ESpace ownerESpace;
+        private long scopeEntryChildrenGeneration;
+        private long createdOnCommandGeneration;
         public virtual global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetNamePropertyDescriptor() => null;
         public virtual global::ServiceStudio.Model.PropertyMetadata GetNamePropertyMetadata() => null;
         private TextResources _textResources;

@@ -1,6 +1,11 @@
 namespace ServiceStudio.Model {
     public sealed partial class AbstractObjectComparer {
-        private AbstractObjectComparer(AbstractObjectComparer.CompareContext context) {
+        internal enum CompareContext { Default, Merge, AddRemoveReferences }
+        public static readonly AbstractObjectComparer Default;
+        public static readonly AbstractObjectComparer ForMerge;
+        public static readonly AbstractObjectComparer ForAddRemoveReferences;
+        internal CompareContext context;
+        private AbstractObjectComparer(CompareContext context) {
             this.context = context;
         }
         /// <summary>

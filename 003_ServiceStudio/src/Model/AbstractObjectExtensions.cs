@@ -5,6 +5,15 @@ namespace ServiceStudio.Model
     public static class AbstractObjectExtensions
     {
         /// <summary>
+        /// The object seen as a T (a model object as one of its API interfaces, a parent as its
+        /// known type); null stays null and an object of another type throws InvalidCastException.
+        /// </summary>
+        public static T As<T>(this object obj)
+        {
+            return (T)obj;
+        }
+
+        /// <summary>
         /// Merge takes priority over import when both flags are set. Ordinary edits are reported as
         /// model handling.
         /// </summary>

@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractPreparationFlow : AbstractContentNodeActionFlow, IPreparationFlow
         {
+            private IEnumerable<IReferedInScope> nodesVisibleFromOutside;
             #region Private Methods
 
             /// <summary>

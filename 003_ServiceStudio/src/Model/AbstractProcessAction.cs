@@ -31,18 +31,18 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
     public static readonly CollectionMetadata SyntheticInputParametersCollectionMetadata =
         new(CollectionIndex.SyntheticInputParameters,
             "SyntheticInputParameter",
-            mayAddNewChildrenDuringLoad: false,
-            readOnlyBecauseSystemObject: false,
-            shouldCheckInUniquenessInModel: true,
-            mayContainSystemObjects: false,
-            childrenOrderIsRelevant: true,
-            childrenOrderMayBeChanged: true,
-            shouldUseExtendedXmlSerialization: false,
-            callbackName: null,
-            callbackArgumentsDescription: "All",
-            isVisibleInPropertyGrid: false,
-            childKindType: typeof(SyntheticInputParameter.Kind),
-            isVisibleInAPI: false);
+            false,
+            false,
+            true,
+            false,
+            true,
+            true,
+            false,
+            null,
+            "All",
+            false,
+            typeof(SyntheticInputParameter.Kind),
+            false);
 
     private ISSSequence<SyntheticInputParameter> _syntheticInputParameters;
 
@@ -163,7 +163,7 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
         // InvalidCastException here.
         AbstractProcessAction mergedObject = (AbstractProcessAction)Match.ForeignObject;
 
-        if (!Match.SkipProperty((ushort)CollectionIndex.SyntheticInputParameters) && SyntheticInputParameters != null)
+        if (!Match.SkipProperty(CollectionIndex.SyntheticInputParameters) && SyntheticInputParameters != null)
         {
             // A change is reported as a child move only when merging actually altered the order.
             // That report then leads to expression rebinding.

@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Returns the child sequence indicated by the collectionIndex or null if no such sequence exists.
             /// </summary>
-            protected override ServiceStudio.Undo.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
                 // Maps the collection index to this class's own child sequence and hands every
                 // other index to the base class, so each subclass answers only for the collections
@@ -267,8 +267,8 @@ namespace ServiceStudio.Model
             /// </summary>
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> CreatedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.CreatedBy, propertyName: "CreatedBy", labelForUser: "Created By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
-                                   propertyMetadataGetter: (o) => CreatedByPropertyMetadata,
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, modelFeature: null),
+                                   (o) => CreatedByPropertyMetadata,
                                    propertyGetter: obj => obj.CreatedBy,
                                    propertySetter: (obj, val) => obj.CreatedBy = val);
 #endregion
@@ -277,8 +277,8 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastModifiedBy
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastModifiedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedBy, propertyName: "LastModifiedBy", labelForUser: "Last Modified By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
-                                   propertyMetadataGetter: (o) => LastModifiedByPropertyMetadata,
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, modelFeature: null),
+                                   (o) => LastModifiedByPropertyMetadata,
                                    propertyGetter: obj => obj.LastModifiedBy,
                                    propertySetter: (obj, val) => obj.LastModifiedBy = val);
 #endregion
@@ -287,8 +287,8 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastModifiedDate
             public static DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastModifiedDatePropertyDescriptor =
                  new DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedDate, propertyName: "LastModifiedDate", labelForUser: "Last Modified Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
-                                   propertyMetadataGetter: (o) => LastModifiedDatePropertyMetadata,
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => DateTime.MinValue, modelFeature: null),
+                                   (o) => LastModifiedDatePropertyMetadata,
                                    propertyGetter: obj => obj.LastModifiedDate,
                                    propertySetter: (obj, val) => obj.LastModifiedDate = val);
 #endregion
@@ -297,8 +297,8 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastMergedBy
             public static StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastMergedByPropertyDescriptor =
                  new StringPropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedBy, propertyName: "LastMergedBy", labelForUser: "Last Merged By", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => null, modelFeature: null),
-                                   propertyMetadataGetter: (o) => LastMergedByPropertyMetadata,
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, modelFeature: null),
+                                   (o) => LastMergedByPropertyMetadata,
                                    propertyGetter: obj => obj.LastMergedBy,
                                    propertySetter: (obj, val) => obj.LastMergedBy = val);
 #endregion
@@ -307,8 +307,8 @@ namespace ServiceStudio.Model
 #region Propertydescriptors LastMergedDate
             public static DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity> LastMergedDatePropertyDescriptor =
                  new DateTimePropertyDescriptor<ProcessNodes.AbstractProcessActivity>(
-                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedDate, propertyName: "LastMergedDate", labelForUser: "Last Merged Date", remarks: null, propertyDescription: null, hideLabelInEditReference: false, isSeededInBridania: false, hasExtensibility: false, isTranslatableString: false, isComplexMerge: false, isSetExternal: true, isHiddenInJsonProposal: false, searchSubjectEvaluator: obj => DateTime.MinValue, modelFeature: null),
-                                   propertyMetadataGetter: (o) => LastMergedDatePropertyMetadata,
+                                   new PropertyDescriptorInfo(propertyType: PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => DateTime.MinValue, modelFeature: null),
+                                   (o) => LastMergedDatePropertyMetadata,
                                    propertyGetter: obj => obj.LastMergedDate,
                                    propertySetter: (obj, val) => obj.LastMergedDate = val);
 #endregion

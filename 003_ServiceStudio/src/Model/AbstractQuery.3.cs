@@ -66,7 +66,7 @@ namespace ServiceStudio.Model {
             public global::ServiceStudio.Model.ListType ListType {
                 // Direct cast rather than "as": if Type is not a ListType this throws
                 // InvalidCastException instead of returning null.
-                get { return (Nodes.ListType)this.Type; }
+                get { return (ListType)this.Type; }
             }
 
             /// <summary>

@@ -327,7 +327,7 @@ namespace ServiceStudio.Model
                 // enough.
                 if (_metadata.IsEmpty())
                 {
-                    _metadata = CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity);
+                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity);
                 }
                 else
                 {
@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
                     var oldValue = _metadata;
                     // The capacity includes the carried-over items. For example, 3 children to
                     // load plus 2 system items already present gives a sequence sized for 5.
-                    _metadata = CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity + oldValue.Count);
+                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity + oldValue.Count);
                     _metadata.AddAll(oldValue);
                 }
                 // Returning here keeps the base class from handling index _398 as well.

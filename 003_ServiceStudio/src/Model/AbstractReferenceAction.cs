@@ -32,12 +32,15 @@ using ServiceStudio.Import;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common.FeatureManagement;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
-using CollectionMetadata = ServiceStudio.Model.Interfaces.CollectionMetadata;
+using CollectionMetadata = ServiceStudio.Model.CollectionMetadata;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITopLevelReferenceElement {
+	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
+		private static readonly Dictionary<ObjectKey, int> systemReferenceActionsHelpIds;
+		private static readonly Dictionary<ObjectKey, Icon> icons;
 		private Icon icon; // cached effective icon (see GetEffectiveIcon)
         public abstract global::ServiceStudio.Model.Reference ParentReference { get; }
 		private string _name;
@@ -118,6 +121,7 @@ namespace ServiceStudio.Model {
 
 		protected class AbstractReferenceActionScopeEntry : AbstractActionSignatureScopeEntry
 		{
+			private FunctionScopeEntryHelper helper;
 			private FunctionScopeEntryHelper Helper => helper ?? (helper = new FunctionScopeEntryHelper(this, Owner, context));
 
 			public override ServiceStudio.Model.Icon Icon => Owner.Icon;
@@ -294,7 +298,7 @@ namespace ServiceStudio.Model {
 
 		public override int PropertyHelpId => ParentReference.IsServiceCenterReference && CollectionsExtensions.GetValueOrDefault(systemReferenceActionsHelpIds, OriginalKey) is int systemActionHelpId && systemActionHelpId != 0 ? systemActionHelpId : base.PropertyHelpId;
 
-		public bool IsNotifyWidget => ParentReference.IsServiceCenterReference && OriginalKey.IsAnyOf(FixedKeys.Deprecated_NotifyWidget, FixedKeys.Deprecated_Notify);
+		public bool IsNotifyWidget => ParentReference.IsServiceCenterReference && OriginalKey.IsOneOf(FixedKeys.Deprecated_NotifyWidget, FixedKeys.Deprecated_Notify);
 
 		public override bool IsSoftwareUnit => !ParentReference.IsServiceCenterReference;
 
@@ -1467,6 +1471,8 @@ namespace ServiceStudio.Model {
 
         #region IReference members
 
+		public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+		public bool? PendingHiddenStatus { get; set; }
 		public bool Unavailable
 		{
 			get

@@ -114,6 +114,8 @@ namespace ServiceStudio.Model
 
         #region Common Methods
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// The activity counts as unavailable only when UnavailableReferences exists and holds at
         /// least one entry; a null set counts as available.

@@ -22,6 +22,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractCell
         {
+            private AbstractGridLayoutHelper gridLayout;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

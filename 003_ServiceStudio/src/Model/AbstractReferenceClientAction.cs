@@ -145,7 +145,7 @@ namespace ServiceStudio.Model {
         #region Kind
         #endregion
 
-        static PropertyMetadata IsAsyncPropertyMetadata = new PropertyMetadata("IsAsync", "", false, String.Empty, true, false, false, false, false, true, false, true, false, false, false, false, false, true, null);
+        public static PropertyMetadata IsAsyncPropertyMetadata = new PropertyMetadata("IsAsync", "", false, String.Empty, true, false, false, false, false, true, false, true, false, false, false, false, false, true, null);
 
         /// <summary>
         /// Changes only on a real value change, so setting the same value records no undo step and
@@ -247,7 +247,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         [NonSerialized]
-        public static PropertyDescriptorBase<AbstractReferenceClientAction> IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<AbstractReferenceClientAction>(
+        public static BooleanPropertyDescriptor<AbstractReferenceClientAction> IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<AbstractReferenceClientAction>(
             new PropertyDescriptorInfo(PropertyType.Direct, "IsAsync", "Is Async", null, null, false, false, false, true, false, false, false, (obj) => false, null),
             o => IsAsyncPropertyMetadata,
              obj => obj.IsAsync,

@@ -30,6 +30,7 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
 		{
+			private AbstractGridLayoutHelper gridLayout;
 			private IEnumerable<PropertyDescriptor> properties;
 
 			IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model {
   public static partial class WebWidgets {
     public abstract partial class AbstractReferenceTable
       : AbstractReferenceTopLevelWidget, IAbstractTable, IObjectWithExtendedProperties, IGridChildWidget, IWidgetSignature, IParent<ReferenceExtendedProperty> {
+      private AbstractGridLayoutHelper gridLayout;
       private string _cellHeight;
       private int? _cellSpacing;
       private string _width;

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             internal static readonly PropertyMetadata StylePropertyMetadata =
                 new PropertyMetadata("Style", "Style", false, string.Empty, true);
 
-            public static readonly PropertyDescriptor StylePropertyDescriptor =
+            public static readonly StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> StylePropertyDescriptor =
                 new StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes"), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 
             #endregion
@@ -220,7 +220,7 @@ namespace ServiceStudio.Model
                     // the loaded count replaces it.
                     if (_extendedProperties.IsEmpty())
                     {
-                        _extendedProperties = CreateSSSequence<ReferenceExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity);
+                        _extendedProperties = ServiceStudio.Model.Collections.CreateSSSequence<ReferenceExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity);
                     }
                     else
                     {
@@ -231,7 +231,7 @@ namespace ServiceStudio.Model
                         //There are system extended properties in the ESpace, store them.
                         var systemExtendedProperties = _extendedProperties;
                         //Create a new collection for the user-defined extended properties.
-                        _extendedProperties = CreateSSSequence<ReferenceExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity + systemExtendedProperties.Count);
+                        _extendedProperties = ServiceStudio.Model.Collections.CreateSSSequence<ReferenceExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity + systemExtendedProperties.Count);
                         //Copy the system properties to the new collection.
                         _extendedProperties.AddAll(systemExtendedProperties);
                     }
@@ -411,7 +411,7 @@ namespace ServiceStudio.Model
             internal static readonly CollectionMetadata VisibleCollectionMetadata = 
                 new CollectionMetadata((CollectionIndex)220, "Visible", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
 
-            private static readonly PropertyDescriptor VisiblePropertyDescriptor =
+            private static readonly ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor =
                 new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible"), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata);
             #endregion
 

@@ -21,7 +21,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
-using Metadata = ServiceStudio.Undo.Metadata;
+using Metadata = ServiceStudio.Model.Metadata;
 
 using ServiceStudio.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
@@ -355,7 +355,7 @@ namespace ServiceStudio.Model
 			// that rule.
 			var other = (AbstractReferenceableDatabaseView) Match.ForeignObject;
 
-			if (!Match.SkipProperty((CollectionIndex) MetadataIndex) && Metadata != null && Metadata.MergeOrderWith(other.Metadata))
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(other.Metadata))
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
 		}
 
@@ -363,7 +363,7 @@ namespace ServiceStudio.Model
         {
 			// A metadata child is accepted only if its kind is metadata and the kind itself allows
 			// this view as its parent.
-			if (collectionIndex == ElementIndexer.MetadataIndex)
+			if (collectionIndex == CollectionIndex.Metadata)
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -371,7 +371,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == ElementIndexer.MetadataIndex)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -383,7 +383,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-			if (collectionIndex == ElementIndexer.MetadataIndex) {
+			if (collectionIndex == CollectionIndex.Metadata) {
 				// With the feature off, the metadata collection must still be the read-only
 				// placeholder before loading. With it on, a writable collection is also accepted,
 				// but only when this index may hold system objects.
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
 			// Uses the placeholder's emptiness, which holds even before any child is added.
-			if (collectionIndex == ElementIndexer.MetadataIndex)
+			if (collectionIndex == CollectionIndex.Metadata)
 				return Metadata.IsEmpty();
 
 			return base.ChildCollectionIsEmpty(collectionIndex);
@@ -517,7 +517,7 @@ namespace ServiceStudio.Model
 						LastModifiedDatePropertyDescriptor, 
 						LastMergedByPropertyDescriptor, 
 						LastMergedDatePropertyDescriptor, 
-						new ChildrenWrapperPropertyDescriptor(ElementIndexer.MetadataIndex, "Metadata"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
 					};
                 }
                 return specificProperties;
@@ -708,7 +708,7 @@ namespace ServiceStudio.Model
             // InitializeCollectionDuringLoad prepares the target first.
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, ElementIndexer.MetadataIndex);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -865,7 +865,7 @@ namespace ServiceStudio.Model
 
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
-            MetadataCollectionMetadata = new CollectionMetadata(ElementIndexer.MetadataIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableDatabaseView>(
                 new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),

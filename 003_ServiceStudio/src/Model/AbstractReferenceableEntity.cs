@@ -28,7 +28,7 @@ using BridaNia.ObjectKeys;
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractReferenceableEntity : AbstractEntity, BridaNia.Model.Types.IType, ITopLevelReferenceableElement, IPasteTarget, IObjectWithWritableName, IObjectWithDescription,
-        IParent<EntityIndex>, IParent<SampleRecord>, IParent<AbstractMetadata>
+        IParent<EntityIndex>, IParent<SampleRecord>, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         /// <summary>
         /// Exposes the metadata children through the API interface as a live view: the lambda
@@ -83,9 +83,9 @@ namespace ServiceStudio.Model
                     false, false, false, true, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => IdentifierPropertyMetadata,
-                getter: obj => obj.Identifier,
-                setter: (obj, val) => obj.Identifier = val
+                o => IdentifierPropertyMetadata,
+                obj => obj.Identifier,
+                (obj, val) => obj.Identifier = val
                 );
 
         /// <summary>
@@ -189,9 +189,9 @@ namespace ServiceStudio.Model
                     false, false, false, true, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => LabelPropertyMetadata,
-                getter: obj => obj.Label,
-                setter: (obj, val) => obj.Label = val
+                o => LabelPropertyMetadata,
+                obj => obj.Label,
+                (obj, val) => obj.Label = val
                 );
 
         public AbstractEntityAttribute Label
@@ -265,9 +265,9 @@ namespace ServiceStudio.Model
                     false, false, false, true, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => OrderByPropertyMetadata,
-                getter: obj => obj.OrderBy,
-                setter: (obj, val) => obj.OrderBy = val
+                o => OrderByPropertyMetadata,
+                obj => obj.OrderBy,
+                (obj, val) => obj.OrderBy = val
                 );
 
         public AbstractEntityAttribute OrderBy
@@ -338,9 +338,9 @@ namespace ServiceStudio.Model
                     false, false, false, true, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => IsActivePropertyMetadata,
-                getter: obj => obj.IsActive,
-                setter: (obj, val) => obj.IsActive = val
+                o => IsActivePropertyMetadata,
+                obj => obj.IsActive,
+                (obj, val) => obj.IsActive = val
                 );
 
         public AbstractEntityAttribute IsActive
@@ -411,9 +411,9 @@ namespace ServiceStudio.Model
                     false, false, false, false, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => CreatedByPropertyMetadata,
-                getter: obj => obj.CreatedBy,
-                setter: (obj, val) => obj.CreatedBy = val
+                o => CreatedByPropertyMetadata,
+                obj => obj.CreatedBy,
+                (obj, val) => obj.CreatedBy = val
                 );
 
         public string CreatedBy
@@ -475,9 +475,9 @@ namespace ServiceStudio.Model
                     false, false, false, false, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => LastModifiedByPropertyMetadata,
-                getter: obj => obj.LastModifiedBy,
-                setter: (obj, val) => obj.LastModifiedBy = val
+                o => LastModifiedByPropertyMetadata,
+                obj => obj.LastModifiedBy,
+                (obj, val) => obj.LastModifiedBy = val
                 );
 
         public string LastModifiedBy
@@ -537,9 +537,9 @@ namespace ServiceStudio.Model
                     obj => default(DateTime),
                     null),
                 
-                idMetadata: o => LastModifiedDatePropertyMetadata,
-                getter: obj => obj.LastModifiedDate,
-                setter: (obj, val) => obj.LastModifiedDate = val
+                o => LastModifiedDatePropertyMetadata,
+                obj => obj.LastModifiedDate,
+                (obj, val) => obj.LastModifiedDate = val
                 );
 
         public DateTime LastModifiedDate
@@ -597,9 +597,9 @@ namespace ServiceStudio.Model
                     false, false, false, false, false, true, false,
                     obj => null,
                     null),
-                idMetadata: o => LastMergedByPropertyMetadata,
-                getter: obj => obj.LastMergedBy,
-                setter: (obj, val) => obj.LastMergedBy = val
+                o => LastMergedByPropertyMetadata,
+                obj => obj.LastMergedBy,
+                (obj, val) => obj.LastMergedBy = val
                 );
 
         public string LastMergedBy
@@ -659,9 +659,9 @@ namespace ServiceStudio.Model
                     obj => default(DateTime),
                     null),
                 
-                idMetadata: o => LastMergedDatePropertyMetadata,
-                getter: obj => obj.LastMergedDate,
-                setter: (obj, val) => obj.LastMergedDate = val
+                o => LastMergedDatePropertyMetadata,
+                obj => obj.LastMergedDate,
+                (obj, val) => obj.LastMergedDate = val
                 );
 
         public DateTime LastMergedDate
@@ -716,9 +716,9 @@ namespace ServiceStudio.Model
                     false, false, false, true, true, false, false,
                     obj => false,
                     null),
-                idMetadata: o => PublicPropertyMetadata,
-                getter: obj => obj.Public,
-                setter: (obj, val) => obj.Public = val
+                o => PublicPropertyMetadata,
+                obj => obj.Public,
+                (obj, val) => obj.Public = val
                 );
 
         public bool Public
@@ -1473,13 +1473,13 @@ namespace ServiceStudio.Model
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
                         new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-                            index: (CollectionIndex) EntityIndicesCollectionMetadata.Index,
+                            (CollectionIndex) EntityIndicesCollectionMetadata.Index,
                             name: nameof(EntityIndices)),
                         new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-                            index: (CollectionIndex) SampleRecordCollectionMetadata.Index,
+                            (CollectionIndex) SampleRecordCollectionMetadata.Index,
                             name: nameof(SampleRecord)),
                         new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-                            index: (CollectionIndex) MetadataCollectionMetadata.Index,
+                            (CollectionIndex) MetadataCollectionMetadata.Index,
                             name: nameof(Metadata)),
                     };
                 }

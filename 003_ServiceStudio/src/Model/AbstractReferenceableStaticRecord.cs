@@ -708,7 +708,7 @@ namespace ServiceStudio.Model
 
         public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
 
-        public static readonly PropertyDescriptor ImagePropertyDescriptor = new IconPropertyDescriptor<AbstractReferenceableStaticRecord>(new PropertyDescriptorInfo(PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, true, false, false, (_) => null, null), (_) => ImagePropertyMetadata, (obj) => obj.Image, (obj, val) => obj.Image = val, defaultIconName: "Default Icon", customIconName: "Custom Icon");
+        public static readonly PropertyDescriptor ImagePropertyDescriptor = new IconPropertyDescriptor<AbstractReferenceableStaticRecord>(new PropertyDescriptorInfo(PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, true, false, false, (_) => null, null), (_) => ImagePropertyMetadata, (obj) => obj.Image, (obj, val) => obj.Image = val, "Default Icon", "Custom Icon");
 
         public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableStaticRecord>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (_) => null, null), (_) => CreatedByPropertyMetadata, (obj) => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, false);
 

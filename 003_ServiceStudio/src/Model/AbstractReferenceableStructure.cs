@@ -23,6 +23,7 @@ using BridaNia.Model.Types;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Logic.Aggregates;
 using C5;
+using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractReferenceableStructure :

@@ -12,7 +12,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
-using UpdateReason = ServiceStudio.Commands.UpdateReason;
+using UpdateReason = ServiceStudio.Model.UpdateReason;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Undo;

@@ -31,6 +31,10 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractResource : AbstractObject, IResourceSignature, IObjectReferredInLightweightExpressions, IObjectWithURL, IObjectWithDescription, IObjectWithModelFolder, IReferer
     {
+        public static readonly BinaryPropertyDescriptor<AbstractResource> BinaryPropertyDescriptor;
+        public static readonly DescriptionPropertyDescriptor<AbstractResource> DescriptionPropertyDescriptor;
+        private ByteArrayValueHolder __binary;
+        protected bool isInitialized;
         public abstract global::ServiceStudio.Model.AbstractResourceKind AbstractResourceKind { get; }
         private string _description;
         private DeployAction _deployAction;
@@ -76,7 +80,7 @@ namespace ServiceStudio.Model
 
         BridaNia.Model.Enumerations.DeployAction IResourceSignature.DeployAction
         {
-            get { return DeployAction; }
+            get { return (BridaNia.Model.Enumerations.DeployAction)DeployAction; }
         }
 
         string IResourceSignature.Description

@@ -80,7 +80,7 @@ namespace ServiceStudio.Model
             {
                 // Only extended properties of the one allowed kind, and only where that kind
                 // permits this parent, may be added to this collection.
-                if(collectionIndex==Index.Child.ExtendedProperties)
+                if(collectionIndex==CollectionIndex.ExtendedProperties)
                 {
                     // Code gen information
                     // System.Range applied to BooleanValueExtendedProperty
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
             private static readonly Func<AbstractRow, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = (obj) => obj._extendedProperties;
             private static readonly Action<AbstractRow, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = (ISSSequence<ExtendedProperty>)val;
 
-            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(Index.Child.ExtendedProperties,
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties,
                                                                                                                       "ExtendedProperties",
                                                                                                                       false,
                                                                                                                       false,
@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
 
                 // When the property is skipped or this row has no sequence, the local order stays
                 // as it is.
-                if(!Match.SkipProperty(Index.Child.ExtendedProperties))
+                if(!Match.SkipProperty(CollectionIndex.ExtendedProperties))
                     if (ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreignWidget.ExtendedProperties))
                         OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -178,7 +178,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex==Index.Child.ExtendedProperties)
+                if (collectionIndex==CollectionIndex.ExtendedProperties)
                 {
                     return _extendedProperties;
                 }
@@ -188,7 +188,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if(collectionIndex==Index.Child.ExtendedProperties)
+                if(collectionIndex==CollectionIndex.ExtendedProperties)
                 {
                     // With the feature off, the collection must still be the read-only placeholder
                     // at load time; with it on, a writable collection is accepted only where the
@@ -253,7 +253,7 @@ namespace ServiceStudio.Model
                 // The index is taken before removal because the after-removed callback needs the
                 // position the child held.
                 int indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, handler: () =>
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () =>
                 {
                     ExtendedProperties.RemoveAt(indexInParent);
                 });
@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex==Index.Child.ExtendedProperties)
+                if (collectionIndex==CollectionIndex.ExtendedProperties)
                 {
                     return Collections.IsEmpty(ExtendedProperties);
                 }
@@ -401,7 +401,7 @@ namespace ServiceStudio.Model
 
                 if(loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Index.Child.ExtendedProperties);
+                    loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
                 }
             }
 
@@ -470,7 +470,7 @@ namespace ServiceStudio.Model
                             specificProperties = new List<IPropertyDescriptor>
                             {
 
-                                new ChildrenWrapperPropertyDescriptor(Index.Child.ExtendedProperties, "ExtendedProperties"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
 
                             };
 //#TAGS#SpecificProperties#ChildProperties#END
@@ -510,7 +510,7 @@ namespace ServiceStudio.Model
 
                 // Only adding, removing or moving cells changes the table shape, so only those
                 // reasons ask the parent table to redo its layout; a cell update does not.
-                if (collection.Index == Index.Child.Cells)
+                if (collection.Index == CollectionIndex.Cells)
                 {
                     if(reason == UpdateReason.ChildCreated || reason == UpdateReason.ChildDeleted || reason == UpdateReason.ChildMoved)
                     {

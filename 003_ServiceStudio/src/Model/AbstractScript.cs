@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
         IObjectWithScriptDependencies,
         IObjectWithURL,
         IObjectWithDescription,
-        IObjectWithModelFolder, IReferedInScope
+        IObjectWithModelFolder, IReferedInScope, ServiceStudio.Model.Interfaces.IReferer
     {
         protected abstract global::ServiceStudio.Model.CollectionMetadata GetScriptDependenciesCollectionMetadata();
         public abstract global::ServiceStudio.Model.AbstractScriptDependency AddNewDependency();

@@ -34,7 +34,6 @@ using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 using ModelMetadata = BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Import.AbstractImportTarget;
 
 #endregion
 
@@ -103,24 +102,24 @@ namespace ServiceStudio.Model
         public static readonly ScriptDependencyPropertyDescriptor DependencyPropertyDescriptor = new ScriptDependencyPropertyDescriptor(
             info: new PropertyDescriptorInfo(
                 propertyType: PropertyType.Dependency,
-                propertyInvariantName: @"Dependency",
-                propertyDisplayName: @"Required Script",
-                publicEntityName: null,
-                displayText: null,
-                isGenericType: false,
-                allowMultipleInlineEdit: false,
-                isInstanceMethod: false,
-                showInDisplayList: true,
-                isReadOnly: true,
-                mandatory: false,
-                definePropertyImplicitly: false,
-                defaultValueGetter: obj => null,
-                category: null),
-            getMetadata: o => DependencyPropertyMetadata,
-            getValue: obj =>
+                @"Dependency",
+                @"Required Script",
+                null,
+                null,
+                false,
+                false,
+                false,
+                true,
+                true,
+                false,
+                false,
+                obj => null,
+                null),
+            o => DependencyPropertyMetadata,
+            obj =>
                         obj._dependency,
-            setValue: (obj, val) =>
-                        obj.Dependency = (AbstractScript) val, getPreviousValue: obj => obj._previousDependencyValue, setPreviousValue: (obj, val) => obj.PreviousDependencyValue = val);
+            (obj, val) =>
+                        obj.Dependency = (AbstractScript) val, obj => obj._previousDependencyValue, (obj, val) => obj.PreviousDependencyValue = val);
 
         /// <summary>
         /// Tied to DependencyPropertyDescriptor so both values are treated as one reference and its
@@ -130,23 +129,23 @@ namespace ServiceStudio.Model
             new PreviousValuePropertyDescriptor<AbstractScriptDependency>(
             info: new PropertyDescriptorInfo(
                 propertyType: PropertyType.PreviousDependencyValue,
-                propertyInvariantName: @"PreviousDependencyValue",
-                propertyDisplayName: @"PreviousDependencyValue",
-                publicEntityName: null,
-                displayText: null,
-                isGenericType: true,
-                allowMultipleInlineEdit: false,
-                isInstanceMethod: false,
-                showInDisplayList: false,
-                isReadOnly: false,
-                mandatory: false,
-                definePropertyImplicitly: false,
-                defaultValueGetter: obj => null,
-                category: null),
-            getMetadata: o => PreviousDependencyValuePropertyMetadata,
-            getValue: obj =>
+                @"PreviousDependencyValue",
+                @"PreviousDependencyValue",
+                null,
+                null,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                obj => null,
+                null),
+            o => PreviousDependencyValuePropertyMetadata,
+            obj =>
                         obj._previousDependencyValue,
-            dependencyProperty: DependencyPropertyDescriptor);
+            DependencyPropertyDescriptor);
 
         public AbstractScript Dependency
         {

@@ -14,6 +14,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Merge;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {

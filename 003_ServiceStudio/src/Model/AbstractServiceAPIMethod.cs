@@ -12,7 +12,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ESpaceModelFolder = ServiceStudio.Model.ESpaceModelFolder<ServiceStudio.Model.IESpaceModelFolder>;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Common;
 using BridaNia.MetaModel.Enumerations;
@@ -24,7 +23,7 @@ namespace ServiceStudio.Model {
   public static partial class Flows {
     public abstract partial class AbstractServiceAPIMethod
       : AbstractStandaloneActionFlow, IServiceAPIMethod, IObjectWithCustomizableIcon
-        , IObjectWithCustomLocalsScopeFolder, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter>, IInputOrReferenceParametersProvider<IInputParameter>, IObjectWithModelFolder {
+        , IObjectWithCustomLocalsScopeFolder, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter>, IInputOrReferenceParametersProvider<IInputParameter>, IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer {
       private List<IPropertyDescriptor> specificProperties;
       private static List<IPropertyDescriptor> inheritedProperties;
       private static List<IPropertyDescriptor> propertyCollection;

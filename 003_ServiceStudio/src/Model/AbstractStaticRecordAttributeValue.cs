@@ -376,7 +376,7 @@ namespace ServiceStudio.Model {
             return result;
         }
 
-        public static PropertyDescriptor ValuePropertyDescriptor = new DefaultValuePropertyDescriptor<AbstractStaticRecordAttributeValue>(
+        public static DefaultValuePropertyDescriptor<AbstractStaticRecordAttributeValue> ValuePropertyDescriptor = new DefaultValuePropertyDescriptor<AbstractStaticRecordAttributeValue>(
             new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, nameof(Value), nameof(Value), null, null, false, false, false, true, true, true, false, _ => null, null),
             _ => ValuePropertyMetadata,
             obj => obj.Value,

@@ -28,7 +28,7 @@ using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractStructure : AbstractNamedRecord, IStructureType,  IStructureSignature, IObjectWithModelFolder
+    public abstract partial class AbstractStructure : AbstractNamedRecord, IStructureType,  IStructureSignature, IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
     {
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractStructureAttribute> StructureAttributes { get; }
         public abstract global::ServiceStudio.Model.AbstractStructureKind AbstractStructureKind { get; }
@@ -305,7 +305,7 @@ namespace ServiceStudio.Model
         private static readonly Func<AbstractStructure, AbstractModelFolder> _folderGetter = (obj => obj._folder);
         private static readonly Action<AbstractStructure, AbstractModelFolder> _folderSetter = ((obj, val) => obj._folder = val);
         
-        public static readonly PropertyDescriptor FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<AbstractStructure, AbstractModelFolder>
+        public static readonly ModelObjectPropertyDescriptor<AbstractStructure, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<AbstractStructure, AbstractModelFolder>
         (
                    new PropertyDescriptorInfo(
                    PropertyType.LocalReferenceProperty,

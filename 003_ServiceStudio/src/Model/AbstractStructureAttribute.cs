@@ -705,7 +705,8 @@ namespace ServiceStudio.Model
                 null),
             (AbstractStructureAttribute o) => LabelPropertyMetadata, obj => obj.Label, (obj, val) => obj.Label = val, false);
 
-        public static readonly ITypePropertyDescriptor TypePropertyDescriptor = new TypePropertyDescriptor
+        public static readonly TypePropertyDescriptor
+            <AbstractStructureAttribute, AbstractSerializableType> TypePropertyDescriptor = new TypePropertyDescriptor
             <AbstractStructureAttribute, AbstractSerializableType>(
             new PropertyDescriptorInfo(PropertyType.DataType, "Type", "Data Type", null, null, 
                 false, false, false, true, true, false, false,

@@ -21,6 +21,21 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractStyleSheet : AbstractObject, ICssStyleSheet, IIntermediateObject
     {
+        private MatchCollection cachedMatchCollection;
+        private long allObjectsUrlsDictionaryGeneration;
+        private long referenceableObjectsDictionaryGeneration;
+        private HashSet<string> allCssClasses;
+        private HashSet<string> reallyAllCssClasses;
+        private byte[] cachedMatchHash;
+        private Dictionary<string, HashSet<CssStyleDefinition>> definitionsEndingInTagName;
+        private Dictionary<string, HashSet<CssStyleDefinition>> definitionsEndingInClassName;
+        private IEnumerable<string> allCssClassesInOrder;
+        private IEnumerable<string> reallyAllCssClassesInOrder;
+        private string designTimeValue;
+        private HashSet<IObjectReferredInLightweightExpressions> usedObjects;
+        private static Regex urlRegex;
+        private HashSet<CssStyleDefinition> definitions;
+        private HashSet<string> allObjectsUrls;
         public abstract bool IsGeneratedEffectiveValueInUse();
         public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor CssPropertyDescriptor { get; }
         public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GeneratedCssPropertyDescriptor { get; }

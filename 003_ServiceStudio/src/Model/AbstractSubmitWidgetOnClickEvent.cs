@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
                     }
 
                     // Verify widgets with destinations on webblocks that are public and have parameters that are object types
-                    WebBlock webBlock = this.GetParent().Owner as WebBlock;
+                    Nodes.WebBlock webBlock = this.GetParent().Owner as Nodes.WebBlock;
                     if(webBlock != null && webBlock.Public)
                     {
                         // Only parameters that actually receive an argument value are checked;
@@ -152,7 +152,7 @@ namespace ServiceStudio.Model
 
                         if(this.GetMethod() == Method.Ajax)
                         {
-                            AbstractWebInteractiveContentNode parent = this.FindParent<AbstractWebInteractiveContentNode>();
+                            Nodes.AbstractWebInteractiveContentNode parent = this.FindParent<Nodes.AbstractWebInteractiveContentNode>();
                             // With Ajax, file inputs whose referers lie inside the destination
                             // lose their content, so this is reported as a warning.
                             if(parent != null && !parent.GetAllChildrenOfType<global::ServiceStudio.Model.WebWidgets.InputFilename>().Where(inputFile => inputFile.Referers.Any(referer => referer.IsChildOf(this.Destination))).IsEmpty())
@@ -431,7 +431,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerLoadChildren(loader);
                 if(loader.ShouldLoad(ArgumentsCollectionMetadata))
-                    loader.LoadChildren(this, (ushort)80);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -726,7 +726,7 @@ namespace ServiceStudio.Model
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                         {
                             DestinationPropertyDescriptor,
-                            new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(80, "Arguments"),
+                            new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)80, "Arguments"),
                         };
                     }
                     return specificProperties;

@@ -19,6 +19,7 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Concurrency;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model {
 	

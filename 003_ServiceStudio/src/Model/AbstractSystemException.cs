@@ -20,6 +20,7 @@ namespace ServiceStudio.Model {
     /// SystemExceptionsParents, not from the model parent.
     /// </summary>
     public abstract class AbstractSystemException : AbstractException, ISystemException, IException {
+        private readonly string name;
 
         ISequence<IMetadata> IException.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
@@ -44,7 +45,7 @@ namespace ServiceStudio.Model {
         /// Any folder yields no children, because built-in error types are never grouped into
         /// folders.
         /// </summary>
-        public override IEnumerable<AbstractObject> CustomViewChildren(bool groupByOwner, string? folderName, MergeContext? context) {
+        public override IEnumerable<AbstractObject> CustomViewChildren(bool groupByOwner, string? folderName, MergeContext context = MergeContext.None) {
             if (!StringUtils.IsEmpty(folderName)) {
                 return [];
             }

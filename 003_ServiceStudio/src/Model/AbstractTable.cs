@@ -23,6 +23,7 @@ using BridaNia.Model.Enumerations;
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets  {
 		public abstract partial class AbstractTable : IHtmlElementWidget, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IParent<ExtendedProperty>, BridaNia.Model.UI.IWidget {
+			private AbstractGridLayoutHelper gridLayout;
 			private IEnumerable<PropertyDescriptor> properties;
 			ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata {
 				get {

@@ -29,6 +29,7 @@ using static ServiceStudio.Model.DataSetOperations.CombineSources;
 using Culture = BridaNia.Model.Enumerations.Culture;
 using IOperation = BridaNia.Model.Logic.Aggregates.Full.IOperation;
 using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {
@@ -1142,7 +1143,7 @@ namespace ServiceStudio.Model
             if (ReferenceEquals(this, Parent.RootOperation))
             {
                 Parent.InvalidateType();
-                RecursiveInvalidateVerifyCache(Parent);
+                Parent.RecursiveInvalidateVerifyCache();
             }
             else
             {

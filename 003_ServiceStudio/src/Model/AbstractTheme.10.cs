@@ -19,6 +19,7 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
 
 namespace ServiceStudio.Model
 {

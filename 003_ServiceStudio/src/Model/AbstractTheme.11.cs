@@ -20,6 +20,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI.Web;
     using BridaNia.Model.UI;
     using ServiceStudio.PluginAPI.Model.UI;
+    using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 
     public abstract partial class AbstractTheme : AbstractObject, ServiceStudio.Model.Interfaces.ITheme, IObjectWithModelFolder, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithPropertiesReferedByName, IObjectWithThemeValues, IObjectWithWebStyleSheet, IObjectWithWritableName, IThemeSignature, IWebThemeSignature {

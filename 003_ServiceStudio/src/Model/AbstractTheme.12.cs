@@ -8,7 +8,7 @@ using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Client = ServiceStudio.CrashAPI;
-using ServiceUIBrowsableAttribute = ServiceStudio.Model.Metadata.BrowsableAttribute;
+
 
 namespace ServiceStudio.Model
 {

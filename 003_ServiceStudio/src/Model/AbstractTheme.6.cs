@@ -48,7 +48,7 @@ namespace ServiceStudio.Model
                     // The change is recorded before the field is overwritten, so the undo entry
                     // still sees the old image. Moving this below the assignment would make undo
                     // restore the new value instead of the old one.
-                    CreateChangeField(this, _infoBalloonImageGetter, _infoBalloonImageSetter, InfoBalloonImagePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _infoBalloonImageGetter, _infoBalloonImageSetter, InfoBalloonImagePropertyDescriptor.PropertyCSharpType);
                     _infoBalloonImage = value;
                     // The new image gains this theme as a referer before the old image loses it.
                     // The two are never the same object here, because the equality check above
@@ -108,7 +108,7 @@ namespace ServiceStudio.Model
                     }
                     // The field change is recorded for undo before the assignment, the same order
                     // the other setters use.
-                    CreateChangeField(this, _previousInfoBalloonImageValueGetter, _previousInfoBalloonImageValueSetter, PreviousInfoBalloonImageValuePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _previousInfoBalloonImageValueGetter, _previousInfoBalloonImageValueSetter, PreviousInfoBalloonImageValuePropertyDescriptor.PropertyCSharpType);
                     _previousInfoBalloonImageValue = value;
                     // A null value unregisters the old entry and registers nothing, so clearing
                     // the previous value also removes this theme from the registry for that name.
@@ -146,7 +146,7 @@ namespace ServiceStudio.Model
                         ValidateFolderChange(ref value);
                     }
                     AbstractModelFolder valueBefore = _folder;
-                    CreateChangeField(this, _folderGetter, _folderSetter, FolderPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _folderGetter, _folderSetter, FolderPropertyDescriptor.PropertyCSharpType);
                     _folder = value;
                     // The new folder gains the referer before the old folder drops it, following
                     // the same order as the image setters. A null folder only removes the old

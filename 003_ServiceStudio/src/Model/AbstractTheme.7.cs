@@ -22,6 +22,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Undo;
     using ServiceStudio.PluginAPI.DragDrop;
+    using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 
     public abstract partial class AbstractTheme : AbstractObject,
@@ -99,16 +100,16 @@ namespace ServiceStudio.Model
 			PropertyType.Text,
 			name: "Name",
 			displayName: "Name",
-			category: null,
+			null,
 			group: null,
 			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			isMandatory: false,
-			getDefaultValue: obj => null ),
+			false,
+			false,
+			true,
+			true,
+			false,
+			false,
+			obj => null ),
 			(o) => NamePropertyMetadata,
 			obj => obj.Name,
 			(obj, val) => obj.SetName(val) );
@@ -264,7 +265,7 @@ namespace ServiceStudio.Model
         /// pairs with.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousBaseThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousBaseThemeValue",
 			displayName: "PreviousBaseThemeValue",
 			category: null,
@@ -332,7 +333,7 @@ namespace ServiceStudio.Model
             "12", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GridColumnsPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer,
+			PropertyType.NumberInteger,
 			name: "GridColumns",
 			displayName: "Columns",
 			category: null,
@@ -365,7 +366,7 @@ namespace ServiceStudio.Model
             "60", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly IntegerPropertyDescriptor<AbstractTheme> ColumnWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer,
+			PropertyType.NumberInteger,
 			name: "ColumnWidth",
 			displayName: "Column Width",
 			category: null,
@@ -398,7 +399,7 @@ namespace ServiceStudio.Model
             "20", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer,
+			PropertyType.NumberInteger,
 			name: "GutterWidth",
 			displayName: "Gutter Width",
 			category: null,
@@ -436,7 +437,7 @@ namespace ServiceStudio.Model
         /// default comes from a constant 0 rather than a per-instance ...DefaultValue member.
         /// </summary>
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GridWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer,
+			PropertyType.NumberInteger,
 			name: "GridWidth",
 			displayName: "Total Width",
 			category: null,
@@ -475,7 +476,7 @@ namespace ServiceStudio.Model
         /// looks properties up by label will not find a unique match.
         /// </summary>
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterPercentagePropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer,
+			PropertyType.NumberInteger,
 			name: "GutterPercentage",
 			displayName: "Gutter Width",
 			category: null,
@@ -613,7 +614,7 @@ namespace ServiceStudio.Model
         /// bottom and a later declaration would still be null here.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousNormalPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousNormalPageLayoutValue",
 			displayName: "PreviousNormalPageLayoutValue",
 			category: null,
@@ -677,7 +678,7 @@ namespace ServiceStudio.Model
         /// earlier in this file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousInfoBalloonPageLayoutValue",
 			displayName: "PreviousInfoBalloonPageLayoutValue",
 			category: null,
@@ -741,7 +742,7 @@ namespace ServiceStudio.Model
         /// earlier in this file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousPopupEditorPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousPopupEditorPageLayoutValue",
 			displayName: "PreviousPopupEditorPageLayoutValue",
 			category: null,
@@ -805,7 +806,7 @@ namespace ServiceStudio.Model
         /// file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousEmailLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousEmailLayoutValue",
 			displayName: "PreviousEmailLayoutValue",
 			category: null,
@@ -874,7 +875,7 @@ namespace ServiceStudio.Model
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousHeaderWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousHeaderWebBlockValue",
 			displayName: "PreviousHeaderWebBlockValue",
 			category: null,
@@ -942,7 +943,7 @@ namespace ServiceStudio.Model
         /// file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousMenuWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousMenuWebBlockValue",
 			displayName: "PreviousMenuWebBlockValue",
 			category: null,
@@ -1006,7 +1007,7 @@ namespace ServiceStudio.Model
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFooterWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousFooterWebBlockValue",
 			displayName: "PreviousFooterWebBlockValue",
 			category: null,
@@ -1070,7 +1071,7 @@ namespace ServiceStudio.Model
         /// file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousTrueImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousTrueImageValue",
 			displayName: "PreviousTrueImageValue",
 			category: null,
@@ -1134,7 +1135,7 @@ namespace ServiceStudio.Model
         /// file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFalseImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousFalseImageValue",
 			displayName: "PreviousFalseImageValue",
 			category: null,
@@ -1198,7 +1199,7 @@ namespace ServiceStudio.Model
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Previous_Value,
+			PropertyType.PreviousValue,
 			name: "PreviousInfoBalloonImageValue",
 			displayName: "PreviousInfoBalloonImageValue",
 			category: null,
@@ -1242,16 +1243,16 @@ namespace ServiceStudio.Model
 			PropertyType.Reference,
 			name: "Folder",
 			displayName: "Folder",
-			category: null,
+			null,
 			group: null,
 			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: true,
-			isMandatory: false,
-			getDefaultValue: obj => null ),
+			false,
+			false,
+			false,
+			false,
+			true,
+			false,
+			obj => null ),
 			(o) => FolderPropertyMetadata,
 			obj => obj.Folder,
 			(obj, val) => obj.Folder = val );

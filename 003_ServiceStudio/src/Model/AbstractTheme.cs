@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 
         IBlockSignature IThemeSignature.Footer => FooterWebBlock;
 
-        BridaNia.Model.Enumerations.GridType IThemeSignature.GridType => UseGrid;
+        BridaNia.Model.Enumerations.GridType IThemeSignature.GridType => (BridaNia.Model.Enumerations.GridType)UseGrid;
 
         int IThemeSignature.GutterWidth => GutterWidth;
 

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Serialization;
+    using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 
     public static partial class TutorialWidgets

@@ -343,7 +343,7 @@ namespace ServiceStudio.Model
             // The validation parent descriptor's getter and setter go through the public
             // properties, not the raw fields. The previous-value accessors are included so the two
             // can be handled together.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor ParentEditRecordPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ParentEditRecordPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ParentEditRecordPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord> ParentEditRecordPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ParentEditRecordPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.ParentEditRecord,
@@ -398,7 +398,7 @@ namespace ServiceStudio.Model
                 ParentEditRecordPropertyDescriptor
             );
 
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor StylePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord> StylePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Style,

@@ -35,14 +35,14 @@ using ServiceStudio.WeakReferences;
 
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 using IType = ServiceStudio.Model.Interfaces.IType;
-using PropertyOverride = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.TypeProvider.PropertyOverride;
+
 using ServiceStudio.Commands;
 
 #endregion
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractType : AbstractObject, ITypeSignature, IType, ServiceStudio.PluginAPI.Model.IType
+    public abstract partial class AbstractType : AbstractObject, ITypeSignature, IType, ServiceStudio.PluginAPI.Model.IType, IReferedByName
     {
         private static readonly Func<AbstractType, bool> _isDisabledGetter = obj => obj._isDisabled;
         private static readonly Func<AbstractType, bool> _isDisabledValueIsValidGetter = obj => obj._isDisabledValueIsValid;

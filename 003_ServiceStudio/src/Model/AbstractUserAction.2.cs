@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class Flows
 	{
-		public abstract partial class AbstractUserAction : Interfaces.IAction, IObjectWithDescription, IObjectWithWritableName, ITestableObject
+		public abstract partial class AbstractUserAction : Interfaces.IAction, IObjectWithDescription, IObjectWithWritableName, ITestableObject, Interfaces.ITestableAction
 		{
 			private Icon icon; // cached effective icon (see GetEffectiveIcon)
 			private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
@@ -286,6 +286,10 @@ if( loader.ShouldLoad(OutputParametersCollectionMetadata) ) { loader.LoadChildre
         IEnumerable<IInputParameterWithTestValue> ITestableObject.InputParameters => InputParameters.Cast<IInputParameterWithTestValue>();
 
         #endregion
+
+        // Caches of GetDependentUserActions and GetDependentTestCases; null until computed.
+        private IEnumerable<AbstractUserAction> dependentUserActions;
+        private IEnumerable<TestFlows.AbstractTestCase> dependentTestCases;
         
         /// <summary>
 		/// List of dependent user actions
@@ -486,8 +490,8 @@ if (wasSet(PublicPropertyMetadata)) { OnPropertyUpdate(PublicPropertyMetadata); 
 							IsFunctionPropertyDescriptor,
 							ImagePropertyDescriptor,
 							CachePropertyDescriptor,
-							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(InputParametersCollectionMetadata, "InputParameters"),
-							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(OutputParametersCollectionMetadata, "OutputParameters"),
+							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(InputParametersCollectionMetadata.Index, "InputParameters"),
+							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(OutputParametersCollectionMetadata.Index, "OutputParameters"),
 						});
 				}
 				return specificProperties;

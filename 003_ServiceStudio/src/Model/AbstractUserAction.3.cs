@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
 
             protected new class AbstractUserActionScopeEntry : AbstractStandaloneActionFlowScopeEntry
             {
+                private ServiceStudio.Scope.FunctionScopeEntryHelper helper;
                 /// <summary>
                 /// Created on first use and reused afterwards, so the helper keeps the context
                 /// given to this entry.

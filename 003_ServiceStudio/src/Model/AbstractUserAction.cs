@@ -25,10 +25,12 @@ using ServiceStudio.Verify;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.API.V1;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
         public abstract partial class AbstractUserAction : BridaNia.Model.Logic.IAction, IAsyncAction {
+            private IEnumerable<ITestableAction> testableActionDependencies;
             #region Implementing IFlow
 
             string IFlow.CreatedBy {
@@ -227,7 +229,7 @@ namespace ServiceStudio.Model {
 
                     // A direct child that creates, updates or deletes an entity gets its own
                     // message, so each offending node is reported separately.
-                    foreach (var executeAction in GetDirectChildrenOfType<AbstractExecuteAction>().Where(ea => ea.Action is CreateEntity || ea.Action is CreateOrUpdateEntity || ea.Action is DeleteEntity || ea.Action is UpdateEntity)) {
+                    foreach (var executeAction in this.GetDirectChildrenOfType<AbstractExecuteAction>().Where(ea => ea.Action is CreateEntity || ea.Action is CreateOrUpdateEntity || ea.Action is DeleteEntity || ea.Action is UpdateEntity)) {
                         addMessage(new VerifyMessage(executeAction, VerifyMessageId.InvalidEntityActionInActionFlow_Cache, DisplayName, executeAction.Name));
                     }
                 }

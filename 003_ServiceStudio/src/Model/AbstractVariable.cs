@@ -180,7 +180,7 @@ namespace ServiceStudio.Model
                     }
                     // The old value is recorded for undo before it is overwritten. Reversing this
                     // order would record the new name as the old one.
-                    CreateChangeField<AbstractVariable, string>(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<AbstractVariable, string>(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
                     _name = value;
                     OnPropertyUpdate(GetNamePropertyMetadata());
                 }
@@ -447,10 +447,10 @@ namespace ServiceStudio.Model
             // The default Name metadata can be replaced per subclass through
             // GetNamePropertyMetadata; every read and write in this class goes through that
             // method.
-            NamePropertyMetadataDefault = new PropertyMetadata("Name", "Name", true, string.Empty, false, isRefreshOnChange: false,
-                avoidFeedback: false, isRenamedRefactor: false, checkForDuplicates: false, alwaysGetPropertyValue: true,
-                isLayoutProperty: false, sendsSyncEvents: false, isIdentifier: false, isChangeVersionProperty: false, avoidExportAsString: false,
-                isRefreshOnExportAsString: true, isDependencyCreatingProperty: false, alwaysOverwritePropertyValue: false);
+            NamePropertyMetadataDefault = new PropertyMetadata("Name", "Name", true, string.Empty, false, false,
+                false, false, false, true,
+                false, false, false, false, false,
+                true, false, false);
 
             Func<AbstractVariable, string> getName = obj => obj.Name;
             // Writes through the descriptor go via the public SetName, so edits in the property

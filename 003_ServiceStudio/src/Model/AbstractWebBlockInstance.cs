@@ -16,6 +16,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -501,7 +502,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
         // Match.ForeignObject is assumed to be the same concrete kind; the cast throws otherwise.
         var targetImpl = (AbstractWebBlockInstance)Match.ForeignObject;
         // Match collections order
-        if (!Match.SkipProperty((CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments) && PlaceholderArguments != null && PlaceholderArguments.MergeOrderWith(targetImpl.PlaceholderArguments))
+        if (!Match.SkipProperty(CollectionIndex.PlaceholderArguments) && PlaceholderArguments != null && PlaceholderArguments.MergeOrderWith(targetImpl.PlaceholderArguments))
         {
             // Only a reorder that actually changes something, as reported by MergeOrderWith,
             // raises a ChildMoved notification.
@@ -513,11 +514,11 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     {
         switch (collectionIndex)
         {
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.Arguments:
+            case CollectionIndex.Arguments:
                 // Only the exact Argument kind is accepted, compared by reference, and it must
                 // also be allowed in this instance.
                 return ReferenceEquals(childKind, Argument.Kind.Instance) && childKind.IsAllowedIn(this);
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments:
+            case CollectionIndex.PlaceholderArguments:
                 return ReferenceEquals(childKind, PlaceholderArgument.Kind.Instance) && childKind.IsAllowedIn(this);
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
                 return ReferenceEquals(childKind, ReferenceParameterArgument.Kind.Instance) && childKind.IsAllowedIn(this);
@@ -530,9 +531,9 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     {
         switch (collectionIndex)
         {
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.Arguments:
+            case CollectionIndex.Arguments:
                 return _arguments;
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments:
+            case CollectionIndex.PlaceholderArguments:
                 return _placeholderArguments;
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
                 return _referenceParameterArguments;
@@ -545,7 +546,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     {
         switch (collectionIndex)
         {
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.Arguments:
+            case CollectionIndex.Arguments:
                 // While loading, the existing collection must be read-only, or, when the feature
                 // flag is on, read-only or allowed to hold system objects.
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -578,7 +579,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                     _arguments.AddAll(previousArguments);
                 }
                 break;
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments:
+            case CollectionIndex.PlaceholderArguments:
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _placeholderArguments.IsReadOnly.MustBeTrue();
@@ -640,9 +641,9 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     {
         switch (collectionIndex)
         {
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.Arguments:
+            case CollectionIndex.Arguments:
                 return Arguments.IsEmpty();
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.PlaceholderArguments:
+            case CollectionIndex.PlaceholderArguments:
                 return PlaceholderArguments.IsEmpty();
             case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
                 return ReferenceParameterArguments.IsEmpty();

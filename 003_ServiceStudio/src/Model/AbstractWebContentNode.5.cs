@@ -27,6 +27,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Collections;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -36,6 +37,7 @@ namespace ServiceStudio.Model
             IObjectWithWebStyleSheet, IScreenFlowNodeWithNavigationLinks, IDownloadAndOpenTarget, ITopLevelWebWidgetParent,
             IWebContentNode, INodeWithFlowInNameUsedInReference, IObjectWithChangeTracking
         {
+            internal CombinedWebStyleSheet applicableStyleSheet;
             public static readonly PropertyMetadata CreatedByPropertyMetadata;
             public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
             public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;
@@ -338,7 +340,7 @@ namespace ServiceStudio.Model
                 {
                     // The style sheet collection holds at most one child, the node's own
                     // WebStyleSheet.
-                    loader.LoadChildren(this, (CollectionIndex? )StyleSheetCollectionMetadata.Index);
+                    loader.LoadChildren(this, StyleSheetCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(WidgetsCollectionMetadata))
                 {

@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractWebContentNode : IServerContentNode, BridaNia.Model.IFlowNode
         {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata =>
                 new Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => (BridaNia.Model.IMetadata)c);

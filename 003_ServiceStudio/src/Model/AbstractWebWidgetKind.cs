@@ -5,7 +5,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using System;
-using static BridaNia.ObjectKeys.KeyComparisonContext;
 
 namespace ServiceStudio.Model
 {

@@ -31,6 +31,9 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractWidget : AbstractObject, Interfaces.IWidget, IWidgetThatCanHandleDrop, IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName, IWidgetSignature
     {
+        private long childrenPreviewGeneration;
+        private long selfPreviewGeneration;
+        private long childCollectionsPreviewGeneration;
         private string _customStyle;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -22,12 +22,14 @@ using ServiceStudio.PluginAPI.Model.UI;
 using Interfaces = ServiceStudio.Model.Interfaces;
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 using ServiceStudio.PluginAPI.DragDrop;
+using IContentNode = ServiceStudio.Model.Interfaces.IContentNode;
 
 namespace ServiceStudio.Model
 {
 	public abstract partial class AbstractWidget : AbstractObject, Interfaces.IWidget, IWidgetThatCanHandleDrop,
 		IReferenceableObject, IDraggableType, ICustomCommandTarget, IModelObjectWithName, IWidget
 	{
+        private Interfaces.IWidgetOwner owner;
         public static readonly StringPropertyDescriptor<AbstractWidget> HtmlTagPropertyDescriptor; // assigned nowhere in the first commit
         protected virtual global::ServiceStudio.Model.PropertyMetadata GetDefaultCaptionStylePropertyMetadata() => null;
         protected virtual global::ServiceStudio.Model.PropertyMetadata GetDefaultValueStylePropertyMetadata() => null;
@@ -49,7 +51,7 @@ namespace ServiceStudio.Model
 				// IWidgetOwner ancestor fail here rather than return null.
 				if (owner == null)
 				{
-					owner = FindParent<Interfaces.IWidgetOwner>().AndCheckNotNull();
+					owner = this.FindParent<Interfaces.IWidgetOwner>().AndCheckNotNull();
 				}
 				return owner;
 			}
@@ -239,7 +241,7 @@ namespace ServiceStudio.Model
 
 		ServiceStudio.PluginAPI.Model.UI.ICustomWidget IWidget.FindParentWidgetOfType<T>()
 		{
-			return FindParentWidgetOrSelfThatBehavesAsDescriptor<T>() as ServiceStudio.PluginAPI.Model.UI.ICustomWidget;
+			return this.FindParentWidgetOrSelfThatBehavesAsDescriptor<T>() as ServiceStudio.PluginAPI.Model.UI.ICustomWidget;
 		}
 		#endregion
 

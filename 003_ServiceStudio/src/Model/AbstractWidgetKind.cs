@@ -8,7 +8,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using static BridaNia.ObjectKeys.KeyComparisonContext;
 
 
 namespace ServiceStudio.Model

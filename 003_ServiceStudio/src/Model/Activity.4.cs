@@ -14,6 +14,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Activity : AbstractNamedProcessActivity, IFlowNode, IProcessNode, IProcessNodeSignature, IAutomaticActivityNode
         {
+            private global::ServiceStudio.Model.API.CollectionOfModelObjects<global::ServiceStudio.Model.AbstractLink, global::BridaNia.Model.Processes.Nodes.IProcessNode> targetsWrapper;
             /// <summary>
             /// Wraps the live Metadata collection in a new sequence on every access. The lambda
             /// re-reads the property, so the view follows later changes, and elements are passed

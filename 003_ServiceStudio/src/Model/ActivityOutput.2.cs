@@ -1,7 +1,6 @@
 namespace ServiceStudio.Model {
     using System.Diagnostics;
     using System.Collections;
-    using PropertyMetadata = BridaNia.Model.Properties.PropertyMetadata;
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio;

@@ -25,6 +25,7 @@ using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Hashes;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {
@@ -86,11 +87,11 @@ namespace ServiceStudio.Model
             { 
                 get
                 { 
-                    return ActivityInput; 
+                    return (BridaNia.Model.Enumerations.ActivityInputType)ActivityInput; 
                 }
                 set
                 {
-                    ActivityInput = value; 
+                    ActivityInput = (BridaNia.Model.Implementation.Enumerations.ActivityInputType)value; 
                 }
             }
 

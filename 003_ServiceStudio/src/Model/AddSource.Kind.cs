@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using static BridaNia.RuntimeCommon.Prelude;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model {

@@ -169,7 +169,7 @@ namespace ServiceStudio.Model
 				{
 					// Parameter verification depends on the SQL text, so cached verify results on
 					// every direct parameter go stale when the SQL changes.
-					GetDirectChildrenOfType<Variables.AdvancedQueryParameter>().Apply(o => o.InvalidateSelfVerifyCache());
+					this.GetDirectChildrenOfType<Variables.AdvancedQueryParameter>().Apply(o => o.InvalidateSelfVerifyCache());
 				}
 			}
 

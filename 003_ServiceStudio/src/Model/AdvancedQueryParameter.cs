@@ -22,7 +22,6 @@ using ServiceStudio.DragDrop;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.Common;
 using BridaNia.Internal.Db;
@@ -34,7 +33,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ProcessWatcher;
@@ -47,7 +45,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Processes;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Telemetry;
@@ -140,7 +137,7 @@ namespace ServiceStudio.Model
 		    {
 			    get
 			    {
-				    yield return BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor)ServiceStudio.Model.Variables.AbstractVariable.NamePropertyDescriptor, ServiceStudio.Model.Variables.AbstractVariable.NamePropertyMetadataDefault);
+				    yield return BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor)ServiceStudio.Model.AbstractVariable.NamePropertyDescriptor, ServiceStudio.Model.AbstractVariable.NamePropertyMetadataDefault);
 				    yield return BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor)ServiceStudio.Model.Variables.AbstractQueryParameter.DescriptionPropertyDescriptor, ServiceStudio.Model.Variables.AbstractQueryParameter.DescriptionPropertyMetadata);
 				    yield return BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor)ServiceStudio.Model.Variables.AbstractQueryParameter.TypePropertyDescriptor, ServiceStudio.Model.Variables.AbstractQueryParameter.TypePropertyMetadata);
 				    yield return BridaNia.RuntimeCommon.Pair.Create( (PropertyDescriptor)ServiceStudio.Model.Variables.AbstractQueryParameter.TestValuePropertyDescriptor, ServiceStudio.Model.Variables.AbstractQueryParameter.TestValuePropertyMetadata);

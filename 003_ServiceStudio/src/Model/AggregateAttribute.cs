@@ -29,6 +29,8 @@ using AggregationType = BridaNia.Model.Implementation.Enumerations.AggregationTy
 
 namespace ServiceStudio.Model {
    public sealed partial class AggregateAttribute : AbstractObject, IAggregateAttribute, IReferedInScope, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IParent<AttributeReference>, IParent<AbstractMetadata> {
+       private bool settingNameCacheProperties;
+       private bool settingName;
        private bool refreshingName; // set while the name is being refreshed
       private string _name;
       private AbstractExpression _originalAttribute;
@@ -44,7 +46,7 @@ namespace ServiceStudio.Model {
       private static List<IPropertyDescriptor> specificProperties;
       private static List<IPropertyDescriptor> inheritedProperties;
       private static List<IPropertyDescriptor> propertyCollection;
-      BridaNia.Model.Enumerations.AggregationType IAggregateAttribute.AggregationType { get { return AggregationType; } set { AggregationType = value; } }
+      BridaNia.Model.Enumerations.AggregationType IAggregateAttribute.AggregationType { get { return (BridaNia.Model.Enumerations.AggregationType)AggregationType; } set { AggregationType = (BridaNia.Model.Implementation.Enumerations.AggregationType)value; } }
       IExpression IAggregateAttribute.Attribute { get { return OriginalAttribute; } }
       void IAggregateAttribute.SetAttribute(string value) { SetOriginalAttribute(value); }
       ITypeSignature IAggregateAttribute.DataType { get { return Type; } }

@@ -642,11 +642,11 @@ namespace ServiceStudio.Model
                    },
                   modelFeature: null
                 ),
-                propertyMetadata: o => WidgetOrWebBlockPropertyMetadata,
-                getter: obj => obj.WidgetOrWebBlock,
-                setter: (obj, val) => obj.WidgetOrWebBlock = val,
-                getterForESpace: obj => obj.PreviousWidgetOrWebBlockValue,
-                setterForESpace: (obj, val) => obj.PreviousWidgetOrWebBlockValue = val
+                o => WidgetOrWebBlockPropertyMetadata,
+                obj => obj.WidgetOrWebBlock,
+                (obj, val) => obj.WidgetOrWebBlock = val,
+                obj => obj.PreviousWidgetOrWebBlockValue,
+                (obj, val) => obj.PreviousWidgetOrWebBlockValue = val
             );
 
             #endregion
@@ -677,9 +677,9 @@ namespace ServiceStudio.Model
                    },
                   modelFeature: null
                 ),
-                propertyMetadata: o => PreviousWidgetOrWebBlockValuePropertyMetadata,
-                getter: obj => obj.PreviousWidgetOrWebBlockValue,
-                linkedMainProperty: WidgetOrWebBlockPropertyDescriptor
+                o => PreviousWidgetOrWebBlockValuePropertyMetadata,
+                obj => obj.PreviousWidgetOrWebBlockValue,
+                WidgetOrWebBlockPropertyDescriptor
             );
 
             #endregion
@@ -732,9 +732,9 @@ namespace ServiceStudio.Model
                    defaultValueGetter: obj => ((AjaxRefresh)obj).AnimationEffectDefaultValue,
                   modelFeature: null
                 ),
-                propertyMetadata: o => AnimationEffectPropertyMetadata,
-                getter: obj => obj.AnimationEffect,
-                setter: (obj, val) => obj.AnimationEffect = val
+                o => AnimationEffectPropertyMetadata,
+                obj => obj.AnimationEffect,
+                (obj, val) => obj.AnimationEffect = val
             );
             #endregion
             #endregion

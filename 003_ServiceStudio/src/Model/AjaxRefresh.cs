@@ -124,8 +124,8 @@ namespace ServiceStudio.Model
             /// </summary>
             BridaNia.Model.Enumerations.AjaxRefreshAnimationEffectType IAjaxRefreshNode.AnimationEffect
             {
-				get { return AnimationEffect; }
-				set { AnimationEffect = value; }
+				get { return (BridaNia.Model.Enumerations.AjaxRefreshAnimationEffectType)AnimationEffect; }
+				set { AnimationEffect = (BridaNia.Model.Implementation.Enumerations.AjaxRefreshAnimationEffectType)value; }
             }
 
             /// <summary>

@@ -27,7 +27,6 @@ using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Types;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using DigestBuilder = BridaNia.RuntimeCommon.IIncrementalHashBuilder<string>;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -132,6 +131,7 @@ namespace ServiceStudio.Model
         /// A process-wide counter. Every constructor takes the next value as its SerialNumber.
         /// </summary>
         internal static int NextSerialNumber = 0;
+        internal int SerialNumber { get; private set; }
 
         internal AnonymousStructure(ESpace parent, BridaNia.ObjectKeys.ObjectKey key, BridaNia.ObjectKeys.ObjectKey listKey)
             : base(parent, key)

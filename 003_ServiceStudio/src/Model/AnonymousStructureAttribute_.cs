@@ -9,7 +9,7 @@ using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
-using Collections = ServiceStudio.Undo.Collections;
+using Collections = global::ServiceStudio.Model.Collections;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using BridaNia.MetaModel;
@@ -46,6 +46,8 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class AnonymousStructureAttribute : AbstractAttribute, ISignatureVisibleReferenceElement, IModelObjectWithName, IStructureField, IParent<AbstractMetadata>, global::BridaNia.Model.Types.IAttribute, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IObjectWithTypeProperty
     {
+        private bool settingNameCacheProperties;
+        private bool settingName;
         private bool refreshingName; // set while the name is being refreshed
         private ISSSequence<AbstractMetadata> _metadata;
         private AbstractType _type;
@@ -1588,6 +1590,9 @@ namespace ServiceStudio.Model
         #region Spec
         public new partial class Spec : BridaNia.Model.Implementation.AnonymousStructureSpec.Field
         {
+            internal Guid typeGuid;
+            internal AbstractType type;
+            internal PreviousValue previousType;
             public AbstractType Type
             {
                 get { return this.type; }

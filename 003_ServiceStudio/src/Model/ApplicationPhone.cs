@@ -19,7 +19,7 @@ namespace ServiceStudio.Model;
 
 public static partial class Nodes
 {
-    public sealed partial class ApplicationPhone : AbstractNode, IServerScreenFlowNode, IObjectWithDescription, IObjectWithWritableName
+    public sealed partial class ApplicationPhone : AbstractNode, IServerScreenFlowNode, IObjectWithDescription, IObjectWithWritableName, IReferedByName
     {
         private ISSSequence<AbstractMetadata> _metadata;
         private string _name;

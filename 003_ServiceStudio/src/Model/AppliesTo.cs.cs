@@ -11,7 +11,6 @@ using ServiceStudio.Undo;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.CopyPaste;
 using static ServiceStudio.Model.Collections;
-using static ServiceStudio.Model.Misc.TypeKindExtensionMethods;
 
 namespace ServiceStudio.Model
 {

@@ -58,6 +58,7 @@ namespace ServiceStudio.Model
         IObjectWithPropertiesReferedByName,
         IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>, IArgument<IInputParameter>
     {
+        private bool isChangingGenericType;
         private ISSSequence<AbstractMetadata> _metadata;
         private TypeConversion _valueTypeConversion;
         private IInputParameter _parameter;

@@ -34,6 +34,7 @@ using ApiParent = BridaNia.Model.IObject;
 using MetadataList = BridaNia.Model.ISequence<BridaNia.Model.IMetadata>;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Enumerations;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {

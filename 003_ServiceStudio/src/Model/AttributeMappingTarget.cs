@@ -55,7 +55,7 @@ namespace ServiceStudio.Model {
             // With the flag on, a zombie target, value or owning conversion falls back to the base
             // name instead of reading Parent.Parent or the expression text; with it off,
             // Parent.Parent is read without a null check.
-            if (FeaturesProvider.Values.HardenTypeConversionCrashPaths) {
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.HardenTypeConversionCrashPaths) {
                 TypeConversion targetConversion = Parent?.Parent;
                 // The null-conditional on Parent?.Parent covers a detached target, and the zombie
                 // checks run before Value.GetText() so a removed expression is never read.
@@ -87,7 +87,7 @@ namespace ServiceStudio.Model {
         public override Icon Icon { get {
             // The hardening flag guards Value for null and zombie state before TryGetAttribute;
             // the other branch calls Value.TryGetAttribute() directly.
-            if (FeaturesProvider.Values.HardenTypeConversionCrashPaths) {
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.HardenTypeConversionCrashPaths) {
                 if (IsZombie || Value == null || Value.IsZombie) {
                     return base.Icon;
                 }
@@ -113,7 +113,7 @@ namespace ServiceStudio.Model {
         public override string ToString() {
             // A null value always yields an empty string; a zombie target or value yields an empty
             // string only while the hardening flag is on.
-            if (Value == null || ((IsZombie || Value.IsZombie) && FeaturesProvider.Values.HardenTypeConversionCrashPaths)) {
+            if (Value == null || ((IsZombie || Value.IsZombie) && ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.HardenTypeConversionCrashPaths)) {
                 return "";
             }
             return Value.GetText();
@@ -326,7 +326,7 @@ namespace ServiceStudio.Model {
             if (collectionIndex == (CollectionIndex)398) {
                 // A metadata collection that is not read-only is accepted only when the flag is on
                 // and the index may contain system objects.
-                if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                     DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                 } else {
                     DebugExtensions.MustBeTrue(_metadata.IsReadOnly);

@@ -27,6 +27,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.WeakReferences;
 using C5;
 using BridaNia.Model.Concurrency;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 #region Generated
 

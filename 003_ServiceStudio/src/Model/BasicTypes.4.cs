@@ -26,6 +26,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Types;
 using BridaNia.Model.Expressions;
 using ServiceStudio.Model.API;
+using IRecordType = ServiceStudio.Model.Interfaces.IRecordType;
 
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
@@ -90,7 +91,7 @@ namespace ServiceStudio.Model
 				// The order is merged only when the merge does not skip this collection and
 				// Metadata is non-null. ChildMoved is raised only when MergeOrderWith reports that
 				// the order changed.
-				if (!Match.SkipProperty((CollectionIndex)ModelDictionary.ESpaceColId.Metadata) && (!ReferenceEquals(null, Metadata)))
+				if (!Match.SkipProperty(CollectionIndex.Metadata) && (!ReferenceEquals(null, Metadata)))
 					if (Metadata.MergeOrderWith(match.Metadata))
 						OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
@@ -107,7 +108,7 @@ namespace ServiceStudio.Model
 			{
 				// Only metadata kinds that also pass IsAllowedIn for this object are accepted into
 				// Metadata. Other collection indexes fall back to the base rules.
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -115,7 +116,7 @@ namespace ServiceStudio.Model
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return _metadata;
 
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -123,7 +124,7 @@ namespace ServiceStudio.Model
 
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 				{
 					// The precondition depends on a feature flag. With the flag off, the
 					// collection must still be read-only at load time. With it on, a writable
@@ -138,7 +139,7 @@ namespace ServiceStudio.Model
 					// An empty collection is simply replaced by a new sequence sized to the
 					// incoming child count.
 					if (_metadata.IsEmpty())
-						_metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+						_metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 					else
 					{
 						// A non-empty collection at load time may hold only entries that come from
@@ -147,7 +148,7 @@ namespace ServiceStudio.Model
 						// system entries plus a load capacity of 5 gives a sequence sized for 7.
 						_metadata.All(x => x.FromSystemStructure).MustBeTrue();
 						var baseCollection = _metadata;
-						_metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + baseCollection.Count);
+						_metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + baseCollection.Count);
 						_metadata.AddAll(baseCollection);
 					}
 				}
@@ -157,7 +158,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return Metadata.IsEmpty();
 
 				return base.ChildCollectionIsEmpty(collectionIndex);
@@ -221,6 +222,8 @@ namespace ServiceStudio.Model
 
 				return base.GetChildCollectionMetadataForKind(kind);
 			}
+			private static int NextSerialNumber;
+			internal int SerialNumber { get; private set; }
 			static UnknownList()
 			{
 				NextSerialNumber = 0;
@@ -228,7 +231,7 @@ namespace ServiceStudio.Model
 				_metadataSetter = (UnknownList obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
 				// One shared descriptor for the Metadata collection. Every child operation and
 				// notification in this class refers to this instance.
-				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)ModelDictionary.ESpaceColId.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false);
 				
 			}
 
@@ -285,7 +288,7 @@ namespace ServiceStudio.Model
 				// Children load only when the loader accepts this collection, and they arrive
 				// through AddChild under the Metadata collection index.
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
-					loader.LoadChildren(this, (CollectionIndex)ModelDictionary.ESpaceColId.Metadata);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -322,7 +325,7 @@ namespace ServiceStudio.Model
 						specificProperties =
 							new List<IPropertyDescriptor>()
 							{
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)ModelDictionary.ESpaceColId.Metadata, "Metadata"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
 							};
 					return specificProperties;
 				}
@@ -489,7 +492,7 @@ namespace ServiceStudio.Model
 				base.MergeSequencesOrder();
 				UnknownRecord match = (UnknownRecord)Match.ForeignObject;
 
-				if (!Match.SkipProperty((CollectionIndex)ModelDictionary.ESpaceColId.Metadata) && (!ReferenceEquals(null, Metadata)))
+				if (!Match.SkipProperty(CollectionIndex.Metadata) && (!ReferenceEquals(null, Metadata)))
 					if (Metadata.MergeOrderWith(match.Metadata))
 						OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
@@ -507,7 +510,7 @@ namespace ServiceStudio.Model
 
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -515,7 +518,7 @@ namespace ServiceStudio.Model
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return _metadata;
 
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -523,7 +526,7 @@ namespace ServiceStudio.Model
 
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 				{
 					if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 						_metadata.IsReadOnly.MustBeTrue();
@@ -531,12 +534,12 @@ namespace ServiceStudio.Model
 						(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();
 
 					if (_metadata.IsEmpty())
-						_metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+						_metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 					else
 					{
 						_metadata.All(x => x.FromSystemStructure).MustBeTrue();
 						var baseCollection = _metadata;
-						_metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + baseCollection.Count);
+						_metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + baseCollection.Count);
 						_metadata.AddAll(baseCollection);
 					}
 				}
@@ -546,7 +549,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == (CollectionIndex)ModelDictionary.ESpaceColId.Metadata)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return Metadata.IsEmpty();
 
 				return base.ChildCollectionIsEmpty(collectionIndex);
@@ -606,7 +609,7 @@ namespace ServiceStudio.Model
 			{
 				_metadataGetter = (UnknownRecord obj) => obj._metadata;
 				_metadataSetter = (UnknownRecord obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
-				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)ModelDictionary.ESpaceColId.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false);
 			}
 
 			UnknownRecord(ObjectKey key) : base(key) 
@@ -652,7 +655,7 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
-					loader.LoadChildren(this, (CollectionIndex)ModelDictionary.ESpaceColId.Metadata);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -686,7 +689,7 @@ namespace ServiceStudio.Model
 						specificProperties =
 							new List<IPropertyDescriptor>()
 							{
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)ModelDictionary.ESpaceColId.Metadata, "Metadata"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
 							};
 					return specificProperties;
 				}

@@ -46,8 +46,8 @@ namespace ServiceStudio.Model
                     {
                         // Only the unique id and the disabled flag are declared, in that order; no
                         // other property of this kind is exposed for editing or serialization.
-                        yield return Pair.Create(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                     }
                 }
 
@@ -203,8 +203,8 @@ namespace ServiceStudio.Model
                     get
                     {
                         // Same two properties as the other basic types, in the same order.
-                        yield return Pair.Create(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                     }
                 }
 
@@ -353,8 +353,8 @@ namespace ServiceStudio.Model
                     get
                     {
                         // Same two properties as the other basic types, in the same order.
-                        yield return Pair.Create(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                     }
                 }
                 public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties

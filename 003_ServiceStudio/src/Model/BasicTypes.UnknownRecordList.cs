@@ -226,6 +226,7 @@ namespace ServiceStudio.Model
 			/// running serial number.
 			/// </summary>
 			private static int NextSerialNumber = 0;
+			internal int SerialNumber { get; private set; }
 
 			private static readonly Func<UnknownRecordList, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 			private static readonly Action<UnknownRecordList, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

@@ -152,7 +152,7 @@ namespace ServiceStudio.Model
             {
                 // Generic types are excluded because they are templates rather than concrete basic
                 // types.
-                return basicType.OwnerESpace.BasicTypes.Where(t => !(t is GenericTypes.AbstractGenericType) && AbstractType.ImplicitCasting(t, basicType) == TypeCastResult.CastOK);
+                return basicType.OwnerESpace.BasicTypes.Where(t => !(t is AbstractGenericType) && AbstractType.ImplicitCasting(t, basicType) == TypeCastResult.CastOK);
             }
         }
 

@@ -15,7 +15,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Properties;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.V1.Internal;
     using BridaNia.Model.Concurrency;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.UserSettings;

@@ -27,7 +27,6 @@ using SkiaSharp;
 using ModelApi = BridaNia.Model;
 using Model = ServiceStudio.Model;
 using PluginModel = ServiceStudio.PluginAPI.Model;
-using V1 = BridaNia.Model.V1;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Properties;

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
             /// The Kind that represents the Button
             /// </summary>
             public sealed partial class Kind : AbstractSubmitWidgetKind<Kind> {
-                private static readonly BridaNia.RuntimeCommon.Icon _icon;
+                private static readonly global::ServiceStudio.Model.Icon _icon;
                 #region Kind
                 /// <summary>
                 /// The name of the WidgetKind
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model {
                 /// <summary>
                 /// Icon for the Button Object
                 /// </summary>
-                public override BridaNia.RuntimeCommon.Icon Icon {
+                public override global::ServiceStudio.Model.Icon Icon {
                     get {
                         return _icon;
                     }
@@ -171,21 +171,21 @@ namespace ServiceStudio.Model {
                         // from the base classes, so their metadata is shared with other widgets
                         // that derive from them.
                         yield return Pair.Create(AbstractSubmitWidget.NamePropertyDescriptor, AbstractSubmitWidget.NamePropertyMetadata);
-                        yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-                        yield return Pair.Create(ExamplePropertyDescriptor, ExamplePropertyMetadata);
-                        yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-                        yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return Pair.Create(HeightPropertyDescriptor, HeightPropertyMetadata);
-                        yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ExamplePropertyDescriptor, ExamplePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(HeightPropertyDescriptor, HeightPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
                         yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
                         yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
                         yield return Pair.Create(AbstractSubmitWidget.IsDefaultPropertyDescriptor, AbstractSubmitWidget.IsDefaultPropertyMetadata);
                         // The effective width and margin are listed beside the raw values, so each
                         // size appears twice, once as set and once as effective.
-                        yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
                         yield break;
                     }
                 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Events;

@@ -26,7 +26,6 @@ using SkiaSharp;
 using ModelApi = BridaNia.Model;
 using Model = ServiceStudio.Model;
 using PluginModel = ServiceStudio.PluginAPI.Model;
-using V1 = BridaNia.Model.V1;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model.Concurrency;
@@ -60,8 +59,8 @@ public static partial class WebWidgets
         IEnumerable<ModelApi.ITextResource> ModelApi.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<ModelApi.ITextResource>();
         void ModelApi.UI.IWidgetSignature.CreateOrUpdateTranslation(ModelApi.Enumerations.Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         void ModelApi.UI.IWidgetSignature.SetTranslationBehavior(string id, ModelApi.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
-        ModelApi.Enumerations.EffectiveMarginLeftType ModelApi.UI.Web.Widgets.ICheckBoxWidget.EffectiveMarginLeft { get => EffectiveMarginLeft; set => EffectiveMarginLeft = value; }
-        ModelApi.Enumerations.EffectiveWidthType ModelApi.UI.Web.Widgets.ICheckBoxWidget.EffectiveWidth { get => EffectiveWidth; set => EffectiveWidth = value; }
+        ModelApi.Enumerations.EffectiveMarginLeftType ModelApi.UI.Web.Widgets.ICheckBoxWidget.EffectiveMarginLeft { get => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; set => EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
+        ModelApi.Enumerations.EffectiveWidthType ModelApi.UI.Web.Widgets.ICheckBoxWidget.EffectiveWidth { get => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; set => EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
         ModelApi.IExpression ModelApi.UI.Web.Widgets.ICheckBoxWidget.Enabled => Enabled;
         void ModelApi.UI.Web.Widgets.ICheckBoxWidget.SetEnabled(string value) => SetEnabled(value);
         string ModelApi.UI.Web.Widgets.ICheckBoxWidget.MarginLeft { get => MarginLeft; set => MarginLeft = value; }
@@ -92,8 +91,8 @@ public static partial class WebWidgets
         ModelApi.ISequence<ModelApi.IExtendedProperty> ModelApi.UI.Web.Widgets.ICheckBoxWidget.ExtendedProperties => new SequenceOfModelObjects<ModelApi.IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
         ModelApi.UI.Web.Events.IOnChange ModelApi.UI.Web.Widgets.ICheckBoxWidget.OnChange => OnChange;
         ModelApi.IExtendedProperty ModelApi.UI.Web.Widgets.ICheckBoxWidget.CreateExtendedProperty() => new ExtendedProperty(this);
-        ModelApi.Enumerations.EffectiveMarginLeftType ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
-        ModelApi.Enumerations.EffectiveWidthType ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveWidth => EffectiveWidth;
+        ModelApi.Enumerations.EffectiveMarginLeftType ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
+        ModelApi.Enumerations.EffectiveWidthType ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
         string ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.MarginLeft => MarginLeft;
         string ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.MarginTop => MarginTop;
         string ModelApi.UI.Web.Widgets.ICheckBoxWidgetSignature.StyleClasses => Style;

@@ -208,7 +208,7 @@ namespace ServiceStudio.Model
                 {
                     // The collection must still be the read-only placeholder at load time, unless
                     // the feature flag permits collections holding system objects.
-                    if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex));
                     }

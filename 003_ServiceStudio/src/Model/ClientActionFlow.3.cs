@@ -2,9 +2,6 @@
 
 using Newtonsoft.Json.Linq;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Model.DataSetOrderByAttributeCategoryConverter;
-using static ServiceStudio.PropertyGrid.StringCollectionEditor;
-using static ServiceStudio.PropertyGrid.StringCollectionEditorProvider;
 
 namespace ServiceStudio.Model
 {

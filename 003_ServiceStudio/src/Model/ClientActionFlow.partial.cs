@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 	public static partial class NRFlows
 	{
 		#region ClientActionFlow
-		public sealed partial class ClientActionFlow : AbstractClientActionFlow, IObjectWithModelFolder
+		public sealed partial class ClientActionFlow : AbstractClientActionFlow, IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
 		{
 			private static List<IPropertyDescriptor> specificProperties;
 			private static List<IPropertyDescriptor> inheritedProperties;
@@ -87,17 +87,17 @@ namespace ServiceStudio.Model
 																	string.Empty,
 																	true, //diffByValue
 																	false, // canBeMerged
-																	isListProperty:false,
-																	isDefaultProperty:false,
-																	isOverridePropertyCustomizable:false,
-																	isOverrided:false,
-																	isGeneratedProperty:false,
-																	isModuleRuntimeProperty: false,
-																	wasRemoved: false,
-																	isFeatureProperty:false,
-																	hasGenerationImpact:false,
-																	isDebuggerProperty:false,
-																	isReadOnly:false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
+																	false,
 																	true // NOT Copied / Duplicated
 																	);
 

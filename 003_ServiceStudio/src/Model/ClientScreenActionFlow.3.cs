@@ -10,14 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using static ServiceStudio.Model.ClearLookupNode;
-using static ServiceStudio.Model.DataAction.ComplexDataAction.SortedBy;
-using static ServiceStudio.Model.DataSetOrderByAttributeCategoryConverter;
-using static ServiceStudio.Model.DataTypeGeneration;
-using static ServiceStudio.Model.UIPattern;
-using static ServiceStudio.PropertyGrid.ComboBoxEditor;
-using static ServiceStudio.PropertyGrid.StringCollectionEditor;
-using static ServiceStudio.PropertyGrid.StringCollectionEditorProvider;
 
 namespace ServiceStudio.Model
 {

@@ -19,6 +19,7 @@ using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
 
 namespace ServiceStudio.Model
 {
@@ -26,6 +27,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IParent<SpecialListEntry>
         {
+            private AbstractGridLayoutHelper gridLayout;
             // The list of possible Grid dimensions supported by this widget
             public Dimension SupportedGridDimensions
             {

@@ -17,7 +17,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.DragDrop;
-using ComboBoxMetaModel = BridaNia.Model.UI.Web.Widgets.ComboBox;
 using NotNull = JetBrains.Annotations.NotNullAttribute;
 
 namespace ServiceStudio.Model

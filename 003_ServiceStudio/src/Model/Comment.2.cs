@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
 
             public override Pair<AbstractLinkKind, String> GetNextLinkKindAndDisplayName()
             {
-                return Pair.Create(
+                return Pair.Create<AbstractLinkKind, String>(
                     AbstractLinkKind<Links.Comment.Kind>.Instance,
                     AbstractLinkKind<Links.Comment.Kind>.Instance.LinkLabel);
             }

@@ -69,96 +69,96 @@ namespace ServiceStudio.Model
                 // The name is read-only and hidden from the property grid, but still required for
                 // validity; it changes only through SetName.
                 NamePropertyMetadata = new PropertyMetadata(@"Name", @"Name"
-                    , isReadOnly: true
+                    , true
                     , defaultValue: string.Empty
-                    , isBrowsable: false
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , isDerived: false
-                    , isPersistent: false
-                    , canBeBluePrint: true
-                    , runtimeFlags: false
-                    , requireCopyKey: false
-                    , isCopyCloneGhost: false
-                    , isCopyCloneGhostKey: false
-                    , canBeOverridden: false
-                    , isRequiredForValidity: true
-                    , canValidateDuplicates: false
-                    , isMasterDetailReadOnly: false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , true
+                    , false
+                    , false
                 );
                 EventTriggerPropertyMetadata = new PropertyMetadata(@"EventTrigger", @"Event"
-                    , isReadOnly: false
+                    , false
                     , defaultValue: string.Empty
-                    , isBrowsable: true
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , isDerived: false
-                    , isPersistent: false
-                    , canBeBluePrint: false
-                    , runtimeFlags: false
-                    , requireCopyKey: false
-                    , isCopyCloneGhost: false
-                    , isCopyCloneGhostKey: false
-                    , canBeOverridden: false
-                    , isRequiredForValidity: false
-                    , canValidateDuplicates: false
-                    , isMasterDetailReadOnly: true
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , true
                 );
                 EventProviderPropertyMetadata = new PropertyMetadata(@"EventProvider", @"EventEntity"
-                    , isReadOnly: false
+                    , false
                     , defaultValue: string.Empty
-                    , isBrowsable: true
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , isDerived: false
-                    , isPersistent: false
-                    , canBeBluePrint: false
-                    , runtimeFlags: false
-                    , requireCopyKey: false
-                    , isCopyCloneGhost: false
-                    , isCopyCloneGhostKey: false
-                    , canBeOverridden: false
-                    , isRequiredForValidity: false
-                    , canValidateDuplicates: false
-                    , isMasterDetailReadOnly: false
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
                 );
                 // The previous provider value is a copy-clone ghost with runtime flags set, so it
                 // follows the provider through copy and clone.
                 PreviousEventProviderValuePropertyMetadata = new PropertyMetadata(@"PreviousEventProviderValue", ""
-                    , isReadOnly: false
+                    , false
                     , defaultValue: string.Empty
-                    , isBrowsable: true
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , isDerived: false
-                    , isPersistent: false
-                    , canBeBluePrint: false
-                    , runtimeFlags: true
-                    , requireCopyKey: false
-                    , isCopyCloneGhost: true
-                    , isCopyCloneGhostKey: false
-                    , canBeOverridden: false
-                    , isRequiredForValidity: false
-                    , canValidateDuplicates: false
-                    , isMasterDetailReadOnly: false
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , true
+                    , false
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
                 );
                 PublicPropertyMetadata = new PropertyMetadata(@"Public", @"Public"
-                    , isReadOnly: true
+                    , true
                     , defaultValue: string.Empty
-                    , isBrowsable: true
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , isDerived: false
-                    , isPersistent: false
-                    , canBeBluePrint: false
-                    , runtimeFlags: false
-                    , requireCopyKey: false
-                    , isCopyCloneGhost: false
-                    , isCopyCloneGhostKey: false
-                    , canBeOverridden: false
-                    , isRequiredForValidity: false
-                    , canValidateDuplicates: false
-                    , isMasterDetailReadOnly: false
+                    , true
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
+                    , false
                 );
                 _activityOutputParametersGetter = obj => obj._activityOutputParameters;
                 _activityOutputParametersSetter = (obj, val) => obj._activityOutputParameters = val;
@@ -257,25 +257,25 @@ namespace ServiceStudio.Model
 
                 );
                 NamePropertyDescriptor = new NamePropertyDescriptor<ConditionalStart>(
-                    propertyInfo: new PropertyDescriptorInfo(
+                    new PropertyDescriptorInfo(
                         type: BridaNia.MetaModel.Enumerations.PropertyType.Text,
                         name: @"Name",
                         description: @"Name"
                     ),
-                    propertyMetadataProvider: o => NamePropertyMetadata,
-                    getValue: obj => obj.Name,
-                    setValue: (obj, val) => obj.SetName(val)
+                    o => NamePropertyMetadata,
+                    obj => obj.Name,
+                    (obj, val) => obj.SetName(val)
                 );
                 EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<ConditionalStart, Trigger>(
-                    propertyInfo: new PropertyDescriptorInfo(
+                    new PropertyDescriptorInfo(
                         type: BridaNia.MetaModel.Enumerations.PropertyType.Trigger,
                         name: @"EventTrigger",
                         description: @"Event Trigger",
                         getDefaultValue: obj => ((ConditionalStart)obj).EventTriggerDefaultValue
                     ),
-                    propertyMetadataProvider: o => EventTriggerPropertyMetadata,
-                    getValue: obj => obj.EventTrigger,
-                    setValue: (obj, val) => obj.EventTrigger = val
+                    o => EventTriggerPropertyMetadata,
+                    obj => obj.EventTrigger,
+                    (obj, val) => obj.EventTrigger = val
                 );
                 // The provider descriptor is linked to the previous-value accessors and to the
                 // trigger descriptor, so provider edits can update the previous value and the
@@ -299,27 +299,27 @@ namespace ServiceStudio.Model
                 // The previous-value descriptor has no setter; it is changed only through the
                 // event provider descriptor it is tied to.
                 PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ConditionalStart>(
-                    propertyInfo: new PropertyDescriptorInfo(
+                    new PropertyDescriptorInfo(
                         type: BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue,
                         name: @"PreviousEventProviderValue",
                         description: @"PreviousEventProviderValue",
                         canBeBluePrint: true
                     ),
-                    propertyMetadataProvider: o => PreviousEventProviderValuePropertyMetadata,
-                    getValue: obj => obj.PreviousEventProviderValue,
-                    eventProviderPropertyDescriptor : EventProviderPropertyDescriptor
+                    o => PreviousEventProviderValuePropertyMetadata,
+                    obj => obj.PreviousEventProviderValue,
+                    EventProviderPropertyDescriptor
                 );
                 PublicPropertyDescriptor = new BooleanPropertyDescriptor<ConditionalStart>(
-                    propertyInfo: new PropertyDescriptorInfo(
+                    new PropertyDescriptorInfo(
                         type: BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
                         name: @"Public",
                         description: @"Public",
                         getDefaultValue: obj => false,
                         isMutuallyExclusive: ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency
                     ),
-                    propertyMetadataProvider: o => PublicPropertyMetadata,
-                    getValue: obj => obj.Public,
-                    setValue: (obj, val) => obj.Public = val
+                    o => PublicPropertyMetadata,
+                    obj => obj.Public,
+                    (obj, val) => obj.Public = val
                 );
             }
 
@@ -547,19 +547,19 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ActivityOutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ActivityOutputParametersCollectionMetadata);
+                    loader.LoadChildren(this, ActivityOutputParametersCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ActivityCallbacksCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ActivityCallbacksCollectionMetadata);
+                    loader.LoadChildren(this, ActivityCallbacksCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ActivityActionsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ActivityActionsCollectionMetadata);
+                    loader.LoadChildren(this, ActivityActionsCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(EventFiltersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, EventFiltersCollectionMetadata);
+                    loader.LoadChildren(this, EventFiltersCollectionMetadata.Index);
                 }
             }
 

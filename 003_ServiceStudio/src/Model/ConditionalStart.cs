@@ -364,7 +364,7 @@ namespace ServiceStudio.Model
                 {
                     return ActivityCallbacksCollectionMetadata;
                 }
-                else if (kind is ProcessNodes.AbstractActivityElementActionKind)
+                else if (kind is AbstractActivityElementActionKind)
                 {
                     return ActivityActionsCollectionMetadata;
                 }

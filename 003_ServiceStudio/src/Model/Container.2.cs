@@ -363,7 +363,7 @@ namespace ServiceStudio.Model
                         // The static getter and setter delegates let the undo system read and
                         // restore the backing field directly, without going through this setter
                         // and recording a second change.
-                        global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>(this, _onClickGetter, _onClickSetter);
+                        global::ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>(this, _onClickGetter, _onClickSetter);
                         _onClick = value;
                     }
                 }
@@ -487,13 +487,13 @@ namespace ServiceStudio.Model
             /// property setter and its undo recording.
             /// </summary>
             private static readonly global::System.Func<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> _onClickGetter = (global::ServiceStudio.Model.WebWidgets.Container obj) => obj._onClick;
-            private static readonly global::System.Action<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> _onClickSetter = (global::ServiceStudio.Model.WebWidgets.Container obj, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick val) => obj._onClick = val;
+            private static readonly global::System.Action<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> _onClickSetter = (global::ServiceStudio.Model.WebWidgets.Container obj, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick val) => obj._onClick = val;
             /// <summary>
             /// containsSingleChild marks this as the one-slot OnClick collection. isPersisted is
             /// false. The index 113 used here must stay equal to the literal 113 used throughout
             /// this class.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.CollectionMetadata OnClickCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick", memberOfZeroCollection: false, intrinsic: false, containsSingleChild: true, displayableAsChild: true, allowsCircularReferences: false, isHeavySubtree: false, readonlyJavaScriptSubtree: false, markupType: null, childStorageLocation: "All", asReference: false, accessKind: typeof(ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick.Kind), profilerMemberOfZeroCollection: false, editorSupportsLazyLoading: false, supportsLazyLoading: false, actsAsCollection: false, usedInDow: true, isIntermediateObjectCollection: false, isPlaceholderCollection: false, isInputParameter: false, isPersisted: false, isFromModelV1: false);
+            public static readonly global::ServiceStudio.Model.CollectionMetadata OnClickCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick", false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgetEvents.ContainerOnClick.Kind), false, false, false, false, true, false, false, false, false, false);
 
             /// <summary>
             /// Each typed constructor only narrows which parents may create a Container. All of
@@ -530,7 +530,7 @@ namespace ServiceStudio.Model
             public override void OnAfterInit()
             {
                 base.OnAfterInit();
-                new global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick(this);
+                new global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick(this);
             }
 
             /// <summary>
@@ -553,7 +553,7 @@ namespace ServiceStudio.Model
                 // This constructor restores the event field directly and goes through no setter.
                 // The read must line up with the write in Serialize: one OnClick value, placed
                 // after the base class data.
-                reader.Read<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>(out _onClick);
+                reader.Read<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>(out _onClick);
             }
             
             public override void Serialize(IBinarySerializer writer)
@@ -621,7 +621,7 @@ namespace ServiceStudio.Model
                 {
                     if (OnClick == null)
                     {
-                        new global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick(this);
+                        new global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick(this);
                     }
                 }
                 base.InnerRefreshState(reason, wasSet, additionalDataGetter);

@@ -37,8 +37,8 @@ namespace ServiceStudio.Model
       #region Implement IContainerWidget interface
       global::BridaNia.Model.Enumerations.Align IContainerWidget.Align
       {
-        get { return Align; }
-        set { Align = value; }
+        get { return (BridaNia.Model.Enumerations.Align)Align; }
+        set { Align = (BridaNia.Model.Implementation.Enumerations.Align)value; }
       }
 
       IExpression IContainerWidget.Display
@@ -53,14 +53,14 @@ namespace ServiceStudio.Model
 
       global::BridaNia.Model.Enumerations.EffectiveMarginLeftType IContainerWidget.EffectiveMarginLeft
       {
-        get { return EffectiveMarginLeft; }
-        set { EffectiveMarginLeft = value; }
+        get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
+        set { EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
       }
 
       global::BridaNia.Model.Enumerations.EffectiveWidthType IContainerWidget.EffectiveWidth
       {
-        get { return EffectiveWidth; }
-        set { EffectiveWidth = value; }
+        get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
+        set { EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
       }
 
       string IContainerWidget.Height
@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
 
       global::BridaNia.Model.Enumerations.Align IContainerWidgetSignature.Align
       {
-        get { return Align; }
+        get { return (BridaNia.Model.Enumerations.Align)Align; }
       }
 
       IExpression IContainerWidgetSignature.Display
@@ -169,12 +169,12 @@ namespace ServiceStudio.Model
 
       global::BridaNia.Model.Enumerations.EffectiveMarginLeftType IContainerWidgetSignature.EffectiveMarginLeft
       {
-        get { return EffectiveMarginLeft; }
+        get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
       }
 
       global::BridaNia.Model.Enumerations.EffectiveWidthType IContainerWidgetSignature.EffectiveWidth
       {
-        get { return EffectiveWidth; }
+        get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
       }
 
       string IContainerWidgetSignature.Height

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Enumerations;

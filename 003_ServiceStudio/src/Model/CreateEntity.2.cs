@@ -22,16 +22,6 @@ namespace ServiceStudio.Model {
             /// in that order, with no dependence on the picked element type.
             /// </summary>
             new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        // The order here matches UpdateEntity.CollectionsMetadata. Keep the
-                        // actions aligned so that callers relying on positions see the same
-                        // layout.
-                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                    }
-                }
             }
 
         } // Class CreateEntity

@@ -21,16 +21,6 @@ namespace ServiceStudio.Model {
             /// exposes its collection list explicitly rather than relying on the base.
             /// </summary>
             new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        // Yields inputs, outputs and metadata in the same order as the other
-                        // entity action kinds. Reordering this would break position-based
-                        // consumers.
-                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

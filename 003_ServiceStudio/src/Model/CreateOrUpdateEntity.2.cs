@@ -21,15 +21,6 @@ namespace ServiceStudio.Model {
             /// all three parameter groups, whatever element is selected.
             /// </summary>
             new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        // The fixed order inputs, outputs, metadata is shared by every entity
-                        // action kind. Change all of them together or none.
-                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

@@ -44,7 +44,8 @@ namespace ServiceStudio.Model {
             Interfaces.IInputParametersProvider, Interfaces.IAction, Interfaces.IReferedInScope, Interfaces.ICustomObject,
             Interfaces.IObjectWithExtendedProperties, Interfaces.IAsyncAction, Interfaces.IObjectWithDescription, Interfaces.IObjectWithWritableName,
             Interfaces.IParent<CustomProperty>, Interfaces.IParent<CustomActionInput>, Interfaces.IParent<CustomActionOutput>,
-            Interfaces.IParent<ExtendedProperty>, Interfaces.IParent<AbstractMetadata> {
+            Interfaces.IParent<ExtendedProperty>, Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
+        public bool IsInitialized { get; set; }
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -9,7 +9,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Internal;
 using BridaNia.Model.Logic;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -19,7 +18,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
-using BridaniaV1 = BridaNia.Model.V1;
 public static partial class Flows
 {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Sam: Generated Code")]
@@ -40,8 +38,8 @@ public static partial class Flows
             // needs its own branch here.
             if (typeof(Type) == typeof(AbstractNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 // Each branch must end with yield break. Without it, enumeration would carry on
                 // past the remaining tests, which cannot match the same type, and reach the
                 // unknown-type check at the end, so a known type would be reported as unknown.
@@ -53,8 +51,8 @@ public static partial class Flows
             // first.
             if (typeof(Type) == typeof(AbstractQueryRecord))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Local variables are listed first for variables. They come from the standalone-action
@@ -64,39 +62,39 @@ public static partial class Flows
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Widget types are returned only with the shown-node collection. The not-shown nodes
             // are never searched for them.
             if (typeof(Type) == typeof(AbstractWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Argument))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Assignment))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(AttributeReference))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(AttributeSort))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Custom properties come first, and both parameter collections are also returned for
@@ -110,14 +108,14 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(DataSetOperations.AddSource))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(DataSource))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Only the extended-properties collection is returned, so a search for this type never
@@ -129,24 +127,24 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(Filter))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Only the shown-node collection is returned for preparation flows.
             if (typeof(Type) == typeof(Flows.AbstractPreparationFlow))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IAction))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICompositeWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Only the input and output parameter collections are returned for this type. No node
@@ -159,37 +157,37 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDestination))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInlineExpressionWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputOrOutputParameter))
             {
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // The interface form also includes the not-shown nodes, which the
@@ -197,20 +195,20 @@ public static partial class Flows
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersConsumer))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersProvider))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // This is the widest branch: all eight collections can hold this type, including
@@ -224,13 +222,13 @@ public static partial class Flows
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // As with ExtendedProperty, only extended properties are returned for this type.
@@ -241,14 +239,14 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithCalculatedName))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithChangeTracking))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
@@ -261,27 +259,27 @@ public static partial class Flows
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithLicensedCache))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Unlike the intermediate-object branch, metadata is absent here, while custom and
             // extended properties are both included.
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return CustomPropertiesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
@@ -291,8 +289,8 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return CustomPropertiesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
@@ -301,31 +299,31 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeConversions))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Here the not-shown nodes come before the local variables, and the shown nodes come
             // last.
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeProperty))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableLabel))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
@@ -335,24 +333,24 @@ public static partial class Flows
             {
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRecordCompositeWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRecordListCompositeWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
@@ -366,32 +364,32 @@ public static partial class Flows
                 yield return ExtendedPropertiesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRefreshQueryTarget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITableOperation))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITestableObject))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITreeElementWithTypeHierarchyRoot))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
@@ -399,14 +397,14 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITypeSuggestionsProvider))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 yield return InputParametersCollectionMetadata;
                 yield return OutputParametersCollectionMetadata;
@@ -414,179 +412,179 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(JoinCondition))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Links.Condition))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // All of the content-node base types return only the shown-node collection.
             if (typeof(Type) == typeof(Nodes.AbstractContentNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractDataSet))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractExecuteAction))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractGoToDestinationNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractQuery))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractSMSContentNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractWebContentNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.AdvancedQuery))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.Assign))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.Comment))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.DataSet))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.End))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.ErrorHandler))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.ExcelToRecordList))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.ForEach))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.If))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.JSONDeserialize))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.JSONSerialize))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Only the shown nodes are returned here, while QueueInteractiveSMS below also
             // searches the not-shown nodes.
             if (typeof(Type) == typeof(Nodes.QueueBulkSMS))
             {
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.QueueInteractiveSMS))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.RaiseError))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.RecordListToExcel))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.SimpleQuery))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.Start))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Nodes.Switch))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(SimpleQueryRecord))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Input parameters are searched together with the shown nodes only. The not-shown node
@@ -595,7 +593,7 @@ public static partial class Flows
             if (typeof(Type) == typeof(Variables.AbstractInputParameter))
             {
                 yield return InputParametersCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // Output parameters are found only in their own collection. No node collection is
@@ -607,8 +605,8 @@ public static partial class Flows
             }
             if (typeof(Type) == typeof(Variables.AbstractQueryParameter))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // The concrete query-parameter types repeat the mapping of their abstract base because
@@ -616,14 +614,14 @@ public static partial class Flows
             // unknown-type check.
             if (typeof(Type) == typeof(Variables.AdvancedQueryParameter))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(Variables.SimpleQueryParameter))
             {
-                yield return Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 yield break;
             }
             // This is reached only when no branch matched, and only once the caller has enumerated

@@ -34,6 +34,7 @@ namespace ServiceStudio.Model
     {
         public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, IParent<AbstractMetadata>, IParent<CustomProperty>
         {
+            public bool IsInitialized { get; set; }
             private static readonly GetterValue<CustomActionInput, Guid> _customObjectImplKeyGetter = obj => obj._customObjectImplKey;
             private static readonly SetterValue<CustomActionInput, Guid> _customObjectImplKeySetter = (obj, val) => obj._customObjectImplKey = val;
             private static readonly GetterValue<CustomActionInput, string> _createdByGetter = obj => obj._createdBy;
@@ -102,7 +103,7 @@ namespace ServiceStudio.Model
             public override void OnAfterInit()
             {
                 base.OnAfterInit();
-                this.SynchronizeCustomProperties(registerChangeInCacheManager: true);
+                this.SynchronizeCustomProperties(true);
                 GetCustomObjectDescriptor()?.Initialize(this);
                 IsInitialized = true;
             }

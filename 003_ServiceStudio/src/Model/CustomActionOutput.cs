@@ -21,6 +21,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Implementation;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {

@@ -4,6 +4,7 @@ using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model {
     public partial class CustomClient : global::ServiceStudio.Model.AbstractObject, global::ServiceStudio.PluginAPI.Model.Integration.ICustomClient {
+        public bool IsInitialized { get; set; }
         private Icon icon; // cached effective icon (see GetEffectiveIcon)
         private static readonly Func<CustomClient, string> _nameGetter;
         private static readonly Func<CustomClient, string> _descriptionGetter;

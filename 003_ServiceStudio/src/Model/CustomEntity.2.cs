@@ -21,6 +21,8 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Logic.Aggregates;
 using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {

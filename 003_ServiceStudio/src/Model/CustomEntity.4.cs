@@ -23,8 +23,8 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using NRNodes = ServiceStudio.Model.NewRuntimeNodeTypes;
-using ProcessNodes = ServiceStudio.Model.ProcessNodeTypes;
+
+
 using BridaNia.Model.Logic.Aggregates;
 using AbstractContentNode2 = ServiceStudio.Model.Nodes.AbstractContentNode;
 using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;

@@ -21,6 +21,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.Integration;
+using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
@@ -248,6 +249,8 @@ namespace ServiceStudio.Model
         /// </summary>
         private class Concrete_FromCustomEntityToReferenceEntityConversion : FromCustomEntityToReferenceEntityConversion
         {
+            internal AbstractObjectKind targetKind;
+            internal AbstractObjectKind sourceKind;
             public Concrete_FromCustomEntityToReferenceEntityConversion(AbstractObjectKind sourceKind, AbstractObjectKind targetKind)
             {
                 this.sourceKind = sourceKind;

@@ -12,6 +12,8 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
 using ServiceStudio.Telemetry;
 using ServiceStudio.ServerCommunications.API;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {

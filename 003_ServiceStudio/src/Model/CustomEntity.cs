@@ -137,8 +137,8 @@ namespace ServiceStudio.Model
 
         global::BridaNia.Model.Enumerations.BooleanWithInheritance IEntity.IsMultiTenant
         {
-            set { IsMultitenant = value; }
-            get { return IsMultitenant; }
+            set { IsMultitenant = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value; }
+            get { return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant; }
         }
 
         bool IEntity.IsRestrictedInQueries
@@ -218,8 +218,8 @@ namespace ServiceStudio.Model
 
         global::BridaNia.Model.Enumerations.UpdateEntityBehaviorType IEntity.UpdateBehavior
         {
-            set { UpdateBehavior = value; }
-            get { return UpdateBehavior; }
+            set { UpdateBehavior = (BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType)value; }
+            get { return (BridaNia.Model.Enumerations.UpdateEntityBehaviorType)UpdateBehavior; }
         }
 
         bool IEntity.UseTranslations
@@ -294,7 +294,7 @@ namespace ServiceStudio.Model
 
         global::BridaNia.Model.Enumerations.BooleanWithInheritance IEntitySignature.IsMultiTenant
         {
-            get { return IsMultitenant; }
+            get { return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant; }
         }
 
         bool IEntitySignature.IsRestrictedInQueries
@@ -355,7 +355,7 @@ namespace ServiceStudio.Model
 
         global::BridaNia.Model.Enumerations.UpdateEntityBehaviorType IEntitySignature.UpdateBehavior
         {
-            get { return UpdateBehavior; }
+            get { return (BridaNia.Model.Enumerations.UpdateEntityBehaviorType)UpdateBehavior; }
         }
 
         bool IEntitySignature.UseTranslations

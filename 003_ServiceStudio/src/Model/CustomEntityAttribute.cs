@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
 {
     public partial class CustomEntityAttribute : AbstractEntityAttribute, BridaNia.Model.Types.IAttribute, BridaNia.Model.Data.IEntityAttribute, ICustomEntityAttribute, PluginAPI.Model.ICustomObjectWithType, ICustomObject, IParent<AbstractMetadata>, IParent<CustomProperty>
     {
+        public bool IsInitialized { get; set; }
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -215,14 +216,14 @@ namespace ServiceStudio.Model
 
         BridaNia.Model.Enumerations.DeleteRule BridaNia.Model.Data.IEntityAttribute.DeleteRule
         {
-            get { return DeleteRule; }
-            set { DeleteRule = value; }
+            get { return (BridaNia.Model.Enumerations.DeleteRule)DeleteRule; }
+            set { DeleteRule = (BridaNia.Model.Implementation.Enumerations.DeleteRule)value; }
         }
 
         BridaNia.Model.Enumerations.AutoNumber BridaNia.Model.Data.IEntityAttribute.IsAutoNumber
         {
-            get { return IsAutoNumber; }
-            set { IsAutoNumber = value; }
+            get { return (BridaNia.Model.Enumerations.AutoNumber)IsAutoNumber; }
+            set { IsAutoNumber = (BridaNia.Model.Implementation.Enumerations.AutoNumber)value; }
         }
 
         string BridaNia.Model.Data.IEntityAttribute.Label
@@ -754,19 +755,19 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadataDefault);
-                    yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
                     yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(LengthPropertyDescriptor, LengthPropertyMetadata);
-                    yield return Pair.Create(DecimalsPropertyDescriptor, DecimalsPropertyMetadata);
-                    yield return Pair.Create(IsAutoNumberPropertyDescriptor, IsAutoNumberPropertyMetadata);
-                    yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
-                    yield return Pair.Create(DeleteRulePropertyDescriptor, DeleteRulePropertyMetadata);
-                    yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                    yield return Pair.Create(DatabaseNamePropertyDescriptor, DatabaseNamePropertyMetadata);
-                    yield return Pair.Create(OriginalTypePropertyDescriptor, OriginalTypePropertyMetadata);
-                    yield return Pair.Create(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LengthPropertyDescriptor, LengthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DecimalsPropertyDescriptor, DecimalsPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsAutoNumberPropertyDescriptor, IsAutoNumberPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DeleteRulePropertyDescriptor, DeleteRulePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DatabaseNamePropertyDescriptor, DatabaseNamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalTypePropertyDescriptor, OriginalTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
                 }
             }
 
@@ -800,6 +801,8 @@ namespace ServiceStudio.Model
 
         private class Concrete_FromCustomEntityAttributeToReferenceEntityAttributeConversion : FromCustomEntityAttributeToReferenceEntityAttributeConversion
         {
+            private readonly AbstractObjectKind sourceKind;
+            private readonly AbstractObjectKind targetKind;
             public Concrete_FromCustomEntityAttributeToReferenceEntityAttributeConversion(AbstractObjectKind sourceKind, AbstractObjectKind targetKind)
             {
                 this.sourceKind = sourceKind;
@@ -1233,14 +1236,14 @@ namespace ServiceStudio.Model
                     // Those are kept by copying them into a new sequence with room for both, e.g.
                     // capacity 3 plus 2 existing items gives 5.
                     if (this.CustomProperties.IsEmpty())
-                        _customProperties = CreateSSSequence<CustomProperty>(this, CustomPropertiesCollectionMetadata, capacity);
+                        _customProperties = ServiceStudio.Model.Collections.CreateSSSequence<CustomProperty>(this, CustomPropertiesCollectionMetadata, capacity);
                     else
                     {
                         // Anything other than system-structure objects here means the collection
                         // was loaded twice, so the assertion fails rather than mixing children.
                         this.CustomProperties.All(x => x.FromSystemStructure).MustBeTrue();
                         ISSSequence<CustomProperty> old = _customProperties;
-                        _customProperties = CreateSSSequence<CustomProperty>(this, CustomPropertiesCollectionMetadata, capacity + old.Count);
+                        _customProperties = ServiceStudio.Model.Collections.CreateSSSequence<CustomProperty>(this, CustomPropertiesCollectionMetadata, capacity + old.Count);
                         _customProperties.AddAll(old);
                     }
                     break;
@@ -1254,12 +1257,12 @@ namespace ServiceStudio.Model
                     // Same rule as above: reuse the slot if empty, otherwise keep the existing
                     // system-structure metadata and size for both.
                     if (this.Metadata.IsEmpty())
-                        _metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+                        _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                     else
                     {
                         this.Metadata.All(x => x.FromSystemStructure).MustBeTrue();
                         ISSSequence<AbstractMetadata> old = _metadata;
-                        _metadata = CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + old.Count);
+                        _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + old.Count);
                         _metadata.AddAll(old);
                     }
                     break;

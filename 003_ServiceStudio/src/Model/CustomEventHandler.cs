@@ -27,6 +27,7 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
     public sealed class CustomEventHandler : AbstractObject, BridaNia.Model.UI.IEventHandler, ServiceStudio.Model.Interfaces.ICustomEventHandler, IParent<AbstractMetadata>, IParent<Argument>, IArgument<ICustomEvent>, IInputParametersConsumer, IIntermediateObject, IObjectWithDestinationProperty {

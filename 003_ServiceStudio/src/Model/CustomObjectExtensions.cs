@@ -15,6 +15,7 @@ using System.Linq;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 using BridaNia.MetaModel.Enumerations;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.Model {
   public static class CustomObjectExtensions {    

@@ -45,6 +45,8 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 
 using ServiceStudio.PluginAPI.Model.UI;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 using ServiceStudio.Properties;
 

@@ -37,6 +37,9 @@ using ICustomProperty = ServiceStudio.Model.Interfaces.ICustomProperty;
 using Property = ServiceStudio.PluginAPI.Descriptors.Properties.Property;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using PluginPropertyType = BridaNia.Model.Plugins.PropertyType;
+using BuiltinFunctions = ServiceStudio.Scope.BuiltinFunctions;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
+using RuntimeProperty = ServiceStudio.Scope.RuntimeProperty;
 
 namespace ServiceStudio.Model {
     

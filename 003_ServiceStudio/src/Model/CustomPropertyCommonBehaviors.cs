@@ -26,6 +26,11 @@ namespace ServiceStudio.Model
     internal partial class CustomPropertyCommonBehaviors<CustomPropertyType>
         where CustomPropertyType : AbstractObject, ICustomProperty, IObjectWithPropertiesReferedByName
     {
+        private readonly CustomPropertyType OwnerCustomProperty;
+        private Func<ICustomProperty> dependencyGetter;
+        private Property propertyCache;
+        private ReferedByNamePropertyDescriptor<CustomPropertyType, IReferedByName> dummyReferedByNameDescriptor;
+        private PropertyDescriptors.PropertyDescriptor placeholderRealDescriptorCache;
         private const ushort ValueExpressionCollectionIndex = 199;
 
         public CustomPropertyCommonBehaviors(CustomPropertyType property)

@@ -15,22 +15,6 @@ namespace ServiceStudio.Model {
         public new partial class Kind : AbstractObjectKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
 
             /// <summary>
-            /// These are the collections this kind declares, in the order they are reported. Text
-            /// resources are not part of this list.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsMetadata { 
-                get {
-                    yield return CustomPropertiesCollectionMetadata;
-                    yield return CustomActionsCollectionMetadata;
-                    yield return CustomActionFlowsCollectionMetadata;
-                    yield return CustomCallbackFlowsCollectionMetadata;
-                    yield return CustomStructuresCollectionMetadata;
-                    yield return ExtendedPropertiesCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                } 
-            }
-
-            /// <summary>
             /// A custom service cannot be converted to any other kind, so this sequence is always
             /// empty.
             /// </summary>

@@ -43,6 +43,7 @@ namespace ServiceStudio.Model
         IService,
         ServiceStudio.PluginAPI.Model.Integration.ICustomService
     {
+        private Icon icon;
         private byte[] _image;
         private AbstractModelFolder _folder;
         private string _name;

@@ -15,7 +15,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using DataSource = BridaNia.Model.Implementation.DataSource;
 
 namespace ServiceStudio.Model
 {

@@ -324,7 +324,7 @@ namespace ServiceStudio.Model
         private static readonly Action<CustomStaticRecord, ISSCollection<CustomStaticRecordAttributeValue>> _attributeValuesSetter = (obj, val) => obj._attributeValues = val;
 
         /// <summary>Metadata of the child collection 'AttributeValues'.</summary>
-        public static readonly CollectionMetadata AttributeValuesCollectionMetadata = new CollectionMetadata(CollectionAttributeValuesIndex, "AttributeValues", true, false, false, false, false, false, false, null, "All", false, typeof(CustomStaticRecordAttributeValue.Kind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata AttributeValuesCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributeValues, "AttributeValues", true, false, false, false, false, false, false, null, "All", false, typeof(CustomStaticRecordAttributeValue.Kind), false, false, false, false, false, false, false, false, false, false);
 
         /// <summary>Represents the Child's child collection 'AttributeValues'.</summary>
         public ISSCollection<CustomStaticRecordAttributeValue> AttributeValues
@@ -367,7 +367,7 @@ namespace ServiceStudio.Model
         {
             // The AttributeValues collection only accepts the custom attribute-value kind, and
             // only when that kind also allows this record as its parent.
-            if (collectionIndex == CollectionAttributeValuesIndex)
+            if (collectionIndex == CollectionIndex.AttributeValues)
                 return childKind == AbstractStaticRecordAttributeValueKind<CustomStaticRecordAttributeValue.Kind>.Instance && childKind.IsAllowedIn(this);
             return base.AcceptsKindInCollection(collectionIndex, childKind);
         }
@@ -379,7 +379,7 @@ namespace ServiceStudio.Model
         /// <returns>The collection; or <c>null</c> if not found or not initialized.</returns>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == CollectionAttributeValuesIndex)
+            if (collectionIndex == CollectionIndex.AttributeValues)
                 return _attributeValues;
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
@@ -392,7 +392,7 @@ namespace ServiceStudio.Model
             // When the load targets the attribute values collection, the existing collection is
             // swapped for one sized from the loader's count. Other indexes fall through to the
             // base class.
-            if (collectionIndex == CollectionAttributeValuesIndex)
+            if (collectionIndex == CollectionIndex.AttributeValues)
             {
                 // Before the swap, the current collection must be read-only, i.e. still the empty
                 // placeholder or a system-provided set. When the feature flag relaxes this, a
@@ -432,7 +432,7 @@ namespace ServiceStudio.Model
         /// <returns>Whether it is empty.</returns>
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == CollectionAttributeValuesIndex)
+            if (collectionIndex == CollectionIndex.AttributeValues)
                 return AttributeValues.IsEmpty();
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -674,7 +674,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             // Children are loaded after the base class children, matching the order used by
             // SaveChildren.
-            if (loader.ShouldLoad(AttributeValuesCollectionMetadata)) loader.LoadChildren(this, CollectionAttributeValuesIndex);
+            if (loader.ShouldLoad(AttributeValuesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.AttributeValues);
         }
 
         /// <summary>Stores the children objects.</summary>
@@ -727,7 +727,7 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
                     {
-                        new ChildrenWrapperPropertyDescriptor(CollectionAttributeValuesIndex, "AttributeValues"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.AttributeValues, "AttributeValues"),
                     };
                 }
                 return specificProperties;

@@ -35,7 +35,7 @@ using ServiceStudio.PluginAPI.Model;
 using Properties = ServiceStudio.PluginAPI.Properties;
 using Telemetry = ServiceStudio.PluginAPI.Telemetry;
 using BridaNia.Model;
-using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
+using ICustomObject = global::ServiceStudio.PluginAPI.Model.ICustomObject;
 
 namespace ServiceStudio.Model
 {
@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
         , ICustomCommandTarget
         , IModelObjectWithName
         , IDraggableType
-        , IRecordAttributeValue, IParent<AbstractMetadata>
+        , IRecordAttributeValue, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
         public static readonly CollectionMetadata MetadataCollectionMetadata =
             new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
-        public static readonly PropertyDescriptor AttributePropertyDescriptor =
+        public static readonly AbstractAttributeValueAttributePropertyDescriptor<CustomStaticRecordAttributeValue, CustomEntityAttribute> AttributePropertyDescriptor =
             new AbstractAttributeValueAttributePropertyDescriptor<CustomStaticRecordAttributeValue, CustomEntityAttribute>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.StaticRecordAttribute_Attribute,
                                                "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, (obj) => null, null),
@@ -197,7 +197,7 @@ namespace ServiceStudio.Model
             set { Parent.SetExpression(Attribute as AbstractEntityAttribute, value); }
         }
 
-        bool ICustomObject.IsInitialized
+        bool global::ServiceStudio.PluginAPI.Model.ICustomObject.IsInitialized
         {
             get { return true; }
         }

@@ -33,12 +33,13 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model.Integration;
-using Icon = ServiceStudio.Drawing.Icon;
+
 using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 using ICustomProperty = ServiceStudio.Model.Interfaces.ICustomProperty;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.API;
 using ServiceStudio.Common.FeatureManagement;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
 	
@@ -55,6 +56,7 @@ namespace ServiceStudio.Model {
 		ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget,
 		ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject,
 		IObjectWithWritableName, IParent<CustomProperty>, IParent<CustomStructureAttribute> {
+		public bool IsInitialized { get; set; }
 
 		protected static readonly Func<CustomStructure, String> _nameGetter = obj => obj._name;
 		protected static readonly Action<CustomStructure, String> _nameSetter = (obj, val) => obj._name = val;

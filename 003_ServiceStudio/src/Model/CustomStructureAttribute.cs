@@ -31,6 +31,7 @@ using ICustomProperty = ServiceStudio.Model.Interfaces.ICustomProperty;
 
 namespace ServiceStudio.Model {
 	public partial class CustomStructureAttribute : AbstractReferenceableStructureAttribute, ICustomStructureAttribute, ICustomObject, IParent<CustomProperty>, OSModel.Data.IStructureAttribute, OSModel.Types.IAttribute {
+		public bool IsInitialized { get; set; }
 		private IEnumerable<PropertyDescriptor> properties;
 		private static List<IPropertyDescriptor> specificProperties;
 		private static List<IPropertyDescriptor> inheritedProperties;
@@ -294,7 +295,7 @@ namespace ServiceStudio.Model {
 			CustomStructureAttribute match = (CustomStructureAttribute) this.Match.ForeignObject;
 			// The order is merged only when the match does not skip this collection. A collection
 			// update is raised only if the merge actually moved something.
-			if (!this.Match.SkipProperty(PropertiesIndex.CustomStructureAttribute_CustomProperties) && this.CustomProperties != null && this.CustomProperties.MergeOrderWith(match.CustomProperties)) {
+			if (!this.Match.SkipProperty(CollectionIndex.CustomProperties) && this.CustomProperties != null && this.CustomProperties.MergeOrderWith(match.CustomProperties)) {
 				OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
 			}
 		}
@@ -345,7 +346,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-			if (collectionIndex == PropertiesIndex.CustomStructureAttribute_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return childKind == AbstractObjectKind<CustomProperty.Kind>.Instance && childKind.IsAllowedIn(this);
 			} else {
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -355,7 +356,7 @@ namespace ServiceStudio.Model {
 		#region Child handling
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-			if (collectionIndex == PropertiesIndex.CustomStructureAttribute_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return this._customProperties;
 			} else {
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -363,7 +364,7 @@ namespace ServiceStudio.Model {
 		}
 
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-			if (collectionIndex == PropertiesIndex.CustomStructureAttribute_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				//The read-only flag is usually copied from somebody, unless the collection cannot be read-only, in which case it's 
 				// false. AbstractObject.CalculateIsReadOnlyUsingCollections may use this flag to decide the value for IsReadOnly,
 				// and we cannot set the read-only flag after load.
@@ -410,7 +411,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-			if (collectionIndex == PropertiesIndex.CustomStructureAttribute_CustomProperties) {
+			if (collectionIndex == CollectionIndex.CustomProperties) {
 				return this.CustomProperties.IsEmpty();
 			} else {
 				return base.ChildCollectionIsEmpty(collectionIndex);
@@ -480,7 +481,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		public static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata((CollectionIndex)PropertiesIndex.CustomStructureAttribute_CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+		public static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
 		#endregion //CustomProperty
 
@@ -570,7 +571,7 @@ namespace ServiceStudio.Model {
 
 		protected override void InnerLoadChildren(IXmlDeserializer loader) {
 			base.InnerLoadChildren(loader);
-			if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)PropertiesIndex.CustomStructureAttribute_CustomProperties);
+			if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.CustomProperties);
 
 		}
 
@@ -734,7 +735,7 @@ namespace ServiceStudio.Model {
 				if (specificProperties == null) {
 					specificProperties = new List<IPropertyDescriptor> {
 						CustomObjectImplKeyPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor(PropertiesIndex.CustomStructureAttribute_CustomProperties, "CustomProperties"),
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),
 					};
 				}
 				return specificProperties;
@@ -985,6 +986,8 @@ namespace ServiceStudio.Model {
 		#region Conversions
 
 		private class Concrete_FromCustomStructureAttributeToReferenceStructureAttributeConversion : FromCustomStructureAttributeToReferenceStructureAttributeConversion {
+			internal AbstractObjectKind targetKind;
+			internal AbstractObjectKind sourceKind;
 			public Concrete_FromCustomStructureAttributeToReferenceStructureAttributeConversion(AbstractObjectKind sourceKind, AbstractObjectKind targetKind) {
 				this.sourceKind = sourceKind;
 				this.targetKind = targetKind;

@@ -27,19 +27,6 @@ namespace ServiceStudio.Model {
             public partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
                 /// <summary>
-                /// Yields the collections a custom widget owns; extended properties come last.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        yield return MetadataCollectionMetadata;
-                        yield return CustomPropertiesCollectionMetadata;
-                        yield return ChildPlaceholdersCollectionMetadata;
-                        yield return EventHandlersCollectionMetadata;
-                        yield return ExtendedPropertiesCollectionMetadata;
-                    }
-                }
-
-                /// <summary>
                 /// The two conversions are inverses, letting a widget turn into its reference kind
                 /// and back.
                 /// </summary>
@@ -49,28 +36,6 @@ namespace ServiceStudio.Model {
                         yield return new Concrete_FromReferenceCustomWidgetToCustomWidgetConversion(ReferenceObjectKind, this);
                     }
                 }
-
-		/// <summary>
-		/// Pairs each editable property with its metadata; the custom style pair comes from the
-		/// shared widget base rather than this kind.
-		/// </summary>
-		public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors
-		{
-		    get
-		    {
-                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-
-				yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
-				yield return Pair.Create((PropertyDescriptor)CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
-				yield return Pair.Create((PropertyDescriptor)WidthPropertyDescriptor, WidthPropertyMetadata);
-				yield return Pair.Create((PropertyDescriptor)MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-				yield return Pair.Create((PropertyDescriptor)MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-				// The effective width and margin entries are listed alongside the plain ones they
-				// derive from.
-				yield return Pair.Create((PropertyDescriptor)EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-				yield return Pair.Create((PropertyDescriptor)EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-			}
-		}
             }
 
             private partial class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry

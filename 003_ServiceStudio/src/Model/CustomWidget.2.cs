@@ -20,6 +20,7 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IContentNode = ServiceStudio.Model.Interfaces.IContentNode;
 
 namespace ServiceStudio.Model;
 
@@ -35,6 +36,7 @@ public static partial class NRWebWidgets
         IWebCustomWidget,
         global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
     {
+        private CustomWidgetCommonBehaviors commonBehaviors;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
@@ -213,14 +215,14 @@ public static partial class NRWebWidgets
         #endregion
 
         #region PlaceholderHandler
-        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget? ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
+        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget? ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholder)
         {
             return ChildPlaceholders.FirstOrDefault(p => p.TemplateName == placeholder.Name);
         }
 
         IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget> ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders => ChildPlaceholders;
 
-        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholder)
+        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholder)
         {
             // Placeholder names must be unique within this widget, and a duplicate fails this
             // check before anything is created.

@@ -23,10 +23,14 @@ using ServiceStudio.Undo;
 using BridaNia.Model.Plugins;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public partial class CustomWidget : AbstractTopLevelWidget, IReferenceableCustomObject, IWebCustomWidget, Interfaces.WebWidgetInterfaces.ICustomWidget, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, ILegacyCustomWidget, IWidgetWithPlaceholders, ICustomObjectWithEventHandlers, IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon {
+            public static readonly WidthPropertyDescriptor<CustomWidget> WidthPropertyDescriptor;
+            public static readonly NamePropertyDescriptor<CustomWidget> NamePropertyDescriptor;
+            public bool IsInitialized { get; set; }
             private static readonly Func<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesGetter;
             private static readonly Func<CustomWidget, ISSSequence<CustomPlaceholderWidget>> _childPlaceholdersGetter;
             private static readonly Func<CustomWidget, ISSSequence<WebWidgetEvents.EventHandler>> _eventHandlersGetter;

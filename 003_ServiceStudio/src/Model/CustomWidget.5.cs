@@ -96,19 +96,19 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(CustomPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)185);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)185);
                 }
                 if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)275);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)275);
                 }
                 if (loader.ShouldLoad(EventHandlersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)120);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)120);
                 }
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)108);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)108);
                 }
             }
             #endregion
@@ -517,13 +517,13 @@ namespace ServiceStudio.Model
                         specificProperties = new List<IPropertyDescriptor>
                         {
                             NamePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(185, "CustomProperties"),
-                            new ChildrenWrapperPropertyDescriptor(120, "EventHandlers"),
-                            new ChildrenWrapperPropertyDescriptor(108, "ExtendedProperties"),
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)185, "CustomProperties"),
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)120, "EventHandlers"),
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties"),
                             CustomObjectImplKeyPropertyDescriptor,
                             EffectiveWidthPropertyDescriptor,
                             EffectiveMarginLeftPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(275, "ChildPlaceholders")
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)275, "ChildPlaceholders")
                         };
                     }
                     return specificProperties;

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 using ServiceStudio.Model.HtmlModel;
+using IWidgetWithDataSource = ServiceStudio.Model.Interfaces.IWidgetWithDataSource;
 
 namespace ServiceStudio.Model
 {
@@ -27,6 +28,8 @@ namespace ServiceStudio.Model
     {
         public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget
         {
+            private bool? hasRecordProperty;
+            private bool? hasRecordListProperty;
             private DropResult TryHandleDrop<T>(DropParameters dropParameters, AbstractWidget realDropTarget, DropRelativePosition position, out DropHandleType handleType) where T : IDraggableType
             {
                 handleType = DropHandleType.Continue;
@@ -83,7 +86,7 @@ namespace ServiceStudio.Model
             #endregion
 
             #region ICustomWidget
-            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholder)
             {
                 // The plugin placeholder is cast to the model's concrete Placeholder type and
                 // matched by template name. The result is null when no child placeholder has that
@@ -95,7 +98,7 @@ namespace ServiceStudio.Model
             IEnumerable<IWidgetWithChildren> IWidgetWithPlaceholders.Placeholders => ChildPlaceholders;
             IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget> global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders => ChildPlaceholders;
 
-            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholder)
             {
                 // The new placeholder is created with this widget as its parent and takes its
                 // template name from the plugin placeholder.

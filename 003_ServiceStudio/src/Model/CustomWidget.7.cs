@@ -32,13 +32,13 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
-                        yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
                     }
                 }
 

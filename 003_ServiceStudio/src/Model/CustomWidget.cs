@@ -24,12 +24,16 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using static ServiceStudio.Model.AbstractObject;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 namespace ServiceStudio.Model
 {
 	public static partial class NRWebWidgets
 	{
 		public partial class CustomWidget : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, IReferenceableCustomObject, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.PluginAPI.Model.ICustomObject, IModelObjectWithName, IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, IContentObject, IHtmlElement, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, IObjectWithExtendedEvents, IWebCustomWidget, IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IAbstractTopLevelWidget, IAbstractNRWebWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IReferenceableObject, IWidgetWithPlaceholders, ICustomObjectWithEventHandlers, IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon, IWidgetWithFormatting
 		{
+			private AbstractGridLayoutHelper gridLayout;
 			protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
 			{
 				base.OnAfterCollectionUpdate(collection, reason);

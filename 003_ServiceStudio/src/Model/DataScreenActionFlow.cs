@@ -116,25 +116,25 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly NullableIntegerPropertyDescriptor<NRFlows.DataScreenActionFlow> TimeoutPropertyDescriptor = new NullableIntegerPropertyDescriptor<NRFlows.DataScreenActionFlow>(
                 info: new PropertyDescriptorInfo(
-                    type: PropertyType.Integer,
+                    PropertyType.Integer,
                     name: "Timeout",
-                    label: "Server Request Timeout",
-                    documentationUrl: null,
-                    helpText: null,
-                    isBrowsable: false,
-                    isEvent: false,
-                    mustBeSet: false,
-                    useDefaultValue: true,
-                    useDefaultValueAsReset: true,
-                    notNullable: true,
-                    notOverridable: false,
-                    defaultValueGetter: (obj) => { return null; },
-                    requiredFeature: null
+                    "Server Request Timeout",
+                    null,
+                    null,
+                    false,
+                    false,
+                    false,
+                    true,
+                    true,
+                    true,
+                    false,
+                    (obj) => { return null; },
+                    null
                     
                 ),
-                getMetadata: o => TimeoutPropertyMetadata,
-                getter: obj => obj.Timeout,
-                setter: (NRFlows.DataScreenActionFlow obj, int? val) => { obj.Timeout = val; }
+                o => TimeoutPropertyMetadata,
+                obj => obj.Timeout,
+                (NRFlows.DataScreenActionFlow obj, int? val) => { obj.Timeout = val; }
             );
             public static readonly PropertyMetadata FetchPropertyMetadata = new PropertyMetadata
             (
@@ -165,25 +165,25 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly EnumPropertyDescriptor<NRFlows.DataScreenActionFlow, BridaNia.Model.Implementation.Enumerations.DataSourceFetch> FetchPropertyDescriptor = new EnumPropertyDescriptor<NRFlows.DataScreenActionFlow, BridaNia.Model.Implementation.Enumerations.DataSourceFetch>(
                 info: new PropertyDescriptorInfo(
-                    type: PropertyType.Enumeration,
+                    PropertyType.Enumeration,
                     name: "Fetch",
-                    label: "Fetch",
-                    documentationUrl: null,
-                    helpText: null,
-                    isBrowsable: false,
-                    isEvent: false,
-                    mustBeSet: false,
-                    useDefaultValue: true,
-                    useDefaultValueAsReset: true,
-                    notNullable: false,
-                    notOverridable: false,
-                    defaultValueGetter: (obj) => { return ((NRFlows.DataScreenActionFlow)obj).FetchDefaultValue; },
-                    requiredFeature: ModelFeatures.ScreenDataDependencies
+                    "Fetch",
+                    null,
+                    null,
+                    false,
+                    false,
+                    false,
+                    true,
+                    true,
+                    false,
+                    false,
+                    (obj) => { return ((NRFlows.DataScreenActionFlow)obj).FetchDefaultValue; },
+                    ModelFeatures.ScreenDataDependencies
                     
                 ),
-                getMetadata: o => FetchPropertyMetadata,
-                getter: obj => obj.Fetch,
-                setter: (NRFlows.DataScreenActionFlow obj, BridaNia.Model.Implementation.Enumerations.DataSourceFetch val) => { obj.Fetch = val; }
+                o => FetchPropertyMetadata,
+                obj => obj.Fetch,
+                (NRFlows.DataScreenActionFlow obj, BridaNia.Model.Implementation.Enumerations.DataSourceFetch val) => { obj.Fetch = val; }
             );
             /// <summary>
             /// Only replaces Fetch while it still holds AtStart, so a value already set or loaded
@@ -211,7 +211,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private void ExtraOnAfterInit()
             {
-                new Variables.GenericOutputParameter(pr: this, name: null);
+                new Variables.GenericOutputParameter(this, name: null);
             }
 
             /// <summary>
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
             /// ChildrenWrapperPropertyDescriptor. Changing it breaks lookup of saved children.
             /// </summary>
             public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
-                (ushort)87,
+                (CollectionIndex)87,
                 "OutputParameters",
                 false,
                 false,
@@ -357,7 +357,7 @@ namespace ServiceStudio.Model
             /// SaveChildren saves it with SaveChild instead of as a list.
             /// </summary>
             public static readonly CollectionMetadata OnAfterFetchCollectionMetadata = new CollectionMetadata(
-                (ushort)384,
+                (CollectionIndex)384,
                 "OnAfterFetch",
                 false,
                 false,
@@ -384,7 +384,7 @@ namespace ServiceStudio.Model
             /// The dependencies use index 405 and carry a null name.
             /// </summary>
             public static readonly CollectionMetadata ViewDataDependenciesCollectionMetadata = new CollectionMetadata(
-                            (ushort)405,
+                            (CollectionIndex)405,
                             null,
                             false,
                             false,
@@ -417,17 +417,17 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(OutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)OutputParametersCollectionMetadata.Index);
+                    loader.LoadChildren(this, OutputParametersCollectionMetadata.Index);
                 }
 
                 if (loader.ShouldLoad(OnAfterFetchCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)OnAfterFetchCollectionMetadata.Index);
+                    loader.LoadChildren(this, OnAfterFetchCollectionMetadata.Index);
                 }
 
                 if (loader.ShouldLoad(ViewDataDependenciesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)ViewDataDependenciesCollectionMetadata.Index);
+                    loader.LoadChildren(this, ViewDataDependenciesCollectionMetadata.Index);
                 }
             }
 
@@ -564,9 +564,9 @@ namespace ServiceStudio.Model
                         {
                             TimeoutPropertyDescriptor,
                             FetchPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((ushort)OutputParametersCollectionMetadata.Index, "OutputParameters"), // OutputParameters
-                            new ChildrenWrapperPropertyDescriptor((ushort)OnAfterFetchCollectionMetadata.Index, "OnAfterFetch"), // OnAfterFetch
-                            new ChildrenWrapperPropertyDescriptor((ushort)ViewDataDependenciesCollectionMetadata.Index, "ViewDataDependencies"), // ViewDataDependencies
+                            new ChildrenWrapperPropertyDescriptor(OutputParametersCollectionMetadata.Index, "OutputParameters"), // OutputParameters
+                            new ChildrenWrapperPropertyDescriptor(OnAfterFetchCollectionMetadata.Index, "OnAfterFetch"), // OnAfterFetch
+                            new ChildrenWrapperPropertyDescriptor(ViewDataDependenciesCollectionMetadata.Index, "ViewDataDependencies"), // ViewDataDependencies
                         };
                     }
 

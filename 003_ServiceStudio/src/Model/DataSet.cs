@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
                 {
                     // Wraps a getter instead of a snapshot, so each enumeration sees the current
                     // metadata list.
-                    return new SequenceOfModelObjects<BridaNia.Model.IMetadata, Nodes.AbstractMetadata>(
+                    return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(
                         () => this.Metadata,
                         c => c);
                 }
@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new SequenceOfModelObjects<BridaNia.Model.IMetadata, Nodes.AbstractMetadata>(
+                    return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(
                         () => this.Metadata,
                         c => c);
                 }

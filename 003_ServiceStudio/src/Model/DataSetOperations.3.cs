@@ -20,7 +20,6 @@
     using ServiceStudio.Merge;
     using BridaNia.RuntimeCommon;
 	using ServiceStudio.Model;
-    using static ServiceStudio.Model.Extensions.ListExtensions;
 	using static ServiceStudio.Model.AbstractObject;
 	
 	public static partial class DataSetOperations {
@@ -55,26 +54,26 @@
 					//CollectionIndex:
 					(BridaNia.Model.Implementation.CollectionIndex) (ushort) 43
 					, null
-					,containsUniqueNamedItems: false
-					,supportsChildChanges: false
-					,allowsWriteOperations: false
-					,allowsReferingEntityEdit: false
-					,isCopyable: false
-					,supportsImport: false
-					, hasTransactions: false
-					, propertyName: null
-					, xmlFilterClause:"All"
-					, allowCopyAsReference: false
-					, kind: typeof(AttributeReference.Kind)
-					, allowedForUnitTesting: false
-					, supportsUnitTesting: false
-					, supportsMockTriggering: false
-					, recordsUndo: false
-					, isGenerated: false
-					, supportsEditsForAnEntityInModule: false
-					, orderChangesAffectsRedeploy: false
-					, supportsUserReplacement: false
-					, editsForAnEntityInModuleAffectValidation: false
+					,false
+					,false
+					,false
+					,false
+					,false
+					,false
+					, false
+					, null
+					, "All"
+					, false
+					, typeof(AttributeReference.Kind)
+					, false
+					, false
+					, false
+					, false
+					, false
+					, false
+					, false
+					, false
+					, false
 			);
 		#endregion
 
@@ -190,7 +189,7 @@
 					if (specificProperties == null)
 					{
 						specificProperties = new System.Collections.Generic.List<IPropertyDescriptor>{SourcePropertyDescriptor,
-new ChildrenWrapperPropertyDescriptor(43, "AttributesInPreview" )
+new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)43, "AttributesInPreview" )
 };
 					}
 					

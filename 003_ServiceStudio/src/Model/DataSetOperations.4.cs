@@ -20,6 +20,7 @@ public static partial class DataSetOperations
 {
     public sealed partial class CombineSources : AbstractTableOperation, ICombineSourcesOperation
     {
+        internal bool refreshTypeOnCollectionUpdateDeferred;
         protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
         {
             if (collection.Index.IsOneOf(CollectionIndex.Sources, CollectionIndex.Joins))

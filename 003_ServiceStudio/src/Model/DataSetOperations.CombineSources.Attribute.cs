@@ -65,8 +65,8 @@ namespace ServiceStudio.Model
 
         BridaNia.Model.Enumerations.Sort ISort.SortDirection
         {
-            get { return this.Sort; }
-            set { this.Sort = value; }
+            get { return (BridaNia.Model.Enumerations.Sort)this.Sort; }
+            set { this.Sort = (BridaNia.Model.Implementation.Enumerations.Sort)value; }
         }
 
         IEnumerable<string> ISort.TextResourcesIds

@@ -25,7 +25,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 
-using AbstractType = ServiceStudio.Expressions.PE.TypeSystem.AbstractType;
+
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 #if (DEBUG)
@@ -55,6 +55,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AddSource : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.IAddSourceOperation, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IParent<AttributeReference>
         {
+            private bool sourceChanged;
+            private ShadowConstructorHelpers.AttributesInPreviewWrapper attributesInPreviewWrapper;
             private IDataSource _source;
             private PreviousValue _previousSourceValue;
             private ISSCollection<AttributeReference> _attributesInPreview;

@@ -37,6 +37,10 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IReferer, DatabaseAliasedSource, FullAliasedSource,
         ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IReferedInScope, Interfaces.IParent<AbstractMetadata>
     {
+        public static readonly SourceOperationPropertyDescriptor<DataSource> SourceOperationPropertyDescriptor;
+        private bool settingNameCacheProperties;
+        private bool settingName;
+        private AttributesInPreviewWrapper attributesInPreviewWrapper;
         private bool refreshingName; // set while the name is being refreshed
         private string _name;
         private ITableOperation _sourceOperation;

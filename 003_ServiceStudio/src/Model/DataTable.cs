@@ -23,6 +23,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using JoinType = BridaNia.Model.Implementation.Enumerations.JoinType;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {
@@ -37,6 +38,7 @@ namespace ServiceStudio.Model
     /// </ul></remarks>
     public sealed partial class DataTable : AbstractDataTable, IReferedInScope, IReferedByName, ITableOperationConsumer, IObjectWithPropertiesReferedByName, IParent<AbstractTableOperation>
     {
+        private bool isReducingOperationTree;
         private AbstractType _type;
         private PreviousValue _previousTypeValue;
         private ITableOperation _rootOperation;

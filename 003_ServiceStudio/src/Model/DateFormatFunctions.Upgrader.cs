@@ -19,6 +19,8 @@ namespace ServiceStudio.Model
 		{
 			private static partial class DateFormatFunctions
 			{
+				private static bool hasTranslations;
+				private static Dictionary<string, int> stringOccurrences;
 				/// <summary>
 				/// Builds the "format" argument of a format-string call that replaces the named
 				/// legacy function. An unrecognised name leaves format null. Example:

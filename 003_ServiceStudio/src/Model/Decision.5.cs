@@ -2,7 +2,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using static ServiceStudio.Model.Flows;
 using NRNodes = ServiceStudio.Model.Nodes;
-using NRTypes = ServiceStudio.Model.Exposures.RestDefinitions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
@@ -21,6 +20,8 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using NRProcessNodes = BridaNia.Model.Processes.Nodes;
 using BridaNia.Internal.Db;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {

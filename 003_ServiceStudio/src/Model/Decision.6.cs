@@ -231,9 +231,9 @@ namespace ServiceStudio.Model {
 					isTagsProperty: false,
 					defaultValueGetter: obj => ((End)obj).TerminateProcessDefaultValue
 				),
-				metadataRetriever: o => End.TerminateProcessPropertyMetadata,
-				getter: obj => obj.TerminateProcess,
-				setter: (obj, val) => { obj.TerminateProcess = val; }
+				o => End.TerminateProcessPropertyMetadata,
+				obj => obj.TerminateProcess,
+				(obj, val) => { obj.TerminateProcess = val; }
 			);
 
 			public bool TerminateProcessDefaultValue { get { return false; } }

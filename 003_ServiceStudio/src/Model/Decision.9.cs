@@ -23,19 +23,6 @@ namespace ServiceStudio.Model {
         {
 
             /// <summary>
-            /// Lists the child collections of this node, with text resources first and the outgoing
-            /// links last.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> Children {
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return FlowCollectionMetadata;
-                    yield return AbstractProcessActivity.MetadataCollectionMetadata;
-                    yield return LinksCollectionMetadata;
-                }
-            }
-
-            /// <summary>
             /// This yields the same four collections as Children but with metadata before flow, so
             /// the two orders differ and neither may be assumed from the other. The Type argument
             /// is not checked here.

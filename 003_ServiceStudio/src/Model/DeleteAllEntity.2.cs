@@ -23,15 +23,6 @@ namespace ServiceStudio.Model {
             /// outputs and metadata, independent of the element type.
             /// </summary>
             new public sealed partial class Kind : AbstractEntityActionKind<Kind> {
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        // The same three groups appear in the same order as for create and get, so
-                        // the designer treats every action's groups uniformly.
-                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

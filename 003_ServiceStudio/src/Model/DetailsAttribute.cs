@@ -283,7 +283,7 @@ namespace ServiceStudio.Model {
             // The index is captured before removal because the after-removed hook needs the
             // child's former position.
             int indexInParent = DebugExtensions.AndCheckResult(Metadata.IndexOf(child)); 
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isModelModificationDuringLoad: false, modelChange: delegate {
+            OwnerESpace.DoModelChangeAffectingScopeCaches(false, delegate {
                 Metadata.RemoveAt(indexInParent);
             });
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);

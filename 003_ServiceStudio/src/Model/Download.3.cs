@@ -21,7 +21,6 @@ using BridaNia.Model.Expressions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using ActionNode = BridaNia.Model.Logic.Nodes.Keys.Action;
 namespace ServiceStudio.Model {
 
 	public static partial class Nodes {

@@ -1,5 +1,4 @@
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Expressions;

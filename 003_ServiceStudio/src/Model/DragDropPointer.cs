@@ -8,10 +8,7 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.Model.PropertyDescriptors;
     
-    using static DescriptorExtensions;
-    using static PropertyDescriptorExtensions;
     
-    using static CommonUtils;
     using BridaNia.RuntimeCommon;
     
     public static partial class ScriptNodes

@@ -37,6 +37,7 @@ namespace ServiceStudio.Model
             // Class used to visit every expression looking for specific ExpressionElementTypes that correspond to a specific SoftwareUnitClass.
             private sealed partial class ExpressionSUVisitor : ServiceStudio.Expressions.Visitors.ExpressionElementVisitor
             {
+                internal SoftwareUnitsManager manager;
 
                 public override VisitorResult OnEnter(ServiceStudio.Expressions.ExpressionElements.CompoundIdentifier element)
                 {
@@ -55,7 +56,7 @@ namespace ServiceStudio.Model
                 ExpressionSUVisitor exprVisitor = new ExpressionSUVisitor(this);
                 // The visitor adds to this manager as a side effect while walking each action's
                 // expression tree.
-                owner.Actions.Apply(obj =>
+                OwnerEspace.Actions.Apply(obj =>
                     {
                         if (obj.IsSoftwareUnit)
                             AllReferencingElements.Add(obj);

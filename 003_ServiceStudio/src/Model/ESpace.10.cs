@@ -81,6 +81,8 @@ namespace ServiceStudio.Model
         Interfaces.IObjectWithWritableName,
         Interfaces.IObjectWithEntities
     {
+        internal ToolbarCache<Interfaces.IWebBlock> widgetsToolbarCache;
+        private SignatureDeserializer signatureDeserializer;
         #region Public methods
 
         // Finds references none of whose leaf elements are used, treating elements already found

@@ -12,6 +12,7 @@ using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, global::ServiceStudio.Undo.ITrackableObject,

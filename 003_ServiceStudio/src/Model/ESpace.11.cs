@@ -23,6 +23,7 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace {

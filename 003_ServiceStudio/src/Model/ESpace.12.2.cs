@@ -63,6 +63,10 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class VersionOperation : Operation
             {
+                private readonly BridaNia.FrameworkExtensions.Hash basedOnHash;
+                private readonly DateTime basedOnDate;
+                internal VersionsManager versionsManager;
+                internal Version version;
                 /// <summary>
                 /// Receives as parameters the new version being added in the stack. Since this is an undo class it can undo the insertion of the new version.
                 /// </summary>

@@ -29,6 +29,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using BuiltinFunctions = ServiceStudio.Scope.BuiltinFunctions;
 
 namespace ServiceStudio.Model
 {

@@ -1,3 +1,4 @@
+using UsedImplicitlyAttribute = JetBrains.Annotations.UsedImplicitlyAttribute;
 namespace ServiceStudio.Model {
     using System;
     using System.Security.Cryptography;

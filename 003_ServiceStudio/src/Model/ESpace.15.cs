@@ -206,7 +206,7 @@ namespace ServiceStudio.Model
                 yield return CustomClientsCollectionMetadata;
                 yield return CustomServicesCollectionMetadata;
             }
-            else if (typeof(Type) == typeof(Nodes.AbstractNode))
+            else if (typeof(Type) == typeof(AbstractNode))
             {
                 // 25 collections. Nodes.AbstractContentNode, AbstractGoToDestinationNode,
                 // AbstractSMSContentNode, AbstractWebContentNode,
@@ -240,7 +240,7 @@ namespace ServiceStudio.Model
                 yield return TestCaseFoldersCollectionMetadata;
                 yield return CustomServicesCollectionMetadata;
             }
-            else if (typeof(Type) == typeof(Flows.AbstractProcessAction))
+            else if (typeof(Type) == typeof(AbstractProcessAction))
             {
                 yield return ProcessesCollectionMetadata;
                 yield return ReferencesCollectionMetadata;

@@ -16,7 +16,6 @@ using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Communication;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

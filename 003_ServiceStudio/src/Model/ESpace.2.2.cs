@@ -4,11 +4,9 @@ using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.NewRuntime;
 using System;
-using DsgObjectCategory = BridaNia.Model.Composition.ObjectCategory;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
@@ -1219,6 +1217,7 @@ namespace ServiceStudio.Model
 
         private sealed partial class PreviousScreenSetter
         {
+            internal PreviousScreen child;
             internal ESpace owner;
 
             public PreviousScreenSetter()
@@ -1237,6 +1236,7 @@ namespace ServiceStudio.Model
 
         private sealed partial class SentinelSetter
         {
+            internal ESpaceSentinel child;
             internal ESpace owner;
 
             public SentinelSetter()
@@ -1292,6 +1292,7 @@ namespace ServiceStudio.Model
 
         private sealed partial class EspaceConfigurationsSetter
         {
+            internal EspaceConfigurations child;
             internal ESpace owner;
 
             public EspaceConfigurationsSetter()

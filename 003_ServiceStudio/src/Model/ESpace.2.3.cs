@@ -28,31 +28,25 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Oml;
 
-using static ServiceStudio.Common.ObjectExtensions;
 using static ServiceStudio.Common.TraceExtensions;
-using static ServiceStudio.Common.CommonUtilities;
 using static BridaNia.Model.Implementation.ModelConstants;
-using static ServiceStudio.Common.Constants;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using ServiceStudio.Model.Exceptions;
-using static ExpressionParser.Parsing.Constants;
 using System.Security.Cryptography;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Hashes;
 using static ServiceStudio.Model.Nodes;
-using ESpaceFile = BridaNia.Model.Operations.ESpace;
 using BridaNia.MetaModel.Enumerations;
-using Columns = BridaNia.Model.Actions.Columns;
 using JetBrains.Annotations;
 using ServiceStudio.PluginAPI;
-using Strings = ServiceStudio.Common.Resources.Strings;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.DragDrop;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {

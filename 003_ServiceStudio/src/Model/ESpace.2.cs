@@ -51,6 +51,7 @@ namespace ServiceStudio.Model
         IObjectWithJsModel, IObjectWithServerSideController, BridaNia.Model.Applications.IModule, IObjectWithScriptDependencies,
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
+        private readonly ServiceStudio.Common.Concurrency.ReaderWriterLockManager readerWriterLockManager = new ServiceStudio.Common.Concurrency.ReaderWriterLockManager();
         // The module's file, and the managers of its model-wide state, set up by CommonInit.
         private BridaNia.Model.Implementation.Oml.Oml oml;
         private ReferersManager<IReferer, AbstractObject> referersManager;

@@ -21,13 +21,11 @@ using ServiceStudio.WeakReferences;
 using Environment = System.Environment;
 using ServiceStudio.CopyPaste;
 using static ServiceStudio.Model.JavaScript;
-using AccessType = BridaNia.Model.Applications.AccessType;
 using Enumerable = System.Linq.Enumerable;
 using ScriptFlows = global::ServiceStudio.Model.ScriptFlows;
 using TaskCollection = System.Collections.Generic.ICollection<System.Threading.Tasks.Task<string>>;
 using TestFlows = global::ServiceStudio.Model.TestFlows;
-using Metadata = ServiceStudio.Model.JavaScript.Properties.Metadata;
-using ObjectGuid = BridaNia.Model.Implementation.ObjectGuid;
+
 
 namespace ServiceStudio.Model
 {

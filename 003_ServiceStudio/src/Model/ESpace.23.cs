@@ -28,8 +28,7 @@ using System.Windows;
 using C5;
 using System.Drawing;
 using Communication = BridaNia.Communication;
-using Flows = BridaNia.Model.Flows;
-using NameCaseInsensitiveDictionary = ServiceStudio.WeakReferences.NameCaseInsensitiveDictionary<BridaNia.Model.IObject>;
+using Flows = ServiceStudio.Model.Flows;
 using System.Collections.Immutable;
 using Formatting = Newtonsoft.Json.Formatting;
 using System.Drawing.Imaging;
@@ -38,6 +37,7 @@ using Newtonsoft.Json.Linq;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Common.FeatureManagement;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -558,7 +558,7 @@ namespace ServiceStudio.Model
             {
                 return ListTypesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractFlowKind<ServiceStudio.Model.Flows.EntityDiagram.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.AbstractFlowKind<ServiceStudio.Model.Flows.EntityDiagram.Kind>.InstanceType)
             {
                 return EntityDiagramsCollectionMetadata;
             }

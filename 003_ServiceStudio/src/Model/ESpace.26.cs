@@ -33,6 +33,10 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, IEspace
     {
+        private static readonly HashSet<string> filesToSkipForTestQuery;
+        private static readonly HashSet<string> filesToSkipForRun;
+        private static readonly HashSet<string> baseFilesToSkipForRunAndTestQuery;
+        private static readonly HashSet<string> additionalFilesToSkipForRun;
         
         /// <summary>
         /// Builds the sets of named parts left out of a run or a test query. It runs once per

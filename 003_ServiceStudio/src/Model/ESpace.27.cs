@@ -33,6 +33,8 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables,
         ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
+        private ISSCollection<NRFlows.WebFlow> _NRWebFlows;
+        private ISSCollection<NewRuntime.Theme> _NRThemes;
         #region Constructors
 
         // Fills in any setting still at its "unset" value (None, NoVersion or null) with the

@@ -29,7 +29,6 @@ using System.IO;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Oml;
-using static ServiceStudio.PluginAPI.Commands.ContextMenu;
 using IObject = BridaNia.Model.IObject;
 using ServiceStudio.CrashAPI;
 using BridaNia.Model.Implementation.Signatures;
@@ -85,6 +84,9 @@ namespace ServiceStudio.Model
 
             public partial class InvalidSignaturesCollection : ISignaturesCollection<ObjectKey>
             {
+                internal bool useNewImplementation;
+                internal Dictionary<ObjectKey, SignatureWrapper> signaturesCache;
+                internal HashedArrayList<CompoundKey> deprecatedInvalidSignaturesKeys;
                 public InvalidSignaturesCollection(bool useNewImplementation, Dictionary<ObjectKey, SignatureWrapper> signaturesCache)
                 {
                     this.useNewImplementation = useNewImplementation;
@@ -100,7 +102,7 @@ namespace ServiceStudio.Model
                         // overwrites any entry already under the key and the element ends up
                         // Invalid only. Only the compound key is kept; the signature is stored as
                         // null. The result is always true, even when the key was already invalid.
-                        signaturesCache[objectKey] = new SignatureWrapper(SignatureState.Invalid, signature: null, signature.CompoundKey);
+                        signaturesCache[objectKey] = new SignatureWrapper(SignatureState.Invalid, null, signature.CompoundKey);
                         return true;
                     }
 
@@ -157,6 +159,9 @@ namespace ServiceStudio.Model
 
             public partial class NotNeededSignaturesCollection : ISignaturesCollection<ObjectKey>
             {
+                internal bool useNewImplementation;
+                internal Dictionary<ObjectKey, SignatureWrapper> signaturesCache;
+                internal System.Collections.Generic.HashSet<CompoundKey> deprecatedNotNeededSignaturesKeys;
                 public NotNeededSignaturesCollection(bool useNewImplementation, Dictionary<ObjectKey, SignatureWrapper> signaturesCache)
                 {
                     this.useNewImplementation = useNewImplementation;
@@ -170,7 +175,7 @@ namespace ServiceStudio.Model
                     {
                         // This overwrites any entry under the key, whatever its state, so the
                         // element is left only NotNeeded. The signature itself is not kept.
-                        signaturesCache[objectKey] = new SignatureWrapper(SignatureState.NotNeeded, signature: null, signature.CompoundKey);
+                        signaturesCache[objectKey] = new SignatureWrapper(SignatureState.NotNeeded, null, signature.CompoundKey);
                         return true;
                     }
 
@@ -248,6 +253,8 @@ namespace ServiceStudio.Model
 
             private sealed partial class SignatureSerializer : BaseXmlSerializer
             {
+                internal bool referenceElementBeingSerializedIsHidden;
+                private ISignatureVisibleReferenceElement referenceElementBeingSerialized;
 
                 public override bool IsSignatureSerializer { get { return true; } }
 

@@ -30,13 +30,14 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using APIUISound            = BridaNia.Model.V1.UISound;
 
 
 namespace ServiceStudio.Model
 {
 	public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, IEspace
 	{
+		private readonly Dictionary<ObjectKey, HashSet<VerifyMessage>> pendingHiddenWarnings = new Dictionary<ObjectKey, HashSet<VerifyMessage>>();
+		private readonly HashSet<Thread> ThreadsThatSkipSaveCachesUpdate = new HashSet<Thread>();
 
 		/// <summary>
 		/// Serializes the module for a test query, returning the bytes and the set of objects that
@@ -354,12 +355,12 @@ namespace ServiceStudio.Model
 
 		private void SaveReferers()
 		{
-			using(OmlWriter writer = oml.GetFragmentXmlWriter("ReferersData"))
+			using(Oml.Writer writer = oml.GetFragmentXmlWriter("ReferersData"))
 			{
 				referersManager.Save(writer);
 			}
 			
-			using(OmlWriter writer = oml.GetFragmentXmlWriter("ReferersForCompilerData"))
+			using(Oml.Writer writer = oml.GetFragmentXmlWriter("ReferersForCompilerData"))
 			{
 				referersForCompilerManager.Save(writer);
 			}
@@ -367,7 +368,7 @@ namespace ServiceStudio.Model
 
 		private void SaveCompilationUnits()
 		{
-			using(OmlWriter writer = oml.GetFragmentXmlWriter("CompilationUnits"))
+			using(Oml.Writer writer = oml.GetFragmentXmlWriter("CompilationUnits"))
 			{
 				compilationUnitsManager.Save(writer);
 			}
@@ -375,7 +376,7 @@ namespace ServiceStudio.Model
 
 		private void SaveSoftwareUnits()
 		{
-			using (OmlWriter writer = oml.GetFragmentXmlWriter("SoftwareUnits"))
+			using (Oml.Writer writer = oml.GetFragmentXmlWriter("SoftwareUnits"))
 			{
 				softwareUnitsManager.Save(writer);
 			}
@@ -383,7 +384,7 @@ namespace ServiceStudio.Model
 
 		private void SaveLicensedFeatures()
 		{
-			using (OmlWriter writer = oml.GetFragmentXmlWriter("LicensedFeatures"))
+			using (Oml.Writer writer = oml.GetFragmentXmlWriter("LicensedFeatures"))
 			{
 				licensedFeaturesManager.Save(writer);
 			}
@@ -392,7 +393,7 @@ namespace ServiceStudio.Model
 		private void SaveSignature()
 		{
 			try {
-				using (OmlWriter writer = oml.GetFragmentXmlWriter("Signature"))
+				using (Oml.Writer writer = oml.GetFragmentXmlWriter("Signature"))
 				{
 					signatureManager.Save(writer);
 				}

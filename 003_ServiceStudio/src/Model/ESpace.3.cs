@@ -32,7 +32,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using Concepts = BridaNia.Model.Implementation.Concepts;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
 using BridaNia.MetaModel.CompoundKeys;
 using ServiceStudio.Framework;
@@ -47,6 +46,8 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IEspace, ICompoundDataTypeProvider
     {
+        private OmlLoader loader;
+        private bool wasModifiedSinceLastSave;
         #region Extended AbstractObject '
 
 
@@ -227,7 +228,7 @@ namespace ServiceStudio.Model
         /// </summary>
         private void LogVersionsTelemetry(IEnumerable<IVersion> versions, string message)
         {
-            GetLoggers().MergeLogger.Log(LogLevel.Debug, message, () =>
+            this.GetLoggers().MergeLogger.Log(LogLevel.Debug, message, () =>
             {
                 TelemetryParameters parameters = new TelemetryParameters();
                 parameters.Add("versions", System.Text.Json.JsonSerializer.Serialize(versions.Take(15)));
@@ -237,7 +238,7 @@ namespace ServiceStudio.Model
 
         private void LogMergeVersionTelemetry(string message, Hash version, DateTime modifiedDate)
         {
-            GetLoggers().MergeLogger.Log(LogLevel.Debug, message, () =>
+            this.GetLoggers().MergeLogger.Log(LogLevel.Debug, message, () =>
             {
                 TelemetryParameters parameters = new TelemetryParameters();
                 parameters.Add("versionHash", version.ToString());

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OMLBoolean = BridaNia.Model.Implementation.Oml.OMLBoolean;
 using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Model.NewRuntime;
 using BridaNia.Internal.Db;

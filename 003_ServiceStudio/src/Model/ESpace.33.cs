@@ -336,6 +336,7 @@ namespace ServiceStudio.Model
 		// Scope used inside script action flows. It is built from the module alone.
 		private sealed partial class InsideScriptActionFlowsScopeCache : ScopeCache
 		{
+			internal ESpace owner;
 			public InsideScriptActionFlowsScopeCache(ESpace owner) : base(owner)
 			{
 				// The module is also kept here so that OwnerESpace can return it with its own

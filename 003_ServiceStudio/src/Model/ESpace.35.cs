@@ -27,8 +27,7 @@ using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Action = System.Action;
-using Attribute = BridaNia.Model.Implementation.Attribute;
-using CacheData = ServiceStudio.Model.AbstractObject.CacheData;
+
 using FrameworkConstants = ServiceStudio.Common.FrameworkConstants;
 using IESpace = ServiceStudio.PluginAPI.Model.IEspace;
 
@@ -56,6 +55,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class LicensedFeaturesManager
         {
+            private Dictionary<LicensedFeatureClass, HashSet<ObjectKey>> licensedFeaturesObjects;
             public void Clear()
             {
                 licensedFeaturesObjects = new Dictionary<LicensedFeatureClass, HashSet<BridaNia.ObjectKeys.ObjectKey>>();
@@ -806,6 +806,7 @@ namespace ServiceStudio.Model
 
         private sealed partial class LostTranslationsManager
         {
+            private readonly Dictionary<string, TranslatedResource> lostTranslations;
             public LostTranslationsManager(ESpace ownerESpace)
             {
                 lostTranslations = new Dictionary<string, TranslatedResource>();

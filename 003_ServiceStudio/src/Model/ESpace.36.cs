@@ -361,7 +361,7 @@ namespace ServiceStudio.Model
                             {
                                 if (referenceInfo.SignatureBinary.IsEmpty())
                                 {
-                                    Providers.Instance.GetGeneralLogger(@this: null)?.Log(LogLevel.Error,
+                                    Providers.Instance.GetGeneralLogger(null)?.Log(LogLevel.Error,
                                         "Deserialization failed - SignatureBinary is empty",
                                         () => new TelemetryParameters
                                         {

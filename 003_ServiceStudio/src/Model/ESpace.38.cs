@@ -65,7 +65,9 @@ namespace ServiceStudio.Model
                                          IObjectWithEntities
     {
         private sealed partial class SignatureManager
-        {           
+        {
+            internal bool generatingSignature;
+            internal bool collectingReferenceElements;           
             /// <summary>
             /// Drops the element from whichever of the valid, invalid or not-needed sets holds it;
             /// the assertions check the key was in only one set.

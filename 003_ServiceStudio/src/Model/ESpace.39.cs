@@ -111,6 +111,8 @@ namespace ServiceStudio.Model
 
         private sealed partial class SoftwareUnitsManager
         {
+            private Dictionary<SoftwareUnitClass, int> softwareUnits;
+            private Dictionary<SoftwareUnitClass, List<string>> softwareUnitsObjects;
             public SoftwareUnitsManager(ESpace ownerEspace)
             {
                 OwnerEspace = ownerEspace;
@@ -196,6 +198,9 @@ namespace ServiceStudio.Model
         public partial class ToolbarCache<DesiredType>
             where DesiredType : class, IObject
         {
+            private int orderedObjectsForToolbarGeneration;
+            private int lastSortOrderedObjectsForToolbarGeneration;
+            private List<AbstractObject> orderedObjectsForToolbar;
             #region internal methods
 
             internal ToolbarCache(ESpace ownerESpace)
@@ -328,6 +333,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class UnusedDependenciesManager
         {
+            internal ESpace ownerEspace;
             public UnusedDependenciesManager(ESpace ownerEspace)
             {
                 this.ownerEspace = ownerEspace;

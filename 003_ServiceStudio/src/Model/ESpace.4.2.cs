@@ -2,7 +2,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ExtendedProperties.ESpace;
+using ServiceStudio.Model.ESpace;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -37,6 +37,8 @@ namespace ServiceStudio.Model
 
             private sealed partial class ValidSignaturesCollection : ISignaturesCollection<ObjectKey>
             {
+                private readonly Dictionary<ObjectKey, SignatureInfo> deprecatedValidSignatures;
+                internal bool useNewImplementation;
                 /// <summary>
                 /// The cache dictionary is shared, not copied, so this collection reads and writes
                 /// entries other owners also see; the legacy dictionary is always created, even

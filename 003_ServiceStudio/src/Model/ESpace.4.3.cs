@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Applications;
-using PluginApplication = BridaNia.Model.Applications.Application;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.CompoundKeys;
 using WeakReferences = ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation.Oml.Upgrader;
-using IEspace = BridaNia.Model.IEspace;
 using System.Threading;
 using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Common;
@@ -28,9 +26,7 @@ using MetaModel = BridaNia.MetaModel;
 
 namespace ServiceStudio.Model
 {
-	using Expressions = List<Expression>;
     using ObjectKeys = BridaNia.ObjectKeys;
-    using Concurrency = BridaNia.Model.Implementation.Concurrency;
 
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, PluginAPI.Commands.ICustomCommandTarget,
                                  ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
@@ -218,6 +214,11 @@ namespace ServiceStudio.Model
 
         private sealed partial class Saver : BaseXmlSerializer
         {
+            private readonly Oml oml;
+            internal HashSet<AbstractObject> objsToSave;
+            private bool isForTestQuery;
+            internal bool isForClone;
+            internal ESpace eSpace;
             public Oml.Writer Writer { get { return currentWriter; } }
             private Oml Oml { get { return oml; } }
 

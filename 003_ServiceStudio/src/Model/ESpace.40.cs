@@ -245,7 +245,7 @@ namespace ServiceStudio.Model {
                     // UserId is added here, after the other session variables are created, with
                     // its fixed key, name, type and description set explicitly.
                     SessionVariable sessionVar2 = new SessionVariable(eSpace, FixedKeys.Session_UserId, "UserId", true);
-                    sessionVar2.Type = ConstantTypeSignature.Resolve(Model.Signatures.ConstantTypeSignature.SignatureType.UserId, eSpace);
+                    sessionVar2.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(Model.Signatures.ConstantTypeSignature.SignatureType.UserId, eSpace);
                     sessionVar2.Description = "If the user is logged in the application, it contains the User Identifier, otherwise, contains the Null Identifier.";
                 }
 

@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Internal;
 using BridaNia.MetaModel.Enumerations;
 
 using BridaNia.Model;
@@ -31,7 +30,6 @@ using ServiceStudio.WeakReferences;
 
 using ServiceStudio.ExpressionParser;
 
-using Permission = BridaNia.Model.V1.Internal.LowLevel.Permission;
 
 namespace ServiceStudio.Model
 {
@@ -87,7 +85,7 @@ namespace ServiceStudio.Model
                         // follows, so creating the attribute is enough to attach it.
                         isActiveAttr = new ReferenceEntityAttribute(eEntity, "Is_Active_Attribute", FixedKeys.Entity_Is_Active_Attribute);
                         isActiveAttr.SetLength("50");
-                        isActiveAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        isActiveAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         isActiveAttr.Label = "Is Active Attribute";
                         isActiveAttr.Description = "Key to the attribute representing the Is Active property";
                     }
@@ -97,7 +95,7 @@ namespace ServiceStudio.Model
                     {
                         labelAttr = new ReferenceEntityAttribute(eEntity, "Label_Attribute", FixedKeys.Entity_Label_Attribute);
                         labelAttr.SetLength("50");
-                        labelAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        labelAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         labelAttr.Label = "Label Attribute";
                         labelAttr.Description = "Key to the attribute representing the Label property";
                     }
@@ -107,7 +105,7 @@ namespace ServiceStudio.Model
                     {
                         orderByAttr = new ReferenceEntityAttribute(eEntity, "Order_By_Attribute", FixedKeys.Entity_Order_By_Attribute);
                         orderByAttr.SetLength("50");
-                        orderByAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        orderByAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         orderByAttr.Label = "Order By Attribute";
                         orderByAttr.Description = "Key to the attribute representing the Order By property";
                     }
@@ -117,7 +115,7 @@ namespace ServiceStudio.Model
                     {
                         dataKindAttr = new ReferenceEntityAttribute(eEntity, "Data_Kind", FixedKeys.Entity_Data_Kind);
                         dataKindAttr.SetLength("20");
-                        dataKindAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        dataKindAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         dataKindAttr.Label = "Data Kind";
                         dataKindAttr.IsMandatory = true;
                         // The default is a text literal with its quotes included, because it is
@@ -131,7 +129,7 @@ namespace ServiceStudio.Model
                     {
                         multilinguaAttr = new ReferenceEntityAttribute(eEntity, "Multilingual", FixedKeys.Entity_Multilingual);
                         // No length is set here, because the field is a Boolean and not text.
-                        multilinguaAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Boolean, eSpace);
+                        multilinguaAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Boolean, eSpace);
                         multilinguaAttr.Label = "Multilingual";
                         multilinguaAttr.IsMandatory = true;
                         multilinguaAttr.Description = "Determines if this entity should use a translation table";
@@ -141,7 +139,7 @@ namespace ServiceStudio.Model
                     {
                         loggicalDatabaseAttr = new ReferenceEntityAttribute(eEntity, "LogicalDatabase", FixedKeys.Entity_LogicalDatabase);
                         loggicalDatabaseAttr.SetLength("50");
-                        loggicalDatabaseAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        loggicalDatabaseAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         loggicalDatabaseAttr.Label = "Logical Database";
                     }
                     var multilingualTableNameAttr = eEntity.Attributes.SingleOrDefault(a => a.OriginalKey == FixedKeys.Entity_Multilingual_Table_Name);
@@ -149,7 +147,7 @@ namespace ServiceStudio.Model
                     {
                         multilingualTableNameAttr = new ReferenceEntityAttribute(eEntity, "Multilingual_Table_Name", FixedKeys.Entity_Multilingual_Table_Name);
                         multilingualTableNameAttr.SetLength("50");
-                        multilingualTableNameAttr.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        multilingualTableNameAttr.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         multilingualTableNameAttr.Label = "Multilingual Table Name";
                     }
 
@@ -214,7 +212,7 @@ namespace ServiceStudio.Model
                     {
                         var attribute = new ReferenceEntityAttribute(eEntity, "Locked_Date", FixedKeys.Locked_Date);
                         attribute.IsMandatory = false;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.DateTime, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.DateTime, eSpace);
                         attribute.Label = "Locked Date";
                     }
                 }
@@ -238,7 +236,7 @@ namespace ServiceStudio.Model
                         // The field is typed as a runtime id that points at the RuntimeKind static
                         // entity created elsewhere in this region. Restrict stops a referenced
                         // kind from being deleted while rows still use it.
-                        attribute.Type = ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.RuntimeId, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.RuntimeId, eSpace);
                         attribute.Label = "Espace Kind";
                     }
                 }
@@ -259,7 +257,7 @@ namespace ServiceStudio.Model
                         var attribute = new ReferenceEntityAttribute(eEntity, "ApplicationKind", FixedKeys.ApplicationKind);
                         attribute.IsMandatory = false;
                         attribute.DeleteRule = DeleteRule.Restrict;
-                        attribute.Type = ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.RuntimeId, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.RuntimeId, eSpace);
                         attribute.Label = "Application Kind";
                     }
                 }
@@ -293,7 +291,7 @@ namespace ServiceStudio.Model
                         var attribute = new ReferenceEntityAttribute(eEntity, "TemplateKey", FixedKeys.TemplateKey);
                         attribute.IsMandatory = false;
                         attribute.DeleteRule = DeleteRule.Restrict;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         attribute.Label = "Template Key";
                     }
 
@@ -302,7 +300,7 @@ namespace ServiceStudio.Model
                         var attribute = new ReferenceEntityAttribute(eEntity, "PrimaryColor", FixedKeys.PrimaryColor);
                         attribute.IsMandatory = false;
                         attribute.DeleteRule = DeleteRule.Restrict;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         attribute.Label = "Primary Color";
                     }
                 }
@@ -348,7 +346,7 @@ namespace ServiceStudio.Model
                     {
                         var attribute = new ReferenceEntityAttribute(eEntity, "Expose_Process_Events", FixedKeys.Entity_Expose_Process_Events);
                         attribute.IsMandatory = false;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.Boolean, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Boolean, eSpace);
                         attribute.Label = "Expose Process Events";
                     }
 
@@ -356,7 +354,7 @@ namespace ServiceStudio.Model
                     {
                         var attribute = new ReferenceEntityAttribute(eEntity, "Event_Table_Name", FixedKeys.Entity_Event_Table_Name);
                         attribute.IsMandatory = false;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         attribute.Label = "Event Table Name";
                         // 2000 is the text length these name fields get in this upgrade.
                         attribute.SetLength("2000"); //we must increase the table name length for some cases in already existing entities
@@ -379,7 +377,7 @@ namespace ServiceStudio.Model
                     {
                         var attribute = new ReferenceEntityAttribute(eEntity, "Base_View_Name", FixedKeys.Entity_Base_View_Name);
                         attribute.IsMandatory = false;
-                        attribute.Type = ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
+                        attribute.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
                         attribute.Label = "Base View Name";
                         attribute.SetLength("2000"); //we must increase the table name length for some cases in already existing entities
 

@@ -31,7 +31,6 @@ using Newtonsoft.Json;
 using System.Reactive.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using static ServiceStudio.Framework.Net.UrlUtils;
 
 
 #pragma warning disable 660,661

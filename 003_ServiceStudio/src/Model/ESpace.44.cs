@@ -33,6 +33,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
+using BuiltinFunctions = ServiceStudio.Scope.BuiltinFunctions;
 
 namespace ServiceStudio.Model
 {

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using Flows = ServiceStudio.Model.Flows;
-using NRFlows = ServiceStudio.Model.NewRuntimeFlows;
+
 using Variables = ServiceStudio.Model.Variables;
 using C5;
 using BridaNia.Model;
@@ -12,7 +12,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.UserSettings;
-using Telemetry;
 using ServiceStudio.Expressions;
 using Newtonsoft.Json;
 using static ServiceStudio.Model.Theme;

@@ -13,7 +13,6 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Applications;
-using BridaNia.Model.V1.Internal;
 
 using BridaNia.ObjectKeys;
 
@@ -57,6 +56,7 @@ using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Xml;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 using DisplayNames = BridaNia.Model.Implementation.Enumerations.DisplayNames;
 
@@ -71,19 +71,18 @@ using ESpaceGetAttributeHandlerSelectorCallback = ServiceStudio.PluginAPI.Global
 using ESpaceGetAttributeHandlerSelectorCallbackDelegate = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallbackDelegate<
     ServiceStudio.PluginAPI.GlobalData.GetAttributeHandlerSelectorData>;
 using ServiceStudio.Model.NewRuntime;
-using static ServiceStudio.ProcessWatcher.ProcessesWatching;
-using AbstractAggregateColumn = BridaNia.Model.AbstractAggregateColumn;
-using AbstractOrderByColumn = BridaNia.Model.AbstractOrderByColumn;
-using Process = BridaNia.Model.Implementation.Process;
+
 using Screen = ServiceStudio.Model.Nodes.Screen;
 using ServiceStudio.Framework.Model.CommonVersionServices;
 using ServiceStudio.Framework.Model;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 #endregion
 
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICompoundDataTypeProvider, IObjectWithWritableName, IObjectWithDestinationProperty, IObjectWithEntities, IObjectWithClientEntities, ITopLevelReferenceableElementParent, IObjectWithScriptDependencies, IObjectWithPropertiesReferedByName, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithJsModule, IObjectWithClientVariables, IObjectWithServerSideController, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon
     {
+        private Version version;
         private bool _nrThemesIsLoaded;
         public void AddContextualTutorials(ScriptFlows.ContextualTutorial child)
         {
@@ -318,7 +317,7 @@ namespace ServiceStudio.Model
             ESpaceInstances.AddEspace((ESpace)obj, isUnregisteredESpace);
         }
 
-        private void LoadCollectionLazily(AbstractObject parent, int collectionIndex)
+        private void LoadCollectionLazily(AbstractObject parent, CollectionIndex collectionIndex)
         {
             // Lazy loading runs without change tracking, so filling a collection on demand does
             // not count as a user edit.

@@ -27,6 +27,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -80,7 +81,7 @@ namespace ServiceStudio.Model
                             // collection.
                             if (!usingCache && !isForTestQuery)
                             {
-                                parent.AcknowledgeSaveCache(collection.Index, ignoreChangesMade: true);
+                                parent.AcknowledgeSaveCache(collection.Index, true);
                             }
                         }
 

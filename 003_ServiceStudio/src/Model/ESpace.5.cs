@@ -26,9 +26,9 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using Oml = BridaNia.Model.Implementation.Oml.Oml;
-using Autopsy = BridaNia.Model.Autopsies.Autopsy;
-using PropertyTopicManager = BridaNia.Model.Persistency.PropertyTopicManager;
-using PropertyTopic = BridaNia.Model.Persistency.PropertyTopic;
+
+
+
 using CopyPaste = ServiceStudio.CopyPaste;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.Expressions;
@@ -39,6 +39,16 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IModule, IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider, ITopLevelReferenceableElementParent, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies, IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
+        private readonly HashSet<ParsedExpression> expressionsPendingRebind = new HashSet<ParsedExpression>();
+        private readonly HashSet<AbstractObject> objectsWithOutdatedCacheProperties = new HashSet<AbstractObject>();
+        private readonly Dictionary<ObjectKey, VerifyCache> verifyCaches = new Dictionary<ObjectKey, VerifyCache>();
+        private readonly Dictionary<ObjectKey, VerifyCache> invalidVerifyCaches = new Dictionary<ObjectKey, VerifyCache>();
+        private AbstractType[] basicTypeForUnderlyingType;
+        private readonly object saveCacheInvalidationDeferralLock = new object();
+        private int saveCacheInvalidationDeferralDepth;
+        private HashSet<(AbstractObject, BridaNia.Model.Implementation.CollectionIndex)> deferredSaveCacheInvalidations;
+        private UnusedDependenciesManager unusedDependenciesManager;
+        private bool closed;
 
         /// <summary>
         /// Leaves one save cache-invalidation deferral scope.

@@ -67,6 +67,8 @@ namespace ServiceStudio.Model {
             } while (!done && currIteration < maxIterations);
         }
 
+        public bool PauseRebinds { get; private set; }
+
         /// <summary>
         /// Runs the action with rebinds disabled, guaranteeing the rebind halting is never left enabled
         /// </summary>

@@ -16,9 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
-using static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorsHolder;
-using static ServiceStudio.Model.PropertyMetadatas.PropertyMetadatasHolder;
-using static ServiceStudio.Model.Patterns.PatternConstants;
 using ServiceStudio.PluginAPI.Commands;
 using UserInterfaceResources = ServiceStudio.Properties.Resources;
 

@@ -42,6 +42,8 @@ namespace ServiceStudio.Model
 
             private partial class RebindData : IXmlSerializable
             {
+                internal List<CompoundKey> referers;
+                internal string referenceName;
                 public RebindData(OmlLoader loader, IDictionary<string, List<CompoundKey>> objectsByReferenceName)
                 {
                     this.referenceName = loader.GetString(FrameworkConstants.Properties.ReferenceName);
@@ -100,6 +102,10 @@ namespace ServiceStudio.Model
         {
             private partial class AddRefererOperation : Operation
             {
+                private readonly ReferersManager<RefererType, ReferredType> referersManager;
+                private Type type;
+                private CompoundKey refererCompoundKey;
+                private CompoundKeyPart referedObj;
                 private AddRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type, CompoundKeyPart referedObj,
                     CompoundKey refererCompoundKey)
                 {
@@ -130,6 +136,10 @@ namespace ServiceStudio.Model
 
             private partial class RemoveRefererOperation : Operation
             {
+                private readonly ReferersManager<RefererType, ReferredType> referersManager;
+                private Type type;
+                private CompoundKey refererCompoundKey;
+                private CompoundKeyPart referedObj;
                 private RemoveRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type,
                     CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
                 {

@@ -31,6 +31,8 @@ namespace ServiceStudio.Model {
 
         private sealed partial class SignatureManager {
             private sealed partial class AddSignatureOperation : Operation {
+                private readonly CompoundKey referenceableElementCompoundKey;
+                internal ESpace eSpace;
 
                 public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElement) {
                     // The factory builds the operation only when the undo machinery calls it,
@@ -53,6 +55,8 @@ namespace ServiceStudio.Model {
             }
 
             private sealed partial class InvalidateSignatureOperation : InvalidateCacheOperation {
+                private readonly CompoundKey topLevelReferenceableElementCompoundKey;
+                internal ESpace eSpace;
                 private InvalidateSignatureOperation(ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement) : base(eSpace.OwnerESpace.InstanceId, eSpace.Key, CacheType.Signature) {
                     this.eSpace = eSpace;
                     // Holds the compound key, not the element, so ChangeValue resolves the current
@@ -74,6 +78,7 @@ namespace ServiceStudio.Model {
             }
 
             public partial class InvalidSignaturesCollection : ISignaturesCollection<ObjectKey> {
+                private Dictionary<ObjectKey, SignatureWrapper> invalidSignaturesCache;
                 public InvalidSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) {
                     invalidSignaturesCache = signaturesCache;
                 }
@@ -97,6 +102,7 @@ namespace ServiceStudio.Model {
             }
 
             public partial class NotNeededSignaturesCollection : ISignaturesCollection<ObjectKey> {
+                private Dictionary<ObjectKey, SignatureWrapper> notNeededSignaturesCache;
                 public NotNeededSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) {
                     notNeededSignaturesCache = signaturesCache;
                 }
@@ -119,6 +125,8 @@ namespace ServiceStudio.Model {
             }
 
             private sealed partial class RemoveSignatureOperation : Operation {
+                private readonly CompoundKey referenceableElementCompoundKey;
+                internal ESpace eSpace;
 
                 public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElementCompoundKey) {
                     CreateAndAdd(eSpace.InstanceId, () => new RemoveSignatureOperation(eSpace, referenceableElementCompoundKey));
@@ -139,9 +147,13 @@ namespace ServiceStudio.Model {
             }
 
             private partial class SignatureElements {
+                public XElement FullSignature { get; set; }
+                public XElement CompatibilitySignature { get; set; }
             }
 
             private sealed partial class SignatureSerializer : BaseXmlSerializer {
+                private readonly ObjectKey referenceElementOwnerKey;
+                private SignatureElements currentElement;
                 /// <summary>
                 /// All serialization happens in this constructor. Once it returns, the signature
                 /// elements and dependency sets are complete.

@@ -25,7 +25,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Framework;
 using ServiceStudio.Model.NewRuntime;
 using NRNodes = ServiceStudio.Model.NRNodes;
-using NREvents = ServiceStudio.Model.NewRuntime.Events;
+
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

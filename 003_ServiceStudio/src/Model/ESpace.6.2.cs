@@ -149,6 +149,7 @@ namespace ServiceStudio.Model
         #region Soft Unit Manager
         private sealed partial class SoftwareUnitsManager
         {
+            internal bool isValid;
 
             private ESpace OwnerEspace { get; set; }
 
@@ -241,6 +242,7 @@ namespace ServiceStudio.Model
 
         public partial class ToolbarCache<DesiredType> where DesiredType : class, IObject
         {
+            private ESpace ownerESpace;
 
             public void RebuildObjectsForToolbar()
             {

@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
         IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies,
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
+        private Dictionary<string, HashSet<string>> clashedNames;
         private ISSCollection<AbstractObject> _systemObjects;
 
         #region Properties

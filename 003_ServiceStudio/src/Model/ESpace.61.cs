@@ -1,7 +1,7 @@
 #region
 
-using BasicTypes;
-using Nodes;
+using static ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;

@@ -24,7 +24,6 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using static BridaNia.Model.V2.Utilities.OutlineSummary.OutlineSummaryConstants;
 
 namespace ServiceStudio.Model;
 

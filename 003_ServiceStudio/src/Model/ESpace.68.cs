@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
                     // The valid entries are copied into a new dictionary of key to Info on every
                     // call, so the enumerator walks a snapshot. Changing the signatures map while
                     // enumerating does not disturb it, but every enumeration costs a full copy.
-                    return signatures.Where(entry => entry.Value.State == SignatureState.Valid)
+                    return signaturesCache.Where(entry => entry.Value.State == SignatureState.Valid)
                                 .ToDictionary(kvp => kvp.Key, kvp => kvp.Value.Info).GetEnumerator();
                 }
 
@@ -75,7 +75,7 @@ namespace ServiceStudio.Model
                         // Unlike the enumerator, this is a lazy query over the live map. It
                         // reflects the state at the time it is iterated, and changing the map
                         // during iteration is not allowed.
-                        return signatures.Where(entry => entry.Value.State == SignatureState.Valid)
+                        return signaturesCache.Where(entry => entry.Value.State == SignatureState.Valid)
                                     .Select(entry => entry.Key);
                     }
                 }
@@ -90,7 +90,7 @@ namespace ServiceStudio.Model
                         // This yields the compound key stored in each entry's value, whereas Keys
                         // yields the map key, so the two sequences can be used for different
                         // lookups over the same Invalid entries.
-                        return signatures.Where(entry => entry.Value.State == SignatureState.Invalid)
+                        return signaturesCache.Where(entry => entry.Value.State == SignatureState.Invalid)
                                     .Select(entry => entry.Value.CompoundKey);
                     }
                 }
@@ -99,7 +99,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return signatures.Where(entry => entry.Value.State == SignatureState.Invalid)
+                        return signaturesCache.Where(entry => entry.Value.State == SignatureState.Invalid)
                                     .Select(entry => entry.Key);
                     }
                 }
@@ -113,7 +113,7 @@ namespace ServiceStudio.Model
                     {
                         // Same filter as Keys below but projects the stored compound key. Both are
                         // lazy and read the map only when iterated.
-                        return signatures.Where(entry => entry.Value.State == SignatureState.NotNeeded)
+                        return signaturesCache.Where(entry => entry.Value.State == SignatureState.NotNeeded)
                                     .Select(entry => entry.Value.CompoundKey);
                     }
                 }
@@ -122,7 +122,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return signatures.Where(entry => entry.Value.State == SignatureState.NotNeeded)
+                        return signaturesCache.Where(entry => entry.Value.State == SignatureState.NotNeeded)
                                     .Select(entry => entry.Key);
                     }
                 }
@@ -178,6 +178,9 @@ namespace ServiceStudio.Model
         {
             private partial class AddLicensedFeatureOperation : Operation
             {
+                internal AbstractObject obj;
+                internal LicensedFeaturesManager licensedFeaturesManager;
+                internal BridaNia.Model.Implementation.Oml.LicensedFeatureClass licensedFeature;
                 /// <summary>
                 /// The inverse captures the same feature and object, so add and remove toggle the
                 /// same pairing back and forth.
@@ -187,6 +190,9 @@ namespace ServiceStudio.Model
 
             private partial class RemoveLicensedFeatureOperation : Operation
             {
+                internal AbstractObject obj;
+                internal LicensedFeaturesManager licensedFeaturesManager;
+                internal BridaNia.Model.Implementation.Oml.LicensedFeatureClass licensedFeature;
                 public override Operation GetInverse() => new AddLicensedFeatureOperation(licensedFeaturesManager, licensedFeature, obj);
             }
         }

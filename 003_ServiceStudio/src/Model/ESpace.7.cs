@@ -35,6 +35,17 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class ESpace : AbstractObject, IModule, IDisposable
 	{
+		private long referenceableCssObjectsDictionaryGeneration;
+		// Built on demand by GetCssObjectsDictionary / GetReferenceableCssObjectsDictionary; null when invalidated.
+		private Dictionary<string, ByteArrayValueHolder> cssObjectsDictionaryCache;
+		private Dictionary<string, IObjectReferredInLightweightExpressions> referenceableCssObjectsDictionaryCache;
+		// Set while CreateSystemStructures runs; validation and verify caching are skipped meanwhile.
+		internal bool IsCreatingSystemStructures { get; private set; }
+		// The state of a merge in progress, kept so the merge can be restored (MatchTree); null when none.
+		internal ServiceStudio.Framework.Merge.MergeIntermediateStatus CurrentMergeStatus { get; set; }
+		private InsideScriptActionFlowsScopeCache topLevelScopeEntriesForAbstractScriptActionFlowsCache;
+		internal bool inNameClashAllObjects;
+		private ImportTargetRestrictedToReferences importTargetRestrictedToReferences;
 		private Icon icon; // cached effective icon (see GetEffectiveIcon)
 
 		public void NameClashAllObjects(bool forFirstTimeInUpgrader)
@@ -104,13 +115,13 @@ namespace ServiceStudio.Model
 			// Input parameters and reference parameters are synchronized in separate passes
 			// because a consumer may implement both interfaces, and each pass uses its own
 			// parameter type.
-			GetAllChildrenOfType<IInputParametersConsumer>().Apply(parametersConsumer => ArgumentUtils.SynchronizeArguments<IInputParameter>(parametersConsumer));
-			GetAllChildrenOfType<IReferenceParametersConsumer>().Apply(parametersConsumer => ArgumentUtils.SynchronizeArguments<IReferenceParameter>(parametersConsumer));
+			this.GetAllChildrenOfType<IInputParametersConsumer>().Apply(parametersConsumer => ArgumentUtils.SynchronizeArguments<IInputParameter>(parametersConsumer));
+			this.GetAllChildrenOfType<IReferenceParametersConsumer>().Apply(parametersConsumer => ArgumentUtils.SynchronizeArguments<IReferenceParameter>(parametersConsumer));
 		}
 
 		public void SynchronizeAllPlaceholderArguments()
 		{
-			GetAllChildrenOfType<IWebBlockInstanceWidget>().Apply(webBlockInstance => webBlockInstance.SynchronizeArguments());
+			this.GetAllChildrenOfType<IWebBlockInstanceWidget>().Apply(webBlockInstance => webBlockInstance.SynchronizeArguments());
 		}
 
 		#region Aggregator Scope Entries Children Generation Cache
@@ -478,7 +489,7 @@ namespace ServiceStudio.Model
 				// Keys are URLs compared case-insensitively. When two objects share a URL, the
 				// last one written wins, and resources are written after images.
 				this.cssObjectsDictionaryCache = new Dictionary<string, ByteArrayValueHolder>(StringComparer.OrdinalIgnoreCase);
-				foreach (var image in GetAllChildrenOfType<AbstractImage>())
+				foreach (var image in this.GetAllChildrenOfType<AbstractImage>())
 				{
 					foreach (string url in image.GetValidUrls())
 					{
@@ -490,7 +501,7 @@ namespace ServiceStudio.Model
 				// applies. Images are always included.
 				if (IsCssObjectCacheAvailable)
 				{
-					foreach (var resource in GetAllChildrenOfType<AbstractResource>())
+					foreach (var resource in this.GetAllChildrenOfType<AbstractResource>())
 					{
 						foreach (string url in resource.GetValidUrls())
 						{
@@ -508,14 +519,14 @@ namespace ServiceStudio.Model
 			if (this.referenceableCssObjectsDictionaryCache == null)
 			{
 				this.referenceableCssObjectsDictionaryCache = new Dictionary<string, IObjectReferredInLightweightExpressions>(StringComparer.OrdinalIgnoreCase);
-				foreach (var image in GetAllChildrenOfType<AbstractImage>())
+				foreach (var image in this.GetAllChildrenOfType<AbstractImage>())
 				{
 					this.referenceableCssObjectsDictionaryCache[image.GetReferenceableUrl()] = image;
 				}
 
 				if (IsCssObjectCacheAvailable)
 				{
-					foreach (var resource in GetAllChildrenOfType<AbstractResource>())
+					foreach (var resource in this.GetAllChildrenOfType<AbstractResource>())
 					{
 						this.referenceableCssObjectsDictionaryCache[resource.GetReferenceableUrl()] = resource;
 					}

@@ -164,7 +164,7 @@ namespace ServiceStudio.Model
                 }
                 // Cleanup runs without raising a changed event, and the modified flag is reset
                 // after verification, so a brand-new module starts as unmodified.
-                EndCommandCleanup(sendChangedEvent: false);
+                EndCommandCleanup(false);
                 this.Verify();
                 WasModifiedSinceLastSave = false;
             }
@@ -189,7 +189,7 @@ namespace ServiceStudio.Model
             {
                 // Loads only the minimal structure, with the modified flag forced to false and no
                 // skipping of upgrades.
-                return ESpace.Load(stream, initialLastSavePath, loadOnlyMinimalStructure: true, true, false, null, productKey, false, informationForUpgrader, isAvailable, false, isIsolated);
+                return ESpace.Load(stream, initialLastSavePath, true, true, false, null, productKey, false, informationForUpgrader, isAvailable, false, isIsolated);
             }
         }
     }

@@ -13,7 +13,6 @@ using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Plugins;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -26,7 +25,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
-using Visibility = BridaNia.Model.Visibility;
 using CollectionIndexExtensions = BridaNia.Model.Implementation.CollectionIndexExtensions;
 using BridaNia.Model.Implementation;
 
@@ -215,6 +213,10 @@ namespace ServiceStudio.Model
 
             private partial class ReferenceElementInfo
             {
+                private readonly int depth;
+                public ITopLevelReferenceableElement ReferenceableElement { get; private set; }
+                public CompoundKey CompoundKey { get; private set; }
+                public ITopLevelReferenceElement ReferenceElement { get; set; }
                 /// <summary>
                 /// Depth counts the ancestors above the element. For example, an element whose
                 /// parent is the root has a depth of 1, and a root with no parent has a depth of 0.

@@ -41,6 +41,7 @@ using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.ServerCommunications;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using BridaNia.Communication.Identity;
+using IWebFlow = ServiceStudio.Model.Interfaces.IWebFlow;
 
 namespace ServiceStudio.Model
 {
@@ -49,6 +50,8 @@ namespace ServiceStudio.Model
 	/// </summary>
 	public sealed partial class ESpace: AbstractObject, IModule, IEspace, IObjectWithEntities
     {
+        private readonly List<Action> delayedActions = new List<Action>();
+        private readonly Dictionary<string, object> commandState = new Dictionary<string, object>();
         static string? existingPluginHashesCache = null;
         internal static bool HasAnyElementWithInvalidCacheProperties = false;
 

@@ -66,6 +66,10 @@ namespace ServiceStudio.Model {
 
         private sealed partial class SignatureManager {
             private sealed partial class SignatureSerializer : BaseXmlSerializer {
+                internal bool isForRegeneratingReferenceElementsSignature;
+                private HashSet<GlobalObjectKey> externalDependencies;
+                private SignatureAttributeSerializer<IPropertyMetadata> attributeSerializer;
+                private HashSet<IAnonymousType> anonTypes;
 
                 #region Override
 

@@ -30,6 +30,7 @@ namespace ServiceStudio.Model
     [DebuggerDisplay("\\{ESpace - {DisplayName,nq}\\}")]
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICompoundDataTypeProvider
     {
+        private bool needsDeterministicKeys;
         private void AddInformativeMessagesLDAPAuthProviderClone()
         {
             // Single throws when the screen or action is missing or appears more than once. The

@@ -20,8 +20,6 @@ using TestFlows = global::ServiceStudio.Model.TestFlows;
 using ScriptFlows = global::ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
-using ObjectGuid = BridaNia.Model.Implementation.ObjectGuid;
-using AccessType = BridaNia.Model.Applications.AccessType;
 using Environment = System.Environment;
 
 namespace ServiceStudio.Model

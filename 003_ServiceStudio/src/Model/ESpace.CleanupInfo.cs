@@ -13,6 +13,11 @@ namespace ServiceStudio.Model
         /// </summary>
         partial class CleanupInfo
         {
+            public string ObjectsWithOutdatedCacheProperties { get; }
+            public string ExpressionsPendingRebind { get; }
+            public string ObjectsBlockingRebind { get; }
+            public bool PauseRebinds { get; }
+            public bool NeedsGlobalNameClashing { get; }
         }
         #endregion
     }

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Keeps the manager, feature and element so Undo and Redo act on the same pair.
                 /// </summary>
-                private AddLicensedFeatureOperation(
+                internal AddLicensedFeatureOperation(
                     LicensedFeaturesManager licensedFeaturesManager,
                     BridaNia.Model.Implementation.Oml.LicensedFeatureClass licensedFeature,
                     AbstractObject obj)
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Same fields as the add operation; only the direction of Undo and Redo differs.
                 /// </summary>
-                private RemoveLicensedFeatureOperation(
+                internal RemoveLicensedFeatureOperation(
                     LicensedFeaturesManager licensedFeaturesManager,
                     BridaNia.Model.Implementation.Oml.LicensedFeatureClass licensedFeature,
                     AbstractObject obj)

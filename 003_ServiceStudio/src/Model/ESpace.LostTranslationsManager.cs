@@ -7,6 +7,7 @@ using ServiceStudio.Serialization;
 using BridaNia.MetaModel.Enumerations;
 using System.Globalization;
 using BridaNia.MetaModel;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -24,6 +25,9 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class RegisterOperation : Operation
             {
+                private ValueHolder<string> translationKey;
+                private ValueHolder<TranslatedResource> translatedResource;
+                internal LostTranslationsManager lostTranslationsManager;
                 /// <summary>
                 /// Only the key is kept while the translation is registered; the resource itself
                 /// stays in the dictionary.
@@ -94,6 +98,8 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class UnregisterOperation : Operation
             {
+                private ValueHolder<TranslatedResource> translatedResource;
+                internal LostTranslationsManager lostTranslationsManager;
                 /// <summary>
                 /// The resource is captured before it is removed, because after removal the
                 /// dictionary no longer has it.
@@ -159,6 +165,12 @@ namespace ServiceStudio.Model
 
             private partial class TranslatedResource : IXmlSerializable
             {
+                public string TranslationKey { get; private set; }
+                public string ResourceLocalName { get; private set; }
+                public TranslationBehavior TranslationBehavior { get; private set; }
+                public string DefaultLangValue { get; private set; }
+                public List<Translation> Translations { get; private set; }
+
                 /// <summary>
                 /// Loading constructor: reads the key first and adds itself to the dictionary at
                 /// once, so a duplicate key in the XML throws here. The other fields are filled
@@ -238,6 +250,9 @@ namespace ServiceStudio.Model
 
             private partial class Translation : IXmlSerializable
             {
+                public CultureInfo Culture { get; private set; }
+                public string Value { get; private set; }
+
                 /// <summary>
                 /// Loading constructor: it adds itself to the list, and its culture and value are
                 /// set later by LoadPropertyAttributes.

@@ -19,6 +19,8 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using static ServiceStudio.Model.Entity;
 using ServiceStudio.Common.FeatureManagement;
+using IClientAction = ServiceStudio.Model.Interfaces.IClientAction;
+using IProcess = ServiceStudio.Model.Interfaces.IProcess;
 
 namespace ServiceStudio.Model
 {
@@ -53,8 +55,8 @@ namespace ServiceStudio.Model
 
         CreatedByTool IESpace.CreatedByTool
         {
-            get { return CreatedByTool; }
-            set { CreatedByTool = value; }
+            get { return (BridaNia.Model.Enumerations.CreatedByTool)CreatedByTool; }
+            set { CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)value; }
         }
 
         global::BridaNia.MetaModel.Enumerations.DBMSType IESpace.DBMS
@@ -65,8 +67,8 @@ namespace ServiceStudio.Model
 
         SMSDeliveryReport IESpace.DefaultDeliveryReport
         {
-            get { return DefaultDeliveryReport; }
-            set { DefaultDeliveryReport = value; }
+            get { return (BridaNia.Model.Enumerations.SMSDeliveryReport)DefaultDeliveryReport; }
+            set { DefaultDeliveryReport = (BridaNia.Model.Implementation.Enumerations.SMSDeliveryReport)value; }
         }
 
         BridaNia.Model.UI.Mobile.IMobileThemeSignature IESpace.DefaultMobileTheme
@@ -87,20 +89,20 @@ namespace ServiceStudio.Model
 
         SMSEncoding IESpace.DefaultSMSEncoding
         {
-            get { return DefaultSMSEncoding; }
-            set { DefaultSMSEncoding = value; }
+            get { return (BridaNia.Model.Enumerations.SMSEncoding)DefaultSMSEncoding; }
+            set { DefaultSMSEncoding = (BridaNia.Model.Implementation.Enumerations.SMSEncoding)value; }
         }
 
         SMSSlot IESpace.DefaultSMSSlot
         {
-            get { return DefaultSMSSlot; }
-            set { DefaultSMSSlot = value; }
+            get { return (BridaNia.Model.Enumerations.SMSSlot)DefaultSMSSlot; }
+            set { DefaultSMSSlot = (BridaNia.Model.Implementation.Enumerations.SMSSlot)value; }
         }
 
         TransitionType IESpace.DefaultTransition
         {
-            get { return DefaultTransition; }
-            set { DefaultTransition = value; }
+            get { return (BridaNia.Model.Enumerations.TransitionType)DefaultTransition; }
+            set { DefaultTransition = (BridaNia.Model.Implementation.Enumerations.TransitionType)value; }
         }
 
         BridaNia.Model.UI.Web.IWebThemeSignature IESpace.DefaultWebTheme
@@ -274,8 +276,8 @@ namespace ServiceStudio.Model
 
         WebScreenRenderingMode IESpace.WebScreenRenderingMode
         {
-            get { return WebScreenRenderingMode; }
-            set { WebScreenRenderingMode = value; }
+            get { return (BridaNia.Model.Enumerations.WebScreenRenderingMode)WebScreenRenderingMode; }
+            set { WebScreenRenderingMode = (BridaNia.Model.Implementation.Enumerations.WebScreenRenderingMode)value; }
         }
 
         string IESpace.WebServicesNamespace
@@ -480,7 +482,7 @@ namespace ServiceStudio.Model
                 parent: this,
                 key: null,
                 name: name,
-                constructorParameters: new object[] { managedBy });
+                new object[] { managedBy });
         }
 
         BridaNia.Model.UI.Mobile.IMobileFlow IESpace.CreateMobileFlow(string name, IKey key)

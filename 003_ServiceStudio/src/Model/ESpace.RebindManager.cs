@@ -20,11 +20,14 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class AddListenerOperation : Operation
             {
+                internal string referenceName;
+                internal RebindManager rebindManager;
+                internal BridaNia.MetaModel.CompoundKeys.CompoundKey objKey;
                 /// <summary>
                 /// Stores the key and reference name rather than the object itself, so the
                 /// operation can be replayed by key.
                 /// </summary>
-                private AddListenerOperation(
+                internal AddListenerOperation(
                     RebindManager rebindManager,
                     BridaNia.MetaModel.CompoundKeys.CompoundKey objKey,
                     string referenceName)
@@ -98,10 +101,13 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class RemoveListenerOperation : Operation
             {
+                internal string referenceName;
+                internal RebindManager rebindManager;
+                internal BridaNia.MetaModel.CompoundKeys.CompoundKey objKey;
                 /// <summary>
                 /// Mirror of AddListenerOperation, with Undo and Redo swapped.
                 /// </summary>
-                private RemoveListenerOperation(
+                internal RemoveListenerOperation(
                     RebindManager rebindManager,
                     BridaNia.MetaModel.CompoundKeys.CompoundKey objKey,
                     string referenceName)
@@ -174,6 +180,9 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class RemoveListenersOperation : Operation
             {
+                internal string referenceName;
+                internal RebindManager rebindManager;
+                internal List<BridaNia.MetaModel.CompoundKeys.CompoundKey> objsKeys;
                 /// <summary>
                 /// The list is stored as given and not copied, so changes the caller makes to it
                 /// later change what Undo restores.

@@ -24,6 +24,9 @@ namespace ServiceStudio.Model
 		// on an OML document
 		private sealed partial class Saver : BaseXmlSerializer
 		{
+			private AbstractObject currentObj;
+			private bool missingFragmentGuardEnabled;
+			private Oml.Writer currentWriter;
 			private static readonly Dictionary<int, Pair<object, int>> LockedWriters = new Dictionary<int, Pair<object, int>>();
 
 			private static bool InnerSaveToStream(ESpace eSpace, Saver saver, Stream stream, Oml.FileFilter fileFilter, IQueryInstanceProvider? query, bool skipUpdateSignatures)

@@ -31,6 +31,8 @@ namespace ServiceStudio.Model
     {
         private sealed partial class SignatureManager
         {
+            private readonly Dictionary<ObjectKey, SignatureWrapper> signaturesCache = new Dictionary<ObjectKey, SignatureWrapper>();
+            internal ESpace eSpace;
             #region Constants
 
             public static TraceSwitch traceSwitch = new TraceSwitch("Signature Manager", "Information about the status of signature recalculation.", Switch.Category.Signature, SwitchLevel.Disabled);

@@ -15,6 +15,7 @@ using BridaNia.Model.Implementation.Enumerations;
 
 using static ServiceStudio.Model.Assignment;
 using BridaNia.Model.Plugins;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 
 namespace ServiceStudio.Model {

@@ -25,19 +25,15 @@ using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.WeakReferences;
 
-using ESpaceExport = BridaNia.Model.MetaModelConstants.ESpace;
 using SegmentationUtil = BridaNia.MetaModel.Enumerations.SegmentationUtil;
-using UserProviderKindEnum = BridaNia.Model.Applications.UserProviderKindEnum;
 using Char = System.Char;
 
 using ServiceStudio.Framework.Expressions;
-using NRFlows = BridaNia.Model.Implementation.Logic.NewRuntime.Flows;
-using NRNodes = BridaNia.Model.Implementation.Logic.NewRuntime.Nodes;
-using WebWidgets = BridaNia.Model.Implementation.WebWidgets;
-using Nodes = BridaNia.Model.Implementation.Logic.Nodes;
-using Screens = BridaNia.Model.Implementation.Screens;
-using Csv = ServiceStudio.Model.DataParsers.CSV;
-using Variables = BridaNia.Model.Implementation.Variables;
+
+
+using WebWidgets = ServiceStudio.Model.WebWidgets;
+
+using Variables = ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model
 {

@@ -3,9 +3,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using StringExpression = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
-using SymbolArgList = System.Collections.Generic.List<BridaNia.Symbols.Symbol>;
-using SymbolMap = System.Collections.Generic.Dictionary<BridaNia.Symbols.Symbol, BridaNia.Symbols.Symbol>;
-using MobileChunkSet = System.Collections.Generic.HashSet<ServiceStudio.Modules.Cli.IMobileChunk>;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
@@ -20,9 +17,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using Cp = BridaNia.Model.Implementation.CoreProperty;
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
-using Model = BridaNia.Model.Implementation.Model;
 using FixedKeys = BridaNia.Model.Implementation.FixedKeys;
 using OS_DefaultDateTimeFormat = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
 
@@ -35,6 +30,9 @@ namespace ServiceStudio.Model
 		{
 			private static partial class SecureInfo
 			{
+				private static readonly ObjectKey actionKey;
+				private static readonly ObjectKey inputKey;
+				private static readonly ObjectKey outputKey;
 
 				/// <summary>
 				/// Upgrades one module in place; modules flagged as Service Center are left

@@ -6,7 +6,7 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 
 using OM = BridaNia.Model.Implementation;
 using OMCommon = BridaNia.RuntimeCommon;
-using Nodes;
+using static ServiceStudio.Model.Nodes;
 using System.Linq;
 
 namespace ServiceStudio.Model

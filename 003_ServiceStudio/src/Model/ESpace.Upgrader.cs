@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Properties;
     using ServiceStudio.Serialization;
     using C5;
-    using NRNodes = NewRuntime.Nodes;
+    using NRNodes = ServiceStudio.Model.NRNodes;
     using ObjectKeys = BridaNia.ObjectKeys;
     using BridaNia.Model.Implementation;
     using BridaNia.RuntimeCommon;

@@ -23,6 +23,7 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class ESpace : AbstractObject, IModule, IESpace, ICustomCommandTarget
 	{
+		private CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
 		#region BridaNia.Model.IESpace Members
 
 		BridaNia.Model.Enumerations.SegmentationKind IESpace.Kind => ESpaceType;
@@ -473,7 +474,7 @@ namespace ServiceStudio.Model
 			var extRef = References.FirstOrDefault(r => r.ReferenceKey == extKey);
 			if (extRef == null)
 			{
-				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = ReferenceKind.DataExtension, CreatedByTool = ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = JQueryVersion.LessThanOrEqualTo1_7_4 };
+				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = ReferenceKind.DataExtension, CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = JQueryVersion.LessThanOrEqualTo1_7_4 };
 			}
 
 			ReferenceAction result = extRef.ReferenceActions.FirstOrDefault(a => a.OriginalKey == actionKey);

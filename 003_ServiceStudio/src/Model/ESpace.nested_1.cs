@@ -19,6 +19,8 @@ namespace ServiceStudio.Model
         {
             private partial class AddCompilationUnitOperation : Operation
             {
+                private readonly ValueHolder<AbstractObject> compUnit;
+                internal ESpace.CompilationUnitsManager compilationUnitManager;
                 /// <summary>
                 /// Holds the unit through a value holder instead of a direct field, so Undo and
                 /// Redo work on whatever that holder resolves to when they run.
@@ -166,6 +168,8 @@ namespace ServiceStudio.Model
 
             private partial class RemoveCompilationUnitOperation : Operation
             {
+                private readonly ValueHolder<AbstractObject> compUnit;
+                internal ESpace.CompilationUnitsManager compilationUnitManager;
                 private RemoveCompilationUnitOperation(ESpace.CompilationUnitsManager compilationUnitManager, AbstractObject compUnit)
                 {
                     this.compilationUnitManager = compilationUnitManager;

@@ -21,6 +21,9 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class ESpaceInstances
     {
+        private static Action<ESpace> eSpaceUpload;
+        private static Action<ESpace> eSpaceLoad;
+        private static Action<ESpace> eSpaceUnload;
         /// <summary>
         /// The set of instances of ESpaces that are unregistered (virtual eSpaces)
         /// </summary>
@@ -316,7 +319,7 @@ namespace ServiceStudio.Model
                     },
                     aggregator.GetPresenterContext(),
                     // exceptions in the background thread refer to a eSpace that is no longer open
-                    shouldIgnoreException: e => runningInBackgroundThread && e is ESpace.LazyLoadException && !eSpace.IsLoaded);
+                    e => runningInBackgroundThread && e is ESpace.LazyLoadException && !eSpace.IsLoaded);
             }
             else
             {

@@ -311,7 +311,7 @@ namespace ServiceStudio.Model
                 // ALWAYS INVOKE THIS METHOD BEFORE GenerateSignature!!!
                 eSpace.Entities
                     .SelectMany(e => e.Attributes)
-                    .Where(a => a.IsReferenceToExternalEntity(includeRecordTypes: false))
+                    .Where(a => a.IsReferenceToExternalEntity(false))
                     .Apply(a =>
                     {
                         // If the referenced entity is local, then the delete rule is Restrict by default

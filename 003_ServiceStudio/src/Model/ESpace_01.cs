@@ -19,6 +19,12 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ESpace
     {
+        // Caches of ImportExtensions.NeedsSignature and TopLevelReferenceableDependenciesAreValid;
+        // cleared by InvalidateNeedsSignatureCaches.
+        internal readonly Dictionary<ITopLevelReferenceableElement, bool> topLevelReferenceableElementsWithValidTopLevelReferenceableElementsDependeciesCache = new Dictionary<ITopLevelReferenceableElement, bool>();
+        internal readonly Dictionary<IWebBlock, bool> webBlocksThatNeedSignatureCache = new Dictionary<IWebBlock, bool>();
+        internal readonly Dictionary<AbstractReferenceableEntity, bool> entitiesThatNeedSignatureCache = new Dictionary<AbstractReferenceableEntity, bool>();
+
         // Scoped flags of the module, each set for the span of one Do... call and then restored
         // (see DoWithoutTrackingChanges, DisableReadOnlyModeIn, DoIgnoringDuplicateScopeEntries,
         // SkipCreateVersionsIn).

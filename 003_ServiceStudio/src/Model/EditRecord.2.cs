@@ -50,7 +50,7 @@ namespace ServiceStudio.Model {
                 if (_sourceRecord != value) {
                     this.EnterWriteLock();
                     try {
-                        CreateChangeField(this, _sourceRecordGetter, _sourceRecordSetter, SourceRecordPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _sourceRecordGetter, _sourceRecordSetter, SourceRecordPropertyDescriptor.PropertyCSharpType);
                         _sourceRecord = value;
                         // Some values skip the property-update notification, but the field is
                         // still assigned and the change is still undoable.
@@ -72,7 +72,7 @@ namespace ServiceStudio.Model {
                         // anything is mutated, and they run only after the update notification.
                         IEnumerable<Action> typeActions = AbstractType.HandleTypeChange(this, _type, value);
                         AbstractRecord prevType = _type;
-                        CreateChangeField(this, _typeGetter, _typeSetter, TypePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _typeGetter, _typeSetter, TypePropertyDescriptor.PropertyCSharpType);
                         _type = value;
                         // The new type gains this referer before the old one loses it, so when the
                         // value is replaced, this widget stays registered on one of them at every
@@ -112,7 +112,7 @@ namespace ServiceStudio.Model {
                             // value is ever registered with the eSpace.
                             OwnerESpace.UnregisterNamedReference(this, _previousTypeValue);
                         }
-                        CreateChangeField(this, _previousTypeValueGetter, _previousTypeValueSetter, PreviousTypeValuePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _previousTypeValueGetter, _previousTypeValueSetter, PreviousTypeValuePropertyDescriptor.PropertyCSharpType);
                         _previousTypeValue = value;
                         if (_previousTypeValue != null) {
                             OwnerESpace.RegisterNamedReference(this, _previousTypeValue);
@@ -131,7 +131,7 @@ namespace ServiceStudio.Model {
                         // Referer bookkeeping follows the same order as SetType: add to the new
                         // entity first, then remove from the old one.
                         AbstractEntity prevMasterEntity = _masterEntity;
-                        CreateChangeField(this, _masterEntityGetter, _masterEntitySetter, MasterEntityPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _masterEntityGetter, _masterEntitySetter, MasterEntityPropertyDescriptor.PropertyCSharpType);
                         _masterEntity = value;
                         if (_masterEntity != null) { _masterEntity.AddReferer(this); }
                         if (prevMasterEntity != null) { prevMasterEntity.RemoveReferer(this); }
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model {
                 if (_style != value) {
                     this.EnterWriteLock();
                     try {
-                        CreateChangeField(this, _styleGetter, _styleSetter, StylePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _styleGetter, _styleSetter, StylePropertyDescriptor.PropertyCSharpType);
                         _style = value;
                         this.OnPropertyUpdate(StylePropertyMetadata);
                     }
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model {
                 if (_defaultCaptionStyle != value) {
                     this.EnterWriteLock();
                     try {
-                        CreateChangeField(this, _defaultCaptionStyleGetter, _defaultCaptionStyleSetter, DefaultCaptionStylePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _defaultCaptionStyleGetter, _defaultCaptionStyleSetter, DefaultCaptionStylePropertyDescriptor.PropertyCSharpType);
                         _defaultCaptionStyle = value;
                         this.OnPropertyUpdate(DefaultCaptionStylePropertyMetadata);
                     }
@@ -177,7 +177,7 @@ namespace ServiceStudio.Model {
                 if (_defaultValueStyle != value) {
                     this.EnterWriteLock();
                     try {
-                        CreateChangeField(this, _defaultValueStyleGetter, _defaultValueStyleSetter, DefaultValueStylePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _defaultValueStyleGetter, _defaultValueStyleSetter, DefaultValueStylePropertyDescriptor.PropertyCSharpType);
                         _defaultValueStyle = value;
                         this.OnPropertyUpdate(DefaultValueStylePropertyMetadata);
                     }

@@ -324,7 +324,7 @@ namespace ServiceStudio.Model
                             StylePropertyDescriptor,
                             DefaultCaptionStylePropertyDescriptor,
                             DefaultValueStylePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(111, "Rows")
+                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)111, "Rows")
                         };
                     }
                     return specificProperties;

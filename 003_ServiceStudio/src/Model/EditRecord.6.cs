@@ -17,20 +17,14 @@ using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model {
 using AttributeMetadata = global::BridaNia.Model.UI.AttributeMetadata;
-using AttributeAccessor = global::BridaNia.Model.AttributeAccessor;
 using CollectionAccessorBuilder = global::BridaNia.Model.CollectionAccessorBuilder;
-using ElementTagMetadata = global::BridaNia.Model.UI.ElementTagMetadata;
-using IElementVisitor = global::BridaNia.Model.UI.IElementVisitor;
-using RuntimeContext = global::BridaNia.Model.UI.RuntimeContext;
 using XmlPropertyAccessor = global::BridaNia.Model.XmlPropertyAccessor;
-using XmlSerializationToken = global::BridaNia.Model.UI.XmlSerializationToken;
 
 	using global::BridaNia.Model;
 	using global::BridaNia.Model.Concurrency;
 	using global::BridaNia.Model.UI;
 	using global::BridaNia.RuntimeCommon;
 	using global::BridaNia.Model.Implementation;
-	using RecordMessageBuilder = global::BridaNia.Model.Implementation.RecordMessageBuilder;
 	
 	using global::BridaNia.Model.UI.Web.Events;
 	using global::BridaNia.Model.UI.Web.Widgets;
@@ -376,7 +370,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Loader type associated with <see cref="EditRecord" /> type
 		/// </summary>
-		internal new sealed partial class Loader : AbstractSingleRecordTable.Loader {
+		internal new sealed partial class Loader : EditRecord.Loader {
 			#region LoadProperties, overridden from AbstractObject
 			/// <summary>
 			/// Initializes all the child objects of the EditRecord properties 

@@ -60,28 +60,28 @@ namespace ServiceStudio.Model {
             }
 
             BridaNia.Model.Enumerations.DisplayColumns BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.DisplayColumns {
-                get { return this.DisplayColumns; }
-                set { this.DisplayColumns = value; }
+                get { return (BridaNia.Model.Enumerations.DisplayColumns)this.DisplayColumns; }
+                set { this.DisplayColumns = (BridaNia.Model.Implementation.Enumerations.DisplayColumns)value; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.EffectiveCaptionWidth {
-                get { return this.EffectiveCaptionWidth; }
-                set { this.EffectiveCaptionWidth = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveCaptionWidth; }
+                set { this.EffectiveCaptionWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
             }
 
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.EffectiveMarginLeft {
-                get { return this.EffectiveMarginLeft; }
-                set { this.EffectiveMarginLeft = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
+                set { this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.EffectiveValueWidth {
-                get { return this.EffectiveValueWidth; }
-                set { this.EffectiveValueWidth = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveValueWidth; }
+                set { this.EffectiveValueWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.EffectiveWidth {
-                get { return this.EffectiveWidth; }
-                set { this.EffectiveWidth = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
+                set { this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
             }
 
             string BridaNia.Model.UI.Web.Widgets.IEditRecordWidget.LabelStyle {
@@ -200,23 +200,23 @@ namespace ServiceStudio.Model {
             }
 
             BridaNia.Model.Enumerations.DisplayColumns BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.DisplayColumns {
-                get { return this.DisplayColumns; }
+                get { return (BridaNia.Model.Enumerations.DisplayColumns)this.DisplayColumns; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.EffectiveCaptionWidth {
-                get { return this.EffectiveCaptionWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveCaptionWidth; }
             }
 
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.EffectiveMarginLeft {
-                get { return this.EffectiveMarginLeft; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.EffectiveValueWidth {
-                get { return this.EffectiveValueWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveValueWidth; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.EffectiveWidth {
-                get { return this.EffectiveWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
             }
 
             string BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature.LabelStyle {

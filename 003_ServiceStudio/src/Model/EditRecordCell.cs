@@ -48,7 +48,7 @@ namespace ServiceStudio.Model
             /// </summary>
             string ICellWidget.Name { get => Name; set => SetName(value); }
             string ICellWidget.StyleClasses { get => Style; set => Style = value; }
-            VerticalAlignment ICellWidget.VerticalAlignment { get => VerticalAlignment; set => VerticalAlignment = value; }
+            VerticalAlignment ICellWidget.VerticalAlignment { get => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; set => VerticalAlignment = (BridaNia.Model.Implementation.Enumerations.VerticalAlignment)value; }
             ISequence<IExtendedProperty> ICellWidget.ExtendedProperties { get => new SequenceOfModelObjects<IExtendedProperty, ServiceStudio.Model.ExtendedProperty>(() => ExtendedProperties, (ServiceStudio.Model.ExtendedProperty c) => c); }
             ISequence<IWebWidget> ICellWidget.Widgets { get => new SequenceOfModelObjects<IWebWidget, WebWidgets.AbstractTopLevelWidget>(() => ChildWidgets, (AbstractTopLevelWidget c) => c); }
             /// <summary>
@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
             int? ICellWidgetSignature.ColumnSpan { get => ColumnSpan; }
             string ICellWidgetSignature.Height { get => Height; }
             string ICellWidgetSignature.StyleClasses { get => Style; }
-            VerticalAlignment ICellWidgetSignature.VerticalAlignment { get => VerticalAlignment; }
+            VerticalAlignment ICellWidgetSignature.VerticalAlignment { get => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; }
             /// <summary>
             /// Only items that implement the signature interface are returned; any others are
             /// silently left out.

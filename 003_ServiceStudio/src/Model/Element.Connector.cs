@@ -13,7 +13,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Data;
 
-using Framework = BridaNia.Model.Implementation.Framework;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;

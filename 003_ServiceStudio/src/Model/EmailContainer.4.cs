@@ -9,7 +9,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using IFrameworkModel = BridaNia.Model.IFrameworkModel;
 using IWidget = BridaNia.Model.UI.IWidget;
 using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
 using IWebWidget = BridaNia.Model.UI.Web.Widgets.IWebWidget;

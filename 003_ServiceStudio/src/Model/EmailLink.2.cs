@@ -19,6 +19,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ILinkWidget = ServiceStudio.Model.Interfaces.ILinkWidget;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets

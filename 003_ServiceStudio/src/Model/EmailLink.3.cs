@@ -14,7 +14,6 @@ using ServiceStudio.UserSettings;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
-using IFrameworkModel = BridaNia.Model.IFrameworkModel;
 using IWidget = BridaNia.Model.UI.IWidget;
 using IWidgetKind = ServiceStudio.PluginAPI.Model.UI.IWidgetKind;
 using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;

@@ -57,6 +57,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.IReferenceableObject,
             ServiceStudio.PluginAPI.Model.IModelObjectWithName
         {
+            private AbstractGridLayoutHelper gridLayout;
             private string _name;
             private string _style;
             private IEnumerable<PropertyDescriptor> properties;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 
-using PropertyMetadata = ServiceStudio.Plugins.Model.PropertyMetadata;
+
 
 #endregion
 

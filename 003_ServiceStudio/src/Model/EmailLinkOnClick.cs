@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Enumerations;
@@ -8,6 +9,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
+using System;
 
 namespace ServiceStudio.Model
 {

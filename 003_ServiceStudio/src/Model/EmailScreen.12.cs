@@ -78,25 +78,6 @@ public static partial class NRNodes
             CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
         }
 
-        /// <summary>
-        /// Every child collection of an email screen, in the order this node reports them. Text
-        /// resources and the subject appear only here and never in the per-type lookup above.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> Children
-        {
-            get
-            {
-                yield return TextResourcesCollectionMetadata;
-                yield return InputParametersCollectionMetadata;
-                yield return StyleSheetCollectionMetadata;
-                yield return WidgetsCollectionMetadata;
-                yield return LocalVariablesCollectionMetadata;
-                yield return MetadataCollectionMetadata;
-                yield return LinksCollectionMetadata;
-                yield return SubjectCollectionMetadata;
-            }
-        }
-
         #endregion CollectionMetadata
     }
 }

@@ -76,7 +76,7 @@ namespace ServiceStudio.Model
             private static readonly System.Action<Nodes.EmailScreen, Flows.EmailPreparation> _preparationSetter = (Nodes.EmailScreen obj, Flows.EmailPreparation val) => obj._preparation = val;
 
             public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex) ciEmailScreen.ciEmailScreenInputParameter,
+                CollectionIndex.InputParameters,
                 "InputParameters",
                 false,
                 false,
@@ -100,7 +100,7 @@ namespace ServiceStudio.Model
                 false,
                 false);
             public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex) ciEmailScreen.ciEmailScreenExtendedProperties,
+                CollectionIndex.ExtendedProperties,
                 "ExtendedProperties",
                 false,
                 false,
@@ -125,7 +125,7 @@ namespace ServiceStudio.Model
                 false
             );
             public static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex) ciEmailScreen.ciEmailScreenPreparation,
+                CollectionIndex.Preparation,
                 "Preparation",
                 false,
                 false,
@@ -151,7 +151,7 @@ namespace ServiceStudio.Model
             private static readonly System.Func<Nodes.EmailScreen, ServiceStudio.Expressions.AbstractExpression> _subjectGetter = (Nodes.EmailScreen obj) => obj._subject;
             private static readonly System.Action<Nodes.EmailScreen, ServiceStudio.Expressions.AbstractExpression> _subjectSetter = (Nodes.EmailScreen obj, ServiceStudio.Expressions.AbstractExpression val) => obj._subject = val;
             public static readonly CollectionMetadata SubjectCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex) ciEmailScreen.ciEmailScreenSubject,
+                CollectionIndex.Subject,
                 "Subject",
                 false,
                 false,
@@ -216,7 +216,7 @@ namespace ServiceStudio.Model
                 (Nodes.EmailScreen obj) => obj.Subject,
                 null,
                 null,
-                (CollectionIndex) ciEmailScreen.ciEmailScreenSubject,
+                CollectionIndex.Subject,
                 SubjectPropertyMetadata,
                 false);
             #endregion
@@ -563,15 +563,15 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(InputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)ciEmailScreen.ciEmailScreenInputParameter);
+                    loader.LoadChildren(this, CollectionIndex.InputParameters);
                 }
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)ciEmailScreen.ciEmailScreenExtendedProperties);
+                    loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
                 }
                 if (loader.ShouldLoad(Nodes.EmailScreen.PreparationCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)ciEmailScreen.ciEmailScreenPreparation);
+                    loader.LoadChildren(this, CollectionIndex.Preparation);
                 }
             }
 
@@ -773,9 +773,9 @@ namespace ServiceStudio.Model
                         {
                             DescriptionPropertyDescriptor,
                             SubjectPropertyDescriptor,
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex) Nodes.ciEmailScreen.ciEmailScreenInputParameter, "InputParameters"),
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex) Nodes.ciEmailScreen.ciEmailScreenExtendedProperties, "ExtendedProperties"),
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex) Nodes.ciEmailScreen.ciEmailScreenPreparation, "Preparation"),
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
                         };
                     }
 

@@ -17,6 +17,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 
 namespace ServiceStudio.Model {
 	public static partial class NRNodes {

@@ -28,6 +28,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ConstantDBInput = ServiceStudio.Model.Variables.ConstantDBInputParameter;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -38,6 +39,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class EmailScreen : AbstractWebContentNode, IWebEmail
 		{
+			private API.CollectionOfModelObjects<AbstractLink, IUIFlowNode> targetsWrapper;
 			private string _description;
 			private IEnumerable<PropertyDescriptor> properties;
 			/// <summary>

@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.HtmlModel;
-using IFrameworkModel = BridaNia.Model.IFrameworkModel;
 using IWidget = BridaNia.Model.UI.IWidget;
 using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
 using IWebWidget = BridaNia.Model.UI.Web.Widgets.IWebWidget;

@@ -77,15 +77,15 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties  {
                     get {
-                        yield return Pair.Create(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-                        yield return Pair.Create(AbstractProcessActivity.CreatedByPropertyDescriptor, AbstractProcessActivity.CreatedByPropertyMetadata);
-                        yield return Pair.Create(AbstractProcessActivity.LastModifiedByPropertyDescriptor, AbstractProcessActivity.LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(AbstractProcessActivity.LastModifiedDatePropertyDescriptor, AbstractProcessActivity.LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(AbstractProcessActivity.LastMergedByPropertyDescriptor, AbstractProcessActivity.LastMergedByPropertyMetadata);
-                        yield return Pair.Create(AbstractProcessActivity.LastMergedDatePropertyDescriptor, AbstractProcessActivity.LastMergedDatePropertyMetadata);
-                        yield return Pair.Create(TerminateProcessPropertyDescriptor, TerminateProcessPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractProcessActivity.CreatedByPropertyDescriptor, AbstractProcessActivity.CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractProcessActivity.LastModifiedByPropertyDescriptor, AbstractProcessActivity.LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractProcessActivity.LastModifiedDatePropertyDescriptor, AbstractProcessActivity.LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractProcessActivity.LastMergedByPropertyDescriptor, AbstractProcessActivity.LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractProcessActivity.LastMergedDatePropertyDescriptor, AbstractProcessActivity.LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TerminateProcessPropertyDescriptor, TerminateProcessPropertyMetadata);
                     }
                 }
 
@@ -130,17 +130,6 @@ namespace ServiceStudio.Model {
                 public EndScopeEntry(ScopeEntry parent, AbstractObject context, End owner)
                     : base(parent, context, owner)
                 {
-                }
-            }
-
-            /// <summary>
-            /// Text resources come first, then metadata, then links.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> Children {
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return AbstractProcessActivity.MetadataCollectionMetadata;
-                    yield return LinksCollectionMetadata;
                 }
             }
 

@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
 						// Link and metadata collections are yielded in this order, which fixes the
 						// order the designer enumerates them.
 						yield return LinksCollectionMetadata	;
-						yield return MetadataCollectionMetadata	;
+						yield return End.MetadataCollectionMetadata	;
 					}
 				}
 

@@ -43,8 +43,10 @@ namespace ServiceStudio.Model
         BridaNia.Model.Data.IServerEntitySignature,
         BridaNia.Model.Data.IClientEntitySignature,
         BridaNia.Model.Data.IStaticEntitySignature,
-        IObjectWithModelFolder, BridaNia.Model.Types.IRecordType
+        IObjectWithModelFolder, BridaNia.Model.Types.IRecordType, ServiceStudio.Model.Interfaces.IReferer
     {
+        private long maxId;
+        private bool maxIdInitialized;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -454,11 +456,11 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return IsMultitenant;
+                return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant;
             }
             set
             {
-                IsMultitenant = value;
+                IsMultitenant = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value;
             }
         }
 
@@ -645,11 +647,11 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return UpdateBehavior;
+                return (BridaNia.Model.Enumerations.UpdateEntityBehaviorType)UpdateBehavior;
             }
             set
             {
-                UpdateBehavior = value;
+                UpdateBehavior = (BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType)value;
             }
         }
 
@@ -795,7 +797,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return IsMultitenant;
+                return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant;
             }
         }
 
@@ -931,7 +933,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return UpdateBehavior;
+                return (BridaNia.Model.Enumerations.UpdateEntityBehaviorType)UpdateBehavior;
             }
         }
 
@@ -1460,7 +1462,7 @@ namespace ServiceStudio.Model
                 try
                 {
                     // Process setting the new value
-                    CreateChangeField<Entity, string>(this, _tableNameOverrideGetter, _tableNameOverrideSetter, TableNameOverridePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<Entity, string>(this, _tableNameOverrideGetter, _tableNameOverrideSetter, TableNameOverridePropertyDescriptor.PropertyCSharpType);
                     _tableNameOverride = value;
 
                     // Update the property
@@ -1485,7 +1487,7 @@ namespace ServiceStudio.Model
                 try
                 {
                     // Process setting the new value
-                    CreateChangeField<Entity, string>(this, _viewNameOverrideGetter, _viewNameOverrideSetter, ViewNameOverridePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<Entity, string>(this, _viewNameOverrideGetter, _viewNameOverrideSetter, ViewNameOverridePropertyDescriptor.PropertyCSharpType);
                     _viewNameOverride = value;
 
                     // Update the property
@@ -1507,7 +1509,7 @@ namespace ServiceStudio.Model
                 try
                 {
                     // Process setting the new value
-                    CreateChangeField<Entity, long>(this, _highestIdEverUsedGetter, _highestIdEverUsedSetter, HighestIdEverUsedPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<Entity, long>(this, _highestIdEverUsedGetter, _highestIdEverUsedSetter, HighestIdEverUsedPropertyDescriptor.PropertyCSharpType);
                     _highestIdEverUsed = value;
 
                     // Update the property
@@ -1537,7 +1539,7 @@ namespace ServiceStudio.Model
                     var oldValue = _folder;
 
                     // Process setting the new value
-                    CreateChangeField<Entity, AbstractModelFolder>(this, _folderGetter, _folderSetter, FolderPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<Entity, AbstractModelFolder>(this, _folderGetter, _folderSetter, FolderPropertyDescriptor.PropertyCSharpType);
                     _folder = value;
 
                     // Update the references
@@ -2676,35 +2678,35 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(AbstractType.UniqueIdPropertyDescriptor, AbstractType.UniqueIdPropertyMetadata);
-                    yield return Pair.Create(AbstractType.IsDisabledPropertyDescriptor, AbstractType.IsDisabledPropertyMetadata);
-                    yield return Pair.Create(AbstractNamedRecord.DescriptionPropertyDescriptor, AbstractNamedRecord.DescriptionPropertyMetadataDefault);
-                    yield return Pair.Create(AbstractEntity.IsStaticEntityPropertyDescriptor, AbstractEntity.IsStaticEntityPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.UpdateBehaviorPropertyDescriptor, AbstractEntity.UpdateBehaviorPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.ExposeProcessEventsPropertyDescriptor, AbstractEntity.ExposeProcessEventsPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.IsMultitenantPropertyDescriptor, AbstractEntity.IsMultitenantPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.ShowTenantIdentifierPropertyDescriptor, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault);
-                    yield return Pair.Create(AbstractEntity.UseTranslationsPropertyDescriptor, AbstractEntity.UseTranslationsPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.PrettyNamePropertyDescriptor, AbstractEntity.PrettyNamePropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.PrettyNamePluralPropertyDescriptor, AbstractEntity.PrettyNamePluralPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.IsClientEntityPropertyDescriptor, AbstractEntity.IsClientEntityPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.IsRestrictedInQueriesPropertyDescriptor, AbstractEntity.IsRestrictedInQueriesPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.PublicPropertyDescriptor, AbstractReferenceableEntity.PublicPropertyMetadata);
-                    yield return Pair.Create(AbstractEntity.ExposeReadOnlyPropertyDescriptor, AbstractEntity.ExposeReadOnlyPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.IdentifierPropertyDescriptor, AbstractReferenceableEntity.IdentifierPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.LabelPropertyDescriptor, AbstractReferenceableEntity.LabelPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.OrderByPropertyDescriptor, AbstractReferenceableEntity.OrderByPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.IsActivePropertyDescriptor, AbstractReferenceableEntity.IsActivePropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.CreatedByPropertyDescriptor, AbstractReferenceableEntity.CreatedByPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.LastModifiedByPropertyDescriptor, AbstractReferenceableEntity.LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.LastModifiedDatePropertyDescriptor, AbstractReferenceableEntity.LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.LastMergedByPropertyDescriptor, AbstractReferenceableEntity.LastMergedByPropertyMetadata);
-                    yield return Pair.Create(AbstractReferenceableEntity.LastMergedDatePropertyDescriptor, AbstractReferenceableEntity.LastMergedDatePropertyMetadata);
-                    yield return Pair.Create(AbstractCoreEntity.NamePropertyDescriptor, AbstractCoreEntity.NamePropertyMetadata);
-                    yield return Pair.Create(TableNameOverridePropertyDescriptor, TableNameOverridePropertyMetadata);
-                    yield return Pair.Create(ViewNameOverridePropertyDescriptor, ViewNameOverridePropertyMetadata);
-                    yield return Pair.Create(HighestIdEverUsedPropertyDescriptor, HighestIdEverUsedPropertyMetadata);
-                    yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractType.UniqueIdPropertyDescriptor, AbstractType.UniqueIdPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractType.IsDisabledPropertyDescriptor, AbstractType.IsDisabledPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNamedRecord.DescriptionPropertyDescriptor, AbstractNamedRecord.DescriptionPropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.IsStaticEntityPropertyDescriptor, AbstractEntity.IsStaticEntityPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.UpdateBehaviorPropertyDescriptor, AbstractEntity.UpdateBehaviorPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.ExposeProcessEventsPropertyDescriptor, AbstractEntity.ExposeProcessEventsPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.IsMultitenantPropertyDescriptor, AbstractEntity.IsMultitenantPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.ShowTenantIdentifierPropertyDescriptor, AbstractEntity.ShowTenantIdentifierPropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.UseTranslationsPropertyDescriptor, AbstractEntity.UseTranslationsPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.PrettyNamePropertyDescriptor, AbstractEntity.PrettyNamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.PrettyNamePluralPropertyDescriptor, AbstractEntity.PrettyNamePluralPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.IsClientEntityPropertyDescriptor, AbstractEntity.IsClientEntityPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.IsRestrictedInQueriesPropertyDescriptor, AbstractEntity.IsRestrictedInQueriesPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.PublicPropertyDescriptor, AbstractReferenceableEntity.PublicPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractEntity.ExposeReadOnlyPropertyDescriptor, AbstractEntity.ExposeReadOnlyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.IdentifierPropertyDescriptor, AbstractReferenceableEntity.IdentifierPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.LabelPropertyDescriptor, AbstractReferenceableEntity.LabelPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.OrderByPropertyDescriptor, AbstractReferenceableEntity.OrderByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.IsActivePropertyDescriptor, AbstractReferenceableEntity.IsActivePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.CreatedByPropertyDescriptor, AbstractReferenceableEntity.CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.LastModifiedByPropertyDescriptor, AbstractReferenceableEntity.LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.LastModifiedDatePropertyDescriptor, AbstractReferenceableEntity.LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.LastMergedByPropertyDescriptor, AbstractReferenceableEntity.LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceableEntity.LastMergedDatePropertyDescriptor, AbstractReferenceableEntity.LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCoreEntity.NamePropertyDescriptor, AbstractCoreEntity.NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TableNameOverridePropertyDescriptor, TableNameOverridePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ViewNameOverridePropertyDescriptor, ViewNameOverridePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HighestIdEverUsedPropertyDescriptor, HighestIdEverUsedPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
                 }
             }
 

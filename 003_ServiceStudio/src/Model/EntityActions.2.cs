@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
             protected override void CreateSignatureElements()
             {
                 // Mandatory because updating a list has no meaning without a source list.
-                var SourceList = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(315), "SourceList")
+                var SourceList = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)315), "SourceList")
                 {
                     IsMandatory = true,
                     Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.RecordList, ParameterTypeResolver)
@@ -316,7 +316,7 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override void FixSignatureElementTypes()
             {
-                var param = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(315)));
+                var param = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)315)));
                 if (param != null)
                 param.Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.RecordList, ParameterTypeResolver);
             }
@@ -397,13 +397,13 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override void CreateSignatureElements()
             {
-                var Id = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id")
+                var Id = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319), "Id")
                 {
                     IsMandatory = true,
                     Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver)
                 };
                 // Output only, so it carries no IsMandatory flag.
-                var Record = new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320), "Record")
+                var Record = new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)320), "Record")
                 {
                     Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Structure, ParameterTypeResolver)
                 };
@@ -416,12 +416,12 @@ namespace ServiceStudio.Model
             protected override void FixSignatureElementTypes()
             {
                 {
-                    var param = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
+                    var param = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319)));
                     if (param != null)
                     param.Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver);
                 }
                 {
-                    var param = (global::ServiceStudio.Model.Variables.GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320)));
+                    var param = (global::ServiceStudio.Model.Variables.GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)320)));
                     if (param != null)
                     param.Type = global::ServiceStudio.Model.Signatures.ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Structure, ParameterTypeResolver);
                 }

@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_AddInputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319), "Id");
                     // The action cannot be called without "Id". This default is set only at
                     // creation, and the fix step does not restore it.
                     parameter.IsMandatory = true;
@@ -492,7 +492,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_FixInputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319)));
                     // A missing default parameter is tolerated. If the user deleted it, or the
                     // lookup was not unique, no type is forced onto anything.
                     if (parameter != null)
@@ -1007,14 +1007,14 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_AddInputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319), "Id");
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = new global::ServiceStudio.Model.Variables.GenericInputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319), "Id");
                     parameter.IsMandatory = true;
                     parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver);
                     //>Events:Action_AddInputParameterDefault
                 }
                 {
                     //<Events:Action_AddOutputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320), "Record");
+                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = new global::ServiceStudio.Model.Variables.GenericOutputParameter(this, BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)320), "Record");
                     // The output is given the generic Entity kind here. It is the only type the
                     // fix step later reapplies.
                     parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Entity, ParameterTypeResolver);
@@ -1031,7 +1031,7 @@ namespace ServiceStudio.Model
             {
                 {
                     //<Events:Action_FixInputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(319)));
+                    global::ServiceStudio.Model.Variables.GenericInputParameter parameter = (global::ServiceStudio.Model.Variables.GenericInputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)319)));
                     if (parameter != null)
                     {
                         parameter.Type = ConstantTypeSignature.Resolve(BridaNia.RuntimeCommon.TypeKind.Text, ParameterTypeResolver);
@@ -1040,7 +1040,7 @@ namespace ServiceStudio.Model
                 }
                 {
                     //<Events:Action_FixOutputParameterDefault>
-                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = (global::ServiceStudio.Model.Variables.GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(320)));
+                    global::ServiceStudio.Model.Variables.GenericOutputParameter parameter = (global::ServiceStudio.Model.Variables.GenericOutputParameter)DirectChildren.FirstIfSingleOrDefault((AbstractObject c) => c.Key.EqualsIgnoringParent(BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((LocalKeyValue)320)));
                     // Null when "Record" was removed or its key is not unique among the direct
                     // children. The output type is then left untouched.
                     if (parameter != null)

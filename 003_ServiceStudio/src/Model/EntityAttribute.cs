@@ -81,13 +81,13 @@ namespace ServiceStudio.Model {
         }
 
         ModelEnumerations.DeleteRule BridaNia.Model.Data.IEntityAttribute.DeleteRule {
-            get { return DeleteRule; }
-            set { DeleteRule = value; }
+            get { return (BridaNia.Model.Enumerations.DeleteRule)DeleteRule; }
+            set { DeleteRule = (BridaNia.Model.Implementation.Enumerations.DeleteRule)value; }
         }
 
         ModelEnumerations.AutoNumber BridaNia.Model.Data.IEntityAttribute.IsAutoNumber {
-            get { return IsAutoNumber; }
-            set { IsAutoNumber = value; }
+            get { return (BridaNia.Model.Enumerations.AutoNumber)IsAutoNumber; }
+            set { IsAutoNumber = (BridaNia.Model.Implementation.Enumerations.AutoNumber)value; }
         }
 
         string BridaNia.Model.Data.IEntityAttribute.Label {

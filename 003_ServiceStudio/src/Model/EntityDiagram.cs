@@ -129,7 +129,7 @@ namespace ServiceStudio.Model
 						// old value. Every setter below follows the same order.
 						Undo.Operations.CreateChangeField(x: this, getter: _nameGetter, setter: _nameSetter, cSharpType: NamePropertyDescriptor.PropertyCSharpType);
 						_name = value;
-						OnPropertyUpdate(propertyMetadata : NamePropertyMetadata);
+						OnPropertyUpdate(NamePropertyMetadata);
 					}
 					finally
 					{
@@ -147,7 +147,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _descriptionGetter, setter: _descriptionSetter, cSharpType: DescriptionPropertyDescriptor.PropertyCSharpType);
 						_description = value;
-						OnPropertyUpdate(propertyMetadata : DescriptionPropertyMetadata);
+						OnPropertyUpdate(DescriptionPropertyMetadata);
 					}
 					finally
 					{
@@ -165,7 +165,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _createdByGetter, setter: _createdBySetter, cSharpType: CreatedByPropertyDescriptor.PropertyCSharpType);
 						_createdBy = value;
-						OnPropertyUpdate(propertyMetadata : CreatedByPropertyMetadata);
+						OnPropertyUpdate(CreatedByPropertyMetadata);
 					}
 					finally
 					{
@@ -183,7 +183,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _lastModifiedByGetter, setter: _lastModifiedBySetter, cSharpType: LastModifiedByPropertyDescriptor.PropertyCSharpType);
 						_lastModifiedBy = value;
-						OnPropertyUpdate(propertyMetadata : LastModifiedByPropertyMetadata);
+						OnPropertyUpdate(LastModifiedByPropertyMetadata);
 					}
 					finally
 					{
@@ -200,7 +200,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _lastModifiedDateGetter, setter: _lastModifiedDateSetter, cSharpType: LastModifiedDatePropertyDescriptor.PropertyCSharpType);
 						_lastModifiedDate = value;
-						OnPropertyUpdate(propertyMetadata : LastModifiedDatePropertyMetadata);
+						OnPropertyUpdate(LastModifiedDatePropertyMetadata);
 					}
 					finally
 					{
@@ -218,7 +218,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _lastMergedByGetter, setter: _lastMergedBySetter, cSharpType: LastMergedByPropertyDescriptor.PropertyCSharpType);
 						_lastMergedBy = value;
-						OnPropertyUpdate(propertyMetadata : LastMergedByPropertyMetadata);
+						OnPropertyUpdate(LastMergedByPropertyMetadata);
 					}
 					finally
 					{
@@ -235,7 +235,7 @@ namespace ServiceStudio.Model
 					{
 						Undo.Operations.CreateChangeField(x: this, getter: _lastMergedDateGetter, setter: _lastMergedDateSetter, cSharpType: LastMergedDatePropertyDescriptor.PropertyCSharpType);
 						_lastMergedDate = value;
-						OnPropertyUpdate(propertyMetadata : LastMergedDatePropertyMetadata);
+						OnPropertyUpdate(LastMergedDatePropertyMetadata);
 					}
 					finally
 					{
@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
 						{
 							oldfolder.RemoveReferer(referer: this);
 						}
-						OnPropertyUpdate(propertyMetadata : FolderPropertyMetadata);
+						OnPropertyUpdate(FolderPropertyMetadata);
 					}
 					finally
 					{
@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
 				base.ValidateProperties(addMessage: addMessage);
 				// Descriptions longer than 2000 characters produce a verification message. They
 				// are not rejected when set.
-				DescriptionPropertyDescriptor.ValidateMaxLength(text : this, maxLength : 2000, addMessage : addMessage);
+				DescriptionPropertyDescriptor.ValidateMaxLength(this, maxLength : 2000, addMessage : addMessage);
 			}
 		}
 	}

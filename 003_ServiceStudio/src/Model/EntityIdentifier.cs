@@ -13,7 +13,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Communication;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using Constants = BridaNia.Model.Constants;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
 

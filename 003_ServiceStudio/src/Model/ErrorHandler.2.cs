@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
 
-    using NRNodes = ServiceStudio.Model.UIReferences.References;
+    
     using IObject = ServiceStudio.Model.Interfaces.IObject;
 
     partial class Nodes
@@ -297,7 +297,7 @@ namespace ServiceStudio.Model
                     ( ErrorHandler obj, string val ) => obj.SetName( val )
                 );
 
-            public static readonly PropertyDescriptor ExceptionPropertyDescriptor
+            public static readonly ErrorHandlerExceptionPropertyDescriptor ExceptionPropertyDescriptor
                 = new ErrorHandlerExceptionPropertyDescriptor(
                     new PropertyDescriptorInfo(
                         MetaModel.Enumerations.PropertyType.Exception,

@@ -19,6 +19,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -42,7 +43,7 @@ namespace ServiceStudio.Model
                 {
                     if (this.specificProperties == null)
                     {
-                        this.specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, ExceptionPropertyDescriptor, AbortTransactionPropertyDescriptor, LogErrorPropertyDescriptor, CustomNamePropertyDescriptor, CustomNameIsSuffixPropertyDescriptor, new ChildrenWrapperPropertyDescriptor((ushort)Indexes.METADATA, "Metadata") };
+                        this.specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, ExceptionPropertyDescriptor, AbortTransactionPropertyDescriptor, LogErrorPropertyDescriptor, CustomNamePropertyDescriptor, CustomNameIsSuffixPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
                     }
                     return this.specificProperties;
                 }

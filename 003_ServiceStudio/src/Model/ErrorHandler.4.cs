@@ -15,10 +15,7 @@ namespace ServiceStudio.Model {
 	using RuntimeInternal = global::BridaNia.Internal.Db;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
-	using OsmmC5 = global::BridaNia.Model.C5;
 	using OsmmL = global::BridaNia.Model.Logic;
-	using OsmmIde = global::BridaNia.Model.Logic.IDE;
-	using OsmmO11 = global::BridaNia.Model.Operations;
 	using OsmmExtensions = global::BridaNia.Model.Extensions;
 
 	partial class Nodes {
@@ -47,14 +44,6 @@ namespace ServiceStudio.Model {
 
 			[ScopeOwner(true)]
 			private partial class ErrorHandlerScopeEntry : AbstractNodeScopeEntry {
-
-				public override IEnumerable< ScopeEntry > RuntimeScopeChildren {
-					get {
-						// Declares ExceptionMessage as a Text value in the scope of the handler,
-						// so expressions inside it can read the caught message.
-						yield return new RuntimeProperty(this, this.context, "ExceptionMessage", true, TypeKind.Text);
-					}
-				}
 			}
 
 			public static Kind ErrorHandlerKind = new Kind();

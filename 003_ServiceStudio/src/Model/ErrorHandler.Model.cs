@@ -129,7 +129,7 @@ namespace ServiceStudio.Model
 					get
 					{
 						yield return LinksCollectionMetadata	;
-						yield return MetadataCollectionMetadata	;
+						yield return ErrorHandler.MetadataCollectionMetadata	;
 					}
 				}
 

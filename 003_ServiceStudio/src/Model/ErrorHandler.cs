@@ -83,10 +83,10 @@ namespace ServiceStudio.Model {
 
       IActionNode IExceptionHandlerNode.Target {
         // The handler's target is whatever its Sequence link points to.
-        get { return (IActionNode) GetTarget<Nodes.Links.Sequence>(); }
+        get { return (IActionNode) GetTarget<Links.Sequence>(); }
         // The factory creating a new Sequence link from this node to the value is passed to
         // SetTarget alongside the value.
-        set { SetTarget<Nodes.Links.Sequence>(value, () => new Nodes.Links.Sequence(this, (AbstractNode) value)); }
+        set { SetTarget<Links.Sequence>(value, () => new Links.Sequence(this, (AbstractNode) value)); }
       }
     }
 

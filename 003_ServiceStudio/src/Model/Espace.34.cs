@@ -48,6 +48,8 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using BridaNia.Internal.Db;
+using BuiltinFunctions = ServiceStudio.Scope.BuiltinFunctions;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 
 /// <summary>
@@ -359,6 +361,7 @@ using BridaNia.Internal.Db;
 		}
 		private sealed partial class DocSaver: BaseXmlSerializer
 		{
+			private Oml.Writer currentWriter;
 			public DocSaver(ESpace eSpace, bool addReferers, bool addGeneralHash, bool docSummary, bool includeActivationCode)
 			{
 				this.eSpace = eSpace;

@@ -24,11 +24,13 @@ using BridaNia.ObjectKeys;
 using static ServiceStudio.Common.Versioning;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Framework.Model;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace: AbstractObject, IEspace
     {
+        private Storage lastFullSave;
         
         /// <summary>
         /// Core loader that every public overload funnels into. Steps run in a fixed order:
@@ -234,7 +236,7 @@ namespace ServiceStudio.Model
                         "Refreshing calls notify widget property",
                         () =>
                         {
-                           espace.GetAllChildrenOfType<WebBlock>().Apply(webBlock =>
+                           espace.GetAllChildrenOfType<Nodes.WebBlock>().Apply(webBlock =>
                             {
                                 webBlock.InvalidateCallsNotifyWidget();
                                 webBlock.RefreshCacheProperties();

@@ -26,6 +26,7 @@ namespace ServiceStudio.Model;
 
 public sealed partial class EspaceConfigurations : AbstractObject, IIntermediateObject, IObjectWithSyntaxValidation, IParent<AbstractMetadata>
 {
+	private string lastPWAKeysSent;
 	private IEnumerable<PropertyDescriptor> properties;
 	private static List<IPropertyDescriptor> specificProperties;
 	private static List<IPropertyDescriptor> inheritedProperties;

@@ -34,7 +34,7 @@ using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model
 {
-  public sealed partial class EventFilter : AbstractObject, IIntermediateObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, IParent<AbstractMetadata>
+  public sealed partial class EventFilter : AbstractObject, IIntermediateObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
   {
     private AbstractEntityAttribute _attribute;
     private AbstractExpression _value;

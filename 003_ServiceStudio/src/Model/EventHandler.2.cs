@@ -6,7 +6,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using PropertyMetadata = ServiceStudio.Plugins.Model.PropertyMetadata;
+
 #endregion
 
 namespace ServiceStudio.Model

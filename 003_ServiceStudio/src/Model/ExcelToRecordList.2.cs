@@ -342,117 +342,117 @@ namespace ServiceStudio.Model
             private static Func<ExcelToRecordList, PreviousValue> _previousTypeValueGetter = obj => obj._previousTypeValue;
             private static Action<ExcelToRecordList, PreviousValue> _previousTypeValueSetter = (obj, val) => obj._previousTypeValue = val;
             public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name"
-               , ModelAPIPropertyGetterName: "Name"
-               , isMandatory: true
+               , "Name"
+               , true
                , defaultValue: string.Empty
-               , hasPopulatedSamples: false
-               , isHTMLText: false
-               , isReadOnly: false
-               , needsUpgradeCheck: false
-               , isUnique: false
-               , isSystem: true
-               , signatureAndOrderingSemanticAffected: false
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: true
-               , isLookup: false
-               , remove: false);
+               , false
+               , false
+               , false
+               , false
+               , false
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , true
+               , false
+               , false);
             public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description"
-               , ModelAPIPropertyGetterName: "Description"
-               , isMandatory: true
+               , "Description"
+               , true
                , defaultValue: string.Empty
-               , hasPopulatedSamples: true
-               , isHTMLText: false
-               , isReadOnly: false
-               , needsUpgradeCheck: false
-               , isUnique: true
-               , isSystem: false
-               , signatureAndOrderingSemanticAffected: false
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: false
-               , isLookup: false
-               , remove: false);
+               , true
+               , false
+               , false
+               , false
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false);
             public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type"
-               , ModelAPIPropertyGetterName: "RecordDefinition"
-               , isMandatory: false
+               , "RecordDefinition"
+               , false
                , defaultValue: string.Empty
-               , hasPopulatedSamples: true
-               , isHTMLText: true
-               , isReadOnly: true
-               , needsUpgradeCheck: true
-               , isUnique: false
-               , isSystem: true
-               , signatureAndOrderingSemanticAffected: false
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: false
-               , isLookup: false
-               , remove: false);
+               , true
+               , true
+               , true
+               , true
+               , false
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false);
             /// <summary>
             /// This metadata is marked for removal and affects signature and ordering, unlike the
             /// other properties.
             /// </summary>
             public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue"
-               , ModelAPIPropertyGetterName: ""
-               , isMandatory: false
+               , ""
+               , false
                , defaultValue: string.Empty
-               , hasPopulatedSamples: true
-               , isHTMLText: false
-               , isReadOnly: false
-               , needsUpgradeCheck: false
-               , isUnique: true
-               , isSystem: false
-               , signatureAndOrderingSemanticAffected: true
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: false
-               , isLookup: false
-               , remove: true);
+               , true
+               , false
+               , false
+               , false
+               , true
+               , false
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , true);
             public static readonly PropertyMetadata FilePropertyMetadata = new PropertyMetadata("File"
-               , ModelAPIPropertyGetterName: "FileContent"
-               , isMandatory: false
+               , "FileContent"
+               , false
                , defaultValue: string.Empty
-               , hasPopulatedSamples: true
-               , isHTMLText: false
-               , isReadOnly: false
-               , needsUpgradeCheck: false
-               , isUnique: false
-               , isSystem: false
-               , signatureAndOrderingSemanticAffected: false
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: false
-               , isLookup: false
-               , remove: false);
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false);
             public static readonly PropertyMetadata SheetNamePropertyMetadata = new PropertyMetadata("SheetName"
-               , ModelAPIPropertyGetterName: "SheetName"
-               , isMandatory: false
+               , "SheetName"
+               , false
                , defaultValue: string.Empty
-               , hasPopulatedSamples: true
-               , isHTMLText: false
-               , isReadOnly: false
-               , needsUpgradeCheck: false
-               , isUnique: false
-               , isSystem: false
-               , signatureAndOrderingSemanticAffected: false
-               , isLegacy: false
-               , isUsedToCalculateRefactorOperations: false
-               , mustBeOverriddenIfNotEmpty: false
-               , isUsedToComputeName: false
-               , hasFeatureFlag: false
-               , isLookup: false
-               , remove: false);
+               , true
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false
+               , false);
             private static Func<ExcelToRecordList, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static Action<ExcelToRecordList, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
             private static Func<ExcelToRecordList, AbstractExpression> _fileGetter = obj => obj._file;
@@ -461,50 +461,50 @@ namespace ServiceStudio.Model
             private static Action<ExcelToRecordList, AbstractExpression> _sheetNameSetter = (obj, val) => obj._sheetName = val;
             public static readonly CollectionMetadata FileCollectionMetadata = new CollectionMetadata(
                 	CollectionIndex.Content,
-                	ModelAPICollectionName: "FileContent",
-                	isOrdered: false,
-                	isUnique: false,
-                	isAutoCreated: false,
-                	isExpression: true,
-                	isFeature: false,
-                	isDescription: false,
-                	needsUpgradeCheck: false,
-                	itemDisplayName: null,
-                	itemDisplayNamePlural: null,
-                	isReadOnly: false,
-                	kind: typeof(AbstractExpressionKind),
-                	popAtRuntime: false,
-                	renderItems: false,
-                	isSmallItems: false,
-                	isLookup: false,
-                	hasAcceptImportTarget: false,
-                	hasAcceptPasteTarget: false,
-                	hasAcceptDropTarget: false,
-                	isDropTargetAsSibling: false,
-                	isSignatureCalculatedByType: false);
+                	"FileContent",
+                	false,
+                	false,
+                	false,
+                	true,
+                	false,
+                	false,
+                	false,
+                	null,
+                	null,
+                	false,
+                	typeof(AbstractExpressionKind),
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false);
             public static readonly CollectionMetadata SheetNameCollectionMetadata = new CollectionMetadata(
                 	CollectionIndex.SheetName,
-                	ModelAPICollectionName: "SheetName",
-                	isOrdered: false,
-                	isUnique: false,
-                	isAutoCreated: false,
-                	isExpression: true,
-                	isFeature: false,
-                	isDescription: false,
-                	needsUpgradeCheck: false,
-                	itemDisplayName: null,
-                	itemDisplayNamePlural: null,
-                	isReadOnly: false,
-                	kind: typeof(AbstractExpressionKind),
-                	popAtRuntime: false,
-                	renderItems: false,
-                	isSmallItems: false,
-                	isLookup: false,
-                	hasAcceptImportTarget: false,
-                	hasAcceptPasteTarget: false,
-                	hasAcceptDropTarget: false,
-                	isDropTargetAsSibling: false,
-                	isSignatureCalculatedByType: false);
+                	"SheetName",
+                	false,
+                	false,
+                	false,
+                	true,
+                	false,
+                	false,
+                	false,
+                	null,
+                	null,
+                	false,
+                	typeof(AbstractExpressionKind),
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false,
+                	false);
             public static readonly NamePropertyDescriptor<ExcelToRecordList> NamePropertyDescriptor = new NamePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
                 	type: PropertyType.Title,
                 	name: "Name",
@@ -564,7 +564,7 @@ namespace ServiceStudio.Model
                 hidesOthers: true,
                 canShowLegacyBrandNotice: false,
                 defaultValueGetter: obj => null,
-                remove: false), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val, isMainPropDescriptor: true);
+                remove: false), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val, true);
             /// <summary>
             /// This is linked to TypePropertyDescriptor, whose previous value it exposes. Unlike
             /// the other descriptors, it allows an undefined name.
@@ -596,7 +596,7 @@ namespace ServiceStudio.Model
                 	hidesOthers: true,
                 	canShowLegacyBrandNotice: false,
                 	defaultValueGetter: obj => null,
-                	remove: false), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, keepEmpty: false);
+                	remove: false), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, false);
             public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> SheetNamePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
                 type: PropertyType.Condition,
                 name: "SheetName",
@@ -610,7 +610,7 @@ namespace ServiceStudio.Model
                 hidesOthers: true,
                 canShowLegacyBrandNotice: true,
                 defaultValueGetter: obj => null,
-                remove: false), o => SheetNamePropertyMetadata, obj => obj.SheetName, null, null, CollectionIndex.SheetName, SheetNamePropertyMetadata, keepEmpty: false);
+                remove: false), o => SheetNamePropertyMetadata, obj => obj.SheetName, null, null, CollectionIndex.SheetName, SheetNamePropertyMetadata, false);
 
             public ExcelToRecordList(AbstractEntity parent, string name)
                 : this((IParent<AbstractNode>)parent, name)
@@ -626,7 +626,7 @@ namespace ServiceStudio.Model
             /// Each typed constructor only casts its parent to the common node parent and hands it
             /// to the main constructor.
             /// </summary>
-            public ExcelToRecordList(BridaNia.Model.Logic.Nodes.AbstractWebInteractiveContentNode parent, string name)
+            public ExcelToRecordList(AbstractWebInteractiveContentNode parent, string name)
                 : this((IParent<AbstractNode>)parent, name)
             {
             }

@@ -14,10 +14,7 @@ namespace ServiceStudio.Model {
 	using RuntimeInternal = global::BridaNia.Internal.Db;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
-	using OsmmC5 = global::BridaNia.Model.C5;
 	using OsmmL = global::BridaNia.Model.Logic;
-	using OsmmIde = global::BridaNia.Model.Logic.IDE;
-	using OsmmO11 = global::BridaNia.Model.Operations;
 	using OsmmExtensions = global::BridaNia.Model.Extensions;
 
 	partial class Nodes {
@@ -36,30 +33,6 @@ namespace ServiceStudio.Model {
 				/// language; a missing key yields no text, not an error.
 				/// </summary>
 				public override string Description { get { return MetadataResources.ResourceManager.GetString("NodeDescription_ActionExcelToRecordList"); }}
-				/// <summary>
-				/// The order of these pairs is the order in which the editable properties are
-				/// listed; position and disabled state come first, shared with every node.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor,PropertyMetadata>> PropertiesMetadata { get {
-					yield return Pair.Create((PropertyDescriptor)AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.NamePropertyDescriptor, Nodes.ExcelToRecordList.NamePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.DescriptionPropertyDescriptor, Nodes.ExcelToRecordList.DescriptionPropertyMetadata);
-					// The type is edited through a record definition descriptor but uses the plain
-					// type metadata, which ties the list's type to a record definition.
-					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.TypeRecordDefinitionPropertyDescriptor, Nodes.ExcelToRecordList.TypePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.FilePropertyDescriptor, Nodes.ExcelToRecordList.FilePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.SheetNamePropertyDescriptor, Nodes.ExcelToRecordList.SheetNamePropertyMetadata);
-				}}
-				/// <summary>
-				/// Lists the child collections: outgoing links shared by all nodes, then this
-				/// kind's own metadata entries.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> CollectionsMetadata { get {
-					yield return AbstractNode.LinksCollectionMetadata;
-					yield return Nodes.ExcelToRecordList.MetadataCollectionMetadata;
-				}}
 			}
 
 			/// <summary>

@@ -504,7 +504,7 @@ namespace ServiceStudio.Model
                 ExcelToRecordList matchNode = (ExcelToRecordList)this.Match.ForeignObject;
                 // Metadata order is merged only when the match does not skip it. The collection
                 // update is raised only when the merge actually changed the order.
-                if (!Match.SkipProperty((ushort)Indexes.METADATA) && this.Metadata != null && this.Metadata.MergeOrderWith(matchNode.Metadata))
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(matchNode.Metadata))
                 {
                     this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved); 
                 }
@@ -525,7 +525,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (ushort)Indexes.METADATA)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 {
                     return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
                 }
@@ -544,7 +544,7 @@ namespace ServiceStudio.Model
             {
                 // File and SheetName are single expressions and are exposed as one-item sequences
                 // for the collection API.
-                if (collectionIndex == (ushort)Indexes.METADATA) return _metadata;
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) return _metadata;
                 else if (collectionIndex == FilePropertyDescriptor.CollectionIndex) return File.ToSSSequence();
                 else if (collectionIndex == SheetNamePropertyDescriptor.CollectionIndex) return SheetName.ToSSSequence();
                 else return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);

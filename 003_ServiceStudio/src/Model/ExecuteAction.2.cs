@@ -131,15 +131,15 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
-                        yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
-                        yield return Pair.Create(ServiceStudio.Model.Nodes.ExecuteAction.AnimationEffectPropertyDescriptor, ServiceStudio.Model.Nodes.ExecuteAction.AnimationEffectPropertyMetadata);
-                        yield return Pair.Create(ServiceStudio.Model.Nodes.ExecuteAction.TimeoutPropertyDescriptor, ServiceStudio.Model.Nodes.ExecuteAction.TimeoutPropertyMetadata);
-                        yield return Pair.Create(ActionPropertyDescriptor, ActionPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.Nodes.ExecuteAction.AnimationEffectPropertyDescriptor, ServiceStudio.Model.Nodes.ExecuteAction.AnimationEffectPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.Nodes.ExecuteAction.TimeoutPropertyDescriptor, ServiceStudio.Model.Nodes.ExecuteAction.TimeoutPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ActionPropertyDescriptor, ActionPropertyMetadata);
                     }
                 }
 

@@ -30,6 +30,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -381,7 +382,7 @@ namespace ServiceStudio.Model
                 // The first input parameter of the list actions is the list itself. First() throws
                 // if the action has no inputs, which the key check above rules out for these
                 // actions.
-                Nodes.Argument parameterValue = (Nodes.Argument)ArgumentUtils.GetCorrespondingArgument(this, (IInputParameter)Action.InputParameters.First());
+                Argument parameterValue = (Argument)ArgumentUtils.GetCorrespondingArgument(this, (IInputParameter)Action.InputParameters.First());
                 
                 if (parameterValue.Value == null)
                 {

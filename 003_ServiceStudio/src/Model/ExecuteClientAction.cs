@@ -107,7 +107,7 @@ public static partial class NRNodes
                 {
                     yield return LinksCollectionMetadata;
                     yield return ArgumentsCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
+                    yield return ExecuteClientAction.MetadataCollectionMetadata;
                 }
             }
 

@@ -26,6 +26,7 @@ namespace ServiceStudio.Model
             IExecuteProcessNode, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName,
             IArgumentParametersConsumer<IInputParameter>, IInputParametersConsumer
         {
+            private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
             private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
             private static List<IPropertyDescriptor> specificProperties;
@@ -654,6 +655,8 @@ namespace ServiceStudio.Model
             IHumanActivityNode,
             IInputParametersProvider
         {
+            private CollectionOfModelObjects<Permission, BridaNia.Model.Logic.IRoleSignature> permissionsWrapper;
+            private global::ServiceStudio.Model.API.CollectionOfModelObjects<global::ServiceStudio.Model.AbstractLink, global::BridaNia.Model.Processes.Nodes.IProcessNode> targetsWrapper;
             /// <summary>
             /// The wrapper reads this.Metadata each time it is enumerated, so the sequence stays
             /// current after metadata is added.

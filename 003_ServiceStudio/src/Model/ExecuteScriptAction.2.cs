@@ -26,7 +26,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.ExpressionParser;
 using BridaNia.SOAP.Introspection;
 using C5;
-using static ServiceStudio.Dialogs.RenameGlobalDependency.PersistentObjectAnalyzer;
 using Type = BridaNia.Internal.Db.Type;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Keys;

@@ -1,5 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 
 namespace ServiceStudio.Model
 {

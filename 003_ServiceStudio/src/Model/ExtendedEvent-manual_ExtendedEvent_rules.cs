@@ -9,7 +9,7 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
-using NRNodes;
+using static ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model
 {

@@ -5,7 +5,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 
 namespace ServiceStudio.Model
 {

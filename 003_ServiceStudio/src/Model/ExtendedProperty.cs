@@ -27,8 +27,8 @@ using ServiceStudio.Verify;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Import;
 
-using NRNodes=ServiceStudio.NewRuntime.Nodes;
-using NRWebWidgets=ServiceStudio.NewRuntime.WebWidgets;
+
+
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Enumerations;
@@ -200,7 +200,7 @@ namespace ServiceStudio.Model {
                         // Before a load the collection must be read-only. When the feature allows
                         // collections with system objects to be writable, it may also be writable,
                         // provided the index can hold system objects.
-                        if (!(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)) {
+                        if (!(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)) {
                             _metadata.IsReadOnly.MustBeTrue();
                         } else {
                             (_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue();

@@ -96,9 +96,9 @@ namespace ServiceStudio.Model
 
       #region CollectionMetadata
 
-      public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+      public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
-      public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata(354, "Message", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+      public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata((CollectionIndex)354, "Message", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
       #endregion //CollectionMetadata
 
@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
         obj => obj.Message,
         null,
         null,
-        354,
+        (CollectionIndex)354,
         MessagePropertyMetadata,
         false);
 
@@ -210,7 +210,7 @@ namespace ServiceStudio.Model
         // Index 398 is the metadata collection's index, which is the same value passed to
         // MetadataCollectionMetadata. Nothing is reordered when the property is skipped or the
         // sequence is null.
-        if (!Match.SkipProperty(398) && Metadata != null)
+        if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null)
         {
           // A collection event is raised only when merging actually changed the order.
           if (Metadata.MergeOrderWith(foreignObject.Metadata))
@@ -724,7 +724,7 @@ namespace ServiceStudio.Model
         if (loader.ShouldLoad(MetadataCollectionMetadata))
         {
           // Index 398 is the metadata collection.
-          loader.LoadChildren(this, 398);
+          loader.LoadChildren(this, (CollectionIndex)398);
         }
 
         #endregion // Metadata

@@ -585,7 +585,7 @@ public sealed partial class Filter : AbstractObject,
     {
         base.MergeSequencesOrder();
         Filter foreignFilter = (Filter)Match.ForeignObject;
-        if (!Match.SkipProperty((ushort)398) && Metadata != null && Metadata.MergeOrderWith(foreignFilter.Metadata))
+        if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(foreignFilter.Metadata))
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
         }
@@ -846,7 +846,7 @@ public sealed partial class Filter : AbstractObject,
             loader.LoadChildren(this, ConditionPropertyDescriptor.CollectionIndex);
         
         if (loader.ShouldLoad(MetadataCollectionMetadata))
-            loader.LoadChildren(this, (ushort)398);
+            loader.LoadChildren(this, (CollectionIndex)398);
     }
 
     public override void SaveChildren(IXmlSerializer saver)
@@ -973,7 +973,7 @@ public sealed partial class Filter : AbstractObject,
                 specificProperties = new List<IPropertyDescriptor>
                 {
                     ConditionPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((ushort)398, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
                 };
             }
             return specificProperties;

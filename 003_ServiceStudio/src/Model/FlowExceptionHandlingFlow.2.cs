@@ -4,7 +4,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using static BridaNia.RuntimeCommon.RuntimeConstants;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;

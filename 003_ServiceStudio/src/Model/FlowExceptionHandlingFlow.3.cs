@@ -15,8 +15,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
-using static Model.Flows.Nodes.Node;
-using static Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Common;
 
 namespace ServiceStudio.Model

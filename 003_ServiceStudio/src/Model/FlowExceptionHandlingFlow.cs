@@ -27,7 +27,6 @@ namespace ServiceStudio.Model {
     using NewRuntime = NewRuntime;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model;
-    using Xliff = Xliff;
 
     public static partial class NRFlows {
 

@@ -8,7 +8,6 @@ using System.Collections;
 using System;
 using System.Linq.Expressions;
 using BridaNia.Model.Implementation;
-using MC = BridaNia.Model.Implementation.MetaModel.Constants;
 using Flows=ServiceStudio.Model.Flows;
 
 // ReSharper disable PartialTypeWithSinglePart
@@ -216,22 +215,6 @@ namespace ServiceStudio.Model
                     // this call only runs when the caller starts enumerating, since the method is
                     // an iterator.
                     AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
-            
-            /// <summary>
-            /// Lists every child collection of this callback in a fixed order: text resources,
-            /// local variables, the nodes shown in the eSpace tree, the nodes not shown there, then
-            /// metadata. Adding a collection here without adding it to GetChildrenCollectionsOfType
-            /// leaves it out of typed lookups.
-            /// </summary>
-            public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children {
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
                 }
             }
         }

@@ -445,31 +445,31 @@ namespace ServiceStudio.Model
             /// Writes go through SetName rather than the Name property, so any rename logic in
             /// SetName applies when editing from the property grid.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> NamePropertyDescriptor = new NamePropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+            private static readonly NamePropertyDescriptor<Process> NamePropertyDescriptor = new NamePropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.Name,
                     name: "Name",
                     displayName: "Name"),
-                getMetadata: (o) => NamePropertyMetadata,
-                getter: (Process obj) => obj.Name,
-                setter: (Process obj, string val) => obj.SetName(val));
-            private static readonly PropertyDescriptorGetter<Process> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => NamePropertyMetadata,
+                (Process obj) => obj.Name,
+                (Process obj, string val) => obj.SetName(val));
+            private static readonly DescriptionPropertyDescriptor<Process> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.Description,
                     name: "Description",
                     displayName: "Description"),
-                getMetadata: (o) => DescriptionPropertyMetadata,
-                getter: (Process obj) => obj.Description,
-                setter: (Process obj, string val) => obj.Description = val);
-            private static readonly PropertyDescriptorGetter<Process> LabelPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => DescriptionPropertyMetadata,
+                (Process obj) => obj.Description,
+                (Process obj, string val) => obj.Description = val);
+            private static readonly StringPropertyDescriptor<Process> LabelPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.Label,
                     name: "Label",
                     displayName: "Label",
                     category: "End-User Information"),
-                getMetadata: (o) => LabelPropertyMetadata,
-                getter: (Process obj) => obj.Label,
-                setter: (Process obj, string val) => obj.Label = val);
+                (o) => LabelPropertyMetadata,
+                (Process obj) => obj.Label,
+                (Process obj, string val) => obj.Label = val);
             /// <summary>
             /// The setter is null on purpose: Detail is an expression held in the collection at
             /// InboxDetailCollectionMetadata.Index, so edits go through that collection rather than
@@ -477,7 +477,7 @@ namespace ServiceStudio.Model
             /// static fields initialize in textual order, so InboxDetailCollectionMetadata must
             /// stay declared above this line or the read fails at type load.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> InboxDetailPropertyDescriptor = new ExpressionPropertyDescriptor<Process>(
+            private static readonly ExpressionPropertyDescriptor<Process> InboxDetailPropertyDescriptor = new ExpressionPropertyDescriptor<Process>(
                 descriptionInfo: new PropertyDescriptorInfo(
                     propertyType: PropertyType.RichDescription,
                     name: "InboxDetail",
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
             /// The default is taken from the instance's EventTriggerDefaultValue, not from the
             /// empty metadata default.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger>(
+            private static readonly EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger>(
                 descriptionInfo: new PropertyDescriptorInfo(
                     propertyType: PropertyType.Trigger,
                     name: "EventTrigger",
@@ -509,35 +509,35 @@ namespace ServiceStudio.Model
             /// previous-value getter and setter let the descriptor record the entity that was
             /// chosen before a change.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+            private static readonly EventProviderPropertyDescriptor<Process> EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.LaunchOnEntity,
                     name: "EventProvider",
                     displayName: "Launch On"),
-                getMetadata: (o) => EventProviderPropertyMetadata,
-                getter: (Process obj) => obj.EventProvider,
-                setter: (Process obj, AbstractEntity val) => obj.EventProvider = val,
-                getPreviousValue: (Process obj) => obj.PreviousEventProviderValue,
-                setPreviousValue: (Process obj, PreviousValue val) => obj.PreviousEventProviderValue = val,
+                (o) => EventProviderPropertyMetadata,
+                (Process obj) => obj.EventProvider,
+                (Process obj, AbstractEntity val) => obj.EventProvider = val,
+                (Process obj) => obj.PreviousEventProviderValue,
+                (Process obj, PreviousValue val) => obj.PreviousEventProviderValue = val,
                 EventTriggerPropertyDescriptor);
             /// <summary>
             /// Hidden companion of the event provider. It takes EventProviderPropertyDescriptor and
             /// depends on declaration order the same way: it must stay below the field it receives,
             /// or it gets null.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+            private static readonly PreviousValuePropertyDescriptor<Process> PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.PreviousEventProviderValue,
                     name: "PreviousEventProviderValue",
                     displayName: "PreviousEventProviderValue",
                     isHidden: true),
-                getMetadata: (o) => PreviousEventProviderValuePropertyMetadata,
-                getPreviousValue: (Process obj) => obj.PreviousEventProviderValue,
+                (o) => PreviousEventProviderValuePropertyMetadata,
+                (Process obj) => obj.PreviousEventProviderValue,
                 EventProviderPropertyDescriptor);
             /// <summary>
             /// The default comes per instance from ExposeEntityDefaultValue.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> ExposeEntityPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
+            private static readonly BooleanPropertyDescriptor<Process> ExposeEntityPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
                 descriptionInfo: new PropertyDescriptorInfo(
                     propertyType: PropertyType.ExposeEntity,
                     name: "ExposeEntity",
@@ -550,84 +550,84 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A null or empty Image shows "Default Icon", and a set one shows "Custom Icon".
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> ImagePropertyDescriptor = new IconPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+            private static readonly IconPropertyDescriptor<Process> ImagePropertyDescriptor = new IconPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.ConditionIcon,
                     name: "Image",
                     displayName: "Icon"),
-                getMetadata: (o) => ImagePropertyMetadata,
-                getter: (Process obj) => obj.Image,
-                setter: (Process obj, byte[] val) => obj.Image = val,
-                noImageText: "Default Icon",
-                imageText: "Custom Icon");
-            private static readonly PropertyDescriptorGetter<Process> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => ImagePropertyMetadata,
+                (Process obj) => obj.Image,
+                (Process obj, byte[] val) => obj.Image = val,
+                "Default Icon",
+                "Custom Icon");
+            private static readonly StringPropertyDescriptor<Process> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.CreatedBy,
                     name: "CreatedBy",
                     displayName: "Created By",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => CreatedByPropertyMetadata,
-                getter: (Process obj) => obj.CreatedBy,
-                setter: (Process obj, String val) => obj.CreatedBy = val); 
-            private static readonly PropertyDescriptorGetter<Process> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => CreatedByPropertyMetadata,
+                (Process obj) => obj.CreatedBy,
+                (Process obj, String val) => obj.CreatedBy = val); 
+            private static readonly StringPropertyDescriptor<Process> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.LastModifiedBy,
                     name: "LastModifiedBy",
                     displayName: "Last Modified By",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => LastModifiedByPropertyMetadata,
-                getter: (Process obj) => obj.LastModifiedBy,
-                setter: (Process obj, String val) => obj.LastModifiedBy = val); 
-            private static readonly PropertyDescriptorGetter<Process> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => LastModifiedByPropertyMetadata,
+                (Process obj) => obj.LastModifiedBy,
+                (Process obj, String val) => obj.LastModifiedBy = val); 
+            private static readonly DateTimePropertyDescriptor<Process> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.LastModifiedDate,
                     name: "LastModifiedDate",
                     displayName: "Last Modified Date",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => LastModifiedDatePropertyMetadata,
-                getter: (Process obj) => obj.LastModifiedDate,
-                setter: (Process obj, DateTime val) => obj.LastModifiedDate = val); 
-            private static readonly PropertyDescriptorGetter<Process> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => LastModifiedDatePropertyMetadata,
+                (Process obj) => obj.LastModifiedDate,
+                (Process obj, DateTime val) => obj.LastModifiedDate = val); 
+            private static readonly StringPropertyDescriptor<Process> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.LastMergedBy,
                     name: "LastMergedBy",
                     displayName: "Last Merged By",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => LastMergedByPropertyMetadata,
-                getter: (Process obj) => obj.LastMergedBy,
-                setter: (Process obj, String val) => obj.LastMergedBy = val); 
-            private static readonly PropertyDescriptorGetter<Process> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => LastMergedByPropertyMetadata,
+                (Process obj) => obj.LastMergedBy,
+                (Process obj, String val) => obj.LastMergedBy = val); 
+            private static readonly DateTimePropertyDescriptor<Process> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.LastMergedDate,
                     name: "LastMergedDate",
                     displayName: "Last Merged Date",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => LastMergedDatePropertyMetadata,
-                getter: (Process obj) => obj.LastMergedDate,
-                setter: (Process obj, DateTime val) => obj.LastMergedDate = val); 
+                (o) => LastMergedDatePropertyMetadata,
+                (Process obj) => obj.LastMergedDate,
+                (Process obj, DateTime val) => obj.LastMergedDate = val); 
             /// <summary>
             /// The default is fixed at false here regardless of the instance. The descriptor is
             /// only available under the StrongDependency model feature.
             /// </summary>
-            private static readonly PropertyDescriptorGetter<Process> PublicPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
+            private static readonly BooleanPropertyDescriptor<Process> PublicPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.Public,
                     name: "Public",
                     displayName: "Public",
                     defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => false,
                     modelFeature: ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency),
-                getMetadata: (o) => PublicPropertyMetadata,
-                getter: (Process obj) => obj.Public,
-                setter: (Process obj, Boolean val) => obj.Public = val);
-            private static readonly PropertyDescriptorGetter<Process> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Process, AbstractModelFolder>(
-                descriptionInfo: new PropertyDescriptorInfo(
+                (o) => PublicPropertyMetadata,
+                (Process obj) => obj.Public,
+                (Process obj, Boolean val) => obj.Public = val);
+            private static readonly ModelObjectPropertyDescriptor<Process, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Process, AbstractModelFolder>(
+                new PropertyDescriptorInfo(
                     propertyType: PropertyType.Folder,
                     name: "Folder",
                     displayName: "Folder",
                     isHiddenAndForcedConstant: true),
-                getMetadata: (o) => FolderPropertyMetadata,
-                getter: (Process obj) => obj.Folder,
-                setter: (Process obj, AbstractModelFolder val) => obj.Folder = val); 
+                (o) => FolderPropertyMetadata,
+                (Process obj) => obj.Folder,
+                (Process obj, AbstractModelFolder val) => obj.Folder = val); 
             #endregion
 
             /// <summary>

@@ -18,6 +18,7 @@ namespace ServiceStudio.Model {
     public static partial class Flows {
 
         public sealed partial class WebFlow : AbstractServerScreenFlow, BridaNia.Model.UI.Web.IWebFlow, IParent<ServerFlowExceptionHandlingFlow> {
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ThemePropertyDescriptor<Flows.WebFlow> ThemePropertyDescriptor;
             private ServerFlowExceptionHandlingFlow _flowExceptionHandler;
             private static readonly Func<WebFlow, AbstractTheme> _themeGetter;
             private static readonly Func<WebFlow, PreviousValue> _previousThemeValueGetter;
@@ -46,6 +47,7 @@ namespace ServiceStudio.Model {
             /// and in every collection-index comparison below, so all of them must stay in step.
             /// </summary>
             private const int FlowExceptionHandlerCollectionIndex = 378;
+            public static readonly CollectionMetadata FlowExceptionHandlerCollectionMetadata;
 
             [System.Diagnostics.DebuggerNonUserCode][System.Diagnostics.CodeAnalysis.SuppressMessage("Design", "RECS0142:Implicitly allowed call to method.", Justification="This method is allowed with this object kind")]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
@@ -267,6 +269,7 @@ namespace ServiceStudio.Model {
             public BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates HTTPSecurityDefaultValue {
                 get { return default(BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates); }
             }
+            private static IDraggableKind[] ToolsOrder;
             static WebFlow() {
                 // Fixed order of the node kinds offered as tools for this flow.
                 ToolsOrder = new IDraggableKind[] {AbstractWebInteractiveContentNodeKind<Nodes.WebScreen.Kind>.Instance, AbstractWebInteractiveContentNodeKind<Nodes.WebBlock.Kind>.Instance, AbstractWebContentNodeKind<Nodes.EmailScreen.Kind>.Instance, AbstractNodeKind<Nodes.WebExternalSite.Kind>.Instance, AbstractNodeKind<Nodes.WebEntry.Kind>.Instance, AbstractGoToDestinationNodeKind<Nodes.GoToWebDestination.Kind>.Instance, AbstractNodeKind<Nodes.Comment.Kind>.Instance};

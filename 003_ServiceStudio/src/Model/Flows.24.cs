@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
                     // Exception handlers are loaded into the collection at
                     // FlowExceptionHandlerCollectionIndex, which is the same collection
                     // SaveChildren writes.
-                    loader.LoadChildren(this, FlowExceptionHandlerCollectionIndex);
+                    loader.LoadChildren(this, (CollectionIndex)FlowExceptionHandlerCollectionIndex);
                 }
             }
 
@@ -488,7 +488,7 @@ namespace ServiceStudio.Model
                         IntegratedAuthenticationPropertyDescriptor,
                         InternalAccessPropertyDescriptor,
                         AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(FlowExceptionHandlerCollectionIndex, nameof(FlowExceptionHandler))
+                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)FlowExceptionHandlerCollectionIndex, nameof(FlowExceptionHandler))
                     };
                     }
                     return specificProperties;

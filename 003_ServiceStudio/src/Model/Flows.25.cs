@@ -16,7 +16,7 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public abstract partial class AbstractSystemServerAction : AbstractSystemAction, IObjectWithModelFolder, IAction {
+        public abstract partial class AbstractSystemServerAction : AbstractSystemAction, IObjectWithModelFolder, IAction, ServiceStudio.Model.Interfaces.IReferer {
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

@@ -5,6 +5,8 @@ using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Integrations;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.Implementation.Keys;
 	using BridaNia.Model.UI;
 	using BridaNia.Model.UI.Web;
-	using BridaNia.Model.V1.Internal;
 	using static ServiceStudio.Model.Links;
 	using static ServiceStudio.Model.Nodes;
 	using static ServiceStudio.Model.Variables;

@@ -3,6 +3,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
 
 
 namespace ServiceStudio.Model {

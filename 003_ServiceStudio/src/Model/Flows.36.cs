@@ -327,9 +327,9 @@ namespace ServiceStudio.Model
 				{
 					yield return AbstractObject.TextResourcesCollectionMetadata;
 					yield return AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.MetadataCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.MetadataCollectionMetadata;
 				}
 			}
 			#endregion
@@ -394,7 +394,7 @@ namespace ServiceStudio.Model
 				// self-verification, since their checks may depend on this flag.
 				if (wasSet(PublicPropertyMetadata))
 				{
-					global::BridaNia.RuntimeCommon.CollectionsExtensions.Apply(this.ReferersOfType<Flows.Theme>(), delegate(Flows.Theme theme) {
+					global::BridaNia.RuntimeCommon.CollectionsExtensions.Apply(this.ReferersOfType<Theme>(), delegate(Theme theme) {
 						theme.InvalidateSelfVerifyCache();
 					});
 				}

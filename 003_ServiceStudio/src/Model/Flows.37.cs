@@ -7,6 +7,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 
@@ -77,7 +78,7 @@ namespace ServiceStudio.Model {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(ServiceStudio.DataSetOperations.Filter)) {
+                else if (typeof(Type) == typeof(ServiceStudio.Model.DataSetOperations.Filter)) {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }

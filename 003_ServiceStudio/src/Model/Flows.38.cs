@@ -21,8 +21,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using static BridaNia.Model.Implementation.Keys.ModelObjectKeys;
-using static ServiceStudio.Expressions.EsNumberSigned;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Enumerations;
 using BridaNia.FrameworkExtensions;
@@ -230,7 +228,7 @@ namespace ServiceStudio.Model {
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(global::ServiceStudio.Model.Variables.AbstractVariable)) {
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.AbstractVariable)) {
                     yield return global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                     yield break;
                 }

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
             /// breakpoints set inside the branches may not be hit under that setting.
             /// </summary>
             [System.Diagnostics.DebuggerNonUserCode]
-            public sealed override System.Collections.Generic.IEnumerable<ServiceStudio.Metadata.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+            public sealed override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
             {
                 // Nodes can be in either node collection. Shown nodes are yielded first here.
                 // Several node subclasses further down list hidden nodes first.

@@ -29,6 +29,7 @@ namespace ServiceStudio.Model {
     /// Represents a screen action.
     /// </summary>
     public sealed partial class WebScreenAction : AbstractScreenActionFlow, BridaNia.Model.UI.Web.IScreenAction, IObjectWithCustomCreateForProperty, IExecutableWebDestination, ServiceStudio.PluginAPI.Model.IModelObjectWithName {
+        private bool calculatingIsCalledByAjax;
       #region Private members
 
       /// <summary>
@@ -185,7 +186,7 @@ namespace ServiceStudio.Model {
       /// handler has its arguments brought in line with this action's parameters.
       /// </summary>
       void IObjectWithCustomCreateForProperty.CustomizeAfterCreateAndSetProperty(AbstractObject targetObj, ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop) {
-        var eventHandler = targetObj as ServiceStudio.Model.Flows.CustomEventHandler;
+        var eventHandler = targetObj as ServiceStudio.Model.CustomEventHandler;
         if(eventHandler != null)
           eventHandler.SyncCustomEventArgumentsIfNeeded();
       }

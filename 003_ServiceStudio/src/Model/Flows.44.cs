@@ -12,6 +12,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 
 namespace ServiceStudio.Model
@@ -20,6 +21,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs
         {
+            private bool invalidateIsCalledByAjaxCaches;
             private bool _isCalledByAjax;
             private IEnumerable<PropertyDescriptor> properties;
             /// <summary>

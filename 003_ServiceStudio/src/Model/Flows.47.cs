@@ -18,6 +18,7 @@ namespace ServiceStudio.Model
       IParent<CustomProperty>, IParent<ServiceStudio.Model.Variables.CustomActionInput>, IParent<ServiceStudio.Model.Variables.CustomActionOutput>, IParent<ExtendedProperty>,
       BridaNia.Model.IObjectSignature
     {
+    public bool IsInitialized { get; set; }
     private static readonly Func<AbstractCustomActionFlow, string> _nameGetter;
     private static readonly Func<AbstractCustomActionFlow, string> _descriptionGetter;
     private static readonly Func<AbstractCustomActionFlow, Guid> _customObjectImplKeyGetter;

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
-
+using ServiceStudio.Hashes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo.Serialization;
 using ServiceStudio.Undo;
@@ -41,26 +41,26 @@ namespace ServiceStudio.Model
 				// on this flow's name.
 				if (metadata == NamePropertyMetadata)
 				{
-					GetDirectChildrenOfType<Nodes.AbstractContentNode>().
+					this.GetDirectChildrenOfType<Nodes.AbstractContentNode>().
 						Apply(o => o.InvalidateHashes(HashType.Compilation | HashType.Debugger));
 
-					GetDirectChildrenOfType<Nodes.AbstractContentNode>().
+					this.GetDirectChildrenOfType<Nodes.AbstractContentNode>().
 						Apply(o => o.InvalidateHashes(HashType.CompilationInterface));
 
 					// NR Nodes
-					GetDirectChildrenOfType<NRNodes.AbstractContentNode>().
+					this.GetDirectChildrenOfType<NRNodes.AbstractContentNode>().
 						Apply(o => o.InvalidateHashes(HashType.Compilation | HashType.Debugger));
 
-					GetDirectChildrenOfType<NRNodes.AbstractContentNode>().
+					this.GetDirectChildrenOfType<NRNodes.AbstractContentNode>().
 						Apply(o => o.InvalidateHashes(HashType.CompilationInterface));
 
-					GetDirectChildrenOfType<NRNodes.WebScreen>().
+					this.GetDirectChildrenOfType<NRNodes.WebScreen>().
 						Apply(o => o.InvalidateHashes(HashType.Compilation | HashType.Debugger));
 
-					GetDirectChildrenOfType<NRNodes.WebBlock>().
+					this.GetDirectChildrenOfType<NRNodes.WebBlock>().
 						Apply(o => o.InvalidateHashes(HashType.Compilation | HashType.Debugger));
 
-					GetDirectChildrenOfType<ProcessNodes.AbstractProcessActivity>().
+					this.GetDirectChildrenOfType<ProcessNodes.AbstractProcessActivity>().
 						Apply(o => o.InvalidateHashes(HashType.CompilationInterface));
 				}
 			}
@@ -85,6 +85,8 @@ namespace ServiceStudio.Model
 
 		public abstract partial class AbstractFlowWithScope : AbstractFlow
 		{
+			private readonly object visibleNodesCacheLockObj = new object();
+			private VisibleNodesCache visibleNodesCache;
 			#region Constructors
 
 			protected AbstractFlowWithScope(AbstractObject parent) : base(parent)

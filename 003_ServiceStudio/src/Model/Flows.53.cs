@@ -31,7 +31,7 @@ namespace ServiceStudio.Model {
 			// later tests and to the call after the last branch. That would not add duplicate
 			// results, because at most one exact-type test can be true. It would run the final
 			// check for a type that was already answered.
-			if (typeof(Type) == typeof(Model.Flows.AbstractNode)) {
+			if (typeof(Type) == typeof(Model.AbstractNode)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield break;
@@ -39,7 +39,7 @@ namespace ServiceStudio.Model {
 			// Several branches list the same collections as AbstractNode but in the reverse order,
 			// hidden nodes first. Callers that stop at the first match or enumerate lazily see
 			// that order. Keep the order as listed when editing a branch.
-			if (typeof(Type) == typeof(Model.Flows.AbstractQueryRecord)) {
+			if (typeof(Type) == typeof(Model.AbstractQueryRecord)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
@@ -47,7 +47,7 @@ namespace ServiceStudio.Model {
 			// Variables are the first branch to include the local variables collection, and it is
 			// listed first. Types that can only be reached through a visible node list just
 			// NodesShownInESpaceTreeCollectionMetadata.
-			if (typeof(Type) == typeof(Model.Flows.AbstractVariable)) {
+			if (typeof(Type) == typeof(Model.AbstractVariable)) {
 				yield return AbstractFlow.LocalVariablesCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
@@ -57,47 +57,47 @@ namespace ServiceStudio.Model {
 			// IIfWidget, IInlineExpressionWidget and the record composite widgets) list only the
 			// shown-nodes collection here. A search for them never visits hidden nodes or local
 			// variables.
-			if (typeof(Type) == typeof(Model.Flows.AbstractWidget)) {
+			if (typeof(Type) == typeof(Model.AbstractWidget)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Argument)) {
+			if (typeof(Type) == typeof(Model.Argument)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Assignment)) {
+			if (typeof(Type) == typeof(Model.Assignment)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.AttributeReference)) {
+			if (typeof(Type) == typeof(Model.AttributeReference)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.AttributeSort)) {
+			if (typeof(Type) == typeof(Model.AttributeSort)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.DataSetOperations.AddSource)) {
+			if (typeof(Type) == typeof(Model.DataSetOperations.AddSource)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.DataSource)) {
+			if (typeof(Type) == typeof(Model.DataSource)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Filter)) {
+			if (typeof(Type) == typeof(Model.Filter)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
 			// AbstractPreparationFlow is looked up only among the nodes shown in the tree.
-			if (typeof(Type) == typeof(Model.Flows.Flows.AbstractPreparationFlow)) {
+			if (typeof(Type) == typeof(Model.Flows.AbstractPreparationFlow)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
@@ -293,167 +293,167 @@ namespace ServiceStudio.Model {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.JoinCondition)) {
+			if (typeof(Type) == typeof(Model.JoinCondition)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Links.Condition)) {
+			if (typeof(Type) == typeof(Model.Links.Condition)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
 			// The content node types (AbstractContentNode, and the SMS, web and interactive web
 			// content node bases) list only the visible-node collection.
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractContentNode)) {
+			if (typeof(Type) == typeof(Model.Nodes.AbstractContentNode)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractDataSet)) {
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractExecuteAction)) {
-				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractGoToDestinationNode)) {
-				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractQuery)) {
+			if (typeof(Type) == typeof(Model.Nodes.AbstractDataSet)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractSMSContentNode)) {
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractWebContentNode)) {
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AbstractWebInteractiveContentNode)) {
-				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.AdvancedQuery)) {
+			if (typeof(Type) == typeof(Model.Nodes.AbstractExecuteAction)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.Assign)) {
+			if (typeof(Type) == typeof(Model.Nodes.AbstractGoToDestinationNode)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.Comment)) {
+			if (typeof(Type) == typeof(Model.Nodes.AbstractQuery)) {
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.AbstractSMSContentNode)) {
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.AbstractWebContentNode)) {
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.AbstractWebInteractiveContentNode)) {
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.AdvancedQuery)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.DataSet)) {
+			if (typeof(Type) == typeof(Model.Nodes.Assign)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.End)) {
+			if (typeof(Type) == typeof(Model.Nodes.Comment)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.ErrorHandler)) {
+			if (typeof(Type) == typeof(Model.Nodes.DataSet)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.ExcelToRecordList)) {
+			if (typeof(Type) == typeof(Model.Nodes.End)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.ForEach)) {
+			if (typeof(Type) == typeof(Model.Nodes.ErrorHandler)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.If)) {
+			if (typeof(Type) == typeof(Model.Nodes.ExcelToRecordList)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.JSONDeserialize)) {
+			if (typeof(Type) == typeof(Model.Nodes.ForEach)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.JSONSerialize)) {
+			if (typeof(Type) == typeof(Model.Nodes.If)) {
+				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.JSONDeserialize)) {
+				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield break;
+			}
+			if (typeof(Type) == typeof(Model.Nodes.JSONSerialize)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
 			// QueueBulkSMS lists only the shown-nodes collection, while QueueInteractiveSMS below
 			// also lists hidden nodes. Keep the two apart if one is changed.
-			if (typeof(Type) == typeof(Model.Flows.Nodes.QueueBulkSMS)) {
+			if (typeof(Type) == typeof(Model.Nodes.QueueBulkSMS)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.QueueInteractiveSMS)) {
+			if (typeof(Type) == typeof(Model.Nodes.QueueInteractiveSMS)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.RaiseError)) {
+			if (typeof(Type) == typeof(Model.Nodes.RaiseError)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.RecordListToExcel)) {
+			if (typeof(Type) == typeof(Model.Nodes.RecordListToExcel)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.SimpleQuery)) {
+			if (typeof(Type) == typeof(Model.Nodes.SimpleQuery)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.Start)) {
+			if (typeof(Type) == typeof(Model.Nodes.Start)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Nodes.Switch)) {
+			if (typeof(Type) == typeof(Model.Nodes.Switch)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.SimpleQueryRecord)) {
+			if (typeof(Type) == typeof(Model.SimpleQueryRecord)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
 			// AbstractInputParameter is limited to shown nodes, while the query parameter types
 			// below also search hidden nodes.
-			if (typeof(Type) == typeof(Model.Flows.Variables.AbstractInputParameter)) {
+			if (typeof(Type) == typeof(Model.Variables.AbstractInputParameter)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Variables.AbstractQueryParameter)) {
+			if (typeof(Type) == typeof(Model.Variables.AbstractQueryParameter)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Variables.AdvancedQueryParameter)) {
+			if (typeof(Type) == typeof(Model.Variables.AdvancedQueryParameter)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
-			if (typeof(Type) == typeof(Model.Flows.Variables.SimpleQueryParameter)) {
+			if (typeof(Type) == typeof(Model.Variables.SimpleQueryParameter)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;

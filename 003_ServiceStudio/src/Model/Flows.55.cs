@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
@@ -12,7 +11,8 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Serialization;
-using Action = ServiceStudio.Model.Nodes.Action;
+
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 // ReSharper disable InconsistentNaming
 

@@ -3,7 +3,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using Collections = global::C5;
-using ContentProcessing = BridaNia.Model.ContentProcessing;
 using Ext = BridaNia.FrameworkExtensions;
 using ModelUI = BridaNia.Model.UI;
 using ModelWeb = BridaNia.Model.UI.Web;

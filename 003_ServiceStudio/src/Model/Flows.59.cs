@@ -6,7 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using static ServiceStudio.Model.Flows.AbstractFlow;
+using static ServiceStudio.Model.AbstractFlow;
 using static ServiceStudio.Model.Flows.AbstractStandaloneActionFlow;
 using Nodes = global::ServiceStudio.Model.Nodes;
 

@@ -6,7 +6,6 @@ using BridaNia.ObjectKeys;
 using Properties = ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation;
-using static ServiceStudio.Model.TestableNodeUtils;
 
 namespace ServiceStudio.Model
 {
@@ -124,7 +123,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
@@ -153,9 +152,9 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                        yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+                        yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.MetadataCollectionMetadata;
                         yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                     }
                 }

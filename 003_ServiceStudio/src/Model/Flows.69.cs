@@ -9,7 +9,6 @@ namespace ServiceStudio.Model {
 	using BridaNia.Model.UI;
 	using BridaNia.Model.Logic;
 	using BridaNia.Model.Extensions;
-	using PluginKeys = BridaNia.Model.Plugins.Keys;
 
 	using ServiceStudio.PluginAPI;
 	using ServiceStudio.PluginAPI.DragDrop;
@@ -30,7 +29,6 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.ExpressionParser;
 
 	using ServiceStudio.Model.Interfaces;
-	using VariableDeclarationList = System.Collections.Generic.List<VariableDeclaration>;
 
 	#region Flows Namespace
 

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reactive;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

@@ -21,10 +21,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using static ServiceStudio.Agent.Common.Model.ConfigurationSection;
-using Action = ServiceStudio.Model.Nodes.Action;
-using InterfaceObjectKey = ServiceStudio.Model.Interfaces.InterfaceObjectKey;
-using IOutputParameter = ServiceStudio.Model.Interfaces.IOutputParameter;
+
 using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 namespace ServiceStudio.Model
 {

@@ -33,6 +33,8 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractFlowWithScope : AbstractFlow {
             protected partial class NodeVerifier : NodeInFlowVerifier {
+                internal System.Collections.Generic.HashSet<BridaNia.ObjectKeys.ObjectKey> malformedActionNodes;
+                internal bool foundStartNode;
                 public NodeVerifier(Flows.AbstractFlowWithScope flow, System.Action<ServiceStudio.Verify.VerifyMessage> addMessage)
                     : base(flow, addMessage) {
                     // The set of reported targets lives for one verification pass, so each pass

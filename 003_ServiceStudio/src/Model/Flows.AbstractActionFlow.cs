@@ -335,7 +335,7 @@ namespace ServiceStudio.Model
 				(AbstractActionFlow o) => CreatedByPropertyMetadata,
 				(AbstractActionFlow obj) => obj.CreatedBy,
 				(AbstractActionFlow obj, string val) => obj.CreatedBy = val,
-				inheritedIndexes: false
+				false
 			);
 
 			// Property Descriptors
@@ -360,7 +360,7 @@ namespace ServiceStudio.Model
 				(AbstractActionFlow o) => LastModifiedByPropertyMetadata,
 				(AbstractActionFlow obj) => obj.LastModifiedBy,
 				(AbstractActionFlow obj, string val) => obj.LastModifiedBy = val,
-				inheritedIndexes: false
+				false
 			);
 
 			// Property Descriptors
@@ -409,7 +409,7 @@ namespace ServiceStudio.Model
 				(AbstractActionFlow o) => LastMergedByPropertyMetadata,
 				(AbstractActionFlow obj) => obj.LastMergedBy,
 				(AbstractActionFlow obj, string val) => obj.LastMergedBy = val,
-				inheritedIndexes: false
+				false
 			);
 
 			// Property Descriptors

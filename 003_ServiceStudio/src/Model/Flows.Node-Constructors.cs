@@ -5,7 +5,7 @@ using BridaNia.Model.Enumerations;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using Nodes=ServiceStudio.Model.Logic.Nodes;
+
 
 namespace ServiceStudio.Model
 {

@@ -302,9 +302,9 @@ namespace ServiceStudio.Model
                 get {
                     yield return ServiceStudio.Model.AbstractObject.TextResourcesCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.MetadataCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.MetadataCollectionMetadata;
                 }
             }
 
@@ -316,48 +316,48 @@ namespace ServiceStudio.Model
                 // between the shown and not-shown collections.
                 if (typeof(Type) == typeof(ServiceStudio.Model.AbstractNode))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable))
+                else if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable))
                 {
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IDestination))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IDownloadAndOpenTarget))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IInputParametersConsumer))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IInputParametersProvider))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IIntermediateObject))
                 {
-                    yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+                    yield return AbstractFlow.MetadataCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(INodeWithFlowInNameUsedInReference))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithCalculatedName))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithChangeTracking))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithDefaultValue))
@@ -366,178 +366,178 @@ namespace ServiceStudio.Model
                 }
                 else if (typeof(Type) == typeof(IObjectWithDestinationProperty))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithLicensedCache))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithMetadata))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithTypeProperty))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithWritableLabel))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IObjectWithWritableName))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IReferedByName))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IRefreshQueryTarget))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ITestableObject))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ITreeElementWithTypeHierarchyRoot))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ITypeSuggestionsProvider))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(IWatchable))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return Flows.OnSubmitAction.LocalVariablesCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractContentNode))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractDataSet))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractExecuteAction))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractGoToDestinationNode))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractQuery))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractSMSContentNode))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebContentNode))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AdvancedQuery))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Assign))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Comment))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.DataSet))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.End))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ErrorHandler))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ExcelToRecordList))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ForEach))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.If))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONDeserialize))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONSerialize))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueBulkSMS))
                 {
-                    yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueInteractiveSMS))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RaiseError))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RecordListToExcel))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.SimpleQuery))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Start))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Switch))
                 {
-                    yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                 }
                 else
                 {

@@ -7,7 +7,6 @@ using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Processes;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;

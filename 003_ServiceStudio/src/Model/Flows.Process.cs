@@ -38,6 +38,7 @@ namespace ServiceStudio.Model
         public sealed partial class Process : AbstractFlowWithScope, BridaNia.Model.Processes.IProcess,
             ServiceStudio.Model.Interfaces.IProcess, IEventConsumer
         {
+            private API.V1.ProcessTrigger launchOnWrapper;
             private Icon icon; // cached effective icon (see GetEffectiveIcon)
             private const LocalKeyValue ImplicitEventInputKey = (LocalKeyValue) 364;
 

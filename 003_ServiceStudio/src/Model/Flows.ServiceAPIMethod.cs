@@ -11,8 +11,6 @@ using ServiceStudio.CopyPaste;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using BridaNia.Model.V1.Internal;
-using static BridaNia.Model.Consts;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
@@ -266,17 +264,17 @@ public static partial class Flows
 				  PropertyType.NameProperty,
 				  "Name",
 				  "Name",
-				  helpText: null,
-				  helpLink: null,
-				  isUnused: false,
-				  isUnusedInNewerPlatformVersions: false,
-				  isDeprecated: false,
-				  canRead: true,
-				  canWrite: true,
-				  isReadOnlyDuringRuntime: false,
-				  isPublicApi: false,
+				  null,
+				  null,
+				  false,
+				  false,
+				  false,
+				  true,
+				  true,
+				  false,
+				  false,
 				  defaultValue: obj => null,
-				  dependingFeatures: null
+				  null
 				),
 				__pd => NamePropertyMetadata, //the routine for retrieving the property metadata,
 				nameGetter,
@@ -289,17 +287,17 @@ public static partial class Flows
 				  PropertyType.Description,
 				  "Description",
 				  "Description",
-				  helpText: null,
-				  helpLink: null,
-				  isUnused: false,
-				  isUnusedInNewerPlatformVersions: false,
-				  isDeprecated: false,
-				  canRead: true,
-				  canWrite: true,
-				  isReadOnlyDuringRuntime: true,
-				  isPublicApi: false,
+				  null,
+				  null,
+				  false,
+				  false,
+				  false,
+				  true,
+				  true,
+				  true,
+				  false,
 				  defaultValue: obj => null,
-				  dependingFeatures: null
+				  null
 				),
 				__pd => DescriptionPropertyMetadata, //the routine for retrieving the property metadata,
 				descriptionGetter,
@@ -311,17 +309,17 @@ public static partial class Flows
 				  PropertyType.Boolean,
 				  "Public",
 				  "Public",
-				  helpText: null,
-				  helpLink: null,
-				  isUnused: false,
-				  isUnusedInNewerPlatformVersions: false,
-				  isDeprecated: false,
-				  canRead: true,
-				  canWrite: true,
-				  isReadOnlyDuringRuntime: false,
-				  isPublicApi: false,
+				  null,
+				  null,
+				  false,
+				  false,
+				  false,
+				  true,
+				  true,
+				  false,
+				  false,
 				  defaultValue: obj => false,
-				  dependingFeatures: null
+				  null
 				),
 				__pd => PublicPropertyMetadata, //the routine for retrieving the property metadata,
 				publicGetter,

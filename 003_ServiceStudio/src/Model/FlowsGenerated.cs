@@ -8,21 +8,19 @@ using BridaNia.Internal.Db;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Telemetry;
 using ServiceStudio.Model;
-using TimerTaskRelease = ServiceStudio.Model.Interfaces.ITimerTaskStart;
-using OptimizedQueryRecords = ServiceStudio.Model.AdvancedQueryRecords;
-using OrderByStatement = ServiceStudio.Model.AdvancedQueryOrderByStatement;
 namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
         public sealed partial class SMSScreenAction
         {
+            private Version classVersion;
             private static AttributeIdentifiers _attributes;
             /// <summary>
             /// Attribute names added by this type on top of those inherited from
             /// AbstractScreenActionFlow.
             /// </summary>
-            public class AttributeIdentifiers: AbstractScreenActionFlow.AttributeIdentifiers
+            public class AttributeIdentifiers: SMSScreenAction.AttributeIdentifiers
             {
                 public  static readonly Identifier DefaultValue = CreateNewStaticIdentifier("DefaultValue");
                 public  static readonly Identifier ConsumerExpressionInBrackets = CreateNewStaticIdentifier("ConsumerExpressionInBrackets");

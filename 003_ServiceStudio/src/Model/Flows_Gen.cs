@@ -186,7 +186,7 @@ namespace ServiceStudio.Model {
 				} else if (typeof(Type) == typeof(JoinCondition)) {
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				} else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Links.Condition)) {
+				} else if (typeof(Type) == typeof(ServiceStudio.Model.Links.Condition)) {
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				} else if (typeof(Type) == typeof(Nodes.AbstractContentNode)) {
@@ -267,7 +267,7 @@ namespace ServiceStudio.Model {
 				} else if (typeof(Type) == typeof(Nodes.Switch)) {
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				} else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.SimpleQueryRecord)) {
+				} else if (typeof(Type) == typeof(ServiceStudio.Model.SimpleQueryRecord)) {
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				} else if (typeof(Type) == typeof(Variables.AbstractInputParameter)) {

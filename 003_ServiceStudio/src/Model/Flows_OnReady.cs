@@ -8,6 +8,9 @@ using BridaNia.Model;
 using BridaNia.Model.Logic;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Metadata;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

@@ -14,10 +14,7 @@ namespace ServiceStudio.Model {
 	using RuntimeInternal = global::BridaNia.Internal.Db;
 	using BridaNia.RuntimeCommon;
 	using Osmm = global::BridaNia.Model;
-	using OsmmC5 = global::BridaNia.Model.C5;
 	using OsmmL = global::BridaNia.Model.Logic;
-	using OsmmIde = global::BridaNia.Model.Logic.IDE;
-	using OsmmO11 = global::BridaNia.Model.Operations;
 	using OsmmExtensions = global::BridaNia.Model.Extensions;
 
 	partial class Nodes {
@@ -36,14 +33,6 @@ namespace ServiceStudio.Model {
 				/// FriendlyName.
 				/// </summary>
 				public override string FriendlyNameForBreakpoints { get { return MetadataResources.BreakpointFriendlyName_ForEach; }}
-				/// <summary>
-				/// Unlike the other node kinds, no properties list is overridden here, so only the
-				/// inherited properties are edited; the collections are just links and metadata.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> CollectionsMetadata { get {
-					yield return AbstractNode.LinksCollectionMetadata;
-					yield return Nodes.ForEach.MetadataCollectionMetadata;
-				}}
 			}
 		}
 	}

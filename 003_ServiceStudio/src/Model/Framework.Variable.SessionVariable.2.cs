@@ -95,8 +95,8 @@ namespace ServiceStudio.Model
 					null
 				),
 				metadataGetter: o => IsReadOnlySessionVariablePropertyMetadata, 
-				getter: x => x.IsReadOnlySessionVariable,
-				setter: null
+				x => x.IsReadOnlySessionVariable,
+				null
 			);
 			public static readonly TypePropertyDescriptor<SessionVariable, AbstractSerializableType> TypePropertyDescriptor = new TypePropertyDescriptor<SessionVariable, AbstractSerializableType>(
 				info: new PropertyDescriptorInfo(
@@ -110,8 +110,8 @@ namespace ServiceStudio.Model
 					null
 				),
 				metadataGetter: o => TypePropertyMetadata, 
-				getter: x => x.Type,
-				setter: (x, val) => x.Type = val,
+				x => x.Type,
+				(x, val) => x.Type = val,
 				previousValueGetter: x => x.PreviousTypeValue,
 				previousValueSetter: (x, val) => x.PreviousTypeValue = val);
 			public new static readonly PreviousValuePropertyDescriptor<SessionVariable> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<SessionVariable>(
@@ -126,8 +126,8 @@ namespace ServiceStudio.Model
 					null
 				),
 				metadataGetter: o => PreviousTypeValuePropertyMetadata, 
-				getter: x => x.PreviousTypeValue,
-				typeDescriptor: TypePropertyDescriptor);
+				x => x.PreviousTypeValue,
+				TypePropertyDescriptor);
 			public static readonly ModelObjectPropertyDescriptor<SessionVariable, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<SessionVariable, AbstractModelFolder>(
 				info: new PropertyDescriptorInfo(
 					PropertyType.ModelObject,
@@ -140,8 +140,8 @@ namespace ServiceStudio.Model
 					null
 				),
 				metadataGetter: o => FolderPropertyMetadata, 
-				getter: x => x.Folder,
-				setter: (x, val) => x.Folder = val);
+				x => x.Folder,
+				(x, val) => x.Folder = val);
 			#endregion
 
 			#region ICopyable properties

@@ -16,7 +16,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using BridaNia.Model.V1.Internal; 
 
 namespace ServiceStudio.Model {
    public static partial class Variables {

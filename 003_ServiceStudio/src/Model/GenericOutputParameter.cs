@@ -22,7 +22,6 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.API.V1;
-using BridaNia.Model.V1.Internal; 
 
 using IMetadata = BridaNia.Model.IMetadata;
 using ISequence = BridaNia.Model.ISequence<BridaNia.Model.IMetadata>;

@@ -948,6 +948,8 @@ namespace ServiceStudio.Model {
         
         public sealed class RecordListGenericType : AbstractGenericType, global::BridaNia.Model.Types.IType, Interfaces.IRecordListType, Interfaces.IAnonymousType {
             
+            private static int NextSerialNumber;
+            internal int SerialNumber { get; private set; }
             public sealed class Kind : AbstractGenericTypeKind<Kind> {
             
                 public override string TagName {

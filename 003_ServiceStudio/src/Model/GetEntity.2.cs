@@ -22,16 +22,6 @@ namespace ServiceStudio.Model {
             /// always in the order inputs, outputs, metadata.
             /// </summary>
             new public sealed partial class Kind : AbstractEntityActionKind<Kind> {
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        // This sequence does not depend on the element type, so every get action
-                        // exposes the metadata group. The per-type update lookup offers metadata
-                        // only for intermediate objects.
-                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
 
                         // The undo record is made before the field changes, so undo can put the
                         // old value back.
-                        CreateChangeField(this, _destinationGetter, _destinationSetter, DestinationPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _destinationGetter, _destinationSetter, DestinationPropertyDescriptor.PropertyCSharpType);
                         _destination = value;
 
                         // The referer list moves to the new destination, and this node is removed

@@ -7,7 +7,6 @@ using ServiceStudio.Undo;
 using C5;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
-using static BridaNia.RuntimeCommon.Prelude;
 
 namespace ServiceStudio.Model {
         public static partial class DataSetOperations {

@@ -606,8 +606,8 @@ namespace ServiceStudio.Model
                     () => 
                     {
                         GroupByAttributes = GroupByAttributes.Initialize(
-                            parent: this,
-                            collection: GroupByAttributesCollectionMetadata);
+                            this,
+                            GroupByAttributesCollectionMetadata);
                         GroupByAttributes.Add(child).AndCheckResult();
                     });
                 OnAfterChildAdded(child);
@@ -658,8 +658,8 @@ namespace ServiceStudio.Model
                     () => 
                     {
                         AggregateAttributes = AggregateAttributes.Initialize(
-                            parent: this,
-                            collection: AggregateAttributesCollectionMetadata);
+                            this,
+                            AggregateAttributesCollectionMetadata);
                         AggregateAttributes.Add(child).AndCheckResult();
                     });
                 OnAfterChildAdded(child);

@@ -1193,7 +1193,7 @@ namespace ServiceStudio.Model {
             // Consumers are told about a view update only when at least one preview reference is
             // visible.
             if (AttributesInPreview.Any(attrRef => attrRef.IsVisible)) {
-                Parent.NotifyConsumerOfViewUpdate(visibleContentMayHaveChanged: false);
+                Parent.NotifyConsumerOfViewUpdate(false);
             }
 
             if (wasSet(NamePropertyMetadata)) {

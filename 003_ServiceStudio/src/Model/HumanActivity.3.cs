@@ -26,15 +26,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Processes.Nodes;
 using BridaNia.Model.Types;
 
-using NRAttributeSources = BridaNia.Model.Data.Relational.AttributeSources;
-using NREntityDimensions = BridaNia.Model.Data.Relational.EntityDimensions;
-using NRExtendedProperties = BridaNia.Model.Data.Relational.ExtendedProperties;
-using NRMeasures = BridaNia.Model.Data.Relational.Measures;
-using NRRelationalModel = BridaNia.Model.Data.Relational;
-using NRRedundantAttributes = BridaNia.Model.Data.Relational.RedundantAttributes;
-using NRWebBlocks = BridaNia.Model.UserInterfaces.WebWidgets;
 
-using static BridaNia.Internal.Db.BridaNiaModel;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model

@@ -26,5 +26,12 @@ namespace ServiceStudio.Model
     {
         AbstractObject this[int index] { get; }
         bool TryGetValue(ObjectKey key, out AbstractObject item, out int index);
+
+        /// <summary>
+        /// Moves the element to newIndex (an offset from its current position when relative);
+        /// false when it does not move.
+        /// </summary>
+        bool ChangeIndex(AbstractObject obj, int newIndex, bool relative);
+        bool ChangeIndex(AbstractObject obj, int newIndex, bool relative, out int oldIndex);
     }
 }

@@ -15,21 +15,6 @@ namespace ServiceStudio.Model
 			#region CollectionsMetadata
 
 			/// <summary>
-			/// Yielded lazily, in this fixed order, each time the property is enumerated; only
-			/// collections this widget itself declares or inherits are listed.
-			/// </summary>
-			public override IEnumerable<CollectionMetadata> CollectionsMetadata
-			{
-				get
-				{
-					yield return AbstractObject.TextResourcesCollectionMetadata;
-					yield return BranchesCollectionMetadata;
-					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-					yield return ConditionCollectionMetadata;
-				}
-			}
-
-			/// <summary>
 			/// Element and interface types that may be found inside the branches. A query for any
 			/// of them is answered with the branches collection alone.
 			/// </summary>

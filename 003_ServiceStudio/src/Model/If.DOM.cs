@@ -37,13 +37,13 @@ namespace ServiceStudio.Model
                 this.SetCondition(value);
             }
 
-            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IIfWidget.DesignMode { get { return DesignMode; } set { DesignMode = value; } }
+            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IIfWidget.DesignMode { get { return (BridaNia.Model.Enumerations.DesignMode)DesignMode; } set { DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value; } }
 
             string BridaNia.Model.UI.Web.Widgets.IIfWidget.Name { get { return this.Name; } set { this.SetName(value); } }
 
             BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IIfWidgetSignature.DesignMode
             {
-                get { return DesignMode; }
+                get { return (BridaNia.Model.Enumerations.DesignMode)DesignMode; }
             }
 
             BridaNia.Model.UI.Web.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Web.Widgets.IIfWidgetSignature.TrueBranch
@@ -797,7 +797,7 @@ namespace ServiceStudio.Model
                     // An empty collection is simply replaced by one sized to the loaded capacity.
                     if (_branches.IsEmpty())
                     {
-                        _branches = CreateSSSequence<MODEL.WebWidgets.IfBranch>(this, BranchesCollectionMetadata, capacity);
+                        _branches = ServiceStudio.Model.Collections.CreateSSSequence<MODEL.WebWidgets.IfBranch>(this, BranchesCollectionMetadata, capacity);
                     }
                     else
                     {
@@ -808,7 +808,7 @@ namespace ServiceStudio.Model
                         ISSSequence<MODEL.WebWidgets.IfBranch> oldBranches = _branches;
                         // For example, two system branches and a capacity of three give a sequence
                         // sized for five.
-                        _branches = CreateSSSequence<MODEL.WebWidgets.IfBranch>(this, BranchesCollectionMetadata, capacity + oldBranches.Count);
+                        _branches = ServiceStudio.Model.Collections.CreateSSSequence<MODEL.WebWidgets.IfBranch>(this, BranchesCollectionMetadata, capacity + oldBranches.Count);
                         _branches.AddAll(oldBranches);
                     }
                 }

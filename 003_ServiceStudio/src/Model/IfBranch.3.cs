@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.IIfBranch,
             ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
         {
+            private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<AbstractTopLevelWidget> _childWidgets;
             /// <summary>
             /// Every type that may appear anywhere below ChildWidgets, including nested objects

@@ -63,7 +63,7 @@ public static partial class SMSWidgets
                 loader.LoadChildren(this, ConditionPropertyDescriptor.CollectionIndex);
             
             if (loader.ShouldLoad(BranchesCollectionMetadata))
-                loader.LoadChildren(this, 114);
+                loader.LoadChildren(this, (CollectionIndex)114);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -199,7 +199,7 @@ public static partial class SMSWidgets
                     {
                         ConditionPropertyDescriptor,
                         DesignModePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(114, "Branches")
+                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)114, "Branches")
                     };
                 }
                 return specificProperties;
@@ -471,7 +471,7 @@ public static partial class SMSWidgets
             // The order is merged only when the property is not skipped and the local sequence
             // exists. The update event is raised only when MergeOrderWith reports a change, so an
             // unchanged order sends no ChildMoved notification.
-            if (!Match.SkipProperty(112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(expected.ChildWidgets)) OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
+            if (!Match.SkipProperty((CollectionIndex)112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(expected.ChildWidgets)) OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
         }
 
         #region ChildCollections
@@ -496,7 +496,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case 112:
+                case (CollectionIndex)112:
                     // Only top-level widget kinds are accepted here, and each kind still gets the
                     // final say through IsAllowedIn.
                     return childKind is AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
@@ -513,7 +513,7 @@ public static partial class SMSWidgets
         {
             switch (collectionIndex)
             {
-                case 112:
+                case (CollectionIndex)112:
                     return _childWidgets;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -527,7 +527,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case 112:
+                case (CollectionIndex)112:
                     
                     // During load this collection is expected to still be read-only. When the
                     // feature flag lets collections holding system objects stay writable, a
@@ -565,7 +565,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case 112:
+                case (CollectionIndex)112:
                     return ChildWidgets.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);            }
@@ -677,7 +677,7 @@ public static partial class SMSWidgets
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-                loader.LoadChildren(this, 112);
+                loader.LoadChildren(this, (CollectionIndex)112);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -742,7 +742,7 @@ public static partial class SMSWidgets
                 {
                     specificProperties = new List<IPropertyDescriptor>
                     {
-                        new ChildrenWrapperPropertyDescriptor(112, "ChildWidgets")
+                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets")
                     };
                 }
                 return specificProperties;

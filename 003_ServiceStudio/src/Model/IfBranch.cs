@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class IfBranch : AbstractNRWebWidget, Interfaces.ITopLevelWebWidgetParent, Interfaces.IParent<AbstractTopLevelWidget>
         {
+            private AbstractGridLayoutHelper gridLayout;
 
             protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
             {
@@ -701,6 +702,7 @@ namespace ServiceStudio.Model
             public interface IIfBranch
                 : IIfBranchWidget
                 , IHtmlElementWidget
+                , IAbstractNRWebWidget
             {
             }
         }
@@ -891,7 +893,7 @@ namespace ServiceStudio.Model
             /// The icon follows Branch: the true icon for the true branch, the false icon
             /// otherwise.
             /// </summary>
-            public override ServiceStudio.Common.Icon Icon
+            public override global::ServiceStudio.Model.Icon Icon
             {
                 get
                 {

@@ -719,10 +719,10 @@ namespace ServiceStudio.Model
 			{
 				GridLayout.GetCssPropertiesFromWidgetProperties(dictionary);
 
-				var widthText = Width.TryGetPreviewText(allowStaticExpressions: true);
+				var widthText = Width.TryGetPreviewText(true);
 				global::ServiceStudio.Model.HtmlModel.CssParser.ParseWidth(widthText ?? "", dictionary);
 
-				var heightText = Height.TryGetPreviewText(allowStaticExpressions: true);
+				var heightText = Height.TryGetPreviewText(true);
 				global::ServiceStudio.Model.HtmlModel.CssParser.ParseHeight(heightText ?? "", dictionary);
 			}
 

@@ -91,9 +91,9 @@ namespace ServiceStudio.Model {
 				public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties{
 					get {
 						yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-						yield return Pair.Create(Image.ActualImagePropertyDescriptor, Image.ActualImagePropertyMetadata);
-						yield return Pair.Create(Image.WidthPropertyDescriptor, Image.WidthPropertyMetadata);
-						yield return Pair.Create(Image.HeightPropertyDescriptor, Image.HeightPropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Image.ActualImagePropertyDescriptor, Image.ActualImagePropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Image.WidthPropertyDescriptor, Image.WidthPropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Image.HeightPropertyDescriptor, Image.HeightPropertyMetadata);
 					}
 				}
 				

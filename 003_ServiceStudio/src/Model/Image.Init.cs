@@ -30,22 +30,22 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-                        yield return Pair.Create(ActualImagePropertyDescriptor, ActualImagePropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(URLPropertyDescriptor, URLPropertyMetadata);
-                        yield return Pair.Create(FilenamePropertyDescriptor, FilenamePropertyMetadata);
-                        yield return Pair.Create(CachePropertyDescriptor, CachePropertyMetadata);
-                        yield return Pair.Create(AttributePropertyDescriptor, AttributePropertyMetadata);
-                        yield return Pair.Create(EntityIdentifierPropertyDescriptor, EntityIdentifierPropertyMetadata);
-                        yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                        yield return Pair.Create(HeightPropertyDescriptor, HeightPropertyMetadata);
-                        yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                        yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                        yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
-                        yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                        yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ActualImagePropertyDescriptor, ActualImagePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(URLPropertyDescriptor, URLPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(FilenamePropertyDescriptor, FilenamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CachePropertyDescriptor, CachePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AttributePropertyDescriptor, AttributePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EntityIdentifierPropertyDescriptor, EntityIdentifierPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(HeightPropertyDescriptor, HeightPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
                     }
                 }
                 /// <summary>

@@ -1253,7 +1253,7 @@ namespace ServiceStudio.Model {
             // Changing the localized images collection clears each localized image's cached
             // verification result.
             if (metadata == LocalizedImagesCollectionMetadata) {
-                GetDirectChildrenOfType<LocalizedImage>().Apply(o => o.InvalidateSelfVerifyCache());
+                this.GetDirectChildrenOfType<LocalizedImage>().Apply(o => o.InvalidateSelfVerifyCache());
             }
         }
         protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptors.PropertyDescriptor> addUsage) {

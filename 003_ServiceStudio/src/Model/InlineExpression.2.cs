@@ -16,7 +16,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.WeakReferences;
     using Type = System.Type;
     using ServiceStudio.Model.Interfaces;
-    using LegacyResources = LegacyResources;
     using System.CodeDom.Compiler;
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.Model.UI;
@@ -47,36 +46,6 @@ namespace ServiceStudio.Model {
                 /// atom properties in display order, and its output variables.
                 /// </summary>
                 public sealed partial class Kind : AbstractInputKind<Input.Kind> {
-                        /// <summary>
-                        /// Input has three collections: generic metadata, extended properties, and
-                        /// OnChange. InputFilename yields only the first two, so it has no OnChange
-                        /// collection.
-                        /// </summary>
-                        public override IEnumerable<CollectionMetadata> Collections {
-                            get {
-                                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-                                // The OnChange collection comes from
-                                // AbstractTopLevelWidgetWithParentEditRecordAndValidation. Input's
-                                // Kind derives from AbstractInputKind, not from that class, so the
-                                // entry has to be yielded here explicitly.
-                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
-                            }
-                        }
-
-                        /// <summary>
-                        /// Each triplet is (name, flag, type name). TypedValue and Id are flagged
-                        /// true, while Valid and ValidationMessage are flagged false.
-                        /// </summary>
-                        public override IEnumerable<Triplet<string, bool, string>> Variables {
-                            get {
-                                yield return Triplet.Create("TypedValue", true, "Text");
-                                yield return Triplet.Create("Valid", false, "Boolean");
-                                yield return Triplet.Create("ValidationMessage", false, "Text");
-                                yield return Triplet.Create("Id", true, "Text");
-                            }
-
-                        }
 
                 }
                 /// <summary>
@@ -103,12 +72,6 @@ namespace ServiceStudio.Model {
                 /// AbstractTopLevelWidgetWithParentEditRecordKind provides.
                 /// </summary>
                 public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<InputFilename.Kind> {
-                        public override IEnumerable<CollectionMetadata> Collections {
-                            get {
-                                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-                            }
-                        }
                 }
         }
 }

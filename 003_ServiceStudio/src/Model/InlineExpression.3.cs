@@ -113,19 +113,19 @@ namespace ServiceStudio.Model
 
             public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(
                                 CollectionIndex.InlineExpressionExpression,
-                                name: "Expression",
-                                collectionInfo: false,
-                                obsolete: false,
-                                maintained: false,
-                                expression: true,
-                                metadataStorage: false,
-                                psmOnly: false,
-                                defaultAutoBuild: false,
-                                identitySCharpName: null,
-                                indexSCharpName: null,
-                                derived: false,
-                                kindType: typeof(AbstractExpressionKind),
-                                kindTypeObsolete: false);
+                                "Expression",
+                                false,
+                                false,
+                                false,
+                                true,
+                                false,
+                                false,
+                                false,
+                                null,
+                                null,
+                                false,
+                                typeof(AbstractExpressionKind),
+                                false);
             
             public static readonly ExpressionPropertyDescriptor<InlineExpression> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<InlineExpression>(
                 new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Expression", null, null, false, false, false, true, true, false, false, obj => null, null),

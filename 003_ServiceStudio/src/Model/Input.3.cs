@@ -26,7 +26,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Telemetry;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
-using static ServiceStudio.Styles.StylesExtensions;
 using BridaNia.Model.UI;
 
 namespace ServiceStudio.Model
@@ -90,30 +89,6 @@ namespace ServiceStudio.Model
     // the serialized runtime fields in the order they are yielded.
     new public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordKind<WebWidgets.InputFilename.Kind>
     {
-      /// <summary>
-      /// Pairs each property descriptor with its metadata. Name, Width, the two margins and the two
-      /// effective values come from InputFilename. The rest come from AbstractWidget or
-      /// AbstractTopLevelWidgetWithParentEditRecord.
-      /// </summary>
-      override public IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> MetadataCollectionMetadata
-      {
-        get
-        {
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.NamePropertyDescriptor, WebWidgets.InputFilename.NamePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.WidthPropertyDescriptor, WebWidgets.InputFilename.WidthPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.MarginLeftPropertyDescriptor, WebWidgets.InputFilename.MarginLeftPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.MarginTopPropertyDescriptor, WebWidgets.InputFilename.MarginTopPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
-          // EffectiveWidth and EffectiveMarginLeft are listed next to the Width and MarginLeft
-          // entries they share a name with. MarginTop has no effective counterpart in this list.
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.EffectiveWidthPropertyDescriptor, WebWidgets.InputFilename.EffectiveWidthPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.EffectiveMarginLeftPropertyDescriptor, WebWidgets.InputFilename.EffectiveMarginLeftPropertyMetadata);
-        }
-      }
 
       /// <summary>
       /// These are the collections the widget owns: metadata, extended properties and the OnChange

@@ -22,6 +22,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class InputFilename : AbstractTopLevelWidgetWithParentEditRecord, IInputFilenameWidgetSignature, IInputFilename
         {
+            private AbstractGridLayoutHelper gridLayout;
             private string _width;
             private string _marginLeft;
             private string _marginTop;
@@ -599,7 +600,7 @@ namespace ServiceStudio.Model
                         false,
                         false,
                         false,
-                        canChangeInExtensions: true,
+                        true,
                         true,
                         false,
                         false,
@@ -617,12 +618,12 @@ namespace ServiceStudio.Model
                         "Width",
                         null,
                         null,
-                        isDefaultValue: false,
                         false,
                         false,
-                        canChangeInExtensions: true,
                         false,
-                        canBeChangedInTests: true,
+                        true,
+                        false,
+                        true,
                         false,
                         (o) => null
                     ),
@@ -638,12 +639,12 @@ namespace ServiceStudio.Model
                         "Margin Left",
                         null,
                         null,
-                        isDefaultValue: false,
                         false,
                         false,
-                        canChangeInExtensions: true,
                         false,
-                        canBeChangedInTests: true,
+                        true,
+                        false,
+                        true,
                         false,
                         (o) => null
                     ),
@@ -659,12 +660,12 @@ namespace ServiceStudio.Model
                         "Margin Top",
                         null,
                         null,
-                        isDefaultValue: false,
                         false,
                         false,
-                        canChangeInExtensions: true,
                         false,
-                        canBeChangedInTests: true,
+                        true,
+                        false,
+                        true,
                         false,
                         (o) => null
                     ),
@@ -687,7 +688,7 @@ namespace ServiceStudio.Model
                          false,
                          false,
                          false,
-                         hasDefaultValue: false,
+                         false,
                          false,
                          (obj) => ((InputFilename)obj).EffectiveWidthDefaultValue
                     ),
@@ -708,7 +709,7 @@ namespace ServiceStudio.Model
                          false,
                          false,
                          false,
-                         hasDefaultValue: false,
+                         false,
                          false,
                          (obj) => ((InputFilename)obj).EffectiveMarginLeftDefaultValue
                     ),

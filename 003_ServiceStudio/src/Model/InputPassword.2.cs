@@ -79,21 +79,21 @@ namespace ServiceStudio.Model
 						// lists them, so the shared style and naming properties come first and the
 						// password-specific ones sit after Mandatory.
 						yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-						yield return Pair.Create(AbstractInput.NamePropertyDescriptor, AbstractInput.NamePropertyMetadata);
-						yield return Pair.Create(AbstractInput.EffectiveWidthPropertyDescriptor, AbstractInput.EffectiveWidthPropertyMetadata);
-						yield return Pair.Create(AbstractInput.EffectiveMarginLeftPropertyDescriptor, AbstractInput.EffectiveMarginLeftPropertyMetadata);
-						yield return Pair.Create(AbstractInput.VariablePropertyDescriptor, AbstractInput.VariablePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-						yield return Pair.Create(AbstractInput.MandatoryPropertyDescriptor, AbstractInput.MandatoryPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.NamePropertyDescriptor, AbstractInput.NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.EffectiveWidthPropertyDescriptor, AbstractInput.EffectiveWidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.EffectiveMarginLeftPropertyDescriptor, AbstractInput.EffectiveMarginLeftPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.VariablePropertyDescriptor, AbstractInput.VariablePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MandatoryPropertyDescriptor, AbstractInput.MandatoryPropertyMetadata);
 						// PasswordType and MaxLength are the only descriptors defined by this
 						// class; all others are inherited from the input and top-level widget
 						// bases and must stay consistent with them.
 						yield return Pair.Create(InputPassword.PasswordTypePropertyDescriptor, InputPassword.PasswordTypePropertyMetadata);
-						yield return Pair.Create(InputPassword.MaxLengthPropertyDescriptor, InputPassword.MaxLengthPropertyMetadata);
-						yield return Pair.Create(AbstractInput.WidthPropertyDescriptor, AbstractInput.WidthPropertyMetadata);
-						yield return Pair.Create(AbstractInput.MarginLeftPropertyDescriptor, AbstractInput.MarginLeftPropertyMetadata);
-						yield return Pair.Create(AbstractInput.MarginTopPropertyDescriptor, AbstractInput.MarginTopPropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(InputPassword.MaxLengthPropertyDescriptor, InputPassword.MaxLengthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.WidthPropertyDescriptor, AbstractInput.WidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MarginLeftPropertyDescriptor, AbstractInput.MarginLeftPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MarginTopPropertyDescriptor, AbstractInput.MarginTopPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
 						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
 						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
 					}

@@ -13,7 +13,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ScriptNodes = ServiceStudio.Model.ServerSideScript.Nodes;
+
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
@@ -407,7 +407,7 @@ namespace ServiceStudio.Model
             {
                 // The metadata list starts as a shared read-only empty sequence; the first added
                 // child replaces it with a writable, undo-aware sequence.
-                Metadata = Undo.Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
+                Metadata = global::ServiceStudio.Model.Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
                 DebugExtensions.AndCheckResult(Metadata.Add(child));
 			});
 			
@@ -503,7 +503,7 @@ namespace ServiceStudio.Model
                 // for the incoming children.
                 if (_metadata.IsEmpty())
                 {
-                    _metadata = Undo.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
+                    _metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                 }
                 else
                 {
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
                     // The system-structure prefix is kept at the front, so the new sequence is
                     // sized for both it and the loaded children.
                     var prefix = _metadata;
-                    _metadata = Undo.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + prefix.Count);
+                    _metadata = global::ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + prefix.Count);
                     _metadata.AddAll(prefix);
                 }
             }

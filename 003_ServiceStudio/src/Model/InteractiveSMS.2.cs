@@ -274,7 +274,7 @@ namespace ServiceStudio.Model {
                     yield return AbstractNode.LinksCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.SMSPattern))
+                if (typeof(Type) == typeof(ServiceStudio.Model.SMSPattern))
                 {
                     // No need to check dynamic children as no descendant class provides dynamic children.
                     yield return AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;

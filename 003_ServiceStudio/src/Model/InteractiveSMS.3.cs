@@ -191,7 +191,7 @@ public static partial class Nodes
                         AbstractSMSContentNode.BillingDescriptionPropertyDescriptor,
                         AbstractSMSContentNode.BillingCodePropertyDescriptor,
                         MaxLengthPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor( SMSPatterns, "SMSPatterns" ),
+                        new ChildrenWrapperPropertyDescriptor( BridaNia.Model.Implementation.CollectionIndex.SMSPatterns, "SMSPatterns" ),
                     };
 
                     if ( propertyCollection == null )
@@ -215,7 +215,7 @@ public static partial class Nodes
             base.InvalidateDependentsOnCompilationInterfaceHashInvalidated();
 
             /* Invalidate References */
-            ReferersOfType< ServiceStudio.Model.Nodes.CustomEventHandler >().Where( e => e.Handler == this ).Apply( o =>
+            ReferersOfType< ServiceStudio.Model.CustomEventHandler >().Where( e => e.Handler == this ).Apply( o =>
                                 {
                                     o.InvalidateSelfVerifyCache();
                                 } );

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Properties;
     using ServiceStudio.WeakReferences;
-    using VeedMigration = Styles.VeedMigration;
+    
 
     using ServiceStudio.Undo;
 

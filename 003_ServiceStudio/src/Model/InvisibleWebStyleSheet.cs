@@ -787,7 +787,7 @@ namespace ServiceStudio.Model {
                     // Nothing is kept, so the new sequence is sized just for the incoming
                     // children.
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(
-                        parent: this,
+                        this,
                         MetadataCollectionMetadata,
                         capacity);
                 }
@@ -802,7 +802,7 @@ namespace ServiceStudio.Model {
                     // Capacity covers the kept system objects plus the incoming ones. For example,
                     // 2 kept and capacity 5 gives room for 7.
                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(
-                        parent: this,
+                        this,
                         MetadataCollectionMetadata,
                         capacity + originalCollection.Count);
 
@@ -1337,6 +1337,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation.Keys;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.ModelFeatures;
+    using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
     public sealed partial class InvisibleWebStyleSheet
     {

@@ -40,9 +40,9 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
     /// </summary>
     public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties { 
       get {
-        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
         yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
         yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
         yield return Pair.Create(JSONPropertyDescriptor, JSONPropertyMetadata);
@@ -97,7 +97,7 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
     private IEnumerable<ScopeEntry> GetRuntimeProperties() {
       // The Data output takes its type lazily from Owner.Type, so changing the node's target type
       // changes the type later steps see without rebuilding this entry.
-      yield return new RuntimeProperty(this, context, "Data", isEditable: false, getType: () => Owner.Type);
+      yield return new RuntimeProperty(this, context, "Data", false, () => Owner.Type);
     }
   }
 #region Original Properties

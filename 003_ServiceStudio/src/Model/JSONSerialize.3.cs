@@ -110,14 +110,14 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(XPropertyDescriptor, (PropertyMetadata) XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, (PropertyMetadata)YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, (PropertyMetadata)IsDisabledPropertyMetadata);
-                        yield return Pair.Create(Nodes.JSONSerialize.NamePropertyDescriptor, Nodes.JSONSerialize.NamePropertyMetadata);
-                        yield return Pair.Create(Nodes.JSONSerialize.DescriptionPropertyDescriptor, Nodes.JSONSerialize.DescriptionPropertyMetadata);
-                        yield return Pair.Create(Nodes.JSONSerialize.RecordPropertyDescriptor, Nodes.JSONSerialize.RecordPropertyMetadata);
-                        yield return Pair.Create(Nodes.JSONSerialize.SendDefaultValuePropertyDescriptor, Nodes.JSONSerialize.SendDefaultValuePropertyMetadata);
-                        yield return Pair.Create(Nodes.JSONSerialize.DateFormatPropertyDescriptor, Nodes.JSONSerialize.DateFormatPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, (PropertyMetadata) XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, (PropertyMetadata)YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, (PropertyMetadata)IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.JSONSerialize.NamePropertyDescriptor, Nodes.JSONSerialize.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.JSONSerialize.DescriptionPropertyDescriptor, Nodes.JSONSerialize.DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.JSONSerialize.RecordPropertyDescriptor, Nodes.JSONSerialize.RecordPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.JSONSerialize.SendDefaultValuePropertyDescriptor, Nodes.JSONSerialize.SendDefaultValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.JSONSerialize.DateFormatPropertyDescriptor, Nodes.JSONSerialize.DateFormatPropertyMetadata);
                     }
                 }
 

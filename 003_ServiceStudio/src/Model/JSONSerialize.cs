@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 
             void IJSONSerializeNode.SetData(string value) => SetRecord(value);
 
-            GenJsonDateFormat IJSONSerializeNode.DateFormat { get => DateFormat; set => DateFormat = value; }
+            GenJsonDateFormat IJSONSerializeNode.DateFormat { get => (BridaNia.Model.Enumerations.JSONDateFormat)DateFormat; set => DateFormat = (BridaNia.Model.Implementation.Enumerations.JSONDateFormat)value; }
             string IJSONSerializeNode.Description { get => Description; set => Description = value; }
             string IJSONSerializeNode.Name { get => Name; set => SetName(value); }
             bool IJSONSerializeNode.SerializeDefaultValues { get => SendDefaultValue; set => SendDefaultValue = value; }

@@ -22,6 +22,8 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Common;
 using C5;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {
@@ -37,7 +39,7 @@ namespace ServiceStudio.Model
             {
                 if (collectionIndex == CollectionIndex.Metadata)
                 {
-                    return ServiceStudio.Common.Collections.IsEmpty(Metadata);
+                    return ServiceStudio.Model.Collections.IsEmpty(Metadata);
                 }
                 else
                 {
@@ -52,7 +54,7 @@ namespace ServiceStudio.Model
                 // see the change. The notifications run after it, once the child is in place.
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                     {
-                        Metadata = ServiceStudio.Common.Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
+                        Metadata = ServiceStudio.Model.Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
                         Metadata.Add(child).AndCheckResult();
                     });
                 OnAfterChildAdded(child);
@@ -165,13 +167,13 @@ namespace ServiceStudio.Model
             private JSOutputParameter(BridaNia.ObjectKeys.ObjectKey key)
               : base(key)
             {
-                _metadata = ServiceStudio.Common.Collections.EmptySequence<AbstractMetadata>();
+                _metadata = ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             }
 
             public JSOutputParameter(ServiceStudio.Undo.IUndoDeserializer reader)
               : base(reader)
             {
-                _metadata = ServiceStudio.Common.Collections.EmptySequence<AbstractMetadata>();
+                _metadata = ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
                 reader.Read(out _type);
                 reader.Read(out _previousTypeValue);
                 reader.Read(out _createdBy);
@@ -188,7 +190,7 @@ namespace ServiceStudio.Model
                 // A stream may carry a null metadata collection, so it is replaced by the shared
                 // empty sequence to keep Metadata from being null for later readers.
                 if (_metadata == null)
-                    _metadata = ServiceStudio.Common.Collections.EmptySequence<AbstractMetadata>();
+                    _metadata = ServiceStudio.Model.Collections.EmptySequence<AbstractMetadata>();
             }
 
             public override void Serialize(IBinarySerializer writer)
@@ -448,7 +450,7 @@ namespace ServiceStudio.Model
             /// The type descriptor's default comes from TypeDefaultValue, and its getter and setter
             /// for the previous value are what bind the two descriptors together for rebinding.
             /// </summary>
-            public static readonly PropertyDescriptor TypePropertyDescriptor = new TypePropertyDescriptor<Variables.JSOutputParameter, AbstractType>(
+            public static readonly TypePropertyDescriptor<Variables.JSOutputParameter, AbstractType> TypePropertyDescriptor = new TypePropertyDescriptor<Variables.JSOutputParameter, AbstractType>(
                 new PropertyDescriptorInfo(PropertyType.Reference, "Type", "Data Type", null, null, false, false, false, true, true, false, false, (obj) => ((Variables.JSOutputParameter)obj).TypeDefaultValue, null),
                 (Variables.JSOutputParameter o) => TypePropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.Type,
@@ -470,13 +472,13 @@ namespace ServiceStudio.Model
                 (Variables.JSOutputParameter o) => CreatedByPropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.CreatedBy,
                 (Variables.JSOutputParameter obj, string val) => obj.CreatedBy = val,
-                isPersistentAfterUserRemoved: false);
+                false);
             public static readonly PropertyDescriptor LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Variables.JSOutputParameter>(
                 new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (obj) => null, null),
                 (Variables.JSOutputParameter o) => LastModifiedByPropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.LastModifiedBy,
                 (Variables.JSOutputParameter obj, string val) => obj.LastModifiedBy = val,
-                isPersistentAfterUserRemoved: false);
+                false);
             public static readonly PropertyDescriptor LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Variables.JSOutputParameter>(
                 new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null),
                 (Variables.JSOutputParameter o) => LastModifiedDatePropertyMetadata,
@@ -487,13 +489,13 @@ namespace ServiceStudio.Model
                 (Variables.JSOutputParameter o) => LastMergedByPropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.LastMergedBy,
                 (Variables.JSOutputParameter obj, string val) => obj.LastMergedBy = val,
-                isPersistentAfterUserRemoved: false);
+                false);
             public static readonly PropertyDescriptor LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Variables.JSOutputParameter>(
                 new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, (obj) => default(DateTime), null),
                 (Variables.JSOutputParameter o) => LastMergedDatePropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.LastMergedDate,
                 (Variables.JSOutputParameter obj, DateTime val) => obj.LastMergedDate = val);
-            public static readonly PropertyDescriptor FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Variables.JSOutputParameter, AbstractModelFolder>(
+            public static readonly ModelObjectPropertyDescriptor<Variables.JSOutputParameter, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Variables.JSOutputParameter, AbstractModelFolder>(
                 new PropertyDescriptorInfo(PropertyType.Reference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, (obj) => null, null),
                 (Variables.JSOutputParameter o) => FolderPropertyMetadata,
                 (Variables.JSOutputParameter obj) => obj.Folder,

@@ -471,7 +471,7 @@ namespace ServiceStudio.Model
             {
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
+            isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
             action: () => {
             // Initialize may hand back a different instance than the current one. Assigning it
             // through the setter records a change field only in that case, before Add runs on the
@@ -491,7 +491,7 @@ namespace ServiceStudio.Model
             int indexInParent = JSInputParameters.IndexOf(child).AndCheckResult();
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: false, // Always taken as a change-field since modifications here can never be part of the loading process.
+            false, // Always taken as a change-field since modifications here can never be part of the loading process.
             action: () => {
             JSInputParameters.RemoveAt(indexInParent);
             });
@@ -532,7 +532,7 @@ namespace ServiceStudio.Model
             {
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
+            isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
             action: () => {
             JSOutputParameters = JSOutputParameters.Initialize(this, JSOutputParametersCollectionMetadata);
             JSOutputParameters.Add(child).AndCheckResult();
@@ -546,7 +546,7 @@ namespace ServiceStudio.Model
             int indexInParent = JSOutputParameters.IndexOf(child).AndCheckResult();
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: false, // Always taken as a change-field since modifications here can never be part of the loading process.
+            false, // Always taken as a change-field since modifications here can never be part of the loading process.
             action: () => {
             JSOutputParameters.RemoveAt(indexInParent);
             });
@@ -582,7 +582,7 @@ namespace ServiceStudio.Model
             {
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
+            isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
             action: () => {
             Arguments = Arguments.Initialize(this, ArgumentsCollectionMetadata);
             Arguments.Add(child).AndCheckResult();
@@ -598,7 +598,7 @@ namespace ServiceStudio.Model
             int indexInParent = -1;
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: false, // Always taken as a change-field since modifications here can never be part of the loading process.
+            false, // Always taken as a change-field since modifications here can never be part of the loading process.
             action: () => {
             // AndCheckResult makes removal of an argument that is not present fail instead of
             // passing silently.
@@ -632,7 +632,7 @@ namespace ServiceStudio.Model
             {
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
+            isLazyLoading, // When lazy loading take this as a loading process and not as a change-field.
             action: () => {
             // Metadata follows the same initialize-then-add order as the parameter sequences, so
             // the change field is recorded before the item is added.
@@ -649,7 +649,7 @@ namespace ServiceStudio.Model
             int indexInParent = Metadata.IndexOf(child).AndCheckResult();
             // Add this feature here, since we really want to create a change-field in this property.
             OwnerESpace.DoModelChangeAffectingScopeCaches(
-            performActionAsUndoableOperation: false, // Always taken as a change-field since modifications here can never be part of the loading process.
+            false, // Always taken as a change-field since modifications here can never be part of the loading process.
             action: () => {
             Metadata.RemoveAt(indexInParent);
             });

@@ -87,10 +87,10 @@ namespace ServiceStudio.Model {
 		}
 		BridaNia.Model.Enumerations.JoinType BridaNia.Model.Logic.Aggregates.Full.IJoin.JoinType {
 			get {
-				return JoinType;
+				return (BridaNia.Model.Enumerations.JoinType)JoinType;
 			}
 			set {
-				JoinType = value;
+				JoinType = (BridaNia.Model.Implementation.Enumerations.JoinType)value;
 			}
 		}
 		BridaNia.Model.Logic.Aggregates.Full.IAliasedSource BridaNia.Model.Logic.Aggregates.Full.IJoin.LeftSource {
@@ -144,10 +144,10 @@ namespace ServiceStudio.Model {
 		}
 		BridaNia.Model.Enumerations.JoinType BridaNia.Model.Logic.Aggregates.Database.IJoin.JoinType {
 			get {
-				return JoinType;
+				return (BridaNia.Model.Enumerations.JoinType)JoinType;
 			}
 			set {
-				JoinType = value;
+				JoinType = (BridaNia.Model.Implementation.Enumerations.JoinType)value;
 			}
 		}
 		BridaNia.Model.Logic.Aggregates.Database.IAliasedSource BridaNia.Model.Logic.Aggregates.Database.IJoin.LeftSource {

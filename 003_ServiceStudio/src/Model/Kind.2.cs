@@ -16,7 +16,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;

@@ -264,7 +264,7 @@ namespace ServiceStudio.Model
 			[DebuggerNonUserCode]
 			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 			{
-				if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable))
+				if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable))
 				{
 					yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 					yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
@@ -434,7 +434,7 @@ namespace ServiceStudio.Model
 			[DebuggerNonUserCode]
 			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
 			{
-				if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable))
+				if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable))
 				{
 					yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
 					yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;

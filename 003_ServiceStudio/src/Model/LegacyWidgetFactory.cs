@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
     using ServiceStudio;
     using PluginAPI.Model;
     
-    using IfWidget = WebWidgets.IfWidget;
+    
     using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
     using IParent = ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractTopLevelWidget>;
     using Legacy = ServiceStudio.PluginAPI.Model.UI.Legacy;

@@ -11,7 +11,7 @@ using global::System.Collections.Generic;
 
 using CrashAPI;
 using C5;
-using Collections = global::ServiceStudio.Collections;
+using Collections = global::ServiceStudio.Model.Collections;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
@@ -28,6 +28,9 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.Nodes;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 
 # endregion
@@ -541,7 +544,7 @@ public static partial class WebWidgets
       // Index 112 identifies the Widgets collection. mustBeUnique means the same widget cannot
       // appear twice in it.
       ChildWidgetsCollectionMetadata = new CollectionMetadata(
-                                               /* index */  112,
+                                               /* index */  (CollectionIndex)112,
                                                  /* name */ "Widgets",
                             /* isPartOfIntermediateObject */  false,
                                           /* writableName */  false,
@@ -569,7 +572,7 @@ public static partial class WebWidgets
       // The click collection is auto-created on load. The instance constructors also create the
       // event through OnAfterInit.
       OnClickCollectionMetadata = new CollectionMetadata(
-                                               /* index */  113,
+                                               /* index */  (CollectionIndex)113,
                                                  /* name */ nameof(OnClick),
                             /* isPartOfIntermediateObject */  false,
                                           /* writableName */  false,
@@ -602,7 +605,7 @@ public static partial class WebWidgets
       // Index 269 must match the index passed to TitlePropertyDescriptor below, because collection
       // lookups compare against the descriptor's CollectionIndex.
       TitleCollectionMetadata = new CollectionMetadata(
-                                       /* index */  269,
+                                       /* index */  (CollectionIndex)269,
                                         /* name */  nameof(Title),
                     /* isPartOfIntermediateObject */  false,
                                   /* writableName */  false,
@@ -650,7 +653,7 @@ public static partial class WebWidgets
       titleGetter, 
       null, 
       null,
-      269,
+      (CollectionIndex)269,
       TitlePropertyMetadata,
         /* isCollectionDependent */ false
                                   );;

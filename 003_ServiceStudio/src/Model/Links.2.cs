@@ -271,7 +271,7 @@ namespace ServiceStudio.Model {
             /// no default value (obj =&gt; null).
             /// </summary>
             public static readonly PropertyMetadata AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor AttributePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Relationship, AbstractEntityAttribute>(
+            public static readonly ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Relationship, AbstractEntityAttribute> AttributePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Relationship, AbstractEntityAttribute>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LinkEntityAttribute, "Attribute", "Attribute", null, null, true, false, false, true, true, false, true, obj => null, null),
                 o => AttributePropertyMetadata,
                 obj => obj.Attribute,

@@ -41,10 +41,10 @@ namespace ServiceStudio.Model
 
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
                 get {                    
-                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                     // Navigation is the only non-named link kind here that also exposes its status
                     // graphically, after the target node.
-                    yield return Pair.Create(StatusPropertyDescriptor, StatusPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StatusPropertyDescriptor, StatusPropertyMetadata);
                 }
                 }
                 
@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
 
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
                 get {                    
-                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                     // The name follows the target node, so a named link shows both where it goes
                     // and what it is called.
                     yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
@@ -112,7 +112,7 @@ namespace ServiceStudio.Model
 
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
                 get {                    
-                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                 }
                 }
                 
@@ -143,7 +143,7 @@ namespace ServiceStudio.Model
 
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
                 get {                    
-                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                 }
                 }
                 
@@ -178,7 +178,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
                 get {                    
-                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                     yield return Pair.Create(IndexPropertyDescriptor, IndexPropertyMetadata); 
                     yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
                 }

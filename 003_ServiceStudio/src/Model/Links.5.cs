@@ -24,44 +24,16 @@ namespace ServiceStudio.Model {
         /// </summary>
         public sealed partial class Otherwise : AbstractSwitchLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractSwitchLinkKind<Kind> {
-                /// <summary>
-                /// Casting to PropertyDescriptor lets every pair share the element type
-                /// Pair&lt;PropertyDescriptor, PropertyMetadata&gt;.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
-                    get {
-                        // Yields only the target node; unlike the other link kinds, this one does
-                        // not override LinkCollectionMetadata, so it adds no metadata collection
-                        // here.
-                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
-                    } 
-                }
             }
         }
 
         public sealed partial class Relationship : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
-                    get {
-                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
-                        // Relationship is the only kind here that also carries an attribute,
-                        // yielded after the target node, so consumers iterating this sequence see
-                        // the target first.
-                        yield return Pair.Create((PropertyDescriptor) AttributePropertyDescriptor   , AttributePropertyMetadata);
-                    } 
-                }
             }
         }
 
         public sealed partial class Sequence : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
-                    get {
-                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
-                    } 
-                }
             }
         }
 
@@ -70,12 +42,6 @@ namespace ServiceStudio.Model {
         /// </summary>
         public sealed partial class True : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
-
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
-                    get {
-                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
-                    } 
-                }
             }
         }
     }

@@ -14,6 +14,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using RuntimeProperty = ServiceStudio.Scope.RuntimeProperty;
 
 namespace ServiceStudio.Model {
     using Dependency = System.Tuple<ServiceStudio.Serialization.ISSSerializable, object>;

@@ -7,6 +7,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ServiceStudio.Scope;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 
@@ -156,10 +157,10 @@ namespace ServiceStudio.Model {
 				if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
 					// These numbers are collection indexes for ChildWidgets and
 					// ExtendedProperties. Changing them breaks loading of saved models.
-					loader.LoadChildren(this, 112);
+					loader.LoadChildren(this, (CollectionIndex)112);
 				}
 				if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
-					loader.LoadChildren(this, 108);
+					loader.LoadChildren(this, (CollectionIndex)108);
 				}
 			}
 

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return new RuntimeProperty(this, context, "Id", allowedInIndices: true,
+                        yield return new RuntimeProperty(this, context, "Id", true,
                             typeKind: TypeKind.Text);
                         // List is the only runtime property not allowed in indices, matching its
                         // false flag in ImplementedLocalizableProperties; keep the two lists in
@@ -69,9 +69,9 @@ namespace ServiceStudio.Model
                                 return listType;
                             });
                         yield return new RuntimeProperty(this, context, "LineCount",
-                            allowedInIndices: true, typeKind: TypeKind.Integer);
+                            true, typeKind: TypeKind.Integer);
                         yield return new RuntimeProperty(this, context, "StartIndex",
-                            allowedInIndices: true, typeKind: TypeKind.Integer);
+                            true, typeKind: TypeKind.Integer);
                     }
                 }
             }

@@ -77,7 +77,7 @@ namespace ServiceStudio.Model
             /// These members forward straight to the widget's own properties and methods; no extra
             /// logic is added.
             /// </summary>
-            DesignMode IListRecordsWidget.DesignMode { get => this.DesignMode; set => this.DesignMode = value; }
+            DesignMode IListRecordsWidget.DesignMode { get => (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; set => this.DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value; }
             BridaNia.Model.IExpression IListRecordsWidget.EmptyMessage => this.EmptyMessage;
             void IListRecordsWidget.SetEmptyMessage(string value) => SetEmptyMessage(value);
             string IListRecordsWidget.EmptyMessageStyle { get => EmptyMessageStyle; set => EmptyMessageStyle = value; }

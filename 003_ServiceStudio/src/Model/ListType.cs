@@ -570,6 +570,7 @@ namespace ServiceStudio.Model
         /// Serial numbers come from an unsynchronized static counter.
         /// </summary>
         private static int NextSerialNumber = 0;
+        internal int SerialNumber { get; private set; }
         private static readonly Func<ListType, AbstractType> _elementTypeGetter = obj => obj._elementType;
         private static readonly Action<ListType, AbstractType> _elementTypeSetter = (obj, val) => obj._elementType = val;
 

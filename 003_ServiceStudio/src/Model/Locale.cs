@@ -20,7 +20,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
@@ -34,16 +33,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Common;
 using P = System.Reactive.Unit;
 using SortedList = System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>;
-using AbstractResource = BridaNia.Model.IResource;
-using AbstractSegment = BridaNia.Model.ISegment;
-using AbstractText = BridaNia.Model.IText;
 using ITypeItem = BridaNia.Model.IObject;
-using IInterface = BridaNia.Model.Logic.IInterface;
-using IInterfaceAction = BridaNia.Model.Logic.IInterfaceAction;
-using ILogicVariable = BridaNia.Model.Logic.ILogicVariable;
-using IArgument = BridaNia.Model.Logic.IArgument;
-using IAndExpression = BridaNia.Model.Logic.IAndExpression;
-using IOrExpression = BridaNia.Model.Logic.IOrExpression;
 using Img = ServiceStudio.Properties.Resources;
 
 namespace ServiceStudio.Model

@@ -21,7 +21,7 @@ using BridaNia.Model.UI;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 
-using Locale = ServiceStudio.Model.DataStructures.Locale;
+
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
@@ -31,7 +31,7 @@ using ServiceStudio.Import;
 using System.IO;
 
 namespace ServiceStudio.Model {
-    public sealed partial class LocalizedImage : AbstractLocalizedImage, ILocalizedImage, ILocalizedImageSignature, IParent<AbstractMetadata> {
+    public sealed partial class LocalizedImage : AbstractLocalizedImage, ILocalizedImage, ILocalizedImageSignature, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -27,7 +27,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 namespace ServiceStudio.Model
 {
 	public sealed partial class MetaEntity : AbstractEntity, IObjectWithWritableName, IObjectWithModelFolder,
-		IParent<MetaEntityAttribute>, IParent<MetaStaticRecord>, IParent<AbstractMetadata>
+		IParent<MetaEntityAttribute>, IParent<MetaStaticRecord>, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
 	{
 		private static List<IPropertyDescriptor> specificProperties;
 		private static List<IPropertyDescriptor> propertyCollection;

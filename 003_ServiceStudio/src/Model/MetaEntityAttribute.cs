@@ -408,7 +408,7 @@ namespace ServiceStudio.Model
 			else { CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type)); }
 		}
 
-		public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", isVirtual: false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		private static Func<MetaEntityAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = (MetaEntityAttribute obj) => obj._metadata;
 		private static Action<MetaEntityAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (MetaEntityAttribute obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;

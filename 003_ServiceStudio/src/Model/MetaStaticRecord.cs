@@ -10,7 +10,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon; using BridaNia.ServiceStudio.Encryption; using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.SOAP.Introspection;
@@ -35,6 +34,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -97,8 +97,8 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
         }
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
             get {
-                yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
             }
         }
 

@@ -13,7 +13,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Verify;
 	using System.Collections.Generic;
 	using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-	using KindIndex = BridaNia.Model.Implementation.KindIndex;
 	using BridaNia.Model.Implementation;
 	using BridaNia.Model;
 	using System.Linq;

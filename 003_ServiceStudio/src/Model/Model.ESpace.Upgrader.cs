@@ -308,7 +308,7 @@ namespace ServiceStudio.Model
                         {
                             // Only valid images are considered; an image named "Action_<name>.ico"
                             // becomes that user action's image and the resource is removed.
-                            if( Runtime.Instance.GetImageMetadata( resource.Binary, checkValidity: true ).IsValidImage )
+                            if( Runtime.Instance.GetImageMetadata( resource.Binary, true ).IsValidImage )
                             {
                                 string resourceName = resource.Name;
 

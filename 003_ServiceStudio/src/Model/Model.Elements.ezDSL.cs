@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using static ServiceStudio.Model.NRProperties;
 
 using CollectionMetadata = ServiceStudio.Model.CollectionMetadata;
 using PropertyMetadata = ServiceStudio.Model.PropertyMetadata;
@@ -45,44 +44,12 @@ namespace ServiceStudio.Model
         public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, IPlaceholdersConsumer, IWidgetWithDesignMode {
 
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
-
-                /// <summary>
-                /// The custom style property comes first, ahead of the block's own properties; any
-                /// code that reads these descriptors by position relies on this order.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors {
-                    get {
-                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.WebBlockInstance.NamePropertyDescriptor, NRWebWidgets.WebBlockInstance.NamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.WebBlockInstance.SourceWebBlockPropertyDescriptor, NRWebWidgets.WebBlockInstance.SourceWebBlockPropertyMetadata);
-                        // Design mode is listed among the editable properties, in line with this
-                        // class implementing IWidgetWithDesignMode.
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.WebBlockInstance.DesignModePropertyDescriptor, NRWebWidgets.WebBlockInstance.DesignModePropertyMetadata);
-                        // The custom name and its is-suffix flag are declared as a pair, one after
-                        // the other.
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.WebBlockInstance.CustomNamePropertyDescriptor, NRWebWidgets.WebBlockInstance.CustomNamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.WebBlockInstance.CustomNameIsSuffixPropertyDescriptor, NRWebWidgets.WebBlockInstance.CustomNameIsSuffixPropertyMetadata);
-                    }
-                }
             }
         }
 
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget {
 
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
-
-                /// <summary>
-                /// Custom style is yielded before name, value and style, so the base widget
-                /// property leads here just as it does for block instances.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors {
-                    get {
-                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.Text.NamePropertyDescriptor, NRWebWidgets.Text.NamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.Text.ValuePropertyDescriptor, NRWebWidgets.Text.ValuePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NRWebWidgets.Text.StylePropertyDescriptor, NRWebWidgets.Text.StylePropertyMetadata);
-                    }
-                }
             }
 
             /// <summary>
@@ -90,14 +57,6 @@ namespace ServiceStudio.Model
             /// properties other than Id.
             /// </summary>
             private partial class TextScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
-                public override IEnumerable<ScopeEntry> Properties {
-                    get {
-                        // Each Text widget exposes exactly one runtime value to expressions, "Id",
-                        // typed as Text; the true flag marks it as a variable.
-                        yield return new RuntimeProperty(this, context, "Id", /*is variable*/ true, BridaNia.RuntimeCommon.TypeKind.Text );
-                        yield break;
-                    }
-                }
             }
         }
     }

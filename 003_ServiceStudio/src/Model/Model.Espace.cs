@@ -34,6 +34,8 @@ namespace ServiceStudio.Model {
         ServiceStudio.Model.Interfaces.IObjectWithWritableName,
         ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
+        private static readonly HashSet<string> additionalFilesToSkipForTestQuery;
+        private LicensedFeaturesManager licensedFeaturesManager;
         #region InvalidateDependentsOnPropertyOrCollectionChange
 
         protected override void InvalidateDependentsOnPropertyOrCollectionChange(Metadata metadata) {

@@ -34,21 +34,21 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
                         yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
                         yield return Pair.Create(PublicPropertyDescriptor, PublicPropertyMetadata);
                         yield return Pair.Create(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
-                        yield return Pair.Create(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
-                        yield return Pair.Create(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
                         yield return Pair.Create(SkippablePropertyDescriptor, SkippablePropertyMetadata);
                     }
                 }

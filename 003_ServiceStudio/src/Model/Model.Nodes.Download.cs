@@ -295,87 +295,87 @@ namespace ServiceStudio.Model {
 			static Download() {
 				ContentPropertyMetadata = new PropertyMetadata(
 					 name: "Content",
-					derivedName: "FileConntent",
-					isStatic: false,
+					"FileConntent",
+					false,
 					defaultValue: "",
-					isReadOnly: true,
-					hasId: false,
-					hasDefaultValue: false,
-					hasAttributes: false,
-					initializeEmpty: false,
-					parentShouldMonitorChanges: false,
-					forceWrite: false,
-					isOptional: false,
-					isOmitted: false,
-					isDenormalized: false,
-					dontSupportCasingFixer: false,
-					isSpecialProperty: false,
-					isPropertyXmlSerialized: false,
-					isVersioned: false,
-					injectedMetadata: null
+					true,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					null
 				);
 				FilenamePropertyMetadata = new PropertyMetadata(
 					 name: "Filename",
-					derivedName: "FileName",
-					isStatic: false,
+					"FileName",
+					false,
 					defaultValue: "",
-					isReadOnly: true,
-					hasId: false,
-					hasDefaultValue: false,
-					hasAttributes: false,
-					initializeEmpty: false,
-					parentShouldMonitorChanges: false,
-					forceWrite: false,
-					isOptional: false,
-					isOmitted: false,
-					isDenormalized: false,
-					dontSupportCasingFixer: false,
-					isSpecialProperty: false,
-					isPropertyXmlSerialized: false,
-					isVersioned: false,
-					injectedMetadata: null
+					true,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					null
 				);
 				MimeTypePropertyMetadata = new PropertyMetadata(
 					 name: "MimeType",
-					derivedName: "MimeType",
-					isStatic: false,
+					"MimeType",
+					false,
 					defaultValue: "\\\"application/octet-stream\\\"",
-					isReadOnly: true,
-					hasId: false,
-					hasDefaultValue: false,
-					hasAttributes: false,
-					initializeEmpty: false,
-					parentShouldMonitorChanges: false,
-					forceWrite: false,
-					isOptional: false,
-					isOmitted: false,
-					isDenormalized: false,
-					dontSupportCasingFixer: false,
-					isSpecialProperty: false,
-					isPropertyXmlSerialized: false,
-					isVersioned: false,
-					injectedMetadata: null
+					true,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					null
 				);
 				SaveToDiskPropertyMetadata = new PropertyMetadata(
 					 name: "SaveToDisk",
-					derivedName: "SaveToDisk",
-					isStatic: false,
+					"SaveToDisk",
+					false,
 					defaultValue: "true",
-					isReadOnly: true,
-					hasId: false,
-					hasDefaultValue: false,
-					hasAttributes: false,
-					initializeEmpty: false,
-					parentShouldMonitorChanges: false,
-					forceWrite: false,
-					isOptional: false,
-					isOmitted: false,
-					isDenormalized: false,
-					dontSupportCasingFixer: false,
-					isSpecialProperty: false,
-					isPropertyXmlSerialized: false,
-					isVersioned: false,
-					injectedMetadata: null
+					true,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					false,
+					null
 				);
 					// These raw field accessors bypass the setters. The undo system uses them to
 					// write old values straight back without producing another undo record or
@@ -391,50 +391,50 @@ namespace ServiceStudio.Model {
 
 				ContentCollectionMetadata = new CollectionMetadata(
 					(BridaNia.Model.Implementation.CollectionIndex)204,
-					 name: "FileConntent",
-					isList: false,
-					allowIdentityVersioning: false,
-					isReadOnly: false,
-					isChildProperty: true,
-					cascadeChildRemoval: false,
-					dontSupportCasingFixer: false,
-					isElementXmlSerialized: false,
-					unversionedCollectionTypes: null,
-					list: null,
-					hideList: false,
-					elemType: typeof(ServiceStudio.Expressions.AbstractExpressionKind),
+					 "FileConntent",
+					false,
+					false,
+					false,
+					true,
+					false,
+					false,
+					false,
+					null,
+					null,
+					false,
+					typeof(ServiceStudio.Expressions.AbstractExpressionKind),
 					false, false, false, false, false, false, false, false, false, false
 				);
 				FilenameCollectionMetadata = new CollectionMetadata(
 					(BridaNia.Model.Implementation.CollectionIndex)205,
-					 name: "FileName",
-					isList: false,
-					allowIdentityVersioning: false,
-					isReadOnly: false,
-					isChildProperty: true,
-					cascadeChildRemoval: false,
-					dontSupportCasingFixer: false,
-					isElementXmlSerialized: false,
-					unversionedCollectionTypes: null,
-					list: null,
-					hideList: false,
-					elemType: typeof(ServiceStudio.Expressions.AbstractExpressionKind),
+					 "FileName",
+					false,
+					false,
+					false,
+					true,
+					false,
+					false,
+					false,
+					null,
+					null,
+					false,
+					typeof(ServiceStudio.Expressions.AbstractExpressionKind),
 					false, false, false, false, false, false, false, false, false, false
 				);
 				MimeTypeCollectionMetadata = new CollectionMetadata(
 					(BridaNia.Model.Implementation.CollectionIndex)206,
-					 name: "MimeType",
-					isList: false,
-					allowIdentityVersioning: false,
-					isReadOnly: false,
-					isChildProperty: true,
-					cascadeChildRemoval: false,
-					dontSupportCasingFixer: false,
-					isElementXmlSerialized: false,
-					unversionedCollectionTypes: null,
-					list: null,
-					hideList: false,
-					elemType: typeof(ServiceStudio.Expressions.AbstractExpressionKind),
+					 "MimeType",
+					false,
+					false,
+					false,
+					true,
+					false,
+					false,
+					false,
+					null,
+					null,
+					false,
+					typeof(ServiceStudio.Expressions.AbstractExpressionKind),
 					false, false, false, false, false, false, false, false, false, false
 				);
 				// These accessors go through the public members; the SaveToDisk setter therefore
@@ -448,10 +448,10 @@ namespace ServiceStudio.Model {
 				// The returned default is null, so Content has no default expression, and setter
 				// is null because edits go through SetContent(string).
 				ContentPropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.Download>(
-					propertyInfo: new PropertyDescriptorInfo(
+					new PropertyDescriptorInfo(
 						propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Text,
 						name : "Content",
-						fieldName: "File Content"
+						"File Content"
 						, null
 						, null
 						, false
@@ -466,19 +466,19 @@ namespace ServiceStudio.Model {
 						}
 						, null
 					),
-					getPropertyData: new Func<Nodes.Download, PropertyMetadata>(o => ContentPropertyMetadata),
-					getter: contentGetter,
-					isDynamicGetter: null,
-					setter: null, collectionIndex: 
+					new Func<Nodes.Download, PropertyMetadata>(o => ContentPropertyMetadata),
+					contentGetter,
+					null,
+					null, collectionIndex: 
 						(BridaNia.Model.Implementation.CollectionIndex)204
 					, propertyMetadata: ContentPropertyMetadata,
-					allowOnlyVariableReferences: false
+					false
 				);
 				FilenamePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.Download>(
-					propertyInfo: new PropertyDescriptorInfo(
+					new PropertyDescriptorInfo(
 						propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Text,
 						name : "Filename",
-						fieldName: "File Name"
+						"File Name"
 						, null
 						, null
 						, false
@@ -493,19 +493,19 @@ namespace ServiceStudio.Model {
 						}
 						, null
 					),
-					getPropertyData: new Func<Nodes.Download, PropertyMetadata>(o => FilenamePropertyMetadata),
-					getter: filenameGetter,
-					isDynamicGetter: null,
-					setter: null, collectionIndex: 
+					new Func<Nodes.Download, PropertyMetadata>(o => FilenamePropertyMetadata),
+					filenameGetter,
+					null,
+					null, collectionIndex: 
 						(BridaNia.Model.Implementation.CollectionIndex)205
 					, propertyMetadata: FilenamePropertyMetadata,
-					allowOnlyVariableReferences: false
+					false
 				);
 				MimeTypePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.Download>(
-					propertyInfo: new PropertyDescriptorInfo(
+					new PropertyDescriptorInfo(
 						propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Text,
 						name : "MimeType",
-						fieldName: "Mime-Type"
+						"Mime-Type"
 						, null
 						, null
 						, false
@@ -522,19 +522,19 @@ namespace ServiceStudio.Model {
 						}
 						, null
 					),
-					getPropertyData: new Func<Nodes.Download, PropertyMetadata>(o => MimeTypePropertyMetadata),
-					getter: mimeTypeGetter,
-					isDynamicGetter: null,
-					setter: null, collectionIndex: 
+					new Func<Nodes.Download, PropertyMetadata>(o => MimeTypePropertyMetadata),
+					mimeTypeGetter,
+					null,
+					null, collectionIndex: 
 						(BridaNia.Model.Implementation.CollectionIndex)206
 					, propertyMetadata: MimeTypePropertyMetadata,
-					allowOnlyVariableReferences: false
+					false
 				);
 				SaveToDiskPropertyDescriptor = new BooleanPropertyDescriptor<Nodes.Download>(
-					propertyInfo: new PropertyDescriptorInfo (
+					new PropertyDescriptorInfo (
 						propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
 						name : "SaveToDisk",
-						fieldName: "Save to Disk"
+						"Save to Disk"
 						, null
 						, null
 						, false
@@ -549,9 +549,9 @@ namespace ServiceStudio.Model {
 						}
 						, null
 					),
-					getPropertyData: new Func<Nodes.Download, PropertyMetadata>(o => SaveToDiskPropertyMetadata),
-					getter: saveToDiskGetter,
-					setter: saveToDiskSetter
+					new Func<Nodes.Download, PropertyMetadata>(o => SaveToDiskPropertyMetadata),
+					saveToDiskGetter,
+					saveToDiskSetter
 				);
 			}
 			/// <summary>
@@ -794,13 +794,13 @@ namespace ServiceStudio.Model {
 				var propertyDescriptor = exprProperty.AsPropertyDescriptor;
 				RequiredTypes required;
 				if (propertyDescriptor == ContentPropertyDescriptor) {
-					required = new RequiredTypes(ownerSpace: OwnerESpace, TypeKind.Binary);
+					required = new RequiredTypes(OwnerESpace, TypeKind.Binary);
 				}
 				else if (propertyDescriptor == FilenamePropertyDescriptor) {
-					required = new RequiredTypes(ownerSpace: OwnerESpace, TypeKind.Text);
+					required = new RequiredTypes(OwnerESpace, TypeKind.Text);
 				}
 				else if (propertyDescriptor == MimeTypePropertyDescriptor) {
-					required = new RequiredTypes(ownerSpace: OwnerESpace, TypeKind.Text);
+					required = new RequiredTypes(OwnerESpace, TypeKind.Text);
 				}
 				else {
 					required = base.GetRequiredExpressionTypes(exprProperty);

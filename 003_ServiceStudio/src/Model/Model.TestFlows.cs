@@ -13,6 +13,7 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName, IParent<ServiceStudio.Model.TestFlows.Setup>, IParent<ServiceStudio.Model.TestFlows.TearDown>
         {
+            private Guid transitiveClosureCompilationHashOfLastRun;
             private string _name;
             private Guid _transitiveClosureCompilationHash;
             private Setup _setup;
@@ -227,7 +228,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
                 switch (collectionIndex)
                 {

@@ -533,7 +533,7 @@ partial class WebWidgets
 		var foreignReferenceImage = (ReferenceImage) Match.ForeignObject;
 
 		// merge extended properties
-		if (!Match.SkipProperty((CollectionIndex) ReferenceImageIndex.ExtendedProperties))
+		if (!Match.SkipProperty(CollectionIndex.ExtendedProperties))
 		{
 			// A null local sequence skips the merge instead of failing.
 			if (this.ExtendedProperties != null && this.ExtendedProperties.MergeOrderWith(foreignReferenceImage.ExtendedProperties))
@@ -564,7 +564,7 @@ partial class WebWidgets
 		// The extended properties collection accepts only the reference extended property kind.
 		// The three expression slots accept any expression kind. In every case the kind must also
 		// allow this widget as a parent.
-		if (collectionIndex == (CollectionIndex) ReferenceImageIndex.ExtendedProperties)
+		if (collectionIndex == CollectionIndex.ExtendedProperties)
 		{
 			return childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this);
 		}
@@ -587,7 +587,7 @@ partial class WebWidgets
 	// them like any other child collection.
 	protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 	{
-		if (collectionIndex == (CollectionIndex) ReferenceImageIndex.ExtendedProperties)
+		if (collectionIndex == CollectionIndex.ExtendedProperties)
 		{
 			return _extendedProperties;
 		}
@@ -614,7 +614,7 @@ partial class WebWidgets
 		// Sets up the extended properties sequence at load time. Before loading, the current
 		// sequence is asserted to be read-only, or, when the feature flag is on, read-only or able
 		// to hold system objects.
-		if (collectionIndex == (CollectionIndex) ReferenceImageIndex.ExtendedProperties)
+		if (collectionIndex == CollectionIndex.ExtendedProperties)
 		{	
 			if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 				_extendedProperties.IsReadOnly.MustBeTrue();
@@ -645,7 +645,7 @@ partial class WebWidgets
 	// An expression slot counts as empty exactly when its expression is null.
 	public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 	{
-		if (collectionIndex == (CollectionIndex) ReferenceImageIndex.ExtendedProperties)
+		if (collectionIndex == CollectionIndex.ExtendedProperties)
 		{
 			return ExtendedProperties.IsEmpty();
 		}

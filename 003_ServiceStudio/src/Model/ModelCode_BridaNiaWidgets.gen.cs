@@ -137,6 +137,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.Web.IContent
         {
+            private AbstractGridLayoutHelper gridLayout;
             private string? _templateName;
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata

@@ -24,7 +24,6 @@ using ServiceStudio.UIProviders;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
-using ExpressionTree = BridaNia.Model.Expression.ExpressionTree;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Presenter;

@@ -113,8 +113,8 @@ namespace ServiceStudio.Model
         #region Align Property Implementation
             BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget.Align
             {
-                get { return this.Align; }
-                set { this.Align = value; }
+                get { return (BridaNia.Model.Enumerations.Align)this.Align; }
+                set { this.Align = (BridaNia.Model.Implementation.Enumerations.Align)value; }
             }
         #endregion
         #region Description Property Implementation
@@ -127,15 +127,15 @@ namespace ServiceStudio.Model
         #region EffectiveMarginLeft Property Implementation
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget.EffectiveMarginLeft
             {
-                get { return this.EffectiveMarginLeft; }
-                set { this.EffectiveMarginLeft = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
+                set { this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
             }
         #endregion
         #region EffectiveWidth Property Implementation
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget.EffectiveWidth
             {
-                get { return this.EffectiveWidth; }
-                set { this.EffectiveWidth = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
+                set { this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
             }
         #endregion
         #region Height Property Implementation
@@ -217,7 +217,7 @@ namespace ServiceStudio.Model
         #region Align Property Implementation
             BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature.Align
             {
-                get { return this.Align; }
+                get { return (BridaNia.Model.Enumerations.Align)this.Align; }
             }
         #endregion
         #region Description Property Implementation
@@ -229,13 +229,13 @@ namespace ServiceStudio.Model
         #region EffectiveMarginLeft Property Implementation
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature.EffectiveMarginLeft
             {
-                get { return this.EffectiveMarginLeft; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
             }
         #endregion
         #region EffectiveWidth Property Implementation
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature.EffectiveWidth
             {
-                get { return this.EffectiveWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
             }
         #endregion
         #region Height Property Implementation

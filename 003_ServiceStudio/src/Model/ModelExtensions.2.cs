@@ -26,7 +26,6 @@ using BridaNia.Model.Plugins;
 using ServiceStudio.UserSettings;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.PluginAPI;
-using static BridaNia.Internal.Db.FixedEnvVars;
 using BridaNia.Model.Concurrency;
 using BridaNia.MetaModel.Enumerations;
 

@@ -17,7 +17,6 @@ using System.Linq;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ExtendedProperty = BridaNia.Model.Reference.ExtendedProperty;
 
 namespace ServiceStudio.Model {
     public static partial class ModelExtensions {

@@ -22,6 +22,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 using ServiceStudio.UIProviders;
 using BridaNia.Model.UI;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 
 namespace ServiceStudio.Model
@@ -397,10 +398,10 @@ namespace ServiceStudio.Model
                     "propertyType", prop?.GetType().Name
                 },
                 {
-                    "sourceObject", referer != null ? ObjectFullPath(referer, forUser: false, includeObjectKind: true) : null
+                    "sourceObject", referer != null ? ObjectFullPath(referer, false, true) : null
                 },
                 {
-                    "newObject", result != null ? ObjectFullPath(result, forUser: false, includeObjectKind: true) : null
+                    "newObject", result != null ? ObjectFullPath(result, false, true) : null
                 }
             });
 

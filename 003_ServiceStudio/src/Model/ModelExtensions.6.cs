@@ -69,7 +69,7 @@ namespace ServiceStudio.Model
 			return Pluralizer.ToPlural(GetPrettyNameAllowingInvalidChars(record));
 		}
 
-		public static string CalculatePrettyNameAllowingInvalidChars(string objectName)
+		public static string CalculatePrettyNameAllowingInvalidChars(this string objectName)
 		{
 			string prettyName;
 			// A name with no lowercase letters, such as all caps, is lowered before PascalCase so

@@ -300,7 +300,7 @@ namespace ServiceStudio.Model
             if(target.AsAbstractObject.OwnerESpace.IsServiceCenter)
             {
                 Flows.AbstractUserAction action = target as Flows.AbstractUserAction;
-                return action != null && action.Key.IsAnyOf(BridaNia.Model.Implementation.FixedKeys.Deprecated_NotifyWidget, BridaNia.Model.Implementation.FixedKeys.Deprecated_Notify);
+                return action != null && action.Key.IsOneOf(BridaNia.Model.Implementation.FixedKeys.Deprecated_NotifyWidget, BridaNia.Model.Implementation.FixedKeys.Deprecated_Notify);
             }
             AbstractReferenceAction nrAction = target as AbstractReferenceAction;
             return nrAction != null && nrAction.IsNotifyWidget;

@@ -312,14 +312,14 @@ namespace ServiceStudio.Model {
             // keys are checked under client actions and the server-side list keys everywhere else.
             if (argument.Parameter is ReferenceGenericInputParameter && ((ReferenceGenericInputParameter)argument.Parameter).OriginalKey != null) {
                 if (argument.Parent is NRNodes.ExecuteClientAction) {
-                    if (((ReferenceGenericInputParameter)argument.Parameter).OriginalKey.IsAnyOf(FixedKeys.ClientSide_ListAppend_RecordList,
+                    if (((ReferenceGenericInputParameter)argument.Parameter).OriginalKey.IsOneOf(FixedKeys.ClientSide_ListAppend_RecordList,
                                                                                                             FixedKeys.ClientSide_ListAppendAll_RecordList,
                                                                                                             FixedKeys.ClientSide_ListClear_RecordList,
                                                                                                             FixedKeys.ClientSide_ListInsert_RecordList,
                                                                                                             FixedKeys.ClientSide_ListRemove_RecordList))
                         return true;
                 } else {
-                    if (((ReferenceGenericInputParameter)argument.Parameter).OriginalKey.IsAnyOf(FixedKeys.ListAppend_RecordList,
+                    if (((ReferenceGenericInputParameter)argument.Parameter).OriginalKey.IsOneOf(FixedKeys.ListAppend_RecordList,
                                                                                                             FixedKeys.ListAppendAll_RecordList,
                                                                                                             FixedKeys.ListClear_RecordList,
                                                                                                             FixedKeys.ListInsert_RecordList,

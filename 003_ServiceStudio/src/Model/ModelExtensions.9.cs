@@ -20,6 +20,8 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Expressions.ExpressionElements;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
 
 namespace ServiceStudio.Model {
 
@@ -491,7 +493,7 @@ namespace ServiceStudio.Model {
         internal static void PrepareForSave(this ESpace eSpace) {
             //Only unregistered eSpaces have to be cleaned and validated since registered eSpaces already have those operations executed in the eSpace load phase
             if (ESpaceInstances.IsUnregisteredESpace(eSpace)) {
-                eSpace.EndCommandCleanup(forceFixing: false);
+                eSpace.EndCommandCleanup(false);
                 eSpace.Verify();
             }
         }

@@ -25,7 +25,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
-using IDraggableObject = BridaNia.Model.IDraggableObject;
 
 namespace ServiceStudio.Model
 {

@@ -49,6 +49,11 @@ namespace ServiceStudio.Model
     /// <typeparam name="ObjectType">The type that has the property. This is used when invoking past values getters/setters.</typeparam>
     internal partial class PluginPropertyInfo<ObjectType> where ObjectType : AbstractObject, IObjectWithPropertiesReferedByName
     {
+        public Func<ObjectType, PreviousValue> PreviousValueGetter { get; private set; }
+        public Action<ObjectType, PreviousValue> PreviousValueSetter { get; private set; }
+        public PropertyType RealType { get; private set; }
+        public Func<ICustomProperty> DependencyGetter { get; private set; }
+
         /// <summary>
         /// The getter and setter take ObjectType directly, so each property's past-value handling
         /// needs no casting of its own.

@@ -27,6 +27,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -14,7 +14,6 @@ using ServiceStudio.Scope;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
-using static BridaNia.RuntimeCommon.RuntimeConstants;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 

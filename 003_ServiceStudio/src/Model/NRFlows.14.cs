@@ -12,9 +12,8 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using static Model.Flows.Nodes.Node;
-using static Model.NRFlows;
-using ServiceStudio.Model.Flows.Nodes.ForEach;
+using static ServiceStudio.Model.NRFlows;
+using ServiceStudio.Model.Nodes.ForEach;
 using ServiceStudio.Common;
 
 namespace ServiceStudio.Model

@@ -188,6 +188,7 @@ namespace ServiceStudio.Model
             public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance.Inherited; } }
             #endregion
 
+            private static IDraggableKind[] ToolsOrder;
             static AbstractClientScreenActionFlow()
             {
                 _isAsyncGetter = obj => obj._isAsync;

@@ -11,7 +11,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using static ServiceStudio.SourceControl.BridaniaSourceControl;
 
 #endregion
 
@@ -129,7 +128,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IAction))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IAction))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -158,7 +157,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IIfWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IIfWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -454,7 +453,7 @@ namespace ServiceStudio.Model
                     yield return OutputParametersCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(IWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Interfaces.IWidget))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -473,7 +472,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractContentNode))
+                if (typeof(Type) == typeof(NRNodes.AbstractContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -511,12 +510,12 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractWebContentNode))
+                if (typeof(Type) == typeof(NRNodes.AbstractWebContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractWebInteractiveContentNode))
+                if (typeof(Type) == typeof(NRNodes.AbstractWebInteractiveContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -535,7 +534,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Comment))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.Comment))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -549,7 +548,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(End))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.End))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -577,7 +576,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(If))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.If))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 
@@ -633,7 +632,7 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Start))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.Nodes.Start))
                 {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
 

@@ -614,10 +614,10 @@ namespace ServiceStudio.Model {
 
               DataSourceFetch IDataAction.Fetch {
                 get {
-                  return Fetch;
+                  return (BridaNia.Model.Enumerations.DataSourceFetch)Fetch;
                 }
                 set {
-                  this.Fetch = value;
+                  this.Fetch = (BridaNia.Model.Implementation.Enumerations.DataSourceFetch)value;
                 }
               }
 

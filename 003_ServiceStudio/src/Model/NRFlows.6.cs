@@ -17,9 +17,7 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.UI.Mobile;
 	using BridaNia.Model.UI.Mobile.Events;
 	using BridaNia.Model.Implementation.Enumerations;
-	using IVariableInModelBase = BridaNia.Model.Logic.Variables.IVariableBase;
-	using Variables = ServiceStudio.Model.Implementation.Logic.Variables;
-	using ILocalVariableInModel = BridaNia.Model.Logic.Variables.ILocalVariable;
+	
 
 	public static partial class NRFlows
 	{

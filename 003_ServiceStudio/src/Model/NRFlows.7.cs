@@ -478,7 +478,7 @@ namespace ServiceStudio.Model
                 }
 
                 // The name is fully qualified to select the Condition type in the Links namespace.
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Links.Condition))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Links.Condition))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
@@ -505,14 +505,14 @@ namespace ServiceStudio.Model
 
                 // The namespace is written out in full here, as in the node types that follow, so
                 // each name resolves to the Nodes namespace.
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractExecuteAction))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractExecuteAction))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractGoToDestinationNode))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractGoToDestinationNode))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
@@ -546,28 +546,28 @@ namespace ServiceStudio.Model
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AdvancedQuery))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AdvancedQuery))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Assign))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Assign))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Comment))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Comment))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.DataSet))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.DataSet))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
@@ -576,49 +576,49 @@ namespace ServiceStudio.Model
 
                 // End nodes, like most concrete node types in this run, are searched hidden first
                 // and then shown.
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.End))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.End))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ErrorHandler))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ErrorHandler))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ExcelToRecordList))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ExcelToRecordList))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ForEach))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ForEach))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.If))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.If))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.JSONDeserialize))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONDeserialize))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.JSONSerialize))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONSerialize))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
@@ -634,42 +634,42 @@ namespace ServiceStudio.Model
                 }
 
                 // Interactive SMS nodes are searched in both node collections, hidden first.
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.QueueInteractiveSMS))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueInteractiveSMS))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.RaiseError))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RaiseError))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.RecordListToExcel))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RecordListToExcel))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.SimpleQuery))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.SimpleQuery))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Start))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Start))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Switch))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Switch))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
@@ -719,14 +719,14 @@ namespace ServiceStudio.Model
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Variables.AdvancedQueryParameter))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AdvancedQueryParameter))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Variables.SimpleQueryParameter))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Variables.SimpleQueryParameter))
                 {
                     yield return (AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata);
                     yield return (AbstractFlow.NodesShownInESpaceTreeCollectionMetadata);

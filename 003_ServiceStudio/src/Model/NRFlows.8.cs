@@ -15,7 +15,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Import;
-using ModelRefType = ServiceStudio.Model.Serialization.ModelRefType;
 using System.Reactive.Disposables;
 
 namespace ServiceStudio.Model {

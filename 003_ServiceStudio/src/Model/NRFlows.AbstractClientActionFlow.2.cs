@@ -17,7 +17,7 @@ using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using Collections = ServiceStudio.Model.SupportClasses.Collections;
+
 using ServiceStudio.PluginAPI;
 using System.Xml;
 using ServiceStudio.PluginAPI.Model;

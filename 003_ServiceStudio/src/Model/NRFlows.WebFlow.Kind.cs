@@ -58,7 +58,7 @@ namespace ServiceStudio.Model
                         // The sessions property comes from AbstractFlow, not AbstractScreenFlow,
                         // so it is shared with other flow kinds. It comes first here, as it does
                         // in the exception handler's list.
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.NamePropertyDescriptor, Flows.AbstractScreenFlow.NamePropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.DescriptionPropertyDescriptor, Flows.AbstractScreenFlow.DescriptionPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.CreatedByPropertyDescriptor, Flows.AbstractScreenFlow.CreatedByPropertyMetadata);
@@ -84,9 +84,9 @@ namespace ServiceStudio.Model
                         // Nodes are split into two collections, those shown in the eSpace tree and
                         // those not shown. Both must be listed, or the nodes in the missing one
                         // would be skipped.
-                        yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                        yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+                        yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.MetadataCollectionMetadata;
                         // Handlers are the only collection declared on WebFlow itself. This is
                         // where FlowExceptionHandlingFlow children are kept.
                         yield return NRFlows.WebFlow.FlowExceptionHandlerCollectionMetadata;

@@ -100,7 +100,7 @@ namespace ServiceStudio.Model {
             #endregion
 
             #region [ Private Data Members ]
-            private static ServiceStudio.UserInteraction.Icon _icon = "ServiceStudio.Framework/Images/ClientAction.ico".ToIcon();
+            private static global::ServiceStudio.Model.Icon _icon = "ServiceStudio.Framework/Images/ClientAction.ico".ToIcon();
             #endregion
         }
         #endregion
@@ -185,7 +185,7 @@ namespace ServiceStudio.Model {
             #endregion
 
             #region [ Private Data Members ]
-            private static ServiceStudio.UserInteraction.Icon _icon = "ServiceStudio.Framework/Images/ClientEvent.ico".ToIcon();
+            private static global::ServiceStudio.Model.Icon _icon = "ServiceStudio.Framework/Images/ClientEvent.ico".ToIcon();
             #endregion
         }
         #endregion
@@ -344,7 +344,7 @@ namespace ServiceStudio.Model {
 
 
             #region [ Private Data Members ]
-            private static ServiceStudio.UserInteraction.Icon _icon = "ServiceStudio.Framework/Images/ClientEvent.ico".ToIcon();
+            private static global::ServiceStudio.Model.Icon _icon = "ServiceStudio.Framework/Images/ClientEvent.ico".ToIcon();
             #endregion
         }
         #endregion

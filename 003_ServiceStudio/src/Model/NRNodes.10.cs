@@ -31,6 +31,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model
 {

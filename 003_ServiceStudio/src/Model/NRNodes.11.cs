@@ -29,10 +29,8 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Model.PropertyDescriptors;
 	using global::ServiceStudio.Serialization;
 	using ServiceStudio.ServerCommunications;
-	using ScreenActionColor = BridaNia.Model.UI.Mobile.Widgets.ScreenActionColor;
 	using global::ServiceStudio.Undo;
 	using ServiceStudio.WeakReferences;
-	using RenderingQuality = BridaNia.Model.Implementation.Enumerations.RenderingQuality;
 
 	public static partial class NRNodes
 	{

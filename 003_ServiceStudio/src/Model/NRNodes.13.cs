@@ -21,6 +21,10 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
 using ServiceStudio.PluginAPI.Model.UI;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 #pragma warning disable 162
 namespace ServiceStudio.Model {

@@ -166,21 +166,21 @@ namespace ServiceStudio.Model
                         // The order of this sequence is the order the properties are listed.
                         // Position and disabled state come first, then the email settings from
                         // sender through custom naming.
-                        yield return Pair.Create(AbstractNode.XPropertyDescriptor			  , AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.YPropertyDescriptor			  , AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.IsDisabledPropertyDescriptor	  , AbstractNode.IsDisabledPropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor		                  , NamePropertyMetadata);
-                        yield return Pair.Create(FromPropertyDescriptor		                  , FromPropertyMetadata);
-                        yield return Pair.Create(ToPropertyDescriptor		                  , ToPropertyMetadata);
-                        yield return Pair.Create(CCPropertyDescriptor		                  , CCPropertyMetadata);
-                        yield return Pair.Create(BCCPropertyDescriptor		                  , BCCPropertyMetadata);
-                        yield return Pair.Create(StoreContentPropertyDescriptor		          , StoreContentPropertyMetadata);
-                        yield return Pair.Create(EmailScreenPropertyDescriptor		          , EmailScreenPropertyMetadata);
-                        yield return Pair.Create(AttachmentsPropertyDescriptor		          , AttachmentsPropertyMetadata);
-                        yield return Pair.Create(CustomNamePropertyDescriptor		          , CustomNamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor			  , AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor			  , AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor	  , AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor		                  , NamePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(FromPropertyDescriptor		                  , FromPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ToPropertyDescriptor		                  , ToPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CCPropertyDescriptor		                  , CCPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(BCCPropertyDescriptor		                  , BCCPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(StoreContentPropertyDescriptor		          , StoreContentPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(EmailScreenPropertyDescriptor		          , EmailScreenPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AttachmentsPropertyDescriptor		          , AttachmentsPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNamePropertyDescriptor		          , CustomNamePropertyMetadata);
                         // This flag sits directly after CustomName because it only qualifies how
                         // that name is applied.
-                        yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor         , CustomNameIsSuffixPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNameIsSuffixPropertyDescriptor         , CustomNameIsSuffixPropertyMetadata);
                     }
                 }
 

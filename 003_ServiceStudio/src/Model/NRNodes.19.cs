@@ -113,12 +113,12 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                         yield return Pair.Create(TriggerEvent.NamePropertyDescriptor, TriggerEvent.NamePropertyMetadata);
-                        yield return Pair.Create(TriggerEvent.DescriptionPropertyDescriptor, TriggerEvent.DescriptionPropertyMetadata);
-                        yield return Pair.Create(TriggerEvent.EventPropertyDescriptor, TriggerEvent.EventPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TriggerEvent.DescriptionPropertyDescriptor, TriggerEvent.DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TriggerEvent.EventPropertyDescriptor, TriggerEvent.EventPropertyMetadata);
                         yield return Pair.Create(TriggerEvent.CustomNamePropertyDescriptor, TriggerEvent.CustomNamePropertyMetadata);
                         yield return Pair.Create(TriggerEvent.CustomNameIsSuffixPropertyDescriptor, TriggerEvent.CustomNameIsSuffixPropertyMetadata);
                     }

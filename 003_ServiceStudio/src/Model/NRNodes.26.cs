@@ -24,37 +24,6 @@ namespace ServiceStudio.Model
 
             public sealed partial class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
             {
-                /// <summary>
-                /// Yields every editable property of the node as a descriptor paired with its
-                /// metadata. The iterator is lazy, so each enumeration re-reads the static
-                /// descriptor fields in this fixed order.
-                /// </summary>
-                public override IEnumerator<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator()
-                {
-                    // Position and the disabled flag come first, then name and description, then
-                    // data-access settings, authorship fields, and finally client-side, paging and
-                    // fetch behaviour.
-                    yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                    yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                    yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
-                    yield return Pair.Create(CachePropertyDescriptor, CachePropertyMetadata);
-                    // MaxRecords and TestMaxRecords are separate entries, so the two limits are
-                    // listed as independent properties.
-                    yield return Pair.Create(MaxRecordsPropertyDescriptor, MaxRecordsPropertyMetadata);
-                    yield return Pair.Create(TestMaxRecordsPropertyDescriptor, TestMaxRecordsPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return Pair.Create(IsClientSidePropertyDescriptor, IsClientSidePropertyMetadata);
-                    yield return Pair.Create(StartIndexPropertyDescriptor, StartIndexPropertyMetadata);
-                    yield return Pair.Create(FetchPropertyDescriptor, FetchPropertyMetadata);
-                }
 
                 #region Outputs
                 /// <summary>

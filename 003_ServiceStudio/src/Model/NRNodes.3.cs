@@ -31,6 +31,10 @@ using ServiceStudio.Model.API;
     {
         public abstract partial class AbstractContentNode : AbstractNode, BridaNia.Model.IFlowNode, IObjectWithWritableName, IContentNode, IParent<AbstractMetadata>, IParent<Variables.LocalVariable>
         {
+            private IHtmlElement rootHtmlElement;
+            private long selfPreviewGeneration;
+            private long childrenPreviewGeneration;
+            private long childCollectionsPreviewGeneration;
             private string _name;
             private ISSSequence<Variables.LocalVariable> _localVariables;
             private ISSSequence<AbstractMetadata> _metadata;

@@ -25,7 +25,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NRFlows = ServiceStudio.Model.NRFlows;
-using NRWebWidgets = ServiceStudio.Model.NRWidgets.NRWeb;
+
 
 namespace ServiceStudio.Model {
     public static partial class NRNodes {

@@ -28,7 +28,6 @@ using ServiceStudio.Model.Interfaces;
 using Action = ServiceStudio.Logic.Action;
 using BridaNia.Communication;
 using C5;
-using AttributeDataType = BridaNia.Model.Internal.Enumerations.AttributeDataType;
 using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model
@@ -624,13 +623,13 @@ namespace ServiceStudio.Model
 			}
 
 			[DebuggerNonUserCode]
-			protected sealed override VisitorResult CallOnEnterOfVisitor(NRNodes.RecursiveVisitor visitor)
+			protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
 			{
 				return visitor.OnEnter(this);
 			}
 
 			[DebuggerNonUserCode]
-			protected sealed override void CallOnExitOfVisitor(NRNodes.RecursiveVisitor visitor)
+			protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
 			{
 				visitor.OnExit(this);
 			}

@@ -22,7 +22,7 @@ using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using Variables = ServiceStudio.Variables;
+using Variables = ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model
 {

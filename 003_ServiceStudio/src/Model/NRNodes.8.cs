@@ -144,7 +144,7 @@ namespace ServiceStudio.Model {
 
 			#region Get Usages
 
-			protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage) {
+			protected override void InnerAddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, PropertyDescriptor> addUsage) {
 				base.InnerAddModelFeaturesUsages(addUsage);
 
 				// Records the ElementsMetadata feature once if any metadata child has no model

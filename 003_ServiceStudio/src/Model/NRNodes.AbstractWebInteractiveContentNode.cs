@@ -26,8 +26,8 @@ using static ServiceStudio.Model.Reference;
 using ServiceStudio.Model;
 using System.Diagnostics;
 using HashType = ServiceStudio.Hashes.HashType;
-using RefreshReason = ServiceStudio.TransitionLayer.RefreshReason;
-using UpdateReason = ServiceStudio.TransitionLayer.UpdateReason;
+
+
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 using GoldParser;
 using BridaNia.RuntimeCommon;
@@ -97,15 +97,15 @@ namespace ServiceStudio.Model
 				// The numbers passed to LoadChildren are the same ones given to the
 				// ChildrenWrapperPropertyDescriptor entries in SpecificPropertyCollection. Keep
 				// the two lists in step when a collection is added or renumbered.
-				if (loader.ShouldLoad(OnInitializeCollectionMetadata)) loader.LoadChildren(this, 299);
-				if (loader.ShouldLoad(OnReadyCollectionMetadata)) loader.LoadChildren(this, 300);
-				if (loader.ShouldLoad(OnRenderCollectionMetadata)) loader.LoadChildren(this, 301);
-				if (loader.ShouldLoad(OnDestroyCollectionMetadata)) loader.LoadChildren(this, 303);
-				if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, 85);
-				if (loader.ShouldLoad(ScreenDataSetsCollectionMetadata)) loader.LoadChildren(this, 383);
-				if (loader.ShouldLoad(DataActionsCollectionMetadata)) loader.LoadChildren(this, 387);
-				if (loader.ShouldLoad(ClientActionsCollectionMetadata)) loader.LoadChildren(this, 374);
-				if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata)) loader.LoadChildren(this, 25);
+				if (loader.ShouldLoad(OnInitializeCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)299);
+				if (loader.ShouldLoad(OnReadyCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)300);
+				if (loader.ShouldLoad(OnRenderCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)301);
+				if (loader.ShouldLoad(OnDestroyCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)303);
+				if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
+				if (loader.ShouldLoad(ScreenDataSetsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)383);
+				if (loader.ShouldLoad(DataActionsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)387);
+				if (loader.ShouldLoad(ClientActionsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)374);
+				if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)25);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -177,15 +177,15 @@ namespace ServiceStudio.Model
 					{
 						specificProperties = new List<IPropertyDescriptor>
 						{
-							new ChildrenWrapperPropertyDescriptor(299, "OnInitialize"),
-							new ChildrenWrapperPropertyDescriptor(300, "OnReady"),
-							new ChildrenWrapperPropertyDescriptor(301, "OnRender"),
-							new ChildrenWrapperPropertyDescriptor(303, "OnDestroy"),
-							new ChildrenWrapperPropertyDescriptor(85, "InputParameters"),
-							new ChildrenWrapperPropertyDescriptor(383, "ScreenDataSets"),
-							new ChildrenWrapperPropertyDescriptor(387, "DataActions"),
-							new ChildrenWrapperPropertyDescriptor(374, "ClientActions"),
-							new ChildrenWrapperPropertyDescriptor(25, "ScriptDependencies"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)299, "OnInitialize"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)300, "OnReady"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)301, "OnRender"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)303, "OnDestroy"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)383, "ScreenDataSets"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)387, "DataActions"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)374, "ClientActions"),
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)25, "ScriptDependencies"),
 						};
 					}
 					return specificProperties;

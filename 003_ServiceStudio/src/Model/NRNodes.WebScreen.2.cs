@@ -58,36 +58,6 @@ namespace ServiceStudio.Model
 					yield return NRNodes.AbstractWebInteractiveContentNode.ScriptDependenciesCollectionMetadata;
 					yield return NRNodes.WebScreen.PermissionsCollectionMetadata;
 				}
-
-				/// <summary>
-				/// Properties follow the same base-to-specific order as the collections.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor,PropertyMetadata>> GetProperties()
-				{
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.XPropertyDescriptor, NRNodes.AbstractNode.XPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.YPropertyDescriptor, NRNodes.AbstractNode.YPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.IsDisabledPropertyDescriptor, NRNodes.AbstractNode.IsDisabledPropertyMetadata);
-					// Name comes from the content node base here, while the external site kind
-					// declares its own Name descriptor.
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractContentNode.NamePropertyDescriptor, NRNodes.AbstractContentNode.NamePropertyMetadata);
-					// Created by, last modified and last merged values come from the web content
-					// base; screen-specific fields follow from Description onward.
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.CreatedByPropertyDescriptor, NRNodes.AbstractWebContentNode.CreatedByPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastModifiedByPropertyDescriptor, NRNodes.AbstractWebContentNode.LastModifiedByPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastModifiedDatePropertyDescriptor, NRNodes.AbstractWebContentNode.LastModifiedDatePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastMergedByPropertyDescriptor, NRNodes.AbstractWebContentNode.LastMergedByPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastMergedDatePropertyDescriptor, NRNodes.AbstractWebContentNode.LastMergedDatePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.DescriptionPropertyDescriptor, NRNodes.WebScreen.DescriptionPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.TitlePropertyDescriptor, NRNodes.WebScreen.TitlePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.TitleExpressionPropertyDescriptor, NRNodes.WebScreen.TitleExpressionPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.ImagePropertyDescriptor, NRNodes.WebScreen.ImagePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.PublicPropertyDescriptor, NRNodes.WebScreen.PublicPropertyMetadata);
-					// Custom URL, page name and URL structure are kept next to each other at the
-					// end of the list.
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.CustomURLPropertyDescriptor, NRNodes.WebScreen.CustomURLPropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.PageNamePropertyDescriptor, NRNodes.WebScreen.PageNamePropertyMetadata);
-					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.URLStructurePropertyDescriptor, NRNodes.WebScreen.URLStructurePropertyMetadata);
-				}
 			}
 			#endregion
 		}

@@ -72,10 +72,10 @@ namespace ServiceStudio.Model
 				// Loading uses the same rule as saving to decide whether the title expression is
 				// stored as a child element.
 				if (loader.LoadExpressionOrSQLExpressionAsElement(TitleExpressionPropertyMetadata))
-					loader.LoadChildren(this, (ushort) TitleExpressionPropertyDescriptor.CollectionIndex);
+					loader.LoadChildren(this, TitleExpressionPropertyDescriptor.CollectionIndex);
 				
 				if (loader.ShouldLoad(NRNodes.WebScreen.PermissionsCollectionMetadata))
-					loader.LoadChildren(this, (ushort) 105);
+					loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)105);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver) {
@@ -256,16 +256,16 @@ namespace ServiceStudio.Model
 							TitleExpressionPropertyDescriptor, 
 							ImagePropertyDescriptor, 
 							PublicPropertyDescriptor, 
-							new ChildrenWrapperPropertyDescriptor((ushort) 105, "Permissions"), 
-							new ChildrenWrapperPropertyDescriptor((ushort) 299, "OnInitialize"), 
-							new ChildrenWrapperPropertyDescriptor((ushort) 300, "OnReady"), 
-							new ChildrenWrapperPropertyDescriptor((ushort) 301, "OnRender"), 
-							new ChildrenWrapperPropertyDescriptor((ushort) 303, "OnDestroy"), 
-							new ChildrenWrapperPropertyDescriptor((ushort) 136, "StyleSheet"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)105, "Permissions"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)299, "OnInitialize"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)300, "OnReady"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)301, "OnRender"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)303, "OnDestroy"), 
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)136, "StyleSheet"), 
 							CustomURLPropertyDescriptor, 
 							PageNamePropertyDescriptor, 
 							URLStructurePropertyDescriptor, 
-							new ChildrenWrapperPropertyDescriptor((ushort) 25, "ScriptDependencies")
+							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)25, "ScriptDependencies")
 						};
 					}
 					return specificProperties;
@@ -353,7 +353,7 @@ namespace ServiceStudio.Model
 				base.OnAfterRefererRemoved(referer);
 				// we want to invalidate model errors when screen is no longer the splashscreen
 				if (referer == OwnerESpace && OwnerESpace.SplashScreen != this) {
-					RecursiveInvalidateVerifyCache();
+					this.RecursiveInvalidateVerifyCache();
 				}
 			}
 
@@ -362,7 +362,7 @@ namespace ServiceStudio.Model
 
 				// we want to invalidate model errors when becomes the splashscreen
 				if (referer == OwnerESpace && OwnerESpace.SplashScreen == this) {
-					RecursiveInvalidateVerifyCache();
+					this.RecursiveInvalidateVerifyCache();
 				}
 			}
 

@@ -39,11 +39,6 @@ using System.Xml.Serialization;
 using ServiceStudio.ProcessWatcher;
 using BridaNia.Internal.Db;
 using static ServiceStudio.Expressions.AbstractExpression;
-using static ServiceStudio.Model.INameHelper;
-using static ServiceStudio.Model.NRConversionHelper;
-using static ServiceStudio.Model.NRModelHelper;
-using static ServiceStudio.Model.NRNameHelper;
-using static ServiceStudio.Model.NRTransformationHelper;
 using Single = System.Single;
 using System;
 using System.Collections.Generic;
@@ -428,7 +423,7 @@ namespace ServiceStudio.Model
      {
       // A collection update is raised only when MergeOrderWith reports that it actually moved a
       // child. A null Branches is skipped because it has no order to merge.
-      if (Branches       != null && Branches       .MergeOrderWith(foreignObj.Branches)) { OnCollectionUpdate(BranchesCollectionMetadata,        Merge.UpdateReason.ChildMoved); }
+      if (Branches       != null && Branches       .MergeOrderWith(foreignObj.Branches)) { OnCollectionUpdate(BranchesCollectionMetadata,        global::ServiceStudio.Model.UpdateReason.ChildMoved); }
      }
     }
 
@@ -478,7 +473,7 @@ namespace ServiceStudio.Model
 
 
 
-    protected override ServiceStudio.Undo.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+    protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
      switch(collectionIndex)
      {
@@ -578,7 +573,7 @@ namespace ServiceStudio.Model
      // These notifications run outside the cache-refresh callback, so listeners only ever see the
      // collection after the child has been inserted.
      OnAfterChildAdded(child);
-     OnCollectionUpdate(BranchesCollectionMetadata,        Merge.UpdateReason.ChildCreated        );
+     OnCollectionUpdate(BranchesCollectionMetadata,        global::ServiceStudio.Model.UpdateReason.ChildCreated        );
     }
 
 
@@ -597,7 +592,7 @@ namespace ServiceStudio.Model
 
      // The collection update is raised before the after-removed hook, which is the reverse of
      // AddChild. The hook therefore sees a collection that already reports the deletion.
-     OnCollectionUpdate(BranchesCollectionMetadata,        Merge.UpdateReason.ChildDeleted        );
+     OnCollectionUpdate(BranchesCollectionMetadata,        global::ServiceStudio.Model.UpdateReason.ChildDeleted        );
      OnAfterChildRemoved(child, indexInParent);
     }
 
@@ -606,7 +601,7 @@ namespace ServiceStudio.Model
      // A change inside a branch is reported as an update of the whole Branches collection. The
      // original metadata and owner are forwarded so change tracking can still attribute the edit
      // to the branch.
-     OnCollectionUpdate(BranchesCollectionMetadata,       Merge.UpdateReason.ChildUpdated        , originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+     OnCollectionUpdate(BranchesCollectionMetadata,       global::ServiceStudio.Model.UpdateReason.ChildUpdated        , originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
      OnAfterChildUpdated(child);
     }
 

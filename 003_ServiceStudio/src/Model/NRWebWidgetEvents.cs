@@ -27,8 +27,6 @@ using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API.V1;
-using ModelV1 = BridaNia.Model.V1;
-using ModelInternalV1 = BridaNia.Model.V1.Internal;
 using global::ServiceStudio.UIProviders;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.MetaModel;
@@ -63,10 +61,10 @@ public static partial class NRWebWidgetEvents {
         
         ValidationBehavior IBuiltinEvent.BuiltInValidations {
             get {
-                return Validation;
+                return (BridaNia.Model.Enumerations.ValidationBehavior)Validation;
             }
             set {
-                this.Validation = value;
+                this.Validation = (BridaNia.Model.Implementation.Enumerations.ValidationBehavior)value;
             }
         }
         
@@ -89,10 +87,10 @@ public static partial class NRWebWidgetEvents {
         
         TransitionTypeWithInheritance IBuiltinEvent.Transition {
             get {
-                return Transition;
+                return (BridaNia.Model.Enumerations.TransitionTypeWithInheritance)Transition;
             }
             set {
-                this.Transition = value;
+                this.Transition = (BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance)value;
             }
         }
         
@@ -624,7 +622,7 @@ public static partial class NRWebWidgetEvents {
                 // The collection must still be read-only at this point. Once system-object
                 // collections stop being read-only, it may instead be a collection that can hold
                 // system objects.
-                if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
+                if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                     DebugExtensions.MustBeTrue((this._inputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects()));
                 }
                 else {

@@ -37,6 +37,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, ITextWidget, IText, IHtmlElementWidget, IWidgetWithExtendedChildren<ReferenceExtendedProperty>, IWidget, IWidgetWithEditableText, IWidgetWithFormatting, IParent<ReferenceExtendedProperty>
         {
+            public static readonly ExpressionStylePropertyDescriptor<NRWebWidgets.ReferenceText> StylePropertyDescriptor;
             private AbstractExpression _style;
             private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
             private static readonly Func<ReferenceText, string> _valueGetter;

@@ -29,7 +29,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
-using static ServiceStudio.Model.Helpers.ModelFactory;
 
 namespace ServiceStudio.Model
 {
@@ -384,6 +383,8 @@ namespace ServiceStudio.Model
         SetName(value, SetReason.PropertyChanged);
       }
 
+      string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
+
       public string Value
       {
         get
@@ -613,7 +614,7 @@ namespace ServiceStudio.Model
           }
           if (_extendedProperties.IsEmpty())
           {
-            _extendedProperties = CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity);
+            _extendedProperties = ServiceStudio.Model.Collections.CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, capacity);
           }
           else
           {
@@ -622,7 +623,7 @@ namespace ServiceStudio.Model
             // existing plus a capacity of 5 gives 7.
             DebugExtensions.MustBeTrue(_extendedProperties.All(x => x.FromSystemStructure));
             ISSSequence<ExtendedProperty> existingCollection = _extendedProperties;
-            _extendedProperties = CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, (capacity + existingCollection.Count));
+            _extendedProperties = ServiceStudio.Model.Collections.CreateSSSequence<ExtendedProperty>(this, ExtendedPropertiesCollectionMetadata, (capacity + existingCollection.Count));
             _extendedProperties.AddAll(existingCollection);
           }
           return;

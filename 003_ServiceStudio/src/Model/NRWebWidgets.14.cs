@@ -23,7 +23,7 @@ using ServiceStudio.Model.API.V1;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Undo;
-  using Oil = ServiceStudio.Model.Oil;  using ServiceStudio.Verify;
+  using ServiceStudio.Verify;
 
 
     using ServiceStudio.Import;
@@ -119,9 +119,9 @@ null,            name,
                 BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget.
             DesignMode
         {
-            get { return this.DesignMode; }
+            get { return (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; }
             set {
-            this.DesignMode = value; }
+            this.DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value; }
         }
     
                 
@@ -182,7 +182,7 @@ null,            name,
                 BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidgetSignature.
             DesignMode
         {
-            get { return this.DesignMode; }
+            get { return (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; }
         }
     
                 

@@ -13,6 +13,7 @@ using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
 
 namespace ServiceStudio.Model
 {

@@ -348,6 +348,8 @@ namespace ServiceStudio.Model
 	        // fixed ones, and is not a singleton, so each kind can own its own instance.
 	        private class Concrete_FromCustomWidgetToReferenceCustomWidgetConversion : FromCustomWidgetToReferenceCustomWidgetConversion
 	        {
+		        private readonly AbstractObjectKind sourceKind;
+		        private readonly AbstractObjectKind targetKind;
 		        public Concrete_FromCustomWidgetToReferenceCustomWidgetConversion(AbstractObjectKind sourceKind, AbstractObjectKind targetKind) {
 			        this.sourceKind = sourceKind;
 			        this.targetKind = targetKind;
@@ -373,6 +375,8 @@ namespace ServiceStudio.Model
 	        // above, so one instance exists per kind.
 	        private class Concrete_FromReferenceCustomWidgetToCustomWidgetConversion : FromReferenceCustomWidgetToCustomWidgetConversion
 	        {
+		        private readonly AbstractObjectKind sourceKind;
+		        private readonly AbstractObjectKind targetKind;
 		        public Concrete_FromReferenceCustomWidgetToCustomWidgetConversion(AbstractObjectKind sourceKind, AbstractObjectKind targetKind) {
 			        this.sourceKind = sourceKind;
 			        this.targetKind = targetKind;

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model {
                 // debug builds that the runtime type matches the kind before the cast.
                 switch (child.ObjectKind) {
                     case ModelObjectKind.NRWebWidgetProperty:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.CustomProperty), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(CustomProperty), child);
                         // Collections.Initialize creates the collection on the first child of this
                         // kind and hands it back, so the result must be assigned. Until then the
                         // collection stays null, which is why the cache invalidation below checks
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model {
                         this.CustomProperties = Collections.Initialize(this.CustomProperties, (AbstractObject)this, CustomPropertiesCollectionMetadata);
                         // The Add result goes to a debug check, so a failed insert shows up in
                         // debug builds while the switch still carries on.
-                        DebugExtensions.AndCheckResult(this.CustomProperties.Add((NRWebWidgets.CustomProperty)child));
+                        DebugExtensions.AndCheckResult(this.CustomProperties.Add((CustomProperty)child));
                         break;
                     case ModelObjectKind.NRWebWidgetPlaceholder:
                         DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.CustomPlaceholderWidget), child);
@@ -43,14 +43,14 @@ namespace ServiceStudio.Model {
                         DebugExtensions.AndCheckResult(this.EventHandlers.Add((NRWebWidgetEvents.EventHandler)child));
                         break;
                     case ModelObjectKind.ExtendedEvent:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.ExtendedEvent), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedEvent), child);
                         this.ExtendedEvents = Collections.Initialize(this.ExtendedEvents, (AbstractObject)this, ExtendedEventsCollectionMetadata);
-                        DebugExtensions.AndCheckResult(this.ExtendedEvents.Add((NRWebWidgets.ExtendedEvent)child));
+                        DebugExtensions.AndCheckResult(this.ExtendedEvents.Add((ExtendedEvent)child));
                         break;
                     case ModelObjectKind.ExtendedProperty:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.ExtendedProperty), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedProperty), child);
                         this.ExtendedProperties = Collections.Initialize(this.ExtendedProperties, (AbstractObject)this, ExtendedPropertiesCollectionMetadata);
-                        DebugExtensions.AndCheckResult(this.ExtendedProperties.Add((NRWebWidgets.ExtendedProperty)child));
+                        DebugExtensions.AndCheckResult(this.ExtendedProperties.Add((ExtendedProperty)child));
                         break;
                     default:
                         base.InternalVerifyChildContained(child, indexInParent);
@@ -67,7 +67,7 @@ namespace ServiceStudio.Model {
                 // is removed from the collection it was added to.
                 switch (child.ObjectKind) {
                     case ModelObjectKind.NRWebWidgetProperty:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.CustomProperty), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(CustomProperty), child);
                         // Removal is by indexInParent, not by reference. The index must match the
                         // child's position in this collection, and the collection must already
                         // exist because the child was added earlier.
@@ -82,11 +82,11 @@ namespace ServiceStudio.Model {
                         this.EventHandlers.RemoveAt(indexInParent);
                         break;
                     case ModelObjectKind.ExtendedEvent:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.ExtendedEvent), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedEvent), child);
                         this.ExtendedEvents.RemoveAt(indexInParent);
                         break;
                     case ModelObjectKind.ExtendedProperty:
-                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.ExtendedProperty), child);
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedProperty), child);
                         this.ExtendedProperties.RemoveAt(indexInParent);
                         break;
                     default:

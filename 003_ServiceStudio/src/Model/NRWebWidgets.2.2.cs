@@ -16,7 +16,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Serialization;
-using NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.PluginAPI.DragDrop;
 using Expressions = ServiceStudio.Expressions;
 
@@ -48,7 +48,7 @@ namespace ServiceStudio.Model {
 				OnAfterChildUpdated(child);
 			}
 
-			MetaModel.CollectionMetadata IParent<ExtendedProperty>.GetChildCollectionMetadata(ExtendedProperty child)
+			CollectionMetadata IParent<ExtendedProperty>.GetChildCollectionMetadata(ExtendedProperty child)
 			{
 				return ExtendedPropertiesCollectionMetadata;
 			}
@@ -58,7 +58,7 @@ namespace ServiceStudio.Model {
 				return ExtendedProperties;
 			}
 
-			public override MetaModel.CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
+			public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
 			{
 				if (ReferenceEquals(kind, ExtendedProperty.Kind.Instance))
 					return ExtendedPropertiesCollectionMetadata;
@@ -128,10 +128,10 @@ namespace ServiceStudio.Model {
 				StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_extendedPropertiesGetter = obj => obj._extendedProperties;
 				_extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
-				ExtendedPropertiesCollectionMetadata = new MetaModel.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+				ExtendedPropertiesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 				_styleGetter = obj => obj._style;
 				_styleSetter = (obj, val) => obj._style = val;
-				StyleCollectionMetadata = new MetaModel.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)234, "Style", false, false, false, true, false, false, false, null, null, false, typeof(Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				StyleCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)234, "Style", false, false, false, true, false, false, false, null, null, false, typeof(Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				NamePropertyDescriptor = new NamePropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), s => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
 				ValuePropertyDescriptor = new StringPropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Value", "Text", null, null, false, false, false, true, true, true, false, obj => ((Text)obj).ValueDefaultValue, null), s => ValuePropertyMetadata, obj => obj.Value, (obj, val) => obj.Value = val, true);
 				StylePropertyDescriptor = new ExpressionStylePropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ArrayString, "Style", "Style Classes", null, null, false, false, false, true, true, true, false, obj => null, null), s => StylePropertyMetadata, obj => obj.Style , null, null, StyleCollectionMetadata.Index, StylePropertyMetadata);

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model;
 
 public static partial class NRWebWidgets
 {
-    public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
+    public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget,
                                                             BridaNia.Model.UI.IWidgetSignature,
                                                             BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature
     {
@@ -118,7 +118,7 @@ public static partial class NRWebWidgets
     /// Class representing an AbstractTopLevelWidget. A top level widget is one that can be placed
     /// directly under Web blocks/Custom placeholder widgets/Placeholders/If branches.
     /// </summary>
-    public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
+    public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget,
                                                    BridaNia.Model.UI.IWidget,
 
                                                    //Mobile specific interfaces
@@ -314,6 +314,7 @@ public static partial class NRWebWidgets
                                                           //Mobile specific interfaces
                                                           BridaNia.Model.UI.Mobile.IContent
     {
+        private AbstractGridLayoutHelper gridLayout;
         private IEnumerable<PropertyDescriptor> properties;
         private string _templateName;
 

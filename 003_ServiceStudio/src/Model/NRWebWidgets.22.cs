@@ -14,6 +14,8 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

@@ -14,11 +14,11 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using WidgetValidationMode = ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.WidgetValidationMode;
+
 
 namespace ServiceStudio.Model {
 	public static partial class NRWebWidgets {
-		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IArgumentParameter, IReferedByName, IObject, Undo.ITrackableObject, ISSSerializable, WeakReferences.IObjectWithIdentifier, IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IHtmlElementWidget, IWidget, IContentObject, HtmlModel.IHtmlElement, IObjectWithExtendedProperties, IWidgetWithFormatting, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, IAbstractNRWebWidget, IAbstractWebWidget, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {
+		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IArgumentParameter, IReferedByName, IObject, Undo.ITrackableObject, ISSSerializable, WeakReferences.IObjectWithIdentifier, IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IHtmlElementWidget, IWidget, IContentObject, HtmlModel.IHtmlElement, IObjectWithExtendedProperties, IWidgetWithFormatting, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget, IAbstractNRWebWidget, IAbstractWebWidget, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {
 			private AbstractExpression _style;
 			#region Definitions
 			/// <summary>

@@ -24,6 +24,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Exceptions;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -96,20 +97,6 @@ namespace ServiceStudio.Model
 
                 }
             }
-
-            /// <summary>
-            /// The order here is the order in which the collections are reported: text resources,
-            /// arguments, placeholder arguments, custom event handlers, then the shared metadata
-            /// collection.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> GetSupportedCollectionsMetadata()
-            {
-                yield return AbstractObject.TextResourcesCollectionMetadata;
-                yield return NRWebWidgets.WebBlockInstance.ArgumentsCollectionMetadata;
-                yield return NRWebWidgets.WebBlockInstance.PlaceholderArgumentsCollectionMetadata;
-                yield return NRWebWidgets.WebBlockInstance.CustomEventHandlersCollectionMetadata;
-                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-            }
             #endregion
 
             #region Widget
@@ -140,14 +127,6 @@ namespace ServiceStudio.Model
 
             public new sealed partial class Kind : AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>
             {
-                /// <summary>
-                /// Placeholders report the metadata collection before their child widgets.
-                /// </summary>
-                protected override IEnumerable<CollectionMetadata> GetSupportedCollectionsMetadata()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return NRWebWidgets.CustomPlaceholderWidget.ChildWidgetsCollectionMetadata;
-                }
             }
             #endregion Kind
         }

@@ -7,7 +7,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using CollectionSignature = BridaNia.Model.CollectionSignature;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
@@ -65,13 +64,6 @@ namespace ServiceStudio.Model
                                     && (context.IsOrIsInside<AbstractWebWidget>() || context.IsInside<NRFlows.DataScreenActionFlow>()))
                             , type);
                     }
-                }
-
-                public override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetEnumeratorImpl()
-                {
-                    // The "Id" entry is always yielded and always read-only, whatever runtime
-                    // properties the widget declares.
-                    yield return new Scope.RuntimeProperty(this, context, "Id", true, TypeKind.Text);
                 }
             }
 

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model {
         /// Class that represents Custom Widgets on NRWeb.
         /// </summary>
         public partial class CustomWidget: AbstractTopLevelWidget {
+            public bool IsInitialized { get; set; }
             #region Properties Metadata
             /// <summary>
             /// Name is the identifier property of the widget. Its server default is an empty
@@ -15,15 +16,15 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly global::ServiceStudio.Model.PropertyMetadata NamePropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"Name",
-                    ServerPropertyName: @"Name",
-                    IsIdentifier: true,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: false,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"Name",
+                    @"Name",
+                    true,
+                    string.Empty,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false
                     , true, true, false, false, false, false, true, false, false, null
                 );
             /// <summary>
@@ -32,15 +33,15 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly global::ServiceStudio.Model.PropertyMetadata VisiblePropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"Visible",
-                    ServerPropertyName: null,
-                    IsIdentifier: false,
-                    ServerDefaultValue: "True",
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"Visible",
+                    null,
+                    false,
+                    "True",
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, false, null
                 );
             /// <summary>
@@ -49,67 +50,67 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly global::ServiceStudio.Model.PropertyMetadata CustomObjectImplKeyPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"CustomObjectImplKey",
-                    ServerPropertyName: @"",
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: false,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"CustomObjectImplKey",
+                    @"",
+                    false,
+                    string.Empty,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, true, false, false, false, false, false, false, true, null
                 );
             public static readonly global::ServiceStudio.Model.PropertyMetadata WidthPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"Width",
-                    ServerPropertyName: @"Width",
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"Width",
+                    @"Width",
+                    false,
+                    string.Empty,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, false, null
                 );
             public static readonly global::ServiceStudio.Model.PropertyMetadata MarginLeftPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"MarginLeft",
-                    ServerPropertyName: @"MarginLeft",
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"MarginLeft",
+                    @"MarginLeft",
+                    false,
+                    string.Empty,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, false, null
                 );
             public static readonly global::ServiceStudio.Model.PropertyMetadata MarginTopPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"MarginTop",
-                    ServerPropertyName: @"MarginTop",
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"MarginTop",
+                    @"MarginTop",
+                    false,
+                    string.Empty,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, false, null
                 );
             public static readonly global::ServiceStudio.Model.PropertyMetadata EffectiveMarginLeftPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"EffectiveMarginLeft",
-                    ServerPropertyName: null,
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"EffectiveMarginLeft",
+                    null,
+                    false,
+                    string.Empty,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, true, null
                 );
             /// <summary>
@@ -117,15 +118,15 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly global::ServiceStudio.Model.PropertyMetadata EffectiveWidthPropertyMetadata =
                 new global::ServiceStudio.Model.PropertyMetadata(
-                    SqlPropertyName: @"EffectiveWidth",
-                    ServerPropertyName: null,
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
+                    @"EffectiveWidth",
+                    null,
+                    false,
+                    string.Empty,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false
                     , false, false, false, false, false, false, false, false, true, null
                 );
             #endregion Properties Metadata
@@ -231,29 +232,29 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly global::ServiceStudio.Model.CollectionMetadata VisibleCollectionMetadata =
                 new global::ServiceStudio.Model.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.Visible,
-                    defaultServerField: null,
-                    indirectSet: false,
-                    indirectGet: false,
-                    indirectAdd: false,
-                    indirectAddOrUpdate: true,
-                    indirectClear: false,
-                    indirectRemove: false,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: null,
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(ServiceStudio.Expressions.AbstractExpressionKind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: false,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
+                    BridaNia.Model.Implementation.CollectionIndex.Visible,
+                    null,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
+                    false,
+                    false,
+                    null,
+                    null,
+                    false,
+                    typeof(ServiceStudio.Expressions.AbstractExpressionKind),
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false
                 );
             #endregion Members
             #region Contructors and Initialization logic

@@ -18,6 +18,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 
 namespace ServiceStudio.Model {
@@ -208,7 +209,7 @@ namespace ServiceStudio.Model {
             internal static readonly PropertyMetadata VisiblePropertyMetadata = new PropertyMetadata("Visible", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: false, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
             // Property CustomObjectImplKey
 
-            internal static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata = new PropertyMetadata("CustomObjectImplKey", identifier: "", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: false, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: true, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata = new PropertyMetadata("CustomObjectImplKey", "", false, string.Empty, false, false, false, false, false, false, false, false, false, true, false, false, false, false, null);
 
             /// <summary>
             /// These accessors read and write the backing fields directly and bypass the property
@@ -219,21 +220,21 @@ namespace ServiceStudio.Model {
 
             // Property Width
 
-            internal static readonly PropertyMetadata WidthPropertyMetadata = new PropertyMetadata("Width", identifier: "Width", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: false, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata WidthPropertyMetadata = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             static readonly Func<ReferenceCustomWidget, String> _widthGetter = (obj) => obj._width;
             static readonly Action<ReferenceCustomWidget, String> _widthSetter = (obj, val) => obj._width = val;
 
             // Property MarginLeft
 
-            internal static readonly PropertyMetadata MarginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", identifier: "MarginLeft", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: false, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata MarginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             static readonly Func<ReferenceCustomWidget, String> _marginLeftGetter = (obj) => obj._marginLeft;
             static readonly Action<ReferenceCustomWidget, String> _marginLeftSetter = (obj, val) => obj._marginLeft = val;
 
             // Property MarginTop
 
-            internal static readonly PropertyMetadata MarginTopPropertyMetadata = new PropertyMetadata("MarginTop", identifier: "MarginTop", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: false, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata MarginTopPropertyMetadata = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             static readonly Func<ReferenceCustomWidget, String> _marginTopGetter = (obj) => obj._marginTop;
             static readonly Action<ReferenceCustomWidget, String> _marginTopSetter = (obj, val) => obj._marginTop = val;
@@ -268,7 +269,7 @@ namespace ServiceStudio.Model {
 
             // Property Visible
 
-            internal static readonly ExpressionPropertyDescriptor<ReferenceCustomWidget> VisiblePropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceCustomWidget>(new PropertyDescriptorInfo(PropertyType.Expression, "Visible", "Visible", null, null, false, false, false, true, false, false, false, obj => null, null), o => VisiblePropertyMetadata, expressionGetter: obj => obj.Visible, expressionSetter: null, parser: null, collectionIndex: CollectionIndex.Visible, propertyMetadata: VisiblePropertyMetadata, alwaysVisibleAsMandatoryExpressions: false);
+            internal static readonly ExpressionPropertyDescriptor<ReferenceCustomWidget> VisiblePropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceCustomWidget>(new PropertyDescriptorInfo(PropertyType.Expression, "Visible", "Visible", null, null, false, false, false, true, false, false, false, obj => null, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, collectionIndex: CollectionIndex.Visible, propertyMetadata: VisiblePropertyMetadata, false);
 
             // Property CustomObjectImplKey
 
@@ -367,7 +368,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             public override void OnAfterInit() {
                 base.OnAfterInit();
-                CustomObjectExtensions.SynchronizeCustomProperties(this, synchronizeCustomProperties: true);
+                CustomObjectExtensions.SynchronizeCustomProperties(this, true);
 
                 // Widgets with no plugin descriptor skip plugin initialization and are still
                 // marked initialized.

@@ -28,10 +28,11 @@ namespace ServiceStudio.Model
     using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Properties;
+    using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+    using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+    using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-    using static BridaNia.Model.ModelExtensions;
-    using static BridaNia.Model.Implementation.ModelExtensions;
 
 
 
@@ -606,10 +607,10 @@ namespace ServiceStudio.Model
             {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
-            BridaNia.Model.Enumerations.Align IPlaceholderWidgetSignature.Align => Align;
+            BridaNia.Model.Enumerations.Align IPlaceholderWidgetSignature.Align => (BridaNia.Model.Enumerations.Align)Align;
             string IPlaceholderWidgetSignature.Description => Description;
-            EffectiveMarginLeftType IPlaceholderWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
-            EffectiveWidthType IPlaceholderWidgetSignature.EffectiveWidth => EffectiveWidth;
+            EffectiveMarginLeftType IPlaceholderWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
+            EffectiveWidthType IPlaceholderWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
             string IPlaceholderWidgetSignature.Height => Height;
             string IPlaceholderWidgetSignature.MarginLeft => MarginLeft;
             string IPlaceholderWidgetSignature.MarginTop => MarginTop;
@@ -643,7 +644,7 @@ namespace ServiceStudio.Model
                         // them. The call passes the old Name before the field changes.
                         if (!OwnerESpace.SkipOnBeforeNameChange)
                         {
-                            CallOnBeforeNameChange(old_value: Name, new_value: value, reason: reason);
+                            CallOnBeforeNameChange(Name, value, reason: reason);
                         }
 
                         // The undo record must be created before the field is assigned, so that it

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using NoInterface = BridaNia.Model.Implementation.Types.NoInterface;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 //======================= UserCodeBlockStart:USINGS_TOP - insert custom code here ========================

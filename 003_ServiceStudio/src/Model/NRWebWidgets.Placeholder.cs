@@ -10,8 +10,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using ModelExtensions = ServiceStudio.Model.Implementation.ModelExtensions;
-using NoInterface = BridaNia.Model.Implementation.Types.NoInterface;
+
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 //======================= UserCodeBlockStart:USINGS_TOP - insert custom code here ========================

@@ -28,6 +28,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -35,6 +38,7 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
         {
+            private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<ReferenceCustomProperty> _customProperties;
             private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
             private ISSSequence<ReferenceExtendedProperty> _extendedProperties;

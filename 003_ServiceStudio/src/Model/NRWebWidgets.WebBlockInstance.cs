@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
-using CollectionMetadata = ServiceStudio.Serialization.CollectionMetadata;
+
 
 
 namespace ServiceStudio.Model

@@ -242,15 +242,15 @@ namespace ServiceStudio.Model
         }
         if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
         {
-          loader.LoadChildren(this, 112);
+          loader.LoadChildren(this, (CollectionIndex)112);
         }
         if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
         {
-          loader.LoadChildren(this, 108);
+          loader.LoadChildren(this, (CollectionIndex)108);
         }
         if (loader.ShouldLoad(ExtendedEventsCollectionMetadata))
         {
-          loader.LoadChildren(this, 385);
+          loader.LoadChildren(this, (CollectionIndex)385);
         }
       }
       /// <summary>
@@ -591,7 +591,7 @@ namespace ServiceStudio.Model
           {
             specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
             {
-              NamePropertyDescriptor, DescriptionPropertyDescriptor, AlignPropertyDescriptor, WidthPropertyDescriptor, HeightPropertyDescriptor, MarginTopPropertyDescriptor, MarginLeftPropertyDescriptor, StylePropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(108, "ExtendedProperties"), new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(385, "ExtendedEvents"), EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(112, "ChildWidgets")
+              NamePropertyDescriptor, DescriptionPropertyDescriptor, AlignPropertyDescriptor, WidthPropertyDescriptor, HeightPropertyDescriptor, MarginTopPropertyDescriptor, MarginLeftPropertyDescriptor, StylePropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties"), new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)385, "ExtendedEvents"), EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets")
             };
           }
           return specificProperties;

@@ -189,19 +189,19 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, VisiblePropertyDescriptor.CollectionIndex);
                 }
                 if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) {
-                    loader.LoadChildren(this, CustomProperty.SerializationCollectionIndex);
+                    loader.LoadChildren(this, CustomPropertiesCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata)) {
-                    loader.LoadChildren(this, ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget.SerializationCollectionIndex);
+                    loader.LoadChildren(this, ChildPlaceholdersCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(EventHandlersCollectionMetadata)) {
-                    loader.LoadChildren(this, ServiceStudio.Model.NRWebWidgetEvents.EventHandler.SerializationCollectionIndex);
+                    loader.LoadChildren(this, EventHandlersCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ExtendedEventsCollectionMetadata)) {
-                    loader.LoadChildren(this, ExtendedEvent.SerializationCollectionIndex);
+                    loader.LoadChildren(this, ExtendedEventsCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
-                    loader.LoadChildren(this, ExtendedProperty.SerializationCollectionIndex);
+                    loader.LoadChildren(this, ExtendedPropertiesCollectionMetadata.Index);
                 }
                 
             }

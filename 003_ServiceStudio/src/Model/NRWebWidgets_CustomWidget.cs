@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 
       BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata
       {
-        get { return new SequenceOfModelObjects<BridaNia.Model.IMetadata, Metadata.AbstractMetadata>(() => Metadata, c => c); }
+        get { return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c); }
       }
 
       T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy)  { return ModelFactory.Create<T>(this, null, name, managedBy); }

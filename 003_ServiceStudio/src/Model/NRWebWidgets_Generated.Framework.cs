@@ -348,11 +348,11 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return DesignMode;
+                    return (BridaNia.Model.Enumerations.DesignMode)DesignMode;
                 }
                 set
                 {
-                    DesignMode = value;
+                    DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value;
                 }
             }
             string BridaNia.Model.UI.Mobile.Widgets.IIfWidget.Name
@@ -368,7 +368,7 @@ namespace ServiceStudio.Model
             }
 
             BridaNia.Model.IExpression BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.Condition => Condition;
-            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.DesignMode => DesignMode;
+            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
 
             BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.TrueBranch => (BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature)TrueBranch;
             BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.FalseBranch => (BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature)FalseBranch;

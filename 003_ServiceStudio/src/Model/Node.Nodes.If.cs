@@ -17,9 +17,9 @@ namespace ServiceStudio.Model
             public override BridaNia.RuntimeCommon.Pair<AbstractLinkKind, string> GetNextLinkKindAndDisplayName()
             {
                 if (TrueLink == null)
-                    return BridaNia.RuntimeCommon.Pair.Create((AbstractLinkKind)AbstractLinkKind<Model.Nodes.Links.True.Kind>.Instance, AbstractLinkKind<Model.Nodes.Links.True.Kind>.Instance.LinkLabel);
+                    return BridaNia.RuntimeCommon.Pair.Create((AbstractLinkKind)AbstractLinkKind<Model.Links.True.Kind>.Instance, AbstractLinkKind<Model.Links.True.Kind>.Instance.LinkLabel);
 
-                return BridaNia.RuntimeCommon.Pair.Create((AbstractLinkKind)AbstractLinkKind<Model.Nodes.Links.False.Kind>.Instance, AbstractLinkKind<Model.Nodes.Links.False.Kind>.Instance.LinkLabel);
+                return BridaNia.RuntimeCommon.Pair.Create((AbstractLinkKind)AbstractLinkKind<Model.Links.False.Kind>.Instance, AbstractLinkKind<Model.Links.False.Kind>.Instance.LinkLabel);
             }
 
             /// <summary>
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.Links.OfType<Model.Nodes.Links.True>().SingleOrDefault();
+                    return this.Links.OfType<Model.Links.True>().SingleOrDefault();
                 }
             }
 
@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.Links.OfType<Model.Nodes.Links.False>().SingleOrDefault();
+                    return this.Links.OfType<Model.Links.False>().SingleOrDefault();
                 }
             }
 
@@ -48,15 +48,15 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override global::ServiceStudio.Model.AbstractNode GetTargetNodeForInLinksRerouting()
             {
-                Model.Nodes.Links.True trueLink = TrueLink;
-                Model.Nodes.Links.False falseLink = FalseLink;
+                Model.Links.True trueLink = TrueLink;
+                Model.Links.False falseLink = FalseLink;
 
                 if ((trueLink != null) && (falseLink != null))
                 {
-                    if (trueLink.TargetNode.GetSelfAndPreviousOrNextNodes(nodeOwner: null, stopOnFlowReferences: true).Contains(falseLink.TargetNode))
+                    if (trueLink.TargetNode.GetSelfAndPreviousOrNextNodes(null, true).Contains(falseLink.TargetNode))
                         return falseLink.TargetNode;
 
-                    if (falseLink.TargetNode.GetSelfAndPreviousOrNextNodes(nodeOwner: null, stopOnFlowReferences: true).Contains(trueLink.TargetNode))
+                    if (falseLink.TargetNode.GetSelfAndPreviousOrNextNodes(null, true).Contains(trueLink.TargetNode))
                         return trueLink.TargetNode;
 
                     // When neither branch reaches the other, a terminal on the False side sends
@@ -86,8 +86,8 @@ namespace ServiceStudio.Model
                     TrueLink.Delete();
                     FalseLink.Delete();
 
-                    new Model.Nodes.Links.True(this, falseTargetNode);
-                    new Model.Nodes.Links.False(this, trueTargetNode);
+                    new Model.Links.True(this, falseTargetNode);
+                    new Model.Links.False(this, trueTargetNode);
                 }
                 else
                 {
@@ -99,7 +99,7 @@ namespace ServiceStudio.Model
                         AbstractNode falseTargetNode = FalseLink.TargetNode;
 
                         FalseLink.Delete();
-                        new Model.Nodes.Links.True(this, falseTargetNode);
+                        new Model.Links.True(this, falseTargetNode);
                     }
                     else
                     {
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
                         AbstractNode trueTargetNode = TrueLink.TargetNode;
 
                         TrueLink.Delete();
-                        new Model.Nodes.Links.False(this, trueTargetNode);
+                        new Model.Links.False(this, trueTargetNode);
                     }
                 }
             }

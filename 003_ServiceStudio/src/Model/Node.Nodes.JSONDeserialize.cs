@@ -81,8 +81,8 @@ namespace ServiceStudio.Model
             }
             BridaNia.Model.Enumerations.JSONDateFormat BridaNia.Model.Logic.Nodes.IJSONDeserializeNode.DateFormat
             {
-                get { return DateFormat; }
-                set { DateFormat = value; }
+                get { return (BridaNia.Model.Enumerations.JSONDateFormat)DateFormat; }
+                set { DateFormat = (BridaNia.Model.Implementation.Enumerations.JSONDateFormat)value; }
             }
             string BridaNia.Model.Logic.Nodes.IJSONDeserializeNode.Description
             {
@@ -104,8 +104,8 @@ namespace ServiceStudio.Model
             }
             BridaNia.Model.Logic.Nodes.IActionNode BridaNia.Model.Logic.Nodes.IJSONDeserializeNode.Target
             {
-                get { return (BridaNia.Model.Logic.Nodes.IActionNode)(object)this.GetTarget<Model.Nodes.Links.Sequence>(); }
-                set { this.SetTarget<Model.Nodes.Links.Sequence>(value, () => new Model.Nodes.Links.Sequence(this, (AbstractNode)(object)value)); }
+                get { return (BridaNia.Model.Logic.Nodes.IActionNode)(object)this.GetTarget<Model.Links.Sequence>(); }
+                set { this.SetTarget<Model.Links.Sequence>(value, () => new Model.Links.Sequence(this, (AbstractNode)(object)value)); }
             }
             public sealed override AbstractNodeKind AbstractNodeKind
             {

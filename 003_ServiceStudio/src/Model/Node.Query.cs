@@ -268,13 +268,13 @@ namespace ServiceStudio.Model
                         }
                         if (_queryRecords.IsEmpty())
                         {
-                            _queryRecords = this.CreateSSSequence<Nodes.SimpleQueryRecord>(QueryRecordsCollectionMetadata, capacity);
+                            _queryRecords = this.CreateSSSequence<SimpleQueryRecord>(QueryRecordsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryRecords.All(x => x.FromSystemStructure));
-                            ISSSequence<Nodes.SimpleQueryRecord> loadedCollection = _queryRecords;
-                            _queryRecords = this.CreateSSSequence<Nodes.SimpleQueryRecord>(QueryRecordsCollectionMetadata, capacity + loadedCollection.Count);
+                            ISSSequence<SimpleQueryRecord> loadedCollection = _queryRecords;
+                            _queryRecords = this.CreateSSSequence<SimpleQueryRecord>(QueryRecordsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryRecords.AddAll(loadedCollection);
                         }
                         break;
@@ -291,13 +291,13 @@ namespace ServiceStudio.Model
                         }
                         if (_queryConditions.IsEmpty())
                         {
-                            _queryConditions = this.CreateSSSequence<Nodes.QueryCondition>(QueryConditionsCollectionMetadata, capacity);
+                            _queryConditions = this.CreateSSSequence<QueryCondition>(QueryConditionsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryConditions.All(x => x.FromSystemStructure));
-                            ISSSequence<Nodes.QueryCondition> loadedCollection = _queryConditions;
-                            _queryConditions = this.CreateSSSequence<Nodes.QueryCondition>(QueryConditionsCollectionMetadata, capacity + loadedCollection.Count);
+                            ISSSequence<QueryCondition> loadedCollection = _queryConditions;
+                            _queryConditions = this.CreateSSSequence<QueryCondition>(QueryConditionsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryConditions.AddAll(loadedCollection);
                         }
                         break;
@@ -314,13 +314,13 @@ namespace ServiceStudio.Model
                         }
                         if (_queryOrderItems.IsEmpty())
                         {
-                            _queryOrderItems = this.CreateSSSequence<Nodes.AbstractQueryOrderItem>(QueryOrderItemsCollectionMetadata, capacity);
+                            _queryOrderItems = this.CreateSSSequence<AbstractQueryOrderItem>(QueryOrderItemsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_queryOrderItems.All(x => x.FromSystemStructure));
-                            ISSSequence<Nodes.AbstractQueryOrderItem> loadedCollection = _queryOrderItems;
-                            _queryOrderItems = this.CreateSSSequence<Nodes.AbstractQueryOrderItem>(QueryOrderItemsCollectionMetadata, capacity + loadedCollection.Count);
+                            ISSSequence<AbstractQueryOrderItem> loadedCollection = _queryOrderItems;
+                            _queryOrderItems = this.CreateSSSequence<AbstractQueryOrderItem>(QueryOrderItemsCollectionMetadata, capacity + loadedCollection.Count);
                             _queryOrderItems.AddAll(loadedCollection);
                         }
                         break;
@@ -339,13 +339,13 @@ namespace ServiceStudio.Model
                         // collection, so it is created with CreateSSCollection.
                         if (Arguments.IsEmpty())
                         {
-                            _arguments = this.CreateSSCollection<Nodes.Argument>(ArgumentsCollectionMetadata, capacity);
+                            _arguments = this.CreateSSCollection<Argument>(ArgumentsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_arguments.All(x => x.FromSystemStructure));
-                            ISSCollection<Nodes.Argument> loadedCollection = _arguments;
-                            _arguments = this.CreateSSCollection<Nodes.Argument>(ArgumentsCollectionMetadata, capacity + loadedCollection.Count);
+                            ISSCollection<Argument> loadedCollection = _arguments;
+                            _arguments = this.CreateSSCollection<Argument>(ArgumentsCollectionMetadata, capacity + loadedCollection.Count);
                             _arguments.AddAll(loadedCollection);
                         }
                         break;

@@ -14,7 +14,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
 using ServiceStudio.Common.FeatureManagement;
-using NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 using PropertyKind = BridaNia.MetaModel.Enumerations.PropertyType;

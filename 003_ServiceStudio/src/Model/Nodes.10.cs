@@ -18,12 +18,11 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation.Keys;
 using ObjectKey=BridaNia.ObjectKeys.ObjectKey;
 using BridaNia.ObjectKeys;
-using NRNodes=ServiceStudio.Model.Architecture;
+
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using NRElaborationFlow = BridaNia.Model.Logic.Nodes;
 using NRWebUIFlow = BridaNia.Model.UI.Web;

@@ -23,10 +23,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using CollectionKind = BridaNia.Model.Implementation.CollectionKind;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-using Legacy = ServiceStudio.Model.Variables.Legacy;
-using Object = BridaNia.Model.Object;
+
 
 namespace ServiceStudio.Model
 {
@@ -612,7 +610,7 @@ namespace ServiceStudio.Model
                 // former position. AndCheckResult requires the child to be present.
                 int indexInParent = InputParameters.IndexOf(child).AndCheckResult();
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false,
-                                                              modelChange: () => {
+                                                              () => {
                                                                   // Removal is never part of a lazy load, so scope
                                                                   // caches are always invalidated here.
                                                                   InputParameters.RemoveAt(indexInParent);
@@ -654,7 +652,7 @@ namespace ServiceStudio.Model
                 // position. The child must be present.
                 int indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false,
-                                                              modelChange: () => {
+                                                              () => {
                                                                   ExtendedProperties.RemoveAt(indexInParent);
                                                               });
                 OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted, null, null);

@@ -9,7 +9,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Common;
-using Action = ServiceStudio.Model.Actions.Action;
 using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Model.UI;

@@ -274,20 +274,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public new static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
                 name: "Name",
-                xmlName: "Name",
-                isRequired: true,
+                "Name",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: false,
-                isTransient: true,
-                useSearchValue: false,
-                includeInHashCalculation: false,
-                isFromExtensibility: false,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
                 true,
                 false,
                 false,
@@ -299,20 +299,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(
                 name: "Description",
-                xmlName: "Description",
-                isRequired: true,
+                "Description",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: true,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: false,
-                includeInHashCalculation: false,
-                isFromExtensibility: false,
-                isDynamicCategory: false,
-                important: false,
+                true,
+                false,
+                false,
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
                 false,
                 false,
                 false,
@@ -324,20 +324,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PropertyMetadata FixedURLPropertyMetadata = new PropertyMetadata(
                 name: "FixedURL",
-                xmlName: "URL",
-                isRequired: true,
+                "URL",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: true,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: false,
-                isTransient: false,
-                useSearchValue: false,
-                includeInHashCalculation: false,
-                isFromExtensibility: false,
-                isDynamicCategory: false,
-                important: false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
                 false,
                 false,
                 false,
@@ -349,20 +349,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PropertyMetadata IsFrequentDestinationPropertyMetadata = new PropertyMetadata(
                 name: "IsFrequentDestination",
-                xmlName: "IsFrequentDestination",
-                isRequired: false,
+                "IsFrequentDestination",
+                false,
                 defaultValue: String.Empty,
-                isOutsideTransaction: true,
-                calculatedActions: true,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: false,
-                isTransient: false,
-                useSearchValue: false,
-                includeInHashCalculation: false,
-                isFromExtensibility: false,
-                isDynamicCategory: false,
-                important: false,
+                true,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
                 false,
                 false,
                 false,
@@ -374,20 +374,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata(
                 name: "CreatedBy",
-                xmlName: "CreatedBy",
-                isRequired: false,
+                "CreatedBy",
+                false,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: true,
-                includeInHashCalculation: false,
-                isFromExtensibility: true,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
                 false,
                 false,
                 true,
@@ -395,20 +395,20 @@ namespace ServiceStudio.Model
             
             public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata(
                 name: "LastModifiedBy",
-                xmlName: "LastModifiedBy",
-                isRequired: true,
+                "LastModifiedBy",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: true,
-                includeInHashCalculation: false,
-                isFromExtensibility: true,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
                 false,
                 false,
                 true,
@@ -416,20 +416,20 @@ namespace ServiceStudio.Model
             
             public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata(
                 name: "LastModifiedDate",
-                xmlName: "LastModifiedDate",
-                isRequired: true,
+                "LastModifiedDate",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: true,
-                includeInHashCalculation: false,
-                isFromExtensibility: true,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
                 false,
                 false,
                 true,
@@ -437,20 +437,20 @@ namespace ServiceStudio.Model
             
             public static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata(
                 name: "LastMergedBy",
-                xmlName: "LastMergedBy",
-                isRequired: true,
+                "LastMergedBy",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: true,
-                includeInHashCalculation: false,
-                isFromExtensibility: true,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
                 false,
                 false,
                 true,
@@ -458,20 +458,20 @@ namespace ServiceStudio.Model
             
             public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata(
                 name: "LastMergedDate",
-                xmlName: "LastMergedDate",
-                isRequired: true,
+                "LastMergedDate",
+                true,
                 defaultValue: String.Empty,
-                isOutsideTransaction: false,
-                calculatedActions: false,
-                isValidating: false,
-                isDeprecated: false,
-                isInsignificantForMerge: true,
-                isTransient: false,
-                useSearchValue: true,
-                includeInHashCalculation: false,
-                isFromExtensibility: true,
-                isDynamicCategory: false,
-                important: false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
                 false,
                 false,
                 true,
@@ -501,14 +501,14 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
                 CollectionIndex.InputParameters,
-                name: "InputParameters",
-                isOrdered: false,
-                isValidating: false,
-                isSetOrBag: true,
-                isAllOrPartial: false,
-                isReadOnly: true,
-                validatesDuplicateKeys: true,
-                useSearchMemberCollection: false,
+                "InputParameters",
+                false,
+                false,
+                true,
+                false,
+                true,
+                true,
+                false,
                 null,
                 "All",
                 false,
@@ -526,14 +526,14 @@ namespace ServiceStudio.Model
             
             public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
                 CollectionIndex.Metadata,
-                name: null,
-                isOrdered: false,
-                isValidating: false,
-                isSetOrBag: true,
-                isAllOrPartial: false,
-                isReadOnly: false,
-                validatesDuplicateKeys: false,
-                useSearchMemberCollection: false,
+                null,
+                false,
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
                 null,
                 "All",
                 false,
@@ -569,11 +569,11 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => NamePropertyMetadata,
-                nameGetter: o => o.Name,
-                nameSetter: (o, val) => o.SetName(val));
+                o => NamePropertyMetadata,
+                o => o.Name,
+                (o, val) => o.SetName(val));
             
-            public static readonly PropertyDescriptor DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<WebExternalSite>(
+            public static readonly DescriptionPropertyDescriptor<WebExternalSite> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
                 PropertyType.Description,
                 "Description",
@@ -590,9 +590,9 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => DescriptionPropertyMetadata,
-                descriptionGetter: o => o.Description,
-                descriptionSetter: (o, val) => o.Description = val);
+                o => DescriptionPropertyMetadata,
+                o => o.Description,
+                (o, val) => o.Description = val);
             
             public static readonly PropertyDescriptor FixedURLPropertyDescriptor = new StringPropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
@@ -611,10 +611,10 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => FixedURLPropertyMetadata,
-                valueGetter: o => o.FixedURL,
-                valueSetter: (o, val) => o.FixedURL = val,
-                isTabInformation: false);
+                o => FixedURLPropertyMetadata,
+                o => o.FixedURL,
+                (o, val) => o.FixedURL = val,
+                false);
             
             /// <summary>
             /// This is the only descriptor placed in a named category, Advanced.
@@ -636,9 +636,9 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return false;
                 }),
-                metadataSelector: o => IsFrequentDestinationPropertyMetadata,
-                valueGetter: o => o.IsFrequentDestination,
-                valueSetter: (o, val) => o.IsFrequentDestination = val);
+                o => IsFrequentDestinationPropertyMetadata,
+                o => o.IsFrequentDestination,
+                (o, val) => o.IsFrequentDestination = val);
             
             /// <summary>
             /// The audit descriptors pass false where the editable ones pass true, in the two flags
@@ -661,10 +661,10 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => CreatedByPropertyMetadata,
-                valueGetter: o => o.CreatedBy,
-                valueSetter: (o, val) => o.CreatedBy = val,
-                isTabInformation: false);
+                o => CreatedByPropertyMetadata,
+                o => o.CreatedBy,
+                (o, val) => o.CreatedBy = val,
+                false);
             
             public static readonly PropertyDescriptor LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
@@ -683,10 +683,10 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => LastModifiedByPropertyMetadata,
-                valueGetter: o => o.LastModifiedBy,
-                valueSetter: (o, val) => o.LastModifiedBy = val,
-                isTabInformation: false);
+                o => LastModifiedByPropertyMetadata,
+                o => o.LastModifiedBy,
+                (o, val) => o.LastModifiedBy = val,
+                false);
             
             public static readonly PropertyDescriptor LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
@@ -705,9 +705,9 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return default(DateTime);
                 }),
-                metadataSelector: o => LastModifiedDatePropertyMetadata,
-                valueGetter: o => o.LastModifiedDate,
-                valueSetter: (o, val) => o.LastModifiedDate = val);
+                o => LastModifiedDatePropertyMetadata,
+                o => o.LastModifiedDate,
+                (o, val) => o.LastModifiedDate = val);
             
             public static readonly PropertyDescriptor LastMergedByPropertyDescriptor = new StringPropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
@@ -726,10 +726,10 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return null;
                 }),
-                metadataSelector: o => LastMergedByPropertyMetadata,
-                valueGetter: o => o.LastMergedBy,
-                valueSetter: (o, val) => o.LastMergedBy = val,
-                isTabInformation: false);
+                o => LastMergedByPropertyMetadata,
+                o => o.LastMergedBy,
+                (o, val) => o.LastMergedBy = val,
+                false);
             
             public static readonly PropertyDescriptor LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebExternalSite>(
                 info: new PropertyDescriptorInfo(
@@ -748,9 +748,9 @@ namespace ServiceStudio.Model
                 (obj) => {
                     return default(DateTime);
                 }),
-                metadataSelector: o => LastMergedDatePropertyMetadata,
-                valueGetter: o => o.LastMergedDate,
-                valueSetter: (o, val) => o.LastMergedDate = val);
+                o => LastMergedDatePropertyMetadata,
+                o => o.LastMergedDate,
+                (o, val) => o.LastMergedDate = val);
             /// <summary>
             /// The typed constructors narrow which parents can be passed in and all forward to the
             /// IParent constructor.

@@ -9,6 +9,8 @@ public static partial class Nodes {
 
 #region Auto-generated section (DO NOT modify)
     public sealed partial class WebScreen: AbstractWebInteractiveContentNode, global::BridaNia.Model.IFlowNode, global::BridaNia.Model.IFlowNodeSignature, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.IObject, global::BridaNia.Model.UI.IUIFlowNode, global::BridaNia.Model.UI.IUIFlowNodeSignature, global::BridaNia.Model.UI.IScreen, global::BridaNia.Model.UI.IScreenSignature, global::BridaNia.Model.IShareable<global::BridaNia.Model.UI.IScreen, global::BridaNia.Model.UI.IScreenSignature>, global::BridaNia.Model.IShareable, global::BridaNia.Model.UI.Web.IWebFlowNode, global::BridaNia.Model.UI.Web.IWebFlowNodeSignature, global::BridaNia.Model.UI.Web.IWebScreen, global::BridaNia.Model.UI.Web.IWebScreenSignature, global::BridaNia.Model.IShareable<global::BridaNia.Model.UI.Web.IWebScreen, global::BridaNia.Model.UI.Web.IWebScreenSignature>, global::ServiceStudio.Model.Interfaces.IWebScreen, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl, global::ServiceStudio.Model.Interfaces.IDestinationWithUrl, global::ServiceStudio.Model.Interfaces.IDestination, global::ServiceStudio.Model.Interfaces.IInputParametersProvider, global::ServiceStudio.Model.Interfaces.IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::ServiceStudio.Model.Interfaces.IScreenFlowNode, global::ServiceStudio.Model.Interfaces.IWebDestination, global::ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference, global::ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, global::ServiceStudio.Model.Interfaces.INode, global::ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, global::ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, global::ServiceStudio.Model.Interfaces.IReferenceableElement, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName, global::ServiceStudio.Model.Interfaces.IObjectWithDescription, global::ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, global::ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, global::ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, global::ServiceStudio.PluginAPI.Model.UI.IWebScreen, global::ServiceStudio.PluginAPI.Model.UI.IContentNode, global::ServiceStudio.PluginAPI.Model.IModelObjectWithName, global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, global::ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, global::ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<global::ServiceStudio.PluginAPI.Model.UI.IContentNode>, global::ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, global::ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning {
+        private API.CollectionOfModelObjects<AbstractLink, BridaNia.Model.UI.IUIFlowNode> targetsWrapper;
+        private API.CollectionOfModelObjects<Permission, BridaNia.Model.Logic.IRoleSignature> permissionsWrapper;
         private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         #region IFlowNode
 
@@ -163,13 +165,13 @@ public static partial class Nodes {
         }
 
         global::BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance global::BridaNia.Model.UI.Web.IWebScreen.HTTPSecurity {
-            get { return HTTPSecurity; }
-            set { HTTPSecurity = value; }
+            get { return (BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance)HTTPSecurity; }
+            set { HTTPSecurity = (BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance)value; }
         }
 
         global::BridaNia.Model.Enumerations.BooleanWithInheritance global::BridaNia.Model.UI.Web.IWebScreen.IntegratedAuthentication {
-            get { return IntegratedAuthentication; }
-            set { IntegratedAuthentication = value; }
+            get { return (BridaNia.Model.Enumerations.BooleanWithInheritance)IntegratedAuthentication; }
+            set { IntegratedAuthentication = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value; }
         }
 
         bool global::BridaNia.Model.UI.Web.IWebScreen.IsFrequentDestination {
@@ -224,7 +226,7 @@ public static partial class Nodes {
         #region IWebScreenSignature
 
         global::BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance global::BridaNia.Model.UI.Web.IWebScreenSignature.HTTPSecurity {
-            get { return HTTPSecurity; }
+            get { return (BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance)HTTPSecurity; }
         }
         #endregion
 

@@ -34,6 +34,10 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         #region Abstract Classes
         public abstract partial class AbstractContentNode : AbstractNode, IContentNode, IFlowNode, IContentObject, IReferedByName, IServerContentNode, IWidgetOwner, ITopLevelWidgetParent, IObjectWithPreparation, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.LocalVariable> {
+            private IHtmlElement rootHtmlElement;
+            private long selfPreviewGeneration;
+            private long childrenPreviewGeneration;
+            private long childCollectionsPreviewGeneration;
             private string _name;
             private ISSSequence<Variables.LocalVariable> _localVariables;
             private ISSSequence<AbstractMetadata> _metadata;
@@ -407,6 +411,9 @@ namespace ServiceStudio.Model {
             private static readonly Func<AbstractContentNode, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly Action<AbstractContentNode, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
+            private static class LocalVariablesCollection { public const CollectionIndex Index = CollectionIndex.LocalVariables; public const string Name = "LocalVariables"; }
+            private static class MetadataCollection { public const CollectionIndex Index = CollectionIndex.Metadata; public const string Name = "Metadata"; }
+
             public static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(LocalVariablesCollection.Index, "LocalVariables", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, false, false, false, false, false, false);
             public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(MetadataCollection.Index, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
@@ -752,7 +759,7 @@ namespace ServiceStudio.Model {
             public IEnumerable<AbstractWidget> AllWidgets {
                 // Returns only widgets found in the collection named by
                 // GetWidgetsCollectionMetadata.
-                get { return GetAllChildrenOfType<AbstractWidget>(GetWidgetsCollectionMetadata()); }
+                get { return this.GetAllChildrenOfType<AbstractWidget>(GetWidgetsCollectionMetadata()); }
             }
             #endregion
         }

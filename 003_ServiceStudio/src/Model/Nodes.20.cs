@@ -151,7 +151,7 @@ namespace ServiceStudio.Model {
                 // Adding a collection that holds objects with metadata means adding it here as
                 // well.
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
-                    yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
                     yield return Nodes.AbstractWebContentNode.StyleSheetCollectionMetadata;
                     yield return Nodes.AbstractWebContentNode.WidgetsCollectionMetadata;
@@ -260,7 +260,7 @@ namespace ServiceStudio.Model {
                     yield break;
                 }
                 if (typeof(Type) == typeof(Links.Navigation)) {
-                    yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(Variables.AbstractInputParameter)) {
@@ -364,7 +364,7 @@ namespace ServiceStudio.Model {
                     // first, so the field must not be read directly where the loaded contents are
                     // needed; TryGetChildCollection and ChildCollectionIsEmpty follow the same
                     // rule.
-                    this.EnsureCacheableCollectionIsLoaded(() => this._screenExtendedProperties, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties, ref this._screenExtendedPropertiesIsLoaded);
+                    this.EnsureCacheableCollectionIsLoaded(() => this._screenExtendedProperties, global::BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties, ref this._screenExtendedPropertiesIsLoaded);
                     return this._screenExtendedProperties;
                 }
                 private set {
@@ -372,7 +372,7 @@ namespace ServiceStudio.Model {
                         // This is the cacheable-collection undo record. It carries the collection
                         // index so that undo can restore the lazy-load state along with the
                         // reference. Keep the index in step with the one used by the getter.
-                        global::ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField<Nodes.WebScreen, ISSSequence<ExtendedProperty>>(this, _screenExtendedPropertiesGetter, _screenExtendedPropertiesSetter, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties);
+                        global::ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField<Nodes.WebScreen, ISSSequence<ExtendedProperty>>(this, _screenExtendedPropertiesGetter, _screenExtendedPropertiesSetter, global::BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties);
                         this._screenExtendedProperties = value;
                     }
                 }
@@ -404,7 +404,7 @@ namespace ServiceStudio.Model {
                 // Match.ForeignObject is cast to WebScreen, so a match must always pair this
                 // screen with another WebScreen, or the cast throws.
                 Nodes.WebScreen foreign = (Nodes.WebScreen)Match.ForeignObject;
-                if (!Match.SkipProperty((global::BridaNia.Model.Implementation.CollectionIndex)CollectionIndexOf.ScreenExtendedProperties)) {
+                if (!Match.SkipProperty(global::BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties)) {
                     // Reading the property triggers the lazy load. Watchers are notified only when
                     // the merge actually moved an item, so an unchanged order raises no update.
                     if (ScreenExtendedProperties != null && ScreenExtendedProperties.MergeOrderWith(foreign.ScreenExtendedProperties)) {
@@ -443,9 +443,9 @@ namespace ServiceStudio.Model {
             /// </summary>
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 switch (collectionIndex) {
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.Permissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                         return childKind == Permission.Kind.Instance && childKind.IsAllowedIn(this);
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties:
+                    case BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties:
                         return childKind == ExtendedProperty.Kind.Instance && childKind.IsAllowedIn(this);
                     default:
                         // Title has no constant in CollectionIndexOf; its index comes from its
@@ -466,10 +466,10 @@ namespace ServiceStudio.Model {
             /// </summary>
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 switch (collectionIndex) {
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.Permissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                         return this._permissions;
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties:
-                        if (!skipUnloadedObjects) this.EnsureCacheableCollectionIsLoaded(() => this._screenExtendedProperties, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties, ref this._screenExtendedPropertiesIsLoaded);
+                    case BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties:
+                        if (!skipUnloadedObjects) this.EnsureCacheableCollectionIsLoaded(() => this._screenExtendedProperties, global::BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties, ref this._screenExtendedPropertiesIsLoaded);
                         return this._screenExtendedProperties;
                     default:
                         if (collectionIndex == WebScreen.TitlePropertyDescriptor.CollectionIndex) {
@@ -490,7 +490,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity){
                 switch (collectionIndex) {
-                case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.Permissions:
+                case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                     // With the feature off, the collection must still be the read-only placeholder
                     // at this point. With it on, it may also be a writable collection, as long as
                     // this index may contain system objects.
@@ -510,7 +510,7 @@ namespace ServiceStudio.Model {
                         this._permissions.AddAll(tmp);
                     }
                     break;
-                case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties:
+                case BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties:
                     if (!global::ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._screenExtendedProperties.IsReadOnly);
                     } else {
@@ -533,13 +533,13 @@ namespace ServiceStudio.Model {
 
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.Permissions:
+                    case BridaNia.Model.Implementation.CollectionIndex.Permissions:
                         return this.Permissions.IsEmpty();
-                    case (BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties:
+                    case BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties:
                         // This asks whether the collection has children without forcing a load, so
                         // checking for emptiness does not pull the extended properties into
                         // memory. Reading ScreenExtendedProperties here would load them.
-                        return !this.CacheableCollectionHasChildren(() => this._screenExtendedProperties, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties);
+                        return !this.CacheableCollectionHasChildren(() => this._screenExtendedProperties, global::BridaNia.Model.Implementation.CollectionIndex.ScreenExtendedProperties);
                     default:
                         if (collectionIndex == WebScreen.TitlePropertyDescriptor.CollectionIndex) {
                             // Title counts as empty only when it is null. An expression that is

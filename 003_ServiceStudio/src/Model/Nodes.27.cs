@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
             public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
             {
                 // *** Extension Point: Extend AbstractObject.GetCollectionsThatMayHaveChildrenOfType<Type>() to add new child nodes ***
-                if (typeof(Type) == typeof(Nodes.AbstractNode))
+                if (typeof(Type) == typeof(AbstractNode))
                 {
                     // Flow elements such as nodes, queries and assignments are offered in both the
                     // Preparation and the Screen Actions collections. Most branches below repeat
@@ -40,13 +40,13 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.AbstractQueryRecord))
+                if (typeof(Type) == typeof(AbstractQueryRecord))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.AbstractVariable))
+                if (typeof(Type) == typeof(AbstractVariable))
                 {
                     // Variables can also live in local variables and input parameters, not only
                     // inside flows. The order of yields differs between branches. Callers that
@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.AbstractWidget))
+                if (typeof(Type) == typeof(AbstractWidget))
                 {
                     // Widgets are looked up first in the screen's own widget tree, then in the
                     // flows.
@@ -66,7 +66,7 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Argument))
+                if (typeof(Type) == typeof(Argument))
                 {
                     // Arguments can sit under SMS patterns as well as in the two flow collections.
                     yield return Nodes.AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;
@@ -74,43 +74,43 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Assignment))
+                if (typeof(Type) == typeof(Assignment))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.AttributeReference))
+                if (typeof(Type) == typeof(AttributeReference))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.AttributeSort))
+                if (typeof(Type) == typeof(AttributeSort))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.DataSetOperations.AddSource))
+                if (typeof(Type) == typeof(DataSetOperations.AddSource))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.DataSource))
+                if (typeof(Type) == typeof(DataSource))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Filter))
+                if (typeof(Type) == typeof(Filter))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Flows.AbstractPreparationFlow))
+                if (typeof(Type) == typeof(Flows.AbstractPreparationFlow))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
@@ -118,7 +118,7 @@ namespace ServiceStudio.Model
                 }
                 // Screen action flows are offered only under Screen Actions, never under
                 // Preparation.
-                if (typeof(Type) == typeof(Nodes.Flows.AbstractScreenActionFlow))
+                if (typeof(Type) == typeof(Flows.AbstractScreenActionFlow))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
@@ -209,7 +209,7 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractContentNode.MetadataCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;
                     yield return AbstractObject.PermissionsCollectionMetadata;
-                    yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
                     yield return Nodes.AbstractSMSContentNode.InputParametersCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
@@ -262,7 +262,7 @@ namespace ServiceStudio.Model
                 // patterns and permissions, but not the metadata collection itself.
                 if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
                 {
-                    yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
                     yield return Nodes.AbstractSMSContentNode.InputParametersCollectionMetadata;
                     yield return Nodes.AbstractSMSContentNode.WidgetsCollectionMetadata;
@@ -412,13 +412,13 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.JoinCondition))
+                if (typeof(Type) == typeof(JoinCondition))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Links.Condition))
+                if (typeof(Type) == typeof(Links.Condition))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
@@ -426,9 +426,9 @@ namespace ServiceStudio.Model
                 }
                 // Navigation links are only ever children of the Links collection. They are not
                 // returned for flows or widgets.
-                if (typeof(Type) == typeof(Nodes.Links.Navigation))
+                if (typeof(Type) == typeof(Links.Navigation))
                 {
-                    yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield break;
                 }
                 // Abstract base node types are listed explicitly because exact matching gives no
@@ -599,21 +599,21 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.SimpleQueryRecord))
+                if (typeof(Type) == typeof(SimpleQueryRecord))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
                 // SMS patterns appear only in the SMSPatterns collection.
-                if (typeof(Type) == typeof(Nodes.SMSPattern))
+                if (typeof(Type) == typeof(SMSPattern))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;
                     yield break;
                 }
                 // Input parameter variables follow the same collections as the IInputParameter
                 // interface branch, in the same order.
-                if (typeof(Type) == typeof(Nodes.Variables.AbstractInputParameter))
+                if (typeof(Type) == typeof(Variables.AbstractInputParameter))
                 {
                     yield return Nodes.AbstractSMSContentNode.InputParametersCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
@@ -622,19 +622,19 @@ namespace ServiceStudio.Model
                 }
                 // Query parameters belong to queries inside flows, so only the two flow
                 // collections are returned. The input parameters collection is not among them.
-                if (typeof(Type) == typeof(Nodes.Variables.AbstractQueryParameter))
+                if (typeof(Type) == typeof(Variables.AbstractQueryParameter))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Variables.AdvancedQueryParameter))
+                if (typeof(Type) == typeof(Variables.AdvancedQueryParameter))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(Nodes.Variables.SimpleQueryParameter))
+                if (typeof(Type) == typeof(Variables.SimpleQueryParameter))
                 {
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;

@@ -9,7 +9,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Types;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI;
 
 using BridaNia.MetaModel.Enumerations;

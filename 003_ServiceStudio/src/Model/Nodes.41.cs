@@ -35,6 +35,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Common.FeatureManagement;
     using ServiceStudio.Scope;
     using static ServiceStudio.Model.Collections;
+    using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
     public static partial class Nodes
     {
@@ -55,9 +56,9 @@ namespace ServiceStudio.Model
                         // The order here sets the order in which the properties are listed.
                         // Position and disabled state come first, then the named fields, then the
                         // audit fields.
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                         yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
                         yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return Pair.Create(IsFrequentDestinationPropertyDescriptor, IsFrequentDestinationPropertyMetadata);

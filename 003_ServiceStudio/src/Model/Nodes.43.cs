@@ -13,21 +13,6 @@ namespace ServiceStudio.Model
         {
             protected partial class AbstractQueryScopeEntry : AbstractNodeScopeEntry
             {
-                /// <summary>
-                /// These are the runtime values a query exposes to expressions; each property is
-                /// created with a false flag.
-                /// </summary>
-                public override IEnumerable<ScopeEntry> OverridableEntries
-                {
-                    get
-                    {
-                        // The List type falls back to an unknown record list type when the owner
-                        // has no type yet, so expressions that use List still get a type instead
-                        // of null.
-                        yield return new RuntimeProperty(this, context, "List",  false, () => Owner.Type ?? BasicTypes.GetUnknownRecordListType(OwnerESpace));
-                        yield return new RuntimeProperty(this, context, "Count", false, TypeKind.Integer);
-                    }
-                }
             }
         }
 
@@ -44,24 +29,24 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
-                        yield return Pair.Create(CachePropertyDescriptor, CachePropertyMetadata);
-                        yield return Pair.Create(MaxRecordsPropertyDescriptor, MaxRecordsPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CachePropertyDescriptor, CachePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MaxRecordsPropertyDescriptor, MaxRecordsPropertyMetadata);
                         // The test record limit is listed separately from MaxRecords, so each
                         // limit has its own descriptor and metadata.
-                        yield return Pair.Create(TestMaxRecordsPropertyDescriptor, TestMaxRecordsPropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        yield return Pair.Create(SQLPropertyDescriptor, SQLPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TestMaxRecordsPropertyDescriptor, TestMaxRecordsPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SQLPropertyDescriptor, SQLPropertyMetadata);
                     }
                 }
 
@@ -121,12 +106,12 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create(WidgetOrWebBlockPropertyDescriptor, WidgetOrWebBlockPropertyMetadata);
-                        yield return Pair.Create(RowNumberPropertyDescriptor, RowNumberPropertyMetadata);
-                        yield return Pair.Create(AnimationEffectPropertyDescriptor, AnimationEffectPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidgetOrWebBlockPropertyDescriptor, WidgetOrWebBlockPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(RowNumberPropertyDescriptor, RowNumberPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AnimationEffectPropertyDescriptor, AnimationEffectPropertyMetadata);
                     }
                 }
             }

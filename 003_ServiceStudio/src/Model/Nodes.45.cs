@@ -64,21 +64,6 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractNodeKind<Nodes.Start.Kind>
             {
-
-                /// <summary>
-                /// Lists the child collections in order: the outgoing links first, then the node's
-                /// own metadata collection.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections
-                {
-                    get
-                    {
-                        {
-                            yield return LinksCollectionMetadata;
-                            yield return Nodes.Start.MetadataCollectionMetadata;
-                        }
-                    }
-                }
             }
         }
 
@@ -86,22 +71,6 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractNodeKind<Nodes.Switch.Kind>
             {
-
-                /// <summary>
-                /// Lists the collections in order: links, then the conditions to branch on, then
-                /// metadata. Switch and Start both put LinksCollectionMetadata first.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections
-                {
-                    get
-                    {
-                        {
-                            yield return LinksCollectionMetadata;
-                            yield return Nodes.Switch.ConditionsCollectionMetadata;
-                            yield return Nodes.Switch.MetadataCollectionMetadata;
-                        }
-                    }
-                }
             }
 
             private partial class ConditionsSequence : ISequence<global::BridaNia.Model.Logic.Nodes.ISwitchCondition>, IEnumerable<global::BridaNia.Model.Logic.Nodes.ISwitchCondition>

@@ -26,27 +26,27 @@ namespace ServiceStudio.Model
                         // Every pair joins a descriptor with the metadata from the same declaring
                         // type. Mixing them across types would tie a property to another type's
                         // metadata.
-                        yield return Pair.Create(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-                        yield return Pair.Create(AbstractContentNode.NamePropertyDescriptor, AbstractContentNode.NamePropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.DescriptionPropertyDescriptor, AbstractSMSContentNode.DescriptionPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.CreatedByPropertyDescriptor, AbstractSMSContentNode.CreatedByPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.LastModifiedByPropertyDescriptor, AbstractSMSContentNode.LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.LastModifiedDatePropertyDescriptor, AbstractSMSContentNode.LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.LastMergedByPropertyDescriptor, AbstractSMSContentNode.LastMergedByPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.LastMergedDatePropertyDescriptor, AbstractSMSContentNode.LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContentNode.NamePropertyDescriptor, AbstractContentNode.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.DescriptionPropertyDescriptor, AbstractSMSContentNode.DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.CreatedByPropertyDescriptor, AbstractSMSContentNode.CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.LastModifiedByPropertyDescriptor, AbstractSMSContentNode.LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.LastModifiedDatePropertyDescriptor, AbstractSMSContentNode.LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.LastMergedByPropertyDescriptor, AbstractSMSContentNode.LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.LastMergedDatePropertyDescriptor, AbstractSMSContentNode.LastMergedDatePropertyMetadata);
                         // IsFrequentDestination, DeliveryReport and Priority come from SMSScreen
                         // itself. The other SMS-specific entries come from AbstractSMSContentNode,
                         // so a change there reaches every node that draws on it.
-                        yield return Pair.Create(SMSScreen.IsFrequentDestinationPropertyDescriptor, SMSScreen.IsFrequentDestinationPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.EncodingPropertyDescriptor, AbstractSMSContentNode.EncodingPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.PhoneSlotPropertyDescriptor, AbstractSMSContentNode.PhoneSlotPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.BillingDescriptionPropertyDescriptor, AbstractSMSContentNode.BillingDescriptionPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.BillingCodePropertyDescriptor, AbstractSMSContentNode.BillingCodePropertyMetadata);
-                        yield return Pair.Create(SMSScreen.DeliveryReportPropertyDescriptor, SMSScreen.DeliveryReportPropertyMetadata);
-                        yield return Pair.Create(AbstractSMSContentNode.MaxLengthPropertyDescriptor, AbstractSMSContentNode.MaxLengthPropertyMetadata);
-                        yield return Pair.Create(SMSScreen.PriorityPropertyDescriptor, SMSScreen.PriorityPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SMSScreen.IsFrequentDestinationPropertyDescriptor, SMSScreen.IsFrequentDestinationPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.EncodingPropertyDescriptor, AbstractSMSContentNode.EncodingPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.PhoneSlotPropertyDescriptor, AbstractSMSContentNode.PhoneSlotPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.BillingDescriptionPropertyDescriptor, AbstractSMSContentNode.BillingDescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.BillingCodePropertyDescriptor, AbstractSMSContentNode.BillingCodePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SMSScreen.DeliveryReportPropertyDescriptor, SMSScreen.DeliveryReportPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSMSContentNode.MaxLengthPropertyDescriptor, AbstractSMSContentNode.MaxLengthPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SMSScreen.PriorityPropertyDescriptor, SMSScreen.PriorityPropertyMetadata);
                     }
                 }
             }
@@ -68,9 +68,9 @@ namespace ServiceStudio.Model
                         // The first three entries, position and disabled flag, repeat SMSScreen's
                         // list in the same order. Any change to these shared entries has to be
                         // made in both lists to keep them matching.
-                        yield return Pair.Create(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.NamePropertyDescriptor, WaitForMessage.NamePropertyMetadata);
                         yield return Pair.Create(WaitForMessage.DescriptionPropertyDescriptor, WaitForMessage.DescriptionPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.IsFrequentDestinationPropertyDescriptor, WaitForMessage.IsFrequentDestinationPropertyMetadata);

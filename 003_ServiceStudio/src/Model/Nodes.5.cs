@@ -650,7 +650,7 @@ namespace ServiceStudio.Model
                 // child's former position. The removal is marked not reversible for the scope
                 // caches.
                 int indexInParent = Metadata.IndexOf(child).AndCheckResult();
-                OwnerESpace.DoModelChangeAffectingScopeCaches(changeIsReversible: false, action: () => Metadata.RemoveAt(indexInParent));
+                OwnerESpace.DoModelChangeAffectingScopeCaches(false, action: () => Metadata.RemoveAt(indexInParent));
                 // Listeners are told of the deletion before the after-removal hook runs.
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);
 

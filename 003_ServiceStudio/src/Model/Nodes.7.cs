@@ -34,6 +34,10 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractWebContentNode : Nodes.AbstractContentNode, IServerWebContentNode, IWidgetOwner, ITopLevelWidgetParent, IContentObject, IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, IServerScreenFlowNodeWithNavigationLinks, IContentNode
         {
+            private CombinedWebStyleSheet applicableStyleSheet;
+            internal bool submitableWidgetFound;
+            internal bool submitWidgetFound;
+            internal bool locallyBoundSubmitableWidgetFound;
         public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetCachePropertyDescriptor();
         public abstract int? GetCache();
             private static List<IPropertyDescriptor> specificProperties;

@@ -511,13 +511,13 @@ internal override void MergeSequencesOrder()
 base.MergeSequencesOrder();
 AdvancedQuery foreignAdvancedQuery = (AdvancedQuery) Match.ForeignObject;
 // A property the match skips, or a null collection, keeps its local order untouched.
-if (!Match.SkipProperty(Indexes.QueryParametersIndex) && QueryParameters != null)
+if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.QueryParameters) && QueryParameters != null)
 {
 // ChildMoved is raised only when MergeOrderWith reports that the order really changed.
 if (this.QueryParameters.MergeOrderWith(foreignAdvancedQuery.QueryParameters))
 OnCollectionUpdate(QueryParametersCollectionMetadata, UpdateReason.ChildMoved);
 }
-if (!Match.SkipProperty(Indexes.OutputStructureIndex) && OutputStructure != null)
+if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.OutputStructure) && OutputStructure != null)
 {
 if (this.OutputStructure.MergeOrderWith(foreignAdvancedQuery.OutputStructure))
 OnCollectionUpdate(OutputStructureCollectionMetadata, UpdateReason.ChildMoved);
@@ -546,13 +546,13 @@ public override bool AcceptsKindInCollection( BridaNia.Model.Implementation.Coll
 {
 switch( collectionIndex )
 {
-case Indexes.QueryParametersIndex :
+case BridaNia.Model.Implementation.CollectionIndex.QueryParameters :
 // A child is accepted only if it is exactly the expected kind and that kind allows this node as
 // its parent.
 return ( childKind == AbstractQueryParameterKind<AdvancedQueryParameter.Kind>.Instance ) && childKind.IsAllowedIn( this );
-case Indexes.OutputStructureIndex :
+case BridaNia.Model.Implementation.CollectionIndex.OutputStructure :
 return ( childKind == AbstractQueryRecordKind<AdvancedQueryRecord.Kind>.Instance ) && childKind.IsAllowedIn( this );
-case Indexes.ArgumentsIndex :
+case BridaNia.Model.Implementation.CollectionIndex.Arguments :
 return ( childKind == AbstractObjectKind<ServiceStudio.Model.Argument.Kind>.Instance ) && childKind.IsAllowedIn( this );
 }
 // The SQL slot is not a switch case because its index comes from the descriptor and not from a
@@ -567,11 +567,11 @@ bool skipUnloadedObjects
 {
 switch( collectionIndex )
 {
-case Indexes.QueryParametersIndex :
+case BridaNia.Model.Implementation.CollectionIndex.QueryParameters :
 return _queryParameters;
-case Indexes.OutputStructureIndex :
+case BridaNia.Model.Implementation.CollectionIndex.OutputStructure :
 return _outputStructure;
-case Indexes.ArgumentsIndex :
+case BridaNia.Model.Implementation.CollectionIndex.Arguments :
 return _arguments;
 }
 // The single SQL expression is wrapped as a sequence so that callers can treat it like any other

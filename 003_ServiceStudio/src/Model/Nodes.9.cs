@@ -36,7 +36,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Text.RegularExpressions;
 using System.Text.Json;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 
@@ -67,7 +66,7 @@ namespace ServiceStudio.Model {
 
             public new static readonly CollectionMetadata AssignmentsCollectionMetadata =
                 new CollectionMetadata(
-                    BridaNia.Model.Implementation.CollectionIndex.Assignments, "Assignments", false, false, true, false, false, false, false, null, "All", false, typeof(Nodes.Assignment.@Kind), false, false, false, false, false, false, false, false, false, false);
+                    BridaNia.Model.Implementation.CollectionIndex.Assignments, "Assignments", false, false, true, false, false, false, false, null, "All", false, typeof(Assignment.@Kind), false, false, false, false, false, false, false, false, false, false);
 
             /* Children collection Metadata */
 
@@ -238,7 +237,7 @@ namespace ServiceStudio.Model {
                 // Assignment kinds are matched by identity against the single kind instance, while
                 // any metadata kind is matched by type. Anything else falls through to the base
                 // class.
-                if (kind == AbstractObjectKind<Nodes.Assignment.@Kind>.Instance)
+                if (kind == AbstractObjectKind<Assignment.@Kind>.Instance)
                     return AssignmentsCollectionMetadata;
                 if (kind is AbstractMetadataKind)
                     return MetadataCollectionMetadata;

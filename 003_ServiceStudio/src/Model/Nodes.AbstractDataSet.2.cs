@@ -34,6 +34,8 @@ namespace ServiceStudio.Model
 		{
 			public partial class ReplacementPlan
 			{
+				private readonly Dictionary<string, string> attributesMappingByName;
+				private readonly Dictionary<string, System.Collections.Generic.HashSet<string>> entitiesMappingByName;
 				/// <summary>
 				/// Returns an empty string when there is no master entity, no default sort
 				/// attribute, or no source in this dataset for the attribute's entity. Callers

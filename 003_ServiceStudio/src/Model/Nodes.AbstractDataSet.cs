@@ -28,6 +28,7 @@ using ServiceStudio.Common;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model.Logic.Aggregates;
 using SELF = ServiceStudio.Model.Nodes.AbstractDataSet;
+using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 
 namespace ServiceStudio.Model
 {

@@ -186,6 +186,8 @@ namespace ServiceStudio.Model
             #endregion
             #region IDestinationTarget Overrides
 
+            public abstract IDestinationPropertyDescriptor DestinationProperty { get; }
+
             public bool IsValidDestination(IDestination destination)
             {
                 // Only nodes that sit inside a screen flow can accept destinations; anywhere else,

@@ -113,7 +113,7 @@ namespace ServiceStudio.Model
                             {
                                 // The empty placeholder from the constructor is replaced by a real
                                 // writable sequence sized for the children about to load.
-                                _inputParameters = CreateSSSequence<SerializableInputParameter>(this, InputParametersCollectionMetadata, capacity);
+                                _inputParameters = ServiceStudio.Model.Collections.CreateSSSequence<SerializableInputParameter>(this, InputParametersCollectionMetadata, capacity);
                             }
                             else
                             {
@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
                                 var loadedChildren = _inputParameters;
                                 // Capacity is increased by the number of children already present,
                                 // e.g. capacity 3 with 2 system parameters gives room for 5.
-                                _inputParameters = CreateSSSequence<SerializableInputParameter>(this, InputParametersCollectionMetadata, capacity + loadedChildren.Count);
+                                _inputParameters = ServiceStudio.Model.Collections.CreateSSSequence<SerializableInputParameter>(this, InputParametersCollectionMetadata, capacity + loadedChildren.Count);
                                 _inputParameters.AddAll(loadedChildren);
                             }
                             break;
@@ -143,7 +143,7 @@ namespace ServiceStudio.Model
                             {
                                 // Screen actions get an unordered collection, matching their
                                 // metadata, rather than a sequence.
-                                _screenActions = CreateSSCollection<WebScreenAction>(this, ScreenActionsCollectionMetadata, capacity);
+                                _screenActions = ServiceStudio.Model.Collections.CreateSSCollection<WebScreenAction>(this, ScreenActionsCollectionMetadata, capacity);
                             }
                             else
                             {
@@ -151,7 +151,7 @@ namespace ServiceStudio.Model
                                 // come from the system structure and is kept.
                                 global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_screenActions.All(x => x.FromSystemStructure));
                                 var loadedChildren = _screenActions;
-                                _screenActions = CreateSSCollection<WebScreenAction>(this, ScreenActionsCollectionMetadata, capacity + loadedChildren.Count);
+                                _screenActions = ServiceStudio.Model.Collections.CreateSSCollection<WebScreenAction>(this, ScreenActionsCollectionMetadata, capacity + loadedChildren.Count);
                                 _screenActions.AddAll(loadedChildren);
                             }
                             break;

@@ -127,9 +127,9 @@ namespace ServiceStudio.Model
                         yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create(WidgetOrWebBlockPropertyDescriptor, WidgetOrWebBlockPropertyMetadata);
-                        yield return Pair.Create(RowNumberPropertyDescriptor, RowNumberPropertyMetadata);
-                        yield return Pair.Create(AnimationEffectPropertyDescriptor, AnimationEffectPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidgetOrWebBlockPropertyDescriptor, WidgetOrWebBlockPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(RowNumberPropertyDescriptor, RowNumberPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AnimationEffectPropertyDescriptor, AnimationEffectPropertyMetadata);
                     }
                 }
 

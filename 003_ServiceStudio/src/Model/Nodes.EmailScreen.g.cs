@@ -4,10 +4,10 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
-using NodeValidation = ServiceStudio.Model.Nodes.Validation;
+
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web;
-using NodesWeb = ServiceStudio.Model.Nodes.Web;
+
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using BridaNia.FrameworkExtensions;

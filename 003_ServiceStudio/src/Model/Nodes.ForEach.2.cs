@@ -30,8 +30,6 @@ namespace ServiceStudio.Model
 #pragma warning disable 618
 #endif
     using OSKeys = BridaNia.Model.Implementation.Keys;
-    using CreationOSKeys = BridaNia.Model.Implementation.Keys.Modification;
-    using ModificationOSKeys = BridaNia.Model.Implementation.Keys.Modification;
     
     public static partial class Nodes
     {

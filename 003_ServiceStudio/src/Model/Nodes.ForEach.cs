@@ -637,17 +637,17 @@ namespace ServiceStudio.Model {
 		/// the espace integrity check when children are created with modified properties.
 		/// </summary>
 		public static CollectionMetadata MetadataCollectionMetadata { get; }
-			= new CollectionMetadata(CollectionIndex.Metadata, keyNameOverride: null
-				, isTranslatable: false, isSimpleProperty: false, isCollectionOfSimpleProperty: true, isExpression: false, nonSerializable: false
-				, hasStrongChildren: false, hasImplicitStrongChildren: false, associatedPropertyDescriptor: null, apiString: "All"
-				, isDerivedObjectOverride: false, validForCollectionOfChildren: typeof(ServiceStudio.Model.AbstractMetadataKind), serializeEvenIfEmptyOverride: false,
-				forceMandatoryChildCreationOnLoadOverride: true
-				, mayContainSystemObjectsOverride : false
-				, isPropertyOfReferenceToConstructorOnlyEntityUsingStaticPropertyData : false
-				, creatingChildrenWithPropertyModifiedForEspaceIntegrityCheck : true
-				, creatingChildrenWithPropertyModifiedForCorrectnessOfUsagesCheck : false
-				, impliesDocumentationRequirements : false
-				, impliesSecurityRequirements : false);
+			= new CollectionMetadata(CollectionIndex.Metadata, null
+				, false, false, true, false, false
+				, false, false, null, "All"
+				, false, typeof(ServiceStudio.Model.AbstractMetadataKind), false,
+				true
+				, false
+				, false
+				, true
+				, false
+				, false
+				, false);
 
 		#endregion // Collection Metadata
 		#endregion // Metadata Initialization
@@ -673,41 +673,41 @@ namespace ServiceStudio.Model {
 
 		#region Collection Metadata
         public static CollectionMetadata RecordListCollectionMetadata { get; }
-            = new CollectionMetadata(CollectionIndex.RecordList, keyNameOverride: "RecordList"
-            , isTranslatable: false, isSimpleProperty: false, isCollectionOfSimpleProperty: false, isExpression: true, nonSerializable: false
-            , hasStrongChildren: false, hasImplicitStrongChildren: false, associatedPropertyDescriptor: null, apiString: null
-            , isDerivedObjectOverride: false, validForCollectionOfChildren: typeof(ServiceStudio.Expressions.AbstractExpressionKind), serializeEvenIfEmptyOverride: false,
-            forceMandatoryChildCreationOnLoadOverride: false
-            , mayContainSystemObjectsOverride : false
-            , isPropertyOfReferenceToConstructorOnlyEntityUsingStaticPropertyData : false
-            , creatingChildrenWithPropertyModifiedForEspaceIntegrityCheck : false
-            , creatingChildrenWithPropertyModifiedForCorrectnessOfUsagesCheck : false
-            , impliesDocumentationRequirements : false
-            , impliesSecurityRequirements : false);
+            = new CollectionMetadata(CollectionIndex.RecordList, "RecordList"
+            , false, false, false, true, false
+            , false, false, null, null
+            , false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false,
+            false
+            , false
+            , false
+            , false
+            , false
+            , false
+            , false);
         public static CollectionMetadata StartIndexCollectionMetadata { get; }
-            = new CollectionMetadata(CollectionIndex.StartIndex, keyNameOverride: "StartIndex"
-            , isTranslatable: false, isSimpleProperty: false, isCollectionOfSimpleProperty: false, isExpression: true, nonSerializable: false
-            , hasStrongChildren: false, hasImplicitStrongChildren: false, associatedPropertyDescriptor: null, apiString: null
-            , isDerivedObjectOverride: false, validForCollectionOfChildren: typeof(ServiceStudio.Expressions.AbstractExpressionKind), serializeEvenIfEmptyOverride: false,
-            forceMandatoryChildCreationOnLoadOverride: false
-            , mayContainSystemObjectsOverride : false
-            , isPropertyOfReferenceToConstructorOnlyEntityUsingStaticPropertyData : false
-            , creatingChildrenWithPropertyModifiedForEspaceIntegrityCheck : false
-            , creatingChildrenWithPropertyModifiedForCorrectnessOfUsagesCheck : false
-            , impliesDocumentationRequirements : false
-            , impliesSecurityRequirements : false);
+            = new CollectionMetadata(CollectionIndex.StartIndex, "StartIndex"
+            , false, false, false, true, false
+            , false, false, null, null
+            , false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false,
+            false
+            , false
+            , false
+            , false
+            , false
+            , false
+            , false);
         public static CollectionMetadata MaximumCollectionMetadata { get; }
-            = new CollectionMetadata(CollectionIndex.Maximum, keyNameOverride: "MaximumIterations"
-            , isTranslatable: false, isSimpleProperty: false, isCollectionOfSimpleProperty: false, isExpression: true, nonSerializable: false
-            , hasStrongChildren: false, hasImplicitStrongChildren: false, associatedPropertyDescriptor: null, apiString: null
-            , isDerivedObjectOverride: false, validForCollectionOfChildren: typeof(ServiceStudio.Expressions.AbstractExpressionKind), serializeEvenIfEmptyOverride: false,
-            forceMandatoryChildCreationOnLoadOverride: false
-            , mayContainSystemObjectsOverride : false
-            , isPropertyOfReferenceToConstructorOnlyEntityUsingStaticPropertyData : false
-            , creatingChildrenWithPropertyModifiedForEspaceIntegrityCheck : false
-            , creatingChildrenWithPropertyModifiedForCorrectnessOfUsagesCheck : false
-            , impliesDocumentationRequirements : false
-            , impliesSecurityRequirements : false);
+            = new CollectionMetadata(CollectionIndex.Maximum, "MaximumIterations"
+            , false, false, false, true, false
+            , false, false, null, null
+            , false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false,
+            false
+            , false
+            , false
+            , false
+            , false
+            , false
+            , false);
 		#endregion // Collection Metadata
 		#endregion // Expressions Initialization
 		#region Payload Descriptors Initialization

@@ -24,7 +24,7 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using static BridaNia.Model.Service;
 
-using NRNodes = ServiceStudio.PluginAPI.NodeRenderer.Nodes;
+
 
 #nullable enable
 

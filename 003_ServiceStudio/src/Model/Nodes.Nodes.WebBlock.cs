@@ -19,7 +19,6 @@ using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
-using NodeExtensions = BridaNia.Model.UI.Web.NodeExtensions;
 
 
 namespace ServiceStudio.Model {

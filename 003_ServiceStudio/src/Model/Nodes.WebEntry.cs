@@ -305,12 +305,12 @@ namespace ServiceStudio.Model
 			if(typeof(Type) == typeof(IIntermediateObject))
 			{
 				yield return MetadataCollectionMetadata;
-				yield return Nodes.AbstractNode.LinksCollectionMetadata;
+				yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
 				yield break;
 			}
 			if(typeof(Type) == typeof(IObjectWithMetadata))
 			{
-				yield return Nodes.AbstractNode.LinksCollectionMetadata;
+				yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
 				yield break;
 			}
 			CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
@@ -325,14 +325,14 @@ namespace ServiceStudio.Model
 			}
 			if(typeof(Type) == typeof(IObjectWithMetadata))
 			{
-				yield return Nodes.AbstractNode.LinksCollectionMetadata;
+				yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
 				yield break;
 			}
 			CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 		}
 
 #region Collection Metadata
-		public ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata { get => _metadata; private set { if(_metadata != value) { Operations.CreateChangeField<WebEntry, ISSSequence<Nodes.AbstractMetadata>>(this, _metadataGetter, _metadataSetter); _metadata = value; } } }
+		public ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata { get => _metadata; private set { if(_metadata != value) { Operations.CreateChangeField<WebEntry, ISSSequence<AbstractMetadata>>(this, _metadataGetter, _metadataSetter); _metadata = value; } } }
 		#region Overrides from AbstractNode
 		internal override void MergeSequencesOrder()
 		{
@@ -354,7 +354,7 @@ namespace ServiceStudio.Model
 			{
 				yield return TextResourcesCollectionMetadata; 
 				yield return MetadataCollectionMetadata; 
-				yield return Nodes.AbstractNode.LinksCollectionMetadata; 
+				yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata; 
 			}
 		}
 
@@ -363,7 +363,7 @@ namespace ServiceStudio.Model
 			switch(collectionIndex)
 			{
 				case (BridaNia.Model.Implementation.CollectionIndex)398: // Nodes.WebEntry.Metadata
-					return childKind is Nodes.AbstractMetadataKind && childKind.IsAllowedIn(this);
+					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
 			return base.AcceptsKindInCollection(collectionIndex, childKind);
 		}
@@ -468,7 +468,7 @@ namespace ServiceStudio.Model
 		}
 		public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
 		{
-			if(kind is Nodes.AbstractMetadataKind)
+			if(kind is AbstractMetadataKind)
 			{
 				return MetadataCollectionMetadata;
 			}
@@ -496,7 +496,7 @@ namespace ServiceStudio.Model
 		Nodes.WebEntry.IsDefaultPropertyMetadata = new ServiceStudio.Model.PropertyMetadata("IsDefault", "IsDefault", true, "" /* Default Value */, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		_metadataGetter = (obj) => obj._metadata;
 		_metadataSetter = (obj, val) => obj._metadata = val;
-		MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(Nodes.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 	Func<Nodes.WebEntry, string> getName = obj => obj.Name;
 	Action<Nodes.WebEntry, string> setName = (obj, val) => obj.SetName(val);
 	Func<Nodes.WebEntry, string> getDescription = obj => obj.Description;
@@ -529,7 +529,7 @@ namespace ServiceStudio.Model
 		{
 			// Every constructor starts with the shared empty sequence; a real sequence is only
 			// created when a child is added or the collection is loaded.
-			_metadata = Collections.EmptySequence<Nodes.AbstractMetadata>();
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
 			EnterWriteLock();
 			try
 			{
@@ -548,14 +548,14 @@ namespace ServiceStudio.Model
 		private WebEntry(ObjectKey key)
 			: base(key)
 		{
-			_metadata = Collections.EmptySequence<Nodes.AbstractMetadata>();
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
 		}
 
 		[ModelAPIConstructor]
 		internal WebEntry(Model.Interfaces.IParent<AbstractNode> parent, ObjectKey key, string name)
 			: base(parent, key)
 		{
-			_metadata = Collections.EmptySequence<Nodes.AbstractMetadata>();
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
 			EnterWriteLock();
 			try
 			{
@@ -577,7 +577,7 @@ namespace ServiceStudio.Model
 		{
 			// The field is set to the empty sequence before reading, and again if the reader
 			// yields null, so Metadata is never null after undo deserialization.
-			_metadata = Collections.EmptySequence<Nodes.AbstractMetadata>();
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
 			// Fields are read in the same order Serialize writes them; the order must stay in step
 			// with Serialize.
 			reader.Read(out _name);
@@ -586,7 +586,7 @@ namespace ServiceStudio.Model
 			reader.Read(out _metadata);
 			if(_metadata == null)
 			{
-				_metadata = Collections.EmptySequence<Nodes.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<AbstractMetadata>();
 			}
 		}
 

@@ -16,7 +16,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Internal.Db;
 using ServiceStudio.ExpressionParser;
-using static ServiceStudio.Commands.CommandManager;
 using BridaNia.Model.Implementation;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.ObjectKeys;

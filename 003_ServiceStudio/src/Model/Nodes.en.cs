@@ -8,7 +8,6 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates.Database;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.Model.Logic.Aggregates;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model.Interfaces;
@@ -20,7 +19,7 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
-using DataSetOperations = ServiceStudio.Model.DataModel.Nodes.DataSetOperations;
+
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model {
@@ -30,6 +29,15 @@ namespace ServiceStudio.Model {
         {
             public partial class ReplacementPlan
             {
+                private readonly AbstractDataSet dataSet;
+                private readonly Dictionary<AbstractEntityAttribute, AbstractEntityAttribute> attributesMapping;
+                private readonly Dictionary<AbstractEntity, HashSet<AbstractEntity>> entitiesMapping;
+                private readonly Dictionary<AbstractObject, HashSet<PropertyDescriptor>> modifiedObjectsAndProps;
+                private readonly bool hasDynamicSorts;
+                private readonly Dictionary<DataSetOperations.AddSource, List<DataSetOperations.AddSource>> oldToNewSources;
+                private readonly Dictionary<string, List<string>> oldToNewSourcesNames;
+                private AnonymousStructure newElementType;
+                internal HashSet<string> attributesWithoutMapping;
                 public Dictionary<AbstractObject, HashSet<PropertyDescriptor>> Execute()
                 {
                     // Type refresh stays deferred while sources are swapped, so the type is
@@ -291,7 +299,7 @@ namespace ServiceStudio.Model {
 
                         // The new element type is computed while invalid entities are still
                         // allowed, since not every reference has been rebound yet.
-                        newElementType = ((ListType)dataSet.CalculateType(allowInvalidEntities: true))?.ElementType as AnonymousStructure;
+                        newElementType = ((ListType)dataSet.CalculateType(true))?.ElementType as AnonymousStructure;
 
                         // The screen rebind also runs with automatic rebinds held back, before old
                         // sources are deleted, so references can still move off them.

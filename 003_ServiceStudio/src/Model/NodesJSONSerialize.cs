@@ -207,7 +207,7 @@ namespace ServiceStudio.Model
 			{
 				// Metadata starts as an empty sequence rather than null, and every constructor
 				// keeps that rule.
-				_metadata = Collections.EmptySequence<ServiceStudio.Model.Nodes.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>();
 				EnterWriteLock();
 				try
 				{
@@ -228,7 +228,7 @@ namespace ServiceStudio.Model
 			private JSONSerialize(BridaNia.ObjectKeys.ObjectKey key) :
                 base(key)
 			{
-				_metadata = Collections.EmptySequence<ServiceStudio.Model.Nodes.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>();
 			}
 
 			/// <summary>
@@ -239,7 +239,7 @@ namespace ServiceStudio.Model
 			internal JSONSerialize(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) :
                 base(parent, key)
 			{
-				_metadata = Collections.EmptySequence<ServiceStudio.Model.Nodes.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>();
 				EnterWriteLock();
 				try
 				{
@@ -255,7 +255,7 @@ namespace ServiceStudio.Model
 			
 			public JSONSerialize(ServiceStudio.Undo.IUndoDeserializer reader) : base(reader)
 			{
-				_metadata = Collections.EmptySequence<ServiceStudio.Model.Nodes.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>();
 
 				reader.Read(out _name);
 				reader.Read(out _description);
@@ -265,7 +265,7 @@ namespace ServiceStudio.Model
 				// The read order must match the write order in Serialize: name, description,
 				// record, send-default flag, date format, metadata. A null metadata sequence is
 				// replaced with an empty one so later enumeration never meets null.
-				reader.Read<ISSSequence<ServiceStudio.Model.Nodes.AbstractMetadata>>(out _metadata); if (_metadata == null) { _metadata = Collections.EmptySequence<ServiceStudio.Model.Nodes.AbstractMetadata>(); }
+				reader.Read<ISSSequence<ServiceStudio.Model.AbstractMetadata>>(out _metadata); if (_metadata == null) { _metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>(); }
 			}
 
 			public override void Serialize(ServiceStudio.Serialization.IBinarySerializer writer)
@@ -626,7 +626,7 @@ namespace ServiceStudio.Model
 		public sealed partial class Outcome : ServiceStudio.Model.Nodes.AbstractTerminalNode, BridaNia.Model.Logic.Nodes.IDecisionOutcomeNode
         {
             /* IFlowNode */
-            BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata { get { return new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata,ServiceStudio.Model.Nodes.AbstractMetadata>(() => this.Metadata, c => c); } }
+            BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata { get { return new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata,ServiceStudio.Model.AbstractMetadata>(() => this.Metadata, c => c); } }
             
 			/// <summary>
 			/// This returns an empty sequence when the node has no text resources, so callers never

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
             /// Hides the base type definition with "new", so metadata lookups on this type resolve
             /// here; it registers no extra properties beyond the base.
             /// </summary>
-            private new class TypeDefinition : AbstractSMSPreparationFlow.TypeDefinition
+            private new class TypeDefinition : NonQueueSMSPreparation.TypeDefinition
             {
 
                 public TypeDefinition() : base()

@@ -14,7 +14,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Communication;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using Constants = BridaNia.Model.Constants;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
 
@@ -44,7 +43,7 @@ namespace ServiceStudio.Model
                 Object foreignObject = (Object)this.Match.ForeignObject;
                 // The metadata is skipped when the match excludes that collection or when it was
                 // never created. Order merging runs only when both checks pass.
-                if (!this.Match.SkipProperty(Object.MetadataCollectionIndex) && this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
+                if (!this.Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(foreignObject.Metadata))
                 {
                     // Listeners are notified only when MergeOrderWith reports that the order
                     // changed, so an unchanged merge raises no ChildMoved event.
@@ -243,7 +242,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == BasicTypes.Object.MetadataCollectionIndex)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // Only metadata kinds that also allow this parent are accepted in the metadata
                     // collection; other indexes defer to the base class.
@@ -259,7 +258,7 @@ namespace ServiceStudio.Model
             {
                 // The field is returned as is, so the result can be null when no metadata exists;
                 // the skipUnloadedObjects flag is not used for this index.
-                if (collectionIndex == BasicTypes.Object.MetadataCollectionIndex)
+                if (collectionIndex == CollectionIndex.Metadata)
                     return this._metadata;
 
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -270,7 +269,7 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, Int32 capacity)
             {
-                if (collectionIndex == BasicTypes.Object.MetadataCollectionIndex)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // All collections should be read-only
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -315,7 +314,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == BasicTypes.Object.MetadataCollectionIndex)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // Reads the collection without initializing it, so a null or placeholder
                     // collection counts as empty.

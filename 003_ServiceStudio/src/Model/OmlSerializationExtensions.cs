@@ -17,8 +17,8 @@ namespace ServiceStudio.Model {
       // The full type name, with "object" for an empty type and mandatory-ness included, selects
       // the reader delegate, which is then invoked at once.
       return DeserializationPropertyMapper.Instance.Map(propertyType.GetTypeName(
-        useShortName: false,
-        emptyTypeReplacement: "object",
+        false,
+        "object",
         isMandatory: isMandatory))(reader, referer, propertyMetadata);
     }
 
@@ -38,8 +38,8 @@ namespace ServiceStudio.Model {
       // Must use the same type-name key as GetObject so a written value maps back to the matching
       // reader.
       SerializationPropertyMapper.Instance.Map(propertyType.GetTypeName(
-        useShortName: false,
-        emptyTypeReplacement: "object",
+        false,
+        "object",
         isMandatory: isMandatory))(serializer, referer, previousValueMetadata, propertyMetadata, value);
     }
   }

@@ -55,14 +55,14 @@ namespace ServiceStudio.Model
 					// for example this one versus AbstractQueryRecord below. Callers that stop at
 					// the first match or show results in order will see different collections
 					// first depending on the kind. Keep the order if anything depends on it.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.AbstractQueryRecord)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.AbstractRecord)
 				)
@@ -103,72 +103,72 @@ namespace ServiceStudio.Model
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.AbstractWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Argument)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Assignment)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.AttributeReference)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.AttributeSort)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.DataSetOperations.AddSource)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.DataSource)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Filter)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.AbstractPreparationFlow)
 				)
 				{
 					// Widget, content-node and preparation-flow kinds are expected only among
 					// nodes shown in the tree.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IAction)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICompositeWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDataSource)
 				)
@@ -181,29 +181,29 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDestination)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInlineExpressionWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputOrOutputParameter)
 				)
@@ -214,28 +214,28 @@ namespace ServiceStudio.Model
 					// allows.
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParameter)
 				)
 				{
 					// An input-only kind never yields the output parameter list.
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersConsumer)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersProvider)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)
 				)
@@ -244,37 +244,37 @@ namespace ServiceStudio.Model
 					// metadata collection, which no other branch returns. With seven items it is
 					// also the widest set. Any new collection added to this action belongs here
 					// too if intermediate objects can live in it.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.MetadataCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.MetadataCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript)
 				)
 				{
 					// Objects that may contain JavaScript are looked up only among nodes not shown
 					// in the tree.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithCalculatedName)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithChangeTracking)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -287,26 +287,26 @@ namespace ServiceStudio.Model
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithLicensedCache)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -315,8 +315,8 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -325,32 +325,32 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeConversions)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeProperty)
 				)
 				{
 					// This branch returns the same six collections as the other broad interface
 					// branches but in a different order, with the shown-node collection last.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableLabel)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -361,18 +361,18 @@ namespace ServiceStudio.Model
 				{
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRecordCompositeWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRecordListCompositeWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRecordType)
 				)
@@ -382,8 +382,8 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -394,34 +394,34 @@ namespace ServiceStudio.Model
 				{
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRefreshQueryTarget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITableOperation)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITestableObject)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITreeElementWithTypeHierarchyRoot)
 				)
 				{
 					// Structures are left out here and for IWatchable below, while the otherwise
 					// similar broad interface branches include them.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -429,14 +429,14 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITypeSuggestionsProvider)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
@@ -444,191 +444,191 @@ namespace ServiceStudio.Model
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.JoinCondition)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Links.Condition)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractContentNode)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractDataSet)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractExecuteAction)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractGoToDestinationNode)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractQuery)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractSMSContentNode)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebContentNode)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AdvancedQuery)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Assign)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Comment)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.DataSet)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.End)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ErrorHandler)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ExcelToRecordList)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ForEach)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.If)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONDeserialize)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONSerialize)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueBulkSMS)
 				)
 				{
 					// Bulk SMS yields only the shown node collection, while interactive SMS below
 					// yields both node collections.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueInteractiveSMS)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RaiseError)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RecordListToExcel)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.SimpleQuery)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Start)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Switch)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
-				else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.NRNodes.JavascriptNode)
+				else if (typeof(Type) == typeof(ServiceStudio.Model.NRNodes.JavascriptNode)
 				)
 				{
 					// JavaScript nodes are looked up only among nodes not shown in the tree.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.SimpleQueryRecord)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractInputParameter)
 				)
 				{
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.InputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractOutputParameter)
 				)
@@ -636,37 +636,37 @@ namespace ServiceStudio.Model
 					// This kind skips the node collection shown in the tree, unlike the abstract
 					// input parameter, which yields both node collections.
 					yield return ServiceStudio.Model.Flows.AbstractSystemAction.OutputParametersCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractQueryParameter)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AdvancedQueryParameter)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.JSInputParameter)
 				)
 				{
 					// JavaScript input and output parameters, like JavaScript nodes, yield only
 					// the hidden node collection and neither parameter list.
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.JSOutputParameter)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				}
 				else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.SimpleQueryParameter)
 				)
 				{
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				}
 				else
 				{

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, global::ServiceStudio.Model.Flows.Variables.GenericInputParameter>(() => this.InputParameters, c=> c);
+                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, global::ServiceStudio.Model.Variables.GenericInputParameter>(() => this.InputParameters, c=> c);
                 }
             }
         
@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.ILocalVariable, global::ServiceStudio.Model.Flows.Variables.LocalVariable>(() => this.LocalVariables, c=> c);
+                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.ILocalVariable, global::ServiceStudio.Model.Variables.LocalVariable>(() => this.LocalVariables, c=> c);
                 }
             }
         
@@ -79,7 +79,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IOutputParameter, global::ServiceStudio.Model.Flows.Variables.GenericOutputParameter>(() => this.OutputParameters, c=> c);
+                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IOutputParameter, global::ServiceStudio.Model.Variables.GenericOutputParameter>(() => this.OutputParameters, c=> c);
                 }
             }
 
@@ -87,12 +87,12 @@ namespace ServiceStudio.Model
             {
                 // The cast to IParent is required by the parameter constructor; it throws
                 // InvalidCastException if this type stops implementing that parent interface.
-                return new global::ServiceStudio.Model.Flows.Variables.GenericInputParameter((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Flows.Variables.GenericInputParameter>)this, ToObjectKey(key), name);
+                return new global::ServiceStudio.Model.Variables.GenericInputParameter((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.GenericInputParameter>)this, ToObjectKey(key), name);
             }
         
             global::BridaNia.Model.ILocalVariable global::BridaNia.Model.Logic.ISystemEvent.CreateLocalVariable(string name, global::BridaNia.Model.IKey key)
             {
-                return new global::ServiceStudio.Model.Flows.Variables.LocalVariable((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Flows.Variables.LocalVariable>)this, ToObjectKey(key), name);
+                return new global::ServiceStudio.Model.Variables.LocalVariable((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.LocalVariable>)this, ToObjectKey(key), name);
             }
         
             T global::BridaNia.Model.Logic.ISystemEvent.CreateNode<T>(string name, global::BridaNia.Model.IKey key)
@@ -104,7 +104,7 @@ namespace ServiceStudio.Model
         
             global::BridaNia.Model.IOutputParameter global::BridaNia.Model.Logic.ISystemEvent.CreateOutputParameter(string name, global::BridaNia.Model.IKey key)
             {
-                return new global::ServiceStudio.Model.Flows.Variables.GenericOutputParameter((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Flows.Variables.GenericOutputParameter>)this, ToObjectKey(key), name);
+                return new global::ServiceStudio.Model.Variables.GenericOutputParameter((global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.GenericOutputParameter>)this, ToObjectKey(key), name);
             }
 
             public sealed partial class Kind : global::ServiceStudio.Model.Flows.AbstractSystemServerActionKind<Kind>

@@ -5,6 +5,7 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.Logic;
 	using ServiceStudio.Model.Interfaces;
 	using static ProcessNodes;
+	using IObject = ServiceStudio.Model.Interfaces.IObject;
 		
 	public static partial class Flows
 	{

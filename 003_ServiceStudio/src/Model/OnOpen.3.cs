@@ -7,6 +7,7 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Model.Interfaces;
 	using static ProcessNodes;
 	using System.Linq;
+	using IObject = ServiceStudio.Model.Interfaces.IObject;
 		
 	public static partial class Flows
 	{

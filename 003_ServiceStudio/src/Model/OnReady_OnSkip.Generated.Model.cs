@@ -7,7 +7,6 @@ namespace ServiceStudio.Model
 	using BridaNia.RuntimeCommon;
 	using ServiceStudio.Properties;
 	using Properties = ServiceStudio.Model.PropertyDescriptors;
-	using static ServiceStudio.Model.TestableNodeUtils;
 
     public static partial class Flows 
     {
@@ -30,8 +29,8 @@ namespace ServiceStudio.Model
 				// variables are never yielded here.
 				if (typeof(Type) == typeof(AbstractNode))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
@@ -44,47 +43,47 @@ namespace ServiceStudio.Model
 				// Destinations are looked for only among the nodes not shown in the tree.
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDestination))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersConsumer))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersProvider))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				// The only branch that yields the metadata collection.
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
 				{
-					yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+					yield return AbstractFlow.MetadataCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithCalculatedName))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
@@ -93,8 +92,8 @@ namespace ServiceStudio.Model
 				// since nodes and variables alike can carry them.
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithChangeTracking))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
@@ -109,29 +108,29 @@ namespace ServiceStudio.Model
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithLicensedCache))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
@@ -140,66 +139,66 @@ namespace ServiceStudio.Model
 				// nodes.
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeProperty))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableLabel))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IRefreshQueryTarget))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITestableObject))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITreeElementWithTypeHierarchyRoot))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITypeSuggestionsProvider))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
@@ -212,51 +211,51 @@ namespace ServiceStudio.Model
 				// shown in the tree.
 				if (typeof(Type) == typeof(Nodes.AbstractContentNode))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractDataSet))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractExecuteAction))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractGoToDestinationNode))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractQuery))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractSMSContentNode))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractWebContentNode))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
@@ -268,110 +267,110 @@ namespace ServiceStudio.Model
 				// is searched in the shown one.
 				if (typeof(Type) == typeof(Nodes.AdvancedQuery))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.Assign))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.Comment))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.DataSet))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.End))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.ErrorHandler))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.ExcelToRecordList))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.ForEach))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.If))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.JSONDeserialize))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.JSONSerialize))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				// Unlike QueueInteractiveSMS below, this one is searched in the shown collection.
 				if (typeof(Type) == typeof(Nodes.QueueBulkSMS))
 				{
-					yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.QueueInteractiveSMS))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.RaiseError))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.RecordListToExcel))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.SimpleQuery))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.Start))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
 				if (typeof(Type) == typeof(Nodes.Switch))
 				{
-					yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
 
@@ -391,9 +390,9 @@ namespace ServiceStudio.Model
 			{
 				yield return AbstractObject.TextResourcesCollectionMetadata;
 				yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-				yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-				yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+				yield return AbstractFlow.MetadataCollectionMetadata;
 			}
 		}
     }

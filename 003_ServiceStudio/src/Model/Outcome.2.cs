@@ -26,7 +26,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using RuntimeNodes = BridaNia.Model.Logic.Nodes;
-    using RuntimeDataTypes = BridaNia.Model.DataType;
+    using IObject = ServiceStudio.Model.Interfaces.IObject;
 
     public static partial class Nodes {
         public sealed partial class Outcome : AbstractTerminalNode, RuntimeNodes.IDecisionOutcomeNode, IObjectWithPropertiesReferedByName,

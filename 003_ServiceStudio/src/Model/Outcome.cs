@@ -94,10 +94,10 @@ namespace ServiceStudio.Model {
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(XPropertyDescriptor, (PropertyMetadata) XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, (PropertyMetadata)YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, (PropertyMetadata)IsDisabledPropertyMetadata);
-                        yield return Pair.Create(Nodes.Outcome.LinkOutcomePropertyDescriptor, Nodes.Outcome.LinkOutcomePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, (PropertyMetadata) XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, (PropertyMetadata)YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, (PropertyMetadata)IsDisabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Nodes.Outcome.LinkOutcomePropertyDescriptor, Nodes.Outcome.LinkOutcomePropertyMetadata);
                     }
                 }
 

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
     using global::System.Collections;
     using global::ServiceStudio.PluginAPI.DragDrop;
     using global::ServiceStudio.PluginAPI.Commands;
+    using IObject = ServiceStudio.Model.Interfaces.IObject;
 
     public static partial class TutorialWidgets
     {

@@ -1,3 +1,4 @@
+using System.Linq;
 using ServiceStudio.Merge;
 using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
@@ -275,7 +276,7 @@ namespace ServiceStudio.Model
 			}
 			
 			/// <remarks>If the collection does not exist, null should be returned</remarks>
-			protected override global::ServiceStudio.Undo.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
+			protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
 				// This returns the backing field directly, so an unloaded or uninitialised
 				// sequence is passed through as it is.
@@ -408,7 +409,7 @@ namespace ServiceStudio.Model
 				// child's former position. The child must currently be present.
 				int indexInParent = ChildWidgets.IndexOf(child).AndCheckResult();
 				// Removal is never part of lazy loading, so scope caches are always updated.
-				OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoadParent: false, () => ChildWidgets.RemoveAt(indexInParent));
+				OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => ChildWidgets.RemoveAt(indexInParent));
                 // The collection update is raised before the per-child removal hook.
                 OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildDeleted); 
 				OnAfterChildRemoved(child, indexInParent);
@@ -456,7 +457,7 @@ namespace ServiceStudio.Model
 				// currently be present.
 				int indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
 				// Removal is never part of lazy loading, so scope caches are always updated.
-				OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoadParent: false, () => ExtendedProperties.RemoveAt(indexInParent));
+				OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => ExtendedProperties.RemoveAt(indexInParent));
                 OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildDeleted); 
 				OnAfterChildRemoved(child, indexInParent);
 

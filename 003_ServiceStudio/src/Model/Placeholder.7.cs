@@ -16,6 +16,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 namespace ServiceStudio.Model { public static partial class WebWidgets {
  /// <summary>

@@ -18,8 +18,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
 using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
-using NamespaceAttribute = BridaNia.Model.Implementation.XPressionV1.NamespaceAttribute;
-using NamespaceBase = BridaNia.Model.Implementation.XPressionV1.NamespaceBase;
 
 namespace ServiceStudio.Model
 {

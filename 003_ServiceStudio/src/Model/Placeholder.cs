@@ -72,8 +72,8 @@ namespace ServiceStudio.Model
 			/// <inheritdoc />
 			Align BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidget.Align
 			{
-				get { return Align; }
-				set { Align = value; }
+				get { return (BridaNia.Model.Enumerations.Align)Align; }
+				set { Align = (BridaNia.Model.Implementation.Enumerations.Align)value; }
 			}
 
 			/// <inheritdoc />
@@ -86,15 +86,15 @@ namespace ServiceStudio.Model
 			/// <inheritdoc />
 			EffectiveMarginLeftType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidget.EffectiveMarginLeft
 			{
-				get { return EffectiveMarginLeft; }
-				set { EffectiveMarginLeft = value; }
+				get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
+				set { EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
 			}
 
 			/// <inheritdoc />
 			EffectiveWidthType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidget.EffectiveWidth
 			{
-				get { return EffectiveWidth; }
-				set { EffectiveWidth = value; }
+				get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
+				set { EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
 			}
 
 			/// <inheritdoc />
@@ -180,16 +180,16 @@ namespace ServiceStudio.Model
 			#region IPlaceholderWidgetSignature
 
 			/// <inheritdoc />
-			BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.Align => Align;
+			BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.Align => (BridaNia.Model.Enumerations.Align)Align;
 
 			/// <inheritdoc />
 			string BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.Description => Description;
 
 			/// <inheritdoc />
-			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
+			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
 
 			/// <inheritdoc />
-			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.EffectiveWidth => EffectiveWidth;
+			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 
 			/// <inheritdoc />
 			string BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature.Height => Height;

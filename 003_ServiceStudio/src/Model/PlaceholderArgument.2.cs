@@ -494,8 +494,8 @@ namespace ServiceStudio.Model {
 				}
 			}
 			#endregion
-			public static readonly PropertyDescriptor PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<NRWebWidgets.PlaceholderArgument, IClientPlaceholderWidget>(
-				propertyDescriptor: new PropertyDescriptorInfo(
+			public static readonly ReferedByNamePropertyDescriptor<NRWebWidgets.PlaceholderArgument, IClientPlaceholderWidget> PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<NRWebWidgets.PlaceholderArgument, IClientPlaceholderWidget>(
+				new PropertyDescriptorInfo(
 					PropertyType.PlatformReferenceUserType,
 					"Placeholder",
 					"Placeholder",
@@ -506,11 +506,11 @@ namespace ServiceStudio.Model {
 							return null;
 						},
 					null),
-				propertyMetadataGetter: o => PlaceholderPropertyMetadata,
-				getter: ((Func<NRWebWidgets.PlaceholderArgument, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>) delegate(NRWebWidgets.PlaceholderArgument obj) {
+				o => PlaceholderPropertyMetadata,
+				((Func<NRWebWidgets.PlaceholderArgument, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>) delegate(NRWebWidgets.PlaceholderArgument obj) {
 					return obj.Placeholder;
 				}),
-				setter: ((Action<NRWebWidgets.PlaceholderArgument, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>) delegate(NRWebWidgets.PlaceholderArgument obj, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget val) {
+				((Action<NRWebWidgets.PlaceholderArgument, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>) delegate(NRWebWidgets.PlaceholderArgument obj, ServiceStudio.Model.Interfaces.IClientPlaceholderWidget val) {
 					obj.Placeholder = val;
 				}),
 				previousValueGetter: ((Func<NRWebWidgets.PlaceholderArgument, PreviousValue>) delegate(NRWebWidgets.PlaceholderArgument obj) {

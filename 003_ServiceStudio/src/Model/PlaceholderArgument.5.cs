@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

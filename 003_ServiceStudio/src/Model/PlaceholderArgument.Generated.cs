@@ -581,7 +581,7 @@ namespace ServiceStudio.Model
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
 			
-            protected override global::ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
 				// This returns the raw field rather than the property, so callers see the
 				// collection exactly as stored, even during load.

@@ -11,12 +11,14 @@ using BridaNia.Communication;
 using System;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using static BridaNia.Model.UI.Mobile.Widgets.MobileWidgetConstants;
 using System.Collections.Generic;
 using ServiceStudio.Common;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 
 namespace ServiceStudio.Model
 {
@@ -27,6 +29,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class PlaceholderArgument : AbstractNRWebWidget, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget, ServiceStudio.Model.Interfaces.IClientPlaceholderArgumentWidget
         {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
             #region IWidget Members
 
@@ -295,7 +298,7 @@ namespace ServiceStudio.Model
             /// </summary>
             /// <param name="visitor">Visitor class on which OnEnter is called</param>
             [System.Diagnostics.DebuggerNonUserCode]
-            protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor.RecursiveVisitor visitor)
+            protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
             {
                 return visitor.OnEnter(this);
             }
@@ -304,7 +307,7 @@ namespace ServiceStudio.Model
             /// </summary>
             /// <param name="visitor">Visitor class on which OnExit is called</param>
             [System.Diagnostics.DebuggerNonUserCode]
-            protected sealed override void CallOnExitOfVisitor(RecursiveVisitor.RecursiveVisitor visitor)
+            protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
             {
                 visitor.OnExit(this);
             }

@@ -124,11 +124,11 @@ namespace ServiceStudio.Model
 						// Yield order fixes the order properties are presented and enumerated;
 						// inherited position, state and label come before the pointer-specific
 						// target, placement and show/hide timing.
-						yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-						yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-						yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-						yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-						yield return Pair.Create(TargetPropertyDescriptor, TargetPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TargetPropertyDescriptor, TargetPropertyMetadata);
 						yield return Pair.Create(LocationPropertyDescriptor, LocationPropertyMetadata);
 						yield return Pair.Create(TextPositionPropertyDescriptor, TextPositionPropertyMetadata);
 						yield return Pair.Create(FolderNamePropertyDescriptor, FolderNamePropertyMetadata);

@@ -245,7 +245,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
         public override sealed IEnumerable <CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
-            if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable)) {
+            if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable)) {
                 yield return ServiceStudio.Model.PreviousScreen.InputParametersCollectionMetadata;
                 yield break;
             }
@@ -321,7 +321,7 @@ namespace ServiceStudio.Model {
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
         public override sealed IEnumerable <CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() {
-            if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable)) {
+            if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable)) {
                 yield return ServiceStudio.Model.PreviousScreen.InputParametersCollectionMetadata;
                 yield break;
             }

@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
                     // Registers the process id by name so expressions in the process scope resolve
                     // "ProcessId" directly; whether a repeated entry is tolerated follows the
                     // owning eSpace's IsIgnoringDuplicateScopeEntries setting.
-                    this.Add(lookupText: "ProcessId", lookupKind: ServiceStudio.Scope.ScopeLookupKind.NotFunction, makeEntry: CreateProcessIdEntry, ignoreDuplicates: Owner.OwnerESpace.IsIgnoringDuplicateScopeEntries);
+                    this.Add("ProcessId", lookupKind: ServiceStudio.Scope.ScopeLookupKind.NotFunction, CreateProcessIdEntry, Owner.OwnerESpace.IsIgnoringDuplicateScopeEntries);
                 }
 
                 // ***************************************************
@@ -150,7 +150,7 @@ namespace ServiceStudio.Model
                     // unlike the copy built by ProcessScopeEntry, which hangs under the process
                     // entry. The type is resolved lazily through the lambda, so it reflects the
                     // context at lookup time rather than at registration.
-                    return (ServiceStudio.Scope.ScopeEntry)(new ServiceStudio.Scope.RuntimeProperty(parent: null, context: context, text: "ProcessId", sensitive: true, getType: () => Owner.GetProcessIdType(context)));
+                    return (ServiceStudio.Scope.ScopeEntry)(new ServiceStudio.Scope.RuntimeProperty(parent: null, context: context, "ProcessId", true, () => Owner.GetProcessIdType(context)));
 
                 }
             }
@@ -178,7 +178,7 @@ namespace ServiceStudio.Model
                     // Same name and sensitivity as the entry registered in ProcessScopeCache, so
                     // "ProcessId" behaves alike whether reached directly in scope or as a member
                     // of the process.
-                    yield return new ServiceStudio.Scope.RuntimeProperty(parent: this, context: this.context, text: "ProcessId", sensitive: true, getType: GetOwnerProcessIdType);
+                    yield return new ServiceStudio.Scope.RuntimeProperty(parent: this, context: this.context, "ProcessId", true, GetOwnerProcessIdType);
                 }
 
                 // ***************************************************

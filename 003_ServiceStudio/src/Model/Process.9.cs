@@ -56,38 +56,6 @@ namespace ServiceStudio.Model
                         yield return ProcessEntitiesCollectionMetadata;
                     }
                 }
-
-                /// <summary>
-                /// Editable properties of a process, each descriptor paired with its metadata.
-                /// Property lists are likely presented in the order yielded here.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors
-                {
-                    get
-                    {
-                        // The read-only sessions property comes from the base flow, qualified
-                        // through AbstractFlow, and is always yielded first.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(PublicPropertyDescriptor, PublicPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(InboxDetailPropertyDescriptor, InboxDetailPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ExposeEntityPropertyDescriptor, ExposeEntityPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
-                        // The created, modified and merged author and date entries are yielded as
-                        // one block after the image property.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        // Folder is the last of the sixteen pairs.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
-                    }
-                }
             }
             #endregion
 

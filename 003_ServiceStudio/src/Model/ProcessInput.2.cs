@@ -73,7 +73,7 @@ namespace ServiceStudio.Model
 				_metadataSetter = (obj, val) => obj._metadata = val;
 				// The metadata collection accepts only AbstractMetadataKind children, matching
 				// AcceptsKindInCollection.
-				MetadataCollectionMetadata = new CollectionMetadata(MetadataAggregate.CollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 				CreatedByPropertyDescriptor = new StringPropertyDescriptor<ProcessInput>(
 					new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
 			{
 				// Metadata children must be a metadata kind and also allow this object as their
 				// parent.
-				if (collectionIndex == MetadataAggregate.CollectionIndex)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 				else
 					return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -237,7 +237,7 @@ namespace ServiceStudio.Model
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == MetadataAggregate.CollectionIndex)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return _metadata;
 
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -245,7 +245,7 @@ namespace ServiceStudio.Model
 
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == MetadataAggregate.CollectionIndex)
+				if (collectionIndex == CollectionIndex.Metadata)
 				{
 					// Before load the metadata collection must still be the read-only placeholder;
 					// with the feature flag on, a collection that may contain system objects is
@@ -282,7 +282,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == MetadataAggregate.CollectionIndex)
+				if (collectionIndex == CollectionIndex.Metadata)
 					return this.Metadata.IsEmpty();
 
 				return base.ChildCollectionIsEmpty(collectionIndex);
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model
 			{
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(MetadataCollectionMetadata))
-					loader.LoadChildren(this, MetadataAggregate.CollectionIndex);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -518,7 +518,7 @@ namespace ServiceStudio.Model
 							LastModifiedDatePropertyDescriptor,
 							LastMergedByPropertyDescriptor,
 							LastMergedDatePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(MetadataAggregate.CollectionIndex, "Metadata")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 						};
 					}
 					return specificProperties;

@@ -5,7 +5,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.Undo;
-using Step = BridaNia.Model.TableKind.Step;
 using BridaNia.Model.Processes.Nodes;
 using SSProcessActivity = ServiceStudio.Model.ProcessNodes.AbstractProcessActivity;
 using ServiceStudio.Serialization;
@@ -62,22 +61,6 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class Decision : AbstractNamedProcessActivity, IDecisionNode, ServiceStudio.Model.Interfaces.INodeWithFlow {
                 public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
-                    public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
-                        // Name is listed after Label here, while ConditionalStart's list stops at
-                        // Label; the position of each entry sets the order in which properties are
-                        // enumerated.
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) NamePropertyDescriptor, NamePropertyMetadata);
-                    }
 
 
 				/// <summary>

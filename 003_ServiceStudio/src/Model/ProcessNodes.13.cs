@@ -59,20 +59,6 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
             {
-                public override IEnumerable<ScopeEntry> AllScopeEntries
-                {
-                    get
-                    {
-                        yield return new RuntimeProperty(this, context, "ClosedInstant", exposeAsPublic: true, TypeKind.DateTime);
-                        yield return new RuntimeProperty(this, context, "Expired", exposeAsPublic: true, TypeKind.Boolean);
-                        // Skipped is left out of the scope only when ExcludeSkippedFromScope says
-                        // so for this context; ClosedInstant and Expired are always offered, so
-                        // expressions that reference Skipped can stop resolving in contexts where
-                        // it is excluded.
-                        if (!((WaitActivity)Owner).ExcludeSkippedFromScope(context))
-                        yield return new RuntimeProperty(this, context, "Skipped", exposeAsPublic: true, TypeKind.Boolean);
-                    }
-                }
             }
         }
     }

@@ -32,6 +32,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, IHumanActivityNodeSignature, IDownloadAndOpenTarget, ITriggerWithFiltersOwner
 		{
+			private ActivityTrigger closedOnWrapper;
 			private IEnumerable<PropertyDescriptor> properties;
 			#region IHumanActivityNode implementation
 

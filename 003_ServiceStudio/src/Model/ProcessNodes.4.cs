@@ -31,6 +31,7 @@ using Set = System.Collections.Generic.HashSet<ServiceStudio.PluginAPI.DragDrop.
 using ServiceStudio.Model.API.V1;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using TranslationBehavior = BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {
@@ -390,6 +391,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 		public sealed partial class Start : AbstractProcessActivity, IStartNode, IProcessNode {
+			private global::ServiceStudio.Model.API.CollectionOfModelObjects<global::ServiceStudio.Model.AbstractLink, global::BridaNia.Model.Processes.Nodes.IProcessNode> targetsWrapper;
 			ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, Model.AbstractMetadata>(()=>Metadata, (c)=>c);
 
 			IEnumerable<ITextResource> IFlowNode.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>();

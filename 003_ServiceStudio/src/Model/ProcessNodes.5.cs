@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using static ServiceStudio.Model.AbstractObject;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 namespace ServiceStudio.Model
 {

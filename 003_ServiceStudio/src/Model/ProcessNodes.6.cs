@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Plugins;
     using BridaNia.Internal.Db;
+    using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
     public static partial class ProcessNodes
     {

@@ -132,7 +132,7 @@ namespace ServiceStudio.Model
 
         // The output parameters follow the order of the foreign model unless the match says to
         // skip this property. Observers hear of it only when the order actually changed.
-        if (!Match.SkipProperty(PropertyIndex.ActivityOutputParameters) && ActivityOutputParameters != null && ActivityOutputParameters.MergeOrderWith(obj.ActivityOutputParameters))
+        if (!Match.SkipProperty(CollectionIndex.ActivityOutputParameters) && ActivityOutputParameters != null && ActivityOutputParameters.MergeOrderWith(obj.ActivityOutputParameters))
         {
           OnCollectionUpdate(ActivityOutputParametersCollectionMetadata, UpdateReason.ChildMoved);
         }
@@ -157,9 +157,9 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case PropertyIndex.ActivityOutputParameters:
+          case CollectionIndex.ActivityOutputParameters:
             return childKind == ServiceStudio.Model.Variables.ActivityOutput.Kind.Instance && childKind.IsAllowedIn(this);
-          case PropertyIndex.Flow:
+          case CollectionIndex.Flow:
             return childKind == ServiceStudio.Model.Flows.Activity.Kind.Instance && childKind.IsAllowedIn(this);
           default:
             // The start date slot takes any expression kind, not one concrete kind, because
@@ -173,9 +173,9 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case PropertyIndex.ActivityOutputParameters:
+          case CollectionIndex.ActivityOutputParameters:
             return _activityOutputParameters;
-          case PropertyIndex.Flow:
+          case CollectionIndex.Flow:
             // The single flow is shown as a sequence of zero or one items, so callers can treat it
             // like any other child collection.
             return _flow.ToSSSequence();
@@ -189,7 +189,7 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case PropertyIndex.ActivityOutputParameters:
+          case CollectionIndex.ActivityOutputParameters:
             // Only an empty or read-only collection may be replaced here. If the feature flag is
             // on, a writable collection is also allowed when this index may hold system objects.
             DebugExtensions.MustBeTrue(FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? (_activityOutputParameters.IsReadOnly || collectionIndex.MayContainSystemObjects()) : _activityOutputParameters.IsReadOnly);
@@ -218,9 +218,9 @@ namespace ServiceStudio.Model
       {
         switch (collectionIndex)
         {
-          case PropertyIndex.ActivityOutputParameters:
+          case CollectionIndex.ActivityOutputParameters:
             return ((ISSCollection<ServiceStudio.Model.Variables.ActivityOutput>)ActivityOutputParameters).IsEmpty();
-          case PropertyIndex.Flow:
+          case CollectionIndex.Flow:
             return Flow == null;
           default:
             if (collectionIndex == ActivationInstantPropertyDescriptor.CollectionIndex) return ActivationInstant == null;
@@ -569,11 +569,11 @@ namespace ServiceStudio.Model
         }
         if (loader.ShouldLoad(ActivityOutputParametersCollectionMetadata))
         {
-          loader.LoadChildren(this, PropertyIndex.ActivityOutputParameters);
+          loader.LoadChildren(this, CollectionIndex.ActivityOutputParameters);
         }
         if (loader.ShouldLoad(FlowCollectionMetadata))
         {
-          loader.LoadChildren(this, PropertyIndex.Flow);
+          loader.LoadChildren(this, CollectionIndex.Flow);
         }
       }
 
@@ -615,11 +615,11 @@ namespace ServiceStudio.Model
       /// Changing them breaks loading of existing models.
       /// </summary>
       public new static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata =
-        new CollectionMetadata(PropertyIndex.ActivityOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.ActivityOutput.Kind), true, false, false, false, false, true, false, false, false, false);
+        new CollectionMetadata(CollectionIndex.ActivityOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.ActivityOutput.Kind), true, false, false, false, false, true, false, false, false, false);
       public static readonly CollectionMetadata FlowCollectionMetadata =
-        new CollectionMetadata(PropertyIndex.Flow, "ActionFlow", false, false, true, true, false, true, false, null, "All", false, typeof(ServiceStudio.Model.Flows.Activity.Kind), false, false, false, false, true, false, false, false, true, false);
+        new CollectionMetadata(CollectionIndex.Flow, "ActionFlow", false, false, true, true, false, true, false, null, "All", false, typeof(ServiceStudio.Model.Flows.Activity.Kind), false, false, false, false, true, false, false, false, true, false);
       public static readonly CollectionMetadata ActivationInstantCollectionMetadata =
-        new CollectionMetadata(PropertyIndex.ActivationInstant, "StartDate", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        new CollectionMetadata(CollectionIndex.ActivationInstant, "StartDate", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
       #endregion
 
       #region Property Metadata
@@ -642,7 +642,7 @@ namespace ServiceStudio.Model
       /// string.
       /// </summary>
       public static readonly ExpressionPropertyDescriptor<Activity> ActivationInstantPropertyDescriptor =
-        new ExpressionPropertyDescriptor<Activity>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ExpressionValue, "ActivationInstant", "Start Date", null, "Advanced", false, false, false, true, true, true, false, o => null, null), o => ActivationInstantPropertyMetadata, obj => obj.ActivationInstant, null, null, PropertyIndex.ActivationInstant, ActivationInstantPropertyMetadata, false);
+        new ExpressionPropertyDescriptor<Activity>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ExpressionValue, "ActivationInstant", "Start Date", null, "Advanced", false, false, false, true, true, true, false, o => null, null), o => ActivationInstantPropertyMetadata, obj => obj.ActivationInstant, null, null, CollectionIndex.ActivationInstant, ActivationInstantPropertyMetadata, false);
       #endregion 
     }
   }

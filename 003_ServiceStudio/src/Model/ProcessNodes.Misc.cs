@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using BridaNia.Model;
@@ -221,6 +222,8 @@ public static partial class ProcessNodes {
         IConditionalStartNode,
         ITriggerOwner,
         ITriggerWithFiltersOwner, BridaNia.Model.Processes.Nodes.IProcessNode {
+        private ActivityTrigger startOnWrapper;
+        private CollectionOfModelObjects<AbstractLink, IProcessNode> targetsWrapper;
         private string _name;
         private BridaNia.Model.Implementation.Enumerations.Trigger _eventTrigger;
         private AbstractEntity _eventProvider;

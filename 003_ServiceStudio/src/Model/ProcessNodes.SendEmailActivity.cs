@@ -413,19 +413,19 @@ public sealed partial class SendEmailActivity : BridaNia.Model.Processes.Nodes.I
 	#region Visitor initial node approach
 	
 	[DebuggerNonUserCode]
-	public sealed override void Accept(ProcessNodes.Visitor visitor) 
+	public sealed override void Accept(Visitor visitor) 
 	{
 		visitor.Visit(this);
 	}
 	
 	[DebuggerNonUserCode] 
-	protected sealed override VisitorResult CallOnEnterOfVisitor(ProcessNodes.RecursiveVisitor visitor)
+	protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
 	{
 		return visitor.OnEnter(this);
 	}
 	
 	[DebuggerNonUserCode] 
-	protected sealed override void CallOnExitOfVisitor(ProcessNodes.RecursiveVisitor visitor)
+	protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
 	{
 		visitor.OnExit(this);
 	}

@@ -24,25 +24,6 @@ namespace ServiceStudio.Model {
 
                 #region Scope
 
-                /// <summary>
-                /// ActivityId is listed by RuntimeProperties but is never yielded here, so it does
-                /// not appear among these scope members.
-                /// </summary>
-                public override IEnumerable<ScopeEntry> GetScopeMembers() {
-                    // The type of ClosedBy is resolved lazily through typeFun on each use, because
-                    // it depends on the context. ClosedInstant and Skipped have fixed type kinds.
-                    yield return new RuntimeProperty(owner: this, context: context, name: "ClosedBy", isLocal: true, typeFun: () => Owner.GetClosedByType(context));
-                    yield return new RuntimeProperty(owner: this, context: context, name: "ClosedInstant", isLocal: true, typeKind: BridaNia.RuntimeCommon.TypeKind.DateTime);
-                    // Skipped is added to the scope only when
-                    // Owner.ExcludeSkippedFromScope(context) is false, so a later step can
-                    // reference it only then. RuntimeProperties still lists Skipped
-                    // unconditionally, so the two lists can disagree for a given context.
-                    if (!(Owner.ExcludeSkippedFromScope(context))) {
-                        yield return new RuntimeProperty(owner: this, context: context, name: "Skipped", isLocal: true, typeKind: BridaNia.RuntimeCommon.TypeKind.Boolean);
-                    }
-                    yield break;
-                }
-
                 #endregion
             }
         }
@@ -57,17 +38,6 @@ namespace ServiceStudio.Model {
             /// </summary>
             [Kind(true)]
             public new sealed partial class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind> {
-
-                /// <summary>
-                /// The child collections of a send-e-mail step are links, metadata and the step's
-                /// own arguments.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> CollectionsMetadata() {
-                    yield return AbstractNode.LinksCollectionMetadata;
-                    yield return ProcessNodes.AbstractProcessActivity.MetadataCollectionMetadata;
-                    yield return SendEmailActivity.ArgumentsCollectionMetadata;
-                    yield break;
-                }
 
                 /// <summary>
                 /// This step produces a single output, SentMailAddress, typed as Text with its flag

@@ -29,7 +29,7 @@ using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.Prope
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class QueryCondition : IParent<AbstractMetadata>
+    public sealed partial class QueryCondition : IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -298,7 +298,7 @@ namespace ServiceStudio.Model
             false,
             /* SourceTargetDependency = */ null);
 
-        private static readonly PropertyDescriptor ParameterPropertyDescriptor = new QueryOrderByParameterPropertyDescriptor(
+        private static readonly QueryOrderByParameterPropertyDescriptor ParameterPropertyDescriptor = new QueryOrderByParameterPropertyDescriptor(
             new PropertyDescriptorInfo(
                     PropertyType.ReferenceRef,
                         /* Name = */ "Parameter",

@@ -1,5 +1,6 @@
 #region Auto Generated code
 
+using System.Linq;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -78,7 +79,7 @@ namespace ServiceStudio.Model
                 // null.
                 return type as AbstractDatabaseType;
             }
-            PropertyDescriptor IObjectWithTestValue.TestValuePropertyDescriptor { get { return TestValuePropertyDescriptor; } }
+            PropertyDescriptors.PropertyDescriptor IObjectWithTestValue.TestValuePropertyDescriptor { get { return TestValuePropertyDescriptor; } }
             #endregion
             #region Collections
             #region Metadata
@@ -161,7 +162,7 @@ namespace ServiceStudio.Model
                                     // capacity of 5 give a capacity of 8, and the existing entries
                                     // come first.
                                     _metadata.All(x => x.FromSystemStructure).MustBeTrue();
-                                    ISSSequence<Variables.AbstractMetadata> prevCollectionState = _metadata;
+                                    ISSSequence<AbstractMetadata> prevCollectionState = _metadata;
                                     _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + prevCollectionState.Count);
                                     _metadata.AddAll(prevCollectionState);
                                 }

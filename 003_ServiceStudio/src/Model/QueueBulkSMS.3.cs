@@ -117,9 +117,9 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create((PropertyDescriptor) Nodes.AbstractNode.XPropertyDescriptor, Nodes.AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor) Nodes.AbstractNode.YPropertyDescriptor, Nodes.AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor) Nodes.AbstractNode.IsDisabledPropertyDescriptor, Nodes.AbstractNode.IsDisabledPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor) ServiceStudio.Model.AbstractNode.XPropertyDescriptor, ServiceStudio.Model.AbstractNode.XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor) ServiceStudio.Model.AbstractNode.YPropertyDescriptor, ServiceStudio.Model.AbstractNode.YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor) ServiceStudio.Model.AbstractNode.IsDisabledPropertyDescriptor, ServiceStudio.Model.AbstractNode.IsDisabledPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptor) Nodes.AbstractContentNode.NamePropertyDescriptor, Nodes.AbstractContentNode.NamePropertyMetadata);
                         yield return Pair.Create((PropertyDescriptor) Nodes.AbstractSMSContentNode.DescriptionPropertyDescriptor, Nodes.AbstractSMSContentNode.DescriptionPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptor) Nodes.AbstractSMSContentNode.CreatedByPropertyDescriptor, Nodes.AbstractSMSContentNode.CreatedByPropertyMetadata);
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Nodes.AbstractNode.LinksCollectionMetadata;
+                        yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                         yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
                         yield return Nodes.AbstractContentNode.MetadataCollectionMetadata;
                         yield return Nodes.AbstractSMSContentNode.InputParametersCollectionMetadata;

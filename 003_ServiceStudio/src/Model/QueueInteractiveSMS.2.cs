@@ -17,7 +17,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.CopyPaste;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1.Internal;
 
 namespace ServiceStudio.Model
 {

@@ -26,6 +26,8 @@ namespace ServiceStudio.Model
 
         partial class QueueInteractiveSMS
         {
+            private bool settingNameCacheProperties;
+            private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
             #region Protected methods
 

@@ -32,13 +32,13 @@ public static partial class WebWidgets
                     // every enumeration of this iterator creates a new PropertyDescriptor
                     // instance. Callers should not rely on reference equality between passes.
                     yield return Pair.Create(new PropertyDescriptor(PropertyNames.Layout.CustomStyle, new InlineStylePropertyTypeDescriptor(), PropertyFlags.Custom), AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                    yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                    yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
                     // Effective width and left margin follow the plain width and margin pairs.
                     // There is no effective top margin and no height entry for this widget.
-                    yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
                 }
             }
         }

@@ -27,7 +27,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using RuntimeNodes = BridaNia.Model.Logic.Nodes;
-    using RuntimeDataTypes = BridaNia.Model.DataType;
 
     public static partial class Nodes {
         public sealed partial class RaiseError : AbstractTerminalNode, RuntimeNodes.IRaiseExceptionNode, IBreakpointable, IReferer {

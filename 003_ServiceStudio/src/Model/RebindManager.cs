@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
         /// </summary>
         private sealed partial class RebindManager
         {
+            private readonly Dictionary<string, List<CompoundKey>> objectsByReferenceName;
             #region Public Methods
 
             public void UnregisterAll(IObjectWithPropertiesReferedByName obj)

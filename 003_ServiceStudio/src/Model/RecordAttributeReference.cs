@@ -9,6 +9,8 @@ namespace ServiceStudio.Model
 	/// </summary>
 	public partial class RecordAttributeReference
 	{
+		internal AbstractAttribute recordField;
+		internal AbstractAttribute parentField;
 		public AbstractAttribute ParentField
 		{
 			get { return parentField; }

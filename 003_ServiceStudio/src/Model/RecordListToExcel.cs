@@ -419,7 +419,7 @@ namespace ServiceStudio.Model
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
                 }
             }
-            protected override Undo.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
                 switch (collectionIndex)
                 {

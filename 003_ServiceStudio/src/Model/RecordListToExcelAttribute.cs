@@ -9,7 +9,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
@@ -31,11 +30,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class RecordListToExcelAttribute : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>
+    public sealed partial class RecordListToExcelAttribute : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         private AbstractAttribute _attribute;
         private AbstractAttribute _attributeParent;
@@ -405,7 +405,7 @@ namespace ServiceStudio.Model
 
             RecordListToExcelAttribute otherInstance = (RecordListToExcelAttribute)Match.ForeignObject;
 
-            if (!Match.SkipProperty(RecordListToExcelAttribute.CollectionIndexOfMetadata) && Metadata != null)
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null)
             {
                 if (this.Metadata.MergeOrderWith(otherInstance.Metadata))
                     OnCollectionUpdate(RecordListToExcelAttribute.MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -432,7 +432,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == RecordListToExcelAttribute.CollectionIndexOfMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
             return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -444,7 +444,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == RecordListToExcelAttribute.CollectionIndexOfMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return this._metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -460,7 +460,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == RecordListToExcelAttribute.CollectionIndexOfMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     DebugExtensions.MustBeTrue(this._metadata.IsReadOnly); //ElementsMetadata collection should be read only by default
@@ -486,7 +486,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == RecordListToExcelAttribute.CollectionIndexOfMetadata)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return this.Metadata.IsEmpty();
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
 
-            MetadataCollectionMetadata = new CollectionMetadata(RecordListToExcelAttribute.CollectionIndexOfMetadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             AttributePropertyDescriptor = new ModelObjectPropertyDescriptor<RecordListToExcelAttribute, AbstractAttribute>(
                 new PropertyDescriptorInfo(PropertyType.Attribute, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, obj => null, null),
@@ -691,7 +691,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(RecordListToExcelAttribute.MetadataCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndexOfMetadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
         #endregion
 
@@ -932,7 +932,7 @@ namespace ServiceStudio.Model
                     {
                         RecordListToExcelAttribute.AttributePropertyDescriptor,
                         RecordListToExcelAttribute.AttributeParentPropertyDescriptor,
-                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(RecordListToExcelAttribute.CollectionIndexOfMetadata, "Metadata")
+                        new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
 

@@ -14,8 +14,6 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Serialization;
-using Language = ServiceStudio.Model.Language;
-using IRegularAttribute = ServiceStudio.Model.Interfaces.IRegularAttribute;
 using System.Collections.Generic;
 using ServiceStudio.WeakReferences;
 
@@ -35,9 +33,6 @@ using ServiceStudio.CopyPaste;
 using System.Collections;
 using Action = ServiceStudio.Model.NewRuntime.Action;
 using ServiceStudio.Model.NewRuntime;
-using NewRuntimeWidget = ServiceStudio.Model.NewRuntime.Widget;
-using NewRuntimeAction =ServiceStudio.Model.NewRuntime.Action;
-using Action_ServerAction = ServiceStudio.Model.NewRuntime.Action_ServerAction;
 
 namespace ServiceStudio.Model {
 	public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.ITopLevelReferenceElementParent, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithExtendedActions, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController, ServiceStudio.Model.Interfaces.IObjectWithServerSideController, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer {

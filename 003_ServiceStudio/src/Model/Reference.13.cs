@@ -125,25 +125,25 @@ public sealed partial class Reference : AbstractObject, global::BridaNia.Model.I
 		/// </summary>
 		public IEnumerable<global::BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> EnumeratePropertyMetadatas()
 		{
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceKeyPropertyDescriptor, ReferenceKeyPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceKindPropertyDescriptor, ReferenceKindPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceHashPropertyDescriptor, ReferenceHashPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(ImagePropertyDescriptor, ImagePropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(JQueryVersionPropertyDescriptor, JQueryVersionPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(EspaceTypePropertyDescriptor, EspaceTypePropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(ReferenceTypePropertyDescriptor, ReferenceTypePropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(IsMobilePluginPropertyDescriptor, IsMobilePluginPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(CreatedByToolPropertyDescriptor, CreatedByToolPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceKeyPropertyDescriptor, ReferenceKeyPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceKindPropertyDescriptor, ReferenceKindPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceHashPropertyDescriptor, ReferenceHashPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(JQueryVersionPropertyDescriptor, JQueryVersionPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(EspaceTypePropertyDescriptor, EspaceTypePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceTypePropertyDescriptor, ReferenceTypePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsMobilePluginPropertyDescriptor, IsMobilePluginPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByToolPropertyDescriptor, CreatedByToolPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
 			// The folder is listed as a property as well, besides being yielded as a child in
 			// EnumerateChildrenAndFolder.
-			yield return global::BridaNia.RuntimeCommon.Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+			yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
 		}
 	}
 }

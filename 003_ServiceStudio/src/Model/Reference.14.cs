@@ -13,6 +13,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {

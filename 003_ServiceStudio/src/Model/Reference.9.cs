@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class Reference : AbstractObject, ITopLevelReferenceElementParent
     {
+        private Icon icon;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;

@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
         string IReference.CreatedBy { get => CreatedBy; set => CreatedBy = value; }
 
         
-        BridaNia.Model.Enumerations.CreatedByTool IReference.CreatedByTool { get => CreatedByTool; set => CreatedByTool = value; }
+        BridaNia.Model.Enumerations.CreatedByTool IReference.CreatedByTool { get => (BridaNia.Model.Enumerations.CreatedByTool)CreatedByTool; set => CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)value; }
 
         
         string IReference.Description { get => Description; set => Description = value; }

@@ -226,7 +226,7 @@ namespace ServiceStudio.Model
             return new ReferenceActionScopeCache(this);
         }
 
-        protected override void InnerRefreshState(AbstractObject.RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+        protected override void InnerRefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
         {
             base.InnerRefreshState(reason, wasSet, additionalDataGetter);
 

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
+    using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
     
     #pragma warning disable 108,162,219,67
     
@@ -32,6 +33,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class ReferenceArgument : AbstractObject, BridaNia.Model.IArgumentSignature, ServiceStudio.Model.Interfaces.IArgumentWithoutParameter, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithDefaultValue
     {
+        private MergeId mergeId;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -924,7 +926,7 @@ namespace ServiceStudio.Model
                 {
                     // This is the last resort when there is neither a stored id nor a parameter
                     // name. The object key is used and flagged as internal use.
-                    mergeId = new MergeId(this, this.Key, isInternalUse: true);
+                    mergeId = new MergeId(this, this.Key, true);
                 }
             }
             return mergeId;

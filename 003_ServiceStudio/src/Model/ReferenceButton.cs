@@ -11,6 +11,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ReferenceButton : WebWidgets.AbstractReferenceSubmitWidget, BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature, BridaNia.Model.UI.IWidgetSignature
         {
+            private AbstractGridLayoutHelper gridLayout;
             private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             /// <summary>
             /// Never returns null. With no TextResources object, callers get an empty sequence
@@ -42,7 +43,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.EffectiveMarginLeft;
+                    return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft;
                 }
             }
 
@@ -50,7 +51,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.EffectiveWidth;
+                    return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth;
                 }
             }
 

@@ -32,6 +32,7 @@ namespace ServiceStudio.Model
         public sealed partial class ReferenceCheckBox : ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature, ICheckBox, ISubmittableWidget
         {
             private static List<IPropertyDescriptor> inheritedProperties;
+            public sealed override WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind => WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<WebWidgets.ReferenceCheckBox.Kind>.Instance;
 
             #region Private Fields
             private string _width;
@@ -351,6 +352,25 @@ namespace ServiceStudio.Model
                 {
                     return "input";
                 }
+            }
+
+            private AbstractGridLayoutHelper gridLayout;
+
+            public AbstractGridLayoutHelper GridLayout
+            {
+                get
+                {
+                    if (gridLayout == null)
+                    {
+                        gridLayout = AbstractGridLayoutHelper.CreateInstance(this);
+                    }
+                    return gridLayout;
+                }
+            }
+
+            public void InvalidateGridLayout()
+            {
+                gridLayout = null;
             }
 
             /// <summary>

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model {
     BridaNia.Model.IFlowSignature,
     BridaNia.Model.IObjectSignature,
     BridaNia.Model.Logic.IClientActionSignature,
-    IObjectWithModelFolder {
+    IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer {
     private AbstractModelFolder _folder;
     private IEnumerable<PropertyDescriptor> properties;
     private static List<IPropertyDescriptor> specificProperties;
@@ -893,7 +893,7 @@ namespace ServiceStudio.Model {
       base.InnerVerify(addMessage);
       // Module reactive type (#15679) can only contain reactive client actions - Reactive Web action is not valid for a Reactive Web Module.
       if (OwnerESpace.IsReactiveEspace &&
-         (FindParentOrSelf<Reference>()?.IsMobileEspace ?? false)) {
+         (this.FindParentOrSelf<Reference>()?.IsMobileEspace ?? false)) {
         addMessage(new VerifyMessage(this, VerifyMessageId.InvalidReferenceInReactiveType, DisplayName));
       }
     }

@@ -21,6 +21,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
 
 namespace ServiceStudio.Model
 {

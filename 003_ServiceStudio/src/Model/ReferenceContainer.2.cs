@@ -37,21 +37,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HeightPropertyDescriptor, HeightPropertyMetadata);
                     }
                 }
-                
-                /// <summary>
-                /// Child widgets is yielded before extended properties, so any consumer that walks
-                /// collections in order sees the children first.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections
-                {
-                    get
-                    {
-                        // This collection is what lets the container hold nested widgets. Removing
-                        // it leaves the container able to list only its extended properties.
-                        yield return ChildWidgetsCollectionMetadata;
-                        yield return ExtendedPropertiesCollectionMetadata;
-                    }
-                }
 
             }
         }

@@ -659,7 +659,7 @@ namespace ServiceStudio.Model
                 // this check before anything changes.
                 int indexInParent = ChildWidgets.IndexOf(child).AndCheckResult();
 
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, doChange: () =>
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () =>
                 {
                     ChildWidgets.RemoveAt(indexInParent);
                 });

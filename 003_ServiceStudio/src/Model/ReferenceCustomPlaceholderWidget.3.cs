@@ -26,19 +26,6 @@ public static partial class NRWebWidgets
         /// </summary>
         public sealed partial class Kind : AbstractReferenceNRWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
         {
-            /// <summary>
-            /// Only the child widget collection is added here. Unlike PlaceholderArgument, no
-            /// metadata collection is declared on top of what the base kind gives.
-            /// </summary>
-            protected override System.Collections.Generic.IEnumerable<CollectionMetadata> AdditionalContainerMetadata
-            {
-                get
-                {
-                    // This collection holds the widgets placed inside the custom widget's
-                    // placeholder.
-                    yield return ReferenceCustomPlaceholderWidget.ChildWidgetsCollectionMetadata;
-                }
-            }
         }
     }
 }

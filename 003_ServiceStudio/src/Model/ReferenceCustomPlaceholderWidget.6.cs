@@ -20,6 +20,11 @@ using System.Collections;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomPlaceholderWidget;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {

@@ -1207,7 +1207,7 @@ namespace ServiceStudio.Model
             {
                 // The property is left out of the signature only when it is a built-in property
                 // that does not affect the preview and is not inside a placeholder widget.
-                return !Property.AffectsPreview && !IsInside<IPlaceholderWidget>() && IsBuiltInProperty;
+                return !Property.AffectsPreview && !this.IsInside<IPlaceholderWidget>() && IsBuiltInProperty;
             }
         }
 

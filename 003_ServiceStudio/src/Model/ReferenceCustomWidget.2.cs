@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
     {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWebCustomWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.PluginAPI.Model.UI.ICustomWidget, NRWebWidgetInterfaces.ICustomWidget, IHtmlElementWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon
         {
+            public bool IsInitialized { get; set; }
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -456,7 +457,7 @@ namespace ServiceStudio.Model
                     // descriptor; other refresh reasons keep the existing set.
                     if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
                     {
-                        this.SynchronizeCustomProperties(synchronizeAllProperties: true);
+                        this.SynchronizeCustomProperties(true);
                     }
 
                     foreach (ReferenceCustomProperty customProperty in this.CustomProperties.Where(p => p.IsBuiltInProperty))
@@ -627,7 +628,7 @@ namespace ServiceStudio.Model
                 throw new InvalidOperationException();
             }
 
-            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholder)
             {
                 // Matching is by template name, and the first match wins; if none matches, null is
                 // returned.

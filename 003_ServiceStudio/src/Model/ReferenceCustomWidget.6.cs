@@ -38,6 +38,7 @@ namespace ServiceStudio.Model
         ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget,
         ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders
         {
+            private AbstractGridLayoutHelper gridLayout;
             private Guid _customObjectImplKey;
             private string _width;
             private string _marginLeft;

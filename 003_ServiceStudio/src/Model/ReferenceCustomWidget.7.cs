@@ -448,12 +448,12 @@ namespace ServiceStudio.Model
             /// This widget is a read-only reference, so every plugin API call that would modify it
             /// throws.
             /// </summary>
-            PluginAPI.Model.UI.IPlaceholderWidget PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholderName)
+            PluginAPI.Model.UI.IPlaceholderWidget PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholderName)
             {
                 throw new InvalidOperationException();
             }
 
-            PluginAPI.Model.UI.IPlaceholderWidget PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholderName)
+            PluginAPI.Model.UI.IPlaceholderWidget PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholderName)
             {
                 throw new InvalidOperationException();
             }

@@ -100,12 +100,12 @@ namespace ServiceStudio.Model
                 get
                 {
                     yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.CustomObjectImplKeyPropertyDescriptor, ReferenceCustomWidget.CustomObjectImplKeyPropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.WidthPropertyDescriptor, ReferenceCustomWidget.WidthPropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.MarginLeftPropertyDescriptor, ReferenceCustomWidget.MarginLeftPropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.MarginTopPropertyDescriptor, ReferenceCustomWidget.MarginTopPropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.EffectiveWidthPropertyDescriptor, ReferenceCustomWidget.EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create(ReferenceCustomWidget.EffectiveMarginLeftPropertyDescriptor, ReferenceCustomWidget.EffectiveMarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.CustomObjectImplKeyPropertyDescriptor, ReferenceCustomWidget.CustomObjectImplKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.WidthPropertyDescriptor, ReferenceCustomWidget.WidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.MarginLeftPropertyDescriptor, ReferenceCustomWidget.MarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.MarginTopPropertyDescriptor, ReferenceCustomWidget.MarginTopPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.EffectiveWidthPropertyDescriptor, ReferenceCustomWidget.EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceCustomWidget.EffectiveMarginLeftPropertyDescriptor, ReferenceCustomWidget.EffectiveMarginLeftPropertyMetadata);
                 }
             }
 

@@ -641,6 +641,8 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Other
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>Indicates if the reference was deleted from the publisher.</summary>
         public Boolean Unavailable => UnavailableReferences != null && !UnavailableReferences.IsEmpty();
 

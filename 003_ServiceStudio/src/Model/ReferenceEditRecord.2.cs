@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
                     {
                         // The old value is captured for undo before the field changes, and all of
                         // this happens inside the write lock.
-                        CreateChangeField(this, _defaultValueStyleGetter, _defaultValueStyleSetter, DefaultValueStylePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _defaultValueStyleGetter, _defaultValueStyleSetter, DefaultValueStylePropertyDescriptor.PropertyCSharpType);
                         _defaultValueStyle = value;
                         // Listeners are notified only after the new value is stored.
                         OnPropertyUpdate(DefaultValueStylePropertyMetadata);
@@ -266,7 +266,7 @@ namespace ServiceStudio.Model
                     if (ReferenceEquals(_rows, value)) return;
                     // The undo change is recorded before the field is overwritten, so the old
                     // sequence can be put back.
-                    CreateChangeField(this, _rowsGetter, _rowsSetter);
+                    Operations.CreateChangeField(this, _rowsGetter, _rowsSetter);
                     _rows = value;
                 }
             }

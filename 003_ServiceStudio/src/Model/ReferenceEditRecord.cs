@@ -34,11 +34,11 @@ namespace ServiceStudio.Model
 
             string IEditRecordWidgetSignature.CellHeight => CellHeight;
             int? IEditRecordWidgetSignature.CellSpacing => CellSpacing;
-            DisplayColumns IEditRecordWidgetSignature.DisplayColumns => DisplayColumns;
-            EffectiveWidthType IEditRecordWidgetSignature.EffectiveCaptionWidth => EffectiveCaptionWidth;
-            EffectiveMarginLeftType IEditRecordWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
-            EffectiveWidthType IEditRecordWidgetSignature.EffectiveValueWidth => EffectiveValueWidth;
-            EffectiveWidthType IEditRecordWidgetSignature.EffectiveWidth => EffectiveWidth;
+            DisplayColumns IEditRecordWidgetSignature.DisplayColumns => (BridaNia.Model.Enumerations.DisplayColumns)DisplayColumns;
+            EffectiveWidthType IEditRecordWidgetSignature.EffectiveCaptionWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveCaptionWidth;
+            EffectiveMarginLeftType IEditRecordWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
+            EffectiveWidthType IEditRecordWidgetSignature.EffectiveValueWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveValueWidth;
+            EffectiveWidthType IEditRecordWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
             /// <summary>
             /// The signature's label and value styles map onto the default caption and value
             /// styles.

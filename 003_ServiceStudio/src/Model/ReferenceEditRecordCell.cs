@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
             int? BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.ColumnSpan => ColumnSpan;
             string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.Height => Height;
             string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.StyleClasses => Style;
-            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
             /// <summary>
             /// Only items that implement the signature interfaces are exposed. Other extended
             /// properties or child widgets are filtered out silently.

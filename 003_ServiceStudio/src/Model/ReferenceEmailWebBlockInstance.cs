@@ -22,6 +22,10 @@ using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
 using System.Linq;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

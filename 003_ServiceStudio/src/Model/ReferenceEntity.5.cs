@@ -20,6 +20,7 @@ using ServiceStudio.Import;
 using BridaNia.Model.Data;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Aggregates;
+using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 
 namespace ServiceStudio.Model {
 
@@ -305,16 +306,16 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(AttributesCollectionMetadata)) {
-                loader.LoadChildren(this, ReferenceEntityAttribute.CollectionIndex);
+                loader.LoadChildren(this, AttributesCollectionMetadata.Index);
             }
             if (loader.ShouldLoad(EntityIndicesCollectionMetadata)) {
-                loader.LoadChildren(this, ReferenceEntityIndex.CollectionIndex);
+                loader.LoadChildren(this, EntityIndicesCollectionMetadata.Index);
             }
             if (loader.ShouldLoad(SampleRecordCollectionMetadata)) {
-                loader.LoadChildren(this, ReferenceSampleRecord.SampleRecordCollectionIndex);
+                loader.LoadChildren(this, SampleRecordCollectionMetadata.Index);
             }
              if (loader.ShouldLoad(StaticRecordsCollectionMetadata)) {
-                loader.LoadChildren(this, ReferenceStaticRecord.CollectionIndex);
+                loader.LoadChildren(this, StaticRecordsCollectionMetadata.Index);
             }            
         }
 
@@ -428,6 +429,8 @@ namespace ServiceStudio.Model {
 
         #endregion
         #region Computed Properties
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// A null list of unavailable references counts the same as an empty one: the entity is
         /// available.

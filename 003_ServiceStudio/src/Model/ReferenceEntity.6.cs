@@ -27,6 +27,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 
 namespace ServiceStudio.Model
 {

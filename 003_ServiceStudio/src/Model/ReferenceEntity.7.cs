@@ -4,7 +4,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.Implementation.Keys;
-    using BridaNia.Model.V1.Internal;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Commands;

@@ -1162,7 +1162,7 @@ namespace ServiceStudio.Model
         }
         BridaNia.Model.Enumerations.BooleanWithInheritance BridaNia.Model.Data.IEntitySignature.IsMultiTenant
         {
-            get { return IsMultitenant; }
+            get { return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant; }
         }
         bool BridaNia.Model.Data.IEntitySignature.IsRestrictedInQueries
         {
@@ -1217,7 +1217,7 @@ namespace ServiceStudio.Model
         }
         BridaNia.Model.Enumerations.UpdateEntityBehaviorType BridaNia.Model.Data.IEntitySignature.UpdateBehavior
         {
-            get { return UpdateBehavior; }
+            get { return (BridaNia.Model.Enumerations.UpdateEntityBehaviorType)UpdateBehavior; }
         }
         bool BridaNia.Model.Data.IEntitySignature.UseTranslations
         {

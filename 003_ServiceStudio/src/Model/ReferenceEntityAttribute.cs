@@ -17,6 +17,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel.Enumerations;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {

@@ -23,6 +23,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model;
 
@@ -255,8 +256,8 @@ public sealed class ReferenceEntityIndexAttribute : AbstractEntityIndexAttribute
 		{
 			obj._attribute = val;
 		};
-		AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", isRequired: false, string.Empty, canBeDefinedInSettings: true, isGenericProperty: false, defaultNotInfluencedByLocale: false, isTextProperty: false, allowsResourceLinking: false, isPropertyThatAffectsDisplayName: false, isMetaProperty: false, containsFormula: false, isForeignKey: false, isUserEditable: false, isExtendableProperty: false, supportsCreationDependency: false, isGuardPropertyForCreation: false, isPropertyThatRequiresConfigurationRefresh: false, null);
-		AttributePropertyDescriptor = new AbstractEntityIndexAttributePropertyDescriptor<ReferenceEntityIndexAttribute, ReferenceEntityAttribute>(new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, isRequired: false, isResetable: false, isLocalizable: false, isTextProperty: true, supportsTextResource: true, allowsResourceLinking: false, isUnique: true, (IObject obj) => null, null), (ReferenceEntityIndexAttribute o) => AttributePropertyMetadata, (ReferenceEntityIndexAttribute obj) => obj.Attribute, delegate(ReferenceEntityIndexAttribute obj, ReferenceEntityAttribute val)
+		AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+		AttributePropertyDescriptor = new AbstractEntityIndexAttributePropertyDescriptor<ReferenceEntityIndexAttribute, ReferenceEntityAttribute>(new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, (IObject obj) => null, null), (ReferenceEntityIndexAttribute o) => AttributePropertyMetadata, (ReferenceEntityIndexAttribute obj) => obj.Attribute, delegate(ReferenceEntityIndexAttribute obj, ReferenceEntityAttribute val)
 		{
 			obj.Attribute = val;
 		});

@@ -22,6 +22,7 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Plugins;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {

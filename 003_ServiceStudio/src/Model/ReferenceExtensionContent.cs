@@ -813,6 +813,8 @@ namespace ServiceStudio.Model {
 
         #endregion Serialization
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// False when UnavailableReferences is null or empty, and true only when it has at least
         /// one entry.

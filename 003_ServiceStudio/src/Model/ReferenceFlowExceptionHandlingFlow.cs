@@ -91,18 +91,18 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(HandlesAllErrorsPropertyDescriptor, HandlesAllErrorsPropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
-                    yield return Pair.Create(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                    yield return Pair.Create(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
-                    yield return Pair.Create(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(HandlesAllErrorsPropertyDescriptor, HandlesAllErrorsPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
                 }
             }
 

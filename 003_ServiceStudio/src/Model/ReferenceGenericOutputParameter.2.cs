@@ -33,14 +33,14 @@ namespace ServiceStudio.Model {
                 /// added property appears only if it gets its own yield here.
                 /// </summary>
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                    yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(IndexPropertyDescriptor, IndexPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IndexPropertyDescriptor, IndexPropertyMetadata);
                     // OriginalKey always comes last, as in every other reference parameter kind
                     // shown.
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                 }
             }
 

@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
 			/// InnerLoadChildren and SpecificPropertyCollection, so all three must change together.
 			/// </summary>
 			public static readonly CollectionMetadata BranchesCollectionMetadata = new CollectionMetadata(
-			114, // collectionIndex
+			(CollectionIndex)114, // collectionIndex
 			null, // propertyName
 			false,
 			false,
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
 			/// index also passed to ConditionPropertyDescriptor.
 			/// </summary>
 			public static readonly CollectionMetadata ConditionCollectionMetadata = new CollectionMetadata(
-			200, // collectionIndex
+			(CollectionIndex)200, // collectionIndex
 			"Condition", // propertyName
 			false,
 			false,
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
 				}
 				if (loader.ShouldLoad(BranchesCollectionMetadata))
 				{
-					loader.LoadChildren(this, 114);
+					loader.LoadChildren(this, (CollectionIndex)114);
 				}
 
 			}
@@ -517,7 +517,7 @@ namespace ServiceStudio.Model
 					{
 						specificProperties =  new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
 						{
-							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(114, "Branches"),
+							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)114, "Branches"),
 						};
 					}
 					return specificProperties;

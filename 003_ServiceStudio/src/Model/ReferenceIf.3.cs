@@ -45,7 +45,7 @@ namespace ServiceStudio.Model {
 			/// The signature's DesignMode is a different enumeration type from the stored one; this
 			/// property must return the signature type.
 			/// </summary>
-			BridaNia.Model.Enumerations.DesignMode IIfWidgetSignature.DesignMode => DesignMode;
+			BridaNia.Model.Enumerations.DesignMode IIfWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
 			/// <summary>
 			/// The branch casts assume both branches implement IIfBranchWidgetSignature; otherwise
 			/// reading either one throws.

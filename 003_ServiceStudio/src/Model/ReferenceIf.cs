@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) => CreateOrUpdateTranslation(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(culture), id, value);
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
            BridaNia.Model.IExpression BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.Condition => Condition;
-           BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.DesignMode => DesignMode;
+           BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
            BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.TrueBranch => TrueBranch;
            BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.FalseBranch => FalseBranch;
             public sealed override AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind { get { return ReferenceIf.Kind.Instance; } }

@@ -18,6 +18,10 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 
 using BridaNia.Model.UI.Web.Widgets;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reference branch of a conditional; it holds child widgets rather than further branches.
         /// </summary>
-        public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, IIfBranch
+        public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IIfBranch
         {
     
             public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>

@@ -13,7 +13,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model;
-using PONaming = BridaNia.Model.POTools.ModelNaming;
 using System;
 using System.Resources;
 using ServiceStudio.Undo;
@@ -214,7 +213,7 @@ namespace ServiceStudio.Model {
             );
 
 
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor ActualImagePropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceImage, AbstractImage>(
+            public static readonly ModelObjectPropertyDescriptor<ReferenceImage, AbstractImage> ActualImagePropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceImage, AbstractImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.ActualImage,
                     "ActualImage", "Image", null, null, 
@@ -346,7 +345,7 @@ namespace ServiceStudio.Model {
             /// descriptor. It is kept in the URL expression collection keyed by CollectionIndex.URL
             /// instead.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor URLPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly ExpressionPropertyDescriptor<ReferenceImage> URLPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "URL", "URL", null, null, 
@@ -426,7 +425,7 @@ namespace ServiceStudio.Model {
             /// Like URL, Width has no descriptor setter and is stored in its own expression
             /// collection.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor WidthPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly ExpressionPropertyDescriptor<ReferenceImage> WidthPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "Width", "Width", null, null, 
@@ -506,7 +505,7 @@ namespace ServiceStudio.Model {
             /// Like URL and Width, Height has no descriptor setter and is stored in its own
             /// expression collection.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor HeightPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
+            public static readonly ExpressionPropertyDescriptor<ReferenceImage> HeightPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Expression,
                     "Height", "Height", null, null, 
@@ -561,7 +560,7 @@ namespace ServiceStudio.Model {
             /// The display name shown to users is "Style Classes", while the property key stays
             /// "Style".
             /// </summary>
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor StylePropertyDescriptor = new StylePropertyDescriptor<ReferenceImage>(
+            public static readonly StylePropertyDescriptor<ReferenceImage> StylePropertyDescriptor = new StylePropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.Style,
                     "Style", "Style Classes", null, null, 
@@ -607,7 +606,7 @@ namespace ServiceStudio.Model {
             /// Uses the horizontal-margin descriptor for the left margin; the top margin below uses
             /// the vertical one.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferenceImage>(
+            public static readonly HorizontalMarginPropertyDescriptor<ReferenceImage> MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.MarginLeft,
                     "MarginLeft", "Margin Left", null, null, 
@@ -649,7 +648,7 @@ namespace ServiceStudio.Model {
             );
 
 
-            public static readonly global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceImage>(
+            public static readonly VerticalMarginPropertyDescriptor<ReferenceImage> MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceImage>(
                 new PropertyDescriptorInfo(
                     PropertyType.MarginTop,
                     "MarginTop", "Margin Top", null, null, 

@@ -987,6 +987,8 @@ namespace ServiceStudio.Model {
 
         #endregion
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         public bool Unavailable {
             // An image is unavailable only when there is at least one unavailable reference; a
             // null set counts as available.

@@ -6,7 +6,6 @@
  using ServiceStudio.Import;
  using ServiceStudio.Serialization;
  using ServiceStudio.WeakReferences;
- using OEMProps = BridaNia.Model.UI.Web.Widgets.ExpressionEditors;
  using Interfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
  using ServiceStudio.Expressions;
  using ServiceStudio.CopyPaste;

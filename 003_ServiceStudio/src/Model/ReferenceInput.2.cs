@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceInput : AbstractReferenceInput, BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput
         {
+            public sealed override WebWidgets.AbstractReferenceInputKind AbstractReferenceInputKind => WebWidgets.AbstractReferenceInputKind<WebWidgets.ReferenceInput.Kind>.Instance;
             public static readonly CollectionMetadata PromptCollectionMetadata; // assigned nowhere in the first commit
             public static readonly ExpressionPropertyDescriptor<ReferenceInput> PromptPropertyDescriptor; // assigned nowhere in the first commit
             #region Load from source code
@@ -177,11 +178,11 @@ namespace ServiceStudio.Model
                         // Prompt are not in this list; every entry comes from AbstractWidget or
                         // AbstractReferenceInput.
                         yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractReferenceInput.WidthPropertyDescriptor, AbstractReferenceInput.WidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractReferenceInput.MarginLeftPropertyDescriptor, AbstractReferenceInput.MarginLeftPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractReferenceInput.MarginTopPropertyDescriptor, AbstractReferenceInput.MarginTopPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractReferenceInput.EffectiveWidthPropertyDescriptor, AbstractReferenceInput.EffectiveWidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.WidthPropertyDescriptor, AbstractReferenceInput.WidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.MarginLeftPropertyDescriptor, AbstractReferenceInput.MarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.MarginTopPropertyDescriptor, AbstractReferenceInput.MarginTopPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.EffectiveWidthPropertyDescriptor, AbstractReferenceInput.EffectiveWidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
                     }
                 }
 

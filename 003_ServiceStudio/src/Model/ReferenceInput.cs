@@ -132,6 +132,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class ReferenceInputFilename : AbstractReferenceTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInputFilename {
+			private AbstractGridLayoutHelper gridLayout;
 			private string _width;
 			private string _marginLeft;
 			private string _marginTop;
@@ -151,9 +152,9 @@ namespace ServiceStudio.Model {
 			void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) { CreateOrUpdateTranslation(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(culture), id, value); }
 			void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) { CreateOrUpdateTranslationBehavior(id, behavior); }
 
-			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature.EffectiveMarginLeft { get { return EffectiveMarginLeft; } }
+			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } }
 
-			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature.EffectiveWidth { get { return EffectiveWidth; } }
+			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } }
 
 			string BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature.MarginLeft { get { return MarginLeft; } }
 

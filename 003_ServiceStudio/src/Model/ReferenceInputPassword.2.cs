@@ -19,14 +19,14 @@ namespace ServiceStudio.Model {
                 IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> ITrackableType.TrackableProperties {
                     get {
                         yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.AbstractReferenceInput.WidthPropertyDescriptor, WebWidgets.AbstractReferenceInput.WidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.AbstractReferenceInput.MarginLeftPropertyDescriptor, WebWidgets.AbstractReferenceInput.MarginLeftPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.AbstractReferenceInput.MarginTopPropertyDescriptor, WebWidgets.AbstractReferenceInput.MarginTopPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.WidthPropertyDescriptor, WebWidgets.AbstractReferenceInput.WidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.MarginLeftPropertyDescriptor, WebWidgets.AbstractReferenceInput.MarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.MarginTopPropertyDescriptor, WebWidgets.AbstractReferenceInput.MarginTopPropertyMetadata);
                         // The effective width and effective left margin are tracked alongside the
                         // widths and margins they sit next to. Effective top margin and height are
                         // not yielded here, so edits to them are not recorded for this kind.
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.AbstractReferenceInput.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractReferenceInput.EffectiveWidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractReferenceInput.EffectiveWidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
                     }
                 }
             }

@@ -157,22 +157,22 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata(
             name: "Value",
-            developerName: "Value",
-            regenerateInReferences: false, defaultValue: "",
-            saveCondition: false, serializeCondition: false,
-            refactoringTriggerCondition: false,
-            inlineInPropertiesTabCondition: false,
-            errorTriggerCondition: false,
-            deprecatedCondition: false,
-            visibilityCondition: false,
-            downgradingCondition: false,
-            scopeExtractionCondition: false,
-            syncTriggerCondition: false,
-            themeInheritedCondition: false,
-            breakingChangeCondition: false,
-            downgradePostProcessingCondition: false,
-            mergeOtherProperty: true,
-            controlledSavingMechanism: null);
+            "Value",
+            false, defaultValue: "",
+            false, false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            false,
+            true,
+            null);
 
         public static readonly StyleSheetPropertyDescriptor<ReferenceInvisibleWebStyleSheet> ValuePropertyDescriptor =
             new StyleSheetPropertyDescriptor<ReferenceInvisibleWebStyleSheet>(

@@ -27,16 +27,16 @@ namespace ServiceStudio.Model {
                 IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> ITrackableType.TrackableProperties {
                     get {
                         yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.WidthPropertyDescriptor, WebWidgets.ReferenceListBox.WidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.MarginLeftPropertyDescriptor, WebWidgets.ReferenceListBox.MarginLeftPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.MarginTopPropertyDescriptor, WebWidgets.ReferenceListBox.MarginTopPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.WidthPropertyDescriptor, WebWidgets.ReferenceListBox.WidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.MarginLeftPropertyDescriptor, WebWidgets.ReferenceListBox.MarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.MarginTopPropertyDescriptor, WebWidgets.ReferenceListBox.MarginTopPropertyMetadata);
                         // Effective width and effective left margin are tracked, but effective top
                         // margin is not.
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.EffectiveWidthPropertyDescriptor, WebWidgets.ReferenceListBox.EffectiveWidthPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.EffectiveMarginLeftPropertyDescriptor, WebWidgets.ReferenceListBox.EffectiveMarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.EffectiveWidthPropertyDescriptor, WebWidgets.ReferenceListBox.EffectiveWidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.EffectiveMarginLeftPropertyDescriptor, WebWidgets.ReferenceListBox.EffectiveMarginLeftPropertyMetadata);
                         // Height is tracked only here among these kinds, which gives the list box
                         // a sizing property the password input does not track.
-                        yield return BridaNia.RuntimeCommon.Pair.Create(WebWidgets.ReferenceListBox.HeightPropertyDescriptor, WebWidgets.ReferenceListBox.HeightPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.ReferenceListBox.HeightPropertyDescriptor, WebWidgets.ReferenceListBox.HeightPropertyMetadata);
                     }
                 }
             }

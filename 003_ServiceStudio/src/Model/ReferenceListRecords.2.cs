@@ -23,7 +23,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.DragDrop;
     using BridaNia.RuntimeCommon;
     using static ServiceStudio.Model.WebWidgets;
-    using ContentCategory = BridaNia.Model.Implementation.Enumerations.ContentCategory;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Verify;
 

@@ -38,11 +38,11 @@ namespace ServiceStudio.Model
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
-            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.DesignMode { get { return this.DesignMode; } }
+            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.DesignMode { get { return (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; } }
 
             BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineCount { get { return this.LineCount; } }
 
-            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineSeparator { get { return this.LineSeparator; } }
+            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineSeparator { get { return (BridaNia.Model.Enumerations.ListRecordsLineSeparator)this.LineSeparator; } }
 
             /// <summary>
             /// StyleClasses on the signature is the same value as the Style property.
@@ -360,11 +360,11 @@ namespace ServiceStudio.Model
                 // The cast assumes the match pairs this object with another ReferenceListRecords.
                 var otherObject = (ReferenceListRecords)Match.ForeignObject;
 
-                if(!Match.SkipProperty(Kind.CollectionIndexes.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
+                if(!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
                 {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
                 }
-                if(!Match.SkipProperty(Kind.CollectionIndexes.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(otherObject.ExtendedProperties))
+                if(!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(otherObject.ExtendedProperties))
                 {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -389,9 +389,9 @@ namespace ServiceStudio.Model
             /// kind. In each case the kind must also allow itself inside this object.
             /// </summary>
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex == Kind.CollectionIndexes.ExtendedProperties) {
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) {
                     return childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this);
-                } else if (collectionIndex == Kind.CollectionIndexes.ChildWidgets) {
+                } else if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) {
                     return childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this);
                 } else if (collectionIndex == LineCountPropertyDescriptor.CollectionIndex) {
                     return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);

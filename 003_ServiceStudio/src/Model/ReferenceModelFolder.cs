@@ -1318,6 +1318,8 @@ namespace ServiceStudio.Model
 
         #region Knows what is invalid
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// False both when UnavailableReferences is null and when it is empty. Only a non-empty
         /// collection marks the folder unavailable.

@@ -341,119 +341,119 @@ namespace ServiceStudio.Model
             /// starts as an empty string.
             /// </summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter> CreatedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy,
                     name: nameof(CreatedBy),
                     displayName: "Created By",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: true,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return null; },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceParameter o) => CreatedByPropertyMetadata,
-                valueGetter: (obj) => obj.CreatedBy,
-                valueSetter: (obj, val) => obj.CreatedBy = val,
-                excludeFromCrossProcedureDependencyCheck: false
+                (ReferenceParameter o) => CreatedByPropertyMetadata,
+                (obj) => obj.CreatedBy,
+                (obj, val) => obj.CreatedBy = val,
+                false
             );
 
             public static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter> LastModifiedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
                     name: nameof(LastModifiedBy),
                     displayName: "Last Modified By",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: true,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return null; },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceParameter o) => LastModifiedByPropertyMetadata,
-                valueGetter: (obj) => obj.LastModifiedBy,
-                valueSetter: (obj, val) => obj.LastModifiedBy = val,
-                excludeFromCrossProcedureDependencyCheck: false
+                (ReferenceParameter o) => LastModifiedByPropertyMetadata,
+                (obj) => obj.LastModifiedBy,
+                (obj, val) => obj.LastModifiedBy = val,
+                false
             );
 
             /// <summary>
             /// Date descriptors default to default(DateTime), matching the field initializer.
             /// </summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ReferenceParameter> LastModifiedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ReferenceParameter>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
                     name: nameof(LastModifiedDate),
                     displayName: "Last Modified Date",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: true,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return default(System.DateTime); },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceParameter o) => LastModifiedDatePropertyMetadata,
-                valueGetter: (obj) => obj.LastModifiedDate,
-                valueSetter: (obj, val) => obj.LastModifiedDate = val
+                (ReferenceParameter o) => LastModifiedDatePropertyMetadata,
+                (obj) => obj.LastModifiedDate,
+                (obj, val) => obj.LastModifiedDate = val
             );
 
             public static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter> LastMergedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ReferenceParameter>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
                     name: nameof(LastMergedBy),
                     displayName: "Last Merged By",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: true,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return null; },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceParameter o) => LastMergedByPropertyMetadata,
-                valueGetter: (obj) => obj.LastMergedBy,
-                valueSetter: (obj, val) => obj.LastMergedBy = val,
-                excludeFromCrossProcedureDependencyCheck: false
+                (ReferenceParameter o) => LastMergedByPropertyMetadata,
+                (obj) => obj.LastMergedBy,
+                (obj, val) => obj.LastMergedBy = val,
+                false
             );
 
             public static readonly ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ReferenceParameter> LastMergedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ReferenceParameter>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
                     name: nameof(LastMergedDate),
                     displayName: "Last Merged Date",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: true,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return default(System.DateTime); },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceParameter o) => LastMergedDatePropertyMetadata,
-                valueGetter: (obj) => obj.LastMergedDate,
-                valueSetter: (obj, val) => obj.LastMergedDate = val
+                (ReferenceParameter o) => LastMergedDatePropertyMetadata,
+                (obj) => obj.LastMergedDate,
+                (obj, val) => obj.LastMergedDate = val
             );
 
             #region properties

@@ -18,6 +18,7 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Serialization;
 	using ServiceStudio.WeakReferences;
 	using ServiceStudio.Merge;
+	using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 	public static partial class WebWidgets {
         public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholderWidget, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IServerPlaceholderWidget, IPlaceholder, IArgumentParameter, IObjectWithDescription, IObjectWithWritableName, IReferencePlaceholder {

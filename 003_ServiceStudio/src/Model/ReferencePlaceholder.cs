@@ -57,13 +57,13 @@ namespace ServiceStudio.Model
 
             #region Interface IPlaceholderWidgetSignature
             
-            BridaNia.Model.Enumerations.Align IPlaceholderWidgetSignature.Align => Align;
+            BridaNia.Model.Enumerations.Align IPlaceholderWidgetSignature.Align => (BridaNia.Model.Enumerations.Align)Align;
 
             string IPlaceholderWidgetSignature.Description => Description;
 
-            BridaNia.Model.Enumerations.EffectiveMarginLeftType IPlaceholderWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
+            BridaNia.Model.Enumerations.EffectiveMarginLeftType IPlaceholderWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
 
-            BridaNia.Model.Enumerations.EffectiveWidthType IPlaceholderWidgetSignature.EffectiveWidth => EffectiveWidth;
+            BridaNia.Model.Enumerations.EffectiveWidthType IPlaceholderWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 
             string IPlaceholderWidgetSignature.Height => Height;
 

@@ -27,6 +27,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 
 namespace ServiceStudio.Model
@@ -35,6 +36,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderArgument, IServerPlaceholderArgumentWidget, IArgument<IServerPlaceholderWidget>
         {
+            public sealed override AbstractReferenceServerWebWidgetKind AbstractReferenceServerWebWidgetKind => AbstractReferenceServerWebWidgetKind<WebWidgets.ReferencePlaceholderArgument.Kind>.Instance;
         // Fields
 
             private IServerPlaceholderWidget _placeholder;
@@ -259,6 +261,20 @@ namespace ServiceStudio.Model
 
             public void GetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary)
             {
+            }
+
+            private AbstractGridLayoutHelper gridLayout;
+
+            public AbstractGridLayoutHelper GridLayout
+            {
+                get
+                {
+                    if (gridLayout == null)
+                    {
+                        gridLayout = AbstractGridLayoutHelper.CreateInstance(this);
+                    }
+                    return gridLayout;
+                }
             }
 
             internal override void OnAfterChildMoved(AbstractObject child, int oldIndexInParent, int newIndexInParent)
@@ -505,6 +521,32 @@ namespace ServiceStudio.Model
                 set
                 {
                     Placeholder = value;
+                }
+            }
+
+            public PreviousValue PreviousPlaceholderValue
+            {
+                get { return _previousPlaceholderValue; }
+                private set { SetPreviousPlaceholderValue(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetPreviousPlaceholderValue(PreviousValue value, SetReason reason)
+            {
+                if (ReferenceEquals(_previousPlaceholderValue, value)) return;
+                EnterWriteLock();
+                try
+                {
+                    if (_previousPlaceholderValue != null)
+                        OwnerESpace.UnregisterNamedReference(this, _previousPlaceholderValue);
+                    Undo.Operations.CreateChangeField<ReferencePlaceholderArgument, PreviousValue>(this, _previousPlaceholderValueGetter, _previousPlaceholderValueSetter);
+                    _previousPlaceholderValue = value;
+                    if (_previousPlaceholderValue != null)
+                        OwnerESpace.RegisterNamedReference(this, _previousPlaceholderValue);
+                    OnPropertyUpdate(PreviousPlaceholderValuePropertyMetadata);
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 

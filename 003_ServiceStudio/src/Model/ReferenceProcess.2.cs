@@ -23,6 +23,8 @@ namespace ServiceStudio.Model
     using BridaNia.Model;
     using SkiaSharp;
     using BridaNia.RuntimeCommon;
+    using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+    using IParameter = ServiceStudio.Model.Interfaces.IParameter;
     
     public sealed partial class ReferenceProcess :
         AbstractObject,

@@ -25,6 +25,8 @@ public sealed partial class ReferenceProcess : AbstractObject, BridaNia.Model.Pr
   IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
   #region "protected region: additional members"
 
+	public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+	public bool? PendingHiddenStatus { get; set; }
 	public bool Unavailable
 	{
 		get
@@ -330,19 +332,19 @@ public sealed partial class ReferenceProcess : AbstractObject, BridaNia.Model.Pr
       base.InnerLoadChildren(loader);
       if (loader.ShouldLoad(InputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, 85);
+        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
       }
       if (loader.ShouldLoad(OutputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, 87);
+        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)87);
       }
       if (loader.ShouldLoad(ProcessActionsCollectionMetadata))
       {
-        loader.LoadChildren(this, 125);
+        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)125);
       }
       if (loader.ShouldLoad(ReferenceActivitiesCollectionMetadata))
       {
-        loader.LoadChildren(this, 74);
+        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)74);
       }
     }
   #endregion "generated code: ReferenceProcess/XmlChildren"

@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
         IProcess,
         IReferedInScope
     {
+        private Icon icon;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
@@ -92,7 +93,7 @@ namespace ServiceStudio.Model
             // cached hashes of that type must be recomputed.
             if (metadata == NamePropertyMetadata)
             {
-                GetDirectChildrenOfType<AbstractActionSignature>().Apply(
+                this.GetDirectChildrenOfType<AbstractActionSignature>().Apply(
                     o => o.InvalidateHashes(ServiceStudio.Hashes.HashType.CompilationInterface));
                 return;
             }
@@ -269,7 +270,7 @@ namespace ServiceStudio.Model
             base.ForEachNameUsedInReferenceDependentChildren(action);
             // Activity element actions are also counted as children whose names matter for
             // references, so renames reach them.
-            GetAllChildrenOfType<AbstractActivityElementAction>().Apply(obj => action(obj));
+            this.GetAllChildrenOfType<AbstractActivityElementAction>().Apply(obj => action(obj));
         }
 
         protected override void CustomizePropertiesOrder(List<IPropertyDescriptor> properties)

@@ -17,11 +17,9 @@ using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using DebugInformation = BridaNia.Model.Implementation.DebugInformation;
-using HashTag = BridaNia.Model.Solution.HashTag;
-using Platform = BridaNia.Model.Common.Platform;
+using IProcess = ServiceStudio.Model.Interfaces.IProcess;
 
-using SigsSet = BridaNia.Model.Internal.HashSet<uint>;
+
 
 namespace ServiceStudio.Model
 {

@@ -18,6 +18,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
+using IProcess = ServiceStudio.Model.Interfaces.IProcess;
 
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {

@@ -33,14 +33,14 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
                     // Name uses the default metadata variant, not a specialised one.
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                    yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
                     yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
                     yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
                     yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                     yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
                     // OriginalKey closes the sequence, as in the sibling kinds.
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                 }
             }
 

@@ -28,6 +28,10 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -366,27 +370,27 @@ namespace ServiceStudio.Model
 
             BridaNia.Model.Enumerations.DisplayColumns IShowRecordWidgetSignature.DisplayColumns
             {
-                get { return DisplayColumns; }
+                get { return (BridaNia.Model.Enumerations.DisplayColumns)DisplayColumns; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType IShowRecordWidgetSignature.EffectiveCaptionWidth
             {
-                get { return EffectiveCaptionWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveCaptionWidth; }
             }
 
             BridaNia.Model.Enumerations.EffectiveMarginLeftType IShowRecordWidgetSignature.EffectiveMarginLeft
             {
-                get { return EffectiveMarginLeft; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType IShowRecordWidgetSignature.EffectiveValueWidth
             {
-                get { return EffectiveValueWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveValueWidth; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType IShowRecordWidgetSignature.EffectiveWidth
             {
-                get { return EffectiveWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
             }
 
             string IShowRecordWidgetSignature.LabelStyle

@@ -151,25 +151,25 @@ namespace ServiceStudio.Model
             {
                 OriginalKeyPropertyMetadata = new ServiceStudio.Model.PropertyMetadata("OriginalKey", "OriginalKey", true, string.Empty, true, false, false, false, false, false, false, true, false, false, false, false, false, true, null);
                 OriginalKeyPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceReferenceParameter, BridaNia.ObjectKeys.ObjectKey>(
-                propertyDescriptorInfo: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                    propertyMetadataType: BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey,
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
+                    BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey,
                     name: nameof(OriginalKey),
                     displayName: "OriginalKey",
-                    group: default,
-                    description: default,
-                    allowExport: false,
-                    hidden: false,
-                    allowTranslation: false,
-                    allowModuleTranslation: false,
-                    shared: false,
-                    mandatory: false,
-                    legacy: false,
+                    default,
+                    default,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
+                    false,
                     defaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => { return null; },
-                    feature: default
+                    default
                 ),
-                propertyMetadataGetter: (ReferenceReferenceParameter o) => OriginalKeyPropertyMetadata,
-                valueGetter: (obj) => obj.OriginalKey,
-                valueSetter: (obj, val) => obj.OriginalKey = val
+                (ReferenceReferenceParameter o) => OriginalKeyPropertyMetadata,
+                (obj) => obj.OriginalKey,
+                (obj, val) => obj.OriginalKey = val
             );
             }
 

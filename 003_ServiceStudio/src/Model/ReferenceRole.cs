@@ -966,6 +966,8 @@ namespace ServiceStudio.Model {
 
         #region [Import/Export]
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// Object is unavailable if it doesn't have the information to export it to the webservice.
         /// </summary>

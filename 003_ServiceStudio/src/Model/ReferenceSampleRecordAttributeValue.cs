@@ -26,10 +26,11 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ReferenceSampleRecordAttributeValue : AbstractSampleRecordAttributeValue
+    public sealed partial class ReferenceSampleRecordAttributeValue : AbstractSampleRecordAttributeValue, ServiceStudio.Model.Interfaces.IReferer
     {
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

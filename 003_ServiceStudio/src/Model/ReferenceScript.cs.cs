@@ -16,7 +16,6 @@ using ServiceStudio.Undo;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
@@ -803,61 +802,61 @@ namespace ServiceStudio.Model
         private static readonly Func<ReferenceScript, String> _nameGetter = obj => obj._name;
         private static readonly Action<ReferenceScript, String> _nameSetter = (obj, val) => obj._name = val;
         public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, true, false, false, false, true, false, false, null);
-        public static readonly PropertyDescriptor<String> NamePropertyDescriptor = new NamePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.String, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), o => NamePropertyMetadata, _nameGetter, (obj, val) => obj.SetName(val));
+        public static readonly NamePropertyDescriptor<ReferenceScript> NamePropertyDescriptor = new NamePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.String, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), o => NamePropertyMetadata, _nameGetter, (obj, val) => obj.SetName(val));
         #endregion
         #region _createdBy
         private static readonly Func<ReferenceScript, String> _createdByGetter = obj => obj._createdBy;
         private static readonly Action<ReferenceScript, String> _createdBySetter = (obj, val) => obj._createdBy = val;
         public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<String> CreatedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, _createdByGetter, (obj, val) => obj.CreatedBy = val);
+        public static readonly StringPropertyDescriptor<ReferenceScript> CreatedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, _createdByGetter, (obj, val) => obj.CreatedBy = val);
         #endregion
         #region _lastModifiedBy
         private static readonly Func<ReferenceScript, String> _lastModifiedByGetter = obj => obj._lastModifiedBy;
         private static readonly Action<ReferenceScript, String> _lastModifiedBySetter = (obj, val) => obj._lastModifiedBy = val;
         public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<String> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, _lastModifiedByGetter, (obj, val) => obj.LastModifiedBy = val);
+        public static readonly StringPropertyDescriptor<ReferenceScript> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, _lastModifiedByGetter, (obj, val) => obj.LastModifiedBy = val);
         #endregion
         #region _lastModifiedDate
         private static readonly Func<ReferenceScript, DateTime> _lastModifiedDateGetter = obj => obj._lastModifiedDate;
         private static readonly Action<ReferenceScript, DateTime> _lastModifiedDateSetter = (obj, val) => obj._lastModifiedDate = val;
         public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<DateTime> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastModifiedDatePropertyMetadata, _lastModifiedDateGetter, (obj, val) => obj.LastModifiedDate = val);
+        public static readonly DateTimePropertyDescriptor<ReferenceScript> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastModifiedDatePropertyMetadata, _lastModifiedDateGetter, (obj, val) => obj.LastModifiedDate = val);
         #endregion
         #region _lastMergedBy
         private static readonly Func<ReferenceScript, String> _lastMergedByGetter = obj => obj._lastMergedBy;
         private static readonly Action<ReferenceScript, String> _lastMergedBySetter = (obj, val) => obj._lastMergedBy = val;
         public static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<String> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, _lastMergedByGetter, (obj, val) => obj.LastMergedBy = val);
+        public static readonly StringPropertyDescriptor<ReferenceScript> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastMergedByPropertyMetadata, _lastMergedByGetter, (obj, val) => obj.LastMergedBy = val);
         #endregion
         #region _lastMergedDate
         private static readonly Func<ReferenceScript, DateTime> _lastMergedDateGetter = obj => obj._lastMergedDate;
         private static readonly Action<ReferenceScript, DateTime> _lastMergedDateSetter = (obj, val) => obj._lastMergedDate = val;
         public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<DateTime> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, _lastMergedDateGetter, (obj, val) => obj.LastMergedDate = val);
+        public static readonly DateTimePropertyDescriptor<ReferenceScript> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastMergedDatePropertyMetadata, _lastMergedDateGetter, (obj, val) => obj.LastMergedDate = val);
         #endregion
         #region _originalKey
         private static readonly Func<ReferenceScript, ObjectKey> _originalKeyGetter = obj => obj._originalKey;
         private static readonly Action<ReferenceScript, ObjectKey> _originalKeySetter = (obj, val) => obj._originalKey = val;
         public static readonly PropertyMetadata OriginalKeyPropertyMetadata = new PropertyMetadata("OriginalKey", "OriginalKey", true, string.Empty, true, false, false, false, false, false, false, true, false, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<ObjectKey> OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferenceScript, ObjectKey>(new PropertyDescriptorInfo(PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null), o => OriginalKeyPropertyMetadata, _originalKeyGetter, (obj, val) => obj.OriginalKey = val);
+        public static readonly PropertyDescriptor<ReferenceScript, ObjectKey> OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferenceScript, ObjectKey>(new PropertyDescriptorInfo(PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, obj => null, null), o => OriginalKeyPropertyMetadata, _originalKeyGetter, (obj, val) => obj.OriginalKey = val);
         #endregion
         #region _originalName
         private static readonly Func<ReferenceScript, String> _originalNameGetter = obj => obj._originalName;
         private static readonly Action<ReferenceScript, String> _originalNameSetter = (obj, val) => obj._originalName = val;
         public static readonly PropertyMetadata OriginalNamePropertyMetadata = new PropertyMetadata("OriginalName", "OriginalName", true, string.Empty, false, false, false, false, false, false, false, true, false, false, false, true, false, false, null);
-        public static readonly PropertyDescriptor<String> OriginalNamePropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.String, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, obj => null, null), o => OriginalNamePropertyMetadata, _originalNameGetter, (obj, val) => obj.OriginalName = val);
+        public static readonly StringPropertyDescriptor<ReferenceScript> OriginalNamePropertyDescriptor = new StringPropertyDescriptor<ReferenceScript>(new PropertyDescriptorInfo(PropertyType.String, "OriginalName", "Original Name", null, null, false, false, false, true, true, false, false, obj => null, null), o => OriginalNamePropertyMetadata, _originalNameGetter, (obj, val) => obj.OriginalName = val);
         #endregion
         #region _fullSignatureHash
         private static readonly Func<ReferenceScript, Guid> _fullSignatureHashGetter = obj => obj._fullSignatureHash;
         private static readonly Action<ReferenceScript, Guid> _fullSignatureHashSetter = (obj, val) => obj._fullSignatureHash = val;
         public static readonly PropertyMetadata FullSignatureHashPropertyMetadata = new PropertyMetadata("FullSignatureHash", "", false, string.Empty, false, false, false, false, false, false, true, false, false, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<Guid> FullSignatureHashPropertyDescriptor = new PropertyDescriptor<ReferenceScript, Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null), o => FullSignatureHashPropertyMetadata, _fullSignatureHashGetter, (obj, val) => obj.FullSignatureHash = val);
+        public static readonly PropertyDescriptor<ReferenceScript, Guid> FullSignatureHashPropertyDescriptor = new PropertyDescriptor<ReferenceScript, Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null), o => FullSignatureHashPropertyMetadata, _fullSignatureHashGetter, (obj, val) => obj.FullSignatureHash = val);
         #endregion
         #region _compatibilitySignatureHash
         private static readonly Func<ReferenceScript, Guid> _compatibilitySignatureHashGetter = obj => obj._compatibilitySignatureHash;
         private static readonly Action<ReferenceScript, Guid> _compatibilitySignatureHashSetter = (obj, val) => obj._compatibilitySignatureHash = val;
         public static readonly PropertyMetadata CompatibilitySignatureHashPropertyMetadata = new PropertyMetadata("CompatibilitySignatureHash", "", false, string.Empty, false, false, false, false, false, false, true, false, false, false, false, false, false, true, null);
-        public static readonly PropertyDescriptor<Guid> CompatibilitySignatureHashPropertyDescriptor = new PropertyDescriptor<ReferenceScript, Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null), o => CompatibilitySignatureHashPropertyMetadata, _compatibilitySignatureHashGetter, (obj, val) => obj.CompatibilitySignatureHash = val);
+        public static readonly PropertyDescriptor<ReferenceScript, Guid> CompatibilitySignatureHashPropertyDescriptor = new PropertyDescriptor<ReferenceScript, Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, obj => default(Guid), null), o => CompatibilitySignatureHashPropertyMetadata, _compatibilitySignatureHashGetter, (obj, val) => obj.CompatibilitySignatureHash = val);
         #endregion
         #region _scriptDependencies
         private static readonly Func<ReferenceScript, ISSSequence<ReferenceScriptDependency>> _scriptDependenciesGetter = obj => obj._scriptDependencies;
@@ -868,6 +867,8 @@ namespace ServiceStudio.Model
 
 
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// Returns whether this element has been marked as unavailable.
         /// </summary>
@@ -1253,19 +1254,19 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(AbstractScript.FolderPropertyDescriptor, AbstractScript.FolderPropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(AbstractScript.DescriptionPropertyDescriptor, AbstractScript.DescriptionPropertyMetadata);
-                    yield return Pair.Create(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                    yield return Pair.Create(AbstractScript.RuntimePathPropertyDescriptor, AbstractScript.RuntimePathPropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
-                    yield return Pair.Create(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
-                    yield return Pair.Create(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractScript.FolderPropertyDescriptor, AbstractScript.FolderPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractScript.DescriptionPropertyDescriptor, AbstractScript.DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractScript.RuntimePathPropertyDescriptor, AbstractScript.RuntimePathPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
                 }
             }
 
@@ -1478,7 +1479,7 @@ namespace ServiceStudio.Model
             if (saver.ShouldSave(this, OriginalKeyPropertyMetadata))
             {
                 // The original key is written in shortened form.
-                saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey, shortened: true);
+                saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey, true);
             }
             if (saver.ShouldSave(this, OriginalNamePropertyMetadata))
             {

@@ -32,16 +32,16 @@ namespace ServiceStudio.Model {
                 /// process input, which places IsMandatory before LambdaParameterType.
                 /// </summary>
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                    yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
                     yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
                     yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
                     // Hidden is exposed only by this kind among those shown.
-                    yield return Pair.Create(HiddenPropertyDescriptor, HiddenPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HiddenPropertyDescriptor, HiddenPropertyMetadata);
                     // OriginalKey stays last, consistent with the other kinds.
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                 }
             }
 

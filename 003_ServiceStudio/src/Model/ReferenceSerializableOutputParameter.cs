@@ -32,11 +32,11 @@ namespace ServiceStudio.Model {
                 /// changes, check the other as well.
                 /// </summary>
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                    yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                     yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                 }
             }
 

@@ -1254,6 +1254,8 @@ namespace ServiceStudio.Model
             throw new InvalidOperationException("Cannot add parameters because the object is readonly");
         }
         // An action counts as unavailable only when there is at least one unresolved reference.
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         public bool Unavailable { get { return UnavailableReferences != null && !UnavailableReferences.IsEmpty(); } }
         bool Interfaces.ITopLevelReferenceElement.HiddenWhenIndirectlyReferenced { get { return false; } }
         protected override void InnerOnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
@@ -1548,19 +1550,19 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(ImagePropertyDescriptor, ImagePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
                 }
             }
             public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties { get { return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>(); } }

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model {
 			public static readonly PropertyMetadata DefaultCaptionStylePropertyMetadata; // assigned nowhere in the first commit
 			public static readonly PropertyMetadata DefaultValueStylePropertyMetadata; // assigned nowhere in the first commit
 			public static readonly PropertyMetadata StylePropertyMetadata; // assigned nowhere in the first commit
+			public static readonly StylePropertyDescriptor<ReferenceShowRecord> StylePropertyDescriptor; // assigned nowhere in the first commit
 			public static readonly StylePropertyDescriptor<ReferenceShowRecord> DefaultCaptionStylePropertyDescriptor; // assigned nowhere in the first commit
 			public static readonly StylePropertyDescriptor<ReferenceShowRecord> DefaultValueStylePropertyDescriptor; // assigned nowhere in the first commit
 

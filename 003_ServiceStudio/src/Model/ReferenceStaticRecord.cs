@@ -26,9 +26,10 @@ namespace ServiceStudio.Model {
 	/// <summary>
 	///   A reference element that represents a static record in the Aggregate </summary>
 	public sealed partial class ReferenceStaticRecord : AbstractStaticRecord, BridaNia.Model.Data.IRecordSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IReferenceElementWithUsage, Interfaces.IParent<ReferenceStaticRecordAttributeValue> {
+		private Icon icon;
 		private byte[] _image;
 		private ObjectKey _originalKey;
-		private bool _isUnused;
+		private bool? _isUnused;
 		private ISSCollection<ReferenceStaticRecordAttributeValue> _attributeValues;
 		private IEnumerable<PropertyDescriptor> properties;
 		private static List<IPropertyDescriptor> specificProperties;
@@ -91,25 +92,25 @@ namespace ServiceStudio.Model {
 
 		private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceStaticRecord, byte[]> ImagePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.IconPropertyDescriptor<ReferenceStaticRecord>(
 			info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-				type: BridaNia.MetaModel.Enumerations.PropertyType.Binary,
+				BridaNia.MetaModel.Enumerations.PropertyType.Binary,
 				name: PropertyNameForImage,
 				displayName: "Icon",
-				description: null,
-				category: "Advanced",
-				isMandatory: false,
-				isRStudioPropertyReadOnly: false,
-				isDynamic: false,
-				isExecutableProperty: true,
-				isMacro: false,
-				retrievable: false,
-				hasDocString: false,
-				getValueOnMetaModelElement: _ => null,
-				feature: null),
-			getMetadata: static (ReferenceStaticRecord o) => ImagePropertyMetadata,
+				null,
+				"Advanced",
+				false,
+				false,
+				false,
+				true,
+				false,
+				false,
+				false,
+				_ => null,
+				null),
+			static (ReferenceStaticRecord o) => ImagePropertyMetadata,
 			obj => obj.Image,
 			(obj, val) => obj.Image = val,
-			defaultDisplayValue: "Default Icon",
-			customDisplayValue: "Custom Icon");
+			"Default Icon",
+			"Custom Icon");
 
 		public byte[] Image {
 			get { return _image; }
@@ -169,21 +170,21 @@ namespace ServiceStudio.Model {
 
 		private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceStaticRecord, BridaNia.ObjectKeys.ObjectKey> OriginalKeyPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ReferenceStaticRecord, BridaNia.ObjectKeys.ObjectKey>(
 			info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-				type: BridaNia.MetaModel.Enumerations.PropertyType.ObjectKey,
+				BridaNia.MetaModel.Enumerations.PropertyType.ObjectKey,
 				name: PropertyNameForOriginalKey,
 				displayName: PropertyNameForOriginalKey,
-				description: null,
-				category: null,
-				isMandatory: false,
-				isRStudioPropertyReadOnly: false,
-				isDynamic: false,
-				isExecutableProperty: false,
-				isMacro: false,
-				retrievable: false,
-				hasDocString: false,
-				getValueOnMetaModelElement: _ => null,
-				feature: null),
-			getMetadata: static (ReferenceStaticRecord o) => OriginalKeyPropertyMetadata,
+				null,
+				null,
+				false,
+				false,
+				false,
+				false,
+				false,
+				false,
+				false,
+				_ => null,
+				null),
+			static (ReferenceStaticRecord o) => OriginalKeyPropertyMetadata,
 			obj => obj.OriginalKey,
 			(obj, val) => obj.OriginalKey = val);
 

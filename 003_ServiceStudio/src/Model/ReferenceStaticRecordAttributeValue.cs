@@ -28,7 +28,7 @@ using BridaNia.Model.Implementation;
 namespace ServiceStudio.Model
 {
 
-    public sealed class ReferenceStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferenceElement, IRecordAttributeValueSignature
+    public sealed class ReferenceStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferenceElement, IRecordAttributeValueSignature, ServiceStudio.Model.Interfaces.IReferer
     {
         private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
@@ -74,8 +74,8 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(AbstractStaticRecordAttributeValue.ValuePropertyDescriptor, AbstractStaticRecordAttributeValue.ValuePropertyMetadata);
-                    yield return Pair.Create(ReferenceStaticRecordAttributeValue.AttributePropertyDescriptor, ReferenceStaticRecordAttributeValue.AttributePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractStaticRecordAttributeValue.ValuePropertyDescriptor, AbstractStaticRecordAttributeValue.ValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceStaticRecordAttributeValue.AttributePropertyDescriptor, ReferenceStaticRecordAttributeValue.AttributePropertyMetadata);
                 }
             }
 
@@ -527,7 +527,7 @@ namespace ServiceStudio.Model
         /// reference call.
         /// </summary>
         private readonly static PropertyMetadata AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, mandatory: true, usedInBaseType: false, hasDefaultValue: false, persistable: false, visible: false, isRuntime: false, isTestable: false, isShownInEspaceExport: false, excludeFromAutoOrder: false, isImportingBlocked: false, isSupportedInLambda: false, isSearchable: false, isBindable: false);
-        private readonly static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor AttributePropertyDescriptor = new AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute>(
+        private readonly static AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute> AttributePropertyDescriptor = new AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute>(
                                                                                         new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, obj => null, null),
                                                                                         o => ReferenceStaticRecordAttributeValue.AttributePropertyMetadata,
                                                                                         obj => obj.Attribute,

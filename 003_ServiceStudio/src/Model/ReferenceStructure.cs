@@ -982,6 +982,9 @@ namespace ServiceStudio.Model
         }
 
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
+
         bool ITopLevelReferenceElement.HiddenWhenIndirectlyReferenced { get { return false; } }
 
         #endregion

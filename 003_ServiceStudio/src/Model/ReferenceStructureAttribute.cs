@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
     public sealed partial class ReferenceStructureAttribute : AbstractStructureAttribute, IUserVisibleReferenceElement, IReferenceElementWithUsage
     {
         private ObjectKey _originalKey;
-        private bool _isUnused;
+        private bool? _isUnused;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -51,23 +51,23 @@ namespace ServiceStudio.Model
 
         internal static readonly PropertyDescriptor<ReferenceStructureAttribute, ObjectKey> OriginalKeyPropertyDescriptor =
             new PropertyDescriptor<ReferenceStructureAttribute, ObjectKey>(
-                propertyDescriptorInfo: new PropertyDescriptorInfo(type: BridaNia.MetaModel.Enumerations.PropertyType.ObjectKey,
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectKey,
                                                                    name: "OriginalKey",
                                                                    displayName: "OriginalKey",
-                                                                   summary: null,
-                                                                   tooltip: null,
+                                                                   null,
+                                                                   null,
                                                                    isReadOnly: false,
-                                                                   isPersistent: false,
-                                                                   isCollectionIndex: false,
-                                                                   isAbstractElementGuid: false,
-                                                                   isVariableElementGuid: false,
-                                                                   isCaseSensitive: false,
-                                                                   isMandatory: false,
-                                                                   defaultStringValue: obj => null,
-                                                                   serializationFeature: null),
-                propertyMetadata: o => OriginalKeyPropertyMetadata,
-                getter: obj => obj.OriginalKey,
-                setter: (obj, val) => obj.OriginalKey = val);
+                                                                   false,
+                                                                   false,
+                                                                   false,
+                                                                   false,
+                                                                   false,
+                                                                   false,
+                                                                   obj => null,
+                                                                   null),
+                o => OriginalKeyPropertyMetadata,
+                obj => obj.OriginalKey,
+                (obj, val) => obj.OriginalKey = val);
 
         private void SetOriginalKey(ObjectKey value, SetReason reason)
         {
@@ -235,7 +235,7 @@ namespace ServiceStudio.Model
 
         #region Kind
 
-        public sealed class Kind : AbstractStructureAttribute.AbstractStructureAttributeKind<Kind>
+        public sealed class Kind : AbstractStructureAttributeKind<Kind>
         {
             #region Public Members
 

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
                                            , IDropTarget
                                            , IDraggableObject
                                            , IDraggableType
-                                           , ICustomCommandTarget
+                                           , ICustomCommandTarget, ServiceStudio.Model.Interfaces.IReferer
     {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
@@ -151,7 +151,7 @@ namespace ServiceStudio.Model
                             true,
                             false,
                             true,
-                            getDefaultValue: (obj) => null),
+                            (obj) => null),
                         (o) => ImagePropertyMetadata,
                         (obj) => obj.Image,
                         (obj, val) => obj.Image = val);

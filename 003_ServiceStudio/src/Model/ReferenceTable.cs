@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
             }
 
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-                if (collectionIndex == ReferenceTable.Rows_CollectionIndex) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     return this.Rows.IsEmpty();
                 } else
                     return base.ChildCollectionIsEmpty(collectionIndex);

@@ -29,6 +29,7 @@ namespace ServiceStudio.Model {
 	/// </summary>
 	public static partial class WebWidgets {
 		public sealed partial class ReferenceTableCell : WebWidgets.AbstractReferenceCellWithColumnAndRowSpan, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableCell {
+			public static readonly NonGridSizePropertyDescriptor<WebWidgets.ReferenceTableCell> WidthPropertyDescriptor;
 			private string _width;
 			private IEnumerable<PropertyDescriptor> properties;
 			/// <summary>
@@ -67,7 +68,7 @@ namespace ServiceStudio.Model {
 			/// The signature's StyleClasses is backed by the Style property.
 			/// </summary>
 			string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.StyleClasses => Style;
-			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
 			IEnumerable<BridaNia.Model.IExtendedPropertySignature> BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.ExtendedProperties => ExtendedProperties.OfType<BridaNia.Model.IExtendedPropertySignature>();
 			IEnumerable<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature> BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.Widgets => ChildWidgets.OfType<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature>();
 			public sealed override WebWidgets.AbstractReferenceCellWithColumnAndRowSpanKind AbstractReferenceCellWithColumnAndRowSpanKind => WebWidgets.AbstractReferenceCellWithColumnAndRowSpanKind<WebWidgets.ReferenceTableCell.Kind>.Instance;

@@ -43,9 +43,9 @@ namespace ServiceStudio.Model {
 			void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
 			string BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.CellHeight => CellHeight;
 			System.Nullable<int> BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.CellSpacing => CellSpacing;
-			BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.DesignMode => DesignMode;
-			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
-			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.EffectiveWidth => EffectiveWidth;
+			BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
+			BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
+			BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 			string BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.EvenLineStyle => EvenLineStyle;
 			string BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.HeaderStyle => HeaderStyle;
 			BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.ITableRecordsWidgetSignature.LineCount => LineCount;

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             /// The signature's StyleClasses value is the Style property.
             /// </summary>
             string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.StyleClasses => Style;
-            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
 
             /// <summary>
             /// Only items that implement IExtendedPropertySignature are exposed; OfType silently

@@ -101,6 +101,8 @@ namespace ServiceStudio.Model
                 }
             }
 
+            string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
+
             public string Value
             {
                 get

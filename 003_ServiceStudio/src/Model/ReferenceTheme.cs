@@ -1344,6 +1344,8 @@ public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme, IPa
         }
     }
 
+    public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+    public bool? PendingHiddenStatus { get; set; }
     /// <summary>
     /// True only when there is at least one unavailable reference. A null list counts as available.
     /// </summary>

@@ -579,7 +579,7 @@ namespace ServiceStudio.Model
                 // Only system-structure entries can already be here (asserted below). With none,
                 // the collection is created fresh with room for the entries about to be loaded.
                 if (_activityOutputParameters.IsEmpty())
-                    _activityOutputParameters = CreateSSSequence<Variables.ReferenceActivityOutput>(this, ActivityOutputParametersCollectionMetadata, capacity);
+                    _activityOutputParameters = ServiceStudio.Model.Collections.CreateSSSequence<Variables.ReferenceActivityOutput>(this, ActivityOutputParametersCollectionMetadata, capacity);
                 else
                 {
                     DebugExtensions.MustBeTrue(_activityOutputParameters.All(x => x.FromSystemStructure));
@@ -587,7 +587,7 @@ namespace ServiceStudio.Model
                     // them. Capacity covers both, e.g. 2 existing plus 3 to load gives a capacity
                     // of 5.
                     ISSSequence<Variables.ReferenceActivityOutput> tmpCollection = _activityOutputParameters;
-                    _activityOutputParameters = CreateSSSequence<Variables.ReferenceActivityOutput>(this, ActivityOutputParametersCollectionMetadata, (capacity + tmpCollection.Count));
+                    _activityOutputParameters = ServiceStudio.Model.Collections.CreateSSSequence<Variables.ReferenceActivityOutput>(this, ActivityOutputParametersCollectionMetadata, (capacity + tmpCollection.Count));
                     _activityOutputParameters.AddAll(tmpCollection);
                 }
             }

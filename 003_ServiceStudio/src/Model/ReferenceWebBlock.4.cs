@@ -16,9 +16,6 @@ using static ServiceStudio.Model.Variables;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using MetaFactory = BridaNia.Model.UI.Web.MetaFactory;
-using DataActionView = BridaNia.Model.UI.Aggregates.DataActionView;
-using ScreenActionView = BridaNia.Model.UI.Aggregates.ScreenActionView;
 using ServiceStudio.Framework;
 using BridaNia.RuntimeCommon;
 

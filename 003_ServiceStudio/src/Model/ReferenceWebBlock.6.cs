@@ -25,6 +25,7 @@ using ServiceStudio.PluginAPI;
 using JetBrains.Annotations;
 using ServiceStudio.Common;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model
 {

@@ -35,6 +35,10 @@ namespace ServiceStudio.Model
         IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, INodeWithFlowInNameUsedInReference, IReferenceParametersProvider,
         IObjectWithSizeProperties, ICustomEventsProvider, IBreakpointable, IObjectWithCustomizableIcon, IReferenceWebBlock, IArgumentParametersProvider<IServerPlaceholderWidget>, IInputOrReferenceParametersProvider<IReferenceParameter>
     {
+        private IHtmlElement rootHtmlElement;
+        private long childrenPreviewGeneration;
+        private long selfPreviewGeneration;
+        private long childCollectionsPreviewGeneration;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
@@ -57,6 +61,8 @@ namespace ServiceStudio.Model
             throw new InvalidOperationException("Cannot add parameters because the object is readonly");
         }
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         public bool Unavailable
         {
             // Null and an empty set both count as available.

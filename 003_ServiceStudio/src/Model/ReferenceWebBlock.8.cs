@@ -47,6 +47,9 @@ namespace ServiceStudio.Model
 		IObjectWithCustomizableIcon,
 		IReferenceWebBlock
 	{
+		private Icon icon;
+		private CombinedWebStyleSheet applicableStyleSheet;
+		private long widgetCountGeneration;
 		private string _placeholdersString;
 
 		private VisitorResult CallOnEnterOfVisitor(RecursiveWidgetVisitor visitor)

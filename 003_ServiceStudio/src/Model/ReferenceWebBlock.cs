@@ -20,6 +20,7 @@ namespace ServiceStudio.Model {
 		IBlockSignature,
 		IWebBlockSignature,
 		IObjectWithCustomizableIcon {
+		private AbstractGridLayoutHelper gridLayout;
 		private string _name;
 		private string _description;
 		private int? _cache;

@@ -17,6 +17,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model;
 

@@ -82,10 +82,10 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(AbstractCustomEvent.NamePropertyDescriptor, AbstractCustomEvent.NamePropertyMetadata);
-                    yield return Pair.Create(AbstractCustomEvent.DescriptionPropertyDescriptor, AbstractCustomEvent.DescriptionPropertyMetadata);
-                    yield return Pair.Create(AbstractCustomEvent.IsMandatoryPropertyDescriptor, AbstractCustomEvent.IsMandatoryPropertyMetadata);
-                    yield return Pair.Create(ReferenceWebBlockCustomEvent.OriginalKeyPropertyDescriptor, ReferenceWebBlockCustomEvent.OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCustomEvent.NamePropertyDescriptor, AbstractCustomEvent.NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCustomEvent.DescriptionPropertyDescriptor, AbstractCustomEvent.DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCustomEvent.IsMandatoryPropertyDescriptor, AbstractCustomEvent.IsMandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceWebBlockCustomEvent.OriginalKeyPropertyDescriptor, ReferenceWebBlockCustomEvent.OriginalKeyPropertyMetadata);
                 }
             }
 

@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
 			
 			global::BridaNia.Model.Enumerations.DesignMode global::BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidgetSignature.DesignMode
 			{
-				get { return this.DesignMode; }
+				get { return (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; }
 			}
 
 			global::BridaNia.Model.UI.Mobile.IMobileBlockSignature global::BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidgetSignature.SourceBlock

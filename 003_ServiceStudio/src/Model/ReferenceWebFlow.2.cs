@@ -22,6 +22,11 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web;
     using BridaNia.SOAP.Introspection;
+    using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+    using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+    using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
+    using IWebScreen = ServiceStudio.Model.Interfaces.IWebScreen;
+    using IWidget = ServiceStudio.Model.Interfaces.IWidget;
     
     public sealed partial class ReferenceWebFlow : AbstractObject, IPassiveTopLevelReferenceElement,
         IReferenceWebFlow, IObjectWithDescription, IObjectWithModelFolder {

@@ -310,15 +310,15 @@ namespace ServiceStudio.Model
             // exception handler.
             if (loader.ShouldLoad(ReferenceWebScreensCollectionMetadata))
             {
-                loader.LoadChildren(this, ReferenceWebScreensCollectionMetadata);
+                loader.LoadChildren(this, ReferenceWebScreensCollectionMetadata.Index);
             }
             if (loader.ShouldLoad(ReferenceWebBlocksCollectionMetadata))
             {
-                loader.LoadChildren(this, ReferenceWebBlocksCollectionMetadata);
+                loader.LoadChildren(this, ReferenceWebBlocksCollectionMetadata.Index);
             }
             if (loader.ShouldLoad(FlowExceptionHandlerCollectionMetadata))
             {
-                loader.LoadChildren(this, FlowExceptionHandlerCollectionMetadata);
+                loader.LoadChildren(this, FlowExceptionHandlerCollectionMetadata.Index);
             }
         }
 
@@ -405,6 +405,8 @@ namespace ServiceStudio.Model
         #endregion
         #region Derived Properties (Public)
 		
+		public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+		public bool? PendingHiddenStatus { get; set; }
 		public bool Unavailable
 		{
 			get {
@@ -782,9 +784,9 @@ namespace ServiceStudio.Model
                         FullSignatureHashPropertyDescriptor,
                         CompatibilitySignatureHashPropertyDescriptor,
                         FolderPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor(ReferenceWebScreensCollectionMetadata, "ReferenceWebScreens"),
-                        new ChildrenWrapperPropertyDescriptor(ReferenceWebBlocksCollectionMetadata, "ReferenceWebBlocks"),
-                        new ChildrenWrapperPropertyDescriptor(FlowExceptionHandlerCollectionMetadata, "FlowExceptionHandler"),
+                        new ChildrenWrapperPropertyDescriptor(ReferenceWebScreensCollectionMetadata.Index, "ReferenceWebScreens"),
+                        new ChildrenWrapperPropertyDescriptor(ReferenceWebBlocksCollectionMetadata.Index, "ReferenceWebBlocks"),
+                        new ChildrenWrapperPropertyDescriptor(FlowExceptionHandlerCollectionMetadata.Index, "FlowExceptionHandler"),
                     };
 
                 return specificProperties;

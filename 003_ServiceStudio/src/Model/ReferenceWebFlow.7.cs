@@ -5,8 +5,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 
-using CollectionMetadata = ServiceStudio.Undo.CollectionMetadata;
-using DataStructureWithDictionary = ServiceStudio.Common.Pair<ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Model.WeakReferences.WeakReferenceDictionary>;
+
 
 namespace ServiceStudio.Model
 {

@@ -86,7 +86,7 @@ namespace ServiceStudio.Model
         /// </summary>
         BridaNia.Model.Enumerations.HTTPSecurityWithCertificates IWebFlowSignature.HTTPSecurity
         {
-            get { return HTTPSecurity; }
+            get { return (BridaNia.Model.Enumerations.HTTPSecurityWithCertificates)HTTPSecurity; }
         }
         
         bool IWebFlowSignature.IntegratedAuthentication

@@ -407,7 +407,7 @@ namespace ServiceStudio.Model {
             get { return InputParameters.OfType<BridaNia.Model.IInputParameterSignature>(); }
         }
         BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance BridaNia.Model.UI.Web.IWebScreenSignature.HTTPSecurity {
-            get { return HTTPSecurity; }
+            get { return (BridaNia.Model.Enumerations.HTTPSecurityWithCertificatesAndInheritance)HTTPSecurity; }
         }
 
         public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractObjectKind<Kind>.Instance; } }
@@ -1058,6 +1058,8 @@ namespace ServiceStudio.Model {
             throw new InvalidOperationException("Cannot add parameters because the object is readonly");
         }
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// The screen counts as unavailable only when it has at least one unavailable reference
         /// recorded. A null collection and an empty collection both mean it is available.

@@ -303,11 +303,11 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)CollectionIndex.Arguments);
+                    loader.LoadChildren(this, CollectionIndex.Arguments);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)CollectionIndex.Metadata);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 

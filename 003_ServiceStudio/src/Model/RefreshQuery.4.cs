@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using System.Runtime.CompilerServices;
     using ServiceStudio;
-    using NRFlows = ServiceStudio.Model.ScreenActionFlows;
+    
 
     public static partial class Nodes
     {

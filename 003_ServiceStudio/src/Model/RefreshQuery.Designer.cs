@@ -9,7 +9,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
-using ModelExtensions = BridaNia.Model.ModelExtensions;
 using System.Reactive.Linq;
 namespace ServiceStudio.Model  {
 public static partial class Nodes {

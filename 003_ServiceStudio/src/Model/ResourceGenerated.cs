@@ -1,4 +1,5 @@
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using BridaNia.RuntimeCommon;
 #pragma warning disable 0618
 namespace ServiceStudio.Model
@@ -174,8 +175,8 @@ namespace ServiceStudio.Model
 		
 		BridaNia.Model.Enumerations.DeployAction BridaNia.Model.Data.IResource.DeployAction
 		{
-			get { return DeployAction; }
-			set { DeployAction = value; }
+			get { return (BridaNia.Model.Enumerations.DeployAction)DeployAction; }
+			set { DeployAction = (BridaNia.Model.Implementation.Enumerations.DeployAction)value; }
 		}
 		
 		string BridaNia.Model.Data.IResource.Description
@@ -769,7 +770,7 @@ namespace ServiceStudio.Model
 		{ 
 			if (collectionIndex == (CollectionIndex)398)
 			{ 
-				if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)
+				if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)
 				{
 					_metadata.IsReadOnly.MustBeTrue();
 				}
@@ -1298,7 +1299,7 @@ namespace ServiceStudio.Model
 			if (wasSet(PathPropertyMetadata))
 			{
 				SetName(Name);
-				ForceViewRefresh(refreshOwningESpace: true); 
+				ForceViewRefresh(true); 
 				InvalidateRuntimePath();
 			}
 
@@ -1355,7 +1356,7 @@ namespace ServiceStudio.Model
 			}
 			// Unless the migration feature flag is on, library modules cannot edit the deploy
 			// action.
-			if (prop == DeployActionPropertyDescriptor && !FeaturesProvider.Values.EnableDeployActionOnLibrariesForMigrations)
+			if (prop == DeployActionPropertyDescriptor && !ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.EnableDeployActionOnLibrariesForMigrations)
 			{
 				return OwnerESpace.IsLibraryEspace;
 			}

@@ -29,6 +29,9 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 
 namespace ServiceStudio.Model
@@ -88,22 +91,22 @@ namespace ServiceStudio.Model
             _publicGetter = (Role obj) => obj._public;
             _publicSetter = (Role obj, bool val) => obj._public = val;
 
-            CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", onlyMerge: false, defaultValue: "", readOnly: false, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: true, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: true, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: true, maybeNonDefaultConfiguration: null);
+            CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, defaultValue: "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
             // The audit fields from here on are merge-only, while CreatedBy above also takes part
             // in normal edits.
-            LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", onlyMerge: true, defaultValue: "", readOnly: false, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: true, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: true, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: true, maybeNonDefaultConfiguration: null);
-            LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", onlyMerge: true, defaultValue: "", readOnly: false, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: true, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: true, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: true, maybeNonDefaultConfiguration: null);
-            LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", onlyMerge: true, defaultValue: "", readOnly: false, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: true, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: true, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: true, maybeNonDefaultConfiguration: null);
-            LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", onlyMerge: true, defaultValue: "", readOnly: false, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: true, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: true, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: true, maybeNonDefaultConfiguration: null);
+            LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, defaultValue: "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, defaultValue: "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, defaultValue: "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, defaultValue: "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
             // Public is read-only, not collectable and not change-tracked, unlike the audit fields
             // above, and it does not move the latest version date.
-            PublicPropertyMetadata = new PropertyMetadata("Public", "Public", onlyMerge: true, defaultValue: "", readOnly: true, isXmlAttribute: false, isMacro: false, macroTraceAble: false, collectable: false, indirectTriggerOfMacro: false, hasSideEffectsOnMerge: true, onlyMergeAdd: false, trackableProperties: false, invalidatesGeneratedCode: false, mayAffectName: false, changeTrigger: false, mayHaveSideEffectsAffectingOwnerStructure: false, affectsLatestVersionDate: false, maybeNonDefaultConfiguration: null);
+            PublicPropertyMetadata = new PropertyMetadata("Public", "Public", true, defaultValue: "", true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
             _metadataGetter = (Role obj) => obj._metadata;
             _metadataSetter = (Role obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
             // Metadata children are merged by identifier, so a child present on both sides is
             // matched rather than duplicated; the collection is created lazily, not at
             // construction.
-            MetadataCollectionMetadata = new CollectionMetadata(index: (CollectionIndex)398, childKind: null, onlyMerge: false, readOnly: false, skipUnloadedDependenciesWhenCheckingConsistency: true, skipLockDuringLoading: false, containsUserMetadataStructures: false, hasSpecificTypesOfChildren: false, supportsPolimorphic: false, viewerPropertyGroup: null, guiName: "All", initializeCollectionEagerlyOnConstruction: false, singleChildKind: typeof(AbstractMetadataKind), onlyMergeAdd: false, mergeByIdentifier: true, containsMacros: false, strongDependency: false, hasCODependency: true, singleRelationType: false, reevaluateCollectionUsageOnCopyOrCut: false, treatsOwnerAsCompilationUnit: false, initializeCollectionLazilyOnDeserialization: false, isLiteral: false);
+            MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             CreatedByPropertyDescriptor = new StringPropertyDescriptor<Role>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (Role o) => CreatedByPropertyMetadata, (Role obj) => obj.CreatedBy, (Role obj, string val) => obj.CreatedBy = val, false);
             LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Role>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (Role o) => LastModifiedByPropertyMetadata, (Role obj) => obj.LastModifiedBy, (Role obj, string val) => obj.LastModifiedBy = val, false);
@@ -226,16 +229,16 @@ namespace ServiceStudio.Model
                 // This order is the order shown to users; Public comes before the audit fields.
                 get
                 {
-                    yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(PublicPropertyDescriptor, PublicPropertyMetadata);
-                    yield return Pair.Create(IsPersistentPropertyDescriptor, IsPersistentPropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(PublicPropertyDescriptor, PublicPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsPersistentPropertyDescriptor, IsPersistentPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
                 }
             }
 
@@ -675,7 +678,7 @@ namespace ServiceStudio.Model
             {
                 // Unless collections holding system objects may be writable, the placeholder must
                 // be the read-only empty sequence.
-                if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                 }

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
 /// <summary>
 /// Exception that is raised implicitly by the Role function when the current user doesn't have one or more of the specified roles.
 /// </summary>
-public sealed class RoleException : AbstractException, BridaNia.Model.Logic.IException, BridaNia.Model.Logic.IRoleException
+public sealed class RoleException : AbstractException, BridaNia.Model.Logic.IException, BridaNia.Model.Logic.IRoleException, ServiceStudio.Model.Interfaces.IReferer
     {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

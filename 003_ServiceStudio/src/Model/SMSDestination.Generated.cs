@@ -25,7 +25,7 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using NRNodes = CardServer.Model.Nodes;
+
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model { 
 

@@ -820,7 +820,7 @@ namespace ServiceStudio.Model
     {
         // Arguments are an unordered collection, so no position is reported and -1 is passed on.
         int indexInParent = -1;
-        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, func: () => {
+        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () => {
             this.Arguments.Remove(child).AndCheckResult();
         });
         OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildDeleted);
@@ -861,7 +861,7 @@ namespace ServiceStudio.Model
         // The index is taken before removal because the child is gone afterwards.
         // OnAfterChildRemoved then reports where it was.
         var indexInParent = this.PatternTokens.IndexOf(child).AndCheckResult();
-        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, func: () => {
+        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () => {
             this.PatternTokens.RemoveAt(indexInParent);
         });
         OnCollectionUpdate(PatternTokensCollectionMetadata, UpdateReason.ChildDeleted);
@@ -900,7 +900,7 @@ namespace ServiceStudio.Model
     void IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child)
     {
         var indexInParent = this.Metadata.IndexOf(child).AndCheckResult();
-        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, func: () => {
+        OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () => {
             this.Metadata.RemoveAt(indexInParent);
         });
         OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);

@@ -58,7 +58,7 @@ namespace ServiceStudio.Model
                     // different collections.
                     loader.LoadChildren(
                         this,
-                        ushort.Parse("105")
+                        (BridaNia.Model.Implementation.CollectionIndex)ushort.Parse("105")
                     );
 
                 }
@@ -213,7 +213,7 @@ namespace ServiceStudio.Model
                             MaxLengthPropertyDescriptor,
                             PriorityPropertyDescriptor,
                             new ChildrenWrapperPropertyDescriptor(
-                                ushort.Parse("105"),
+                                (BridaNia.Model.Implementation.CollectionIndex)ushort.Parse("105"),
                                 "Permissions"
                             )
                         };
@@ -243,7 +243,7 @@ namespace ServiceStudio.Model
                         NamePropertyDescriptor,
                         DescriptionPropertyDescriptor,
                                 new ChildrenWrapperPropertyDescriptor(
-                                    ushort.Parse("96"),
+                                    (BridaNia.Model.Implementation.CollectionIndex)ushort.Parse("96"),
                                     "SMSPatterns"
                                 )
                             };

@@ -98,12 +98,12 @@ namespace ServiceStudio.Model {
             }
 
             [System.Diagnostics.DebuggerNonUserCode()]
-            protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(Visitor.RecursiveVisitor visitor) {
+            protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor) {
                 return visitor.OnEnter(this);
             }
 
             [System.Diagnostics.DebuggerNonUserCode()]
-            protected sealed override void CallOnExitOfVisitor(Visitor.RecursiveVisitor visitor) {
+            protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) {
                 visitor.OnExit(this);
             }
 

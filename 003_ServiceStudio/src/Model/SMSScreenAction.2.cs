@@ -683,7 +683,7 @@ namespace ServiceStudio.Model
 				{
 					// The explicit null cast picks the Action overload of Rebind, which is
 					// otherwise ambiguous for a null argument.
-					ReferersOfType<ParsedExpression>().Apply(expr => expr.Rebind(null as Action<Variables.AbstractVariable, Variables.AbstractVariable>));
+					ReferersOfType<ParsedExpression>().Apply(expr => expr.Rebind(null as Action<AbstractVariable, AbstractVariable>));
 				}
 			}
 

@@ -31,22 +31,6 @@ namespace ServiceStudio.Model {
                 BridaNia.Model.IObjectSignature {
 
             /// <summary>
-            /// Yields each collection this screen action owns, one at a time, in a fixed order.
-            /// Code that walks or serializes the children sees them in this order, so adding a
-            /// collection or moving one changes that order.
-            /// </summary>
-            protected override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                get {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return InputParametersCollectionMetadata;
-                    yield return LocalVariablesCollectionMetadata;
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                }
-            }
-
-            /// <summary>
             /// Maps an element type to the collections of this screen action that can hold it. It
             /// is checked by exact type equality, not by assignability, so a subclass without its
             /// own branch falls through to the final check. The order of the yields inside each

@@ -6,7 +6,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ForkOptions = BridaNia.Model.Concurrency.ForkOptions;
 
 namespace ServiceStudio.Model {
 	public static partial class Flows {

@@ -40,22 +40,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<SMSWidgets.ListRecords.Kind>
             {
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadata {
-                    get {
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.NamePropertyDescriptor, SMSWidgets.ListRecords.NamePropertyMetadata);
-                        // The source record list and Type are separate properties; the List scope
-                        // entry above reads Type, falling back to the unknown list type when it is
-                        // null.
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.SourceRecordListPropertyDescriptor, SMSWidgets.ListRecords.SourceRecordListPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.TypePropertyDescriptor, SMSWidgets.ListRecords.TypePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.EmptyMessagePropertyDescriptor, SMSWidgets.ListRecords.EmptyMessagePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.LineSeparatorPropertyDescriptor, SMSWidgets.ListRecords.LineSeparatorPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.LineCountPropertyDescriptor, SMSWidgets.ListRecords.LineCountPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.StartIndexPropertyDescriptor, SMSWidgets.ListRecords.StartIndexPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.MasterEntityPropertyDescriptor, SMSWidgets.ListRecords.MasterEntityPropertyMetadata);
-                    }
-                }
                 /// <summary>
                 /// Name, flag and type name of each runtime property; these three entries mirror
                 /// the List, LineCount and StartIndex properties yielded by ListRecordsScopeEntry,

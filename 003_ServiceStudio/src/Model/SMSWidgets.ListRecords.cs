@@ -75,14 +75,14 @@ namespace ServiceStudio.Model {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
                         yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create(ListRecords.NamePropertyDescriptor, ListRecords.NamePropertyMetadata);
-                        yield return Pair.Create(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(EmptyMessagePropertyDescriptor, EmptyMessagePropertyMetadata);
-                        yield return Pair.Create(LineSeparatorPropertyDescriptor, LineSeparatorPropertyMetadata);
-                        yield return Pair.Create(LineCountPropertyDescriptor, LineCountPropertyMetadata);
-                        yield return Pair.Create(StartIndexPropertyDescriptor, StartIndexPropertyMetadata);
-                        yield return Pair.Create(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ListRecords.NamePropertyDescriptor, ListRecords.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EmptyMessagePropertyDescriptor, EmptyMessagePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LineSeparatorPropertyDescriptor, LineSeparatorPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LineCountPropertyDescriptor, LineCountPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StartIndexPropertyDescriptor, StartIndexPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
                     }
                 }
 

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
+	using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 	public static partial class SMSWidgets
 	{

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
 				}
 				if (saver.ShouldSave(this, TypePropertyMetadata))
 				{
-					saver.SaveReference(this, TypePropertyMetadata, attributeName: null, value: _type == null ? null : _type);
+					saver.SaveReference(this, TypePropertyMetadata, null, _type == null ? null : _type);
 				}
 				if (saver.ShouldSave(this, EmptyMessagePropertyMetadata))
 				{
@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
 				}
 				if (saver.ShouldSave(this, MasterEntityPropertyMetadata))
 				{
-					saver.SaveReference(this, MasterEntityPropertyMetadata, attributeName: null, value: _masterEntity == null ? null : _masterEntity);
+					saver.SaveReference(this, MasterEntityPropertyMetadata, null, _masterEntity == null ? null : _masterEntity);
 				}
 				// An expression-valued property is written either as an attribute here or as a
 				// child element in SaveChildren, never both; the negated check here mirrors the

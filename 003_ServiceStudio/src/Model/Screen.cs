@@ -17,6 +17,10 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
+using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
+using IWebScreen = ServiceStudio.Model.Interfaces.IWebScreen;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -207,7 +211,7 @@ namespace ServiceStudio.Model
                 new PropertyDescriptorInfo(PropertyType.Image, "Image", "Icon", null, null, false, false, false, true, false, false, false, obj => null, null),
                 o => ImagePropertyMetadata,
                 o => o.Image,
-                (o, val) => o.Image = val, defaultText : "Default Icon", customText: "Custom Icon");
+                (o, val) => o.Image = val, "Default Icon", "Custom Icon");
 
         public static readonly BooleanPropertyDescriptor<WebScreen> CustomURLPropertyDescriptor =
             new BooleanPropertyDescriptor<WebScreen>(

@@ -172,6 +172,8 @@ namespace ServiceStudio.Model
             get { return from d in ScriptDependencies select d.Dependency; }
         }
 
+        private CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
+
         ICollection<IScriptSignature> IScript.RequiredScripts
         {
             get

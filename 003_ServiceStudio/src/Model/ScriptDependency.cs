@@ -61,7 +61,7 @@ namespace ServiceStudio.Model {
       
       public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
         get {
-          yield return Pair.Create(DependencyPropertyDescriptor, DependencyPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DependencyPropertyDescriptor, DependencyPropertyMetadata);
         }
       }
 

@@ -234,20 +234,6 @@ else if (typeof(Type) == typeof(AbstractVariable))
       {
          public sealed partial class Kind : AbstractTaskValidationsKind<AppliesTo.Kind>
          {
-            /// <summary>
-            /// Rule kinds have no parameter collections. Nodes, metadata and local variables are
-            /// all they own, so searches of a rule for input or output parameters find nothing.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> ChildCollections
-            {
-               get
-               {
-                  yield return NodesShownInESpaceTreeCollectionMetadata;
-                  yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                  yield return MetadataCollectionMetadata;
-                  yield return LocalVariablesCollectionMetadata;
-               }
-            }
          }
       }
    }

@@ -19,8 +19,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
 using System.Xml.Serialization;
-using StaticDataHelper = BridaNia.Model.StaticDataHelper;
-using StaticDataUtils = BridaNia.Model.StaticDataUtils;
 
 namespace ServiceStudio.Model
 {

@@ -25,7 +25,7 @@ using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.Prope
 namespace ServiceStudio.Model
 {
     using static ScriptNodes;
-    using XmlElements = ScriptFlows.Xml.Elements;
+    
     public static partial class ScriptFlows
     {
         /// <summary>

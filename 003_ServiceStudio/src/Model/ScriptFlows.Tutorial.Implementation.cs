@@ -9,7 +9,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
-using static BridaNia.RuntimeCommon.PatternsHelper;
 
 namespace ServiceStudio.Model
 {

@@ -7,7 +7,6 @@ using ServiceStudio.Undo;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using JetBrains.Annotations;
-using static ServiceStudio.Resources.Messages;
 
 namespace ServiceStudio.Model
 {
@@ -605,7 +604,7 @@ namespace ServiceStudio.Model
                 }
 }
 
-            protected override  ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex,bool skipUnloadedObjects)
+            protected override  global::ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex,bool skipUnloadedObjects)
             {
                 if (collectionIndex==BridaNia.Model.Implementation.CollectionIndex.AppliesTo) 
                 {

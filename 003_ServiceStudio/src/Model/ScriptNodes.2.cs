@@ -7,6 +7,8 @@ using ServiceStudio.Merge;
 namespace ServiceStudio.Model {
 	public static partial class ScriptNodes {
 		public sealed partial class ExecuteScriptAction : AbstractNode, global::ServiceStudio.Model.Interfaces.IReferedInScope, global::ServiceStudio.Model.Interfaces.IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::BridaNia.Model.IObjectSignature, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName, global::ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, global::ServiceStudio.Model.Interfaces.IReferer {
+			private bool settingNameCacheProperties;
+			private bool settingName;
 			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
 			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
 			private static System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -30,7 +30,6 @@ using PropertyMetadata = ServiceStudio.Model.PropertyMetadata;
 using ServiceStudio.Common;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using static ServiceStudio.Services.ScriptPasteServices;
 
 
 namespace ServiceStudio.Model
@@ -420,7 +419,7 @@ namespace ServiceStudio.Model
                 {
                     return WidgetsCollectionMetadata;
                 }
-                if(kind == AbstractObjectKind<ScriptNodes.InteractionScript.Kind>.Instance)
+                if(kind == AbstractObjectKind<InteractionScript.Kind>.Instance)
                 {
                     return InteractionScriptCollectionMetadata;
                 }
@@ -478,7 +477,7 @@ namespace ServiceStudio.Model
                 base.OnAfterInit();
                 // Every new task receives an interaction script, created with this task as its
                 // parent. Because its slot accepts only one child, this must run once per task.
-                new ScriptNodes.InteractionScript(this);
+                new InteractionScript(this);
             }
 
             #region Default Values
@@ -675,7 +674,7 @@ namespace ServiceStudio.Model
                 null,
                 "Tutorials",
                 false,
-                typeof(ScriptNodes.InteractionScript.Kind),
+                typeof(InteractionScript.Kind),
                 false, false, false, false, false, false, false, false, false, false);
             #endregion
         }

@@ -26,8 +26,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Types;
 using BridaNia.Model.Concurrency;
 using Environment = System.Environment;
-using Striped = BridaNia.Model.Striped;
-using Flow = BridaNia.Model.Implementation.Flow;
 using System.Xml.Serialization;
 using BridaNia.Internal.Db;
 using BridaNia.SOAP.Introspection;

@@ -74,19 +74,6 @@ namespace ServiceStudio.Model {
             /// Represents the kind of a ClearPointers instance.
             /// </summary>
             public sealed new partial class Kind : AbstractNodeKind<Kind> {
-
-                /// <summary>
-                /// Gets the metadata of the collections contained in this class.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections {
-                    get {
-                        // Links come before metadata here, while Validate lists metadata before
-                        // links. Consumers that rely on order must not assume one shared sequence
-                        // across node types.
-                        yield return LinksCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
             }
             #endregion
 
@@ -103,16 +90,6 @@ namespace ServiceStudio.Model {
             /// Represents the kind of a DragDropPointer instance.
             /// </summary>
             public sealed new partial class Kind : AbstractPointerKind<Kind> {
-
-                /// <summary>
-                /// Gets the metadata of the collections contained in this class.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections {
-                    get {
-                        yield return LinksCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
             }
             #endregion
 
@@ -129,21 +106,6 @@ namespace ServiceStudio.Model {
             /// Represents the kind of a ExecuteScriptAction instance.
             /// </summary>
             public sealed new partial class Kind : AbstractNodeKind<Kind> {
-
-                /// <summary>
-                /// Gets the metadata of the collections contained in this class.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections {
-                    get {
-                        yield return LinksCollectionMetadata;
-                        // Arguments and the callback are child collections. Removing either entry
-                        // leaves the items it holds out of whatever the editor shows, stores or
-                        // copies from this list.
-                        yield return ArgumentsCollectionMetadata;
-                        yield return CallbackCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
             }
             #endregion
 

@@ -29,8 +29,8 @@ namespace ServiceStudio.Model
     using System.Text.RegularExpressions;
     using ServiceStudio.Telemetry;
     using ServiceStudio.CrashAPI;
-    using static ServiceStudio.Model.ExpressionNodesModelExtensions;
     using BridaNia.Model.Implementation;
+    using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
     public static partial class ScriptNodes
     {

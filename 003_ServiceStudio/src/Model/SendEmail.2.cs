@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
 				switch(collectionIndex) {
-					case SendEmail.ArgumentsCollectionIndex:
+					case BridaNia.Model.Implementation.CollectionIndex.Arguments:
 						return childKind == Argument.Kind.Instance && childKind.IsAllowedIn(this);
 					case SendEmail.MetadataNodeLabelCollectionIndex:
 						return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -197,7 +197,7 @@ namespace ServiceStudio.Model
 			protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
 				switch(collectionIndex) {
-					case SendEmail.ArgumentsCollectionIndex:
+					case BridaNia.Model.Implementation.CollectionIndex.Arguments:
 						return _arguments;
 					case SendEmail.MetadataNodeLabelCollectionIndex:
 						return _metadata;
@@ -225,7 +225,7 @@ namespace ServiceStudio.Model
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
 			{
 				switch(collectionIndex) {
-					case SendEmail.ArgumentsCollectionIndex:
+					case BridaNia.Model.Implementation.CollectionIndex.Arguments:
 						// When the feature flag is off, the collection must still be the read-only
 						// placeholder at load time. With it on, it may instead be a writable
 						// collection, as long as this index may contain system objects.
@@ -280,7 +280,7 @@ namespace ServiceStudio.Model
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
 			{
 				switch(collectionIndex) {
-					case SendEmail.ArgumentsCollectionIndex:
+					case BridaNia.Model.Implementation.CollectionIndex.Arguments:
 						return Arguments.IsEmpty();
 					case SendEmail.MetadataNodeLabelCollectionIndex:
 						return this.Metadata.IsEmpty();

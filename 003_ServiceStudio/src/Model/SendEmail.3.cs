@@ -18,7 +18,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Expressions;
@@ -623,7 +622,7 @@ namespace ServiceStudio.Model
 			{
 				// Only while the module is loading and the feature flag is on; otherwise false is
 				// returned and the caller takes its usual path.
-				if (!settingName && !refreshingName && OwnerESpace.IsLoading && FeaturesProvider.Values.FixNestedRecordsMarkingModuleAsModifiedOnLoad)
+				if (!settingName && !refreshingName && OwnerESpace.IsLoading && ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.FixNestedRecordsMarkingModuleAsModifiedOnLoad)
 				{
 					_name = CalculateName();
 					return _name != null;

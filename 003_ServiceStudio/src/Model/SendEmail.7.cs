@@ -35,6 +35,7 @@ using BridaNia.Internal;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Common.FeatureManagement;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Model
 {
@@ -147,13 +148,13 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, AttachmentsPropertyDescriptor.CollectionIndex);
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, 80);
+                    loader.LoadChildren(this, (CollectionIndex)80);
                 }
                 if (loader.ShouldLoad(AttachmentsTypeConversionCollectionMetadata)) {
-                    loader.LoadChildren(this, 409);
+                    loader.LoadChildren(this, (CollectionIndex)409);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, 398);
+                    loader.LoadChildren(this, (CollectionIndex)398);
                 }
 
             }

@@ -12,7 +12,7 @@ using System.Linq;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
-using ModelExtensions = BridaNia.Model.ModelExtensions;
+
 using System.Collections;
 using System.Reactive.Linq;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;

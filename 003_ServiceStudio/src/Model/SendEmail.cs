@@ -12,7 +12,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using BridaNia.Model.Logic.Nodes;
 using Xml = BridaNia.Internal.Db;
-using Links = ServiceStudio.Model.Logic.Links;
+
 using ServiceStudio.Model.API.V1;
 using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 

@@ -92,7 +92,7 @@ namespace ServiceStudio.Model {
                     // for this kind even if a base class defines it.
                     get {
                         /* Defined in AbstractFlow */
-                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
                         /* Defined in AbstractActionFlow */
                         yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
                         /* Defined in AbstractActionFlow */
@@ -133,11 +133,11 @@ namespace ServiceStudio.Model {
                     // collections, and anything enumerating children will not find them here.
                     get {
                         /* Defined in AbstractFlow */
-                        yield return Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                         /* Defined in AbstractFlow */
-                        yield return Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                         /* Defined in AbstractFlow */
-                        yield return Flows.AbstractFlow.MetadataCollectionMetadata;
+                        yield return AbstractFlow.MetadataCollectionMetadata;
                         /* Defined in AbstractStandaloneActionFlow */
                         yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                     }

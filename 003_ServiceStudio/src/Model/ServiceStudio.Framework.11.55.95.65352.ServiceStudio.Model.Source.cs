@@ -96,6 +96,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class PlaceholderArgument : ServiceStudio.Model.AbstractServerWebWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidget, BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidgetSignature, ServiceStudio.Model.Interfaces.IServerPlaceholderArgumentWidget, ServiceStudio.Model.Interfaces.IObjectThatCanBeUnused
 		{
+			private AbstractGridLayoutHelper gridLayout;
 			private Interfaces.IServerPlaceholderWidget _placeholder;
 			private PreviousValue _previousPlaceholderValue;
 			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;

@@ -20,7 +20,6 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using C5;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.Telemetry;
 using BridaNia.Model.UI;
 using System.Xml.Schema;
@@ -34,6 +33,10 @@ using System.Media;
 using System.Windows;
 using ServiceStudio.Properties;
 using System.Xml.XPath;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {
@@ -394,7 +397,7 @@ namespace ServiceStudio.Model
                 // A list is skipped when the merge marks its property to be skipped, or when this
                 // side never created it (null). ChildMoved is raised only when MergeOrderWith
                 // returns true, so an unchanged order raises no update.
-                if (((Merge.MergeExtensions.SkipProperty(Match, Placeholder.ChildWidgetsCollectionIndex) == false) 
+                if (((Merge.MergeExtensions.SkipProperty(Match, CollectionIndex.ChildWidgets) == false) 
                             && ((ChildWidgets != null) 
                             && SSCollectionsExtensions.MergeOrderWith(ChildWidgets, otherObject.ChildWidgets)))) {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);

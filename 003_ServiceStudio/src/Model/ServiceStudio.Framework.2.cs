@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
             /// the tree, then nodes not shown, then local variables. Callers that take the first
             /// result get the shown-nodes collection whenever both node collections qualify.
             /// </summary>
-            internal static System.Collections.Generic.IEnumerable<BridaNia.Model.Metadata.CollectionMetadata> CollectionsMetadataForType<Type>()
+            internal static System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> CollectionsMetadataForType<Type>()
             {
                 // Types are matched with exact typeof equality, not assignability. A subclass or
                 // implementer that is not listed by name falls through to the final else, even if
@@ -264,7 +264,7 @@ namespace ServiceStudio.Model
             /// CollectionsMetadataForType returns the text resources collection, so an element can
             /// never be placed there by type lookup.
             /// </summary>
-            internal static System.Collections.Generic.IEnumerable<BridaNia.Model.Metadata.CollectionMetadata> AllCollectionsMetadata()
+            internal static System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> AllCollectionsMetadata()
             {
                 yield return AbstractObject.TextResourcesCollectionMetadata;
                 yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
@@ -314,16 +314,16 @@ namespace ServiceStudio.Model
                 /// All of them come from AbstractFlow and AbstractActionFlow, and OnActivityStart
                 /// adds no properties of its own.
                 /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>> Properties
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties
                 {
                     get
                     {
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Metadata.PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
                     }
                 }
 
@@ -337,7 +337,7 @@ namespace ServiceStudio.Model
                 /// These are the same collections that OnActivitySkip lists in
                 /// AllCollectionsMetadata, less text resources and in a different order.
                 /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.Model.Metadata.CollectionMetadata> Children
+                public override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> Children
                 {
                     get
                     {

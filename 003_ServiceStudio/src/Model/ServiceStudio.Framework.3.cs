@@ -24,7 +24,6 @@ namespace ServiceStudio.Model
   using BridaNia.Model.Implementation.Enumerations;
   using BridaNia.Model.Implementation.Keys;
   using BridaNia.Model.ModelFeatures;
-  using BridaNia.Model.V1.Internal;
   using BridaNia.ObjectKeys;
   using BridaNia.RuntimeCommon;
   public static partial class Nodes
@@ -406,7 +405,7 @@ namespace ServiceStudio.Model
           /* SetterWithKey           */ null,
           CollectionIndex.QueueBulkSMS_MSISDNListExpression,
           MSISDNListPropertyMetadata,
-          isFakeMandatory: false
+          false
         );
       #endregion
       #region MSISDNAttributeParent

@@ -19,6 +19,10 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 public static partial class WebWidgets {
     public sealed partial class EditRecordRow : AbstractSingleRecordRow, IEditRecordRow {

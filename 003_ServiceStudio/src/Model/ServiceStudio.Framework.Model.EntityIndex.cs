@@ -998,7 +998,7 @@ public DateTime  LastMergedDate
     {
         var indexInParent = _indexAttributes.IndexOf(child).AndCheckResult();
         OwnerESpace.DoModelChangeAffectingScopeCaches(
-            notAffectingScopeCaches: false,
+            false,
             () => _indexAttributes.RemoveAt(indexInParent));
         OnCollectionUpdate(IndexAttributesCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
         OnAfterChildRemoved(child, indexInParent);
@@ -1041,7 +1041,7 @@ public DateTime  LastMergedDate
     {
         var indexInParent = Metadata.IndexOf(child).AndCheckResult();
         OwnerESpace.DoModelChangeAffectingScopeCaches(
-            notAffectingScopeCaches: false,
+            false,
             () => Metadata.RemoveAt(indexInParent));
         OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
         OnAfterChildRemoved(child, indexInParent);

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
 			/// <typeparam name="Type">The type of elements we are looking for.</typeparam>
 			/// <returns>The metadata of the collections.</returns>
 			[global::System.Diagnostics.DebuggerNonUserCode]
-			public sealed override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Metadata.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
+			public sealed override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
 				// Every branch compares with ==, which is an exact type identity test, not an
 				// assignability test. Asking for a subclass or implementer of a listed type, for
 				// example a concrete node class that has no branch of its own, does not fall into

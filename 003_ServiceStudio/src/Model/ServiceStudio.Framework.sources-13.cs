@@ -4,18 +4,6 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ContextualTutorial : AbstractTutorial, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
         {
-            // Collection containing the nodes and the metadata.
-            public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-            {
-                // The order matters to anything that walks children in sequence: shown nodes, then
-                // hidden nodes, then metadata.
-                get
-                {
-                    yield return NodesShownInESpaceTreeCollectionMetadata;
-                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return MetadataCollectionMetadata;
-                }
-            }
             // Returns the iterator depending on the type that we want to recover.
             [System.Diagnostics.DebuggerStepThrough]
             [System.Diagnostics.DebuggerNonUserCode]

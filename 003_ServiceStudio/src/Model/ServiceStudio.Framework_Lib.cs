@@ -11,6 +11,7 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
     
     public static partial class Nodes
     {
@@ -18,6 +19,8 @@ namespace ServiceStudio.Model
         {
             public partial class ReplacementPlan
             {
+                private HashSet<EntityUsage> usages;
+                private List<Join> joins;
                 public void MapEntity(AbstractEntity oldEntity, IEnumerable<AbstractEntity> newEntities)
                 {
                     // A null list of new entities is stored as an empty set, so later lookups

@@ -10,7 +10,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Mobile;
-using SystemObject = BridaNia.Model.System.SystemObject;
 using System;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Common.FeatureManagement;
@@ -22,6 +21,7 @@ using ServiceStudio.Import;
 using BridaNia.Model.Concurrency;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.NREvents;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 
 namespace ServiceStudio.Model {

@@ -88,16 +88,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractDataSetKind<DataSet.Kind>
       {
-        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
-        {
-          // Only the collections are overridden here, so the properties come from
-          // AbstractDataSetKind; the three collections after links are inherited from
-          // AbstractQuery and AbstractDataSet rather than declared on DataSet.
-          yield return AbstractNode.LinksCollectionMetadata;
-          yield return AbstractQuery.MetadataCollectionMetadata;
-          yield return AbstractDataSet.TableCollectionMetadata;
-          yield return AbstractDataSet.ImplicitParametersCollectionMetadata;
-        }
       }
     }
   }

@@ -12,6 +12,7 @@ using static ServiceStudio.Model.Links;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 
 namespace ServiceStudio.Model

@@ -131,42 +131,42 @@ namespace ServiceStudio.Model {
                 // default function yields null.
                 OriginalDescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.OriginalDescriptionPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Text, "OriginalDescription", "Original Description", null, "Advanced", true, false, false, true, true, true, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>null), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => OriginalDescriptionPropertyMetadata, 
-                    getter: originalDescriptionGet, 
-                    setter: null);
+                    (WebReferenceGenericOutputParameter o) => OriginalDescriptionPropertyMetadata, 
+                    originalDescriptionGet, 
+                    null);
                 OriginalNamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Label, "OriginalName", "Original Name", null, "Advanced", true, false, false, true, true, true, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>null), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => OriginalNamePropertyMetadata, 
-                    getter: originalNameGet, 
-                    setter: null, 
-                    isMultiline: false);
+                    (WebReferenceGenericOutputParameter o) => OriginalNamePropertyMetadata, 
+                    originalNameGet, 
+                    null, 
+                    false);
                 // The default comes from the instance's MinOccursDefaultValue, so the UI and
                 // InitializeDefaultValues agree.
                 MinOccursPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Label, "MinOccurs", "Min. Occurrences", null, "Advanced", false, false, false, true, true, true, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>((WebReferenceGenericOutputParameter)obj).MinOccursDefaultValue), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => MinOccursPropertyMetadata, 
-                    getter: minOccursGet, 
-                    setter: minOccursSet, 
-                    isMultiline: false);
+                    (WebReferenceGenericOutputParameter o) => MinOccursPropertyMetadata, 
+                    minOccursGet, 
+                    minOccursSet, 
+                    false);
                 MaxOccursPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Label, "MaxOccurs", "Max. Occurrences", null, "Advanced", false, false, false, true, true, true, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>((WebReferenceGenericOutputParameter)obj).MaxOccursDefaultValue), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => MaxOccursPropertyMetadata, 
-                    getter: maxOccursGet, 
-                    setter: maxOccursSet, 
-                    isMultiline: false);
+                    (WebReferenceGenericOutputParameter o) => MaxOccursPropertyMetadata, 
+                    maxOccursGet, 
+                    maxOccursSet, 
+                    false);
                 // Only Nillable's descriptor info differs from Min and Max in one flag.
                 NillablePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Bool, "Nillable", "Nillable", null, "Advanced", false, false, false, true, true, false, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>((WebReferenceGenericOutputParameter)obj).NillableDefaultValue), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => NillablePropertyMetadata, 
-                    getter: nillableGet, 
-                    setter: nillableSet);
+                    (WebReferenceGenericOutputParameter o) => NillablePropertyMetadata, 
+                    nillableGet, 
+                    nillableSet);
                 // A null setter keeps the imported namespace read-only in the property grid.
                 OriginalNameSpacePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<WebReferenceGenericOutputParameter>(
                     info: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(SdosPropertyType.Label, "OriginalNameSpace", "Original Namespace", null, "Advanced", true, false, false, true, true, true, false, ( (ServiceStudio.Model.Interfaces.IObject obj)=>null), null), 
-                    info2: (WebReferenceGenericOutputParameter o) => OriginalNameSpacePropertyMetadata, 
-                    getter: originalNameSpaceGet, 
-                    setter: null, 
-                    isMultiline: false);
+                    (WebReferenceGenericOutputParameter o) => OriginalNameSpacePropertyMetadata, 
+                    originalNameSpaceGet, 
+                    null, 
+                    false);
             }
             #endregion L4 - Methods
         }

@@ -1,4 +1,5 @@
 using BridaNia.RuntimeCommon;
+using BridaNia.MetaModel;
 namespace ServiceStudio.Model {
     public static partial class SystemActions {
         /// <summary>

@@ -14,8 +14,8 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.PluginAPI.Model.UI;
-using IConcreteTopLevelWebWidget = ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IConcreteTopLevelWebWidget;
-using ValidationReferences = BridaNia.Model.UI.IWidgetSignature.ValidationReferences;
+
+
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Scope;
 

@@ -10,13 +10,9 @@ using System.Xml.XPath;
 using System.Security.Cryptography;
 
 
-using Cp = BridaNia.Model.Implementation.CoreProperty;
 using ServiceStudio.Expressions.ExpressionElements;
 using StringExpression = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
-using SymbolArgList = System.Collections.Generic.List<BridaNia.Symbols.Symbol>;
 
-using SymbolMap = System.Collections.Generic.Dictionary<BridaNia.Symbols.Symbol, BridaNia.Symbols.Symbol>;
-using MobileChunkSet = System.Collections.Generic.HashSet<ServiceStudio.Modules.Cli.IMobileChunk>;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using BridaNia.MetaModel.Enumerations;

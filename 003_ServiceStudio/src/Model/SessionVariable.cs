@@ -7,7 +7,6 @@ using ServiceStudio.Undo;
 using BridaNia.MetaModel;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Merge;
 using ServiceStudio.Telemetry;
@@ -27,6 +26,7 @@ using BridaNia.Model.Data;
 
 using BridaNia.ServiceStudio;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using TranslationBehavior = BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {

@@ -18,7 +18,6 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Types;
-using ExpressionItemType = BridaNia.Model.Expressions.ExpressionItemType;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
 using BooleanWithInheritance = BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance;
 namespace ServiceStudio.Model
@@ -159,7 +158,7 @@ namespace ServiceStudio.Model
 			/// "Folder" name.
 			/// </summary>
 			BridaNia.Model.IFolder ISiteProperty.Folder { get => (BridaNia.Model.IFolder)Folder; set => Folder = ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder"); }
-			BridaNia.Model.Enumerations.BooleanWithInheritance ISiteProperty.IsMultiTenant { get => IsMultitenant; set => IsMultitenant = value; }
+			BridaNia.Model.Enumerations.BooleanWithInheritance ISiteProperty.IsMultiTenant { get => (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant; set => IsMultitenant = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value; }
 			bool ISiteProperty.IsReadOnly => IsReadOnlySiteProperty;
 			bool ISiteProperty.IsSecret { get => IsSecret; set => IsSecret = value; }
 			string ISiteProperty.LastMergedBy { get => LastMergedBy; set => LastMergedBy = value; }

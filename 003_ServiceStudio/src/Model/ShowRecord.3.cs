@@ -21,6 +21,7 @@ using System;
 using System.CodeDom;
 using System.Drawing;
 using System.Collections;
+using RuntimeProperty = ServiceStudio.Scope.RuntimeProperty;
 
 namespace ServiceStudio.Model
 {

@@ -86,10 +86,10 @@ public static partial class SMSWidgets
                 get
                 {
                     yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
 
                 }
             }

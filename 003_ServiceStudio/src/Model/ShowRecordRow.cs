@@ -15,7 +15,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Common.FeatureManagement;
     using System.Collections.Generic;
     using System.Linq;
-    using GenerationMarkers = BridaNia.Model.GenerationMarkers;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.HtmlModel;
     using C5;

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
         public sealed partial class SimpleQuery :
             AbstractQuery, IInputParametersProvider, IArgumentParametersConsumer<IInputParameter>, IParent<Argument>, IInputParametersConsumer
         {
+            internal bool skipAutoJoins;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

@@ -15,6 +15,7 @@ namespace ServiceStudio.Model
 {
     public sealed partial class SimpleQueryRecord : AbstractQueryRecord, IReferedInScope
     {
+        private bool skipAutoJoins;
         public sealed override AbstractQueryRecordKind AbstractQueryRecordKind
         {
             get
@@ -168,15 +169,15 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    yield return Pair.Create(NamePropertyDescriptor, AbstractQueryRecord.NamePropertyMetadata);
-                    yield return Pair.Create(RecordPropertyDescriptor, AbstractQueryRecord.RecordPropertyMetadata);
-                    yield return Pair.Create(CustomNamePropertyDescriptor, AbstractQueryRecord.CustomNamePropertyMetadata);
-                    yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, AbstractQueryRecord.CustomNameIsSuffixPropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, AbstractQueryRecord.CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, AbstractQueryRecord.LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, AbstractQueryRecord.LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, AbstractQueryRecord.LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, AbstractQueryRecord.LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, AbstractQueryRecord.NamePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(RecordPropertyDescriptor, AbstractQueryRecord.RecordPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNamePropertyDescriptor, AbstractQueryRecord.CustomNamePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNameIsSuffixPropertyDescriptor, AbstractQueryRecord.CustomNameIsSuffixPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, AbstractQueryRecord.CreatedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, AbstractQueryRecord.LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, AbstractQueryRecord.LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, AbstractQueryRecord.LastMergedByPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, AbstractQueryRecord.LastMergedDatePropertyMetadata);
                 }
             }
 

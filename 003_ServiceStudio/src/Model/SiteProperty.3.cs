@@ -40,19 +40,19 @@ namespace ServiceStudio.Model
           /// then type, secret flag, default value, multitenant flag and folder.
           /// </summary>
           public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties { get {
-            yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-            yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-            yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-            yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-            yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-            yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-            yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-            yield return Pair.Create(IsReadOnlySitePropertyPropertyDescriptor, IsReadOnlySitePropertyPropertyMetadata);
-            yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-            yield return Pair.Create(IsSecretPropertyDescriptor, IsSecretPropertyMetadata);
-            yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-            yield return Pair.Create(IsMultitenantPropertyDescriptor, IsMultitenantPropertyMetadata);
-            yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsReadOnlySitePropertyPropertyDescriptor, IsReadOnlySitePropertyPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsSecretPropertyDescriptor, IsSecretPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsMultitenantPropertyDescriptor, IsMultitenantPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
           } }
 
           /// <summary>

@@ -19,7 +19,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
-using static BridaNia.Internal.Db.DataTypeMapping;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Extensions.ESCE;

@@ -22,7 +22,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Enumerable = System.Linq.Enumerable;
-using IDynamicObject = ServiceStudio.Model.Interfaces.IDynamicObject;
 
 namespace ServiceStudio.Model
 {
@@ -401,18 +400,18 @@ namespace ServiceStudio.Model
 
 			StaticRecord.AttributeValuesCollectionMetadata = new CollectionMetadata(
 				collectionIndex: CollectionIndex.AttributeValues,
-				collectionName: "AttributeValues",
-				isCustomModeled: true,
-				mayHaveInternalReferenceableElements: false,
-				isDynamicMetadata: false,
-				isXmlInformation: false,
-				isRoot: false,
-				isChangeRoot: false,
-				isForScopeUpdate: false,
-				atkClass: null,
-				firstChildTag: "All",
-				isReadOnly: false,
-				allowedChildKinds: typeof(StaticRecordAttributeValue.Kind));
+				"AttributeValues",
+				true,
+				false,
+				false,
+				false,
+				false,
+				false,
+				false,
+				null,
+				"All",
+				false,
+				typeof(StaticRecordAttributeValue.Kind));
 		}
 
 		public StaticRecord(AbstractCoreEntity parent, string name)

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
     /// Class: StaticRecordAttributeValue
     /// Parent: StaticRecord
     /// </summary>
-    public sealed partial class StaticRecordAttributeValue : AbstractStaticRecordAttributeValue, BridaNia.Model.Data.IRecordAttributeValue, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
+    public sealed partial class StaticRecordAttributeValue : AbstractStaticRecordAttributeValue, BridaNia.Model.Data.IRecordAttributeValue, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         private EntityAttribute _attribute;
         private ISSSequence<AbstractMetadata> _metadata;
@@ -262,7 +262,7 @@ namespace ServiceStudio.Model
             // Order merging is skipped when the metadata index is marked skipped or the local
             // sequence is null. An update event is raised only when the merge actually changed the
             // order.
-            if (!Match.SkipProperty(Metadata_Index) &&
+            if (!Match.SkipProperty(CollectionIndex.Metadata) &&
                 Metadata != null && Metadata.MergeOrderWith(foreignObj.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
@@ -279,7 +279,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == Metadata_Index)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -289,7 +289,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == Metadata_Index)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return this._metadata;
             }
@@ -299,7 +299,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == Metadata_Index)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // While loading, the existing collection must be read-only, which is the empty
                 // placeholder. With the feature flag on, collections allowed to hold system
@@ -335,7 +335,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == Metadata_Index)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return this.Metadata.IsEmpty();
             }
@@ -427,7 +427,7 @@ namespace ServiceStudio.Model
         private static Action<StaticRecordAttributeValue, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => { obj._metadata = val; };
         public static readonly CollectionMetadata
             MetadataCollectionMetadata = new CollectionMetadata(
-                Metadata_Index,
+                CollectionIndex.Metadata,
                 null,
                 false,
                 false,
@@ -453,7 +453,10 @@ namespace ServiceStudio.Model
 
         #pragma warning restore
 
-        public static readonly PropertyDescriptor
+        public static readonly AbstractAttributeValueAttributePropertyDescriptor<
+                StaticRecordAttributeValue
+                ,EntityAttribute
+                >
              AttributePropertyDescriptor = new AbstractAttributeValueAttributePropertyDescriptor<
                 StaticRecordAttributeValue
                 ,EntityAttribute
@@ -549,7 +552,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, Metadata_Index);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -673,7 +676,7 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override List<IPropertyDescriptor> SpecificPropertyCollection => specificProperties ?? (specificProperties = new List<IPropertyDescriptor> {
                 AttributePropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor(Metadata_Index, "Metadata"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
             });
 
         protected override List<IPropertyDescriptor> PropertyCollection

@@ -26,6 +26,7 @@ using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
+using IAttribute = ServiceStudio.Model.Interfaces.IAttribute;
 
 using StructureObjectKind = ServiceStudio.Model.AbstractReferenceableStructureKind<ServiceStudio.Model.Structure.Kind>;
 using ReferenceObjectKind = ServiceStudio.Model.AbstractObjectKind<ServiceStudio.Model.Reference.Kind>;
@@ -664,7 +665,7 @@ namespace ServiceStudio.Model
         {
             if (collectionIndex == CollectionIndex.Attributes)
             {
-                if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _attributes.IsReadOnly.MustBeTrue();
                 }

@@ -255,14 +255,14 @@ public sealed class StructureAttribute : AbstractReferenceableStructureAttribute
 
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
             get {
-                yield return Pair.Create(AbstractAttribute.DescriptionPropertyDescriptor, AbstractAttribute.DescriptionPropertyMetadataDefault);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DescriptionPropertyDescriptor, AbstractAttribute.DescriptionPropertyMetadataDefault);
                 yield return Pair.Create(AbstractStructureAttribute.NamePropertyDescriptor, AbstractStructureAttribute.NamePropertyMetadata);
                 yield return Pair.Create(AbstractStructureAttribute.LabelPropertyDescriptor, AbstractStructureAttribute.LabelPropertyMetadata);
-                yield return Pair.Create(AbstractStructureAttribute.TypePropertyDescriptor, AbstractStructureAttribute.TypePropertyMetadata);
-                yield return Pair.Create(AbstractAttribute.LengthPropertyDescriptor, AbstractAttribute.LengthPropertyMetadata);
-                yield return Pair.Create(AbstractAttribute.DecimalsPropertyDescriptor, AbstractAttribute.DecimalsPropertyMetadata);
-                yield return Pair.Create(AbstractAttribute.IsMandatoryPropertyDescriptor, AbstractAttribute.IsMandatoryPropertyMetadata);
-                yield return Pair.Create(AbstractAttribute.DefaultValuePropertyDescriptor, AbstractAttribute.DefaultValuePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractStructureAttribute.TypePropertyDescriptor, AbstractStructureAttribute.TypePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.LengthPropertyDescriptor, AbstractAttribute.LengthPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DecimalsPropertyDescriptor, AbstractAttribute.DecimalsPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.IsMandatoryPropertyDescriptor, AbstractAttribute.IsMandatoryPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DefaultValuePropertyDescriptor, AbstractAttribute.DefaultValuePropertyMetadata);
                 yield return Pair.Create(AbstractStructureAttribute.NameInJSONPropertyDescriptor, AbstractStructureAttribute.NameInJSONPropertyMetadata);
 
                 // The audit properties for creation, modification and merge come last, after the

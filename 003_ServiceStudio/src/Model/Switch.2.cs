@@ -5,7 +5,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Enumerations;
@@ -17,7 +16,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 
-using Nodes = ServiceStudio.Model.Logic.Nodes;
+
 
 namespace ServiceStudio.Model
 {

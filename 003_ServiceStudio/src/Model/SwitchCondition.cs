@@ -23,14 +23,14 @@ using BridaNia.RuntimeCommon;
 using C5;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using static ServiceStudio.Merge.Contexts.RefreshReason;
+using static ServiceStudio.Model.RefreshReason;
 using ServiceStudio.Hashes;
 using static ServiceStudio.Model.API.V1.ModelExtensions;
 using BridaNia.Model.Logic.Nodes;
 
 namespace ServiceStudio.Model {
   //<Body>
-  public sealed partial class SwitchCondition: AbstractObject, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, ISwitchCondition, IIntermediateObject, IObjectThatCanBeUnused, IParent<AbstractMetadata> {
+  public sealed partial class SwitchCondition: AbstractObject, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, ISwitchCondition, IIntermediateObject, IObjectThatCanBeUnused, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer {
     private IEnumerable<PropertyDescriptor> properties;
     private static List<IPropertyDescriptor> specificProperties;
     private static List<IPropertyDescriptor> inheritedProperties;
@@ -53,7 +53,7 @@ namespace ServiceStudio.Model {
 
     IEnumerable<string> BridaNia.Model.IConnector.TextResourcesIds => GetTextResourcesIds();
 
-    BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IConnector.Metadata => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(getter: () => Metadata, wrapper: c => c);
+    BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IConnector.Metadata => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
     IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IConnector.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
 

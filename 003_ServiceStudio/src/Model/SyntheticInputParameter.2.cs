@@ -91,11 +91,11 @@ namespace ServiceStudio.Model
         /// concrete input parameter link is exposed alongside the lambda parameter type.
         /// </summary>
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties { get {
-          yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-          yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
           yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
           yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
-          yield return Pair.Create(ConcreteInputParameterPropertyDescriptor, ConcreteInputParameterPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ConcreteInputParameterPropertyDescriptor, ConcreteInputParameterPropertyMetadata);
         } }
 
         /// <summary>

@@ -380,7 +380,7 @@ namespace ServiceStudio.Model
 			SystemActionStructureAttribute other = (SystemActionStructureAttribute)Match.ForeignObject;
 			// 398 is the index of the Metadata collection, as given to MetadataCollectionMetadata.
 			// When merge skips that collection, its order is left untouched.
-			if (!Match.SkipProperty(398))
+			if (!Match.SkipProperty((CollectionIndex)398))
 			{
 				if (Metadata != null)
 				{
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// The first argument, 398, is the collection index used throughout this class.
 		/// </summary>
-		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<SystemActionStructureAttribute>(
 			new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
@@ -657,14 +657,14 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					yield return Pair.Create(AbstractAttribute.DescriptionPropertyDescriptor, AbstractAttribute.DescriptionPropertyMetadataDefault);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DescriptionPropertyDescriptor, AbstractAttribute.DescriptionPropertyMetadataDefault);
 					yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
 					yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-					yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-					yield return Pair.Create(AbstractAttribute.LengthPropertyDescriptor, AbstractAttribute.LengthPropertyMetadata);
-					yield return Pair.Create(AbstractAttribute.DecimalsPropertyDescriptor, AbstractAttribute.DecimalsPropertyMetadata);
-					yield return Pair.Create(AbstractAttribute.IsMandatoryPropertyDescriptor, AbstractAttribute.IsMandatoryPropertyMetadata);
-					yield return Pair.Create(AbstractAttribute.DefaultValuePropertyDescriptor, AbstractAttribute.DefaultValuePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.LengthPropertyDescriptor, AbstractAttribute.LengthPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DecimalsPropertyDescriptor, AbstractAttribute.DecimalsPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.IsMandatoryPropertyDescriptor, AbstractAttribute.IsMandatoryPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractAttribute.DefaultValuePropertyDescriptor, AbstractAttribute.DefaultValuePropertyMetadata);
 					yield return Pair.Create(NameInJSONPropertyDescriptor, NameInJSONPropertyMetadata);
 					yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
 					yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
@@ -841,7 +841,7 @@ namespace ServiceStudio.Model
 
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{
-				loader.LoadChildren(this, 398);
+				loader.LoadChildren(this, (CollectionIndex)398);
 			}
 		}
 
@@ -1016,7 +1016,7 @@ namespace ServiceStudio.Model
 						, LastModifiedDatePropertyDescriptor
 						, LastMergedByPropertyDescriptor
 						, LastMergedDatePropertyDescriptor
-						, new ChildrenWrapperPropertyDescriptor(398, "Metadata")
+						, new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
 					};
 				}
 				return specificProperties;

@@ -17,6 +17,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Concurrency;
 using BridaNia.MetaModel.Enumerations;
+using static BridaNia.MetaModel.LocalKeyValueExtensions;
 
 namespace ServiceStudio.Model {
   public static partial class SystemActions {
@@ -33,175 +34,175 @@ namespace ServiceStudio.Model {
         // them to it. They are never used again through their local variables.
         var actionLogicStructure_0 = new SystemActionStructure(
           this,
-          LocalKeyValue.FromInt(348).ToObjectKey(),
+          ((LocalKeyValue)348).ToObjectKey(),
           "SMSMT"
         );
         
         var actionStructureAttributeMSISDN = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(339).ToObjectKey(),
+          ((LocalKeyValue)339).ToObjectKey(),
           "MSISDN"
         ) {
-          Type = ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
         };
 
         var actionStructureAttributeLargeAccount = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(328).ToObjectKey(),
+          ((LocalKeyValue)328).ToObjectKey(),
           "LargeAccount"
         ) {
-          Type = ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.PhoneNumber, ParameterTypeResolver)
         };
 
         var actionStructureAttributeMessage = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(354).ToObjectKey(),
+          ((LocalKeyValue)354).ToObjectKey(),
           "Message");
         // Length is set before Type, while the attributes above set Type in the initializer. Text
         // attributes here all get a length of "50", passed as a string.
         actionStructureAttributeMessage.SetLength("50");
-        actionStructureAttributeMessage.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeMessage.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
 
         var actionStructureAttributeBinaryMessage = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(349).ToObjectKey(),
+          ((LocalKeyValue)349).ToObjectKey(),
           "BinaryMessage") {
           Description = "Binary encoded in hexadecimal"
         };
         actionStructureAttributeBinaryMessage.SetLength("50");
-        actionStructureAttributeBinaryMessage.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeBinaryMessage.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeudh = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(359).ToObjectKey(),
+          ((LocalKeyValue)359).ToObjectKey(),
           "UDH") {
           Description = "Binary encoded in hexadecimal"
         };
         actionStructureAttributeudh.SetLength("50");
-        actionStructureAttributeudh.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeudh.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
 
         var actionStructureAttributeMessageId = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(329).ToObjectKey(),
+          ((LocalKeyValue)329).ToObjectKey(),
           "MessageId");
         actionStructureAttributeMessageId.SetLength("50");
-        actionStructureAttributeMessageId.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeMessageId.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
 
         var actionStructureAttributeOriginalMessageId = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(355).ToObjectKey(),
+          ((LocalKeyValue)355).ToObjectKey(),
           "OriginalMessageId");
         actionStructureAttributeOriginalMessageId.SetLength("50");
-        actionStructureAttributeOriginalMessageId.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeOriginalMessageId.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
 
         var actionStructureAttributePriority = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(357).ToObjectKey(),
+          ((LocalKeyValue)357).ToObjectKey(),
           "Priority") {
           Description = "1-Top... 4-Low",
-          Type = ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
         };
 
         var actionStructureAttributeEncoding = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(351).ToObjectKey(),
+          ((LocalKeyValue)351).ToObjectKey(),
           "Encoding") {
           Description = "default7bit|8bit|ucs2"
         };
         actionStructureAttributeEncoding.SetLength("50");
-        actionStructureAttributeEncoding.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeEncoding.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributepid = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(356).ToObjectKey(),
+          ((LocalKeyValue)356).ToObjectKey(),
           "Pid") {
-          Type = ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
         };
         
         var actionStructureAttributeMClass = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(353).ToObjectKey(),
+          ((LocalKeyValue)353).ToObjectKey(),
           "MClass") {
           Description = "NoClass|Alert|Me|Sim|TE"
         };
         actionStructureAttributeMClass.SetLength("50");
-        actionStructureAttributeMClass.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeMClass.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeConnection = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(323).ToObjectKey(),
+          ((LocalKeyValue)323).ToObjectKey(),
           "Connection");
         actionStructureAttributeConnection.SetLength("50");
-        actionStructureAttributeConnection.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeConnection.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeOperatorCode = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(330).ToObjectKey(),
+          ((LocalKeyValue)330).ToObjectKey(),
           "OperatorCode");
         actionStructureAttributeOperatorCode.SetLength("50");
-        actionStructureAttributeOperatorCode.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeOperatorCode.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeBillingDescription = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(321).ToObjectKey(),
+          ((LocalKeyValue)321).ToObjectKey(),
           "BillingDescription");
         actionStructureAttributeBillingDescription.SetLength("50");
-        actionStructureAttributeBillingDescription.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeBillingDescription.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeBillingCode = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(322).ToObjectKey(),
+          ((LocalKeyValue)322).ToObjectKey(),
           "BillingCode");
         actionStructureAttributeBillingCode.SetLength("50");
-        actionStructureAttributeBillingCode.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeBillingCode.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeCustom1 = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(324).ToObjectKey(),
+          ((LocalKeyValue)324).ToObjectKey(),
           "Custom1");
         actionStructureAttributeCustom1.SetLength("50");
-        actionStructureAttributeCustom1.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeCustom1.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeCustom2 = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(325).ToObjectKey(),
+          ((LocalKeyValue)325).ToObjectKey(),
           "Custom2");
         actionStructureAttributeCustom2.SetLength("50");
-        actionStructureAttributeCustom2.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeCustom2.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeCustom3 = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(326).ToObjectKey(),
+          ((LocalKeyValue)326).ToObjectKey(),
           "Custom3");
         actionStructureAttributeCustom3.SetLength("50");
-        actionStructureAttributeCustom3.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeCustom3.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeDeliveryReport = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(350).ToObjectKey(),
+          ((LocalKeyValue)350).ToObjectKey(),
           "DeliveryReport");
         actionStructureAttributeDeliveryReport.SetLength("50");
-        actionStructureAttributeDeliveryReport.Type = ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
+        actionStructureAttributeDeliveryReport.Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Text, ParameterTypeResolver);
         
         var actionStructureAttributeCustomId = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(336).ToObjectKey(),
+          ((LocalKeyValue)336).ToObjectKey(),
           "CustomId") {
-          Type = ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
         };
         
         var actionStructureAttributeMaximumParts = new SystemActionStructureAttribute(
           actionLogicStructure_0,
-          LocalKeyValue.FromInt(352).ToObjectKey(),
+          ((LocalKeyValue)352).ToObjectKey(),
           "MaximumParts") {
-          Type = ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
+          Type = (AbstractSerializableType)ConstantTypeSignature.Resolve(TypeKind.Integer, ParameterTypeResolver)
         };
 
         // The parameter object is not stored in a variable. Its constructor is relied on to attach
         // it to this action, and FixSignatureElementTypes later finds it by key 334.
         new Variables.GenericInputParameter(
           this,
-          LocalKeyValue.FromInt(334).ToObjectKey(),
+          ((LocalKeyValue)334).ToObjectKey(),
           "SmsIn"
         ) {
           // The only mandatory element of the signature. The output "SmsOut" is left optional.
@@ -212,7 +213,7 @@ namespace ServiceStudio.Model {
         // Found later by key 335 in FixSignatureElementTypes.
         new Variables.GenericOutputParameter(
           this,
-          LocalKeyValue.FromInt(335).ToObjectKey(),
+          ((LocalKeyValue)335).ToObjectKey(),
           "SmsOut"
         ) {
           Type = ConstantTypeSignature.Resolve(TypeKind.List, ParameterTypeResolver)
@@ -230,12 +231,12 @@ namespace ServiceStudio.Model {
         // CreateSignatureElements uses for "SmsIn". FirstIfSingleOrDefault is used, so nothing is
         // changed when no child or more than one child matches that key. The "is" pattern also
         // skips a match that is not a GenericInputParameter.
-        if (DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(LocalKeyValue.FromInt(334).ToObjectKey())) is Variables.GenericInputParameter inParam) {
+        if (DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((LocalKeyValue)334).ToObjectKey())) is Variables.GenericInputParameter inParam) {
           inParam.Type = ConstantTypeSignature.Resolve(TypeKind.List, ParameterTypeResolver);
         }
         // Same as above for the output parameter keyed 335 ("SmsOut"). Both keys must stay in step
         // with CreateSignatureElements, or the type fix silently stops applying.
-        if (DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(LocalKeyValue.FromInt(335).ToObjectKey())) is Variables.GenericOutputParameter outParam) {
+        if (DirectChildren.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(((LocalKeyValue)335).ToObjectKey())) is Variables.GenericOutputParameter outParam) {
           outParam.Type = ConstantTypeSignature.Resolve(TypeKind.List, ParameterTypeResolver);
         }
       }
@@ -317,7 +318,7 @@ namespace ServiceStudio.Model {
           get {
             // Signature element index 344. It sits inside the 321–359 key range used by
             // OnMobileTerminatedMessage, so the two must not be mixed up when adding keys.
-            return LocalKeyValue.FromInt(344);
+            return ((LocalKeyValue)344);
           }
         }
         

@@ -130,6 +130,7 @@ namespace ServiceStudio.Model {
 		/// the flow and signature interfaces itself and relies on the base class alone.
 		/// </summary>
 		public sealed partial class OnDeliveryReport : ServiceStudio.Model.Flows.AbstractSystemServerAction {
+			public sealed override ServiceStudio.Model.Flows.AbstractSystemServerActionKind AbstractSystemServerActionKind => ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnDeliveryReport.Kind>.Instance;
 			
 			/// <summary>
 			/// Per-type metadata Kind for OnDeliveryReport, with the same collections and owned

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Logic;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
 
 namespace ServiceStudio.Model {
 

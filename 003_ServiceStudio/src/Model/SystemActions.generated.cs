@@ -10,7 +10,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using Flows = BridaNia.Model.Implementation.Flows;
+using Flows = ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

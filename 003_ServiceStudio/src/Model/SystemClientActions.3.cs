@@ -6,7 +6,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using ServiceStudio.Model.API;
-using Services = BridaNia.Model.Logic.Services;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model.API.V1;
 using Nodes = ServiceStudio.Model.Nodes;

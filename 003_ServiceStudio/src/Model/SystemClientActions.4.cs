@@ -1,7 +1,7 @@
 #pragma warning disable 1591 // Ignore "Missing XML Comment" warning
 
-using NRFlows = BridaNia.NssRuntime.Flows;
-using NRNodes = BridaNia.NssRuntime.Flows.Nodes;
+
+
 #region Usings
 
 using System;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -783,8 +783,8 @@ namespace ServiceStudio.Model
                     obj => null,
                     null),
                 metadataGetter: o => NamePropertyMetadata,
-                getter: obj => obj.Name,
-                setter: (obj, val) => obj.SetName(val));
+                obj => obj.Name,
+                (obj, val) => obj.SetName(val));
 
         #endregion
 

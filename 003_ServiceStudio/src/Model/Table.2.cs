@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
 			protected override void InnerLoadChildren(IXmlDeserializer loader)
 			{
 				base.InnerLoadChildren(loader);
-				if (loader.ShouldLoad(RowsCollectionMetadata)) loader.LoadChildren(this, RowsCollectionMetadata);
+				if (loader.ShouldLoad(RowsCollectionMetadata)) loader.LoadChildren(this, RowsCollectionMetadata.Index);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -287,7 +287,7 @@ namespace ServiceStudio.Model
 							StylePropertyDescriptor,
 							CellHeightPropertyDescriptor,
 							CellSpacingPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(RowsCollectionMetadata, "Rows")
+							new ChildrenWrapperPropertyDescriptor(RowsCollectionMetadata.Index, "Rows")
 						};
 					}
 					return specificProperties;

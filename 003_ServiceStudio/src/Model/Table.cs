@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.UI.Web.Widgets;
-    using BridaNia.Model.V1.Internal;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
@@ -693,20 +692,20 @@ namespace ServiceStudio.Model
             private static readonly ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ServiceStudio.Model.WebWidgets.Table> NamePropertyDescriptor = 
                 new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<ServiceStudio.Model.WebWidgets.Table>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Name, 
+                        BridaNia.MetaModel.Enumerations.PropertyType.Name, 
                         name: "Name",
-                        caption: "Name",
-                        alternateText: null,
-                        customImage: null,
-                        scopeFlags: false,
-                        allowPagesToOverrideValue: false,
-                        allowBlocksToOverrideValue: false,
-                        hideInUI: true,
-                        forTabbing: true,
-                        usesResourceFile: false,
-                        hideAttributeInHtmlDocumentation: false,
-                        getDefaultValue: _ => null,
-                        modelFeatureFilterOverride: null),
+                        "Name",
+                        null,
+                        null,
+                        false,
+                        false,
+                        false,
+                        true,
+                        true,
+                        false,
+                        false,
+                        _ => null,
+                        null),
                     o => NamePropertyMetadata,
                     (ServiceStudio.Model.WebWidgets.Table obj) => obj.Name,
                     (ServiceStudio.Model.WebWidgets.Table obj, string val) => {obj.SetName(val);});
@@ -715,20 +714,20 @@ namespace ServiceStudio.Model
             private static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ServiceStudio.Model.WebWidgets.Table, Align> AlignPropertyDescriptor = 
                 new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ServiceStudio.Model.WebWidgets.Table, Align>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.WebAlign, 
+                        BridaNia.MetaModel.Enumerations.PropertyType.WebAlign, 
                         name: "Align",
-                        caption: "Align",
-                        alternateText: null,
-                        customImage: null,
-                        scopeFlags: false,
-                        allowPagesToOverrideValue: false,
-                        allowBlocksToOverrideValue: false,
-                        hideInUI: true,
-                        forTabbing: true,
-                        usesResourceFile: false,
-                        hideAttributeInHtmlDocumentation: false,
-                        getDefaultValue: _ => ((ServiceStudio.Model.WebWidgets.Table)_).AlignDefaultValue,
-                        modelFeatureFilterOverride: null),
+                        "Align",
+                        null,
+                        null,
+                        false,
+                        false,
+                        false,
+                        true,
+                        true,
+                        false,
+                        false,
+                        _ => ((ServiceStudio.Model.WebWidgets.Table)_).AlignDefaultValue,
+                        null),
                     o => AlignPropertyMetadata,
                     (ServiceStudio.Model.WebWidgets.Table obj) => obj.Align,
                     (ServiceStudio.Model.WebWidgets.Table obj, Align val) => {obj.Align = val;});
@@ -738,20 +737,20 @@ namespace ServiceStudio.Model
             private static readonly ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<ServiceStudio.Model.WebWidgets.Table> StylePropertyDescriptor = 
                 new ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<ServiceStudio.Model.WebWidgets.Table>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Style, 
+                        BridaNia.MetaModel.Enumerations.PropertyType.Style, 
                         name: "Style",
-                        caption: "Style Classes",
-                        alternateText: null,
-                        customImage: null,
-                        scopeFlags: false,
-                        allowPagesToOverrideValue: false,
-                        allowBlocksToOverrideValue: false,
-                        hideInUI: true,
-                        forTabbing: true,
-                        usesResourceFile: true,
-                        hideAttributeInHtmlDocumentation: false,
-                        getDefaultValue: _ => null,
-                        modelFeatureFilterOverride: null),
+                        "Style Classes",
+                        null,
+                        null,
+                        false,
+                        false,
+                        false,
+                        true,
+                        true,
+                        true,
+                        false,
+                        _ => null,
+                        null),
                     o => StylePropertyMetadata,
                     (ServiceStudio.Model.WebWidgets.Table obj) => obj.Style,
                     (ServiceStudio.Model.WebWidgets.Table obj, string val) => {obj.Style = val;});
@@ -760,20 +759,20 @@ namespace ServiceStudio.Model
             private static readonly ServiceStudio.Model.PropertyDescriptors.NonGridSizePropertyDescriptor<ServiceStudio.Model.WebWidgets.Table> HeightPropertyDescriptor = 
                 new ServiceStudio.Model.PropertyDescriptors.NonGridSizePropertyDescriptor<ServiceStudio.Model.WebWidgets.Table>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Height, 
+                        BridaNia.MetaModel.Enumerations.PropertyType.Height, 
                         name: "Height",
-                        caption: "Height",
-                        alternateText: null,
-                        customImage: null,
-                        scopeFlags: false,
-                        allowPagesToOverrideValue: false,
-                        allowBlocksToOverrideValue: false,
-                        hideInUI: true,
-                        forTabbing: false,
-                        usesResourceFile: true,
-                        hideAttributeInHtmlDocumentation: false,
-                        getDefaultValue: _ => null,
-                        modelFeatureFilterOverride: null),
+                        "Height",
+                        null,
+                        null,
+                        false,
+                        false,
+                        false,
+                        true,
+                        false,
+                        true,
+                        false,
+                        _ => null,
+                        null),
                     o => HeightPropertyMetadata,
                     (ServiceStudio.Model.WebWidgets.Table obj) => obj.Height,
                     (ServiceStudio.Model.WebWidgets.Table obj, string val) => {obj.Height = val;});

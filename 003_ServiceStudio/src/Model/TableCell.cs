@@ -80,8 +80,8 @@ namespace ServiceStudio.Model
 
 			VerticalAlignment ICellWidget.VerticalAlignment
 			{
-				get => VerticalAlignment;
-				set => VerticalAlignment = value;
+				get => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
+				set => VerticalAlignment = (BridaNia.Model.Implementation.Enumerations.VerticalAlignment)value;
 			}
 
 			ISequence<IExtendedProperty> ICellWidget.ExtendedProperties => new SequenceOfModelObjects<IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
@@ -110,7 +110,7 @@ namespace ServiceStudio.Model
 
 			string ICellWidgetSignature.StyleClasses => Style;
 
-			VerticalAlignment ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+			VerticalAlignment ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
 
 			IEnumerable<IExtendedPropertySignature> ICellWidgetSignature.ExtendedProperties => ExtendedProperties.OfType<IExtendedPropertySignature>();
 

@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return WebWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                         yield return WebWidgets.AbstractTable.ExtendedPropertiesCollectionMetadata;
                         yield return WebWidgets.TableRecords.HeaderRowCollectionMetadata;
                         yield return WebWidgets.TableRecords.DataRowCollectionMetadata;

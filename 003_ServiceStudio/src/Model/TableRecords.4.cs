@@ -34,36 +34,6 @@ namespace ServiceStudio.Model
                 }
 
                 /// <summary>
-                /// Yields each property descriptor paired with its metadata; the sequence is
-                /// produced lazily, so every enumeration yields the same fixed set in the same
-                /// order.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyMetadata()
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SourceRecordListPropertyDescriptor, SourceRecordListPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EmptyMessagePropertyDescriptor, EmptyMessagePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LineCountPropertyDescriptor, LineCountPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StartIndexPropertyDescriptor, StartIndexPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CellHeightPropertyDescriptor, CellHeightPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CellSpacingPropertyDescriptor, CellSpacingPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ShowHeaderPropertyDescriptor, ShowHeaderPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HeaderStylePropertyDescriptor, HeaderStylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OddLineStylePropertyDescriptor, OddLineStylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EvenLineStylePropertyDescriptor, EvenLineStylePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                }
-
-                /// <summary>
                 /// Each triplet is a runtime value name, a flag, and its type name; List is the
                 /// only one flagged false, and Id is typed by the literal "Text" rather than a
                 /// Names constant.

@@ -76,20 +76,20 @@ namespace ServiceStudio.Model
 
             DesignMode ITableRecordsWidget.DesignMode
             {
-                get => DesignMode;
-                set => DesignMode = value;
+                get => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
+                set => DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value;
             }
 
             EffectiveMarginLeftType ITableRecordsWidget.EffectiveMarginLeft
             {
-                get => EffectiveMarginLeft;
-                set => EffectiveMarginLeft = value;
+                get => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
+                set => EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value;
             }
 
             EffectiveWidthType ITableRecordsWidget.EffectiveWidth
             {
-                get => EffectiveWidth;
-                set => EffectiveWidth = value;
+                get => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
+                set => EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value;
             }
 
             IExpression ITableRecordsWidget.EmptyMessage => EmptyMessage;
@@ -187,11 +187,11 @@ namespace ServiceStudio.Model
 
             int? ITableRecordsWidgetSignature.CellSpacing => CellSpacing;
 
-            DesignMode ITableRecordsWidgetSignature.DesignMode => DesignMode;
+            DesignMode ITableRecordsWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
 
-            EffectiveMarginLeftType ITableRecordsWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
+            EffectiveMarginLeftType ITableRecordsWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
 
-            EffectiveWidthType ITableRecordsWidgetSignature.EffectiveWidth => EffectiveWidth;
+            EffectiveWidthType ITableRecordsWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 
             string ITableRecordsWidgetSignature.EvenLineStyle => EvenLineStyle;
 

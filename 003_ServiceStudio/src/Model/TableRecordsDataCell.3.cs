@@ -9,21 +9,6 @@ namespace ServiceStudio.Model
 		{
 			#region AbstractObject... methods
 
-			/// <summary>
-			/// Lists every child collection of a cell, in a fixed order. Text resources come first.
-			/// The metadata collection comes last, after widgets and extended properties.
-			/// </summary>
-			public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-			{
-				get
-				{
-					yield return AbstractObject.TextResourcesCollectionMetadata;
-					yield return AbstractCell.ChildWidgetsCollectionMetadata;
-					yield return AbstractCell.ExtendedPropertiesCollectionMetadata;
-					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-				}
-			}
-
 			#endregion
 		}
 

@@ -22,16 +22,6 @@ namespace ServiceStudio.Model
 
             public sealed new partial class Kind : AbstractTableRecordsCellKind<Kind>
             {
-                /// <summary>
-                /// Order of collections yielded here: metadata, child widgets, then extended
-                /// properties; the metadata collection is taken from AbstractNonReferenceWidget.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> GetCollectionMetadata()
-                {
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield return ExtendedPropertiesCollectionMetadata;
-                }
 
                 /// <summary>
                 /// No properties are declared by this kind; it yields an empty sequence.

@@ -150,7 +150,7 @@ namespace ServiceStudio.Model {
 			internal override void MergeSequencesOrder() {
 				base.MergeSequencesOrder();
 				var otherObject = (TableRecordsDataRow) Match.ForeignObject;
-				if (!Match.SkipProperty(115)) {
+				if (!Match.SkipProperty((CollectionIndex)115)) {
 					if (Cells!=null && Cells.MergeOrderWith(otherObject.Cells)) { OnCollectionUpdate(CellsCollectionMetadata, UpdateReason.ChildMoved, null, null, false); }
 				}
 			}
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model {
 			/// TryGetChildCollection, InitializeCollectionDuringLoad, ChildCollectionIsEmpty and
 			/// InnerLoadChildren.
 			/// </summary>
-			public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata((ushort)115, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsDataCell.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata((CollectionIndex)115, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsDataCell.Kind), false, false, false, false, false, false, false, false, false, false);
 			public sealed override IEnumerable<CollectionMetadata> ChildCollections { get {
 				yield return AbstractObject.TextResourcesCollectionMetadata;
 				yield return CellsCollectionMetadata;
@@ -258,7 +258,7 @@ namespace ServiceStudio.Model {
 			}
 			protected override void InnerLoadChildren(IXmlDeserializer loader ) {
 				base.InnerLoadChildren(loader);
-				if (loader.ShouldLoad(CellsCollectionMetadata)) { loader.LoadChildren(this, 115);}
+				if (loader.ShouldLoad(CellsCollectionMetadata)) { loader.LoadChildren(this, (CollectionIndex)115);}
 			}
 			public override void SaveChildren(IXmlSerializer saver) {
 				base.SaveChildren(saver);

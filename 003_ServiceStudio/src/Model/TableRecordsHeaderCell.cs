@@ -93,8 +93,8 @@ namespace ServiceStudio.Model
 
             BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidget.VerticalAlignment
             {
-                get { return VerticalAlignment; }
-                set { VerticalAlignment = value; }
+                get { return (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; }
+                set { VerticalAlignment = (BridaNia.Model.Implementation.Enumerations.VerticalAlignment)value; }
             }
             
             /// <summary>
@@ -154,7 +154,7 @@ namespace ServiceStudio.Model
 
             BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment
             {
-                get { return VerticalAlignment; }
+                get { return (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; }
             }
 
             /// <summary>

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
     using ServiceStudio.Common.FeatureManagement;
-    using Collections = ServiceStudio.Common.Collections;
+    using Collections = ServiceStudio.Model.Collections;
     using BridaNia.ObjectKeys;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
@@ -25,6 +25,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Commands;
+    using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+    using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+    using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
     public static partial class WebWidgets
     {
@@ -969,7 +972,7 @@ namespace ServiceStudio.Model
                 // fails.
                 var indexInParent = _cells.IndexOf(child).AndCheckResult();
 
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, execute: delegate
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate
                 {
                     _cells.RemoveAt(indexInParent);
                 });

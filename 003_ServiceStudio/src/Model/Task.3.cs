@@ -12,6 +12,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.ModelFeatures;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 namespace ServiceStudio.Model
 {
     public static partial class ScriptNodes

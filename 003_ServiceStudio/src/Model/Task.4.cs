@@ -62,26 +62,6 @@ namespace ServiceStudio.Model {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ScriptNodes.Task.InteractionScriptPropertyDescriptor, ScriptNodes.Task.InteractionScriptPropertyMetadata);
                     }
                 }
-                /// <summary>
-                /// Links first, then the collections inherited from AbstractContentNode, then
-                /// Task's own. Each Task collection here matches a property listed above:
-                /// OutputParameters, Preparation, TaskValidations, Widgets and InteractionScript.
-                /// </summary>
-                internal override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                    get {
-                        yield return AbstractNode.LinksCollectionMetadata;
-                        yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
-                        yield return Nodes.AbstractContentNode.MetadataCollectionMetadata;
-                        // Task's own collections are not yielded in the same order as their
-                        // matching properties above: OutputParameters comes before Preparation
-                        // here but after it in the property list.
-                        yield return ScriptNodes.Task.OutputParametersCollectionMetadata;
-                        yield return ScriptNodes.Task.PreparationCollectionMetadata;
-                        yield return ScriptNodes.Task.TaskValidationsCollectionMetadata;
-                        yield return ScriptNodes.Task.WidgetsCollectionMetadata;
-                        yield return ScriptNodes.Task.InteractionScriptCollectionMetadata;
-                    }
-                }
             }
 
             #endregion

@@ -138,20 +138,20 @@ namespace ServiceStudio.Model {
         if (loader.ShouldLoad(OutputParametersCollectionMetadata)) {
           // The numeric ids passed to LoadChildren are the same ids used for the matching
           // ChildrenWrapperPropertyDescriptor entries in SpecificPropertyCollection.
-          loader.LoadChildren(this, (ushort)87);
+          loader.LoadChildren(this, (CollectionIndex)87);
         }
         if (loader.ShouldLoad(PreparationCollectionMetadata)) {
-          loader.LoadChildren(this, (ushort)92);
+          loader.LoadChildren(this, (CollectionIndex)92);
         }
         if (loader.ShouldLoad(TaskValidationsCollectionMetadata)) {
-          loader.LoadChildren(this, (ushort)151);
+          loader.LoadChildren(this, (CollectionIndex)151);
         }
         if (loader.ShouldLoad(WidgetsCollectionMetadata)) {
           // Widgets go through the cacheable loader, and its result is kept in _widgetsIsLoaded.
-          _widgetsIsLoaded = loader.LoadCacheableChildren(this, 95);
+          _widgetsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)95);
         }
         if (loader.ShouldLoad(InteractionScriptCollectionMetadata)) {
-          loader.LoadChildren(this, 162);
+          loader.LoadChildren(this, (CollectionIndex)162);
         }
       }
 
@@ -297,11 +297,11 @@ namespace ServiceStudio.Model {
                 AutoAdvancePropertyDescriptor,
                 ShowInTaskListPropertyDescriptor,
                 ShowAsInfoTaskPropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor((ushort)87, "OutputParameters"),
-                new ChildrenWrapperPropertyDescriptor((ushort)92, "Preparation"),
-                new ChildrenWrapperPropertyDescriptor((ushort)151, "TaskValidations"),
-                new ChildrenWrapperPropertyDescriptor((ushort)95, "Widgets"),
-                new ChildrenWrapperPropertyDescriptor((ushort)162, "InteractionScript"),
+                new ChildrenWrapperPropertyDescriptor((CollectionIndex)87, "OutputParameters"),
+                new ChildrenWrapperPropertyDescriptor((CollectionIndex)92, "Preparation"),
+                new ChildrenWrapperPropertyDescriptor((CollectionIndex)151, "TaskValidations"),
+                new ChildrenWrapperPropertyDescriptor((CollectionIndex)95, "Widgets"),
+                new ChildrenWrapperPropertyDescriptor((CollectionIndex)162, "InteractionScript"),
               };
           }
           return specificProperties;
@@ -356,7 +356,7 @@ namespace ServiceStudio.Model {
 
       public bool IsMultiTask {
         get {
-          return GetDirectChildrenOfType<TutorialWidgets.SubTasksContainer>().Any();
+          return this.GetDirectChildrenOfType<TutorialWidgets.SubTasksContainer>().Any();
         }
       }
 
@@ -439,7 +439,7 @@ namespace ServiceStudio.Model {
       public override IEnumerable<AbstractObject> CustomViewChildren(bool groupByOwner, string folderName, MergeContext context) {
         // Sub-tasks are listed only at the root folder, and every other folder is empty.
         if (StringUtils.IsEmpty(folderName)) {
-          return GetAllChildrenOfType<TutorialWidgets.SubTask>().Cast<AbstractObject>();
+          return this.GetAllChildrenOfType<TutorialWidgets.SubTask>().Cast<AbstractObject>();
         }
         return Enumerable.Empty<AbstractObject>();
       }
@@ -466,7 +466,7 @@ namespace ServiceStudio.Model {
         // Pointer verification depends on ShowAsInfoTask, so every descendant pointer's cached
         // result is dropped when it changes.
         if (wasSet(ShowAsInfoTaskPropertyMetadata)) {
-          GetAllChildrenOfType<Pointer>().Apply(pointer =>
+          this.GetAllChildrenOfType<Pointer>().Apply(pointer =>
             {
               pointer.InvalidateSelfVerifyCache();
             }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using ScriptNodes = ServiceStudio.Model.TutorialNodes;
+
 using ServiceStudio.Scope;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
@@ -22,6 +22,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class TaskPreparation : AbstractScriptActionFlow, IPreparationFlow
 		{
+			private IEnumerable<IReferedInScope> nodesVisibleFromOutside;
 			public sealed override AbstractScriptActionFlowKind AbstractScriptActionFlowKind
 			{
 				get
@@ -70,18 +71,18 @@ namespace ServiceStudio.Model
 			[System.Diagnostics.DebuggerNonUserCode()]
 			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 			{
-				if (typeof(Type) == typeof(Nodes.AbstractNode))
+				if (typeof(Type) == typeof(AbstractNode))
 				{
 					yield return NodesShownInESpaceTreeCollectionMetadata;
 					yield return NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
-				if (typeof(Type) == typeof(Nodes.Argument))
+				if (typeof(Type) == typeof(Argument))
 				{
 					yield return NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
-				if (typeof(Type) == typeof(Nodes.Assignment))
+				if (typeof(Type) == typeof(Assignment))
 				{
 					yield return NodesNotShownInESpaceTreeCollectionMetadata;
 					yield break;
@@ -271,7 +272,7 @@ namespace ServiceStudio.Model
 			[System.Diagnostics.DebuggerNonUserCode()]
 			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
 			{
-				if (typeof(Type) == typeof(Nodes.AbstractNode))
+				if (typeof(Type) == typeof(AbstractNode))
 				{
 					yield return NodesShownInESpaceTreeCollectionMetadata;
 					yield return NodesNotShownInESpaceTreeCollectionMetadata;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 #pragma warning disable S1117 // Local variables should not shadow class fields
 #pragma warning disable S3776 // Cognitive Complexity of methods should not be too high

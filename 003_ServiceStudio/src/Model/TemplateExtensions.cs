@@ -16,6 +16,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Telemetry.Data;
+    using IObject = ServiceStudio.Model.Interfaces.IObject;
 
     using ModelExtensions = ServiceStudio.Model.ModelExtensions;
 

@@ -8,6 +8,12 @@ using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Model {
 	internal partial class TemplateInstantiationHelper {
+		/// <summary>
+		/// Creates the instance of a template under the given parent, with the preset key or null.
+		/// </summary>
+		internal delegate AbstractObject CreateInstanceDelegate(AbstractObject parent, ObjectKey key);
+
+		internal CreateInstanceDelegate createInstance;
 
 		/// <summary>
 		/// Null when no keys were supplied; every instance then gets a null key.

@@ -1644,7 +1644,7 @@ namespace ServiceStudio.Model {
             NamePropertyGetter,
             NamePropertySetter
         );
-        public static readonly PropertyDescriptors.PropertyDescriptor DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<TestCaseFolder>(
+        public static readonly PropertyDescriptors.DescriptionPropertyDescriptor<TestCaseFolder> DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<TestCaseFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                 global::BridaNia.MetaModel.Enumerations.PropertyType.Description, 
                 "Description", // tag name
@@ -1773,7 +1773,7 @@ namespace ServiceStudio.Model {
             LastMergedDatePropertyGetter,
             LastMergedDatePropertySetter
         );
-        public static readonly PropertyDescriptors.PropertyDescriptor FolderPropertyDescriptor = new PropertyDescriptors.ModelObjectPropertyDescriptor<TestCaseFolder, AbstractModelFolder>(
+        public static readonly PropertyDescriptors.ModelObjectPropertyDescriptor<TestCaseFolder, AbstractModelFolder> FolderPropertyDescriptor = new PropertyDescriptors.ModelObjectPropertyDescriptor<TestCaseFolder, AbstractModelFolder>(
             new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                 global::BridaNia.MetaModel.Enumerations.PropertyType.ParentElement, 
                 "Folder", // tag name

@@ -397,21 +397,6 @@ namespace ServiceStudio.Model
                 // enumerated, not when the method is called.
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
             }
-
-            /// <summary>
-            /// Lists every child collection of this test case in a fixed order. Text resources
-            /// appear only here and are never returned by the generic overload.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsMetadata()
-            {
-                yield return TextResourcesCollectionMetadata;
-                yield return SetupCollectionMetadata;
-                yield return TearDownCollectionMetadata;
-                yield return LocalVariablesCollectionMetadata;
-                yield return NodesShownInESpaceTreeCollectionMetadata;
-                yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                yield return MetadataCollectionMetadata;
-            }
         }
     }
 }

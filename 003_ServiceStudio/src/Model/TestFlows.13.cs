@@ -3,6 +3,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model{
     public static partial class TestFlows {

@@ -25,37 +25,6 @@ namespace ServiceStudio.Model
 
                 #region *** GetProperties ***
 
-                /// <summary>
-                /// Property pairs are yielded lazily, one per editable or tracked property. Each
-                /// descriptor is paired with its own metadata from the same declaring type, so a
-                /// descriptor and its metadata must always be changed together.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    // This descriptor and its metadata are referenced without qualification, so
-                    // they resolve through the Kind base class or an enclosing type rather than
-                    // through the flow types used on the following lines.
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    // The audit properties (created by, last modified, last merged) come from
-                    // Flows.AbstractActionFlow even though test flows are declared in TestFlows.
-                    // All three kinds reuse those same shared descriptors.
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestFlow.DescriptionPropertyDescriptor, TestFlows.AbstractTestFlow.DescriptionPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestCase.NamePropertyDescriptor, TestFlows.AbstractTestCase.NamePropertyMetadata);
-                    // The compilation hash property is declared on AbstractTestCase, so both test
-                    // case kinds list it, while TestStub does not.
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestCase.TransitiveClosureCompilationHashPropertyDescriptor, TestFlows.AbstractTestCase.TransitiveClosureCompilationHashPropertyMetadata);
-                    // Only the top-level test case and the test stub list a Folder property.
-                    // TestCaseInsideFolder leaves it out, so a test case nested in a folder does
-                    // not list its own folder as an editable property.
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.TestCase.FolderPropertyDescriptor, TestFlows.TestCase.FolderPropertyMetadata);
-                    yield break;
-                }
-
                 #endregion
             }
         }
@@ -73,26 +42,6 @@ namespace ServiceStudio.Model
                 #endregion
 
                 #region *** GetProperties ***
-
-                /// <summary>
-                /// The properties are TestCase.Kind's minus Folder. The order of the shared entries
-                /// is kept the same as in TestCase.Kind.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestFlow.DescriptionPropertyDescriptor, TestFlows.AbstractTestFlow.DescriptionPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestCase.NamePropertyDescriptor, TestFlows.AbstractTestCase.NamePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestCase.TransitiveClosureCompilationHashPropertyDescriptor, TestFlows.AbstractTestCase.TransitiveClosureCompilationHashPropertyMetadata);
-                    // The list ends after the compilation hash. There is deliberately no Folder
-                    // entry here, unlike TestCase.Kind.
-                    yield break;
-                }
 
                 #endregion
             }
@@ -112,26 +61,6 @@ namespace ServiceStudio.Model
                 #endregion
 
                 #region *** GetProperties ***
-
-                /// <summary>
-                /// Stubs carry the same audit and description properties as test cases. Their own
-                /// entries are Action and Folder, and they have no Name or compilation hash
-                /// property.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.AbstractTestFlow.DescriptionPropertyDescriptor, TestFlows.AbstractTestFlow.DescriptionPropertyMetadata);
-                    // Action is specific to stubs and is listed before Folder.
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.TestStub.ActionPropertyDescriptor, TestFlows.TestStub.ActionPropertyMetadata);
-                    yield return new Pair<PropertyDescriptor, PropertyMetadata>(TestFlows.TestStub.FolderPropertyDescriptor, TestFlows.TestStub.FolderPropertyMetadata);
-                    yield break;
-                }
 
                 #endregion
             }

@@ -200,11 +200,11 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(InputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, InputParametersCollectionMetadata);
+                    loader.LoadChildren(this, InputParametersCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(OutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, OutputParametersCollectionMetadata);
+                    loader.LoadChildren(this, OutputParametersCollectionMetadata.Index);
                 }
             }
 
@@ -379,6 +379,8 @@ namespace ServiceStudio.Model
                 get { return this.InputParameters.Cast<IInputParameterWithTestValue>(); }
             }
 
+            private IEnumerable<AbstractUserAction> dependentUserActions;
+            private IEnumerable<AbstractTestCase> dependentTestCases;
 
             /// <summary>
             /// A null cache means it has not been computed yet. It is filled on first call and

@@ -13,7 +13,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using ExtensionsMethods = ServiceStudio.Model.TestFlows.TestFlowsExtensionMethods;
+
 using BridaNia.Model;
 
 namespace ServiceStudio.Model {

@@ -19,6 +19,7 @@ namespace ServiceStudio.Model
 		[HasScope]
 		public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope
 		{
+			private bool settingName;
 			private bool refreshingName; // set while the name is being refreshed
 			private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
 			private static List<IPropertyDescriptor> specificProperties;
@@ -313,7 +314,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-	        public override Common.Icon Icon
+	        public override global::ServiceStudio.Model.Icon Icon
 	        {
 	            get
 	            {
@@ -356,10 +357,10 @@ namespace ServiceStudio.Model
 
 			public sealed partial class Kind : AbstractAssertKind<Kind>
 			{
-                private static readonly Common.Icon _icon;
+                private static readonly global::ServiceStudio.Model.Icon _icon;
                 public override String TagName { get { return "TestNodes.Assert"; } }
 				public override String DisplayName { get { return "Assert"; } }
-				public override Common.Icon Icon { get { return _icon; } }
+				public override global::ServiceStudio.Model.Icon Icon { get { return _icon; } }
 				public override bool ExcludeFromAutoDoc { get { return true; } }
 
 				static Kind()

@@ -22,21 +22,6 @@ namespace ServiceStudio.Model {
 
 			#region Kind
 			public sealed partial class Kind : AbstractNodeKind<Kind> {
-				/// <summary>
-				/// Yields each editable property descriptor with its metadata; the position and
-				/// disabled flag come first, then the query-specific ones.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-					yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-					yield return Pair.Create(QueryPropertyDescriptor, QueryPropertyMetadata);
-					yield return Pair.Create(MaxRecordsPropertyDescriptor, MaxRecordsPropertyMetadata);
-					yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-					yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
-					yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
-				}
 			}
 			#endregion
 			

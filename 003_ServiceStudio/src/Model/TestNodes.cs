@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
                 AbstractAssert foreignMatch = (AbstractAssert) Match.ForeignObject;
                 // 398 is the collection index of Metadata, the same value
                 // MetadataCollectionMetadata is built with.
-                if (!Match.SkipProperty(398)) {
+                if (!Match.SkipProperty((CollectionIndex)398)) {
                     if (this.Metadata != null && this.Metadata.MergeOrderWith(foreignMatch.Metadata)) OnCollectionUpdate(TestNodes.AbstractAssert.MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
             }
@@ -205,7 +205,7 @@ namespace ServiceStudio.Model
 				LabelPropertyMetadata = new PropertyMetadata("Label", "Label", true, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_metadataGetter = (obj) => obj._metadata;
 				_metadataSetter = (obj, val) => { obj._metadata = val; };
-				MetadataCollectionMetadata = new CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 				Func<AbstractAssert, string> labelGet = (obj) => obj.Label;
 				Action<AbstractAssert, string> labelSet = (obj, val) => { obj.Label = val; };
                 LabelPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<AbstractAssert>(
@@ -279,7 +279,7 @@ namespace ServiceStudio.Model
 
 			protected override void InnerLoadChildren(IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
-				if(loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, 398);
+				if(loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)398);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver) {
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
                 get {
                     if (specificProperties == null) specificProperties = new List<PropertyDescriptors.IPropertyDescriptor> {
                         LabelPropertyDescriptor,
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(398, "Metadata")
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
                     };
                     return specificProperties;
                 }
@@ -563,12 +563,12 @@ namespace ServiceStudio.Model
 				// 200 is the condition's collection index, and ConditionPropertyDescriptor is
 				// built with the same value. They must stay equal, because the lookups compare
 				// against the descriptor's index.
-				ConditionCollectionMetadata = new CollectionMetadata(200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				ConditionCollectionMetadata = new CollectionMetadata((CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<Assert, AbstractExpression> conditionGet = (obj) => obj.Condition;
 				ConditionPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<Assert>(
 					new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", "ServiceStudio.Framework/Images/Expression.ico", null, false, false, false, true, true, false, false, (obj_) => { return null; }),
 					(_) => ConditionPropertyMetadata, 
-					conditionGet, null, null, 200, ConditionPropertyMetadata, false);
+					conditionGet, null, null, (CollectionIndex)200, ConditionPropertyMetadata, false);
 			}
 
 			public Assert(AbstractEntity parent) : this((IParent<AbstractNode>) parent) {}

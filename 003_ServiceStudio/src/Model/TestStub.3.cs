@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
+                private static readonly Icon icon;
 #pragma warning disable CS0109 // Es posible que el miembro no utilice new. 
                 /// <summary>
                 /// Yields the editor properties in a fixed order, one pair per property of a

@@ -55,9 +55,9 @@ namespace ServiceStudio.Model
           get
           {
             yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-            yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-            yield return Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
-            yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
+            yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+            yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ValuePropertyDescriptor, ValuePropertyMetadata);
+            yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
           }
         }
 

@@ -30,6 +30,7 @@ public static partial class TutorialWidgets
     [IconResourceKey("Widget.TutorialText")]
     public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
     {
+        public static readonly EnumPropertyDescriptor<Text, global::BridaNia.Model.Implementation.Enumerations.TutorialStyle> StylePropertyDescriptor;
         private static readonly Func<Text, string> _valueGetter;
         private static readonly Func<Text, BridaNia.Model.Implementation.Enumerations.TutorialStyle> _styleGetter;
         private static readonly Action<Text, string> _valueSetter;
@@ -59,7 +60,7 @@ public static partial class TutorialWidgets
             // at the selector check below and yields nothing.
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                 yield break;
             }
             AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
@@ -73,7 +74,7 @@ public static partial class TutorialWidgets
         {
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                 yield break;
             }
             AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
@@ -89,7 +90,7 @@ public static partial class TutorialWidgets
                 // Text resources come first and metadata second; this order is the one in which
                 // callers walk the children.
                 yield return TextResourcesCollectionMetadata;
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
             }
         }
 

@@ -9,7 +9,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
-using Icon = BridaNia.Internal.UI.Icon;
+
 
 namespace ServiceStudio.Model
 {

@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
 
                         // The undo entry is made before the field is written, so it holds the
                         // previous value.
-                        CreateChangeField(this,
+                        Operations.CreateChangeField(this,
                                           _nameGetter,
                                           _nameSetter,
                                           NamePropertyDescriptor.PropertyCSharpType);
@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
                     EnterWriteLock();
                     try
                     {
-                        CreateChangeField(this,
+                        Operations.CreateChangeField(this,
                                           _valueGetter,
                                           _valueSetter,
                                           ValuePropertyDescriptor.PropertyCSharpType);
@@ -113,6 +113,8 @@ namespace ServiceStudio.Model
             {
                 SetName(value, SetReason.PropertyChanged);
             }
+
+            string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
 
             public string Value
             {

@@ -19,8 +19,12 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class TextResources : AbstractObject
     {
+        private List<TextResource> resources;
         private sealed partial class ChangeResourceNameOperation : Operation
         {
+            private readonly ValueHolder<TextResources> obj;
+            private readonly ValueHolder<string> newName;
+            private readonly ValueHolder<string> currentName;
             public static void Create(TextResources obj, string oldName, string newName)
             {
                 CreateAndAdd(obj, () => new ChangeResourceNameOperation(obj, oldName, newName));
@@ -62,6 +66,9 @@ namespace ServiceStudio.Model
 
         private sealed partial class ChangeTranslationBehaviorOperation : Operation
         {
+            private readonly ValueHolder<TextResources> obj;
+            private readonly ValueHolder<TranslationBehavior> previousValue;
+            internal string name;
             public static void Create(TextResources obj, string name)
             {
                 CreateAndAdd(obj, () => new ChangeTranslationBehaviorOperation(obj, name));
@@ -128,6 +135,10 @@ namespace ServiceStudio.Model
 
         private sealed partial class ChangeTranslationOperation : Operation
         {
+            private readonly ValueHolder<TextResources> obj;
+            private readonly ValueHolder<string> previousValue;
+            internal string name;
+            internal CultureInfo culture;
             public static void Create(TextResources obj, CultureInfo culture, string name)
             {
                 CreateAndAdd(obj, () => new ChangeTranslationOperation(obj, culture, name));
@@ -194,6 +205,9 @@ namespace ServiceStudio.Model
 
         private sealed partial class RemoveTextResourceOperation : Operation
         {
+            private readonly ValueHolder<TextResources> obj;
+            private readonly string resourceName;
+            private ByteArrayValueHolder resourceData;
             public static void Create(TextResources obj, TextResource resource)
             {
                 CreateAndAdd(obj, () => new RemoveTextResourceOperation(obj, resource));

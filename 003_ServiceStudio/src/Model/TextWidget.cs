@@ -261,6 +261,8 @@ namespace ServiceStudio.Model
             SetName(value, SetReason.PropertyChanged);
         }
 
+        string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
+
         public string Value {
 
             get { return _value; }

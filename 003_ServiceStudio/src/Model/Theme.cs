@@ -25,6 +25,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.ITheme, BridaNia.Model.UI.IThemeSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature>, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithWritableName, IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IReferer, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IParent<AbstractMetadata>, IParent<InvisibleWebStyleSheet>, IParent<ThemeValues>, IParent<WebStyleSheet>
     {
+        internal bool settingGridProperties;
         private ISSCollection<ThemeValues> _themeValues;
         private ISSSequence<AbstractMetadata> _metadata;
         private Flows.WebFlow _errorHandlingFlow;
@@ -1513,7 +1514,7 @@ namespace ServiceStudio.Model
     string BridaNia.Model.UI.ITheme.Description { get => Description; set => Description = value; }
     BridaNia.Model.IFolder BridaNia.Model.UI.ITheme.Folder { get => Folder.As<BridaNia.Model.IFolder>(); set => Folder = API.V1.ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder"); }
     BridaNia.Model.UI.IBlockSignature BridaNia.Model.UI.ITheme.Footer { get => FooterWebBlock.As<BridaNia.Model.UI.IBlockSignature>(); set => FooterWebBlock = API.V1.ModelExtensions.TryCast<Interfaces.IServerWebBlock>(this, value, "Footer"); }
-    BridaNia.Model.Enumerations.GridType BridaNia.Model.UI.ITheme.GridType { get => UseGrid; set => UseGrid = value; }
+    BridaNia.Model.Enumerations.GridType BridaNia.Model.UI.ITheme.GridType { get => (BridaNia.Model.Enumerations.GridType)UseGrid; set => UseGrid = (BridaNia.Model.Implementation.Enumerations.GridType)value; }
     int BridaNia.Model.UI.ITheme.GutterWidth { get => GutterWidth; set => GutterWidth = value; }
     int BridaNia.Model.UI.ITheme.GutterWidthPercentage { get => GutterPercentage; set => GutterPercentage = value; }
     BridaNia.Model.UI.IBlockSignature BridaNia.Model.UI.ITheme.Header { get => HeaderWebBlock.As<BridaNia.Model.UI.IBlockSignature>(); set => HeaderWebBlock = API.V1.ModelExtensions.TryCast<Interfaces.IServerWebBlock>(this, value, "Header"); }

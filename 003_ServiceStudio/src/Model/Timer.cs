@@ -39,6 +39,7 @@ namespace ServiceStudio.Model
         IParent<AbstractTimerAction>, IParent<Argument>, IParent<AbstractMetadata>,
         IInputParametersConsumer, IArgumentParametersConsumer<IInputParameter>
     {
+        private bool settingName;
         private bool refreshingName; // set while the name is being refreshed
         private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
         private ISSCollection<AbstractTimerAction> _timerActions;
@@ -112,10 +113,10 @@ namespace ServiceStudio.Model
         BridaNia.Model.Enumerations.BooleanWithInheritance global::BridaNia.Model.Logic.ITimer.IsMultiTenant
         {
             get {
-                return IsMultitenant;
+                return (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant;
             }
             set {
-                IsMultitenant = value;
+                IsMultitenant = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value;
             }
         }
 
@@ -172,10 +173,10 @@ namespace ServiceStudio.Model
         BridaNia.Model.Enumerations.Priority global::BridaNia.Model.Logic.ITimer.Priority
         {
             get {
-                return Priority;
+                return (BridaNia.Model.Enumerations.Priority)Priority;
             }
             set {
-                Priority = value;
+                Priority = (BridaNia.Model.Implementation.Enumerations.Priority)value;
             }
         }
 
@@ -2650,9 +2651,9 @@ namespace ServiceStudio.Model
 
             private IEnumerable<ScopeEntry> GetRuntimeProperties()
             {
-                yield return new RuntimeProperty(this, context, "Schedule", isList: false, kind: BridaNia.RuntimeCommon.TypeKind.Text);
-                yield return new RuntimeProperty(this, context, "LastRun", isList: true, kind: BridaNia.RuntimeCommon.TypeKind.DateTime);
-                yield return new RuntimeProperty(this, context, "NextRun", isList: true, kind: BridaNia.RuntimeCommon.TypeKind.DateTime);
+                yield return new RuntimeProperty(this, context, "Schedule", false, BridaNia.RuntimeCommon.TypeKind.Text);
+                yield return new RuntimeProperty(this, context, "LastRun", true, BridaNia.RuntimeCommon.TypeKind.DateTime);
+                yield return new RuntimeProperty(this, context, "NextRun", true, BridaNia.RuntimeCommon.TypeKind.DateTime);
             }
         }
 

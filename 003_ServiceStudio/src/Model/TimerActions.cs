@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
 			/// Forwards to the model API constructor by casting the timer to its parent interface,
 			/// so both paths share the same initialisation.
 			/// </summary>
-			public WakeTimer(global::ServiceStudio.Model.Timer parent) : this((IParent<ServiceStudio.Model.TimerActions.AbstractTimerAction >)parent) {}
+			public WakeTimer(global::ServiceStudio.Model.Timer parent) : this((IParent<ServiceStudio.Model.AbstractTimerAction >)parent) {}
 
 			[ModelAPIConstructor]
 			public WakeTimer(IParent<global::ServiceStudio.Model.AbstractTimerAction > parent) : base(parent) {
@@ -89,6 +89,7 @@ namespace ServiceStudio.Model {
     using static ServiceStudio.Model.Nodes;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
+    using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 
     using IInputParameter = Variables.AbstractInputParameter;

@@ -389,9 +389,9 @@ public sealed partial class ToolTipContainer
 		static readonly ModelObjectPropertyDescriptor<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial> TutorialPropertyDescriptor = 
 		                                                                        new ModelObjectPropertyDescriptor<TutorialWidgets.TutorialLink, ScriptFlows.AbstractTutorial>(
 		                                                                            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Reference, "Tutorial", "Tutorial", null, null, false, false, false, true, true, false, false, obj => null, null), 
-		                                                						_metadataGetter: o => TutorialPropertyMetadata,
-		                                                						_getter: (TutorialWidgets.TutorialLink obj) => obj.Tutorial,
-		                                                						_setter: (obj, val) => obj.Tutorial = val
+		                                                						o => TutorialPropertyMetadata,
+		                                                						(TutorialWidgets.TutorialLink obj) => obj.Tutorial,
+		                                                						(obj, val) => obj.Tutorial = val
 		                                                						);
 
 		private void SetTutorial(ScriptFlows.AbstractTutorial value, SetReason reason)

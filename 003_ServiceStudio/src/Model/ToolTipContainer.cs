@@ -182,7 +182,7 @@ public static partial class TutorialWidgets
             // collection first, then the child widgets.
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                 yield return AbstractContainer.ChildWidgetsCollectionMetadata;
                 yield break;
             }
@@ -252,7 +252,7 @@ public static partial class TutorialWidgets
             // only the metadata collection and not the child widgets.
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
             {
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                 yield break;
             }
             if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithChangeTracking))
@@ -309,7 +309,7 @@ public static partial class TutorialWidgets
                 // is then processed after them.
                 yield return TextResourcesCollectionMetadata;
                 yield return AbstractContainer.ChildWidgetsCollectionMetadata;
-                yield return TutorialWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                 yield return ToolTipCollectionMetadata;
             }
         }

@@ -192,7 +192,7 @@ namespace ServiceStudio.Model
                 // Arguments are unordered, so there is no position to report; -1 is passed to
                 // OnAfterChildRemoved.
                 var indexInParent = -1;
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, modelChange: delegate
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate
                 {
 #pragma warning disable CA1508
                     // A failed remove, such as a child that is not in the collection, is reported
@@ -247,7 +247,7 @@ namespace ServiceStudio.Model
                 // The index is taken before removal, because metadata is a sequence and listeners
                 // are told where the child was.
                 var indexInParent = Metadata.IndexOf(child).AndCheckResult();
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, modelChange: delegate
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate
                 {
                     // The removal runs inside the scope-cache change so cached scopes are
                     // refreshed with it.
@@ -302,13 +302,13 @@ namespace ServiceStudio.Model
 
             /// <summary>Description of the trigger event.</summary>
             public static readonly PropertyMetadata DescriptionPropertyMetadata;
-            public static readonly PropertyDescriptor DescriptionPropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<NRNodes.TriggerEvent> DescriptionPropertyDescriptor;
 
             private static readonly Func<NRNodes.TriggerEvent, String> _descriptionGetter = (obj) => obj._description;
             private static readonly Action<NRNodes.TriggerEvent, String> _descriptionSetter = (obj, val) => obj._description = val;
 
             public static readonly PropertyMetadata EventPropertyMetadata;
-            public static readonly PropertyDescriptor EventPropertyDescriptor;
+            public static readonly EventPropertyDescriptor EventPropertyDescriptor;
 
             private static readonly Func<NRNodes.TriggerEvent, WebBlockCustomEvent> _eventGetter = (obj) => obj._event;
             private static readonly Action<NRNodes.TriggerEvent, WebBlockCustomEvent> _eventSetter = (obj, val) => obj._event = val;
@@ -350,64 +350,64 @@ namespace ServiceStudio.Model
                 NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, false, true, false, false, false, false, true, false, false, null);
                 NamePropertyDescriptor = new NamePropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.Identifier, "Name", "Name",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: false, hasExtraNode: false, writable: true, expandOnPropertyGridFirstLoad: true, validate: true, compareLdap: false,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       false, false, true, true, true, false,
+                                       false,
                                        defaultValue: obj => null,
-                                       usedFeature: null),
+                                       null),
                              o => NamePropertyMetadata, o => o.Name, (o, val) => o.SetName(val));
                 DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, String.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
                 DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.LongString, "Description", "Description",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: false, hasExtraNode: false, writable: false, expandOnPropertyGridFirstLoad: true, validate: true, compareLdap: true,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       false, false, false, true, true, true,
+                                       false,
                                        defaultValue: obj => null,
-                                       usedFeature: null),
+                                       null),
                              o => DescriptionPropertyMetadata, o => o.Description, (o, val) => o.Description = val);
                 EventPropertyMetadata = new PropertyMetadata("Event", "Event", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, (obj) => AbstractCustomEventKind<ServiceStudio.Model.WebBlockCustomEvent.Kind>.Instance);
                 EventPropertyDescriptor = new EventPropertyDescriptor(
                              new PropertyDescriptorInfo(PropertyType.CustomEvent, "Event", "Event",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: false, hasExtraNode: false, writable: false, expandOnPropertyGridFirstLoad: true, validate: true, compareLdap: false,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       false, false, false, true, true, false,
+                                       false,
                                        defaultValue: obj => null,
-                                       usedFeature: null),
+                                       null),
                              o => EventPropertyMetadata, o => o.Event, (o, val) => o.Event = val, o => o.PreviousEventValue, (o, val) => o.PreviousEventValue = val);
                 PreviousEventValuePropertyMetadata = new PropertyMetadata("PreviousEventValue", String.Empty, false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
                 // Pairs the previous-value property with the event descriptor, so the event
                 // descriptor can read and store the previous value when the reference is cleared.
                 PreviousEventValuePropertyDescriptor = new PreviousValuePropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.Reference, "PreviousEventValue", "PreviousEventValue",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: true, hasExtraNode: false, writable: false, expandOnPropertyGridFirstLoad: false, validate: false, compareLdap: false,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       true, false, false, false, false, false,
+                                       false,
                                        defaultValue: obj => null,
-                                       usedFeature: null),
+                                       null),
                              o => PreviousEventValuePropertyMetadata, o => o.PreviousEventValue, EventPropertyDescriptor);
                 CustomNamePropertyMetadata = new PropertyMetadata("CustomName", String.Empty, false, String.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
                 CustomNamePropertyDescriptor = new StringPropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.String, "CustomName", "CustomName",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: false, hasExtraNode: false, writable: false, expandOnPropertyGridFirstLoad: false, validate: false, compareLdap: true,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       false, false, false, false, false, true,
+                                       false,
                                        defaultValue: obj => null,
-                                       usedFeature: null),
+                                       null),
                              o => CustomNamePropertyMetadata, o => o.CustomName, (o, val) => o.CustomName = val, false);
                 CustomNameIsSuffixPropertyMetadata = new PropertyMetadata("CustomNameIsSuffix", String.Empty, false, String.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
                 CustomNameIsSuffixPropertyDescriptor = new BooleanPropertyDescriptor<NRNodes.TriggerEvent>(
                              new PropertyDescriptorInfo(PropertyType.Boolean, "CustomNameIsSuffix", "CustomNameIsSuffix",
-                                       xmlName: null,
-                                       description: null,
-                                       inherited: false, hasExtraNode: false, writable: false, expandOnPropertyGridFirstLoad: false, validate: false, compareLdap: false,
-                                       isDefinedExternally: false,
+                                       null,
+                                       null,
+                                       false, false, false, false, false, false,
+                                       false,
                                        defaultValue: obj => false,
-                                       usedFeature: null),
+                                       null),
                              o => CustomNameIsSuffixPropertyMetadata, o => o.CustomNameIsSuffix, (o, val) => o.CustomNameIsSuffix = val);
             }
 

@@ -465,7 +465,7 @@ namespace ServiceStudio.Model
 			#region Dependency tree
 
 			[DebuggerNonUserCode]
-			public sealed override IEnumerable<AbstractNode.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 			{
 				if (typeof(Type) == typeof(Argument))
 				{
@@ -506,7 +506,7 @@ namespace ServiceStudio.Model
 			}
 
 			[DebuggerNonUserCode]
-			public sealed override IEnumerable<AbstractNode.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
 			{
 				if (typeof(Type) == typeof(Argument))
 				{

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class ScriptFlows
     {
-        public sealed partial class Tutorial: P.AbstractTutorial, IObjectWithModelFolder
+        public sealed partial class Tutorial: P.AbstractTutorial, IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer
         {
             private List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             /// <summary>Default constructor.</summary>
             /// <param name="parent">Parent Element.</param>
             /// <param name="name">Object name.</param>
-            public Tutorial(P.ESpace parent, string name) : this((IParent<P.Tutorial>)parent, name)
+            public Tutorial(ESpace parent, string name) : this((IParent<P.Tutorial>)parent, name)
             { }
 
             /// <summary>Default constructor.</summary>

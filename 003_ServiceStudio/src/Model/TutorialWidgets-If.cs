@@ -21,6 +21,8 @@ namespace ServiceStudio.Model {
 	public static partial class TutorialWidgets {
 		#region Root Class
 		public sealed partial class If : AbstractTopLevelWidget, Interfaces.IIfWidget, Serialization.IXmlSerializable, Interfaces.IWidgetWithDesignMode {
+			public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => AbstractTopLevelWidgetKind<If.Kind>.Instance;
+
 
 			#region Content Iterator
 			/// <summary>

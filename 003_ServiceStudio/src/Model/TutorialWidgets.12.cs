@@ -38,18 +38,6 @@ namespace ServiceStudio.Model
 
             #region Kind
 
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                // Order matters to consumers that walk children in sequence: text resources first,
-                // then child widgets, then metadata.
-                get
-                {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return ChildWidgetsCollectionMetadata;
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                }
-            }
-
             #endregion
         }
         /// <summary>
@@ -188,8 +176,8 @@ namespace ServiceStudio.Model
                     {
                         // The order here is the order in which the editable properties are listed.
                         yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create(TutorialWidgets.AbstractLink.ValuePropertyDescriptor, TutorialWidgets.AbstractLink.ValuePropertyMetadata);
-                        yield return Pair.Create(TutorialWidgets.PDFLink.ResourceNamePropertyDescriptor, TutorialWidgets.PDFLink.ResourceNamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.AbstractLink.ValuePropertyDescriptor, TutorialWidgets.AbstractLink.ValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.PDFLink.ResourceNamePropertyDescriptor, TutorialWidgets.PDFLink.ResourceNamePropertyMetadata);
                     }
                 }
 
@@ -216,20 +204,6 @@ namespace ServiceStudio.Model
                 #endregion
             }
             #endregion
-
-            /// <summary>
-            /// Instance children include text resources and the link value, while the kind's list
-            /// below declares only the metadata collection.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                get
-                {
-                    yield return AbstractObject.TextResourcesCollectionMetadata;
-                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    yield return TutorialWidgets.AbstractLink.ValueCollectionMetadata;
-                }
-            }
 
         }
         /// <summary>
@@ -392,7 +366,7 @@ namespace ServiceStudio.Model
                         yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                         // Name is editable here, which the sub-task needs since it is referred to
                         // by name.
-                        yield return Pair.Create(TutorialWidgets.SubTask.NamePropertyDescriptor, TutorialWidgets.SubTask.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.SubTask.NamePropertyDescriptor, TutorialWidgets.SubTask.NamePropertyMetadata);
                     }
                 }
 

@@ -15,7 +15,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model;
-using BridaNia.Model.V1.Internal;
 
 namespace ServiceStudio.Model
 {

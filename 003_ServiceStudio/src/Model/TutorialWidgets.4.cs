@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(BranchesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, TutorialWidgets.If.BranchesCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.Branches);
                 }
             }
 
@@ -293,7 +293,7 @@ namespace ServiceStudio.Model
                         specificProperties = new List<IPropertyDescriptor>
                        {
                        ConditionPropertyDescriptor,                       DesignModePropertyDescriptor,
-                       new ChildrenWrapperPropertyDescriptor(If.BranchesCollectionIndex, nameof(Branches)),
+                       new ChildrenWrapperPropertyDescriptor(CollectionIndex.Branches, nameof(Branches)),
                        };
                     }
                     return specificProperties;

@@ -98,7 +98,7 @@ namespace ServiceStudio.Model
         base.CleanupReferences(previousObject);
         // Cleanup is only expected while change tracking is off. The field is cleared directly,
         // with no undo record and no property update.
-        ServiceStudio.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(this.OwnerESpace.TrackChanges);
         if (_actualImage != null && previousObject == _actualImage)
         {
           _actualImage = (ServiceStudio.Model.AbstractImage)null;
@@ -658,7 +658,7 @@ namespace ServiceStudio.Model
         }
       }
       
-      protected override ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
+      protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
         if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         {
@@ -722,7 +722,7 @@ namespace ServiceStudio.Model
         {
           // There is a single Value slot. Adding a second value expression while one is set breaks
           // this debug check.
-          ServiceStudio.DebugExtensions.MustNotBeSet(this.Value);
+          global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(this.Value);
           SetValue(child, ServiceStudio.Model.SetReason.PropertyChanged);
           // The child-added notification runs after the field is set, so handlers see the new
           // value.
@@ -738,7 +738,7 @@ namespace ServiceStudio.Model
       {
         if (child.AssociatedProperty.AsPropertyDescriptor == ValuePropertyDescriptor)
         {
-          ServiceStudio.DebugExtensions.MustBeSet(this.Value);
+          global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(this.Value);
           // Removing the expression leaves Value null, which makes ChildCollectionIsEmpty report
           // true.
           SetValue((ServiceStudio.Expressions.AbstractExpression)null, ServiceStudio.Model.SetReason.PropertyChanged);

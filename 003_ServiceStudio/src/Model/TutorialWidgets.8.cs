@@ -63,6 +63,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class SubTask: global::ServiceStudio.Model.AbstractTutorialWidget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IContentObject, ITopLevelTutorialWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IObjectWithTaskValidations, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<ScriptFlows.TaskPreparation>, IParent<ScriptFlows.TaskValidations>, IParent<TutorialWidgets.AbstractTopLevelWidget>, IParent<Variables.LocalVariable>
         {
+            private ServiceStudio.Scope.ScopeCacheWithVisiblePreparationNodes topLevelScopeEntriesCacheWithVisiblePreparationNodes;
             public static readonly NamePropertyDescriptor<SubTask> NamePropertyDescriptor;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;

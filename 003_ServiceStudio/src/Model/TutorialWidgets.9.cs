@@ -739,6 +739,8 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 				}
 			}
 		
+		string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
+
 		public string Value 
 		{ 
 			get => _value;

@@ -16,7 +16,6 @@ namespace ServiceStudio.Model
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Keys;
-    using BridaNia.Model.V1.Internal;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using static ScriptNodes;

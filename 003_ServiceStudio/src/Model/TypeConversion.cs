@@ -71,8 +71,8 @@ namespace ServiceStudio.Model {
         public static readonly BooleanPropertyDescriptor<TypeConversion> IsListConversionPropertyDescriptor; // assigned nowhere in the first commit
         public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousSourceElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
         public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousTargetElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptor<TypeConversion, AbstractType> SourceElementTypePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptor<TypeConversion, AbstractType> TargetElementTypePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> SourceElementTypePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> TargetElementTypePropertyDescriptor; // assigned nowhere in the first commit
         public static readonly BooleanPropertyDescriptor<TypeConversion> UseImplicitConversionPropertyDescriptor; // assigned nowhere in the first commit
         private bool _isListConversion;
         private bool _useImplicitConversion;
@@ -535,7 +535,7 @@ namespace ServiceStudio.Model {
 
         void IParent<AttributeMapping>.RemoveChild(AttributeMapping child) {
             int indexInParent = AttributesMappings.IndexOf((child)).AndCheckResult();
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, changer: delegate { AttributesMappings.RemoveAt(indexInParent); });
+            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate { AttributesMappings.RemoveAt(indexInParent); });
 
             OnCollectionUpdate(AttributesMappingsCollectionMetadata, UpdateReason.ChildDeleted);
             OnAfterChildRemoved(child, indexInParent);
@@ -567,7 +567,7 @@ namespace ServiceStudio.Model {
 
         void IParent<AbstractMetadata>.RemoveChild(AbstractMetadata child) {
             int indexInParent = Metadata.IndexOf((child)).AndCheckResult();
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, changer: delegate { Metadata.RemoveAt(indexInParent); });
+            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate { Metadata.RemoveAt(indexInParent); });
 
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildDeleted);
             OnAfterChildRemoved(child, indexInParent);

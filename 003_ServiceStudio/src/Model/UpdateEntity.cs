@@ -17,17 +17,6 @@ namespace ServiceStudio.Model {
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
         public sealed partial class UpdateEntity : AbstractEntityAction, IEntityActionUpdate {
-            /// <summary>
-            /// Yields all three groups in a fixed order: inputs, outputs, then metadata. Callers
-            /// that index into this sequence depend on that order.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsMetadata {
-                get {
-                    yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                    yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                    yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                }
-            }
 
             /// <summary>
             /// Maps the selected element type to the parameter groups the update action shows for

@@ -10,7 +10,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 
-using Visitor = ServiceStudio.Model.Logic.Visitors.Visitor;
+
 
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

@@ -19,6 +19,7 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {

@@ -9,8 +9,7 @@ using System.Reflection;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ScreenSaverKind = ServiceStudio.Model.Flows.UserInterface.WebScreen.ScreenSaverKind;
-using Service = BridaNia.Model.Implementation.Service;
+
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
@@ -22,23 +21,18 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
 using System.Collections.Concurrent;
 using ServiceStudio.UserSettings;
-using static ServiceStudio.Dialogs.RenameDataSetDialog;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Windows;
 using System.Threading;
 using Type = System.Type;
-using Application = BridaNia.Model.Implementation.Application;
-using static ServiceStudio.Dialogs.UserInterface.DevicePicker.SelectDevicePickerDialog;
 using String = System.String;
 using Thread = System.Threading.Thread;
-using Dto = BridaNia.Model.Implementation.Dto;
-using Layout = ServiceStudio.Model.Flows.UserInterface.WebScreen.Layout;
-using Query = ServiceStudio.Model.Flows.Nodes.Query;
-using ClientFlow = ServiceStudio.Model.Flows.Nodes.ClientFlow;
-using Record = ServiceStudio.Model.Flows.Variables.Record;
-using Range = ServiceStudio.Model.Flows.Types.Range;
-using Ellipse = ServiceStudio.Model.Flows.UserInterface.WebScreen.Ellipse;
-using Reference = BridaNia.Model.Implementation.Reference;
+
+
+
+
+
+
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
             Interfaces.IReferedByName, Interfaces.IReferedInScope, Interfaces.IObjectWithCustomizableIcon, Interfaces.IObjectWithDescription,
             Interfaces.IObjectWithWritableName, Interfaces.IObjectWithModelFolder, Interfaces.IReferer
         {
+            private bool calculatingHasValidations;
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

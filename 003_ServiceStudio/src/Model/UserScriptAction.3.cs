@@ -15,6 +15,7 @@ using static ServiceStudio.Model.ScriptNodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 namespace ServiceStudio.Model
 {

@@ -455,7 +455,7 @@ namespace ServiceStudio.Model {
 
             #region Description
 
-            private static readonly PropertyDescriptor<UserScriptAction, string> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<UserScriptAction>(
+            private static readonly DescriptionPropertyDescriptor<UserScriptAction> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<UserScriptAction>(
                 new PropertyDescriptorInfo(
                     BridaNia.MetaModel.Enumerations.PropertyType.Description,
                     "Description",
@@ -546,7 +546,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Folder is assigned through the Folder property, not the backing field.
             /// </summary>
-            private static readonly PropertyDescriptor<UserScriptAction, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<UserScriptAction, AbstractModelFolder>(
+            private static readonly ModelObjectPropertyDescriptor<UserScriptAction, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<UserScriptAction, AbstractModelFolder>(
                 new PropertyDescriptorInfo(
                     BridaNia.MetaModel.Enumerations.PropertyType.ModelFolder,
                     "Folder",

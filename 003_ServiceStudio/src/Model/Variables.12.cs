@@ -22,7 +22,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model

@@ -193,7 +193,7 @@ namespace ServiceStudio.Model
             private static readonly Action<ReferenceGenericOutputParameter, ObjectKey> _originalKeySetter = (obj, val) => obj._originalKey = val;
             private int _index;
             private ObjectKey _originalKey;
-            private bool _isUnused;
+            private bool? _isUnused;
             public static readonly PropertyMetadata IndexPropertyMetadata;
             public static readonly PropertyMetadata OriginalKeyPropertyMetadata;
             public static readonly PropertyMetadata IsUnusedPropertyMetadata;

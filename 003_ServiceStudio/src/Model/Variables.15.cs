@@ -246,7 +246,7 @@ namespace ServiceStudio.Model
         public sealed partial class ReferenceSerializableOutputParameter : AbstractSerializableOutputParameter, ISignatureVisibleReferenceElement, IReferenceElementWithUsage
         {
             private ObjectKey _originalKey;
-            private bool _isUnused;
+            private bool? _isUnused;
             private IEnumerable<PropertyDescriptor> properties;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;

@@ -1,3 +1,4 @@
+using System.Linq;
 using static global::ServiceStudio.Model.TutorialWidgets;
 using System;
 using ServiceStudio.Commands;
@@ -559,7 +560,7 @@ namespace ServiceStudio.Model
             /// Skipped properties are collected so the caller can report or handle them. The cast
             /// assumes the match pairs this object with one of the same type.
             /// </summary>
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
 

@@ -21,7 +21,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins;
 
 using System;
-using static ServiceStudio.Commands.StandardCommands;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
     static public partial class Variables {
@@ -262,14 +262,14 @@ namespace ServiceStudio.Model {
                     null)
             ;
 
-            static public readonly PropertyMetadata TestAttributeValuesCollectionMetadata = 
+            static public readonly CollectionMetadata TestAttributeValuesCollectionMetadata = 
                 new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestAttributeValues, "",
                     false, false, false, false, false, false, false,
                     null, "All", false, typeof(TestAttributeValue.Kind),
                     false, true, false, false, true, false, true, false, false, false)
             ;
 
-            static public readonly PropertyMetadata MetadataCollectionMetadata =
+            static public readonly CollectionMetadata MetadataCollectionMetadata =
                 new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null,
                     false, false, true, false, false, false, false,
                     null, "All", false, typeof(AbstractMetadataKind),
@@ -280,7 +280,7 @@ namespace ServiceStudio.Model {
             /// Collection entry that holds the test value expression under
             /// CollectionIndex.TestValue. The test value descriptor uses the same index.
             /// </summary>
-            static public readonly PropertyMetadata TestValueCollectionMetadata = 
+            static public readonly CollectionMetadata TestValueCollectionMetadata = 
                 new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestValue, "",
                     false, false, false, true, false, false, false,
                     null, null, false, typeof(AbstractExpressionKind),
@@ -291,7 +291,7 @@ namespace ServiceStudio.Model {
             /// Collection entry for the original default value under
             /// CollectionIndex.OriginalDefaultValue, which its descriptor also uses.
             /// </summary>
-            static public readonly PropertyMetadata OriginalDefaultValueCollectionMetadata = 
+            static public readonly CollectionMetadata OriginalDefaultValueCollectionMetadata = 
                 new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue, "OriginalDefaultValue",
                     false, false, false, true, false, false, false,
                     null, null, false, typeof(AbstractExpressionKind),
@@ -374,9 +374,9 @@ namespace ServiceStudio.Model {
                         obj => ((WebReferenceGenericInputParameter) obj).DefaultValueBehaviorDefaultValue,
                         null
                     ),
-                    propertyMetadata: o => DefaultValueBehaviorPropertyMetadata,
-                    getter: obj => obj.DefaultValueBehavior,
-                    setter: (obj, val) => obj.DefaultValueBehavior = val
+                    o => DefaultValueBehaviorPropertyMetadata,
+                    obj => obj.DefaultValueBehavior,
+                    (obj, val) => obj.DefaultValueBehavior = val
                 );
 
                 // The original default value reuses the default-value descriptor type, but its
@@ -411,9 +411,9 @@ namespace ServiceStudio.Model {
                         obj => ((WebReferenceGenericInputParameter) obj).MinOccursDefaultValue,
                         null
                     ),
-                    propertyMetadata: o => MinOccursPropertyMetadata,
-                    getter: obj => obj.MinOccurs,
-                    setter: (obj, val) => obj.MinOccurs = val
+                    o => MinOccursPropertyMetadata,
+                    obj => obj.MinOccurs,
+                    (obj, val) => obj.MinOccurs = val
                 );
 
                 // MaxOccurs is also free text and is not checked against MinOccurs here.
@@ -428,9 +428,9 @@ namespace ServiceStudio.Model {
                         obj => ((WebReferenceGenericInputParameter) obj).MaxOccursDefaultValue,
                         null
                     ),
-                    propertyMetadata: o => MaxOccursPropertyMetadata,
-                    getter: obj => obj.MaxOccurs,
-                    setter: (obj, val) => obj.MaxOccurs = val
+                    o => MaxOccursPropertyMetadata,
+                    obj => obj.MaxOccurs,
+                    (obj, val) => obj.MaxOccurs = val
                 );
 
                 // When the grid asks for a default, it uses NillableDefaultValue.
@@ -445,9 +445,9 @@ namespace ServiceStudio.Model {
                         obj => ((WebReferenceGenericInputParameter) obj).NillableDefaultValue,
                         null
                     ),
-                    propertyMetadata: o => NillablePropertyMetadata,
-                    getter: obj => obj.Nillable,
-                    setter: (obj, val) => obj.Nillable = val
+                    o => NillablePropertyMetadata,
+                    obj => obj.Nillable,
+                    (obj, val) => obj.Nillable = val
                 );
 
                 OriginalNameSpacePropertyDescriptor = new StringPropertyDescriptor<WebReferenceGenericInputParameter>(

@@ -174,6 +174,7 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class SimpleQueryParameter : AbstractQueryParameter
 		{
+			private bool skipAutoJoins;
 			private bool _isSearchParam;
 			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			private static List<IPropertyDescriptor> specificProperties;
@@ -224,9 +225,9 @@ namespace ServiceStudio.Model {
 			createInDB: false,
 			defaultValueProcessor: obj => false,
 			modelFeature: null),
-			getterFromPropertyMetadata: (SimpleQueryParameter o) => IsSearchParamPropertyMetadata,
-			getter: obj => obj.IsSearchParam,
-			setter: (obj, val) => obj.IsSearchParam = val);
+			(SimpleQueryParameter o) => IsSearchParamPropertyMetadata,
+			obj => obj.IsSearchParam,
+			(obj, val) => obj.IsSearchParam = val);
 
 
 			void SetIsSearchParam(System.Boolean value, SetReason reason)

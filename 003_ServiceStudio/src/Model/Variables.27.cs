@@ -123,23 +123,23 @@ namespace ServiceStudio.Model {
         /// </summary>
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
           get {
-            yield return Pair.Create(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.DescriptionPropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.DescriptionPropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.DescriptionPropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.CreatedByPropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.CreatedByPropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.CreatedByPropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.LastModifiedByPropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.LastModifiedByPropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.LastModifiedByPropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.LastMergedByPropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.LastMergedByPropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.LastMergedByPropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.LastMergedDatePropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.LastMergedDatePropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.LastMergedDatePropertyMetadata);
-            yield return Pair.Create(ClientVariable.TypePropertyDescriptor, ClientVariable.TypePropertyMetadata);
-            yield return Pair.Create(Variables.AbstractGlobalClientVariable.DefaultValuePropertyDescriptor,
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ClientVariable.TypePropertyDescriptor, ClientVariable.TypePropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Variables.AbstractGlobalClientVariable.DefaultValuePropertyDescriptor,
                 Variables.AbstractGlobalClientVariable.DefaultValuePropertyMetadata);
-            yield return Pair.Create(ClientVariable.FolderPropertyDescriptor, ClientVariable.FolderPropertyMetadata);
+            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ClientVariable.FolderPropertyDescriptor, ClientVariable.FolderPropertyMetadata);
           }
         }
 

@@ -119,18 +119,18 @@ namespace ServiceStudio.Model
                         // The order of these pairs is the order in which the properties are
                         // listed. Name comes first, followed by default value, lambda type,
                         // description, type and mandatory flag, with the audit fields last.
-                        yield return Pair.Create(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                        yield return Pair.Create(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
                         yield return Pair.Create(AbstractInputParameter.LambdaParameterTypePropertyDescriptor, AbstractInputParameter.LambdaParameterTypePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadataDefault);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadataDefault);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
                         yield return Pair.Create(AbstractInputParameter.IsMandatoryPropertyDescriptor, AbstractInputParameter.IsMandatoryPropertyMetadata);
-                        yield return Pair.Create(TestValuePropertyDescriptor, TestValuePropertyMetadata);
-                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TestValuePropertyDescriptor, TestValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
                     }
                 }
 

@@ -100,7 +100,7 @@ public static partial class Variables
             /// <summary>
             /// Metadata is the only child collection this kind declares.
             /// </summary>
-            public override IEnumerable<CollectionMetadata> Children { get { yield return MetadataCollectionMetadata; } }
+            public override IEnumerable<CollectionMetadata> Children { get { yield return ProcessInput.MetadataCollectionMetadata; } }
         }
 
         /// <summary>

@@ -108,11 +108,11 @@ namespace ServiceStudio.Model {
                         // A process output exposes only name, default value, description, type and
                         // original key. No mandatory or hidden flag is editable for it. The
                         // iterator runs again each time the property is enumerated.
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                        yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                     }
                 }
 
@@ -297,14 +297,14 @@ namespace ServiceStudio.Model {
                         // lack: LambdaParameterType, IsMandatory and Hidden. The sequence is
                         // rebuilt lazily on every enumeration, and its pairs appear in the order
                         // they are yielded here.
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                        yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
                         yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
                         yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
-                        yield return Pair.Create(HiddenPropertyDescriptor, HiddenPropertyMetadata);
-                        yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HiddenPropertyDescriptor, HiddenPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                     }
                 }
 
@@ -463,11 +463,11 @@ namespace ServiceStudio.Model {
                         // This is the same five-property set as the referenced process output.
                         // There is no IsMandatory, Hidden or LambdaParameterType for an output
                         // parameter.
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
-                        yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
                     }
                 }
 

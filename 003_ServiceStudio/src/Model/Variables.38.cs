@@ -5,11 +5,9 @@ using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Logic;
 using BridaNia.Internal.Db;
-using static ServiceStudio.Model.CopyPaste.CopyPasteExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static BridaNia.MetaModel.Properties.MetaProperties;
 using ServiceStudio.Scope;
 using BridaNia.MetaModel;
 using ServiceStudio.Properties;
@@ -260,49 +258,6 @@ public static partial class Variables
         public sealed partial class Kind : AbstractQueryParameterKind<Kind>
         {
             #region Kind Enumerations
-
-            /// <summary>
-            /// This lists the same base properties as other query parameters, in the same order,
-            /// with ExpandInline appended last as the one property specific to advanced query
-            /// parameters.
-            /// </summary>
-            protected override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>>
-                AbstractObjectProperties()
-            {
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractVariable.NamePropertyDescriptor,
-                    AbstractVariable.NamePropertyMetadataDefault);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.DescriptionPropertyDescriptor,
-                    AbstractQueryParameter.DescriptionPropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.TypePropertyDescriptor,
-                    AbstractQueryParameter.TypePropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.TestValuePropertyDescriptor,
-                    AbstractQueryParameter.TestValuePropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.CreatedByPropertyDescriptor,
-                    AbstractQueryParameter.CreatedByPropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.LastModifiedByPropertyDescriptor,
-                    AbstractQueryParameter.LastModifiedByPropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.LastModifiedDatePropertyDescriptor,
-                    AbstractQueryParameter.LastModifiedDatePropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.LastMergedByPropertyDescriptor,
-                    AbstractQueryParameter.LastMergedByPropertyMetadata);
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    AbstractQueryParameter.LastMergedDatePropertyDescriptor,
-                    AbstractQueryParameter.LastMergedDatePropertyMetadata);
-
-                // ExpandInline is the only entry taken from AdvancedQueryParameter, so it appears
-                // after all the inherited properties.
-                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
-                    Variables.AdvancedQueryParameter.ExpandInlinePropertyDescriptor,
-                    Variables.AdvancedQueryParameter.ExpandInlinePropertyMetadata);
-            }
 
             public override IEnumerable<CollectionMetadata> Children
             {

@@ -68,26 +68,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : Variables.AbstractGlobalClientVariableKind<Variables.ClientVariable.Kind>
             {
-                /// <summary>
-                /// Name comes first, then description and change-tracking fields, then type,
-                /// default value and folder. Type and Folder are declared on ClientVariable itself.
-                /// The remaining entries come from AbstractGlobalClientVariable.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.DescriptionPropertyDescriptor, Variables.AbstractGlobalClientVariable.DescriptionPropertyMetadata);
-                    // The five entries from CreatedBy through LastMergedDate form one
-                    // change-tracking group. Keep them together and in this order.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.CreatedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.CreatedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastModifiedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.LastModifiedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyDescriptor, Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastMergedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.LastMergedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastMergedDatePropertyDescriptor, Variables.AbstractGlobalClientVariable.LastMergedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ClientVariable.TypePropertyDescriptor, Variables.ClientVariable.TypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.DefaultValuePropertyDescriptor, Variables.AbstractGlobalClientVariable.DefaultValuePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ClientVariable.FolderPropertyDescriptor, Variables.ClientVariable.FolderPropertyMetadata);
-                }
             }
         }
 
@@ -99,31 +79,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, IHasSiblingCreationCommandKind
             {
-                /// <summary>
-                /// The name is followed by the default value, the mandatory flag, the lambda type,
-                /// description and type. The change-tracking fields come last.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    // Default value comes from the scoped-variable base, not from
-                    // AbstractConstantDBInputParameter, unlike description and type further down.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                    // This uses IsMandatory from AbstractInputParameter, whereas the advanced
-                    // query parameter uses its own Mandatory descriptor instead.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.IsMandatoryPropertyDescriptor, Variables.AbstractInputParameter.IsMandatoryPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.LambdaParameterTypePropertyDescriptor, Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractConstantDBInputParameter.DescriptionPropertyDescriptor, Variables.AbstractConstantDBInputParameter.DescriptionPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractConstantDBInputParameter.TypePropertyDescriptor, Variables.AbstractConstantDBInputParameter.TypePropertyMetadata);
-                    // The change-tracking descriptors here are declared on
-                    // ConstantDBInputParameter. This class also implements
-                    // IObjectWithChangeTracking.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.CreatedByPropertyDescriptor, Variables.ConstantDBInputParameter.CreatedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastModifiedByPropertyDescriptor, Variables.ConstantDBInputParameter.LastModifiedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastModifiedDatePropertyDescriptor, Variables.ConstantDBInputParameter.LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedByPropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedDatePropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedDatePropertyMetadata);
-                }
             }
         }
 

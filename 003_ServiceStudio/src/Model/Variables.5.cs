@@ -823,7 +823,7 @@ public static partial class Variables
             TypePropertyDescriptor.ValidateMandatory(this, addMessage);
             if (IsUserVisible)
             {
-                TypePropertyDescriptor.Validate(this, addMessage, checkModuleVisibility: true);
+                TypePropertyDescriptor.Validate(this, addMessage, true);
             }
         }
 

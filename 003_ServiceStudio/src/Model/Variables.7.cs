@@ -42,7 +42,6 @@ namespace ServiceStudio.Model {
     using PluginAPI.Model.Integration;
     using C5;
     
-    using IdentifierAlias = BridaNia.Model.V1.IIdentifier;
     
     using Array = System.Array;
     
@@ -60,11 +59,8 @@ namespace ServiceStudio.Model {
     
     
     
-    using C = BridaNia.Model.Implementation.Compiled;
     
-    using E = BridaNia.Model.Implementation.SSExecutor;    
     
-    using PropertyPriority = BridaNia.Model.V1.PropertyPriority;
     
     
 

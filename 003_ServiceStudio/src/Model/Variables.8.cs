@@ -30,7 +30,7 @@ using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescr
 using BridaNia.Model;
 using BridaNia.Communication.Identity;
 using BridaNia.Model.Plugins;
-using ISSSequence = ServiceStudio.Serialization.ISSSequence;
+
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model
@@ -773,7 +773,7 @@ namespace ServiceStudio.Model
             {
                 // IIntermediateObject is the only case that lists both collections. The other
                 // known interfaces list only CustomProperties.
-                if (typeof(Type) == typeof(ServiceStudio.Model.Variables.CustomProperty))
+                if (typeof(Type) == typeof(ServiceStudio.Model.CustomProperty))
                 {
                     yield return CustomPropertiesCollectionMetadata;
                     yield break;
@@ -805,7 +805,7 @@ namespace ServiceStudio.Model
             [System.Diagnostics.DebuggerNonUserCode]
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
-                if (typeof(Type) == typeof(ServiceStudio.Model.Variables.CustomProperty))
+                if (typeof(Type) == typeof(ServiceStudio.Model.CustomProperty))
                 {
                     yield return CustomPropertiesCollectionMetadata;
                     yield break;
@@ -846,7 +846,7 @@ namespace ServiceStudio.Model
                     // distinct sequence still records an undo entry.
                     if (!object.ReferenceEquals(_customProperties, value))
                     {
-                        ServiceStudio.Undo.Operations.CreateChangeField<ServiceStudio.Model.Variables.CustomActionOutput, ISSSequence<ServiceStudio.Model.Variables.CustomProperty>>(this, _customPropertiesGetter, _customPropertiesSetter);
+                        ServiceStudio.Undo.Operations.CreateChangeField<ServiceStudio.Model.Variables.CustomActionOutput, ISSSequence<ServiceStudio.Model.CustomProperty>>(this, _customPropertiesGetter, _customPropertiesSetter);
                         _customProperties = value;
                     }
                 }

@@ -313,7 +313,7 @@ static AbstractOutputParameter()
                 base.InnerVerify(addMessage);
 
                 var myParent = GetParent();
-                if ((myParent is IObjectWithUnusedParametersWarning) && !ReferersNotDisabled().Any(r => r.FindParent<IObjectWithUnusedParametersWarning>() == myParent))
+                if ((myParent is IObjectWithUnusedParametersWarning) && !this.ReferersNotDisabled().Any(r => r.FindParent<IObjectWithUnusedParametersWarning>() == myParent))
                 {
                     addMessage(new VerifyMessage(this, VerifyMessageId.UnusedElement, AbstractObjectKind.DisplayName, DisplayName, myParent!.AbstractObjectKind.DisplayName, myParent.DisplayName));
                 }

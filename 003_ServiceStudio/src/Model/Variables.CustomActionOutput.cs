@@ -25,6 +25,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 
 namespace ServiceStudio.Model
@@ -33,6 +34,7 @@ namespace ServiceStudio.Model
     {
         public partial class CustomActionOutput : AbstractSerializableOutputParameter, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.PluginAPI.Model.Integration.ICustomActionOutput, IParent<AbstractMetadata>, IParent<CustomProperty>
         {
+            public bool IsInitialized { get; set; }
             internal override void MergeSequencesOrder()
             {
                 // The base order is merged first, then each collection of this type in turn.

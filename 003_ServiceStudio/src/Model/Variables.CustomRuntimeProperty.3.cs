@@ -22,7 +22,6 @@ namespace ServiceStudio.Model {
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
-    using static ServiceStudio.Controls.UC_ExpressionEditor;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;

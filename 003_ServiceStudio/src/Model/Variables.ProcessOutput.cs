@@ -584,7 +584,7 @@ namespace ServiceStudio.Model
             /// Index 398 must match the literal index used by the collection methods in this class
             /// and by the merge skip check.
             /// </summary>
-            static internal readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            static internal readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             #endregion
 

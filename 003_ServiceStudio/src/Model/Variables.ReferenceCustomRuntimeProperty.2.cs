@@ -22,7 +22,6 @@ namespace ServiceStudio.Model {
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
-    using static ServiceStudio.Controls.UC_ExpressionEditor;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
@@ -122,10 +121,10 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyDescriptor, Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyDescriptor, Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.AbstractVariable.NamePropertyDescriptor, ServiceStudio.Model.AbstractVariable.NamePropertyMetadataDefault);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyDescriptor, Variables.AbstractNonBuiltinRuntimeProperty.TypePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyDescriptor, Variables.ReferenceCustomRuntimeProperty.OriginalKeyPropertyMetadata);
                     }
                 }
 

@@ -22,7 +22,6 @@ namespace ServiceStudio.Model {
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
-    using static ServiceStudio.Controls.UC_ExpressionEditor;
     using System.IO;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
@@ -108,14 +107,14 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.AbstractReferenceParameter.TypePropertyDescriptor, Variables.AbstractReferenceParameter.TypePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.CreatedByPropertyDescriptor, Variables.ReferenceParameter.CreatedByPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastModifiedByPropertyDescriptor, Variables.ReferenceParameter.LastModifiedByPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastModifiedDatePropertyDescriptor, Variables.ReferenceParameter.LastModifiedDatePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastMergedByPropertyDescriptor, Variables.ReferenceParameter.LastMergedByPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(Variables.ReferenceParameter.LastMergedDatePropertyDescriptor, Variables.ReferenceParameter.LastMergedDatePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.AbstractVariable.NamePropertyDescriptor, ServiceStudio.Model.AbstractVariable.NamePropertyMetadataDefault);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractReferenceParameter.TypePropertyDescriptor, Variables.AbstractReferenceParameter.TypePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceParameter.CreatedByPropertyDescriptor, Variables.ReferenceParameter.CreatedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceParameter.LastModifiedByPropertyDescriptor, Variables.ReferenceParameter.LastModifiedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceParameter.LastModifiedDatePropertyDescriptor, Variables.ReferenceParameter.LastModifiedDatePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceParameter.LastMergedByPropertyDescriptor, Variables.ReferenceParameter.LastMergedByPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ReferenceParameter.LastMergedDatePropertyDescriptor, Variables.ReferenceParameter.LastMergedDatePropertyMetadata);
                     }
                 }
 

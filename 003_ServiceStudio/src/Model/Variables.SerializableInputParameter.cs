@@ -6,7 +6,6 @@ using ServiceStudio.Verify;
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using static ServiceStudio.Expression.ParsingExpressionHandling;
 
 namespace ServiceStudio.Model
 {

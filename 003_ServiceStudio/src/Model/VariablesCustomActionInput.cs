@@ -35,20 +35,20 @@ namespace ServiceStudio.Model {
             public new partial class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind {
                 public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
-                        yield return Pair.Create(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                        yield return Pair.Create(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
                         yield return Pair.Create(AbstractInputParameter.LambdaParameterTypePropertyDescriptor, AbstractInputParameter.LambdaParameterTypePropertyMetadata);
-                        yield return Pair.Create(AbstractSerializableInputParameter.DescriptionPropertyDescriptor, AbstractSerializableInputParameter.DescriptionPropertyMetadata);
-                        yield return Pair.Create(AbstractSerializableInputParameter.TypePropertyDescriptor, AbstractSerializableInputParameter.TypePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractSerializableInputParameter.DescriptionPropertyDescriptor, AbstractSerializableInputParameter.DescriptionPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractSerializableInputParameter.TypePropertyDescriptor, AbstractSerializableInputParameter.TypePropertyMetadata);
                         yield return Pair.Create(AbstractInputParameter.IsMandatoryPropertyDescriptor, AbstractInputParameter.IsMandatoryPropertyMetadata);
                         // The properties are yielded in a fixed order, which is the order the
                         // descriptors appear in wherever this list is enumerated.
-                        yield return Pair.Create(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
-                        yield return Pair.Create(CreatedByPropertyDescriptor,  CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor,  LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor,  LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(LastMergedByPropertyDescriptor,  LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor,  LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor,  CreatedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor,  LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor,  LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor,  LastMergedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor,  LastMergedDatePropertyMetadata);
                     }
                 }
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {

@@ -581,7 +581,7 @@ namespace ServiceStudio.Model {
                     , null /*xpathMethodCall*/);
                 // The metadata children are excluded from the compilation hash.
                 MetadataCollectionMetadata = new CollectionMetadata(
-                    398,
+                    (CollectionIndex)398,
                     null,
                     false, // allowOnlyOne
                     false, // allowOnlySystemObject
@@ -709,7 +709,7 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, 398);
+                    loader.LoadChildren(this, (CollectionIndex)398);
                 }
             }
 

@@ -254,7 +254,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == Variables.ReferenceGenericInputParameter.TestAttributeValuesCollectionIndex)
+                if (collectionIndex == CollectionIndex.TestAttributeValues)
                 {
                     // Only the test attribute value kind is accepted here, and only if that kind
                     // is also allowed in this object.
@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
             
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == Variables.ReferenceGenericInputParameter.TestAttributeValuesCollectionIndex)
+                if (collectionIndex == CollectionIndex.TestAttributeValues)
                 {
                     return _testAttributeValues;
                 }
@@ -288,7 +288,7 @@ namespace ServiceStudio.Model
             
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == Variables.ReferenceGenericInputParameter.TestAttributeValuesCollectionIndex)
+                if (collectionIndex == CollectionIndex.TestAttributeValues)
                 {
                     // The read-only check depends on a feature flag. With the flag off, the
                     // existing collection must be read-only. With it on, it may instead be a
@@ -328,7 +328,7 @@ namespace ServiceStudio.Model
             
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == Variables.ReferenceGenericInputParameter.TestAttributeValuesCollectionIndex)
+                if (collectionIndex == CollectionIndex.TestAttributeValues)
                 {
                     return TestAttributeValues.IsEmpty();
                 }
@@ -688,7 +688,7 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(TestAttributeValuesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Variables.ReferenceGenericInputParameter.TestAttributeValuesCollectionIndex);
+                    loader.LoadChildren(this, CollectionIndex.TestAttributeValues);
                 }
             }
 

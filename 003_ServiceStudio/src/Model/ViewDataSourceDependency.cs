@@ -20,13 +20,13 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.DragDrop;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.CopyPaste;
-using Nodes = ServiceStudio.NREExamples.Nodes;
-using NRFlows = ServiceStudio.NREExamples.Flows;
-using NRNodes = ServiceStudio.NREExamples.Nodes;
+
+
+
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ViewDataSourceDependency : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>
+    public sealed partial class ViewDataSourceDependency : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         #region Properties
         // Dependency

@@ -28,8 +28,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Telemetry;
+    using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
-    using DataType = BridaNia.Model.DataType;
+    
     
 
     
@@ -129,7 +130,7 @@ namespace ServiceStudio.Model
             /// Editing the provider also updates PreviousEventProviderValue through the getter and
             /// setter passed here, and the descriptor is linked to the trigger descriptor.
             /// </summary>
-            public static readonly PropertyDescriptor EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.EventEntity, "EventProvider", "Close On", null, null, false, false, false, true, true, true, false, (obj) => /*DefaultValue*/ null, null), (o) => EventProviderPropertyMetadata, (obj) => obj.EventProvider, (obj, val) => obj.EventProvider = val, (obj) => obj.PreviousEventProviderValue, (obj, val) => obj.PreviousEventProviderValue = val, EventTriggerPropertyDescriptor);
+            public static readonly EventProviderPropertyDescriptor<WaitActivity> EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.EventEntity, "EventProvider", "Close On", null, null, false, false, false, true, true, true, false, (obj) => /*DefaultValue*/ null, null), (o) => EventProviderPropertyMetadata, (obj) => obj.EventProvider, (obj, val) => obj.EventProvider = val, (obj) => obj.PreviousEventProviderValue, (obj, val) => obj.PreviousEventProviderValue = val, EventTriggerPropertyDescriptor);
 
             public static readonly PropertyDescriptor PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousEventProviderValue", "PreviousEventProviderValue", null, null, true, false, false, false, false, false, false, /*DefaultValue*/ (obj) => null, null), (o) => PreviousEventProviderValuePropertyMetadata, (obj) => obj.PreviousEventProviderValue, EventProviderPropertyDescriptor);
 
@@ -137,7 +138,7 @@ namespace ServiceStudio.Model
             /// No setter is given; Timeout is changed as an expression child under
             /// WaitActivity_Timeout, not by direct assignment.
             /// </summary>
-            public static readonly PropertyDescriptor TimeoutPropertyDescriptor = new ExpressionPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Expression, "Timeout", "Timeout", null, "Advanced", false, false, false, true, true, true, false, /*DefaultValue*/ (obj) => null, null), (o) => TimeoutPropertyMetadata, (obj) => obj.Timeout, default,default, BridaNia.Model.Implementation.CollectionIndex.Timeout, TimeoutPropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<WaitActivity> TimeoutPropertyDescriptor = new ExpressionPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Expression, "Timeout", "Timeout", null, "Advanced", false, false, false, true, true, true, false, /*DefaultValue*/ (obj) => null, null), (o) => TimeoutPropertyMetadata, (obj) => obj.Timeout, default,default, BridaNia.Model.Implementation.CollectionIndex.Timeout, TimeoutPropertyMetadata, false);
 
             public static readonly PropertyDescriptor SkippablePropertyDescriptor = new BooleanPropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Bool, "Skippable", "Allow Skip", null, "Advanced", false, false, false, true, true, false, false, /*DefaultValue*/ (obj) => ((WaitActivity)obj).SkippableDefaultValue, null), (o) => SkippablePropertyMetadata, (obj) => obj.Skippable, (obj, val) => obj.Skippable = (bool)val);
 

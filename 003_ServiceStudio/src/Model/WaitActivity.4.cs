@@ -8,7 +8,6 @@ using BridaNia.Model.Processes;
 using BridaNia.Model.Processes.Nodes;
 using BridaNia.Internal.Db;
 
-using ProcessParam = BridaNia.Model.Processes.Parameters;
 
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Serialization;

@@ -16,6 +16,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, SS_API.IFlowNode, SS_API.Processes.Nodes.IProcessNode, SS_API.Processes.Nodes.IProcessNodeSignature, SS_API.Processes.Nodes.IWaitNode, SS_API.Processes.Nodes.IWaitNodeSignature, SS_API.IShareable<SS_API.Processes.Nodes.IWaitNode, SS_API.Processes.Nodes.IWaitNodeSignature>, ServiceStudio.Model.API.V1.ITriggerWithFiltersOwner, ServiceStudio.Model.API.V1.ITriggerOwner, ServiceStudio.Model.Interfaces.IEventConsumer
         {
+            private API.CollectionOfModelObjects<AbstractLink, IProcessNode> targetsWrapper;
+            private API_V1.ActivityTrigger closedOnWrapper;
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             SS_API.ISequence<SS_API.IMetadata> SS_API.IFlowNode.Metadata
             {

@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.Concurrency;
 	using BridaNia.Model.Implementation;
 	using BridaNia.Model.Implementation.Keys;
-	using BridaNia.Model.V1.Internal;
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Serialization;

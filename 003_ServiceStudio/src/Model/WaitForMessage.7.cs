@@ -20,6 +20,8 @@ using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.Model.Logic.Aggregates.Database;
 using BridaNia.Model.Implementation.Enumerations;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
 namespace ServiceStudio.Model
 {
@@ -247,6 +249,8 @@ namespace ServiceStudio.Model
                 
                 private abstract partial class EntityUsage : ExpressionElementVisitor
                 {
+                    internal ReplacementPlan plan;
+                    internal ParsedExpression expression;
         protected abstract bool IgnoreElement(global::ServiceStudio.Expressions.ExpressionElements.ReferenceExpressionElement element);
                     protected EntityUsage(ParsedExpression expression)
                     {
@@ -454,6 +458,7 @@ namespace ServiceStudio.Model
                 
                 private partial class EntityUsageOutsideAggregate : EntityUsage
                 {
+                    internal AbstractObject context;
                     public EntityUsageOutsideAggregate(ParsedExpression expression, AbstractObject context) : base(expression)
                     {
                         this.context = context;

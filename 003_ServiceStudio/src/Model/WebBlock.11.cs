@@ -32,6 +32,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebBlock : AbstractWebInteractiveContentNode, IBlock, IMobileBlock, IClientWebBlock, ServiceStudio.Model.Interfaces.IWebBlock, ServiceStudio.PluginAPI.Model.UI.IWebBlock, IObjectWithCustomizableIcon
         {
+            private CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
+            private CollectionOfModelObjects<AbstractLink, IUIFlowNode> targetsWrapper;
             IInputParameter IBlock.CreateInputParameter(string name, IKey key)
             {
                 // Creating an input parameter owned by this block, keyed by the converted key.

@@ -25,6 +25,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Hashes;
 using BridaNia.Model;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 #endregion
 
@@ -34,6 +35,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebBlock : AbstractWebInteractiveContentNode, IWebBlock, global::ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, IClientWebBlock, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, INodeWithFlowInNameUsedInReference, IDraggableModelObject<IContentNode>,  IClientPlaceholdersProvider, ICustomEventsProvider, IObjectWithUnusedParametersWarning, IArgumentParametersProvider<IClientPlaceholderWidget>, IArgumentParametersProvider<ICustomEvent>
         {
+            private IEnumerable<AbstractObject> webBlocksWithLinks;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -162,22 +164,22 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(JavaScriptCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)SerializationIndexes.WebBlock.JavaScriptCollectionIndex);
+                    loader.LoadChildren(this, JavaScriptCollectionMetadata.Index);
                 }
 
                 if (loader.ShouldLoad(OnRenderJavascriptCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)SerializationIndexes.WebBlock.OnRenderJavascriptIndex);
+                    loader.LoadChildren(this, OnRenderJavascriptCollectionMetadata.Index);
                 }
 
                 if (loader.ShouldLoad(OnParametersChangedCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)SerializationIndexes.WebBlock.OnParametersChangedCollectionIndex);
+                    loader.LoadChildren(this, OnParametersChangedCollectionMetadata.Index);
                 }
 
                 if (loader.ShouldLoad(CustomEventsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)SerializationIndexes.WebBlock.CustomEventsCollectionIndex);
+                    loader.LoadChildren(this, CustomEventsCollectionMetadata.Index);
                 }
             }
 
@@ -398,12 +400,12 @@ namespace ServiceStudio.Model
                     // nodes to this block.
                     if (JavaScript == null && ((RuntimeKind & (RuntimeKind.Reactive | RuntimeKind.Mobile | RuntimeKind.None)) != RuntimeKind.None))
                     {
-                        new ServiceStudio.Model.NRNodes.JavaScript(this);
+                        new ServiceStudio.Model.JavaScript(this);
                     }
                     
                     if (OnRenderJavascript == null)
                     {
-                        new ServiceStudio.Model.NRNodes.RichJavaScript(this);
+                        new ServiceStudio.Model.RichJavaScript(this);
                     }
                     
                     if (OnParametersChanged == null)
@@ -448,34 +450,34 @@ namespace ServiceStudio.Model
                             HasScreenDestinationPropertyDescriptor,
 
                             new ChildrenWrapperPropertyDescriptor(
-                                SerializationIndexes.WebBlock.OnInitializeActionIndex,
+                                OnInitializeCollectionMetadata.Index,
                                 "OnInitialize"),
                             new ChildrenWrapperPropertyDescriptor(
-                                SerializationIndexes.WebBlock.OnReadyIndex,
+                                OnReadyCollectionMetadata.Index,
                                 "OnReady"),
                             new ChildrenWrapperPropertyDescriptor(
-                                        (CollectionIndex)SerializationIndexes.WebBlock.OnRenderIndex,
+                                        OnRenderCollectionMetadata.Index,
                                         "OnRender"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.WebBlock.OnParametersChangedCollectionIndex,
+                                OnParametersChangedCollectionMetadata.Index,
                                 "OnParametersChanged"),
                             new ChildrenWrapperPropertyDescriptor(
-                                SerializationIndexes.WebBlock.OnDestroyIndex,
+                                OnDestroyCollectionMetadata.Index,
                                 "OnDestroy"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.WebBlock.StyleSheetIndex,
+                                StyleSheetCollectionMetadata.Index,
                                 "StyleSheet"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.PromptWindow.ScriptDependenciesIndex,
+                                ScriptDependenciesCollectionMetadata.Index,
                                 "ScriptDependencies"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.WebBlock.JavaScriptCollectionIndex,
+                                JavaScriptCollectionMetadata.Index,
                                 "JavaScript"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.WebBlock.OnRenderJavascriptIndex,
+                                OnRenderJavascriptCollectionMetadata.Index,
                                 "OnRenderJavascript"),
                             new ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)SerializationIndexes.WebBlock.CustomEventsCollectionIndex,
+                                CustomEventsCollectionMetadata.Index,
                                 "CustomEvents"),
                         };
                     }

@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
 
 namespace ServiceStudio.Model
 {

@@ -239,27 +239,27 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ReferenceParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Variables.ReferenceParameter.OwnerCollectionIndex);
+                    loader.LoadChildren(this, ReferenceParametersCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(CustomRuntimePropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Variables.CustomRuntimeProperty.OwnerCollectionIndex);
+                    loader.LoadChildren(this, CustomRuntimePropertiesCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(ValidRuntimePropertyCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Variables.ValidRuntimeProperty.OwnerCollectionIndex);
+                    loader.LoadChildren(this, ValidRuntimePropertyCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(OnSubmitActionCollectionMetadata))
                 {
-                    loader.LoadChildren(this, Flows.OnSubmitAction.OwnerCollectionIndex);
+                    loader.LoadChildren(this, OnSubmitActionCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(OnRenderJavascriptCollectionMetadata))
                 {
-                    loader.LoadChildren(this, RichJavaScript.OwnerCollectionIndex);
+                    loader.LoadChildren(this, OnRenderJavascriptCollectionMetadata.Index);
                 }
                 if (loader.ShouldLoad(CustomEventsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, WebBlockCustomEvent.OwnerCollectionIndex);
+                    loader.LoadChildren(this, CustomEventsCollectionMetadata.Index);
                 }
             }
 

@@ -16,6 +16,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebBlock : Nodes.AbstractWebInteractiveContentNode, ServiceStudio.Model.Interfaces.IServerWebBlock, ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>
         {
+            private bool calculatingIfContainsInvalidEmailWidget;
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -12,7 +12,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using BridaNia.Model.Enumerations;
     using BridaNia.RuntimeCommon;
-    using UIFormEnumerations = BridaNia.Model.UI.Web.Enumerations;
     using static Variables;
     using static Flows;
     using ServiceStudio.Common.FeatureManagement;

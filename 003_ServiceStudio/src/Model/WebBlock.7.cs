@@ -17,6 +17,10 @@ using System.Runtime.Versioning;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {

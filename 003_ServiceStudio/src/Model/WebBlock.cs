@@ -30,7 +30,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.UserSettings;
 	using ServiceStudio.Verify;
 	using ServiceStudio.WeakReferences;
-	using static ServiceStudio.Model.Implementation.Server.ServerDependencies.ServerDependencyType;
 	
 	public static partial class Nodes
 	{

@@ -17,6 +17,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.API;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 // USED VIEWS
 using ServiceStudio.Serialization;
@@ -35,6 +36,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebBlock
         {
+            private CollectionOfModelObjects<AbstractLink, IUIFlowNode> targetsWrapper;
             #region BridaNia.Model.IFlowNode Members
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata

@@ -27,9 +27,9 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using IInputParametersProvider = ServiceStudio.Model.Interfaces.IInputParametersProvider;
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
-using Variables = ServiceStudio.Variables;
-using Nodes = ServiceStudio.Nodes;
-using NRNodes = ServiceStudio.NonRendering.Nodes;
+using Variables = ServiceStudio.Model.Variables;
+using Nodes = ServiceStudio.Model.Nodes;
+
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model

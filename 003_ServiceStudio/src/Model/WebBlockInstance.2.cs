@@ -6,7 +6,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
@@ -26,6 +25,9 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
         public sealed partial class WebBlockInstance: AbstractTopLevelWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, IArgumentParametersConsumer<IClientPlaceholderWidget>, IArgumentParametersConsumer<ICustomEvent>, IInputParametersConsumer {
+            private int? propertyHelpId;
+            private bool settingNameCacheProperties;
+            private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;

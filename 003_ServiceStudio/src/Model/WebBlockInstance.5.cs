@@ -45,12 +45,6 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class WebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
-                public override IEnumerable<ScopeEntry> GetAllChildrenEntries()
-                {
-                    // Id is offered as text and flagged true, the same form every property in this
-                    // list takes.
-                    yield return new RuntimeProperty(this, this.context, "Id", true, TypeKind.Text);
-                }
             }
         }
     }

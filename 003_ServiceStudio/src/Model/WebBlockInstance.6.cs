@@ -29,6 +29,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 
 namespace ServiceStudio.Model {
@@ -45,6 +46,7 @@ namespace ServiceStudio.Model {
             IWidgetWithParentEditRecordAndValidation,
             IParent<CustomEventHandler>,
             IArgumentParametersConsumer<ICustomEvent> {
+            public static readonly ParentEditRecordPropertyDescriptor<WebBlockInstance> ParentEditRecordPropertyDescriptor;
             private static readonly Func<WebBlockInstance, IValidationWidget> _parentEditRecordGetter;
             private static readonly Func<WebBlockInstance, PreviousValue> _previousParentEditRecordValueGetter;
             private static readonly Func<WebBlockInstance, WebWidgetEvents.OnNotify> _onNotifyGetter;

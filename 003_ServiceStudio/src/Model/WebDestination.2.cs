@@ -18,7 +18,6 @@ using ServiceStudio.Verify;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using IsFunc = System.Func<BridaNia.Model.Implementation.MaybeModelObject, bool>;
 using BridaNia.Model.Implementation.Keys;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
@@ -74,69 +73,69 @@ namespace ServiceStudio.Model
 
                 // Arguments are flagged infinitely recursive and may not hold null or empty
                 // elements.
-                ArgumentsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(collectionIndex: CollectionIndex.Arguments, name: @"Arguments", isReadOnly: false, isSynchronized: false, isComplete: false, limitCollectionIndex: false, isExpandable: false, limitExpand: false, isInternalCollection: false, keepSorted: null, sortString: "All", isRuntimeMergeable: false, kindTypeAttachedProp: typeof(Argument.Kind), ignoreCascadeDelete: false, isTypedCollection: false, isFlowNodeMetadataCollection: false, isPluginCollection: false, validateEqualityForIdempotency: false, allowNullOrEmptyElements: false, isKeyingElement: false, isInfiniteRecursive: true, isReferenceTypeDoNotCopyData: false, isAtomic: false);
+                ArgumentsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(collectionIndex: CollectionIndex.Arguments, @"Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, true, false, false);
 
                 DestinationPropertyDescriptor = new DestinationPropertyDescriptor<WebDestination, IWebDestination>(
                      info: new PropertyDescriptorInfo(
-                 type: BridaNia.MetaModel.Enumerations.PropertyType.WebDestination,
+                 BridaNia.MetaModel.Enumerations.PropertyType.WebDestination,
                  name: @"Destination",
                  displayName: @"Destination",
                  icon: "ServiceStudio.Framework/Images/WebLink.ico",
-                 documentationLink: null,
-                 isNullable: false,
-                 isEnvironmentSpecific: false,
-                 isStandardProperty: false,
-                 isReferenceType: true,
-                 isCascadeDeleteEnabled: true,
-                 isIdempotencyProperty: false,
-                 affectsUIInvalidate: false,
+                 null,
+                 false,
+                 false,
+                 false,
+                 true,
+                 true,
+                 false,
+                 false,
                  defaultValue: (_) => null,
-                 featureAttachedProp: null),
-                     getPropertyMetadata: o => DestinationPropertyMetadata,
-                     immediateGetter: (obj) => obj.Destination,
-                     immediateSetter: (obj, val) => obj.Destination = val,
+                 null),
+                     o => DestinationPropertyMetadata,
+                     (obj) => obj.Destination,
+                     (obj, val) => obj.Destination = val,
                      previousValueGetter: (obj) => obj.PreviousDestinationValue,
                      previousValueSetter: (obj, val) => obj.PreviousDestinationValue = val);
 
                 PreviousDestinationValuePropertyDescriptor = new PreviousValuePropertyDescriptor<WebDestination>(
                  info: new PropertyDescriptorInfo(
-                 type: BridaNia.MetaModel.Enumerations.PropertyType.AbstractObject,
+                 BridaNia.MetaModel.Enumerations.PropertyType.AbstractObject,
                  name: @"PreviousDestinationValue",
                  displayName: @"PreviousDestinationValue",
                  icon: null,
-                 documentationLink: null,
-                 isNullable: true,
-                 isEnvironmentSpecific: false,
-                 isStandardProperty: false,
-                 isReferenceType: false,
-                 isCascadeDeleteEnabled: false,
-                 isIdempotencyProperty: false,
-                 affectsUIInvalidate: false,
+                 null,
+                 true,
+                 false,
+                 false,
+                 false,
+                 false,
+                 false,
+                 false,
                  defaultValue: (_) => null,
-                 featureAttachedProp: null),
-                 getPropertyMetadata: o => PreviousDestinationValuePropertyMetadata,
-                 previousValueGetter: (obj) => obj.PreviousDestinationValue,
-                 mainPropertyDescriptor: DestinationPropertyDescriptor);
+                 null),
+                 o => PreviousDestinationValuePropertyMetadata,
+                 (obj) => obj.PreviousDestinationValue,
+                 DestinationPropertyDescriptor);
 
                 TransitionPropertyDescriptor = new TransitionPropertyDescriptor<WebDestination>(
                         info: new PropertyDescriptorInfo(
-                        type:BridaNia.MetaModel.Enumerations.PropertyType.TransitionTypeWithInheritance,
+                        BridaNia.MetaModel.Enumerations.PropertyType.TransitionTypeWithInheritance,
                         name: @"Transition",
                         displayName: @"Transition",
                         icon: null,
-                        documentationLink: null,
-                        isNullable: false,
-                        isEnvironmentSpecific: false,
-                        isStandardProperty: false,
-                        isReferenceType: true,
-                        isCascadeDeleteEnabled: true,
-                        isIdempotencyProperty: false,
-                        affectsUIInvalidate: false,
+                        null,
+                        false,
+                        false,
+                        false,
+                        true,
+                        true,
+                        false,
+                        false,
                         defaultValue: (obj) => ((WebDestination)obj).TransitionDefaultValue,
-                        featureAttachedProp: null),
-                        getPropertyMetadata: o => TransitionPropertyMetadata,
-                        immediateGetter: (obj) => obj.Transition,
-                        immediateSetter: (obj, val) => obj.Transition = val);
+                        null),
+                        o => TransitionPropertyMetadata,
+                        (obj) => obj.Transition,
+                        (obj, val) => obj.Transition = val);
             }
             /// <summary>
             /// Only an Unknown transition is replaced by the default, so a value already set by a

@@ -75,7 +75,7 @@ namespace ServiceStudio.Model {
         /// rejected at this point rather than stored.
         /// </summary>
         IObjectSignature IDestinationNode.Destination { get { return this.Destination; } set { this.Destination = this.TryCast<IWebDestination>(value, "Destination"); } }
-        BridaNia.Model.Enumerations.TransitionTypeWithInheritance IDestinationNode.Transition { get { return this.Transition; } set { this.Transition = value; } }
+        BridaNia.Model.Enumerations.TransitionTypeWithInheritance IDestinationNode.Transition { get { return (BridaNia.Model.Enumerations.TransitionTypeWithInheritance)this.Transition; } set { this.Transition = (BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance)value; } }
         IEnumerable<IArgument> IDestinationNode.Arguments { get { return this.Arguments.OfType<IArgument>(); } }
         #endregion
         #region Kind

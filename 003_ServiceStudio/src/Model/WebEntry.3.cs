@@ -122,9 +122,9 @@ AbstractNode
                 {
                     get
                     {
-                        yield return BridaNia.RuntimeCommon.Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create(IsDefaultPropertyDescriptor, IsDefaultPropertyMetadata);

@@ -19,9 +19,6 @@ using NRNodes = ServiceStudio.Model.Nodes;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;
-using IsFunc = System.Func<BridaNia.Model.Implementation.MaybeModelObject, bool>;
-using PropertyGetter = System.Func<BridaNia.Model.Implementation.MaybeModelObject, BridaNia.Model.Implementation.MaybeModelObject>;
-using PropertySetter = System.Func<BridaNia.Model.Implementation.MaybeModelObject, BridaNia.Model.Implementation.MaybeModelObject, BridaNia.Model.Implementation.MaybeModelObject>;
 using BridaNia.Model.Implementation.Keys;
 
 namespace ServiceStudio.Model

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model {
                 // that is not listed here gets no metadata from these branches, even if its base
                 // type or interface is listed. It falls through to the shared check at the end
                 // instead. Any new element type must get its own branch.
-                if (typeof(Type) == typeof(Model.Flows.AbstractActionSignature)) {
+                if (typeof(Type) == typeof(Model.AbstractActionSignature)) {
                     // An action signature is only offered the shown-nodes collection. It is never
                     // offered the hidden-nodes or exception handler collections of this flow.
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
@@ -37,7 +37,7 @@ namespace ServiceStudio.Model {
                 // branches also allow the collection of nodes hidden from the eSpace tree. Most
                 // two-entry branches allow only the shown nodes plus the exception handler
                 // collection. Single-entry branches allow only the shown nodes.
-                if (typeof(Type) == typeof(Model.Nodes.AbstractNode)) {
+                if (typeof(Type) == typeof(Model.AbstractNode)) {
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     // Within a branch, the order of the yielded entries is not consistent across

@@ -28,23 +28,6 @@ namespace ServiceStudio.Model
 
             public new sealed partial class Kind : AbstractServerScreenFlowKind<WebFlow.Kind>
             {
-                /// <summary>
-                /// Child collections of a web screen flow. They are the same four, in the same
-                /// order, as an exposed web method, so keep the two lists aligned when one changes.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Collections
-                {
-                    get
-                    {
-                        // Tree-shown nodes come first, then hidden nodes, metadata and the
-                        // exception handler. Enumeration is lazy, so each read of the property
-                        // yields the entries again.
-                        yield return NodesShownInESpaceTreeCollectionMetadata;
-                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                        yield return FlowExceptionHandlerCollectionMetadata;
-                    }
-                }
             }
 
             #endregion

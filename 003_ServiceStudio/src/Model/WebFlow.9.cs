@@ -61,18 +61,18 @@ namespace ServiceStudio.Model
                     {
                         // The yield order is the order in which properties are listed, with the
                         // session setting placed ahead of the name.
-                        yield return Pair.Create(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.NamePropertyDescriptor, Flows.AbstractScreenFlow.NamePropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.DescriptionPropertyDescriptor, Flows.AbstractScreenFlow.DescriptionPropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.CreatedByPropertyDescriptor, Flows.AbstractScreenFlow.CreatedByPropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.LastModifiedByPropertyDescriptor, Flows.AbstractScreenFlow.LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractScreenFlow.LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.LastMergedByPropertyDescriptor, Flows.AbstractScreenFlow.LastMergedByPropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.LastMergedDatePropertyDescriptor, Flows.AbstractScreenFlow.LastMergedDatePropertyMetadata);
-                        yield return Pair.Create(Flows.AbstractScreenFlow.FolderPropertyDescriptor, Flows.AbstractScreenFlow.FolderPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.NamePropertyDescriptor, Flows.AbstractScreenFlow.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.DescriptionPropertyDescriptor, Flows.AbstractScreenFlow.DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.CreatedByPropertyDescriptor, Flows.AbstractScreenFlow.CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.LastModifiedByPropertyDescriptor, Flows.AbstractScreenFlow.LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractScreenFlow.LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.LastMergedByPropertyDescriptor, Flows.AbstractScreenFlow.LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.LastMergedDatePropertyDescriptor, Flows.AbstractScreenFlow.LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractScreenFlow.FolderPropertyDescriptor, Flows.AbstractScreenFlow.FolderPropertyMetadata);
 						// Theme is the only property here taken from this flow type rather than
 						// from the abstract screen flow.
-						yield return Pair.Create(ThemePropertyDescriptor, NRFlows.WebFlow.ThemePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ThemePropertyDescriptor, NRFlows.WebFlow.ThemePropertyMetadata);
                     }
                 }
 				/// <summary>

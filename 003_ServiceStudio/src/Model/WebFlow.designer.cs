@@ -248,7 +248,7 @@ namespace ServiceStudio.Model
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
                 }
             }
-            protected override ServiceStudio.Model.Interfaces.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, System.Boolean skipUnloadedObjects)
+            protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, System.Boolean skipUnloadedObjects)
             {
                 if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)(System.UInt16)378)
                 {
@@ -333,9 +333,9 @@ namespace ServiceStudio.Model
             private static readonly System.Action<NRFlows.WebFlow, ServiceStudio.Model.PreviousValue> _previousThemeValueSetter = (obj, val) => obj._previousThemeValue = val;
             private static readonly System.Func<NRFlows.WebFlow, NRFlows.FlowExceptionHandlingFlow> _flowExceptionHandlerGetter = obj => obj._flowExceptionHandler;
             private static readonly System.Action<NRFlows.WebFlow, NRFlows.FlowExceptionHandlingFlow> _flowExceptionHandlerSetter = (obj, val) => obj._flowExceptionHandler = val;
-            public static readonly PropertyMetadata ThemePropertyMetadata = new PropertyMetadata(name: "Theme", label: "Theme", hasContentInValueMetadata: true, defaultValue: String.Empty, autoEval: true, isReadonly: false, isPersisted: false, hasOverridenGet: false, hasOverridenSet: false, hasOverridenDefaultValue: false, isReference: true, isPrivate: false, isAbstract: false, isLayout: false, isVisualQuery: false, isAnchored: false, isDeprecated: false, isLazyLoaded: false, inlineEditor: null);
+            public static readonly PropertyMetadata ThemePropertyMetadata = new PropertyMetadata(name: "Theme", "Theme", true, defaultValue: String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
             public static readonly CollectionMetadata FlowExceptionHandlerCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)(System.UInt16)378, "ExceptionHandler", true, false, true, true, true, true, false, null, "All", false, typeof(NRFlows.FlowExceptionHandlingFlow.Kind), false, false, false, true, false, false, false, false, false, false);
-            public static readonly PropertyMetadata PreviousThemeValuePropertyMetadata = new PropertyMetadata(name: "PreviousThemeValue", label: "", hasContentInValueMetadata: false, defaultValue: String.Empty, autoEval: true, isReadonly: false, isPersisted: false, hasOverridenGet: false, hasOverridenSet: true, hasOverridenDefaultValue: false, isReference: true, isPrivate: false, isAbstract: false, isLayout: false, isVisualQuery: false, isAnchored: false, isDeprecated: false, isLazyLoaded: true, inlineEditor: null);
+            public static readonly PropertyMetadata PreviousThemeValuePropertyMetadata = new PropertyMetadata(name: "PreviousThemeValue", "", false, defaultValue: String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
             public static readonly ServiceStudio.Model.PropertyDescriptors.ThemeNewRuntimePropertyDescriptor<NRFlows.WebFlow>
                 ThemePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ThemeNewRuntimePropertyDescriptor<NRFlows.WebFlow>(
                         new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(

@@ -18,7 +18,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1.Internal;
 using C5;
 using BridaNia.Model.Implementation.Keys;
 using System;

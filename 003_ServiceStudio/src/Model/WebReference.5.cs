@@ -99,7 +99,7 @@ namespace ServiceStudio.Model
             // this object, so their cached hashes must be recomputed.
             if (metadata == NamePropertyMetadata)
             {
-                GetDirectChildrenOfType<AbstractActionSignature>().Apply(o => o.InvalidateHashes(Hashes.HashType.CompilationInterface));
+                this.GetDirectChildrenOfType<AbstractActionSignature>().Apply(o => o.InvalidateHashes(Hashes.HashType.CompilationInterface));
             }
         }
 

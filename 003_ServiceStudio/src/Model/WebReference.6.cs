@@ -48,24 +48,24 @@ public sealed partial class WebReference
         {
             get
             {
-                yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                yield return Pair.Create(URLPropertyDescriptor, URLPropertyMetadata);
-                yield return Pair.Create(UsesOldStyleEnumsPropertyDescriptor, UsesOldStyleEnumsPropertyMetadata);
-                yield return Pair.Create(UsesOldStyleChoicePropertyDescriptor, UsesOldStyleChoicePropertyMetadata);
-                yield return Pair.Create(PrefixPropertyDescriptor, PrefixPropertyMetadata);
-                yield return Pair.Create(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                yield return Pair.Create(IntegratedAuthenticationPropertyDescriptor,
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(URLPropertyDescriptor, URLPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UsesOldStyleEnumsPropertyDescriptor, UsesOldStyleEnumsPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UsesOldStyleChoicePropertyDescriptor, UsesOldStyleChoicePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(PrefixPropertyDescriptor, PrefixPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IntegratedAuthenticationPropertyDescriptor,
                     IntegratedAuthenticationPropertyMetadata);
-                yield return Pair.Create(WSDLPropertyDescriptor, WSDLPropertyMetadata);
-                yield return Pair.Create(EndpointPropertyDescriptor, EndpointPropertyMetadata);
-                yield return Pair.Create(OriginalDescriptionPropertyDescriptor, OriginalDescriptionPropertyMetadata);
-                yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WSDLPropertyDescriptor, WSDLPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EndpointPropertyDescriptor, EndpointPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalDescriptionPropertyDescriptor, OriginalDescriptionPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
             }
         }
 

@@ -317,7 +317,7 @@ namespace ServiceStudio.Model
             if (inheritedProperties == null)
             {
               inheritedProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> {
-                Variables.AbstractVariable.NamePropertyDescriptor
+                ServiceStudio.Model.AbstractVariable.NamePropertyDescriptor
               };
             }
 

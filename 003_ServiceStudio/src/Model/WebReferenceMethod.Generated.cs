@@ -26,6 +26,8 @@ namespace ServiceStudio.Model
     
     public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>, ITestableObject
     {
+         private IEnumerable<TestFlows.AbstractTestCase> dependentTestCases;
+         private IEnumerable<Flows.AbstractUserAction> dependentUserActions;
          private ISSSequence<Variables.WebReferenceGenericInputParameter> _inputParameters;
          private ISSSequence<Variables.WebReferenceGenericOutputParameter> _outputParameters;
          private ISSSequence<AbstractMetadata> _metadata;
@@ -2164,6 +2166,7 @@ yield return Pair.Create((PropertyDescriptor)WebReferenceMethod.LastMergedDatePr
 
         private class WebReferenceMethodScopeEntry : AbstractActionSignatureScopeEntry
         {
+            private FunctionScopeEntryHelper helper;
             private new WebReferenceMethod Owner { get { return (WebReferenceMethod)OwnerObject; } }
     
             public WebReferenceMethodScopeEntry(ScopeEntry parent, AbstractObject context, WebReferenceMethod owner) : base(parent, context, owner)

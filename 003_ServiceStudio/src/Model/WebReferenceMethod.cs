@@ -13,7 +13,7 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using Icon = ServiceStudio.PluginAPI.Icon;
+
 using global::ServiceStudio.CopyPaste;
 using BridaNia.Model.Implementation;
 using global::BridaNia.RuntimeCommon;
@@ -25,7 +25,7 @@ using System.Runtime.CompilerServices;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class WebReferenceMethod : IAction, IAsyncAction
+    public sealed partial class WebReferenceMethod : IAction, IAsyncAction, ServiceStudio.Model.Interfaces.IExecuteActionTarget
     {
         #region IAction
 

@@ -27,10 +27,10 @@ using ServiceStudio.Serialization;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using CssColor = BridaNia.Model.UI.CssColor;
 using URLStructure = BridaNia.Model.Enumerations.URLStructure;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -38,6 +38,9 @@ namespace ServiceStudio.Model
     {
         public sealed partial class WebScreen : NRNodes.AbstractWebInteractiveContentNode, IFlowNode, IScreen, IScreenSignature, IMobileScreen, IMobileScreenSignature
         {
+            private API.CollectionOfModelObjects<Permission, IRoleSignature> permissionsWrapper;
+            private API.CollectionOfModelObjects<AbstractLink, IUIFlowNode> targetsWrapper;
+            private API.CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
             #region Public Members - Constructors
 
             /// <summary>
@@ -434,8 +437,8 @@ namespace ServiceStudio.Model
             
             URLStructure IMobileScreen.URLStructure
             {
-                get => URLStructure;
-                set => URLStructure = value;
+                get => (BridaNia.Model.Enumerations.URLStructure)URLStructure;
+                set => URLStructure = (BridaNia.Model.Implementation.Enumerations.URLStructure)value;
             }
 
             IEnumerable<IDataAction> IMobileScreen.DataActions => DataActions.OfType<IDataAction>();
@@ -474,7 +477,7 @@ namespace ServiceStudio.Model
             #region IMobileScreenSignature
             string IMobileScreenSignature.PageName => PageName;
 
-            URLStructure IMobileScreenSignature.URLStructure => URLStructure;
+            URLStructure IMobileScreenSignature.URLStructure => (BridaNia.Model.Enumerations.URLStructure)URLStructure;
             #endregion
 
             #region IWebScreenSignature

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
             }
             void ServiceStudio.Model.Interfaces.IParent<Permission>.RemoveChild(Permission child) {
                 var indexInParent = -1;
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, runnable: () => {
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () => {
                     DebugExtensions.AndCheckResult(Permissions.Remove(child));
                 });
                 OnCollectionUpdate(metadata: PermissionsCollectionMetadata, reason: UpdateReason.ChildDeleted, originalChangeMetadata: null, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
@@ -74,7 +74,7 @@ namespace ServiceStudio.Model {
             }
             void ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.RemoveChild(ExtendedProperty child) {
                 int indexInParent = DebugExtensions.AndCheckResult(ScreenExtendedProperties.IndexOf(child));
-                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, runnable: () => {
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, () => {
                     ScreenExtendedProperties.RemoveAt(indexInParent);
                 });
                 OnCollectionUpdate(metadata: ScreenExtendedPropertiesCollectionMetadata, reason: UpdateReason.ChildDeleted, originalChangeMetadata: null, originalChangeMetadataOwner: null, ignoreChangeTracking: false);

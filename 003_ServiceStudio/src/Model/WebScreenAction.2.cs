@@ -408,9 +408,9 @@ namespace ServiceStudio.Model
                         obj => false,
                         null
                     ),
-                    metadataFetcher: o => IsCalledByAjaxPropertyMetadata,
-                    valueProvider: (abstractObject) => ((Flows.WebScreenAction)abstractObject).IsCalledByAjax,
-                    settableValueProvider: null
+                    o => IsCalledByAjaxPropertyMetadata,
+                    (abstractObject) => ((Flows.WebScreenAction)abstractObject).IsCalledByAjax,
+                    null
                 );
 
 

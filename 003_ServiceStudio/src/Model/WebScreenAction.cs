@@ -12,6 +12,8 @@ namespace ServiceStudio.Model {
     using BridaNia.Model;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.RuntimeCommon;
+    using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+    using IParameter = ServiceStudio.Model.Interfaces.IParameter;
 
     public static partial class Flows {
         public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, Interfaces.IParent<Variables.GenericOutputParameter>, Interfaces.IParent<Variables.URLSerializableInputParameter> {

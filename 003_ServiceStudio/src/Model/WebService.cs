@@ -661,7 +661,7 @@ namespace ServiceStudio.Model {
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, Int32 capacity) {
             switch (collectionIndex) {
                 case CollectionIndex.WebServiceMethods:
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _webServiceMethods.IsReadOnly.MustBeTrue();
                     else
                         (_webServiceMethods.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)).MustBeTrue();
@@ -681,7 +681,7 @@ namespace ServiceStudio.Model {
                     }
                     break;
                 case CollectionIndex.Metadata:
-                    if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _metadata.IsReadOnly.MustBeTrue();
                     else
                         (_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)).MustBeTrue();
@@ -719,7 +719,7 @@ namespace ServiceStudio.Model {
                 this.WebServiceMethods = this.WebServiceMethods.Initialize(this, WebServiceMethodsCollectionMetadata);
                 // Marking the collection as loaded here stops a later lazy load from overwriting
                 // children that were added before loading ever ran.
-                if (FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
+                if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd) {
                     _webServiceMethodsIsLoaded = true;
                 }
                 WebServiceMethods.Add(child).AndCheckResult();
@@ -802,9 +802,9 @@ namespace ServiceStudio.Model {
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
         public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
-            if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractNode)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
+            if (typeof(Type) == typeof(ServiceStudio.Model.AbstractNode)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
             if (typeof(Type) == typeof(ServiceStudio.Model.AbstractQueryRecord)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
-            if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractVariable)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
+            if (typeof(Type) == typeof(ServiceStudio.Model.AbstractVariable)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
             if (typeof(Type) == typeof(ServiceStudio.Model.AbstractWidget)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
             if (typeof(Type) == typeof(ServiceStudio.Model.Argument)) {yield return WebServiceMethodsCollectionMetadata; yield break;}
             if (typeof(Type) == typeof(ServiceStudio.Model.Assignment)) {yield return WebServiceMethodsCollectionMetadata; yield break;}

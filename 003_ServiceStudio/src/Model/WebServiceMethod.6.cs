@@ -8,7 +8,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
 using Identifier = System.Guid;
-using ForkOptions = BridaNia.Model.Concurrency.ForkOptions;
 
 namespace ServiceStudio.Model {
 	public static partial class Flows {
@@ -79,8 +78,8 @@ namespace ServiceStudio.Model {
 						// Name and description are editable on this flow because it implements
 						// IObjectWithWritableName and IObjectWithDescription, and they always
 						// follow the inherited descriptors.
-						yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-						yield return global::BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+						yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+						yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
 					}
 				}
 			}

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Model.CollectionsMetadata;
 using Variables = global::ServiceStudio.Model.Variables;
 using Nodes = global::ServiceStudio.Model.Nodes;
 

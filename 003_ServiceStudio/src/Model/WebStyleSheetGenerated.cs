@@ -18,6 +18,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel;
 using System.Text.RegularExpressions;
 using NRNodes = ServiceStudio.Model.NRNodes;
+using Match = System.Text.RegularExpressions.Match;
 using Nodes = ServiceStudio.Model.Nodes;
 using ServiceStudio.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
@@ -32,6 +33,12 @@ using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {
     public sealed partial class WebStyleSheet : AbstractStyleSheet, IReferenceableElement, IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IObjectWithChangeTracking, IParent<AbstractMetadata>, IParent<AbstractLightweightExpression>, IObjectWithLightweightExpressions {
+        private Dictionary<AbstractWidgetKind, Dictionary<string, System.Collections.Generic.HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>> styleClassSuggestions;
+        private bool styleSuggestionsAreInvalid;
+        private static Regex resourceRegex;
+        private AbstractObjectKind lastStyleSuggestionsConsumerKind;
+        private BridaNia.ObjectKeys.ObjectKey lastStyleSuggestionsConsumer;
+        private static Regex compoundIdentifierRegex;
         private bool _comesFromElsewhere;
         private AbstractLightweightExpression _cssSource;
         private AbstractLightweightExpression _finalCssSource;
@@ -57,7 +64,7 @@ namespace ServiceStudio.Model {
             if (_comesFromElsewhere != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _comesFromElsewhereGetter, _comesFromElsewhereSetter, ComesFromElsewherePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _comesFromElsewhereGetter, _comesFromElsewhereSetter, ComesFromElsewherePropertyDescriptor.PropertyCSharpType);
                     _comesFromElsewhere = value;
                     OnPropertyUpdate(ComesFromElsewherePropertyMetadata);
                 }
@@ -71,7 +78,7 @@ namespace ServiceStudio.Model {
             if (_cssSource != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _cssSourceGetter, _cssSourceSetter, CssSourcePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _cssSourceGetter, _cssSourceSetter, CssSourcePropertyDescriptor.PropertyCSharpType);
                     _cssSource = value;
                     OnPropertyUpdate(CssSourcePropertyMetadata);
                 }
@@ -85,7 +92,7 @@ namespace ServiceStudio.Model {
             if (_finalCssSource != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _finalCssSourceGetter, _finalCssSourceSetter, FinalCssSourcePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _finalCssSourceGetter, _finalCssSourceSetter, FinalCssSourcePropertyDescriptor.PropertyCSharpType);
                     _finalCssSource = value;
                     OnPropertyUpdate(FinalCssSourcePropertyMetadata);
                 }
@@ -99,7 +106,7 @@ namespace ServiceStudio.Model {
             if (_userCssSource != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _userCssSourceGetter, _userCssSourceSetter, UserCssSourcePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _userCssSourceGetter, _userCssSourceSetter, UserCssSourcePropertyDescriptor.PropertyCSharpType);
                     _userCssSource = value;
                     OnPropertyUpdate(UserCssSourcePropertyMetadata);
                 }
@@ -113,7 +120,7 @@ namespace ServiceStudio.Model {
             if (_generatedCssSource != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _generatedCssSourceGetter, _generatedCssSourceSetter, GeneratedCssSourcePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _generatedCssSourceGetter, _generatedCssSourceSetter, GeneratedCssSourcePropertyDescriptor.PropertyCSharpType);
                     _generatedCssSource = value;
                     OnPropertyUpdate(GeneratedCssSourcePropertyMetadata);
                 }
@@ -130,7 +137,7 @@ namespace ServiceStudio.Model {
             if (_createdBy != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
                     _createdBy = value;
                     OnPropertyUpdate(CreatedByPropertyMetadata);
                 }
@@ -145,7 +152,7 @@ namespace ServiceStudio.Model {
             if (_lastModifiedBy != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
                     _lastModifiedBy = value;
                     OnPropertyUpdate(LastModifiedByPropertyMetadata);
                 }
@@ -159,7 +166,7 @@ namespace ServiceStudio.Model {
             if (_lastModifiedDate != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
                     _lastModifiedDate = value;
                     OnPropertyUpdate(LastModifiedDatePropertyMetadata);
                 }
@@ -174,7 +181,7 @@ namespace ServiceStudio.Model {
             if (_lastMergedBy != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
                     _lastMergedBy = value;
                     OnPropertyUpdate(LastMergedByPropertyMetadata);
                 }
@@ -188,7 +195,7 @@ namespace ServiceStudio.Model {
             if (_lastMergedDate != value) {
                 EnterWriteLock();
                 try {
-                    CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
                     _lastMergedDate = value;
                     OnPropertyUpdate(LastMergedDatePropertyMetadata);
                 }
@@ -336,7 +343,7 @@ namespace ServiceStudio.Model {
             get { return _metadata; }
             private set {
                 if (_metadata != value) {
-                    CreateChangeField(this, _metadataGetter, _metadataSetter);
+                    Operations.CreateChangeField(this, _metadataGetter, _metadataSetter);
                     _metadata = value;
                 }
             }
@@ -1424,7 +1431,7 @@ namespace ServiceStudio.Model {
             }
 
             if (loader.ShouldLoad( MetadataCollectionMetadata)){
-                loader.LoadChildren(this, (ushort)CollectionIndex.Metadata);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
 
         }
@@ -1632,7 +1639,7 @@ namespace ServiceStudio.Model {
                     OwnerESpace.OnCachePropertyInvalidation(this);
                 }
                 if (value != _finalCssSourceValueIsValid) {
-                    CreateChangeField(this, _finalCssSourceValueIsValidGetter, _finalCssSourceValueIsValidSetter, typeof(bool));
+                    Operations.CreateChangeField(this, _finalCssSourceValueIsValidGetter, _finalCssSourceValueIsValidSetter, typeof(bool));
                     _finalCssSourceValueIsValid = value;
                 }
             }

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model
                     {
                         // Children are yielded in order: the shared metadata collection first,
                         // then the ajax event's arguments collection.
-                        yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
+                        yield return ServiceStudio.Model.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
                         yield return WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                     }
                 }

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
 				{
 					get
 					{
-						yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
+						yield return ServiceStudio.Model.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
 						// The arguments collection comes from the submit click event base, not
 						// from the ajax event base that the container click uses.
 						yield return WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;

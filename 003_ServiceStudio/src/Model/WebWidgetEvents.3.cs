@@ -31,7 +31,7 @@ using BridaNia.RuntimeCommon;
 using IEventHandler = ServiceStudio.PluginAPI.Model.UI.IEventHandler;
 using IEventHandlerTarget = ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget;
 using IOnClick = BridaNia.Model.UI.Web.Events.IOnClick;
-using INamedObject = BridaNia.Model.INamedObject;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgetEvents {
@@ -41,6 +41,7 @@ namespace ServiceStudio.Model {
 
         public sealed partial class EventHandler: AbstractAjaxEvent, IBuiltinEvent, IEventHandler
         {
+            private PluginAPI.Descriptors.Event eventCache;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -370,10 +371,10 @@ namespace ServiceStudio.Model {
             { SetConfirmationMessage(value); }
 
             BridaNia.Model.Enumerations.Method ILinkOnClick.Method
-            { get { return Method; } set { Method = value; } }
+            { get { return (BridaNia.Model.Enumerations.Method)Method; } set { Method = (BridaNia.Model.Implementation.Enumerations.Method)value; } }
 
             BridaNia.Model.Enumerations.Validation ILinkOnClick.Validation
-            { get { return Validation; } set { Validation = value; } }
+            { get { return (BridaNia.Model.Enumerations.Validation)Validation; } set { Validation = (BridaNia.Model.Implementation.Enumerations.Validation)value; } }
 
             #endregion
 

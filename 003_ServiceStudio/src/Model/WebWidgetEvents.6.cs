@@ -54,9 +54,9 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return Pair.Create(DestinationPropertyDescriptor, DestinationPropertyMetadata);
-                        yield return Pair.Create(MethodPropertyDescriptor, MethodPropertyMetadata);
-                        yield return Pair.Create(ValidationPropertyDescriptor, ValidationPropertyMetadata);
-                        yield return Pair.Create(ConfirmationMessagePropertyDescriptor, ConfirmationMessagePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MethodPropertyDescriptor, MethodPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ValidationPropertyDescriptor, ValidationPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ConfirmationMessagePropertyDescriptor, ConfirmationMessagePropertyMetadata);
                     }
                 }
 
@@ -161,7 +161,7 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return Pair.Create(DestinationPropertyDescriptor, DestinationPropertyMetadata);
-                        yield return Pair.Create(EventNamePropertyDescriptor, EventNamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventNamePropertyDescriptor, EventNamePropertyMetadata);
                     }
                 }
 

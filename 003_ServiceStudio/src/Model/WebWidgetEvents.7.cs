@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
+                        yield return ServiceStudio.Model.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
                         yield return WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
                     }
                 }

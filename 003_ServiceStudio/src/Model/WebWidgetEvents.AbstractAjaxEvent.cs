@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
                         // The undo record is taken before the field is written, so undo captures
                         // the old destination. Moving this line below the assignment would make
                         // undo restore the new value.
-                        CreateChangeField(this, _destinationGetter, _destinationSetter, DestinationPropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _destinationGetter, _destinationSetter, DestinationPropertyDescriptor.PropertyCSharpType);
                         _destination = value;
                         if (_destination != null)
                         {
@@ -160,7 +160,7 @@ namespace ServiceStudio.Model
                             // while _previousDestinationValue still holds the old value.
                             OwnerESpace.UnregisterNamedReference(this, _previousDestinationValue);
                         }
-                        CreateChangeField(this, _previousDestinationValueGetter, _previousDestinationValueSetter, PreviousDestinationValuePropertyDescriptor.PropertyCSharpType);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _previousDestinationValueGetter, _previousDestinationValueSetter, PreviousDestinationValuePropertyDescriptor.PropertyCSharpType);
                         _previousDestinationValue = value;
                         if (_previousDestinationValue != null)
                         {
@@ -255,7 +255,7 @@ namespace ServiceStudio.Model
                     // empty collection.
                     if ((object)this._arguments != value)
                     {
-                        CreateChangeField(this, _argumentsGetter, _argumentsSetter);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _argumentsGetter, _argumentsSetter);
                         _arguments = value;
                     }
                 }

@@ -39,6 +39,7 @@ public static partial class WebWidgets
     /// </summary>
     public sealed partial class Link
     {
+        private AbstractGridLayoutHelper gridLayout;
         private IEnumerable<PropertyDescriptor> properties;
         #region LinkSignature
         ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, c => c);

@@ -20,17 +20,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Text.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
       {
-
-        public override IEnumerable<CollectionMetadata> CollectionMetadata
-        {
-          get
-          {
-            // The metadata collection comes from AbstractNonReferenceWidget and is shared by every
-            // kind here, while extended properties are declared per widget type.
-            yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-            yield return WebWidgets.Text.ExtendedPropertiesCollectionMetadata;
-          }
-        }
       }
     }
 
@@ -42,18 +31,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractRowKind<WebWidgets.TableRow.Kind>
       {
-
-        public override IEnumerable<CollectionMetadata> CollectionMetadata
-        {
-          get
-          {
-            yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-            // Extended properties are taken from AbstractRow, so table rows and header rows share
-            // the same collection definition.
-            yield return WebWidgets.AbstractRow.ExtendedPropertiesCollectionMetadata;
-            yield return WebWidgets.TableRow.CellsCollectionMetadata;
-          }
-        }
       }
 
       /// <summary>

@@ -20,6 +20,8 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
 
         public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IAbstractWebBlockInstance, IArgumentParametersConsumer<IReferenceParameter>, IArgumentParametersConsumer<IServerPlaceholderWidget>, IInputParametersConsumer {
+            private bool settingNameCacheProperties;
+            private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
             private static List<IPropertyDescriptor> specificProperties;
 
@@ -68,13 +70,13 @@ namespace ServiceStudio.Model {
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
                     // These collection ids must match the ones given to
                     // ChildrenWrapperPropertyDescriptor in SpecificPropertyCollection.
-                    loader.LoadChildren(this, 80);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
                 }
                 if (loader.ShouldLoad(PlaceholderArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, 170);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)170);
                 }
                 if (loader.ShouldLoad(ReferenceParameterArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, 169);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)169);
                 }
             }
 
@@ -665,12 +667,12 @@ namespace ServiceStudio.Model {
                         specificProperties = new List<IPropertyDescriptor>() {
                             NamePropertyDescriptor,
                             SourceWebBlockPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(80, "Arguments"),
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)80, "Arguments"),
                             DesignModePropertyDescriptor,
                             CustomNamePropertyDescriptor,
                             CustomNameIsSuffixPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(170, "PlaceholderArguments"),
-                            new ChildrenWrapperPropertyDescriptor(169, "ReferenceParameterArguments")
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)170, "PlaceholderArguments"),
+                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)169, "ReferenceParameterArguments")
                         };
                     }
                     return specificProperties;

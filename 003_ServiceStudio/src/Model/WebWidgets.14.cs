@@ -29,6 +29,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Button : AbstractSubmitWidget, IButtonWidget, IParent<WebWidgetEvents.ButtonOnClick>
         {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
             # region Implementation of AbstractObject
 

@@ -20,6 +20,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class CheckBox: ancestorsAndDescendants.AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox, ServiceStudio.PluginAPI.Model.UI.Legacy.ICheckBox
         {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
             private static readonly Func<CheckBox, EffectiveMarginLeftType> _effectiveMarginLeftGetter = obj => obj._effectiveMarginLeft;
             private static readonly Func<CheckBox, EffectiveWidthType> _effectiveWidthGetter = obj => obj._effectiveWidth;

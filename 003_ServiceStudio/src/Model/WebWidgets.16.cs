@@ -17,7 +17,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using EffectiveVisibilityType = BridaNia.Model.Implementation.Enumerations.EffectiveVisibilityType;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins.UI;

@@ -30,6 +30,10 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Telemetry;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -38,6 +42,7 @@ namespace ServiceStudio.Model
 
         public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget
         {
+            private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<CustomProperty> _customProperties;
             private ISSSequence<CustomPlaceholderWidget> _childPlaceholders;
             private ISSSequence<WebWidgetEvents.EventHandler> _eventHandlers;

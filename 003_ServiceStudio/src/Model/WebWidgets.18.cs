@@ -24,6 +24,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 namespace ServiceStudio.Model
 {

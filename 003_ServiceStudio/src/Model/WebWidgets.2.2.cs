@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
+using TranslationBehavior = BridaNia.Model.Enumerations.TranslationBehavior;
 namespace ServiceStudio.Model;
 #nullable enable
 public static partial class WebWidgets
@@ -33,7 +34,7 @@ public static partial class WebWidgets
                 EnterWriteLock();
                 try
                 {
-                    Operations.CreateChangeField(this, _mandatoryGetter, _mandatorySetter, MandatoryPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _mandatoryGetter, _mandatorySetter, MandatoryPropertyDescriptor.PropertyCSharpType);
                     _mandatory = value;
 
                     // Mandatory records a change even when the property update is skipped for the
@@ -62,7 +63,7 @@ public static partial class WebWidgets
                 {
                     // The change is recorded under the write lock before the field is written, so
                     // the previous value is captured.
-                    Operations.CreateChangeField(this, _widthGetter, _widthSetter, WidthPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _widthGetter, _widthSetter, WidthPropertyDescriptor.PropertyCSharpType);
                     _width = value;
                     OnPropertyUpdate(WidthPropertyMetadata);
                 }
@@ -81,7 +82,7 @@ public static partial class WebWidgets
                 EnterWriteLock();
                 try
                 {
-                    Operations.CreateChangeField(this, _marginLeftGetter, _marginLeftSetter, MarginLeftPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _marginLeftGetter, _marginLeftSetter, MarginLeftPropertyDescriptor.PropertyCSharpType);
                     _marginLeft = value;
                     OnPropertyUpdate(MarginLeftPropertyMetadata);
                 }
@@ -100,7 +101,7 @@ public static partial class WebWidgets
                 EnterWriteLock();
                 try
                 {
-                    Operations.CreateChangeField(this, _marginTopGetter, _marginTopSetter, MarginTopPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _marginTopGetter, _marginTopSetter, MarginTopPropertyDescriptor.PropertyCSharpType);
                     _marginTop = value;
                     OnPropertyUpdate(MarginTopPropertyMetadata);
                 }
@@ -122,7 +123,7 @@ public static partial class WebWidgets
                 EnterWriteLock();
                 try
                 {
-                    Operations.CreateChangeField(this, _effectiveWidthGetter, _effectiveWidthSetter, EffectiveWidthPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _effectiveWidthGetter, _effectiveWidthSetter, EffectiveWidthPropertyDescriptor.PropertyCSharpType);
                     _effectiveWidth = value;
                     OnPropertyUpdate(EffectiveWidthPropertyMetadata);
                 }
@@ -140,7 +141,7 @@ public static partial class WebWidgets
                 EnterWriteLock();
                 try
                 {
-                    Operations.CreateChangeField(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter, EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
+                    ServiceStudio.Undo.Operations.CreateChangeField(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter, EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
                     _effectiveMarginLeft = value;
                     OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);
                 }

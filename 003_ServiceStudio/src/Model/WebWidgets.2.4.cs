@@ -58,13 +58,13 @@ namespace ServiceStudio.Model {
             }
 
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IButtonWidget.EffectiveMarginLeft {
-                get { return this.EffectiveMarginLeft; }
-                set { this.EffectiveMarginLeft = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
+                set { this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IButtonWidget.EffectiveWidth {
-                get { return this.EffectiveWidth; }
-                set { this.EffectiveWidth = value; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
+                set { this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; }
             }
 
             BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IButtonWidget.Enabled {
@@ -154,11 +154,11 @@ namespace ServiceStudio.Model {
                 return new ExtendedProperty((AbstractTopLevelWidgetWithParentEditRecord)this);
             }
             BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature.EffectiveMarginLeft {
-                get { return this.EffectiveMarginLeft; }
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; }
             }
 
             BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature.EffectiveWidth {
-                get { return this.EffectiveWidth; }
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; }
             }
 
             string BridaNia.Model.UI.Web.Widgets.IButtonWidgetSignature.Example {

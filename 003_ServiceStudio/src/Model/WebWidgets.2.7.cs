@@ -38,17 +38,17 @@ namespace ServiceStudio.Model
 						// the property sequence stays consistent across kinds.
 						yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
 						
-						yield return Pair.Create(TextPropertyDescriptor, TextPropertyMetadata);
-                        yield return Pair.Create(IsReminderPropertyDescriptor, IsReminderPropertyMetadata);
-                        yield return Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TextPropertyDescriptor, TextPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsReminderPropertyDescriptor, IsReminderPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DesignModePropertyDescriptor, DesignModePropertyMetadata);
                         // The authorship and merge entries are part of the descriptor list, so
                         // they are handled through the same property machinery as Text and
                         // IsReminder.
-                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-						yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
     				}
 				}
 

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractCell : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>
         {
+            private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<AbstractTopLevelWidget> _childWidgets;
             private ISSSequence<ExtendedProperty> _extendedProperties;
             private string _name;

@@ -168,11 +168,11 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputWidget.EffectiveMarginLeft
-    { get { return this.EffectiveMarginLeft; } set { this.EffectiveMarginLeft = value; } }
+    { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; } set { this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; } }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputWidget.EffectiveWidth
-    { get { return this.EffectiveWidth; } set { this.EffectiveWidth = value; } }
+    { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; } set { this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; } }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputWidget.Enabled
@@ -235,7 +235,7 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.Enumerations.InputType BridaNia.Model.UI.Web.Widgets.IInputWidget.Type
-    { get { return this.Type; } set { this.Type = value; } }
+    { get { return (BridaNia.Model.Enumerations.InputType)this.Type; } set { this.Type = (BridaNia.Model.Implementation.Enumerations.InputType)value; } }
 
     // Reading gives the parent edit record; writing passes the value through TryCast to a
     // validation widget, with the property name passed along to name the property in the cast.
@@ -277,11 +277,11 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::BridaNia.Model.Enumerations.EffectiveMarginLeftType global::BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.EffectiveMarginLeft
-    { get { return this.EffectiveMarginLeft; } }
+    { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; } }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::BridaNia.Model.Enumerations.EffectiveWidthType global::BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.EffectiveWidth
-    { get { return this.EffectiveWidth; } }
+    { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; } }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::BridaNia.Model.IExpression global::BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.Mandatory

@@ -549,18 +549,18 @@ public static partial class WebWidgets {
         
         BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputPasswordWidget.EffectiveMarginLeft {
             get {
-                return this.EffectiveMarginLeft;
+                return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft;
             }
             set {
-                this.EffectiveMarginLeft = value;
+                this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value;
             }
         }
         BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputPasswordWidget.EffectiveWidth {
             get {
-                return this.EffectiveWidth;
+                return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth;
             }
             set {
-                this.EffectiveWidth = value;
+                this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value;
             }
         }
         BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputPasswordWidget.Enabled {
@@ -615,10 +615,10 @@ public static partial class WebWidgets {
         }
         BridaNia.Model.Enumerations.PasswordType BridaNia.Model.UI.Web.Widgets.IInputPasswordWidget.PasswordType {
             get {
-                return this.PasswordType;
+                return (BridaNia.Model.Enumerations.PasswordType)this.PasswordType;
             }
             set {
-                this.PasswordType = value;
+                this.PasswordType = (BridaNia.Model.Implementation.Enumerations.PasswordType)value;
             }
         }
         // The public name StyleClasses maps onto the internal Style property.
@@ -685,12 +685,12 @@ public static partial class WebWidgets {
         // through IInputPasswordWidget.
         BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputPasswordWidgetSignature.EffectiveMarginLeft {
             get {
-                return this.EffectiveMarginLeft;
+                return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft;
             }
         }
         BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputPasswordWidgetSignature.EffectiveWidth {
             get {
-                return this.EffectiveWidth;
+                return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth;
             }
         }
         BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputPasswordWidgetSignature.Mandatory {

@@ -27,6 +27,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ListRecords : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, Interfaces.WebWidgetInterfaces.IListRecords, IObjectWithExtendedProperties
         {
+            private AbstractGridLayoutHelper gridLayout;
             private string _name;
             private ListType _type;
             private AbstractEntity _masterEntity;
@@ -323,7 +324,7 @@ namespace ServiceStudio.Model
             /// This widget's own enumeration is exposed through the interface's separate
             /// enumeration type. The conversion between the two is outside this listing.
             /// </summary>
-            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidget.LineSeparator { get => this.LineSeparator; set => this.LineSeparator = value; }
+            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidget.LineSeparator { get => (BridaNia.Model.Enumerations.ListRecordsLineSeparator)this.LineSeparator; set => this.LineSeparator = (BridaNia.Model.Implementation.Enumerations.ListRecordsLineSeparator)value; }
             BridaNia.Model.Types.IRecordTypeSignature BridaNia.Model.UI.Web.Widgets.IListRecordsWidget.MasterEntity { get => this.MasterEntity; }
             /// <summary>
             /// Renames through the interface use SetReason.PropertyChanged, so they skip name clash
@@ -376,9 +377,9 @@ namespace ServiceStudio.Model
                 return ModelFactory.Create<T>(this, ToObjectKey(key), name);
             }
 
-            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.DesignMode { get => this.DesignMode; }
+            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.DesignMode { get => (BridaNia.Model.Enumerations.DesignMode)this.DesignMode; }
             BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineCount { get => this.LineCount; }
-            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineSeparator { get => this.LineSeparator; }
+            BridaNia.Model.Enumerations.ListRecordsLineSeparator BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.LineSeparator { get => (BridaNia.Model.Enumerations.ListRecordsLineSeparator)this.LineSeparator; }
             string BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.StyleClasses { get => this.Style; }
             IEnumerable<BridaNia.Model.IExtendedPropertySignature> BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature.ExtendedProperties
             {

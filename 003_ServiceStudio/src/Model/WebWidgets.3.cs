@@ -29,6 +29,7 @@ namespace ServiceStudio.Model {
 
         public abstract partial class AbstractContainer: AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget,
             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractContainer, Interfaces.IParent<ExtendedProperty>, Interfaces.IParent<AbstractTopLevelWidget> {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
 
             ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(
@@ -657,7 +658,7 @@ namespace ServiceStudio.Model {
                 // former position. The lookup fails if the child is absent.
                 int indexInParent = ChildWidgets.IndexOf(child).AndCheckResult();
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false,
-                    block: () => { ChildWidgets.RemoveAt(indexInParent); });
+                    () => { ChildWidgets.RemoveAt(indexInParent); });
 
                 // Here the update event comes before the post-remove hook, the reverse of the add
                 // order.
@@ -696,7 +697,7 @@ namespace ServiceStudio.Model {
                 // The position is captured before removal so the post-remove hook receives it.
                 int indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false,
-                    block: () => { ExtendedProperties.RemoveAt(indexInParent); });
+                    () => { ExtendedProperties.RemoveAt(indexInParent); });
 
                 OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildDeleted);
                 OnAfterChildRemoved(child, indexInParent);

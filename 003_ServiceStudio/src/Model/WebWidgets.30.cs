@@ -262,13 +262,13 @@ namespace ServiceStudio.Model
 
             #region IContainerWidgetSignature implementation
 
-            Align BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.Align => Align;
+            Align BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.Align => (BridaNia.Model.Enumerations.Align)Align;
 
             IExpression BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.Display => Display;
 
-            EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
+            EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
 
-            EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.EffectiveWidth => EffectiveWidth;
+            EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 
             string BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature.Height => Height;
 

@@ -28,6 +28,10 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -493,7 +497,7 @@ namespace ServiceStudio.Model
                     {
                         // The change is recorded before the field is overwritten, so the getter
                         // still captures the old sequence.
-                        Operations.CreateChangeField(this, _childWidgetsGetter, _childWidgetsSetter);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _childWidgetsGetter, _childWidgetsSetter);
                         _childWidgets = value;
                     }
                 }
@@ -508,7 +512,7 @@ namespace ServiceStudio.Model
                     // differs and before the field is replaced.
                     if (!ReferenceEquals(_extendedProperties, value))
                     {
-                        Operations.CreateChangeField(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
                         _extendedProperties = value;
                     }
                 }

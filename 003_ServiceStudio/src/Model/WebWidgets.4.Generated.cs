@@ -30,12 +30,12 @@ using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     using Type = System.Type;
-    using ModelSerializer = ModelSerializer<BridaNia.Model.Implementation.Serializer.IXmlObjectSerializer>;
 
     public static partial class WebWidgets
     {
         public sealed partial class Image : AbstractTopLevelWidget, IParent<ExtendedProperty>
         {
+            private AbstractGridLayoutHelper gridLayout;
             private AbstractExpression _label;
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             void SetEffectiveWidth(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason)

@@ -5,7 +5,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using Reference = BridaNia.Model.Implementation.Reference<BridaNia.Model.IObjectSignature, ServiceStudio.Model.ReferenceElementSignature>;
 using Widgets = ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceRadioButton : AbstractReferenceTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidgetSignature, IRadioButton, IGridChildWidget, IObjectWithSizeProperties
         {
+            private AbstractGridLayoutHelper gridLayout;
             private static readonly Func<ReferenceRadioButton, string> _widthGetter;
             private static readonly Func<ReferenceRadioButton, string> _marginLeftGetter;
             private static readonly Func<ReferenceRadioButton, string> _marginTopGetter;

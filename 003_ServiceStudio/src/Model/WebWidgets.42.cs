@@ -10,6 +10,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 
 // Start of user code Imports

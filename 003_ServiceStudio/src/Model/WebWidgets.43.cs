@@ -23,6 +23,10 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -629,7 +633,7 @@ namespace ServiceStudio.Model
             int? ICellWidgetSignature.ColumnSpan { get { return ColumnSpan; } }
             string ICellWidgetSignature.Height { get { return Height; } }
             string ICellWidgetSignature.StyleClasses { get { return Style; } }
-            VerticalAlignment ICellWidgetSignature.VerticalAlignment { get { return VerticalAlignment; } }
+            VerticalAlignment ICellWidgetSignature.VerticalAlignment { get { return (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; } }
             IEnumerable<IExtendedPropertySignature> ICellWidgetSignature.ExtendedProperties { get { return this.ExtendedProperties.OfType<IExtendedPropertySignature>(); } }
             IEnumerable<IWebWidgetSignature> ICellWidgetSignature.Widgets { get { return ChildWidgets.OfType<IWebWidgetSignature>(); } }
 

@@ -15,6 +15,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 
@@ -217,15 +218,15 @@ namespace ServiceStudio.Model {
 			
 			Nullable<Int32> IShowRecordWidget.CellSpacing { get { return CellSpacing; } set { CellSpacing = value; } }
 			
-			DisplayColumns IShowRecordWidget.DisplayColumns { get { return DisplayColumns; } set { DisplayColumns = value; } }
+			DisplayColumns IShowRecordWidget.DisplayColumns { get { return (BridaNia.Model.Enumerations.DisplayColumns)DisplayColumns; } set { DisplayColumns = (BridaNia.Model.Implementation.Enumerations.DisplayColumns)value; } }
 
-			EffectiveWidthType IShowRecordWidget.EffectiveCaptionWidth { get { return EffectiveCaptionWidth; } set { EffectiveCaptionWidth = value; } }
+			EffectiveWidthType IShowRecordWidget.EffectiveCaptionWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveCaptionWidth; } set { EffectiveCaptionWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; } }
 
-			EffectiveMarginLeftType IShowRecordWidget.EffectiveMarginLeft { get { return EffectiveMarginLeft; } set { EffectiveMarginLeft = value; } }
+			EffectiveMarginLeftType IShowRecordWidget.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } set { EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; } }
 
-			EffectiveWidthType IShowRecordWidget.EffectiveValueWidth { get { return EffectiveValueWidth; } set { EffectiveValueWidth = value; } }
+			EffectiveWidthType IShowRecordWidget.EffectiveValueWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveValueWidth; } set { EffectiveValueWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; } }
 
-			EffectiveWidthType IShowRecordWidget.EffectiveWidth { get { return EffectiveWidth; } set { EffectiveWidth = value; } }
+			EffectiveWidthType IShowRecordWidget.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } set { EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; } }
 
 			/// <summary>
 			/// The interface name LabelStyle maps to DefaultCaptionStyle, and LabelWidth maps to
@@ -287,15 +288,15 @@ namespace ServiceStudio.Model {
 			
 			Nullable<Int32> IShowRecordWidgetSignature.CellSpacing { get { return CellSpacing; } }
 			
-			DisplayColumns IShowRecordWidgetSignature.DisplayColumns { get { return DisplayColumns; } }
+			DisplayColumns IShowRecordWidgetSignature.DisplayColumns { get { return (BridaNia.Model.Enumerations.DisplayColumns)DisplayColumns; } }
 
-			EffectiveWidthType IShowRecordWidgetSignature.EffectiveCaptionWidth { get { return EffectiveCaptionWidth; } }
+			EffectiveWidthType IShowRecordWidgetSignature.EffectiveCaptionWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveCaptionWidth; } }
 
-			EffectiveMarginLeftType IShowRecordWidgetSignature.EffectiveMarginLeft { get { return EffectiveMarginLeft; } }
+			EffectiveMarginLeftType IShowRecordWidgetSignature.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } }
 
-			EffectiveWidthType IShowRecordWidgetSignature.EffectiveValueWidth { get { return EffectiveValueWidth; } }
+			EffectiveWidthType IShowRecordWidgetSignature.EffectiveValueWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveValueWidth; } }
 
-			EffectiveWidthType IShowRecordWidgetSignature.EffectiveWidth { get { return EffectiveWidth; } }
+			EffectiveWidthType IShowRecordWidgetSignature.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } }
 
 			String IShowRecordWidgetSignature.LabelStyle { get { return DefaultCaptionStyle; } }
 

@@ -298,7 +298,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => this.Metadata, c => c);
 
-			T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(owner: this, key: null, name: name, managedBy);
+			T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, key: null, name: name, managedBy);
 
 			/// <summary>
 			/// A cell with no text resources yields an empty sequence instead of null.
@@ -322,18 +322,18 @@ namespace ServiceStudio.Model
 			/// The public interface calls them style classes; they map to the cell's Style.
 			/// </summary>
 			string BridaNia.Model.UI.Web.Widgets.ICellWidget.StyleClasses { get => Style; set => Style = value; }
-			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidget.VerticalAlignment { get => VerticalAlignment; set => VerticalAlignment = value; }
+			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidget.VerticalAlignment { get => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment; set => VerticalAlignment = (BridaNia.Model.Implementation.Enumerations.VerticalAlignment)value; }
 
 			BridaNia.Model.ISequence<BridaNia.Model.IExtendedProperty> BridaNia.Model.UI.Web.Widgets.ICellWidget.ExtendedProperties => new SequenceOfModelObjects<BridaNia.Model.IExtendedProperty, ExtendedProperty>(() => this.ExtendedProperties, c => c);
 			BridaNia.Model.ISequence<BridaNia.Model.UI.Web.Widgets.IWebWidget> BridaNia.Model.UI.Web.Widgets.ICellWidget.Widgets => new SequenceOfModelObjects<BridaNia.Model.UI.Web.Widgets.IWebWidget, AbstractTopLevelWidget>(() => this.ChildWidgets, c => c);
 
-			BridaNia.Model.IExtendedProperty BridaNia.Model.UI.Web.Widgets.ICellWidget.CreateExtendedProperty() => new ExtendedProperty(owner: this);
+			BridaNia.Model.IExtendedProperty BridaNia.Model.UI.Web.Widgets.ICellWidget.CreateExtendedProperty() => new ExtendedProperty(this);
 
 			/// <summary>
 			/// The public key is converted to a model object key before the widget is created
 			/// inside this cell.
 			/// </summary>
-			T BridaNia.Model.UI.Web.Widgets.ICellWidget.CreateWidget<T>(string name, BridaNia.Model.IKey key) => ModelFactory.Create<T>(owner: this, key: AbstractObject.ToObjectKey(key), name);
+			T BridaNia.Model.UI.Web.Widgets.ICellWidget.CreateWidget<T>(string name, BridaNia.Model.IKey key) => ModelFactory.Create<T>(this, key: AbstractObject.ToObjectKey(key), name);
 
 			#endregion
 			#region ICellWidgetSignature Members
@@ -341,7 +341,7 @@ namespace ServiceStudio.Model
 			int? BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.ColumnSpan => ColumnSpan;
 			string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.Height => Height;
 			string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.StyleClasses => Style;
-			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+			BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
 			/// <summary>
 			/// Only extended properties that implement the signature interface are listed; the same
 			/// filtering applies to child widgets below.

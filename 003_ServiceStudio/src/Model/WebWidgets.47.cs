@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
 					{
 						// The undo change is recorded before the field is overwritten, so that the
 						// getter still reads the old value and undo can restore it.
-						CreateChangeField(this, _designModeGetter, _designModeSetter, DesignModePropertyDescriptor.PropertyCSharpType);
+						ServiceStudio.Undo.Operations.CreateChangeField(this, _designModeGetter, _designModeSetter, DesignModePropertyDescriptor.PropertyCSharpType);
 						_designMode = value;
 						// The update is raised inside the write lock, after the new value is
 						// stored, so listeners that read the property see the new mode.
@@ -615,7 +615,7 @@ namespace ServiceStudio.Model
 						// The undo change is recorded before the assignment so it captures the
 						// previous row; this setter takes no write lock and raises no property
 						// update.
-						CreateChangeField(this, _headerRowGetter, _headerRowSetter);
+						ServiceStudio.Undo.Operations.CreateChangeField(this, _headerRowGetter, _headerRowSetter);
 						_headerRow = value;
 					}
 				}
@@ -634,7 +634,7 @@ namespace ServiceStudio.Model
 					if ((object)_dataRow != (object)value)
 					{
 						// The previous data row is captured for undo before it is replaced.
-						CreateChangeField(this, _dataRowGetter, _dataRowSetter);
+						ServiceStudio.Undo.Operations.CreateChangeField(this, _dataRowGetter, _dataRowSetter);
 						_dataRow = value;
 					}
 				}

@@ -156,14 +156,14 @@ namespace ServiceStudio.Model
 
 			#region Descriptors
 			// Name is edited through SetName, not a plain property assignment.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, string> NamePropertyDescriptor = new NamePropertyDescriptor<TableRecords>(
+			public static readonly NamePropertyDescriptor<TableRecords> NamePropertyDescriptor = new NamePropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null),
 				o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
 
 			// This descriptor has no setter delegate and no default. Its value lives in the
 			// SourceRecordList collection, addressed by CollectionIndex.SourceRecordList and its
 			// metadata.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, AbstractExpression> SourceRecordListPropertyDescriptor = new WidgetSourceRecordListPropertyDescriptor<TableRecords>(
+			public static readonly WidgetSourceRecordListPropertyDescriptor<TableRecords> SourceRecordListPropertyDescriptor = new WidgetSourceRecordListPropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.SourceRecordList, "SourceRecordList", "Source Record List", null, null, false, false, false, true, true, false, false, obj => null),
 				o => SourceRecordListPropertyMetadata, obj => obj.SourceRecordList, null, null, CollectionIndex.SourceRecordList, SourceRecordListPropertyMetadata);
 
@@ -181,47 +181,47 @@ namespace ServiceStudio.Model
 
 			// The default lambdas cast obj to TableRecords. That holds only as long as these
 			// descriptors are used with TableRecords instances.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, AbstractExpression> EmptyMessagePropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
+			public static readonly ExpressionPropertyDescriptor<TableRecords> EmptyMessagePropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Expression, "EmptyMessage", "Empty Message", null, null, false, false, false, true, true, true, false, obj => ((TableRecords)obj).EmptyMessageDefaultValue),
 				o => EmptyMessagePropertyMetadata, obj => obj.EmptyMessage, null, null, CollectionIndex.EmptyMessage, EmptyMessagePropertyMetadata, false);
 
 			// The default is read from the instance through LineCountDefaultValue. The panel's
 			// default can therefore differ per object rather than being fixed here.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, AbstractExpression> LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
+			public static readonly ExpressionPropertyDescriptor<TableRecords> LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Expression, "LineCount", "Line Count", null, null, false, false, false, true, true, false, false, obj => ((TableRecords)obj).LineCountDefaultValue),
 				o => LineCountPropertyMetadata, obj => obj.LineCount, null, null, CollectionIndex.LineCount, LineCountPropertyMetadata, false);
 
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, AbstractExpression> StartIndexPropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
+			public static readonly ExpressionPropertyDescriptor<TableRecords> StartIndexPropertyDescriptor = new ExpressionPropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Expression, "StartIndex", "Start Index", null, null, false, false, false, true, true, false, false, obj => ((TableRecords)obj).StartIndexDefaultValue),
 				o => StartIndexPropertyMetadata, obj => obj.StartIndex, null, null, CollectionIndex.StartIndex, StartIndexPropertyMetadata, false);
 
 			// Show Header is edited as a plain bool with a direct setter. An edit to false will
 			// not survive a later call to InitializeDefaultValues.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, bool> ShowHeaderPropertyDescriptor = new BooleanPropertyDescriptor<TableRecords>(
+			public static readonly BooleanPropertyDescriptor<TableRecords> ShowHeaderPropertyDescriptor = new BooleanPropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.ShowHeader, "ShowHeader", "Show Header", null, null, false, false, false, true, true, false, false, obj => ((TableRecords)obj).ShowHeaderDefaultValue),
 				o => ShowHeaderPropertyMetadata, obj => obj.ShowHeader, (obj, val) => obj.ShowHeader = val);
 
 			// In the panel, Style is labelled "Style Classes". The other three style descriptors
 			// keep labels that match their names.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, string> StylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
+			public static readonly StylePropertyDescriptor<TableRecords> StylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, true, true, false, obj => ((TableRecords)obj).StyleDefaultValue),
 				o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, string> HeaderStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
+			public static readonly StylePropertyDescriptor<TableRecords> HeaderStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Style, "HeaderStyle", "Header Style", null, null, false, false, false, true, true, true, false, obj => ((TableRecords)obj).HeaderStyleDefaultValue),
 				o => HeaderStylePropertyMetadata, obj => obj.HeaderStyle, (obj, val) => obj.HeaderStyle = val);
 
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, string> OddLineStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
+			public static readonly StylePropertyDescriptor<TableRecords> OddLineStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Style, "OddLineStyle", "Odd Line Style", null, null, false, false, false, true, true, true, false, obj => ((TableRecords)obj).OddLineStyleDefaultValue),
 				o => OddLineStylePropertyMetadata, obj => obj.OddLineStyle, (obj, val) => obj.OddLineStyle = val);
 
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, string> EvenLineStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
+			public static readonly StylePropertyDescriptor<TableRecords> EvenLineStylePropertyDescriptor = new StylePropertyDescriptor<TableRecords>(
 				new PropertyDescriptorInfo(PropertyType.Style, "EvenLineStyle", "Even Line Style", null, null, false, false, false, true, true, true, false, obj => ((TableRecords)obj).EvenLineStyleDefaultValue),
 				o => EvenLineStylePropertyMetadata, obj => obj.EvenLineStyle, (obj, val) => obj.EvenLineStyle = val);
 
 			// This descriptor turns off the flags the others enable. Design Mode is built as an
 			// enum descriptor over DesignMode.
-			public static readonly ModelObjectPropertyDescriptor<TableRecords, DesignMode> DesignModePropertyDescriptor = new EnumPropertyDescriptor<TableRecords, DesignMode>(
+			public static readonly EnumPropertyDescriptor<TableRecords, DesignMode> DesignModePropertyDescriptor = new EnumPropertyDescriptor<TableRecords, DesignMode>(
 				new PropertyDescriptorInfo(PropertyType.DesignMode, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, obj => ((TableRecords)obj).DesignModeDefaultValue),
 				o => DesignModePropertyMetadata, obj => obj.DesignMode, (obj, val) => obj.DesignMode = val);
 			#endregion

@@ -10,7 +10,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using static BridaNia.RuntimeCommon.Const;
 
 namespace ServiceStudio.Model
 {

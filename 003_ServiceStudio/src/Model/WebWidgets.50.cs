@@ -77,8 +77,8 @@ namespace ServiceStudio.Model
         #region IWebBlockInstanceWidget
         DesignMode IWebBlockInstanceWidget.DesignMode
         {
-            get { return DesignMode; }
-            set { DesignMode = value; }
+            get { return (BridaNia.Model.Enumerations.DesignMode)DesignMode; }
+            set { DesignMode = (BridaNia.Model.Implementation.Enumerations.DesignMode)value; }
         }
 
         string IWebBlockInstanceWidget.Name
@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
 
         DesignMode IWebBlockInstanceWidgetSignature.DesignMode
         {
-            get { return DesignMode; }
+            get { return (BridaNia.Model.Enumerations.DesignMode)DesignMode; }
         }
 
         IWebBlockSignature IWebBlockInstanceWidgetSignature.SourceBlock

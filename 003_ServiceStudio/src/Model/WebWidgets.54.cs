@@ -20,7 +20,6 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;
-using static ServiceStudio.Util;
 
 #pragma warning disable 162
 

@@ -17,9 +17,11 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Expressions;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
-using StandardValues = BridaNia.Model.Common.StandardValues;
 using BridaNia.Model.UI;
-using WidgetStandardValues = BridaNia.Model.UI.Web.Widgets.StandardValues;
+using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 
 namespace ServiceStudio.Model

@@ -28,6 +28,8 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.CustomWidget;
 using System.Collections;
 using System.Collections.Immutable;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
@@ -230,7 +232,7 @@ namespace ServiceStudio.Model {
                             });
                             break;
                         }
-                    case WebBlock webBlock: {
+                    case Nodes.WebBlock webBlock: {
                             result.Add(new ExpressionScope(webBlock.Id, IDGenerator.Parent, webBlock.SourceId)
                             {
                                 Properties = new HashSet<string>(),

@@ -41,12 +41,12 @@ namespace ServiceStudio.Model
 						// Editable properties in the order they are yielded; the first three are
 						// grouped apart from the design-mode and custom-name entries that follow.
 						yield return Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-						yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-						yield return Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
 
-						yield return Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-						yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
-						yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
 					}
 				}
 

@@ -295,7 +295,7 @@ namespace ServiceStudio.Model
                 // Order is merged only when the property is not skipped and the local collection
                 // exists. The ChildMoved event is raised only when MergeOrderWith reports that the
                 // order changed.
-                if (!Merge.MergeExtensions.SkipProperty(Match, (ushort)IndexOfCollections.ExtendedProperties)
+                if (!Merge.MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties)
                     && ExtendedProperties != null
                     && ExtendedProperties.MergeOrderWith(foreignRow.ExtendedProperties))
                 {
@@ -309,7 +309,7 @@ namespace ServiceStudio.Model
             /// <returns><see langword="true"/> if the object can accept the given kind; <see langword="false"/> otherwise.</returns>
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == IndexOfCollections.ExtendedProperties)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties)
                 {
                     // Only the ReferenceExtendedProperty kind singleton is accepted, compared by
                     // reference, and only where that kind allows this row as a parent.
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
             /// </remarks>
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == IndexOfCollections.ExtendedProperties)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties)
                 {
                     // Returns the raw field, even when it is still the shared empty placeholder.
                     return _extendedProperties;
@@ -344,7 +344,7 @@ namespace ServiceStudio.Model
             /// <exception cref="System.ArgumentException">collectionIndex is not acceptable for this object.</exception>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == IndexOfCollections.ExtendedProperties)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties)
                 {
                     // Before loading, the collection is expected to be the read-only placeholder.
                     // When the feature flag is on, a collection that may contain system objects is
@@ -394,7 +394,7 @@ namespace ServiceStudio.Model
             /// </returns>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if (collectionIndex == IndexOfCollections.ExtendedProperties)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties)
                 {
                    return this.ExtendedProperties.IsEmpty();
                 }
@@ -478,7 +478,7 @@ namespace ServiceStudio.Model
             /// </summary>
             /// <value>An <see cref="CollectionMetadata">collection metadata</see> instance.</value>
             public static new readonly CollectionMetadata ExtendedPropertiesCollectionMetadata =
-                new CollectionMetadata(IndexOfCollections.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+                new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             /// <summary>
             /// Static accessors let the undo layer read and restore the field directly, bypassing
@@ -578,7 +578,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, IndexOfCollections.ExtendedProperties);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
                 }
             }
 
@@ -627,7 +627,7 @@ namespace ServiceStudio.Model
                     if (specificProperties == null)
                     {
                         specificProperties = new System.Collections.Generic.List<PropertyDescriptors.IPropertyDescriptor>() {
-                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(IndexOfCollections.ExtendedProperties, "ExtendedProperties")
+                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
                     }
 

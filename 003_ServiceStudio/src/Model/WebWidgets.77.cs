@@ -23,7 +23,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.PluginAPI.Commands;
-using Container = ServiceStudio.Model.StylingModel.Container;
+
 using BridaNia.SOAP.Introspection;
 
 namespace ServiceStudio.Model

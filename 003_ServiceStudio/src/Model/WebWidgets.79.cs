@@ -16,7 +16,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.UI.Web.Events;
-using static ServiceStudio.Model.HtmlModel.HtmlValidations;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;

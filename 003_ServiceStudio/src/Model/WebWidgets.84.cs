@@ -30,7 +30,6 @@ using ServiceStudio.UserSettings;
 using BridaNia.Model.Logic;
 using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
-using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI.Web.Widgets;
 using global::C5;
 using ServiceStudio.DragDrop;
@@ -45,6 +44,10 @@ using ServiceStudio.ServerCommunications.API;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using System.ComponentModel.Design;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {

@@ -120,7 +120,7 @@ namespace ServiceStudio.Model
         {
           get
           {
-            yield return global::ServiceStudio.Model.WebWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+            yield return global::ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
             yield return global::ServiceStudio.Model.WebWidgets.AbstractRow.ExtendedPropertiesCollectionMetadata;
             yield return global::ServiceStudio.Model.WebWidgets.ShowRecordRow.CellsCollectionMetadata;
           }

@@ -17,13 +17,11 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using global::ServiceStudio.DragDrop;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using TableRecordsRow = ServiceStudio.Model.WebWidgets.TableRecordsRow;
+
 using TableRecordsHeaderRow = ServiceStudio.Model.WebWidgets.TableRecordsHeaderRow;
-using TableRecordsCell = ServiceStudio.Model.WebWidgets.TableRecordsCell;
+
 using TableRecordsHeaderCell = ServiceStudio.Model.WebWidgets.TableRecordsHeaderCell;
-using Assignment = BridaNia.Model.Logic.Assignment;
-using Call = BridaNia.Model.Logic.Call;
-using ExtendedProperty = ServiceStudio.Model.HtmlModel.ExtendedProperty;
+
 using TableRecords = ServiceStudio.Model.WebWidgets.TableRecords;
 using BridaNia.RuntimeCommon;
 using PluginAPI = ServiceStudio.PluginAPI;

@@ -12,6 +12,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Undo;
+using RuntimeProperty = ServiceStudio.Scope.RuntimeProperty;
 
 namespace ServiceStudio.Model
 {

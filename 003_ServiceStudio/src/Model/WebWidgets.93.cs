@@ -86,18 +86,18 @@ namespace ServiceStudio.Model
                 public new IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> ClonePropertiesWithMetadata()
                 {
                     yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(AbstractInput.NamePropertyDescriptor, AbstractInput.NamePropertyMetadata);
-                    yield return Pair.Create(AbstractInput.EffectiveWidthPropertyDescriptor, AbstractInput.EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create(AbstractInput.EffectiveMarginLeftPropertyDescriptor, AbstractInput.EffectiveMarginLeftPropertyMetadata);
-                    yield return Pair.Create(AbstractInput.VariablePropertyDescriptor, AbstractInput.VariablePropertyMetadata);
-                    yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-                    yield return Pair.Create(AbstractInput.MandatoryPropertyDescriptor, AbstractInput.MandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.NamePropertyDescriptor, AbstractInput.NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.EffectiveWidthPropertyDescriptor, AbstractInput.EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.EffectiveMarginLeftPropertyDescriptor, AbstractInput.EffectiveMarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.VariablePropertyDescriptor, AbstractInput.VariablePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MandatoryPropertyDescriptor, AbstractInput.MandatoryPropertyMetadata);
                     yield return Pair.Create(PasswordTypePropertyDescriptor, PasswordTypePropertyMetadata);
-                    yield return Pair.Create(MaxLengthPropertyDescriptor, MaxLengthPropertyMetadata);
-                    yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
-                    yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
-                    yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
-                    yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MaxLengthPropertyDescriptor, MaxLengthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
                     yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
                     yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
                 }
@@ -220,8 +220,8 @@ namespace ServiceStudio.Model
                     yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                     yield return Pair.Create(AbstractSubmitWidget.NamePropertyDescriptor, AbstractSubmitWidget.NamePropertyMetadata);
                     yield return Pair.Create(TitlePropertyDescriptor, TitlePropertyMetadata);
-                    yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-                    yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
                     yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
                     yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
                     yield return Pair.Create(AbstractSubmitWidget.IsDefaultPropertyDescriptor, AbstractSubmitWidget.IsDefaultPropertyMetadata);

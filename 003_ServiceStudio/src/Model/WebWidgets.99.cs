@@ -37,15 +37,15 @@ namespace ServiceStudio.Model
                     // header and data cells show the same editor. Keep both lists in step when
                     // adding or removing a property.
                     yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
-                    yield return Pair.Create(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
-                    yield return Pair.Create(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
-                    yield return Pair.Create(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
-                    yield return Pair.Create(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
                     // Width comes from the table-records cell base, while column span comes from
                     // the column-span cell base. These two sit on top of the general cell
                     // properties.
-                    yield return Pair.Create(AbstractTableRecordsCell.WidthPropertyDescriptor, AbstractTableRecordsCell.WidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTableRecordsCell.WidthPropertyDescriptor, AbstractTableRecordsCell.WidthPropertyMetadata);
                 }
 
                 /// <summary>
@@ -135,12 +135,12 @@ namespace ServiceStudio.Model
                 {
                     // Same list as the header cell, in the same order; change the two together.
                     yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
-                    yield return Pair.Create(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
-                    yield return Pair.Create(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
-                    yield return Pair.Create(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
-                    yield return Pair.Create(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
-                    yield return Pair.Create(AbstractTableRecordsCell.WidthPropertyDescriptor, AbstractTableRecordsCell.WidthPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTableRecordsCell.WidthPropertyDescriptor, AbstractTableRecordsCell.WidthPropertyMetadata);
                 }
 
                 /// <summary>

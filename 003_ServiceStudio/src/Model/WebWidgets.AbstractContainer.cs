@@ -20,6 +20,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model
 {
@@ -159,9 +160,9 @@ namespace ServiceStudio.Model
                 // ChildWidgets and ExtendedProperties wrappers, and that CustomizePropertiesOrder
                 // uses. Keep them in step.
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-                    loader.LoadChildren(this, 112);
+                    loader.LoadChildren(this, (CollectionIndex)112);
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
-                    loader.LoadChildren(this, 108);
+                    loader.LoadChildren(this, (CollectionIndex)108);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -434,10 +435,10 @@ namespace ServiceStudio.Model
                     AlignPropertyDescriptor,
                     StylePropertyDescriptor,
                     DisplayPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(108,"ExtendedProperties"),
+                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)108,"ExtendedProperties"),
                     EffectiveWidthPropertyDescriptor,
                     EffectiveMarginLeftPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(112,"ChildWidgets"),
+                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)112,"ChildWidgets"),
                 });
 
             protected override List<IPropertyDescriptor> PropertyCollection
@@ -486,7 +487,7 @@ namespace ServiceStudio.Model
             {
                 // The extended properties wrapper is moved to the end of the combined property
                 // list.
-                properties.MoveToEnd(GetChildPropertyDescriptor(108));
+                properties.MoveToEnd(GetChildPropertyDescriptor((CollectionIndex)108));
             }
 
             IBuiltinWidgetKind IBuiltinWidget.Kind 

@@ -21,6 +21,7 @@ using ServiceStudio.Import;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System.Runtime.CompilerServices;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets

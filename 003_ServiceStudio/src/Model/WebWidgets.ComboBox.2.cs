@@ -135,7 +135,7 @@ namespace ServiceStudio.Model
             	// The collection index must be unique among this widget's collections; the other
             	// indices appear on lines 86 to 89. SpecialList entries are typed by
             	// SpecialListEntry.Kind.
-            	SpecialListCollectionMetadata = new CollectionMetadata(ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_SpecialList, "SpecialList", false, false, true, false, false, false, false, null, "All", false, typeof(SpecialListEntry.Kind), false, false, false, false, false, false, false, false, false, false);
+            	SpecialListCollectionMetadata = new CollectionMetadata(CollectionIndex.SpecialList, "SpecialList", false, false, true, false, false, false, false, null, "All", false, typeof(SpecialListEntry.Kind), false, false, false, false, false, false, false, false, false, false);
             	_variableGetter = obj => obj._variable;
             	_variableSetter = (obj, val) => obj._variable = val;
             	_mandatoryGetter = obj => obj._mandatory;
@@ -147,10 +147,10 @@ namespace ServiceStudio.Model
             	// Variable, Mandatory, SourceRecordList and SpecialVariable are expression
             	// submodels, each typed by AbstractExpressionKind. Each has its own collection
             	// index, and the matching expression descriptor below passes that same index.
-            	VariableCollectionMetadata = new CollectionMetadata(ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_Variable, "Variable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
-            	MandatoryCollectionMetadata = new CollectionMetadata(ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_Mandatory, "Mandatory", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
-            	SourceRecordListCollectionMetadata = new CollectionMetadata(ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_SourceRecordList, "SourceRecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
-            	SpecialVariableCollectionMetadata = new CollectionMetadata(ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_SpecialVariable, "SpecialVariable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            	VariableCollectionMetadata = new CollectionMetadata(CollectionIndex.Variable, "Variable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            	MandatoryCollectionMetadata = new CollectionMetadata(CollectionIndex.Mandatory, "Mandatory", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            	SourceRecordListCollectionMetadata = new CollectionMetadata(CollectionIndex.SourceRecordList, "SourceRecordList", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            	SpecialVariableCollectionMetadata = new CollectionMetadata(CollectionIndex.SpecialVariable, "SpecialVariable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
             	// Descriptor order matters. Several descriptors take another descriptor as a
             	// constructor argument, and a static readonly field is null until it is assigned.
             	// Each referenced descriptor must therefore be created on an earlier line.
@@ -158,11 +158,11 @@ namespace ServiceStudio.Model
             	#pragma warning disable
             	// VariablePropertyMetadata is passed twice: once through the lambda and once as a
             	// direct value. The direct value is why the metadata block must come first.
-            	VariablePropertyDescriptor = new Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Variable, "Variable", "Variable", null, null, false, false, false, true, true, true, false, obj => null, null), o => VariablePropertyMetadata, obj => obj.Variable, null, null, ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_Variable, VariablePropertyMetadata);
+            	VariablePropertyDescriptor = new Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Variable, "Variable", "Variable", null, null, false, false, false, true, true, true, false, obj => null, null), o => VariablePropertyMetadata, obj => obj.Variable, null, null, CollectionIndex.Variable, VariablePropertyMetadata);
             	// The default value is read from each instance's MandatoryDefaultValue when the
             	// descriptor asks for it, so the default can differ per object.
-            	MandatoryPropertyDescriptor = new ExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "Mandatory", "Mandatory", null, null, false, false, false, true, true, false, false, obj => ((ComboBox)obj).MandatoryDefaultValue, null), o => MandatoryPropertyMetadata, obj => obj.Mandatory, null, null, ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_Mandatory, MandatoryPropertyMetadata, false);
-            	SourceRecordListPropertyDescriptor = new ExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "SourceRecordList", "Source Record List", null, null, false, false, false, true, true, true, false, obj => null, null), o => SourceRecordListPropertyMetadata, obj => obj.SourceRecordList, null, null, ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_SourceRecordList, SourceRecordListPropertyMetadata, false);
+            	MandatoryPropertyDescriptor = new ExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "Mandatory", "Mandatory", null, null, false, false, false, true, true, false, false, obj => ((ComboBox)obj).MandatoryDefaultValue, null), o => MandatoryPropertyMetadata, obj => obj.Mandatory, null, null, CollectionIndex.Mandatory, MandatoryPropertyMetadata, false);
+            	SourceRecordListPropertyDescriptor = new ExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "SourceRecordList", "Source Record List", null, null, false, false, false, true, true, true, false, obj => null, null), o => SourceRecordListPropertyMetadata, obj => obj.SourceRecordList, null, null, CollectionIndex.SourceRecordList, SourceRecordListPropertyMetadata, false);
             	// This descriptor receives SourceRecordListPropertyDescriptor, so line 94 must run
             	// first. It also reads and writes PreviousSourceAttributeParentValue, so it stores
             	// the former entity alongside the current one.
@@ -191,7 +191,7 @@ namespace ServiceStudio.Model
             	PreviousSourceIdentifierAttributeValuePropertyDescriptor = new Model.PropertyDescriptors.PreviousValuePropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousSourceIdentifierAttributeValue", "PreviousSourceIdentifierAttributeValue", null, null, true, false, false, false, false, false, false, obj => null, null), o => PreviousSourceIdentifierAttributeValuePropertyMetadata, obj => obj.PreviousSourceIdentifierAttributeValue, SourceIdentifierAttributePropertyDescriptor);
             	// SpecialVariable uses the same variable-expression descriptor type as Variable,
             	// with its own collection index and metadata.
-            	SpecialVariablePropertyDescriptor = new Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Variable, "SpecialVariable", "Special Variable", null, null, false, false, false, true, true, true, false, obj => null, null), o => SpecialVariablePropertyMetadata, obj => obj.SpecialVariable, null, null, ServiceStudioModelCollectionIndices.WebWidgets_ComboBox_SpecialVariable, SpecialVariablePropertyMetadata);
+            	SpecialVariablePropertyDescriptor = new Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Variable, "SpecialVariable", "Special Variable", null, null, false, false, false, true, true, true, false, obj => null, null), o => SpecialVariablePropertyMetadata, obj => obj.SpecialVariable, null, null, CollectionIndex.SpecialVariable, SpecialVariablePropertyMetadata);
             	// Width and the two margins have their own descriptor types. Their metadata,
             	// unlike the source properties, has a false value in the eleventh argument
             	// position, the same as Mandatory.
@@ -249,27 +249,27 @@ namespace ServiceStudio.Model
             #region PropertyDescriptors
             // These fields are readonly and set only in the static constructor. Code that reads
             // them from another static initializer running earlier could observe null.
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> NamePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> VariablePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> MandatoryPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceRecordListPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceAttributeParentPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> PreviousSourceAttributeParentValuePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceAttributePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> PreviousSourceAttributeValuePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceAttributeRecordPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> PreviousSourceAttributeRecordValuePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceIdentifierAttributeRecordPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> PreviousSourceIdentifierAttributeRecordValuePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceIdentifierAttributeParentPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SourceIdentifierAttributePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> PreviousSourceIdentifierAttributeValuePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> SpecialVariablePropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> WidthPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> MarginLeftPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> MarginTopPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> EffectiveWidthPropertyDescriptor;
-            public static readonly Model.PropertyDescriptors.PropertyDescriptorBase<ComboBox> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor NamePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox> VariablePropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<ComboBox> MandatoryPropertyDescriptor;
+            public static readonly ExpressionPropertyDescriptor<ComboBox> SourceRecordListPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.ComboBoxAttributeParentPropertyDescriptor SourceAttributeParentPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor PreviousSourceAttributeParentValuePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.SourceAttributePropertyDescriptor<ComboBox> SourceAttributePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor PreviousSourceAttributeValuePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.AbstractRecordPropertyDescriptor<ComboBox, AbstractNamedRecord> SourceAttributeRecordPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor PreviousSourceAttributeRecordValuePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.AbstractRecordPropertyDescriptor<ComboBox, AbstractNamedRecord> SourceIdentifierAttributeRecordPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor PreviousSourceIdentifierAttributeRecordValuePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.AttributeParentPropertyDescriptor<ComboBox> SourceIdentifierAttributeParentPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.SourceAttributePropertyDescriptor<ComboBox> SourceIdentifierAttributePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor PreviousSourceIdentifierAttributeValuePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.VariableExpressionPropertyDescriptor<ComboBox> SpecialVariablePropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.WidthPropertyDescriptor<ComboBox> WidthPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.HorizontalMarginPropertyDescriptor<ComboBox> MarginLeftPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.VerticalMarginPropertyDescriptor<ComboBox> MarginTopPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor EffectiveWidthPropertyDescriptor;
+            public static readonly Model.PropertyDescriptors.PropertyDescriptor EffectiveMarginLeftPropertyDescriptor;
             #endregion
         }
     }

@@ -45,8 +45,8 @@ namespace ServiceStudio.Model
 				private IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyPairs()
 				{
 			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractSingleRecordCell.NamePropertyDescriptor, AbstractSingleRecordCell.NamePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractSingleRecordCell.StylePropertyDescriptor, AbstractSingleRecordCell.StylePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordCell.NamePropertyDescriptor, AbstractSingleRecordCell.NamePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordCell.StylePropertyDescriptor, AbstractSingleRecordCell.StylePropertyMetadata);	
 				}				
 
 				/// <summary>

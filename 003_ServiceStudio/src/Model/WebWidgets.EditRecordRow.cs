@@ -44,8 +44,8 @@ namespace ServiceStudio.Model
 				private IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyPairs()
 				{
 			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractSingleRecordRow.NamePropertyDescriptor, AbstractSingleRecordRow.NamePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractSingleRecordRow.StylePropertyDescriptor, AbstractSingleRecordRow.StylePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordRow.NamePropertyDescriptor, AbstractSingleRecordRow.NamePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordRow.StylePropertyDescriptor, AbstractSingleRecordRow.StylePropertyMetadata);	
 				}				
 
 				/// <summary>

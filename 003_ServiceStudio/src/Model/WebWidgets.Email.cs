@@ -17,6 +17,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 namespace ServiceStudio.Model
 {
@@ -119,7 +122,7 @@ namespace ServiceStudio.Model
 					// IBuiltinWidget does not reference this interface,
 					// but AbstractNonReferenceWidget reference it.
 					// We just need the overrides on AbstractNonReferenceWidget.
-					yield return WebWidgets.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					yield return ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
 
 					// retrieve ExtendedProperties collection
 					yield return WebWidgets.AbstractContainer.ExtendedPropertiesCollectionMetadata;

@@ -54,19 +54,19 @@ namespace ServiceStudio.Model
 				private IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyPairs()
 				{
 			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.NamePropertyDescriptor, AbstractContainer.NamePropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.WidthPropertyDescriptor, AbstractContainer.WidthPropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.HeightPropertyDescriptor, AbstractContainer.HeightPropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.MarginLeftPropertyDescriptor, AbstractContainer.MarginLeftPropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.MarginTopPropertyDescriptor, AbstractContainer.MarginTopPropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.AlignPropertyDescriptor, AbstractContainer.AlignPropertyMetadata);	
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.StylePropertyDescriptor, AbstractContainer.StylePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.NamePropertyDescriptor, AbstractContainer.NamePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.WidthPropertyDescriptor, AbstractContainer.WidthPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.HeightPropertyDescriptor, AbstractContainer.HeightPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.MarginLeftPropertyDescriptor, AbstractContainer.MarginLeftPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.MarginTopPropertyDescriptor, AbstractContainer.MarginTopPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.AlignPropertyDescriptor, AbstractContainer.AlignPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.StylePropertyDescriptor, AbstractContainer.StylePropertyMetadata);	
 			    	// Display is listed after style. The effective width and effective left margin
 			    	// follow, each as a property separate from the width and left margin listed
 			    	// above.
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.DisplayPropertyDescriptor, AbstractContainer.DisplayPropertyMetadata);
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.EffectiveWidthPropertyDescriptor, AbstractContainer.EffectiveWidthPropertyMetadata);
-			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.EffectiveMarginLeftPropertyDescriptor, AbstractContainer.EffectiveMarginLeftPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.DisplayPropertyDescriptor, AbstractContainer.DisplayPropertyMetadata);
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.EffectiveWidthPropertyDescriptor, AbstractContainer.EffectiveWidthPropertyMetadata);
+			    	yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractContainer.EffectiveMarginLeftPropertyDescriptor, AbstractContainer.EffectiveMarginLeftPropertyMetadata);	
 				}
 
 				/// <summary>

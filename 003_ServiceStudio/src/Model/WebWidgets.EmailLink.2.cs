@@ -14,9 +14,10 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using Nodes = ServiceStudio.Model.Nodes;
-using Collections = ServiceStudio.Utils.GenericCollections;
+
 using AbstractExpression = ServiceStudio.Expressions.AbstractExpression;
-using ExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<ServiceStudio.Model.WebWidgets.EmailLink>;
+using ExpressionPropertyDescriptor = ServiceStudio.Model.ExpressionPropertyDescriptor<ServiceStudio.Model.WebWidgets.EmailLink>;
+
 
 #pragma warning disable 1591
 

@@ -14,7 +14,6 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using static ServiceStudio.CrashAPI.Crashes;
 
 namespace ServiceStudio.Model
 {

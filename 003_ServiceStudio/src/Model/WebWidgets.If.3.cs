@@ -25,23 +25,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.If.Kind>
             {   
-                /// <summary>
-                /// Properties are produced lazily with yield, so each enumeration builds the
-                /// sequence afresh and the order here is the order consumers receive.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyList
-                {
-                    get
-                    {
-                        // Custom style comes from the shared widget base, so it behaves the same
-                        // as on other widgets; the remaining entries are specific to the
-                        // conditional.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.NamePropertyDescriptor, WebWidgets.If.NamePropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.ConditionPropertyDescriptor, WebWidgets.If.ConditionPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.DesignModePropertyDescriptor, WebWidgets.If.DesignModePropertyMetadata);
-                    }
-                }
             }
 
             /// <summary>

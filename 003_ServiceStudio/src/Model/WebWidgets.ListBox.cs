@@ -15,6 +15,7 @@ namespace ServiceStudio.Model
     {
 		public sealed partial class ListBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, HtmlModel.IHtmlElement, Interfaces.ILegacyWidgetWithFormatting, Interfaces.IGridChildWidgetWithHeight, Interfaces.IObjectWithSizeProperties, Interfaces.IWidgetWithDataSource, IListBox
         {
+            private AbstractGridLayoutHelper gridLayout;
             private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// Only Width informs the grid layout before the undo record is taken and the field is

@@ -22,6 +22,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidget, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidgetSignature, ServiceStudio.Model.Interfaces.ISubmittableWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetThatCanSubmit, ServiceStudio.Model.Interfaces.IWidgetWithVariables, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IRadioButton, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName
         {
+            private AbstractGridLayoutHelper gridLayout;
             private IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.IWidget implementation
 
@@ -70,11 +71,11 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return EffectiveMarginLeft;
+                    return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
                 }
                 set
                 {
-                    EffectiveMarginLeft = value;
+                    EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value;
                 }
             }
 
@@ -82,11 +83,11 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return EffectiveWidth;
+                    return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
                 }
                 set
                 {
-                    EffectiveWidth = value;
+                    EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value;
                 }
             }
 
@@ -249,7 +250,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return EffectiveMarginLeft;
+                    return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
                 }
             }
 
@@ -257,7 +258,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return EffectiveWidth;
+                    return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
                 }
             }
 

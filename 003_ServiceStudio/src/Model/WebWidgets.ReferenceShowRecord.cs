@@ -15,6 +15,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
+    using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 
     public static partial class WebWidgets
     {

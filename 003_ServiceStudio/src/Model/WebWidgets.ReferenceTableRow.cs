@@ -26,7 +26,7 @@ using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using SSExpressions = ServiceStudio.Expressions;
-using UpdateReason = ServiceStudio.Model.Interfaces.UpdateReason;
+using UpdateReason = global::ServiceStudio.Model.UpdateReason;
 
 namespace ServiceStudio.Model
 {

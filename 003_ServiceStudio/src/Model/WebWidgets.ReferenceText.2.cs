@@ -22,7 +22,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using IAbstractPropertiesOwner = ServiceStudio.Model.Interfaces.IAbstractPropertiesOwner;
 using IWidget = ServiceStudio.Model.Interfaces.IWidget;
-using Properties = BridaNia.Model.UI.Web.Widgets.Properties;
 
 
 namespace ServiceStudio.Model

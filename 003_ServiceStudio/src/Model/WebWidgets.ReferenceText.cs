@@ -100,6 +100,8 @@ namespace ServiceStudio.Model
 				}
 			}
 
+			string ServiceStudio.Model.Interfaces.ITextWidget.Text { get { return Value; } set { Value = value; } }
+
 			public string Value { get { return _value; } set { SetValue(value, SetReason.PropertyChanged); } }
 			public string Style { get { return _style; } set { SetStyle(value, SetReason.PropertyChanged); } }
 
@@ -234,7 +236,7 @@ namespace ServiceStudio.Model
 				// null. The update event fires only when MergeOrderWith reports a change.
 				if(!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) && (ExtendedProperties != null && ExtendedProperties.MergeOrderWith(mergeMatch.ExtendedProperties)))
 				{
-					OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, Model.Interfaces.UpdateReason.ChildMoved);
+					OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildMoved);
 				}
 			}
 
@@ -330,7 +332,7 @@ namespace ServiceStudio.Model
 					});
 				
 				OnAfterChildAdded(child);
-				OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, Model.Interfaces.UpdateReason.ChildCreated);
+				OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildCreated);
 			}
 
 			[DebuggerNonUserCode]
@@ -345,7 +347,7 @@ namespace ServiceStudio.Model
 					{
 						this.ExtendedProperties.RemoveAt(indexInParent);
 					});
-				OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, Model.Interfaces.UpdateReason.ChildDeleted);
+				OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildDeleted);
 				OnAfterChildRemoved(child, indexInParent);
 			}
 
@@ -358,7 +360,7 @@ namespace ServiceStudio.Model
 			{
 				OnCollectionUpdate(
 					ExtendedPropertiesCollectionMetadata,
-					Model.Interfaces.UpdateReason.ChildUpdated,
+					global::ServiceStudio.Model.UpdateReason.ChildUpdated,
 					originalChangeMetadata,
 					originalChangeMetadataOwner,
 					ignoreChangeTracking);

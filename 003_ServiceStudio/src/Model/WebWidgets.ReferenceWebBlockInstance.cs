@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferenceWebBlockInstance : AbstractReferenceWebBlockInstance, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature, IWebBlockInstance
+        public sealed partial class ReferenceWebBlockInstance : AbstractReferenceWebBlockInstance, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature, WebWidgetInterfaces.IWebBlockInstance
         {
             /// <summary>
             /// A missing TextResources set is reported as an empty sequence rather than null.
@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
             /// </summary>
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
-            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature.DesignMode => DesignMode;
+            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
             BridaNia.Model.UI.Web.IWebBlockSignature BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature.SourceBlock => SourceWebBlock;
             /// <summary>
             /// OfType keeps only the arguments that implement the signature interface and silently

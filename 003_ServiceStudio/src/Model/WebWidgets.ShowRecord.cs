@@ -91,15 +91,15 @@ namespace ServiceStudio.Model
 					get
 					{
 						yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-						yield return Pair.Create(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
-						yield return Pair.Create(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
-						yield return Pair.Create(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
-						yield return Pair.Create(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
 						// Column span and row span come from different base descriptors, so the
 						// cell exposes both spans.
-						yield return Pair.Create(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
-						yield return Pair.Create(AbstractCellWithColumnAndRowSpan.RowSpanPropertyDescriptor, AbstractCellWithColumnAndRowSpan.RowSpanPropertyMetadata);
-						yield return Pair.Create
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnAndRowSpan.RowSpanPropertyDescriptor, AbstractCellWithColumnAndRowSpan.RowSpanPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>
 						(
 							AbstractSingleRecordCell.TypePropertyDescriptor, 
 							AbstractSingleRecordCell.TypePropertyMetadata

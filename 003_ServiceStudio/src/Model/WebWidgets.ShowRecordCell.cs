@@ -9,7 +9,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using global::ServiceStudio.Model.Interfaces;
-using Assert = ServiceStudio.Asserts.Assert;
+
 
 namespace ServiceStudio.Model
 {
@@ -772,7 +772,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using System;
-    using Assert = ServiceStudio.Asserts.Assert;
+    
     using global::BridaNia.ObjectKeys;
     using ServiceStudio.Commands;
     using BridaNia.Model;

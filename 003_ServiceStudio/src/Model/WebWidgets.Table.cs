@@ -15,6 +15,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTable : AbstractTopLevelWidget, Interfaces.WebWidgetInterfaces.IAbstractTable, PluginAPI.Model.UI.IBuiltinWidget
         {
+            private TableOperations.ITableOperations tableOperations;
+            private TableOperations.LayoutGridView.TableLayoutView layoutView;
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -33,6 +33,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TableRecords
         {
+            private bool initializing;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

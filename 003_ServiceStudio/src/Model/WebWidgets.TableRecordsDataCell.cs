@@ -60,8 +60,8 @@ namespace ServiceStudio.Model
             }
 
             BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidget.VerticalAlignment {
-                get { return this.VerticalAlignment; }
-                set { this.VerticalAlignment = value; }
+                get { return (BridaNia.Model.Enumerations.VerticalAlignment)this.VerticalAlignment; }
+                set { this.VerticalAlignment = (BridaNia.Model.Implementation.Enumerations.VerticalAlignment)value; }
             }
 
             ISequence<BridaNia.Model.IExtendedProperty> BridaNia.Model.UI.Web.Widgets.ICellWidget.ExtendedProperties { get { return new SequenceOfModelObjects<BridaNia.Model.IExtendedProperty, ExtendedProperty>(() => { return ExtendedProperties; }, c => c); } }
@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
             }
 
             BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment {
-                get { return this.VerticalAlignment; }
+                get { return (BridaNia.Model.Enumerations.VerticalAlignment)this.VerticalAlignment; }
             }
 
             IEnumerable<BridaNia.Model.IExtendedPropertySignature> BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.ExtendedProperties {

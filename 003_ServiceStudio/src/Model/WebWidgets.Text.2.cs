@@ -114,9 +114,9 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ValuePropertyDescriptor, ValuePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
                     }
                 }
 

@@ -22,7 +22,6 @@ using System.Linq;
 using System.Collections;
 using ServiceStudio.Commands;
 using C5;
-using ConversionMappingTable = ServiceStudio.Import.ConversionMappingTable<ServiceStudio.Model.AbstractIndexableChild>;
 using StringDictionary = System.Collections.Specialized.StringDictionary;
 using SFile = System.IO.File;
 
@@ -110,18 +109,18 @@ namespace ServiceStudio.Model
                     get
                     {
                         yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
                         // Selects the block to embed. Listed before the design and naming options,
                         // which depend on which block was chosen.
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
                         // Controls whether CustomName is added to the generated name as a suffix.
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
 
                         // Kept at the end of the list, apart from the naming group, because the
                         // yield order is the pane order.
-                        yield return global::BridaNia.RuntimeCommon.Pair.Create(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
+                        yield return global::BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
                     }
                 }
 

@@ -72,11 +72,11 @@ namespace ServiceStudio.Model {
                 this.CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
-            BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidget.Align { get { return Align; } set { Align = value; } }
+            BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidget.Align { get { return (BridaNia.Model.Enumerations.Align)Align; } set { Align = (BridaNia.Model.Implementation.Enumerations.Align)value; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidget.CellHeight { get { return CellHeight; } set { CellHeight = value; } }
             System.Nullable<int> BridaNia.Model.UI.Web.Widgets.ITableWidget.CellSpacing { get { return CellSpacing; } set { CellSpacing = value; } }
-            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidget.EffectiveMarginLeft { get { return EffectiveMarginLeft; } set { EffectiveMarginLeft = value; } }
-            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidget.EffectiveWidth { get { return EffectiveWidth; } set { EffectiveWidth = value; } }
+            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidget.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } set { EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value; } }
+            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidget.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } set { EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidget.Height { get { return Height; } set { Height = value; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidget.MarginLeft { get { return MarginLeft; } set { MarginLeft = value; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidget.MarginTop { get { return MarginTop; } set { MarginTop = value; } }
@@ -110,11 +110,11 @@ namespace ServiceStudio.Model {
                 return new TableRow(this, AbstractObject.ToObjectKey(key), name);
             }
 
-            BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Align { get { return Align; } }
+            BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Align { get { return (BridaNia.Model.Enumerations.Align)Align; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.CellHeight { get { return CellHeight; } }
             System.Nullable<int> BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.CellSpacing { get { return CellSpacing; } }
-            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveMarginLeft { get { return EffectiveMarginLeft; } }
-            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveWidth { get { return EffectiveWidth; } }
+            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } }
+            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Height { get { return Height; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.MarginLeft { get { return MarginLeft; } }
             string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.MarginTop { get { return MarginTop; } }

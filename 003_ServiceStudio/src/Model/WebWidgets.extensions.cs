@@ -337,15 +337,15 @@ public static partial class WebWidgets
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
 
-        BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Align => Align;
+        BridaNia.Model.Enumerations.Align BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Align => (BridaNia.Model.Enumerations.Align)Align;
 
         string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.CellHeight => CellHeight;
 
         int? BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.CellSpacing => CellSpacing;
 
-        BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveMarginLeft => EffectiveMarginLeft;
+        BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveMarginLeft => (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft;
 
-        BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveWidth => EffectiveWidth;
+        BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.EffectiveWidth => (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth;
 
         string BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature.Height => Height;
 

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					return this.EffectiveMarginLeft;
+					return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft;
 				}
 			}
 			
@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					return this.EffectiveWidth;
+					return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth;
 				}
 			}
 			

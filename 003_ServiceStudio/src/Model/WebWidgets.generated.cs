@@ -18,8 +18,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 using SkiaSharp;
-using ActionShortcut = ServiceStudio.Commands.IQueryableRequestCommand<ServiceStudio.Model.IAbstractAction>;
-using ScreenShortcut = ServiceStudio.Commands.IQueryableRequestCommand<ServiceStudio.Model.IScreen>;
 
 namespace ServiceStudio.Model
 {
@@ -29,6 +27,7 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractInput : AbstractTopLevelWidgetWithParentEditRecordAndValidation, Interfaces.WebWidgetInterfaces.IAbstractInput, BridaNia.Model.UI.IWidget
         {
+            private AbstractGridLayoutHelper gridLayout;
             private string _name;
             private string _width;
             private string _marginLeft;

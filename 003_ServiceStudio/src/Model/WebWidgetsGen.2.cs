@@ -32,12 +32,6 @@ namespace ServiceStudio.Model {
 		}
 		public sealed partial class Button: AbstractSubmitWidget, IButton {
 			public sealed new partial class Kind: AbstractSubmitWidgetKind<Button.Kind> {
-				public override IEnumerable<Triplet<string, bool, string>> ScopeContext() {
-					// The single scope value a button exposes is "Id", with the flag set and the
-					// type name "Text"; anything that lists a button's runtime values sees only
-					// this entry.
-					yield return Triplet.Create("Id", true, "Text");
-				}
 			}
 		}
 		public sealed partial class CheckBox: AbstractTopLevelWidgetWithParentEditRecordAndValidation, ICheckBox {

@@ -15,7 +15,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;

@@ -8,6 +8,7 @@ using C5;
 using C5;
 using System.ComponentModel;
 using BridaNia.ObjectKeys;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using BridaNia.Model;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;

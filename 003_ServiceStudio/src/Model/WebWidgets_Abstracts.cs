@@ -20,6 +20,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using C5;
 using BridaNia.RuntimeCommon;
+using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 #pragma warning disable 1591
 namespace ServiceStudio.Model
 {

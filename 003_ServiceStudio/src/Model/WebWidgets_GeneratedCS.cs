@@ -441,8 +441,8 @@ namespace ServiceStudio.Model
 			System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources { get { return this.TextResources?.Resources ?? System.Linq.Enumerable.Empty<BridaNia.Model.ITextResource>(); } }
 			void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) { CreateOrUpdateTranslation(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(culture), id, value); }
 			void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) { CreateOrUpdateTranslationBehavior(id, behavior); }
-			BridaNia.Model.Enumerations.EffectiveMarginLeftType IInputFilenameWidget.EffectiveMarginLeft { get { return this.EffectiveMarginLeft; } set {this.EffectiveMarginLeft = value;} }
-			BridaNia.Model.Enumerations.EffectiveWidthType IInputFilenameWidget.EffectiveWidth { get { return this.EffectiveWidth; } set {this.EffectiveWidth = value;} }
+			BridaNia.Model.Enumerations.EffectiveMarginLeftType IInputFilenameWidget.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; } set {this.EffectiveMarginLeft = (BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType)value;} }
+			BridaNia.Model.Enumerations.EffectiveWidthType IInputFilenameWidget.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; } set {this.EffectiveWidth = (BridaNia.Model.Implementation.Enumerations.EffectiveWidthType)value;} }
 			BridaNia.Model.IExpression IInputFilenameWidget.Enabled { get { return this.Enabled; } }
 			void IInputFilenameWidget.SetEnabled(string value) { this.SetEnabled(value); }
 			string IInputFilenameWidget.MarginLeft { get { return this.MarginLeft; } set {this.MarginLeft = value;} }
@@ -468,8 +468,8 @@ namespace ServiceStudio.Model
 			/// This signature view exposes read-only access to the same values as the writable
 			/// interface above.
 			/// </summary>
-			BridaNia.Model.Enumerations.EffectiveMarginLeftType IInputFilenameWidgetSignature.EffectiveMarginLeft { get { return this.EffectiveMarginLeft; } }
-			BridaNia.Model.Enumerations.EffectiveWidthType IInputFilenameWidgetSignature.EffectiveWidth { get { return this.EffectiveWidth; } }
+			BridaNia.Model.Enumerations.EffectiveMarginLeftType IInputFilenameWidgetSignature.EffectiveMarginLeft { get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)this.EffectiveMarginLeft; } }
+			BridaNia.Model.Enumerations.EffectiveWidthType IInputFilenameWidgetSignature.EffectiveWidth { get { return (BridaNia.Model.Enumerations.EffectiveWidthType)this.EffectiveWidth; } }
 			string IInputFilenameWidgetSignature.MarginLeft { get { return this.MarginLeft; } }
 			string IInputFilenameWidgetSignature.MarginTop { get { return this.MarginTop; } }
 			string IInputFilenameWidgetSignature.StyleClasses { get { return this.Style; } }

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             /// property unchanged.
             /// </summary>
             string BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.StyleClasses => Style;
-            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => VerticalAlignment;
+            BridaNia.Model.Enumerations.VerticalAlignment BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature.VerticalAlignment => (BridaNia.Model.Enumerations.VerticalAlignment)VerticalAlignment;
             /// <summary>
             /// OfType filters as well as casts: any extended property that does not implement the
             /// signature interface is silently left out rather than raising an error.

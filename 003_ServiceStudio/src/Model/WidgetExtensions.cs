@@ -31,6 +31,10 @@ namespace ServiceStudio.Model
     using IWidget = Interfaces.IWidget;
     using IPlaceholderWidget = Interfaces.IPlaceholderWidget;
     using static Nodes;
+    using ITheme = ServiceStudio.Model.Interfaces.ITheme;
+    using IWebBlock = ServiceStudio.Model.Interfaces.IWebBlock;
+    using IWebFlow = ServiceStudio.Model.Interfaces.IWebFlow;
+    using IWidgetWithDataSource = ServiceStudio.Model.Interfaces.IWidgetWithDataSource;
 
     #region Extended properties
 

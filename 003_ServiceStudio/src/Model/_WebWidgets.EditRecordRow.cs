@@ -80,8 +80,8 @@ namespace ServiceStudio.Model
 					{
 
 						yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-						yield return Pair.Create(AbstractSingleRecordRow.NamePropertyDescriptor, AbstractSingleRecordRow.NamePropertyMetadata);
-						yield return Pair.Create(AbstractSingleRecordRow.StylePropertyDescriptor, AbstractSingleRecordRow.StylePropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordRow.NamePropertyDescriptor, AbstractSingleRecordRow.NamePropertyMetadata);
+						yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractSingleRecordRow.StylePropertyDescriptor, AbstractSingleRecordRow.StylePropertyMetadata);
 					}
 				}
 

@@ -82,41 +82,6 @@ namespace ServiceStudio.Model
 				}
 
 
-				/// <summary>
-				/// Each entry pairs a descriptor with its own metadata; both halves must name the
-				/// same property, since a mismatched pair would show one property's editor with
-				/// another's rules.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
-				{ get {
-						// The read-only-sessions property is listed first in all three kinds,
-						// followed by the five authorship and merge-tracking properties from
-						// AbstractActionFlow.
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
-
-						// Folder appears before Name here, whereas UserAction lists Folder last;
-						// the sequence order is the only thing that differs, so any consumer that
-						// shows properties in yield order will present them differently for the
-						// two kinds.
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractServiceAPIMethod.FolderPropertyDescriptor, AbstractServiceAPIMethod.FolderPropertyMetadata);
-
-
-					// Name, Description and Public are taken from ServiceAPIMethod itself, while
-					// Image and Folder come from AbstractServiceAPIMethod.
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.NamePropertyDescriptor, ServiceAPIMethod.NamePropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.DescriptionPropertyDescriptor, ServiceAPIMethod.DescriptionPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractServiceAPIMethod.ImagePropertyDescriptor, AbstractServiceAPIMethod.ImagePropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.PublicPropertyDescriptor, ServiceAPIMethod.PublicPropertyMetadata);
-
-					} }
-
-
 			#pragma warning restore 0660, 0661
 			}
 		#endregion
@@ -180,36 +145,6 @@ namespace ServiceStudio.Model
 				}
 
 
-				/// <summary>
-				/// UserAction exposes the widest property set of the three kinds, adding IsFunction
-				/// and Cache on top of the common name, description, visibility and image
-				/// properties.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
-				{ get {
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
-
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.NamePropertyDescriptor, AbstractUserAction.NamePropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.DescriptionPropertyDescriptor, AbstractUserAction.DescriptionPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.PublicPropertyDescriptor, AbstractUserAction.PublicPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.IsFunctionPropertyDescriptor, AbstractUserAction.IsFunctionPropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.ImagePropertyDescriptor, AbstractUserAction.ImagePropertyMetadata);
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.CachePropertyDescriptor, AbstractUserAction.CachePropertyMetadata);
-
-					// Folder is read through UserAction rather than AbstractUserAction, unlike the
-					// other user-action properties listed above.
-					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UserAction.FolderPropertyDescriptor, UserAction.FolderPropertyMetadata);
-
-
-					} }
-
-
 			#pragma warning restore 0660, 0661
 			}
 		#endregion
@@ -258,24 +193,6 @@ namespace ServiceStudio.Model
 						}
 					}
 				}
-
-
-				/// <summary>
-				/// Only the read-only-sessions and authorship and merge-tracking properties are
-				/// exposed; there is no name, description, visibility or folder entry for this
-				/// kind.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
-				{ get {
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
-
-					} }
 
 
 			#pragma warning restore 0660, 0661

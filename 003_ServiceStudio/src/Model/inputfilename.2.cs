@@ -14,7 +14,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
+
 using WebWidgetEvents = global::ServiceStudio.Model.WebWidgetEvents;
 using WebWidgetNodes = global::ServiceStudio.Model.Nodes;
 using BridaNia.Model.Implementation.Enumerations;

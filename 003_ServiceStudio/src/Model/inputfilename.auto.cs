@@ -20,7 +20,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
+
 using WebWidgetEvents = global::ServiceStudio.Model.WebWidgetEvents;
 using WebWidgetNodes = global::ServiceStudio.Model.Nodes;
 
@@ -102,16 +102,16 @@ namespace ServiceStudio.Model {
 				public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
 					get {
 						yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-						yield return Pair.Create(InputFilename.NamePropertyDescriptor, InputFilename.NamePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-						yield return Pair.Create(InputFilename.WidthPropertyDescriptor, InputFilename.WidthPropertyMetadata);
-						yield return Pair.Create(InputFilename.MarginLeftPropertyDescriptor, InputFilename.MarginLeftPropertyMetadata);
-						yield return Pair.Create(InputFilename.MarginTopPropertyDescriptor, InputFilename.MarginTopPropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.NamePropertyDescriptor, InputFilename.NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.WidthPropertyDescriptor, InputFilename.WidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.MarginLeftPropertyDescriptor, InputFilename.MarginLeftPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.MarginTopPropertyDescriptor, InputFilename.MarginTopPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
 						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
 						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
-						yield return Pair.Create(InputFilename.EffectiveWidthPropertyDescriptor, InputFilename.EffectiveWidthPropertyMetadata);
-						yield return Pair.Create(InputFilename.EffectiveMarginLeftPropertyDescriptor, InputFilename.EffectiveMarginLeftPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.EffectiveWidthPropertyDescriptor, InputFilename.EffectiveWidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.EffectiveMarginLeftPropertyDescriptor, InputFilename.EffectiveMarginLeftPropertyMetadata);
 					}
 				}
 				public override IEnumerable<CollectionMetadata> Children {

@@ -330,19 +330,19 @@ namespace ServiceStudio.Model {
                 {
                     // Numeric collection indexes select which child collection the loaded elements
                     // are attached to.
-                    loader.LoadChildren(this, (ushort)379);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)379);
                 }
                 if (loader.ShouldLoad(JSOutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)380);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)380);
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)80);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (ushort)398);
+                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
                 }
             }
 

@@ -25,6 +25,7 @@ namespace ServiceStudio.ModelFeatures
     using ServiceStudio.Verify;
 
     using ServiceStudio.Common.Observability;
+    using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
     /// <summary>
     /// Keeps the usages of one eSpace current and registers every add and remove with the undo
@@ -32,6 +33,7 @@ namespace ServiceStudio.ModelFeatures
     /// </summary>
     class ModelFeaturesManager : BaseModelFeaturesManager<ModelFeatureUsage>, IModelFeaturesManager_ForTestsOnly, IModelFeaturesManager
     {
+        internal ESpace eSpace;
         private readonly ILogger logger;
 
         public ModelFeaturesManager(ESpace eSpace)

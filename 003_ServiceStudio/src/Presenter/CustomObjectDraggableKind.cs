@@ -13,6 +13,7 @@ namespace ServiceStudio.Presenter
 {
     public partial class CustomObjectDraggableKind : ICustomObjectDraggableKind
     {
+        internal Func<AbstractObject, AbstractObject> createInstanceFunc;
         /// <summary>
         /// Kind whose rules, parent checks and fallback icon and name this toolbox entry reuses for
         /// a custom object.
@@ -52,7 +53,7 @@ namespace ServiceStudio.Presenter
         /// Both checks must pass. The custom object check runs with failSilently so a rejection
         /// only yields false during drag-over.
         /// </summary>
-        public bool IsAllowedIn(AbstractObject parent) => kind.IsAllowedIn(parent) && CustomObject.IsAllowedIn((IModelObject)parent, failSilently: true);
+        public bool IsAllowedIn(AbstractObject parent) => kind.IsAllowedIn(parent) && CustomObject.IsAllowedIn((IModelObject)parent, true);
 
         public bool IsAllowedInKind(AbstractObjectKind parentKind) => kind.IsAllowedInKind(parentKind);
 

@@ -29,9 +29,19 @@ using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using System.Reactive.Disposables;
 using BridaNia.RuntimeCommon;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.SQLExpressions {
     public abstract partial class AbstractSQLExpression : AbstractObject, ITrackableObject, IPropertyObject, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ILCSAtomSequence, IReferer, IObjectWithPropertiesReferedByName {
+        private Dictionary<string, HashSet<ReferenceElement>> invalidReferences;
+        private Dictionary<ObjectKey, HashSet<ReferenceElement>> references;
+        private static Regex topRegex;
+        internal IList<SQLExpressionElement> sqlElements;
+        private static Regex selectRegex;
+        private static Regex rowNumRegex;
+        private static Regex reservedPrefixRegex;
+        private static Regex queryRegex;
+        private static Regex possibleReservedRegex;
         protected BridaNia.Model.Implementation.CollectionIndex associatedProperty; // the collection index of the parent's property holding this expression
 
         public abstract AbstractSQLExpressionKind AbstractSQLExpressionKind { get; }
@@ -139,7 +149,7 @@ namespace ServiceStudio.SQLExpressions {
 
         protected override void InnerLoadParent(AbstractObject parent, bool isLazyLoading) {
             // When loaded from XML, the key's local part gives the property index.
-            associatedProperty = Key.LocalPart;
+            associatedProperty = (BridaNia.Model.Implementation.CollectionIndex)Key.LocalPart;
             base.InnerLoadParent(parent, isLazyLoading);
         }
 

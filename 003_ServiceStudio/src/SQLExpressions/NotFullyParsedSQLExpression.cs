@@ -11,7 +11,6 @@ using ServiceStudio.Verify;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
@@ -26,6 +25,7 @@ using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.Prope
 namespace ServiceStudio.SQLExpressions {
 
 	public sealed class NotFullyParsedSQLExpression: AbstractSQLExpression {
+		private Pair<string, int> error;
 
 		public sealed class Kind : AbstractSQLExpressionKind<Kind> {
 
@@ -101,7 +101,7 @@ namespace ServiceStudio.SQLExpressions {
 		internal NotFullyParsedSQLExpression(AbstractObject parent, SQLExpressionPropertyDescriptor associatedProperty, string text, string token, int startPosition) : base(parent, associatedProperty) {
 			// Elements are built before the error is set and link against this expression's Parent
 			// and OwnerESpace, which must already be available from the base constructor.
-			this.SetElements(this.CreateElements(text), notifyChange: true); 
+			this.SetElements(this.CreateElements(text), true); 
 			this.error = Pair.Create(token, startPosition);
 			Debug.Assert(this.error.Second >= 0);
 		}
@@ -141,7 +141,7 @@ namespace ServiceStudio.SQLExpressions {
 			// previous error. The update notification fires once even when both the elements and
 			// the error changed.
 			if (this.error != newError) {
-				CreateChangeField(this, SQLErrorGetter, SQLErrorSetter);
+				Operations.CreateChangeField(this, SQLErrorGetter, SQLErrorSetter);
 				this.error = newError;
 				changed = true;
 			}

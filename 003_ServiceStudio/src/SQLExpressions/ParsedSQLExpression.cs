@@ -24,6 +24,8 @@ using ServiceStudio.Commands;
 
 namespace ServiceStudio.SQLExpressions {
     public sealed partial class ParsedSQLExpression : AbstractSQLExpression {
+        internal bool hasStar;
+        internal int fromElement;
 		#region Kind
 
 		public sealed class Kind : AbstractSQLExpressionKind<Kind> {
@@ -232,6 +234,9 @@ namespace ServiceStudio.SQLExpressions {
 				return false;
 			}
 		}
+
+		private static Regex SQLCommentsRegex;
+		private static Regex SQLSpanRegex;
 
 		public static Regex GetSQLCommentRegex() {
 			InitRegExps();

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Signatures;

@@ -35,6 +35,7 @@ namespace ServiceStudio.Scope
 
         public partial class BuiltinFunctionDescriptor
         {
+            private readonly Func<ScopeEntry, AbstractObject, ScopeEntry> constructor;
             private string name;
             private string group;
             private bool isVisibleInServerQueries;

@@ -7,6 +7,7 @@ namespace ServiceStudio.Scope
 {
     public sealed partial class QueryRecordScopeEntry : ScopeEntry
     {
+        internal AbstractQueryRecord record;
         public override bool IsReadOnly => false;
 
         public override string ScopeTreeFolder => "Locals";

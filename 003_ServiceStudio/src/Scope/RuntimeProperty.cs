@@ -13,6 +13,8 @@ namespace ServiceStudio.Scope
     /// </summary>
     public class RuntimeProperty : ScopeEntry, IWatchableScopeEntry
     {
+        internal AbstractType type;
+        internal Func<AbstractType> getScopeEntryType;
         private readonly string name;
         private readonly bool isReadOnly;
         private readonly TypeKind typeKind;

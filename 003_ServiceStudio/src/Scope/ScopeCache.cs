@@ -9,6 +9,8 @@ namespace ServiceStudio.Scope
 {
     public abstract partial class ScopeCache
     {
+        private Dictionary<Pair<string, ScopeLookupKind>, AbstractObject> objectCache;
+        private Dictionary<Pair<string, ScopeLookupKind>, Func<ScopeEntry, AbstractObject, ScopeEntry>> entryCache;
         protected abstract global::ServiceStudio.Model.ESpace OwnerESpace { get; }
         public abstract global::ServiceStudio.Scope.ScopeCache GetParent(global::ServiceStudio.Model.AbstractObject context, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor property);
         /// <summary>

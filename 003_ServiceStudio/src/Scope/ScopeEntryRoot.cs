@@ -8,6 +8,9 @@ namespace ServiceStudio.Scope
 {
     public sealed partial class ScopeEntryRoot : ScopeEntry
     {
+        private readonly AbstractObject owner;
+        private static readonly Icon icon;
+        internal PropertyDescriptor prop;
         static ScopeEntryRoot()
         {
             icon = "ServiceStudio.Common/Images/BridaNia.ico".ToIcon();

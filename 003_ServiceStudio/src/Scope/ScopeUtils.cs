@@ -16,7 +16,7 @@ using PluginAPIExpressionProperty = ServiceStudio.PluginAPI.Descriptors.Properti
 using PluginAPIIExpression = ServiceStudio.PluginAPI.Model.IExpression;
 using PluginAPIICustomObject = ServiceStudio.PluginAPI.Model.ICustomObject;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
-using Widget = ServiceStudio.Model.WebWidgets.Widget;
+
 using NRNodes = ServiceStudio.Model.NRNodes;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using System.Linq;
@@ -650,6 +650,7 @@ namespace ServiceStudio.Scope
         /// </summary>
         private sealed class CollectUsedVariablesVisitor : ExpressionElementVisitor
         {
+            internal ScopeEntryRoot root;
             public readonly IList<ScopeEntry> Result;
             private bool visitIndexer;
 

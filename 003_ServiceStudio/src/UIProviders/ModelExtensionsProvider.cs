@@ -10,6 +10,7 @@ using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.UIProviders
 {

@@ -10,6 +10,8 @@ using ServiceStudio.PluginAPI.Model.UI;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.UIProviders
 {

@@ -15,6 +15,7 @@ using BridaNia.Model.Presenter;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using DoNotObfuscateAttribute = BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscateAttribute;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 
 namespace ServiceStudio.Undo

@@ -8,6 +8,7 @@ namespace ServiceStudio.Verify
 {
     public partial class VerifyMessage : global::BridaNia.Communication.IMessage, IMessageObject, Serialization.IXmlSerializable, Commands.ICommandTarget
     {
+        private readonly ESpace ownerESpace;
         protected static readonly ServiceStudio.Common.Observability.Logger VerifyMessageLogger = new ServiceStudio.Common.Observability.Logger("643b5013-c2e9-5a71-a639-afbe69953edf", Runtime.Instance, null, null);
 
         public string Id {

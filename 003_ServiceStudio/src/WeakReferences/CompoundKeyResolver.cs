@@ -12,6 +12,8 @@ namespace ServiceStudio.WeakReferences
     {
         private sealed partial class GetObjectResolver : ICompoundKeyVisitor
         {
+            private AbstractObject result;
+            internal AbstractObject relativeTo;
             private string objNotFoundReason;
             private readonly bool skipUnloadedObjects;
             private readonly bool collectObjNotFoundReason;
@@ -164,6 +166,7 @@ namespace ServiceStudio.WeakReferences
 
         private sealed partial class GetObjectKeyResolver : ICompoundKeyVisitor
         {
+            internal AbstractObject relativeTo;
             private ObjectKey result;
 
             public ObjectKey Result => result;

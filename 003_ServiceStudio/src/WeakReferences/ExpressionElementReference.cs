@@ -7,6 +7,7 @@ namespace ServiceStudio.WeakReferences
 {
     internal partial class ExpressionElementReferenceValueHolder : ValueHolder<ExpressionElementReference>
     {
+        private ValueHolder<AbstractObject> referedObj;
         /// <summary>
         /// Stores only an object holder or a display name, plus the kind, so the referenced object
         /// can be resolved again later instead of being held directly.
@@ -110,6 +111,7 @@ namespace ServiceStudio.WeakReferences
 
     public partial class ExpressionTypeReferenceValueHolder : ValueHolder<ExpressionTypeReference>
     {
+        private ValueHolder<AbstractType> type;
         public override void SetValue(ExpressionTypeReference value)
         {
             AbstractType newReferedType = value == null ? null : value.Type;
@@ -138,6 +140,7 @@ namespace ServiceStudio.WeakReferences
 
     internal partial class ImplicitParameterReferenceValueHolder : ValueHolder<ImplicitParameterReference>
     {
+        private ValueHolder<DataSetImplicitParameter> referedObj;
         /// <summary>
         /// Each set builds a new inner holder, so nothing is shared with the previous value.
         /// </summary>

@@ -366,7 +366,7 @@ namespace ServiceStudio.WebReferences
 		{
 			ESpace eSpace = webRef.Parent;
 
-			Entity entity = new Entity(eSpace, webRef.Prefix + StringUtils.Capitalize(name), makeIdentifierReadOnly: true);
+			Entity entity = new Entity(eSpace, webRef.Prefix + StringUtils.Capitalize(name), true);
 			entity.Description = "Generated for the " + name + " enumeration from the " + webRef.Name + " Soap Web Service";
 
 			EntityAttribute identifierAttribute = new EntityAttribute(entity, "Value") {

@@ -16,6 +16,8 @@ using System.Xml.Linq;
 
 namespace ServiceStudio.WebReferences {
     public sealed partial class WSDLParser {
+        internal WebReference webRef;
+        internal ESpace eSpace;
 
         [Flags]
         public enum CompatibilityModes {

@@ -17,7 +17,5 @@ namespace ServiceStudio.PluginAPI.Model
         bool IsInitialized { get; }
 
         bool NameIsOptional();
-
-        bool ShouldAutoOpenOnDrop { get; }
     }
 }

@@ -22,7 +22,7 @@ namespace ServiceStudio.PluginAPI.Model
         /// </summary>
         void ForceValidate();
         bool IsInside<T>();
-        bool IsOrIsInside<T>();
+        bool IsOrIsInside<T>() where T : IModelObject;
         bool IsOrIsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;
         bool IsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;
 

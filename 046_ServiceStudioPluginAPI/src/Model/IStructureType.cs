@@ -21,5 +21,10 @@ namespace ServiceStudio.PluginAPI.Model
         bool IsStaticEntity { get; }
 
         bool ExposeCreateAndChangeActions { get; }
+
+        /// <summary>
+        /// The image file of the icon the IDE shows for the type.
+        /// </summary>
+        string Icon { get; }
     }
 }

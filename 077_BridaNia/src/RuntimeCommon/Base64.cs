@@ -21,7 +21,7 @@ namespace BridaNia.RuntimeCommon {
             throw new FormatException("Invalid base64 character '" + c + "'.");
         }
 
-        public static string ToBase64(Guid guid) {
+        public static string ToBase64(this Guid guid) {
             return ToBase64(guid.ToByteArray());
         }
 

@@ -135,7 +135,7 @@ namespace BridaNia.RuntimeCommon {
         /// <summary>
         /// The sequence followed by the given items.
         /// </summary>
-        public static IEnumerable<T> Concat<T>(IEnumerable<T> first, params T[] rest) {
+        public static IEnumerable<T> Concat<T>(this IEnumerable<T> first, params T[] rest) {
             return Enumerable.Concat(first, rest);
         }
 
@@ -368,6 +368,28 @@ namespace BridaNia.RuntimeCommon {
         /// </summary>
         public static void MoveAfter<T>(this IList<T> list, T item, T reference) {
             Move(list, item, reference, after: true);
+        }
+
+        /// <summary>
+        /// Moves <paramref name="item"/> to the start of the list. Nothing moves when it is missing.
+        /// </summary>
+        public static void MoveToBeginning<T>(this IList<T> list, T item) {
+            int itemIndex = list.IndexOf(item);
+            if (itemIndex > 0) {
+                list.RemoveAt(itemIndex);
+                list.Insert(0, item);
+            }
+        }
+
+        /// <summary>
+        /// Moves <paramref name="item"/> to the end of the list. Nothing moves when it is missing.
+        /// </summary>
+        public static void MoveToEnd<T>(this IList<T> list, T item) {
+            int itemIndex = list.IndexOf(item);
+            if (itemIndex >= 0 && itemIndex < list.Count - 1) {
+                list.RemoveAt(itemIndex);
+                list.Add(item);
+            }
         }
 
         /// <summary>

@@ -15,11 +15,24 @@ namespace BridaNia.RuntimeCommon {
     /// <summary>
     /// Two values with value equality, used as composite dictionary keys.
     /// </summary>
+    /// <summary>
+    /// The two items of any <see cref="Pair{T1,T2}"/>, for callers that don't know its type arguments.
+    /// </summary>
+    public interface IPair {
+        object First { get; }
+
+        object Second { get; }
+    }
+
     [Serializable]
-    public class Pair<T1, T2> : IEquatable<Pair<T1, T2>> {
+    public class Pair<T1, T2> : IEquatable<Pair<T1, T2>>, IPair {
         public T1 First { get; set; }
 
         public T2 Second { get; set; }
+
+        object IPair.First => First;
+
+        object IPair.Second => Second;
 
         public Pair(T1 first, T2 second) {
             First = first;

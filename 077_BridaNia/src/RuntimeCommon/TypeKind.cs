@@ -92,5 +92,15 @@ namespace BridaNia.RuntimeCommon {
         EmailAttachment = 83,
         FileHtml = 84,
         ExternalUser = 85,
+        Image = 86,
+        LegacyListReference = 87,
+        Null = 88,
+        NullBinaryData = 89,
+        NullImage = 90,
+        StructureReference = 91,
+        Timer = 92,
+        Unknown = 93,
+        Phone = 94,
+        EmailAddress = 95,
     }
 }

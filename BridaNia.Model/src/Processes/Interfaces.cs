@@ -46,7 +46,7 @@ namespace BridaNia.Model.Processes {
         ActivityInputType IsCloseActivityInput { get; }
     }
 
-    public partial interface IActivityTrigger : IObject {
+    public partial interface IActivityTrigger {
     }
 
     public partial interface IProcess : IFlow, IObject, IProcessSignature {
@@ -100,6 +100,6 @@ namespace BridaNia.Model.Processes {
         IEnumerable<IOutputParameterSignature> OutputParameters { get; }
     }
 
-    public partial interface IProcessTrigger : IObject {
+    public partial interface IProcessTrigger {
     }
 }

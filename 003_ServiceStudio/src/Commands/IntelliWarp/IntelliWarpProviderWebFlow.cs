@@ -31,6 +31,9 @@ namespace ServiceStudio.Commands.IntelliWarp
 
     internal partial class IntelliWarpProviderWebFlow : IntelliWarpProvider<WebFlow>
     {
+        static readonly UIDropDispatcher UIDropDispatcher;
+        static readonly OSTraceSwitch IntelliWarpTrace;
+
         static IntelliWarpProviderWebFlow()
         {
             // The dispatcher registrations must happen before any drop, because
@@ -45,6 +48,12 @@ namespace ServiceStudio.Commands.IntelliWarp
 
         public partial class ErrorModelMessage
         {
+            public ModelMessageId ModelMessageId { get; set; }
+            public string LogMessage { get; set; }
+            public string ExtraArgs { get; set; }
+            public System.Uri Url { get; set; }
+            public string UrlText { get; set; }
+
             /// <summary>
             /// Extra arguments are passed only when present, so messages without placeholders use
             /// the plain overload.

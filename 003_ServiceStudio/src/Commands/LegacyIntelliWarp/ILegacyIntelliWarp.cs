@@ -12,6 +12,16 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
         string GetTemplateString(string name, ITheme theme);
 
         void AddActionReference(LegacyIntelliWarpTemplateItem item);
+        ESpace GetTemplatesESpace();
+        global::ServiceStudio.Model.Flows.WebScreenAction GetTemplateScreenAction(string name);
+        ReferenceWebBlock GetDropDownMenu(out IInputParameter param);
+        ReferenceWebBlock TryGetDropDownMenu(out IInputParameter param);
+        ReferenceAction GetListSortColumnGetOrderBy(out IInputParameter defaultOrder);
+        System.Collections.Generic.IEnumerable<AbstractObject> FixListSortColumn(AbstractObject parent, System.Func<global::ServiceStudio.Expressions.AbstractExpression, string> tryGetReplacement, out System.Collections.Generic.IEnumerable<AbstractObject> unmodifiedObjects);
+        AbstractReferenceAction TryGetDateTimePrettyFormat();
+        AbstractReferenceAction TryGetDatePrettyFormat();
+        AbstractReferenceAction TryGetRichWidgetsGetApplicationName();
+        AbstractReferenceAction TryGetFeedbackMessage();
     }
 
     /// <summary>

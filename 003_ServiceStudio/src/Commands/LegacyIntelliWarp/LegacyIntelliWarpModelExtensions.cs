@@ -1,3 +1,4 @@
+using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Clone;
 using ServiceStudio.Import;

@@ -14,6 +14,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
 {
 	public abstract partial class LegacyIntelliWarpProvider : ILegacyIntelliWarp
 	{
+		internal ESpace eSpace;
         public abstract global::ServiceStudio.Model.Flows.AbstractUserAction GetTemplateAction(string name);
         public abstract global::ServiceStudio.Model.Flows.WebFlow GetTemplatesFlow();
         public abstract global::ServiceStudio.Model.Flows.WebScreenAction GetTemplateScreenAction(string name);

@@ -6,6 +6,7 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.ExpressionParser;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Commands.LegacyIntelliWarp
 {

@@ -14,6 +14,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 
 namespace ServiceStudio.Expressions.ExpressionElements
 {

@@ -27,6 +27,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
 {
     public abstract partial class ExpressionElement : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, IExpressionElement
     {
+        internal ExpressionElementIdentifierData identifierData;
         #region MoveTo  ParsedExpression
 
         [DebuggerNonUserCode]

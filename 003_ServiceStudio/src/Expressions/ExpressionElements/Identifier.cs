@@ -11,7 +11,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using Serialization = BridaNia.Model.Implementation.Serialization;
 using ServiceStudio.Expressions.Visitors;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;

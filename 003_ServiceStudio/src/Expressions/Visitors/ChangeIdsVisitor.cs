@@ -10,6 +10,7 @@ using ServiceStudio.Properties;
 
 namespace ServiceStudio.Expressions.Visitors {
 	internal sealed partial class ChangeIdsVisitor : ExpressionElementVisitor {
+		internal ParsedExpression ownerExpression;
 
 		/// <summary>
 		/// When true, elements may keep the ids they already had rather than get fresh ones.

@@ -11,6 +11,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     public abstract class ExpressionElementVisitorWithScope : ReferenceExpressionElementVisitor
     {
+        internal ScopeEntryRoot ownerScope;
         protected abstract global::ServiceStudio.Expressions.Visitors.ExpressionElementVisitorWithScope CreateNewVisitor(global::ServiceStudio.Scope.ScopeEntryRoot ownerScope, global::ServiceStudio.Scope.ScopeEntry currentScope);
         private readonly ScopeEntry currentScope; // If there's no currentScope, the entire expression is a type expression
 
@@ -167,6 +168,7 @@ namespace ServiceStudio.Expressions.Visitors
         /// </summary>
         private class ScopeEntryWrapperWithDifferentType : ScopeEntry
         {
+            internal AbstractType type;
             private ScopeEntry innerScopeEntry;
 
             public ScopeEntryWrapperWithDifferentType(ScopeEntry innerScopeEntry, AbstractType type) : base(innerScopeEntry.Parent, innerScopeEntry.Context)

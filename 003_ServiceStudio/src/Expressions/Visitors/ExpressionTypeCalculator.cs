@@ -15,6 +15,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     internal sealed class ExpressionTypeCalculator : ExpressionElementVisitor
     {
+        internal ESpace ownerESpace;
         private readonly ScopeEntry parentScopeForElement;
         /// <summary>
         /// Set only when a type actually changes, so callers can tell whether another pass or a

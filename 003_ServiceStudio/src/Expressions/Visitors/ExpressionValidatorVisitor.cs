@@ -23,6 +23,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     internal sealed class ExpressionValidatorVisitor : ExpressionElementVisitorWithScope
     {
+        internal AbstractObject ownerObject;
         /// <summary>
         /// Messages that, once added, clear every earlier message for the expression and stop the
         /// rest of the walk, so the developer sees only this one.

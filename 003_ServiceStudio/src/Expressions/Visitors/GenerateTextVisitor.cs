@@ -23,6 +23,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     public class GenerateTextVisitor : ExpressionElementVisitor
     {
+        internal ScopeEntryRoot ownerScope;
         #region Private Members
 
         private readonly StringBuilder textBuffer = new StringBuilder();

@@ -13,6 +13,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     sealed internal partial class GetReferedImplicitParametersVisitor : ExpressionElementVisitor
     {
+        private List<DataSetImplicitParameter> parameters;
         /// <summary>
         /// Parameters are collected in visit order and duplicates are kept, so one parameter
         /// referred by several elements appears several times.

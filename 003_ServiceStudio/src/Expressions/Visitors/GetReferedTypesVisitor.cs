@@ -12,6 +12,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     sealed internal partial class GetReferedTypesVisitor : ExpressionElementVisitor
     {
+        private List<AbstractType> types;
         /// <summary>
         /// Types are collected in visit order with duplicates kept; callers that need distinct
         /// types must filter them.

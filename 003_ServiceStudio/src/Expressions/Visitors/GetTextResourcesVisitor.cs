@@ -52,7 +52,7 @@ namespace ServiceStudio.Expressions.Visitors
 
         public GetTextResourcesVisitor(CollectionIndex expressionIndex, VisitTextResource action)
         {
-            this.expressionIndex = expressionIndex;
+            this.expressionIndex = (LocalKeyValue)expressionIndex;
             this.action = action;
         }
 

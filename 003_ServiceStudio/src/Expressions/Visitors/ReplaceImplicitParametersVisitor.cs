@@ -8,6 +8,8 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     sealed internal partial class ReplaceImplicitParametersVisitor : ExpressionElementVisitor
     {
+        internal DataSetImplicitParameter toParam;
+        internal DataSetImplicitParameter fromParam;
         public ReplaceImplicitParametersVisitor(DataSetImplicitParameter fromParam, DataSetImplicitParameter toParam)
         {
             this.fromParam = fromParam;

@@ -8,6 +8,8 @@ namespace ServiceStudio.Expressions.Visitors
     /// </summary>
     sealed internal partial class ReplaceTypesVisitor : ExpressionElementVisitor
     {
+        internal AbstractType toType;
+        internal AbstractType fromType;
         public ReplaceTypesVisitor(AbstractType fromType, AbstractType toType)
         {
             this.fromType = fromType;

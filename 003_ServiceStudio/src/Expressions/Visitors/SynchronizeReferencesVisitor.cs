@@ -13,6 +13,7 @@ namespace ServiceStudio.Expressions.Visitors
     /// </remarks>    
     sealed internal partial class SynchronizeReferencesVisitor : ReferenceExpressionElementVisitor
     {
+        internal ParsedExpression ownerExpression;
         public SynchronizeReferencesVisitor(ParsedExpression ownerExpression, bool trackChanges)
         {
             this.ownerExpression = ownerExpression;

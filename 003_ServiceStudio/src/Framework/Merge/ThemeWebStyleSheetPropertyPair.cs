@@ -12,6 +12,7 @@ namespace ServiceStudio.Framework.Merge
     /// </summary>
     public sealed class ThemeWebStyleSheetPropertyPair: MergeExtraPropertyPair
     {
+        private ThemeGeneratedCssWrapperPropertyDescriptor propertyDescriptor;
         internal const string ThemeWebStyleSheetChangedPropName = "Style Sheet (Theme Editor)";
 
         PropertyPair generatedCssPropertyPair;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys.ModelAPI.V1;

@@ -128,6 +128,7 @@ namespace ServiceStudio.Merge.LCS {
         }
 
         private sealed partial class AnonymousStructureAttributeData {
+            internal AnonymousStructureAttribute attribute;
             public AnonymousStructureAttributeData(AnonymousStructureAttribute attribute) {
                 this.attribute = attribute;
             }

@@ -106,7 +106,7 @@ namespace ServiceStudio.Model.API
                 bool includeDependencies = getIncludeDependencies(obj);
                 bool includeChildren = getIncludeChildren(obj);
                 // Set merge unit checkboxes on object itself, dependencies if selected, and children if selected (include dependencies for children objects if dependencies are selected)
-                MergeUtils.SetIsChecked(obj.Match, ToMergeUnitCheck(true), includeDependencies,
+                MergeUtils.SetIsChecked(obj.Match, true.ToMergeUnitCheck(), includeDependencies,
                     includeChildren, includeChildren);
             }
 

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ServiceStudio.Model.Interfaces;
-using Nodes = ServiceStudio.Model.Logic.Nodes;
-using NRNodes = ServiceStudio.Model.Logic.NRNodes;
+using Nodes = ServiceStudio.Model.Nodes;
+using NRNodes = ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model.API{
 

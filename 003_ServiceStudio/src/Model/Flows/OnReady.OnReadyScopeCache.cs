@@ -8,11 +8,6 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using ComponentStreamer = BridaNia.Model.Implementation.ComponentStreamer;
-using Dependency = BridaNia.Model.Implementation.Dependency;
-using ObjectKeyKind = BridaNia.Model.Implementation.ObjectKeyKind;
-using ObjectSignature = BridaNia.Model.Implementation.ObjectSignature;
-using ObjectSignatureChangeListener = BridaNia.Model.Implementation.ObjectSignatureChangeListener;
 namespace ServiceStudio.Model
 {
     using global::ServiceStudio.Model;

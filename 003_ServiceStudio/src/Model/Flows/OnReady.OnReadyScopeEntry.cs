@@ -9,11 +9,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using ServiceStudio.Scope;
-using ComponentStreamer = BridaNia.Model.Implementation.ComponentStreamer;
-using Dependency = BridaNia.Model.Implementation.Dependency;
-using ObjectKeyKind = BridaNia.Model.Implementation.ObjectKeyKind;
-using ObjectSignature = BridaNia.Model.Implementation.ObjectSignature;
-using ObjectSignatureChangeListener = BridaNia.Model.Implementation.ObjectSignatureChangeListener;
 namespace ServiceStudio.Model
 {
     using global::ServiceStudio.Model;

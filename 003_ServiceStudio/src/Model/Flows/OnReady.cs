@@ -11,11 +11,6 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using ComponentStreamer = BridaNia.Model.Implementation.ComponentStreamer;
-using Dependency = BridaNia.Model.Implementation.Dependency;
-using ObjectKeyKind = BridaNia.Model.Implementation.ObjectKeyKind;
-using ObjectSignature = BridaNia.Model.Implementation.ObjectSignature;
-using ObjectSignatureChangeListener = BridaNia.Model.Implementation.ObjectSignatureChangeListener;
 namespace ServiceStudio.Model
 {
     using global::ServiceStudio.Model;
@@ -68,7 +63,7 @@ public static partial class Flows
             {
                 get
                 {
-                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, ServiceStudio.Model.Flows.AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceStudio.Model.AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, ServiceStudio.Model.AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
@@ -83,9 +78,9 @@ public static partial class Flows
             {
                 get
                 {
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return ServiceStudio.Model.Flows.AbstractFlow.MetadataCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return ServiceStudio.Model.AbstractFlow.MetadataCollectionMetadata;
                     yield return ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
                 }
             }

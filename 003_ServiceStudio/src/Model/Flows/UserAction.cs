@@ -160,92 +160,92 @@ public static partial class Flows
         yield return InputParametersCollectionMetadata;
         yield return OutputParametersCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractContentNode)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractContentNode)) {
         yield return NodesShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractDataSet)) {
-        yield return NodesShownInESpaceTreeCollectionMetadata;
-        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-      }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractExecuteAction)) {
-        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-      }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractGoToDestinationNode)) {
-        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-      }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractQuery)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractDataSet)) {
         yield return NodesShownInESpaceTreeCollectionMetadata;
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractSMSContentNode)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractExecuteAction)) {
+        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+      }
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractGoToDestinationNode)) {
+        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+      }
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractQuery)) {
+        yield return NodesShownInESpaceTreeCollectionMetadata;
+        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+      }
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractSMSContentNode)) {
         yield return NodesShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractWebContentNode)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebContentNode)) {
         yield return NodesShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AbstractWebInteractiveContentNode)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode)) {
         yield return NodesShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.AdvancedQuery)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.AdvancedQuery)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Assign)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Assign)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Comment)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Comment)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.DataSet)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.DataSet)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.End)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.End)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ErrorHandler)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ErrorHandler)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ExcelToRecordList)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ExcelToRecordList)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.ForEach)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.ForEach)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.If)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.If)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.JSONDeserialize)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONDeserialize)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.JSONSerialize)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.JSONSerialize)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.QueueBulkSMS)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueBulkSMS)) {
         // Bulk SMS nodes are listed only under nodes shown in the tree, while interactive SMS
         // nodes are listed only under nodes not shown.
         yield return NodesShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.QueueInteractiveSMS)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.QueueInteractiveSMS)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.RaiseError)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RaiseError)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.RecordListToExcel)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.RecordListToExcel)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.SimpleQuery)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.SimpleQuery)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Start)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Start)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Nodes.Switch)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Nodes.Switch)) {
         yield return NodesNotShownInESpaceTreeCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Variables.AbstractInputParameter)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractInputParameter)) {
         yield return InputParametersCollectionMetadata;
       }
-      else if (typeof(Type) == typeof(ServiceStudio.Model.Flows.Variables.AbstractOutputParameter)) {
+      else if (typeof(Type) == typeof(ServiceStudio.Model.Variables.AbstractOutputParameter)) {
         yield return OutputParametersCollectionMetadata;
       }
       else {

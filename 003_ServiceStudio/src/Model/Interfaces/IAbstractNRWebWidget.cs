@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAbstractNRWebWidget
+    public interface IAbstractNRWebWidget : IAbstractWebWidget
     {
     }
 }

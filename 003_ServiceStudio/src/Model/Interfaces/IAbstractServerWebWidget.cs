@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAbstractServerWebWidget
+    public interface IAbstractServerWebWidget : IAbstractWebWidget
     {
     }
 }

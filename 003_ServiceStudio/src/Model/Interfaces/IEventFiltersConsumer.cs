@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IEventFiltersConsumer
+    public interface IEventFiltersConsumer : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputParameterWithTestValue
+    public interface IInputParameterWithTestValue : IObject
     {
         ISSCollection<TestAttributeValue> TestAttributeValues { get; }
     }

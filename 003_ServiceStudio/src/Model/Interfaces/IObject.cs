@@ -24,5 +24,10 @@ namespace ServiceStudio.Model.Interfaces
         /// The model object itself.
         /// </summary>
         AbstractObject AsAbstractObject { get; }
+
+        /// <summary>
+        /// The model object that holds this one; null for a root.
+        /// </summary>
+        AbstractObject GetParent();
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithTaskValidations
+    public interface IObjectWithTaskValidations : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithWebStyleSheet
+    public interface IObjectWithWebStyleSheet : IObject
     {
         AbstractStyleSheet StyleSheet { get; }
     }

@@ -10,5 +10,9 @@ namespace ServiceStudio.Model.Interfaces
     {
         PropertyDescriptor SourceRecordPropertyDescriptor { get; }
         void SetSourceRecord(string value);
+        /// <summary>
+        /// The expression giving the record the widget shows or edits.
+        /// </summary>
+        global::ServiceStudio.Expressions.AbstractExpression SourceRecord { get; }
     }
 }

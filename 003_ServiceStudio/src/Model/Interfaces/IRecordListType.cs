@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IRecordListType
+    public interface IRecordListType : IObject
     {
         AbstractType ElementType { get; }
     }

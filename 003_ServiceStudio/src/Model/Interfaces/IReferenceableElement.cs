@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferenceableElement
+    public interface IReferenceableElement : IObject
     {
     }
 }

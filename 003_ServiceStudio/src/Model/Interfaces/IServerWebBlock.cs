@@ -5,7 +5,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// A server web block; these flags describe what it contains and what it needs at runtime.
     /// </summary>
-    public interface IServerWebBlock : IServerScreenFlowNode, IServerPlaceholdersProvider
+    public interface IServerWebBlock : IServerScreenFlowNode, IServerPlaceholdersProvider, IWebBlock, IReferedByName, BridaNia.Model.UI.Web.IWebBlockSignature
     {
         bool CallsNotifyWidget { get; }
         bool ContainsInvalidEmailWidgets { get; }

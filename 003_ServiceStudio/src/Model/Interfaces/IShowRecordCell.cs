@@ -2,7 +2,7 @@ namespace ServiceStudio.Model.Interfaces
 {
     public static partial class WebWidgetInterfaces
     {
-        public interface IShowRecordCell
+        public interface IShowRecordCell : IAbstractSingleRecordCell
         {
         }
     }

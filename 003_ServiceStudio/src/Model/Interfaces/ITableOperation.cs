@@ -35,9 +35,19 @@ namespace ServiceStudio.Model.Interfaces
 		QueryResult PreviewData{get;set;}
 
 		/// <summary>
+		/// The type of the records the operation yields, and the attributes shown in its preview.
+		/// </summary>
+		AbstractType ResultingType { get; }
+
+		System.Collections.Generic.IEnumerable<AttributeReference> PreviewAttributes { get; }
+
+		/// <summary>
 		/// 	Notifies operation consumers (Aggregates and Operations) that the view changed (e.g. the datasets structure or the attribute nullability)
 		/// </summary>
 		/// <param name="childCollectionsChanged">indicates if this change affects child collections</param>
 		void NotifyConsumerOfViewUpdate(bool childCollectionsChanged);
+		global::ServiceStudio.Model.DataSetOperations.GroupBy TryGetLocalScopeGroupByOperation();
+		System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractTableOperation.FieldInformation> GetFieldsForType();
+		void MovePreviewAttributeLast(AttributeReference attrToMove);
 	}	
 }

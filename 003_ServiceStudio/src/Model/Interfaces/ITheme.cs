@@ -26,6 +26,10 @@ namespace ServiceStudio.Model.Interfaces
 		ITheme BaseTheme{ get; }
 
 		string Name { get; }
+		/// <summary>
+		/// The theme's style values (its ThemeValues children).
+		/// </summary>
+		System.Collections.Generic.IEnumerable<AbstractThemeValues> ThemeStyleValues { get; }
 		
 		#region intelliWARP downgrade methods and properties 
 

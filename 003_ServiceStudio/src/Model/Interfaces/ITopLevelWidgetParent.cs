@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ITopLevelWidgetParent
+    public interface ITopLevelWidgetParent : IObject
     {
     }
 }

@@ -3,5 +3,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IViewDataSourceWithDependencies : IObject
     {
         bool IsFetchOnDemand { get; }
+        ISSCollection<ViewDataSourceDependency> ViewDataDependencies { get; }
     }
 }

@@ -377,5 +377,23 @@ namespace ServiceStudio.Model.Interfaces
             BridaNia.Model.Implementation.Enumerations.DesignMode DesignMode { get; }
         }
         #endregion
+
+        #region IIfBranch
+        /// <summary>
+        /// Branch of an If widget; the visitors treat it as a plain server web widget.
+        /// </summary>
+        public interface IIfBranch : IAbstractServerWebWidget
+        {
+        }
+        #endregion
+
+        #region IWebBlockInstance
+        /// <summary>
+        /// Placed instance of a web block; the visitors treat it as any web block instance.
+        /// </summary>
+        public interface IWebBlockInstance : IAbstractWebBlockInstance
+        {
+        }
+        #endregion
     }
 }

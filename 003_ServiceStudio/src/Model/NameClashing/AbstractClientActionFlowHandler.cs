@@ -1,7 +1,7 @@
 using static global::ServiceStudio.Model.NRFlows;
 using System.Collections.Generic;
 using System.Linq;
-using Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

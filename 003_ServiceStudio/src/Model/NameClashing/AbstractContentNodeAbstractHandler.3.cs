@@ -25,7 +25,7 @@ namespace ServiceStudio.Model.NameClashing
 
         public sealed override System.Type ParentType
         {
-            get { return typeof(Flows.AbstractFlow); }
+            get { return typeof(AbstractFlow); }
         }
 
     }

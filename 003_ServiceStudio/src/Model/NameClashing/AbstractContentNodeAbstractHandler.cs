@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Flows;

@@ -6,6 +6,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model.NameClashing
 {

@@ -5,6 +5,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
+using IObject = ServiceStudio.Model.Interfaces.IObject;
 
 namespace ServiceStudio.Model.NameClashing
 {

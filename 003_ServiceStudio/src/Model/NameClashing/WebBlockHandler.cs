@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace ServiceStudio.Model.NameClashing {
-    public sealed class WebBlockHandler : AbstractContentNodeAbstractHandler<WebBlockHandler, WebBlock> {
+    public sealed class WebBlockHandler : AbstractContentNodeAbstractHandler<WebBlockHandler, Nodes.WebBlock> {
         public override IEnumerable<string> GetNamesToNameClash(AbstractObject clashAgainst, AbstractObject parent) {
             // The cast throws if a non-block object reaches this handler.
-            WebBlock clashingBlock = (WebBlock)clashAgainst;
+            Nodes.WebBlock clashingBlock = (Nodes.WebBlock)clashAgainst;
             List<string> actionsNames = new List<string>();
             // Names inside each screen action (local variables, inputs and nodes) are reserved for
             // the block itself.

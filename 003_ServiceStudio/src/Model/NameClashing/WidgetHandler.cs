@@ -20,7 +20,7 @@ namespace ServiceStudio.Model.NameClashing {
 
             // Inside a block, the block's own name is reserved as well; screens add nothing extra.
             if(clashAgainst.Owner is Nodes.AbstractContentNode clashAgainstContentNode)
-                return AbstractContentNodeAbstractHandler.GetNamesToNameClashAgainstChildObjectOutsideScreenActions(clashAgainstContentNode, clashAgainst).Concat(clashAgainstContentNode is WebBlock ? new[] { clashAgainstContentNode.Name } : new string[0]);
+                return AbstractContentNodeAbstractHandler.GetNamesToNameClashAgainstChildObjectOutsideScreenActions(clashAgainstContentNode, clashAgainst).Concat(clashAgainstContentNode is Nodes.WebBlock ? new[] { clashAgainstContentNode.Name } : new string[0]);
             else if(clashAgainst.Owner is NRNodes.AbstractWebContentNode NRclashAgainstContentNode)
                 return NewRuntime.AbstractContentNodeAbstractHandler.GetChildObjectsInScope(NRclashAgainstContentNode, clashAgainst);
 

@@ -4,7 +4,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;
-using NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
@@ -13,6 +13,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Mobile;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
 
 namespace ServiceStudio.Model.NewRuntime
 {
@@ -65,7 +66,7 @@ namespace ServiceStudio.Model.NewRuntime
         string IThemeSignature.Description { get { return Description; } }
         IFolderSignature IThemeSignature.Folder { get { return Folder; } }
         IBlockSignature IThemeSignature.Footer { get { return (IBlockSignature)FooterWebBlock; } }
-        BridaNia.Model.Enumerations.GridType IThemeSignature.GridType { get { return UseGrid; } }
+        BridaNia.Model.Enumerations.GridType IThemeSignature.GridType { get { return (BridaNia.Model.Enumerations.GridType)UseGrid; } }
         int IThemeSignature.GutterWidth { get { return GutterWidth; } }
         int IThemeSignature.GutterWidthPercentage { get { return GutterPercentage; } }
         IBlockSignature IThemeSignature.Header { get { return (IBlockSignature)HeaderWebBlock; } }

@@ -22,23 +22,23 @@ namespace ServiceStudio.Model.NewRuntime
             // The default value is false, which matches the field default, the metadata default
             // and the undo-free load path. All of these should change together.
             IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<ReferenceFlowExceptionHandlingFlow>
-            (propertyDescriptorInfo: new PropertyDescriptorInfo(type: PropertyType.Boolean, 
+            (new PropertyDescriptorInfo(PropertyType.Boolean, 
             name: "IsAsync", 
-            englishName: "Is Async", 
-            whatItDoes: null, 
-            description: null, 
-            readOnly: false, 
-            deprecated: false, 
-            excludeFromVersionControl: false, 
-            defaultValueSemanticsDefined: true, 
-            isIndexed: false, 
-            mustPersist: false, 
-            isMetadataProperty: false, 
-            defaultValueGetter: (_) => false, 
-            isProxyPropertyFor: null),
+            "Is Async", 
+            null, 
+            null, 
+            false, 
+            false, 
+            false, 
+            true, 
+            false, 
+            false, 
+            false, 
+            (_) => false, 
+            null),
             metadataGetter: (o) => IsAsyncPropertyMetadata,
-            getter: (self) => self.IsAsync,
-            setter: (self,value) => self.IsAsync = value);
+            (self) => self.IsAsync,
+            (self,value) => self.IsAsync = value);
             
         
  

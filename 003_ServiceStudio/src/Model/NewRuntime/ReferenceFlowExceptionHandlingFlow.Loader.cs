@@ -10,6 +10,7 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Merge;
 
 
 namespace ServiceStudio.Model.NewRuntime

@@ -90,18 +90,18 @@ namespace ServiceStudio.Model.NewRuntime
             {
                 get
                 {
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create(HandlesAllErrorsPropertyDescriptor, HandlesAllErrorsPropertyMetadata);
-                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return Pair.Create(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
-                    yield return Pair.Create(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
-                    yield return Pair.Create(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
-                    yield return Pair.Create(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HandlesAllErrorsPropertyDescriptor, HandlesAllErrorsPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
                     yield return Pair.Create(IsAsyncPropertyDescriptor, IsAsyncPropertyMetadata);
                 }
             }

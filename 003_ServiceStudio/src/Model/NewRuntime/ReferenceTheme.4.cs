@@ -125,6 +125,8 @@ namespace ServiceStudio.Model.NewRuntime {
 			}
 		}
 
+		public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+		public bool? PendingHiddenStatus { get; set; }
 		/// <summary>
 		/// True only when the unavailable-references list exists and has at least one entry.
 		/// </summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model.NewRuntime {
 

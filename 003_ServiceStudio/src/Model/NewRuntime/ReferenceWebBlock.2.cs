@@ -12,7 +12,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
-using NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model;

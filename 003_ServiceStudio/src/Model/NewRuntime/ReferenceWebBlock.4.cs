@@ -7,7 +7,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.WebWidgets;
 using BridaNia.ObjectKeys;
-using Widget=ServiceStudio.Model.WebWidgets.Widget;
+
 using static ServiceStudio.Model.Variables;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;

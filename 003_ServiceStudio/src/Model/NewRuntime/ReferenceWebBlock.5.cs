@@ -15,6 +15,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using static ServiceStudio.Model.NRWebWidgets;
 
 
 namespace ServiceStudio.Model.NewRuntime
@@ -30,6 +31,9 @@ namespace ServiceStudio.Model.NewRuntime
         ITopLevelWebWidgetParent, IScreenFlowNode, INodeWithFlowInNameUsedInReference, IClientPlaceholdersProvider, ICustomEventsProvider,
         IObjectWithJsController, IObjectWithJsModel, IObjectWithJsModule, IObjectWithJsMvc, IObjectWithCustomizableIcon, IArgumentParametersProvider<ICustomEvent>
     {
+        private long selfPreviewGeneration;
+        private long childCollectionsPreviewGeneration;
+        private long childrenPreviewGeneration;
         private Icon icon; // cached effective icon (see GetEffectiveIcon)
         /// <summary>
         /// Forwards to the general constructor, with the reference flow as the typed parent.
@@ -372,6 +376,8 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         IInputParameter IInputOrReferenceParametersProvider<IInputParameter>.AddNewParameter(string name, AbstractType type) { throw new InvalidOperationException("Cannot add parameters because the object is readonly"); }
         IEnumerable<ICustomEvent> IArgumentParametersProvider<ICustomEvent>.Parameters { get { return CustomEvents.Cast<ICustomEvent>(); } }
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         /// <summary>
         /// The block counts as unavailable only when a non-null, non-empty set of unavailable
         /// references exists. Null and empty both mean available.

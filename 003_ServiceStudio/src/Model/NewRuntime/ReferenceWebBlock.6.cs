@@ -41,6 +41,7 @@ namespace ServiceStudio.Model.NewRuntime
         IObjectWithCustomizableIcon,
         IObjectWithJsMvc, IArgumentParametersProvider<IClientPlaceholderWidget>
     {
+        private Icon iconForTree;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;

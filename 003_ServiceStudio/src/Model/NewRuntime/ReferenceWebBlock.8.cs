@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Model.Interfaces.ICommonOperations;
-using KeyType = BridaNia.Model.Implementation.Keys.KeyType;
 
 namespace ServiceStudio.Model.NewRuntime
 {
@@ -26,39 +24,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
 	    {
-            /// <summary>
-            /// Order matters to callers that walk collections in sequence; keep it identical to the
-            /// instance property so both views enumerate children the same way.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> CollectionsMetadata
-            {
-                get
-                {
-                    yield return InputParametersCollectionMetadata;
-                    yield return StyleSheetCollectionMetadata;
-                    yield return ReferenceWidgetsCollectionMetadata;
-                    yield return JavaScriptCollectionMetadata;
-                    yield return OnRenderJavascriptCollectionMetadata;
-                    yield return CustomEventsCollectionMetadata;
-                }
-            }
-        }
-
-        /// <summary>
-        /// Instance-level list of child collections. It repeats the Kind list item for item; a
-        /// collection added to one and not the other leaves the two views disagreeing.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> CollectionsMetadata
-        {
-            get
-            {
-                yield return InputParametersCollectionMetadata;
-                yield return StyleSheetCollectionMetadata;
-                yield return ReferenceWidgetsCollectionMetadata;
-                yield return JavaScriptCollectionMetadata;
-                yield return OnRenderJavascriptCollectionMetadata;
-                yield return CustomEventsCollectionMetadata;
-            }
         }
 
         /// <summary>

@@ -15,6 +15,11 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using IIfWidget = ServiceStudio.Model.Interfaces.IIfWidget;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model.NewRuntime
 {

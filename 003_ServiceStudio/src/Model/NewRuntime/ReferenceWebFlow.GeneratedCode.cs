@@ -20,10 +20,13 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using static ServiceStudio.Model.Collections;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
+using IParameter = ServiceStudio.Model.Interfaces.IParameter;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model.NewRuntime {
 
-	public sealed partial class ReferenceWebFlow : AbstractObject, IUIFlowSignature, IMobileFlowSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithWritableName, INRReferenceWebFlow, IObjectWithModelFolder, IParent<ReferenceWebScreen>, IParent<ReferenceWebBlock>, IParent<ReferenceFlowExceptionHandlingFlow>, IFlowSignature {
+	public sealed partial class ReferenceWebFlow : AbstractObject, IUIFlowSignature, IMobileFlowSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithWritableName, INRReferenceWebFlow, IObjectWithModelFolder, IParent<ReferenceWebScreen>, IParent<ReferenceWebBlock>, IParent<ReferenceFlowExceptionHandlingFlow>, IFlowSignature, ServiceStudio.Model.Interfaces.IReferer {
 		private static List<IPropertyDescriptor> inheritedProperties;
 		private static List<IPropertyDescriptor> propertyCollection;
 		private static List<IPropertyDescriptor> specificProperties;
@@ -1714,7 +1717,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			(obj, val) => obj.SetName(val)
 		);
 
-		public static readonly PropertyDescriptor DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ReferenceWebFlow>(
+		public static readonly DescriptionPropertyDescriptor<ReferenceWebFlow> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ReferenceWebFlow>(
 			new PropertyDescriptorInfo(
 			PropertyType.Description,
 			"Description",
@@ -1938,7 +1941,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			(obj, val) => obj.CompatibilitySignatureHash = val
 		);
 
-		public static readonly PropertyDescriptor FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceWebFlow, AbstractModelFolder>(
+		public static readonly ModelObjectPropertyDescriptor<ReferenceWebFlow, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<ReferenceWebFlow, AbstractModelFolder>(
 			new PropertyDescriptorInfo(
 			PropertyType.ModelFolder,
 			"Folder",

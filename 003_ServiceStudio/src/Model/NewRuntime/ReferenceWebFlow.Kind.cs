@@ -134,7 +134,7 @@ namespace ServiceStudio.Model.NewRuntime
 			public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
 				get {
 					yield return Pair.Create(ReferenceWebFlow.NamePropertyDescriptor, ReferenceWebFlow.NamePropertyMetadata);
-					yield return Pair.Create(ReferenceWebFlow.DescriptionPropertyDescriptor, ReferenceWebFlow.DescriptionPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceWebFlow.DescriptionPropertyDescriptor, ReferenceWebFlow.DescriptionPropertyMetadata);
 					yield return Pair.Create(ReferenceWebFlow.CreatedByPropertyDescriptor, ReferenceWebFlow.CreatedByPropertyMetadata);
 					yield return Pair.Create(ReferenceWebFlow.LastModifiedByPropertyDescriptor, ReferenceWebFlow.LastModifiedByPropertyMetadata);
 					yield return Pair.Create(ReferenceWebFlow.LastModifiedDatePropertyDescriptor, ReferenceWebFlow.LastModifiedDatePropertyMetadata);
@@ -144,7 +144,7 @@ namespace ServiceStudio.Model.NewRuntime
 					yield return Pair.Create(ReferenceWebFlow.OriginalNamePropertyDescriptor, ReferenceWebFlow.OriginalNamePropertyMetadata);
 					yield return Pair.Create(ReferenceWebFlow.FullSignatureHashPropertyDescriptor, ReferenceWebFlow.FullSignatureHashPropertyMetadata);
 					yield return Pair.Create(ReferenceWebFlow.CompatibilitySignatureHashPropertyDescriptor, ReferenceWebFlow.CompatibilitySignatureHashPropertyMetadata);
-					yield return Pair.Create(ReferenceWebFlow.FolderPropertyDescriptor, ReferenceWebFlow.FolderPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ReferenceWebFlow.FolderPropertyDescriptor, ReferenceWebFlow.FolderPropertyMetadata);
 				}
 			}
 

@@ -12,6 +12,8 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		#region Inherited Properties/Collections/References from ReferenceWebFlow
 
+		public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+		public bool? PendingHiddenStatus { get; set; }
 		/// <summary>
 		/// A flow counts as unavailable only when the unavailable-references set exists and holds
 		/// at least one entry; a null set means available.

@@ -257,7 +257,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         string BridaNia.Model.UI.Mobile.IMobileScreenSignature.PageName { get { return PageName; } }
 
-        BridaNia.Model.Enumerations.URLStructure BridaNia.Model.UI.Mobile.IMobileScreenSignature.URLStructure { get { return URLStructure; } }
+        BridaNia.Model.Enumerations.URLStructure BridaNia.Model.UI.Mobile.IMobileScreenSignature.URLStructure { get { return (BridaNia.Model.Enumerations.URLStructure)URLStructure; } }
 
         #endregion
         
@@ -1287,6 +1287,8 @@ namespace ServiceStudio.Model.NewRuntime
 
         public bool IsFrequentDestination { get { return true; } }
 
+        public global::System.Collections.Generic.IList<global::BridaNia.ObjectKeys.ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
         public Boolean Unavailable
         {
             get
@@ -1545,7 +1547,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         private static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly PropertyDescriptor<ReferenceWebScreen, string> DescriptionPropertyDescriptor =
+        public static readonly DescriptionPropertyDescriptor<ReferenceWebScreen> DescriptionPropertyDescriptor =
             new DescriptionPropertyDescriptor<ReferenceWebScreen>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
                 o => DescriptionPropertyMetadata,

@@ -5,7 +5,6 @@ using WeakReferences=ServiceStudio.WeakReferences;
 using Serialization=ServiceStudio.Serialization;
 using Model=ServiceStudio.Model;
 using RuntimeCommon=BridaNia.RuntimeCommon;
-using OSEnumerations=BridaNia.Model.Logic.Nodes.Enumerations;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;

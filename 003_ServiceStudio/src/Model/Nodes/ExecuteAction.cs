@@ -5,7 +5,6 @@ using WeakReferences=ServiceStudio.WeakReferences;
 using Serialization=ServiceStudio.Serialization;
 using Model=ServiceStudio.Model;
 using RuntimeCommon=BridaNia.RuntimeCommon;
-using OSEnumerations=BridaNia.Model.Logic.Nodes.Enumerations;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
 using ServiceStudio.Model.Interfaces;
@@ -62,7 +61,7 @@ public static partial class Nodes
         /// types go through TryCast.
         /// </summary>
         BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Action { get { return Action; } set { Action = this.TryCast<Model.Interfaces.IExecuteActionTarget>(value, "Action"); } }
-        BridaNia.Model.Enumerations.ExecuteActionAnimationEffectType BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.AnimationEffect { get { return AnimationEffect; } set { AnimationEffect = value; } }
+        BridaNia.Model.Enumerations.ExecuteActionAnimationEffectType BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.AnimationEffect { get { return (BridaNia.Model.Enumerations.ExecuteActionAnimationEffectType)AnimationEffect; } set { AnimationEffect = (BridaNia.Model.Implementation.Enumerations.ExecuteActionAnimationEffectType)value; } }
         string BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Name { get { return Name; } set { SetName(value); } }
 
         /// <summary>

@@ -10,6 +10,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 {
     public partial class AttributeParentPropertyDescriptor<ObjectType> : ModelObjectPropertyDescriptor<ObjectType, AbstractAttribute> where ObjectType : AbstractObject, IReferer
     {
+        protected readonly Func<ObjectType, AbstractExpression> sourceListPropertyGetter;
         /// <summary>
         /// The source list getter is required and checked for null, because predefined values and
         /// validity both depend on it.

@@ -13,6 +13,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 {
     public sealed partial class ComboBoxAttributeParentPropertyDescriptor : AttributeParentPropertyDescriptor<ComboBox>, IReferedByNamePropertyDescriptor
     {
+        private readonly Func<ComboBox, PreviousValue> previousValueGetter;
         /// <summary>
         /// The source record list is read through its own descriptor, so this descriptor follows
         /// any change to that expression.

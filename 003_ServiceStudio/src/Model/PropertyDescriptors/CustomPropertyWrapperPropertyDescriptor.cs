@@ -16,6 +16,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     // This class wraps the property descriptors of custom properties and handles their predefined values, string representation and merge behaviour.
     public sealed partial class CustomPropertyWrapperPropertyDescriptor : WrapperPropertyDescriptor<ICustomObject, CustomProperty, object>, IEnumPropertyDescriptor, IChildObjectPropertyDescriptor
     {
+        private readonly AbstractPredefinedValue[] predefinedValues;
         /// <summary>
         /// A password custom property always uses the Password property type, whatever type the
         /// wrapped descriptor reports; all other types come from the wrapped descriptor.

@@ -5,7 +5,7 @@ using ServiceStudio.Model.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EntityActions;
+using static ServiceStudio.Model.EntityActions;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {
@@ -13,6 +13,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public sealed partial class EventProviderPropertyDescriptor<ObjectType> : ReferedByNamePropertyDescriptor<ObjectType, AbstractEntity>
         where ObjectType : AbstractObject, IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IEventConsumer
     {
+        private readonly EnumPropertyDescriptor<ObjectType, Trigger> eventTriggerPropertyDescriptor;
         public EventProviderPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter,
             Func<ObjectType, AbstractEntity> propertyGetter, Action<ObjectType, AbstractEntity> propertySetter,
             Func<ObjectType, PreviousValue> previousValueGetter, Action<ObjectType, PreviousValue> previousValueSetter,

@@ -10,6 +10,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 {
     public sealed partial class ExecutedSQLPropertyDescriptor : PropertyDescriptor<AbstractDataSet, string>
     {
+        private string executedSQL;
         /// <summary>
         /// Shared descriptor info; the value lives in this descriptor instance, not in the model
         /// property.

@@ -69,7 +69,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             {
                 yield return Adaptive;
             }
-            yield return new PredefinedValue("0", Model.Icon.Empty, "0", isDefault:true);
+            yield return new PredefinedValue("0", Model.Icon.Empty, "0", true);
             var isInsideGrid = obj.GridLayout.IsInsideGrid();
             // Inside a grid the suggestions are columns capped at the maximum, otherwise fixed
             // pixel values.

@@ -11,6 +11,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public partial class NonGridSizePropertyDescriptor<ObjectType> : AbstractSizePropertyDescriptor<ObjectType>
         where ObjectType : AbstractObject, IObjectWithSizeProperties
     {
+        private Regex validationRegex;
         public NonGridSizePropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, string> propertyGetter, Action<ObjectType, string> propertySetter)
             : base(info, metadataGetter, propertyGetter, propertySetter)
         {

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public partial class PreviousValuePropertyDescriptor<ObjectType> : PropertyDescriptor<ObjectType, PreviousValue>, IPreviousValuePropertyDescriptor
         where ObjectType : AbstractObject
     {
+        private readonly IReferedByNamePropertyDescriptor referedByNameProperty;
         /// <summary>
         /// Read-only descriptor: a null setter is passed, and the paired by-name property is
         /// required to be non-null.

@@ -23,6 +23,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
 	public class PropertyDescriptor<ObjectType, PropType> : PropertyDescriptor, ILoggable
 		where ObjectType : IObject
 	{
+		protected Func<ObjectType, PropType> propertyGetter;
+		private readonly bool canSetValue;
+		private readonly Action<ObjectType, PropType> propertySetter;
 		/// <summary>
 		/// Typed adapter over the untyped base: each IObject overload casts to ObjectType and
 		/// forwards to a virtual typed overload, so subclasses override only the typed form.

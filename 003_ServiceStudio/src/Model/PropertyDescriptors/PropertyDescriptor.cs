@@ -19,9 +19,9 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI;
 using global::ServiceStudio.Telemetry;
 using Action = System.Action;
-using NRWebWidgets = ServiceStudio.NRWebWidgets;
-using NRFlows = ServiceStudio.NRFlows;
-using NRNodes = ServiceStudio.NRNodes;
+using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
+
+using NRNodes = ServiceStudio.Model.NRNodes;
 using ServiceStudio.Merge;
 using System.Linq.Expressions;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -31,14 +31,16 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Common.FeatureManagement;
 using HtmlModel = ServiceStudio.Model.HtmlModel;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
-using DebugExtensions = ServiceStudio.DebugExtensions;
+using DebugExtensions = global::BridaNia.RuntimeCommon.DebugExtensions;
 using global::ServiceStudio.Framework.Recorder;
 using Variables = ServiceStudio.Model.Variables;
+using RuntimeProperty = ServiceStudio.Scope.RuntimeProperty;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {
     public abstract partial class PropertyDescriptor : IRecordable, IPropertyDescriptor, BridaNia.Model.IProperty
     {
+        internal Func<IObject, PropertyMetadata> metadataGetter;
         private readonly PropertyType propertyType;
         private readonly string name;
         private readonly string displayName;

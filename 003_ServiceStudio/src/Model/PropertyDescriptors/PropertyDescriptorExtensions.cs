@@ -1,3 +1,4 @@
+using System.Linq;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;

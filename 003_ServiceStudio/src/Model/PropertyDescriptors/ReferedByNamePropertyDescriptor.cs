@@ -16,6 +16,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
         where ObjectType : IObjectWithPropertiesReferedByName
         where PropType : class, IReferedByName
     {
+        public Func<ObjectType, PreviousValue> PreviousValueGetter { get; }
+        public Action<ObjectType, PreviousValue> PreviousValueSetter { get; }
+
         /// <summary>
         /// Adds a PreviousValue store next to the reference so a broken reference can still show
         /// and report the name it last pointed to.

@@ -6,9 +6,9 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using FlowsSS = ServiceStudio.Flows;
-using NRFlows = ServiceStudio.NR.Flows;
-using NRNodes = ServiceStudio.NR.Nodes;
+using FlowsSS = ServiceStudio.Model.Flows;
+
+
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

@@ -14,6 +14,8 @@ namespace ServiceStudio.Model.PropertyDescriptors;
 /// It allows for a better management of lcsatomsequences and the validation of AbstractSQLExpressions
 /// </summary>
 public partial class SQLExpressionPropertyDescriptor : PropertyDescriptor<AdvancedQuery, AbstractSQLExpression>, IPropertyModelObjectPropertyDescriptor {
+    internal PropertyMetadata propertyMetadata;
+    internal CollectionIndex collectionIndex;
 	/// <summary>
 	/// The descriptor name must equal the collection index text, otherwise construction fails.
 	/// </summary>

@@ -3,13 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model.PropertyDescriptors;
 public sealed partial class SourceAttributePropertyDescriptor<ObjectType> : ReferedByNamePropertyDescriptor<ObjectType, AbstractAttribute>, ISourceAttributePropertyDescriptor where ObjectType : AbstractObject, IObjectWithPropertiesReferedByName {
+	private readonly AttributeParentPropertyDescriptor<ObjectType> sourceAttributeParentPropertyDescriptor;
+	private readonly ExpressionPropertyDescriptor<ObjectType> sourceRecordListPropertyDescriptor;
+	private readonly Func<ObjectType, PreviousValue> previousAttributeParentGetter;
 	/// <summary>
 	/// Holds the record-list and attribute-parent descriptors it reads from. Both are required, so
 	/// the AndCheckNotNull calls fail at construction if either is missing. The previous-parent

@@ -63,6 +63,8 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 	}
 
 	public sealed partial class LambdaExpressionPropertyDescriptor<ObjectType> : ExpressionPropertyDescriptor<ObjectType>, ILambdaExpressionPropertyDescriptor, IPropertyModelObjectPropertyDescriptor where ObjectType : AbstractObject {
+		private readonly Func<ObjectType, AbstractType> parameterTypeGetter;
+		private bool allowToEditExpression;
 
 		public LambdaExpressionPropertyDescriptor(
             PropertyDescriptorInfo info,
@@ -234,6 +236,9 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 	public partial class LightweightExpressionPropertyDescriptor<ObjectType>
         : PropertyDescriptor<ObjectType, AbstractLightweightExpression>, ILightweightExpressionPropertyDescriptor, IPropertyModelObjectPropertyDescriptor
         where ObjectType : IObjectWithLightweightExpressions {
+		private PropertyType propertyTypeForSyntax;
+		private PropertyMetadata propertyMetadata;
+		private CollectionIndex collectionIndex;
 		public LightweightExpressionPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, AbstractLightweightExpression> propertyGetter, Action<ObjectType, AbstractLightweightExpression> propertySetter, Func<ObjectType, TypeConversion> typeConversionGetter, CollectionIndex collectionIndex, PropertyMetadata propertyMetadata, PropertyType PropertyTypeForSyntax = PropertyType.Undefined)
 			: base(info, metadataGetter, propertyGetter, propertySetter) {
             // The descriptor name must match the collection index text, so the two cannot be set

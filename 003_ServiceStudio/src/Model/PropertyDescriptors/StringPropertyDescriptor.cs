@@ -7,6 +7,7 @@ using System.Xml.Linq;
 
 namespace ServiceStudio.Model.PropertyDescriptors;
 public partial class StringPropertyDescriptor<ObjectType> : PropertyDescriptor<ObjectType, String>, ITranslatablePropertyDescriptor where ObjectType : IObject {
+	private readonly TranslationBehavior defaultTranslationBehavior;
 
 	public StringPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, string> propertyGetter, Action<ObjectType, string> propertySetter, bool translateByDefault = false)
 		: base(info, metadataGetter, propertyGetter, propertySetter) {

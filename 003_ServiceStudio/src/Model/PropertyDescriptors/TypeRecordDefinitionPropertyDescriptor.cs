@@ -15,6 +15,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
         where ObjectType : AbstractObject, IObjectWithPropertiesReferedByName
         where TypeClass : AbstractType
     {
+        private readonly Func<ObjectType, PreviousValue> previousValueGetter;
+        private TypePropertyDescriptor<ObjectType, TypeClass> typeProperty;
+        private bool dataTypePropertyIsOmitted;
         /// <summary>
         /// The explicit interface member exposes the companion type descriptor so callers can reach
         /// the outer data type property from this record/list descriptor.

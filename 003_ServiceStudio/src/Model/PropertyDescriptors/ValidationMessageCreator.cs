@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using BridaNia.Model.Plugins;
 using ServiceStudio.PluginAPI.Model;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using BridaNia.RuntimeCommon;
@@ -6,7 +7,7 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
-using WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

@@ -1,8 +1,9 @@
+using System.Linq;
 using System;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 

@@ -6,7 +6,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
-using WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

@@ -11,6 +11,10 @@ using ServiceStudio.Verify;
 namespace ServiceStudio.Model.PropertyDescriptors {
     public partial class WrapperPropertyDescriptor<ObjectType, WrappedObjectType, PropType> : PropertyDescriptor<WrappedObjectType, PropType>, IWrapperPropertyDescriptor
         where ObjectType : IObject where WrappedObjectType : class, IObject {
+        private readonly PropertyDescriptor wrappedProp;
+        private IEnumerable<PredefinedValue> additionalPossibleValues;
+        private WrappedObjectType wrappedObj;
+        private PropertyDescriptorInfo info;
         AbstractObject IWrapperPropertyDescriptor.WrappedObject {
             get { return wrappedObj?.AsAbstractObject; }
         }

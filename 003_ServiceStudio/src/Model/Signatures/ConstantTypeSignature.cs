@@ -12,6 +12,12 @@ namespace ServiceStudio.Model.Signatures
     public partial struct ConstantTypeSignature
     {
         /// <summary>
+        /// Maps a signature to the AbstractType it stands for (see GetDefaultTypeResolver and the
+        /// ParameterTypeResolver methods of the action signatures).
+        /// </summary>
+        public delegate AbstractType TypeResolver(ConstantTypeSignature typeSignature);
+
+        /// <summary>
         /// The values are grouped by how DefaultTypeResolver handles them: basic types, entity
         /// identifiers, entity records and lists, then generic placeholders. A new value needs a
         /// matching case there, otherwise resolution throws InvalidOperationException.
@@ -223,7 +229,7 @@ namespace ServiceStudio.Model.Signatures
         /// </summary>
         /// <param name="eSpace"></param>
         /// <returns></returns>
-        public static global::ServiceStudio.WebReferences.TypeResolver GetDefaultTypeResolver(ESpace eSpace)
+        public static TypeResolver GetDefaultTypeResolver(ESpace eSpace)
         {
             // The returned delegate captures eSpace, so every signature it resolves is resolved
             // against that same eSpace.
@@ -233,7 +239,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a given typeSignature using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(ConstantTypeSignature typeSignature, global::ServiceStudio.WebReferences.TypeResolver resolver)
+        public static AbstractType Resolve(ConstantTypeSignature typeSignature, TypeResolver resolver)
         {
             return resolver(typeSignature);
         }
@@ -241,7 +247,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a basicType using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(TypeKind basicType, global::ServiceStudio.WebReferences.TypeResolver resolver)
+        public static AbstractType Resolve(TypeKind basicType, TypeResolver resolver)
         {
             // Goes through the TypeKind constructor, so it builds a BasicType signature with
             // GenericIndex 0.
@@ -251,7 +257,7 @@ namespace ServiceStudio.Model.Signatures
         /// <summary>
         /// Resolves a non-generic typeSignature using the provided resolver
         /// </summary>
-        public static AbstractType Resolve(SignatureType type, global::ServiceStudio.WebReferences.TypeResolver resolver)
+        public static AbstractType Resolve(SignatureType type, TypeResolver resolver)
         {
             // GenericIndex is fixed at 0 here, so for Generic* types this overload always looks up
             // index 0.

@@ -9,6 +9,7 @@ namespace ServiceStudio.Model.TableOperations
     /// </summary>
     public sealed partial class TableRecordsOperations : TableOperations
     {
+        internal WebWidgets.TableRecords tableRecords;
         /// <summary>
         /// Initializes a new instance of the <see cref="TableRecordsOperations"/> class.
         /// </summary>

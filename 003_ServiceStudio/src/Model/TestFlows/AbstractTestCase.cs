@@ -33,6 +33,8 @@ public static partial class TestFlows
 {
     public abstract partial class AbstractTestCase : AbstractTestFlow, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IAction, ServiceStudio.Model.Interfaces.ICallable
     {
+        private TestStatus status;
+        private ITestableAction[] orderedTestableActionDependencies;
 
         protected override void InvalidateDependentsOnPropertyOrCollectionChange(Metadata metadata)
         {

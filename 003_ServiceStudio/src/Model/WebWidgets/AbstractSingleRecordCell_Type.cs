@@ -23,6 +23,7 @@ using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
+using System.Collections.Generic;
 
 namespace ServiceStudio.Model
 {
@@ -232,7 +233,7 @@ public static partial class WebWidgets
 			}
 		}
 
-		internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
 		{
 			base.MergeRegularProperties(skippedProperties);
 

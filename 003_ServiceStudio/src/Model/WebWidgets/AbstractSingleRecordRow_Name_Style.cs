@@ -19,6 +19,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
+using System.Collections.Generic;
 
 namespace ServiceStudio.Model
 {

@@ -9,6 +9,7 @@ namespace ServiceStudio.Undo.OperationClasses
     /// </summary>
     internal sealed class AddObjectToToolbarOperation : Operation
     {
+        private readonly ValueHolder<AbstractObject> obj;
         /// <summary>
         /// The eSpace is found again by instance id at undo time instead of being held directly.
         /// </summary>

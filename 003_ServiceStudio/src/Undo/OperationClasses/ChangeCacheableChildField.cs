@@ -9,6 +9,7 @@ namespace ServiceStudio.Undo.OperationClasses
         where ObjectType : AbstractObject
         where FieldType : AbstractObject
     {
+        private CollectionIndex collectionIndex;
         private void InvalidateSaveCache()
         {
             HoldedObject.InvalidateSaveCache(collectionIndex);

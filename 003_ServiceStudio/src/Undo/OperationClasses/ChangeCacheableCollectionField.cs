@@ -9,6 +9,7 @@ namespace ServiceStudio.Undo.OperationClasses
         where ObjectType : AbstractObject
         where CollectionFieldType : ISSCollection
     {
+        private CollectionIndex collectionIndex;
         private void InvalidateSaveCache()
         {
             HoldedObject.InvalidateSaveCache(collectionIndex);

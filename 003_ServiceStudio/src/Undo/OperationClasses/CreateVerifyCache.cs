@@ -8,6 +8,7 @@ namespace ServiceStudio.Undo.OperationClasses
     /// </summary>
     internal sealed class CreateVerifyCache : Operation
     {
+        private readonly ValueHolder<AbstractObject> obj;
         /// <summary>
         /// Records a verify cache creation; undo deletes it and redo rebuilds it with
         /// InitVerifyCache(false).

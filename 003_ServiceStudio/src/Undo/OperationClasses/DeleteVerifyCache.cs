@@ -8,6 +8,7 @@ namespace ServiceStudio.Undo.OperationClasses
     /// </summary>
     internal sealed class DeleteVerifyCache : Operation
     {
+        private readonly ValueHolder<AbstractObject> obj;
         /// <summary>
         /// Mirror of CreateVerifyCache: undo rebuilds the cache and redo deletes it.
         /// </summary>

@@ -10,6 +10,9 @@ namespace ServiceStudio.Undo.OperationClasses
     internal sealed partial class InvalidateCache<ObjectType> : InvalidateCacheOperation
         where ObjectType : AbstractObject
     {
+        private readonly ValueHolder<ObjectType> obj;
+        private Action<ObjectType> setValueFunc;
+        private object dependency;
         /// <summary>
         /// Verify, Hash, Signature and NeedsSignature have their own operation types, so this class
         /// rejects them; a save-cache invalidation must name a dependency.

@@ -10,6 +10,8 @@ namespace ServiceStudio.Undo.OperationClasses
     internal sealed partial class InvalidateCacheAlways<ObjectType> : InvalidateCacheOperation
         where ObjectType : AbstractObject
     {
+        private readonly ValueHolder<ObjectType> obj;
+        private Action<ObjectType> setValueFunc;
         /// <summary>
         /// Only NeedsSignature is accepted here.
         /// </summary>

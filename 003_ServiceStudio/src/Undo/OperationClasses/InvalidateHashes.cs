@@ -7,6 +7,8 @@ namespace ServiceStudio.Undo.OperationClasses
 {
     internal sealed partial class InvalidateHashes : InvalidateCacheOperation
     {
+        private readonly ValueHolder<AbstractObject> obj;
+        internal HashType hashesToInvalidate;
         private InvalidateHashes(AbstractObject obj, HashType hashesToInvalidate)
             : base(obj.OwnerESpace.InstanceId, obj.Key, Operations.CacheType.Hash)
         {

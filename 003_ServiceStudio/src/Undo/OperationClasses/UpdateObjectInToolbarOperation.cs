@@ -11,6 +11,7 @@ namespace ServiceStudio.Undo.OperationClasses
     /// </summary>
     internal sealed class UpdateObjectInToolbarOperation : Operation
     {
+        private readonly ValueHolder<AbstractObject> obj;
         public static void Create(AbstractObject obj)
         {
             CreateAndAdd(obj.OwnerESpace.InstanceId, () => new UpdateObjectInToolbarOperation(obj));

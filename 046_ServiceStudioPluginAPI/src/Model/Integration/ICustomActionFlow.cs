@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.PluginAPI.Model.Integration
@@ -7,5 +8,7 @@ namespace ServiceStudio.PluginAPI.Model.Integration
     /// </summary>
     public interface ICustomActionFlow : ICustomObject, IModelObjectWithDescription, ICustomCommandTarget
     {
+        IEnumerable<ICustomActionInput> InputParameters { get; }
+        IEnumerable<ICustomActionOutput> OutputParameters { get; }
     }
 }

@@ -15,6 +15,11 @@ namespace ServiceStudio.PluginAPI.Model.Integration
         IEnumerable<ICustomStructure> Structures { get; }
         IEnumerable<ICustomEntity> Entities { get; }
 
+        /// <summary>
+        /// The client's image; an empty array or null when it has none.
+        /// </summary>
+        byte[] Icon { get; set; }
+
         ICustomAction CreateAction(string name, CustomObjectDescriptor actionDescriptor);
         ICustomActionFlow CreateCallbackFlow(string name, CustomObjectDescriptor callbackFlowDescriptor);
         ICustomStructure CreateStructure(string name, CustomObjectDescriptor structureDescriptor);

@@ -1,7 +1,6 @@
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Telemetry;
-using Telemetry;
 
 namespace BridaNia.Model.DependenciesProviders
 {

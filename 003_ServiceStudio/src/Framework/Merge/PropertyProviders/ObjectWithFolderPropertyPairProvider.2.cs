@@ -11,6 +11,8 @@ namespace ServiceStudio.Framework.Merge.PropertyProviders
     {
 		private sealed partial class FolderPropertyPair : MergeExtraPropertyPair
 		{
+			internal AbstractModelFolder localFolder;
+			internal AbstractModelFolder foreignFolder;
 			/// <summary>
 			/// Display names are taken with null checks, so any of the three folders may be null.
 			/// Only the local and foreign folders are kept for the report.

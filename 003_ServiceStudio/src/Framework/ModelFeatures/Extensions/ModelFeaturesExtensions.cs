@@ -4,7 +4,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model.PropertyDescriptors;
-using Runtime = ServiceStudio.Model.Runtime;
+using Runtime = ServiceStudio.Runtime;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 

@@ -70,10 +70,10 @@ namespace ServiceStudio.Model.API.V1
 
             var keyAlreadyExists = eSpaceKey != null;
             var eSpace = ESpace.InnerClone(new MemoryStream(oml), null, null, null, false,
-                tempFiles: null, eSpaceKey.Convert(),
-                checkIntegrity: true,
-                clean: false,
-                keyAlreadyExists: keyAlreadyExists);
+                null, eSpaceKey.Convert(),
+                true,
+                false,
+                keyAlreadyExists);
             // A clone keeps the activation code from the file unless a different one is requested,
             // which throws when both are set.
             eSpace.ActivationCode = GetActivationCode(eSpace.ActivationCode, activationCode);

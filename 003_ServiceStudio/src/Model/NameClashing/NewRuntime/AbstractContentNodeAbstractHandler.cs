@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime

@@ -1,3 +1,4 @@
+using System.Linq;
 using static global::ServiceStudio.Model.ScriptNodes;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,8 @@ namespace ServiceStudio.Model.TableOperations.LayoutGridView
 {
     public partial class TableLayoutView
     {
+        private readonly AbstractTable table;
+        private Dictionary<AbstractCell, Cell> cells;
         /// <summary>
         /// Built first as an AutoRedimTable while rows are read, then swapped for an ArrayTable
         /// whose events drive layout operations.
@@ -357,6 +359,7 @@ namespace ServiceStudio.Model.TableOperations.LayoutGridView
 
         public partial class Cell
         {
+            private AbstractCell cell;
             private readonly TableLayoutView layout;
             private readonly IList<Fragment> fragments;
             /// <summary>

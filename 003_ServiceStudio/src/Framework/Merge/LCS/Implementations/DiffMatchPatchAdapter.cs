@@ -7,6 +7,7 @@ using BridaNia.RuntimeCommon;
 using System.Text.RegularExpressions;
 using System.Text;
 using BridaNia.FrameworkExtensions;
+using diff_match_patch = DiffMatchPatch.diff_match_patch;
 
 namespace ServiceStudio.Framework.Merge.LCS.Implementations
 {

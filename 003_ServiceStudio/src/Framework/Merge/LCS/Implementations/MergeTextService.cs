@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge.LCS;
+using diff_match_patch = DiffMatchPatch.diff_match_patch;
 
 namespace ServiceStudio.Framework.Merge.LCS.Implementations
 {

@@ -1,0 +1,12 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public static partial class WebWidgetInterfaces
+    {
+        /// <summary>
+        /// Comment widget: a note on the screen that is not rendered.
+        /// </summary>
+        public interface IComment : IAbstractTopLevelWidget
+        {
+        }
+    }
+}
