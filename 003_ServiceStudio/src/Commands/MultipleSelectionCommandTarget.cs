@@ -10,6 +10,8 @@ namespace ServiceStudio.Commands
     public sealed partial class MultipleSelectionCommandTarget :
         ICommandTarget
     {
+        private readonly Pair<ICommandTarget, AbstractObject>[] SelectedObjects;
+
         public IEnumerable<AbstractObject> Objects
         {
             get

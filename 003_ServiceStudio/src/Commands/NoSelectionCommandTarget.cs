@@ -9,6 +9,8 @@ namespace ServiceStudio.Commands {
         /// </summary>
         public static readonly NoSelectionCommandTarget Default = new NoSelectionCommandTarget(null);
 
+        public AbstractObject ObjectInEdition { get; }
+
         public NoSelectionCommandTarget(AbstractObject objectInEdition) {
             ObjectInEdition = objectInEdition;
         }

@@ -772,6 +772,8 @@ namespace ServiceStudio.Expressions
             return this.AsBooleanLiteral();
         }
 
+        string IExpression.Text => GetText();
+
         string IExpression.DisplayValue => DisplayName;
 
 

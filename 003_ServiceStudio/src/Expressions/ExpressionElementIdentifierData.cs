@@ -3,6 +3,9 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Expressions {
     public partial struct ExpressionElementIdentifierData {
+        public ParsedExpression Expression;
+        public ElementIdentifier ElementIdentifier;
+
         public ExpressionElementIdentifierData(ParsedExpression expression, ElementIdentifier elementIdentifier) {
             Expression = expression;
             ElementIdentifier = elementIdentifier;

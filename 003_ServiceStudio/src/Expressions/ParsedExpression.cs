@@ -2065,8 +2065,8 @@ namespace ServiceStudio.Expressions
 
             private ChangeRootElementOperation(ParsedExpression obj)
             {
-                this.obj = ValueHolderFactory<ParsedExpression>.Create(obj);
-                this.previousValue = ValueHolderFactory<ExpressionElement>.Create(obj.expressionElement);
+                this.obj = ServiceStudio.WeakReferences.ValueHolderFactory<ParsedExpression>.Create(obj);
+                this.previousValue = ServiceStudio.WeakReferences.ValueHolderFactory<ExpressionElement>.Create(obj.expressionElement);
             }
 
             public sealed override void Undo()

@@ -18,6 +18,11 @@ public abstract partial class AutoRegistryConversionFromText<ConcreteConversion>
     public abstract IDraggableKind TargetKind { get; }
 
     /// <summary>
+    /// Fills the target object from the text.
+    /// </summary>
+    protected abstract void InnerConvert(AbstractObject obj, string text);
+
+    /// <summary>
     /// Each concrete conversion registers itself on construction; ConversionFromText keys by
     /// TargetKind, so two conversions to the same kind make Register throw.
     /// </summary>

@@ -11,6 +11,11 @@ public abstract class AutoRegistryConversionToText<ConcreteConversion>: AutoRegi
 {
     public abstract AbstractObjectKind SourceKind { get; }
 
+    /// <summary>
+    /// The text form of the object.
+    /// </summary>
+    public abstract string Convert(AbstractObject obj);
+
     protected AutoRegistryConversionToText()
     {
         ConversionToText.Register(this);

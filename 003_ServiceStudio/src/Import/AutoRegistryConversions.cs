@@ -11,6 +11,8 @@ namespace ServiceStudio.Import
         /// InvalidCastException if obj is not a TargetType; no kind check happens here.
         /// </summary>
         protected sealed override void InnerConvert(AbstractObject obj, string text) => InnerConvert((TargetType)obj, text);
+
+        protected abstract void InnerConvert(TargetType obj, string text);
     }
 
     public abstract partial class AutoRegistryConversionToText<ConcreteConversion, SourceType> : AutoRegistryConversionToText<ConcreteConversion>
@@ -22,5 +24,7 @@ namespace ServiceStudio.Import
             obj.AbstractObjectKind.MustBe(SourceKind);
             return Convert((SourceType)obj);
         }
+
+        protected abstract string Convert(SourceType obj);
     }
 }

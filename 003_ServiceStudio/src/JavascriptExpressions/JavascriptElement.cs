@@ -15,6 +15,12 @@ namespace ServiceStudio.JavascriptExpressions
     public abstract partial class JavascriptElement
         : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable
     {
+        public delegate JavascriptElement JSExpressionElementConstructor(JavascriptExpression js);
+
+        public delegate JavascriptElement JSExpressionElementUndoConstructor(IUndoDeserializer reader, JavascriptExpression js);
+
+        internal static readonly Dictionary<string, JSExpressionElementConstructor> TagsToJsElements;
+        internal static readonly Dictionary<string, JSExpressionElementUndoConstructor> TagsToUndoJsElements;
         private IObjectIdentifier id;
 
         static JavascriptElement()

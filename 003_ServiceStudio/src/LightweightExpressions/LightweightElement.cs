@@ -9,6 +9,12 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.LightweightExpressions {
     public abstract partial class LightweightElement : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable {
+        public delegate LightweightElement LightweightExpressionElementConstructor(LightweightExpression lw);
+
+        public delegate LightweightElement LightweightExpressionElementUndoConstructor(IUndoDeserializer reader, LightweightExpression lw);
+
+        private static readonly Dictionary<string, LightweightExpressionElementConstructor> TagsToLWElements;
+        private static readonly Dictionary<string, LightweightExpressionElementUndoConstructor> TagsToUndoLWElements;
         private IObjectIdentifier id;
         private LightweightExpression owner;
 

@@ -210,6 +210,19 @@ namespace ServiceStudio.Model
         protected AbstractActivityElementAction(ProcessNodes.WaitActivity parent) : this((IParent<AbstractActivityElementAction>)parent) { }
         protected AbstractActivityElementAction(ProcessNodes.ConditionalStart parent) : this((IParent<AbstractActivityElementAction>)parent) { }
         protected AbstractActivityElementAction(AbstractReferenceActivity parent) : this((IParent<AbstractActivityElementAction>)parent) { }
+        protected AbstractActivityElementAction(IParent<AbstractActivityElementAction> parent) : base(parent.AsAbstractObject)
+        {
+            _syntheticInputParameters = Collections.EmptySequence<Variables.SyntheticInputParameter>();
+            EnterWriteLock();
+            try
+            {
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Starts with the shared empty sequence; a real one is created on the first added child.
         /// </summary>

@@ -60,6 +60,11 @@ namespace ServiceStudio.Model
         public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetIsActive();
         public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetLabel();
         public abstract global::ServiceStudio.Model.AbstractEntityAttribute GetOrderBy();
+
+        /// <summary>
+        /// Creates a new attribute of the entity's own attribute type with the given local key and name.
+        /// </summary>
+        protected abstract global::ServiceStudio.Model.AbstractEntityAttribute CreateAttribute(LocalKeyValue key, string name);
         public abstract global::ServiceStudio.Model.AbstractSampleRecord GetSampleRecord();
         public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor IdentifierAttributePropertyDescriptor { get; }
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityAttribute> EntityAttributes { get; }

@@ -43,6 +43,7 @@ namespace ServiceStudio.Model
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
+            private static readonly ServiceStudio.Common.Observability.Logger Logger;
             #region Static constructor
 
             static AbstractInputParameter()

@@ -183,6 +183,8 @@ namespace ServiceStudio.Model {
 
         private sealed partial class AddToParentAction : ParentDependentAction {
             internal bool isLazyLoading;
+            private static readonly AddToParentAction Instance;
+            private static readonly AddToParentAction InstanceForLazyLoading;
             
             /// <summary>
             /// Two shared instances, one per lazy-loading flag, so callers get a cached action from
@@ -210,6 +212,7 @@ namespace ServiceStudio.Model {
         }
 
         private partial class RemoveFromParentAction : ParentDependentAction {
+            internal static readonly RemoveFromParentAction Instance;
             
             /// <summary>
             /// One shared instance serves every removal, since the action holds no per-call state.

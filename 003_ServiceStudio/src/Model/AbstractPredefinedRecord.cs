@@ -8,6 +8,11 @@ using ServiceStudio.Undo;
 namespace ServiceStudio.Model {
     public abstract partial class AbstractPredefinedRecord : AbstractObject {
         public abstract global::ServiceStudio.Model.AbstractPredefinedRecordKind AbstractPredefinedRecordKind { get; }
+
+        /// <summary>
+        /// The record's attribute values; each record kind holds them in its own collection.
+        /// </summary>
+        public abstract System.Collections.Generic.IEnumerable<AbstractAttributeValue> GetAttributeValues();
         /// <summary>
         /// The owner data passes the parent cast to an entity, so a non-expected record must have
         /// an entity parent or the cast throws.

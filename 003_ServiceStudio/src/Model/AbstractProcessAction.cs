@@ -82,6 +82,19 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
     #endregion
 
     #region Constructor
+    protected AbstractProcessAction(IParent<AbstractProcessAction> parent) : base(parent.AsAbstractObject)
+    {
+        _syntheticInputParameters = Collections.EmptySequence<SyntheticInputParameter>();
+        EnterWriteLock();
+        try
+        {
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     // Used by the property manager and deserializer
     protected AbstractProcessAction(BridaNia.ObjectKeys.ObjectKey key)
         : base(key)

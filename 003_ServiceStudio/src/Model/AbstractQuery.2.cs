@@ -34,6 +34,12 @@ namespace ServiceStudio.Model
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
+
+            /// <summary>
+            /// The records this query returns; each query kind lists them from its own output.
+            /// </summary>
+            public abstract IEnumerable<AbstractQueryRecord> Records { get; }
+
             #region Import & Serialization
 
             public override void LoadPropertyAttributes(IObjectAttributeReader loader)

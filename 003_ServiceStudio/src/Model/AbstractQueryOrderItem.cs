@@ -470,6 +470,19 @@ namespace ServiceStudio.Model
         protected AbstractQueryOrderItem(Nodes.SimpleQuery parent)
             : this((IParent<AbstractQueryOrderItem>)parent){ }
         
+        protected AbstractQueryOrderItem(IParent<AbstractQueryOrderItem> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// A new element starts with the shared empty sequence. A real sequence is only created
         /// when the first child is added or loaded.

@@ -28,6 +28,8 @@ namespace ServiceStudio.Model
         protected abstract global::ServiceStudio.Model.CollectionMetadata GetAttributesCollectionMetadata();
         public abstract global::ServiceStudio.Model.AbstractRecord GetRecordWithRecordReplaced(global::ServiceStudio.Model.AbstractNamedRecord from, global::ServiceStudio.Model.AbstractNamedRecord to);
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractAttribute> GetAttributes();
+
+        IEnumerable<IAttributeSignature> IRecordTypeSignature.Attributes => GetAttributes().OfType<IAttributeSignature>();
         internal String GetName()
         {
             return this.Name;

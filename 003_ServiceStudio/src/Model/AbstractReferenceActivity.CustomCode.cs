@@ -249,6 +249,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        protected AbstractReferenceActivity(ServiceStudio.Model.Interfaces.IParent<AbstractReferenceActivity> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Initializes a new instance of the AbstractReferenceActivity class.
         /// </summary>

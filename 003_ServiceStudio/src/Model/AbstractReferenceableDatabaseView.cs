@@ -574,6 +574,19 @@ namespace ServiceStudio.Model
 	    #region Public constructors
         protected AbstractReferenceableDatabaseView(ESpace parent, string name) : this((IParent<AbstractReferenceableDatabaseView>)parent, name) {}
             
+        protected AbstractReferenceableDatabaseView(IParent<AbstractReferenceableDatabaseView> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Starts with the shared empty sequence. The collection is replaced only when the first
         /// child is added or when children are loaded.

@@ -72,6 +72,11 @@ namespace ServiceStudio.Model {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> inheritedProperties;
 
+        /// <summary>
+        /// Creates a new attribute of the structure's own attribute type.
+        /// </summary>
+        protected abstract IStructureAttribute CreateAttribute(string name, IKey key);
+
         #region Signature Properties
 
         IStructureAttribute IStructure.CreateAttribute(string name, IKey key) {

@@ -95,6 +95,11 @@ namespace ServiceStudio.Model
             OwnerESpace.InvalidateTopLevelScopeEntriesCaches();
         }
 
+        /// <summary>
+        /// The script's dependencies on other scripts, as each script kind stores them.
+        /// </summary>
+        protected abstract IEnumerable<AbstractScriptDependency> GetDependencies();
+
         IEnumerable<AbstractScriptDependency> IObjectWithScriptDependencies.ScriptDependencies
         {
             get { return GetDependencies(); }

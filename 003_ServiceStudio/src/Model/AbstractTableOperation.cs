@@ -262,6 +262,19 @@ namespace ServiceStudio.Model
         }
 
         #region Serialization/Deserialization
+        protected AbstractTableOperation(IParent<AbstractTableOperation> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         protected AbstractTableOperation(ObjectKey key) : base(key)
         {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

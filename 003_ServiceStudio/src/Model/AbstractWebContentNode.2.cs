@@ -41,6 +41,12 @@ namespace ServiceStudio.Model
         IObjectWithWebStyleSheet, IParent<WebStyleSheet>, IParent<WebWidgets.AbstractTopLevelWidget>
     {
       private bool _widgetsIsLoaded;
+
+      /// <summary>
+      /// Creates an input parameter of the node's own parameter type; each content node kind does it.
+      /// </summary>
+      public abstract ServiceStudio.PluginAPI.Model.IInputParameter CreateInputParameter(string name, ServiceStudio.PluginAPI.Model.IType type, bool isMandatory);
+
       #region Properties
 
       /// <summary>

@@ -633,6 +633,23 @@ namespace ServiceStudio.Model {
       }
       #endregion
       #region Serialization / Update (Undo/Redo)
+      public AggregateAttribute(IParent<AggregateAttribute> parent, string name) : base(parent.AsAbstractObject)
+      {
+          _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+          _metadata = Collections.EmptySequence<AbstractMetadata>();
+          EnterWriteLock();
+          try
+          {
+              SetName(name);
+              InitializeDefaultValues();
+              OnAfterInit();
+          }
+          finally
+          {
+              ExitWriteLock();
+          }
+      }
+
       private AggregateAttribute(ObjectKey key) : base(key) {
          _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
          _metadata = Collections.EmptySequence<AbstractMetadata>();

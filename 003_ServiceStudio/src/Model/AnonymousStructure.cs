@@ -235,6 +235,11 @@ namespace ServiceStudio.Model
             return AttributesCollectionMetadata;
         }
 
+        /// <summary>
+        /// Set while this type hands its references over to a similar one, so lookups skip it.
+        /// </summary>
+        public bool IsBeingReplaced { get; private set; }
+
         public void ReplaceBySimilarType(IAnonymousType similarType, bool duringCloneOrImport)
         {
             ReplaceBySimilarType((AnonymousStructure)similarType, duringCloneOrImport);

@@ -125,6 +125,20 @@ namespace ServiceStudio.Model
         public Argument(ExecuteScriptAction parent) : this((IParent<Argument>)parent) { }
         public Argument(TestNodes.ExecuteQuery parent) : this((IParent<Argument>)parent) { }
 
+        public Argument(IParent<Argument> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private Argument(ObjectKey key) : base(key)
         {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -868,6 +868,20 @@ namespace ServiceStudio.Model
             : this((IParent<Assignment>)parent)
         {
         }
+        public Assignment(IParent<Assignment> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Loader and merge instances start with an empty shared metadata sequence; a real one is
         /// created only when metadata is added or loaded.

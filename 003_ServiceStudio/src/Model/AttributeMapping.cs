@@ -513,6 +513,20 @@ namespace ServiceStudio.Model
             new AttributeMappingSource(this);
         }
         
+        public AttributeMapping(IParent<AttributeMapping> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Include the constructor that's compatible with LoadObject
         /// </summary>

@@ -590,6 +590,20 @@ namespace ServiceStudio.Model {
             : this((IParent<AttributeMappingTarget>)parent) {
         }
 
+        public AttributeMappingTarget(IParent<AttributeMappingTarget> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private AttributeMappingTarget (ObjectKey key)
             : base(key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -155,6 +155,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public AttributeReference(IParent<AttributeReference> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         //  Called only by the loader (deserializer).
         /// </summary>

@@ -1164,6 +1164,23 @@ namespace ServiceStudio.Model {
 
         #region Serialization/Storage
 
+        public BuiltinScriptAction(IParent<BuiltinScriptAction> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<GenericInputParameter>();
+            _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>Empty constructor for the BuiltinScriptAction class used by deserialization.</summary>
         /// <param name="key">The primary key of the deserialized action.</param>
         private BuiltinScriptAction(ObjectKey key): base(key) {

@@ -1183,6 +1183,22 @@ namespace ServiceStudio.Model
         #region Constructors
 
         // Constructor used when loading and merging
+        public CalculatedAttribute(IParent<CalculatedAttribute> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private CalculatedAttribute(ObjectKey key)
             : base(key)
         {

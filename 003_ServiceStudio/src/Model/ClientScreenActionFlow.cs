@@ -118,7 +118,7 @@ namespace ServiceStudio.Model
             /// </summary>
             IEnumerable<Logic.Nodes.IActionNode> Logic.IAction.Nodes { get { return this.Nodes.OfType<Logic.Nodes.IActionNode>(); } }
 
-            IInputParameter Logic.IAction.CreateInputParameter(string name, IKey key)
+            BridaNia.Model.IInputParameter Logic.IAction.CreateInputParameter(string name, IKey key)
             {
                 // The public key is converted to the internal object key before construction; the
                 // parameter is created with this flow as its owner.

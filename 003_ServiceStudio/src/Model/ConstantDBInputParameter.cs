@@ -287,6 +287,20 @@ namespace ServiceStudio.Model
 
 			#region Ctors
 
+			public ConstantDBInputParameter(IParent<ConstantDBInputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			/// <summary>
 			/// Objects made from a key start with an empty metadata sequence, never null.
 			/// </summary>

@@ -420,6 +420,12 @@ namespace ServiceStudio.Model
 				}
 			}
 			
+			public static readonly Guid RestCallbackActionFlow;
+			public static readonly Guid SAPCallbackActionFlow;
+			public static readonly Guid RestServiceAuthenticationActionFlow;
+			public static readonly Guid RestServiceCallbackActionFlow;
+			public static readonly Guid SOAPCallbackActionFlow;
+
 			/// <summary>
 			/// These keys are fixed identifiers and are assigned once when the type is first used;
 			/// changing one breaks any lookup that relies on it.

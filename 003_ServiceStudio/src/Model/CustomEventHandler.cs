@@ -838,6 +838,21 @@ namespace ServiceStudio.Model {
         public CustomEventHandler(NRWebWidgets.WebBlockInstance parent)
             : this((IParent<CustomEventHandler>)parent) { }
 
+        public CustomEventHandler(IParent<CustomEventHandler> parent) : base(parent.AsAbstractObject)
+        {
+            _arguments = Collections.EmptyCollection<Argument>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// This constructor is used by loaders and merge. It starts with the shared empty
         /// collections, which are replaced on the first add or during load.

@@ -65,6 +65,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public CustomPlaceholderWidget(IParent<CustomPlaceholderWidget> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private CustomPlaceholderWidget(BridaNia.ObjectKeys.ObjectKey key)
                 : base(key)
             {

@@ -775,7 +775,7 @@ namespace ServiceStudio.Model
 
         // Child updates are forwarded as collection updates carrying the original change metadata
         // and the change-tracking flag, then the child-updated hook runs.
-        void Interfaces.IParent<CustomProperty>.OnChildUpdate(CustomProperty child, PropertyChangingMetadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void Interfaces.IParent<CustomProperty>.OnChildUpdate(CustomProperty child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);

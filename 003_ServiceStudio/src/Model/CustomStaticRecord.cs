@@ -633,6 +633,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public CustomStaticRecord(IParent<CustomStaticRecord> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _attributeValues = Collections.EmptyCollection<CustomStaticRecordAttributeValue>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>Initializes a new object, from a <c>ObjectKey</c>.</summary>
         /// <param name="key">The object key.</param>
         private CustomStaticRecord(ObjectKey key) : base(key)

@@ -228,6 +228,22 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Setup the root object
+            public DataScreenActionFlow(IParent<DataScreenActionFlow> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
+                _viewDataDependencies = Collections.EmptyCollection<ViewDataSourceDependency>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Collections start empty rather than null, so the getters and SaveChildren can
             /// enumerate them without null checks.

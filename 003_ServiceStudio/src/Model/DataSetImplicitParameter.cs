@@ -821,6 +821,16 @@ namespace ServiceStudio.Model {
 			InvalidateAllCacheProperties();
 		}
 
+		public DataSetImplicitParameter(IParent<DataSetImplicitParameter> parent) : base(parent.AsAbstractObject) {
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try {
+				OnAfterInit();
+			} finally {
+				ExitWriteLock();
+			}
+		}
+
 		DataSetImplicitParameter(ObjectKey key) : base(key) {
 			_metadata = Collections.EmptySequence<AbstractMetadata>();
 		}

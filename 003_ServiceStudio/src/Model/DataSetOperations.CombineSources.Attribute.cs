@@ -1213,6 +1213,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public AttributeSort(IParent<AttributeSort> parent) : base(parent.AsAbstractObject)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private AttributeSort(ObjectKey key)
             : base(key)
         {

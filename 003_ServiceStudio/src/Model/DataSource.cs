@@ -925,6 +925,21 @@ namespace ServiceStudio.Model
         public DataSource(DataSetOperations.CombineSources parent, string name) : this((IParent<DataSource>)parent, name) { }
 
         #endregion
+        public DataSource(IParent<DataSource> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Creates a new, empty instance.
         /// </summary>

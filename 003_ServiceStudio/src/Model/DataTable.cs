@@ -1469,6 +1469,20 @@ namespace ServiceStudio.Model
             InvalidateAllCacheProperties();
         }
 
+        public DataTable(IParent<DataTable> parent) : base(parent.AsAbstractObject)
+        {
+            _tableOperations = Collections.EmptyCollection<AbstractTableOperation>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private DataTable(ObjectKey key) : base(key)
         {
             _tableOperations = Collections.EmptyCollection<AbstractTableOperation>();

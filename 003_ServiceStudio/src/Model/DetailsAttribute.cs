@@ -329,6 +329,20 @@ namespace ServiceStudio.Model {
         public DetailsAttribute(DataSetOperations.GroupBy parent)
             : this((IParent<DetailsAttribute>)parent) { }
 
+        public DetailsAttribute(IParent<DetailsAttribute> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <exclude />
         private DetailsAttribute(ObjectKey key)
             : base(key) {

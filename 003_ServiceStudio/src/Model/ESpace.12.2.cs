@@ -136,6 +136,10 @@ namespace ServiceStudio.Model
                 }
              
                 #region IVersion properties
+                public Guid GeneralHash { get; private set; }
+                public DateTime ModifiedDate { get; private set; }
+                public DateTime SaveDate { get; private set; }
+
                 /// <summary>
                 /// A version loaded without a modified date keeps the DateTime default and is
                 /// reported as invalid here.

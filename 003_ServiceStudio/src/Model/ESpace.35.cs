@@ -56,6 +56,8 @@ namespace ServiceStudio.Model
         public sealed partial class LicensedFeaturesManager
         {
             private Dictionary<LicensedFeatureClass, HashSet<ObjectKey>> licensedFeaturesObjects;
+
+            private ESpace OwnerEspace { get; set; }
             public void Clear()
             {
                 licensedFeaturesObjects = new Dictionary<LicensedFeatureClass, HashSet<BridaNia.ObjectKeys.ObjectKey>>();

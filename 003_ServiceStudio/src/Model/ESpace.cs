@@ -203,6 +203,8 @@ namespace ServiceStudio.Model
 
 		string IModule.Name { get => Name; set => SetName(value); }
 
+		string ServiceStudio.PluginAPI.Model.IModelObjectWithName.Name { get => Name; set => SetName(value); }
+
 		/// <summary>
 		/// Prepares the model before saving. A version history entry is added only when asked for,
 		/// and before the bytes are written, so the entry is included in the output.
@@ -453,7 +455,7 @@ namespace ServiceStudio.Model
 		}
 		#endregion
 
-		IFolder IESpace.CreateFolder(ESpaceTreeFolder parentFolder, string name, IKey key)
+		BridaNia.Model.IFolder IESpace.CreateFolder(ESpaceTreeFolder parentFolder, string name, IKey key)
 		{
 			return new ModelFolder(this, AbstractObject.ToObjectKey(key), name, parentFolder.FromModelAPI());
 		}

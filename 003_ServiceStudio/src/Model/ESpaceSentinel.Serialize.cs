@@ -13,6 +13,20 @@ namespace ServiceStudio.Model {
 		public ESpaceSentinel(ESpace parent) : this((IParent<ESpaceSentinel>)parent) {
 		}
 
+		public ESpaceSentinel(IParent<ESpaceSentinel> parent) : base(parent.AsAbstractObject)
+		{
+		    _metadata = Collections.EmptySequence<AbstractMetadata>();
+		    EnterWriteLock();
+		    try
+		    {
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		private ESpaceSentinel(ObjectKey key) : base(key) {
 			// Starts on the shared empty sequence, so Metadata is never null. AddChild replaces it
 			// on the first insert.

@@ -84,7 +84,7 @@ namespace ServiceStudio.Model
 			/// The new object is created with this email as its owner and the key converted to an
 			/// object key.
 			/// </summary>
-			IInputParameter IEmail.CreateInputParameter(string name, IKey key) => new ConstantDBInput(this, key.ToObjectKey(), name);
+			BridaNia.Model.IInputParameter IEmail.CreateInputParameter(string name, IKey key) => new ConstantDBInput(this, key.ToObjectKey(), name);
 
 			ILocalVariable IEmail.CreateLocalVariable(string name, IKey key) => new LocalVariable(this, key.ToObjectKey(), name);
 

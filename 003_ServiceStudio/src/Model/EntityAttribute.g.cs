@@ -241,6 +241,20 @@ namespace ServiceStudio.Model {
         public EntityAttribute(AbstractCoreEntity parent, string name) : this((IParent<EntityAttribute>)parent, name) {
         }
 
+        public EntityAttribute(IParent<EntityAttribute> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private EntityAttribute(ObjectKey key) : base(key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();
         }

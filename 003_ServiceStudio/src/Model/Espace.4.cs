@@ -450,14 +450,14 @@ namespace ServiceStudio.Model
                 {
                     // When starting a clone operation, HashBeforeUpgrades needs to be the same
                     // as in the original, regardless of what it is now (after the upgrade).
-                    if (espace.oml.Header.GeneralHash.Equals(Hash.InvalidHash))
+                    if (espace.oml.Header.GeneralHash.Equals(BridaNia.FrameworkExtensions.Hash.InvalidHash))
                     {
                         // Pre 9.0.0 models don't have a general hash version, so we need
                         // to compute the hash from the XML
                         espace.HashBeforeUpgrades = espace.versionsManager.GetLastVersionHash();
 
                         // no version -> can't determine the hash before upgrade, so we should have the same hash after upgrades.
-                        if (espace.HashBeforeUpgrades.Equals(Hash.InvalidHash))
+                        if (espace.HashBeforeUpgrades.Equals(BridaNia.FrameworkExtensions.Hash.InvalidHash))
                         {
                             // When the model has neither a general hash nor a version hash, the
                             // stored content hash is used. The hash before the upgrade and the

@@ -37,6 +37,8 @@ namespace ServiceStudio.Model
         IObjectWithCustomizableIcon,
         IObjectWithEntities
     {
+        /// <summary>Hash of the module as last uploaded (published); null until an upload happens.</summary>
+        public Hash LastUploadVersionHash { get; set; }
 
         #region Data Model usage
 

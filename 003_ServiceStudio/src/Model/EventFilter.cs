@@ -407,6 +407,22 @@ parentKind == ProcessNodes.AbstractNamedProcessActivityKind<ProcessNodes.Conditi
     /// Loader and merge constructor; the metadata starts as an empty sequence so Metadata is never
     /// null before children load.
     /// </summary>
+    public EventFilter(IParent<EventFilter> parent, AbstractEntityAttribute attribute) :
+      base(parent.AsAbstractObject)
+    {
+      _metadata = Collections.EmptySequence<AbstractMetadata>();
+      EnterWriteLock();
+      try
+      {
+        Attribute = attribute;
+        OnAfterInit();
+      }
+      finally
+      {
+        ExitWriteLock();
+      }
+    }
+
     private EventFilter(ObjectKey key) :
       base(key)
     {

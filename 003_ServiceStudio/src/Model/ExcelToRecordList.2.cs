@@ -149,7 +149,7 @@ namespace ServiceStudio.Model
                 OnAfterChildRemoved(child, indexInParent);
             }
 
-            void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, NRMetadata.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);

@@ -72,13 +72,11 @@ namespace ServiceStudio.Model {
 
 
 
-            public override IEnumerable<string> PreviousNames {
-                get {
-                    // With no previous type value the sequence is empty rather than holding a null
-                    // name.
-                    if (PreviousTypeValue != null) {
-                        yield return PreviousTypeValue.PreviousName;
-                    }
+            public override IEnumerable<string> GetPreviousNames() {
+                // With no previous type value the sequence is empty rather than holding a null
+                // name.
+                if (PreviousTypeValue != null) {
+                    yield return PreviousTypeValue.PreviousName;
                 }
             }
             #endregion

@@ -434,6 +434,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ExpectedRecord(IParent<ExpectedRecord> parent) : base(parent.AsAbstractObject)
+        {
+            _attributeValues = Collections.EmptyCollection<ExpectedRecordAttributeValue>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// This constructor is used by the loader and by merge. Both collections start as the
         /// shared empty placeholders that InitializeCollectionDuringLoad later replaces.

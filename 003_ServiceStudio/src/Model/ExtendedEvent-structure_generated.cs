@@ -578,6 +578,21 @@ namespace ServiceStudio.Model
 
         #region Constructors
 
+        public ExtendedEvent(IParent<ExtendedEvent> parent) : base(parent.AsAbstractObject)
+        {
+            _arguments = Collections.EmptyCollection<Argument>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Starts with shared empty collections, so an element with no children allocates nothing.
         /// </summary>

@@ -388,6 +388,20 @@ namespace ServiceStudio.Model {
         #endregion
         #region Serialization
 
+        public ExtendedProperty(IParent<ExtendedProperty> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Objects built from a key, during load or merge, start with an empty shared sequence. A
         /// real one is created in InitializeCollectionDuringLoad or on the first AddChild.

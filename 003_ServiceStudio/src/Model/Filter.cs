@@ -159,6 +159,10 @@ public sealed partial class Filter : AbstractObject,
 
     public partial class FilterAttributeInformation
     {
+        public IdentifierPart LeftSide { get; }
+        public BinaryOperator? Operator { get; }
+        public ExpressionElement RightSide { get; }
+
         public FilterAttributeInformation(IdentifierPart leftSide, BinaryOperator? op, ExpressionElement rightSide)
         {
             LeftSide = leftSide;
@@ -204,6 +208,10 @@ public sealed partial class Filter : AbstractObject,
 
     public partial class StaticFilterInformation
     {
+        public bool Success { get; }
+        public HashSet<AbstractStaticRecord> FilteredValues { get; }
+        public Filter Filter { get; }
+
         public StaticFilterInformation(bool success, HashSet<AbstractStaticRecord> filteredValues, Filter filter)
         {
             Success = success;
@@ -780,6 +788,20 @@ public sealed partial class Filter : AbstractObject,
         public Filter(DataSetOperations.CombineSources parent)
             : this((IParent<Filter>)parent)
         { }
+
+        public Filter(IParent<Filter> parent) : base(parent.AsAbstractObject)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private Filter(ObjectKey key)
             : base(key)

@@ -54,6 +54,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public OnSubmitAction(IParent<OnSubmitAction> parent) : base(parent.AsAbstractObject)
+            {
+                this._localVariables = Collections.EmptySequence<Model.Variables.LocalVariable>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private OnSubmitAction(BridaNia.ObjectKeys.ObjectKey key)
               : base(key)
             {

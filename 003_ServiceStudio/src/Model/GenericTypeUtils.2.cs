@@ -11,6 +11,8 @@ namespace ServiceStudio.Model
     {
         private partial class TypeComparer
         {
+            internal static readonly TypeComparer Instance;
+
             static TypeComparer() { Instance = new GenericTypeUtils.TypeComparer(); }
 
             private TypeComparer() { }

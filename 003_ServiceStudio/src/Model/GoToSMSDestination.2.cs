@@ -276,7 +276,7 @@ namespace ServiceStudio.Model
             private void OnDestinationPropertyChanged(ISMSDestinationWithUrl oldDestination, ISMSDestinationWithUrl newDestination)
             {
                 // With a null destination no source dependency is added and the previous value
-                // stays null, so PreviousNames yields nothing.
+                // stays null, so GetPreviousNames yields nothing.
                 if(newDestination is not null) {
                     Wire.AddSourceDependency(newDestination);
                     // Records the new destination so its name can still be matched if it is
@@ -304,14 +304,11 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Previous names
             /// </summary>
-            public override IEnumerable<string> PreviousNames
+            public override IEnumerable<string> GetPreviousNames()
             {
                 // Yields at most one name, the one recorded when the destination was last set.
-                get
-                {
-                    if(PreviousDestinationValue is not null)
-                        yield return PreviousDestinationValue.PreviousName;
-                }
+                if(PreviousDestinationValue is not null)
+                    yield return PreviousDestinationValue.PreviousName;
             }
 
             #endregion

@@ -705,6 +705,18 @@ namespace ServiceStudio.Model {
         }
         #endregion
 
+        public GroupByAttribute(IParent<GroupByAttribute> parent, string name) : base(parent.AsAbstractObject) {
+            this._attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                SetName(name);
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         GroupByAttribute(ObjectKey key) : base(key) {
             this._attributesInPreview = Collections.EmptyCollection<AttributeReference>();
             this._metadata = Collections.EmptySequence<AbstractMetadata>();

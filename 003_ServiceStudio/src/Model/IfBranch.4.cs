@@ -636,6 +636,20 @@ public static partial class SMSWidgets
         {
         }
 
+        public IfBranch(IParent<IfBranch> parent) : base(parent.AsAbstractObject)
+        {
+            _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Every instance starts with the shared empty sequence rather than null. Code such as
         /// ChildCollectionIsEmpty and SaveChildren reads ChildWidgets without a null check.

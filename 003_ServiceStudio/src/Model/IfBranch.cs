@@ -604,6 +604,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public IfBranch(ServiceStudio.Model.Interfaces.IParent<IfBranch> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Key-only construction starts with an empty sequence, not null, so ChildWidgets,
             /// ChildCollectionIsEmpty and IIfBranchWidget.IsEmpty can be read before any child is

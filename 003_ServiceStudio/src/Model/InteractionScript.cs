@@ -222,6 +222,20 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public InteractionScript(ScriptNodes.Task parent) : this((IParent<InteractionScript>)parent) { }
 
+        public InteractionScript(IParent<InteractionScript> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private InteractionScript(ObjectKey key) : base(key)
 		{
 			// Starts with a read-only empty sequence; InitializeCollectionDuringLoad or the first

@@ -909,6 +909,20 @@ namespace ServiceStudio.Model {
         }
         
 
+        public InvisibleWebStyleSheet(IParent<InvisibleWebStyleSheet> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// The loader and merge path start from an empty shared sequence. A real one is created on
         /// load or on the first AddChild.

@@ -550,6 +550,21 @@ namespace ServiceStudio.Model
 
             #region Key Constructor
 
+            public JSInputParameter(IParent<JSInputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Builds an object from its key alone; only the metadata collection is set, so other
             /// fields keep their defaults until loaded.

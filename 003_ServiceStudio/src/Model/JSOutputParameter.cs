@@ -160,6 +160,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public JSOutputParameter(IParent<JSOutputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Every constructor starts with the shared empty metadata sequence, so Metadata is
             /// never null even before any child is added.

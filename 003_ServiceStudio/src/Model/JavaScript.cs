@@ -771,6 +771,20 @@ namespace ServiceStudio.Model
         {
         }
         
+        public JavaScript(IParent<JavaScript> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// A loader or merge instance starts with the shared empty sequence.
         /// InitializeCollectionDuringLoad or AddChild later replaces it with a real one.

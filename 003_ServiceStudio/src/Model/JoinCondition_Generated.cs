@@ -680,6 +680,21 @@ namespace ServiceStudio.Model {
 		public JoinCondition(DataSetOperations.CombineSources parent)
 			: this((IParent<JoinCondition>)parent) {
 		}
+		public JoinCondition(IParent<JoinCondition> parent) : base(parent.AsAbstractObject)
+		{
+		    _metadata = Collections.EmptySequence<AbstractMetadata>();
+		    EnterWriteLock();
+		    try
+		    {
+		        InitializeDefaultValues();
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		// Used internally by the object key
 		private JoinCondition(ObjectKey key)
 			: base(key) {

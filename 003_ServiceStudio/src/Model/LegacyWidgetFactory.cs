@@ -22,6 +22,8 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class LegacyWidgetFactory
     {
+        private static readonly Dictionary<Type, Func<IParent, IWidget>> InterfaceToCreateActionMap;
+
         /// <summary>
         /// Fills the built-in map from legacy widget interfaces to constructors of anonymous
         /// widgets that get the given parent.

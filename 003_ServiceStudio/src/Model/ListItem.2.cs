@@ -388,6 +388,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public ListItem(IParent<ListItem> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// The key-only constructor gives a shared empty sequence rather than null; AddChild
             /// and InitializeCollectionDuringLoad replace it later.

@@ -150,6 +150,20 @@ namespace ServiceStudio.Model {
         public ListLiteralItem( ListLiteralExpression parent ): this( (IParent<ListLiteralItem>)parent ) { }
 
         #region Keys
+        public ListLiteralItem(IParent<ListLiteralItem> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by the loader and merge factories in Kind. Children are filled in afterwards, so
         /// metadata starts as the shared empty sequence.

@@ -1219,6 +1219,11 @@ namespace ServiceStudio.Model
 
         #region Replacing anonymous types by others that are similar
 
+        /// <summary>
+        /// Set while this type hands its references over to a similar one, so lookups skip it.
+        /// </summary>
+        public bool IsBeingReplaced { get; private set; }
+
         public void ReplaceBySimilarType(IAnonymousType similarType, bool duringCloneOrImport)
         {
             ReplaceBySimilarType((ListType)similarType, duringCloneOrImport);

@@ -443,6 +443,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public Locale(IParent<Locale> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private Locale(ObjectKey key)
             : base(key)
         {

@@ -595,6 +595,22 @@ namespace ServiceStudio.Model
 
 		}
 
+		public MetaEntityAttribute(IParent<MetaEntityAttribute> parent, string name) : base(parent.AsAbstractObject)
+		{
+		    _metadata = Collections.EmptySequence<AbstractMetadata>();
+		    EnterWriteLock();
+		    try
+		    {
+		        SetName(name);
+		        InitializeDefaultValues();
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		/// <summary>
 		/// Loader and merge instances start with the shared empty sequence, which
 		/// InitializeCollectionDuringLoad replaces once a capacity is known.

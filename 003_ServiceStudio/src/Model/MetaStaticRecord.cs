@@ -124,6 +124,21 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
 
       }
 
+    public MetaStaticRecord(IParent<MetaStaticRecord> parent, string name) : base(parent.AsAbstractObject, name)
+    {
+        _attributeValues = Collections.EmptyCollection<MetaStaticRecordAttributeValue>();
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     /// <summary>
     /// Loader and merge instances start with the empty read-only placeholders;
     /// InitializeCollectionDuringLoad or the first AddChild replaces them.

@@ -318,7 +318,7 @@ namespace ServiceStudio.Model
         T BridaNia.Model.IFolder.CreateMetadata<T>(string name, string managedBy)
         {
             // The new metadata is created with this folder as parent and no explicit key.
-            return ModelFactory.Create<T>(this, null, name, managedBy);
+            return API.ModelFactory.Create<T>(this, null, name, managedBy);
         }
 
         #endregion IFolder

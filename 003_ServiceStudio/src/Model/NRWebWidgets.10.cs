@@ -69,6 +69,20 @@ namespace ServiceStudio.Model {
 				: this((IParent<ReferencePlaceholderArgument>)parent) {
 			}
 
+			public ReferencePlaceholderArgument(IParent<ReferencePlaceholderArgument> parent) : base(parent.AsAbstractObject)
+			{
+			    this._childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private ReferencePlaceholderArgument(BridaNia.ObjectKeys.ObjectKey key)
 				: base(key) {
 				// Starts with an empty sequence; a real sequence is created only on first child

@@ -391,6 +391,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public ReferenceIfBranch(IParent<ReferenceIfBranch> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private ReferenceIfBranch(BridaNia.ObjectKeys.ObjectKey key)
                 : base(key)
             {

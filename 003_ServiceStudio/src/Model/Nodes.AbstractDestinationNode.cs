@@ -81,6 +81,11 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractDestinationNode
         {
+            /// <summary>
+            /// The destination this node points at, or null when none is set.
+            /// </summary>
+            public abstract ServiceStudio.Model.Interfaces.IDestination GetDestination();
+
             #region AbstractTerminalNode Members
 
             /// <summary>

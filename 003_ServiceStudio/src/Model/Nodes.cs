@@ -126,6 +126,11 @@ namespace ServiceStudio.Model {
         /// Terminal node (no out-links) that is opened right after being dropped.
         /// </summary>
         public abstract class AbstractDestinationNodeKind : Nodes.AbstractTerminalNodeKind {
+            /// <summary>
+            /// Whether the destination may be the target of a node of this kind inside the given screen flow.
+            /// </summary>
+            public abstract bool IsValidDestination(ServiceStudio.Model.Interfaces.IDestination destination, Flows.AbstractScreenFlow parentScreenFlow);
+
             #region [ Public Properties ]
 
             public override int HelpId {

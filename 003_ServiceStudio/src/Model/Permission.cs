@@ -473,6 +473,17 @@ namespace ServiceStudio.Model {
         public Permission(ProcessNodes.HumanActivity parent, AbstractRole role): this((IParent<Permission>)parent, role) {
         }
 
+        public Permission(IParent<Permission> parent, AbstractRole role) : base(parent.AsAbstractObject) {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                Role = role;
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// The loader constructor starts with the shared empty sequence.
         /// InitializeCollectionDuringLoad replaces it once the real capacity is known.

@@ -199,6 +199,20 @@ namespace ServiceStudio.Model {
 			public PlaceholderArgument(NRWebWidgets.WebBlockInstance parent)
 				: this((IParent<NRWebWidgets.PlaceholderArgument>)parent) {
 			}
+			public PlaceholderArgument(IParent<PlaceholderArgument> parent) : base(parent.AsAbstractObject)
+			{
+			    _childWidgets = Collections.EmptySequence<NRWebWidgets.AbstractTopLevelWidget>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private PlaceholderArgument(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
 			    _childWidgets = Collections.EmptySequence<NRWebWidgets.AbstractTopLevelWidget>();
 			}

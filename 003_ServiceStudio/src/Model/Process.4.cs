@@ -43,6 +43,26 @@ namespace ServiceStudio.Model
         {
         }
 
+        public Process(IParent<Process> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.ProcessInput>();
+            _outputParameters = Collections.EmptySequence<Variables.ProcessOutput>();
+            _processCallbacks = Collections.EmptyCollection<AbstractProcessCallback>();
+            _processActions = Collections.EmptyCollection<AbstractProcessAction>();
+            _processEntities = Collections.EmptyCollection<SyntheticEntity>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Every collection starts as an empty instance rather than null, so a freshly keyed
         /// process can be enumerated and counted before anything is added.

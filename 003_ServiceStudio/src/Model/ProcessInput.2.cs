@@ -109,6 +109,20 @@ namespace ServiceStudio.Model
 			{
 			}
 
+			public ProcessInput(ServiceStudio.Model.Interfaces.IParent<ProcessInput> parent, string name) : base(parent.AsAbstractObject, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private ProcessInput(BridaNia.ObjectKeys.ObjectKey key) : base(key)
 			{
 				_metadata = Collections.EmptySequence<AbstractMetadata>();

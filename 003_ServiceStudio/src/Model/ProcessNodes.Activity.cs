@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
         OnAfterChildRemoved(child, indexInParent);
       }
 
-      void IParent<ServiceStudio.Model.Variables.ActivityOutput>.OnChildUpdate(ServiceStudio.Model.Variables.ActivityOutput child, BridaNia.Model.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+      void IParent<ServiceStudio.Model.Variables.ActivityOutput>.OnChildUpdate(ServiceStudio.Model.Variables.ActivityOutput child, global::ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
       {
         OnCollectionUpdate(ActivityOutputParametersCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
         OnAfterChildUpdated(child);
@@ -317,7 +317,7 @@ namespace ServiceStudio.Model
         OnAfterChildRemoved(child, indexInParent);
       }
 
-      void IParent<Flows.Activity>.OnChildUpdate(Flows.Activity child, BridaNia.Model.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+      void IParent<Flows.Activity>.OnChildUpdate(Flows.Activity child, global::ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
       {
         OnCollectionUpdate(FlowCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
         OnAfterChildUpdated(child);

@@ -10,6 +10,8 @@ namespace ServiceStudio.Model
     partial class PropertyDescriptorPropertyMapper<PropertyType> : PropertyMapper<PropertyDescriptorPropertyMapper<PropertyType>.MapperDelegate>
         where PropertyType : AbstractObject, ICustomProperty, IObjectWithPropertiesReferedByName, IReferer
     {
+        public static readonly PropertyDescriptorPropertyMapper<PropertyType> Instance;
+
         /// <summary>
         /// Each closed generic type gets its own single Instance, built once by the static
         /// constructor; the private constructor keeps other code from making more.

@@ -147,6 +147,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public QueryCondition(IParent<QueryCondition> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private QueryCondition(ObjectKey key) : base(key)
         {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -137,6 +137,19 @@ namespace ServiceStudio.Model
         {
         }
 
+        public RecordLiteralField(IParent<RecordLiteralField> parent) : base(parent.AsAbstractObject)
+        {
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private RecordLiteralField(ObjectKey key) : base(key)
         {
         }

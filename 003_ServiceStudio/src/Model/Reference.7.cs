@@ -48,6 +48,37 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
         new ReferenceSentinel(this);
     }
 
+    public Reference(ServiceStudio.Model.Interfaces.IParent<Reference> parent, string name) : base(parent.AsAbstractObject)
+    {
+        _referenceProcesses = Collections.EmptyCollection<ReferenceProcess>();
+        _referenceWebFlows = Collections.EmptyCollection<ReferenceWebFlow>();
+        _referenceNRWebFlows = Collections.EmptyCollection<NewRuntime.ReferenceWebFlow>();
+        _referenceActions = Collections.EmptyCollection<ReferenceAction>();
+        _referenceServiceAPIMethods = Collections.EmptyCollection<ReferenceServiceAPIMethod>();
+        _referenceClientActions = Collections.EmptyCollection<ReferenceClientAction>();
+        _referenceEntities = Collections.EmptyCollection<ReferenceEntity>();
+        _referenceStructures = Collections.EmptyCollection<ReferenceStructure>();
+        _referenceRoles = Collections.EmptyCollection<ReferenceRole>();
+        _referenceImages = Collections.EmptyCollection<ReferenceImage>();
+        _referenceThemes = Collections.EmptyCollection<ReferenceTheme>();
+        _nrReferenceThemes = Collections.EmptyCollection<NewRuntime.ReferenceTheme>();
+        _referenceScripts = Collections.EmptyCollection<ReferenceScript>();
+        _referenceResources = Collections.EmptyCollection<ReferenceResource>();
+        _referenceFolders = Collections.EmptyCollection<ReferenceModelFolder>();
+        _referenceDatabaseViews = Collections.EmptyCollection<ReferenceDatabaseView>();
+        EnterWriteLock();
+        try
+        {
+            SetName(name);
+            InitializeDefaultValues();
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     /// <summary>
     /// Constructor for in-memory objects
     /// </summary>

@@ -167,6 +167,155 @@ namespace ServiceStudio.Model
             );
             #endregion
 
+            #region Properties
+
+            public string Width
+            {
+                get { return _width; }
+                set { SetWidth(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetWidth(string value, SetReason reason)
+            {
+                if (!string.Equals(_width, value))
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _widthGetter, _widthSetter, WidthPropertyDescriptor.PropertyCSharpType);
+                        _width = value;
+                        OnPropertyUpdate(WidthPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public string MarginLeft
+            {
+                get { return _marginLeft; }
+                set { SetMarginLeft(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetMarginLeft(string value, SetReason reason)
+            {
+                if (!string.Equals(_marginLeft, value))
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _marginLeftGetter, _marginLeftSetter, MarginLeftPropertyDescriptor.PropertyCSharpType);
+                        _marginLeft = value;
+                        OnPropertyUpdate(MarginLeftPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public string MarginTop
+            {
+                get { return _marginTop; }
+                set { SetMarginTop(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetMarginTop(string value, SetReason reason)
+            {
+                if (!string.Equals(_marginTop, value))
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _marginTopGetter, _marginTopSetter, MarginTopPropertyDescriptor.PropertyCSharpType);
+                        _marginTop = value;
+                        OnPropertyUpdate(MarginTopPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public EffectiveWidthType EffectiveWidth
+            {
+                get { return _effectiveWidth; }
+                set { SetEffectiveWidth(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetEffectiveWidth(EffectiveWidthType value, SetReason reason)
+            {
+                if (_effectiveWidth != value)
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _effectiveWidthGetter, _effectiveWidthSetter, EffectiveWidthPropertyDescriptor.PropertyCSharpType);
+                        _effectiveWidth = value;
+                        OnPropertyUpdate(EffectiveWidthPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public EffectiveMarginLeftType EffectiveMarginLeft
+            {
+                get { return _effectiveMarginLeft; }
+                set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetEffectiveMarginLeft(EffectiveMarginLeftType value, SetReason reason)
+            {
+                if (_effectiveMarginLeft != value)
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter, EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
+                        _effectiveMarginLeft = value;
+                        OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            /// <summary>Like the CheckBox it references, both effective layout settings default to Auto.</summary>
+            public EffectiveWidthType EffectiveWidthDefaultValue => EffectiveWidthType.Auto;
+            public EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => EffectiveMarginLeftType.Auto;
+
+            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveWidth
+            {
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
+            }
+
+            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature.EffectiveMarginLeft
+            {
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
+            }
+
+            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveWidth
+            {
+                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
+                set { EffectiveWidth = (EffectiveWidthType)value; }
+            }
+
+            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveMarginLeft
+            {
+                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
+                set { EffectiveMarginLeft = (EffectiveMarginLeftType)value; }
+            }
+            #endregion
+
             #region Constructors
             /// <summary>
             /// Each typed parent overload casts to the generic parent interface and forwards to the

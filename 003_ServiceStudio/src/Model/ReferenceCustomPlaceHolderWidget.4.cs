@@ -727,6 +727,20 @@ namespace ServiceStudio.Model
 
             }
 
+            public ReferenceCustomPlaceholderWidget(ServiceStudio.Model.Interfaces.IParent<ReferenceCustomPlaceholderWidget> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<WebWidgets.AbstractReferenceTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Use this constructor whenever the parent may not be initialized yet.
             /// </summary>

@@ -68,6 +68,20 @@ namespace ServiceStudio.Model
             /// </summary>
 			public ReferenceCustomPlaceholderWidget(ReferenceCustomWidget parent) : this((IParent<ReferenceCustomPlaceholderWidget>)parent) {      }
 
+            public ReferenceCustomPlaceholderWidget(IParent<ReferenceCustomPlaceholderWidget> parent) : base(parent.AsAbstractObject)
+            {
+                this._childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private ReferenceCustomPlaceholderWidget(ObjectKey key) : base(key)
             {
                 // Starts with an empty sequence so ChildWidgets is never null, even before any

@@ -40,6 +40,21 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
 
     public ReferenceEntityIndex(ReferenceEntity parent, string name, ObjectKey originalKey) : this((IParent<ReferenceEntityIndex>)parent, name, originalKey) { }
 
+    public ReferenceEntityIndex(ServiceStudio.Model.Interfaces.IParent<ReferenceEntityIndex> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name)
+    {
+        _indexAttributes = Collections.EmptySequence<ReferenceEntityIndexAttribute>();
+        EnterWriteLock();
+        try
+        {
+            OriginalKey = originalKey;
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     private ReferenceEntityIndex(ObjectKey key) : base(key)
     {
         _indexAttributes = Collections.EmptySequence<ReferenceEntityIndexAttribute>();

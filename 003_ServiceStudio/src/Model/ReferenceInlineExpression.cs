@@ -524,6 +524,17 @@ namespace ServiceStudio.Model
 			}
 			#endregion
 
+			/// <summary>
+			/// Inline expressions contribute no CSS properties of their own, as in InlineExpression.
+			/// </summary>
+			public void GetCssPropertiesFromWidgetProperties(ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
+			{
+			}
+
+			public void GetInheritedCssPropertiesFromWidgetProperties(ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
+			{
+			}
+
             #region Merged properties from ILegacyWidgetWithFormatting
 
             /// <summary>

@@ -37,6 +37,11 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class ReferenceInput : AbstractReferenceInput, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput {
 
+			string BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.StyleClasses { get { return Style; } }
+
+			// The line count is stored in Height, as in Input.
+			global::System.Nullable<int> BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.TextLines { get { return Height; } }
+
 			public override void SavePropertyAttributes(IXmlSerializer saver) {
 				base.SavePropertyAttributes(saver);
 				if (saver.ShouldSave(this, HeightPropertyMetadata)) saver.AddAttribute((ScalarPropertyMetadata<HeightType>)HeightPropertyMetadata, ((ScalarPropertyMetadata<HeightType>)HeightPropertyMetadata).CompileToString(_height));

@@ -58,6 +58,8 @@ namespace ServiceStudio.Model
 
         // Properties
 
+            public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets => _childWidgets;
+
             public static readonly ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget> PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)47), "Placeholder", "Placeholder", null, null, false, false, false, true, false, false, false, (IObject obj) => null), o => PlaceholderPropertyMetadata, obj => obj.Placeholder, (obj, val) => obj.Placeholder = val, obj => obj.PreviousPlaceholderValue, (obj, val) => obj.PreviousPlaceholderValue = val);
             public static readonly IPropertyDescriptor PreviousPlaceholderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ReferencePlaceholderArgument>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)34), "PreviousPlaceholderValue", "PreviousPlaceholderValue", null, null, true, false, false, false, false, false, false, (IObject obj) => null), o => PreviousPlaceholderValuePropertyMetadata, obj => obj.PreviousPlaceholderValue, PlaceholderPropertyDescriptor);
 
@@ -65,6 +67,20 @@ namespace ServiceStudio.Model
 
             /// <summary>Constructor called by the client model when this kind is instantiated.</summary>
             public ReferencePlaceholderArgument(AbstractReferenceWebBlockInstance parent) : this((IParent<ReferencePlaceholderArgument>)parent) {}
+
+            public ReferencePlaceholderArgument(IParent<ReferencePlaceholderArgument> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
 
             /// <summary>
             /// The child sequence starts empty rather than null, so Count and enumeration work
@@ -524,6 +540,42 @@ namespace ServiceStudio.Model
                 }
             }
 
+            public IServerPlaceholderWidget Placeholder
+            {
+                get { return _placeholder; }
+                set { SetPlaceholder(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetPlaceholder(IServerPlaceholderWidget value, SetReason reason)
+            {
+                if (ReferenceEquals(_placeholder, value)) return;
+                EnterWriteLock();
+                try
+                {
+                    IServerPlaceholderWidget oldValue = _placeholder;
+                    Undo.Operations.CreateChangeField<ReferencePlaceholderArgument, IServerPlaceholderWidget>(this, _placeholderGetter, _placeholderSetter);
+                    _placeholder = value;
+                    if (_placeholder != null)
+                        ((IObject)_placeholder).AsAbstractObject.AddReferer(this);
+                    if (oldValue != null)
+                        ((IObject)oldValue).AsAbstractObject.RemoveReferer(this);
+                    if (value != null)
+                    {
+                        PreviousPlaceholderValue = null;
+                    }
+                    else if (reason == SetReason.ReferenceReplaced && !IsZombie)
+                    {
+                        IReferedByName oldReferedByName = oldValue;
+                        PreviousPlaceholderValue = new PreviousValue(this, oldReferedByName);
+                    }
+                    OnPropertyUpdate(PlaceholderPropertyMetadata);
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             public PreviousValue PreviousPlaceholderValue
             {
                 get { return _previousPlaceholderValue; }
@@ -663,6 +715,11 @@ namespace ServiceStudio.Model
                 // Out-of-range indexes, including negative ones, return null instead of throwing.
                 if (index < 0 || index >= ChildWidgets.Count) return null;
                 return ChildWidgets[index];
+            }
+
+            IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> IObjectWithWidgets.Widgets
+            {
+                get { return System.Linq.Enumerable.Cast<ServiceStudio.PluginAPI.Model.UI.IWidget>(ChildWidgets); }
             }
 
 

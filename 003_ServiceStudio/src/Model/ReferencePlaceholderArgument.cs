@@ -616,6 +616,11 @@ namespace ServiceStudio.Model
                 return ChildWidgets[index];
             }
 
+            IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.Widgets
+            {
+                get { return System.Linq.Enumerable.Cast<ServiceStudio.PluginAPI.Model.UI.IWidget>(ChildWidgets); }
+            }
+
             IEnumerable<IWidget> IPlaceholderArgumentWidget.ChildWidgets
             {
                 get

@@ -159,6 +159,25 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceProcess(ServiceStudio.Model.Interfaces.IParent<ReferenceProcess> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.ReferenceProcessInput>();
+            _outputParameters = Collections.EmptySequence<Variables.ReferenceProcessOutput>();
+            _processActions = Collections.EmptyCollection<AbstractProcessAction>();
+            _referenceActivities = Collections.EmptyCollection<AbstractReferenceActivity>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// The key-only constructor always starts every collection as an empty sequence or
         /// collection and the icon as Icon.Empty, never null. Code that reads a freshly created

@@ -328,6 +328,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceSampleRecord(IParent<ReferenceSampleRecord> parent) : base(parent.AsAbstractObject)
+        {
+            _attributeValues = Collections.EmptyCollection<ReferenceSampleRecordAttributeValue>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used when loading or merging by key; children arrive later through
         /// InitializeCollectionDuringLoad, which expects this empty placeholder.

@@ -1332,6 +1332,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceScript(ServiceStudio.Model.Interfaces.IParent<ReferenceScript> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _scriptDependencies = Collections.EmptySequence<ReferenceScriptDependency>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceScript(ObjectKey key) : base(key)
         {
 

@@ -1056,6 +1056,23 @@ namespace ServiceStudio.Model
         
         // Used by the loader and by merge; collections start as empty sequences so they are never
         // null.
+        public ReferenceServiceAPIMethod(ServiceStudio.Model.Interfaces.IParent<ReferenceServiceAPIMethod> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.ReferenceSerializableInputParameter>();
+            _outputParameters = Collections.EmptySequence<Variables.ReferenceSerializableOutputParameter>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceServiceAPIMethod(BridaNia.ObjectKeys.ObjectKey key) : base(key)
         {
             _inputParameters = Collections.EmptySequence<Variables.ReferenceSerializableInputParameter>();

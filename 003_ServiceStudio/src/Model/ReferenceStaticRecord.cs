@@ -512,6 +512,21 @@ namespace ServiceStudio.Model {
 		public ReferenceStaticRecord(ReferenceEntity parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
 			: this((Interfaces.IParent<ReferenceStaticRecord>)parent, name, originalKey) { }
 
+		public ReferenceStaticRecord(ServiceStudio.Model.Interfaces.IParent<ReferenceStaticRecord> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name)
+		{
+		    _attributeValues = Collections.EmptyCollection<ReferenceStaticRecordAttributeValue>();
+		    EnterWriteLock();
+		    try
+		    {
+		        OriginalKey = originalKey;
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		private ReferenceStaticRecord(BridaNia.ObjectKeys.ObjectKey key)
 			: base(key) {
 			_attributeValues = Collections.EmptyCollection<ReferenceStaticRecordAttributeValue>();

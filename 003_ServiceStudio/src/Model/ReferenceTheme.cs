@@ -1145,6 +1145,20 @@ public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme, IPa
 
     }
 
+    public ReferenceTheme(ServiceStudio.Model.Interfaces.IParent<ReferenceTheme> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name)
+    {
+        EnterWriteLock();
+        try
+        {
+            OriginalKey = originalKey;
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     private ReferenceTheme(ObjectKey key)
         : base(key)
     {

@@ -46,6 +46,26 @@ namespace ServiceStudio.Model
             new RichJavaScript(this);
         }
 
+        public ReferenceWebBlock(ServiceStudio.Model.Interfaces.IParent<ReferenceWebBlock> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.ReferenceSerializableInputParameter>();
+            _referenceParameters = Collections.EmptySequence<Variables.ReferenceReferenceParameter>();
+            _customRuntimeProperties = Collections.EmptyCollection<Variables.ReferenceCustomRuntimeProperty>();
+            _referenceWidgets = Collections.EmptySequence<WebWidgets.AbstractReferenceTopLevelWidget>();
+            _customEvents = Collections.EmptyCollection<ReferenceWebBlockCustomEvent>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceWebBlock(ObjectKey key) : base(key)
         {
             // Every collection starts empty and the icon starts as Icon.Empty, so a block built

@@ -612,6 +612,21 @@ namespace ServiceStudio.Model
             : this((IParent<ReferenceWebBlockCustomEvent>)parent, name, originalKey)
           {}
 
+        public ReferenceWebBlockCustomEvent(ServiceStudio.Model.Interfaces.IParent<ReferenceWebBlockCustomEvent> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name)
+        {
+            _inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceGenericInputParameter>();
+            EnterWriteLock();
+            try
+            {
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Loader and merge instances start with the shared empty sequence. A real sequence is
         /// created lazily on load or on the first added child.

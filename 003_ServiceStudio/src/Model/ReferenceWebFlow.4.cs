@@ -47,6 +47,23 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceWebFlow(ServiceStudio.Model.Interfaces.IParent<ReferenceWebFlow> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            this._referenceWebScreens = Collections.EmptyCollection<ReferenceWebScreen>();
+            this._referenceWebBlocks = Collections.EmptyCollection<ReferenceWebBlock>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// The key-only constructor sets up empty child collections and nothing else. Every other
         /// field stays at its default until it is loaded.

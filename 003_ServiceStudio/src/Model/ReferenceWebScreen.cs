@@ -355,6 +355,21 @@ namespace ServiceStudio.Model {
         public ReferenceWebScreen(ReferenceWebFlow parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : this((IParent<ReferenceWebScreen>)parent, name, originalKey) {
         }
 
+        public ReferenceWebScreen(ServiceStudio.Model.Interfaces.IParent<ReferenceWebScreen> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceWebScreen(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
         }
 

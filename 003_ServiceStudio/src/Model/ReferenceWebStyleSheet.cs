@@ -716,6 +716,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceWebStyleSheet(IParent<ReferenceWebStyleSheet> parent, string generatedValue) : base(parent.AsAbstractObject)
+        {
+            _referenceStyleSheetImages = Collections.EmptySequence<ReferenceStyleSheetImage>();
+            _referenceStyleSheetResources = Collections.EmptySequence<ReferenceStyleSheetResource>();
+            EnterWriteLock();
+            try
+            {
+                GeneratedValue = generatedValue;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceWebStyleSheet(ObjectKey key) : base(key)
         {
             // Both child collections start as shared empty sequences. AddChild or load replaces

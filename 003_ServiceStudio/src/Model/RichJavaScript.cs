@@ -357,6 +357,20 @@ public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject
     public RichJavaScript(NewRuntime.ReferenceWebBlock parent) : this((IParent<RichJavaScript>) parent) {
     }
 
+    public RichJavaScript(IParent<RichJavaScript> parent) : base(parent.AsAbstractObject)
+    {
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     private RichJavaScript(ObjectKey key) : base(key) {
         _metadata = Collections.EmptySequence<AbstractMetadata>();
     }

@@ -127,6 +127,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public Role(IParent<Role> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by loading and merging; starts with the shared empty sequence so Metadata is never
         /// null before children arrive.

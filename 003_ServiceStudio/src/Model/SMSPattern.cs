@@ -970,6 +970,22 @@ namespace ServiceStudio.Model
     {
     }
 
+    public SMSPattern(IParent<SMSPattern> parent) : base(parent.AsAbstractObject)
+    {
+        _arguments = Collections.EmptyCollection<Argument>();
+        _patternTokens = Collections.EmptySequence<SMSPatternToken>();
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     /// <summary>
     /// Initializes a new instance of the <see cref="SMSPattern"/> class.
     /// </summary>

@@ -552,6 +552,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public SMSPatternToken(ServiceStudio.Model.Interfaces.IParent<SMSPatternToken> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private SMSPatternToken(ObjectKey key)
             : base(key)
         {

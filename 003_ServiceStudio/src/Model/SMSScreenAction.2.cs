@@ -574,6 +574,20 @@ namespace ServiceStudio.Model
 			{
 			}
 			
+			public SMSScreenAction(IParent<SMSScreenAction> parent, string name) : base(parent.AsAbstractObject, name)
+			{
+			    _inputParameters = Collections.EmptySequence<Variables.URLSerializableInputParameter>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private SMSScreenAction(ObjectKey key) : base(key)
 			{
 				// The collection starts as the shared empty sequence rather than null, so members

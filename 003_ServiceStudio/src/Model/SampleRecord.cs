@@ -465,6 +465,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public SampleRecord(IParent<SampleRecord> parent) : base(parent.AsAbstractObject)
+        {
+            _attributeValues = Collections.EmptyCollection<SampleRecordAttributeValue>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private SampleRecord(ObjectKey key)
             : base(key)
         {

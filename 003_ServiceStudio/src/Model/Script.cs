@@ -644,6 +644,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public Script(IParent<Script> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _scriptDependencies = Collections.EmptySequence<ScriptDependency>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private Script(ObjectKey key)
             : base(key)
         {

@@ -305,6 +305,20 @@ namespace ServiceStudio.Model {
     #endregion
 
     #region hidden constructor
+    public ScriptDependency(IParent<ScriptDependency> parent) : base(parent.AsAbstractObject)
+    {
+        this._metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     /// <summary>
     /// Starts with the shared empty sequence; a real sequence is created only on first add or load.
     /// </summary>

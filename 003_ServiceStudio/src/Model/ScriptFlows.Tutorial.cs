@@ -667,7 +667,7 @@ namespace ServiceStudio.Model
                 OnAfterChildRemoved(child,childPosition);
             }
 
-            void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.OnChildUpdate(ServiceStudio.Model.ScriptFlows.AppliesTo child,ServiceStudio.Undo.Interfaces.Metadata originalChangeMetadata,ServiceStudio.Model.AbstractObject originalChangeMetadataOwner,bool ignoreChangeTracking)
+            void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.OnChildUpdate(ServiceStudio.Model.ScriptFlows.AppliesTo child,global::ServiceStudio.Model.Metadata originalChangeMetadata,ServiceStudio.Model.AbstractObject originalChangeMetadataOwner,bool ignoreChangeTracking)
             {
                 // A change inside the child is passed on as an update of the AppliesTo collection.
                 // The original change metadata and its owner travel with it, so listeners can

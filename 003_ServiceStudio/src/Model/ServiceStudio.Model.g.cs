@@ -421,6 +421,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public SystemRole(ServiceStudio.Model.Interfaces.IParent<SystemRole> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private SystemRole(BridaNia.ObjectKeys.ObjectKey key)
         : base(key)
         {

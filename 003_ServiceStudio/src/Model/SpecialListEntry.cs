@@ -314,6 +314,20 @@ namespace ServiceStudio.Model
         /// </summary>
         public SpecialListEntry(ComboBox parent) : this((IParent<SpecialListEntry>)parent) { }
 
+        public SpecialListEntry(IParent<SpecialListEntry> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         SpecialListEntry(ObjectKey key) : base(key)
         {
             // Entries created from a key start with the shared empty sequence; a real collection

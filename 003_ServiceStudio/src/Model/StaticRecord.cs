@@ -419,6 +419,20 @@ namespace ServiceStudio.Model
 		{ }
 
 		// Constructor for the loader kind
+		public StaticRecord(IParent<StaticRecord> parent, string name) : base(parent.AsAbstractObject, name)
+		{
+		    _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
+		    EnterWriteLock();
+		    try
+		    {
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		private StaticRecord(ObjectKey key)
 			: base(key)
 		{

@@ -591,6 +591,21 @@ namespace ServiceStudio.Model
         }
 
 
+        public Structure(IParent<Structure> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _attributes = Collections.EmptySequence<StructureAttribute>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// A new instance starts with the shared empty sequence rather than null. That lets IsEmpty
         /// and Count work before any child is added.

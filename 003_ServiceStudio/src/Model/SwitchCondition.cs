@@ -553,6 +553,20 @@ namespace ServiceStudio.Model {
     public SwitchCondition(Nodes.Switch parent) : this((IParent<SwitchCondition>) parent) {}
 //</ConstructorActionNode>
 
+    public SwitchCondition(IParent<SwitchCondition> parent) : base(parent.AsAbstractObject)
+    {
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
+
     private SwitchCondition(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
       _metadata = Collections.EmptySequence<AbstractMetadata>();
     }

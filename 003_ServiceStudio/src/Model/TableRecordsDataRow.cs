@@ -231,6 +231,20 @@ namespace ServiceStudio.Model {
 			public TableRecordsDataRow(TableRecords parent) 
 				: this((ServiceStudio.Model.Interfaces.IParent<TableRecordsDataRow>) parent) {
 			}
+			public TableRecordsDataRow(ServiceStudio.Model.Interfaces.IParent<TableRecordsDataRow> parent) : base(parent.AsAbstractObject)
+			{
+			    _cells = Collections.EmptySequence<TableRecordsDataCell>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			/// <summary>
 			/// Starts with the shared empty sequence, so Cells is never null before anything is
 			/// added.

@@ -1797,6 +1797,20 @@ namespace ServiceStudio.Model {
         public TestCaseFolder(ESpace parent, string name) : this((IParent<TestCaseFolder>)parent, name) {
         }
         
+        public TestCaseFolder(IParent<TestCaseFolder> parent, string name) : base(parent.AsAbstractObject)
+        {
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private TestCaseFolder(ObjectKey key): base(key) {
         }
 

@@ -96,6 +96,21 @@ namespace ServiceStudio.Model
             {
             }
 
+            public TestStub(IParent<TestStub> parent) : base(parent.AsAbstractObject)
+            {
+                _inputParameters = Collections.EmptySequence<GenericInputParameter>();
+                _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Both parameter sequences start empty, never null, so Count and Cast can be called on
             /// them at once.

@@ -502,6 +502,21 @@ namespace ServiceStudio.Model
             PublicPropertyDescriptor = new BooleanPropertyDescriptor<Theme>(new PropertyDescriptorInfo(PropertyType.Boolean, "Public", "Public", null, null, false, false, false, true, true, false, false, obj => false, null), o => PublicPropertyMetadata, publicGetter, publicSetter);
         }
         
+        public Theme(IParent<Theme> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _themeValues = Collections.EmptyCollection<ThemeValues>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private Theme(ObjectKey key) : base(key)
         {
             _themeValues = Collections.EmptyCollection<ThemeValues>();

@@ -65,6 +65,20 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ThemeValues(IParent<ThemeValues> parent) : base(parent.AsAbstractObject)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ThemeValues(ObjectKey key)
           : base(key)
         {

@@ -1769,6 +1769,24 @@ namespace ServiceStudio.Model
 
         #region Constructors
 
+        public Timer(IParent<Timer> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _timerActions = Collections.EmptyCollection<AbstractTimerAction>();
+            _arguments = Collections.EmptyCollection<Argument>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private Timer(ObjectKey key) :
             base(key)
         {

@@ -704,6 +704,20 @@ namespace ServiceStudio.Model
 
             public IfBranch(If parent) : this((IParent<IfBranch>)parent) { }
 
+            public IfBranch(IParent<IfBranch> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Every branch starts with an empty sequence so ChildWidgets is never null.
             /// </summary>

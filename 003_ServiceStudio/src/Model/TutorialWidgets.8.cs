@@ -347,6 +347,22 @@ public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObj
             }
 
             
+            public SubTask(IParent<SubTask> parent, string name) : base(parent.AsAbstractObject)
+            {
+                _localVariables = Collections.EmptySequence <Variables.LocalVariable>();
+                _childWidgets = Collections.EmptySequence <TutorialWidgets.AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    SetName(name);
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// The sequences start as shared empty ones so code that reads them never sees null
             /// before any child is added.

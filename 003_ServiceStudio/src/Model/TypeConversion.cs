@@ -609,6 +609,21 @@ namespace ServiceStudio.Model {
             : this((IParent<TypeConversion>)parent) {
         }
 
+        public TypeConversion(IParent<TypeConversion> parent) : base(parent.AsAbstractObject)
+        {
+            _attributesMappings = Collections.EmptySequence<AttributeMapping>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private TypeConversion(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
             _attributesMappings = Collections.EmptySequence<AttributeMapping>();
             _metadata = Collections.EmptySequence<AbstractMetadata>();

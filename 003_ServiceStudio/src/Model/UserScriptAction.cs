@@ -401,6 +401,20 @@ namespace ServiceStudio.Model {
             /// <param name="name">Object name</param>
             public UserScriptAction(ESpace parent, string name) : this((IParent<UserScriptAction>)parent, name) {}
 
+            public UserScriptAction(IParent<UserScriptAction> parent, string name) : base(parent.AsAbstractObject)
+            {
+                EnterWriteLock();
+                try
+                {
+                    SetName(name);
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Key-based constructor. It starts every child list as a shared empty read-only
             /// sequence, which the load step and AddChild replace before adding anything.

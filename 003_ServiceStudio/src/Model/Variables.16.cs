@@ -472,6 +472,20 @@ namespace ServiceStudio.Model
             }
             #endregion
             #region default_constructor
+            public ScriptTaskOutputParameter(ServiceStudio.Model.Interfaces.IParent<ScriptTaskOutputParameter> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <inheritdoc/>
             private ScriptTaskOutputParameter(BridaNia.ObjectKeys.ObjectKey key)
                 : base(key)

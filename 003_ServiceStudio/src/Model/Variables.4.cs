@@ -179,6 +179,19 @@ namespace ServiceStudio.Model {
             {
             }
 
+            public ActivityOutput(ServiceStudio.Model.Interfaces.IParent<ActivityOutput> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
             /// </summary>

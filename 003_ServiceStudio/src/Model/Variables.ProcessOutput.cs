@@ -696,6 +696,20 @@ namespace ServiceStudio.Model
             /// </summary>
             public ProcessOutput(Flows.Process parent, string name) : this((ServiceStudio.Model.Interfaces.IParent<ProcessOutput>)parent, name) {}
             
+            public ProcessOutput(IParent<ProcessOutput> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// The constructor used when loading by key starts with the shared empty sequence,
             /// which the load-time initialisation later replaces.

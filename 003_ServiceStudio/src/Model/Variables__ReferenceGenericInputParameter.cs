@@ -587,6 +587,21 @@ namespace ServiceStudio.Model
             {
             }
 
+            public ReferenceGenericInputParameter(ServiceStudio.Model.Interfaces.IParent<ReferenceGenericInputParameter> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name)
+            {
+                _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
+                EnterWriteLock();
+                try
+                {
+                    OriginalKey = originalKey;
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private ReferenceGenericInputParameter(ObjectKey key) : base(key)
             {
                 // The collection starts as the shared empty collection. A real collection is

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
         {
             private CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
             private CollectionOfModelObjects<AbstractLink, IUIFlowNode> targetsWrapper;
-            IInputParameter IBlock.CreateInputParameter(string name, IKey key)
+            BridaNia.Model.IInputParameter IBlock.CreateInputParameter(string name, IKey key)
             {
                 // Creating an input parameter owned by this block, keyed by the converted key.
                 return new Variables.SerializableInputParameter(this, ToObjectKey(key), name);

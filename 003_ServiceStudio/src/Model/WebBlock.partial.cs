@@ -222,7 +222,7 @@ namespace ServiceStudio.Model
                 // identity the caller chose.
                 return new WebBlockCustomEvent(this, ToObjectKey(key), name);
             }
-            IInputParameter IBlock.CreateInputParameter(string name, IKey key)
+            BridaNia.Model.IInputParameter IBlock.CreateInputParameter(string name, IKey key)
             {
                 return new Variables.SerializableInputParameter(this, ToObjectKey(key), name);
             }

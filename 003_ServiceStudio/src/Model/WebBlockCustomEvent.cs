@@ -380,6 +380,21 @@ namespace ServiceStudio.Model
         public WebBlockCustomEvent(NRNodes.WebBlock parent, string name) : this((IParent<WebBlockCustomEvent>)parent, name)
         {}
 
+        public WebBlockCustomEvent(IParent<WebBlockCustomEvent> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Collections start as shared empty sequences; they become writable only through
         /// Initialize or InitializeCollectionDuringLoad.
@@ -468,14 +483,14 @@ namespace ServiceStudio.Model
                 return !IsReadOnly
                        &&
                        AbstractObjectKind.AllowImportOf(this,
-                                                        AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.
+                                                        Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.
                                                             Instance, tagName => null);
             }
         }
 
         AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind
         {
-            get { return AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance; }
+            get { return Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance; }
         }
 
         IInputParameter IInputOrReferenceParametersProvider<IInputParameter>.AddNewParameter(string name, AbstractType type)
@@ -716,7 +731,7 @@ namespace ServiceStudio.Model
                         // Only the exact generic input parameter kind is accepted in input
                         // parameters; metadata accepts any metadata kind. Both still need the
                         // kind's own permission.
-                        return ReferenceEquals(childKind, AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance) && 
+                        return ReferenceEquals(childKind, Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance) && 
                                childKind.IsAllowedIn(this);
                     }
                 case (CollectionIndex)398:
@@ -883,7 +898,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<Variables.GenericInputParameter>.OnChildUpdate(Variables.GenericInputParameter child, BridaNia.ExternalLibraries.SdkLibraries.NET21.Metadata.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void IParent<Variables.GenericInputParameter>.OnChildUpdate(Variables.GenericInputParameter child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
@@ -921,7 +936,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, BridaNia.ExternalLibraries.SdkLibraries.NET21.Metadata.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, global::ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
@@ -941,7 +956,7 @@ namespace ServiceStudio.Model
         {
             // Input parameters are matched by exact kind instance, while metadata is matched by
             // kind type.
-            if (ReferenceEquals(kind, AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance))
+            if (ReferenceEquals(kind, Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance))
             {
                 return InputParametersCollectionMetadata;
             }

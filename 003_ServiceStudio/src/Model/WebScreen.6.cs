@@ -368,7 +368,7 @@ namespace ServiceStudio.Model
             /// The new parameter takes this screen as its owner; the public key is converted to the
             /// internal object key first.
             /// </summary>
-            IInputParameter IScreen.CreateInputParameter(string name, BridaNia.Model.IKey key)
+            BridaNia.Model.IInputParameter IScreen.CreateInputParameter(string name, BridaNia.Model.IKey key)
                 => new Variables.SerializableInputParameter(this, AbstractObject.ToObjectKey(key), name);
             
             ILocalVariable IScreen.CreateLocalVariable(string name, BridaNia.Model.IKey key)

@@ -53,6 +53,21 @@ namespace ServiceStudio.Model
             }
             #endregion
             #region Constructors & Serialization
+            public WebScreenAction(IParent<WebScreenAction> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                this._inputParameters = Collections.EmptySequence<Variables.URLSerializableInputParameter>();
+                this._outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Builds an WebScreenAction with collections initialized
             /// </summary>

@@ -906,6 +906,22 @@ namespace ServiceStudio.Model {
         }
 
         #region Constructors
+        public WebService(IParent<WebService> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _webServiceMethods = Collections.EmptyCollection<WebServiceMethod>(); _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by loaders and merge. Both collections start as read-only empty placeholders, which
         /// InitializeCollectionDuringLoad and AddChild expect to find.

@@ -1261,6 +1261,21 @@ namespace ServiceStudio.Model {
 
         #endregion
 
+        public WebStyleSheet(IParent<WebStyleSheet> parent) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Objects made by the loader or merge start with an empty metadata sequence until their
         /// children are loaded.

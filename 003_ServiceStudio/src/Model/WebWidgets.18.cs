@@ -849,6 +849,20 @@ namespace ServiceStudio.Model
 			{
 			}
 			
+			public EditRecordRow(IParent<EditRecordRow> parent, string name) : base(parent.AsAbstractObject, name)
+			{
+			    this._cells = Collections.EmptySequence<WebWidgets.EditRecordCell>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			/// <summary>
 			/// The row starts with the empty sequence so that Cells is never null; a real
 			/// collection is made on first add or on load.

@@ -278,7 +278,7 @@ public static partial class WebWidgets
         /// Only width and the left and top margins take part in the grid; height does not.
         /// </summary>
         public global::ServiceStudio.Model.Interfaces.Dimension SupportedGridDimensions
-            => Dimension.Width | Dimension.MarginLeft | Dimension.MarginTop;
+            => ServiceStudio.Model.Interfaces.Dimension.Width | ServiceStudio.Model.Interfaces.Dimension.MarginLeft | ServiceStudio.Model.Interfaces.Dimension.MarginTop;
 
         /// <summary>
         /// Any read of this property throws.

@@ -117,6 +117,20 @@ namespace ServiceStudio.Model
 				false, false, false, false, false, false, false, false, false, false);
 			
 			public IfBranch(If parent) : this((IParent<IfBranch>) parent) {}
+			public IfBranch(IParent<IfBranch> parent) : base(parent.AsAbstractObject)
+			{
+			    _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			// A new branch starts with the shared empty sequence. AddChild swaps it for a real
 			// collection through Collections.Initialize when the first child arrives.
 			private IfBranch(BridaNia.ObjectKeys.ObjectKey key) : base(key) {

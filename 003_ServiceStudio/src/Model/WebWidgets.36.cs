@@ -64,6 +64,20 @@ namespace ServiceStudio.Model
       {
       }
 
+      public ReferenceIfBranch(IParent<ReferenceIfBranch> parent) : base(parent.AsAbstractObject)
+      {
+          _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+          EnterWriteLock();
+          try
+          {
+              OnAfterInit();
+          }
+          finally
+          {
+              ExitWriteLock();
+          }
+      }
+
       [DebuggerNonUserCode]
       private ReferenceIfBranch(ObjectKey key) : base(key)
       {

@@ -64,6 +64,19 @@ namespace ServiceStudio.Model
 
             public ReferenceTableRecordsDataRow(ReferenceTableRecords parent) : this((IParent<ReferenceTableRecordsDataRow>)parent) { }
 
+            public ReferenceTableRecordsDataRow(IParent<ReferenceTableRecordsDataRow> parent) : base(parent.AsAbstractObject)
+            {
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private ReferenceTableRecordsDataRow(ObjectKey key) : base(key) { }
 
             /// <summary>

@@ -486,6 +486,20 @@ namespace ServiceStudio.Model
                     OnCollectionUpdate(CellsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
+            public ShowRecordRow(IParent<ShowRecordRow> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _cells = Collections.EmptySequence<ServiceStudio.Model.WebWidgets.ShowRecordCell>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Starts with a shared empty sequence, and a real collection is only allocated once
             /// the first cell is added or loaded.

@@ -176,8 +176,8 @@ public static partial class WebWidgets
         public virtual void GetCssPropertiesFromWidgetProperties(global::ServiceStudio.Model.HtmlModel.CssPropertyDictionary dictionary)
         {
             GridLayout.GetCssPropertiesFromWidgetProperties(dictionary);
-            CssParser.ParseTextAlign(Align.ToCssProperty(), dictionary);
-            CssParser.ParseHeight(Height.ToCssProperty(), dictionary);
+            HtmlModel.CssParser.ParseTextAlign(Align.ToCssProperty(), dictionary);
+            HtmlModel.CssParser.ParseHeight(Height.ToCssProperty(), dictionary);
             ExtraGetCssPropertiesFromWidgetProperties(dictionary);
         }
         #endregion

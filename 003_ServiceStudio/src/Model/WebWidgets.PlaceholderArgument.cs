@@ -28,6 +28,20 @@ namespace ServiceStudio.Model
                 : this((Model.Interfaces.IParent<Model.WebWidgets.PlaceholderArgument>)parent) {
             }
 
+            public PlaceholderArgument(ServiceStudio.Model.Interfaces.IParent<PlaceholderArgument> parent) : base(parent.AsAbstractObject)
+            {
+                _childWidgets = Collections.EmptySequence<ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             private PlaceholderArgument(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
                 // Starts with an empty child sequence, so code reading ChildWidgets never sees
                 // null.

@@ -149,6 +149,20 @@ namespace ServiceStudio.Model
 					styleValueSetter);
 			}
 
+			public ReferenceTableRow(IParent<ReferenceTableRow> parent) : base(parent.AsAbstractObject)
+			{
+			    _cells = Collections.EmptySequence<ReferenceTableCell>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private ReferenceTableRow(ObjectKey key)
 				: base(key)
 			{

@@ -44,6 +44,20 @@ namespace ServiceStudio.Model
             {
             }
 
+            public TableRecordsHeaderRow(IParent<TableRecordsHeaderRow> parent) : base(parent.AsAbstractObject)
+            {
+                this._cells = Collections.EmptySequence<TableRecordsHeaderCell>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// This constructor is only used when instantiating the class from their subclasses:
             /// ObjectKey is used only for the system classes (the clientXML ctor) and deserialization for Undo/Merge (the BinaryReader ctor).

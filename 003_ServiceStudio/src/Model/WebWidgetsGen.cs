@@ -51,6 +51,10 @@ namespace ServiceStudio.Model {
 				}
 			}
 			#endregion
+
+			System.Collections.Generic.IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.Widgets {
+				get { return System.Linq.Enumerable.Cast<ServiceStudio.PluginAPI.Model.UI.IWidget>(ChildWidgets); }
+			}
 			
 			#region Properties
 			public ISSSequence<ReferenceExtendedProperty> ExtendedProperties

@@ -350,8 +350,8 @@ namespace ServiceStudio.Model
             });
 
             //Include the style sheet from the web block
-            if (webWidgetOwner is IWebBlock)
-                webStyleSheets.Add(webWidgetOwner.StyleSheet);
+            if (webWidgetOwner is IWebBlock webBlock)
+                webStyleSheets.Add(webBlock.StyleSheet);
 
             // The visited set stops the base-theme walk if the BaseTheme links form a cycle.
             // Without it the while loop would never end.

@@ -128,6 +128,35 @@ namespace ServiceStudio.ModelEvents {
 		/// Method called when an object's name is about to change.
 		/// </summary>
 		protected virtual void InnerChangingName(ObjectType obj) {}
+
+		// Each event reaches the Inner* hook only for objects of ObjectType that AppliesTo accepts.
+		void IModelEventsHandler.DeletingObject(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerDeletingObject(o);
+		}
+
+		void IModelEventsHandler.DeletedObject(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerDeletedObject(o);
+		}
+
+		void IModelEventsHandler.RefreshedObjectState(AbstractObject obj, RefreshReason reason, Func<PropertyMetadata, bool> wasSet) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerRefreshedObjectState(o, reason, wasSet);
+		}
+
+		void IModelEventsHandler.OnAfterObjectInit(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerOnAfterObjInit(o);
+		}
+
+		void IModelEventsHandler.MergedObject(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerMergedObject(o);
+		}
+
+		void IModelEventsHandler.FixOnImport(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerFixOnImport(o);
+		}
+
+		void IModelEventsHandler.ChangingName(AbstractObject obj) {
+			if (obj is ObjectType o && AppliesTo(o)) InnerChangingName(o);
+		}
 	}
 
 	/// <summary>

@@ -704,6 +704,11 @@ namespace ServiceStudio.SQLExpressions {
             throw new InvalidOperationException();
         }
 
+        /// <summary>
+        /// Takes over the other expression's content, remapping its references with the mapper.
+        /// </summary>
+        protected abstract void MergeWith(AbstractSQLExpression other, Func<IReferer, AbstractObject, AbstractObject> mapper);
+
         void IPropertyObject.MergeWith(IPropertyObject other, Func<IReferer, AbstractObject, AbstractObject> mapper) {
             MergeWith((AbstractSQLExpression) other, mapper);
         }

@@ -27,6 +27,8 @@ namespace ServiceStudio.Scope
         protected ScopeEntry parent;
         // The object in whose context this entry is seen.
         protected readonly AbstractObject context;
+        // The eSpace of the context object, taken once when the entry is made.
+        public ESpace OwnerESpace { get; }
 
         public abstract string Name { get; }
 

@@ -17,6 +17,8 @@ namespace ServiceStudio.UIProviders
 {
     public sealed partial class WidgetFactory : IWidgetFactory
     {
+        private readonly Dictionary<Type, Guid> Implementations;
+
         private WidgetFactory()
         {
             Implementations = new Dictionary<Type, Guid>();

@@ -10,6 +10,8 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
     public interface ILegacyIntelliWarp
     {
         string GetTemplateString(string name, ITheme theme);
+        /// <summary>Without a theme (null) the block is looked up by its plain name.</summary>
+        ServiceStudio.Model.Nodes.WebBlock GetTemplateBlock(LegacyIntelliWarpContentSnippets block, ITheme theme = null);
 
         void AddActionReference(LegacyIntelliWarpTemplateItem item);
         ESpace GetTemplatesESpace();

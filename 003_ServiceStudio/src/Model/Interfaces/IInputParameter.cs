@@ -7,6 +7,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IInputParameter : IInputOrReferenceParameter
     {
+        string Name { get; }
         bool IsMandatory { get; set; }
         bool CanBeOptional { get; }
     }

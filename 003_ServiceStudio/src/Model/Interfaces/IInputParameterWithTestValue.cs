@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputParameterWithTestValue : IObject
+    public interface IInputParameterWithTestValue : IObjectWithTypeProperty, IObjectWithTestValue
     {
         ISSCollection<TestAttributeValue> TestAttributeValues { get; }
     }

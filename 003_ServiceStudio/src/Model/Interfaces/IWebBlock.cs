@@ -19,7 +19,7 @@ namespace ServiceStudio.Model.Interfaces
 	/// A reusable block of widgets with input parameters and placeholders, which other screens and
 	/// blocks place as instances.
 	/// </summary>
-	public interface IWebBlock:IInputParametersProvider, IPlaceholdersProvider, IWebWidgetOwner, ITopLevelWebWidgetParent, IScreenFlowNode
+	public interface IWebBlock:IInputParametersProvider, IPlaceholdersProvider, IWebWidgetOwner, ITopLevelWebWidgetParent, IScreenFlowNode, IObjectWithWebStyleSheet
 	{
 		string Name { get; }
 		

@@ -14,6 +14,8 @@ namespace ServiceStudio.Model.NameClashing
     ///  <process>Business Processes</process>
 	public sealed class ConditionalStartHandler : AbstractNamedProcessActivityHandler<ConditionalStartHandler,ConditionalStart> {
 
+        public static readonly Pair<string, string>[] AllActivityElementActionPrefixesAndSuffixes;
+
         /// <summary>
         /// Reserves the "Start " prefix form for activity element actions; the static constructor
         /// sets the shared list before any lookup.

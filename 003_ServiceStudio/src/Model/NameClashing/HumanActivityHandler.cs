@@ -14,6 +14,8 @@ namespace ServiceStudio.Model.NameClashing
 	/// <process>Model ESpace</process>
 	public sealed class HumanActivityHandler :
         AbstractNamedProcessActivityHandler<HumanActivityHandler, HumanActivity> {
+        public static readonly Pair<string, string>[] AllActivityElementActionPrefixesAndSuffixes;
+
         #region Constructor
         /// <summary>
         /// Reserves the "Close " prefix form for activity element actions of a human activity.

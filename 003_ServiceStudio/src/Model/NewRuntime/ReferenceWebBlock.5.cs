@@ -54,6 +54,24 @@ namespace ServiceStudio.Model.NewRuntime
 
         #region Fully Custom Serialization
 
+        public ReferenceWebBlock(ServiceStudio.Model.Interfaces.IParent<ReferenceWebBlock> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            this._inputParameters = Collections.EmptySequence<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter>();
+            this._referenceWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+            this._customEvents = Collections.EmptyCollection<ReferenceWebBlockCustomEvent>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Builds an empty instance with non-null collections and empty icons. Fields are then
         /// expected to be filled by the attribute and children loaders.
@@ -368,8 +386,8 @@ namespace ServiceStudio.Model.NewRuntime
         /// A new parameter may be offered only when the block is writable and its kind allows
         /// importing reference input parameters. The tag lookup passed in always answers null.
         /// </summary>
-        Boolean IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter { get { return !IsReadOnly && this.AbstractObjectKind.AllowImportOf(this, AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance, tagName => null); } }
-        AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind { get { return AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance; } }
+        Boolean IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter { get { return !IsReadOnly && this.AbstractObjectKind.AllowImportOf(this, Variables.AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance, tagName => null); } }
+        AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind { get { return Variables.AbstractSerializableInputParameterKind<global::ServiceStudio.Model.Variables.ReferenceSerializableInputParameter.Kind>.Instance; } }
         /// <summary>
         /// This always throws, even when MayAddNewParameter is true, so callers must not rely on
         /// that flag to add parameters here.

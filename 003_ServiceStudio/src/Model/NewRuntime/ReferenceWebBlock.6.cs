@@ -423,12 +423,12 @@ namespace ServiceStudio.Model.NewRuntime
 
         public override string GetNameUsedInReference(AbstractObject referer)
         {
-            return AbstractScreenFlow.GetNameUsedInReference(this, referer);
+            return Flows.AbstractScreenFlow.GetNameUsedInReference(this, referer);
         }
 
         public override string GetDisplayNameUsedInReference(AbstractObject referer)
         {
-             return AbstractScreenFlow.GetDisplayNameUsedInReference((IReferedByName) this, referer);
+             return Flows.AbstractScreenFlow.GetDisplayNameUsedInReference((IReferedByName) this, referer);
         }
 
         #region ApplicableStyleSheet

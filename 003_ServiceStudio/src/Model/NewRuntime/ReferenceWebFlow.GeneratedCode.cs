@@ -1967,6 +1967,21 @@ namespace ServiceStudio.Model.NewRuntime {
 		#region Constructors
 		public ReferenceWebFlow(Reference parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : this((IParent<ReferenceWebFlow>)parent, name, originalKey) { }
 
+		public ReferenceWebFlow(ServiceStudio.Model.Interfaces.IParent<ReferenceWebFlow> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+		{
+		    EnterWriteLock();
+		    try
+		    {
+		        SetName(name);
+		        OriginalKey = originalKey;
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
+
 		/// <summary>
 		/// The empty collections keep ReferenceWebScreens and ReferenceWebBlocks non-null until a
 		/// load replaces them.

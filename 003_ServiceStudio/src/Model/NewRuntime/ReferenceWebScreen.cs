@@ -1080,6 +1080,22 @@ namespace ServiceStudio.Model.NewRuntime
         {
         }
 
+        public ReferenceWebScreen(ServiceStudio.Model.Interfaces.IParent<ReferenceWebScreen> parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<ReferenceSerializableInputParameter>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ReferenceWebScreen(ObjectKey key)
             : base(key)
         {

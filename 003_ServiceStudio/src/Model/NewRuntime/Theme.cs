@@ -38,6 +38,21 @@ namespace ServiceStudio.Model.NewRuntime
         private List<IPropertyDescriptor> propertyCollection;
         #region Private Members
 
+        public Theme(ServiceStudio.Model.Interfaces.IParent<Theme> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            this._themeValues = Collections.EmptyCollection<ThemeValues>();
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Empty read-only placeholders stand in until loading or the first add replaces them, so
         /// the collection getters never return null.

@@ -17,6 +17,11 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 		/// </summary>
 		public abstract class AbstractSizePropertyDescriptor<ObjectType> : StringPropertyDescriptor<ObjectType>, IScreenSizePropertyDescriptor where ObjectType : AbstractObject, IObjectWithSizeProperties{
 				/// <summary>
+				/// The validation regex each descriptor kind keeps for its unit lists.
+				/// </summary>
+				protected abstract Regex Regex { get; set; }
+
+				/// <summary>
 				/// The key holds the unit lists joined with "|", so descriptors whose units are the
 				/// same share one compiled regex.
 				/// </summary>

@@ -31,8 +31,8 @@ namespace ServiceStudio.Verify.Extensions
                     // the earliest loop.
                     IEnumerable<ServiceStudio.Model.Nodes.ForEach> foreachs =
                         (from expr in queryFromExpression.ReferersOfType<ParsedExpression>()
-                         where expr.Owner != null && expr.Owner.AsAbstractObject != null && expr.Owner.AsAbstractObject is ForEach
-                         select new { parsedExpression = expr, forEach = ((ForEach)expr.Owner.AsAbstractObject as ForEach) }
+                         where expr.GetParent() != null && expr.GetParent().AsAbstractObject != null && expr.GetParent().AsAbstractObject is ForEach
+                         select new { parsedExpression = expr, forEach = ((ForEach)expr.GetParent().AsAbstractObject as ForEach) }
                         ).OrderBy(t => t.forEach.Order)
                          .Select(t => t.forEach);
 
@@ -54,8 +54,8 @@ namespace ServiceStudio.Verify.Extensions
         {
             IEnumerable<ForEach> foreachs =
                 (from expr in query.ReferersOfType<ParsedExpression>()
-                 where expr.Owner != null && expr.Owner.AsAbstractObject != null && expr.Owner.AsAbstractObject is ForEach
-                 select new { parsedExpression = expr, forEach = ((ForEach)expr.Owner.AsAbstractObject as ForEach) }
+                 where expr.GetParent() != null && expr.GetParent().AsAbstractObject != null && expr.GetParent().AsAbstractObject is ForEach
+                 select new { parsedExpression = expr, forEach = ((ForEach)expr.GetParent().AsAbstractObject as ForEach) }
                 ).OrderBy(t => t.forEach.Order)
                  .Select(t => t.forEach);
 

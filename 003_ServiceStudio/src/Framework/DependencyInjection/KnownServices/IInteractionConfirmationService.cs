@@ -12,7 +12,7 @@ namespace ServiceStudio.Framework.DependencyInjection.KnownServices
         /// <returns>
         /// <c>True</c> if the given property can be set on the given object value, <c>False</c> otherwise. 
         /// </returns>
-        bool CanSetPropertyValue(Model.Interfaces.IObject obj, Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor, object propValue);
+        bool CanSetPropertyValue(global::ServiceStudio.Model.Interfaces.IObject obj, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor, object propValue);
 
         /// <summary>
         /// Returns whether the clipboard contents can be pasted into the target.
