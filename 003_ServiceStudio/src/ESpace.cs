@@ -35,6 +35,14 @@ namespace ServiceStudio
 		public sealed partial class ESpace: AbstractObject, IModule, ICompoundDataTypeProvider {
 
 			/// <summary>
+			/// Whether a rebind may start while another one is running (RunPendingRebinds turns it off),
+			/// and how deep the running rebinds are nested.
+			/// </summary>
+			internal bool DoRecursiveRebinds { get; set; } = true;
+
+			internal int CurrentRebindDepth { get; set; }
+
+			/// <summary>
 			/// Copies every property the match does not skip from the foreign version, tagging each
 			/// set with SetReason.Merge. Skipped properties go into skippedProperties so the caller
 			/// can tell which ones kept their local value. The base class merges its own properties

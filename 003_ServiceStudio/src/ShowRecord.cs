@@ -397,118 +397,16 @@ namespace ServiceStudio
                     _masterEntitySetter = (ShowRecord obj, AbstractEntity val) => {obj._masterEntity = val;};
 
                     // The source record is a search and trigger property with an empty default.
-                    SourceRecordPropertyMetadata = new PropertyMetadata(
-                        name: "SourceRecord",
-                        codeName: "SourceRecord",
-                        isServerProperty: false,
-                        defaultBooleanValue: string.Empty,
-                        allowPropertyUpdate: true,
-                        isInlineCode: false,
-                        isDCOnly: false,
-                        isICOnly: false,
-                        isISonly: false,
-                        isSearchProperty: true,
-                        isTriggerProperty: true,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: false);
+                    SourceRecordPropertyMetadata = new PropertyMetadata("SourceRecord", "SourceRecord", false, string.Empty, true, false, false, false, false, true, true, false, false, false, false, false, false, false, null);
                     // The default class string is kept quoted because the style is an expression,
                     // not plain text.
-                    StylePropertyMetadata = new PropertyMetadata(
-                        name: "Style",
-                        codeName: "Style",
-                        isServerProperty: false,
-                        defaultBooleanValue: "\"ShowRecord\"",
-                        allowPropertyUpdate: true,
-                        isInlineCode: false,
-                        isDCOnly: false,
-                        isICOnly: false,
-                        isISonly: false,
-                        isSearchProperty: false,
-                        isTriggerProperty: false,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: false);
-                    DefaultCaptionStylePropertyMetadata = new PropertyMetadata(
-                        name: "DefaultCaptionStyle",
-                        codeName: "CaptionStyle",
-                        isServerProperty: false,
-                        defaultBooleanValue: "\"ShowRecord_Caption\"",
-                        allowPropertyUpdate: true,
-                        isInlineCode: false,
-                        isDCOnly: false,
-                        isICOnly: false,
-                        isISonly: false,
-                        isSearchProperty: false,
-                        isTriggerProperty: false,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: false);
-                    DefaultValueStylePropertyMetadata = new PropertyMetadata(
-                        name: "DefaultValueStyle",
-                        codeName: "ValueStyle",
-                        isServerProperty: false,
-                        defaultBooleanValue: "\"ShowRecord_Value\"",
-                        allowPropertyUpdate: true,
-                        isInlineCode: false,
-                        isDCOnly: false,
-                        isICOnly: false,
-                        isISonly: false,
-                        isSearchProperty: false,
-                        isTriggerProperty: false,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: false);
+                    StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, "\"ShowRecord\"", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                    DefaultCaptionStylePropertyMetadata = new PropertyMetadata("DefaultCaptionStyle", "CaptionStyle", false, "\"ShowRecord_Caption\"", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                    DefaultValueStylePropertyMetadata = new PropertyMetadata("DefaultValueStyle", "ValueStyle", false, "\"ShowRecord_Value\"", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                     // Type has no code name and is marked inline code and for every only-flag,
                     // unlike the style properties.
-                    TypePropertyMetadata = new PropertyMetadata(
-                        name: "Type",
-                        codeName: "",
-                        isServerProperty: false,
-                        defaultBooleanValue: string.Empty,
-                        allowPropertyUpdate: true,
-                        isInlineCode: true,
-                        isDCOnly: true,
-                        isICOnly: true,
-                        isISonly: true,
-                        isSearchProperty: false,
-                        isTriggerProperty: true,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: true);
-                    MasterEntityPropertyMetadata = new PropertyMetadata(
-                        name: "MasterEntity",
-                        codeName: "",
-                        isServerProperty: false,
-                        defaultBooleanValue: string.Empty,
-                        allowPropertyUpdate: true,
-                        isInlineCode: false,
-                        isDCOnly: false,
-                        isICOnly: false,
-                        isISonly: true,
-                        isSearchProperty: false,
-                        isTriggerProperty: true,
-                        isOnlyAddedInExtendedProperties: false,
-                        isOnlyAddedInExtendedPropertiesUsage: false,
-                        isRegularAndExtendedPropertiesUsage: false,
-                        isSWLocaleDependent: false,
-                        allowMultiline: false,
-                        isWorseSolution: true);
+                    TypePropertyMetadata = new PropertyMetadata("Type", "", false, string.Empty, true, true, true, true, true, false, true, false, false, false, false, false, true, false, null);
+                    MasterEntityPropertyMetadata = new PropertyMetadata("MasterEntity", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, true, false, null);
 
 
                     _rowsGetter = (ShowRecord obj) => obj._rows;
@@ -584,22 +482,7 @@ namespace ServiceStudio
                     // The setter is null, so the source record can be read through this descriptor
                     // but not assigned through it.
                     SourceRecordPropertyDescriptor = new WidgetSourceRecordPropertyDescriptor<ShowRecord>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.Expression,
-                                name: "SourceRecord",
-                                presentationName: "Source Record",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: false,
-                                canChangeSorting: true,
-                                isDCOnly: true,
-                                isWidgetTopLevelProperty: false,
-                                defaultValue: obj => null,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.Expression, "SourceRecord", "Source Record", null, null, false, false, false, true, true, false, false, obj => null, null),
                         metadataGetter: (ShowRecord o) => SourceRecordPropertyMetadata,
                         SourceRecordGetter,
                         null,
@@ -608,106 +491,31 @@ namespace ServiceStudio
                         SourceRecordPropertyMetadata
                 );
                     StylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.ClassExpression,
-                                name: "Style",
-                                presentationName: "Style Classes",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: false,
-                                canChangeSorting: true,
-                                isDCOnly: true,
-                                isWidgetTopLevelProperty: true,
-                                defaultValue: obj => ((ShowRecord)obj).StyleDefaultValue,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.ClassExpression, "Style", "Style Classes", null, null, false, false, false, true, true, true, false, obj => ((ShowRecord)obj).StyleDefaultValue, null),
                         metadataGetter: (ShowRecord o) => StylePropertyMetadata,
                         StyleGetter,
                         StyleSetter);
                     DefaultCaptionStylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.ClassExpression,
-                                name: "DefaultCaptionStyle",
-                                presentationName: "Label Style",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: false,
-                                canChangeSorting: true,
-                                isDCOnly: true,
-                                isWidgetTopLevelProperty: true,
-                                defaultValue: obj => ((ShowRecord)obj).DefaultCaptionStyleDefaultValue,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.ClassExpression, "DefaultCaptionStyle", "Label Style", null, null, false, false, false, true, true, true, false, obj => ((ShowRecord)obj).DefaultCaptionStyleDefaultValue, null),
                         metadataGetter: (ShowRecord o) => DefaultCaptionStylePropertyMetadata,
                         DefaultCaptionStyleGetter,
                         DefaultCaptionStyleSetter);
                     DefaultValueStylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.ClassExpression,
-                                name: "DefaultValueStyle",
-                                presentationName: "Value Style",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: false,
-                                canChangeSorting: true,
-                                isDCOnly: true,
-                                isWidgetTopLevelProperty: true,
-                                defaultValue: obj => ((ShowRecord)obj).DefaultValueStyleDefaultValue,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.ClassExpression, "DefaultValueStyle", "Value Style", null, null, false, false, false, true, true, true, false, obj => ((ShowRecord)obj).DefaultValueStyleDefaultValue, null),
                         metadataGetter: (ShowRecord o) => DefaultValueStylePropertyMetadata,
                         DefaultValueStyleGetter,
                         DefaultValueStyleSetter);
                     // Type and master entity are both marked security relevant and cannot change
                     // sorting, unlike the style properties.
                     TypePropertyDescriptor = new ModelObjectPropertyDescriptor<ShowRecord,AbstractRecord>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.AbstractRecordReference,
-                                name: "Type",
-                                presentationName: "Type",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: true,
-                                canChangeSorting: false,
-                                isDCOnly: false,
-                                isWidgetTopLevelProperty: true,
-                                defaultValue: obj => null,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.AbstractRecordReference, "Type", "Type", null, null, false, false, true, false, false, true, false, obj => null, null),
                         metadataGetter: (ShowRecord o) => TypePropertyMetadata,
                         TypeGetter,
                         TypeSetter);
                     // MasterEntity uses the record reference property type even though its value
                     // is an entity.
                     MasterEntityPropertyDescriptor = new ModelObjectPropertyDescriptor<ShowRecord,AbstractEntity>(
-                        new PropertyDescriptorInfo
-                            (
-                                type: MetaModel.Enumerations.PropertyType.AbstractRecordReference,
-                                name: "MasterEntity",
-                                presentationName: "MasterEntity",
-                                logName: null,
-                                apiName: null,
-                                overridePathAPI: false,
-                                overridePath: false,
-                                isSecurityRelevant: true,
-                                canChangeSorting: false,
-                                isDCOnly: false,
-                                isWidgetTopLevelProperty: true,
-                                defaultValue: obj => null,
-                                feature: null
-                            ),
+                        new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.AbstractRecordReference, "MasterEntity", "MasterEntity", null, null, false, false, true, false, false, true, false, obj => null, null),
                         metadataGetter: (ShowRecord o) => MasterEntityPropertyMetadata,
                         MasterEntityGetter,
                         MasterEntitySetter);

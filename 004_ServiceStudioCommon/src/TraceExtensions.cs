@@ -33,6 +33,22 @@ namespace ServiceStudio.Common {
             }
         }
 
+        /// <summary>
+        /// Whether the switch lets the verbose lines through.
+        /// </summary>
+        public static bool IsOn(this TraceSwitch traceSwitch) {
+            return traceSwitch != null && traceSwitch.TraceVerbose;
+        }
+
+        /// <summary>
+        /// Runs the action only when the switch is on, so the trace text is not even built otherwise.
+        /// </summary>
+        public static void IfOn(this TraceSwitch traceSwitch, Action action) {
+            if (traceSwitch.IsOn()) {
+                action();
+            }
+        }
+
         public static void IncrIndentation(this TraceSwitch traceSwitch) {
             if (traceSwitch != null && traceSwitch.TraceVerbose) {
                 Trace.Indent();
@@ -76,7 +92,7 @@ namespace ServiceStudio.Common {
         /// <summary>
         /// The stack traces of the exception and of its inner exceptions, innermost first, each after its type and message.
         /// </summary>
-        public static string GetStackTrace(Exception exception) {
+        public static string GetStackTrace(this Exception exception) {
             return string.Join(Environment.NewLine + "--- outer exception ---" + Environment.NewLine,
                 exception.GetInnerExceptions().Reverse().Select(e => e.GetType() + ": " + e.Message + Environment.NewLine + e.StackTrace));
         }

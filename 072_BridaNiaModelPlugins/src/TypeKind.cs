@@ -48,5 +48,11 @@ namespace BridaNia.Model.Plugins
         Double = 36,
         Open = 37,
         Undefined = 38,
+        NullBinaryData = 39,
+        Binary = 40,
+        EmailAddress = 41,
+        NullImage = 42,
+        Image = 43,
+        Timer = 44,
     }
 }

@@ -92,5 +92,7 @@ namespace BridaNia.MetaModel.Enumerations
         ScreenFlow = 1L << 39,
         ServerOnly = 1L << 40,
         WebBlock = 1L << 41,
+        Emails = 1L << 42,
+        ExtensionApi = 1L << 43,
     }
 }

@@ -374,7 +374,7 @@ namespace ServiceStudio.Clone {
             // Siblings are captured before the delete, while the widget still sits between them.
             if (allowToMergeText) {
                 // Get nearby textWidgets (they might be the widgets being moved)
-                var widgetBeingMoved = source as AbstractWidget;
+                var widgetBeingMoved = source as ServiceStudio.Model.AbstractWidget;
                 var siblingBeforeTextWidget = widgetBeingMoved?.TryGetSiblingWidget(true) as ITextWidget;
                 var siblingAfterTextWidget = widgetBeingMoved?.TryGetSiblingWidget(false) as ITextWidget;
                 textWidgets = new[] { siblingBeforeTextWidget, siblingAfterTextWidget }.Where(w => w != null);
@@ -430,7 +430,7 @@ namespace ServiceStudio.Clone {
             foreach (var name in names) {
                 name.Key.SetName(name.Value);
                 if (name.Key is IObjectWithTypeProperty goInner) {
-                    var clonedtype = types.GetValueOrDefault(goInner.Key);
+                    var clonedtype = types.GetValueOrDefault(goInner.AsAbstractObject.Key);
                     goInner.Type = goInner.FilterValidType(clonedtype);
                 }
             }
@@ -564,7 +564,7 @@ namespace ServiceStudio.Clone {
             private bool ShouldImportChild(AbstractObject child, AbstractObject newParent, IDictionary<CollectionIndex, CollectionIndex> collectionIndexMappingsDict) {
                 if (child is AbstractExpression propExpr) {
                     var originalCollectionIndex = propExpr.AssociatedProperty.CollectionIndex;
-                    var targetCollectionIndex = collectionIndexMappingsDict.GetValueOrDefault(originalCollectionIndex, originalCollectionIndex);
+                    var targetCollectionIndex = CollectionsExtensions.GetValueOrDefault(collectionIndexMappingsDict, originalCollectionIndex, originalCollectionIndex);
                     if (!newParent.ChildCollections.Any(col => col.Index == targetCollectionIndex)) return false;
                 }
                 if (child is CustomProperty cp) {

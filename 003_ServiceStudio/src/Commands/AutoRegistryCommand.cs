@@ -318,7 +318,7 @@ namespace ServiceStudio.Commands
                                     return result;
                                 })
                                 .OnError(_ => null)
-                                .ExecuteWithFullyVisibleErrorHandling("BypassCommandExecutionLogic");
+                                .ExecuteWithFullyVisibleErrorHandling("BypassCommandExecutionLogic", ExceptionType.Developer);
                         }
                     }
 

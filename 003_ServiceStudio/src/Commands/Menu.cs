@@ -462,9 +462,9 @@ namespace ServiceStudio.Commands
                 var message = "TODO: Create Menu Entry for " + menuName;
                 // The same reminder text for the same menu name is added only once, so repeated
                 // runs do not pile up comments.
-                if(!entityDiagram.GetDirectChildrenOfType<Comment>().Any(delegate(Comment comment) { return comment.Text == message; }))
+                if(!entityDiagram.GetDirectChildrenOfType<Nodes.Comment>().Any(delegate(Nodes.Comment comment) { return comment.Text == message; }))
                 {
-                    var comment = new Comment(entityDiagram)
+                    var comment = new Nodes.Comment(entityDiagram)
                     {
                         X = menusEntityNode.X,
                         Y = menusEntityNode.Y,
@@ -738,8 +738,8 @@ namespace ServiceStudio.Commands
         {
             // Matches If widgets containing a Menu_HighlightActive instance whose SetActive
             // argument refers to the record.
-            var menuEntryWidget = topMenusContainer.ChildWidgets.OfType<If>().FirstIfSingleOrDefault(
-                delegate(If ifWidget)
+            var menuEntryWidget = topMenusContainer.ChildWidgets.OfType<WebWidgets.If>().FirstIfSingleOrDefault(
+                delegate(WebWidgets.If ifWidget)
                 {
                     var scopeEntry = ifWidget.GetAllChildrenOfType<AbstractWebBlockInstance>().Where(webBlockInstance => webBlockInstance.SourceWebBlock != null && webBlockInstance.SourceWebBlock.AsAbstractObject.Name == "Menu_HighlightActive").Select(webBlockInstance => webBlockInstance.Arguments.FirstIfSingleOrDefault(arg => arg.Parameter != null && arg.Parameter.Name == "SetActive")).Where(arg => arg != null).SelectMany(arg => arg.Value.GetUsedVariablesScopeEntries()).FirstIfSingleOrDefault(
                         delegate(ScopeEntry scopeEntry)

@@ -4,6 +4,7 @@ using System.Linq;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using static ServiceStudio.Model.NRFlows;
 using static ServiceStudio.Model.NRNodes;
 using static ServiceStudio.Model.Nodes;

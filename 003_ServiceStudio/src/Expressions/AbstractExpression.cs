@@ -11,6 +11,7 @@ using ServiceStudio.Merge.LCS;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Common;
 using ServiceStudio.Undo;

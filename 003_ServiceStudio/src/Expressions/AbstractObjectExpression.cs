@@ -265,11 +265,7 @@ namespace ServiceStudio.Expressions
         public static readonly ReferedByNamePropertyDescriptor<AbstractObjectExpression, AbstractType>
             ExpressionTypePropertyDescriptor =
                 new ReferedByNamePropertyDescriptor<AbstractObjectExpression, AbstractType>(
-                    new PropertyDescriptorInfo(PropertyType.Type,
-                        name: "ExpressionType",
-                        cSharpName: "ExpressionType",
-                        isReference: true,
-                        getDefault: obj => null),
+                    new PropertyDescriptorInfo(PropertyType.Type, "ExpressionType", "ExpressionType", null, null, false, false, false, true, true, false, false, obj => null),
                     _ => ExpressionTypePropertyMetadata,
                     obj => obj.ExpressionType,
                     (obj, val) => obj.ExpressionType = val,
@@ -280,10 +276,7 @@ namespace ServiceStudio.Expressions
         public static readonly PropertyDescriptor
             PreviousExpressionTypeValuePropertyDescriptor =
                 new PreviousValuePropertyDescriptor<AbstractObjectExpression>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue,
-                        name: "PreviousExpressionTypeValue",
-                        cSharpName: "PreviousExpressionTypeValue",
-                        getDefault: obj => null),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousExpressionTypeValue", "PreviousExpressionTypeValue", null, null, true, false, false, false, false, false, false, obj => null),
                     _ => PreviousExpressionTypeValuePropertyMetadata,
                     obj => obj.PreviousExpressionTypeValue,
                     ExpressionTypePropertyDescriptor);

@@ -42,7 +42,7 @@ namespace ServiceStudio.Expressions
         private bool _rebindIsPending;
         #region Clone
 
-        internal ParsedExpression(AbstractObject parent, PropertyDescriptors.IExpressionPropertyDescriptor associatedProperty) : base(parent, associatedProperty)
+        internal ParsedExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty) : base(parent, associatedProperty)
         {
             expressionElements = new Dictionary<ElementIdentifier, ExpressionElement>();
         }
@@ -136,7 +136,7 @@ namespace ServiceStudio.Expressions
 
                     if (expressionElement != null)
                     {
-                        expressionElement.New = value;
+                        ((ITrackableObject)expressionElement).New = value;
                     }
                 }
             }
@@ -834,7 +834,7 @@ namespace ServiceStudio.Expressions
                                                               previousVar is AbstractScopedVariable
                                                               && newVar is AbstractScopedVariable))
             {
-                refElement.Reference = new ObjectElementReference(newVar);
+                refElement.Reference = new ObjectElementReference(newVar, false);
                 return;
             }
 
@@ -845,7 +845,7 @@ namespace ServiceStudio.Expressions
                     ((CompoundIdentifier)ee.Value).Reference = new ExpressionElementReferenceByName("Site");
                 }
 
-                refElement.Reference = new ObjectElementReference(newVar);
+                refElement.Reference = new ObjectElementReference(newVar, false);
                 return;
             }
 
@@ -856,7 +856,7 @@ namespace ServiceStudio.Expressions
                     ((CompoundIdentifier)ee.Value).Reference = new ExpressionElementReferenceByName("Session");
                 }
                 
-                refElement.Reference = new ObjectElementReference(newVar);
+                refElement.Reference = new ObjectElementReference(newVar, false);
                 return;
             }
 
@@ -876,7 +876,7 @@ namespace ServiceStudio.Expressions
 
                 // The wrapper takes over the leading formatting of the identifier, so the text
                 // before the reference keeps its position.
-                IdentifierPart idElem = refElement;
+                IdentifierPart idElem = (IdentifierPart)refElement;
                 CompoundIdentifier newElem = new CompoundIdentifier(this, globalReference, null, null, idElem);
                 newElem.SetFormatting(idElem.FormattingBefore, newElem.FormattingAfter);
                 idElem.SetFormatting(null, idElem.FormattingAfter);
@@ -887,7 +887,7 @@ namespace ServiceStudio.Expressions
 
                 RootExpressionElement.Accept(visitor);
 
-                refElement.Reference = new ObjectElementReference(newVar);
+                refElement.Reference = new ObjectElementReference(newVar, false);
 
                 // When the identifier itself was the root, the wrapper becomes the new root.
                 // Referers are not unregistered in that case, because the same objects are still
@@ -912,7 +912,7 @@ namespace ServiceStudio.Expressions
 
             if (!refElement.OwnerExpression.IsZombie)
             {
-                refElement.Reference = new ObjectElementReference(newAttribute);
+                refElement.Reference = new ObjectElementReference(newAttribute, false);
             }
         }
 
@@ -978,7 +978,7 @@ namespace ServiceStudio.Expressions
                     }
 
                     AnonymousStructureAttribute newAttributeData = attributeObject.GetAttributeInParentWithRecordReplaced(previousRecord, (AbstractNamedRecord)newObject);
-                    refElement.Reference = new ObjectElementReference(newAttributeData);
+                    refElement.Reference = new ObjectElementReference(newAttributeData, false);
                 }
                 else if (doingFindAndReplace && previousObject is AbstractVariable && newObject is AbstractVariable)
                 {
@@ -986,7 +986,7 @@ namespace ServiceStudio.Expressions
                 }
                 else
                 {
-                    refElement.Reference = new ObjectElementReference(newObject);
+                    refElement.Reference = new ObjectElementReference(newObject, false);
                 }
             }
 
@@ -1298,12 +1298,12 @@ namespace ServiceStudio.Expressions
 
             if (this.IsInside<IViewDataSource>() && ReferedObjects.FirstOrDefault(n => n is ClientVariable) != null)
             {
-                addUsage(ModelFeatures.ClientVariableInsideDataSource, null);
+                addUsage(ModelFeatures.ModelFeatures.ClientVariableInsideDataSource, null);
             }
 
             if (ReferedObjects.Any(o => o.GetParent() is ReferenceEntity && o is AbstractEntityAction))
             {
-                addUsage(ModelFeatures.ReferencedEntityActions, null);
+                addUsage(ModelFeatures.ModelFeatures.ReferencedEntityActions, null);
             }
         }
         #endregion
@@ -1742,6 +1742,8 @@ namespace ServiceStudio.Expressions
 
         private abstract partial class BinaryOperationEvaluator
         {
+            public Func<ExpressionElement, ExpressionElement, ExpressionElement> SpecificRules { get; set; }
+
             protected static bool ToBool(Literal lit) => lit.AsBooleanLiteral().Value;
 
             protected static long ToLong(Literal lit) => lit.AsLongLiteral().Value;
@@ -1875,6 +1877,10 @@ namespace ServiceStudio.Expressions
         
         private partial class ArithmeticOpEvaluator : BinaryOperationEvaluator
         {
+            public Func<long, long, long> LongOp { get; set; }
+            public Func<decimal, decimal, decimal> DecimalOp { get; set; }
+            public Func<string, string, string> TextOp { get; set; }
+
             public override Literal Evaluate(Literal left, Literal right)
             {
                 Literal result;
@@ -1917,6 +1923,11 @@ namespace ServiceStudio.Expressions
         
         private partial class RelationalOpEvaluator : BinaryOperationEvaluator
         {
+            public Func<bool, bool, bool> BoolOp { get; set; }
+            public Func<long, long, bool> LongOp { get; set; }
+            public Func<decimal, decimal, bool> DecimalOp { get; set; }
+            public Func<string, string, bool> TextOp { get; set; }
+
             public override Literal Evaluate(Literal left, Literal right)
             {
                 Literal result;

@@ -38,5 +38,10 @@ namespace FakeSystemWeb
         {
             return System.Net.WebUtility.UrlDecode(text);
         }
+
+        public static string HtmlDecode(string text)
+        {
+            return System.Net.WebUtility.HtmlDecode(text);
+        }
     }
 }

@@ -15,7 +15,7 @@ using BridaNia.RuntimeCommon.Cryptography.Insecure;
 namespace ServiceStudio.Hashes
 {
     public static class HashExtensions {
-        public static readonly TraceSwitch HashTraceSwitch = new OSTraceSwitch("Hash");
+        public static readonly TraceSwitch HashTraceSwitch = new OSTraceSwitch("Hash", string.Empty);
 
         public static bool FullRefresh { get; set; }
         public static Action<string> Log { get; set; }

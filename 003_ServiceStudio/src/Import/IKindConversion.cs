@@ -26,5 +26,7 @@ namespace ServiceStudio.Import
         /// Maps each source collection index to the target collection index.
         /// </summary>
         IEnumerable<BridaNia.RuntimeCommon.Pair<CollectionIndex, CollectionIndex>> GetCollectionIndexMappings();
+        void ConvertCriticalPropertyAttributes(AbstractObject obj, IObjectCriticalPropertiesConverter converter, System.Func<string, IImportAdditionalData> sourceAdditionalData);
+        void Convert(AbstractObject obj, IObjectConverter converter, System.Func<string, IImportAdditionalData> sourceAdditionalData, ICollection<string> warnings);
     }
 }

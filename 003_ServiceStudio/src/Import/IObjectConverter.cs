@@ -13,6 +13,8 @@ namespace ServiceStudio.Import
         void ForceDefaultFor(IPropertyMetadata property);
         void MapProperty(IPropertyMetadata targetProperty, IPropertyMetadata sourceProperty);
         void ConvertAgainToNewParent(IKindConversion currentConversion, IImportTarget newParent);
+        void LoadDefaultData(ServiceStudio.Model.AbstractObject obj);
+        void LoadDefaultDataFromDifferentSource(IKindConversion currentConversion, ServiceStudio.Model.AbstractObject obj, ServiceStudio.Model.AbstractObject source);
         /// <summary>
         /// Resolves a reference without importing the object it points to.
         /// </summary>

@@ -18,6 +18,12 @@ using BridaNia.MetaModel;
 
 namespace ServiceStudio.Import
 {
+    /// <summary>
+    /// Loads the critical data of a newly created object (its parent and critical attributes)
+    /// before its references and children are loaded.
+    /// </summary>
+    public delegate void LoadCriticalData(AbstractObject obj, AbstractObject parent, Func<string, IImportAdditionalData> sourceAdditionalData, IKindConversion conversionUsed);
+
     [CLSCompliant(false)]
     [SuppressMessage("ReSharper", "RedundantTypeArgumentsOfMethod")]
     [SuppressMessage("ReSharper", "RedundantToStringCall")]

@@ -98,11 +98,7 @@ namespace ServiceStudio.Model
             /// The default comes from the instance's TypeDefaultValue, so it can differ per object.
             /// </summary>
             private static object GetTypeDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return ((AbstractActivityOutput)obj).TypeDefaultValue;}
-            public static readonly PropertyMetadata<AbstractConstantDBType, AbstractActivityOutput, AbstractConstantDBType> TypePropertyMetadata = new PropertyMetadata<AbstractConstantDBType, AbstractActivityOutput, AbstractConstantDBType>
-            (
-                (Variables.AbstractActivityOutput o) => {return (Variables.AbstractActivityOutput.TypePropertyMetadata);},
-                null, false, false, true, nameof(Resources.DBTypeProperty_Name), GetTypeValue, SetTypeValue, GetTypeDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, false, false
-            );
+            public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "Type", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             /// <summary>
             /// Previous type value defaults to null.
             /// </summary>
@@ -111,20 +107,12 @@ namespace ServiceStudio.Model
             /// This is the only one of the three descriptors whose second-to-last flag is true,
             /// unlike Type and ActivityInput.
             /// </summary>
-            public static readonly PropertyMetadata<PreviousValue, AbstractActivityOutput, PreviousValue> PreviousTypeValuePropertyMetadata = new PropertyMetadata<PreviousValue, AbstractActivityOutput, PreviousValue>
-            (
-                (Variables.AbstractActivityOutput o) => {return (Variables.AbstractActivityOutput.PreviousTypeValuePropertyMetadata);},
-                null, false, false, true, nameof(Resources.PreviousTypeProperty_Name), GetPreviousTypeValue, SetPreviousTypeValue, GetPreviousTypeValueDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, true, false
-            );
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             /// <summary>
             /// The nullable ActivityInputType default is boxed to object for the metadata callback.
             /// </summary>
             private static object GetActivityInputDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return (Object)((AbstractActivityOutput)obj).ActivityInputDefaultValue;}
-            public static readonly PropertyMetadata<ActivityInputType, AbstractActivityOutput, ActivityInputType?> ActivityInputPropertyMetadata = new PropertyMetadata<ActivityInputType, AbstractActivityOutput, ActivityInputType?>
-            (
-                (Variables.AbstractActivityOutput o) => {return (Variables.AbstractActivityOutput.ActivityInputPropertyMetadata);},
-                null, false, false, true, nameof(Resources.InputProperty_Name), GetActivityInput, SetActivityInput, GetActivityInputDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, false, false
-            );
+            public static readonly PropertyMetadata ActivityInputPropertyMetadata = new PropertyMetadata("ActivityInput", "ActivityInput", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             #endregion // Metadata
 
             #region Accessors

@@ -92,11 +92,7 @@ namespace ServiceStudio.Model
             /// Description is grouped under the Values attribute, while Type and PreviousType are
             /// grouped under DBData.
             /// </summary>
-            public static readonly PropertyMetadata<string, AbstractConstantDBInputParameter, string> DescriptionPropertyMetadata = new PropertyMetadata<string, AbstractConstantDBInputParameter, string>
-            (
-                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.DescriptionPropertyMetadata);},
-                null, false, false, true, nameof(Resources.DescriptionProperty_Name), GetDescription, SetDescription, GetDescriptionDefaultValue, null, Resources.Values_Attribute, false, false, false, false, false, false, false, false
-            );
+            public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             /// <summary>
             /// The default comes from the instance's TypeDefaultValue, so it can differ per object.
             /// </summary>
@@ -105,21 +101,13 @@ namespace ServiceStudio.Model
             /// Declared with new, so it hides the base input parameter's TypePropertyMetadata; code
             /// referring to this class gets this descriptor instead.
             /// </summary>
-            public static new readonly PropertyMetadata<AbstractConstantDBType, AbstractConstantDBInputParameter, AbstractConstantDBType> TypePropertyMetadata = new PropertyMetadata<AbstractConstantDBType, AbstractConstantDBInputParameter, AbstractConstantDBType>
-            (
-                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.TypePropertyMetadata);},
-                null, false, false, true, nameof(Resources.DBTypeProperty_Name), GetTypeValue, SetTypeValue, GetTypeDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, false, false
-            );
+            public static new readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "Type", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             private static object GetPreviousTypeValueDefaultValue (global::ServiceStudio.Model.Interfaces.IObject obj) {return null;}
             /// <summary>
             /// This is the only one of the three descriptors whose second-to-last flag is true,
             /// unlike Description and Type.
             /// </summary>
-            public static readonly PropertyMetadata<PreviousValue, AbstractConstantDBInputParameter, PreviousValue> PreviousTypeValuePropertyMetadata = new PropertyMetadata<PreviousValue, AbstractConstantDBInputParameter, PreviousValue>
-            (
-                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.PreviousTypeValuePropertyMetadata);},
-                null, false, false, true, nameof(Resources.PreviousTypeProperty_Name), GetPreviousTypeValue, SetPreviousTypeValue, GetPreviousTypeValueDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, true, false
-            );
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             #endregion // Metadata
 
             #region Accessors

@@ -10,6 +10,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
+using IType = BridaNia.Model.Types.IType;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.WeakReferences;

@@ -815,7 +815,7 @@ namespace ServiceStudio.Model
                                 // entity can match several rows per master row, so the result is
                                 // no longer single. Joins that use only identifiers or master
                                 // attributes keep it single.
-                                if (expr.ReferedObjects.OfType<EntityAttribute>()
+                                if (expr.ReferedObjects.OfType<AbstractEntityAttribute>()
                                     .Any(obj => obj.GetParent() != masterEntity && obj != obj.GetParent().GetIdentifier()))
                                 {
                                     return false;
@@ -827,7 +827,7 @@ namespace ServiceStudio.Model
                 return isSingleton;
             }
 
-            private static bool ExpressionIsSingleIdentifierFilter(ParsedExpression expr, AbstractEntity entity, IEnumerable<EntityAttribute> entityUniqueAttributes)
+            private static bool ExpressionIsSingleIdentifierFilter(ParsedExpression expr, AbstractEntity entity, IEnumerable<AbstractEntityAttribute> entityUniqueAttributes)
             {
                 var binaryOp = expr.RootExpressionElement as BinaryOperation;
                 // Only the Equal operator identifies a row. Comparisons such as greater-than can
@@ -843,7 +843,7 @@ namespace ServiceStudio.Model
                 return false;
             }
 
-            private static bool IsUniqueIdentifier(ExpressionElement expr, AbstractEntity entity, IEnumerable<EntityAttribute> masterEntityUniqueAttributes)
+            private static bool IsUniqueIdentifier(ExpressionElement expr, AbstractEntity entity, IEnumerable<AbstractEntityAttribute> masterEntityUniqueAttributes)
             {
                 var attribute = expr.TryGetAttribute();
                 // The element must be a plain compound identifier. An attribute wrapped in a
@@ -896,7 +896,7 @@ namespace ServiceStudio.Model
                     && context.FindParentOrSelf<NREvents.OnAfterFetch>() == null;
             }
 
-            private bool IsFilterByAttribute(Filter filter, out EntityAttribute attr)
+            private bool IsFilterByAttribute(Filter filter, out AbstractEntityAttribute attr)
             {
                 attr = null;
 
@@ -928,7 +928,7 @@ namespace ServiceStudio.Model
                     return false;
                 }
 
-                attr = side.TryGetAttribute() as EntityAttribute;
+                attr = side.TryGetAttribute() as AbstractEntityAttribute;
                 return attr != null;
             }
 

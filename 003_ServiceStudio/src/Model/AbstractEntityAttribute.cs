@@ -85,6 +85,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DatabaseNamePropertyMetadata;
         public static readonly PropertyMetadata OriginalTypePropertyMetadata;
         public static readonly StringPropertyDescriptor<AbstractEntityAttribute> LabelPropertyDescriptor;
+        public static readonly TypePropertyDescriptor<AbstractEntityAttribute, AbstractDatabaseType> TypePropertyDescriptor;
         public static readonly PreviousValuePropertyDescriptor<AbstractEntityAttribute> PreviousTypeValuePropertyDescriptor;
         public static readonly AutoNumberPropertyDescriptor<AbstractEntityAttribute> IsAutoNumberPropertyDescriptor;
         public static readonly EnumPropertyDescriptor<AbstractEntityAttribute, DeleteRule> DeleteRulePropertyDescriptor;
@@ -464,17 +465,17 @@ namespace ServiceStudio.Model
             {
                 if (!entity.SupportsDeleteRule)
                 {
-                    DeleteRule = DeleteRule.DoNothing;
+                    DeleteRule = DeleteRule.Ignore;
                 }
                 else
                 {
                     // A delete rule only means something on reference types; for every other kind
-                    // it is reset to Unspecified.
+                    // it is reset to the enum's default, Protect.
                     if (kind != TypeKind.EntityReference
                         && kind != TypeKind.StructureReference
                         && kind != TypeKind.LegacyListReference)
                     {
-                        DeleteRule = DeleteRule.Unspecified;
+                        DeleteRule = DeleteRule.Protect;
                     }
                 }
             }
@@ -560,20 +561,20 @@ namespace ServiceStudio.Model
                 SetDecimalsAndLength(true);
             }
 
-            // An entity without delete-rule support always gets DoNothing. Otherwise a change to
+            // An entity without delete-rule support always gets Ignore. Otherwise a change to
             // an external or hidden reference, or to a runtime definitions reference the server
-            // cannot handle, forces DoNothing.
+            // cannot handle, forces Ignore.
             if (!GetParent().SupportsDeleteRule)
             {
-                DeleteRule = DeleteRule.DoNothing;
+                DeleteRule = DeleteRule.Ignore;
             }
             else
             {
                 // Referencing other than Entities (e.g. the Runtime Definitions) uses only 'Do Nothing'
                 if (reason == RefreshReason.ChangedProperty && IsReferenceToExternalEntity(true))
-                    DeleteRule = DeleteRule.DoNothing;
+                    DeleteRule = DeleteRule.Ignore;
                 else if (IsReferenceToRuntimeDefinitionsEntity() && !ModelFeatures.ModelFeatures.CanBeUsedInServer(ModelFeatures.ModelFeatures.DeleteRuleOnSystemReferences, OwnerESpace))
-                    DeleteRule = DeleteRule.DoNothing;
+                    DeleteRule = DeleteRule.Ignore;
             }
 
             GetParent().SynchronizeEvents();
@@ -790,7 +791,7 @@ namespace ServiceStudio.Model
             {
                 addUsage(ModelFeatures.ModelFeatures.StaticEntityAutoNumber, IsAutoNumberPropertyDescriptor);
             }
-            if (IsReferenceToEntity() && DeleteRule != DeleteRule.DoNothing && IsReferenceToRuntimeDefinitionsEntity())
+            if (IsReferenceToEntity() && DeleteRule != DeleteRule.Ignore && IsReferenceToRuntimeDefinitionsEntity())
             {
                 addUsage(ModelFeatures.ModelFeatures.DeleteRuleOnSystemReferences, DeleteRulePropertyDescriptor);
             }
@@ -1252,7 +1253,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return DeleteRule.Unspecified;
+                return DeleteRule.Protect;
             }
         }
 
@@ -1344,11 +1345,11 @@ namespace ServiceStudio.Model
             Action<AbstractEntityAttribute, String> setOriginalType = (obj, val) => obj.OriginalType = val;
 
             NamePropertyDescriptor = new NamePropertyDescriptor<AbstractEntityAttribute>(
-                new PropertyDescriptorInfo(PropertyType.StringProperty, "Name", "Name"), o => NamePropertyMetadata, getName, setName);
+                new PropertyDescriptorInfo(PropertyType.StringProperty, "Name", "Name", null, null, false, false, false, true, true, false, false, null), o => NamePropertyMetadata, getName, setName);
             LabelPropertyDescriptor = new StringPropertyDescriptor<AbstractEntityAttribute>(
                 new PropertyDescriptorInfo(PropertyType.StringLocalizableProperty, "Label", "Label", null, null, false, false, false, true, true, true, false, obj => null, null), o => LabelPropertyMetadata, getLabel, setLabel, false);
             TypePropertyDescriptor = new TypePropertyDescriptor<AbstractEntityAttribute, AbstractDatabaseType>(
-                new PropertyDescriptorInfo(PropertyType.TypeSelectorProperty, "Type", "Data Type", defaultValue: obj => ((AbstractEntityAttribute)obj).TypeDefaultValue), o => TypePropertyMetadata, getType, setType, getOldType, setOldType);
+                new PropertyDescriptorInfo(PropertyType.TypeSelectorProperty, "Type", "Data Type", null, null, false, false, false, true, true, false, false, obj => ((AbstractEntityAttribute)obj).TypeDefaultValue), o => TypePropertyMetadata, getType, setType, getOldType, setOldType);
             PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractEntityAttribute>(
                 new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, obj => null, null), o => PreviousTypeValuePropertyMetadata, getOldType, TypePropertyDescriptor);
             IsAutoNumberPropertyDescriptor = new AutoNumberPropertyDescriptor<AbstractEntityAttribute>(
@@ -1377,7 +1378,7 @@ namespace ServiceStudio.Model
             {
                 IsAutoNumber = IsAutoNumberDefaultValue;
             }
-            if (DeleteRule == DeleteRule.Unspecified)
+            if (DeleteRule == DeleteRule.Protect)
             {
                 DeleteRule = DeleteRuleDefaultValue;
             }
@@ -1838,12 +1839,12 @@ namespace ServiceStudio.Model
                 {
                     if (Label.IsEmpty())
                     {
-                        Label = newName.ToLabel();
+                        Label = BridaNia.RuntimeCommon.StringUtils.ToLabel(newName);
                     }
                 }
-                else if (Label.IsEmpty() || Label == oldName.ToLabel())
+                else if (Label.IsEmpty() || Label == BridaNia.RuntimeCommon.StringUtils.ToLabel(oldName))
                 {
-                    Label = newName.ToLabel();
+                    Label = BridaNia.RuntimeCommon.StringUtils.ToLabel(newName);
                 }
 
                 // The feature flag chooses whether importing alone also blocks the type rename, or

@@ -347,7 +347,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -356,7 +356,7 @@ namespace ServiceStudio.Model
         }
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -370,7 +370,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 #region Initialization of Child Collection Elements
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 return Collections.IsEmpty(this.Metadata);
             }

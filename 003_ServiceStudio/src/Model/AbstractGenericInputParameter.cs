@@ -385,23 +385,14 @@ namespace ServiceStudio.Model
                     false, false, false, false, false, false);
                 #region Property Descriptors
                 DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractGenericInputParameter>(
-                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description,
-                         "Description", name: "Description", propertyMetadataNameOverride: null,
-                         hasMetadataOfType: false, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: true, acceptsNullReference: true, isRequired: true, showNotNullError: false,
-                         automaticDefaultValueFactory: (IObject obj) => null),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, (IObject obj) => null),
                     (AbstractGenericInputParameter o) => o.GetDescriptionPropertyMetadata(),
                     (obj) => obj.Description, (obj, value) => obj.Description = value);
-                TypePropertyDescriptor = new TypePropertyDescriptor<AbstractGenericInputParameter, AbstractType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Type,
-                        "Type", name: "Data Type", propertyMetadataNameOverride: null,
-                        hasMetadataOfType: false, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: true, acceptsNullReference: true, isRequired: false, showNotNullError: false,
-                        automaticDefaultValueFactory: (IObject obj) => ((AbstractGenericInputParameter)obj).TypeDefaultValue),
+                TypePropertyDescriptor = new TypePropertyDescriptor<AbstractGenericInputParameter, AbstractType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Type, "Type", "Data Type", null, null, false, false, false, true, true, false, false, (IObject obj) => ((AbstractGenericInputParameter)obj).TypeDefaultValue),
                     (AbstractGenericInputParameter o) => TypePropertyMetadata,
                     (obj) => obj.Type, (obj, value) => obj.Type = value,
                     (obj) => obj.PreviousTypeValue, (obj, value) => obj.PreviousTypeValue = value);
-                PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractGenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousTypeValue,
-                        "PreviousTypeValue", name: "PreviousTypeValue", propertyMetadataNameOverride: null,
-                        hasMetadataOfType: true, hasPrivateWriteAcessOfType: false, additionalChangeVerbs: false, hasNullableType: false, acceptsNullReference: false, isRequired: false, showNotNullError: false,
-                        automaticDefaultValueFactory: (IObject obj) => null),
+                PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractGenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousTypeValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, (IObject obj) => null),
                     (AbstractGenericInputParameter o) => PreviousTypeValuePropertyMetadata,
                     (obj) => obj.PreviousTypeValue,
                     TypePropertyDescriptor);

@@ -116,21 +116,7 @@ namespace ServiceStudio.Model
             /// The type is mandatory but may be left unset, defaults to Text, and is rebound when a
             /// referenced name changes.
             /// </summary>
-            public new static PropertyMetadata TypePropertyMetadata = new PropertyMetadata
-                (
-                    EntityName: "Type",
-                    ViewName: "DataType",
-                    TranslationRequired: true,
-                    DefaultValueExpression: "OwnerESpace.GetTextType()",
-                    IsMandatoryPropertyValue: true,
-                    SupportsOptionalUnsetValue: true,
-                    SupportsDefaultValue: true,
-                    IsEnabled: true,
-                    IsReadOnly: false,
-                    IsRebindableOnReferenceByNameChanged: true,
-                    IsUserVisible: false,
-                    AcceptChangesWhenSwitchingParentPages: true
-                );
+            public new static PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "DataType", false, "OwnerESpace.GetTextType()", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             // Helper methods, getters and setters for property update
             private static readonly Func<AbstractGenericOutputParameter, AbstractType> _TypePropertyDescriptorGetter = obj => obj.Type;
@@ -168,22 +154,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This is read-only and disabled. It only holds an unbound reference's previous name.
             /// </summary>
-            public new static PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata
-                (
-                    EntityName: "PreviousTypeValue",
-                    ViewName: "",
-                    UnboundReference: true,
-                    DefaultValueExpression: String.Empty,
-                    TranslationRequired: false,
-                    IsMandatoryPropertyValue: true,
-                    SupportsOptionalUnsetValue: false,
-                    SupportsDefaultValue: false,
-                    IsEnabled: false,
-                    IsReadOnly: true,
-                    IsRebindableOnReferenceByNameChanged: false,
-                    IsUserVisible: true,
-                    AcceptChangesWhenSwitchingParentPages: false
-                );
+            public new static PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "", true, String.Empty, false, true, false, false, false, true, false, true, false, false, false, false, false, false, null);
 
             /// <summary>
             /// The previous-value descriptor is linked to TypePropertyDescriptor, which pairs the

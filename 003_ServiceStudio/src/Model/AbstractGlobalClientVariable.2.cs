@@ -398,13 +398,13 @@ namespace ServiceStudio.Model {
                 // Metadata order is merged only when the match does not skip this collection and
                 // the local collection exists; a raised event is sent only when the order actually
                 // changed.
-                if (!Match.SkipProperty(COLLECTIONPROPERTYNAMEFORINDEX398) && Metadata != null && Metadata.MergeOrderWith(matchVariable.Metadata)) {
+                if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(matchVariable.Metadata)) {
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
             }
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex == COLLECTIONPROPERTYNAMEFORINDEX398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     // A child kind is accepted here only if it is of the right family and the kind
                     // itself allows this parent.
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model {
             }
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == COLLECTIONPROPERTYNAMEFORINDEX398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return _metadata!;
                 } else if (collectionIndex == DefaultValuePropertyDescriptor.CollectionIndex) {
                     // The single default value is exposed as a sequence of zero or one item, so
@@ -432,7 +432,7 @@ namespace ServiceStudio.Model {
             /// allows it, be allowed to hold system objects.
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == COLLECTIONPROPERTYNAMEFORINDEX398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         _metadata.IsReadOnly.MustBeTrue();
                     }
@@ -459,7 +459,7 @@ namespace ServiceStudio.Model {
             // Returns false otherwise (i.e. the object doesn't have the child collection or the child collection is non-empty)
             // Calls to this function should consider this semantic carefully.
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-                if (collectionIndex == COLLECTIONPROPERTYNAMEFORINDEX398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return Metadata.IsEmpty();
                 } else if (collectionIndex == DefaultValuePropertyDescriptor.CollectionIndex) {
                     // The default-value collection counts as empty when no expression is set.

@@ -15,6 +15,7 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using GridType = BridaNia.Model.Implementation.Enumerations.GridType;
 
 namespace ServiceStudio.Model
 {
@@ -43,7 +44,7 @@ namespace ServiceStudio.Model
 
             public static string Generate(global::ServiceStudio.Model.Interfaces.ITheme theme)
             {
-                if (theme.UseGrid == GridType.NoGrid)
+                if (theme.UseGrid == GridType.No)
                 {
                     return string.Empty;
                 }
@@ -72,7 +73,7 @@ namespace ServiceStudio.Model
 
                 StringBuilder properties = new StringBuilder();
                 string classesNotToBeExcludedFromPickers = "ThemeGrid_Container, ThemeGrid_Wrapper";
-                if (theme.UseGrid == GridType.FluidGrid)
+                if (theme.UseGrid == GridType.Fluid)
                 {
                     double gutterToColumnRatio = theme.GutterPercentage / 100.0;
                     // In a fluid grid, column and gutter widths are percentages of a 100% row. The
@@ -411,7 +412,7 @@ namespace ServiceStudio.Model
             
             switch (type)
             {
-                case GridType.FluidGrid:
+                case GridType.Fluid:
                     return new GridLayoutHelperFluid(widget);
 
                 default:
@@ -431,7 +432,7 @@ namespace ServiceStudio.Model
 
             switch (type)
             {
-                case GridType.FluidGrid:
+                case GridType.Fluid:
                     return new GridLayoutHelperFluid(owner);
 
                 default:
@@ -444,7 +445,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public bool IsInsideGrid()
         {
-            return this.widget != null && GetGridType(this.widget.Owner) != GridType.NoGrid;
+            return this.widget != null && GetGridType(this.widget.Owner) != GridType.No;
         }
 
         /// <summary>
@@ -456,16 +457,16 @@ namespace ServiceStudio.Model
         {
             if (widgetOwner == null)
             {
-                return GridType.NoGrid;
+                return GridType.No;
             }
 
             var theme = widgetOwner.GetThemeBeingUsed();
             if (theme == null)
             {
-                return GridType.NoGrid;
+                return GridType.No;
             }
             var firstThemeWithGrid = theme.GetFirstThemeWithGrid();
-            return firstThemeWithGrid == null ? GridType.NoGrid : firstThemeWithGrid.UseGrid;
+            return firstThemeWithGrid == null ? GridType.No : firstThemeWithGrid.UseGrid;
         }
 
         /// <summary>
@@ -637,7 +638,7 @@ namespace ServiceStudio.Model
 
         protected bool IsUpgradingOrMerging()
         {
-            return this.widget.AsAbstractObject.OwnerESpace.IsUpgrading || this.widget.AsAbstractObject.OwnerESpace.MergeStep != ESpace.EMergeStep.None;
+            return this.widget.AsAbstractObject.OwnerESpace.IsUpgrading || this.widget.AsAbstractObject.OwnerESpace.MergeStep != global::ServiceStudio.Merge.MergeStep.NotMerging;
         }
 
         /// <summary>

@@ -40,6 +40,17 @@ namespace ServiceStudio.Model
             public static readonly BooleanPropertyDescriptor<AbstractInputParameter> IsMandatoryPropertyDescriptor;
             public static readonly ReferedByNamePropertyDescriptor<AbstractInputParameter, AbstractType> LambdaParameterTypePropertyDescriptor;
             public static readonly PreviousValuePropertyDescriptor<AbstractInputParameter> PreviousLambdaParameterTypeValuePropertyDescriptor;
+            // Changing IsMandatory invalidates the compilation-interface hash, because
+            // mandatory-ness is part of the parameter's interface.
+            public static readonly PropertyMetadata IsMandatoryPropertyMetadata;
+            // The default value is null, so a parameter starts with no lambda parameter type.
+            public static readonly PropertyMetadata LambdaParameterTypePropertyMetadata;
+            private static readonly PropertyMetadata PreviousLambdaParameterTypeValuePropertyMetadata;
+            private bool _isMandatory;
+            private AbstractType _lambdaParameterType;
+            #region Undo/Redo Operations
+            protected PreviousValue _previousLambdaParameterTypeValue;
+            #endregion
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -733,7 +744,7 @@ namespace ServiceStudio.Model
             /// throws InvalidOperationException, so this getter never returns a TypeKind as
             /// written.
             /// </summary>
-            global::BridaNia.Model.Plugins.TypeKind ServiceStudio.PluginAPI.Model.IInputParameter.Type => ((IObjectWithTypeProperty)this).Type?.UnderlyingType.AsPlugInTypeKind() ?? TypeKind.Null;
+            global::BridaNia.Model.Plugins.TypeKind ServiceStudio.PluginAPI.Model.IInputParameter.Type => ((IObjectWithTypeProperty)this).Type?.UnderlyingType.AsPlugInTypeKind() ?? TypeKind.Null.AsPlugInTypeKind();
             #endregion
 
             public IParameterScopeEntry AsParameterScopeEntry(ScopeEntry parent, AbstractObject context)

@@ -255,7 +255,7 @@ namespace ServiceStudio.Model
         private static readonly Func<AbstractNamedRecord, string> _descriptionGetter = obj => obj._description;
         private static readonly Action<AbstractNamedRecord, string> _descriptionSetter = (obj, val) => obj._description = val;
 
-        public static readonly PropertyMetadata DescriptionPropertyMetadataDefault = new PropertyMetadata ("Description", "Description", subKind:true, defaultValue:(string) string.Empty, canBePublished: true, hideInPropertyExplorer: false);
+        public static readonly PropertyMetadata DescriptionPropertyMetadataDefault = new PropertyMetadata("Description", "Description", false, (string) string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly DescriptionPropertyDescriptor<AbstractNamedRecord> DescriptionPropertyDescriptor =
             new DescriptionPropertyDescriptor<AbstractNamedRecord>(

@@ -610,25 +610,7 @@ namespace ServiceStudio.Model {
 
         #region XPropertyMetadata
 
-        public static readonly PropertyMetadata XPropertyMetadata = new PropertyMetadata(
-            name: "X",
-            displayName: "X",
-            allowedNull: true,
-            defaultValueAsString: "1000",
-            isReadOnly: false,
-            isOverridden: false,
-            isUpdated: false,
-            isModelListValue: false,
-            isInherited: true,
-            supportsConditionalExpression: false,
-            isReadWhenKindIsLoaded: true,
-            onlySupportedInNodes: false,
-            supportsFormatCasing: false,
-            forceValidationBeforeUpdate: false,
-            addToMigration: true,
-            saveDefaultValue: false,
-            mayContainUserMetadata: true
-        );
+        public static readonly PropertyMetadata XPropertyMetadata = new PropertyMetadata("X", "X", true, "1000", false, false, false, false, true, false, true, false, false, false, true, false, true, false, null);
 
         #endregion
 
@@ -680,25 +662,7 @@ namespace ServiceStudio.Model {
 
         #region YPropertyMetadata
 
-        public static readonly PropertyMetadata YPropertyMetadata = new PropertyMetadata(
-            name: "Y",
-            displayName: "Y",
-            allowedNull: true,
-            defaultValueAsString: "1000",
-            isReadOnly: false,
-            isOverridden: false,
-            isUpdated: false,
-            isModelListValue: false,
-            isInherited: true,
-            supportsConditionalExpression: false,
-            isReadWhenKindIsLoaded: true,
-            onlySupportedInNodes: false,
-            supportsFormatCasing: false,
-            forceValidationBeforeUpdate: false,
-            addToMigration: true,
-            saveDefaultValue: false,
-            mayContainUserMetadata: true
-        );
+        public static readonly PropertyMetadata YPropertyMetadata = new PropertyMetadata("Y", "Y", true, "1000", false, false, false, false, true, false, true, false, false, false, true, false, true, false, null);
 
         #endregion
 
@@ -745,25 +709,7 @@ namespace ServiceStudio.Model {
         }
 
         #region IsDisabledPropertyMetadata
-        public static readonly PropertyMetadata IsDisabledPropertyMetadata = new PropertyMetadata(
-            name: "IsDisabled",
-            displayName: "IsDisabled",
-            allowedNull: false,
-            defaultValueAsString: string.Empty,
-            isReadOnly: true,
-            isOverridden: false,
-            isUpdated: false,
-            isModelListValue: false,
-            isInherited: false,
-            supportsConditionalExpression: false,
-            isReadWhenKindIsLoaded: true,
-            onlySupportedInNodes: false,
-            supportsFormatCasing: false,
-            forceValidationBeforeUpdate: false,
-            addToMigration: false,
-            saveDefaultValue: false,
-            mayContainUserMetadata: true
-        );
+        public static readonly PropertyMetadata IsDisabledPropertyMetadata = new PropertyMetadata("IsDisabled", "IsDisabled", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, true, false, null);
 
         #endregion IsDisabledPropertyMetadata
 

@@ -126,8 +126,8 @@ namespace ServiceStudio.Model {
         #region IObject helper properties
 
 
-        void BridaNia.Model.IObject.DeleteTranslations(Locale locale) {
-            this.DeleteTranslations(locale.Culture);
+        void BridaNia.Model.IObject.DeleteTranslations(BridaNia.Model.Data.ILocale locale) {
+            this.DeleteTranslations(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(locale.Culture));
         }
         #endregion
         #region IHasTelemetryParameters implementation

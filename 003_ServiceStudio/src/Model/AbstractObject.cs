@@ -36,6 +36,10 @@ namespace ServiceStudio.Model
         private AbstractObject ownerCompilationUnit;
         private bool compilationInterfaceHashNeverInvalidated = true;
         private HashType invalidatingHashes;
+        /// <summary>
+        /// Hash types whose serialization is in progress for this object, so a nested refresh of the same type is caught.
+        /// </summary>
+        internal HashType hashesBeingSerialized;
         internal Match match;
         internal Match forcedMatch;
         private HashAggregator hashAggregator;

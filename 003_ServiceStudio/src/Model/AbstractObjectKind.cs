@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Only used by the importer, so it's a internal function
 		/// </summary>
-		internal IDictionary<string, IImportAdditionalData> GetImportAdditionalDataDictionary(AbstractObject self, bool forReference, bool includeRootOfImportAdditionalData)
+		internal IDictionary<string, IImportAdditionalData> GetImportAdditionalDataDictionary(AbstractObject self, bool forReference = false, bool includeRootOfImportAdditionalData = false)
 		{
 			if (forReference)
 			{
@@ -421,14 +421,14 @@ namespace ServiceStudio.Model
             return importAdditionDataDictionary;
 		}
 
-		public Func<string, IImportAdditionalData> GetImportAdditionalData(AbstractObject self, bool forReference, bool includeRootOfImportAdditionalData)
+		public Func<string, IImportAdditionalData> GetImportAdditionalData(AbstractObject self, bool forReference, bool includeRootOfImportAdditionalData = false)
 		{
 			return GetImportAdditionalDataDictionary(self, forReference, includeRootOfImportAdditionalData).ToFunc();
 		}
 
 		internal Func<string, IImportAdditionalData> GetImportAdditionalData(AbstractObject self,
 			IDictionary<ObjectKey, Func<string, IImportAdditionalData>> extraAdditionalDatas,
-			bool includeRootOfImportAdditionalData)
+			bool includeRootOfImportAdditionalData = false)
 		{
 			var additionalData = GetImportAdditionalData(self, forReference: false, includeRootOfImportAdditionalData);
 			var extraAdditionalData = extraAdditionalDatas?.GetValueOrDefault(self.Key);

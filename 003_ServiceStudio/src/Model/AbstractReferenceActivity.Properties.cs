@@ -469,7 +469,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="Name"/> property.
         /// </summary>
         public static readonly NamePropertyDescriptor<AbstractReferenceActivity> NamePropertyDescriptor = new NamePropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				NamePropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.Name,
 				"Name",
 				"Name",
 				null,
@@ -508,7 +508,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="Description"/> property.
         /// </summary>
         public static readonly DescriptionPropertyDescriptor<AbstractReferenceActivity> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				DescriptionPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.Description,
 				"Description",
 				"Description",
 				null,
@@ -543,7 +543,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="Label"/> property.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractReferenceActivity> LabelPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				LabelPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.Label,
 				"Label",
 				"Label",
 				null,
@@ -578,7 +578,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="CreatedBy"/> property.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractReferenceActivity> CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				CreatedByPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy,
 				"CreatedBy",
 				"Created By",
 				null,
@@ -613,7 +613,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="LastModifiedBy"/> property.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractReferenceActivity> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				LastModifiedByPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy,
 				"LastModifiedBy",
 				"Last Modified By",
 				null,
@@ -648,7 +648,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="LastModifiedDate"/> property.
         /// </summary>
         public static readonly DateTimePropertyDescriptor<AbstractReferenceActivity> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				LastModifiedDatePropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate,
 				"LastModifiedDate",
 				"Last Modified Date",
 				null,
@@ -683,7 +683,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="LastMergedBy"/> property.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractReferenceActivity> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				LastMergedByPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy,
 				"LastMergedBy",
 				"Last Merged By",
 				null,
@@ -718,7 +718,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="LastMergedDate"/> property.
         /// </summary>
         public static readonly DateTimePropertyDescriptor<AbstractReferenceActivity> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				LastMergedDatePropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate,
 				"LastMergedDate",
 				"Last Merged Date",
 				null,
@@ -753,7 +753,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="OriginalKey"/> property.
         /// </summary>
         public static readonly PropertyDescriptor<AbstractReferenceActivity, BridaNia.ObjectKeys.ObjectKey> OriginalKeyPropertyDescriptor = new PropertyDescriptor<AbstractReferenceActivity, BridaNia.ObjectKeys.ObjectKey>(new PropertyDescriptorInfo(
-				OriginalKeyPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey,
 				"OriginalKey",
 				"OriginalKey",
 				null,
@@ -788,7 +788,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="OriginalName"/> property.
         /// </summary>
         public static readonly StringPropertyDescriptor<AbstractReferenceActivity> OriginalNamePropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceActivity>(new PropertyDescriptorInfo(
-				OriginalNamePropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.OriginalName,
 				"OriginalName",
 				"Original Name",
 				null,
@@ -823,7 +823,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="FullSignatureHash"/> property.
         /// </summary>
         public static readonly PropertyDescriptor<AbstractReferenceActivity, System.Guid> FullSignatureHashPropertyDescriptor = new PropertyDescriptor<AbstractReferenceActivity, System.Guid>(new PropertyDescriptorInfo(
-				FullSignatureHashPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.FullSignatureHash,
 				"FullSignatureHash",
 				"FullSignatureHash",
 				null,
@@ -858,7 +858,7 @@ namespace ServiceStudio.Model
         ///Property descriptor of <see cref="CompatibilitySignatureHash"/> property.
         /// </summary>
         public static readonly PropertyDescriptor<AbstractReferenceActivity, System.Guid> CompatibilitySignatureHashPropertyDescriptor = new PropertyDescriptor<AbstractReferenceActivity, System.Guid>(new PropertyDescriptorInfo(
-				CompatibilitySignatureHashPropertyMetadata.MetaObjectProperty,
+				BridaNia.MetaModel.Enumerations.PropertyType.CompatibilitySignatureHash,
 				"CompatibilitySignatureHash",
 				"CompatibilitySignatureHash",
 				null,

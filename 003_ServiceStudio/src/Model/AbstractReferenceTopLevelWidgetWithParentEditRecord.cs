@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
                 new PropertyMetadata("Style", "Style", false, string.Empty, true);
 
             public static readonly StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> StylePropertyDescriptor =
-                new StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes"), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
+                new StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, true, false, false, null), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 
             #endregion
 
@@ -412,7 +412,7 @@ namespace ServiceStudio.Model
                 new CollectionMetadata((CollectionIndex)220, "Visible", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
 
             private static readonly ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor =
-                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible"), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata);
+                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible", null, null, false, false, false, true, true, false, false, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata);
             #endregion
 
             #region Constructors

@@ -9,6 +9,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
+using IType = BridaNia.Model.Types.IType;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Scope;

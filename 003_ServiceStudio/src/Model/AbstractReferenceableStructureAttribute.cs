@@ -357,14 +357,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableStructureAttribute>
         (
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null/*info (tooltip)*/, null /*example*/)
-            {
-                GenerationRequired = false,
-                NeedsPublish = false,
-                ImpliesHasInheritedValues = false,
-                IsScopeCacheInfluencer = false,
-                GetObjectValue = obj => null,
-            },
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null),
             o => CreatedByPropertyMetadata,
             obj => obj.CreatedBy,
             (obj, val) => obj.CreatedBy = val,
@@ -426,14 +419,7 @@ namespace ServiceStudio.Model
         );
         public static readonly PropertyDescriptor LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableStructureAttribute>
         (
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null /*tooltip*/, null /*example*/)
-            {
-                GenerationRequired = false,
-                NeedsPublish = false,
-                ImpliesHasInheritedValues = false,
-                IsScopeCacheInfluencer = false,
-                GetObjectValue = obj => null,
-            },
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null),
             o => LastModifiedByPropertyMetadata,
             obj => obj.LastModifiedBy,
             (obj, val) => obj.LastModifiedBy = val,
@@ -493,14 +479,7 @@ namespace ServiceStudio.Model
         );
         public static readonly PropertyDescriptor LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractReferenceableStructureAttribute>
         (
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null /*tooltip*/, null /*example*/)
-            {
-                GenerationRequired = false,
-                NeedsPublish = false,
-                ImpliesHasInheritedValues = false,
-                IsScopeCacheInfluencer = false,
-                GetObjectValue = obj => default(DateTime),
-            },
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
             o => LastModifiedDatePropertyMetadata,
             obj => obj.LastModifiedDate,
             (obj, val) => obj.LastModifiedDate = val
@@ -560,14 +539,7 @@ namespace ServiceStudio.Model
         );
         public static readonly PropertyDescriptor LastMergedByPropertyDescriptor = new StringPropertyDescriptor<AbstractReferenceableStructureAttribute>
         (
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null /*tooltip*/, null /*example*/)
-            {
-                GenerationRequired = false,
-                NeedsPublish = false,
-                ImpliesHasInheritedValues = false,
-                IsScopeCacheInfluencer = false,
-                GetObjectValue = obj => null,
-            },
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null),
             o => LastMergedByPropertyMetadata,
             obj => obj.LastMergedBy,
             (obj, val) => obj.LastMergedBy = val,
@@ -626,14 +598,7 @@ namespace ServiceStudio.Model
         );
         public static readonly PropertyDescriptor LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<AbstractReferenceableStructureAttribute>
         (
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null /*tooltip*/, null /*example*/)
-            {
-                GenerationRequired = false,
-                NeedsPublish = false,
-                ImpliesHasInheritedValues = false,
-                IsScopeCacheInfluencer = false,
-                GetObjectValue = obj => default(DateTime),
-            },
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
             o => LastMergedDatePropertyMetadata,
             obj => obj.LastMergedDate,
             (obj, val) => obj.LastMergedDate = val

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", "Value", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly PropertyDescriptors.StringPropertyDescriptor<AbstractSampleRecordAttributeValue> ValuePropertyDescriptor
             = new PropertyDescriptors.StringPropertyDescriptor<AbstractSampleRecordAttributeValue>(
-                new PropertyDescriptorInfo(PropertyType.Value, "Value", "Value", obj => null),
+                new PropertyDescriptorInfo(PropertyType.Value, "Value", "Value", null, null, false, false, false, true, true, false, false, obj => null),
                 o => ValuePropertyMetadata,
                 obj => obj.Value,
                 (obj, val) => obj.Value = val);

@@ -33,12 +33,7 @@ namespace ServiceStudio.Model {
             /// The default comes from the virtual TypeDefaultValue of the instance, so a subclass
             /// can supply a non-null default without a new metadata object.
             /// </summary>
-            public static readonly PropertyMetadata TypePropertyMetadata = PropertyMetadata.Create(
-                typePropertyDescriptor: TypePropertyDescriptor, 
-                isInherited: false, 
-                overrideVisibility: ServiceStudio.Properties.OverrideVisibility.Always, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => ((AbstractSerializableOutputParameter)objContext).TypeDefaultValue), 
-                onRenderAction: ((AbstractSerializableOutputParameter o) => TypePropertyMetadata));
+            public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "Type", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             protected AbstractSerializableType _type;
             #endregion
@@ -51,12 +46,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor(nameof(PreviousTypeValue), engineName: "8dc5667bec49411a9048d92fd14c9875");
 
-            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = PropertyMetadata.Create(
-                typePropertyDescriptor: PreviousTypeValuePropertyDescriptor, 
-                isInherited: false, 
-                overrideVisibility: ServiceStudio.Properties.OverrideVisibility.Always, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => null), 
-                onRenderAction: ((AbstractSerializableOutputParameter o) => PreviousTypeValuePropertyMetadata));
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             protected PreviousValue _previousTypeValue;
 

@@ -149,10 +149,10 @@ namespace ServiceStudio.Model
         #region Property descriptors
 
         public static readonly IdentifierPropertyDescriptor<AbstractSpecialListEntry> ValuePropertyDescriptor =
-            new IdentifierPropertyDescriptor<AbstractSpecialListEntry>(new PropertyDescriptorInfo(PropertyType.Identifier, "Value"), o => ValuePropertyMetadata, o => o.Value, (o, val) => o.Value = val);
+            new IdentifierPropertyDescriptor<AbstractSpecialListEntry>(new PropertyDescriptorInfo(PropertyType.Identifier, "Value", "Value", null, null, false, false, false, true, true, false, false, null), o => ValuePropertyMetadata, o => o.Value, (o, val) => o.Value = val);
 
         public static readonly StringPropertyDescriptor<AbstractSpecialListEntry> LabelPropertyDescriptor =
-            new StringPropertyDescriptor<AbstractSpecialListEntry>(new PropertyDescriptorInfo(PropertyType.String, "Label", "Option"), o => LabelPropertyMetadata, o => o.Label, (o, val) => o.Label = val);
+            new StringPropertyDescriptor<AbstractSpecialListEntry>(new PropertyDescriptorInfo(PropertyType.String, "Label", "Option", null, null, false, false, false, true, true, false, false, null), o => LabelPropertyMetadata, o => o.Label, (o, val) => o.Label = val);
 
         #endregion
         

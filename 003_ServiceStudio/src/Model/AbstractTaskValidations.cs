@@ -45,20 +45,7 @@ namespace ServiceStudio.Model
             /// Its getter reads the raw field, so persistence sees the cached value, never a fresh
             /// computation. It is never reported as default, so it is always written.
             /// </summary>
-            public static readonly PropertyMetadata HasValidationsPropertyMetadata = new PropertyMetadata(new PropertyMetadata.Parameters<PropertyMetadata.PropBoolean>(
-                delegate (AbstractTaskValidations o) { return HasValidationsPropertyMetadata; },
-                delegate (AbstractObject owner, out bool value, out bool isDefault, ref bool __invalid) {
-                    AbstractTaskValidations obj = (AbstractTaskValidations)owner;
-                    value = obj._hasValidations;
-                    isDefault = false;
-                },
-                delegate (AbstractObject owner, bool val) {
-                    ((AbstractTaskValidations)owner)._hasValidations = val;
-                },
-                (AbstractObject) =>
-                {
-                    return false;
-                }));
+            public static readonly PropertyMetadata HasValidationsPropertyMetadata = new PropertyMetadata("HasValidations", "HasValidations", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             /// <summary>
             /// Collection of local variables, registered in scope and listed among AppliesTo's

@@ -684,7 +684,7 @@ namespace ServiceStudio.Model
         }
     }
 
-    private bool DoesFlowUseThisTheme(WebFlow f)
+    private bool DoesFlowUseThisTheme(Flows.WebFlow f)
     {
         return f.GetThemeBeingUsed() == this;
     }

@@ -1035,7 +1035,7 @@ namespace ServiceStudio.Model
 		{
 		    get
 		    {
-			    return GridType.Fixed;
+			    return BridaNia.Model.Implementation.Enumerations.GridType.Fixed;
 		    }
 		}
 

@@ -70,6 +70,47 @@ namespace ServiceStudio.Model
             this._name = name;
         }
 
+        #region Fields
+
+        // The raw storage of the persisted properties; the setters, the serializers and the
+        // reference handling work on these fields directly.
+        private string _name;
+        private string _description;
+        private bool _mobile;
+        private AbstractTheme _baseTheme;
+        private PreviousValue _previousBaseThemeValue;
+        private BridaNia.Model.Implementation.Enumerations.GridType _useGrid;
+        private int _gridColumns;
+        private int _columnWidth;
+        private int _gutterWidth;
+        private int _gridWidth;
+        private int _gutterPercentage;
+        private System.Nullable<int> _minWidth;
+        private System.Nullable<int> _maxWidth;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _normalPageLayout;
+        private PreviousValue _previousNormalPageLayoutValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _infoBalloonPageLayout;
+        private PreviousValue _previousInfoBalloonPageLayoutValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _popupEditorPageLayout;
+        private PreviousValue _previousPopupEditorPageLayoutValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _emailLayout;
+        private PreviousValue _previousEmailLayoutValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _headerWebBlock;
+        private PreviousValue _previousHeaderWebBlockValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _menuWebBlock;
+        private PreviousValue _previousMenuWebBlockValue;
+        private ServiceStudio.Model.Interfaces.IServerWebBlock _footerWebBlock;
+        private PreviousValue _previousFooterWebBlockValue;
+        private AbstractImage _trueImage;
+        private PreviousValue _previousTrueImageValue;
+        private AbstractImage _falseImage;
+        private PreviousValue _previousFalseImageValue;
+        private AbstractImage _infoBalloonImage;
+        private PreviousValue _previousInfoBalloonImageValue;
+        private AbstractModelFolder _folder;
+
+        #endregion
+
         #region PropertyDefinition
 
         #region Name
@@ -133,19 +174,7 @@ namespace ServiceStudio.Model
         /// The editor default is null, while the metadata's stored default is an empty string. Null
         /// and empty can therefore both appear as "no description".
         /// </summary>
-        public static readonly DescriptionPropertyDescriptor<AbstractTheme> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Description,
-			name: "Description",
-			displayName: "Description",
-			category: null,
-			group: null,
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly DescriptionPropertyDescriptor<AbstractTheme> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null),
 			(o) => DescriptionPropertyMetadata,
 			obj => obj.Description,
 			(obj, val) => obj.Description = val );
@@ -173,19 +202,7 @@ namespace ServiceStudio.Model
         /// The editor default is false, which matches the default of the bool field, so a theme
         /// that never sets Mobile reads as not mobile.
         /// </summary>
-        public static readonly BooleanPropertyDescriptor<AbstractTheme> MobilePropertyDescriptor = new BooleanPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Boolean,
-			name: "Mobile",
-			displayName: "Mobile",
-			category: null,
-			group: null,
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => false ),
+        public static readonly BooleanPropertyDescriptor<AbstractTheme> MobilePropertyDescriptor = new BooleanPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.Boolean, "Mobile", "Mobile", null, null, false, false, false, true, true, false, false, obj => false),
 			(o) => MobilePropertyMetadata,
 			obj => obj.Mobile,
 			(obj, val) => obj.Mobile = val );
@@ -219,19 +236,7 @@ namespace ServiceStudio.Model
         /// reference property that wants the same behaviour needs its own Previous... field,
         /// metadata and descriptor, wired the same way.
         /// </summary>
-        public static readonly ThemePropertyDescriptor<AbstractTheme> BaseThemePropertyDescriptor = new ThemePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "BaseTheme",
-			displayName: "Base Theme",
-			category: null,
-			group: null,
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ThemePropertyDescriptor<AbstractTheme> BaseThemePropertyDescriptor = new ThemePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.Reference, "BaseTheme", "Base Theme", null, null, false, false, false, true, true, true, false, obj => null),
 			(o) => BaseThemePropertyMetadata,
 			obj => obj.BaseTheme,
 			(obj, val) => obj.BaseTheme = val,
@@ -264,19 +269,7 @@ namespace ServiceStudio.Model
         /// above this one. If it moved below, this call would get null instead of the descriptor it
         /// pairs with.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousBaseThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousBaseThemeValue",
-			displayName: "PreviousBaseThemeValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousBaseThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousBaseThemeValue", "PreviousBaseThemeValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousBaseThemeValuePropertyMetadata,
 			obj => obj.PreviousBaseThemeValue,
 			BaseThemePropertyDescriptor );
@@ -298,19 +291,7 @@ namespace ServiceStudio.Model
 			false,
             "GridType.Inherited", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly EnumPropertyDescriptor<AbstractTheme, global::BridaNia.Model.Implementation.Enumerations.GridType> UseGridPropertyDescriptor = new EnumPropertyDescriptor<AbstractTheme, GridType>(new PropertyDescriptorInfo(
-			PropertyType.Enumeration,
-			name: "UseGrid",
-			displayName: "Grid Type",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return ((AbstractTheme)obj).UseGridDefaultValue;} ),
+        public static readonly EnumPropertyDescriptor<AbstractTheme, global::BridaNia.Model.Implementation.Enumerations.GridType> UseGridPropertyDescriptor = new EnumPropertyDescriptor<AbstractTheme, BridaNia.Model.Implementation.Enumerations.GridType>(new PropertyDescriptorInfo(PropertyType.Enumeration, "UseGrid", "Grid Type", null, "Grid", false, false, false, true, true, false, false, obj => { return ((AbstractTheme)obj).UseGridDefaultValue;}),
 			(o) => UseGridPropertyMetadata,
 			obj => obj.UseGrid,
 			(obj, val) => obj.UseGrid = val );
@@ -332,19 +313,7 @@ namespace ServiceStudio.Model
 			false,
             "12", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly IntegerPropertyDescriptor<AbstractTheme> GridColumnsPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.NumberInteger,
-			name: "GridColumns",
-			displayName: "Columns",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return ((AbstractTheme)obj).GridColumnsDefaultValue;} ),
+        public static readonly IntegerPropertyDescriptor<AbstractTheme> GridColumnsPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.NumberInteger, "GridColumns", "Columns", null, "Grid", false, false, false, true, true, false, false, obj => { return ((AbstractTheme)obj).GridColumnsDefaultValue;}),
 			(o) => GridColumnsPropertyMetadata,
 			obj => obj.GridColumns,
 			(obj, val) => obj.GridColumns = val );
@@ -365,19 +334,7 @@ namespace ServiceStudio.Model
 			false,
             "60", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly IntegerPropertyDescriptor<AbstractTheme> ColumnWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.NumberInteger,
-			name: "ColumnWidth",
-			displayName: "Column Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return ((AbstractTheme)obj).ColumnWidthDefaultValue;} ),
+        public static readonly IntegerPropertyDescriptor<AbstractTheme> ColumnWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.NumberInteger, "ColumnWidth", "Column Width", null, "Grid", false, false, false, true, true, false, false, obj => { return ((AbstractTheme)obj).ColumnWidthDefaultValue;}),
 			(o) => ColumnWidthPropertyMetadata,
 			obj => obj.ColumnWidth,
 			(obj, val) => obj.ColumnWidth = val );
@@ -398,19 +355,7 @@ namespace ServiceStudio.Model
 			false,
             "20", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.NumberInteger,
-			name: "GutterWidth",
-			displayName: "Gutter Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return ((AbstractTheme)obj).GutterWidthDefaultValue;} ),
+        public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.NumberInteger, "GutterWidth", "Gutter Width", null, "Grid", false, false, false, true, true, false, false, obj => { return ((AbstractTheme)obj).GutterWidthDefaultValue;}),
 			(o) => GutterWidthPropertyMetadata,
 			obj => obj.GutterWidth,
 			(obj, val) => obj.GutterWidth = val );
@@ -436,19 +381,7 @@ namespace ServiceStudio.Model
         /// the value but never write it. It is the only grid property marked cross-module. Its
         /// default comes from a constant 0 rather than a per-instance ...DefaultValue member.
         /// </summary>
-        public static readonly IntegerPropertyDescriptor<AbstractTheme> GridWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.NumberInteger,
-			name: "GridWidth",
-			displayName: "Total Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: true,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return 0;} ),
+        public static readonly IntegerPropertyDescriptor<AbstractTheme> GridWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.NumberInteger, "GridWidth", "Total Width", null, "Grid", true, false, true, true, true, false, false, obj => { return 0;}),
 			(o) => GridWidthPropertyMetadata,
 			obj => obj.GridWidth,
 			null );
@@ -475,19 +408,7 @@ namespace ServiceStudio.Model
         /// GutterWidthPropertyDescriptor. Only the property name tells the two apart, so code that
         /// looks properties up by label will not find a unique match.
         /// </summary>
-        public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterPercentagePropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.NumberInteger,
-			name: "GutterPercentage",
-			displayName: "Gutter Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: false,
-			getDefaultValue: obj => { return ((AbstractTheme)obj).GutterPercentageDefaultValue;} ),
+        public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterPercentagePropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.NumberInteger, "GutterPercentage", "Gutter Width", null, "Grid", false, false, false, true, true, false, false, obj => { return ((AbstractTheme)obj).GutterPercentageDefaultValue;}),
 			(o) => GutterPercentagePropertyMetadata,
 			obj => obj.GutterPercentage,
 			(obj, val) => obj.GutterPercentage = val );
@@ -507,19 +428,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MinWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer_Allow_Empty,
-			name: "MinWidth",
-			displayName: "Min. Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MinWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.Number_Integer_Allow_Empty, "MinWidth", "Min. Width", null, "Grid", false, false, false, true, true, true, false, obj => null),
 			(o) => MinWidthPropertyMetadata,
 			obj => obj.MinWidth,
 			(obj, val) => obj.MinWidth = val );
@@ -539,19 +448,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MaxWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.Number_Integer_Allow_Empty,
-			name: "MaxWidth",
-			displayName: "Max. Width",
-			category: null,
-			group: "Grid",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MaxWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.Number_Integer_Allow_Empty, "MaxWidth", "Max. Width", null, "Grid", false, false, false, true, true, true, false, obj => null),
 			(o) => MaxWidthPropertyMetadata,
 			obj => obj.MaxWidth,
 			(obj, val) => obj.MaxWidth = val );
@@ -577,19 +474,7 @@ namespace ServiceStudio.Model
         /// accessors and the PreviousNormalPageLayoutValue accessors. Renaming either property
         /// means updating both pairs of lambdas.
         /// </summary>
-        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> NormalPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "NormalPageLayout",
-			displayName: "Layout",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> NormalPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "NormalPageLayout", "Layout", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => NormalPageLayoutPropertyMetadata,
 			obj => obj.NormalPageLayout,
 			(obj, val) => obj.NormalPageLayout = val,
@@ -613,19 +498,7 @@ namespace ServiceStudio.Model
         /// must keep its place above this one in the file, because static initializers run top to
         /// bottom and a later declaration would still be null here.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousNormalPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousNormalPageLayoutValue",
-			displayName: "PreviousNormalPageLayoutValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousNormalPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousNormalPageLayoutValue", "PreviousNormalPageLayoutValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousNormalPageLayoutValuePropertyMetadata,
 			obj => obj.PreviousNormalPageLayoutValue,
 			NormalPageLayoutPropertyDescriptor );
@@ -642,19 +515,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> InfoBalloonPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "InfoBalloonPageLayout",
-			displayName: "Info Balloon",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> InfoBalloonPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "InfoBalloonPageLayout", "Info Balloon", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => InfoBalloonPageLayoutPropertyMetadata,
 			obj => obj.InfoBalloonPageLayout,
 			(obj, val) => obj.InfoBalloonPageLayout = val,
@@ -677,19 +538,7 @@ namespace ServiceStudio.Model
         /// Pairs with InfoBalloonPageLayoutPropertyDescriptor. That field must stay declared
         /// earlier in this file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousInfoBalloonPageLayoutValue",
-			displayName: "PreviousInfoBalloonPageLayoutValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousInfoBalloonPageLayoutValue", "PreviousInfoBalloonPageLayoutValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousInfoBalloonPageLayoutValuePropertyMetadata,
 			obj => obj.PreviousInfoBalloonPageLayoutValue,
 			InfoBalloonPageLayoutPropertyDescriptor );
@@ -706,19 +555,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> PopupEditorPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "PopupEditorPageLayout",
-			displayName: "Pop-up Editor",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> PopupEditorPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "PopupEditorPageLayout", "Pop-up Editor", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => PopupEditorPageLayoutPropertyMetadata,
 			obj => obj.PopupEditorPageLayout,
 			(obj, val) => obj.PopupEditorPageLayout = val,
@@ -741,19 +578,7 @@ namespace ServiceStudio.Model
         /// Pairs with PopupEditorPageLayoutPropertyDescriptor. That field must stay declared
         /// earlier in this file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousPopupEditorPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousPopupEditorPageLayoutValue",
-			displayName: "PreviousPopupEditorPageLayoutValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousPopupEditorPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousPopupEditorPageLayoutValue", "PreviousPopupEditorPageLayoutValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousPopupEditorPageLayoutValuePropertyMetadata,
 			obj => obj.PreviousPopupEditorPageLayoutValue,
 			PopupEditorPageLayoutPropertyDescriptor );
@@ -770,19 +595,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> EmailLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "EmailLayout",
-			displayName: "Email",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly LayoutWebBlockPropertyDescriptor<IServerWebBlock> EmailLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "EmailLayout", "Email", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => EmailLayoutPropertyMetadata,
 			obj => obj.EmailLayout,
 			(obj, val) => obj.EmailLayout = val,
@@ -805,19 +618,7 @@ namespace ServiceStudio.Model
         /// Pairs with EmailLayoutPropertyDescriptor. That field must stay declared earlier in this
         /// file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousEmailLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousEmailLayoutValue",
-			displayName: "PreviousEmailLayoutValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousEmailLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousEmailLayoutValue", "PreviousEmailLayoutValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousEmailLayoutValuePropertyMetadata,
 			obj => obj.PreviousEmailLayoutValue,
 			EmailLayoutPropertyDescriptor );
@@ -839,19 +640,7 @@ namespace ServiceStudio.Model
         /// LayoutWebBlockPropertyDescriptor and the menu uses MenuWebBlockPropertyDescriptor. All
         /// of them still pass the Previous...Value getter and setter as the trailing pair.
         /// </summary>
-        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock> HeaderWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "HeaderWebBlock",
-			displayName: "Header",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock> HeaderWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "HeaderWebBlock", "Header", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => HeaderWebBlockPropertyMetadata,
 			obj => obj.HeaderWebBlock,
 			(obj, val) => obj.HeaderWebBlock = val,
@@ -874,19 +663,7 @@ namespace ServiceStudio.Model
         /// Pairs with HeaderWebBlockPropertyDescriptor. That field must stay declared earlier in
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousHeaderWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousHeaderWebBlockValue",
-			displayName: "PreviousHeaderWebBlockValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousHeaderWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousHeaderWebBlockValue", "PreviousHeaderWebBlockValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousHeaderWebBlockValuePropertyMetadata,
 			obj => obj.PreviousHeaderWebBlockValue,
 			HeaderWebBlockPropertyDescriptor );
@@ -907,19 +684,7 @@ namespace ServiceStudio.Model
         /// The menu block gets its own descriptor type, MenuWebBlockPropertyDescriptor, but is
         /// still wired to PreviousMenuWebBlockValue like the other block references.
         /// </summary>
-        public static readonly MenuWebBlockPropertyDescriptor<IServerWebBlock> MenuWebBlockPropertyDescriptor = new MenuWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "MenuWebBlock",
-			displayName: "Menu",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly MenuWebBlockPropertyDescriptor<IServerWebBlock> MenuWebBlockPropertyDescriptor = new MenuWebBlockPropertyDescriptor<IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "MenuWebBlock", "Menu", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => MenuWebBlockPropertyMetadata,
 			obj => obj.MenuWebBlock,
 			(obj, val) => obj.MenuWebBlock = val,
@@ -942,19 +707,7 @@ namespace ServiceStudio.Model
         /// Pairs with MenuWebBlockPropertyDescriptor. That field must stay declared earlier in this
         /// file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousMenuWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousMenuWebBlockValue",
-			displayName: "PreviousMenuWebBlockValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousMenuWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousMenuWebBlockValue", "PreviousMenuWebBlockValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousMenuWebBlockValuePropertyMetadata,
 			obj => obj.PreviousMenuWebBlockValue,
 			MenuWebBlockPropertyDescriptor );
@@ -971,19 +724,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock> FooterWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "FooterWebBlock",
-			displayName: "Footer",
-			category: null,
-			group: "Web Blocks",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock> FooterWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IServerWebBlock>(new PropertyDescriptorInfo(PropertyType.Reference, "FooterWebBlock", "Footer", null, "Web Blocks", false, false, false, true, true, true, false, obj => null),
 			(o) => FooterWebBlockPropertyMetadata,
 			obj => obj.FooterWebBlock,
 			(obj, val) => obj.FooterWebBlock = val,
@@ -1006,19 +747,7 @@ namespace ServiceStudio.Model
         /// Pairs with FooterWebBlockPropertyDescriptor. That field must stay declared earlier in
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFooterWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousFooterWebBlockValue",
-			displayName: "PreviousFooterWebBlockValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFooterWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousFooterWebBlockValue", "PreviousFooterWebBlockValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousFooterWebBlockValuePropertyMetadata,
 			obj => obj.PreviousFooterWebBlockValue,
 			FooterWebBlockPropertyDescriptor );
@@ -1035,19 +764,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> TrueImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "TrueImage",
-			displayName: "True Image",
-			category: null,
-			group: "Images",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> TrueImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(PropertyType.Reference, "TrueImage", "True Image", null, "Images", false, false, false, true, true, true, false, obj => null),
 			(o) => TrueImagePropertyMetadata,
 			obj => obj.TrueImage,
 			(obj, val) => obj.TrueImage = val,
@@ -1070,19 +787,7 @@ namespace ServiceStudio.Model
         /// Pairs with TrueImagePropertyDescriptor. That field must stay declared earlier in this
         /// file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousTrueImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousTrueImageValue",
-			displayName: "PreviousTrueImageValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousTrueImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousTrueImageValue", "PreviousTrueImageValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousTrueImageValuePropertyMetadata,
 			obj => obj.PreviousTrueImageValue,
 			TrueImagePropertyDescriptor );
@@ -1099,19 +804,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> FalseImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "FalseImage",
-			displayName: "False Image",
-			category: null,
-			group: "Images",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> FalseImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(PropertyType.Reference, "FalseImage", "False Image", null, "Images", false, false, false, true, true, true, false, obj => null),
 			(o) => FalseImagePropertyMetadata,
 			obj => obj.FalseImage,
 			(obj, val) => obj.FalseImage = val,
@@ -1134,19 +827,7 @@ namespace ServiceStudio.Model
         /// Pairs with FalseImagePropertyDescriptor. That field must stay declared earlier in this
         /// file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFalseImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousFalseImageValue",
-			displayName: "PreviousFalseImageValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFalseImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousFalseImageValue", "PreviousFalseImageValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousFalseImageValuePropertyMetadata,
 			obj => obj.PreviousFalseImageValue,
 			FalseImagePropertyDescriptor );
@@ -1163,19 +844,7 @@ namespace ServiceStudio.Model
 			false,
             string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> InfoBalloonImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(
-			PropertyType.Reference,
-			name: "InfoBalloonImage",
-			displayName: "Info Balloon Image",
-			category: null,
-			group: "Images",
-			isReadOnly: false,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: true,
-			isModelTracking: true,
-			isRepeated: true,
-			getDefaultValue: obj => null ),
+        public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage> InfoBalloonImagePropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, AbstractImage>(new PropertyDescriptorInfo(PropertyType.Reference, "InfoBalloonImage", "Info Balloon Image", null, "Images", false, false, false, true, true, true, false, obj => null),
 			(o) => InfoBalloonImagePropertyMetadata,
 			obj => obj.InfoBalloonImage,
 			(obj, val) => obj.InfoBalloonImage = val,
@@ -1198,19 +867,7 @@ namespace ServiceStudio.Model
         /// Pairs with InfoBalloonImagePropertyDescriptor. That field must stay declared earlier in
         /// this file so it is already assigned when this initializer runs.
         /// </summary>
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(
-			PropertyType.PreviousValue,
-			name: "PreviousInfoBalloonImageValue",
-			displayName: "PreviousInfoBalloonImageValue",
-			category: null,
-			group: null,
-			isReadOnly: true,
-			isVisible: false,
-			isCrossModule: false,
-			isWriteMemberDescribedByMetaModelDefaultValue: false,
-			isModelTracking: false,
-			isRepeated: false,
-			getDefaultValue: obj => null ),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousInfoBalloonImageValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousInfoBalloonImageValue", "PreviousInfoBalloonImageValue", null, null, true, false, false, false, false, false, false, obj => null),
 			(o) => PreviousInfoBalloonImageValuePropertyMetadata,
 			obj => obj.PreviousInfoBalloonImageValue,
 			InfoBalloonImagePropertyDescriptor );

@@ -54,6 +54,8 @@ namespace ServiceStudio.Model
         private static readonly Action<AbstractType, bool> _uniqueIdValueIsValidSetter = (obj, val) => obj._uniqueIdValueIsValid = val;
         public static readonly PropertyMetadata IsDisabledPropertyMetadata; // assigned nowhere in the first commit
         public static readonly PropertyMetadata UniqueIdPropertyMetadata; // assigned nowhere in the first commit
+        internal static readonly PropertyMetadata UniqueIdWasSkippedPropertyMetadata = new PropertyMetadata("UniqueIdWasSkipped", null, false, string.Empty, false, false, false, false, true, false, true, false, true, true, false, true, false, true, null);
+        internal static readonly PropertyMetadata IsDisabledWasSkippedPropertyMetadata = new PropertyMetadata("IsDisabledWasSkipped", null, false, string.Empty, false, false, false, false, true, false, true, false, true, true, false, true, false, true, null);
         public static readonly BooleanPropertyDescriptor<AbstractType> IsDisabledPropertyDescriptor; // assigned nowhere in the first commit
         public static readonly PropertyDescriptor<AbstractType, Guid> UniqueIdPropertyDescriptor; // assigned nowhere in the first commit
         private Guid _uniqueId;

@@ -520,7 +520,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                 return ReferenceEquals(childKind, Argument.Kind.Instance) && childKind.IsAllowedIn(this);
             case CollectionIndex.PlaceholderArguments:
                 return ReferenceEquals(childKind, PlaceholderArgument.Kind.Instance) && childKind.IsAllowedIn(this);
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
+            case CollectionIndex.ReferenceParameterArguments:
                 return ReferenceEquals(childKind, ReferenceParameterArgument.Kind.Instance) && childKind.IsAllowedIn(this);
             default:
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -535,7 +535,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                 return _arguments;
             case CollectionIndex.PlaceholderArguments:
                 return _placeholderArguments;
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
+            case CollectionIndex.ReferenceParameterArguments:
                 return _referenceParameterArguments;
             default:
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -605,7 +605,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                     _placeholderArguments.AddAll(previousPlaceholderArguments);
                 }
                 break;
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
+            case CollectionIndex.ReferenceParameterArguments:
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     _referenceParameterArguments.IsReadOnly.MustBeTrue();
@@ -645,7 +645,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
                 return Arguments.IsEmpty();
             case CollectionIndex.PlaceholderArguments:
                 return PlaceholderArguments.IsEmpty();
-            case (CollectionIndex)AbstractWebBlockInstanceWidget.Metadata.AbstractWebBlockInstanceKind.Indexes.ReferenceParameterArguments:
+            case CollectionIndex.ReferenceParameterArguments:
                 return ReferenceParameterArguments.IsEmpty();
             default:
                 return base.ChildCollectionIsEmpty(collectionIndex);

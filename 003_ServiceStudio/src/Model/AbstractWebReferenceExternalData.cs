@@ -72,34 +72,14 @@ namespace ServiceStudio.Model
         protected set { SetURL(value, SetReason.PropertyChanged); }
     }
 
-    public static readonly PropertyMetadata URLPropertyMetadata = new PropertyMetadata(
-        Name: "URL",
-        Description: "URL",
-        HasOwnSubscriptions: false,
-        Comments: string.Empty,
-        MayContainSystemObjects: true,
-    RetrievalFunc: null, SetFunc: null, AssignmentFunc: null, GetContainmentFunc: null, NeedsNameUpdateOnRename: false, IsDrivenByNameProperty: false, CompareWithFunc: null, IsParentProperty: false, BypassUndoAndMergeFunc: null, WriteValueFunc: null, SkipFeatureToggleControlFunc: null, SkipModelCheckFunc: null, NotifyParentStructureChangeFunc: null);
+    public static readonly PropertyMetadata URLPropertyMetadata = new PropertyMetadata("URL", "URL", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
     #region URLPropertyDescriptor
 
     private static readonly Func<AbstractWebReferenceExternalData, String> URLCSharpGetter = obj => obj.URL;
 
     public static readonly StringPropertyDescriptor<AbstractWebReferenceExternalData> URLPropertyDescriptor = new StringPropertyDescriptor<AbstractWebReferenceExternalData>(
-        new PropertyDescriptorInfo(
-            PropertyType: BridaNia.MetaModel.Enumerations.PropertyType.URL,
-            Name: "URL",
-            DescriptiveName: "URL",
-            Purpose: null,
-            Comments: null,
-            IsComputed: true,
-            IsArchived: false,
-            IsUndeletable: false,
-            IsMergable: true,
-            IsLiteralInXML: true,
-            IsLiteralInAssemblyMetadata: false,
-            AssemblyMetadataContainerValueFunc: obj => null,
-            ModelFeatureAttributeValue: null
-        ),
+        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.URL, "URL", "URL", null, null, true, false, false, true, true, false, false, obj => null, null),
         (AbstractWebReferenceExternalData o) => URLPropertyMetadata,
         URLCSharpGetter,
         null,
@@ -150,34 +130,14 @@ namespace ServiceStudio.Model
         protected set { SetData(value, SetReason.PropertyChanged); }
     }
 
-    public static readonly PropertyMetadata DataPropertyMetadata = new PropertyMetadata(
-        Name: "Data",
-        Description: "Data",
-        HasOwnSubscriptions: false,
-        Comments: string.Empty,
-        MayContainSystemObjects: true,
-    RetrievalFunc: null, SetFunc: null, AssignmentFunc: null, GetContainmentFunc: null, NeedsNameUpdateOnRename: false, IsDrivenByNameProperty: false, CompareWithFunc: null, IsParentProperty: false, BypassUndoAndMergeFunc: null, WriteValueFunc: null, SkipFeatureToggleControlFunc: null, SkipModelCheckFunc: null, NotifyParentStructureChangeFunc: null);
+    public static readonly PropertyMetadata DataPropertyMetadata = new PropertyMetadata("Data", "Data", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
     #region DataPropertyDescriptor
 
     private static readonly Func<AbstractWebReferenceExternalData, String> DataCSharpGetter = obj => obj.Data;
 
     public static readonly StringPropertyDescriptor<AbstractWebReferenceExternalData> DataPropertyDescriptor = new StringPropertyDescriptor<AbstractWebReferenceExternalData>(
-        new PropertyDescriptorInfo(
-            PropertyType: BridaNia.MetaModel.Enumerations.PropertyType.CDATA,
-            Name: "Data",
-            DescriptiveName: "Content",
-            Purpose: null,
-            Comments: null,
-            IsComputed: true,
-            IsArchived: false,
-            IsUndeletable: false,
-            IsMergable: true,
-            IsLiteralInXML: true,
-            IsLiteralInAssemblyMetadata: false,
-            AssemblyMetadataContainerValueFunc: obj => null,
-            ModelFeatureAttributeValue: null
-        ),
+        new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CDATA, "Data", "Content", null, null, true, false, false, true, true, false, false, obj => null, null),
         (AbstractWebReferenceExternalData o) => DataPropertyMetadata,
         DataCSharpGetter,
         null,
@@ -280,7 +240,7 @@ namespace ServiceStudio.Model
 
         var foreign = (AbstractWebReferenceExternalData)Match.ForeignObject;
 
-        if(!Match.SkipProperty(AllCollectionIndexer))
+        if(!Match.SkipProperty(CollectionIndex.Metadata))
         {
             // Children are only reordered to follow the foreign object's order; listeners hear of
             // it only when the order actually changed.
@@ -294,7 +254,7 @@ namespace ServiceStudio.Model
     {
       // The metadata collection takes only metadata kinds, and only those that allow this object
       // as their parent.
-      if (collectionIndex == AllCollectionIndexer)
+      if (collectionIndex == CollectionIndex.Metadata)
         return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
 
       return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -302,7 +262,7 @@ namespace ServiceStudio.Model
 
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
-        if (collectionIndex == AllCollectionIndexer)
+        if (collectionIndex == CollectionIndex.Metadata)
             return _metadata;
 
         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -310,7 +270,7 @@ namespace ServiceStudio.Model
 
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
     {
-        if (collectionIndex == AllCollectionIndexer)
+        if (collectionIndex == CollectionIndex.Metadata)
         {
             // Only one of these two checks runs: before the feature flag, the collection must
             // still be read-only here; with the flag on, it may instead be writable when the index
@@ -352,7 +312,7 @@ namespace ServiceStudio.Model
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
     {
-        if (collectionIndex == AllCollectionIndexer)
+        if (collectionIndex == CollectionIndex.Metadata)
         {
             return this.Metadata.IsEmpty();
         }
@@ -420,27 +380,7 @@ namespace ServiceStudio.Model
         return base.GetChildCollectionMetadataForKind(kind);
     }
 
-    internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-      index: CollectionIndexCons.Metadata,
-      hasOwnSubscriptions: false, 
-      mapsToXmlElements: false,
-      mayContainSystemObjects: true,
-      hideIfEmptyInXml: false,
-      isUpdateNotifiedImmediately: false,
-      hideIfEmptyInCanvas: false,
-      elementCSharpName: null,
-      elementName: "All",
-      isDrivenByNameProperty: false,
-      onlyAcceptsKindOf: typeof(AbstractMetadataKind),
-      fromSystemStructure: false,
-      isOwner: true,
-      hideIfEmptyInTree: false,
-      isSerializable : true,
-      stateEditable: false,
-      mergeable: false,
-      skipModelCheck: false,
-      relationshipMetadataWasDefined: false
-    );
+    internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, true, false, false, false, false, false, false);
 
     #endregion Metadata
 
@@ -564,7 +504,7 @@ namespace ServiceStudio.Model
 
       if (loader.ShouldLoad(MetadataCollectionMetadata))
       {
-        loader.LoadChildren(this, AllCollectionIndexer);
+        loader.LoadChildren(this, CollectionIndex.Metadata);
       }
     }
 
@@ -630,7 +570,7 @@ namespace ServiceStudio.Model
                 {
                     URLPropertyDescriptor,
                     DataPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(CollectionIndexCons.Metadata, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                 };
             }
 

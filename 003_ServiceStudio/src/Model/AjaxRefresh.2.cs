@@ -623,25 +623,7 @@ namespace ServiceStudio.Model
 
             public static readonly AjaxRefreshTargetPropertyDescriptor WidgetOrWebBlockPropertyDescriptor = new AjaxRefreshTargetPropertyDescriptor
             (
-                info: new PropertyDescriptorInfo
-                (
-                   type: global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshTarget,
-                   name: "WidgetOrWebBlock",
-                   displayName: "Widget or Web Block",
-                   icon: "ServiceStudio.Framework/Images/AjaxRefresh.ico",
-                   escapeProperty: false,
-                   readOnly: false,
-                   mayBeEmpty: false,
-                   dragDrop: true,
-                   generateEventHandler: true,
-                   regExpValidation: false,
-                   alwaysCallSetter: false,
-                   defaultValueGetter: obj =>
-                   {
-                       return null;
-                   },
-                  modelFeature: null
-                ),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshTarget, "WidgetOrWebBlock", "Widget or Web Block", "ServiceStudio.Framework/Images/AjaxRefresh.ico", null, false, false, false, true, true, false, false, obj => { return null; }, null),
                 o => WidgetOrWebBlockPropertyMetadata,
                 obj => obj.WidgetOrWebBlock,
                 (obj, val) => obj.WidgetOrWebBlock = val,
@@ -658,25 +640,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PreviousValuePropertyDescriptor<AjaxRefresh> PreviousWidgetOrWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AjaxRefresh>
             (
-                info: new PropertyDescriptorInfo
-                (
-                   type: global::BridaNia.MetaModel.PropertyTypes.PreviousValue,
-                   name: "PreviousWidgetOrWebBlockValue",
-                   displayName: "PreviousWidgetOrWebBlockValue",
-                   icon: null,
-                   escapeProperty: true,
-                   readOnly: false,
-                   mayBeEmpty: false,
-                   dragDrop: false,
-                   generateEventHandler: false,
-                   regExpValidation: false,
-                   alwaysCallSetter: false,
-                   defaultValueGetter: obj =>
-                   {
-                       return null;
-                   },
-                  modelFeature: null
-                ),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.PreviousValue, "PreviousWidgetOrWebBlockValue", "PreviousWidgetOrWebBlockValue", null, null, true, false, false, false, false, false, false, obj => { return null; }, null),
                 o => PreviousWidgetOrWebBlockValuePropertyMetadata,
                 obj => obj.PreviousWidgetOrWebBlockValue,
                 WidgetOrWebBlockPropertyDescriptor
@@ -687,25 +651,7 @@ namespace ServiceStudio.Model
 
             public static readonly ExpressionPropertyDescriptor<AjaxRefresh> RowNumberPropertyDescriptor = new ExpressionPropertyDescriptor<AjaxRefresh>
             (
-                info: new PropertyDescriptorInfo
-                (
-                   type: global::BridaNia.MetaModel.PropertyTypes.Expression,
-                   name: "RowNumber",
-                   displayName: "Row Number",
-                   icon: null,
-                   escapeProperty: false,
-                   readOnly: false,
-                   mayBeEmpty: false,
-                   dragDrop: true,
-                   generateEventHandler: true,
-                   regExpValidation: true,
-                    alwaysCallSetter: false,
-                   defaultValueGetter: obj =>
-                   {
-                       return null;
-                   },
-                  modelFeature: null
-                ),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.Expression, "RowNumber", "Row Number", null, null, false, false, false, true, true, true, false, obj => { return null; }, null),
                 propertyMetadata: o => RowNumberPropertyMetadata,
                 getter: obj => obj.RowNumber,
                 collectionIndex: (CollectionIndex)215,
@@ -716,22 +662,7 @@ namespace ServiceStudio.Model
 
             public static readonly EnumPropertyDescriptor<AjaxRefresh, AjaxRefreshAnimationEffectType> AnimationEffectPropertyDescriptor = new EnumPropertyDescriptor<AjaxRefresh, AjaxRefreshAnimationEffectType>
             (
-                info: new PropertyDescriptorInfo
-                (
-                   type: global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshAnimationEffectType,
-                   name: "AnimationEffect",
-                   displayName: "Animation Effect",
-                   icon: null,
-                   escapeProperty: false,
-                   readOnly: false,
-                   mayBeEmpty: false,
-                   dragDrop: true,
-                   generateEventHandler: true,
-                   regExpValidation: false,
-                   alwaysCallSetter: false,
-                   defaultValueGetter: obj => ((AjaxRefresh)obj).AnimationEffectDefaultValue,
-                  modelFeature: null
-                ),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshAnimationEffectType, "AnimationEffect", "Animation Effect", null, null, false, false, false, true, true, false, false, obj => ((AjaxRefresh)obj).AnimationEffectDefaultValue, null),
                 o => AnimationEffectPropertyMetadata,
                 obj => obj.AnimationEffect,
                 (obj, val) => obj.AnimationEffect = val

@@ -189,7 +189,7 @@ namespace ServiceStudio.Model
         /// The provider's arguments are synchronized before executeOnProvider runs, so the callback
         /// sees arguments that are already in step.
         /// </summary>
-        internal static void HandleRebindCustomSynchronizationsAfterNameChangeAndDeleteForParameter<TParameter>(AbstractObject obj, Action<IArgumentParametersProvider<TParameter>> executeOnProvider) where TParameter : class, IArgumentParameter {
+        internal static void HandleRebindCustomSynchronizationsAfterNameChangeAndDeleteForParameter<TParameter>(AbstractObject obj, Action<IArgumentParametersProvider<TParameter>> executeOnProvider = null) where TParameter : class, IArgumentParameter {
 
             TParameter parameter = obj as TParameter;
             if (parameter != null) {
@@ -210,7 +210,7 @@ namespace ServiceStudio.Model
         /// is known, and the parent's display name. Optional entries are left out rather than set
         /// to null, so the count varies from 1 to 3.
         /// </summary>
-        internal static bool VerifyUnusedArgument<TParameter>(IArgument<TParameter> argument, Action<VerifyMessage> addMessage, Func<string> getValueDescription) where TParameter : IArgumentParameter {
+        internal static bool VerifyUnusedArgument<TParameter>(this IArgument<TParameter> argument, Action<VerifyMessage> addMessage, Func<string> getValueDescription = null) where TParameter : IArgumentParameter {
 
             if (argument.IsUnused) {
 
@@ -249,6 +249,69 @@ namespace ServiceStudio.Model
 
         }
 
+        /// <summary>
+        /// Brings the consumer's arguments in step with the valid parameters of its provider. An
+        /// argument whose parameter is no longer among them becomes unused and remembers the
+        /// parameter's name; a parameter without an argument takes the unused argument left under
+        /// its name, or else a new argument. Unused arguments without a value are deleted.
+        /// </summary>
+        public static void SynchronizeArguments<TParameter>(this IArgumentParametersConsumer<TParameter> parametersConsumer) where TParameter : IArgumentParameter {
+
+            object stateBeforeSynchronization = parametersConsumer.OnBeforeSynchronizeArguments();
+
+            List<TParameter> parameters = parametersConsumer.GetParameters().ToList();
+
+            foreach (IArgument<TParameter> argument in parametersConsumer.Arguments.Where(arg => arg.Parameter != null && !parameters.Any(param => AreObjectsEqual(arg.Parameter, param))).ToList()) {
+                AbstractObject parameterObj = argument.Parameter.AsAbstractObject;
+                PreviousValue previousParameterValue = new PreviousValue(parameterObj.Name, parameterObj.GetNameUsedInReference(argument.AsAbstractObject));
+                argument.Parameter = default(TParameter);
+                argument.PreviousParameterValue = previousParameterValue;
+            }
+
+            foreach (TParameter parameter in parameters) {
+                if (!parametersConsumer.HasCorrespondingArgument(parameter)) {
+                    IArgument<TParameter> argument = GetCorrespondingUnusedArgument(parametersConsumer, parameter.AsAbstractObject.Name) ?? parametersConsumer.CreateNewArgument();
+                    argument.Parameter = parameter;
+                    argument.PreviousParameterValue = null;
+                }
+            }
+
+            // The list is copied first, because deleting changes the consumer's arguments.
+            parametersConsumer.Arguments.Where(arg => arg.IsUnused && arg.ValueIsEmpty).ToList().Apply(arg => arg.AsAbstractObject.Delete());
+
+            parametersConsumer.OnAfterSynchronizeArguments(stateBeforeSynchronization);
+        }
+
+        /// <summary>
+        /// Arguments are matched in merges by their parameter: a bound argument takes the merge id
+        /// of its parameter, an unused one the parameter name it remembers, and one with neither
+        /// its own key.
+        /// </summary>
+        internal static ServiceStudio.Hashes.MergeId GetArgumentMergeId<TParameter>(this IArgument<TParameter> argument) where TParameter : IArgumentParameter {
+            AbstractObject obj = argument.AsAbstractObject;
+            if (argument.Parameter != null) {
+                return argument.Parameter.AsAbstractObject.GetMergeId();
+            }
+            if (argument.PreviousParameterValue != null) {
+                return new ServiceStudio.Hashes.MergeId(obj, argument.PreviousParameterValue.PreviousName);
+            }
+            return new ServiceStudio.Hashes.MergeId(obj, obj.Key, true);
+        }
+
+        /// <summary>
+        /// Returns null unless both parameters exist. Then arguments are ordered as their
+        /// parameters are.
+        /// </summary>
+        internal static int? CompareArgumentParameters<TParameter>(AbstractObjectComparer comparer, TParameter parameterA, TParameter parameterB) where TParameter : IArgumentParameter {
+
+            if (parameterA != null && parameterB != null) {
+                return comparer.Compare(parameterA.AsAbstractObject, parameterB.AsAbstractObject);
+            }
+
+            return null;
+
+        }
+
         public static IEnumerable<TParameter> GetParameters<TParameter>(this IArgumentParametersConsumer<TParameter> parametersConsumer) where TParameter : IArgumentParameter {
             IArgumentParametersProvider<TParameter> parametersProvider = parametersConsumer.ParametersProvider;
 
@@ -272,6 +335,14 @@ namespace ServiceStudio.Model
             // The consumer is taken to be the argument's parent. The cast throws if the parent is
             // not a consumer for the same parameter type.
             return (IArgumentParametersConsumer<TParameter>)argument.AsAbstractObject.GetParent();
+        }
+
+        /// <summary>
+        /// The provider that owns a parameter is its nearest ancestor that provides parameters of
+        /// the same type. Returns null when there is none.
+        /// </summary>
+        public static IArgumentParametersProvider<TParameter> GetOwner<TParameter>(TParameter parameter) where TParameter : IArgumentParameter {
+            return parameter.AsAbstractObject.FindParent<IArgumentParametersProvider<TParameter>>();
         }
 
         public static IArgument<TParameter> GetArgumentByParameterKey<TParameter>(this IArgumentParametersConsumer<TParameter> parametersConsumer, BridaNia.ObjectKeys.ObjectKey parameterKey) where TParameter : IArgumentParameter {

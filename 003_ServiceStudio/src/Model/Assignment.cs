@@ -26,7 +26,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.ModelFeatures;
 using static BridaNia.Model.Implementation.CollectionIndex;
 using ApiExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor;
-using ApiAssignment = BridaNia.Model.Logic.IAssignment;
+using ApiAssignment = BridaNia.Model.Logic.Nodes.IAssignment;
 using NRFlows = global::ServiceStudio.Model.NRFlows;
 using TextStringList = System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource>;
 using StringList = System.Collections.Generic.IEnumerable<string>;

@@ -178,7 +178,7 @@ namespace ServiceStudio.Model {
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::ServiceStudio.Model.AbstractObjectKind childKind) {
                 // Collection index 398 is the metadata collection, and it accepts metadata kinds
                 // only. Each expression slot accepts expression kinds only.
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return (childKind is ServiceStudio.Model.AbstractMetadataKind && childKind.IsAllowedIn(this));
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return (childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this)); }
@@ -192,7 +192,7 @@ namespace ServiceStudio.Model {
             /// current value.
             /// </summary>
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return _metadata;
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return Collections.ToSSSequence<AbstractExpression>(Filename); }
@@ -208,7 +208,7 @@ namespace ServiceStudio.Model {
             /// first.
             /// </summary>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     // The metadata collection must still be read-only here. When the feature flag
                     // allows system objects, it may instead be a collection that can contain them.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -238,7 +238,7 @@ namespace ServiceStudio.Model {
             /// An expression slot is empty exactly when its expression is null.
             /// </summary>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return Collections.IsEmpty(Metadata);
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return (Filename == null); }

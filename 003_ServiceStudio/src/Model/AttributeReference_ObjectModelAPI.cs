@@ -829,7 +829,7 @@ namespace ServiceStudio.Model
             {
                 // The previous value is merged before the attribute, because SetAttribute with a
                 // non-null value clears it again.
-                SetPreviousAttributeValue(foreign.PreviousAttributeValue, AttributeReference.SetReason.Merge);
+                SetPreviousAttributeValue(foreign.PreviousAttributeValue, SetReason.Merge);
             }
             if (Match.SkipProperty(AttributePropertyMetadata))
             {
@@ -851,7 +851,7 @@ namespace ServiceStudio.Model
                     PreviousAttributeValue = new PreviousValue(this, foreign.Attribute);
                 } 
 
-                SetAttribute(value, AttributeReference.SetReason.Merge);
+                SetAttribute(value, SetReason.Merge);
             }
             if (Match.SkipProperty(DisplayOrderPropertyMetadata))
             {
@@ -859,7 +859,7 @@ namespace ServiceStudio.Model
             }
             else
             {
-                SetDisplayOrder(foreign.DisplayOrder, AttributeReference.SetReason.Merge);
+                SetDisplayOrder(foreign.DisplayOrder, SetReason.Merge);
             }
             if (Match.SkipProperty(IsVisiblePropertyMetadata))
             {
@@ -867,7 +867,7 @@ namespace ServiceStudio.Model
             }
             else
             {
-                SetIsVisible(foreign.IsVisible, AttributeReference.SetReason.Merge);
+                SetIsVisible(foreign.IsVisible, SetReason.Merge);
             }
         }
 

@@ -495,6 +495,120 @@ namespace ServiceStudio.Model
                 EffectiveWidth = GridLayout.ComputeEffectiveWidth();
                 EffectiveMarginLeft = GridLayout.ComputeEffectiveMarginLeft();
             }
+
+			// Declared here and assigned in the static constructor above.
+			public static readonly CollectionMetadata OnClickCollectionMetadata;
+			public static readonly PropertyMetadata LabelPropertyMetadata;
+			public new static readonly PropertyMetadata ExamplePropertyMetadata;
+			public new static readonly PropertyMetadata WidthPropertyMetadata;
+			public new static readonly PropertyMetadata MarginLeftPropertyMetadata;
+			public new static readonly PropertyMetadata MarginTopPropertyMetadata;
+			public new static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+			public new static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+			public new static readonly PropertyMetadata HeightPropertyMetadata;
+
+			/// <summary>
+			/// Caches access to the On Click
+			/// </summary>
+			internal WebWidgetEvents.ButtonOnClick _onClick;
+
+			public sealed partial class Kind : WebWidgets.AbstractSubmitWidgetKind<WebWidgets.Button.Kind>			
+			{
+				/// <summary>
+				/// This order determines the order in which the child collections are listed for
+				/// the kind: metadata first, then extended properties, then OnClick.
+				/// </summary>
+				public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
+				{
+					get
+					{
+						yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+						yield return AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+						yield return Button.OnClickCollectionMetadata;
+					}
+				}
+				
+				static Kind()
+				{
+					// The icon is loaded once, when the Kind type is first used, and is shared by
+					// all buttons.
+					_icon = "ServiceStudio.Framework/Images/Button.ico".ToIcon();
+				}
+			} // class Kind
+
+			#region Nested class: FromButtonToReferenceButtonConversion
+			
+			/// <summary>
+			/// This conversion turns a plain Button into a ReferenceButton.
+			/// FromReferenceButtonToButtonConversion below is its inverse, with the source and
+			/// target kinds swapped.
+			/// </summary>
+			public sealed class FromButtonToReferenceButtonConversion : ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<WebWidgets.Button.FromButtonToReferenceButtonConversion>
+			{
+				#region Kind Overridden Override
+				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
+				{
+					get { return Button.Kind.Instance; }
+				}
+			
+				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
+				{
+					get { return ReferenceButton.Kind.Instance; }
+				}
+				#endregion
+			} // class FromButtonToReferenceButtonConversion
+			#endregion // Nested class: FromButtonToReferenceButtonConversion
+			
+			#region Nested class: FromReferenceButtonToButtonConversion
+			
+			public sealed class FromReferenceButtonToButtonConversion : ServiceStudio.Import.AutoRegistryKindConversion<WebWidgets.Button.FromReferenceButtonToButtonConversion>
+			{
+				#region Kind Overridden Override
+				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
+				{
+					get { return ReferenceButton.Kind.Instance; }
+				}
+			
+				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
+				{
+					get { return Button.Kind.Instance; }
+				}
+				#endregion
+			} // class FromReferenceButtonToButtonConversion
+			#endregion // Nested class: FromReferenceButtonToButtonConversion
+
+			#region Scope
+			
+			private class ButtonScopeCache : WebWidgets.AbstractSubmitWidget.AbstractSubmitWidgetScopeCache
+			{
+				private new Button Owner
+				{
+					get { return (Button)owner; }
+				}
+			
+				public ButtonScopeCache(Button owner) : base (owner) {}
+			
+				/// <summary>
+				/// Only the base entries are added; the button contributes no scope entries of its
+				/// own.
+				/// </summary>
+				protected override void AddEntries()
+				{
+					//Add entries from base class
+					base.AddEntries();
+				}
+			}
+			
+			private class ButtonScopeEntry : WebWidgets.AbstractSubmitWidget.AbstractSubmitWidgetScopeEntry
+			{
+				private new Button Owner
+				{
+					get { return (Button)OwnerObject; }
+				}
+			
+				public ButtonScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Button owner)  : base(parent, context, owner) {}
+			}
+			#endregion // Scope
         }
     }
 }

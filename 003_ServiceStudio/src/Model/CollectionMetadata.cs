@@ -18,6 +18,11 @@ namespace ServiceStudio.Model
         /// The same as Index, under the name most generated code reads it by.
         /// </summary>
         public CollectionIndex CollectionIndex => Index;
+
+        /// <summary>
+        /// The collection's name: the name of its index, as ToString gives it.
+        /// </summary>
+        public string Name => Index.ToString();
         public readonly bool IsCacheable;
         public readonly bool IsSequence;
         public readonly bool IsSingleton;

@@ -123,7 +123,9 @@ namespace ServiceStudio.Model
 		public static ISSCollection<Type> CreateSSCollection<Type>(this AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
 			where Type : IObject
 		{
-			return new SSCollection<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
+			var collection = new SSCollection<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
+			collection.ParentCollectionMetadata = collectionMetadata;
+			return collection;
 		}
 
 		/// <summary>
@@ -177,7 +179,9 @@ namespace ServiceStudio.Model
 		public static ISSSequence<Type> CreateSSSequence<Type>(this AbstractObject owner, CollectionMetadata collectionMetadata, int? capacity)
 			where Type : IObject
 		{
-			return new SSSequence<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
+			var collection = new SSSequence<Type>(owner, CollectionIdentifier.Create(owner, collectionMetadata), capacity);
+			collection.ParentCollectionMetadata = collectionMetadata;
+			return collection;
 		}
 
 		/// <summary>
@@ -438,6 +442,18 @@ namespace ServiceStudio.Model
 				this.owner = owner;
 			}
 
+			AbstractObject ISSCollection.Parent
+			{
+				get { return ((ISSCollection)owner).Parent; }
+				set { throw new ReadOnlyCollectionException(); }
+			}
+
+			CollectionMetadata ISSCollection.ParentCollectionMetadata
+			{
+				get { return ((ISSCollection)owner).ParentCollectionMetadata; }
+				set { throw new ReadOnlyCollectionException(); }
+			}
+
 			bool ITrackableObject.New
 			{
 				get { throw new ReadOnlyCollectionException(); }
@@ -522,6 +538,18 @@ namespace ServiceStudio.Model
 				: base(owner)
 			{
 				this.owner = owner;
+			}
+
+			AbstractObject ISSCollection.Parent
+			{
+				get { return ((ISSCollection)owner).Parent; }
+				set { throw new ReadOnlyCollectionException(); }
+			}
+
+			CollectionMetadata ISSCollection.ParentCollectionMetadata
+			{
+				get { return ((ISSCollection)owner).ParentCollectionMetadata; }
+				set { throw new ReadOnlyCollectionException(); }
 			}
 
 			bool ITrackableObject.New
@@ -1448,6 +1476,7 @@ namespace ServiceStudio.Model
 				: base(keyGetter, Math.Max(capacity ?? 0, MinCollectionCapacity))
 			{
 				this.collectionId = DebugExtensions.AndCheckNotNull(collectionId);
+				this.parent = owner;
 				UndoManager.OnNew(this, owner.OwnerESpace);
 				RegisterUndoHandlers();
 			}
@@ -1576,6 +1605,7 @@ namespace ServiceStudio.Model
 				: base(keyGetter, Math.Max(capacity ?? 0, MinSequenceCapacity))
 			{
 				this.collectionId = DebugExtensions.AndCheckNotNull(collectionId);
+				this.parent = owner;
 				UndoManager.OnNew(this, owner.OwnerESpace);
 				RegisterUndoHandlers();
 			}

@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Hands back the SpecialList collection itself rather than a processed copy.
             /// </summary>
-            public ICollection<SpecialListEntry> PreProcessedSpecialList
+            public C5.ICollection<SpecialListEntry> PreProcessedSpecialList
             {
                 get { return SpecialList; }
             }

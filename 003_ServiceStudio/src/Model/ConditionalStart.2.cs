@@ -170,109 +170,20 @@ namespace ServiceStudio.Model
                 _eventFiltersSetter = (obj, val) => obj._eventFilters = val;
                 // Output parameters have automatic master-detail ordering and are unsorted, so
                 // their stored order is kept.
-                ActivityOutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)88
-                    , name: @"OutputParameters"
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , hasMasterDetailAutomaticOrdering: true
-                    , isMasterDetailReadOnly: false
-                    , canBeBluePrint: true
-                    , allowDirectDuplicates: true
-                    , requireCopyKey: false
-                    , potentialUsages: @"All"
-                    , isCopyCloneGhost: false
-                    , kindEnumType: typeof(Variables.ActivityOutput.Kind)
-                    , ignoreCleanup: false
-                    , isCopyCloneGhostKey: false
-                    , unsorted: true
-                    , canBeOverridden: false
-                    , showOnExplorer: false
-                    , canValidateDuplicates: false
-                    , codeConstruct: false
-
-                );
-                ActivityCallbacksCollectionMetadata = new CollectionMetadata((CollectionIndex)130
-                    , name: @"Callbacks"
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , hasMasterDetailAutomaticOrdering: false
-                    , isMasterDetailReadOnly: false
-                    , canBeBluePrint: true
-                    , allowDirectDuplicates: true
-                    , requireCopyKey: false
-                    , potentialUsages: @"All"
-                    , isCopyCloneGhost: false
-                    , kindEnumType: typeof(Flows.AbstractActivityCallbackKind)
-                    , ignoreCleanup: false
-                    , isCopyCloneGhostKey: false
-                    , unsorted: false
-                    , canBeOverridden: false
-                    , showOnExplorer: true
-                    , canValidateDuplicates: false
-                    , codeConstruct: false
-
-                );
-                ActivityActionsCollectionMetadata = new CollectionMetadata((CollectionIndex)129
-                    , name: @"ActivityActions"
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , hasMasterDetailAutomaticOrdering: false
-                    , isMasterDetailReadOnly: false
-                    , canBeBluePrint: true
-                    , allowDirectDuplicates: true
-                    , requireCopyKey: false
-                    , potentialUsages: @"All"
-                    , isCopyCloneGhost: false
-                    , kindEnumType: typeof(AbstractActivityElementActionKind)
-                    , ignoreCleanup: false
-                    , isCopyCloneGhostKey: false
-                    , unsorted: false
-                    , canBeOverridden: false
-                    , showOnExplorer: false
-                    , canValidateDuplicates: false
-                    , codeConstruct: false
-
-                );
+                ActivityOutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)88, @"OutputParameters", false, false, true, false, true, true, false, null, @"All", false, typeof(Variables.ActivityOutput.Kind), false, false, true, false, false, false, false, false, false, false);
+                ActivityCallbacksCollectionMetadata = new CollectionMetadata((CollectionIndex)130, @"Callbacks", false, false, false, false, true, true, false, null, @"All", false, typeof(Flows.AbstractActivityCallbackKind), false, false, false, false, true, false, false, false, false, false);
+                ActivityActionsCollectionMetadata = new CollectionMetadata((CollectionIndex)129, @"ActivityActions", false, false, false, false, true, true, false, null, @"All", false, typeof(AbstractActivityElementActionKind), false, false, false, false, false, false, false, false, false, false);
                 // Event filters do not allow direct duplicates and cannot be blueprints, unlike
                 // the other three collections.
-                EventFiltersCollectionMetadata = new CollectionMetadata((CollectionIndex)133
-                    , name: @"EventFilters"
-                    , isDynamic: false
-                    , isPlatformDefault: false
-                    , hasMasterDetailAutomaticOrdering: false
-                    , isMasterDetailReadOnly: false
-                    , canBeBluePrint: false
-                    , allowDirectDuplicates: false
-                    , requireCopyKey: false
-                    , potentialUsages: @"All"
-                    , isCopyCloneGhost: false
-                    , kindEnumType: typeof(EventFilter.Kind)
-                    , ignoreCleanup: false
-                    , isCopyCloneGhostKey: false
-                    , unsorted: false
-                    , canBeOverridden: false
-                    , showOnExplorer: true
-                    , canValidateDuplicates: false
-                    , codeConstruct: false
-
-                );
+                EventFiltersCollectionMetadata = new CollectionMetadata((CollectionIndex)133, @"EventFilters", false, false, false, false, false, false, false, null, @"All", false, typeof(EventFilter.Kind), false, false, false, false, true, false, false, false, false, false);
                 NamePropertyDescriptor = new NamePropertyDescriptor<ConditionalStart>(
-                    new PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Text,
-                        name: @"Name",
-                        description: @"Name"
-                    ),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, @"Name", @"Name", null, null, false, false, false, true, true, false, false, null),
                     o => NamePropertyMetadata,
                     obj => obj.Name,
                     (obj, val) => obj.SetName(val)
                 );
                 EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<ConditionalStart, Trigger>(
-                    new PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Trigger,
-                        name: @"EventTrigger",
-                        description: @"Event Trigger",
-                        getDefaultValue: obj => ((ConditionalStart)obj).EventTriggerDefaultValue
-                    ),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Trigger, @"EventTrigger", @"Event Trigger", null, null, false, false, false, true, true, false, false, obj => ((ConditionalStart)obj).EventTriggerDefaultValue),
                     o => EventTriggerPropertyMetadata,
                     obj => obj.EventTrigger,
                     (obj, val) => obj.EventTrigger = val
@@ -281,14 +192,7 @@ namespace ServiceStudio.Model
                 // trigger descriptor, so provider edits can update the previous value and the
                 // trigger together.
                 EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<ConditionalStart>(
-                    propertyInfo: new PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.EntityReference,
-                        name: @"EventProvider",
-                        description: @"Start On",
-                        isDerived: true,
-                        canBeBluePrint: true,
-                        isCopyCloneGhost: true
-                    ),
+                    propertyInfo: new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EntityReference, @"EventProvider", @"Start On", null, null, false, false, false, true, true, false, false, null),
                     propertyMetadataProvider: o => EventProviderPropertyMetadata,
                     getValue: obj => obj.EventProvider,
                     setValue: (obj, val) => obj.EventProvider = val,
@@ -299,24 +203,13 @@ namespace ServiceStudio.Model
                 // The previous-value descriptor has no setter; it is changed only through the
                 // event provider descriptor it is tied to.
                 PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ConditionalStart>(
-                    new PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue,
-                        name: @"PreviousEventProviderValue",
-                        description: @"PreviousEventProviderValue",
-                        canBeBluePrint: true
-                    ),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, @"PreviousEventProviderValue", @"PreviousEventProviderValue", null, null, true, false, false, false, false, false, false, null),
                     o => PreviousEventProviderValuePropertyMetadata,
                     obj => obj.PreviousEventProviderValue,
                     EventProviderPropertyDescriptor
                 );
                 PublicPropertyDescriptor = new BooleanPropertyDescriptor<ConditionalStart>(
-                    new PropertyDescriptorInfo(
-                        type: BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
-                        name: @"Public",
-                        description: @"Public",
-                        getDefaultValue: obj => false,
-                        isMutuallyExclusive: ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency
-                    ),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, @"Public", @"Public", null, null, false, false, false, true, true, false, false, obj => false, ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency),
                     o => PublicPropertyMetadata,
                     obj => obj.Public,
                     (obj, val) => obj.Public = val

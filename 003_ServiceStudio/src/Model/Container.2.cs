@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
             [System.Diagnostics.DebuggerNonUserCode]
             public sealed override System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
-                if (typeof(Type) == typeof(global::ServiceStudio.Model.WebWidgets.AbstractWidget))
+                if (typeof(Type) == typeof(global::ServiceStudio.Model.AbstractWidget))
                 {
                     yield return global::ServiceStudio.Model.WebWidgets.AbstractContainer.ChildWidgetsCollectionMetadata;
                     yield break;

@@ -21,6 +21,30 @@ namespace ServiceStudio.Model {
             /// all three parameter groups, whatever element is selected.
             /// </summary>
             new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
+                // Names, creation and signature index (CreateOrUpdateEntity.cs holds them beside members of another generator).
+                public override string DisplayName { get { return "CreateOrUpdateEntity Entity Action"; } }
+                public override string TagName { get { return "EntityActions.CreateOrUpdateEntity"; } }
+                public override bool ExcludeFromAutoDoc { get { return true; } }
+
+                /// <summary>
+                /// Both the loader and merge paths build the same concrete type from the given key.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
+                    return new CreateOrUpdateEntity(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
+                    return new CreateOrUpdateEntity(key);
+                }
+
+                public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex
+                {
+                    // Fixed signature index for this action; it must differ from the one used by
+                    // other actions such as DeleteAllEntity.
+                    get { return (BridaNia.ObjectKeys.LocalKeyValue)287; }
+                }
+
+                public override string DocName { get { return "CreateOrUpdateEntity"; } }
             }
         }
     }

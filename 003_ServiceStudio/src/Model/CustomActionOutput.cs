@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;

@@ -186,6 +186,20 @@ public static partial class Flows
             }
         }
 
+        // The starter comments a new callback flow gets, one per callback (see OnAfterInit).
+        private const string OnBeforeRequestComment = "Runs before each request is sent. Change CustomizedRequest to customize the request; it starts as a copy of Request.";
+        private const string OnBeforeRequestAdvancedComment = "Runs before each request is sent. Change the request text before it is sent.";
+        private const string OnAfterResponseComment = "Runs after each response is received. Change CustomizedResponse to customize the response; it starts as a copy of Response.";
+        private const string OnAfterResponseAdvancedComment = "Runs after each response is received. Change the response text before it is handled.";
+        private const string OnBeforeSAPConnectionComment = "Runs before the connection to the SAP system is opened. Set the connection details here.";
+        private const string OnBeforeSAPInvokeComment = "Runs before each SAP function is called. Change the call's parameters here.";
+        private const string OnAfterSAPInvokeComment = "Runs after each SAP function is called. Handle the call's results here.";
+        private const string OnBasicAuthenticationExposeRestComment = "Runs for each request to the exposed REST API. Check the Username and Password of the request here.";
+        private const string OnCustomAuthenticationExposeRestComment = "Runs for each request to the exposed REST API. Check the request's credentials here.";
+        private const string OnRequestExposeRestComment = "Runs when a request to the exposed REST API is received. Change CustomizedRequest to customize the request; it starts as a copy of Request.";
+        private const string OnResponseExposeRestComment = "Runs before the exposed REST API sends its response. Change CustomizedResponse to customize the response; it starts as a copy of Response.";
+        private const string OnRequestSOAPComment = "Runs before each SOAP request is sent. Change the request message before it is sent.";
+
         private void AddComment(string comment)
         {
             var commentNode = new Nodes.Comment(this);

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
         {
             set
             {
-                Folder = ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder");
+                Folder = API.V1.ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder");
             }
             get
             {
@@ -78,25 +78,25 @@ namespace ServiceStudio.Model
             }
         }
 
-        ISequence<IMetadata> Types.IType.Metadata
+        ISequence<IMetadata> BridaNia.Model.Types.IType.Metadata
         {
             get { return new SequenceOfModelObjects<IMetadata, AbstractMetadata> (() => Metadata, (AbstractMetadata c) => (IMetadata)c); }
         }
 
-        T Types.IType.CreateMetadata<T>(string name, string managedBy)
+        T BridaNia.Model.Types.IType.CreateMetadata<T>(string name, string managedBy)
         {
 
             return ModelFactory.Create<T>(this,null, name, managedBy);
         }
 
-        IEnumerable<Types.IAttribute> Types.IRecordType.Attributes
+        IEnumerable<BridaNia.Model.Types.IAttribute> BridaNia.Model.Types.IRecordType.Attributes
         {
-            get { return Attributes.OfType<Types.IAttribute>(); }
+            get { return Attributes.OfType<BridaNia.Model.Types.IAttribute>(); }
         }
 
-        IEnumerable<Types.IAttributeSignature> Types.IRecordTypeSignature.Attributes
+        IEnumerable<BridaNia.Model.Types.IAttributeSignature> BridaNia.Model.Types.IRecordTypeSignature.Attributes
         {
-            get { return Attributes.OfType<Types.IAttributeSignature>(); }
+            get { return Attributes.OfType<BridaNia.Model.Types.IAttributeSignature>(); }
         }
 
         string IEntity.CreatedBy
@@ -125,13 +125,13 @@ namespace ServiceStudio.Model
 
         IEntityAttributeSignature IEntity.IdentifierAttribute
         {
-            set { Identifier = ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "IdentifierAttribute"); }
+            set { Identifier = API.V1.ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "IdentifierAttribute"); }
             get { return Identifier; }
         }
 
         IEntityAttributeSignature IEntity.IsActiveAttribute
         {
-            set { IsActive = ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "IsActiveAttribute"); }
+            set { IsActive = API.V1.ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "IsActiveAttribute"); }
             get { return IsActive; }
         }
 
@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
 
         IEntityAttributeSignature IEntity.LabelAttribute
         {
-            set { Label = ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "LabelAttribute"); }
+            set { Label = API.V1.ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "LabelAttribute"); }
             get { return Label; }
         }
 
@@ -195,7 +195,7 @@ namespace ServiceStudio.Model
 
         IEntityAttributeSignature IEntity.OrderByAttribute
         {
-            set { OrderBy = ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "OrderByAttribute"); }
+            set { OrderBy = API.V1.ModelExtensions.TryCast<AbstractEntityAttribute>(this, value, "OrderByAttribute"); }
             get { return OrderBy; }
         }
 
@@ -370,7 +370,7 @@ namespace ServiceStudio.Model
 
 
 
-        Types.IIdentifierType IEntitySignature.IdentifierType
+        BridaNia.Model.Types.IIdentifierType IEntitySignature.IdentifierType
         {
             get { return IdentifierType; }
         }

@@ -883,13 +883,7 @@ namespace ServiceStudio.Model
         }
 
         public static readonly PropertyDescriptor<CustomEntityAttribute, Guid> CustomObjectImplKeyPropertyDescriptor = new PropertyDescriptor<CustomEntityAttribute, Guid>(
-                new PropertyDescriptorInfo(
-                    type: BridaNia.MetaModel.Enumerations.PropertyType.Guid,
-                    name: @"CustomObjectImplKey",//$NON-NLS-1$
-                    label: @"CustomObjectImplKey",//$NON-NLS-1$
-                    initialValue: obj => default(Guid),
-                    isCritical: true
-                ),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, @"CustomObjectImplKey", @"CustomObjectImplKey", null, null, false, false, false, true, true, false, false, obj => default(Guid)),
                 getPropertyMetadata: o => CustomObjectImplKeyPropertyMetadata,
                 defaultValue: _customObjectImplKeyGetter
             );

@@ -288,10 +288,10 @@ namespace ServiceStudio.Model {
     /// currentType is kept when its plugin kind already matches, otherwise the matching basic type
     /// is looked up.
     /// </summary>
-    public static AbstractSerializableType ToAbstractTypeType(ESpace eSpace, AbstractSerializableType currentType, TypeKind type, TypeKind elementType, IStructureType recordElementType) {
+    public static AbstractSerializableType ToAbstractTypeType(this ESpace eSpace, AbstractSerializableType currentType, TypeKind type, TypeKind elementType, IStructureType recordElementType) {
 
-      if (type == TypeKind.RecordList || type == TypeKind.Record) {
-        if (elementType == TypeKind.RecordList) {
+      if (type == TypeKind.List || type == TypeKind.Record) {
+        if (elementType == TypeKind.List) {
           throw new ArgumentException("Element Type cannot be set to " + elementType);
         }
         if (recordElementType == null) {
@@ -306,7 +306,7 @@ namespace ServiceStudio.Model {
         switch (type) {
           case TypeKind.Record:
             return namedRecord;
-          case TypeKind.RecordList:
+          case TypeKind.List:
             if (elementType == TypeKind.Record) {
               return eSpace.GetListType(namedRecord);
             }

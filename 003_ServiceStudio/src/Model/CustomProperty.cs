@@ -51,7 +51,7 @@ namespace ServiceStudio.Model {
                                                 CustomPropertyCommonBehaviors<CustomProperty>.ICustomProperty, IParent<AbstractMetadata>
     {
         public PropertyDescriptor ValuePropertyDescriptor;
-        public static ExpressionPropertyDescriptor<CustomProperty> ValueExpressionPropertyDescriptor;
+        public ExpressionPropertyDescriptor<CustomProperty> ValueExpressionPropertyDescriptor;
         public PreviousValuePropertyDescriptor<CustomProperty> PreviousValueValuePropertyDescriptor;
         
         #region Fields
@@ -557,7 +557,6 @@ namespace ServiceStudio.Model {
         [DebuggerNonUserCode]
         public sealed override IEnumerable<CollectionMetadata
             > GetCollectionsThatMayHaveChildrenOfType<Type>()
-            where Type: class
         {
             // Intermediate objects can only appear in the metadata collection.
             if (typeof(Type) == typeof(IIntermediateObject)) { 
@@ -572,7 +571,6 @@ namespace ServiceStudio.Model {
         [DebuggerNonUserCode]
         public sealed override IEnumerable<CollectionMetadata
             > GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
-            where Type: class
         {
             if (typeof(Type) == typeof(IIntermediateObject)) { 
                 yield return MetadataCollectionMetadata; 
@@ -1160,6 +1158,26 @@ namespace ServiceStudio.Model {
             ,propertyName
             )
         {}
+        /// <summary>
+        /// The constructor the typed ones above delegate to: the name is set through PropertyName, so the change is
+        /// recorded for undo, and before OnAfterInit, which builds the descriptors from it.
+        /// </summary>
+        public CustomProperty(IParent<CustomProperty> parent, string propertyName)
+            : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                PropertyName = propertyName;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Initializes a new instance of CustomProperty with the given object key.
         /// </summary>

@@ -24,10 +24,34 @@ using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.Prope
 namespace ServiceStudio.Model
 {
     internal partial class CustomPropertyCommonBehaviors<CustomPropertyType>
-        where CustomPropertyType : AbstractObject, ICustomProperty, IObjectWithPropertiesReferedByName
+        where CustomPropertyType : AbstractObject, CustomPropertyCommonBehaviors<CustomPropertyType>.ICustomProperty, IObjectWithPropertiesReferedByName
     {
+        /// <summary>
+        /// What the common behaviors need from the custom property that owns them: its value, expression and
+        /// previous-value slots, with their descriptors (set here) and metadata.
+        /// </summary>
+        internal interface ICustomProperty : ServiceStudio.Model.Interfaces.ICustomProperty
+        {
+            PropertyDescriptor ValuePropertyDescriptor { get; set; }
+            PropertyMetadata ValuePropertyMetadata { get; }
+            ExpressionPropertyDescriptor<CustomPropertyType> ValueExpressionPropertyDescriptor { get; set; }
+            PropertyMetadata ValueExpressionPropertyMetadata { get; }
+            PreviousValuePropertyDescriptor<CustomPropertyType> PreviousValuePropertyDescriptor { get; set; }
+            PropertyMetadata PreviousValuePropertyMetadata { get; }
+            PreviousValue PreviousValue { get; set; }
+            object Value { get; set; }
+            AbstractExpression ValueExpression { get; }
+            void SetValueExpression(string value);
+            void InitializeCommonBehaviors();
+        }
+
+        /// <summary>
+        /// The placeholder definition of every custom property whose definition cannot be found.
+        /// </summary>
+        internal static readonly Property MissingProperty;
+
         private readonly CustomPropertyType OwnerCustomProperty;
-        private Func<ICustomProperty> dependencyGetter;
+        private Func<ServiceStudio.Model.Interfaces.ICustomProperty> dependencyGetter;
         private Property propertyCache;
         private ReferedByNamePropertyDescriptor<CustomPropertyType, IReferedByName> dummyReferedByNameDescriptor;
         private PropertyDescriptors.PropertyDescriptor placeholderRealDescriptorCache;
@@ -77,7 +101,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal bool IsUnknown => Property == CustomPropertyCommonBehaviors<CustomPropertyType>.MissingProperty;
 
-        internal ICustomProperty? DependsOn { get => dependencyGetter?.Invoke(); }
+        internal ServiceStudio.Model.Interfaces.ICustomProperty? DependsOn { get => dependencyGetter?.Invoke(); }
 
         public BridaNia.MetaModel.Enumerations.PropertyType PropertyType =>
             Property.UnderlyingType.AsPropertyType();
@@ -242,7 +266,7 @@ namespace ServiceStudio.Model
             Func<CustomPropertyType, PreviousValue?> previousGetter = obj => obj.PreviousValue;
             Action<CustomPropertyType, PreviousValue?> previousSetter = (obj, val) => { obj.PreviousValue = val; };
             Property? dep = this.Property.Dependency;
-            Func<ICustomProperty?>? getterDependency = null;
+            Func<ServiceStudio.Model.Interfaces.ICustomProperty?>? getterDependency = null;
             if (dep != null)
             {
                 getterDependency = () => {
@@ -281,7 +305,7 @@ namespace ServiceStudio.Model
                     // expression, the result is null.
                     Func<CustomPropertyType, AbstractType?> getterValueTypeFunc = o =>
                     {
-                        ICustomProperty? dependency = modelRefInfo.DependencyGetter();
+                        ServiceStudio.Model.Interfaces.ICustomProperty? dependency = modelRefInfo.DependencyGetter();
                         if (dependency != null)
                         {
                             var depExp = dependency.EffectiveValuePropertyDescriptor.GetValue(dependency) as ParsedExpression;

@@ -16,6 +16,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.API;

@@ -4,6 +4,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;

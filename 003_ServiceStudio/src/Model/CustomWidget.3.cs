@@ -376,7 +376,7 @@ namespace ServiceStudio.Model
                     try
                     {
 
-                        Operations.CreateChangeField<CustomWidget, EffectiveWidthType>(this, _effectiveWidthGetter, _effectiveWidthSetter,
+                        Operations.CreateChangeField<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(this, _effectiveWidthGetter, _effectiveWidthSetter,
                             EffectiveWidthPropertyDescriptor.PropertyCSharpType);
                         _effectiveWidth = value;
                         OnPropertyUpdate(EffectiveWidthPropertyMetadata);
@@ -404,7 +404,7 @@ namespace ServiceStudio.Model
                     try
                     {
 
-                        Operations.CreateChangeField<CustomWidget, EffectiveMarginLeftType>(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter,
+                        Operations.CreateChangeField<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(this, _effectiveMarginLeftGetter, _effectiveMarginLeftSetter,
                             EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
                         _effectiveMarginLeft = value;
                         OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);

@@ -51,6 +51,12 @@ namespace ServiceStudio.Model {
             public static readonly VerticalMarginPropertyDescriptor<CustomWidget> MarginTopPropertyDescriptor;
             public static readonly EnumPropertyDescriptor<CustomWidget, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
             public static readonly EnumPropertyDescriptor<CustomWidget, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            // Assigned in the static constructor below; each names the concrete element kind this
+            // widget stores.
+            public new static readonly CollectionMetadata CustomPropertiesCollectionMetadata;
+            public new static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata;
+            public new static readonly CollectionMetadata EventHandlersCollectionMetadata;
+            public new static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata;
 
             /// <summary>
             /// Accessor delegates are assigned before any metadata or descriptor is built, so they

@@ -6,6 +6,7 @@ using ServiceStudio.Common;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;

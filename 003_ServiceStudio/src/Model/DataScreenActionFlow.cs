@@ -11,6 +11,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
     using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+    using WebBlock = ServiceStudio.Model.NRNodes.WebBlock;
     using static ServiceStudio.Model.Nodes;
     using static ServiceStudio.Model.NRNodes;
     using ServiceStudio.Model.PropertyDescriptors;

@@ -66,9 +66,9 @@ namespace ServiceStudio.Model
 
             // IActionNode
 
-            IEnumerable<Interfaces.IActionConnector> BridaNia.Model.Logic.Nodes.IActionNode.Connectors => Links.OfV1Type<Interfaces.IActionConnector>();
+            IEnumerable<NRLogic.IActionConnector> BridaNia.Model.Logic.Nodes.IActionNode.Connectors => Links.OfV1Type<NRLogic.IActionConnector>();
 
-            IEnumerable<Interfaces.IActionConnector> BridaNia.Model.Logic.Nodes.IActionNode.IncomingConnectors => this.InLinks.OfV1Type<Interfaces.IActionConnector>();
+            IEnumerable<NRLogic.IActionConnector> BridaNia.Model.Logic.Nodes.IActionNode.IncomingConnectors => this.InLinks.OfV1Type<NRLogic.IActionConnector>();
 
             // IAggregateNode
 

@@ -216,21 +216,7 @@ namespace ServiceStudio.Model {
 				null
 			);
 			public static readonly BooleanPropertyDescriptor<End> TerminateProcessPropertyDescriptor = new BooleanPropertyDescriptor<End>(
-				new PropertyDescriptorInfo(
-					propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
-					name: "TerminateProcess",
-					label: "Terminate Process",
-					icon: null,
-					description: null,
-					isBrowsable: false,
-					isPersistent: false,
-					affectsModifiedBy: false,
-					hasDefaultValue: true,
-					isReadOnly: true,
-					isMultiLine: false,
-					isTagsProperty: false,
-					defaultValueGetter: obj => ((End)obj).TerminateProcessDefaultValue
-				),
+				new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "TerminateProcess", "Terminate Process", null, null, false, false, false, true, true, false, false, obj => ((End)obj).TerminateProcessDefaultValue),
 				o => End.TerminateProcessPropertyMetadata,
 				obj => obj.TerminateProcess,
 				(obj, val) => { obj.TerminateProcess = val; }

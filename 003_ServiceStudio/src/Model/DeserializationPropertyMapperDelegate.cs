@@ -4,7 +4,6 @@ using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model
 {
-    using Model = ServiceStudio.Model.Implementation;
     using Model.Interfaces;
 
 

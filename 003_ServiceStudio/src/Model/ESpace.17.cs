@@ -21,6 +21,7 @@ namespace ServiceStudio.Model
         private bool _userActionsIsLoaded;
         private bool _contextualTutorialsIsLoaded;
         private bool _themesIsLoaded;
+        private bool _nrThemesIsLoaded;
         private bool _rolesIsLoaded;
         private bool _testCasesIsLoaded;
         private bool _serviceAPIMethodsIsLoaded;

@@ -21,6 +21,7 @@ using ServiceStudio.Undo;
 using System.Collections.Generic;
 using Image = System.Drawing.Image;
 using BridaNia.Model.Concurrency;
+using BridaNia.RuntimeCommon;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.ServerCommunications;

@@ -434,41 +434,41 @@ namespace ServiceStudio.Model
         // specific test above the broad one. Kinds not listed here are resolved by the base class.
         public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
         {
-            if (kind is AbstractObjectKind<Model.JavaScript.Kind>.InstanceType)
+            if (kind is Model.JavaScript.Kind)
             {
                 return JavaScriptCollectionMetadata;
             }
-            else if (kind is AbstractStyleSheetKind<InvisibleWebStyleSheet.Kind>.InstanceType)
+            else if (kind is InvisibleWebStyleSheet.Kind)
             {
                 return InvisibleStyleSheetCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractFlowWithScopeKind<ServiceStudio.Model.Flows.Process.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.Process.Kind)
             {
                 return ProcessesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractServerScreenFlowKind<ServiceStudio.Model.Flows.WebFlow.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.WebFlow.Kind)
             {
                 return WebFlowsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractScreenFlowKind<global::ServiceStudio.Model.NRFlows.WebFlow.Kind>.InstanceType)
+            else if (kind is global::ServiceStudio.Model.NRFlows.WebFlow.Kind)
             {
                 // This branch is separate from the web-flow branch above it: the two test
                 // different generic kind instances and lead to different collections.
                 return NRWebFlowsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractServerScreenFlowKind<ServiceStudio.Model.Flows.SMSFlow.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.SMSFlow.Kind)
             {
                 return SMSFlowsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractUserActionKind<ServiceStudio.Model.Flows.UserAction.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.UserAction.Kind)
             {
                 return UserActionsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Flows.AbstractServiceAPIMethodKind<ServiceStudio.Model.Flows.ServiceAPIMethod.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.ServiceAPIMethod.Kind)
             {
                 return ServiceAPIMethodsCollectionMetadata;
             }
-            else if (kind is global::ServiceStudio.Model.NRFlows.AbstractClientActionFlowKind<global::ServiceStudio.Model.NRFlows.ClientActionFlow.Kind>.InstanceType)
+            else if (kind is global::ServiceStudio.Model.NRFlows.ClientActionFlow.Kind)
             {
                 return ClientActionFlowsCollectionMetadata;
             }
@@ -482,129 +482,129 @@ namespace ServiceStudio.Model
             {
                 return SystemClientActionsCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.WebService.Kind>.InstanceType)
+            else if (kind is Model.WebService.Kind)
             {
                 return WebServicesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.WebReference.Kind>.InstanceType)
+            else if (kind is Model.WebReference.Kind)
             {
                 return WebReferencesCollectionMetadata;
             }
-            else if (kind is AbstractCoreEntityKind<Model.Entity.Kind>.InstanceType)
+            else if (kind is Model.Entity.Kind)
             {
                 return EntitiesCollectionMetadata;
             }
-            else if (kind is AbstractReferenceableStructureKind<Model.Structure.Kind>.InstanceType)
+            else if (kind is Model.Structure.Kind)
             {
                 return StructuresCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Variables.AbstractGlobalClientVariableKind<ServiceStudio.Model.Variables.ClientVariable.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Variables.ClientVariable.Kind)
             {
                 return ClientVariablesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Variables.AbstractGlobalVariableKind<ServiceStudio.Model.Variables.SessionVariable.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Variables.SessionVariable.Kind)
             {
                 return SessionVariablesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.Variables.AbstractGlobalVariableKind<ServiceStudio.Model.Variables.SiteProperty.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Variables.SiteProperty.Kind)
             {
                 return SitePropertiesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.Timer.Kind>.InstanceType)
+            else if (kind is Model.Timer.Kind)
             {
                 return TimersCollectionMetadata;
             }
-            else if (kind is AbstractRoleKind<Model.Role.Kind>.InstanceType)
+            else if (kind is Model.Role.Kind)
             {
                 return RolesCollectionMetadata;
             }
-            else if (kind is AbstractRoleKind<Model.SystemRole.Kind>.InstanceType)
+            else if (kind is Model.SystemRole.Kind)
             {
                 return SystemRolesCollectionMetadata;
             }
-            else if (kind is AbstractExceptionKind<Model.UserException.Kind>.InstanceType)
+            else if (kind is Model.UserException.Kind)
             {
                 return UserExceptionsCollectionMetadata;
             }
-            else if (kind is AbstractExceptionKind<Model.RoleException.Kind>.InstanceType)
+            else if (kind is Model.RoleException.Kind)
             {
                 return RoleExceptionsCollectionMetadata;
             }
-            else if (kind is AbstractImageKind<Model.Image.Kind>.InstanceType)
+            else if (kind is Model.Image.Kind)
             {
                 return ImagesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.Locale.Kind>.InstanceType)
+            else if (kind is Model.Locale.Kind)
             {
                 return LocalesCollectionMetadata;
             }
-            else if (kind is AbstractResourceKind<Model.Resource.Kind>.InstanceType)
+            else if (kind is Model.Resource.Kind)
             {
                 return ResourcesCollectionMetadata;
             }
-            else if (kind is AbstractScriptKind<Model.Script.Kind>.InstanceType)
+            else if (kind is Model.Script.Kind)
             {
                 return ScriptsCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.Reference.Kind>.InstanceType)
+            else if (kind is Model.Reference.Kind)
             {
                 return ReferencesCollectionMetadata;
             }
-            else if (kind is AbstractRecordKind<Model.AnonymousStructure.Kind>.InstanceType)
+            else if (kind is Model.AnonymousStructure.Kind)
             {
                 return AnonymousStructuresCollectionMetadata;
             }
-            else if (kind is AbstractSerializableTypeKind<Model.ListType.Kind>.InstanceType)
+            else if (kind is Model.ListType.Kind)
             {
                 return ListTypesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.AbstractFlowKind<ServiceStudio.Model.Flows.EntityDiagram.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.Flows.EntityDiagram.Kind)
             {
                 return EntityDiagramsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.ScriptFlows.AbstractScriptActionFlowKind<ServiceStudio.Model.ScriptFlows.UserScriptAction.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.ScriptFlows.UserScriptAction.Kind)
             {
                 return UserScriptActionsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.AbstractActionSignatureKind<ServiceStudio.Model.BuiltinScriptAction.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.BuiltinScriptAction.Kind)
             {
                 return BuiltinScriptActionsCollectionMetadata;
             }
-            else if (kind is AbstractEntityKind<Model.MetaEntity.Kind>.InstanceType)
+            else if (kind is Model.MetaEntity.Kind)
             {
                 return MetaEntitiesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.ScriptFlows.AbstractTutorialKind<ServiceStudio.Model.ScriptFlows.Tutorial.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.ScriptFlows.Tutorial.Kind)
             {
                 return TutorialsCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.ScriptFlows.AbstractTaskFlowKind<ServiceStudio.Model.ScriptFlows.TutorialBlock.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.ScriptFlows.TutorialBlock.Kind)
             {
                 return TutorialBlocksCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.ScriptFlows.AbstractTutorialKind<ServiceStudio.Model.ScriptFlows.ContextualTutorial.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.ScriptFlows.ContextualTutorial.Kind)
             {
                 return ContextualTutorialsCollectionMetadata;
             }
-            else if (kind is AbstractThemeKind<Model.Theme.Kind>.InstanceType)
+            else if (kind is Model.Theme.Kind)
             {
                 return ThemesCollectionMetadata;
             }
-            else if (kind is NewRuntime.AbstractThemeKind<NewRuntime.Theme.Kind>.InstanceType)
+            else if (kind is NewRuntime.Theme.Kind)
             {
                 // This theme kind comes from the NewRuntime namespace and maps to a different
                 // collection than the theme branch above.
                 return NRThemesCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.TestFlows.AbstractTestCaseKind<ServiceStudio.Model.TestFlows.TestCase.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.TestFlows.TestCase.Kind)
             {
                 return TestCasesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.TestCaseFolder.Kind>.InstanceType)
+            else if (kind is Model.TestCaseFolder.Kind)
             {
                 return TestCaseFoldersCollectionMetadata;
             }
-            else if (kind is ServiceStudio.Model.TestFlows.AbstractTestFlowKind<ServiceStudio.Model.TestFlows.TestStub.Kind>.InstanceType)
+            else if (kind is ServiceStudio.Model.TestFlows.TestStub.Kind)
             {
                 return TestStubsCollectionMetadata;
             }
@@ -616,25 +616,25 @@ namespace ServiceStudio.Model
             {
                 return CustomServicesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.PreviousScreen.Kind>.InstanceType)
+            else if (kind is Model.PreviousScreen.Kind)
             {
                 // The kinds handled by the IParent implementations above map to the same metadata
                 // those implementations use. A change to either side must keep them in step.
                 return PreviousScreenCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.ESpaceSentinel.Kind>.InstanceType)
+            else if (kind is Model.ESpaceSentinel.Kind)
             {
                 return SentinelCollectionMetadata;
             }
-            else if (kind is AbstractScriptDependencyKind<ScriptDependency.Kind>.InstanceType)
+            else if (kind is ScriptDependency.Kind)
             {
                 return ScriptDependenciesCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.EspaceConfigurations.Kind>.InstanceType)
+            else if (kind is Model.EspaceConfigurations.Kind)
             {
                 return EspaceConfigurationsCollectionMetadata;
             }
-            else if (kind is AbstractModelFolderKind<ModelFolder.Kind>.InstanceType)
+            else if (kind is ModelFolder.Kind)
             {
                 return FoldersCollectionMetadata;
             }
@@ -644,7 +644,7 @@ namespace ServiceStudio.Model
                 // database-view collection.
                 return DatabaseViewsCollectionMetadata;
             }
-            else if (kind is AbstractObjectKind<Model.InitialMetadata.Kind>.InstanceType)
+            else if (kind is Model.InitialMetadata.Kind)
             {
                 // Initial metadata is tested before the general metadata base kind. If its kind
                 // also matched that base kind, this ordering keeps it in its own collection.

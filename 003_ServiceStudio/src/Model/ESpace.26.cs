@@ -469,7 +469,7 @@ namespace ServiceStudio.Model
         /// follow the same path as code assignments.
         /// </summary>
         public static readonly NamePropertyDescriptor<ESpace> NamePropertyDescriptor = new NamePropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Text, "Name", "Name"),
+            new PropertyDescriptorInfo(PropertyType.Text, "Name", "Name", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => NamePropertyMetadata,
             (ESpace obj) => obj.Name,
             (ESpace obj, string val) => obj.SetName(val));
@@ -483,7 +483,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DescriptionPropertyMetadata =
         new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true);
         public static readonly DescriptionPropertyDescriptor<ESpace> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description"),
+            new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => DescriptionPropertyMetadata,
             (ESpace obj) => obj.Description,
             (ESpace obj, string val) => obj.Description = val);
@@ -498,7 +498,7 @@ namespace ServiceStudio.Model
         /// a constant.
         /// </summary>
         public static readonly DBMSPropertyDescriptor<ESpace> DBMSPropertyDescriptor = new DBMSPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "DBMS", "DBMS", (obj) => ((ESpace)obj).DBMSDefaultValue),
+            new PropertyDescriptorInfo(PropertyType.Enum, "DBMS", "DBMS", null, null, false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DBMSDefaultValue),
             (ESpace o) => DBMSPropertyMetadata,
             (ESpace obj) => obj.DBMS,
             (ESpace obj, DBMSType val) => obj.DBMS = val);
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
         /// The descriptor reports false as the default for IsUserProvider.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> IsUserProviderPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Boolean, "IsUserProvider", "Is User Provider", (obj) => false),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "IsUserProvider", "Is User Provider", null, null, false, false, false, true, true, false, false, (obj) => false),
             (ESpace o) => IsUserProviderPropertyMetadata,
             (ESpace obj) => obj.IsUserProvider,
             (ESpace obj, bool val) => obj.IsUserProvider = val);
@@ -527,7 +527,7 @@ namespace ServiceStudio.Model
         /// name, while the matching key is kept separately in UserProviderESpaceKey.
         /// </summary>
         public static readonly UserProviderESpaceNamePropertyDescriptor UserProviderESpaceNamePropertyDescriptor = new UserProviderESpaceNamePropertyDescriptor(
-            new PropertyDescriptorInfo(PropertyType.FK, "UserProviderESpaceName", "User Provider module"),
+            new PropertyDescriptorInfo(PropertyType.FK, "UserProviderESpaceName", "User Provider module", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => UserProviderESpaceNamePropertyMetadata,
             (ESpace obj) => obj.UserProviderESpaceName,
             (ESpace obj, string val) => obj.UserProviderESpaceName = val);
@@ -545,7 +545,7 @@ namespace ServiceStudio.Model
         /// Exposes the provider key as a Key-type property, alongside the name property above.
         /// </summary>
         public static readonly UserProviderESpaceKeyPropertyDescriptor UserProviderESpaceKeyPropertyDescriptor = new UserProviderESpaceKeyPropertyDescriptor(
-            new PropertyDescriptorInfo(PropertyType.Key, "UserProviderESpaceKey", "UserProviderESpaceKey"),
+            new PropertyDescriptorInfo(PropertyType.Key, "UserProviderESpaceKey", "UserProviderESpaceKey", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => UserProviderESpaceKeyPropertyMetadata,
             (ESpace obj) => obj.UserProviderESpaceKey,
             (ESpace obj, ObjectKey val) => obj.UserProviderESpaceKey = val);
@@ -563,7 +563,7 @@ namespace ServiceStudio.Model
         /// descriptor. It can only be set in code through the property.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> UsesLicensedCachePropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Boolean, "UsesLicensedCache", "Uses Cache", (obj) => false, null, true),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "UsesLicensedCache", "Uses Cache", null, null, true, false, false, true, true, false, false, (obj) => false),
             (ESpace o) => UsesLicensedCachePropertyMetadata,
             (ESpace obj) => obj.UsesLicensedCache,
             null);
@@ -587,7 +587,7 @@ namespace ServiceStudio.Model
         /// The last two arguments are the labels for the default-icon and custom-icon choices.
         /// </summary>
         public static readonly IconPropertyDescriptor<ESpace> ImagePropertyDescriptor = new IconPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Icon, "Image", "Icon"),
+            new PropertyDescriptorInfo(PropertyType.Icon, "Image", "Icon", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => ImagePropertyMetadata,
             (ESpace obj) => obj.Image,
             (ESpace obj, byte[] val) => obj.Image = val,
@@ -608,7 +608,7 @@ namespace ServiceStudio.Model
         /// matching previous-value property.
         /// </summary>
         public static readonly ThemePropertyDescriptor<ESpace> DefaultThemePropertyDescriptor = new ThemePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.ThemeFK, "DefaultTheme", "Default Theme", null, "Web"),
+                    new PropertyDescriptorInfo(PropertyType.ThemeFK, "DefaultTheme", "Default Theme", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => DefaultThemePropertyMetadata,
                     (ESpace obj) => obj.DefaultTheme,
                     (ESpace obj, AbstractTheme val) => obj.DefaultTheme = val,
@@ -629,7 +629,7 @@ namespace ServiceStudio.Model
         /// tracked against that descriptor.
         /// </summary>
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousDefaultThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultThemeValue", "PreviousDefaultThemeValue"),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultThemeValue", "PreviousDefaultThemeValue", null, null, true, false, false, false, false, false, false, null),
                     (ESpace o) => PreviousDefaultThemeValuePropertyMetadata,
                     (ESpace obj) => obj.PreviousDefaultThemeValue,
                     DefaultThemePropertyDescriptor);
@@ -648,7 +648,7 @@ namespace ServiceStudio.Model
         /// it points to a different field and type.
         /// </summary>
         public static readonly ThemeNewRuntimePropertyDescriptor<ESpace> DefaultThemeNewRuntimePropertyDescriptor = new ThemeNewRuntimePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.ThemeFK, "DefaultThemeNewRuntime", "Default Theme", null, "Web"),
+                    new PropertyDescriptorInfo(PropertyType.ThemeFK, "DefaultThemeNewRuntime", "Default Theme", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => DefaultThemeNewRuntimePropertyMetadata,
                     (ESpace obj) => obj.DefaultThemeNewRuntime,
                     (ESpace obj, ServiceStudio.Model.NewRuntime.AbstractTheme val) => obj.DefaultThemeNewRuntime = val,
@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata PreviousDefaultThemeNewRuntimeValuePropertyMetadata =
         new PropertyMetadata("PreviousDefaultThemeNewRuntimeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousDefaultThemeNewRuntimeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultThemeNewRuntimeValue", "PreviousDefaultThemeNewRuntimeValue"),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultThemeNewRuntimeValue", "PreviousDefaultThemeNewRuntimeValue", null, null, true, false, false, false, false, false, false, null),
                     (ESpace o) => PreviousDefaultThemeNewRuntimeValuePropertyMetadata,
                     (ESpace obj) => obj.PreviousDefaultThemeNewRuntimeValue,
                     DefaultThemeNewRuntimePropertyDescriptor);
@@ -676,7 +676,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata JQueryVersionPropertyMetadata =
         new PropertyMetadata("JQueryVersion", "JQueryVersion", false, "JQueryVersion.JQuery183");
         public static readonly EnumPropertyDescriptor<ESpace, JQueryVersion> JQueryVersionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, JQueryVersion>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "JQueryVersion", "jQuery Version", (obj) => ((ESpace)obj).JQueryVersionDefaultValue, "Web"),
+            new PropertyDescriptorInfo(PropertyType.Enum, "JQueryVersion", "jQuery Version", null, "Web", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).JQueryVersionDefaultValue),
             (ESpace o) => JQueryVersionPropertyMetadata,
             (ESpace obj) => obj.JQueryVersion,
             (ESpace obj, JQueryVersion val) => obj.JQueryVersion = val);
@@ -694,7 +694,7 @@ namespace ServiceStudio.Model
         /// to IWebDestinationWithUrl, and it uses a module-based screen picker.
         /// </summary>
         public static readonly DefaultScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> DefaultScreenPropertyDescriptor = new DefaultScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl>(
-                    new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "DefaultScreen", "Default Screen", null, "Web"),
+                    new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "DefaultScreen", "Default Screen", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => DefaultScreenPropertyMetadata,
                     (ESpace obj) => obj.DefaultScreen,
                     (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => obj.DefaultScreen = val,
@@ -707,7 +707,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata PreviousDefaultScreenValuePropertyMetadata =
         new PropertyMetadata("PreviousDefaultScreenValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousDefaultScreenValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultScreenValue", "PreviousDefaultScreenValue"),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultScreenValue", "PreviousDefaultScreenValue", null, null, true, false, false, false, false, false, false, null),
                     (ESpace o) => PreviousDefaultScreenValuePropertyMetadata,
                     (ESpace obj) => obj.PreviousDefaultScreenValue,
                     DefaultScreenPropertyDescriptor);
@@ -721,7 +721,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata SplashScreenPropertyMetadata =
         new PropertyMetadata("SplashScreen", "SplashScreen", true);
         public static readonly SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> SplashScreenPropertyDescriptor = new SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl>(
-                    new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "SplashScreen", "Splash Screen", null, "Web"),
+                    new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "SplashScreen", "Splash Screen", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => SplashScreenPropertyMetadata,
                     (ESpace obj) => obj.SplashScreen,
                     (ESpace obj, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl val) => obj.SplashScreen = val,
@@ -734,7 +734,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata PreviousSplashScreenValuePropertyMetadata =
         new PropertyMetadata("PreviousSplashScreenValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousSplashScreenValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousSplashScreenValue", "PreviousSplashScreenValue"),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousSplashScreenValue", "PreviousSplashScreenValue", null, null, true, false, false, false, false, false, false, null),
                     (ESpace o) => PreviousSplashScreenValuePropertyMetadata,
                     (ESpace obj) => obj.PreviousSplashScreenValue,
                     SplashScreenPropertyDescriptor);
@@ -751,7 +751,7 @@ namespace ServiceStudio.Model
         /// Shown as a web-flow foreign key labelled "Global Exception Handler".
         /// </summary>
         public static readonly GlobalErrorHandlerPropertyDescriptor GlobalErrorHandlerPropertyDescriptor = new GlobalErrorHandlerPropertyDescriptor(
-           new PropertyDescriptorInfo(PropertyType.WebFlowFK, "GlobalErrorHandler", "Global Exception Handler", null, "Web"),
+           new PropertyDescriptorInfo(PropertyType.WebFlowFK, "GlobalErrorHandler", "Global Exception Handler", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => GlobalErrorHandlerPropertyMetadata,
                     (ESpace obj) => obj.GlobalErrorHandler,
                     (ESpace obj, global::ServiceStudio.Model.Interfaces.IExceptionHandler val) => obj.GlobalErrorHandler = val,
@@ -764,7 +764,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata PreviousGlobalErrorHandlerValuePropertyMetadata =
         new PropertyMetadata("PreviousGlobalErrorHandlerValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousGlobalErrorHandlerValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
-                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousGlobalErrorHandlerValue", "PreviousGlobalErrorHandlerValue"),
+                    new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousGlobalErrorHandlerValue", "PreviousGlobalErrorHandlerValue", null, null, true, false, false, false, false, false, false, null),
                     (ESpace o) => PreviousGlobalErrorHandlerValuePropertyMetadata,
                     (ESpace obj) => obj.PreviousGlobalErrorHandlerValue,
                     GlobalErrorHandlerPropertyDescriptor);
@@ -782,7 +782,7 @@ namespace ServiceStudio.Model
         /// The descriptor reports false as the default.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> UseThemeErrorHandlerPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Boolean, "UseThemeErrorHandler", "Use the Default Theme's Error Handler", (obj) => false),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "UseThemeErrorHandler", "Use the Default Theme's Error Handler", null, null, false, false, false, true, true, false, false, (obj) => false),
             (ESpace o) => UseThemeErrorHandlerPropertyMetadata,
             (ESpace obj) => obj.UseThemeErrorHandler,
             (ESpace obj, bool val) => obj.UseThemeErrorHandler = val);
@@ -793,7 +793,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DefaultTransitionPropertyMetadata =
         new PropertyMetadata("DefaultTransition", "DefaultTransition", true);
         public static readonly EnumPropertyDescriptor<ESpace, TransitionType> DefaultTransitionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, TransitionType>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultTransition", "Default Transition", (obj) => ((ESpace)obj).DefaultTransitionDefaultValue),
+            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultTransition", "Default Transition", null, null, false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DefaultTransitionDefaultValue),
             (ESpace o) => DefaultTransitionPropertyMetadata,
             (ESpace obj) => obj.DefaultTransition,
             (ESpace obj, TransitionType val) => obj.DefaultTransition = val);
@@ -808,7 +808,7 @@ namespace ServiceStudio.Model
         /// NullableIntegerPropertyDescriptor unchanged.
         /// </summary>
         public static readonly NullableIntegerPropertyDescriptor<ESpace> TimeoutPropertyDescriptor = new NullableIntegerPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Integer, "Timeout", "Server Request Timeout"),
+            new PropertyDescriptorInfo(PropertyType.Integer, "Timeout", "Server Request Timeout", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => TimeoutPropertyMetadata,
             (ESpace obj) => obj.Timeout,
             (ESpace obj, int? val) => obj.Timeout = val);
@@ -828,7 +828,7 @@ namespace ServiceStudio.Model
         /// descriptor.
         /// </summary>
         public static readonly StringPropertyDescriptor<ESpace> MandatoryValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "MandatoryValidatorMsg", "Mandatory Input", (obj) => ((ESpace)obj).MandatoryValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "MandatoryValidatorMsg", "Mandatory Input", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).MandatoryValidatorMsgDefaultValue),
             (ESpace o) => MandatoryValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.MandatoryValidatorMsg,
             (ESpace obj, string val) => obj.MandatoryValidatorMsg = val, false);
@@ -839,7 +839,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata IntegerValidatorMsgPropertyMetadata =
         new PropertyMetadata("IntegerValidatorMsg", "InvalidInteger", false, "\"Integer expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> IntegerValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "IntegerValidatorMsg", "Invalid Integer", (obj) => ((ESpace)obj).IntegerValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "IntegerValidatorMsg", "Invalid Integer", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).IntegerValidatorMsgDefaultValue),
             (ESpace o) => IntegerValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.IntegerValidatorMsg,
             (ESpace obj, string val) => obj.IntegerValidatorMsg = val, false);
@@ -850,7 +850,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DecimalValidatorMsgPropertyMetadata =
         new PropertyMetadata("DecimalValidatorMsg", "InvalidDecimal", false, "\"Decimal expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> DecimalValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "DecimalValidatorMsg", "Invalid Decimal", (obj) => ((ESpace)obj).DecimalValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "DecimalValidatorMsg", "Invalid Decimal", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DecimalValidatorMsgDefaultValue),
             (ESpace o) => DecimalValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.DecimalValidatorMsg,
             (ESpace obj, string val) => obj.DecimalValidatorMsg = val, false);
@@ -861,7 +861,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata CurrencyValidatorMsgPropertyMetadata =
         new PropertyMetadata("CurrencyValidatorMsg", "InvalidCurrency", false, "\"Currency expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> CurrencyValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "CurrencyValidatorMsg", "Invalid Currency", (obj) => ((ESpace)obj).CurrencyValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "CurrencyValidatorMsg", "Invalid Currency", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).CurrencyValidatorMsgDefaultValue),
             (ESpace o) => CurrencyValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.CurrencyValidatorMsg,
             (ESpace obj, string val) => obj.CurrencyValidatorMsg = val, false);
@@ -872,7 +872,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DateValidatorMsgPropertyMetadata =
         new PropertyMetadata("DateValidatorMsg", "InvalidDate", false, "\"Date expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> DateValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "DateValidatorMsg", "Invalid Date", (obj) => ((ESpace)obj).DateValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "DateValidatorMsg", "Invalid Date", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DateValidatorMsgDefaultValue),
             (ESpace o) => DateValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.DateValidatorMsg,
             (ESpace obj, string val) => obj.DateValidatorMsg = val, false);
@@ -883,7 +883,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata TimeValidatorMsgPropertyMetadata =
         new PropertyMetadata("TimeValidatorMsg", "InvalidTime", false, "\"Time expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> TimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "TimeValidatorMsg", "Invalid Time", (obj) => ((ESpace)obj).TimeValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "TimeValidatorMsg", "Invalid Time", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).TimeValidatorMsgDefaultValue),
             (ESpace o) => TimeValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.TimeValidatorMsg,
             (ESpace obj, string val) => obj.TimeValidatorMsg = val, false);
@@ -894,7 +894,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DateTimeValidatorMsgPropertyMetadata =
         new PropertyMetadata("DateTimeValidatorMsg", "InvalidDateTime", false, "\"DateTime expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> DateTimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "DateTimeValidatorMsg", "Invalid DateTime", (obj) => ((ESpace)obj).DateTimeValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "DateTimeValidatorMsg", "Invalid DateTime", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DateTimeValidatorMsgDefaultValue),
             (ESpace o) => DateTimeValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.DateTimeValidatorMsg,
             (ESpace obj, string val) => obj.DateTimeValidatorMsg = val, false);
@@ -905,7 +905,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata TextValidatorMsgPropertyMetadata =
         new PropertyMetadata("TextValidatorMsg", "InvalidText", false, "\"Text expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> TextValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "TextValidatorMsg", "Invalid Text", (obj) => ((ESpace)obj).TextValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "TextValidatorMsg", "Invalid Text", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).TextValidatorMsgDefaultValue),
             (ESpace o) => TextValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.TextValidatorMsg,
             (ESpace obj, string val) => obj.TextValidatorMsg = val, false);
@@ -916,7 +916,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata PhoneNumberValidatorMsgPropertyMetadata =
         new PropertyMetadata("PhoneNumberValidatorMsg", "InvalidPhone", false, "\"Phone Number expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> PhoneNumberValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "PhoneNumberValidatorMsg", "Invalid Phone", (obj) => ((ESpace)obj).PhoneNumberValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "PhoneNumberValidatorMsg", "Invalid Phone", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).PhoneNumberValidatorMsgDefaultValue),
             (ESpace o) => PhoneNumberValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.PhoneNumberValidatorMsg,
             (ESpace obj, string val) => obj.PhoneNumberValidatorMsg = val, false);
@@ -927,7 +927,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata NumericPasswordValidatorMsgPropertyMetadata =
         new PropertyMetadata("NumericPasswordValidatorMsg", "InvalidNumericPassword", false, "\"Numeric Password expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> NumericPasswordValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "NumericPasswordValidatorMsg", "Invalid Numeric Password", (obj) => ((ESpace)obj).NumericPasswordValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "NumericPasswordValidatorMsg", "Invalid Numeric Password", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).NumericPasswordValidatorMsgDefaultValue),
             (ESpace o) => NumericPasswordValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.NumericPasswordValidatorMsg,
             (ESpace obj, string val) => obj.NumericPasswordValidatorMsg = val, false);
@@ -938,7 +938,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata EmailValidatorMsgPropertyMetadata =
         new PropertyMetadata("EmailValidatorMsg", "InvalidEmail", false, "\"Email expected!\"", false);
         public static readonly StringPropertyDescriptor<ESpace> EmailValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "EmailValidatorMsg", "Invalid Email", (obj) => ((ESpace)obj).EmailValidatorMsgDefaultValue, "Validation Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "EmailValidatorMsg", "Invalid Email", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).EmailValidatorMsgDefaultValue),
             (ESpace o) => EmailValidatorMsgPropertyMetadata,
             (ESpace obj) => obj.EmailValidatorMsg,
             (ESpace obj, string val) => obj.EmailValidatorMsg = val, false);
@@ -953,7 +953,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeCompleteMsgPropertyMetadata =
         new PropertyMetadata("UpgradeCompleteMsg", "UpgradeComplete", false, "\"Your application has been updated to the latest version.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeCompleteMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeCompleteMsg", "Upgrade Complete", (obj) => ((ESpace)obj).UpgradeCompleteMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeCompleteMsg", "Upgrade Complete", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeCompleteMsgDefaultValue),
             (ESpace o) => UpgradeCompleteMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeCompleteMsg,
             (ESpace obj, string val) => obj.UpgradeCompleteMsg = val, false);
@@ -964,7 +964,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeFailedMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedMsg", "UpgradeFailed", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedMsg", "Upgrade Failed", (obj) => ((ESpace)obj).UpgradeFailedMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedMsg", "Upgrade Failed", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedMsgDefaultValue),
             (ESpace o) => UpgradeFailedMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeFailedMsg,
             (ESpace obj, string val) => obj.UpgradeFailedMsg = val, false);
@@ -979,7 +979,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeFailedOnResourcesMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedOnResourcesMsg", "UpgradeFailedOnResources", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnResourcesMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnResourcesMsg", "Upgrade Failed on Resources", (obj) => ((ESpace)obj).UpgradeFailedOnResourcesMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnResourcesMsg", "Upgrade Failed on Resources", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedOnResourcesMsgDefaultValue),
             (ESpace o) => UpgradeFailedOnResourcesMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeFailedOnResourcesMsg,
             (ESpace obj, string val) => obj.UpgradeFailedOnResourcesMsg = val, false);
@@ -990,7 +990,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeFailedOnDataModelMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedOnDataModelMsg", "UpgradeFailedOnDataModel", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app. If the problem persists you can reinstall, but all local data will be lost.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnDataModelMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnDataModelMsg", "Upgrade Failed on Data Model", (obj) => ((ESpace)obj).UpgradeFailedOnDataModelMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnDataModelMsg", "Upgrade Failed on Data Model", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedOnDataModelMsgDefaultValue),
             (ESpace o) => UpgradeFailedOnDataModelMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeFailedOnDataModelMsg,
             (ESpace obj, string val) => obj.UpgradeFailedOnDataModelMsg = val, false);
@@ -1001,7 +1001,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeRequiredMsgPropertyMetadata =
         new PropertyMetadata("UpgradeRequiredMsg", "UpgradeRequired", false, "\"Your application needs to be updated. Tap here to update.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredMsg", "Upgrade Required", (obj) => ((ESpace)obj).UpgradeRequiredMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredMsg", "Upgrade Required", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeRequiredMsgDefaultValue),
             (ESpace o) => UpgradeRequiredMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeRequiredMsg,
             (ESpace obj, string val) => obj.UpgradeRequiredMsg = val, false);
@@ -1012,7 +1012,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UpgradeRequiredDataLossMsgPropertyMetadata =
         new PropertyMetadata("UpgradeRequiredDataLossMsg", "UpgradeRequiredDataLoss", false, "\"Your application needs to be updated. Unsaved data will be lost. Tap here to update.\"", false);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredDataLossMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredDataLossMsg", "Upgrade Required with Data Loss", (obj) => ((ESpace)obj).UpgradeRequiredDataLossMsgDefaultValue, "Upgrade Messages"),
+            new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredDataLossMsg", "Upgrade Required with Data Loss", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeRequiredDataLossMsgDefaultValue),
             (ESpace o) => UpgradeRequiredDataLossMsgPropertyMetadata,
             (ESpace obj) => obj.UpgradeRequiredDataLossMsg,
             (ESpace obj, string val) => obj.UpgradeRequiredDataLossMsg = val, false);
@@ -1027,7 +1027,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DefaultSMSEncodingPropertyMetadata =
         new PropertyMetadata("DefaultSMSEncoding", "DefaultSmsEncoding", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
         public static readonly EnumPropertyDescriptor<ESpace, SMSEncoding> DefaultSMSEncodingPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSEncoding>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSEncoding", "Default SMS Encoding", (obj) => ((ESpace)obj).DefaultSMSEncodingDefaultValue, "SMS"),
+            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSEncoding", "Default SMS Encoding", null, "SMS", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DefaultSMSEncodingDefaultValue),
             (ESpace o) => DefaultSMSEncodingPropertyMetadata,
             (ESpace obj) => obj.DefaultSMSEncoding,
             (ESpace obj, SMSEncoding val) => obj.DefaultSMSEncoding = val);
@@ -1041,7 +1041,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DefaultSMSSlotPropertyMetadata =
         new PropertyMetadata("DefaultSMSSlot", "DefaultSmsSlot", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
         public static readonly EnumPropertyDescriptor<ESpace, SMSSlot> DefaultSMSSlotPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSSlot>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSSlot", "Default SMS Slot", (obj) => ((ESpace)obj).DefaultSMSSlotDefaultValue, "SMS"),
+            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSSlot", "Default SMS Slot", null, "SMS", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DefaultSMSSlotDefaultValue),
             (ESpace o) => DefaultSMSSlotPropertyMetadata,
             (ESpace obj) => obj.DefaultSMSSlot,
             (ESpace obj, SMSSlot val) => obj.DefaultSMSSlot = val);
@@ -1052,7 +1052,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata DefaultDeliveryReportPropertyMetadata =
         new PropertyMetadata("DefaultDeliveryReport", "DefaultDeliveryReport", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
         public static readonly EnumPropertyDescriptor<ESpace, SMSDeliveryReport> DefaultDeliveryReportPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSDeliveryReport>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultDeliveryReport", "Default Delivery Report", (obj) => ((ESpace)obj).DefaultDeliveryReportDefaultValue, "SMS"),
+            new PropertyDescriptorInfo(PropertyType.Enum, "DefaultDeliveryReport", "Default Delivery Report", null, "SMS", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DefaultDeliveryReportDefaultValue),
             (ESpace o) => DefaultDeliveryReportPropertyMetadata,
             (ESpace obj) => obj.DefaultDeliveryReport,
             (ESpace obj, SMSDeliveryReport val) => obj.DefaultDeliveryReport = val);
@@ -1067,7 +1067,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata UseCookiesPropertyMetadata =
         new PropertyMetadata("UseCookies", "UseCookies", true, "true");
         public static readonly BooleanPropertyDescriptor<ESpace> UseCookiesPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Boolean, "UseCookies", "Use Cookies", (obj) => ((ESpace)obj).UseCookiesDefaultValue, "Advanced"),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "UseCookies", "Use Cookies", null, "Advanced", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UseCookiesDefaultValue),
             (ESpace o) => UseCookiesPropertyMetadata,
             (ESpace obj) => obj.UseCookies,
             (ESpace obj, bool val) => obj.UseCookies = val);
@@ -1081,8 +1081,7 @@ namespace ServiceStudio.Model
         /// Shown only when the MultiTenant model feature is active.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> IsMultitenantPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.Boolean, "IsMultitenant", "Is Multi-tenant", (obj) => false, "Advanced")
-                    .SetModelFeature(ModelFeatures.ModelFeatures.MultiTenant),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "IsMultitenant", "Is Multi-tenant", null, "Advanced", false, false, false, true, true, false, false, (obj) => false, ModelFeatures.ModelFeatures.MultiTenant),
             (ESpace o) => IsMultitenantPropertyMetadata,
             (ESpace obj) => obj.IsMultitenant,
             (ESpace obj, bool val) => obj.IsMultitenant = val);
@@ -1093,7 +1092,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata WebScreenRenderingModePropertyMetadata =
         new PropertyMetadata("WebScreenRenderingMode", "WebScreenRenderingMode", true);
         public static readonly EnumPropertyDescriptor<ESpace, WebScreenRenderingMode> WebScreenRenderingModePropertyDescriptor = new EnumPropertyDescriptor<ESpace, WebScreenRenderingMode>(
-            new PropertyDescriptorInfo(PropertyType.Enum, "WebScreenRenderingMode", "Web Screen Rendering Mode", (obj) => ((ESpace)obj).WebScreenRenderingModeDefaultValue, "Advanced"),
+            new PropertyDescriptorInfo(PropertyType.Enum, "WebScreenRenderingMode", "Web Screen Rendering Mode", null, "Advanced", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).WebScreenRenderingModeDefaultValue),
             (ESpace o) => WebScreenRenderingModePropertyMetadata,
             (ESpace obj) => obj.WebScreenRenderingMode,
             (ESpace obj, WebScreenRenderingMode val) => obj.WebScreenRenderingMode = val);
@@ -1104,7 +1103,7 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata WebServicesNamespacePropertyMetadata =
         new PropertyMetadata("WebServicesNamespace", "WebServicesNamespace", false, string.Empty, false);
         public static readonly StringPropertyDescriptor<ESpace> WebServicesNamespacePropertyDescriptor = new StringPropertyDescriptor<ESpace>(
-            new PropertyDescriptorInfo(PropertyType.String, "WebServicesNamespace", "Web Services Namespace", null, "Advanced"),
+            new PropertyDescriptorInfo(PropertyType.String, "WebServicesNamespace", "Web Services Namespace", null, "Advanced", false, false, false, true, true, false, false, null),
             (ESpace o) => WebServicesNamespacePropertyMetadata,
             (ESpace obj) => obj.WebServicesNamespace,
             (ESpace obj, string val) => obj.WebServicesNamespace = val, false);
@@ -1118,8 +1117,7 @@ namespace ServiceStudio.Model
         /// Gated by the MarkInIsolatedDB model feature, and reports false as its default.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> IsInIsolatedPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-                             new PropertyDescriptorInfo(PropertyType.Boolean, "IsInIsolated", "Is In Isolated", (obj) => false)
-                                     .SetModelFeature(ModelFeatures.ModelFeatures.MarkInIsolatedDB),
+                             new PropertyDescriptorInfo(PropertyType.Boolean, "IsInIsolated", "Is In Isolated", null, null, false, false, false, true, true, false, false, (obj) => false, ModelFeatures.ModelFeatures.MarkInIsolatedDB),
              (ESpace o) => IsInIsolatedPropertyMetadata,
              (ESpace obj) => obj.IsInIsolated,
              (ESpace obj, bool val) => obj.IsInIsolated = val);
@@ -1133,8 +1131,7 @@ namespace ServiceStudio.Model
         /// Gated by the SUFreeModule model feature. The metadata display name is null.
         /// </summary>
         public static readonly BooleanPropertyDescriptor<ESpace> IsSUFreePropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
-                             new PropertyDescriptorInfo(PropertyType.Boolean, "IsSUFree", "IsSUFree", (obj) => false)
-                                     .SetModelFeature(ModelFeatures.ModelFeatures.SUFreeModule),
+                             new PropertyDescriptorInfo(PropertyType.Boolean, "IsSUFree", "IsSUFree", null, null, false, false, false, true, true, false, false, (obj) => false, ModelFeatures.ModelFeatures.SUFreeModule),
              (ESpace o) => IsSUFreePropertyMetadata,
              (ESpace obj) => obj.IsSUFree,
              (ESpace obj, bool val) => obj.IsSUFree = val);
@@ -1149,7 +1146,7 @@ namespace ServiceStudio.Model
         /// null.
         /// </summary>
         public static readonly EnumPropertyDescriptor<ESpace, CreatedByTool> CreatedByToolPropertyDescriptor = new EnumPropertyDescriptor<ESpace, CreatedByTool>(
-                             new PropertyDescriptorInfo(PropertyType.Enum, "CreatedByTool", "CreatedByTool", (obj) => ((ESpace)obj).CreatedByToolDefaultValue),
+                             new PropertyDescriptorInfo(PropertyType.Enum, "CreatedByTool", "CreatedByTool", null, null, false, false, false, true, true, false, false, (obj) => ((ESpace)obj).CreatedByToolDefaultValue),
              (ESpace o) => CreatedByToolPropertyMetadata,
              (ESpace obj) => obj.CreatedByTool,
              (ESpace obj, CreatedByTool val) => obj.CreatedByTool = val);

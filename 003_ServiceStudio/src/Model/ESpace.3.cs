@@ -250,7 +250,7 @@ namespace ServiceStudio.Model
 
         public void AddVersion(Hash generalHash, DateTime modifiedDate)
         {
-            this.versionsManager.AddBasedOnVersion(generalHash, modifiedDate);
+            this.versionsManager.AddBasedOnVersion(generalHash, modifiedDate, false);
         }
 
         #endregion !
@@ -271,6 +271,28 @@ namespace ServiceStudio.Model
         #endregion !
 
         #region ModificationStatus
+
+        /// <summary>
+        /// File the module was last loaded from or saved to; empty when it has never been on disk.
+        /// </summary>
+        public string LastSavePath { get; set; }
+
+        /// <summary>
+        /// Write time of that file, or when the module was last marked as saved.
+        /// </summary>
+        public DateTime LastSaveDateTime { get; set; }
+
+        /// <summary>
+        /// Last modification time read from the file before the upgrader ran; cleared by the
+        /// first change made after loading.
+        /// </summary>
+        public DateTime? LastModifiedUtcBeforeUpgrades { get; set; }
+
+        /// <summary>
+        /// While set, publishing treats the module as uploaded and unchanged; any change or save
+        /// clears it.
+        /// </summary>
+        public bool SimulateUploadedAndNotModifed { get; set; }
 
         public bool WasModifiedSinceLastSave
         {

@@ -809,6 +809,7 @@ namespace ServiceStudio.Model
         private sealed partial class LostTranslationsManager
         {
             private readonly Dictionary<string, TranslatedResource> lostTranslations;
+            private ESpace OwnerESpace { get; }
             public LostTranslationsManager(ESpace ownerESpace)
             {
                 lostTranslations = new Dictionary<string, TranslatedResource>();

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
                     () => new TelemetryParameters
                         {{ "referencesToLoadCount", referencesToLoad.Count() }});
 
-                var referenceKeysToLoad = new HashSet<ObjectKey>();
+                var referenceKeysToLoad = new System.Collections.Generic.HashSet<ObjectKey>();
 
                 // Each pass loads a batch of signatures, gathers what they refer to but did not
                 // bring along, and fetches those next. The loop ends when a pass produces no new

@@ -515,7 +515,7 @@ namespace ServiceStudio.Model
                 modelLock.DoReadOperation(() =>
                 {                    
                     var sigStackTrace = new StackTrace(true);
-                    owner.LogOperation($"Signature debug_category='save_current_signature' is_computing='false'", stackInfo: sigStackTrace);
+                    owner.LogOperation($"Signature debug_category='save_current_signature' is_computing='false'", extraLogInfo: new Dictionary<string, object> { { "stackInfo", sigStackTrace } });
 
                     writer.StartElement("Signature");
 
@@ -537,7 +537,7 @@ namespace ServiceStudio.Model
                     {
                         // Signatures with no referred anonymous types write no element; Load
                         // leaves their lists as they were.
-                        if (signatureInfo.ReferedAnonymousTypes.Count == 0)
+                        if (signatureInfo.ReferedAnonymousTypes.IsEmpty())
                             continue;
 
                         writer.StartElement("i");
@@ -545,13 +545,13 @@ namespace ServiceStudio.Model
                         StringBuilder compoundKeyString = new StringBuilder();
                         foreach (var compoundKey in signatureInfo.ReferedAnonymousTypes)
                         {
-                            compoundKeyString.Append(compoundKey.E1); // -> compound type kind
+                            compoundKeyString.Append(compoundKey.First); // -> compound type kind
                             compoundKeyString.Append(":");
-                            compoundKeyString.Append(Base64.StringFromGuid(compoundKey.E2)); // guid Base64
+                            compoundKeyString.Append(Base64.StringFromGuid(compoundKey.Second)); // guid Base64
                             compoundKeyString.Append(" ");
                         }
                         // The trailing space after the last item is removed.
-                        writer.AddAttribute("Types", Enumerables.WithoutLastChar(compoundKeyString.ToString()));
+                        writer.AddAttribute("Types", compoundKeyString.ToString(0, compoundKeyString.Length - 1));
                         writer.EndElement();
                     }
                     writer.EndElement();
@@ -560,7 +560,7 @@ namespace ServiceStudio.Model
                     foreach (var key in InvalidSignatureCompoundKeys)
                     {
                         writer.StartElement("i");
-                        writer.AddAttribute("CompoundKey", key.AsString);
+                        writer.AddAttribute("CompoundKey", key.SerializeToString());
                         writer.EndElement();
                     }
                     writer.EndElement();
@@ -569,7 +569,7 @@ namespace ServiceStudio.Model
                     foreach (var key in NotNeededSignaturesCompoundKeys)
                     {
                         writer.StartElement("i");
-                        writer.AddAttribute("CompoundKey", key.AsString);
+                        writer.AddAttribute("CompoundKey", key.SerializeToString());
                         writer.EndElement();
                     }
                     writer.EndElement();                        

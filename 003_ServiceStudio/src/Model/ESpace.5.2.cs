@@ -155,7 +155,7 @@ namespace ServiceStudio.Model
             private void HandleUnavailableObjects()
             {
                 Queue<(AbstractObject foo, ObjectKey unavailableReference)> objectsToCheck = new Queue<(AbstractObject foo, ObjectKey unavailableReference)>(unavailableObjects);
-                HashSet<(AbstractObject foo, ObjectKey unavailableReference)> handled = new HashSet<(AbstractObject foo, ObjectKey unavailableReference)>();
+                System.Collections.Generic.HashSet<(AbstractObject foo, ObjectKey unavailableReference)> handled = new System.Collections.Generic.HashSet<(AbstractObject foo, ObjectKey unavailableReference)>();
 
                 while (!objectsToCheck.IsEmpty())
                 {

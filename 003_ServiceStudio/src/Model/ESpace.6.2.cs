@@ -50,90 +50,15 @@ namespace ServiceStudio.Model
             /// </summary>
             public void UpdateSignatures()
             {
-                this.UpdateSignatures(this.invalidSignaturesCompoundKeys);
+                this.UpdateSignatures(this.invalidSignaturesCompoundKeys.GetAllCompoundKeys());
             }
 
             internal IEnumerable<CompoundKey> NotNeededSignaturesCompoundKeys
             {
-                get { return this.notNeededSignaturesCompoundKeys; }
+                get { return this.notNeededSignaturesCompoundKeys.GetAllCompoundKeys(); }
             }
 
             #endregion
-
-            public void Save(Writer writer)
-            {
-                this.owner.LogOperation("SaveSignature Start");
-
-                // Pending invalid signatures are brought up to date before writing, so the saved
-                // ElementSignatures reflect the current model.
-                this.UpdateSignatures();
-                this.modelLock.DoReadOperation(() =>
-                {
-                    var elements = this.validSignatures.Values.ToList();
-                    // Sorting keeps the saved output in a stable order across saves.
-                    elements.Sort();
-
-                    writer.StartElement("Signature", elements);
-
-                    writer.StartElement("ElementSignatures");
-                    foreach (var e in elements)
-                    {
-                        e.Save(writer);
-                    }
-                    writer.EndElement();
-
-                    writer.StartElement("ServiceStudioData");
-
-                    writer.StartElement("ReferedAnonymousTypesByObject");
-                    foreach (var e in elements)
-                    {
-                        if (e.ReferedAnonymousTypes != null)
-                        {
-                            writer.StartElement(SerializationStrings.ObjectReferingToAnonymousTypes);
-                            writer.AddAttribute("OriginalKey", e.OriginalKey);
-                            StringBuilder typesAsString = new StringBuilder();
-                            foreach (var compoundType in e.ReferedAnonymousTypes)
-                            {
-                                typesAsString.Append(compoundType.Value1.ToString()).Append(":").Append(SerializeBase64.ToBase64(compoundType.Value2)).Append(" ");
-                            }
-
-                            // Trims the single trailing space added after the last entry. This
-                            // needs ReferedAnonymousTypes to be non-empty; with an empty list the
-                            // builder has length 0 and Substring(0, -1) throws.
-                            string allTypes = typesAsString.ToString().Substring(0, typesAsString.Length - 1); // remove last white space
-                            writer.AddAttribute("Types", allTypes);
-                            writer.EndElement();
-                        }
-                    }
-
-                    writer.EndElement();
-
-                    writer.StartElement("TopLevelReferenceableElementsWithInvalidSignature");
-                    foreach (CompoundKey key in this.invalidSignaturesCompoundKeys)
-                    {
-                        writer.StartElement(KeyStrings.Key);
-                        writer.AddAttribute("CompoundKey", key);
-                        writer.EndElement();
-                    }
-
-                    writer.EndElement();
-
-                    writer.StartElement("TopLevelReferenceableElementsThatDontNeedSignature");
-                    foreach (CompoundKey key in this.notNeededSignaturesCompoundKeys)
-                    {
-                        writer.StartElement(KeyStrings.Key);
-                        writer.AddAttribute("CompoundKey", key);
-                        writer.EndElement();
-                    }
-
-                    writer.EndElement();
-                    writer.EndElement();
-
-                    writer.EndElement();
-                });
-
-                this.owner.LogOperation("SaveSignature End");
-            }
 
             private readonly static HashSet<CollectionIndex> dontSerialize = new HashSet<CollectionIndex>() {
                 (CollectionIndex)123,

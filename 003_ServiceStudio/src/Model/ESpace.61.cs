@@ -323,7 +323,7 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 				{
 					// Placeholders and containers get min-height, so their content can still grow;
 					// other widgets get a fixed height.
-					CssProperty cssProperty = ((!(widget is global::WebWidgets.Placeholder) && !(widget is global::NRWebWidgets.Placeholder) && !(widget is global::WebWidgets.AbstractContainer)) ? CssProperty.Height : CssProperty.MinHeight);
+					CssProperty cssProperty = ((!(widget is global::ServiceStudio.Model.WebWidgets.Placeholder) && !(widget is global::ServiceStudio.Model.NRWebWidgets.Placeholder) && !(widget is global::ServiceStudio.Model.WebWidgets.AbstractContainer)) ? CssProperty.Height : CssProperty.MinHeight);
 					AddCssProperty(cssProperty, gridChildWidgetWithHeight.Height);
 					gridChildWidgetWithHeight.Height = null;
 				}
@@ -384,11 +384,11 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 				{
 					source.RecursiveInvalidateVerifyCache();
 				});
-				eSpace.GetAllChildrenOfType<global::WebWidgets.ComboBox>().Where(delegate(global::WebWidgets.ComboBox cb)
+				eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.WebWidgets.ComboBox>().Where(delegate(global::ServiceStudio.Model.WebWidgets.ComboBox cb)
 				{
 					AbstractEntity abstractEntity = cb.SourceAttributeRecord as AbstractEntity;
 					return abstractEntity != null && abstractEntity.IsRestrictedInQueries;
-				}).Apply(delegate(global::WebWidgets.ComboBox cb)
+				}).Apply(delegate(global::ServiceStudio.Model.WebWidgets.ComboBox cb)
 				{
 					cb.InvalidateSelfVerifyCache();
 				});

@@ -206,12 +206,12 @@ namespace ServiceStudio.Model
 
             private partial class RegisterOperation : Operation
             {
-                public override Operation GetInverse() => new UnregisterOperation(lostTranslationsManager, translationKey);
+                public override Operation GetInverse() => new UnregisterOperation(lostTranslationsManager, translationKey.GetValue());
             }
 
             private partial class UnregisterOperation : Operation
             {
-                public override Operation GetInverse() => new RegisterOperation(lostTranslationsManager, translationKey);
+                public override Operation GetInverse() => new RegisterOperation(lostTranslationsManager, translatedResource.GetValue().TranslationKey);
             }
         }
 

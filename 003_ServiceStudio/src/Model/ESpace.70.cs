@@ -135,10 +135,10 @@ namespace ServiceStudio.Model {
                         AbstractNode parentNode = null;
                         // Climbs past non-node parents, for example nested expressions, up to the
                         // first AbstractNode; an expression with no node ancestor is skipped.
-                        while (parentNode == null && obj.Parent != null)
+                        while (parentNode == null && obj.GetParent() != null)
                         {
                             // Move up the tree
-                            obj = obj.Parent;
+                            obj = obj.GetParent();
                             parentNode = obj as AbstractNode;
                         }
 

@@ -35,6 +35,7 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using ServiceStudio.Model.PropertyDescriptors;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NewRuntime;

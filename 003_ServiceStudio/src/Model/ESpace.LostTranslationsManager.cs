@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
                 /// Only the key is kept while the translation is registered; the resource itself
                 /// stays in the dictionary.
                 /// </summary>
-                private RegisterOperation(LostTranslationsManager lostTranslationsManager, string translationKey)
+                internal RegisterOperation(LostTranslationsManager lostTranslationsManager, string translationKey)
                 {
                     this.lostTranslationsManager = lostTranslationsManager;
                     // The key goes into a value holder rather than being stored as a plain field.
@@ -98,13 +98,14 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class UnregisterOperation : Operation
             {
+                private ValueHolder<string> translationKey;
                 private ValueHolder<TranslatedResource> translatedResource;
                 internal LostTranslationsManager lostTranslationsManager;
                 /// <summary>
                 /// The resource is captured before it is removed, because after removal the
                 /// dictionary no longer has it.
                 /// </summary>
-                private UnregisterOperation(LostTranslationsManager lostTranslationsManager, string translationKey)
+                internal UnregisterOperation(LostTranslationsManager lostTranslationsManager, string translationKey)
                 {
                     this.lostTranslationsManager = lostTranslationsManager;
                     // Throws if the key is not registered, so only registered translations can be
@@ -179,7 +180,7 @@ namespace ServiceStudio.Model
                 public TranslatedResource(OmlLoader loader, IDictionary<string, TranslatedResource> lostTranslationsDictionary)
                 {
                     this.Translations = new List<Translation>();
-                    this.TranslationKey = loader.GetString(Properties.TranslationKey);
+                    this.TranslationKey = loader.GetString(FrameworkConstants.Properties.TranslationKey);
                     // The instance is registered before its other attributes and children are
                     // loaded.
                     lostTranslationsDictionary.Add(this.TranslationKey, this);
@@ -209,9 +210,9 @@ namespace ServiceStudio.Model
                 /// </summary>
                 void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader)
                 {
-                    this.ResourceLocalName = loader.GetString(Properties.Name);
-                    this.TranslationBehavior = loader.GetEnum<TranslationBehavior>(Properties.TranslationBehavior);
-                    this.DefaultLangValue = loader.GetString(Properties.TranslationValue);
+                    this.ResourceLocalName = loader.GetString(FrameworkConstants.Properties.Name);
+                    this.TranslationBehavior = loader.GetEnum<TranslationBehavior>(FrameworkConstants.Properties.TranslationBehavior);
+                    this.DefaultLangValue = loader.GetString(FrameworkConstants.Properties.TranslationValue);
                 }
 
                 void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader)
@@ -229,10 +230,10 @@ namespace ServiceStudio.Model
                 {
                     // The key is written with the other attributes so that the loading constructor
                     // can find it.
-                    saver.AddAttribute(Properties.TranslationKey, this.TranslationKey);
-                    saver.AddAttribute(Properties.Name, this.ResourceLocalName);
-                    saver.AddAttribute(Properties.TranslationBehavior, this.TranslationBehavior);
-                    saver.AddAttribute(Properties.TranslationValue, this.DefaultLangValue);
+                    saver.AddAttribute(FrameworkConstants.Properties.TranslationKey, this.TranslationKey);
+                    saver.AddAttribute(FrameworkConstants.Properties.Name, this.ResourceLocalName);
+                    saver.AddAttribute(FrameworkConstants.Properties.TranslationBehavior, this.TranslationBehavior);
+                    saver.AddAttribute(FrameworkConstants.Properties.TranslationValue, this.DefaultLangValue);
                 }
 
                 void IXmlSerializable.SavePropertyElements(IXmlSerializer saver)
@@ -272,8 +273,8 @@ namespace ServiceStudio.Model
                 {
                     // The culture is resolved from its saved name; an unknown name makes
                     // GetCultureInfo throw.
-                    this.Culture = CultureInfo.GetCultureInfo(loader.GetString(Properties.Culture));
-                    this.Value = loader.GetString(Properties.TranslationValue);
+                    this.Culture = CultureInfo.GetCultureInfo(loader.GetString(FrameworkConstants.Properties.Culture));
+                    this.Value = loader.GetString(FrameworkConstants.Properties.TranslationValue);
                 }
 
                 void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader)
@@ -288,8 +289,8 @@ namespace ServiceStudio.Model
                 {
                     // The culture is saved by name, the same form it is read back from when
                     // loading.
-                    saver.AddAttribute(Properties.Culture, this.Culture.Name);
-                    saver.AddAttribute(Properties.TranslationValue, this.Value);
+                    saver.AddAttribute(FrameworkConstants.Properties.Culture, this.Culture.Name);
+                    saver.AddAttribute(FrameworkConstants.Properties.TranslationValue, this.Value);
                 }
 
                 void IXmlSerializable.SavePropertyElements(IXmlSerializer saver)

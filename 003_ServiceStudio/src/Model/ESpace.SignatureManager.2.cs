@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
                 // Signatures are joined in OriginalKey order, so the same set of valid signatures
                 // always gives the same string whatever the dictionary order. An empty set gives
                 // an empty string and no hash attribute.
-                String validSignaturesString = validSignatures.Values.OrderBy(s => s.OriginalKey).Select(sig => sig.OriginalSignature).StrCat("|");
+                String validSignaturesString = ValidSignatureValues.OrderBy(s => s.OriginalKey).Select(sig => sig.OriginalSignature).StrCat("|");
                 if (!StringUtils.IsEmpty(validSignaturesString))
                 {
                     // save previous signature - it's used in the upgrade mechanism - don't delete this attribute.
@@ -47,11 +47,11 @@ namespace ServiceStudio.Model
 
                 writer.StartElement("ElementSignatures");
                 // order signatures by compound key
-                validSignatures.Values.Select(sig => sig.FullSignature).Where(sig => !sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
+                ValidSignatureValues.Select(sig => sig.FullSignature).Where(sig => !sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
                 // Signatures that induce other signatures are written first (line above), then the
                 // rest; each group is sorted by CompoundKey, so saving the same model twice gives
                 // identical output.
-                validSignatures.Values.Select(sig => sig.FullSignature).Where(sig => sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
+                ValidSignatureValues.Select(sig => sig.FullSignature).Where(sig => sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
                 // Anonymous types come after all element signatures, sorted by UniqueId, so the
                 // file order does not depend on the order signatures reference them.
                 AnonymousTypes.OrderBy(t => t.UniqueId).Select(t => GetSignature(t)).Apply(sig => writer.AddElement(sig.Save()));
@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
                 writer.StartElement("ReferedAnonymousTypesByObject");
                 // Only signatures that refer to at least one anonymous type get an element; the
                 // rest are skipped.
-                foreach (SignatureInfo signatureInfo in validSignatures.Values.OrderBy(s => s.OriginalKey))
+                foreach (SignatureInfo signatureInfo in ValidSignatureValues.OrderBy(s => s.OriginalKey))
                 {
                     IEnumerable<Pair<CompoundTypeKind, Guid>> objReferedAnonymousTypesSignature = signatureInfo.ReferedAnonymousTypes;
                     if (!objReferedAnonymousTypesSignature.IsEmpty())
@@ -81,7 +81,7 @@ namespace ServiceStudio.Model
                 writer.StartElement("TopLevelReferenceableElementsWithInvalidSignature");
                 // Keys are sorted as strings, not by key value, so the written order follows text
                 // comparison.
-                foreach (String compoundKey in invalidSignaturesCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
+                foreach (String compoundKey in InvalidSignatureCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
                 {
                     writer.StartElement("TopLevelReferenceableElementWithInvalidSignature");
                     writer.AddAttribute("CompoundKey", compoundKey);
@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
                 }
                 writer.EndElement();
                 writer.StartElement("TopLevelReferenceableElementsThatDontNeedSignature");
-                foreach (String compoundKey in notNeededSignaturesCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
+                foreach (String compoundKey in NotNeededSignaturesCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
                 {
                     writer.StartElement("TopLevelReferenceableElementThatDoesntNeedSignature");
                     writer.AddAttribute("CompoundKey", compoundKey);
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
                 {
                     // Distinct keeps a type that several signatures share from being yielded more
                     // than once.
-                    IEnumerable<Pair<CompoundTypeKind, Guid>> referedAnonymousTypes = validSignatures.Values.SelectMany(s => s.ReferedAnonymousTypes).Distinct();
+                    IEnumerable<Pair<CompoundTypeKind, Guid>> referedAnonymousTypes = ValidSignatureValues.SelectMany(s => s.ReferedAnonymousTypes).Distinct();
                     foreach (Pair<CompoundTypeKind, Guid> pair in referedAnonymousTypes)
                     {
                         CompoundTypeKind type = pair.First;

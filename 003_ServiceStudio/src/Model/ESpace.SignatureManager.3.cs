@@ -35,17 +35,17 @@ namespace ServiceStudio.Model
             /// Signatures generated and still current, keyed by the element's key. An element's key
             /// never sits in this map and in either compound key set at the same time.
             /// </summary>
-            private Dictionary<ObjectKey, SignatureInfo> validSignatures;
+            private ValidSignaturesCollection validSignatures;
             /// <summary>
             /// Elements whose signature must be regenerated on the next read; adding an element or
             /// invalidating its signature puts it here.
             /// </summary>
-            private HashedArrayList<CompoundKey> invalidSignaturesCompoundKeys;
+            private InvalidSignaturesCollection invalidSignaturesCompoundKeys;
             /// <summary>
             /// Elements known to need no signature. RemoveSignature treats this as the last place a
             /// removed element can be, and the check fails if it is not there.
             /// </summary>
-            private System.Collections.Generic.HashSet<CompoundKey> notNeededSignaturesCompoundKeys;
+            private NotNeededSignaturesCollection notNeededSignaturesCompoundKeys;
             private readonly ESpace owner;
             private readonly IModelLock modelLock;
 

@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
             internal ESpace eSpace;
             #region Constants
 
-            public static TraceSwitch traceSwitch = new TraceSwitch("Signature Manager", "Information about the status of signature recalculation.", Switch.Category.Signature, SwitchLevel.Disabled);
+            public static TraceSwitch traceSwitch = new TraceSwitch("Signature Manager", "Information about the status of signature recalculation.", nameof(TraceLevel.Off));
 
             #endregion
 

@@ -224,7 +224,7 @@ namespace ServiceStudio.Model
                             if (onComponentWillUnmountAction != null)
                             {
                                 var unregisterAPIAction = onComponentWillUnmountAction
-                                .GetAllChildrenOfType<NRNodes.JavascriptNode>()
+                                .GetAllChildrenOfType<ServiceStudio.Model.NRNodes.JavascriptNode>()
                                 .SingleOrDefault(n => n.Name == "UnregisterAPI");
                                 // A null source would fail in RemoveNewLines, so such nodes are
                                 // left alone.
@@ -290,7 +290,7 @@ namespace ServiceStudio.Model
                     }
 
                     // The set of flows, besides "Common", whose blocks are made not public
-                    HashSet<ObjectKeys.ObjectKey> commonFlowKeys = new HashSet<ObjectKeys.ObjectKey>()
+                    System.Collections.Generic.HashSet<ObjectKeys.ObjectKey> commonFlowKeys = new System.Collections.Generic.HashSet<ObjectKeys.ObjectKey>()
                     {
                         ObjectKeys.ObjectKey.Parse("rx6wFOZikE+EsC965twzgw"), // ClearClientData
                         ObjectKeys.ObjectKey.Parse("JrUYC_xae0uFzXq3BFJdrQ"), // Session
@@ -301,7 +301,7 @@ namespace ServiceStudio.Model
                     eSpace.NRWebFlows
                         .Where(flow => flow.Name == "Common" || commonFlowKeys.Contains(flow.Key))
                         .SelectMany(flow => flow.Nodes)
-                        .OfType<NRNodes.WebBlock>()
+                        .OfType<ServiceStudio.Model.NRNodes.WebBlock>()
                         .Apply(block =>
                         {
                             block.Public = false;
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model
                     // Invalidate HasScreenDestinations after making all blocks non public
                     eSpace.NRWebFlows
                         .SelectMany(flow => flow.Nodes)
-                        .OfType<NRNodes.WebBlock>()
+                        .OfType<ServiceStudio.Model.NRNodes.WebBlock>()
                         .Apply(block =>
                         {
                             block.RecursivelyInvalidateHasScreenDestination();
@@ -348,14 +348,14 @@ namespace ServiceStudio.Model
 
                     // Modules without a new-runtime web screen as their splash screen have nothing
                     // to rewrite.
-                    if (eSpace.SplashScreen is not NRNodes.WebScreen splashScreen)
+                    if (eSpace.SplashScreen is not ServiceStudio.Model.NRNodes.WebScreen splashScreen)
                     {
                         return;
                     }
                         
                     // ToArray takes a snapshot first, because SetJavascriptSource changes nodes of
                     // the tree being walked.
-                    foreach (var node in splashScreen.GetAllChildrenOfType<NRNodes.JavascriptNode>().ToArray())
+                    foreach (var node in splashScreen.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.JavascriptNode>().ToArray())
                     {
                         var origContent = node.JavascriptSourceText;
                         // Only scripts that still mention the old name are touched. Scripts
@@ -395,7 +395,7 @@ namespace ServiceStudio.Model
                     
                     // Walks every script node in the module, not only the splash screen. The
                     // snapshot protects the enumeration while sources are rewritten.
-                    foreach (var node in eSpace.GetAllChildrenOfType<NRNodes.JavascriptNode>().ToArray())
+                    foreach (var node in eSpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.JavascriptNode>().ToArray())
                     {
                         var origContent = node.JavascriptSourceText;
                         if (!origContent.Contains("Public.ApplicationLoading") && !origContent.Contains("BridaNia.Public")) 
@@ -420,7 +420,7 @@ namespace ServiceStudio.Model
                         {"$public.ApplicationLoad.isUpgradingVersion()", "$public.ApplicationLoad.isUpgradingVersion"}, // now using a property instead of a function
                     };
                     
-                    foreach (var node in eSpace.GetAllChildrenOfType<NRNodes.JavascriptNode>().ToArray())
+                    foreach (var node in eSpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.JavascriptNode>().ToArray())
                     {
                         var origContent = node.JavascriptSourceText;
                         // Without the parentheses the text is already in the property form, so the

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
                         {
                             // Captured before Delete, since the deleted action can no longer be
                             // asked for its parent.
-                            var parent = launch.Parent;
+                            var parent = launch.GetParent();
                             // Rename the output from "Id" to "ProcessId"
                             var idParam = launch.OutputParameters.FirstOrDefault(output => output.Name == "Id");
                             if (idParam != null)

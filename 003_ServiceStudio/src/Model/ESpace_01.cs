@@ -24,6 +24,7 @@ namespace ServiceStudio.Model
         internal readonly Dictionary<ITopLevelReferenceableElement, bool> topLevelReferenceableElementsWithValidTopLevelReferenceableElementsDependeciesCache = new Dictionary<ITopLevelReferenceableElement, bool>();
         internal readonly Dictionary<IWebBlock, bool> webBlocksThatNeedSignatureCache = new Dictionary<IWebBlock, bool>();
         internal readonly Dictionary<AbstractReferenceableEntity, bool> entitiesThatNeedSignatureCache = new Dictionary<AbstractReferenceableEntity, bool>();
+        internal readonly Dictionary<IObjectReferredInLightweightExpressions, bool> resourcesThatNeedSignatureCache = new Dictionary<IObjectReferredInLightweightExpressions, bool>();
 
         // Scoped flags of the module, each set for the span of one Do... call and then restored
         // (see DoWithoutTrackingChanges, DisableReadOnlyModeIn, DoIgnoringDuplicateScopeEntries,

@@ -42,6 +42,57 @@ namespace ServiceStudio.Model {
 
             #region Properties
 
+            // Metadata (assigned in the static constructor, WebWidgets.3.generated.cs), backing fields and properties; EditRecord.6.cs
+            // holds them in another generator's form.
+            public static readonly PropertyMetadata SourceRecordPropertyMetadata;
+            public static readonly PropertyMetadata TypePropertyMetadata;
+            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata;
+            public static readonly PropertyMetadata MasterEntityPropertyMetadata;
+            public static readonly PropertyMetadata StylePropertyMetadata;
+            public static readonly PropertyMetadata DefaultCaptionStylePropertyMetadata;
+            public static readonly PropertyMetadata DefaultValueStylePropertyMetadata;
+            internal static readonly CollectionMetadata RowsCollectionMetadata;
+            private AbstractExpression _sourceRecord;
+            private AbstractRecord _type = null;
+            private PreviousValue _previousTypeValue = null;
+            private AbstractEntity _masterEntity = null;
+            private string _style = null;
+            private string _defaultCaptionStyle = null;
+            private string _defaultValueStyle = null;
+            internal ISSSequence<EditRecordRow> _rows;
+            public AbstractExpression SourceRecord {
+                get { return _sourceRecord; }
+                set { SetSourceRecord(value, SetReason.PropertyChanged); }
+            }
+            public AbstractRecord Type {
+                get { return _type; }
+                set { SetType(value, SetReason.PropertyChanged); }
+            }
+            public PreviousValue PreviousTypeValue {
+                get { return _previousTypeValue; }
+                set { SetPreviousTypeValue(value, SetReason.PropertyChanged); }
+            }
+            public AbstractEntity MasterEntity {
+                get { return _masterEntity; }
+                set { SetMasterEntity(value, SetReason.PropertyChanged); }
+            }
+            public string Style {
+                get { return _style; }
+                set { SetStyle(value, SetReason.PropertyChanged); }
+            }
+            public string DefaultCaptionStyle {
+                get { return _defaultCaptionStyle; }
+                set { SetDefaultCaptionStyle(value, SetReason.PropertyChanged); }
+            }
+            public string DefaultValueStyle {
+                get { return _defaultValueStyle; }
+                set { SetDefaultValueStyle(value, SetReason.PropertyChanged); }
+            }
+            public ISSSequence<EditRecordRow> Rows {
+                get { return _rows; }
+                set { _rows = value; }
+            }
+
             /// <summary>
             /// The reason argument is not used in this method. The undo record is created before
             /// the field is written, so it captures the old value.

@@ -41,30 +41,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="SourceRecord" /> property
 		/// </summary>
-		public static readonly PropertyMetadata SourceRecordPropertyMetadata = PropertyMetadata.Create(
-			name: "SourceRecord",
-			displayName: null,
-			displayNameReadOnly: false,
-			type: typeof(AbstractExpression),
-			qualifiedType: typeof(AbstractExpression).Name,
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).SourceRecord; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).SourceRecord = (AbstractExpression) value; }),
-			attributes: new List<AttributeMetadata>(){
-				new AttributeMetadata(WebSharedGlobalMetadataHelper.name, WebSharedGlobalMetadataHelper.type, WebSharedGlobalMetadataHelper.defaultValue, WebSharedGlobalMetadataHelper.accessor),
-				new AttributeMetadata(MergeBehaviorMetadataHelper.name, MergeBehaviorMetadataHelper.type, MergeBehaviorMetadataHelper.defaultValue, MergeBehaviorMetadataHelper.accessor),
-				new AttributeMetadata(SelectedByDefaultMetadataHelper.name, SelectedByDefaultMetadataHelper.type, SelectedByDefaultMetadataHelper.defaultValue, SelectedByDefaultMetadataHelper.accessor)
-			},
-			nameAttribute: default(AttributeMetadata),
-			keyAttribute: default(AttributeMetadata),
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {
-				true, // Global
-				false, // MergeBehavior
-				false // SelectedByDefault
-			},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; },
-			obsolete: false);
+		public static readonly PropertyMetadata SourceRecordPropertyMetadata = new PropertyMetadata("SourceRecord", "SourceRecord", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -72,21 +49,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="Type" /> property
 		/// </summary>
-		public static readonly PropertyMetadata TypePropertyMetadata = PropertyMetadata.Create(
-			name: "Type",
-			displayName: null,
-			displayNameReadOnly: true,
-			type: typeof(AbstractRecord),
-			qualifiedType: "Type",
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).Type; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).Type = (AbstractRecord) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; },
-			obsolete: false);
+		public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "Type", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -94,21 +57,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="PreviousTypeValue" /> property
 		/// </summary>
-		public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = PropertyMetadata.Create(
-			name: "PreviousTypeValue",
-			displayName: null,
-			displayNameReadOnly: true,
-			type: typeof(PreviousValue),
-			qualifiedType: "PreviousValue",
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).PreviousTypeValue; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).PreviousTypeValue = (PreviousValue) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; },
-			obsolete: false);
+		public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -116,21 +65,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="MasterEntity" /> property
 		/// </summary>
-		public static readonly PropertyMetadata MasterEntityPropertyMetadata = PropertyMetadata.Create(
-			name: "MasterEntity",
-			displayName: null,
-			displayNameReadOnly: true,
-			type: typeof(AbstractEntity),
-			qualifiedType: "Entity",
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).MasterEntity; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).MasterEntity = (AbstractEntity) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; },
-			obsolete: false);
+		public static readonly PropertyMetadata MasterEntityPropertyMetadata = new PropertyMetadata("MasterEntity", "MasterEntity", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -138,21 +73,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="Style" /> property
 		/// </summary>
-		public static readonly PropertyMetadata StylePropertyMetadata = PropertyMetadata.Create(
-			name: "Style",
-			displayName: null,
-			displayNameReadOnly: false,
-			type: typeof(String),
-			qualifiedType: typeof(String).Name,
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).Style; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).Style = (String) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return ((EditRecord) obj).StyleDefaultValue; },
-			obsolete: false);
+		public static readonly PropertyMetadata StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -160,21 +81,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="DefaultCaptionStyle" /> property
 		/// </summary>
-		public static readonly PropertyMetadata DefaultCaptionStylePropertyMetadata = PropertyMetadata.Create(
-			name: "DefaultCaptionStyle",
-			displayName: null,
-			displayNameReadOnly: true,
-			type: typeof(String),
-			qualifiedType: typeof(String).Name,
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).DefaultCaptionStyle; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).DefaultCaptionStyle = (String) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return ((EditRecord) obj).DefaultCaptionStyleDefaultValue; },
-			obsolete: false);
+		public static readonly PropertyMetadata DefaultCaptionStylePropertyMetadata = new PropertyMetadata("DefaultCaptionStyle", "DefaultCaptionStyle", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 
@@ -182,21 +89,7 @@ public static partial class WebWidgets {
 		/// <summary>
 		/// Standard AttributeMetadata for <see cref="DefaultValueStyle" /> property
 		/// </summary>
-		public static readonly PropertyMetadata DefaultValueStylePropertyMetadata = PropertyMetadata.Create(
-			name: "DefaultValueStyle",
-			displayName: null,
-			displayNameReadOnly: true,
-			type: typeof(String),
-			qualifiedType: typeof(String).Name,
-			accessor: new XmlPropertyAccessor(
-				getter: delegate(IObject _this) { return ((EditRecord) _this).DefaultValueStyle; }, 
-				setter: delegate(IObject _this, Object value) { ((EditRecord) _this).DefaultValueStyle = (String) value; }),
-			attributes: new List<AttributeMetadata>() {
-			},
-			idAttribute: default(AttributeMetadata),
-			attributesDefaultValue: new object[] {},
-			getDefaultValueFunc: delegate(ServiceStudio.Model.Interfaces.IObject obj) { return ((EditRecord) obj).DefaultValueStyleDefaultValue; },
-			obsolete: false);
+		public static readonly PropertyMetadata DefaultValueStylePropertyMetadata = new PropertyMetadata("DefaultValueStyle", "DefaultValueStyle", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion
 		
 

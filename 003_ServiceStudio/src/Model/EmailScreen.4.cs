@@ -1,6 +1,7 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Undo;

@@ -57,6 +57,8 @@ namespace ServiceStudio.Model
 				/// constructor only accepts this type.
 				/// </summary>
 				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)owner;
+
+				public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner) : base(owner) { }
 			}
 
 			private partial class CreateOrUpdateEntityScopeEntry : AbstractCreateEntityScopeEntry

@@ -17,6 +17,7 @@ using BridaNia.Model.Types;
 using BridaNia.Model;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
+using IType = BridaNia.Model.Types.IType;
 using BridaNia.Model.Data;
 using ServiceStudio.PluginAPI.Commands;
 

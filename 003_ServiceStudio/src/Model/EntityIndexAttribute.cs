@@ -144,7 +144,7 @@ namespace ServiceStudio.Model {
         static Func<EntityIndexAttribute, EntityAttribute> _attributeGetter = obj => obj._attribute;
         static Action<EntityIndexAttribute, EntityAttribute> _attributeSetter = (obj, val) => obj._attribute = val;
         public readonly static PropertyMetadata AttributePropertyMetadata =
-            new PropertyMetadata(nameof(Attribute), nameof(Attribute), isMandatory: true, defaultValue: string.Empty, isMergeable: true);
+            new PropertyMetadata(nameof(Attribute), nameof(Attribute), false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static AbstractEntityIndexAttributePropertyDescriptor<EntityIndexAttribute, EntityAttribute> AttributePropertyDescriptor { get; } =
             new AbstractEntityIndexAttributePropertyDescriptor<EntityIndexAttribute, EntityAttribute>(
                 new PropertyDescriptorInfo(

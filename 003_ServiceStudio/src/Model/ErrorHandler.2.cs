@@ -277,7 +277,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyDescriptor NamePropertyDescriptor
                 = new NamePropertyDescriptor<ErrorHandler>(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.String,
+                        BridaNia.MetaModel.Enumerations.PropertyType.String,
                         "Name",
                         "Name",
                         null,
@@ -300,7 +300,7 @@ namespace ServiceStudio.Model
             public static readonly ErrorHandlerExceptionPropertyDescriptor ExceptionPropertyDescriptor
                 = new ErrorHandlerExceptionPropertyDescriptor(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.Exception,
+                        BridaNia.MetaModel.Enumerations.PropertyType.Exception,
                         "Exception",
                         "Exception",
                         "ServiceStudio.Framework/Images/Exception.ico",
@@ -323,7 +323,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyDescriptor AbortTransactionPropertyDescriptor
                 = new BooleanPropertyDescriptor<ErrorHandler>(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.Boolean,
+                        BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
                         "AbortTransaction",
                         "Abort Transaction",
                         null,
@@ -346,7 +346,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyDescriptor LogErrorPropertyDescriptor
                 = new BooleanPropertyDescriptor<ErrorHandler>(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.Boolean,
+                        BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
                         "LogError",
                         "Log Error",
                         null,
@@ -369,7 +369,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyDescriptor CustomNamePropertyDescriptor
                 = new StringPropertyDescriptor<ErrorHandler>(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.Internal,
+                        BridaNia.MetaModel.Enumerations.PropertyType.Internal,
                         "CustomName",
                         "CustomName",
                         null,
@@ -395,7 +395,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyDescriptor CustomNameIsSuffixPropertyDescriptor
                 = new BooleanPropertyDescriptor<ErrorHandler>(
                     new PropertyDescriptorInfo(
-                        MetaModel.Enumerations.PropertyType.Boolean,
+                        BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
                         "CustomNameIsSuffix",
                         "CustomNameIsSuffix",
                         null,

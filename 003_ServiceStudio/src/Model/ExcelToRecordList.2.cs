@@ -505,112 +505,21 @@ namespace ServiceStudio.Model
                 	false,
                 	false,
                 	false);
-            public static readonly NamePropertyDescriptor<ExcelToRecordList> NamePropertyDescriptor = new NamePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
-                	type: PropertyType.Title,
-                	name: "Name",
-                	caption: "Name",
-                	remarks: null,
-                	propertyDisplayName: null,
-                	allowUndefinedName: false,
-                	preventUserChanges: false,
-                	onlyVisibleForNotGenerated: false,
-                	forExportOnly: true,
-                	hidesOthers: true,
-                	canShowLegacyBrandNotice: false,
-                	defaultValueGetter: obj => null,
-                	remove: false), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
-            public static readonly DescriptionPropertyDescriptor<ExcelToRecordList> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
-                	type: PropertyType.Description,
-                	name: "Description",
-                	caption: "Description",
-                	remarks: null,
-                	propertyDisplayName: null,
-                	allowUndefinedName: false,
-                	preventUserChanges: false,
-                	onlyVisibleForNotGenerated: false,
-                	forExportOnly: true,
-                	hidesOthers: true,
-                	canShowLegacyBrandNotice: true,
-                	defaultValueGetter: obj => null,
-                	remove: false), o => DescriptionPropertyMetadata, obj => obj.Description, (obj, val) => obj.Description = val);
-            public static readonly TypePropertyDescriptor<ExcelToRecordList, ListType> TypePropertyDescriptor = new TypePropertyDescriptor<ExcelToRecordList, ListType>(new PropertyDescriptorInfo(
-                	type: PropertyType.Reference,
-                	name: "Type",
-                	caption: "Record Definition",
-                	remarks: null,
-                	propertyDisplayName: null,
-                	allowUndefinedName: false,
-                	preventUserChanges: false,
-                	onlyVisibleForNotGenerated: false,
-                	forExportOnly: true,
-                	hidesOthers: true,
-                	canShowLegacyBrandNotice: false,
-                	defaultValueGetter: obj => null,
-                	remove: false), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val);
+            public static readonly NamePropertyDescriptor<ExcelToRecordList> NamePropertyDescriptor = new NamePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Title, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
+            public static readonly DescriptionPropertyDescriptor<ExcelToRecordList> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null), o => DescriptionPropertyMetadata, obj => obj.Description, (obj, val) => obj.Description = val);
+            public static readonly TypePropertyDescriptor<ExcelToRecordList, ListType> TypePropertyDescriptor = new TypePropertyDescriptor<ExcelToRecordList, ListType>(new PropertyDescriptorInfo(PropertyType.Reference, "Type", "Record Definition", null, null, false, false, false, true, true, false, false, obj => null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val);
             /// <summary>
             /// This is the main descriptor for the record definition. It shares the Type metadata
             /// and accessors with TypePropertyDescriptor, so both read and write the same field.
             /// </summary>
-            public static readonly TypeRecordDefinitionPropertyDescriptor<ExcelToRecordList, ListType> TypeRecordDefinitionPropertyDescriptor = new TypeRecordDefinitionPropertyDescriptor<ExcelToRecordList, ListType>(TypePropertyDescriptor, new PropertyDescriptorInfo(
-                type: PropertyType.Reference,
-                name: "TypeRecordDefinition",
-                caption: "Record Definition",
-                remarks: null,
-                propertyDisplayName: null,
-                allowUndefinedName: false,
-                preventUserChanges: false,
-                onlyVisibleForNotGenerated: false,
-                forExportOnly: true,
-                hidesOthers: true,
-                canShowLegacyBrandNotice: false,
-                defaultValueGetter: obj => null,
-                remove: false), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val, true);
+            public static readonly TypeRecordDefinitionPropertyDescriptor<ExcelToRecordList, ListType> TypeRecordDefinitionPropertyDescriptor = new TypeRecordDefinitionPropertyDescriptor<ExcelToRecordList, ListType>(TypePropertyDescriptor, new PropertyDescriptorInfo(PropertyType.Reference, "TypeRecordDefinition", "Record Definition", null, null, false, false, false, true, true, false, false, obj => null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val, obj => obj.PreviousTypeValue, (obj, val) => obj.PreviousTypeValue = val, true);
             /// <summary>
             /// This is linked to TypePropertyDescriptor, whose previous value it exposes. Unlike
             /// the other descriptors, it allows an undefined name.
             /// </summary>
-            public static readonly PreviousValuePropertyDescriptor<ExcelToRecordList> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
-                	type: PropertyType.PreviousValue,
-                	name: "PreviousTypeValue",
-                	caption: "PreviousTypeValue",
-                	remarks: null,
-                	propertyDisplayName: null,
-                	allowUndefinedName: true,
-                	preventUserChanges: false,
-                	onlyVisibleForNotGenerated: false,
-                	forExportOnly: false,
-                	hidesOthers: false,
-                	canShowLegacyBrandNotice: false,
-                	defaultValueGetter: obj => null,
-                	remove: false), o => PreviousTypeValuePropertyMetadata, obj => obj.PreviousTypeValue, TypePropertyDescriptor);
-            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> FilePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
-                	type: PropertyType.Condition,
-                	name: "File",
-                	caption: "File Content",
-                	remarks: null,
-                	propertyDisplayName: null,
-                	allowUndefinedName: false,
-                	preventUserChanges: false,
-                	onlyVisibleForNotGenerated: false,
-                	forExportOnly: true,
-                	hidesOthers: true,
-                	canShowLegacyBrandNotice: false,
-                	defaultValueGetter: obj => null,
-                	remove: false), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, false);
-            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> SheetNamePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(
-                type: PropertyType.Condition,
-                name: "SheetName",
-                caption: "Sheet Name",
-                remarks: null,
-                propertyDisplayName: null,
-                allowUndefinedName: false,
-                preventUserChanges: false,
-                onlyVisibleForNotGenerated: false,
-                forExportOnly: true,
-                hidesOthers: true,
-                canShowLegacyBrandNotice: true,
-                defaultValueGetter: obj => null,
-                remove: false), o => SheetNamePropertyMetadata, obj => obj.SheetName, null, null, CollectionIndex.SheetName, SheetNamePropertyMetadata, false);
+            public static readonly PreviousValuePropertyDescriptor<ExcelToRecordList> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, obj => null), o => PreviousTypeValuePropertyMetadata, obj => obj.PreviousTypeValue, TypePropertyDescriptor);
+            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> FilePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Condition, "File", "File Content", null, null, false, false, false, true, true, false, false, obj => null), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> SheetNamePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Condition, "SheetName", "Sheet Name", null, null, false, false, false, true, true, true, false, obj => null), o => SheetNamePropertyMetadata, obj => obj.SheetName, null, null, CollectionIndex.SheetName, SheetNamePropertyMetadata, false);
 
             public ExcelToRecordList(AbstractEntity parent, string name)
                 : this((IParent<AbstractNode>)parent, name)

@@ -17,6 +17,11 @@ namespace ServiceStudio.Model
     
     public partial class ExpressionPropertyDescriptor<ObjectType> : ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<ObjectType, ServiceStudio.Expressions.AbstractExpression>, ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.IPropertyModelObjectPropertyDescriptor, ServiceStudio.Model.PropertyDescriptors.ITranslatablePropertyDescriptor where ObjectType : ServiceStudio.Model.Interfaces.IObject {
         
+        private readonly BridaNia.Model.Implementation.CollectionIndex collectionIndex;
+        private readonly PropertyMetadata propertyMetadata;
+        private readonly System.Func<ObjectType, TypeConversion> typeConversionGetter;
+        private readonly TranslationBehavior defaultTranslationBehavior;
+        
         /// <summary>
         /// Describes a property whose value is an expression. Type checks go through the required
         /// types the owning object reports for this descriptor.

@@ -237,7 +237,7 @@ namespace ServiceStudio.Model
       {
         // Index 398 is the metadata collection. Only metadata kinds that are allowed in this
         // object are accepted there.
-        if (collectionIndex == 398)
+        if (collectionIndex == (CollectionIndex)398)
         {
           return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
         }
@@ -252,7 +252,7 @@ namespace ServiceStudio.Model
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == 398)
+        if (collectionIndex == (CollectionIndex)398)
         {
           return _metadata;
         }
@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
       }
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
       {
-	      if (collectionIndex == 398)
+	      if (collectionIndex == (CollectionIndex)398)
 	      {
 		      // When the feature flag is off, the placeholder must still be read-only at this
 		      // point. When it is on, a writable collection is also accepted if its index may hold
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model
 
 		  public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
       {
-        if (collectionIndex == 398)
+        if (collectionIndex == (CollectionIndex)398)
         {
           return Metadata.IsEmpty();
         }

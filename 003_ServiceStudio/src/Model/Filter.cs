@@ -573,7 +573,7 @@ public sealed partial class Filter : AbstractObject,
     {
         // Index 398 is the metadata collection. It accepts metadata kinds allowed here, while the
         // condition slot accepts expression kinds.
-        if (collectionIndex == 398)
+        if (collectionIndex == (CollectionIndex)398)
             return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
         
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)
@@ -582,7 +582,7 @@ public sealed partial class Filter : AbstractObject,
     }
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
-        if (collectionIndex == 398)
+        if (collectionIndex == (CollectionIndex)398)
             return _metadata;
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)
             return Condition.ToSSSequence();
@@ -606,7 +606,7 @@ public sealed partial class Filter : AbstractObject,
     /// </summary>
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
     {
-        if (collectionIndex == 398/*Metadata*/)
+        if (collectionIndex == (CollectionIndex)398/*Metadata*/)
         {
             if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
@@ -638,7 +638,7 @@ public sealed partial class Filter : AbstractObject,
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
     {
-        if (collectionIndex == 398) /*Metadata*/
+        if (collectionIndex == (CollectionIndex)398) /*Metadata*/
             return Metadata.IsEmpty();
 
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)

@@ -33,340 +33,68 @@ namespace ServiceStudio.Model
             /// Name is the only editable text property that cannot be overridden. Its read-only
             /// state cascades to dependents, and OTA updates may skip it.
             /// </summary>
-            private static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
-                name: "Name",
-                displayName: "Name",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: false, 
-                isTransientInDeveloperView: false,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: true,
-                isOtaIrreversible: false);
+            private static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, "", false, false, false, false, false, true, false, false, false, false, false, true, false, false, null);
             /// <summary>
             /// Overridable and transient in developer view, unlike Label, which is stored there.
             /// </summary>
-            private static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(
-                name: "Description",
-                displayName: "Description",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
-            private static readonly PropertyMetadata LabelPropertyMetadata = new PropertyMetadata(
-                name: "Label",
-                displayName: "Label",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: false,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, "", true, false, false, false, false, false, false, true, false, false, false, false, false, false, null); 
+            private static readonly PropertyMetadata LabelPropertyMetadata = new PropertyMetadata("Label", "Label", true, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null); 
             /// <summary>
             /// Has no dependencies, unlike Label and Description, and is transient in developer
             /// view.
             /// </summary>
-            private static readonly PropertyMetadata InboxDetailPropertyMetadata = new PropertyMetadata(
-                name: "InboxDetail",
-                displayName: "Detail",
-                hasDependencies: false,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata InboxDetailPropertyMetadata = new PropertyMetadata("InboxDetail", "Detail", false, "", true, false, false, false, false, false, false, true, false, false, false, false, false, false, null); 
             /// <summary>
             /// Changing the trigger interrupts a rebuild, unlike Name or Description. The displayed
             /// name comes from EventTriggerPropertyDescriptor, since this display name is empty.
             /// </summary>
-            private static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata(
-                name: "EventTrigger",
-                displayName: "",
-                hasDependencies: false,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: true,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false);
+            private static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata("EventTrigger", "", false, "", true, false, false, false, false, false, false, true, false, false, true, false, false, false, null);
             /// <summary>
             /// The internal display name "LaunchOnEntity" differs from the "Launch On" label shown
             /// by EventProviderPropertyDescriptor.
             /// </summary>
-            private static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata(
-                name: "EventProvider",
-                displayName: "LaunchOnEntity",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata("EventProvider", "LaunchOnEntity", true, "", true, false, false, false, false, false, false, true, false, false, false, false, false, false, null); 
             /// <summary>
             /// The only property here marked concurrency relevant. It also interrupts a rebuild,
             /// like EventTrigger. It is never shown to the user and exists only to carry the value
             /// the event provider had before its last change.
             /// </summary>
-            private static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata = new PropertyMetadata(
-                name: "PreviousEventProviderValue",
-                displayName: "",
-                hasDependencies: false,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: true,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: true,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata = new PropertyMetadata("PreviousEventProviderValue", "", false, "", true, false, false, false, true, false, false, true, false, false, true, false, false, false, null); 
             /// <summary>
             /// The default is the string "false", while the descriptor obtains its default from
             /// ExposeEntityDefaultValue. The two must agree for default detection to match.
             /// </summary>
-            private static readonly PropertyMetadata ExposeEntityPropertyMetadata = new PropertyMetadata(
-                name: "ExposeEntity",
-                displayName: "ExposeEntity",
-                hasDependencies: false,
-                defaultValue: "false",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata ExposeEntityPropertyMetadata = new PropertyMetadata("ExposeEntity", "ExposeEntity", false, "false", true, false, false, false, false, false, false, true, false, false, false, false, false, false, null); 
             /// <summary>
             /// The icon bytes are treated as a blob in the API and cannot be overridden. An empty
             /// value is shown as "Default Icon".
             /// </summary>
-            private static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata(
-                name: "Image",
-                displayName: "",
-                hasDependencies: false,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata("Image", "", false, "", false, false, false, true, false, false, false, true, false, false, false, false, false, false, null); 
             /// <summary>
             /// The audit properties CreatedBy, LastModifiedBy, LastModifiedDate, LastMergedBy and
             /// LastMergedDate share these flags. They are transient, stored as blobs in the API and
             /// excluded from work in progress. OTA changes to them are irreversible. Their
             /// descriptors are hidden and forced constant, so they are not user-editable.
             /// </summary>
-            private static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata(
-                name: "CreatedBy",
-                displayName: "CreatedBy",
-                hasDependencies: false,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: true, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: true, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
-            private static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata(
-                name: "LastModifiedBy",
-                displayName: "LastModifiedBy",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: true, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: true, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
+            private static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
             /// <summary>
             /// Backed by a DateTime field, which holds DateTime.MinValue until it is set. The
             /// empty-string default here is the metadata's textual default, not the field value.
             /// </summary>
-            private static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata(
-                name: "LastModifiedDate",
-                displayName: "LastModifiedDate",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: true, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: true, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
-            private static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata(
-                name: "LastMergedBy",
-                displayName: "LastMergedBy",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: true, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: true, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
-            private static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata(
-                name: "LastMergedDate",
-                displayName: "LastMergedDate",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: false, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: true,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: true,
-                isTransient: true, 
-                isTransientInDeveloperView: true,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: true, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
+            private static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
+            private static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
             /// <summary>
             /// The metadata default is empty, but PublicPropertyDescriptor supplies false as its
             /// default value. The descriptor is tied to the StrongDependency model feature.
             /// </summary>
-            private static readonly PropertyMetadata PublicPropertyMetadata = new PropertyMetadata(
-                name: "Public",
-                displayName: "Public",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: false,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata PublicPropertyMetadata = new PropertyMetadata("Public", "Public", true, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null); 
             /// <summary>
             /// Changes to Folder cannot be reverted by OTA. The descriptor is hidden and forced
             /// constant, so the folder is set by the model, not from the property grid.
             /// </summary>
-            private static readonly PropertyMetadata FolderPropertyMetadata = new PropertyMetadata(
-                name: "Folder",
-                displayName: "Folder",
-                hasDependencies: true,
-                defaultValue: "",
-                isOverridable: true, 
-                serializeDefaultValueIfOverriden: false,
-                saveDefaultValueIfOverriden: false,
-                isBlobInAPI: false,
-                isConcurrencyRelevant: false,
-                hasCascadingReadOnly: false,
-                isTransient: false, 
-                isTransientInDeveloperView: false,
-                isExcludedFromComparison: false,
-                isExcludedFromWorkInProgress: false, 
-                isInterruptingRebuild: false,
-                isOTAUpdateSkippable: false,
-                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata FolderPropertyMetadata = new PropertyMetadata("Folder", "Folder", true, "", true, false, false, false, false, false, false, false, false, false, false, false, true, false, null); 
             #endregion
 
             #region Properties Getters and Setters
@@ -446,27 +174,17 @@ namespace ServiceStudio.Model
             /// SetName applies when editing from the property grid.
             /// </summary>
             private static readonly NamePropertyDescriptor<Process> NamePropertyDescriptor = new NamePropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Name,
-                    name: "Name",
-                    displayName: "Name"),
+                new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, null),
                 (o) => NamePropertyMetadata,
                 (Process obj) => obj.Name,
                 (Process obj, string val) => obj.SetName(val));
             private static readonly DescriptionPropertyDescriptor<Process> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Description,
-                    name: "Description",
-                    displayName: "Description"),
+                new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, false, false, null),
                 (o) => DescriptionPropertyMetadata,
                 (Process obj) => obj.Description,
                 (Process obj, string val) => obj.Description = val);
             private static readonly StringPropertyDescriptor<Process> LabelPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Label,
-                    name: "Label",
-                    displayName: "Label",
-                    category: "End-User Information"),
+                new PropertyDescriptorInfo(PropertyType.Label, "Label", "Label", null, "End-User Information", false, false, false, true, true, false, false, null),
                 (o) => LabelPropertyMetadata,
                 (Process obj) => obj.Label,
                 (Process obj, string val) => obj.Label = val);
@@ -478,11 +196,7 @@ namespace ServiceStudio.Model
             /// stay declared above this line or the read fails at type load.
             /// </summary>
             private static readonly ExpressionPropertyDescriptor<Process> InboxDetailPropertyDescriptor = new ExpressionPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
-                    propertyType: PropertyType.RichDescription,
-                    name: "InboxDetail",
-                    displayName: "Detail",
-                    category: "End-User Information"),
+                descriptionInfo: new PropertyDescriptorInfo(PropertyType.RichDescription, "InboxDetail", "Detail", null, "End-User Information", false, false, false, true, true, false, false, null),
                 getMetadata: (o) => InboxDetailPropertyMetadata,
                 getter: (Process obj) => obj.InboxDetail,
                 setter: null,
@@ -494,10 +208,7 @@ namespace ServiceStudio.Model
             /// empty metadata default.
             /// </summary>
             private static readonly EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger>(
-                descriptionInfo: new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Trigger,
-                    name: "EventTrigger",
-                    displayName: "Event Trigger"),
+                descriptionInfo: new PropertyDescriptorInfo(PropertyType.Trigger, "EventTrigger", "Event Trigger", null, null, false, false, false, true, true, false, false, null),
                 getMetadata: (o) => EventTriggerPropertyMetadata,
                 getter: (Process obj) => obj.EventTrigger,
                 setter: (Process obj, BridaNia.Model.Implementation.Enumerations.Trigger val) => obj.EventTrigger = val,
@@ -510,10 +221,7 @@ namespace ServiceStudio.Model
             /// chosen before a change.
             /// </summary>
             private static readonly EventProviderPropertyDescriptor<Process> EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.LaunchOnEntity,
-                    name: "EventProvider",
-                    displayName: "Launch On"),
+                new PropertyDescriptorInfo(PropertyType.LaunchOnEntity, "EventProvider", "Launch On", null, null, false, false, false, true, true, false, false, null),
                 (o) => EventProviderPropertyMetadata,
                 (Process obj) => obj.EventProvider,
                 (Process obj, AbstractEntity val) => obj.EventProvider = val,
@@ -526,11 +234,7 @@ namespace ServiceStudio.Model
             /// or it gets null.
             /// </summary>
             private static readonly PreviousValuePropertyDescriptor<Process> PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.PreviousEventProviderValue,
-                    name: "PreviousEventProviderValue",
-                    displayName: "PreviousEventProviderValue",
-                    isHidden: true),
+                new PropertyDescriptorInfo(PropertyType.PreviousEventProviderValue, "PreviousEventProviderValue", "PreviousEventProviderValue", null, null, true, false, false, false, false, false, false, null),
                 (o) => PreviousEventProviderValuePropertyMetadata,
                 (Process obj) => obj.PreviousEventProviderValue,
                 EventProviderPropertyDescriptor);
@@ -538,11 +242,7 @@ namespace ServiceStudio.Model
             /// The default comes per instance from ExposeEntityDefaultValue.
             /// </summary>
             private static readonly BooleanPropertyDescriptor<Process> ExposeEntityPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(
-                    propertyType: PropertyType.ExposeEntity,
-                    name: "ExposeEntity",
-                    displayName: "Expose Process Entity",
-                    category: "Advanced"),
+                descriptionInfo: new PropertyDescriptorInfo(PropertyType.ExposeEntity, "ExposeEntity", "Expose Process Entity", null, "Advanced", false, false, false, true, true, false, false, null),
                 getMetadata: (o) => ExposeEntityPropertyMetadata,
                 getter: (Process obj) => obj.ExposeEntity,
                 setter: (Process obj, Boolean val) => obj.ExposeEntity = val,
@@ -551,57 +251,34 @@ namespace ServiceStudio.Model
             /// A null or empty Image shows "Default Icon", and a set one shows "Custom Icon".
             /// </summary>
             private static readonly IconPropertyDescriptor<Process> ImagePropertyDescriptor = new IconPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.ConditionIcon,
-                    name: "Image",
-                    displayName: "Icon"),
+                new PropertyDescriptorInfo(PropertyType.ConditionIcon, "Image", "Icon", null, null, false, false, false, true, true, false, false, null),
                 (o) => ImagePropertyMetadata,
                 (Process obj) => obj.Image,
                 (Process obj, byte[] val) => obj.Image = val,
                 "Default Icon",
                 "Custom Icon");
             private static readonly StringPropertyDescriptor<Process> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.CreatedBy,
-                    name: "CreatedBy",
-                    displayName: "Created By",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, null),
                 (o) => CreatedByPropertyMetadata,
                 (Process obj) => obj.CreatedBy,
                 (Process obj, String val) => obj.CreatedBy = val); 
             private static readonly StringPropertyDescriptor<Process> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.LastModifiedBy,
-                    name: "LastModifiedBy",
-                    displayName: "Last Modified By",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, null),
                 (o) => LastModifiedByPropertyMetadata,
                 (Process obj) => obj.LastModifiedBy,
                 (Process obj, String val) => obj.LastModifiedBy = val); 
             private static readonly DateTimePropertyDescriptor<Process> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.LastModifiedDate,
-                    name: "LastModifiedDate",
-                    displayName: "Last Modified Date",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, null),
                 (o) => LastModifiedDatePropertyMetadata,
                 (Process obj) => obj.LastModifiedDate,
                 (Process obj, DateTime val) => obj.LastModifiedDate = val); 
             private static readonly StringPropertyDescriptor<Process> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.LastMergedBy,
-                    name: "LastMergedBy",
-                    displayName: "Last Merged By",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, null),
                 (o) => LastMergedByPropertyMetadata,
                 (Process obj) => obj.LastMergedBy,
                 (Process obj, String val) => obj.LastMergedBy = val); 
             private static readonly DateTimePropertyDescriptor<Process> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.LastMergedDate,
-                    name: "LastMergedDate",
-                    displayName: "Last Merged Date",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, null),
                 (o) => LastMergedDatePropertyMetadata,
                 (Process obj) => obj.LastMergedDate,
                 (Process obj, DateTime val) => obj.LastMergedDate = val); 
@@ -610,21 +287,12 @@ namespace ServiceStudio.Model
             /// only available under the StrongDependency model feature.
             /// </summary>
             private static readonly BooleanPropertyDescriptor<Process> PublicPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Public,
-                    name: "Public",
-                    displayName: "Public",
-                    defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => false,
-                    modelFeature: ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency),
+                new PropertyDescriptorInfo(PropertyType.Public, "Public", "Public", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => false, ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency),
                 (o) => PublicPropertyMetadata,
                 (Process obj) => obj.Public,
                 (Process obj, Boolean val) => obj.Public = val);
             private static readonly ModelObjectPropertyDescriptor<Process, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Process, AbstractModelFolder>(
-                new PropertyDescriptorInfo(
-                    propertyType: PropertyType.Folder,
-                    name: "Folder",
-                    displayName: "Folder",
-                    isHiddenAndForcedConstant: true),
+                new PropertyDescriptorInfo(PropertyType.Folder, "Folder", "Folder", null, null, false, false, false, false, false, true, false, null),
                 (o) => FolderPropertyMetadata,
                 (Process obj) => obj.Folder,
                 (Process obj, AbstractModelFolder val) => obj.Folder = val); 

@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
                 // value read on the next line keeps the name for later rebinding.
                 _theme = loader.LoadReference<AbstractTheme>(this, ThemePropertyMetadata);
                 _previousThemeValue = loader.GetPreviousValue(PreviousThemeValuePropertyMetadata);
-                _httpSecurity = loader.GetEnum<HTTPSecurityWithCertificates>(HTTPSecurityPropertyMetadata);
+                _httpSecurity = loader.GetEnum<BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificates>(HTTPSecurityPropertyMetadata);
                 _integratedAuthentication = loader.GetBoolean(IntegratedAuthenticationPropertyMetadata);
                 _internalAccess = loader.GetBoolean(InternalAccessPropertyMetadata);
             }

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }
-                else if (typeof(Type) == typeof(ServiceStudio.Model.DataSetOperations.Filter)) {
+                else if (typeof(Type) == typeof(ServiceStudio.Model.Filter)) {
                     yield return NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                 }

@@ -189,7 +189,7 @@ namespace ServiceStudio.Model
             }
             // The undo operation is recorded before the field changes, so the getter captures the
             // old name and undoing restores it through the setter delegate.
-            Operations.CreateChangeField<ServiceAPIMethod, string>(this, delegate { return _name; }, delegate (string newValue) { _name = newValue; }, NamePropertyDescriptor.PropertyCSharpType);
+            Operations.CreateChangeField<ServiceAPIMethod, string>(this, delegate { return _name; }, delegate (ServiceAPIMethod obj, string newValue) { _name = newValue; }, NamePropertyDescriptor.PropertyCSharpType);
             _name = value;
             OnPropertyUpdate(NamePropertyMetadata);
           }
@@ -211,7 +211,7 @@ namespace ServiceStudio.Model
           try
           {
             // Same order as for the name: record the undo step first, then assign, then notify.
-            Operations.CreateChangeField<ServiceAPIMethod, string>(this, delegate { return _description; }, delegate (string newValue) { _description = newValue; }, DescriptionPropertyDescriptor.PropertyCSharpType);
+            Operations.CreateChangeField<ServiceAPIMethod, string>(this, delegate { return _description; }, delegate (ServiceAPIMethod obj, string newValue) { _description = newValue; }, DescriptionPropertyDescriptor.PropertyCSharpType);
             _description = value;
             OnPropertyUpdate(DescriptionPropertyMetadata);
           }
@@ -231,7 +231,7 @@ namespace ServiceStudio.Model
           {
             // The public flag is undoable like the other fields, even though the inspector hides
             // it.
-            Operations.CreateChangeField<ServiceAPIMethod, bool>(this, delegate { return _public; }, delegate (bool newValue) { _public = newValue; }, PublicPropertyDescriptor.PropertyCSharpType);
+            Operations.CreateChangeField<ServiceAPIMethod, bool>(this, delegate { return _public; }, delegate (ServiceAPIMethod obj, bool newValue) { _public = newValue; }, PublicPropertyDescriptor.PropertyCSharpType);
             _public = value;
             OnPropertyUpdate(PublicPropertyMetadata);
           }

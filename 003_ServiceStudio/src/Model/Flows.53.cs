@@ -48,7 +48,7 @@ namespace ServiceStudio.Model {
 			// listed first. Types that can only be reached through a visible node list just
 			// NodesShownInESpaceTreeCollectionMetadata.
 			if (typeof(Type) == typeof(Model.AbstractVariable)) {
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield break;
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model {
 			// is also listed first, ahead of local variables and both node collections.
 			if (typeof(Type) == typeof(Model.Interfaces.IIntermediateObject)) {
 				yield return AbstractFlow.MetadataCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 				yield break;
@@ -177,13 +177,13 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithChangeTracking)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			// IObjectWithDefaultValue skips hidden nodes but includes local variables. This
 			// differs from IObjectWithTypeProperty below, which lists all three collections.
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithDefaultValue)) {
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
@@ -200,13 +200,13 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithMetadata)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithPropertiesReferedByName)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithTypeConversions)) {
@@ -218,7 +218,7 @@ namespace ServiceStudio.Model {
 			// other branch.
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithTypeProperty)) {
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield break;
 			}
@@ -230,7 +230,7 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.IObjectWithWritableName)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.IParameter)) {
@@ -249,7 +249,7 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.IReferedByName)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.IReferenceableElement)) {
@@ -275,7 +275,7 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.ITreeElementWithTypeHierarchyRoot)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.ITypeSuggestionsProvider)) {
@@ -286,7 +286,7 @@ namespace ServiceStudio.Model {
 			if (typeof(Type) == typeof(Model.Interfaces.IWatchable)) {
 				yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 				yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-				yield return AbstractFlow.LocalVariablesCollectionMetadata;
+				yield return LocalVariablesCollectionMetadata;
 				yield break;
 			}
 			if (typeof(Type) == typeof(Model.Interfaces.IWidget)) {

@@ -50,14 +50,14 @@ namespace ServiceStudio.Model
 
             public static readonly CollectionMetadata InboxDetailCollectionMetadata;
 
-            public static readonly AggregateMetadataCollection ProcessEntitiesCollectionMetadata;
+            public static readonly CollectionMetadata ProcessEntitiesCollectionMetadata;
 
-            public static readonly AggregateMetadataCollection ProcessActionsCollectionMetadata;
+            public static readonly CollectionMetadata ProcessActionsCollectionMetadata;
 
-            public static readonly AggregateMetadataCollection ProcessCallbacksCollectionMetadata;
+            public static readonly CollectionMetadata ProcessCallbacksCollectionMetadata;
 
             public static readonly CollectionMetadata OutputParametersCollectionMetadata;
-            public static readonly AggregateMetadataCollection InputParametersCollectionMetadata;
+            public static readonly CollectionMetadata InputParametersCollectionMetadata;
 
             public override AbstractObject Scope { get { return this; } }
             public SkiaImageCache SkiaImageProvider
@@ -217,7 +217,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebFlow : AbstractServerScreenFlow,
             // --- API ---
-            IWebFlow,
+            global::ServiceStudio.Model.Interfaces.IWebFlow,
             global::ServiceStudio.Model.Interfaces.IScreenFlow
         {
 

@@ -72,13 +72,13 @@ namespace ServiceStudio.Model
 				// Flows that are not IExecuteActionTarget are never visible to referers or action
 				// flows.
 				var target = this as IExecuteActionTarget;
-				return target != null && Nodes.AbstractExecuteAction.BaseIsVisibleOnReferer(target, referer);
+				return target != null && ServiceStudio.Model.Nodes.AbstractExecuteAction.BaseIsVisibleOnReferer(target, referer);
 			}
 
 			public virtual bool IsVisibleOnActionFlow(AbstractActionFlow actionFlow, Nodes.AbstractExecuteActionKind kindToMatch)
 			{
 				var target = this as IExecuteActionTarget;
-				return target != null && Nodes.AbstractExecuteAction.BaseIsVisibleOnActionFlow(target, actionFlow, kindToMatch);
+				return target != null && ServiceStudio.Model.Nodes.AbstractExecuteAction.BaseIsVisibleOnActionFlow(target, actionFlow, kindToMatch);
 			}
 
 			public virtual bool IsValidForKind(AbstractActionFlow actionFlow, IDraggableKind kindToMatch)

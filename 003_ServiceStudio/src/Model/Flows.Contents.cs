@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// GoTo nodes that target an SMS flow are created as GoToSMSDestination nodes.
                 /// </summary>
-                public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Nodes.GoToSMSDestination.Kind.Instance;} }
+                public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return ServiceStudio.Model.Nodes.GoToSMSDestination.Kind.Instance;} }
                 
                 public override bool DotNetOnly { get { return true; } }
 

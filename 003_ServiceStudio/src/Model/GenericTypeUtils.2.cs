@@ -29,16 +29,16 @@ namespace ServiceStudio.Model
                     // The same instance always compares equal, before any cast checks run.
                     return 0;
                 }
-                else if (AbstractType.ImplicitCasting(x, y) == AssignmentKind.YES 
+                else if (AbstractType.ImplicitCasting(x, y) == TypeCastResult.CastOK 
                     && 
-                         AbstractType.ImplicitCasting(y, x) != AssignmentKind.YES)
+                         AbstractType.ImplicitCasting(y, x) != TypeCastResult.CastOK)
                 {
                     // y casts into x but x does not cast into y, so x goes after y.
                     return 1;
                 }
-                else if (AbstractType.ImplicitCasting(y, x) == AssignmentKind.YES 
+                else if (AbstractType.ImplicitCasting(y, x) == TypeCastResult.CastOK 
                     &&
-                         AbstractType.ImplicitCasting(x, y) != AssignmentKind.YES)
+                         AbstractType.ImplicitCasting(x, y) != TypeCastResult.CastOK)
                 {
                     return -1; //If x can be castable to y but the reverse isn't true, move x up in the list
                 }

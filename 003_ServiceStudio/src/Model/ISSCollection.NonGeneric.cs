@@ -17,6 +17,13 @@ namespace ServiceStudio.Model
         bool TryGetValue(ObjectKey key, out AbstractObject item);
         IEnumerable<AbstractObject> AsAbstractObjectEnumerable { get; }
         void Delete(bool trackChanges, AbstractObject owner);
+
+        /// <summary>
+        /// The object that owns the collection, and the collection of that object it is; null for a
+        /// collection that nobody owns. A copy of a collection is handed to its new owner by setting both.
+        /// </summary>
+        AbstractObject Parent { get; set; }
+        CollectionMetadata ParentCollectionMetadata { get; set; }
     }
 
     /// <summary>

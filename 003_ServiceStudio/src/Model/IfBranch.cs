@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             // ChildWidgets
             private static readonly Func<IfBranch, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
             private static readonly Action<IfBranch, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter = (obj, val) => { obj._childWidgets = val; };
-            public static readonly new CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex)CollectionIndex.IfBranch.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly new CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex)CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
             /// <summary>
             /// Built on first use and cached. InvalidateGridLayout drops it, so the next read
@@ -418,7 +418,7 @@ namespace ServiceStudio.Model
                 ServiceStudio.Model.NRWebWidgets.IfBranch foreignObject = (ServiceStudio.Model.NRWebWidgets.IfBranch)Match.ForeignObject;
                 #region Self
 
-                if (!Match.SkipProperty((CollectionIndex)CollectionIndex.IfBranch.ChildWidgets) && ChildWidgets != null)
+                if (!Match.SkipProperty((CollectionIndex)CollectionIndex.ChildWidgets) && ChildWidgets != null)
                 {
                     if (ChildWidgets.MergeOrderWith(foreignObject.ChildWidgets))
                     {
@@ -452,9 +452,9 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                switch ((CollectionIndex.IfBranch)collectionIndex)
+                switch (collectionIndex)
                 {
-                    case CollectionIndex.IfBranch.ChildWidgets:
+                    case CollectionIndex.ChildWidgets:
                         return childKind is AbstractTopLevelWidgetKind &&
                             ((AbstractTopLevelWidgetKind)childKind).IsAllowedIn(this);
                     default:
@@ -465,9 +465,9 @@ namespace ServiceStudio.Model
             #region Child collections
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                switch ((CollectionIndex.IfBranch)collectionIndex)
+                switch (collectionIndex)
                 {
-                    case CollectionIndex.IfBranch.ChildWidgets:
+                    case CollectionIndex.ChildWidgets:
                     return _childWidgets;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -481,9 +481,9 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                switch ((CollectionIndex.IfBranch)collectionIndex)
+                switch (collectionIndex)
                 {
-                    case CollectionIndex.IfBranch.ChildWidgets:
+                    case CollectionIndex.ChildWidgets:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_childWidgets.IsReadOnly);
@@ -518,9 +518,9 @@ namespace ServiceStudio.Model
             }
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                switch ((CollectionIndex.IfBranch)collectionIndex)
+                switch (collectionIndex)
                 {
-                    case CollectionIndex.IfBranch.ChildWidgets:
+                    case CollectionIndex.ChildWidgets:
                         return ChildWidgets.IsEmpty();
                     default:
                         {
@@ -666,7 +666,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)CollectionIndex.IfBranch.ChildWidgets);
+                    loader.LoadChildren(this, (CollectionIndex)CollectionIndex.ChildWidgets);
                 }
             }
 
@@ -838,7 +838,7 @@ namespace ServiceStudio.Model
                     {
                         this.specificProperties = new List<IPropertyDescriptor>() 
                         {
-                              new ChildrenWrapperPropertyDescriptor((CollectionIndex)CollectionIndex.IfBranch.ChildWidgets, "ChildWidgets"),
+                              new ChildrenWrapperPropertyDescriptor((CollectionIndex)CollectionIndex.ChildWidgets, "ChildWidgets"),
                         };
                     }
                     return this.specificProperties;

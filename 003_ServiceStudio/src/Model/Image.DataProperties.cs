@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
             /// Direct assignment that leaves _previousActualImageValue untouched, so a caller using
             /// it bypasses whatever UpdateProperty records there.
             /// </summary>
-            public override void SetActualImage(AbstractImage val)
+            public void SetActualImage(AbstractImage val)
             {
                 _actualImage = val;
             }
@@ -50,24 +50,24 @@ namespace ServiceStudio.Model
                 }
             }
             private BridaNia.Model.Implementation.Enumerations.ImageType _type;
-            public override void SetType(BridaNia.Model.Implementation.Enumerations.ImageType val)
+            public void SetType(BridaNia.Model.Implementation.Enumerations.ImageType val)
             {
                 _type = val;
             }
             private AbstractExpression _url;
-            public override void SetURL(AbstractExpression val)
+            public void SetURL(AbstractExpression val)
             {
                 _url = val;
             }
             private AbstractExpression _filename;
-            public override void SetFilename(AbstractExpression val)
+            public void SetFilename(AbstractExpression val)
             {
                 _filename = val;
             }
             /// <summary>
             /// Default for Cache is ImageCache.Yes.
             /// </summary>
-            public override BridaNia.Model.Implementation.Enumerations.ImageCache CacheDefaultValue
+            public BridaNia.Model.Implementation.Enumerations.ImageCache CacheDefaultValue
             {
                 get
                 {
@@ -75,13 +75,13 @@ namespace ServiceStudio.Model
                 }
             }
             private BridaNia.Model.Implementation.Enumerations.ImageCache _cache;
-            public override void SetCache(BridaNia.Model.Implementation.Enumerations.ImageCache val)
+            public void SetCache(BridaNia.Model.Implementation.Enumerations.ImageCache val)
             {
                 _cache = val;
             }
             private PreviousValue _previousAttributeValue;
             private AbstractEntityAttribute _attribute;
-            public override void SetAttribute(AbstractEntityAttribute val)
+            public void SetAttribute(AbstractEntityAttribute val)
             {
                 _attribute = val;
             }
@@ -97,22 +97,22 @@ namespace ServiceStudio.Model
                 }
             }
             private AbstractExpression _entityIdentifier;
-            public override void SetEntityIdentifier(AbstractExpression val)
+            public void SetEntityIdentifier(AbstractExpression val)
             {
                 _entityIdentifier = val;
             }
             private AbstractExpression _width;
-            public override void SetWidth(AbstractExpression val)
+            public void SetWidth(AbstractExpression val)
             {
                 _width = val;
             }
             private AbstractExpression _height;
-            public override void SetHeight(AbstractExpression val)
+            public void SetHeight(AbstractExpression val)
             {
                 _height = val;
             }
             private string _style;
-            public override void SetStyle(string val)
+            public void SetStyle(string val)
             {
                 _style = val;
             }
@@ -121,22 +121,22 @@ namespace ServiceStudio.Model
             /// Height.
             /// </summary>
             private string _marginLeft;
-            public override void SetMarginLeft(string val)
+            public void SetMarginLeft(string val)
             {
                 _marginLeft = val;
             }
             private string _marginTop;
-            public override void SetMarginTop(string val)
+            public void SetMarginTop(string val)
             {
                 _marginTop = val;
             }
             private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
-            public override void SetEffectiveWidth(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType val)
+            public void SetEffectiveWidth(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType val)
             {
                 _effectiveWidth = val;
             }
             private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
-            public override void SetEffectiveMarginLeft(BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType val)
+            public void SetEffectiveMarginLeft(BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType val)
             {
                 _effectiveMarginLeft = val;
             }

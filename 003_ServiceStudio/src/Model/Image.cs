@@ -1029,6 +1029,33 @@ namespace ServiceStudio.Model {
             : this((IParent<Image>)parent, name, width, height, originalFilename, originalFormat, binary) {
         }
 
+        public Image(IParent<Image> parent, string name, int width, int height, string originalFilename, string originalFormat, byte[] binary)
+            : base(parent.AsAbstractObject, name, width, height, originalFilename, originalFormat, binary) {
+            _localizedImages = Collections.EmptyCollection<LocalizedImage>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Creates the image with a given key; a null key lets a new one be made.
+        /// </summary>
+        internal Image(IParent<Image> parent, ObjectKey key, string name, int width, int height, string originalFilename, string originalFormat, byte[] binary)
+            : base(parent.AsAbstractObject, key, name, width, height, originalFilename, originalFormat, binary) {
+            _localizedImages = Collections.EmptyCollection<LocalizedImage>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by the loader and by merge. The child collections start as empty placeholders and
         /// are replaced when children arrive.

@@ -46,18 +46,7 @@ namespace ServiceStudio.Model
                 (obj, val) => obj.SetName(val)
             );
 
-            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
-                name: "Name",
-                cScharpName: "Name",
-                mandatory: true,
-                defaultValueCSharpSource: Empty.String,
-                expression: false,
-                caseSensitive: false,
-                writeable: true,
-                defaultable: false,
-                requiresCompile: true,
-                notifyValidity: true
-                );
+            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         
             void SetName(string value, SetReason reason)
             {
@@ -103,12 +92,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public void SetName(string value) => SetName(value, SetReason.PropertyChanged);
 
-            public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata(
-           name: "Value",
-           cScharpName: "Expression",
-           sqlExpression: false,
-           defaultValueCSharpSource: Empty.String,
-           expression: true);
+            public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", "Expression", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
 
             public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(
@@ -175,7 +159,7 @@ namespace ServiceStudio.Model
                 AbstractExpression.SetExpression(this, ValuePropertyDescriptor, value);
 
             public static readonly PropertyMetadata ExamplePropertyMetadata = new PropertyMetadata(
-                "Example", "Example", false, Empty.String, false, false, false, false, true, false,
+                "Example", "Example", false, string.Empty, false, false, false, false, true, false,
                 false, false, false, false, false, false, false, false, null
                 );
 

@@ -25,6 +25,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.WeakReferences;
+using InputType = BridaNia.Model.Implementation.Enumerations.InputType;
 
 namespace ServiceStudio.Model
 {

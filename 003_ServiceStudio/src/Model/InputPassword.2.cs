@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
 						// PasswordType and MaxLength are the only descriptors defined by this
 						// class; all others are inherited from the input and top-level widget
 						// bases and must stay consistent with them.
-						yield return Pair.Create(InputPassword.PasswordTypePropertyDescriptor, InputPassword.PasswordTypePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(InputPassword.PasswordTypePropertyDescriptor, InputPassword.PasswordTypePropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(InputPassword.MaxLengthPropertyDescriptor, InputPassword.MaxLengthPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.WidthPropertyDescriptor, AbstractInput.WidthPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MarginLeftPropertyDescriptor, AbstractInput.MarginLeftPropertyMetadata);

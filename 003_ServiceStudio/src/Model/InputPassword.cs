@@ -27,6 +27,8 @@ namespace ServiceStudio.Model
             private int? _maxLength;
             public static readonly PropertyMetadata MaxLengthPropertyMetadata;
             public static readonly NullableIntegerPropertyDescriptor<InputPassword> MaxLengthPropertyDescriptor;
+            public static readonly PropertyMetadata PasswordTypePropertyMetadata;
+            public static readonly EnumPropertyDescriptor<InputPassword, BridaNia.Model.Implementation.Enumerations.PasswordType> PasswordTypePropertyDescriptor;
             private IEnumerable<PropertyDescriptor> properties;
             private static List<IPropertyDescriptor> propertyCollection;
 

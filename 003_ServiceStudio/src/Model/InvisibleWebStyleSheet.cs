@@ -243,19 +243,7 @@ namespace ServiceStudio.Model {
         #region Value
 
         public static readonly StyleSheetPropertyDescriptor<InvisibleWebStyleSheet> ValuePropertyDescriptor = new StyleSheetPropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.String,
-                            Name = "Value",
-                            DisplayName = "Style Sheet",
-                            Description = null,
-                            DefaultValueGetter = obj => default(string),
-                            Icon = "ServiceStudio.Framework/Images/CSS.ico",
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.String, "Value", "Style Sheet", "ServiceStudio.Framework/Images/CSS.ico", null, false, false, false, true, true, false, false, obj => default(string)),
                         o => ValuePropertyMetadata,
                         obj => obj.Value,
                         (obj, val) => obj.Value = val                        , false
@@ -275,19 +263,7 @@ namespace ServiceStudio.Model {
         #region CreatedBy
 
         public static readonly StringPropertyDescriptor<InvisibleWebStyleSheet> CreatedByPropertyDescriptor = new StringPropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.CreatedBy,
-                            Name = "CreatedBy",
-                            DisplayName = "Created By",
-                            Description = null,
-                            DefaultValueGetter = obj => default(string),
-                            Icon = null,
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => default(string)),
                         o => CreatedByPropertyMetadata,
                         obj => obj.CreatedBy,
                         (obj, val) => obj.CreatedBy = val                        , false
@@ -307,19 +283,7 @@ namespace ServiceStudio.Model {
         #region LastModifiedBy
 
         public static readonly StringPropertyDescriptor<InvisibleWebStyleSheet> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.LastModifiedBy,
-                            Name = "LastModifiedBy",
-                            DisplayName = "Last Modified By",
-                            Description = null,
-                            DefaultValueGetter = obj => default(string),
-                            Icon = null,
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => default(string)),
                         o => LastModifiedByPropertyMetadata,
                         obj => obj.LastModifiedBy,
                         (obj, val) => obj.LastModifiedBy = val                        , false
@@ -339,19 +303,7 @@ namespace ServiceStudio.Model {
         #region LastModifiedDate
 
         public static readonly DateTimePropertyDescriptor<InvisibleWebStyleSheet> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.LastModifiedDate,
-                            Name = "LastModifiedDate",
-                            DisplayName = "Last Modified Date",
-                            Description = null,
-                            DefaultValueGetter = obj => default(DateTime),
-                            Icon = null,
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
                         o => LastModifiedDatePropertyMetadata,
                         obj => obj.LastModifiedDate,
                         (obj, val) => obj.LastModifiedDate = val
@@ -371,19 +323,7 @@ namespace ServiceStudio.Model {
         #region LastMergedBy
 
         public static readonly StringPropertyDescriptor<InvisibleWebStyleSheet> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.LastMergedBy,
-                            Name = "LastMergedBy",
-                            DisplayName = "Last Merged By",
-                            Description = null,
-                            DefaultValueGetter = obj => default(string),
-                            Icon = null,
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => default(string)),
                         o => LastMergedByPropertyMetadata,
                         obj => obj.LastMergedBy,
                         (obj, val) => obj.LastMergedBy = val                        , false
@@ -403,19 +343,7 @@ namespace ServiceStudio.Model {
         #region LastMergedDate
 
         public static readonly DateTimePropertyDescriptor<InvisibleWebStyleSheet> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<InvisibleWebStyleSheet>(
-                        new PropertyDescriptorInfo {
-                            PropertyType = PropertyType.LastMergedDate,
-                            Name = "LastMergedDate",
-                            DisplayName = "Last Merged Date",
-                            Description = null,
-                            DefaultValueGetter = obj => default(DateTime),
-                            Icon = null,
-                            ModelIcon = null,
-                            IsSelectionSupported = false,
-                            StaticDays = null,
-                            IsNew = false,
-                            IsMergeValue = true
-                        },
+                        new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
                         o => LastMergedDatePropertyMetadata,
                         obj => obj.LastMergedDate,
                         (obj, val) => obj.LastMergedDate = val

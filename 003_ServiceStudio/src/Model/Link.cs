@@ -1,5 +1,7 @@
 #nullable enable
 
+using Collections = global::ServiceStudio.Model.Collections;
+
 namespace ServiceStudio.Model;
 
 #region Associated references
@@ -11,7 +13,6 @@ using global::System.Collections.Generic;
 
 using CrashAPI;
 using C5;
-using Collections = global::ServiceStudio.Model.Collections;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
@@ -49,6 +50,11 @@ public static partial class WebWidgets
     private static readonly Action<Link, WebWidgetEvents.LinkOnClick> _onClickSetter;
     private static readonly Action<Link, Expressions.AbstractExpression> _titleSetter;
     public static readonly CollectionMetadata TitleCollectionMetadata;
+    public new static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
+    public static readonly CollectionMetadata OnClickCollectionMetadata;
+    public static readonly ExpressionPropertyDescriptor<WebWidgets.Link> TitlePropertyDescriptor;
+    private const CollectionIndex ChildWidgetsIndex = (CollectionIndex)112;
+    private const CollectionIndex OnClickIndex = (CollectionIndex)113;
     [DebuggerNonUserCode]
     public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
     {

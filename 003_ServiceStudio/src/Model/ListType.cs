@@ -583,11 +583,7 @@ namespace ServiceStudio.Model
         public new static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         private static readonly Guid NullListUniqueId = new Guid("97B051BD-8F67-42BD-86C1-85FE277D1891");
         internal static readonly ReferedByNamePropertyDescriptor<ListType, AbstractType> ElementTypePropertyDescriptor = new ReferedByNamePropertyDescriptor<ListType, AbstractType>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TypesListElements, "ElementType", "ElementType",
-                null,null,true
-                ,defaultValue: obj => null
-                ,modelFeature: null
-                )
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TypesListElements, "ElementType", "ElementType", null, null, true, false, false, true, true, false, false, obj => null, null)
             , o => ElementTypePropertyMetadata
             , obj => obj.ElementType
             , (obj, val) => obj.ElementType = val
@@ -596,11 +592,7 @@ namespace ServiceStudio.Model
             );
 
         private static readonly PropertyDescriptor PreviousElementTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ListType>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousElementTypeValue, "PreviousElementTypeValue", "PreviousElementTypeValue",
-                null, null, true
-                , defaultValue: obj => null
-                , modelFeature: null
-                )
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousElementTypeValue, "PreviousElementTypeValue", "PreviousElementTypeValue", null, null, true, false, false, false, false, false, false, obj => null, null)
             , o => PreviousElementTypeValuePropertyMetadata
             , obj => obj.PreviousElementTypeValue
             , ElementTypePropertyDescriptor

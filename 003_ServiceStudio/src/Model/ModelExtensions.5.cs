@@ -387,7 +387,7 @@ namespace ServiceStudio.Model
                     // GetE(attribute).Attr forms are recognised; the returned record is null in
                     // the second form.
                     var abstractRecord = arg.ArgumentExpressionElement.TryGetStaticRecord();
-                    var ent = (abstractRecord == null) ? null : abstractRecord.GetParent();
+                    var ent = (abstractRecord == null) ? null : abstractRecord.GetParent() as AbstractEntity;
                     if (ent == null)
                     {
                         var id = arg.ArgumentExpressionElement.TryGetAttribute();

@@ -436,6 +436,16 @@ namespace ServiceStudio.Model
             return obj.IsOneOf(TypeKind.Integer, TypeKind.LongInteger);
         }
 
+        /// <summary>
+        /// Whether the kind is that of a basic type of the language (the eSpace has one basic type for it).
+        /// </summary>
+        public static bool IsBasicType(this TypeKind obj)
+        {
+            return obj.IsOneOf(TypeKind.Text, TypeKind.Integer, TypeKind.LongInteger, TypeKind.Decimal, TypeKind.Currency, TypeKind.Boolean,
+                TypeKind.Date, TypeKind.Time, TypeKind.DateTime, TypeKind.PhoneNumber, TypeKind.Email, TypeKind.BinaryData,
+                TypeKind.Identifier, TypeKind.TextIdentifier, TypeKind.LongIntegerIdentifier, TypeKind.Object);
+        }
+
         public static void InvalidateDependentExpressionPreviews(this AbstractObject obj)
         {
             IEnumerable<ParsedExpression> dependentExpressions = obj.LoadedReferersOfType<ParsedExpression>();

@@ -60,6 +60,14 @@ namespace ServiceStudio.Model
         string MessageId.ResourcesBaseName => "ServiceStudio.Framework.Model.Generated.ModelMessageIdResources.Generated";
 
         /// <summary>
+        /// The message of this id with the arguments put in its placeholders.
+        /// </summary>
+        public MessageDefinition GetMessage(params string[] args)
+        {
+            return MessageDefinition.GetMessage(this, args);
+        }
+
+        /// <summary>
         /// Turns an id string back into its shared instance. Each case must match the string given
         /// to its field; an id added below but not here cannot be parsed.
         /// </summary>

@@ -13,7 +13,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Nodes.ForEach;
 using ServiceStudio.Common;
 
 namespace ServiceStudio.Model

@@ -213,9 +213,9 @@ namespace ServiceStudio.Model
                 {
                     AbstractNodeKind<Nodes.Start.Kind>.Instance,
                     AbstractNodeKind<NRNodes.FeedbackMessage.Kind>.Instance,
-                    Nodes.AbstractExecuteActionKind<NRNodes.ExecuteClientAction.Kind>.Instance,
-                    Nodes.AbstractExecuteActionKind<Nodes.ExecuteAction.Kind>.Instance,
-                    Nodes.AbstractDataSetKind<Nodes.DataSet.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractExecuteActionKind<NRNodes.ExecuteClientAction.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractExecuteActionKind<Nodes.ExecuteAction.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractDataSetKind<Nodes.DataSet.Kind>.Instance,
                     AbstractNodeKind<Nodes.RefreshQuery.Kind>.Instance,
                     AbstractNodeKind<Nodes.If.Kind>.Instance,
                     AbstractNodeKind<Nodes.Switch.Kind>.Instance,
@@ -224,13 +224,13 @@ namespace ServiceStudio.Model
                     AbstractNodeKind<Nodes.JSONSerialize.Kind>.Instance,
                     AbstractNodeKind<Nodes.JSONDeserialize.Kind>.Instance,
                     AbstractNodeKind<Nodes.ErrorHandler.Kind>.Instance,
-                    Nodes.AbstractTerminalNodeKind<Nodes.RaiseError.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractTerminalNodeKind<Nodes.RaiseError.Kind>.Instance,
                     AbstractNodeKind<Nodes.Comment.Kind>.Instance,
                     AbstractNodeKind<NRNodes.TriggerEvent.Kind>.Instance,
-                    Nodes.AbstractDestinationNodeKind<Nodes.WebDestination.Kind>.Instance,
-                    Nodes.AbstractTerminalNodeKind<NRNodes.Download.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractDestinationNodeKind<Nodes.WebDestination.Kind>.Instance,
+                    ServiceStudio.Model.Nodes.AbstractTerminalNodeKind<NRNodes.Download.Kind>.Instance,
                     AbstractNodeKind<NRNodes.JavascriptNode.Kind>.Instance,
-                    Nodes.AbstractTerminalNodeKind<Nodes.End.Kind>.Instance
+                    ServiceStudio.Model.Nodes.AbstractTerminalNodeKind<Nodes.End.Kind>.Instance
                 };
 
                 Func<AbstractClientScreenActionFlow, bool> isAsyncGetter = obj => obj.IsAsync;

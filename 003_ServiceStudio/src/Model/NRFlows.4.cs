@@ -389,7 +389,7 @@ namespace ServiceStudio.Model
                 }
                 // Content nodes are only listed with the shown-node collection, and the same holds
                 // for the SMS, web and interactive web content kinds that follow.
-                if (typeof(Type) == typeof(AbstractContentNode))
+                if (typeof(Type) == typeof(Nodes.AbstractContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
@@ -423,12 +423,12 @@ namespace ServiceStudio.Model
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractWebContentNode))
+                if (typeof(Type) == typeof(Nodes.AbstractWebContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if (typeof(Type) == typeof(AbstractWebInteractiveContentNode))
+                if (typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))
                 {
                     yield return NodesShownInESpaceTreeCollectionMetadata;
                     yield break;

@@ -19,6 +19,10 @@ namespace ServiceStudio.Model {
       private static List<IPropertyDescriptor> specificProperties;
       private static List<IPropertyDescriptor> inheritedProperties;
       private static List<IPropertyDescriptor> propertyCollection;
+      // Horizontal and vertical step between the nodes that the generated actions lay out, the
+      // same 1500-unit step that the other generated flows use.
+      private readonly int xSpacing = 1500;
+      private readonly int ySpacing = 1500;
 
       protected override List<IPropertyDescriptor> SpecificPropertyCollection {
         get {
@@ -280,7 +284,7 @@ namespace ServiceStudio.Model {
             AttributeSort sort = dataSet.Table.RootOperation.AddLocal(op => op.AddOrderBy(local.DisplayName, true));
             // The new dynamic sort is moved to position 0 so it runs before any sort already on
             // the aggregate.
-            sort.Parent.MoveChildTo(sort, 0);
+            sort.Parent.MoveChildTo(sort, 0, false);
           }
           targetPresenter.Aggregator.StartStarsAnimation(dataSet);
         }
@@ -378,9 +382,9 @@ namespace ServiceStudio.Model {
           if (ModelFeatures.ModelFeatures.CanBeUsedInServiceStudio(ModelFeatures.ModelFeatures.AggregateStartIndex, dataSet.OwnerESpace)) {
             // The start index is passed only when the aggregate start-index feature is available.
             // MaxRecords is always passed once a data set exists.
-            Nodes.RefreshQuery.StartIndexPropertyDescriptor.SetValue(refreshData, dataSet.StartIndex.DisplayName);
+            ServiceStudio.Model.Nodes.RefreshQuery.StartIndexPropertyDescriptor.SetValue(refreshData, dataSet.StartIndex.DisplayName);
           }
-          Nodes.RefreshQuery.MaxRecordsPropertyDescriptor.SetValue(refreshData, dataSet.MaxRecords.DisplayName);
+          ServiceStudio.Model.Nodes.RefreshQuery.MaxRecordsPropertyDescriptor.SetValue(refreshData, dataSet.MaxRecords.DisplayName);
         }
         return refreshData;
       }
@@ -634,7 +638,7 @@ namespace ServiceStudio.Model {
               ISequence<global::BridaNia.Model.ILocalVariable> IDataAction.LocalVariables {
                 get {
                   // Local variables are exposed as a live view over the LocalVariables collection.
-                  return new SequenceOfModelObjects<ILocalVariable, Variables.LocalVariable>(() => LocalVariables, (Variables.LocalVariable c) => c);
+                  return new SequenceOfModelObjects<global::BridaNia.Model.ILocalVariable, Variables.LocalVariable>(() => LocalVariables, (Variables.LocalVariable c) => c);
                 }
               }
             }

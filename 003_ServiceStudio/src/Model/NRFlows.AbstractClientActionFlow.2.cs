@@ -281,6 +281,10 @@ namespace ServiceStudio.Model
             private static readonly Action<AbstractClientActionFlow, ISSSequence<Variables.GenericInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
             private static readonly Func<AbstractClientActionFlow, ISSSequence<Variables.GenericOutputParameter>> _outputParametersGetter = obj => obj._outputParameters;
             private static readonly Action<AbstractClientActionFlow, ISSSequence<Variables.GenericOutputParameter>> _outputParametersSetter = (obj, val) => obj._outputParameters = val;
+            // The collection indexes of the generic input and output parameters, as their
+            // collection metadata below declare them.
+            private const CollectionIndex GenericInputParametersIndex = CollectionIndex.InputParameters;
+            private const CollectionIndex GenericOutputParametersIndex = CollectionIndex.OutputParameters;
             /// <summary>
             /// Undo and redo operations are ignored for both parameter collections. The two differ
             /// only in saveChildrenOrderInXml: output parameter order is saved in XML and input

@@ -269,6 +269,8 @@ namespace ServiceStudio.Model {
 				NRWebWidgets.ReferencePlaceholderArgument.PlaceholderPropertyDescriptor.ValidateMandatory(this, addMessage);
 			}
 
+			private AbstractGridLayoutHelper gridLayout;
+
 			/// <summary>
 			/// The grid layout helper is created lazily and kept until InvalidateGridLayout drops
 			/// it, so the next read rebuilds it.

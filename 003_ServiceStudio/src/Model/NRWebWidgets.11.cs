@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
             {
                 // Only the reference extended-property kind is accepted here, and only if that
                 // kind allows this widget as a parent.
-                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Id) { return childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this); }
+                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Index) { return childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this); }
                 if (collectionIndex == StylePropertyDescriptor.CollectionIndex) { return (childKind is AbstractExpressionKind) && childKind.IsAllowedIn(this); }
 
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -95,7 +95,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Id) { return this._extendedProperties; }
+                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Index) { return this._extendedProperties; }
                 // Style is a single expression, exposed as a sequence with zero or one element so
                 // it can be handled like a child collection.
                 if (collectionIndex == StylePropertyDescriptor.CollectionIndex) { return Style.ToSSSequence(); }
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Id)
+                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Index)
                 {
                     // Without this feature flag the extended-properties collection must still be
                     // in its read-only placeholder state when loading starts; with the flag on, it
@@ -145,7 +145,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Id) { return this.ExtendedProperties.IsEmpty(); }
+                if (collectionIndex == ExtendedPropertiesCollectionMetadata.Index) { return this.ExtendedProperties.IsEmpty(); }
                 // The style collection counts as empty exactly when no style expression is set.
                 if (collectionIndex == StylePropertyDescriptor.CollectionIndex) { return Style == null; }
 
@@ -235,7 +235,7 @@ namespace ServiceStudio.Model
                 // Order merging is skipped when the match excludes this collection or no local
                 // sequence exists. The update event is raised only when the merge really moved
                 // children.
-                if (!Match.SkipProperty(ExtendedPropertiesCollectionMetadata.Id) && this.ExtendedProperties != null && this.ExtendedProperties.MergeOrderWith(foreignWidget.ExtendedProperties))
+                if (!Match.SkipProperty(ExtendedPropertiesCollectionMetadata.Index) && this.ExtendedProperties != null && this.ExtendedProperties.MergeOrderWith(foreignWidget.ExtendedProperties))
                 {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -495,7 +495,7 @@ namespace ServiceStudio.Model
                 {
                     loader.LoadChildren(this, StylePropertyDescriptor.CollectionIndex);
                 }
-                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) { loader.LoadChildren(this, ExtendedPropertiesCollectionMetadata.Id); }
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) { loader.LoadChildren(this, ExtendedPropertiesCollectionMetadata.Index); }
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -624,7 +624,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>()
                         {
-                            new ChildrenWrapperPropertyDescriptor(ExtendedPropertiesCollectionMetadata.Id, "ExtendedProperties")
+                            new ChildrenWrapperPropertyDescriptor(ExtendedPropertiesCollectionMetadata.Index, "ExtendedProperties")
                         };
                     }
                     return specificProperties;

@@ -507,20 +507,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="Name">the property</see></param>
         /// <param name="value">The new value for <see cref="Name">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<NRWebWidgets.CustomWidget> NamePropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.Name,
-                defaultSerializedName: "Name",
-                name: "Name",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: false,
-                isPATrackingProperty: true,
-                showInErrorList: true,
-                hasXmlDefine: false,
-                getDefaultValue: obj => null,
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), 
             getMD: (o) => NamePropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.Name,
             set: (NRWebWidgets.CustomWidget obj, string val) => obj.SetName(val));
@@ -533,20 +520,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="Visible">the property</see></param>
         /// <param name="value">The new value for <see cref="Visible">the property</see></param>
         public static ExpressionPropertyDescriptor<NRWebWidgets.CustomWidget> VisiblePropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.BooleanExpression,
-                defaultSerializedName: "Visible",
-                name: "Visible",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: false,
-                isPATrackingProperty: true,
-                showInErrorList: true,
-                hasXmlDefine: false,
-                getDefaultValue: obj => ((NRWebWidgets.CustomWidget)(obj)).VisibleDefaultValue,
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BooleanExpression, "Visible", "Visible", null, null, false, false, false, true, true, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).VisibleDefaultValue, null), 
             getMD: (o) => VisiblePropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.Visible, 
             set: null,
@@ -559,20 +533,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="CustomObjectImplKey">the property</see></param>
         /// <param name="value">The new value for <see cref="CustomObjectImplKey">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<NRWebWidgets.CustomWidget, System.Guid> CustomObjectImplKeyPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.Guid,
-                defaultSerializedName: "CustomObjectImplKey",
-                name: "CustomObjectImplKey",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: true,
-                isReadOnly: false,
-                isWebReadOnly: false,
-                isPATrackingProperty: false,
-                showInErrorList: false,
-                hasXmlDefine: false,
-                getDefaultValue: obj => default(System.Guid),
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "CustomObjectImplKey", "CustomObjectImplKey", null, null, true, false, false, false, false, false, false, obj => default(System.Guid), null), 
             getMD: (o) => CustomObjectImplKeyPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.CustomObjectImplKey,
             set: null);
@@ -582,20 +543,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="Width">the property</see></param>
         /// <param name="value">The new value for <see cref="Width">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<NRWebWidgets.CustomWidget> WidthPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.Width,
-                defaultSerializedName: "Width",
-                name: "Width",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: true,
-                isPATrackingProperty: false,
-                showInErrorList: true,
-                hasXmlDefine: false,
-                getDefaultValue: obj => null,
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, true, false, true, false, false, obj => null, null), 
             getMD: (o) => WidthPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.Width,
             set: (NRWebWidgets.CustomWidget obj, string val) => obj.Width = val);
@@ -605,21 +553,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="MarginLeft">the property</see></param>
         /// <param name="value">The new value for <see cref="MarginLeft">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.HorizontalMarginPropertyDescriptor<NRWebWidgets.CustomWidget> MarginLeftPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin,
-                defaultSerializedName: "MarginLeft",
-                name: "Margin Left",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: true,
-                isPATrackingProperty: false,
-                showInErrorList: true,
-                hasXmlDefine: false,
-                getDefaultValue: obj => null,
-                producedBy: null
-                ), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin, "MarginLeft", "Margin Left", null, null, false, false, true, false, true, false, false, obj => null, null), 
             getMD: (o) => MarginLeftPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.MarginLeft,
             set: (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginLeft = val);
@@ -629,21 +563,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="MarginTop">the property</see></param>
         /// <param name="value">The new value for <see cref="MarginTop">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.VerticalMarginPropertyDescriptor<NRWebWidgets.CustomWidget> MarginTopPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin,
-                defaultSerializedName: "MarginTop",
-                name: "Margin Top",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: true,
-                isPATrackingProperty: false,
-                showInErrorList: true,
-                hasXmlDefine: false,
-                getDefaultValue: obj => null,
-                producedBy: null
-                ), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin, "MarginTop", "Margin Top", null, null, false, false, true, false, true, false, false, obj => null, null), 
             getMD: (o) => MarginTopPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.MarginTop,
             set: (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginTop = val);
@@ -653,20 +573,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="EffectiveWidth">the property</see></param>
         /// <param name="value">The new value for <see cref="EffectiveWidth">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<NRWebWidgets.CustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.Enumeration,
-                defaultSerializedName: "EffectiveWidth",
-                name: "EffectiveWidth",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: false,
-                isPATrackingProperty: false,
-                showInErrorList: false,
-                hasXmlDefine: false,
-                getDefaultValue: obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveWidthDefaultValue,
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveWidthDefaultValue, null), 
             getMD: (o) => EffectiveWidthPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.EffectiveWidth,
             set: (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType val) => obj.EffectiveWidth = val);
@@ -676,20 +583,7 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="EffectiveMarginLeft">the property</see></param>
         /// <param name="value">The new value for <see cref="EffectiveMarginLeft">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<NRWebWidgets.CustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                type: BridaNia.MetaModel.Enumerations.PropertyType.Enumeration,
-                defaultSerializedName: "EffectiveMarginLeft",
-                name: "EffectiveMarginLeft",
-                readOnlyMessage: null,
-                webReadOnlyMessage: null,
-                isOptional: false,
-                isReadOnly: false,
-                isWebReadOnly: false,
-                isPATrackingProperty: false,
-                showInErrorList: false,
-                hasXmlDefine: false,
-                getDefaultValue: obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveMarginLeftDefaultValue,
-                producedBy: null), 
+            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveMarginLeftDefaultValue, null), 
             getMD: (o) => EffectiveMarginLeftPropertyMetadata, 
             get: (NRWebWidgets.CustomWidget obj) => obj.EffectiveMarginLeft,
             set: (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType val) => obj.EffectiveMarginLeft = val);

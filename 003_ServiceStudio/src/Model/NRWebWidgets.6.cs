@@ -206,7 +206,7 @@ namespace ServiceStudio.Model {
 
             // Property Visible
 
-            internal static readonly PropertyMetadata VisiblePropertyMetadata = new PropertyMetadata("Visible", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: false, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata VisiblePropertyMetadata = new PropertyMetadata("Visible", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             // Property CustomObjectImplKey
 
             internal static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata = new PropertyMetadata("CustomObjectImplKey", "", false, string.Empty, false, false, false, false, false, false, false, false, false, true, false, false, false, false, null);
@@ -241,28 +241,28 @@ namespace ServiceStudio.Model {
 
             // Property CustomProperties
 
-            internal static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, identifier: null, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomProperty.Kind));
+            internal static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceCustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesGetter = (obj) => obj._customProperties;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomProperty>> _customPropertiesSetter = (obj, val) => obj._customProperties = val;
 
             // Property ChildPlaceholders
 
-            internal static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildPlaceholders, isChildCollection: true, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceCustomPlaceholderWidget.Kind));
+            internal static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildPlaceholders, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceCustomPlaceholderWidget.Kind), false, false, false, false, false, false, false, false, false, false);
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersGetter = (obj) => obj._childPlaceholders;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceCustomPlaceholderWidget>> _childPlaceholdersSetter = (obj, val) => obj._childPlaceholders = val;
 
             // Property ExtendedProperties
 
-            internal static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, identifier: "ExtendedProperties", canReadExpression: false, changesWidgetStructure: false, isChildCollection: true, isOwnChildCollection: false, introspectionCategory: "All", memberName: null, childKind: typeof(ReferenceExtendedProperty.Kind));
+            internal static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             static readonly Func<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter = (obj) => obj._extendedProperties;
             static readonly Action<ReferenceCustomWidget, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
 
             // Visible Expression meta data
 
-            internal static readonly CollectionMetadata VisibleCollectionMetadata = new CollectionMetadata(CollectionIndex.Visible, canReadExpression: false, changesWidgetStructure: false, isChildCollection: false, isOwnChildCollection: true, identifier: null, introspectionCategory: null, memberName: null, childKind: typeof(AbstractExpressionKind));
+            internal static readonly CollectionMetadata VisibleCollectionMetadata = new CollectionMetadata(CollectionIndex.Visible, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
             static readonly Func<ReferenceCustomWidget, AbstractExpression> _visibleGetter = (obj) => obj._visible;
             static readonly Action<ReferenceCustomWidget, AbstractExpression> _visibleSetter = (obj, val) => obj._visible = val;
@@ -286,14 +286,14 @@ namespace ServiceStudio.Model {
             internal static readonly VerticalMarginPropertyDescriptor<ReferenceCustomWidget> MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceCustomWidget>(new PropertyDescriptorInfo(PropertyType.VerticalMargin, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);
             // Property EffectiveWidth
 
-            internal static readonly PropertyMetadata EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: true, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, true, false, false, false, false, null);
 
             static readonly Func<ReferenceCustomWidget, EffectiveWidthType> _effectiveWidthGetter = (obj) => obj._effectiveWidth;
             static readonly Action<ReferenceCustomWidget, EffectiveWidthType> _effectiveWidthSetter = (obj, val) => obj._effectiveWidth = val;
 
             // Property EffectiveMarginLeft
 
-            internal static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", canReadExpression: false, memberName: string.Empty, changesWidgetStructure: true, canReadEffectiveValue: false, canReadLockedValue: false, canReadPropFromCustomPluginExpression: false, isLocation: false, isAccessible: false, hasSuggestions: false, preventInlineEdit: false, isOossSensitive: false, preventBulkResetToDefaults: true, isEncrypted: false, isCustomSensitiveData: false, isEuTaxonomySensitiveData: false, isNonSourceControlEnvVarSensitiveData: false, controlsFileResource: null);
+            internal static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, true, false, false, false, false, null);
 
             static readonly Func<ReferenceCustomWidget, EffectiveMarginLeftType> _effectiveMarginLeftGetter = (obj) => obj._effectiveMarginLeft;
             static readonly Action<ReferenceCustomWidget, EffectiveMarginLeftType> _effectiveMarginLeftSetter = (obj, val) => obj._effectiveMarginLeft = val;

@@ -349,7 +349,7 @@ namespace ServiceStudio.Model
             {
                 // This may run only during an upgrade or an active merge step. Calling it anywhere
                 // else throws.
-                if ((!OwnerESpace.IsUpgrading) && (OwnerESpace.MergeStep == MergeStepType.None))
+                if ((!OwnerESpace.IsUpgrading) && (OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging))
                 {
                     throw new InvalidOperationException();
                 }

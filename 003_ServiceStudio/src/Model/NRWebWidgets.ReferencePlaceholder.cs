@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
         [XmlSerializableComponent]
         [Description("This is the element to be placed in the additional templates when they have placeholders.", false)]
         [GenerateRawUIMetadata]
-        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, global::ServiceStudio.Model.Interfaces.IReferencePlaceholder
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholder, global::ServiceStudio.Model.Interfaces.IReferencePlaceholder
         {
             private static readonly Func<ReferencePlaceholder, string> _nameGetter;
             private static readonly Func<ReferencePlaceholder, string> _descriptionGetter;
@@ -57,6 +57,38 @@ namespace ServiceStudio.Model
             private static readonly Action<ReferencePlaceholder, AbstractExpression> _styleSetter;
             public static readonly PropertyMetadata NamePropertyMetadata;
             public static readonly NamePropertyDescriptor<ReferencePlaceholder> NamePropertyDescriptor;
+            // Declarations of the metadata and descriptors assigned in the static constructor below
+            // (NRWebWidgets.ReferencePlaceholder.3.cs, left out of the build, read them from a
+            // Definition object instead).
+            new private static readonly PropertyMetadata DescriptionPropertyMetadata;
+            new private static readonly PropertyMetadata AlignPropertyMetadata;
+            new private static readonly PropertyMetadata StylePropertyMetadata;
+            new private static readonly PropertyMetadata WidthPropertyMetadata;
+            new private static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            new private static readonly PropertyMetadata MarginTopPropertyMetadata;
+            new private static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            new private static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            new private static readonly PropertyMetadata HeightPropertyMetadata;
+            new private static readonly PropertyMetadata OriginalKeyPropertyMetadata;
+            public static readonly DescriptionPropertyDescriptor<ReferencePlaceholder> DescriptionPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor;
+            public static readonly ExpressionStylePropertyDescriptor<ReferencePlaceholder> StylePropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<ReferencePlaceholder> WidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<ReferencePlaceholder> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<ReferencePlaceholder> MarginTopPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly NonGridSizePropertyDescriptor<ReferencePlaceholder> HeightPropertyDescriptor;
+            internal static readonly PropertyDescriptor<ReferencePlaceholder, ObjectKey> OriginalKeyPropertyDescriptor;
+            // Fields from NRWebWidgets.ReferencePlaceholder.3.cs (left out of the build).
+            string _name;
+            string _description;
+            BridaNia.Model.Implementation.Enumerations.Align _align;
+            string _width;
+            string _marginLeft;
+            string _marginTop;
+            BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            BridaNia.ObjectKeys.ObjectKey _originalKey;
             /// <summary>
             /// Builds the static accessors, metadata and property descriptors once per type.
             /// Descriptors refer to the metadata fields through lambdas, and the Style descriptor
@@ -430,6 +462,184 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
+
+            // Kind and scope classes from NRWebWidgets.ReferencePlaceholder.3.cs (left out of the build).
+                /// <summary>
+                /// Kind of the object
+                /// </summary>
+                public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferencePlaceholder.Kind>, global::ServiceStudio.Model.Interfaces.IReferencePlaceholderKind
+                {
+                    private static readonly Icon _icon;
+
+                    /// <summary>
+                    /// The icon is loaded once per process, in the static constructor, and shared
+                    /// by every Kind instance.
+                    /// </summary>
+                    static Kind()
+                    {
+                        _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Placeholder.ico");
+                    }
+
+                    public override string TagName
+                    {
+                        // The tag name is the serialized identity of this type; changing it breaks
+                        // loading of stored models that use the current tag.
+                        get { return "NRWebWidgets.ReferencePlaceholder"; }
+                    }
+
+                    public override string DisplayName
+                    {
+                        get { return "Placeholder"; }
+                    }
+
+                    public override Icon Icon
+                    {
+                        get { return _icon; }
+                    }
+
+                    protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                    {
+                        return new ReferencePlaceholder(key);
+                    }
+
+                    public override AbstractReferenceTopLevelWidget CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget> parent)
+                    {
+                        // A new widget in a parent starts with no name and no key.
+                        return new ReferencePlaceholder(parent, (string)null, (BridaNia.ObjectKeys.ObjectKey)null);
+                    }
+
+                    public override bool OnlyAllowedInBlocks
+                    {
+                        // The designer lets this widget appear only inside blocks.
+                        get { return true; }
+                    }
+
+                    public override bool MustBeMatchedByKey
+                    {
+                        // When merging, instances pair up by key and not by name or position.
+                        get { return true; }
+                    }
+
+                    public override bool IsShownInESpaceTree
+                    {
+                        get { return true; }
+                    }
+
+                    /// <summary>
+                    /// The property-sheet help id and the general help id are fixed numbers and
+                    /// must stay in step with the help content.
+                    /// </summary>
+                    public override int PropertyHelpId
+                    {
+                        get { return 17142; }
+                    }
+
+                    public override int HelpId
+                    {
+                        get { return 17141; }
+                    }
+
+                    public override bool IsSoftwareUnit
+                    {
+                        get { return true; }
+                    }
+
+                    public override string DocName
+                    {
+                        get { return "Placeholder"; }
+                    }
+
+                    public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                    {
+                        get { return BridaNia.Model.Implementation.SoftwareUnitClass.ReferencePlaceholder; }
+                    }
+
+                    /// <summary>
+                    /// This order is the order of the property list; custom style comes before
+                    /// name.
+                    /// </summary>
+                    public override IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                    {
+                        get
+                        {
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.NamePropertyDescriptor, ReferencePlaceholder.NamePropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.DescriptionPropertyDescriptor, ReferencePlaceholder.DescriptionPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.WidthPropertyDescriptor, ReferencePlaceholder.WidthPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.MarginLeftPropertyDescriptor, ReferencePlaceholder.MarginLeftPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.MarginTopPropertyDescriptor, ReferencePlaceholder.MarginTopPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.EffectiveWidthPropertyDescriptor, ReferencePlaceholder.EffectiveWidthPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.EffectiveMarginLeftPropertyDescriptor, ReferencePlaceholder.EffectiveMarginLeftPropertyMetadata);
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.HeightPropertyDescriptor, ReferencePlaceholder.HeightPropertyMetadata);
+                            // Align and Style have descriptors above but are not listed here, so
+                            // they do not appear in this property list.
+                            yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ReferencePlaceholder.OriginalKeyPropertyDescriptor, ReferencePlaceholder.OriginalKeyPropertyMetadata);
+                        }
+                    }
+
+                    public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                    {
+                        // This widget declares no runtime properties; callers get an empty
+                        // sequence, never null.
+                        get { return System.Linq.Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>(); }
+                    }
+
+                    public override IEnumerable<CollectionMetadata> Children
+                    {
+                        get
+                        {
+                            // Child widgets come before extended properties.
+                            yield return ReferencePlaceholder.ChildWidgetsCollectionMetadata;
+                            yield return ReferencePlaceholder.ExtendedPropertiesCollectionMetadata;
+                        }
+                    }
+
+                    /// <summary>
+                    /// The collections a placeholder reference holds, in the same order as Children.
+                    /// </summary>
+                    IEnumerable<CollectionMetadata> global::ServiceStudio.Model.Interfaces.IReferencePlaceholderKind.CollectionsMetadata
+                    {
+                        get
+                        {
+                            yield return ReferencePlaceholder.ChildWidgetsCollectionMetadata;
+                            yield return ReferencePlaceholder.ExtendedPropertiesCollectionMetadata;
+                        }
+                    }
+                }
+
+                /// <summary>
+                /// Adds no scope entries beyond the base; AddEntries only defers to the base class.
+                /// </summary>
+                private class ReferencePlaceholderScopeCache : AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeCache
+                {
+                    private ReferencePlaceholder Owner
+                    {
+                        // Casts through object because the base stores the owner under a more
+                        // general type; it throws if the owner is not a ReferencePlaceholder.
+                        get { return (ReferencePlaceholder)(object)owner; }
+                    }
+
+                    public ReferencePlaceholderScopeCache(ReferencePlaceholder owner) : base(owner)
+                    {
+                    }
+
+                    protected override void AddEntries()
+                    {
+                        base.AddEntries();
+                    }
+                }
+
+                private class ReferencePlaceholderScopeEntry : AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeEntry
+                {
+                    private ReferencePlaceholder Owner
+                    {
+                        get { return (ReferencePlaceholder)(object)OwnerObject; }
+                    }
+
+                    public ReferencePlaceholderScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ReferencePlaceholder owner) : base(parent, context, owner)
+                    {
+                    }
+                }
         }
     }
 }

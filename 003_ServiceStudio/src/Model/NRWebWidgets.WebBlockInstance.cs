@@ -337,3 +337,94 @@ namespace ServiceStudio.Model
         }
     }
 }
+
+// The members of NRWebWidgets.26.cs that build here (that file is left out: the rest of it belongs to another generator design).
+namespace ServiceStudio.Model
+{
+    using System.Collections.Generic;
+    using Newtonsoft.Json.Linq;
+    using BridaNia.Internal.Db;
+    using BridaNia.ObjectKeys;
+    using BridaNia.Model;
+    using BridaNia.RuntimeCommon;
+    using BridaNia.Model.Implementation;
+    using BridaNia.Model.Implementation.Enumerations;
+    using ServiceStudio.Commands;
+    using ServiceStudio.CopyPaste;
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.Import;
+    using ServiceStudio.Model.HtmlModel;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.PluginAPI;
+    using ServiceStudio.PluginAPI.Commands;
+    using ServiceStudio.PluginAPI.DragDrop;
+    using ServiceStudio.PluginAPI.Model;
+    using ServiceStudio.PluginAPI.Model.UI;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.Undo;
+    using ServiceStudio.WeakReferences;
+    using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+    using ServiceStudio.Model.Exceptions;
+    using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+
+    public static partial class NRWebWidgets
+    {
+        #region WebBlockInstance
+        public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, global::BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget
+        {
+
+            // Assigned in the static constructor in WebBlockInstance.cs.
+            public readonly static ReferedByNamePropertyDescriptor<WebBlockInstance, IClientWebBlock> SourceWebBlockPropertyDescriptor;
+
+            public readonly static CollectionMetadata ArgumentsCollectionMetadata;
+            public readonly static CollectionMetadata PlaceholderArgumentsCollectionMetadata;
+            /// <summary>
+            /// Unlike the argument collections, custom event handlers are marked customizable and
+            /// visible to the SDK.
+            /// </summary>
+            public readonly static CollectionMetadata CustomEventHandlersCollectionMetadata;
+            #endregion
+
+            #region Widget
+            #endregion
+        }
+        #endregion WebBlockInstance
+
+        #region AbstractTopLevelWidget
+        public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget
+        {
+            #region AbstractTopLevelWidgetScopeEntry
+            protected partial class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, IScopeEntryWithCustomParent
+            {
+            }
+        }
+        #endregion AbstractTopLevelWidgetScopeEntry
+        #endregion AbstractTopLevelWidget
+
+        #region CustomPlaceholderWidget
+        public sealed partial class CustomPlaceholderWidget : AbstractNRWebWidget, ICustomPlaceholderWidget
+        {
+            #region Kind
+
+            public new sealed partial class Kind : AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>
+            {
+            }
+            #endregion Kind
+        }
+        #endregion CustomPlaceholderWidget
+
+        #region CustomWidget
+        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IWebCustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
+        {
+            #region Kind
+
+            public new partial class Kind : AbstractTopLevelWidgetKind<CustomWidget.Kind>, ICustomObjectKind, IDiscoverable
+            {
+            }
+            #endregion Kind
+        }
+        #endregion
+    }
+}

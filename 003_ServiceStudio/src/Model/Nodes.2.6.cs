@@ -37,14 +37,7 @@ namespace ServiceStudio.Model {
 			/// </summary>
 			private static InteractiveSMSisDefaultValueFunc PriorityMetadataIsDefaultValueFunc = new InteractiveSMSisDefaultValueFunc(PriorityMetadataIsDefaultValue);
 			
-			public static readonly PropertyMetadata PriorityPropertyMetadata = new PropertyMetadata(
-				enumCSDeclaration: null,
-				enumCSMethodName: null,
-				hasNonInheritableValues: false,
-				hasValues: true,
-				isDefaultValue: InteractiveSMS.PriorityMetadataIsDefaultValueFunc,
-				setDefaultValueOnCreation: true
-			);
+			public static readonly PropertyMetadata PriorityPropertyMetadata = new PropertyMetadata("Priority", "Priority", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 			/// <summary>
 			/// One delegate type, shared by all three properties, to decide whether a node still
 			/// holds its default.
@@ -90,14 +83,7 @@ namespace ServiceStudio.Model {
 			/// </summary>
 			private static InteractiveSMSisDefaultValueFunc DeliveryReportMetadataIsDefaultValueFunc = new InteractiveSMSisDefaultValueFunc(DeliveryReportMetadataIsDefaultValue);
 
-			public static readonly PropertyMetadata DeliveryReportPropertyMetadata = new PropertyMetadata(
-				enumCSDeclaration: null,
-				enumCSMethodName: null,
-				hasNonInheritableValues: false,
-				hasValues: true,
-				isDefaultValue: InteractiveSMS.DeliveryReportMetadataIsDefaultValueFunc,
-				setDefaultValueOnCreation: true
-			);
+			public static readonly PropertyMetadata DeliveryReportPropertyMetadata = new PropertyMetadata("DeliveryReport", "DeliveryReport", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 			
 			private static bool DeliveryReportMetadataIsDefaultValue(ServiceStudio.Model.Interfaces.IObject obj) {
 				return (((Nodes.InteractiveSMS)(obj)).DeliveryReport) == (((Nodes.InteractiveSMS)(obj)).DeliveryReportDefaultValue);
@@ -141,14 +127,7 @@ namespace ServiceStudio.Model {
 			/// </summary>
 			private static InteractiveSMSisDefaultValueFunc LargeAccountMetadataIsDefaultValueFunc = new InteractiveSMSisDefaultValueFunc(LargeAccountMetadataIsDefaultValue);
 
-			public static readonly PropertyMetadata LargeAccountPropertyMetadata = new PropertyMetadata(
-				enumCSDeclaration: null,
-				enumCSMethodName: null,
-				hasNonInheritableValues: false,
-				hasValues: false,
-				isDefaultValue: InteractiveSMS.LargeAccountMetadataIsDefaultValueFunc,
-				setDefaultValueOnCreation: true
-			);
+			public static readonly PropertyMetadata LargeAccountPropertyMetadata = new PropertyMetadata("LargeAccount", "LargeAccount", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 			
 			/// <summary>
 			/// Reference comparison. With a null default, any assigned phone counts as non-default.
@@ -161,14 +140,7 @@ namespace ServiceStudio.Model {
 			/// Its isDefaultValue always returns false, so this value is never treated as default.
 			/// It is also not set on creation.
 			/// </summary>
-			public static readonly PropertyMetadata PreviousLargeAccountValuePropertyMetadata = new PropertyMetadata(
-				enumCSDeclaration: null,
-				enumCSMethodName: null,
-				hasNonInheritableValues: false,
-				hasValues: false,
-				isDefaultValue: (ServiceStudio.Model.Interfaces.IObject obj) => false,
-				setDefaultValueOnCreation: false
-			);
+			public static readonly PropertyMetadata PreviousLargeAccountValuePropertyMetadata = new PropertyMetadata("PreviousLargeAccountValue", "PreviousLargeAccountValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 			#endregion
 
 

@@ -450,29 +450,7 @@ namespace ServiceStudio.Model
                     /// sorts them by key.
                     /// </summary>
                     public static readonly CollectionMetadata ScreenActionsCollectionMetadata =
-                        new CollectionMetadata(
-                            CollectionIndex.ScreenActions,
-                            "ScreenActions",
-                            hasDynamicOrder: true,
-                            hasHiddenItems: false,
-                            isOrdered: false,
-                            isSet: false,
-                            defaultWriteUsageAllowed: true,
-                            mayContainSystemObject: true,
-                            hasReferenceChildren: false,
-                            hasReferenceChildrenBetweenSiblings: false,
-                            skipMergeCollectionsEnabled: null,
-                            showInModelTreeFilter: "All",
-                            showInModelTree: false,
-                            defaultKindType: typeof(WebScreenAction.Kind),
-                            isNonReferenceChildOnly: false,
-                            canHaveReferenceChildren: false,
-                            alwaysSerializeChildrenInsteadOfIds: false,
-                            saveInternalLayoutEnabled: false,
-                            loadNonSourceChildrenEnabled: true,
-                            hasPropagateSequenceChange: false,
-                            skipSave: false,
-                            canSaveInternalChildrenIndependently: false);
+                        new CollectionMetadata(CollectionIndex.ScreenActions, "ScreenActions", true, false, false, false, true, true, false, null, "All", false, typeof(WebScreenAction.Kind), false, false, false, false, true, false, false, false, false, false);
                 #endregion
                 #endregion
 

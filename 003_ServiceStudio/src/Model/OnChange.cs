@@ -24,7 +24,7 @@ namespace ServiceStudio.Model {
 		/// <summary>
         /// OnChange buit-in event
         /// </summary>
-	    public sealed partial class OnChange : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnChange {
+	    public sealed partial class OnChange : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IBuiltinEvent, BridaNia.Model.UI.Web.Events.IOnChange {
 	        /// <summary>
 	        /// OnChange Scope Entry
 	        /// </summary>

@@ -129,15 +129,15 @@ namespace ServiceStudio.Model
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TargetPropertyDescriptor, TargetPropertyMetadata);
-						yield return Pair.Create(LocationPropertyDescriptor, LocationPropertyMetadata);
-						yield return Pair.Create(TextPositionPropertyDescriptor, TextPositionPropertyMetadata);
-						yield return Pair.Create(FolderNamePropertyDescriptor, FolderNamePropertyMetadata);
-						yield return Pair.Create(TargetXPropertyDescriptor, TargetXPropertyMetadata);
-						yield return Pair.Create(TargetYPropertyDescriptor, TargetYPropertyMetadata);
-						yield return Pair.Create(CustomObjectKindNamePropertyDescriptor, CustomObjectKindNamePropertyMetadata);
-						yield return Pair.Create(PropertyValuePropertyDescriptor, PropertyValuePropertyMetadata);
-						yield return Pair.Create(ShowAtPropertyDescriptor, ShowAtPropertyMetadata);
-						yield return Pair.Create(HideAtPropertyDescriptor, HideAtPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LocationPropertyDescriptor, LocationPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TextPositionPropertyDescriptor, TextPositionPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderNamePropertyDescriptor, FolderNamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TargetXPropertyDescriptor, TargetXPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TargetYPropertyDescriptor, TargetYPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomObjectKindNamePropertyDescriptor, CustomObjectKindNamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(PropertyValuePropertyDescriptor, PropertyValuePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ShowAtPropertyDescriptor, ShowAtPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HideAtPropertyDescriptor, HideAtPropertyMetadata);
 					}
 				}
 

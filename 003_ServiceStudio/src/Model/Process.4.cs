@@ -22,6 +22,7 @@ using Logic = BridaNia.Model.Logic;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
+using Trigger = BridaNia.Model.Implementation.Enumerations.Trigger;
 
 namespace ServiceStudio.Model
 {

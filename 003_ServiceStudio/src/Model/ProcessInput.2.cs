@@ -123,6 +123,20 @@ namespace ServiceStudio.Model
 			    }
 			}
 
+			internal ProcessInput(ServiceStudio.Model.Interfaces.IParent<ProcessInput> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
 			private ProcessInput(BridaNia.ObjectKeys.ObjectKey key) : base(key)
 			{
 				_metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -218,6 +218,15 @@ namespace ServiceStudio.Model
                     : base (parent, context, owner)
                 { }
 
+                /// <summary>
+                /// Output parameters are shown in scope as children of this activity.
+                /// </summary>
+                protected override IEnumerable<ScopeEntry> GetExtraChildren() => Owner.ActivityOutputParameters.VisibleScopeEntries(this, context);
+
+                private AbstractType StartedByType {
+                    get => Owner.GetStartedByType(context);
+                }
+
                 protected override IEnumerable<ScopeEntry> GetChildren()
                 {
                     // The runtime properties follow the base children, so the inherited entries

@@ -34,6 +34,14 @@ namespace ServiceStudio.Model
             this.KindToCreateForEmptyProperty = kindToCreateForEmptyProperty;
         }
         
+        /// <summary>
+        /// Metadata for a property that only has a descriptor: it takes the descriptor's name and user-state flag,
+        /// and otherwise the settings most properties use (affects validation, nothing else).
+        /// </summary>
+        public static PropertyMetadata CreateFromDescriptor(ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor descriptor) {
+            return new PropertyMetadata(descriptor.Name, descriptor.Name, false, string.Empty, true, false, false, false, false, false, false, false, false, false, descriptor.IsUserState, false, false, false, null);
+        }
+        
         public bool AffectsValidation {
             get {
                 return (this.SkipValidation == false);

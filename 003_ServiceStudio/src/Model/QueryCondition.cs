@@ -118,7 +118,7 @@ namespace ServiceStudio.Model
 
         /// <summary>
         /// Left is the destination record and right is the source record, as assigned in
-        /// CheckJoinCondition. LeftRight keeps all rows of the left table and RightLeft keeps all
+        /// CheckJoinCondition. Left keeps all rows of the left table and Right keeps all
         /// rows of the right table. JoinType.None reaches the default branch and throws.
         /// </summary>
         internal static string GetJoinTypeDisplayName(JoinType joinType, string leftTableDisplayName, string rightTableDisplayName)
@@ -127,9 +127,9 @@ namespace ServiceStudio.Model
             {
                 case JoinType.Inner:
                     return "Only " + rightTableDisplayName + " with " + leftTableDisplayName;
-                case JoinType.LeftRight:
+                case JoinType.Left:
                     return leftTableDisplayName + " with or without " + rightTableDisplayName;
-                case JoinType.RightLeft:
+                case JoinType.Right:
                     return rightTableDisplayName + " with or without " + leftTableDisplayName;
                 case JoinType.Full:
                     return "Both " + rightTableDisplayName + " and " + leftTableDisplayName;
@@ -185,12 +185,12 @@ namespace ServiceStudio.Model
                         {
                             // When the tables have swapped sides relative to the remembered join,
                             // the outer direction is mirrored so the same table stays preserved.
-                            // For example, a previous LeftRight join that comes back with the
-                            // sides swapped becomes RightLeft. Inner and Full are symmetric and
+                            // For example, a previous Left join that comes back with the
+                            // sides swapped becomes Right. Inner and Full are symmetric and
                             // stay as they are.
                             if ((PreviousLeftTable == RightTable && RightTable != null) || (PreviousRightTable == LeftTable && LeftTable != null))
-                                JoinType = PreviousJoinType == JoinType.LeftRight ? JoinType.RightLeft :
-                                           PreviousJoinType == JoinType.RightLeft ? JoinType.LeftRight :
+                                JoinType = PreviousJoinType == JoinType.Left ? JoinType.Right :
+                                           PreviousJoinType == JoinType.Right ? JoinType.Left :
                                            PreviousJoinType;
                             else
                                 JoinType = PreviousJoinType;
@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
                 return false;
 
             var exprElement = Condition.RootExpressionElement as BinaryOperation;
-            if (exprElement == null || exprElement.Operator != BinaryOperator.Equals)
+            if (exprElement == null || exprElement.Operator != BinaryOperator.Eq)
                 return false;
 
             SimpleQueryRecord leftQueryRecord, rightQueryRecord;
@@ -357,8 +357,8 @@ namespace ServiceStudio.Model
             var rightKey = rightEntity.GetIdentifier();
 
             // Check if the comparison is between compatible types
-            if (AbstractType.ImplicitCasting(leftAttr.Type, rightAttr.Type) == default(AbstractTypeCastingSupport) ||
-                AbstractType.ImplicitCasting(rightAttr.Type, leftAttr.Type) == default(AbstractTypeCastingSupport))
+            if (AbstractType.ImplicitCasting(leftAttr.Type, rightAttr.Type) == default(TypeCastResult) ||
+                AbstractType.ImplicitCasting(rightAttr.Type, leftAttr.Type) == default(TypeCastResult))
             {
                 // Only the pattern "X.RefAttr = Y.Id", with the key on the right, makes the left
                 // side the source. Every other matching pattern, including the key on the left,

@@ -70,31 +70,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the CollectionMetadata for the property Metadata
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-            childIndex: 398,
-            referencedModelProperty: null,
-            obsolete: false,
-            scoped: false,
-            output: true,
-            isExpressionList: false,
-            scopeContainer: false,
-            component: false,
-            identifierContainer: false,
-            obsoleteMessage: null,
-            description: "All",
-            scopeRelevant: false,
-            elementType: typeof(AbstractMetadataKind),
-            scopeCacheRefreshWhenPropertyChanges: false,
-            alwaysSerialize: true,
-            hasDeclaredNamesForImports: false,
-            containsOnlySystemEntries: false,
-            readOnly: true,
-            translationResourcesContainer: false,
-            identifierRelevant: false,
-            dontAddToReferences: false,
-            addWeaklyToReferences: false,
-            mayContainSystemObjects: false
-        );
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 #endregion
 
         private static readonly Func<RecordLiteralField, ServiceStudio.Expressions.AbstractExpression> _valueGetter = obj => obj._value;
@@ -103,31 +79,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the CollectionMetadata for the property Value
         /// </summary>
-        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(
-            childIndex: 198,
-            referencedModelProperty: "Value",
-            obsolete: false,
-            scoped: false,
-            output: false,
-            isExpressionList: true,
-            scopeContainer: false,
-            component: false,
-            identifierContainer: false,
-            obsoleteMessage: null,
-            description: null,
-            scopeRelevant: false,
-            elementType: typeof(AbstractExpressionKind),
-            scopeCacheRefreshWhenPropertyChanges: false,
-            alwaysSerialize: false,
-            hasDeclaredNamesForImports: false,
-            containsOnlySystemEntries: false,
-            readOnly: false,
-            translationResourcesContainer: false,
-            identifierRelevant: false,
-            dontAddToReferences: false,
-            addWeaklyToReferences: false,
-            mayContainSystemObjects: false
-        );
+        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata((CollectionIndex)198, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         /// <summary>
         /// The public constructor goes through the IParent overload, which attaches the new field
@@ -454,7 +406,7 @@ namespace ServiceStudio.Model
         {
             // 398 is MetadataCollectionMetadata's child index. Both the literal and the metadata
             // must stay in step.
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -473,7 +425,7 @@ namespace ServiceStudio.Model
         /// <returns>Null if the object does not have that child collection</returns>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects = false)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 return _metadata;
             }
@@ -488,7 +440,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == 398)
+            if (collectionIndex == (CollectionIndex)398)
             {
                 // The metadata must still be read-only (the shared empty sequence) when loading
                 // begins. When the feature flag is on, a collection that may contain system

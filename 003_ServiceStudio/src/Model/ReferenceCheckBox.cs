@@ -545,7 +545,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public void InvalidateLayoutCacheProperties()
             {
-                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == MergeStep.None)
+                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == MergeStep.NotMerging)
                 {
                     throw new InvalidOperationException();
                 }

@@ -322,7 +322,7 @@ namespace ServiceStudio.Model {
         {
             // Effective values are meant to be recomputed only during an upgrade or a merge step;
             // any other call throws, so the stored cache is not rewritten during ordinary editing.
-            if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == BridaNia.Model.Implementation.Enumerations.ESpaceMergeStep.None)
+            if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == global::ServiceStudio.Merge.MergeStep.NotMerging)
                 throw new InvalidOperationException();
         
             // Both values come from the grid layout's current state, so this must run after the

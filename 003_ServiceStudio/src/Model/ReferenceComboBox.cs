@@ -130,6 +130,8 @@ namespace ServiceStudio.Model {
             /// </summary>
             public string WidthDefaultValue => throw new InvalidOperationException();
 
+            private AbstractGridLayoutHelper gridLayout;
+
             /// <summary>
             /// The grid helper is created lazily and cached. InvalidateGridLayout drops the cache
             /// so the next read rebuilds the helper.
@@ -197,7 +199,7 @@ namespace ServiceStudio.Model {
                 // The order is merged only when the match does not skip this collection and the
                 // local list exists. A change is reported as ChildMoved only when MergeOrderWith
                 // says the order changed.
-                if (!Match.SkipProperty(Const.Collections.SpecialListIndex) && this.SpecialList != null && this.SpecialList.MergeOrderWith(match.SpecialList)) {
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.SpecialList) && this.SpecialList != null && this.SpecialList.MergeOrderWith(match.SpecialList)) {
                     OnCollectionUpdate(SpecialListCollectionMetadata, UpdateReason.ChildMoved, null);
                 }
             }
@@ -218,14 +220,14 @@ namespace ServiceStudio.Model {
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 // The special list accepts only the ReferenceSpecialListEntry kind, compared by
                 // instance identity, and only where that kind allows this parent.
-                if (collectionIndex == Const.Collections.SpecialListIndex) { return ReferenceEquals(childKind, AbstractSpecialListEntryKind<ReferenceSpecialListEntry.Kind>.Instance) && childKind.IsAllowedIn(this); }
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SpecialList) { return ReferenceEquals(childKind, AbstractSpecialListEntryKind<ReferenceSpecialListEntry.Kind>.Instance) && childKind.IsAllowedIn(this); }
                 // The Mandatory slot accepts any expression kind that is allowed here.
                 if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this); }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == Const.Collections.SpecialListIndex) { return this._specialList; }
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SpecialList) { return this._specialList; }
                 // Mandatory holds a single expression. It is exposed as a sequence so it can be
                 // handled like any other child collection.
                 if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory.ToSSSequence(); }
@@ -236,7 +238,7 @@ namespace ServiceStudio.Model {
                 // Load-time setup for the special list. A sequence already filled before load may
                 // hold only entries from the system structure (asserted below), and those entries
                 // are carried over rather than dropped.
-                if (collectionIndex == Const.Collections.SpecialListIndex) {
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SpecialList) {
                     // While the feature flag is off, the pre-load sequence must be read-only. With
                     // the flag on, a writable sequence is also accepted if this collection index
                     // may contain system objects.
@@ -269,7 +271,7 @@ namespace ServiceStudio.Model {
             }
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-                if (collectionIndex == Const.Collections.SpecialListIndex) { return this.SpecialList.IsEmpty(); }
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.SpecialList) { return this.SpecialList.IsEmpty(); }
                 // The Mandatory slot counts as empty exactly when no expression is set.
                 if (collectionIndex == MandatoryPropertyDescriptor.CollectionIndex) { return this.Mandatory == null; }
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -385,12 +387,12 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// When no effective width is set, it defaults to Auto.
             /// </summary>
-            public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => EffectiveWidthType.Auto;
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Auto;
 
             /// <summary>
             /// When no effective left margin is set, it defaults to NotSet.
             /// </summary>
-            public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => EffectiveMarginLeftType.NotSet;
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NotSet;
         }
     }
 }

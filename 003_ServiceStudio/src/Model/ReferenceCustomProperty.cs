@@ -31,7 +31,7 @@ using BridaNia.Model.Plugins;
 
 namespace ServiceStudio.Model
 {
-    public sealed class ReferenceCustomProperty : AbstractObject, IIntermediateObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, BridaNia.Model.IObjectSignature, IReferenceElement, IObjectWithPropertiesReferedByName, IReferer, ICustomProperty, IPropertyThatCanAffectPreview
+    public sealed class ReferenceCustomProperty : AbstractObject, IIntermediateObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, BridaNia.Model.IObjectSignature, IReferenceElement, IObjectWithPropertiesReferedByName, IReferer, ICustomProperty, IPropertyThatCanAffectPreview, CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty
     {
         #region Fields
 
@@ -1219,7 +1219,7 @@ namespace ServiceStudio.Model
 
         #region ValuePropertyDescriptor - Setting Properties
 
-        PropertyDescriptor ICustomProperty.ValuePropertyDescriptor
+        PropertyDescriptor CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.ValuePropertyDescriptor
         {
             get
             {
@@ -1231,12 +1231,12 @@ namespace ServiceStudio.Model
             }
         }
 
-        PropertyMetadata ICustomProperty.ValuePropertyMetadata => ValuePropertyMetadata;
+        PropertyMetadata CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.ValuePropertyMetadata => ValuePropertyMetadata;
         #endregion
 
         #region ValueExpression - Setting Properties
 
-        ExpressionPropertyDescriptor<ReferenceCustomProperty> ICustomProperty.ValueExpressionPropertyDescriptor
+        ExpressionPropertyDescriptor<ReferenceCustomProperty> CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.ValueExpressionPropertyDescriptor
         {
             get
             {
@@ -1247,14 +1247,14 @@ namespace ServiceStudio.Model
                 ValueExpressionPropertyDescriptor = value;
             }
         }
-        PropertyMetadata ICustomProperty.ValueExpressionPropertyMetadata => ValueExpressionPropertyMetadata;
+        PropertyMetadata CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.ValueExpressionPropertyMetadata => ValueExpressionPropertyMetadata;
         string ICustomProperty.Name => PropertyName;
         #endregion
 
 
         #region PreviousValue - Setting Properties
-        PropertyMetadata ICustomProperty.PreviousValuePropertyMetadata => PreviousValueValuePropertyMetadata;
-        PreviousValuePropertyDescriptor<ReferenceCustomProperty> ICustomProperty.PreviousValuePropertyDescriptor
+        PropertyMetadata CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.PreviousValuePropertyMetadata => PreviousValueValuePropertyMetadata;
+        PreviousValuePropertyDescriptor<ReferenceCustomProperty> CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.PreviousValuePropertyDescriptor
         {
             get
             {
@@ -1265,7 +1265,7 @@ namespace ServiceStudio.Model
                 PreviousValueValuePropertyDescriptor = value;
             }
         }
-        PreviousValue ICustomProperty.PreviousValue
+        PreviousValue CustomPropertyCommonBehaviors<ReferenceCustomProperty>.ICustomProperty.PreviousValue
         {
             get
             {

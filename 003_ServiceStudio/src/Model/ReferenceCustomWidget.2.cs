@@ -262,7 +262,7 @@ namespace ServiceStudio.Model
                 // Recomputing the cached layout values is allowed only while the owning module is
                 // upgrading or in a merge step; any other time this throws, so ordinary edits must
                 // not call it.
-                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == MergeStepType.None) throw new InvalidOperationException();
+                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging) throw new InvalidOperationException();
 
                 // Width is computed before left margin, and both come from the grid layout, so the
                 // stored effective values always mirror the grid at the moment of the call.

@@ -278,7 +278,7 @@ namespace ServiceStudio.Model
                 // if it is not.
                 var refTopLevelWidget = (ReferenceEditRecord)Match.ForeignObject;
                 // A property skipped by the match keeps its local row order untouched.
-                if (!Match.SkipProperty(RowsCollectionMetadata.TopLevelCollectionIndex))
+                if (!Match.SkipProperty(RowsCollectionMetadata.Index))
                 {
                     // The update event is raised only when merging actually changed the order, and
                     // a null rows collection is skipped rather than merged.
@@ -308,13 +308,13 @@ namespace ServiceStudio.Model
             {
                 // The rows collection accepts only the edit-record row kind, and only where that
                 // kind allows this parent.
-                if (collectionIndex == RowsCollectionMetadata.TopLevelCollectionIndex) return childKind == AbstractReferenceSingleRecordRowKind<ReferenceEditRecordRow.Kind>.Instance && childKind.IsAllowedIn(this);
+                if (collectionIndex == RowsCollectionMetadata.Index) return childKind == AbstractReferenceSingleRecordRowKind<ReferenceEditRecordRow.Kind>.Instance && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects = false)
             {
-                if (collectionIndex == RowsCollectionMetadata.TopLevelCollectionIndex) return _rows;
+                if (collectionIndex == RowsCollectionMetadata.Index) return _rows;
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
@@ -322,7 +322,7 @@ namespace ServiceStudio.Model
             {
                 // Only the rows collection is rebuilt here; every other index falls through to the
                 // base class, and the method returns early so the base never sees the rows index.
-                if (collectionIndex == RowsCollectionMetadata.TopLevelCollectionIndex)
+                if (collectionIndex == RowsCollectionMetadata.Index)
                 {
                     // Before loading, the rows field must still hold the placeholder set by a
                     // constructor. When the feature flag is on, a collection that may contain
@@ -351,7 +351,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == RowsCollectionMetadata.TopLevelCollectionIndex) return Rows.IsEmpty();
+                if (collectionIndex == RowsCollectionMetadata.Index) return Rows.IsEmpty();
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
 

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model {
 				// with no snapshot, validation or reference rewrite, and the notification fires
 				// even when the value has not changed.
 				_hidden = value;
-				OnPropertyChanged("Hidden");
+				OnPropertyUpdate(HiddenPropertyMetadata);
 			}
 		}
 
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_originalShowTenantIdentifier = value;
-				OnPropertyChanged("OriginalShowTenantIdentifier");
+				OnPropertyUpdate(OriginalShowTenantIdentifierPropertyMetadata);
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_logicalDatabase = value;
-				OnPropertyChanged("LogicalDatabase");
+				OnPropertyUpdate(LogicalDatabasePropertyMetadata);
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_supportsNulls = value;
-				OnPropertyChanged("SupportsNulls");
+				OnPropertyUpdate(SupportsNullsPropertyMetadata);
 			}
 		}
 
@@ -113,7 +113,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_sourceCodeExcluded = value;
-				OnPropertyChanged("SourceCodeExcluded");
+				OnPropertyUpdate(SourceCodeExcludedPropertyMetadata);
 			}
 		}
 
@@ -131,7 +131,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_createdBy = value;
-				OnPropertyChanged("CreatedBy");
+				OnPropertyUpdate(CreatedByPropertyMetadata);
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_lastModifiedBy = value;
-				OnPropertyChanged("LastModifiedBy");
+				OnPropertyUpdate(LastModifiedByPropertyMetadata);
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_lastModifiedDate = value;
-				OnPropertyChanged("LastModifiedDate");
+				OnPropertyUpdate(LastModifiedDatePropertyMetadata);
 			}
 		}
 
@@ -185,7 +185,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_lastMergedBy = value;
-				OnPropertyChanged("LastMergedBy");
+				OnPropertyUpdate(LastMergedByPropertyMetadata);
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_lastMergedDate = value;
-				OnPropertyChanged("LastMergedDate");
+				OnPropertyUpdate(LastMergedDatePropertyMetadata);
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_originalKey = value;
-				OnPropertyChanged("OriginalKey");
+				OnPropertyUpdate(OriginalKeyPropertyMetadata);
 			}
 		}
 
@@ -239,7 +239,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_originalName = value;
-				OnPropertyChanged("OriginalName");
+				OnPropertyUpdate(OriginalNamePropertyMetadata);
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_fullSignatureHash = value;
-				OnPropertyChanged("FullSignatureHash");
+				OnPropertyUpdate(FullSignatureHashPropertyMetadata);
 			}
 		}
 
@@ -275,7 +275,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_compatibilitySignatureHash = value;
-				OnPropertyChanged("CompatibilitySignatureHash");
+				OnPropertyUpdate(CompatibilitySignatureHashPropertyMetadata);
 			}
 		}
 
@@ -293,7 +293,7 @@ namespace ServiceStudio.Model {
 			set
 			{
 				_folder = value;
-				OnPropertyChanged("Folder");
+				OnPropertyUpdate(FolderPropertyMetadata);
 			}
 		}
 
@@ -408,46 +408,46 @@ namespace ServiceStudio.Model {
 		/// only descriptor that casts NamePropertyDescriptor&lt;ReferenceEntity&gt; to the
 		/// interface.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, string> NamePropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new NamePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Name,"Name", "Name", null,null, false, false, false, true, true, false, false, (_) => null, null), (o) => NamePropertyMetadata, (obj) => obj.Name, (obj, val) => obj.SetName(val));
+		public static PropertyDescriptor<ReferenceEntity, string> NamePropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new NamePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Name,"Name", "Name", null,null, false, false, false, true, true, false, false, (_) => null, null), (o) => NamePropertyMetadata, (obj) => obj.Name, (obj, val) => obj.SetName(val));
 		/// <summary>
 		/// Only Identifier uses EntityIdentifierPropertyDescriptor; Label, OrderBy and IsActive use
 		/// EntityAttributePropertyDescriptor, yet all four are given PropertyType.Identifier.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> IdentifierPropertyDescriptor { get; } = new EntityIdentifierPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "Identifier", "Identifier Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => IdentifierPropertyMetadata, (ReferenceEntity obj) => obj.Identifier, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.Identifier = val);
+		public static PropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> IdentifierPropertyDescriptor { get; } = new EntityIdentifierPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "Identifier", "Identifier Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => IdentifierPropertyMetadata, (ReferenceEntity obj) => obj.Identifier, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.Identifier = val);
 		/// <summary>
 		/// The descriptor setters assign through the public properties, so an edit made through a
 		/// descriptor still runs the snapshot, consistency check and reference rewrite.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> LabelPropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "Label", "Label Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => LabelPropertyMetadata, (ReferenceEntity obj) => obj.Label, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.Label = val);
-		public static IPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> OrderByPropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "OrderBy", "Order By Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => OrderByPropertyMetadata, (ReferenceEntity obj) => obj.OrderBy, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.OrderBy = val);
-		public static IPropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> IsActivePropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "IsActive", "Is Active Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => IsActivePropertyMetadata, (ReferenceEntity obj) => obj.IsActive, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.IsActive = val);
-		public static IPropertyDescriptor<ReferenceEntity, bool> HiddenPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "Hidden", "Hidden", null, null, false, false, false, false, false, false, false, (_) => false, null), (o) => HiddenPropertyMetadata, (obj) => obj.Hidden, (obj, val) => obj.Hidden = val);
+		public static PropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> LabelPropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "Label", "Label Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => LabelPropertyMetadata, (ReferenceEntity obj) => obj.Label, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.Label = val);
+		public static PropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> OrderByPropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "OrderBy", "Order By Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => OrderByPropertyMetadata, (ReferenceEntity obj) => obj.OrderBy, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.OrderBy = val);
+		public static PropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute> IsActivePropertyDescriptor { get; } = new EntityAttributePropertyDescriptor<ReferenceEntity, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.Identifier, "IsActive", "Is Active Attribute", null, null, false, false, false, true, false, true, false, (_) => null, null), (o) => IsActivePropertyMetadata, (ReferenceEntity obj) => obj.IsActive, (ReferenceEntity obj, ReferenceEntityAttribute val) => obj.IsActive = val);
+		public static PropertyDescriptor<ReferenceEntity, bool> HiddenPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "Hidden", "Hidden", null, null, false, false, false, false, false, false, false, (_) => false, null), (o) => HiddenPropertyMetadata, (obj) => obj.Hidden, (obj, val) => obj.Hidden = val);
 		/// <summary>
 		/// OriginalShowTenantIdentifier, LogicalDatabase, SupportsNulls and SourceCodeExcluded are
 		/// the descriptors placed in the "Advanced" category.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, bool> OriginalShowTenantIdentifierPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "OriginalShowTenantIdentifier", "Original Show Tenant Identifier", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => OriginalShowTenantIdentifierPropertyMetadata, (obj) => obj.OriginalShowTenantIdentifier, (obj, val) => obj.OriginalShowTenantIdentifier = val);
-		public static IPropertyDescriptor<ReferenceEntity, string> LogicalDatabasePropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.String, "LogicalDatabase", "Logical Database", null, "Advanced", false, false, false, true, false, true, false, (_) => null, null), (o) => LogicalDatabasePropertyMetadata, (obj) => obj.LogicalDatabase, (obj, val) => obj.LogicalDatabase = val, false);
-		public static IPropertyDescriptor<ReferenceEntity, bool> SupportsNullsPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "SupportsNulls", "Supports Nulls", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => SupportsNullsPropertyMetadata, (obj) => obj.SupportsNulls, (obj, val) => obj.SupportsNulls = val);
-		public static IPropertyDescriptor<ReferenceEntity, bool> SourceCodeExcludedPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "SourceCodeExcluded", "Has No Associated Source Code", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => SourceCodeExcludedPropertyMetadata, (obj) => obj.SourceCodeExcluded, (obj, val) => obj.SourceCodeExcluded = val);
-		public static IPropertyDescriptor<ReferenceEntity, string> CreatedByPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => CreatedByPropertyMetadata, (obj) => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, false);
-		public static IPropertyDescriptor<ReferenceEntity, string> LastModifiedByPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => LastModifiedByPropertyMetadata, (obj) => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val, false);
+		public static PropertyDescriptor<ReferenceEntity, bool> OriginalShowTenantIdentifierPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "OriginalShowTenantIdentifier", "Original Show Tenant Identifier", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => OriginalShowTenantIdentifierPropertyMetadata, (obj) => obj.OriginalShowTenantIdentifier, (obj, val) => obj.OriginalShowTenantIdentifier = val);
+		public static PropertyDescriptor<ReferenceEntity, string> LogicalDatabasePropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.String, "LogicalDatabase", "Logical Database", null, "Advanced", false, false, false, true, false, true, false, (_) => null, null), (o) => LogicalDatabasePropertyMetadata, (obj) => obj.LogicalDatabase, (obj, val) => obj.LogicalDatabase = val, false);
+		public static PropertyDescriptor<ReferenceEntity, bool> SupportsNullsPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "SupportsNulls", "Supports Nulls", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => SupportsNullsPropertyMetadata, (obj) => obj.SupportsNulls, (obj, val) => obj.SupportsNulls = val);
+		public static PropertyDescriptor<ReferenceEntity, bool> SourceCodeExcludedPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, bool>)new BooleanPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.Boolean, "SourceCodeExcluded", "Has No Associated Source Code", null, "Advanced", false, false, false, true, false, false, false, (_) => false, null), (o) => SourceCodeExcludedPropertyMetadata, (obj) => obj.SourceCodeExcluded, (obj, val) => obj.SourceCodeExcluded = val);
+		public static PropertyDescriptor<ReferenceEntity, string> CreatedByPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => CreatedByPropertyMetadata, (obj) => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, false);
+		public static PropertyDescriptor<ReferenceEntity, string> LastModifiedByPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => LastModifiedByPropertyMetadata, (obj) => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val, false);
 		/// <summary>
 		/// The default factories give default(DateTime) for dates, default(Guid) for hashes, false
 		/// for booleans and null for references and strings.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, DateTime> LastModifiedDatePropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, DateTime>)new DateTimePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null,null, false, false, false, false, false, true, false, (_) => default(DateTime), null), (o) => LastModifiedDatePropertyMetadata, (obj) => obj.LastModifiedDate, (obj, val) => obj.LastModifiedDate = val);
-		public static IPropertyDescriptor<ReferenceEntity, string> LastMergedByPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => LastMergedByPropertyMetadata, (obj) => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, false);
-		public static IPropertyDescriptor<ReferenceEntity, DateTime> LastMergedDatePropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, DateTime>)new DateTimePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null,null, false, false, false, false, false, true, false, (_) => default(DateTime), null), (o) => LastMergedDatePropertyMetadata, (obj) => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
-		public static IPropertyDescriptor<ReferenceEntity, ObjectKey> OriginalKeyPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, ObjectKey>(new PropertyDescriptorInfo(PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, (_) => null, null), (o) => OriginalKeyPropertyMetadata, (ReferenceEntity obj) => obj.OriginalKey, (ReferenceEntity obj, ObjectKey val) => obj.OriginalKey = val);
-		public static IPropertyDescriptor<ReferenceEntity, string> OriginalNamePropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.OriginalName, "OriginalName", "Original Name", null,null, false, false, false, true, true, false, false, (_) => null, null), (o) => OriginalNamePropertyMetadata, (obj) => obj.OriginalName, (obj, val) => obj.OriginalName = val, false);
-		public static IPropertyDescriptor<ReferenceEntity, System.Guid> FullSignatureHashPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, System.Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, (_) => default(System.Guid), null), (o) => FullSignatureHashPropertyMetadata, (ReferenceEntity obj) => obj.FullSignatureHash, (ReferenceEntity obj, System.Guid val) => obj.FullSignatureHash = val);
-		public static IPropertyDescriptor<ReferenceEntity, System.Guid> CompatibilitySignatureHashPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, System.Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, (_) => default(System.Guid), null), (o) => CompatibilitySignatureHashPropertyMetadata, (ReferenceEntity obj) => obj.CompatibilitySignatureHash, (ReferenceEntity obj, System.Guid val) => obj.CompatibilitySignatureHash = val);
+		public static PropertyDescriptor<ReferenceEntity, DateTime> LastModifiedDatePropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, DateTime>)new DateTimePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null,null, false, false, false, false, false, true, false, (_) => default(DateTime), null), (o) => LastModifiedDatePropertyMetadata, (obj) => obj.LastModifiedDate, (obj, val) => obj.LastModifiedDate = val);
+		public static PropertyDescriptor<ReferenceEntity, string> LastMergedByPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null,null, false, false, false, false, false, true, false, (_) => null, null), (o) => LastMergedByPropertyMetadata, (obj) => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, false);
+		public static PropertyDescriptor<ReferenceEntity, DateTime> LastMergedDatePropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, DateTime>)new DateTimePropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null,null, false, false, false, false, false, true, false, (_) => default(DateTime), null), (o) => LastMergedDatePropertyMetadata, (obj) => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
+		public static PropertyDescriptor<ReferenceEntity, ObjectKey> OriginalKeyPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, ObjectKey>(new PropertyDescriptorInfo(PropertyType.ObjectKey, "OriginalKey", "OriginalKey", null, null, false, false, false, false, false, false, false, (_) => null, null), (o) => OriginalKeyPropertyMetadata, (ReferenceEntity obj) => obj.OriginalKey, (ReferenceEntity obj, ObjectKey val) => obj.OriginalKey = val);
+		public static PropertyDescriptor<ReferenceEntity, string> OriginalNamePropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, string>)new StringPropertyDescriptor<ReferenceEntity>(new PropertyDescriptorInfo(PropertyType.OriginalName, "OriginalName", "Original Name", null,null, false, false, false, true, true, false, false, (_) => null, null), (o) => OriginalNamePropertyMetadata, (obj) => obj.OriginalName, (obj, val) => obj.OriginalName = val, false);
+		public static PropertyDescriptor<ReferenceEntity, System.Guid> FullSignatureHashPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, System.Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "FullSignatureHash", "FullSignatureHash", null, null, false, false, false, false, false, false, false, (_) => default(System.Guid), null), (o) => FullSignatureHashPropertyMetadata, (ReferenceEntity obj) => obj.FullSignatureHash, (ReferenceEntity obj, System.Guid val) => obj.FullSignatureHash = val);
+		public static PropertyDescriptor<ReferenceEntity, System.Guid> CompatibilitySignatureHashPropertyDescriptor { get; } = new PropertyDescriptor<ReferenceEntity, System.Guid>(new PropertyDescriptorInfo(PropertyType.Guid, "CompatibilitySignatureHash", "CompatibilitySignatureHash", null, null, false, false, false, false, false, false, false, (_) => default(System.Guid), null), (o) => CompatibilitySignatureHashPropertyMetadata, (ReferenceEntity obj) => obj.CompatibilitySignatureHash, (ReferenceEntity obj, System.Guid val) => obj.CompatibilitySignatureHash = val);
 		/// <summary>
 		/// Folder is also given PropertyType.Identifier, even though it holds a model folder and
 		/// not an attribute.
 		/// </summary>
-		public static IPropertyDescriptor<ReferenceEntity, AbstractModelFolder> FolderPropertyDescriptor { get; } = (IPropertyDescriptor<ReferenceEntity, AbstractModelFolder>)new ModelObjectPropertyDescriptor<ReferenceEntity, AbstractModelFolder>(new PropertyDescriptorInfo(PropertyType.Identifier, "Folder", "Folder", null, null, false, false, false, false, false, true, false, (_) => null, null), (o) => FolderPropertyMetadata, (ReferenceEntity obj) => obj.Folder, (ReferenceEntity obj, AbstractModelFolder val) => obj.Folder = val);
+		public static PropertyDescriptor<ReferenceEntity, AbstractModelFolder> FolderPropertyDescriptor { get; } = (PropertyDescriptor<ReferenceEntity, AbstractModelFolder>)new ModelObjectPropertyDescriptor<ReferenceEntity, AbstractModelFolder>(new PropertyDescriptorInfo(PropertyType.Identifier, "Folder", "Folder", null, null, false, false, false, false, false, true, false, (_) => null, null), (o) => FolderPropertyMetadata, (ReferenceEntity obj) => obj.Folder, (ReferenceEntity obj, AbstractModelFolder val) => obj.Folder = val);
 		#endregion
 		#region Collections Fields
 		private ISSSequence<ReferenceEntityAttribute> _attributes;

@@ -261,7 +261,7 @@ namespace ServiceStudio.Model
                     // eSpace is upgrading or in a merge step; any other call throws
                     // InvalidOperationException, so ordinary edits cannot rewrite EffectiveWidth
                     // or EffectiveMarginLeft through this path.
-                    if (!this.OwnerESpace.IsUpgrading && this.OwnerESpace.MergeStep == ESpaceMergeStep.None)
+                    if (!this.OwnerESpace.IsUpgrading && this.OwnerESpace.MergeStep == global::ServiceStudio.Merge.MergeStep.NotMerging)
                     {
                         throw new System.InvalidOperationException();
                     }

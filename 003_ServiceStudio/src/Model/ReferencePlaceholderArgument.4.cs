@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderArgument, IServerPlaceholderArgumentWidget, IArgument<IServerPlaceholderWidget>
+        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderArgument, IServerPlaceholderArgumentWidget, IArgument<IServerPlaceholderWidget>, IParent<AbstractReferenceTopLevelWidget>
         {
             public sealed override AbstractReferenceServerWebWidgetKind AbstractReferenceServerWebWidgetKind => AbstractReferenceServerWebWidgetKind<WebWidgets.ReferencePlaceholderArgument.Kind>.Instance;
         // Fields
@@ -59,6 +59,56 @@ namespace ServiceStudio.Model
         // Properties
 
             public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets => _childWidgets;
+
+            // The argument holds the widgets placed in the placeholder; its constructors hand it to
+            // the widgets as their IParent, as ReferencePlaceholder does for its own children.
+            void IParent<AbstractReferenceTopLevelWidget>.AddChild(AbstractReferenceTopLevelWidget child, bool isLazyLoading)
+            {
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
+                {
+                    // The shared empty sequence is replaced by a writable one owned by this
+                    // argument before the first Add; the replacement is recorded for undo.
+                    var childWidgets = _childWidgets.Initialize(this, ChildWidgetsCollectionMetadata);
+                    if (!ReferenceEquals(_childWidgets, childWidgets))
+                    {
+                        Operations.CreateChangeField(this, _childWidgetsGetter, _childWidgetsSetter);
+                        _childWidgets = childWidgets;
+                    }
+                    _childWidgets.Add(child).AndCheckResult();
+                });
+
+                OnAfterChildAdded(child);
+                OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
+            }
+
+            void IParent<AbstractReferenceTopLevelWidget>.RemoveChild(AbstractReferenceTopLevelWidget child)
+            {
+                // The index is taken before the removal, while the child is still in the sequence.
+                var indexInParent = _childWidgets.IndexOf(child).AndCheckResult();
+                OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
+                {
+                    _childWidgets.RemoveAt(indexInParent);
+                });
+
+                OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
+                OnAfterChildRemoved(child, indexInParent);
+            }
+
+            void IParent<AbstractReferenceTopLevelWidget>.OnChildUpdate(AbstractReferenceTopLevelWidget child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            {
+                OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                OnAfterChildUpdated(child);
+            }
+
+            CollectionMetadata IParent<AbstractReferenceTopLevelWidget>.GetChildCollectionMetadata(AbstractReferenceTopLevelWidget child)
+            {
+                return ChildWidgetsCollectionMetadata;
+            }
+
+            ISSCollection<AbstractReferenceTopLevelWidget> IParent<AbstractReferenceTopLevelWidget>.GetChildCollection(AbstractReferenceTopLevelWidget child)
+            {
+                return ChildWidgets;
+            }
 
             public static readonly ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget> PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)47), "Placeholder", "Placeholder", null, null, false, false, false, true, false, false, false, (IObject obj) => null), o => PlaceholderPropertyMetadata, obj => obj.Placeholder, (obj, val) => obj.Placeholder = val, obj => obj.PreviousPlaceholderValue, (obj, val) => obj.PreviousPlaceholderValue = val);
             public static readonly IPropertyDescriptor PreviousPlaceholderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ReferencePlaceholderArgument>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)34), "PreviousPlaceholderValue", "PreviousPlaceholderValue", null, null, true, false, false, false, false, false, false, (IObject obj) => null), o => PreviousPlaceholderValuePropertyMetadata, obj => obj.PreviousPlaceholderValue, PlaceholderPropertyDescriptor);

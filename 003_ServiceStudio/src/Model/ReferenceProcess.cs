@@ -23,6 +23,26 @@ using IProcess = ServiceStudio.Model.Interfaces.IProcess;
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
         private IEnumerable<PropertyDescriptor> properties;
+        // Fields and the property accessors below come from ReferenceProcess.6.cs (left out of the build).
+        private string _name;
+        private string _description;
+        private string _label;
+        private bool _exposeEntity;
+        private byte[] _image;
+        private string _createdBy;
+        private string _lastModifiedBy;
+        private System.DateTime _lastModifiedDate;
+        private string _lastMergedBy;
+        private System.DateTime _lastMergedDate;
+        private BridaNia.ObjectKeys.ObjectKey _originalKey;
+        private string _originalName;
+        private System.Guid _fullSignatureHash;
+        private System.Guid _compatibilitySignatureHash;
+        private AbstractModelFolder _folder;
+        private ISSSequence<Variables.ReferenceProcessInput> _inputParameters;
+        private ISSSequence<Variables.ReferenceProcessOutput> _outputParameters;
+        private ISSCollection<AbstractProcessAction> _processActions;
+        private ISSCollection<AbstractReferenceActivity> _referenceActivities;
         #region IProcessSignature
 
         string IProcessSignature.CreatedBy {
@@ -445,6 +465,78 @@ namespace ServiceStudio.Model {
             set {
                 SetDescription(value, SetReason.PropertyChanged);
             }
+        }
+
+        public bool ExposeEntity
+        {
+            get { return this._exposeEntity; }
+            set { SetExposeEntity(value, SetReason.PropertyChanged); }
+        }
+
+        public byte[] Image
+        {
+            get { return this._image; }
+            set { SetImage(value, SetReason.PropertyChanged); }
+        }
+
+        public string CreatedBy
+        {
+            get { return this._createdBy; }
+            set { SetCreatedBy(value, SetReason.PropertyChanged); }
+        }
+
+        public string LastModifiedBy
+        {
+            get { return this._lastModifiedBy; }
+            set { SetLastModifiedBy(value, SetReason.PropertyChanged); }
+        }
+
+        public System.DateTime LastModifiedDate
+        {
+            get { return this._lastModifiedDate; }
+            set { SetLastModifiedDate(value, SetReason.PropertyChanged); }
+        }
+
+        public string LastMergedBy
+        {
+            get { return this._lastMergedBy; }
+            set { SetLastMergedBy(value, SetReason.PropertyChanged); }
+        }
+
+        public System.DateTime LastMergedDate
+        {
+            get { return this._lastMergedDate; }
+            set { SetLastMergedDate(value, SetReason.PropertyChanged); }
+        }
+
+        public BridaNia.ObjectKeys.ObjectKey OriginalKey
+        {
+            get { return this._originalKey; }
+            set { SetOriginalKey(value, SetReason.PropertyChanged); }
+        }
+
+        public string OriginalName
+        {
+            get { return this._originalName; }
+            set { SetOriginalName(value, SetReason.PropertyChanged); }
+        }
+
+        public System.Guid FullSignatureHash
+        {
+            get { return this._fullSignatureHash; }
+            set { SetFullSignatureHash(value, SetReason.PropertyChanged); }
+        }
+
+        public System.Guid CompatibilitySignatureHash
+        {
+            get { return this._compatibilitySignatureHash; }
+            set { SetCompatibilitySignatureHash(value, SetReason.PropertyChanged); }
+        }
+
+        public AbstractModelFolder Folder
+        {
+            get { return this._folder; }
+            set { SetFolder(value, SetReason.PropertyChanged); }
         }
 
         /// <summary>

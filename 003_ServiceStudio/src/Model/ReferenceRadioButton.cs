@@ -128,7 +128,7 @@ namespace ServiceStudio.Model
                 // Outside an upgrade or a merge this throws, because the effective values are
                 // meant to come from storage and change only through those flows. Both conditions
                 // must hold to throw: a module that is upgrading but not merging is still allowed.
-                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ESpaceMergeStep.NOT_MERGING)
+                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == global::ServiceStudio.Merge.MergeStep.NotMerging)
                     throw new InvalidOperationException();
 
                 // Width is computed before the left margin, and each assignment goes through the

@@ -526,7 +526,7 @@ namespace ServiceStudio.Model
         /// Not persistable and not visible. The attribute is still written on save through its own
         /// reference call.
         /// </summary>
-        private readonly static PropertyMetadata AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, mandatory: true, usedInBaseType: false, hasDefaultValue: false, persistable: false, visible: false, isRuntime: false, isTestable: false, isShownInEspaceExport: false, excludeFromAutoOrder: false, isImportingBlocked: false, isSupportedInLambda: false, isSearchable: false, isBindable: false);
+        private readonly static PropertyMetadata AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         private readonly static AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute> AttributePropertyDescriptor = new AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute>(
                                                                                         new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, obj => null, null),
                                                                                         o => ReferenceStaticRecordAttributeValue.AttributePropertyMetadata,

@@ -42,12 +42,7 @@ namespace ServiceStudio.Model
         /// OriginalKey is a key property, and changing it requires the hash code to be recomputed.
         /// </summary>
         internal static readonly PropertyMetadata OriginalKeyPropertyMetadata =
-            new PropertyMetadata(
-                 name: "OriginalKey",
-                 displayName: "OriginalKey",
-                 isKey: true,
-                 defaultValue: string.Empty,
-                 needsToRecomputeHashCode: true);
+            new PropertyMetadata("OriginalKey", "OriginalKey", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         internal static readonly PropertyDescriptor<ReferenceStructureAttribute, ObjectKey> OriginalKeyPropertyDescriptor =
             new PropertyDescriptor<ReferenceStructureAttribute, ObjectKey>(
@@ -105,13 +100,7 @@ namespace ServiceStudio.Model
         /// code.
         /// </summary>
         internal static readonly PropertyMetadata IsUnusedPropertyMetadata =
-            new PropertyMetadata(
-                name: "IsUnused",
-                displayName: "IsUnused",
-                defaultValue: "false",
-                needsToRecomputeHashCode: false,
-                isRuntime: true,
-                canReset: true);
+            new PropertyMetadata("IsUnused", "IsUnused", false, "false", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         public bool IsUnused
         {

@@ -476,7 +476,7 @@ namespace ServiceStudio.Model
                 {
                 }
 #region ICSSClassDefiner
-            public override ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetStyleProperty()
+            public ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetStyleProperty()
             {
                 return AbstractReferenceCell.StylePropertyDescriptor;
             }
@@ -485,10 +485,76 @@ namespace ServiceStudio.Model
 
             public string GetWidth()
             {
-                // The cast assumes Element is always the ReferenceTableRecordsDataCell that was
+                // The cast assumes Owner is always the ReferenceTableRecordsDataCell that was
                 // passed to the constructor.
-                return ((ReferenceTableRecordsDataCell)Element).Width;
+                return Owner.Width;
             }
+
+            // The rest of the widget interface is handed on to the cell this entry stands for.
+            string IAbstractTableRecordsCell.Width => Owner.Width;
+            int? IAbstractCellWithColumnSpan.ColumnSpan => ((IAbstractCellWithColumnSpan)Owner).ColumnSpan;
+            string IAbstractCell.Height => ((IAbstractCell)Owner).Height;
+            global::BridaNia.Model.Implementation.Enumerations.VerticalAlignment IAbstractCell.VerticalAlignment => ((IAbstractCell)Owner).VerticalAlignment;
+            string IAbstractCell.Style => ((IAbstractCell)Owner).Style;
+            int IAbstractCell.ColumnSpanIntValue => ((IAbstractCell)Owner).ColumnSpanIntValue;
+            int IAbstractCell.RowSpanIntValue => ((IAbstractCell)Owner).RowSpanIntValue;
+            string ILegacyWidgetWithFormatting.Style { get => ((ILegacyWidgetWithFormatting)Owner).Style; set => ((ILegacyWidgetWithFormatting)Owner).Style = value; }
+            long IContentObject.SelfPreviewGeneration => ((IContentObject)Owner).SelfPreviewGeneration;
+            long IContentObject.ChildrenPreviewGeneration => ((IContentObject)Owner).ChildrenPreviewGeneration;
+            long IContentObject.ChildCollectionsPreviewGeneration => ((IContentObject)Owner).ChildCollectionsPreviewGeneration;
+            void IContentObject.IncreasePreviewGeneration(ContentObjectChangeType changeType) => ((IContentObject)Owner).IncreasePreviewGeneration(changeType);
+            bool IContentObject.InnerIncreasePreviewGeneration(ContentObjectChangeType changeType) => ((IContentObject)Owner).InnerIncreasePreviewGeneration(changeType);
+            string IHtmlElement.HtmlTag => ((IHtmlElement)Owner).HtmlTag;
+            string[] IHtmlElement.CssClasses => ((IHtmlElement)Owner).CssClasses;
+            void IHtmlElementWidget.GetCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary) => ((IHtmlElementWidget)Owner).GetCssPropertiesFromWidgetProperties(dictionary);
+            void IHtmlElementWidget.GetInheritedCssPropertiesFromWidgetProperties(CssPropertyDictionary dictionary) => ((IHtmlElementWidget)Owner).GetInheritedCssPropertiesFromWidgetProperties(dictionary);
+            AbstractObject IImportTarget.Object => ((IImportTarget)Owner).Object;
+            IEnumerable<CollectionMetadata> IImportTarget.Collections => ((IImportTarget)Owner).Collections;
+            string global::ServiceStudio.PluginAPI.Model.IModelObject.Key => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).Key;
+            global::ServiceStudio.PluginAPI.Model.IModelObject global::ServiceStudio.PluginAPI.Model.IModelObject.GetParent() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).GetParent();
+            global::ServiceStudio.PluginAPI.Model.IEspace global::ServiceStudio.PluginAPI.Model.IModelObject.GetOwnerEspace() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).GetOwnerEspace();
+            void global::ServiceStudio.PluginAPI.Model.IModelObject.ForceValidate() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).ForceValidate();
+            bool global::ServiceStudio.PluginAPI.Model.IModelObject.IsInside<T>() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).IsInside<T>();
+            bool global::ServiceStudio.PluginAPI.Model.IModelObject.IsOrIsInside<T>() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).IsOrIsInside<T>();
+            bool global::ServiceStudio.PluginAPI.Model.IModelObject.IsOrIsInsideObjectWithDescriptor<T>() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).IsOrIsInsideObjectWithDescriptor<T>();
+            bool global::ServiceStudio.PluginAPI.Model.IModelObject.IsInsideObjectWithDescriptor<T>() => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).IsInsideObjectWithDescriptor<T>();
+            object global::ServiceStudio.PluginAPI.Model.IModelObject.GetPropertyValue(string propertyName) => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).GetPropertyValue(propertyName);
+            void global::ServiceStudio.PluginAPI.Model.IModelObject.SetPropertyValue(string propertyName, object value) => ((global::ServiceStudio.PluginAPI.Model.IModelObject)Owner).SetPropertyValue(propertyName, value);
+            bool ServiceStudio.Model.Interfaces.IObject.IsValidForToolbar() => ((ServiceStudio.Model.Interfaces.IObject)Owner).IsValidForToolbar();
+            AbstractObject ServiceStudio.Model.Interfaces.IObject.AsAbstractObject => ((ServiceStudio.Model.Interfaces.IObject)Owner).AsAbstractObject;
+            AbstractObject ServiceStudio.Model.Interfaces.IObject.GetParent() => ((ServiceStudio.Model.Interfaces.IObject)Owner).GetParent();
+            IEnumerable<global::BridaNia.Model.IObjectSignature> global::BridaNia.Model.IObjectSignature.Children => ((global::BridaNia.Model.IObjectSignature)Owner).Children;
+            void global::BridaNia.Model.IObjectSignature.Delete() => ((global::BridaNia.Model.IObjectSignature)Owner).Delete();
+            string global::BridaNia.Model.IObjectSignature.Digest => ((global::BridaNia.Model.IObjectSignature)Owner).Digest;
+            IEnumerable<T> global::BridaNia.Model.IObjectSignature.GetAllDescendantsOfType<T>() => ((global::BridaNia.Model.IObjectSignature)Owner).GetAllDescendantsOfType<T>();
+            global::BridaNia.Model.IESpace global::BridaNia.Model.IObjectSignature.GetESpace() => ((global::BridaNia.Model.IObjectSignature)Owner).GetESpace();
+            Type global::BridaNia.Model.IObjectSignature.GetInterface() => ((global::BridaNia.Model.IObjectSignature)Owner).GetInterface();
+            IEnumerable<global::BridaNia.Model.IValidationMessage> global::BridaNia.Model.IObjectSignature.GetValidationMessages(bool includeMessagesFromDescendants) => ((global::BridaNia.Model.IObjectSignature)Owner).GetValidationMessages(includeMessagesFromDescendants);
+            global::BridaNia.Model.IGlobalKey global::BridaNia.Model.IObjectSignature.GlobalKey => ((global::BridaNia.Model.IObjectSignature)Owner).GlobalKey;
+            bool global::BridaNia.Model.IObjectSignature.IsValid => ((global::BridaNia.Model.IObjectSignature)Owner).IsValid;
+            global::BridaNia.Model.IKey global::BridaNia.Model.IObjectSignature.ObjectKey => ((global::BridaNia.Model.IObjectSignature)Owner).ObjectKey;
+            bool global::BridaNia.Model.IObjectSignature.WasDeleted => ((global::BridaNia.Model.IObjectSignature)Owner).WasDeleted;
+            global::BridaNia.Model.IObjectSignature global::BridaNia.Model.IObjectSignature.Parent => ((global::BridaNia.Model.IObjectSignature)Owner).Parent;
+            IEnumerable<AbstractExtendedProperty> IObjectWithExtendedProperties.ExtendedProperties => ((IObjectWithExtendedProperties)Owner).ExtendedProperties;
+            CollectionMetadata IObjectWithExtendedProperties.ExtendedPropertiesCollectionMetadata => ((IObjectWithExtendedProperties)Owner).ExtendedPropertiesCollectionMetadata;
+            IEnumerable<string> IObjectWithExtendedProperties.GetBasicExtendedPropertiesPredefinedValues() => ((IObjectWithExtendedProperties)Owner).GetBasicExtendedPropertiesPredefinedValues();
+            IObjectIdentifier IObjectWithIdentifier.Id => ((IObjectWithIdentifier)Owner).Id;
+            global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget(global::ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) => ((global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets)Owner).CreateWidget(customObjectDescriptor);
+            WidgetType global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget<WidgetType>() => ((global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets)Owner).CreateWidget<WidgetType>();
+            IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IWidget> global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.Widgets => ((global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets)Owner).Widgets;
+            global::ServiceStudio.PluginAPI.Model.UI.IWidget global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.GetChildAtIndex(int index) => ((global::ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets)Owner).GetChildAtIndex(index);
+            void ISSSerializable.Serialize(IBinarySerializer writer) => ((ISSSerializable)Owner).Serialize(writer);
+            bool ITrackableObject.New { get => ((ITrackableObject)Owner).New; set => ((ITrackableObject)Owner).New = value; }
+            IWidgetOwner IWidget.Owner => ((IWidget)Owner).Owner;
+            bool IWidget.BehavesAs<T>() => ((IWidget)Owner).BehavesAs<T>();
+            ServiceStudio.Model.AbstractWidget IWidget.AsAbstractWidget => ((IWidget)Owner).AsAbstractWidget;
+            void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader) => ((IXmlSerializable)Owner).LoadPropertyAttributes(loader);
+            void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader) => ((IXmlSerializable)Owner).LoadPropertyElements(loader);
+            void IXmlSerializable.LoadChildren(IXmlDeserializer loader) => ((IXmlSerializable)Owner).LoadChildren(loader);
+            void IXmlSerializable.SavePropertyAttributes(IXmlSerializer saver) => ((IXmlSerializable)Owner).SavePropertyAttributes(saver);
+            void IXmlSerializable.SavePropertyElements(IXmlSerializer saver) => ((IXmlSerializable)Owner).SavePropertyElements(saver);
+            void IXmlSerializable.SaveChildren(IXmlSerializer saver) => ((IXmlSerializable)Owner).SaveChildren(saver);
+            string IXmlSerializable.TagName => ((IXmlSerializable)Owner).TagName;
 #endregion
             }
 

@@ -122,7 +122,7 @@ namespace ServiceStudio.Model {
 					// The change command is created before the assignment so it can record the
 					// previous value for undo. Moving it below the assignment would capture the
 					// new value instead.
-					var command = Operations.CreateChangeField(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _nameGetter, _nameSetter, NamePropertyDescriptor.PropertyCSharpType);
 					_name = value;
 					// Listeners are notified while the write lock is still held and only after the
 					// field holds the new value.
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
 				try {
 					// As with every setter here, the undo command is captured before the field is
 					// overwritten.
-					var command = Operations.CreateChangeField(this, _descriptionGetter, _descriptionSetter, DescriptionPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _descriptionGetter, _descriptionSetter, DescriptionPropertyDescriptor.PropertyCSharpType);
 					_description = value;
 					OnPropertyUpdate(DescriptionPropertyMetadata);
 				} finally {
@@ -182,7 +182,7 @@ namespace ServiceStudio.Model {
 			if (_cache != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _cacheGetter, _cacheSetter, CachePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _cacheGetter, _cacheSetter, CachePropertyDescriptor.PropertyCSharpType);
 					_cache = value;
 					OnPropertyUpdate(CachePropertyMetadata);
 				} finally {
@@ -207,7 +207,7 @@ namespace ServiceStudio.Model {
 			if (_hasValidationBehavior != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _hasValidationBehaviorGetter, _hasValidationBehaviorSetter, HasValidationBehaviorPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _hasValidationBehaviorGetter, _hasValidationBehaviorSetter, HasValidationBehaviorPropertyDescriptor.PropertyCSharpType);
 					_hasValidationBehavior = value;
 					OnPropertyUpdate(HasValidationBehaviorPropertyMetadata);
 				} finally {
@@ -235,7 +235,7 @@ namespace ServiceStudio.Model {
 			if (_image != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _imageGetter, _imageSetter, ImagePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _imageGetter, _imageSetter, ImagePropertyDescriptor.PropertyCSharpType);
 					_image = value;
 					OnPropertyUpdate(ImagePropertyMetadata);
 				} finally {
@@ -260,7 +260,7 @@ namespace ServiceStudio.Model {
 			if (_callsNotifyWidget != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _callsNotifyWidgetGetter, _callsNotifyWidgetSetter, CallsNotifyWidgetPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _callsNotifyWidgetGetter, _callsNotifyWidgetSetter, CallsNotifyWidgetPropertyDescriptor.PropertyCSharpType);
 					_callsNotifyWidget = value;
 					OnPropertyUpdate(CallsNotifyWidgetPropertyMetadata);
 				} finally {
@@ -285,7 +285,7 @@ namespace ServiceStudio.Model {
 			if (_containsInvalidEmailWidgets != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _containsInvalidEmailWidgetsGetter, _containsInvalidEmailWidgetsSetter, ContainsInvalidEmailWidgetsPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _containsInvalidEmailWidgetsGetter, _containsInvalidEmailWidgetsSetter, ContainsInvalidEmailWidgetsPropertyDescriptor.PropertyCSharpType);
 					_containsInvalidEmailWidgets = value;
 					OnPropertyUpdate(ContainsInvalidEmailWidgetsPropertyMetadata);
 				} finally {
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model {
 			if (_hidden != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _hiddenGetter, _hiddenSetter, HiddenPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _hiddenGetter, _hiddenSetter, HiddenPropertyDescriptor.PropertyCSharpType);
 					_hidden = value;
 					OnPropertyUpdate(HiddenPropertyMetadata);
 				} finally {
@@ -335,7 +335,7 @@ namespace ServiceStudio.Model {
 			if (_isNotAjaxSelfRefreshable != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _isNotAjaxSelfRefreshableGetter, _isNotAjaxSelfRefreshableSetter, IsNotAjaxSelfRefreshablePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _isNotAjaxSelfRefreshableGetter, _isNotAjaxSelfRefreshableSetter, IsNotAjaxSelfRefreshablePropertyDescriptor.PropertyCSharpType);
 					_isNotAjaxSelfRefreshable = value;
 					OnPropertyUpdate(IsNotAjaxSelfRefreshablePropertyMetadata);
 				} finally {
@@ -360,7 +360,7 @@ namespace ServiceStudio.Model {
 			if (_includeRuntimeJavascript != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _includeRuntimeJavascriptGetter, _includeRuntimeJavascriptSetter, IncludeRuntimeJavascriptPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _includeRuntimeJavascriptGetter, _includeRuntimeJavascriptSetter, IncludeRuntimeJavascriptPropertyDescriptor.PropertyCSharpType);
 					_includeRuntimeJavascript = value;
 					OnPropertyUpdate(IncludeRuntimeJavascriptPropertyMetadata);
 				} finally {
@@ -389,7 +389,7 @@ namespace ServiceStudio.Model {
 			if (_createdBy != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
 					_createdBy = value;
 					OnPropertyUpdate(CreatedByPropertyMetadata);
 				} finally {
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model {
 			if (_lastModifiedBy != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
 					_lastModifiedBy = value;
 					OnPropertyUpdate(LastModifiedByPropertyMetadata);
 				} finally {
@@ -443,7 +443,7 @@ namespace ServiceStudio.Model {
 			if (_lastModifiedDate != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
 					_lastModifiedDate = value;
 					OnPropertyUpdate(LastModifiedDatePropertyMetadata);
 				} finally {
@@ -470,7 +470,7 @@ namespace ServiceStudio.Model {
 			if (_lastMergedBy != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
 					_lastMergedBy = value;
 					OnPropertyUpdate(LastMergedByPropertyMetadata);
 				} finally {
@@ -495,7 +495,7 @@ namespace ServiceStudio.Model {
 			if (_lastMergedDate != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
 					_lastMergedDate = value;
 					OnPropertyUpdate(LastMergedDatePropertyMetadata);
 				} finally {
@@ -520,7 +520,7 @@ namespace ServiceStudio.Model {
 			if (_originalKey != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _originalKeyGetter, _originalKeySetter, OriginalKeyPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _originalKeyGetter, _originalKeySetter, OriginalKeyPropertyDescriptor.PropertyCSharpType);
 					_originalKey = value;
 					OnPropertyUpdate(OriginalKeyPropertyMetadata);
 				} finally {
@@ -547,7 +547,7 @@ namespace ServiceStudio.Model {
 			if (_originalName != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _originalNameGetter, _originalNameSetter, OriginalNamePropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _originalNameGetter, _originalNameSetter, OriginalNamePropertyDescriptor.PropertyCSharpType);
 					_originalName = value;
 					OnPropertyUpdate(OriginalNamePropertyMetadata);
 				} finally {
@@ -572,7 +572,7 @@ namespace ServiceStudio.Model {
 			if (_fullSignatureHash != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _fullSignatureHashGetter, _fullSignatureHashSetter, FullSignatureHashPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _fullSignatureHashGetter, _fullSignatureHashSetter, FullSignatureHashPropertyDescriptor.PropertyCSharpType);
 					_fullSignatureHash = value;
 					OnPropertyUpdate(FullSignatureHashPropertyMetadata);
 				} finally {
@@ -597,7 +597,7 @@ namespace ServiceStudio.Model {
 			if (_compatibilitySignatureHash != value) {
 				EnterWriteLock();
 				try {
-					var command = Operations.CreateChangeField(this, _compatibilitySignatureHashGetter, _compatibilitySignatureHashSetter, CompatibilitySignatureHashPropertyDescriptor.PropertyCSharpType);
+					Operations.CreateChangeField(this, _compatibilitySignatureHashGetter, _compatibilitySignatureHashSetter, CompatibilitySignatureHashPropertyDescriptor.PropertyCSharpType);
 					_compatibilitySignatureHash = value;
 					OnPropertyUpdate(CompatibilitySignatureHashPropertyMetadata);
 				} finally {

@@ -602,52 +602,17 @@ namespace ServiceStudio.Model
             ValuePropertyMetadata = new PropertyMetadata(nameof(Value), nameof(Value), false, string.Empty);
             // UserValue and GeneratedValue are shown in merge, while the sheet object itself is
             // not, as IsUserVisibleInMerge shows.
-            UserValuePropertyMetadata = new PropertyMetadata(nameof(UserValue), null, false, string.Empty, isUserVisibleInMerge: true);
-            GeneratedValuePropertyMetadata = new PropertyMetadata(nameof(GeneratedValue), null, false, string.Empty, isUserVisibleInMerge: true);
+            UserValuePropertyMetadata = new PropertyMetadata(nameof(UserValue), null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            GeneratedValuePropertyMetadata = new PropertyMetadata(nameof(GeneratedValue), null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             _referenceStyleSheetImagesGetter = obj => obj._referenceStyleSheetImages;
             _referenceStyleSheetImagesSetter = (obj, val) => obj._referenceStyleSheetImages = val;
             _referenceStyleSheetResourcesGetter = obj => obj._referenceStyleSheetResources;
             _referenceStyleSheetResourcesSetter = (obj, val) => obj._referenceStyleSheetResources = val;
-            ReferenceStyleSheetImagesCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ReferenceStyleSheetImages,
-                canHaveMultipleOccurrencesPerObject: false,
-                supportsAddInModal: false,
-                canBeSerialized: true,
-                referenceNeedsToResolveToSameObjectAsParent: false,
-                allowsDuplicateKeysInHierarchyDisjointSet: false,
-                allowsSameIdentifiersForSemanticallyEqualElements: false,
-                maxAllowed: null,
-                modalStartTab: "All",
-                createSemanticallyEmptyElement: false,
-                kindsAllowed: typeof(ReferenceStyleSheetImage.Kind));
-            ReferenceStyleSheetResourcesCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ReferenceStyleSheetResources,
-                canHaveMultipleOccurrencesPerObject: false,
-                supportsAddInModal: false,
-                canBeSerialized: true,
-                referenceNeedsToResolveToSameObjectAsParent: false,
-                allowsDuplicateKeysInHierarchyDisjointSet: false,
-                allowsSameIdentifiersForSemanticallyEqualElements: false,
-                maxAllowed: null,
-                modalStartTab: "All",
-                createSemanticallyEmptyElement: false,
-                kindsAllowed: typeof(ReferenceStyleSheetResource.Kind));
+            ReferenceStyleSheetImagesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceStyleSheetImages, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceStyleSheetImage.Kind), false, false, false, false, false, false, false, false, false, false);
+            ReferenceStyleSheetResourcesCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceStyleSheetResources, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceStyleSheetResource.Kind), false, false, false, false, false, false, false, false, false, false);
             ValuePropertyDescriptor =
                 new StyleSheetPropertyDescriptor<ReferenceWebStyleSheet>(
-                    new PropertyDescriptorInfo(
-                        propertyType: PropertyType.Css,
-                        name: nameof(Value),
-                        displayName: "Style Sheet",
-                        smallIconPath: "ServiceStudio.Framework/Images/CSS.ico",
-                        isByValue: false,
-                        cannotBeNull: false,
-                        isBrowsable: false,
-                        isVisibleInGrid: true,
-                        changeMightAffectCss: true,
-                        changeMightAffectTextResources: true,
-                        allowInherited: false,
-                        getInheritedValue: obj => null,
-                        modelFeature: null),
+                    new PropertyDescriptorInfo(PropertyType.Css, nameof(Value), "Style Sheet", "ServiceStudio.Framework/Images/CSS.ico", null, false, false, false, true, true, true, false, obj => null, null),
                     o => ValuePropertyMetadata, obj =>
                     {
                         // A null Value is returned as null, so the descriptor hands null through
@@ -659,39 +624,13 @@ namespace ServiceStudio.Model
                     });
             UserValuePropertyDescriptor =
                 new StyleSheetPropertyDescriptor<ReferenceWebStyleSheet>(
-                    new PropertyDescriptorInfo(
-                        propertyType: PropertyType.Css,
-                        name: nameof(UserValue),
-                        displayName: "Style Sheet",
-                        smallIconPath: "ServiceStudio.Framework/Images/CSS.ico",
-                        isByValue: false,
-                        cannotBeNull: false,
-                        isBrowsable: false,
-                        isVisibleInGrid: false,
-                        changeMightAffectCss: false,
-                        changeMightAffectTextResources: true,
-                        allowInherited: false,
-                        getInheritedValue: obj => null,
-                        modelFeature: ModelFeatures.ThemeEditor),
+                    new PropertyDescriptorInfo(PropertyType.Css, nameof(UserValue), "Style Sheet", "ServiceStudio.Framework/Images/CSS.ico", null, false, false, false, false, false, true, false, obj => null, ModelFeatures.ThemeEditor),
                     o => UserValuePropertyMetadata, obj => obj.UserValue, (obj, val) => obj.UserValue = val);
             // This descriptor has no setter, so the generated text cannot be set through property
             // editing.
             GeneratedValuePropertyDescriptor =
                 new StyleSheetPropertyDescriptor<ReferenceWebStyleSheet>(
-                    new PropertyDescriptorInfo(
-                        propertyType: PropertyType.Css,
-                        name: nameof(GeneratedValue),
-                        displayName: @"(Theme Editor)",
-                        smallIconPath: "ServiceStudio.Framework/Images/CSS.ico",
-                        isByValue: true,
-                        cannotBeNull: false,
-                        isBrowsable: false,
-                        isVisibleInGrid: false,
-                        changeMightAffectCss: false,
-                        changeMightAffectTextResources: true,
-                        allowInherited: false,
-                        getInheritedValue: obj => null,
-                        modelFeature: ModelFeatures.ThemeEditor),
+                    new PropertyDescriptorInfo(PropertyType.Css, nameof(GeneratedValue), @"(Theme Editor)", "ServiceStudio.Framework/Images/CSS.ico", null, true, false, false, false, false, true, false, obj => null, ModelFeatures.ThemeEditor),
                     o => GeneratedValuePropertyMetadata, obj => obj.GeneratedValue, null);
         }
         

@@ -259,3 +259,118 @@ namespace ServiceStudio.Model
 		} // End of Text
 	}
 }
+
+// The members of SMSWidgets.7.cs that build here (that file is left out: the rest of it belongs to another generator design).
+namespace ServiceStudio.Model
+{
+    using System.Diagnostics.CodeAnalysis;
+    using ServiceStudio.CrashAPI;
+    using ServiceStudio.Model.HtmlModel;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Serialization;
+    using System.Collections.Generic;
+    using BridaNia.RuntimeCommon;
+
+    public static partial class SMSWidgets
+    {
+        /// <summary>
+        /// Defines a record list.
+        /// </summary>
+        public sealed partial class ListRecords : AbstractTopLevelWidget, IRecordListCompositeWidget
+        {
+
+            /// <summary>
+            /// Supplies the runtime values that expressions can read from a record list while it
+            /// renders each item.
+            /// </summary>
+            private partial class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+            }
+        }
+
+        /// <summary>
+        /// Defines text paragraph container
+        /// </summary>
+        public sealed partial class Paragraph : AbstractTopLevelWidget
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// The title of the widget
+            ///
+            /// The title is used for accessibility purposes,
+            /// and the title text is displayed in a popup when the mouse hovers over the widget that references this one.
+            /// </summary>
+            public static PropertyDescriptor TitlePropertyDescriptor;
+            public static PropertyMetadata TitlePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TitlePropertyDescriptor);
+            #endregion
+
+            #region Widget Kind
+
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+            }
+
+            #endregion
+        }
+        
+        /// <summary>
+        /// Defines record details
+        /// </summary>
+        public sealed partial class ShowRecord : AbstractTopLevelWidget, IRecordCompositeWidget, IWidgetWithDataSource
+        {
+
+
+            #region Widget Kind
+
+            /// <summary>
+            /// The nested Kind type must stay public because the widget kind pattern relies on it.
+            /// </summary>
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+            }
+
+            private partial class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+            }
+
+            #endregion
+        }
+        
+        /// <summary>
+        /// Defines text
+        /// </summary>
+        public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// The text to be displayed.
+            /// </summary>
+            public static PropertyDescriptor ValuePropertyDescriptor;
+
+            /// <summary>
+            /// The property metadata for ValuePropertyDescriptor.
+            /// </summary>
+            public static PropertyMetadata ValuePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ValuePropertyDescriptor);
+
+            #endregion
+
+            #region Widget Kind
+
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+                #region Promotions
+
+                #endregion
+            }
+
+            #endregion
+        }
+    }
+}

@@ -15,6 +15,60 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Tutorial : AbstractTutorial, IObjectWithModelFolder
         {
+			#region Class Fields
+
+			/// <summary>
+			/// Field initial values match the defaults the constructor passes when an attribute is
+			/// absent, so a new and a loaded tutorial agree.
+			/// </summary>
+			private BridaNia.Model.Implementation.Enumerations.TutorialType _tutorialType = BridaNia.Model.Implementation.Enumerations.TutorialType.Generic;
+
+			private bool _openInBrowser = false;
+
+			private BridaNia.Model.Implementation.Enumerations.TutorialColumn _tutorialColumn = BridaNia.Model.Implementation.Enumerations.TutorialColumn.Column_A;
+
+			private string _category = null;
+
+			private string _keywords = null;
+
+			private bool _isReadOnlyTutorial = false;
+
+			private string _pdfResourceName = null;
+
+			private string _forumTopic = null;
+
+			/// <summary>
+			/// Null means no component id was set; the attribute is read back as null when missing.
+			/// </summary>
+			private System.Nullable<int> _componentId = null;
+
+			private System.Nullable<int> _helpTopicId = null;
+
+			private BridaNia.Model.Implementation.Enumerations.BaselineType _baselineType = BridaNia.Model.Implementation.Enumerations.BaselineType.FullTextAndVideo;
+
+			private string _baselineResourceName = null;
+
+			private string _baselineESpaceName = null;
+
+			private string _baselineESpaceInitialObject = null;
+
+			private string _baselineSolutionName = null;
+
+			private string _baselineSolutionResourceName = null;
+
+			/// <summary>
+			/// Null means the tutorial sits in no folder.
+			/// </summary>
+			private AbstractModelFolder _folder = null;
+
+			/// <summary>
+			/// Only read through the AppliesTo property; nothing shown here assigns it, so it stays
+			/// null unless set elsewhere.
+			/// </summary>
+			private AppliesTo _appliesTo = null;
+
+			#endregion
+
             private static readonly Func<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialType> _tutorialTypeGetter;
             private static readonly Func<Tutorial, bool> _openInBrowserGetter;
             private static readonly Func<Tutorial, BridaNia.Model.Implementation.Enumerations.TutorialColumn> _tutorialColumnGetter;

@@ -40,25 +40,6 @@ namespace ServiceStudio.Model
     #region Nested type: Pointer
     public sealed partial class Pointer : AbstractPointer
     {
-        private static readonly Func<Pointer, AbstractExpression> _customObjectKindNameGetter = obj => obj._customObjectKindName;
-        private static readonly Func<Pointer, AbstractExpression> _folderNameGetter = obj => obj._folderName;
-        private static readonly Func<Pointer, int?> _hideAtGetter = obj => obj._hideAt;
-        private static readonly Func<Pointer, AbstractExpression> _propertyValueGetter = obj => obj._propertyValue;
-        private static readonly Func<Pointer, int?> _showAtGetter = obj => obj._showAt;
-        private static readonly Func<Pointer, AbstractExpression> _targetGetter = obj => obj._target;
-        private static readonly Func<Pointer, AbstractExpression> _targetXGetter = obj => obj._targetX;
-        private static readonly Func<Pointer, AbstractExpression> _targetYGetter = obj => obj._targetY;
-        private static readonly Func<Pointer, AbstractExpression> _textPositionGetter = obj => obj._textPosition;
-        private static readonly Action<Pointer, AbstractExpression> _customObjectKindNameSetter = (obj, val) => obj._customObjectKindName = val;
-        private static readonly Action<Pointer, AbstractExpression> _folderNameSetter = (obj, val) => obj._folderName = val;
-        private static readonly Action<Pointer, int?> _hideAtSetter = (obj, val) => obj._hideAt = val;
-        private static readonly Action<Pointer, AbstractExpression> _propertyValueSetter = (obj, val) => obj._propertyValue = val;
-        private static readonly Action<Pointer, int?> _showAtSetter = (obj, val) => obj._showAt = val;
-        private static readonly Action<Pointer, AbstractExpression> _targetSetter = (obj, val) => obj._target = val;
-        private static readonly Action<Pointer, AbstractExpression> _targetXSetter = (obj, val) => obj._targetX = val;
-        private static readonly Action<Pointer, AbstractExpression> _targetYSetter = (obj, val) => obj._targetY = val;
-        private static readonly Action<Pointer, AbstractExpression> _textPositionSetter = (obj, val) => obj._textPosition = val;
-        public static readonly ExpressionPropertyDescriptor<Pointer> TargetPropertyDescriptor; // assigned nowhere in the first commit
         /// <summary>
         /// The static constructor is empty; keeping it explicit means the static metadata fields
         /// below are initialized when the type is first used, not at an earlier point the runtime

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     public static partial class Variables
     {
         [Kind]
-        [SoftwareUnitClassSerialization(Implementation.SoftwareUnitClass.ScriptTaskVar)]
+        [SoftwareUnitClassSerialization(global::BridaNia.Model.Implementation.SoftwareUnitClass.ScriptTaskVar)]
         public sealed partial class ScriptTaskOutputParameter : AbstractGenericOutputParameter
         {
             #region Scope
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override Boolean GenerateScriptingMetadata { get { return false; } }
 
-                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.ScriptTaskVar; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.ScriptTaskVar; } }
 
                 /// <summary>
                 /// Only name, default value, description and type are editable, listed in this

@@ -19,7 +19,7 @@ using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.Prope
 namespace ServiceStudio.Model  {
 public static partial class Nodes {
 #region SendEmail
-public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.ISendEmailNode, IReferedInScope, IReferedByName, IWatchable, IObjectWithWritableName, IObjectWithCalculatedName {
+public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.ISendEmailNode, IReferedInScope, IReferedByName, IBreakpointable, IWatchable, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IReferer {
   #region NamePropertyDescriptor
   #endregion
   #region NamePropertyMetadata

@@ -69,6 +69,59 @@ namespace ServiceStudio.Model
                 (obj, val) => {
                     obj._customNameIsSuffix = val;
                 };
+            // Backing fields, the metadata of StoreContent, EmailScreen, CustomName and CustomNameIsSuffix and their properties
+            // (SendEmail.4.cs holds them in another generator's form).
+            private ServiceStudio.Expressions.AbstractExpression _from;
+            private ServiceStudio.Expressions.AbstractExpression _to;
+            private ServiceStudio.Expressions.AbstractExpression _cc;
+            private ServiceStudio.Expressions.AbstractExpression _bcc;
+            private string _name;
+            private bool _storeContent;
+            private EmailScreen _emailScreen;
+            private PreviousValue _previousEmailScreenValue;
+            private string _customName;
+            private bool _customNameIsSuffix;
+            private ISSCollection<Argument> _arguments;
+            private ISSSequence<AbstractMetadata> _metadata;
+            public static PropertyMetadata StoreContentPropertyMetadata = 
+                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.StoreContent), "LogContent", false, 
+                                     "false", true, false, false, false, false, false, false, false, false, false, false, false, false, 
+                                     false, null);
+            /// <summary>
+            /// An empty EmailScreen is created as an email screen, except in new-runtime modules, where no kind is requested.
+            /// </summary>
+            public static PropertyMetadata EmailScreenPropertyMetadata = 
+                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.EmailScreen), "Email", false, 
+                                     string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, 
+                                     false, obj => obj.OwnerESpace.IsNewRuntime ? null : Nodes.AbstractWebContentNodeKind<Nodes.EmailScreen.Kind>.Instance);
+            public static PropertyMetadata CustomNamePropertyMetadata = 
+                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.CustomName), "", false, 
+                                     string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, 
+                                     true, null);
+            public static PropertyMetadata CustomNameIsSuffixPropertyMetadata = 
+                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.CustomNameIsSuffix), "", false, 
+                                     string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, 
+                                     true, null);
+            public bool StoreContent
+            {
+                get { return _storeContent; }
+                set { SetStoreContent(value, SetReason.PropertyChanged); }
+            }
+            public EmailScreen EmailScreen
+            {
+                get { return _emailScreen; }
+                set { SetEmailScreen(value, SetReason.PropertyChanged); }
+            }
+            public string CustomName
+            {
+                get { return _customName; }
+                set { SetCustomName(value, SetReason.PropertyChanged); }
+            }
+            public bool CustomNameIsSuffix
+            {
+                get { return _customNameIsSuffix; }
+                set { SetCustomNameIsSuffix(value, SetReason.PropertyChanged); }
+            }
             public static PropertyMetadata NamePropertyMetadata = 
                 new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.Name), nameof(ServiceStudio.Model.Nodes.SendEmail.Name), true, 
                                      string.Empty, false, false, false, false, false, false, true, false, false, false, false, true, false, 

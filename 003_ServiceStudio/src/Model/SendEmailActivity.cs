@@ -19,7 +19,9 @@ using BridaNia.Model.Processes.Nodes;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using ServiceStudio.Scope;
 
 using NRNodes = ServiceStudio.Model.Nodes;
 
@@ -29,6 +31,238 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode
         {
+            // Kind, scope, properties and fields of the e-mail activity (ProcessNodes.8.cs holds them beside members of another
+            // generator: GetDataFromLoader, PropertyChanging/PropertyChanged setters, SetChildParentNoCheck/RemoveChild).
+            #region Kind
+
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind>
+            {
+                private static readonly Icon _icon;
+
+                /// <summary>
+                /// The icon is loaded once per process, in the static constructor, and shared by
+                /// every instance of this kind.
+                /// </summary>
+                static Kind() { _icon = "ServiceStudio.Framework/Images/SendEmail.ico".ToIcon(); }
+
+                public override string DisplayName => "Send Email";
+
+                public override string TagName => "ProcessNodes.SendEmailActivity";
+
+                public override Icon Icon => _icon;
+
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                {
+                    return new SendEmailActivity(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                {
+                    return new SendEmailActivity(key);
+                }
+
+                /// <summary>
+                /// A node made from the palette has only a parent. Its second argument is left
+                /// null.
+                /// </summary>
+                public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
+                {
+                    return new SendEmailActivity(parent, null);
+                }
+                
+                /// <summary>
+                /// Besides the base rules, this activity may only be placed directly inside a
+                /// Process.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    return BaseIsAllowedInKind(parentKind)
+                           && parentKind == Flows.Process.Kind.Instance;
+                }
+
+                public override int AllowedOutLinks => -1; // arbitrary number of links
+
+                public override bool IsShownInESpaceTree => true;
+                
+                public override RuntimeKind RuntimeKind => RuntimeKind.Emails |
+                                                           RuntimeKind.ExtensionApi;
+
+                public override int HelpId => 17017;
+
+                public override string DocName => "SendEmail";
+
+                public override bool DocSummary => true;
+
+                public override bool IsTopLevelScopeEntry => true;
+
+                /// <summary>
+                /// The email screen is both the property selected by default and the one followed
+                /// on navigation. Both members are sealed so the pair stays aligned.
+                /// </summary>
+                public sealed override PropertyDescriptor DefaultPropertyForKind => EmailScreenPropertyDescriptor;
+
+                public sealed override PropertyDescriptor NavigationProperty => EmailScreenPropertyDescriptor;
+                
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Service | SoftwareUnitClass.PublicAPI;
+
+
+                /// <summary>
+                /// Yields every editable or displayed property with its metadata, position and
+                /// audit fields first, then the email-specific ones. The sequence is rebuilt on
+                /// each enumeration.
+                /// </summary>
+                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)FromPropertyDescriptor, FromPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)ToPropertyDescriptor, ToPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)CCPropertyDescriptor, CCPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)BCCPropertyDescriptor, BCCPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)StoreContentPropertyDescriptor, StoreContentPropertyMetadata);
+                        yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)EmailScreenPropertyDescriptor, EmailScreenPropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// At runtime the activity exposes a single property, ActivityId. Its flag is true
+                /// and its extra value is empty.
+                /// </summary>
+                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        yield return BridaNia.RuntimeCommon.Triplet.Create("ActivityId", true, "");
+                    }
+                }
+
+                /// <summary>
+                /// Child collections are links, metadata and arguments, in that order.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return LinksCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return ArgumentsCollectionMetadata;
+                    }
+                }
+            }
+            #endregion
+
+            #region Scope
+
+            /// <summary>
+            /// Scope entry for this activity; it files itself under the Locals folder of the scope
+            /// tree.
+            /// </summary>
+            private class SendEmailActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
+            {
+                private new SendEmailActivity Owner => (SendEmailActivity)OwnerObject;
+
+                public SendEmailActivityScopeEntry(ScopeEntry parent, AbstractObject context, SendEmailActivity owner)
+                    : base(parent, context, owner)
+                {
+                }
+
+                public override string ScopeTreeFolder => "Locals";
+            }
+
+            /// <summary>
+            /// The scope cache contributes only the entries added by the base class.
+            /// </summary>
+            private class SendEmailActivityScopeCache : AbstractNamedProcessActivityScopeCache
+            {
+                private SendEmailActivity Owner => (SendEmailActivity)owner;
+
+                public SendEmailActivityScopeCache(SendEmailActivity owner)
+                    : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            #endregion
+
+            #region Properties
+
+            public string Name
+            {
+                get => _name;  
+                set { SetName(value, SetReason.PropertyChanged); }
+            }
+            public AbstractExpression From
+            {
+                get => _from;  
+                set { SetFrom(value, SetReason.PropertyChanged); }
+            }
+            public AbstractExpression To
+            {
+                get => _to;  
+                set { SetTo(value, SetReason.PropertyChanged); }
+            }
+            public AbstractExpression CC
+            {
+                get => _cc;  
+                set { SetCC(value, SetReason.PropertyChanged); }
+            }
+            public AbstractExpression BCC
+            {
+                get => _bcc;  
+                set { SetBCC(value, SetReason.PropertyChanged); }
+            }
+            public bool StoreContent
+            {
+                get => _storeContent;  
+                set { SetStoreContent(value, SetReason.PropertyChanged); }
+            }
+            public Nodes.EmailScreen EmailScreen
+            {
+                get => _emailScreen;  
+                set { SetEmailScreen(value, SetReason.PropertyChanged); }
+            }
+            /// <summary>
+            /// Yields at most one name, the previous email screen name, and nothing when there is
+            /// no previous value.
+            /// </summary>
+            public IEnumerable<string> PreviousPropertyValues
+            {
+                get
+                {
+                    if (PreviousEmailScreenValue is not null) yield return PreviousEmailScreenValue.PreviousName;
+                }
+            }
+            #endregion
+
+            #region Internal members 
+
+            private string _name = null;
+            private ServiceStudio.Expressions.AbstractExpression _from;
+            private ServiceStudio.Expressions.AbstractExpression _to;
+            private ServiceStudio.Expressions.AbstractExpression _cc;
+            private ServiceStudio.Expressions.AbstractExpression _bcc;
+            private bool _storeContent;
+            private Nodes.EmailScreen _emailScreen;
+
+            private ISSCollection<ServiceStudio.Model.Argument> _arguments = null;
+            #endregion
             #region Constructors
 
             public SendEmailActivity(AbstractEntity parent, string name) : this((IParent<AbstractNode>)parent, name) { }

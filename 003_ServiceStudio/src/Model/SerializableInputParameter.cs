@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
     public static partial class Variables
     {
         [Kind]
-        [SoftwareUnitClassSerialization(Implementation.SoftwareUnitClass.InputParameter)]
+        [SoftwareUnitClassSerialization(global::BridaNia.Model.Implementation.SoftwareUnitClass.InputParameter)]
         public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, IObjectWithChangeTracking
         {
             #region Scope
@@ -114,7 +114,7 @@ namespace ServiceStudio.Model
 
                 public override Boolean HasSiblingCreationCommand { get { return true; } }
 
-                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.InputParameter; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.InputParameter; } }
 
                 /// <summary>
                 /// Besides the common fields this kind exposes the lambda parameter type, whether
@@ -127,10 +127,10 @@ namespace ServiceStudio.Model
                     {
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                        yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
-                        yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);

@@ -317,54 +317,46 @@ namespace ServiceStudio.Model
 
             #region Attributes
 
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor TextPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<Comment> TextPropertyDescriptor;
             /// <summary>
             /// The default comes from the instance member TextDefaultValue, so it can differ per
             /// object, unlike the constant defaults below.
             /// </summary>
-            public static readonly PropertyMetadata TextPropertyMetadata =
-                PropertyMetadata.Create((Comment o) => o.TextDefaultValue, (Comment obj) => obj.Text, (Comment obj, string val) => obj.Text = val);
+            public static readonly PropertyMetadata TextPropertyMetadata = new PropertyMetadata("Text", "Text", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor IsReminderPropertyDescriptor;
+            public static readonly PropertyDescriptors.BooleanPropertyDescriptor<Comment> IsReminderPropertyDescriptor;
             /// <summary>
             /// A new Comment is not a reminder unless this is set.
             /// </summary>
-            public static readonly PropertyMetadata IsReminderPropertyMetadata =
-                PropertyMetadata.Create((Comment o) => false, (Comment obj) => obj.IsReminder, (Comment obj, bool val) => obj.IsReminder = val);
+            public static readonly PropertyMetadata IsReminderPropertyMetadata = new PropertyMetadata("IsReminder", "IsReminder", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor DesignModePropertyDescriptor;
+            public static readonly PropertyDescriptors.EnumPropertyDescriptor<Comment, DesignMode> DesignModePropertyDescriptor;
             /// <summary>
             /// As with Text, the default is read from an instance member and not fixed here.
             /// </summary>
-            public static readonly PropertyMetadata DesignModePropertyMetadata =
-                PropertyMetadata.Create((Comment o) => o.DesignModeDefaultValue, (Comment obj) => obj.DesignMode, (Comment obj, DesignMode val) => obj.DesignMode = val);
+            public static readonly PropertyMetadata DesignModePropertyMetadata = new PropertyMetadata("DesignMode", "DesignMode", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor CreatedByPropertyDescriptor;
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<Comment> CreatedByPropertyDescriptor;
             /// <summary>
             /// Author and merge names default to null, not an empty string, so "never set" stays
             /// distinct from an empty name.
             /// </summary>
-            public static readonly PropertyMetadata CreatedByPropertyMetadata =
-                PropertyMetadata.Create((Comment o) => null, (Comment obj) => obj.CreatedBy, (Comment obj, string val) => obj.CreatedBy = val);
+            public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor LastModifiedByPropertyDescriptor;
-            public static readonly PropertyMetadata LastModifiedByPropertyMetadata =
-                PropertyMetadata.Create((Comment o) => null, (Comment obj) => obj.LastModifiedBy, (Comment obj, string val) => obj.LastModifiedBy = val);
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<Comment> LastModifiedByPropertyDescriptor;
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor LastModifiedDatePropertyDescriptor;
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<Comment> LastModifiedDatePropertyDescriptor;
             /// <summary>
             /// default(DateTime) is DateTime.MinValue and marks a date that has never been set.
             /// </summary>
-            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata =
-                PropertyMetadata.Create((Comment o) => default(DateTime), (Comment obj) => obj.LastModifiedDate, (Comment obj, DateTime val) => obj.LastModifiedDate = val);
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor LastMergedByPropertyDescriptor;
-            public static readonly PropertyMetadata LastMergedByPropertyMetadata =
-                PropertyMetadata.Create((Comment o) => null, (Comment obj) => obj.LastMergedBy, (Comment obj, string val) => obj.LastMergedBy = val);
+            public static readonly PropertyDescriptors.StringPropertyDescriptor<Comment> LastMergedByPropertyDescriptor;
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
-            public static readonly PropertyDescriptors.CustomSoftwareUnitPropertyDescriptor LastMergedDatePropertyDescriptor;
-            public static readonly PropertyMetadata LastMergedDatePropertyMetadata =
-                PropertyMetadata.Create((Comment o) => default(DateTime), (Comment obj) => obj.LastMergedDate, (Comment obj, DateTime val) => obj.LastMergedDate = val);
+            public static readonly PropertyDescriptors.DateTimePropertyDescriptor<Comment> LastMergedDatePropertyDescriptor;
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             
             /// <summary>
             /// These fields hold the values that the PropertyMetadata getters and setters above

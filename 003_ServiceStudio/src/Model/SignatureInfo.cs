@@ -36,6 +36,24 @@ namespace ServiceStudio.Model
 		}
 		
 		public ObjectKey OriginalKey { get { return FullElementSignature.OriginalKey; } }
+
+		/// <summary>
+		/// Writes the signature into the element the writer has open. The reading constructor takes
+		/// the attributes and the signature child straight from that element, so the content of the
+		/// "obj" element built by FullElementSignature.Save is written without that wrapper.
+		/// </summary>
+		public void Save(BridaNia.Model.Implementation.Oml.Oml.Writer writer)
+		{
+			var saved = FullElementSignature.Save();
+			foreach (var attribute in saved.Attributes())
+			{
+				writer.AddAttribute(attribute.Name.LocalName, attribute.Value);
+			}
+			foreach (var child in saved.Elements())
+			{
+				writer.AddElement(child);
+			}
+		}
 	}
 
 	/// <summary>

@@ -25,6 +25,7 @@ using BridaNia.RuntimeCommon;
 
 using C5;
 using ServiceStudio.Model.Interfaces;
+using IType = BridaNia.Model.Types.IType;
 using ServiceStudio.Model.PropertyDescriptors;
 using IAttribute = ServiceStudio.Model.Interfaces.IAttribute;
 

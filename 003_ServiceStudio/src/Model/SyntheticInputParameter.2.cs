@@ -93,8 +93,8 @@ namespace ServiceStudio.Model
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties { get {
           yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
           yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-          yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
-          yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
           yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ConcreteInputParameterPropertyDescriptor, ConcreteInputParameterPropertyMetadata);
         } }
 

@@ -412,7 +412,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
-			if (collectionIndex == 398)
+			if (collectionIndex == (CollectionIndex)398)
 			{
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{
-			if (collectionIndex == 398)
+			if (collectionIndex == (CollectionIndex)398)
 			{
 				return _metadata;
 			}
@@ -436,7 +436,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{
-			if (collectionIndex == 398)
+			if (collectionIndex == (CollectionIndex)398)
 			{
 				// The debug check depends on a feature flag. When it is on, a collection that is
 				// not read-only is accepted as long as the index may hold system objects. When it
@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 		{
-			if (collectionIndex == 398)
+			if (collectionIndex == (CollectionIndex)398)
 			{
 				return this.Metadata.IsEmpty();
 			}

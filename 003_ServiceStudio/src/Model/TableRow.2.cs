@@ -70,6 +70,8 @@ namespace ServiceStudio.Model
             private static readonly Func<TableRow, string> _nameGetter;
             private static readonly Func<TableRow, string> _styleGetter;
             private static readonly Func<TableRow, ISSSequence<TableCell>> _cellsGetter;
+            // Assigned in the static constructor below.
+            internal static readonly CollectionMetadata CellsCollectionMetadata;
             private static readonly Action<TableRow, string> _nameSetter;
             private static readonly Action<TableRow, string> _styleSetter;
             private static readonly Action<TableRow, ISSSequence<TableCell>> _cellsSetter;

@@ -1,3 +1,4 @@
+using Collections = ServiceStudio.Model.Collections;
 namespace ServiceStudio.Model
 {
     using System.Collections.Generic;
@@ -12,7 +13,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
     using ServiceStudio.Common.FeatureManagement;
-    using Collections = ServiceStudio.Model.Collections;
     using BridaNia.ObjectKeys;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;

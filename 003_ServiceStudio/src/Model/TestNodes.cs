@@ -111,12 +111,12 @@ namespace ServiceStudio.Model
             }
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex == 398) return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
+                if (collectionIndex == (CollectionIndex)398) return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == 398) return _metadata; else return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+                if (collectionIndex == (CollectionIndex)398) return _metadata; else return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
 			/// <summary>
@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
 			/// capacity grows by their count: with 3 loaded and 2 system entries, capacity is 5.
 			/// </summary>
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-				if (collectionIndex == 398) {
+				if (collectionIndex == (CollectionIndex)398) {
 					// With this feature on, a collection that may hold system objects may already
 					// be writable, so the read-only check is relaxed for it.
 					if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -150,7 +150,7 @@ namespace ServiceStudio.Model
 			}
 
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-				if (collectionIndex == 398) return this.Metadata.IsEmpty();
+				if (collectionIndex == (CollectionIndex)398) return this.Metadata.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
 

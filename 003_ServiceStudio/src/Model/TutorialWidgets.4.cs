@@ -329,6 +329,384 @@ namespace ServiceStudio.Model
 
         }
 
+        public sealed partial class If
+        {
+            #region Fields, Metadata and Descriptors
+
+            private AbstractExpression _condition;
+            private DesignMode _designMode;
+            private ISSSequence<IfBranch> _branches;
+
+            private static readonly Func<If, AbstractExpression> _conditionGetter = obj => obj._condition;
+            private static readonly Action<If, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
+            private static readonly Func<If, DesignMode> _designModeGetter = obj => obj._designMode;
+            private static readonly Action<If, DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
+            private static readonly Func<If, ISSSequence<IfBranch>> _branchesGetter = obj => obj._branches;
+            private static readonly Action<If, ISSSequence<IfBranch>> _branchesSetter = (obj, val) => obj._branches = val;
+
+            public static readonly PropertyMetadata ConditionPropertyMetadata = new PropertyMetadata("Condition", "Condition", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            public static readonly PropertyMetadata DesignModePropertyMetadata = new PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, true, null);
+            public static readonly CollectionMetadata ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata BranchesCollectionMetadata = new CollectionMetadata(CollectionIndex.Branches, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
+
+            public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, true, false, false, obj => null, null),
+                o => ConditionPropertyMetadata, obj => obj.Condition, null, null, CollectionIndex.Condition, ConditionPropertyMetadata, false);
+            public static readonly EnumPropertyDescriptor<If, DesignMode> DesignModePropertyDescriptor = new EnumPropertyDescriptor<If, DesignMode>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.DesignMode, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, obj => ((If)obj).DesignModeDefaultValue, null),
+                o => DesignModePropertyMetadata, obj => obj.DesignMode, (obj, val) => obj.DesignMode = val);
+
+            #endregion
+
+            #region Properties
+
+            /// <summary>
+            /// Default is the first of the modes the widget offers.
+            /// </summary>
+            public DesignMode DesignModeDefaultValue => DesignMode.Default;
+
+            public DesignMode DesignMode
+            {
+                get { return _designMode; }
+                set { SetDesignMode(value, SetReason.PropertyChanged); }
+            }
+
+            private void SetDesignMode(DesignMode value, SetReason reason)
+            {
+                if (_designMode != value)
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _designModeGetter, _designModeSetter, DesignModePropertyDescriptor.PropertyCSharpType);
+                        _designMode = value;
+                        OnPropertyUpdate(DesignModePropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public AbstractExpression Condition => _condition;
+
+            public void SetCondition(string value)
+            {
+                AbstractExpression.SetExpression(this, ConditionPropertyDescriptor, value);
+            }
+
+            private void SetCondition(AbstractExpression value, SetReason reason)
+            {
+                if (_condition != value)
+                {
+                    EnterWriteLock();
+                    try
+                    {
+                        Operations.CreateChangeField(this, _conditionGetter, _conditionSetter, ConditionPropertyDescriptor.PropertyCSharpType);
+                        _condition = value;
+                        OnPropertyUpdate(ConditionPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
+                }
+            }
+
+            public ISSSequence<IfBranch> Branches
+            {
+                get { return _branches; }
+                private set
+                {
+                    if (!ReferenceEquals(_branches, value))
+                    {
+                        Operations.CreateChangeField(this, _branchesGetter, _branchesSetter);
+                        _branches = value;
+                    }
+                }
+            }
+
+            private void InitializeDefaultValues()
+            {
+                // A zero DesignMode is taken as unset and replaced by the default.
+                if (DesignMode == 0)
+                {
+                    DesignMode = DesignModeDefaultValue;
+                }
+            }
+
+            #endregion
+
+            #region Constructors and Serialization
+
+            public If(ScriptNodes.Task parent) : this((IParent<AbstractTopLevelWidget>)parent) { }
+
+            public If(IfBranch parent) : this((IParent<AbstractTopLevelWidget>)parent) { }
+
+            public If(SubTask parent) : this((IParent<AbstractTopLevelWidget>)parent) { }
+
+            public If(ListItem parent) : this((IParent<AbstractTopLevelWidget>)parent) { }
+
+            public If(AbstractContainer parent) : this((IParent<AbstractTopLevelWidget>)parent) { }
+
+            public If(IParent<AbstractTopLevelWidget> parent) : base(parent)
+            {
+                _branches = Collections.EmptySequence<IfBranch>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            private If(ObjectKey key) : base(key)
+            {
+                _branches = Collections.EmptySequence<IfBranch>();
+            }
+
+            public If(IUndoDeserializer reader) : base(reader)
+            {
+                _branches = Collections.EmptySequence<IfBranch>();
+                // Same order as Serialize writes them.
+                reader.Read(out _condition);
+                reader.Read<DesignMode>(out _designMode);
+                ((IBinaryDeserializer)reader).Read(out _branches);
+                if (_branches == null) _branches = Collections.EmptySequence<IfBranch>();
+            }
+
+            public override void Serialize(IBinarySerializer writer)
+            {
+                base.Serialize(writer);
+                if (writer.ShouldSerialize(ConditionPropertyMetadata))
+                {
+                    writer.Write(_condition);
+                }
+                if (writer.ShouldSerialize(DesignModePropertyMetadata))
+                {
+                    writer.Write(_designMode);
+                }
+                if (writer.ShouldSerialize(BranchesCollectionMetadata))
+                {
+                    writer.Write(_branches);
+                }
+            }
+
+            public override void LoadPropertyAttributes(IObjectAttributeReader loader)
+            {
+                base.LoadPropertyAttributes(loader);
+                _designMode = loader.GetEnum<DesignMode>(DesignModePropertyMetadata);
+                // The condition comes either as a child element (read in InnerLoadChildren) or as
+                // an attribute, set once loading has moved further along.
+                if (!loader.LoadExpressionOrSQLExpressionAsElement(ConditionPropertyMetadata))
+                {
+                    ExecuteDuringLoadOrImport(delegate
+                    {
+                        SetCondition(loader.GetString(ConditionPropertyMetadata));
+                    });
+                }
+            }
+
+            #endregion
+
+            #region Children
+
+            public sealed override IEnumerable<CollectionMetadata> ChildCollections
+            {
+                get
+                {
+                    yield return TextResourcesCollectionMetadata;
+                    yield return BranchesCollectionMetadata;
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ConditionCollectionMetadata;
+                }
+            }
+
+            public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
+            {
+                if (collectionIndex == CollectionIndex.Branches)
+                {
+                    return childKind == AbstractTutorialWidgetKind<IfBranch.Kind>.Instance && childKind.IsAllowedIn(this);
+                }
+                if (collectionIndex == CollectionIndex.Condition)
+                {
+                    return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
+                }
+                return base.AcceptsKindInCollection(collectionIndex, childKind);
+            }
+
+            protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            {
+                if (collectionIndex == CollectionIndex.Branches)
+                    return _branches;
+                if (collectionIndex == CollectionIndex.Condition)
+                    return Condition.ToSSSequence();
+                return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+            }
+
+            internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
+            {
+                if (collectionIndex == CollectionIndex.Branches)
+                {
+                    if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
+                    {
+                        DebugExtensions.MustBeTrue(_branches.IsReadOnly);
+                    }
+                    else
+                    {
+                        DebugExtensions.MustBeTrue(_branches.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                    }
+
+                    if (_branches.IsEmpty())
+                    {
+                        _branches = Collections.CreateSSSequence<IfBranch>(this, BranchesCollectionMetadata, capacity);
+                    }
+                    else
+                    {
+                        // Branches already present come from the system structure and stay in front.
+                        DebugExtensions.MustBeTrue(_branches.All(x => x.FromSystemStructure));
+                        ISSSequence<IfBranch> loadedElements = _branches;
+                        _branches = Collections.CreateSSSequence<IfBranch>(this, BranchesCollectionMetadata, capacity + loadedElements.Count);
+                        _branches.AddAll(loadedElements);
+                    }
+                }
+                else
+                    base.InitializeCollectionDuringLoad(collectionIndex, capacity);
+            }
+
+            public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
+            {
+                if (collectionIndex == CollectionIndex.Branches)
+                    return Branches.IsEmpty();
+                if (collectionIndex == CollectionIndex.Condition)
+                    return Condition == null;
+                return base.ChildCollectionIsEmpty(collectionIndex);
+            }
+
+            internal override void MergeSequencesOrder()
+            {
+                base.MergeSequencesOrder();
+                TutorialWidgets.If foreignIf = (TutorialWidgets.If)Match.ForeignObject;
+
+                if (!Match.SkipProperty(CollectionIndex.Branches) && Branches != null && Branches.MergeOrderWith(foreignIf.Branches))
+                {
+                    OnCollectionUpdate(BranchesCollectionMetadata, UpdateReason.ChildMoved);
+                }
+            }
+
+            void IParent<IfBranch>.AddChild(IfBranch child, bool isLazyLoading)
+            {
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
+                {
+                    Branches = Collections.Initialize(Branches, this, BranchesCollectionMetadata);
+                    Branches.Add(child).AndCheckResult();
+                });
+                OnAfterChildAdded(child);
+                OnCollectionUpdate(BranchesCollectionMetadata, UpdateReason.ChildCreated);
+            }
+
+            void IParent<IfBranch>.RemoveChild(IfBranch child)
+            {
+                int indexInParent = Branches.IndexOf(child).AndCheckResult();
+                OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
+                {
+                    Branches.RemoveAt(indexInParent);
+                });
+                OnCollectionUpdate(BranchesCollectionMetadata, UpdateReason.ChildDeleted);
+                OnAfterChildRemoved(child, indexInParent);
+            }
+
+            void IParent<IfBranch>.OnChildUpdate(IfBranch child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            {
+                OnCollectionUpdate(BranchesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                OnAfterChildUpdated(child);
+            }
+
+            CollectionMetadata IParent<IfBranch>.GetChildCollectionMetadata(IfBranch child)
+            {
+                return BranchesCollectionMetadata;
+            }
+
+            ISSCollection<IfBranch> IParent<IfBranch>.GetChildCollection(IfBranch child)
+            {
+                return Branches;
+            }
+
+            public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
+            {
+                if (kind == AbstractTutorialWidgetKind<IfBranch.Kind>.Instance)
+                {
+                    return BranchesCollectionMetadata;
+                }
+                return base.GetChildCollectionMetadataForKind(kind);
+            }
+
+            #endregion
+
+            #region Expressions
+
+            public sealed override IEnumerable<CollectionMetadata> Expressions
+            {
+                get
+                {
+                    yield return ConditionCollectionMetadata;
+                }
+            }
+
+            public sealed override AbstractExpression GetExpression(CollectionIndex expressionIndex)
+            {
+                if (expressionIndex == CollectionIndex.Condition)
+                    return Condition;
+                return base.GetExpression(expressionIndex);
+            }
+
+            protected sealed override void AddExpression(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConditionPropertyDescriptor)
+                {
+                    // Only one condition may exist.
+                    DebugExtensions.MustNotBeSet(Condition);
+                    SetCondition(child, SetReason.PropertyChanged);
+                    OnAfterChildAdded(child);
+                    return;
+                }
+                base.AddExpression(child);
+            }
+
+            protected sealed override void RemoveExpression(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConditionPropertyDescriptor)
+                {
+                    DebugExtensions.MustBeSet(Condition);
+                    SetCondition((AbstractExpression)null, SetReason.PropertyChanged);
+                    return;
+                }
+                base.RemoveExpression(child);
+            }
+
+            protected sealed override CollectionMetadata GetExpressionCollectionId(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConditionPropertyDescriptor)
+                    return ConditionCollectionMetadata;
+                return base.GetExpressionCollectionId(child);
+            }
+
+            public sealed override RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty)
+            {
+                // The condition selects the branch, so it must be a Boolean.
+                if (exprProperty.AsPropertyDescriptor == ConditionPropertyDescriptor)
+                    return new RequiredTypes(OwnerESpace, TypeKind.Boolean);
+                return base.GetRequiredExpressionTypes(exprProperty);
+            }
+
+            #endregion
+        }
+
         #endregion  // If
 
         #region IfBranch

@@ -25,6 +25,17 @@ namespace ServiceStudio.Model {
             #region Fields
 
             #region Cache and back-end fields
+            // Backing fields (UserScriptAction.3.cs declares them under another generator's attributes).
+            private string _name;
+            private string _description;
+            private bool _isFunction = false;
+            private byte[] _image;
+            private bool _hasValidations = false;
+            private AbstractModelFolder _folder;
+            private ISSSequence<GenericInputParameter> _inputParameters = Collections.EmptySequence<GenericInputParameter>();
+            private ISSSequence<GenericOutputParameter> _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
+            private ISSSequence<LocalVariable> _localVariables = Collections.EmptySequence<LocalVariable>();
+            private bool _hasValidationsValueIsValid = false;
             private static readonly Func<UserScriptAction, string> _nameGetter = obj => obj._name;
             private static readonly Action<UserScriptAction, string> _nameSetter = (obj, val) => obj._name = val;
             private static readonly Func<UserScriptAction, string> _descriptionGetter = obj => obj._description;

@@ -370,16 +370,12 @@ namespace ServiceStudio.Model
 
                 // Index starts at 0 and OriginalKey starts at null until they are assigned.
                 IndexPropertyDescriptor = new IntegerPropertyDescriptor<ReferenceGenericOutputParameter>(
-                    new PropertyDescriptorInfo(
-                        BridaNia.MetaModel.Enumerations.PropertyType.Integer,
-                        "Index", "Index",
-                        initialValue: (IObject obj) => 0),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "Index", "Index", null, null, false, false, false, true, true, false, false, (IObject obj) => 0),
                     (o) => IndexPropertyMetadata,
                     indexGetter, indexSetter);
 
                 OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferenceGenericOutputParameter, ObjectKey>(
-                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "OriginalKey", "OriginalKey",
-                    initialValue: (obj) => null),
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "OriginalKey", "OriginalKey", null, null, false, false, false, true, true, false, false, (obj) => null),
                     (o) => OriginalKeyPropertyMetadata,
                     originalKeyGetter, originalKeySetter);
             }

@@ -32,9 +32,9 @@ namespace ServiceStudio.Model
         [ScopeEntryInfo("SerializableInputParameter")]
         public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, IParent<AbstractMetadata>
         {
-            private static List<IPropertyDescriptor> specificProperties;
-            private static List<IPropertyDescriptor> inheritedProperties;
-            private static List<IPropertyDescriptor> propertyCollection;
+            private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
+            private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
+            private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;
 
             #region Constructor
 
@@ -599,7 +599,7 @@ namespace ServiceStudio.Model
                 return new SerializableInputParameterScopeCache(this);
             }
 
-            protected override List<IPropertyDescriptor> SpecificPropertyCollection
+            protected override System.Collections.Generic.List<IPropertyDescriptor> SpecificPropertyCollection
             {
                 get
                 {
@@ -612,7 +612,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override List<IPropertyDescriptor> PropertyCollection
+            protected override System.Collections.Generic.List<IPropertyDescriptor> PropertyCollection
             {
                 get
                 {

@@ -154,6 +154,16 @@ namespace ServiceStudio.Model {
 
             public SerializableOutputParameter(Flows.AbstractServiceAPIMethod parent, string name) : this(((IParent<SerializableOutputParameter>)parent), name) {}
 
+            // Constructor for new objects; the typed constructors above route through here.
+            public SerializableOutputParameter(IParent<SerializableOutputParameter> parent, string name) : base(parent.AsAbstractObject, name) {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+            }
+
+            // Constructor for new objects whose key is already known.
+            internal SerializableOutputParameter(IParent<SerializableOutputParameter> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name) {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+            }
+
             /// <summary>
             /// Metadata starts as the shared empty sequence, so Count and Any work on a new object
             /// without a null check.

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public partial class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind
             {
-                public virtual Descriptors.CustomObjectDescriptor Descriptor => null;
+                public virtual ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor Descriptor => null;
         
                 /// <summary>
                 /// When ConcreteClassTagName is null in this base, FormatTagName receives null as
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override bool CanBeRootOfImport(AbstractObject self)
                 {
-                    Descriptors.CustomObjectDescriptor descriptor = ((Interfaces.ICustomObject)self).GetCustomObjectDescriptor();
+                    ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor descriptor = ((Interfaces.ICustomObject)self).GetCustomObjectDescriptor();
                     if (descriptor == null || !descriptor.AllowsCopyPaste())
                     {
                         return false;
@@ -179,7 +179,7 @@ namespace ServiceStudio.Model
     
                     if (customObjectAdditionalData != null)
                     {
-                        Descriptors.CustomObjectDescriptor childDescriptor = customObjectAdditionalData.CustomObjectDescriptor;
+                        ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor childDescriptor = customObjectAdditionalData.CustomObjectDescriptor;
                         // A child is accepted only if its descriptor's parent is the same instance
                         // as this object's descriptor; this is a reference comparison. A child
                         // with a null descriptor is rejected.
@@ -206,7 +206,7 @@ namespace ServiceStudio.Model
                 {
                     string defaultName = null;
 
-                    Descriptors.CustomObjectDescriptor descriptor = ((Interfaces.ICustomObject)obj).GetCustomObjectDescriptor();
+                    ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor descriptor = ((Interfaces.ICustomObject)obj).GetCustomObjectDescriptor();
                     if (descriptor != null)
                     {
                         defaultName = descriptor.GetDefaultName();
@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
                     string displayName = null;
 
                     Interfaces.ICustomObject customObject = (Interfaces.ICustomObject)obj;
-                    Descriptors.CustomObjectDescriptor descriptor = customObject.GetCustomObjectDescriptor();
+                    ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor descriptor = customObject.GetCustomObjectDescriptor();
                     if (descriptor != null)
                     {
                         displayName = descriptor.GetDisplayName(customObject);

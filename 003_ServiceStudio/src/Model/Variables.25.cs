@@ -192,39 +192,10 @@ namespace ServiceStudio.Model {
 
 			static readonly Action<SimpleQueryParameter, System.Boolean> _isSearchParamSetter = (obj, val) => obj._isSearchParam = val;
 
-			public static readonly PropertyMetadata IsSearchParamPropertyMetadata = new PropertyMetadata(
-			name: "IsSearchParam",
-			displayName: "IsSearchParameter",
-			defaultValue: false,
-			defaultValueAsString: string.Empty,
-			isReadonly: true,
-			isPrimaryKey: false,
-			isForeignKey: false,
-			isTransient: false,
-			isidentifier: false,
-			isLanguageIndependent: false,
-			getPropertyFromDestinyIfOriginIsNull: false,
-			isCompilationInterface: false,
-			valueComesFromResourcesDB: false,
-			multipleValuesNotMergeable: false,
-			isInternal: false,
-			isCompilationResult: false,
-			defaultValueComesFromResourcesDB: false);
+			public static readonly PropertyMetadata IsSearchParamPropertyMetadata = new PropertyMetadata("IsSearchParam", "IsSearchParameter", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
 			public static readonly PropertyDescriptors.PropertyDescriptor<SimpleQueryParameter, System.Boolean> IsSearchParamPropertyDescriptor = new PropertyDescriptors.BooleanPropertyDescriptor<SimpleQueryParameter>(
-			info: new PropertyDescriptors.PropertyDescriptorInfo(
-			propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Boolean,
-			name: "IsSearchParam",
-			displayName: "Is Search Parameter",
-			category: null,
-			description: null,
-			isPrimaryKey: false,
-			isForeignKey: false,
-			visibleInSTUDIO: true,
-			editableInSTUDIO: true,
-			createInDB: false,
-			defaultValueProcessor: obj => false,
-			modelFeature: null),
+			info: new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsSearchParam", "Is Search Parameter", null, null, false, false, false, true, true, false, false, obj => false, null),
 			(SimpleQueryParameter o) => IsSearchParamPropertyMetadata,
 			obj => obj.IsSearchParam,
 			(obj, val) => obj.IsSearchParam = val);

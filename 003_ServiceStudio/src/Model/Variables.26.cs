@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
             /// Scope entry for input parameters. It keeps the base behaviour for type and read-only
             /// state.
             /// </summary>
-            protected partial class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeEntry
+            protected partial class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeEntry, ServiceStudio.Scope.IParameterScopeEntry
             {
                 private AbstractInputParameter Owner
                 {
@@ -72,11 +72,84 @@ namespace ServiceStudio.Model
                 public AbstractInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, AbstractInputParameter owner)
                     : base(parent, context, owner)
                 { }
+
+                public override string ScopeTreeFolder
+                {
+                    get
+                    {
+                        // Parameters whose parent is a content node, such as a screen, are shown
+                        // under the screen data folder instead of the inherited one.
+                        if (Owner.GetParent() is NRNodes.AbstractContentNode)
+                            return "Screen Data";
+
+                        return base.ScopeTreeFolder;
+                    }
+                }
+
+                public override bool IsReadOnly
+                {
+                    get
+                    {
+                        // A base read-only result is never overridden here; this class can only
+                        // make more entries read-only.
+                        if (base.IsReadOnly) 
+                            return true;
+
+                        // Parameters of screen data actions are read-only, since they should only be set on the action
+                        if (Owner.GetParent() is NRNodes.AbstractContentNode && Context.IsInside<NRFlows.DataScreenActionFlow>())
+                            return true;
+
+                        return false;
+                    }
+                }
+
+                ServiceStudio.Scope.ScopeEntry ServiceStudio.Scope.IParameterScopeEntry.AsScopeEntry { get { return this; } }
+
+                bool ServiceStudio.Scope.IParameterScopeEntry.IsMandatory { get { return Owner.IsMandatory; } }
+                bool ServiceStudio.Scope.IParameterScopeEntry.DelayEvaluation { get { return false; } }
+                /// <summary>
+                /// The parameter's own type is the single type required for an argument.
+                /// </summary>
+                IEnumerable<ServiceStudio.Expressions.ExpressionTypeReference> ServiceStudio.Scope.IParameterScopeEntry.RequiredArgumentTypes { get { return new ServiceStudio.Expressions.ExpressionTypeReference(Type).ToEnumerable<ServiceStudio.Expressions.ExpressionTypeReference>(); } }
+
+                protected ServiceStudio.Model.Icon GetIconForCustomEvent()
+                {
+                    // Parameters of a custom event take the local-variable icon; for all other
+                    // parents the empty icon signals no override.
+                    if (OwnerObject.GetParent() is ICustomEvent)
+                    {
+                        return AbstractScopedVariableWithDefaultValueKind<LocalVariable.Kind>.Instance.Icon;
+                    }
+                    return ServiceStudio.Model.Icon.Empty;
+                }
+
+                protected string GetScopeTreeFolderForCustomEvent()
+                {
+                    // A null result means no custom-event folder applies, and the caller is
+                    // expected to fall back to another folder.
+                    if (Owner.GetParent() is ICustomEvent)
+                    {
+                        return "Event";
+                    }
+                    return null;
+                }
             }
 
             #endregion
 
 
+
+            // This reads the backing field rather than the abstract property, so it yields the
+            // stored lambda type without going through any override of the accessor.
+            internal override IEnumerable<AbstractObject> YieldReferencedTypes()
+            {
+                foreach (var obj in base.YieldReferencedTypes())
+                {
+                    yield return obj;
+                }
+                if (_lambdaParameterType != null)
+                    yield return _lambdaParameterType;
+            }
 
             /// <summary>
             /// Yields at most one item: the previous lambda parameter type value, when one is set.

@@ -64,11 +64,7 @@ namespace ServiceStudio.Model {
 			/// <summary>
 			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="PreviousTypeValue"/>.
 			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> PreviousTypeValuePropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.PreviousTypeValue = global::ServiceStudio.Model.Variables.JSOutputParameter.PreviousTypeValuePropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_PreviousTypeValueDefaultValue
-			);
+			public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 			
 			
 			private static object get_PreviousTypeValueDefaultValue(Model.Interfaces.IObject obj) => null;

@@ -629,7 +629,7 @@ namespace ServiceStudio.Model {
                     // Only a database type is accepted here. The value is cast with TryCast, which
                     // is given the property name "DataType" so it can report which property was
                     // being set.
-                    Type = ModelExtensions.TryCast<AbstractDatabaseType>(this, value, "DataType");
+                    Type = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<AbstractDatabaseType>(this, value, "DataType");
                 }
             }
 
@@ -671,7 +671,7 @@ namespace ServiceStudio.Model {
                 {
                     // This follows the same database-type rule as IParameter.DataType, so both
                     // interfaces set the type the same way.
-                    Type = ModelExtensions.TryCast<AbstractDatabaseType>(this, value, "DataType");
+                    Type = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<AbstractDatabaseType>(this, value, "DataType");
                 }
             }
 

@@ -232,7 +232,7 @@ namespace ServiceStudio.Model {
                     try {
                         // The field change is recorded before the assignment so that undo can
                         // restore the old value through the getter and setter pair.
-                        Operations.CreateChangeField(this, _customObjectImplKeyGetter, _customObjectImplKeySetter, CustomObjectImplKeyPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _customObjectImplKeyGetter.Invoke, _customObjectImplKeySetter.Invoke, CustomObjectImplKeyPropertyDescriptor.PropertyCSharpType);
                         this._customObjectImplKey = value;
                         // The notification is raised while the write lock is still held, and the
                         // lock is released in finally even if the update throws.
@@ -251,7 +251,7 @@ namespace ServiceStudio.Model {
                 if (this._createdBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _createdByGetter.Invoke, _createdBySetter.Invoke, CreatedByPropertyDescriptor.PropertyCSharpType);
                         this._createdBy = value;
                         OnPropertyUpdate(CreatedByPropertyMetadata);
                     } finally {
@@ -265,7 +265,7 @@ namespace ServiceStudio.Model {
                 if (this._lastModifiedBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastModifiedByGetter.Invoke, _lastModifiedBySetter.Invoke, LastModifiedByPropertyDescriptor.PropertyCSharpType);
                         this._lastModifiedBy = value;
                         OnPropertyUpdate(LastModifiedByPropertyMetadata);
                     } finally {
@@ -280,7 +280,7 @@ namespace ServiceStudio.Model {
                 if (this._lastModifiedDate != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastModifiedDateGetter.Invoke, _lastModifiedDateSetter.Invoke, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
                         this._lastModifiedDate = value;
                         OnPropertyUpdate(LastModifiedDatePropertyMetadata);
                     } finally {
@@ -294,7 +294,7 @@ namespace ServiceStudio.Model {
                 if (this._lastMergedBy != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastMergedByGetter.Invoke, _lastMergedBySetter.Invoke, LastMergedByPropertyDescriptor.PropertyCSharpType);
                         this._lastMergedBy = value;
                         OnPropertyUpdate(LastMergedByPropertyMetadata);
                     } finally {
@@ -307,7 +307,7 @@ namespace ServiceStudio.Model {
                 if (this._lastMergedDate != value) {
                     EnterWriteLock();
                     try {
-                        Operations.CreateChangeField(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField(this, _lastMergedDateGetter.Invoke, _lastMergedDateSetter.Invoke, LastMergedDatePropertyDescriptor.PropertyCSharpType);
                         this._lastMergedDate = value;
                         OnPropertyUpdate(LastMergedDatePropertyMetadata);
                     } finally {
@@ -579,7 +579,7 @@ namespace ServiceStudio.Model {
                     if (this._customProperties != value) {
                         // Only the reference change is recorded for undo. Item changes within the
                         // sequence are tracked by the sequence itself.
-                        Operations.CreateChangeField(this, _customPropertiesGetter, _customPropertiesSetter);
+                        Operations.CreateChangeField(this, _customPropertiesGetter.Invoke, _customPropertiesSetter.Invoke);
                         this._customProperties = value;
                     }
                 }
@@ -590,7 +590,7 @@ namespace ServiceStudio.Model {
                 }
                 private set {
                     if (this._metadata != value) {
-                        Operations.CreateChangeField(this, _metadataGetter, _metadataSetter);
+                        Operations.CreateChangeField(this, _metadataGetter.Invoke, _metadataSetter.Invoke);
                         this._metadata = value;
                     }
                 }

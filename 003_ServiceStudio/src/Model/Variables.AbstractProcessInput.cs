@@ -180,7 +180,7 @@ static AbstractProcessInput()
                         attribute.SetDefaultValue(string.Empty);
                     }
 
-                    attribute.DeleteRule = DeleteRule.DoNotAlter;
+                    attribute.DeleteRule = DeleteRule.Ignore;
 
                     return attribute;
                 }

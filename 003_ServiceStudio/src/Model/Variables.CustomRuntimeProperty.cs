@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 #pragma warning disable 1591
 using ServiceStudio.Merge;
+using ServiceStudio.Expressions;
+using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model
 {
@@ -60,7 +62,7 @@ namespace ServiceStudio.Model
             internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action)
             {
                 base.ApplyToTextResources(action);
-                if (Variable != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Default, "Variable", Variable))
+                if (Variable != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Property, "Variable", Variable))
                 {
                     Variable.ApplyToTextResources(action);
                 }

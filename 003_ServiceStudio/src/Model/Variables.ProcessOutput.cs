@@ -447,7 +447,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == 398)
+                if (collectionIndex == (CollectionIndex)398)
                 {
                     {
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -461,7 +461,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == 398)
+                if (collectionIndex == (CollectionIndex)398)
                 {
                     return _metadata;
                 }
@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == 398)
+                if (collectionIndex == (CollectionIndex)398)
                 {
                     if (Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == 398)
+                if (collectionIndex == (CollectionIndex)398)
                 {
                     return Collections.IsEmpty(this.Metadata);
                 }
@@ -658,33 +658,23 @@ namespace ServiceStudio.Model
 
 
                 CreatedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ProcessOutput>(
-                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", readOnly: false, visible: false, functional: false, obsolete: false, qualifiable: false, listable: true, browsable: false,
-                                                    defaultValueFor: (obj => default(string)),
-                                                    modelFeature: null),
+                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (obj => default(string)), null),
                                                     (o) => CreatedByPropertyMetadata,
                                                     obj => obj.CreatedBy, (obj, val) => obj.CreatedBy = val);
                 LastModifiedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ProcessOutput>(
-                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", readOnly: false, visible: false, functional: false, obsolete: false, qualifiable: false, listable: true, browsable: false,
-                                                    defaultValueFor: (obj => default(string)),
-                                                    modelFeature: null),
+                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (obj => default(string)), null),
                                                     (o) => LastModifiedByPropertyMetadata,
                                                     obj => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val);
                 LastModifiedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ProcessOutput>(
-                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", readOnly: false, visible: false, functional: false, obsolete: false, qualifiable: false, listable: true, browsable: false,
-                                                    defaultValueFor: (obj => default(DateTime)),
-                                                    modelFeature: null),
+                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, (obj => default(DateTime)), null),
                                                     (o) => LastModifiedDatePropertyMetadata,
                                                     obj => obj.LastModifiedDate, (obj, val) => obj.LastModifiedDate = val);
                 LastMergedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ProcessOutput>(
-                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", readOnly: false, visible: false, functional: false, obsolete: false, qualifiable: false, listable: true, browsable: false,
-                                                    defaultValueFor: (obj => default(string)),
-                                                    modelFeature: null),
+                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, (obj => default(string)), null),
                                                     (o) => LastMergedByPropertyMetadata,
                                                     obj => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val);
                 LastMergedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<ProcessOutput>(
-                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", readOnly: false, visible: false, functional: false, obsolete: false, qualifiable: false, listable: true, browsable: false,
-                                                    defaultValueFor: (obj => default(DateTime)),
-                                                    modelFeature: null),
+                                                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, (obj => default(DateTime)), null),
                                                     (o) => LastMergedDatePropertyMetadata,
                                                     obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
                             
@@ -697,6 +687,20 @@ namespace ServiceStudio.Model
             public ProcessOutput(Flows.Process parent, string name) : this((ServiceStudio.Model.Interfaces.IParent<ProcessOutput>)parent, name) {}
             
             public ProcessOutput(IParent<ProcessOutput> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            internal ProcessOutput(IParent<ProcessOutput> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
             {
                 _metadata = Collections.EmptySequence<AbstractMetadata>();
                 EnterWriteLock();

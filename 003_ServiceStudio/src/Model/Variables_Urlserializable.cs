@@ -314,7 +314,7 @@ namespace ServiceStudio.Model {
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 // The value 398 is the collection index of MetadataCollectionMetadata. It must
                 // match the number in the static constructor and the one in InnerLoadChildren.
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return ((childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this));
                 }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -322,7 +322,7 @@ namespace ServiceStudio.Model {
 
 
             protected override ISSCollection? TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return _metadata;
                 }
                 else {
@@ -332,7 +332,7 @@ namespace ServiceStudio.Model {
 
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     // During load the collection must still be the read-only placeholder. With the
                     // feature flag on, it may also be writable when the index may hold system
                     // objects.
@@ -365,7 +365,7 @@ namespace ServiceStudio.Model {
 
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-                if (collectionIndex == 398) {
+                if (collectionIndex == (CollectionIndex)398) {
                     return Metadata.IsEmpty();
                 }
                 else {

@@ -31,6 +31,368 @@ using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class WaitForMessage : AbstractNode, ISMSDestinationWithUrl, IInputParametersProvider, IObjectWithDescription, IObjectWithWritableName {
+            // Kind, scope, descriptors and backing fields (Nodes.41.cs holds them beside members of another generator:
+            // InitAbstractProperties, SSCollections and Add*/Remove*Cmd helpers over Updated*/AddedRemoveUndoRedoFriendly).
+            /// <summary>
+            /// Describes the node type to the designer: which properties it has, which child
+            /// collections it owns, and its icon.
+            /// </summary>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
+            {
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        // The order here sets the order in which the properties are listed.
+                        // Position and disabled state come first, then the named fields, then the
+                        // audit fields.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create(IsFrequentDestinationPropertyDescriptor, IsFrequentDestinationPropertyMetadata);
+                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // This node type exposes no runtime properties.
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        // The order of the child collections is fixed here. Links comes first even
+                        // though this partial holds no field for it.
+                        yield return LinksCollectionMetadata;
+                        yield return InputParametersCollectionMetadata;
+                        yield return LocalVariablesCollectionMetadata;
+                        yield return PreparationCollectionMetadata;
+                        yield return ScreenActionsCollectionMetadata;
+                        yield return SMSPatternsCollectionMetadata;
+                        yield return PermissionsCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+                
+                static Kind()
+                {
+                    // The icon is loaded once for the type, not once for each instance.
+                    _icon = "ServiceStudio.Framework/Images/WaitForMessage.ico".ToIcon();
+                }
+
+                public Kind()
+                {
+                }
+
+            }
+
+            /// <summary>
+            /// Adds the node's input parameters and local variables to the name scope, after the
+            /// entries from the base class.
+            /// </summary>
+            private class WaitForMessageScopeCache : AbstractNodeScopeCache
+            {
+                private WaitForMessage Owner => (WaitForMessage)owner;
+
+                public WaitForMessageScopeCache(WaitForMessage owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+
+                    // Each group is skipped when AvoidEntry excludes its collection. A null
+                    // collection would fail in Apply here.
+                    if (!AvoidEntry(InputParametersCollectionMetadata))
+                    {
+                        Owner.InputParameters.Apply(obj => Add(obj));
+                    }
+
+                    if (!AvoidEntry(LocalVariablesCollectionMetadata))
+                    {
+                        Owner.LocalVariables.Apply(obj => Add(obj));
+                    }
+
+                }
+            }
+
+            /// <summary>
+            /// Scope entry for this node type. It adds nothing to the base entry except a typed
+            /// Owner.
+            /// </summary>
+            private class WaitForMessageScopeEntry : AbstractNodeScopeEntry
+            {
+                private WaitForMessage Owner => (WaitForMessage)OwnerObject;
+
+                public WaitForMessageScopeEntry(ScopeEntry parent, AbstractObject context, WaitForMessage owner)
+                            : base(parent, context, owner)
+                {
+                }
+            }
+
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Name property.
+            /// </summary>
+                        public static PropertyDescriptor NamePropertyDescriptor { get; }
+#region Name
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Name property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.Name property.
+            /// </summary>
+            #endregion
+            private string _name;
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.Name property.
+            /// </summary>
+            #endregion
+
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Description property.
+            /// </summary>
+                        public static PropertyDescriptor DescriptionPropertyDescriptor { get; }
+#endregion
+
+#region Description
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Description property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.Description property.
+            /// </summary>
+            #endregion
+            private string _description;
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.Description property.
+            /// </summary>
+            #endregion
+
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.IsFrequentDestination property.
+            /// </summary>
+                        public static PropertyDescriptor IsFrequentDestinationPropertyDescriptor { get; }
+#endregion
+
+#region IsFrequentDestination
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.IsFrequentDestination property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.IsFrequentDestination property.
+            /// </summary>
+            #endregion
+            private bool _isFrequentDestination;
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.IsFrequentDestination property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region CreatedBy
+            private string _createdBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.CreatedBy property.
+            /// </summary>
+                        public static PropertyDescriptor CreatedByPropertyDescriptor { get; }
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.CreatedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.CreatedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.CreatedBy property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region LastModifiedBy
+            private string _lastModifiedBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedBy property.
+            /// </summary>
+                        public static PropertyDescriptor LastModifiedByPropertyDescriptor { get; }
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.LastModifiedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.LastModifiedBy property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region LastModifiedDate
+            private DateTime _lastModifiedDate;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedDate property.
+            /// </summary>
+                        public static PropertyDescriptor LastModifiedDatePropertyDescriptor { get; }
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedDate property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.LastModifiedDate property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.LastModifiedDate property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region LastMergedBy
+            private string _lastMergedBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedBy property.
+            /// </summary>
+                        public static PropertyDescriptor LastMergedByPropertyDescriptor { get; }
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.LastMergedBy property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.LastMergedBy property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region LastMergedDate
+            private DateTime _lastMergedDate;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedDate property.
+            /// </summary>
+                        public static PropertyDescriptor LastMergedDatePropertyDescriptor { get; }
+            #region doc
+            /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedDate property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets the property metadata of the WaitForMessage.LastMergedDate property.
+            /// </summary>
+            #endregion
+            #region doc
+            /// <summary>
+            /// Gets or sets the WaitForMessage.LastMergedDate property.
+            /// </summary>
+            #endregion
+#endregion
+
+#region InputParameters
+
+            /// <summary>
+            /// Null until the first add. Readers have to allow for that.
+            /// </summary>
+            public ISSSequence<Variables.SerializableInputParameter> _inputParameters = null;
+
+            
+#endregion
+
+#region LocalVariables
+
+            public ISSSequence<Variables.LocalVariable> _localVariables = null;
+
+            
+#endregion
+
+#region Preparation
+
+            /// <summary>
+            /// A single child kept in a collection slot. Null means no preparation has been added
+            /// yet.
+            /// </summary>
+            public Flows.NonQueueSMSPreparation _preparation = null;
+
+            
+#endregion
+
+#region ScreenActions
+            public ISSCollection<Flows.SMSScreenAction> _screenActions = null;
+#endregion
+
+#region SMSPatterns
+
+            /// <summary>
+            /// Filled lazily by the getter below. Code that reads the field directly can see null
+            /// or a list that has not been loaded.
+            /// </summary>
+            public ISSSequence<SMSPattern> _smsPatterns = null;
+
+            private bool _smsPatternsIsLoaded = false;
+            private void LoadSMSPatterns(List<SMSPattern> tempCollection)
+            {
+                foreach (SMSPattern obj in tempCollection)
+                {
+                    SMSPatterns.Add(obj);
+                }
+                // Set only after every loaded pattern has been added. Until then the enumeration
+                // of collections leaves this list out.
+                _smsPatternsIsLoaded = true;
+            }
+#endregion
+
+#region Permissions
+            public ISSCollection<Permission> _permissions = null;
+#endregion
+
+#region Metadata
+
+            public ISSSequence<AbstractMetadata> _metadata = null;
+
+            
+#endregion
+
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

@@ -65,11 +65,11 @@ namespace ServiceStudio.Model
                 _argumentsGetter = (obj) => obj._arguments;
                 _argumentsSetter = (obj, val) => obj._arguments = val;
 
-                DestinationPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"Destination", displayName: @"Destination", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
+                DestinationPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(@"Destination", @"Destination", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                 // The previous destination is internal and not persistable, so it never appears as
                 // a user property; it is runtime-mergeable but not design-time mergeable.
-                PreviousDestinationValuePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"PreviousDestinationValue", displayName: @"", isReadOnly: false, documentationLink: string.Empty, isReferenceType: true, isAttributeMetadata: false, isCascadeDeleteEnabled: true, isInternal: true, isEnvironmentSpecific: false, isOptional: false, isDeprecated: false, isPersistable: false, isPlugin: false, isDesignTimeMergeable: false, isRuntimeMergeable: true);
-                TransitionPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(name: @"Transition", displayName: null, isReadOnly: false, documentationLink: string.Empty, isReferenceType: true);
+                PreviousDestinationValuePropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(@"PreviousDestinationValue", @"", false, string.Empty, true, false, true, true, false, false, false, false, false, false, true, false, false, false, null);
+                TransitionPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata(@"Transition", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
                 // Arguments are flagged infinitely recursive and may not hold null or empty
                 // elements.

@@ -516,14 +516,14 @@ namespace ServiceStudio.Model
 
 				// Each collection is reordered only if the merge does not skip it and it exists
 				// locally; a move notification is raised only when the order actually changed.
-				if (!Match.SkipProperty(Properties.InputParameters_CollectionIndex) && 
+				if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.InputParameters) && 
 				    InputParameters != null &&
 				    InputParameters.MergeOrderWith(foreignNode.InputParameters))
 				{
 					OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
 				}
 
-				if (!Match.SkipProperty(Properties.Metadata_CollectionIndex) && 
+				if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && 
 				    Metadata != null &&
 				    Metadata.MergeOrderWith(foreignNode.Metadata))
 				{
@@ -548,8 +548,8 @@ namespace ServiceStudio.Model
 				{
 					// Only the concrete ConstantDBInputParameter kind is accepted as an input
 					// parameter, and it must also allow itself to be placed in this node.
-					case Properties.InputParameters_CollectionIndex: return childKind == Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-					case Properties.Metadata_CollectionIndex: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+					case BridaNia.Model.Implementation.CollectionIndex.InputParameters: return childKind == Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
+					case BridaNia.Model.Implementation.CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 					default: return base.AcceptsKindInCollection(collectionIndex, childKind);
 				}
 			}
@@ -562,8 +562,8 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case Properties.InputParameters_CollectionIndex: return _inputParameters;
-					case Properties.Metadata_CollectionIndex: return _metadata;
+					case BridaNia.Model.Implementation.CollectionIndex.InputParameters: return _inputParameters;
+					case BridaNia.Model.Implementation.CollectionIndex.Metadata: return _metadata;
 					default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 				}
 			}

@@ -106,5 +106,40 @@ namespace ServiceStudio.Model {
                 }
             }
         }
+
+        // Version constants and backing fields from WebScreen.3.cs (left out of the build).
+		public sealed partial class WebScreen : AbstractWebInteractiveContentNode, global::ServiceStudio.Model.Interfaces.IWebScreen, global::ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference, global::ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, global::ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, global::ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, global::ServiceStudio.Model.Interfaces.IScreenFlowNode, global::ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning
+		{
+			/// <summary>
+			/// Version numbers of this node type, kept as constants so they can be compiled into
+			/// other code; the values carry no behaviour in this file.
+			/// </summary>
+			public const int MAJORVERSION = 36;
+			public const int MINORVERSION = 55;
+			public const int BUILD = 95;
+			public const int REVISION = 65352;
+
+			private string _description;
+
+			private byte[] _image;
+
+			private BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance _httpSecurity = BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance.None;
+
+			private BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance _integratedAuthentication = BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited;
+
+			private int? _cache;
+
+			private bool _isFrequentDestination = false;
+
+			private bool _public = false;
+
+			private string _conformanceLevel;
+
+			private ISSCollection<Permission> _permissions;
+
+			private ISSSequence<ExtendedProperty> _screenExtendedProperties;
+
+			private AbstractExpression _title;
+		}
     }
 }

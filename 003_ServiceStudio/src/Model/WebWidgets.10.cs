@@ -161,8 +161,13 @@ namespace ServiceStudio.Model
             protected AbstractTopLevelWidget(IParent<AbstractTopLevelWidget> parent)
                 : base(parent.AsAbstractObject)
             {
-                using (EnterWriteLock())
+                EnterWriteLock();
+                try
                 {
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 
@@ -176,8 +181,13 @@ namespace ServiceStudio.Model
             protected internal AbstractTopLevelWidget(IParent<AbstractTopLevelWidget> parent, ObjectKey key)
                 : base(parent.AsAbstractObject, key)
             {
-                using (EnterWriteLock())
+                EnterWriteLock();
+                try
                 {
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 
@@ -206,6 +216,87 @@ namespace ServiceStudio.Model
             IWidgetWithParentEditRecord, IParent<ExtendedProperty>
         {
             private IEnumerable<PropertyDescriptor> properties;
+            #region Fields
+            private IValidationWidget _parentEditRecord;
+            private PreviousValue _previousParentEditRecordValue;
+            private System.String _style;
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private AbstractExpression _visible;
+            private AbstractExpression _enabled;
+            #endregion
+            #region Properties
+            public IValidationWidget ParentEditRecord
+            {
+                get
+                {
+                    return _parentEditRecord;
+                }
+                set
+                {
+                    SetParentEditRecord(value, SetReason.PropertyChanged);
+                }
+            }
+            public AbstractExpression Visible
+            {
+                get
+                {
+                    return _visible;
+                }
+                set
+                {
+                    SetVisible(value, SetReason.PropertyChanged);
+                }
+            }
+            public AbstractExpression Enabled
+            {
+                get
+                {
+                    return _enabled;
+                }
+                set
+                {
+                    SetEnabled(value, SetReason.PropertyChanged);
+                }
+            }
+            #endregion
+            /// <summary>
+            /// Scope cache for widgets bound to a parent edit record; it adds no entries of its
+            /// own, so its scope is exactly that of the base top-level widget.
+            /// </summary>
+            protected class AbstractTopLevelWidgetWithParentEditRecordScopeCache: AbstractTopLevelWidget.AbstractTopLevelWidgetScopeCache
+            {
+                private AbstractTopLevelWidgetWithParentEditRecord Owner { get { return (AbstractTopLevelWidgetWithParentEditRecord) owner; } }
+                public AbstractTopLevelWidgetWithParentEditRecordScopeCache(AbstractTopLevelWidgetWithParentEditRecord owner) : base(owner)
+                {
+                }
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            /// <summary>
+            /// Scope entry that exposes this widget to expressions, adding the runtime "Id"
+            /// property after the inherited children.
+            /// </summary>
+            protected class AbstractTopLevelWidgetWithParentEditRecordScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            {
+                private AbstractTopLevelWidgetWithParentEditRecord Owner { get { return (AbstractTopLevelWidgetWithParentEditRecord)OwnerObject; } }
+                public AbstractTopLevelWidgetWithParentEditRecordScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractTopLevelWidgetWithParentEditRecord owner): base(parent, context, owner)
+                {
+                }
+                protected override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetChildren()
+                {
+                    // Base children come first and runtime properties after, so an enumeration
+                    // lists inherited entries before "Id".
+                    return base.GetChildren().Concat(GetRuntimeProperties());
+                }
+                private IEnumerable<ServiceStudio.Scope.ScopeEntry> GetRuntimeProperties()
+                {
+                    // "Id" is created with the flag true and typed as Text; the validation
+                    // subclass creates "Valid" and "ValidationMessage" with false.
+                    yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+                }
+            }
             #region IObjectSignature
 
             // Wrapper for IWidget's Metadata property which uses the more abstract IMetadata
@@ -263,7 +354,8 @@ namespace ServiceStudio.Model
             {
                 if (!ReferenceEquals(_parentEditRecord, value))
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         ServiceStudio.Model.Interfaces.IValidationWidget old = _parentEditRecord;
                         // The undo entry must be created before the field is overwritten, so that
@@ -301,6 +393,10 @@ namespace ServiceStudio.Model
                         }
                         OnPropertyUpdate(ParentEditRecordPropertyMetadata);
                     }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
                 }
             }
 
@@ -313,7 +409,8 @@ namespace ServiceStudio.Model
             {
                 if (!ReferenceEquals(_previousParentEditRecordValue, value))
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         if (_previousParentEditRecordValue != null)
                         {
@@ -327,6 +424,10 @@ namespace ServiceStudio.Model
                         }
                         OnPropertyUpdate(PreviousParentEditRecordValuePropertyMetadata);
                     }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
                 }
             }
 
@@ -338,11 +439,16 @@ namespace ServiceStudio.Model
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
                 if (!Equals(_style, value))
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         Operations.CreateChangeField(this, _styleGetter, _styleSetter, StylePropertyDescriptor.PropertyCSharpType);
                         _style = value;
                         OnPropertyUpdate(StylePropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
                     }
                 }
             }
@@ -356,7 +462,8 @@ namespace ServiceStudio.Model
 			{
 				if( !ReferenceEquals(_visible, value) )
 				{
-					using( EnterWriteLock() )
+					EnterWriteLock();
+					try
 					{
 						Operations.CreateChangeField(this, _visibleGetter, _visibleSetter, VisiblePropertyDescriptor.PropertyCSharpType);
 						_visible = value;
@@ -364,6 +471,10 @@ namespace ServiceStudio.Model
 						{
 							OnPropertyUpdate(VisiblePropertyMetadata);
 						}
+					}
+					finally
+					{
+						ExitWriteLock();
 					}
 				}
 			}
@@ -376,7 +487,8 @@ namespace ServiceStudio.Model
             {
                 if (!ReferenceEquals(_enabled, value))
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         Operations.CreateChangeField(this, _enabledGetter, _enabledSetter, EnabledPropertyDescriptor.PropertyCSharpType);
                         _enabled = value;
@@ -384,6 +496,10 @@ namespace ServiceStudio.Model
                         {
                             OnPropertyUpdate(EnabledPropertyMetadata);
                         }
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
                     }
                 }
             }
@@ -541,7 +657,7 @@ namespace ServiceStudio.Model
 
                 // The merge is skipped when the match says to ignore this collection or when there
                 // is no local collection.
-                if (Match.SkipProperty(ModelIndices.AbstractTopLevelWidgetWithParentEditRecord_ExtendedProperties) == false && this.ExtendedProperties != null)
+                if (Match.SkipProperty(CollectionIndex.ExtendedProperties) == false && this.ExtendedProperties != null)
                 {
                     // A collection update is raised only when merging actually changed the local
                     // order, reported as a move of children.
@@ -566,7 +682,7 @@ namespace ServiceStudio.Model
                 // Extended properties accept only the ExtendedProperty kind. The Visible and
                 // Enabled slots accept any expression kind. All of them also require the kind to
                 // be allowed in this widget.
-                if (collectionIndex == ModelIndices.AbstractTopLevelWidgetWithParentEditRecord_ExtendedProperties)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return ReferenceEquals(childKind, AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance) && childKind.IsAllowedIn(this);
                 }
@@ -589,7 +705,7 @@ namespace ServiceStudio.Model
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex,
                 Boolean skipUnloadedObjects)
             {
-                if (collectionIndex == ModelIndices.AbstractTopLevelWidgetWithParentEditRecord_ExtendedProperties)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return _extendedProperties;
                 }
@@ -616,7 +732,7 @@ namespace ServiceStudio.Model
                 // The collection may already hold system-structure children created before
                 // loading. The debug checks assert this, and which of them applies depends on a
                 // feature flag.
-                if (collectionIndex == ModelIndices.AbstractTopLevelWidgetWithParentEditRecord_ExtendedProperties)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -655,7 +771,7 @@ namespace ServiceStudio.Model
             {
                 // For the expression slots, empty means no expression is set (null). It does not
                 // mean an expression with empty text.
-                if (collectionIndex == ModelIndices.AbstractTopLevelWidgetWithParentEditRecord_ExtendedProperties)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return ExtendedProperties.IsEmpty();
                 }

@@ -49,6 +49,10 @@ namespace ServiceStudio.Model
 			private static List<IPropertyDescriptor> specificProperties;
 			private static List<IPropertyDescriptor> inheritedProperties;
 			private static List<IPropertyDescriptor> propertyCollection;
+			/// <summary>The child collections of a branch, numbered by their collection index.</summary>
+			private enum Collection : ushort {
+				ChildWidgets = (ushort)CollectionIndex.ChildWidgets
+			}
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 				switch ((WebWidgets.IfBranch.Collection)collectionIndex) {
 					case Collection.ChildWidgets:

@@ -74,6 +74,7 @@ namespace ServiceStudio.Model {
             public static readonly CollectionMetadata StartIndexCollectionMetadata;
             public static readonly WidgetSourceRecordListPropertyDescriptor<ListRecords> SourceRecordListPropertyDescriptor;
             public static readonly ModelObjectPropertyDescriptor<ListRecords, AbstractEntity> MasterEntityPropertyDescriptor;
+            public static readonly ModelObjectPropertyDescriptor<ListRecords, ListType> TypePropertyDescriptor;
             public static readonly ExpressionPropertyDescriptor<ListRecords> EmptyMessagePropertyDescriptor;
             public static readonly EnumPropertyDescriptor<ListRecords, Enumerations.ListRecordsLineSeparator> LineSeparatorPropertyDescriptor;
             public static readonly ExpressionPropertyDescriptor<ListRecords> LineCountPropertyDescriptor;

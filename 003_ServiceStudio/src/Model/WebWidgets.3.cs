@@ -495,12 +495,12 @@ namespace ServiceStudio.Model {
                 // This cast assumes the merge match pairs this object with another container.
                 AbstractContainer foreignMe = (AbstractContainer) Match.ForeignObject;
 
-                if (!Match.SkipProperty(PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) &&
+                if (!Match.SkipProperty(CollectionIndex.ChildWidgets) &&
                         ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignMe.ChildWidgets)) {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
                 }
 
-                if (!Match.SkipProperty(PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) &&
+                if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) &&
                         ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreignMe.ExtendedProperties)) {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, originalChangeMetadataOwner: null, ignoreChangeTracking: false);
                 }
@@ -513,13 +513,13 @@ namespace ServiceStudio.Model {
             #region Overridden from AbstractObject - Container related methods
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) {
+                if (collectionIndex == CollectionIndex.ExtendedProperties) {
                     // Extended properties accept only the ExtendedProperty kind, and only if that
                     // kind allows this parent.
                     return childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this);
                 }
 
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) {
+                if (collectionIndex == CollectionIndex.ChildWidgets) {
                     return childKind is AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
                 }
 
@@ -534,11 +534,11 @@ namespace ServiceStudio.Model {
             /// The Display slot is exposed as a sequence wrapping the single expression.
             /// </summary>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) {
+                if (collectionIndex == CollectionIndex.ExtendedProperties) {
                     return _extendedProperties;
                 }
 
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) {
+                if (collectionIndex == CollectionIndex.ChildWidgets) {
                     return _childWidgets;
                 }
 
@@ -555,7 +555,7 @@ namespace ServiceStudio.Model {
             /// copied in first.
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) {
+                if (collectionIndex == CollectionIndex.ExtendedProperties) {
                     // Before this flag, a collection reaching this point must still be the
                     // read-only placeholder. With the flag on, a writable collection is also
                     // accepted when this index may contain system objects.
@@ -585,7 +585,7 @@ namespace ServiceStudio.Model {
                     }
                 }
 
-                else if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) {
+                else if (collectionIndex == CollectionIndex.ChildWidgets) {
                     // Same rules as for extended properties: the placeholder must be read-only
                     // unless the flag is on and the index may contain system objects.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -618,11 +618,11 @@ namespace ServiceStudio.Model {
             /// </summary>
             /// <returns><code>true</code> if the collection is empty, <code>false</code> otherwise.</returns>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ExtendedProperties) {
+                if (collectionIndex == CollectionIndex.ExtendedProperties) {
                     return ExtendedProperties.IsEmpty();
                 }
 
-                if (collectionIndex == PropertyDescriptors.AbstractContainer.CollectionIndexes.ChildWidgets) {
+                if (collectionIndex == CollectionIndex.ChildWidgets) {
                     return ChildWidgets.IsEmpty();
                 }
 

@@ -404,7 +404,6 @@ namespace ServiceStudio.Model
       , false
       , false
       , false
-      , false
       , null
       );
       #endregion

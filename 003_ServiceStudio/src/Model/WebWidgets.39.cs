@@ -61,6 +61,100 @@ namespace ServiceStudio.Model
 
             public ObjectKey OriginalKey { get => _originalKey; set => SetOriginalKey(value, SetReason.PropertyChanged); }
 
+            public string Height
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._height; }
+                set { SetHeight(value, SetReason.PropertyChanged); }
+            }
+
+            public string MarginTop
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._marginTop; }
+                set { SetMarginTop(value, SetReason.PropertyChanged); }
+            }
+
+            public string MarginLeft
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._marginLeft; }
+                set { SetMarginLeft(value, SetReason.PropertyChanged); }
+            }
+
+            public string Width
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._width; }
+                set { SetWidth(value, SetReason.PropertyChanged); }
+            }
+
+            /// <summary>
+            /// The name suggests a flag for this widget or an ancestor, but the code computes
+            /// nothing here. It is a plain stored value that defaults to false.
+            /// </summary>
+            public bool ThisOrAncestorIsAjaxRefreshed
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._thisOrAncestorIsAjaxRefreshed; }
+                set { SetThisOrAncestorIsAjaxRefreshed(value, SetReason.PropertyChanged); }
+            }
+
+            public string Style
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._style; }
+                set { SetStyle(value, SetReason.PropertyChanged); }
+            }
+
+            public string Description
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._description; }
+                set { SetDescription(value, SetReason.PropertyChanged); }
+            }
+
+            public string Name
+            {
+                [System.Diagnostics.DebuggerStepThrough]
+                get { return this._name; }
+                set { SetName(value); }
+            }
+
+            private string _name;
+
+            private string _description;
+
+            private BridaNia.Model.Implementation.Enumerations.Align _align;
+
+            private string _style;
+
+            private bool _thisOrAncestorIsAjaxRefreshed;
+
+            private string _width;
+
+            private string _marginLeft;
+
+            private string _marginTop;
+
+            private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+
+            private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+
+            private string _height;
+
+            private BridaNia.ObjectKeys.ObjectKey _originalKey;
+
+            /// <summary>
+            /// This also stays null until the first extended property is added.
+            /// </summary>
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+
+            /// <summary>
+            /// This stays null until the first child is added.
+            /// </summary>
+            private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets;
+
             public override bool IsMergeUnit => false;
             public override bool SupportsReplace => false;
 

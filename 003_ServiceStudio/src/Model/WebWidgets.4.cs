@@ -437,7 +437,7 @@ namespace ServiceStudio.Model
                     EnterWriteLock();
                     try
                     {
-                        Operations.CreateChangeField<AbstractReferenceCell, VerticalAlignment>(this, _verticalAlignmentGetter, _verticalAlignmentSetter, VerticalAlignmentPropertyDescriptor.PropertyCSharpType);
+                        Operations.CreateChangeField<AbstractReferenceCell, global::BridaNia.Model.Implementation.Enumerations.VerticalAlignment>(this, _verticalAlignmentGetter, _verticalAlignmentSetter, VerticalAlignmentPropertyDescriptor.PropertyCSharpType);
                         _verticalAlignment = value;
                         OnPropertyUpdate(VerticalAlignmentPropertyMetadata);
                     }

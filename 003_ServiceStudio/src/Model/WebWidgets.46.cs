@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
             }
 
             // CollectionMetadata used to access collection 'Cells'
-            public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ShowRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
             /// <summary>
             /// These static delegates let the undo system read and restore _cells without going
             /// through the setter, which would record the change again.

@@ -9,9 +9,9 @@ namespace ServiceStudio.Model {
   /// </summary>
       public static partial class WebWidgets {
         /// <summary>
-        /// Abstract Cell With Column Span Class
+        /// Abstract Cell Class: every cell knows its row and its place in the row's cells.
         /// </summary>
-        public abstract partial class AbstractCellWithColumnSpan: WebWidgets.AbstractCell
+        public abstract partial class AbstractCell
         {
         public abstract global::ServiceStudio.Model.WebWidgets.AbstractRow GetParentRow();
         public abstract int IndexInRowCellsCollection { get; }    

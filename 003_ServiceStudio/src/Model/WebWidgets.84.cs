@@ -34,7 +34,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using global::C5;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
-using BridaNia.Model.Service.Web.Http;
 using ServiceStudio.Scope;
 using ServiceStudio.Common;
 using BridaNia.SOAP.Introspection;
@@ -192,7 +191,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                     }
                 }
                 
@@ -281,34 +280,34 @@ namespace ServiceStudio.Model
             
             /// <summary>
             /// This is the actions lookup for the header row. It uses exact type equality, and the
-            /// first matching branch wins. A row holds cells rather than widgets directly, but most
-            /// types still map to ChildWidgetsCollectionMetadata.
+            /// first matching branch wins. A row holds widgets only through its cells, so most
+            /// types map to CellsCollectionMetadata.
             /// </summary>
-            public override IEnumerable<CollectionMetadata> GetActionsCollections<Type>()
+            public IEnumerable<CollectionMetadata> GetActionsCollections<Type>()
             {
                 if (typeof(Type) == typeof(AbstractWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ICustomObject))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IHtmlElementWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IIfWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IInlineExpressionWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IIntermediateObject))
@@ -318,22 +317,22 @@ namespace ServiceStudio.Model
                 }
                 if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IObjectWithWritableName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IPlaceholderWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IReferedByName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 // Unlike the header cell, the row returns only extended properties for
@@ -345,57 +344,57 @@ namespace ServiceStudio.Model
                 }
                 if (typeof(Type) == typeof(IServerPlaceholderWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IUserVisibleReferenceElement))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWatchable))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWebBlockInstanceWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IAbstractTable))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ReferenceImage))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ReferencePlaceholder))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 
@@ -409,7 +408,7 @@ namespace ServiceStudio.Model
             /// IObjectWithDefaultValue, so those types fall through to the selector check. It
             /// returns only extended properties for IIntermediateObject and IReferenceElement.
             /// </summary>
-            public override IEnumerable<CollectionMetadata> GetPropertyCollections<Type>()
+            public IEnumerable<CollectionMetadata> GetPropertyCollections<Type>()
             {
                 // Only the exact AbstractObject type reaches this branch. Derived types such as
                 // AbstractWidget are handled by their own branches below.
@@ -420,17 +419,17 @@ namespace ServiceStudio.Model
                 }
                 if (typeof(Type) == typeof(AbstractWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ICustomObject))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IHtmlElementWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IIntermediateObject))
@@ -440,22 +439,22 @@ namespace ServiceStudio.Model
                 }
                 if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IObjectWithWritableName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IPlaceholderWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IReferedByName))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IReferenceElement))
@@ -465,57 +464,57 @@ namespace ServiceStudio.Model
                 }
                 if (typeof(Type) == typeof(IServerPlaceholderWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IUserVisibleReferenceElement))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWatchable))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWebBlockInstanceWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IWidget))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(IAbstractTable))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ReferenceImage))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 if (typeof(Type) == typeof(ReferencePlaceholder))
                 {
-                    yield return ChildWidgetsCollectionMetadata;
+                    yield return CellsCollectionMetadata;
                     yield break;
                 }
                 

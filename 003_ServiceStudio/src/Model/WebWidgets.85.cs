@@ -105,14 +105,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Metadata for style
                 /// </summary>
-                public static PropertyMetadata<ReferenceTableRow, string> StylePropertyMetadata = new PropertyMetadata<ReferenceTableRow, string>() { 
-                    NameGetterFunc = delegate(ReferenceTableRow obj) { return obj.Style; },
-                    NameSetterFunc = delegate(ReferenceTableRow obj, string val) { obj.Style = val; },
-                    BaseValueGetterFunc = (IObject obj) => null,
-                    CompletionFilterPropertyGetterFunc = (ReferenceTableRow o) => StylePropertyMetadata,
-                    FieldGetter = (ReferenceTableRow obj) => obj._style,
-                    FieldSetter = (ReferenceTableRow obj, string val) => obj._style = val
-                };
+                public static PropertyMetadata StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
                 /// <summary>
                 /// Metadata for attribute: Cells

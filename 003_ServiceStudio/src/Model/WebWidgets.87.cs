@@ -98,7 +98,7 @@ namespace ServiceStudio.Model
         {
           get
           {
-            yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>((global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)global::ServiceStudio.Model.WebWidgets.AbstractWidget.CustomStylePropertyDescriptor, global::ServiceStudio.Model.WebWidgets.AbstractWidget.CustomStylePropertyMetadata);
+            yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>((global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)global::ServiceStudio.Model.AbstractWidget.CustomStylePropertyDescriptor, global::ServiceStudio.Model.AbstractWidget.CustomStylePropertyMetadata);
             yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>((global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordRow.NamePropertyDescriptor, global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordRow.NamePropertyMetadata);
             yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>((global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordRow.StylePropertyDescriptor, global::ServiceStudio.Model.WebWidgets.AbstractSingleRecordRow.StylePropertyMetadata);
           }

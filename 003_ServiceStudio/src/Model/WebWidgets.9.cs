@@ -320,7 +320,7 @@ namespace ServiceStudio.Model {
 				base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ExtendedPropertiesCollectionMetadata.index);
+                    loader.LoadChildren(this, ExtendedPropertiesCollectionMetadata.Index);
                 }
             }
 

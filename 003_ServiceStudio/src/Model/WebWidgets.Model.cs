@@ -489,17 +489,17 @@ public static partial class WebWidgets {
     private new readonly static Func<WebWidgets.InlineExpression, string> _nameGetter = obj => obj._name;
     private readonly static Action<WebWidgets.InlineExpression, string> _nameSetter = (obj, val) => obj._name = val;
     public readonly static PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false, null);
-    public readonly static NamePropertyDescriptor<WebWidgets.InlineExpression> NamePropertyDescriptor = new NamePropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Name, "Name"), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
+    public readonly static NamePropertyDescriptor<WebWidgets.InlineExpression> NamePropertyDescriptor = new NamePropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, null), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
 
     private readonly static Func<WebWidgets.InlineExpression, string> _exampleGetter = obj => obj._example;
     private readonly static Action<WebWidgets.InlineExpression, string> _exampleSetter = (obj, val) => obj._example = val;
     public readonly static PropertyMetadata ExamplePropertyMetadata = new PropertyMetadata("Example", "Example", false, String.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
-    public readonly static StringPropertyDescriptor<WebWidgets.InlineExpression> ExamplePropertyDescriptor = new StringPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.String, "Example", "Example", null, null, false, false, false, true, true, true), Metadata => ExamplePropertyMetadata, obj => obj.Example, (obj, val) => obj.Example = val, false);
+    public readonly static StringPropertyDescriptor<WebWidgets.InlineExpression> ExamplePropertyDescriptor = new StringPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.String, "Example", "Example", null, null, false, false, false, true, true, true, false, null), Metadata => ExamplePropertyMetadata, obj => obj.Example, (obj, val) => obj.Example = val, false);
 
     private readonly static Func<WebWidgets.InlineExpression, string> _styleGetter = obj => obj._style;
     private readonly static Action<WebWidgets.InlineExpression, string> _styleSetter = (obj, val) => obj._style = val;
     public readonly static PropertyMetadata StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-    public readonly static StylePropertyDescriptor<WebWidgets.InlineExpression> StylePropertyDescriptor = new StylePropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, true, true), Metadata => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
+    public readonly static StylePropertyDescriptor<WebWidgets.InlineExpression> StylePropertyDescriptor = new StylePropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, true, true, false, null), Metadata => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 
     private readonly static Func<WebWidgets.InlineExpression, bool> _escapeContentGetter = obj => obj._escapeContent;
     private readonly static Action<WebWidgets.InlineExpression, bool> _escapeContentSetter = (obj, val) => obj._escapeContent = val;
@@ -524,7 +524,7 @@ public static partial class WebWidgets {
     /// No setter is given. The value is changed through AbstractExpression.SetExpression on
     /// collection InlineExpressionWidget_Expression.
     /// </summary>
-    public new readonly static ExpressionPropertyDescriptor<WebWidgets.InlineExpression> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value"), Metadata => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.InlineExpressionWidget_Expression, ValuePropertyMetadata, false);
+    public new readonly static ExpressionPropertyDescriptor<WebWidgets.InlineExpression> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value", null, null, false, false, false, true, true, false, false, null), Metadata => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.InlineExpressionWidget_Expression, ValuePropertyMetadata, false);
     #endregion Properties
 
     #region Specific Properties

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IIfWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IPlaceholderWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
@@ -149,12 +149,12 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
@@ -212,7 +212,7 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IIfWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
@@ -240,7 +240,7 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IPlaceholderWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
@@ -281,12 +281,12 @@ namespace ServiceStudio.Model
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
                     yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                 }

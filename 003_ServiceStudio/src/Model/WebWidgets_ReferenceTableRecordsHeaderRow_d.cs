@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
                     yield return CellsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IIfWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
                 {
                     yield return CellsCollectionMetadata;
                 }
@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
                     yield return CellsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IPlaceholderWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget))
                 {
                     yield return CellsCollectionMetadata;
                 }
@@ -189,12 +189,12 @@ namespace ServiceStudio.Model
                     yield return CellsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget))
                 {
                     yield return CellsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
                     yield return CellsCollectionMetadata;
                 }
@@ -263,7 +263,7 @@ namespace ServiceStudio.Model
                     yield return CellsCollectionMetadata;
                 }
                 else
-                if (typeof(Type) == typeof(IWidget))
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
                 {
                     yield return CellsCollectionMetadata;
                 }

@@ -711,8 +711,8 @@ namespace ServiceStudio.Model
 
             // The enclosing widget is placed before the first widget before anything moves, so it
             // takes the place of the run in the parent.
-            enclosingWidget.AsAbstractWidget.MoveBeforeSibling(firstWidget);
-            contiguousWidgets.EncloseIn(placeholder.AsAbstractWidget, trimNewLines);
+            enclosingWidget.AsAbstractWidget().MoveBeforeSibling(firstWidget);
+            contiguousWidgets.EncloseIn(placeholder.AsAbstractWidget(), trimNewLines);
 
             // [#208693] Container's Width should have a good default value, and users should be able to reset to that value.
             if (placeholder.BehavesAs<IContainerWidgetDescriptor>())
@@ -986,7 +986,7 @@ namespace ServiceStudio.Model
             return InnerRemoveEnclosingWidget(widget, enclosingWidget, widgetsToKeep);
         }
 
-        public static IEnumerable<AbstractWidget> RemoveWidgetAndItsPlaceholderAndLeaveChildren(this AbstractTopLevelWidget enclosingWidget)
+        public static IEnumerable<AbstractWidget> RemoveWidgetAndItsPlaceholderAndLeaveChildren(this NRWebWidgets.AbstractTopLevelWidget enclosingWidget)
         {
             AbstractWidget[] widgetsToKeep = GetWidgetsToKeep(enclosingWidget);
 
@@ -1368,9 +1368,9 @@ namespace ServiceStudio.Model
             AbstractStaticRecord fromStaticRecord = expr.TryGetStaticRecord();
             // A static record is shown as the value of its entity's identifier attribute. When
             // there is no identifier, this step is skipped.
-            if (fromStaticRecord != null && fromStaticRecord.GetParent().GetIdentifier() != null)
+            if (fromStaticRecord != null && ((AbstractEntity)fromStaticRecord.GetParent()).GetIdentifier() != null)
             {
-                return fromStaticRecord.GetValueForAttribute(fromStaticRecord.GetParent().GetIdentifier()).TryGetPreviewText();
+                return fromStaticRecord.GetValueForAttribute(((AbstractEntity)fromStaticRecord.GetParent()).GetIdentifier()).TryGetPreviewText();
             }
 
             Pair<AbstractStaticRecord, AbstractEntityAttribute> tryGetGetEntityAttrSR = expr.TryGetGetEntityCompoundCall();
@@ -2559,7 +2559,7 @@ namespace ServiceStudio.Model
                 // placeholders only behave as widgets when they are within a custom widget definition
                 // children of placeholders can be deleted
                 if (widget is WebWidgets.CustomPlaceholderWidget placeholder)
-                    return placeholder.AsAbstractWidget.GetChildWidgets().Any();
+                    return placeholder.AsAbstractWidget().GetChildWidgets().Any();
 
                 return widget.AsAbstractWidget.CanBeUserDeleted;
             }

@@ -622,7 +622,7 @@ namespace ServiceStudio.Scope
 
         private static bool IsInsideOfCompositeWidget(AbstractObject obj)
         {
-            AbstractWidget parentOrSelf = obj.FindParentOrSelf<AbstractWidget>();
+            ServiceStudio.Model.AbstractWidget parentOrSelf = obj.FindParentOrSelf<ServiceStudio.Model.AbstractWidget>();
             // Uses the nearest widget, itself included, and asks whether that widget sits inside a
             // composite widget.
             return parentOrSelf != null && parentOrSelf.IsInside<ICompositeWidget>();
@@ -637,7 +637,7 @@ namespace ServiceStudio.Scope
             //The Preparation node of a flow is inexistent in a new runtime ESpace
             if (context.OwnerESpace.IsNewRuntime)
                 return false;
-            return context.FindParentOrSelf<AbstractWidget>() != null || context.IsInside<AbstractScreenActionFlow>();
+            return context.FindParentOrSelf<ServiceStudio.Model.AbstractWidget>() != null || context.IsInside<AbstractScreenActionFlow>();
         }
 
         #endregion

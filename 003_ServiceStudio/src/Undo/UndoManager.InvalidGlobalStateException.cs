@@ -17,5 +17,20 @@ namespace ServiceStudio.Undo
             /// </summary>
             public override string Message => code + " - " + base.Message;
         }
+
+        /// <summary>
+        /// Codes of the inconsistencies that CheckGlobalState reports through InvalidGlobalStateException.
+        /// </summary>
+        internal enum CheckGlobalStateErrors
+        {
+            ESpaceHasOutdatedCacheProperty = 1,
+            ESpaceHasExpressionWithPendingRebind,
+            ESpaceHasVerifyCacheEntryNotVerified,
+            ESpaceHasVerifyCacheNotVerified,
+            ESpaceHasDuplicateAnonymousStructures,
+            ESpaceHasUnusedAnonymousStructures,
+            ESpaceHasMissingAnonymousStructures,
+            ESpaceHasMissingAnonymousStructureLists
+        }
     }
 }

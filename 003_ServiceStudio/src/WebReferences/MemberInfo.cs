@@ -32,6 +32,10 @@ namespace ServiceStudio.WebReferences {
         /// Setting this property to true means that when a value is read from the schema
         /// if the value is 'nill' the default value is returned instead of null.
         /// </summary>
+        public AbstractType Type {
+            get; set;
+        }
+
         public bool IsNillable {
             // IsNillable is only stored here. Reading the value back and choosing between null and
             // the default value happens elsewhere.

@@ -9,7 +9,7 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.WebReferences {
     sealed partial class TypeResolver {
-        IEnumerable<Pair<CodeMemberField, AbstractType>> ListCompoundObjFields<ObjType>(Pair<ObjType, string> compoundObj, MemberInfo structureInfo) {
+        IEnumerable<Pair<CodeMemberField, AbstractType>> ListCompoundObjFields<ObjType>(Pair<ObjType, string> compoundObj, WebTypeInfo structureInfo) {
             HashSet<string> fieldsAlreadyYielded = new();
             List<CodeMemberField> fields = new();
             // The fields are walked from last to first, so when a name repeats, the last

@@ -86,6 +86,7 @@ namespace ServiceStudio.WebReferences
 		private partial class ChoiceTructureKey
 		{
 			public string NameSpace;
+			public List<Pair<string, AbstractType>> ChoiceStructures;
 			public ChoiceTructureKey(List<Pair<string, AbstractType>> _choiceStructures, string nameSpace)
 			{
 				ChoiceStructures = _choiceStructures;

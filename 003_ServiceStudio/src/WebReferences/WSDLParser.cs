@@ -164,7 +164,7 @@ namespace ServiceStudio.WebReferences {
         /// </summary>
         private bool LicenceHasSAPFeature(out string communicationError) {
             communicationError = null;
-            IServerCommunicationsProvider serverComProvider = ESpaceExtensions.GetCommunicationsProvider(eSpace);
+            ServiceStudio.ServerCommunications.IServerCommunicationsProvider serverComProvider = ESpaceExtensions.GetCommunicationsProvider(eSpace);
             if (serverComProvider.IsLoggedIn) {
                 if (serverComProvider.LoginInfo.HostInfo.Version < SAPLicenseMinimumServerVersion)
                     return true; // Server doesn't have support for SAP licence

@@ -31,6 +31,36 @@ namespace ServiceStudio.Common.WeakReferences {
             }
         }
 
+        private static readonly ConditionalWeakTable<object, Dictionary<MethodInfo, Delegate>> ActionHandlers = new();
+
+        /// <summary>
+        /// The weak form of the action, as for <see cref="Weak(PropertyChangedEventHandler)"/>.
+        /// </summary>
+        public static Action Weak(this Action handler) {
+            return (Action)GetWeak(handler, weak => new Action(() => weak.Call()));
+        }
+
+        /// <summary>
+        /// The weak form of the action, as for <see cref="Weak(PropertyChangedEventHandler)"/>.
+        /// </summary>
+        public static Action<T1, T2> Weak<T1, T2>(this Action<T1, T2> handler) {
+            return (Action<T1, T2>)GetWeak(handler, weak => new Action<T1, T2>((first, second) => weak.Call(first, second)));
+        }
+
+        private static Delegate GetWeak(Delegate handler, Func<WeakHandler, Delegate> create) {
+            if (handler?.Target == null) {
+                return handler;
+            }
+            var byMethod = ActionHandlers.GetOrCreateValue(handler.Target);
+            lock (byMethod) {
+                if (!byMethod.TryGetValue(handler.Method, out var weakHandler)) {
+                    weakHandler = create(new WeakHandler(handler.Target, handler.Method));
+                    byMethod.Add(handler.Method, weakHandler);
+                }
+                return weakHandler;
+            }
+        }
+
         private sealed class WeakHandler {
             private readonly WeakReference<object> target;
             private readonly MethodInfo method;
@@ -41,8 +71,12 @@ namespace ServiceStudio.Common.WeakReferences {
             }
 
             public void Invoke(object sender, PropertyChangedEventArgs e) {
+                Call(sender, e);
+            }
+
+            public void Call(params object[] arguments) {
                 if (target.TryGetTarget(out var liveTarget)) {
-                    method.Invoke(liveTarget, new[] { sender, e });
+                    method.Invoke(liveTarget, arguments);
                 }
             }
         }

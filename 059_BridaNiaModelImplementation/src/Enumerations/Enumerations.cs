@@ -148,6 +148,10 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Null = 10,
 		Undefined = 11,
 		Unspecified = 12,
+		Nillable = 13,
+		OmitAndSuppressFaultIfNeeded = 14,
+		SendDefaultNilAsXsiNil = 15,
+		SendAsNil = 16,
 	}
 
 	public enum DeleteRule {

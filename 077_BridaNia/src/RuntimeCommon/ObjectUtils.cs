@@ -26,5 +26,19 @@ namespace BridaNia.RuntimeCommon {
         public static T DefaultIfNull<T>(T value, T defaultValue) where T : class {
             return value ?? defaultValue;
         }
+
+        /// <summary>
+        /// The value as a member of the enum TEnum: itself when it already is one, else the member
+        /// of the same name; the default of TEnum when there is no such member.
+        /// </summary>
+        public static TEnum TryConvertEnum<TEnum>(this System.Enum value) {
+            if (value is TEnum sameType) {
+                return sameType;
+            }
+            if (value != null && System.Array.IndexOf(System.Enum.GetNames(typeof(TEnum)), value.ToString()) >= 0) {
+                return (TEnum)System.Enum.Parse(typeof(TEnum), value.ToString());
+            }
+            return default(TEnum);
+        }
     }
 }

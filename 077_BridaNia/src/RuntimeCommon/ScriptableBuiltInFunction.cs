@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace BridaNia.RuntimeCommon {
@@ -13,6 +14,27 @@ namespace BridaNia.RuntimeCommon {
         /// </summary>
         public static decimal TextToDecimal(string text) {
             return decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out decimal value) ? value : 0m;
+        }
+
+        /// <summary>
+        /// The null value of a date, time or date time: #1900-01-01#.
+        /// </summary>
+        public static DateTime NullDate() {
+            return new DateTime(1900, 1, 1);
+        }
+
+        /// <summary>
+        /// The null value of an integer or long integer identifier.
+        /// </summary>
+        public static int NullIdentifier() {
+            return 0;
+        }
+
+        /// <summary>
+        /// The null value of a text identifier.
+        /// </summary>
+        public static string NullTextIdentifier() {
+            return string.Empty;
         }
     }
 }

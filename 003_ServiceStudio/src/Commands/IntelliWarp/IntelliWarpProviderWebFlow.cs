@@ -40,7 +40,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             // DropEntityToDataSource relies on them.
             UIDropDispatcher = new UIDropDispatcher();
 
-            IntelliWarpTrace = new OSTraceSwitch("IntelliWarp");
+            IntelliWarpTrace = new OSTraceSwitch("IntelliWarp", string.Empty);
 
             UIDropDispatcher.RegisterDropHandlerForType<IScreenDataElement>();
             UIDropDispatcher.RegisterDropHandlerForType<IStructureType>();

@@ -201,7 +201,7 @@ public static partial class LegacyIntelliWarpModelExtensions
         // The root clone is fixed first, then every descendant widget.
         var clone = aggregator.CloneFromTemplate(template, newParent);
         FixWidth(clone, destinationTheme, sourceTheme);
-        foreach (var widget in clone.GetAllChildrenOfType<AbstractWidget>())
+        foreach (var widget in clone.GetAllChildrenOfType<ServiceStudio.Model.AbstractWidget>())
         {
             FixWidth(widget, destinationTheme, sourceTheme);
         }

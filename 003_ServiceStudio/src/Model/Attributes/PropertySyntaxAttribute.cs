@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     /// How a property of a widget is written and read in the model's text syntax and what the generator writes for
     /// it (Model/ReferenceComboBox.cs).
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, Inherited = false)]
     public sealed class PropertySyntaxAttribute : Attribute
     {
         public string Name { get; set; }
@@ -31,5 +31,15 @@ namespace ServiceStudio.Model
         public bool GenerateDescriptor { get; set; }
         public bool GenerateGetter { get; set; } = true;
         public SetterKind GenerateSetter { get; set; }
+    }
+
+    /// <summary>
+    /// How a widget class is written in the model's text syntax (Model/ReferenceComboBox.cs): whether it takes a
+    /// selector.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ModelObjectSyntaxAttribute : Attribute
+    {
+        public bool HasSelector { get; set; }
     }
 }

@@ -2,6 +2,7 @@ namespace ServiceStudio.Model.Interfaces
 {
     public interface ICompositeWidget : IWidget
     {
-        AbstractEntity MasterEntity { get; }
+        AbstractEntity MasterEntity { get; set; }
+        AbstractType ElementType { get; }
     }
 }

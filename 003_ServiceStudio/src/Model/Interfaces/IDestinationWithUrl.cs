@@ -2,5 +2,6 @@ namespace ServiceStudio.Model.Interfaces
 {
     public interface IDestinationWithUrl : IObject
     {
+        bool IsFrequentDestination { get; }
     }
 }

@@ -7,5 +7,7 @@ namespace ServiceStudio.Model.Interfaces
         /// different storage.
         /// </summary>
         new string Example { get; set; }
+
+        global::ServiceStudio.Expressions.AbstractExpression Value { get; }
     }
 }

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model.Interfaces {
     }
 
     public partial interface IIntermediateObject : IObject {
-        void SetIntermediateParent(IParent<AbstractObject> newParent);
+        void SetIntermediateParent(IParent<AbstractObject> newParent) => AsAbstractObject.LoadParent(newParent.AsAbstractObject);
     }
 
     public interface IObjectWithBoundsAndExtendedProperties : IObject {
@@ -165,13 +165,12 @@ namespace ServiceStudio.Model.Interfaces {
         // NOTE: there are some special build-in nodes that do not have an imediate
         // instance for them, but have also the IHasPropertiesWithName features
         [return:MaybeNull]
-        AbstractObject FindPropertyByName(string name);
+        AbstractObject FindPropertyByName(string name) =>
+            AsAbstractObject.DirectChildren.OfType<IPropertyObject>().FirstOrDefault(p => p.AssociatedProperty.AsPropertyDescriptor.Name == name)?.AsAbstractObject;
     }
 
     public interface IReferedByName : IObject {
-        string ReferedByName {
-            get;
-        }
+        string ReferedByName => AsAbstractObject.Name;
     }
 
     /// <summary>

@@ -7,5 +7,6 @@ namespace ServiceStudio.Model.Interfaces
     {
         void SetDefaultValue(string value);
         AbstractType Type { get; }
+        ServiceStudio.Expressions.AbstractExpression DefaultValue { get; }
     }
 }

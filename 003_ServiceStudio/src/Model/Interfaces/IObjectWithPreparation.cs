@@ -8,5 +8,6 @@ namespace ServiceStudio.Model.Interfaces
         IPreparationFlow Preparation { get; }
 
         void CreatePreparation();
+        global::ServiceStudio.Scope.ScopeCache GetTopLevelScopeEntriesCacheWithoutPreparationNodes(AbstractObject context);
     }
 }

@@ -2,5 +2,6 @@ namespace ServiceStudio.Model.Interfaces
 {
     public interface IObjectWithTaskValidations : IObject
     {
+        ServiceStudio.Model.ScriptFlows.TaskValidations TaskValidations { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithUnusedParametersWarning
+    public interface IObjectWithUnusedParametersWarning : IObject
     {
     }
 }

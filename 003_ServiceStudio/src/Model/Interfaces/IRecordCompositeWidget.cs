@@ -14,5 +14,6 @@ namespace ServiceStudio.Model.Interfaces
         /// The expression giving the record the widget shows or edits.
         /// </summary>
         global::ServiceStudio.Expressions.AbstractExpression SourceRecord { get; }
+        AbstractRecord Type { get; set; }
     }
 }

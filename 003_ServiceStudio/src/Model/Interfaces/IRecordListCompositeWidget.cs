@@ -14,5 +14,7 @@ namespace ServiceStudio.Model.Interfaces
         PropertyDescriptor StartIndexPropertyDescriptor { get; }
         ServiceStudio.Expressions.AbstractExpression SourceRecordList { get; }
         ServiceStudio.Expressions.AbstractExpression StartIndex { get; }
+        ListType Type { get; set; }
+        ServiceStudio.Expressions.AbstractExpression LineCount { get; }
     }
 }

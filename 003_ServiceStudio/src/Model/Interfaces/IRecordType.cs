@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IRecordType: ICompoundType, IReferedInScope, IReferedByName
     {
         string ShortDisplayName { get; }
+        global::System.Collections.Generic.IEnumerable<AbstractAttribute> GetAttributes();
     }
 }

@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IScreenFlowNodeWithNavigationLinks : IScreenFlowNode
     {
         void InvalidateNavigationLinksStatus ();
+        global::BridaNia.Model.Implementation.Enumerations.NavigationLinkStatus GetNavigationLinkStatus(AbstractNode targetNode);
     }
 }

@@ -49,5 +49,6 @@ namespace ServiceStudio.Model.Interfaces
 		global::ServiceStudio.Model.DataSetOperations.GroupBy TryGetLocalScopeGroupByOperation();
 		System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractTableOperation.FieldInformation> GetFieldsForType();
 		void MovePreviewAttributeLast(AttributeReference attrToMove);
+		T AddLocal<T>(System.Func<global::ServiceStudio.Model.DataSetOperations.CombineSources, T> addT);
 	}	
 }

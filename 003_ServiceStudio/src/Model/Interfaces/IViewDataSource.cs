@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IViewDataSource
+    public interface IViewDataSource : IObject
     {
     }
 }

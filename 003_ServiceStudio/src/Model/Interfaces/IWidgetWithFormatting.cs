@@ -11,6 +11,7 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IWidgetWithFormatting : IWidget, ICommandTarget, IImportTarget, IPasteTarget, ITrackableObject,  IDropTarget, IDraggableObject
     {
-        void SetStyle(string value);        
+        void SetStyle(string value);
+        global::ServiceStudio.Expressions.AbstractExpression Style { get; }
     }
 }

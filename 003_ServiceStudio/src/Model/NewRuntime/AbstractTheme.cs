@@ -3127,13 +3127,13 @@ namespace ServiceStudio.Model.NewRuntime
         #region PropertyDescriptors
 
         public static readonly NamePropertyDescriptor<AbstractTheme> NamePropertyDescriptor = new NamePropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextIdentifier, name: "Name", displayName: "Name", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextIdentifier, "Name", "Name", null, null, false, false, false, true, true, false, false, (_ => null), null),
             (AbstractTheme o) => NamePropertyMetadata,
             (AbstractTheme obj) => obj.Name,
             (AbstractTheme obj, string val) => obj.SetName(val));
 
         public static readonly DescriptionPropertyDescriptor<AbstractTheme> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, name: "Description", displayName: "Description", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, (_ => null), null),
             (AbstractTheme o) => DescriptionPropertyMetadata,
             (AbstractTheme obj) => obj.Description,
             (AbstractTheme obj, string val) => obj.Description = val);
@@ -3143,33 +3143,33 @@ namespace ServiceStudio.Model.NewRuntime
         /// coercion can move a bad value into the remembered name and back.
         /// </summary>
         public static readonly ThemeNewRuntimePropertyDescriptor<AbstractTheme> BaseThemePropertyDescriptor = new ThemeNewRuntimePropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "BaseTheme", displayName: "Base Theme", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "BaseTheme", "Base Theme", null, null, false, false, false, true, true, true, false, (_ => null), null),
             (AbstractTheme o) => BaseThemePropertyMetadata,
             (AbstractTheme obj) => obj.BaseTheme,
             (AbstractTheme obj, AbstractTheme val) => obj.BaseTheme = val,
             (AbstractTheme obj) => obj.PreviousBaseThemeValue,
             (AbstractTheme obj, PreviousValue val) => obj.PreviousBaseThemeValue = val);
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousBaseThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, name: "PreviousBaseThemeValue", displayName: "PreviousBaseThemeValue", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: true, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousBaseThemeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, "PreviousBaseThemeValue", "PreviousBaseThemeValue", null, null, true, false, false, false, false, false, false, (_ => null), null),
             (AbstractTheme o) => PreviousBaseThemeValuePropertyMetadata,
             (AbstractTheme obj) => obj.PreviousBaseThemeValue,
             BaseThemePropertyDescriptor);
         public static readonly EnumPropertyDescriptor<AbstractTheme, GridType> UseGridPropertyDescriptor = new EnumPropertyDescriptor<AbstractTheme, GridType>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, name: "UseGrid", displayName: "Grid Type", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (obj => ((AbstractTheme)obj).UseGridDefaultValue), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "UseGrid", "Grid Type", null, "Grid", false, false, false, true, true, false, false, (obj => ((AbstractTheme)obj).UseGridDefaultValue), null),
             (AbstractTheme o) => UseGridPropertyMetadata,
             (AbstractTheme obj) => obj.UseGrid,
             (AbstractTheme obj, GridType val) => obj.UseGrid = val);
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GridColumnsPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, name: "GridColumns", displayName: "Columns", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (obj => ((AbstractTheme)obj).GridColumnsDefaultValue), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "GridColumns", "Columns", null, "Grid", false, false, false, true, true, false, false, (obj => ((AbstractTheme)obj).GridColumnsDefaultValue), null),
             (AbstractTheme o) => GridColumnsPropertyMetadata,
             (AbstractTheme obj) => obj.GridColumns,
             (AbstractTheme obj, int val) => obj.GridColumns = val);
         public static readonly IntegerPropertyDescriptor<AbstractTheme> ColumnWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, name: "ColumnWidth", displayName: "Column Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (obj => ((AbstractTheme)obj).ColumnWidthDefaultValue), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "ColumnWidth", "Column Width", null, "Grid", false, false, false, true, true, false, false, (obj => ((AbstractTheme)obj).ColumnWidthDefaultValue), null),
             (AbstractTheme o) => ColumnWidthPropertyMetadata,
             (AbstractTheme obj) => obj.ColumnWidth,
             (AbstractTheme obj, int val) => obj.ColumnWidth = val);
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, name: "GutterWidth", displayName: "Gutter Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (obj => ((AbstractTheme)obj).GutterWidthDefaultValue), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "GutterWidth", "Gutter Width", null, "Grid", false, false, false, true, true, false, false, (obj => ((AbstractTheme)obj).GutterWidthDefaultValue), null),
             (AbstractTheme o) => GutterWidthPropertyMetadata,
             (AbstractTheme obj) => obj.GutterWidth,
             (AbstractTheme obj, int val) => obj.GutterWidth = val);
@@ -3178,66 +3178,66 @@ namespace ServiceStudio.Model.NewRuntime
         /// ComputeGridProperties, loading, or merging.
         /// </summary>
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GridWidthPropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, name: "GridWidth", displayName: "Total Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: true, forceCanInvisible: false, canRemove: true, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => 0), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "GridWidth", "Total Width", null, "Grid", true, false, true, true, true, false, false, (_ => 0), null),
             (AbstractTheme o) => GridWidthPropertyMetadata,
             (AbstractTheme obj) => obj.GridWidth,
             null);
         public static readonly IntegerPropertyDescriptor<AbstractTheme> GutterPercentagePropertyDescriptor = new IntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, name: "GutterPercentage", displayName: "Gutter Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (obj => ((AbstractTheme)obj).GutterPercentageDefaultValue), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "GutterPercentage", "Gutter Width", null, "Grid", false, false, false, true, true, false, false, (obj => ((AbstractTheme)obj).GutterPercentageDefaultValue), null),
             (AbstractTheme o) => GutterPercentagePropertyMetadata,
             (AbstractTheme obj) => obj.GutterPercentage,
             (AbstractTheme obj, int val) => obj.GutterPercentage = val);
         public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MinWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NullableInteger, name: "MinWidth", displayName: "Min. Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NullableInteger, "MinWidth", "Min. Width", null, "Grid", false, false, false, true, true, true, false, (_ => null), null),
             (AbstractTheme o) => MinWidthPropertyMetadata,
             (AbstractTheme obj) => obj.MinWidth,
             (AbstractTheme obj, int? val) => obj.MinWidth = val);
         public static readonly NullableIntegerPropertyDescriptor<AbstractTheme> MaxWidthPropertyDescriptor = new NullableIntegerPropertyDescriptor<AbstractTheme>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NullableInteger, name: "MaxWidth", displayName: "Max. Width", category: null, categoryOptionalDisplayName: "Grid", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NullableInteger, "MaxWidth", "Max. Width", null, "Grid", false, false, false, true, true, true, false, (_ => null), null),
             (AbstractTheme o) => MaxWidthPropertyMetadata,
             (AbstractTheme obj) => obj.MaxWidth,
             (AbstractTheme obj, int? val) => obj.MaxWidth = val);
         public static readonly LayoutWebBlockPropertyDescriptor<IClientWebBlock> NormalPageLayoutPropertyDescriptor = new LayoutWebBlockPropertyDescriptor<IClientWebBlock>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "NormalPageLayout", displayName: "Layout", category: null, categoryOptionalDisplayName: "Blocks", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: true, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "NormalPageLayout", "Layout", null, "Blocks", false, false, false, true, true, true, false, (_ => null), null),
             (AbstractTheme o) => NormalPageLayoutPropertyMetadata,
             (AbstractTheme obj) => obj.NormalPageLayout,
             (AbstractTheme obj, IClientWebBlock val) => obj.NormalPageLayout = val,
             (AbstractTheme obj) => obj.PreviousNormalPageLayoutValue,
             (AbstractTheme obj, PreviousValue val) => obj.PreviousNormalPageLayoutValue = val);
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousNormalPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, name: "PreviousNormalPageLayoutValue", displayName: "PreviousNormalPageLayoutValue", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: true, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousNormalPageLayoutValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, "PreviousNormalPageLayoutValue", "PreviousNormalPageLayoutValue", null, null, true, false, false, false, false, false, false, (_ => null), null),
             (AbstractTheme o) => PreviousNormalPageLayoutValuePropertyMetadata,
             (AbstractTheme obj) => obj.PreviousNormalPageLayoutValue,
             NormalPageLayoutPropertyDescriptor);
         public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IClientWebBlock> HeaderWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IClientWebBlock>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "HeaderWebBlock", displayName: "Header", category: null, categoryOptionalDisplayName: "Blocks", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: false, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "HeaderWebBlock", "Header", null, "Blocks", false, false, false, true, false, true, false, (_ => null), null),
             (AbstractTheme o) => HeaderWebBlockPropertyMetadata,
             (AbstractTheme obj) => obj.HeaderWebBlock,
             (AbstractTheme obj, IClientWebBlock val) => obj.HeaderWebBlock = val,
             (AbstractTheme obj) => obj.PreviousHeaderWebBlockValue,
             (AbstractTheme obj, PreviousValue val) => obj.PreviousHeaderWebBlockValue = val);
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousHeaderWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, name: "PreviousHeaderWebBlockValue", displayName: "PreviousHeaderWebBlockValue", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: true, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousHeaderWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, "PreviousHeaderWebBlockValue", "PreviousHeaderWebBlockValue", null, null, true, false, false, false, false, false, false, (_ => null), null),
             (AbstractTheme o) => PreviousHeaderWebBlockValuePropertyMetadata,
             (AbstractTheme obj) => obj.PreviousHeaderWebBlockValue,
             HeaderWebBlockPropertyDescriptor);
         public static readonly MenuWebBlockPropertyDescriptor<IClientWebBlock> MenuWebBlockPropertyDescriptor = new MenuWebBlockPropertyDescriptor<IClientWebBlock>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "MenuWebBlock", displayName: "Menu", category: null, categoryOptionalDisplayName: "Blocks", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: false, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "MenuWebBlock", "Menu", null, "Blocks", false, false, false, true, false, true, false, (_ => null), null),
             (AbstractTheme o) => MenuWebBlockPropertyMetadata,
             (AbstractTheme obj) => obj.MenuWebBlock,
             (AbstractTheme obj, IClientWebBlock val) => obj.MenuWebBlock = val,
             (AbstractTheme obj) => obj.PreviousMenuWebBlockValue,
             (AbstractTheme obj, PreviousValue val) => obj.PreviousMenuWebBlockValue = val);
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousMenuWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, name: "PreviousMenuWebBlockValue", displayName: "PreviousMenuWebBlockValue", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: true, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousMenuWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, "PreviousMenuWebBlockValue", "PreviousMenuWebBlockValue", null, null, true, false, false, false, false, false, false, (_ => null), null),
             (AbstractTheme o) => PreviousMenuWebBlockValuePropertyMetadata,
             (AbstractTheme obj) => obj.PreviousMenuWebBlockValue,
             MenuWebBlockPropertyDescriptor);
         public static readonly ReferedByNamePropertyDescriptor<AbstractTheme, IClientWebBlock> FooterWebBlockPropertyDescriptor = new ReferedByNamePropertyDescriptor<AbstractTheme, IClientWebBlock>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "FooterWebBlock", displayName: "Footer", category: null, categoryOptionalDisplayName: "Blocks", forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: true, canSaveEmptyValue: false, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "FooterWebBlock", "Footer", null, "Blocks", false, false, false, true, false, true, false, (_ => null), null),
             (AbstractTheme o) => FooterWebBlockPropertyMetadata,
             (AbstractTheme obj) => obj.FooterWebBlock,
             (AbstractTheme obj, IClientWebBlock val) => obj.FooterWebBlock = val,
             (AbstractTheme obj) => obj.PreviousFooterWebBlockValue,
             (AbstractTheme obj, PreviousValue val) => obj.PreviousFooterWebBlockValue = val);
-        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFooterWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, name: "PreviousFooterWebBlockValue", displayName: "PreviousFooterWebBlockValue", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: true, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: false, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+        public static readonly PreviousValuePropertyDescriptor<AbstractTheme> PreviousFooterWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractTheme>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TextFreeform, "PreviousFooterWebBlockValue", "PreviousFooterWebBlockValue", null, null, true, false, false, false, false, false, false, (_ => null), null),
             (AbstractTheme o) => PreviousFooterWebBlockValuePropertyMetadata,
             (AbstractTheme obj) => obj.PreviousFooterWebBlockValue,
             FooterWebBlockPropertyDescriptor);
@@ -3245,7 +3245,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// The folder descriptor has canSave false.
         /// </summary>
         public static readonly ModelObjectPropertyDescriptor<AbstractTheme, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<AbstractTheme, AbstractModelFolder>(
-            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, name: "Folder", displayName: "Folder", category: null, categoryOptionalDisplayName: null, forceCanReadOnly: false, forceCanInvisible: false, canRemove: false, canSave: false, canSaveEmptyValue: false, duplicateBehaviorDisabled: true, unlockBehaviorDisabled: false, defaultValueFunction: (_ => null), featureState: null),
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, (_ => null), null),
             (AbstractTheme o) => FolderPropertyMetadata,
             (AbstractTheme obj) => obj.Folder,
             (AbstractTheme obj, AbstractModelFolder val) => obj.Folder = val);

@@ -619,6 +619,8 @@ namespace ServiceStudio.Model.NewRuntime
 
         #region Grid Layout
 
+        private AbstractGridLayoutHelper gridLayout;
+
         /// <summary>
         /// Helper class that assists with the Grid Layout of this Reference Block.
         ///

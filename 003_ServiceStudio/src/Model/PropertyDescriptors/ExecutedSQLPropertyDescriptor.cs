@@ -11,6 +11,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public sealed partial class ExecutedSQLPropertyDescriptor : PropertyDescriptor<AbstractDataSet, string>
     {
         private string executedSQL;
+        private static readonly PropertyDescriptorInfo ExecutedSQLPropertyInfo;
         /// <summary>
         /// Shared descriptor info; the value lives in this descriptor instance, not in the model
         /// property.

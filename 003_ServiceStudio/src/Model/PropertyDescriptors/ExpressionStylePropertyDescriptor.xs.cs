@@ -21,6 +21,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public class ExpressionStylePropertyDescriptor<ObjectType> : ExpressionPropertyDescriptor<ObjectType>
         where ObjectType : IObject
     {
+        private bool needsExtraContext;
+        private readonly Func<ObjectType, IWidgetOwner> GetOwnerWithStyleSheet;
+
         /// <summary>
         /// Uses the widget's Owner as the stylesheet source, so obj must implement
         /// IHtmlElementWidget or the cast throws when values are listed.

@@ -24,8 +24,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
 		where ObjectType : IObject
 	{
 		protected Func<ObjectType, PropType> propertyGetter;
-		private readonly bool canSetValue;
+		protected readonly bool canSetValue;
 		private readonly Action<ObjectType, PropType> propertySetter;
+		private static readonly Logger PropertyLogger;
 		/// <summary>
 		/// Typed adapter over the untyped base: each IObject overload casts to ObjectType and
 		/// forwards to a virtual typed overload, so subclasses override only the typed form.

@@ -348,6 +348,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
             return this.IsOneOfReferentially(Assignment.VariablePropertyDescriptor, Assignment.ValuePropertyDescriptor, AbstractExtendedProperty.AttributeNamePropertyDescriptor, AbstractSpecialListEntry.ValuePropertyDescriptor, SwitchCondition.LinkPropertyDescriptor, ListLiteralItem.ValuePropertyDescriptor);
         }
 
+        /// <summary>
+        /// Whether the property holds plain text, so its values can be compared and replaced as text.
+        /// </summary>
+        public bool IsText => this.PropertyCSharpType == typeof(string);
+
         public bool SupportsTextReplace
         {
             get { return this.IsText; }
@@ -642,7 +647,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             public readonly bool IsAction;
 
             public readonly IDictionary<string,object> ExtraInfo;
-            public PredefinedValue(string stringRepresentation, Icon icon, object @object, bool isRealValue, bool isAction = false, IDictionary<string, object> extraInfo = null)
+            public PredefinedValue(string stringRepresentation, Icon icon, object @object, bool isRealValue = true, bool isAction = false, IDictionary<string, object> extraInfo = null)
                 : this(stringRepresentation, icon, @object, isRealValue, Enumerable.Empty<Pair<HtmlModel.CssProperty, string>>(), isAction, extraInfo)
             {
             }

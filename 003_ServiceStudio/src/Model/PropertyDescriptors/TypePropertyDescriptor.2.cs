@@ -55,7 +55,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 
         private static IEnumerable<AbstractType> GetBasicTypes(Interfaces.IObject context) {
 
-            var basicTypes = context.AsAbstractObject.OwnerESpace.BasicTypes;
+            IEnumerable<AbstractType> basicTypes = context.AsAbstractObject.OwnerESpace.BasicTypes;
 
             // Outside debug mode, generic types and the built-in entity identifier types are
             // removed from the list.

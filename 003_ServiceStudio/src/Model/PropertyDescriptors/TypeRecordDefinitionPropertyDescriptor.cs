@@ -16,6 +16,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
         where TypeClass : AbstractType
     {
         private readonly Func<ObjectType, PreviousValue> previousValueGetter;
+        private new readonly Func<ObjectType, TypeClass> propertyGetter;
+        private readonly Action<ObjectType, TypeClass> propertySetter;
         private TypePropertyDescriptor<ObjectType, TypeClass> typeProperty;
         private bool dataTypePropertyIsOmitted;
         /// <summary>

@@ -400,7 +400,7 @@ public static partial class WebWidgets
 				var valueEffectiveWidth = parentTable.EffectiveValueWidth;
 				// Holds only for a data cell at index 1 in a two-column table whose value width is
 				// in pixels.
-				return displayColumns == DisplayColumns.Two && valueEffectiveWidth == EffectiveWidthType.Pixels && this.GetIndexInParentSequence() == 1;
+				return displayColumns == global::BridaNia.Model.Implementation.Enumerations.DisplayColumns.Two && valueEffectiveWidth == global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Pixels && this.GetIndexInParentSequence() == 1;
 			}
 
 			return false;
@@ -510,11 +510,11 @@ public static partial class WebWidgets
 					}
 				}
 
-				return EffectiveWidthType.NotDefined;
+				return global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.NotDefined;
 			}
 		}
 
-		global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType Interfaces.IGridChildWidget.EffectiveMarginLeft => EffectiveMarginLeftType.NotDefined;
+		global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType Interfaces.IGridChildWidget.EffectiveMarginLeft => global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NotDefined;
 
 		void Interfaces.IGridChildWidget.InvalidateLayoutCacheProperties()
 		{

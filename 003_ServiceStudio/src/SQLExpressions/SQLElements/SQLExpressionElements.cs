@@ -152,13 +152,13 @@ namespace ServiceStudio.SQLExpressions.SQLElements {
                 string fixedName = this.ReferenceName;
                 AbstractEntityAttribute change = ((AbstractEntity)reference).EntityAttributes.FirstOrDefault(attrib => StringComparer.OrdinalIgnoreCase.Compare(attrib.Name, fixedName) == 0);
                 if (change != null)
-                    this.Reference = new ObjectElementReference(change);
+                    this.Reference = new ObjectElementReference(change, false);
 
                 return true;
             }
             if (this.CanRebind(reference))
             {
-                this.Reference = new ObjectElementReference(reference);
+                this.Reference = new ObjectElementReference(reference, false);
                 return true;
             }
             return false;

@@ -86,15 +86,15 @@ namespace ServiceStudio.Verify.Extensions
 			if(variable == null || !(variable is ParsedExpression))
 				return;
 
-			AbstractWidget firstIteratorParent = null;
+			ServiceStudio.Model.AbstractWidget firstIteratorParent = null;
 
-			AbstractWidget parent = widget;
+			ServiceStudio.Model.AbstractWidget parent = widget;
 			while (parent != null)
 			{
 				// The child is kept so the header row of a table can be recognised when its parent
 				// is reached.
-				AbstractWidget child = parent;
-				parent = parent.GetParent() as AbstractWidget;
+				ServiceStudio.Model.AbstractWidget child = parent;
+				parent = parent.GetParent() as ServiceStudio.Model.AbstractWidget;
 				if (parent == null)
 					break;
 

@@ -7,6 +7,8 @@ namespace ServiceStudio.PluginAPI.Model.UI
     {
         IExpression Condition { get; }
 
+        void SetCondition(string value);
+
         IIfBranch TrueBranch { get; }
 
         IIfBranch FalseBranch { get; }

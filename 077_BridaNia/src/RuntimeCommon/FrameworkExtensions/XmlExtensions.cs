@@ -57,6 +57,34 @@ namespace BridaNia.FrameworkExtensions {
             return child;
         }
 
+        /// <summary>
+        /// Adds a new child element holding the given content (attributes, text, elements) and
+        /// returns it.
+        /// </summary>
+        public static XElement AddElement(this XElement parent, XName name, params object[] content) {
+            var child = new XElement(name, content);
+            parent.Add(child);
+            return child;
+        }
+
+        /// <summary>
+        /// Adds the attribute with the value's text; a null value adds nothing.
+        /// </summary>
+        public static void AddAttribute(this XStreamingElement element, XName name, object value) {
+            if (value != null) {
+                element.Add(new XAttribute(name, value));
+            }
+        }
+
+        /// <summary>
+        /// Adds a new empty child element and returns it.
+        /// </summary>
+        public static XStreamingElement AddElement(this XStreamingElement parent, XName name) {
+            var child = new XStreamingElement(name);
+            parent.Add(child);
+            return child;
+        }
+
         public static void RemoveAttribute(this XElement element, XName name) {
             element.Attribute(name)?.Remove();
         }

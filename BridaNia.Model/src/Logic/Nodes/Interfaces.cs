@@ -52,6 +52,16 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IAssignment : IObject {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        ISequence<IMetadata> Metadata { get; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        void SetValue(string value);
+        void SetVariable(string value);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
+        IExpression Value { get; }
+        IExpression Variable { get; }
     }
 
     public partial interface IAttachFileNode : IActionNode {

@@ -82,11 +82,14 @@ namespace ServiceStudio.Model.API.V1
             return null;
         }
         
-        public static T AtDefaultPosition<T>(this T node) where T : IFlowNode
+        public static T AtDefaultPosition<T>(this T node) where T : IObjectSignature
         {
-            // Fixed canvas coordinates used for newly created nodes.
-            node.HorizontalPosition = 3196;
-            node.VerticalPosition = 800;
+            // Fixed canvas coordinates used for newly created nodes. The CreateNode<T> methods
+            // that call this only know T as an IObjectSignature, so the node is used as the flow
+            // node it is.
+            IFlowNode flowNode = (IFlowNode)node;
+            flowNode.HorizontalPosition = 3196;
+            flowNode.VerticalPosition = 800;
             return node;
         }
 
