@@ -308,7 +308,7 @@ namespace ServiceStudio
                                                        context,
                                                        "Id",
                                                        true,
-                                                       (BridaNia.RuntimeCommon.TypeKind)BridaNia.Model.TypeKind.Text);
+                                                       (BridaNia.RuntimeCommon.TypeKind)BridaNia.Model.Plugins.TypeKind.Text);
                     }
                 }
             }

@@ -153,7 +153,7 @@ namespace ServiceStudio
 
                     public override SoftwareUnitClass SoftwareUnitClass
                     {
-                        get { return SoftwareUnitClass.TableRecords; }
+                        get { return SoftwareUnitClass.WebWidgets_TableRecords; }
                     }
 
                     /// <summary>

@@ -18,7 +18,7 @@ namespace ServiceStudio.Common
         /// </summary>
         private static readonly string tempDir = System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BridaNiaTemp"), DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + " " + Base64.ToBase64(Guid.NewGuid()));
 
-        internal static string TempDir { get { return tempDir; } }
+        public static string TempDir { get { return tempDir; } }
         
 
         /// <summary>

@@ -76,6 +76,24 @@ namespace ServiceStudio.Common {
         }
 
         /// <summary>
+        /// Lazy forms of WriteLine, StartOperation and EndOperation: the text is built only when the switch
+        /// lets the lines through.
+        /// </summary>
+        public static void WriteLine(this TraceSwitch traceSwitch, Func<string> message) {
+            if (traceSwitch.IsOn()) {
+                Trace.WriteLine(message(), traceSwitch.DisplayName);
+            }
+        }
+
+        public static IDisposable StartOperation(this TraceSwitch traceSwitch, Func<string> operation) {
+            return traceSwitch.StartOperation(traceSwitch.IsOn() ? operation() : null);
+        }
+
+        public static void EndOperation(this TraceSwitch traceSwitch, Func<string> operation) {
+            traceSwitch.EndOperation(traceSwitch.IsOn() ? operation() : null);
+        }
+
+        /// <summary>
         /// The exception, then its inner exceptions, outermost first (all the branches of an AggregateException).
         /// </summary>
         public static IEnumerable<Exception> GetInnerExceptions(this Exception exception) {

@@ -696,6 +696,11 @@ namespace BridaNia.Model.Implementation {
         public readonly static ObjectKey User_UsernameIndex = ObjectKey.NewKey(new Guid("8ae47a06-c0d2-4e5c-8a16-4aebd899456d"));
         public readonly static ObjectKey Activity_Id = ObjectKey.NewKey(new Guid("6fc6e050-7c80-41e6-9ee5-f941578e1e7f"));
         public readonly static ObjectKey Process_Id = ObjectKey.NewKey(new Guid("3a29e2d4-f6c8-43c2-8e35-74553d3972c8"));
+        /// <summary>
+        /// The local key of the ProcessId output of a Launch Process action (the value its
+        /// signature is built with); joined to the action's key it gives the output's key.
+        /// </summary>
+        public readonly static LocalKeyValue LaunchProcess_Id = (LocalKeyValue)317;
         public readonly static ObjectKey Activity_GroupId = ObjectKey.Parse("q8MK9CQ0RkmWyR8tjYt__w");
         public readonly static ObjectKey RuntimeKind_Id = ObjectKey.NewKey(new Guid("aa167f78-c369-4a2c-9b44-3e4143a7e1b7"));
         public readonly static ObjectKey Is_Locked = ObjectKey.Parse("WTlCCu4uM0uqIMR2kkd11w");

@@ -4,6 +4,23 @@ namespace BridaNia.Model.Implementation
 {
     public static partial class ModelConstants
     {
+        // Captions of the tree folders and entity categories (as the object kinds and the
+        // references show them), used when a module's tree is grouped by owner.
+        public const string CLIENT_ACTIONS_FOLDER_NAME = "Client Actions";
+        public const string SERVER_ACTIONS_FOLDER_NAME = "Server Actions";
+        public const string SERVICE_ACTIONS_FOLDER_NAME = "Service Actions";
+        public const string UIFLOWS_FOLDER_NAME = "UI Flows";
+        public const string PROCESSES_FOLDER_NAME = "Processes";
+        public const string ROLES_FOLDER_NAME = "Roles";
+        public const string IMAGES_FOLDER_NAME = "Images";
+        public const string THEMES_FOLDER_NAME = "Themes";
+        public const string SCRIPTS_FOLDER_NAME = "Scripts";
+        public const string RESOURCES_FOLDER_NAME = "Resources";
+        public const string ENTITIES_FOLDER_NAME = "Entities";
+        public const string STRUCTURES_FOLDER_NAME = "Structures";
+        public const string DATABASE_CATEGORY_NAME = "Database";
+        public const string CLIENT_ENTITIES_CATEGORY_NAME = "Local Storage";
+
         public static class SystemActionsNames
         {
             public const string OnDeliveryReport = "OnDeliveryReport";

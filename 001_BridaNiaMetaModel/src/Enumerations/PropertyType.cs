@@ -437,6 +437,9 @@ namespace BridaNia.MetaModel.Enumerations
         ParameterDataBehavior,
         StringLocalizableProperty,
         StringProperty,
-        TypeSelectorProperty
+        TypeSelectorProperty,
+        ExecutedSQL,
+        AjaxRefreshTarget,
+        Internal,
     }
 }

@@ -23,5 +23,7 @@ namespace BridaNia.MetaModel.Enumerations
         Implicit,
         API,
         Database,
+        RegularModule,
+        System,
     }
 }

@@ -94,5 +94,48 @@ namespace BridaNia.MetaModel.Enumerations
         WebBlock = 1L << 41,
         Emails = 1L << 42,
         ExtensionApi = 1L << 43,
+        SERVICE_STUDIO_HUMAN_ACTIVITY = 1L << 44,
+        LogicWeb = 1L << 45,
+        UI = 1L << 46,
+        SynchronousServerOnly = 1L << 47,
+        ScreenOnly = 1L << 48,
+        /// <summary>
+        /// The reactive web runtime, another name for Reactive.
+        /// </summary>
+        ReactiveWeb = Reactive,
+        /// <summary>
+        /// The web runtimes that are not reactive: web responsive applications and libraries.
+        /// </summary>
+        NonReactiveWEB = AnyWeb,
+        /// <summary>
+        /// Every runtime whose front end runs in a web browser (see SupportsWebBrowser).
+        /// </summary>
+        RuntimeKind_Browser = AnyWebOrMobileOrReactive,
+        /// <summary>
+        /// The runtimes with client-side logic: mobile and reactive, applications and libraries.
+        /// </summary>
+        Client = AnyMobileOrReactive,
+        /// <summary>
+        /// Client variables live in the client-side runtimes.
+        /// </summary>
+        ClientVariable = Client,
+        /// <summary>
+        /// Session variables live in the server sessions of the (non-reactive) web runtimes.
+        /// </summary>
+        SessionVariable = AnyWeb,
+        ServiceStudio = 1L << 49,
+        Platform = 1L << 50,
+        Image = 1L << 51,
+        JavaScript = 1L << 52,
+        Container = 1L << 53,
+        ReferenceFlowExceptionHandling = 1L << 54,
+        OnPremiseServer = 1L << 55,
+        CloudServer = 1L << 56,
+        ReferenceScript = 1L << 57,
+        RefreshQuery = 1L << 58,
+        GenericWebhookActionsRuntime = 1L << 59,
+        Transition = 1L << 60,
+        WebFlow = 1L << 61,
+        CUSTOM_SERVICE = 1L << 62,
     }
 }

@@ -45,5 +45,6 @@ namespace BridaNia.MetaModel.Enumerations
         Steel = 23,
         ActionsLibraries = 24,
         SYSTEM = 25,
+        Perceptive = 26,
     }
 }

@@ -81,7 +81,7 @@ namespace ServiceStudio.Clone {
         /// still see InsideClone as true until the outermost one ends, even when the action throws.
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
-        internal static void MarkAsInsideCloneIn(ESpace eSpace, Action action) {
+        internal static void MarkAsInsideCloneIn(this ESpace eSpace, Action action) {
             var state = GetState(eSpace);
             var flag_backup = state.InsideClone;
             state.InsideClone = true;
@@ -271,6 +271,12 @@ namespace ServiceStudio.Clone {
         /// </summary>
         private static bool IsDisconnectedDestination(IObject obj, PropertyDescriptor prop, AbstractObject newValue)
             => obj is IObjectWithDestinationProperty go && go.DestinationProperty.AsPropertyDescriptor == prop && go.IsDisconnected((IDestination)newValue);
+
+        /// <summary>
+        /// Moves with the best conversion and without merging text.
+        /// </summary>
+        public static AbstractObject MoveObject(AbstractObject source, IImportTarget newParent)
+            => MoveObject(source, newParent, null, false);
 
         /// <summary>
         /// Move object. Properly deals with cutting out dead branches and decreasing reference counts.

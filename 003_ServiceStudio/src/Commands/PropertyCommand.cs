@@ -36,7 +36,7 @@ namespace ServiceStudio.Commands {
             return target.RealPropertyOwner is ObjectType
                    && CommandAppliesTo(target)
                    && target.RealPropertyDescriptor != null
-                   && InnerAppliesTo((ObjectType) target.RealPropertyOwner, target.RealPropertyDescriptor);
+                   && InnerAppliesTo((ObjectType)(object) target.RealPropertyOwner, target.RealPropertyDescriptor);
         }
 
         public sealed override bool AppliesTo(InteractionType interactionType) {
@@ -55,7 +55,7 @@ namespace ServiceStudio.Commands {
 
         #region EXECUTE
         protected sealed override CommandResult InnerExecute(IPropertyCommandTarget target, IPresenter targetPresenter) {
-            return InnerExecute((ObjectType) target.RealPropertyOwner, target.RealPropertyDescriptor, targetPresenter);
+            return InnerExecute((ObjectType)(object) target.RealPropertyOwner, target.RealPropertyDescriptor, targetPresenter);
         }
 
         protected virtual CommandResult InnerExecute(ObjectType obj, PropertyDescriptor prop, IPresenter targetPresenter) {
@@ -71,7 +71,7 @@ namespace ServiceStudio.Commands {
 
         protected sealed override string GetDisplayName(IPropertyCommandTarget target, IPresenter targetPresenter) {
             // A null name from the typed overload falls back to the attribute name.
-            return GetDisplayName((ObjectType)target.RealPropertyOwner, target.RealPropertyDescriptor) ?? base.GetDisplayName(target, targetPresenter);
+            return GetDisplayName((ObjectType)(object)target.RealPropertyOwner, target.RealPropertyDescriptor) ?? base.GetDisplayName(target, targetPresenter);
         }
 
         protected virtual string GetDisplayName(ObjectType obj, PropertyDescriptor prop) {
@@ -79,7 +79,7 @@ namespace ServiceStudio.Commands {
         }
 
         protected sealed override Icon GetIcon(IPropertyCommandTarget target, IPresenter targetPresenter) {
-            Icon icon = GetIcon((ObjectType)target.RealPropertyOwner, target.RealPropertyDescriptor);
+            Icon icon = GetIcon((ObjectType)(object)target.RealPropertyOwner, target.RealPropertyDescriptor);
             // An empty icon likewise falls back to the attribute icon.
             return icon.IsEmpty() ? base.GetIcon(target, targetPresenter) : icon;
         }

@@ -48,7 +48,7 @@ namespace ServiceStudio.Conversions
                     // The cache stores candidates per descriptor; whether each is allowed under
                     // this specific parent is rechecked on every call.
                     return from newChildDescriptor in possibleChildrenCustomObjects
-                           where newChildDescriptor.IsAllowedIn(customObjectParent)
+                           where newChildDescriptor.IsAllowedIn(customObjectParent, true)
                            select newChildDescriptor;
                 }
             }

@@ -342,7 +342,7 @@ namespace ServiceStudio.CopyPaste
         /// The set guarantees each anonymous type is queued at most once even when it is referenced
         /// many times, which also keeps the drain loop in Serialize finite.
         /// </summary>
-        class AnonymousTypesInfo
+        internal class AnonymousTypesInfo
         {
             public void Add(IAnonymousType anonType)
             {
@@ -784,7 +784,7 @@ namespace ServiceStudio.CopyPaste
             string text = Runtime.Instance.GetClipboardTextData();
             if (text.IsEmpty())
             {
-                ReportPasteSkippedWithoutText(target);
+                ReportPasteSkippedWithoutText(target as ICommandTarget);
                 // With the tracked clipboard enabled an empty text ends the paste; otherwise the
                 // empty text still goes through the conversion.
                 if (FeaturesProvider.Values.UseNewSystemTrackedClipboard)
@@ -1017,7 +1017,7 @@ namespace ServiceStudio.CopyPaste
                     // The caret is placed after the first two merged parts; e.g. "ab" + pasted
                     // "cd" + "ef" merged gives a selection at 4.
                     var selection = new TextSelection((hf == null ? 0 : hf.Text.Length) +
-                                                      (wm == null ? 0 : wm.Text.Length));
+                                                      (wm == null ? 0 : wm.Text.Length), 0);
                          
                     return CommandResult.Select(widgetsToMerge.MergeText(textTarget).AsAbstractObject, null, selection);
                 }
@@ -1347,6 +1347,7 @@ namespace ServiceStudio.CopyPaste
         private sealed partial class PastedAbstractObjectInfo
         {
             public XElement ObjectSourceElement { get; set; }
+            public AbstractObject ParentOfPastedObject { get; set; }
         }
         struct PastedXmlSerializableInfo
         {

@@ -91,7 +91,7 @@ namespace ServiceStudio.DragDrop
 		{
 			protected override string Encode(BeforeOrAfterChildDropTargetRelativeLocation recordable)
 			{
-				var childPath = GetPathWithParent((AbstractObject)recordable.ReferenceChild);
+				var childPath = AutoRegistryRecordableSerializer.GetPathWithParent((AbstractObject)recordable.ReferenceChild);
 				// Encoded as the After flag, a colon, then the child path; for example "True:"
 				// followed by the path.
 				return recordable.After + ":" + childPath;
@@ -102,7 +102,7 @@ namespace ServiceStudio.DragDrop
 				// The split is at the first colon, so the path itself may contain colons.
 				string after = recorded.Substring(0, recorded.IndexOf(':'));
 				string childPath = recorded.Substring(after.Length + 1);
-				object referenceChild = GetObject(owner, childPath);
+				object referenceChild = AutoRegistryRecordableSerializer.GetObject(owner, childPath);
 
 				return new BeforeOrAfterChildDropTargetRelativeLocation(referenceChild,bool.Parse(after));
 			}

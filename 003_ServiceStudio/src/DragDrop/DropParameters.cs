@@ -27,7 +27,7 @@ namespace ServiceStudio.DragDrop
         /// <summary>
         /// Text merging is allowed by default, with no extra info and no multiple selection.
         /// </summary>
-        public DropParameters(IDraggableObject objectBeingDragged, IPresenter dropTargetPresenter, AllowedDropTypes allowedDropTypes, bool testOnly, IDropTarget originalDropTarget = null)
+        public DropParameters(IDraggableObject objectBeingDragged, IPresenter dropTargetPresenter, AllowedDropTypes allowedDropTypes, bool testOnly = false, IDropTarget originalDropTarget = null)
             : this(objectBeingDragged, dropTargetPresenter, allowedDropTypes, testOnly, null, true, originalDropTarget, false)
         {
         }

@@ -36,7 +36,7 @@ namespace ServiceStudio.DragDrop
             this.BypassCommandExecutionLogic = byPassCommandExecutionOrder;
         }
 
-        public DropResult(DropFeedback dropFeedback, AbstractObjectKind newOrUpdatedObjectKind, AbstractObject newOrUpdatedObject, bool allowReorder, TextSelection textSelection, PropertyDescriptor propertyToSelect)
+        public DropResult(DropFeedback dropFeedback, AbstractObjectKind newOrUpdatedObjectKind, AbstractObject newOrUpdatedObject, bool allowReorder, TextSelection textSelection = null, PropertyDescriptor propertyToSelect = null)
             : this(dropFeedback, newOrUpdatedObjectKind.ToEnumerable(), newOrUpdatedObject.ToEnumerable(), allowReorder, textSelection, propertyToSelect)
         {
         }
@@ -44,8 +44,16 @@ namespace ServiceStudio.DragDrop
         /// <summary>
         /// With no separate list, the new or updated objects are also the ones selected.
         /// </summary>
-        public DropResult(DropFeedback dropFeedback, IEnumerable<AbstractObjectKind> newOrUpdatedObjectKinds, IEnumerable<AbstractObject> newOrUpdatedObjects, bool allowReorder, TextSelection textSelection, PropertyDescriptor propertyToSelect)
+        public DropResult(DropFeedback dropFeedback, IEnumerable<AbstractObjectKind> newOrUpdatedObjectKinds, IEnumerable<AbstractObject> newOrUpdatedObjects, bool allowReorder = false, TextSelection textSelection = null, PropertyDescriptor propertyToSelect = null)
             : this(dropFeedback, newOrUpdatedObjectKinds, newOrUpdatedObjects, allowReorder, textSelection, propertyToSelect, newOrUpdatedObjects)
+        {
+        }
+
+        /// <summary>
+        /// A drop that only gives feedback: no object is created or updated.
+        /// </summary>
+        public DropResult(DropFeedback dropFeedback)
+            : this(dropFeedback, Enumerable.Empty<AbstractObjectKind>(), Enumerable.Empty<AbstractObject>())
         {
         }
 

@@ -16,7 +16,7 @@ namespace ServiceStudio.DragDrop {
             
             // Items are sorted into model hierarchy order, so the wrapped objects come out in
             // model order no matter how they were picked.
-            this.objects = objects.OrderBy(obj => obj,HierarchicalCompare).ToArray();
+            this.objects = objects.OrderBy(obj => obj, Comparer<IDraggableObject>.Create(HierarchicalCompare)).ToArray();
         }
 
         public IEnumerable<T> GetWrappedObjects<T>() {            

@@ -8,7 +8,7 @@ namespace ServiceStudio.DragDrop {
         /// Checks (and, unless the drop is a test, performs) a drop through the handler registered for one type of dragged
         /// objects; null when that handler does not take the drop.
         /// </summary>
-        delegate DropFeedback HandleDropDelegate(IUIDropHandler dropHandler, DropParameters dropParameters, IContentNode dropTargetContentNode,
+        delegate ServiceStudio.PluginAPI.DragDrop.DropFeedback HandleDropDelegate(IUIDropHandler dropHandler, DropParameters dropParameters, IContentNode dropTargetContentNode,
             ICustomWidget dropTargetCustomWidget, IWidget originalDropTargetWidget, DropRelativePosition dropRelativePosition);
     }
 }

@@ -37,7 +37,7 @@ namespace ServiceStudio.DragDrop {
                     return null;
                 }
 
-                DropFeedback feedback = uiDropHandler.CanHandleDrop(uiDropParameters);
+                ServiceStudio.PluginAPI.DragDrop.DropFeedback feedback = uiDropHandler.CanHandleDrop(uiDropParameters);
 
                 // a "test" drop is only checked, not actually handled
                 if (feedback != null && !dropParameters.TestOnly) {

@@ -422,7 +422,7 @@ namespace ServiceStudio.Expressions
                             // rather than left null.
                             if (parsedExpression.Type == null || parsedExpression.Type.Type is AbstractGenericType)
                             {
-                                referenceExpression.SetType(new ExpressionTypeReference());
+                                referenceExpression.SetType(new ExpressionTypeReference(null));
                             }
                             else
                             {

@@ -73,7 +73,7 @@ namespace ServiceStudio.Expressions
 				AbstractObject optimizedRef = reader.LoadReference<AbstractObject>(ownerExpression, property);
 				if(optimizedRef != null)
 				{
-					loadedRef = new ObjectElementReference(optimizedRef);
+					loadedRef = new ObjectElementReference(optimizedRef, false);
 				}
 				else
 				{

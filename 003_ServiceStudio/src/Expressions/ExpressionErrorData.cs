@@ -81,7 +81,7 @@ namespace ServiceStudio.Expressions
 		{
 			writer.Write(startPosition);
 			writer.Write(length);
-			writer.Write(messageId.IdInResourceBaseName);
+			writer.Write(((MessageId)messageId).IdInResourceBaseName);
 			writer.Write(messageParameters.Length);
 			messageParameters.Apply(param => writer.Write(param));
 		}
@@ -116,7 +116,7 @@ namespace ServiceStudio.Expressions
 		{
 			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageStartPosition, startPosition);
 			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageLength, length);
-			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageId, messageId.IdInResourceBaseName);
+			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageId, ((MessageId)messageId).IdInResourceBaseName);
 		}
 
 		public void SaveElements(IXmlSerializer saver)

@@ -118,6 +118,28 @@ namespace ServiceStudio.Expressions {
 		String IUnknownObjectBinding.Name {
 			get { return value; }
 		}
+
+		#region Not supported methods
+
+		// The binding names no model object, so it has no place in the model tree: as for
+		// AbstractType.PluginNoneType, the model API navigation is not supported.
+		System.Collections.Generic.IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObjectSignature.Children { get { throw new InvalidOperationException(); } }
+		System.Collections.Generic.IEnumerable<T> BridaNia.Model.IObjectSignature.GetAllDescendantsOfType<T>() { throw new InvalidOperationException(); }
+		BridaNia.Model.IGlobalKey BridaNia.Model.IObjectSignature.GlobalKey { get { throw new InvalidOperationException(); } }
+		BridaNia.Model.IKey BridaNia.Model.IObjectSignature.ObjectKey { get { throw new InvalidOperationException(); } }
+		BridaNia.Model.IObjectSignature BridaNia.Model.IObjectSignature.Parent { get { throw new InvalidOperationException(); } }
+		BridaNia.Model.IESpace BridaNia.Model.IObjectSignature.GetESpace() { throw new InvalidOperationException(); }
+		Type BridaNia.Model.IObjectSignature.GetInterface() { return null; }
+		bool BridaNia.Model.IObjectSignature.IsValid { get { return true; } }
+		System.Collections.Generic.IEnumerable<BridaNia.Model.IValidationMessage> BridaNia.Model.IObjectSignature.GetValidationMessages(bool includeMessagesFromDescendants) { throw new InvalidOperationException(); }
+		String BridaNia.Model.IObjectSignature.Digest { get { throw new InvalidOperationException(); } }
+		bool BridaNia.Model.IObjectSignature.WasDeleted { get { throw new InvalidOperationException(); } }
+		void BridaNia.Model.IObjectSignature.Delete() { throw new InvalidOperationException(); }
+		void BridaNia.Model.IObject.DeleteTranslations(BridaNia.Model.Data.ILocale locale) { throw new InvalidOperationException(); }
+		BridaNia.Model.IObjectSignature BridaNia.Model.IObject.Duplicate(BridaNia.Model.IObjectSignature obj) { throw new InvalidOperationException(); }
+		System.Collections.Generic.IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObject.Duplicate(System.Collections.Generic.IEnumerable<BridaNia.Model.IObjectSignature> objects) { throw new InvalidOperationException(); }
+
+		#endregion
 		
 		/// <summary>
 		/// Built with the private constructor, so its value is null; Equals and GetHashCode take

@@ -354,7 +354,7 @@ namespace ServiceStudio.Expressions
             }
         }
 
-        protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+        protected override ServiceStudio.Model.ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
             switch (collectionIndex)
             {

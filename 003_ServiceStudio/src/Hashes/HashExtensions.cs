@@ -326,7 +326,7 @@ namespace ServiceStudio.Hashes
             if (ForCompilationHash &&
                 metadata.IsOneOfReferentially(AbstractQuery.MaxRecordsPropertyMetadata,
                     SimpleQuery.ArgumentsCollectionMetadata, AdvancedQuery.ArgumentsCollectionMetadata)) {
-                if (rootObject.GetParent() is AbstractContentNode) {
+                if (rootObject.GetParent() is Nodes.AbstractContentNode) {
                     return true;
                 }
                 else {

@@ -82,7 +82,7 @@ public abstract class AutoRegistryKindConversion<ConcreteConversion> : AutoRegis
     /// </summary>
     private static void AddTypeWarningIfNeeded(IObjectWithTypeProperty obj, IObjectConverter converter, ICollection<string> warnings)
     {
-        var type = converter.LoadReferenceWithoutImport<AbstractType>(obj, obj.TypePropertyMetadata);  
+        var type = converter.LoadReferenceWithoutImport<AbstractType>((IReferer)obj, obj.TypePropertyMetadata);  
         if(type != null)
         {
             if (!obj.TypePropertyDescriptor.AsPropertyDescriptor.PropertyCSharpType.IsAssignableFrom(type.GetType()))

@@ -12,5 +12,6 @@ namespace ServiceStudio.Import
         /// </summary>
         IDraggableKind TargetKind { get; }
         int Order { get; }
+        AbstractObject Convert(string text, IImportTarget target);
     }
 }

@@ -8,5 +8,6 @@ namespace ServiceStudio.Import
     public interface IConversionToText
     {
         AbstractObjectKind SourceKind { get; }
+        string Convert(AbstractObject obj);
     }
 }

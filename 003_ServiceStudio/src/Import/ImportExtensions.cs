@@ -213,7 +213,7 @@ namespace ServiceStudio.Import {
               UpgradeHiddenReference(referedObjectAsReferenceElement, referedObject.AsAbstractObject, false);
             }
           }
-          setter((Type) copiedObject);
+          setter((Type)(object) copiedObject);
         }
         return true;
       }
@@ -234,7 +234,7 @@ namespace ServiceStudio.Import {
       if (!testOnly) {
         // References created here are always direct.
         AbstractObject newObject = CreateTopLevelReferenceElement(referedObject.AsAbstractObject, refererOwnerESpace, true);
-        setter((Type) newObject.AndCheckNotNull());
+        setter((Type)(object) newObject.AndCheckNotNull());
       }
       return true;
     }
@@ -1079,7 +1079,7 @@ namespace ServiceStudio.Import {
     }
 
 
-    public static void RefreshReferenceParent(Reference oldConsumer, Reference referedObject) {
+    public static void RefreshReferenceParent(this Reference oldConsumer, Reference referedObject) {
       // The old consumer's ReferenceKey is set to the dummy key only while the replacement copy is
       // created, and is restored on the next line but one. The merge below compares the two trees,
       // so the old consumer must have its real key again before MatchTree is built.
@@ -1103,7 +1103,7 @@ namespace ServiceStudio.Import {
     }
 
     // If forImport is true, -metaDataProvider- is taken into account (that is, the external information that certain objects can give in the context of importing). Otherwise, that information is discarded
-    public static void RefreshReference(ITopLevelReferenceElement oldConsumer, AbstractObject referedObject, bool forImport, bool directReference) {
+    public static void RefreshReference(this ITopLevelReferenceElement oldConsumer, AbstractObject referedObject, bool forImport, bool directReference) {
       string nameToRestore;
       // A null value here means the element still had its original name, so it should follow any
       // new original name.

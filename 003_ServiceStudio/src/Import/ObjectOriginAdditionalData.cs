@@ -32,7 +32,7 @@ namespace ServiceStudio.Import {
             SourceObjectCompoundKey = CompoundKey.Parse(this.GetAttribute(element, "SourceObjectGlobalCompoundKey"));
             // The Guid is stored as Base64 text rather than the standard Guid format, so both
             // directions must keep that encoding.
-            SourceESpaceInstanceId = this.GetAttribute(element, "SourceESpaceInstanceId").GuidFromBase64();
+            SourceESpaceInstanceId = Base64.GuidFromBase64(this.GetAttribute(element, "SourceESpaceInstanceId"));
         }
 
         public void Serialize(XStreamingElement element) {

@@ -62,7 +62,7 @@ namespace ServiceStudio.Import {
             // Resolution by id comes first; falling back to the name only when that yields
             // nothing.
             if (field.TypeId != null) {
-                type = (AbstractType)referer.GetTopLevelReferenceOrReferenceElementOnImport(field.TypeId, directReference, importer);
+                type = (AbstractType)referer.GetTopLevelReferenceOrReferenceElementOnImport(field.TypeId, directReference, importer, false);
             }
             if (type == null) {
                 // The name fallback also requires the same meta-object status as the referer;

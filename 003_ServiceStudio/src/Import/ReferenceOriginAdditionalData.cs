@@ -36,7 +36,7 @@ namespace ServiceStudio.Import {
 
         public ReferenceOriginAdditionalData(XElement element) {
             SourceObjectGlobalCompoundKey = GlobalCompoundKey.Parse(element.GetAttribute("SourceObjectGlobalCompoundKey"));
-            SourceESpaceInstanceId = element.GetAttribute("SourceESpaceInstanceId").GuidFromBase64();
+            SourceESpaceInstanceId = Base64.GuidFromBase64(element.GetAttribute("SourceESpaceInstanceId"));
         }
 
         public void Serialize(XStreamingElement element) {

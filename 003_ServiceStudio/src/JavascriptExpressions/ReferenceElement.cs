@@ -28,7 +28,7 @@ namespace ServiceStudio.JavascriptExpressions
 			if (reference == null)
 			    this.reference = new InvalidElementReference(ownerName);
 			else
-			    this.reference = new ObjectElementReference(reference);
+			    this.reference = new ObjectElementReference(reference, false);
 		}
 
         public ReferenceElement(IUndoDeserializer reader, JavascriptExpression owner)
@@ -98,7 +98,7 @@ namespace ServiceStudio.JavascriptExpressions
         {
 	        if(CanRebind(reference))
 	        {
-			    Reference = new ObjectElementReference(reference);
+			    Reference = new ObjectElementReference(reference, false);
 
 				return true;
 	        }
@@ -198,7 +198,7 @@ namespace ServiceStudio.JavascriptExpressions
 		    {
 				ObjectElementReference refSimpleRecord = this.reference as ObjectElementReference;
 				if (refSimpleRecord == null)
-				    return new LCSAtom(Text);
+				    return new LCSAtom(Text, (AbstractObject)null);
 
 			    return new LCSAtom(Text, refSimpleRecord.ReferedObject);
 		    }

@@ -147,7 +147,7 @@ namespace ServiceStudio.Merge
 
         #region Construction
 
-        internal static Match Create(Match parent, MatchTree tree, AbstractObject localObj, AbstractObject foreignObj, AbstractObject baseObj)
+        internal static Match Create(Match parent, MatchTree tree, AbstractObject localObj, AbstractObject foreignObj = null, AbstractObject baseObj = null)
         {
             var m = new Match(parent, tree, localObj, foreignObj, baseObj, isForcedMatch: false);
             return m;
@@ -1166,7 +1166,7 @@ namespace ServiceStudio.Merge
             Func<AbstractObject, AbstractObject, bool> isEqual =
                 (obj1, obj2) => obj1 switch
                 {
-                    not null => obj2 switch { not null => obj1 is ObjectType && obj2 is ObjectType && equal((ObjectType)obj1, (ObjectType)obj2),
+                    not null => obj2 switch { not null => obj1 is ObjectType && obj2 is ObjectType && equal((ObjectType)(object)obj1, (ObjectType)(object)obj2),
                                               _ => false
                     },
                     _ => (obj2 is null)

@@ -21,18 +21,6 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractActionFlow : AbstractFlowWithScope, IObjectWithUnusedParametersWarning
         {
             /// <summary>
-            /// The change-tracking properties (created, last modified and last merged) of action flows, with their metadata.
-            /// </summary>
-            public static System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetAssignablePropertyDescriptors()
-            {
-                yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-            }
-
-            /// <summary>
             /// Scope cache for action flows; it adds no entries of its own, so scope lookup here
             /// sees exactly what the base flow-with-scope cache provides.
             /// </summary>

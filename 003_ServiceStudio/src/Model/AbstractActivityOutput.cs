@@ -367,7 +367,7 @@ namespace ServiceStudio.Model {
       {
         base.SavePropertyAttributes(saver);
         if (saver.ShouldSave(this, TypePropertyMetadata))
-          saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, (_type == null) ? (IReferedByName) null : (IReferedByName) _type);
+          saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type);
         // The previous value is saved only while the type is null, matching the rule that the two
         // are never set at once.
         if (saver.ShouldSave(this, PreviousTypeValuePropertyMetadata) && _previousTypeValue != null && _type == null )

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
                     // excluded so it does not match itself.
                     if (CollectionMetadata.GetCollection(GetParent()).Cast<AbstractAttributeValue>().Any(av => av != this && av.GetAttribute() == attr))
                     {
-                        throw new System.InvalidOperationException("Duplicate attribute " + attr.GetDisplayNameUsedInReference());
+                        throw new System.InvalidOperationException("Duplicate attribute " + attr.GetDisplayNameUsedInReference(this));
                     }
                 }
             }

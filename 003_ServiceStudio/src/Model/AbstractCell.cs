@@ -31,9 +31,9 @@ namespace ServiceStudio.Model {
 			private static List<IPropertyDescriptor> inheritedProperties;
 			private static List<IPropertyDescriptor> propertyCollection;
 			private void InitializeDefaultValues() {
-				// Only an Unknown alignment is replaced, so a value already set is kept; a new
+				// Only an unset (Null) alignment is replaced, so a value already set is kept; a new
 				// cell thus starts with VerticalAlignmentDefaultValue.
-				if (VerticalAlignment == VerticalAlignment.Unknown) {
+				if (VerticalAlignment == VerticalAlignment.Null) {
 					VerticalAlignment = VerticalAlignmentDefaultValue;
 				}
 			}
@@ -485,7 +485,7 @@ namespace ServiceStudio.Model {
 				AbstractRow parentRow = GetParentRow();
 				// A cell with no parent row is not in a table, so no table layout is adjusted.
 				if(parentRow != null) {
-					parentRow.GetParentTable().OnTableLayoutChange();
+					((AbstractTable)parentRow.GetParentTable()).OnTableLayoutChange();
 				}
 
 			}

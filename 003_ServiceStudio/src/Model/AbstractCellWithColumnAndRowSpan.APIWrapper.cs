@@ -8,7 +8,6 @@ using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using ISequence = BridaNia.Model.ISequence;
 using IWidget = BridaNia.Model.UI.IWidget;
 using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 

@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private static readonly global::System.Action<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnAndRowSpan, int?> _rowSpanSetter = (obj, val) => obj._rowSpan = (global::System.Nullable<int>)val;
 
-            public static readonly PropertyMetadata RowSpanPropertyMetadata = new PropertyMetadata("RowSpan", "RowSpan", false, "");
+            public static readonly PropertyMetadata RowSpanPropertyMetadata = new PropertyMetadata("RowSpan", "RowSpan", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             public static readonly NullableIntegerPropertyDescriptor<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnAndRowSpan> RowSpanPropertyDescriptor
                 = new NullableIntegerPropertyDescriptor<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnAndRowSpan>(

@@ -6,7 +6,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Undo;
-using ISequence = BridaNia.Model.ISequence;
 using IWidget = BridaNia.Model.UI.IWidget;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;

@@ -76,7 +76,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private static readonly global::System.Action<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnSpan, int?> _columnSpanSetter = (obj, val) => obj._columnSpan = (global::System.Nullable<int>)val;
 
-            public static readonly PropertyMetadata ColumnSpanPropertyMetadata = new PropertyMetadata("ColumnSpan", "ColumnSpan", false, "");
+            public static readonly PropertyMetadata ColumnSpanPropertyMetadata = new PropertyMetadata("ColumnSpan", "ColumnSpan", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             public static readonly NullableIntegerPropertyDescriptor<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnSpan> ColumnSpanPropertyDescriptor
                 = new NullableIntegerPropertyDescriptor<ServiceStudio.Model.WebWidgets.AbstractCellWithColumnSpan>(

@@ -344,8 +344,8 @@ namespace ServiceStudio.Model
 							ImagePropertyDescriptor,
 							IsAsyncPropertyDescriptor,
 							IsAsyncOverridePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, nameof(Abstract.AbstractClientActionFlow.InputParameters)),
-							new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, nameof(Abstract.AbstractClientActionFlow.OutputParameters))
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, nameof(AbstractClientActionFlow.InputParameters)),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, nameof(AbstractClientActionFlow.OutputParameters))
 						};
 					}
 					return specificProperties;

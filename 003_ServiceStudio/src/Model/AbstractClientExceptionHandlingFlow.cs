@@ -312,7 +312,7 @@ namespace ServiceStudio.Model
 		public BooleanWithInheritance IsAsyncOverrideDefaultValue { get { return BooleanWithInheritance.Inherited; } }
 
 		#region Constructors and Serialization
-		protected AbstractClientExceptionHandlingFlow(ServiceStudio.Model.Base.AbstractObject parent, string name)
+		protected AbstractClientExceptionHandlingFlow(ServiceStudio.Model.AbstractObject parent, string name)
 			: base(parent, name)
 		{
 			this.EnterWriteLock();
@@ -336,7 +336,7 @@ namespace ServiceStudio.Model
 
 		protected AbstractClientExceptionHandlingFlow(BridaNia.ObjectKeys.ObjectKey key) : base(key) { }
 
-		protected internal AbstractClientExceptionHandlingFlow(ServiceStudio.Model.Base.AbstractObject parent, BridaNia.ObjectKeys.ObjectKey key, string name)
+		protected internal AbstractClientExceptionHandlingFlow(ServiceStudio.Model.AbstractObject parent, BridaNia.ObjectKeys.ObjectKey key, string name)
 			: base(parent, key, name)
 		{
 			this.EnterWriteLock();

@@ -259,7 +259,7 @@ namespace ServiceStudio.Model
         var mergeCustomActionFlow = (AbstractCustomActionFlow)this.Match.ForeignObject;
 
 
-        if (!this.Match.SkipProperty(Index_CustomProperties))
+        if (!this.Match.SkipProperty(CustomPropertiesCollectionMetadata.CollectionIndex))
         {
           if (this.CustomProperties != null)
           {
@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
           }
         }
 
-        if (!this.Match.SkipProperty(Index_InputParameters))
+        if (!this.Match.SkipProperty(InputParametersCollectionMetadata.CollectionIndex))
         {
           if (this.InputParameters != null)
           {
@@ -282,7 +282,7 @@ namespace ServiceStudio.Model
           }
         }
 
-        if (!this.Match.SkipProperty(Index_OutputParameters))
+        if (!this.Match.SkipProperty(OutputParametersCollectionMetadata.CollectionIndex))
         {
           if (this.OutputParameters != null)
           {
@@ -293,7 +293,7 @@ namespace ServiceStudio.Model
           }
         }
 
-        if (!this.Match.SkipProperty(Index_ExtendedProperties))
+        if (!this.Match.SkipProperty(ExtendedPropertiesCollectionMetadata.CollectionIndex))
         {
           if (this.ExtendedProperties != null)
           {

@@ -620,7 +620,7 @@ namespace ServiceStudio.Model {
                         // shared empty one cannot take items. AndCheckResult checks that the add
                         // succeeded.
                         ImplicitParameters = Collections.Initialize(ImplicitParameters, this, ImplicitParametersCollectionMetadata);
-                        ImplicitParameters.Add(child).AndCheckResult();
+                        global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ImplicitParameters.Add(child));
                     });
                     OnAfterChildAdded(child);
                     OnCollectionUpdate(ImplicitParametersCollectionMetadata, UpdateReason.ChildCreated);
@@ -630,7 +630,7 @@ namespace ServiceStudio.Model {
                     // The index is taken before removal and checked with AndCheckResult, so
                     // removing a child that is not in the list fails. The same index is then
                     // passed to OnAfterChildRemoved.
-                    var indexInParent = ImplicitParameters.IndexOf(child).AndCheckResult();
+                    var indexInParent = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(ImplicitParameters.IndexOf(child));
                     OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>  {
                         ImplicitParameters.RemoveAt(indexInParent);
                     });

@@ -225,10 +225,10 @@ namespace ServiceStudio.Model
                 // Trailing digits are stripped and the name is made singular before comparing. For
                 // example, "GetCustomers2" becomes "GetCustomer" and matches a source whose data
                 // set name is Customers or Customer.
-                string nameWithoutDigits = StringUtils.WithoutTrailingDigits(Name).ToSingular();
+                string nameWithoutDigits = Pluralizer.ToSingular(StringUtils.WithoutTrailingDigits(Name));
                 return Table.TableOperations
                     .OfType<DataSetOperations.AddSource>()
-                    .Any(sourceOp => nameWithoutDigits == "Get" + sourceOp.NameForDataSet.ToSingular());
+                    .Any(sourceOp => nameWithoutDigits == "Get" + Pluralizer.ToSingular(sourceOp.NameForDataSet));
             }
 
             internal void SetNameIfDefault(string tableName)

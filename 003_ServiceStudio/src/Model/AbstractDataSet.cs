@@ -116,7 +116,7 @@ namespace ServiceStudio.Model
 			/// An aggregate that has never had a source yields an empty sequence rather than null.
 			/// </summary>
 			IEnumerable<global::BridaNia.Model.Logic.Aggregates.Database.IAliasedSource> IDatabaseAggregate.Sources =>
-				GetDetailsCombineSources()?.Sources.OfType<IAliasedSource>() ?? Enumerable.Empty<IAliasedSource>();
+				GetDetailsCombineSources()?.Sources.OfType<global::BridaNia.Model.Logic.Aggregates.Database.IAliasedSource>() ?? Enumerable.Empty<global::BridaNia.Model.Logic.Aggregates.Database.IAliasedSource>();
 			/// <summary>
 			/// The first source also installs a CombineSources as the table root. When Table is
 			/// null, the AddSource is built on a new DataTable, but Table.RootOperation is then
@@ -135,7 +135,7 @@ namespace ServiceStudio.Model
 				return new DataSource(combineSources, name ?? ((AbstractObject)dataSource).Name) { SourceOperation = addSource };
 			}
 			ISequence<global::BridaNia.Model.Logic.Aggregates.Database.IJoin> IDatabaseAggregate.Joins =>
-				new SequenceOfModelObjects<IJoin, JoinCondition>(
+				new SequenceOfModelObjects<global::BridaNia.Model.Logic.Aggregates.Database.IJoin, JoinCondition>(
 					() => GetDetailsCombineSources()?.Joins ?? Enumerable.Empty<JoinCondition>(),
 					elem => elem);
 			/// <summary>

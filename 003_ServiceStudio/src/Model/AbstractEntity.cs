@@ -1011,15 +1011,15 @@ namespace ServiceStudio.Model
             get
             {
                 return IsStaticEntity ? EntityKind.Static :
-                    IsClientEntity ? EntityKind.Client :
-                    EntityKind.Server;
+                    IsClientEntity ? EntityKind.InMemory :
+                    EntityKind.Regular;
             }
         }
 
         protected void CheckKind(params EntityKind[] kinds)
         {
             // Debug-only check that this entity has one of the given kinds.
-            DebugExtensions.MustBeTrue(kinds.AsSpan().Contains(((IEntity)this).EntityKind),
+            DebugExtensions.MustBeTrue(kinds.AsSpan().Contains(EntityKind),
                 "Object is not a " + kinds.StrCat(" or ") + " entity"
             );
         }
@@ -1251,7 +1251,7 @@ namespace ServiceStudio.Model
                     {
                         // The tenant attribute is created only when none exists yet, so re-running
                         // this on merge or on a repeated toggle never adds a second one.
-                        AbstractEntityAttribute attribute = CreateAttribute(363, "Tenant_Id");
+                        AbstractEntityAttribute attribute = CreateAttribute((LocalKeyValue)363, "Tenant_Id");
                         attribute.Type = OwnerESpace.GetTenantIdentifierType();
                         attribute.DeleteRule = DeleteRule.Restrict;
                         // The tenant attribute goes first, unless it is the only attribute.
@@ -1632,6 +1632,12 @@ namespace ServiceStudio.Model
             }
         }
 
+
+        /// <summary>
+        /// The prefix of the name a client entity copied from a server entity gets (as the model names
+        /// other local copies, "Local" plus the original name).
+        /// </summary>
+        public const string ClientEntityNamePrefix = "Local";
 
         private void FixClientEntities(ServiceStudio.Import.Importer importer)
         {

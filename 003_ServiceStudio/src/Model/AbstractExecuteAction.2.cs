@@ -18,7 +18,6 @@ using C5;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Merge;
 using Action = System.Action;
-using IParent = ServiceStudio.Model.Interfaces.IParent;
 using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
 using Argument = ServiceStudio.Model.Argument;
 using NRFlows = ServiceStudio.Model.NRFlows;

@@ -61,22 +61,6 @@ namespace ServiceStudio.Model {
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
-
-        /// <summary>
-        /// The properties every flow kind lets be assigned, with their metadata; flow kinds list them first.
-        /// </summary>
-        public static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetAssignablePropertyDescriptors() {
-            yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
-        }
-
-        /// <summary>
-        /// The child collections every flow has: its nodes (shown and not shown in the eSpace tree) and its metadata.
-        /// </summary>
-        public static IEnumerable<CollectionMetadata> GetCollectionMetadatasOfFlows() {
-            yield return NodesShownInESpaceTreeCollectionMetadata;
-            yield return NodesNotShownInESpaceTreeCollectionMetadata;
-            yield return MetadataCollectionMetadata;
-        }
         /// <summary>
         /// Factory hook so subclasses can supply a verifier with extra per-node checks; InnerVerify
         /// calls it once per verification pass.

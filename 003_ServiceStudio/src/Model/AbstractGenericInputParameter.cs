@@ -494,7 +494,7 @@ namespace ServiceStudio.Model
                 }
                 if (saver.ShouldSave(this, TypePropertyMetadata))
                 {
-                    saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type == null ? null : (IReferedByName)_type);
+                    saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type);
                 }
                 if (saver.ShouldSave(this, PreviousTypeValuePropertyMetadata))
                 {

@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
             protected new static TypePropertyDescriptor<AbstractGenericOutputParameter, AbstractType> TypePropertyDescriptor = new TypePropertyDescriptor<AbstractGenericOutputParameter, AbstractType>
                 (
                     new PropertyDescriptorInfo( 	PropertyType.ObjectReference,
-                                                    TypePropertyMetadata.EntityName,
+                                                    TypePropertyMetadata.Name,
                                                     "Data Type",
                                                     null,
                                                     null,
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model
             protected new static PreviousValuePropertyDescriptor<AbstractGenericOutputParameter> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AbstractGenericOutputParameter>
                 (
                     new PropertyDescriptorInfo( PropertyType.PreviousValue,
-                                                PreviousTypeValuePropertyMetadata.EntityName,
+                                                PreviousTypeValuePropertyMetadata.Name,
                                                 "PreviousTypeValue",
                                                 null,
                                                 null,

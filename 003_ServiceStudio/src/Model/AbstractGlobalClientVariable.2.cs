@@ -476,7 +476,7 @@ namespace ServiceStudio.Model {
                 // scope-cache change, so caches see the new child; events fire only after it is in
                 // place.
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                    this.Metadata = Initialize(this.Metadata, this, MetadataCollectionMetadata);
+                    this.Metadata = Collections.Initialize(this.Metadata, this, MetadataCollectionMetadata);
                     this.Metadata.Add(child).AndCheckResult();
                 });
                 OnAfterChildAdded(child);

@@ -20,7 +20,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using C5;
-using IParent = ServiceStudio.Model.Interfaces.IParent;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 

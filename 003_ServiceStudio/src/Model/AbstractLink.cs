@@ -48,6 +48,28 @@ namespace ServiceStudio.Model {
         {
             return;
         }
+
+        /// <summary>
+        /// A new link from the parent node to the target node; the target lists the link among its referers.
+        /// </summary>
+        protected AbstractLink(Interfaces.IParent<AbstractLink> parent, AbstractNode targetNode) : base(parent.AsAbstractObject)
+        {
+            //Cannot do an Enumerable.Empty as it breaks the cast to SSSequence
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                _targetNode = targetNode;
+                if (_targetNode != null)
+                {
+                    _targetNode.AddReferer(this);
+                }
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
     }
 
     #endregion Designed Extension - END

@@ -480,6 +480,11 @@ namespace ServiceStudio.Model {
 
         public virtual bool AllowsLinks { get { return true; } }
 
+        /// <summary>
+        /// True when exactly one link leaves the node.
+        /// </summary>
+        public bool HasOneLink => Links.IsSingle();
+
         #endregion
 
         #region Icon
@@ -621,7 +626,7 @@ namespace ServiceStudio.Model {
                                         BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "X",
                                         displayName: "Horizontal Position",
-                                        default,
+                                        null,
                                         default,
                                         default,
                                         false,
@@ -673,7 +678,7 @@ namespace ServiceStudio.Model {
                                         BridaNia.MetaModel.Enumerations.PropertyType.Generic,
                                         name: "Y",
                                         displayName: "Vertical Position",
-                                        default,
+                                        null,
                                         default,
                                         default,
                                         false,
@@ -719,7 +724,7 @@ namespace ServiceStudio.Model {
                                         BridaNia.MetaModel.Enumerations.PropertyType.UserVisible,
                                         name: "IsDisabled",
                                         displayName: "IsDisabled",
-                                        default,
+                                        null,
                                         default,
                                         default,
                                         false,

@@ -202,6 +202,10 @@ namespace ServiceStudio.Model
         public virtual bool IgnoreInScope => false;
         public virtual bool IsUnique => false;
         /// <summary>
+        /// Link count that stands for no limit (AllowedNonCommentInLinks, AllowedOutLinks).
+        /// </summary>
+        public const int AnyNumber = -1;
+        /// <summary>
         /// -1 places no limit on non-comment incoming links.
         /// </summary>
         public virtual int AllowedNonCommentInLinks => -1;

@@ -230,7 +230,7 @@ namespace ServiceStudio.Model
         {
             DebugExtensions.MustBeFalse(IsZombie, "Trying to add a referer to a Zombie object");
 
-            if (referer.AsAbstractObject.IsZombie && referer.GetAncestorOfType<TypeConversion>() != null)
+            if (referer.AsAbstractObject.IsZombie && referer.AsAbstractObject.GetAncestorOfType<TypeConversion>() != null)
             {
                 // A zombie referer inside a TypeConversion is logged and ignored rather than
                 // registered. The assertion just below still applies to every other zombie

@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
         {
             RecursiveInvalidateVerifyCacheIfContainsMessage();
 
-            BridaNia.MetaModel.CompoundKeys.CompoundKey[] referrerCompoundKeys = GetRefererCompoundKeys();
+            BridaNia.MetaModel.CompoundKeys.CompoundKey[] referrerCompoundKeys = GetRefererCompoundKeys().ToArray();
             foreach (var refererCompoundKey in referrerCompoundKeys)
             {
                 // Referers are only known by compound key here, so their verify messages are
@@ -950,6 +950,11 @@ namespace ServiceStudio.Model
         public IEnumerable<AbstractObject> DirectChildren => GetChildren(false);
         [System.Diagnostics.DebuggerNonUserCode]
         public IEnumerable<AbstractObject> DirectLoadedChildren => GetChildren(true);
+        /// <summary>
+        /// The children in all child collections, loaded or not. Classes that hold children
+        /// outside their child collections override this to add them.
+        /// </summary>
+        public virtual IEnumerable<AbstractObject> GetChildren() => GetChildren(false);
         [System.Diagnostics.DebuggerNonUserCode]
         internal IEnumerable<AbstractObject> GetChildren(bool skipUnloadedObjects)
         {

@@ -409,7 +409,7 @@ namespace ServiceStudio.Model {
 		[DoNotObfuscate]
 		internal virtual bool PropertyIsVisibleInProperties (PropertyDescriptor prop)
 		{
-			var wrapperProp = prop as IAdhocWrapperPropertyDescriptor;
+			var wrapperProp = prop as IWrapperPropertyDescriptor;
 			return PropertyIsUserVisible (wrapperProp != null ? wrapperProp.WrappedProperty : prop);
 		}
 
@@ -615,7 +615,7 @@ namespace ServiceStudio.Model {
 			// Reference. Note that this path assumes such an enclosing Reference exists.
 			if (this is IUserVisibleReferenceElement reference0) {
 				var parentReference = (reference0 as AbstractObject).FindParent<Reference>();
-				return new MergeId(this, ((ISignatureVisibleReferenceElement)this).OriginalKey).Append(parentReference.GetMergeId()); 
+				return new MergeId(this, ((ISignatureVisibleReferenceElement)this).OriginalKey, false).Append(parentReference.GetMergeId()); 
 			} else if (this is IObjectWithOriginalName objWithOriginalName and not WebReference and not ServiceStudio.Model.Interfaces.ICustomObject) {
 				// Falls back to the lower-cased Name when OriginalName is null. For example, an
 				// element named "Customer" with no original name gets the id "customer".
@@ -778,7 +778,7 @@ namespace ServiceStudio.Model {
 				}
 				current = current.GetParent();
 			}
-			return qname.ToString().GenerateToBase64UsingDefaultEncoding() + "#" + name;
+			return BridaNia.RuntimeCommon.Cryptography.Insecure.MD5HashHelper.HashUsingDefaultEncoding(qname.ToString()) + "#" + name;
 		}
 		#endregion Text Resources
 		

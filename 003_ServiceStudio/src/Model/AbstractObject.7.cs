@@ -286,6 +286,13 @@ namespace ServiceStudio.Model
 
         #region ModelLocks
 
+        protected static readonly Logger Logger;
+
+        /// <summary>
+        /// The types that an ESpace element selector may ask for (see CheckIfTypeIsInTypesForESpaceElementSelector).
+        /// </summary>
+        private static readonly HashSet<Type> TypesForESpaceElementSelector;
+
         /// <summary>
         /// The logger and the type set are built once, before any AbstractObject member is used.
         /// </summary>

@@ -300,6 +300,11 @@ namespace ServiceStudio.Model
         }
 
         /// <summary>
+        /// Optional ordering applied to Referers (for a stable order); null leaves them unsorted.
+        /// </summary>
+        internal static Func<IEnumerable<AbstractObject>, IEnumerable<AbstractObject>> SortReferers;
+
+        /// <summary>
         /// With the recovery feature on, a referer key that can no longer be resolved raises a
         /// recoverable error that rebuilds the index. Without it, the missing-object exception
         /// propagates as-is. The result is a lazy sequence, so resolution happens during
@@ -548,7 +553,7 @@ namespace ServiceStudio.Model
             return CompoundKeyCreator.Create(this, OwnerESpace);
         }
 
-        public string GetReferenceKey(AbstractObject relativeTo, Func<CompoundKey, string> compoundKeyEncoderOverride)
+        public string GetReferenceKey(AbstractObject relativeTo, Func<CompoundKey, string> compoundKeyEncoderOverride = null)
         {
             return GetReferenceKey(
                 defaultReferenceKeySerializer: () =>
@@ -1012,7 +1017,7 @@ namespace ServiceStudio.Model
         { }
 
         protected AbstractObject(AbstractObject parent)
-            : this(parent, null)
+            : this(parent, (ObjectKey)null)
         { }
 
         protected AbstractObject(AbstractObject parent, ObjectKey key)

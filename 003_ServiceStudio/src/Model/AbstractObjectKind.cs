@@ -415,7 +415,7 @@ namespace ServiceStudio.Model
 
             if (includeRootOfImportAdditionalData)
             {
-                importAdditionDataDictionary.Add(IsRootOfImportAdditionalData.TagName, IsRootOfImportAdditionalData.Instance);
+                importAdditionDataDictionary.Add(IsRootOfImportAdditionalData.Instance.Configuration.TagName, IsRootOfImportAdditionalData.Instance);
             }
 
             return importAdditionDataDictionary;

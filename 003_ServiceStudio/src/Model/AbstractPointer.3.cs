@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
                 SSString genericName = "";
                 var objectName = this.Name;
                 var parentName = parent.Name;
-                var parentparentName = parent.Parent != null ? parent.Parent.Name : "";
+                var parentparentName = parent.AsAbstractObject.GetParent() != null ? parent.AsAbstractObject.GetParent().Name : "";
                 // Second, select the first non-empty string in this list
                 if (!string.IsNullOrEmpty(objectName))
                 {
@@ -83,41 +83,6 @@ namespace ServiceStudio.Model
             {
             }
             
-            protected new partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
-            {
-                
-                private new AbstractPointer Owner {
-                    get { return ((AbstractPointer) this.owner); }
-                }
-                
-                public AbstractPointerScopeCache(AbstractPointer owner) : 
-                        base(owner)
-                {
-                }
-                
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-            
-            protected new partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
-            {
-                
-                private new AbstractPointer Owner {
-                    get { return ((AbstractPointer) this.OwnerObject); }
-                }
-                
-                public AbstractPointerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractPointer owner) : 
-                        base(parent, context, owner)
-                {
-                }
-            }
-            
-            public new static IEnumerable<PropertyDescriptors.PropertyDescriptor> GetAllPropertyDescriptors()
-            {
-                yield return LabelPropertyDescriptor;
-            }
         }
     }
 }

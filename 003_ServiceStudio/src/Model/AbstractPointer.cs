@@ -583,6 +583,42 @@ namespace ServiceStudio.Model
                 else return base.GetChildCollectionMetadataForKind(kind);
             }
             #endregion
+
+            protected new partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
+            {
+                
+                private new AbstractPointer Owner {
+                    get { return ((AbstractPointer) this.owner); }
+                }
+                
+                public AbstractPointerScopeCache(AbstractPointer owner) : 
+                        base(owner)
+                {
+                }
+                
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            
+            protected new partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            {
+                
+                private new AbstractPointer Owner {
+                    get { return ((AbstractPointer) this.OwnerObject); }
+                }
+                
+                public AbstractPointerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractPointer owner) : 
+                        base(parent, context, owner)
+                {
+                }
+            }
+            
+            public new static IEnumerable<PropertyDescriptors.PropertyDescriptor> GetAllPropertyDescriptors()
+            {
+                yield return LabelPropertyDescriptor;
+            }
         }
     }
 }

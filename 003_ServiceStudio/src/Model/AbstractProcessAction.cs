@@ -206,7 +206,7 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
     #endregion
 
     #region API
-    public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, Kinds.AbstractObjectKind childKind)
+    public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
     {
         if (collectionIndex == CollectionIndex.SyntheticInputParameters)
         {
@@ -320,7 +320,7 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
         return SyntheticInputParameters;
     }
 
-    public override CollectionMetadata GetChildCollectionMetadataForKind(Kinds.AbstractObjectKind kind)
+    public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
     {
         if (ReferenceEquals(kind, AbstractInputParameterKind<SyntheticInputParameter.Kind>.Instance))
         {
@@ -453,7 +453,7 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
     /// </summary>
     bool IInputOrReferenceParametersProvider<IInputParameter>.MayAddNewParameter => false;
 
-    Kinds.AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind => null;
+    AbstractObjectKind IInputOrReferenceParametersProvider<IInputParameter>.ParametersKind => null;
 
     IInputParameter IInputOrReferenceParametersProvider<IInputParameter>.AddNewParameter(string name, AbstractType type)
     {

@@ -20,10 +20,10 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Scope cache shared by process callbacks; it adds no entries beyond those of a flow.
             /// </summary>
-            protected partial class AbstractProcessCallbackScopeCache : FlowScopeCache {
+            protected partial class AbstractProcessCallbackScopeCache : AbstractStandaloneActionFlowScopeCache {
             }
 
-            protected partial class AbstractProcessCallbackScopeEntry : FlowScopeEntry {
+            protected partial class AbstractProcessCallbackScopeEntry : AbstractStandaloneActionFlowScopeEntry {
 
                 /// <summary>
                 /// Casts OwnerObject, so the owner passed to the constructor must be an

@@ -226,7 +226,7 @@ namespace ServiceStudio.Model
                 // audit fields.
                 if (properties == null)
                 {
-                    properties = base.Properties.Concat(new[]{CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor}).ToArray();
+                    properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]{CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor}).ToArray();
                 }
                 return properties;
             }
@@ -327,7 +327,7 @@ namespace ServiceStudio.Model
                 // enough.
                 if (_metadata.IsEmpty())
                 {
-                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity);
+                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                 }
                 else
                 {
@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
                     var oldValue = _metadata;
                     // The capacity includes the carried-over items. For example, 3 children to
                     // load plus 2 system items already present gives a sequence sized for 5.
-                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity + oldValue.Count);
+                    _metadata = ServiceStudio.Model.Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + oldValue.Count);
                     _metadata.AddAll(oldValue);
                 }
                 // Returning here keeps the base class from handling index _398 as well.

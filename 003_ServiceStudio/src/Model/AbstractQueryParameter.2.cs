@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Base class for all parameters
         /// </summary>
-        public abstract partial class AbstractQueryParameter : AbstractVariable, IInputParameterWithTestValue, IQueryParameter, IInputOrOutputParameter, IObjectWithDescription
+        public abstract partial class AbstractQueryParameter : AbstractVariable, IInputParameterWithTestValue, IQueryParameter, IInputOrOutputParameter, IObjectWithDescription, ServiceStudio.Model.Interfaces.IInputParameter
         {
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;

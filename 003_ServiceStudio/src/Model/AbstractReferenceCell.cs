@@ -305,7 +305,7 @@ namespace ServiceStudio.Model
 
                 // The metadata must exist before the descriptor below, which captures it through
                 // its metadata lambda.
-                RowSpanPropertyMetadata = new PropertyMetadata("RowSpan", "RowSpan", false, string.Empty);
+                RowSpanPropertyMetadata = new PropertyMetadata("RowSpan", "RowSpan", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
                 Func<AbstractReferenceCellWithColumnAndRowSpan, int?> rowSpanGetter = (obj) => obj.RowSpan;
                 Action<AbstractReferenceCellWithColumnAndRowSpan, int?> rowSpanSetter = (obj, val) => obj.RowSpan = val;
@@ -528,7 +528,7 @@ namespace ServiceStudio.Model
                 _columnSpanGetter = (obj) => obj._columnSpan;
                 _columnSpanSetter = (obj, val) => obj._columnSpan = val;
 
-                ColumnSpanPropertyMetadata = new PropertyMetadata("ColumnSpan", "ColumnSpan", false, string.Empty);
+                ColumnSpanPropertyMetadata = new PropertyMetadata("ColumnSpan", "ColumnSpan", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
                 Func<AbstractReferenceCellWithColumnSpan, int?> columnSpanGetter = (obj) => obj.ColumnSpan;
                 Action<AbstractReferenceCellWithColumnSpan, int?> columnSpanSetter = (obj, val) => obj.ColumnSpan = val;

@@ -28,8 +28,36 @@ namespace ServiceStudio.Model
 {
 	public static partial class WebWidgets
 	{
-		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
+		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature
 		{
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.Align _align;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _style;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _width;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginTop;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _height;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::ServiceStudio.Expressions.AbstractExpression _display;
+
+            /// <summary>
+            /// A new container's left margin defaults to Auto.
+            /// </summary>
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.Auto;
+
 			private AbstractGridLayoutHelper gridLayout;
 			private IEnumerable<PropertyDescriptor> properties;
 

@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public void InvalidateLayoutCacheProperties()
             {
-                if(!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == MergeStep.NotMerging)
+                if(!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging)
                 {
                     throw new InvalidOperationException();
                 }

@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
 
             #region Default Values
 
-            public DisplayColumns DisplayColumnsDefaultValue => DisplayColumns.OnePerRow;
+            public DisplayColumns DisplayColumnsDefaultValue => DisplayColumns.One;
 
             public EffectiveWidthType EffectiveCaptionWidthDefaultValue => EffectiveWidthType.Automatic;
 

@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             internal static readonly Action<AbstractReferenceTopLevelWidgetWithParentEditRecord, string> _styleSetter = (obj, val) => obj._style = val;
 
             internal static readonly PropertyMetadata StylePropertyMetadata =
-                new PropertyMetadata("Style", "Style", false, string.Empty, true);
+                new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             public static readonly StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> StylePropertyDescriptor =
                 new StylePropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, true, false, false, null), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
@@ -406,13 +406,13 @@ namespace ServiceStudio.Model
                 (obj, val) => obj._visible = val;
 
             internal static readonly PropertyMetadata VisiblePropertyMetadata =
-                new PropertyMetadata("Visible", "Visible", false, string.Empty, true);
+                new PropertyMetadata("Visible", "Visible", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             internal static readonly CollectionMetadata VisibleCollectionMetadata = 
                 new CollectionMetadata((CollectionIndex)220, "Visible", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
 
-            private static readonly ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor =
-                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible", null, null, false, false, false, true, true, false, false, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata);
+            protected static readonly ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor =
+                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible", null, null, false, false, false, true, true, false, false, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata, false);
             #endregion
 
             #region Constructors

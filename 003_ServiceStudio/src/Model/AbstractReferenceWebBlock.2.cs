@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
 	/// <summary>
 	/// A widget block reference to another one
 	/// </summary>
-	public abstract partial class AbstractReferenceWebBlock : AbstractObject, Model.UI.IWebBlock
+	public abstract partial class AbstractReferenceWebBlock : AbstractObject, global::ServiceStudio.PluginAPI.Model.UI.IWebBlock
 	{
 		#region Protected Class
 		/// <summary>
@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		public Model.UI.GridType GridType
+		public global::ServiceStudio.PluginAPI.Model.UI.GridType GridType
 		{
 			get
 			{
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		public IEnumerable<Model.UI.IWidget> Widgets
+		public IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IWidget> Widgets
 		{
 			get
 			{
@@ -79,7 +79,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		public Model.UI.IWidget GetChildAtIndex(Int32 index)
+		public global::ServiceStudio.PluginAPI.Model.UI.IWidget GetChildAtIndex(Int32 index)
 		{
 			throw new NotSupportedException();
 		}

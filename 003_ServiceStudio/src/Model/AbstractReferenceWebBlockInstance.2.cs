@@ -182,9 +182,9 @@ namespace ServiceStudio.Model
                             specificProperties = new List<IPropertyDescriptor>
                             {
 
-                                new ChildrenWrapperPropertyDescriptor(ModelFactory.CollectionIndices.AbstractWebBlockInstance.Arguments, "Arguments"),
+                                new ChildrenWrapperPropertyDescriptor(ArgumentsCollectionMetadata.CollectionIndex, "Arguments"),
 
-                                new ChildrenWrapperPropertyDescriptor(ModelFactory.CollectionIndices.AbstractWebBlockInstance.PlaceholderArguments, "PlaceholderArguments"),
+                                new ChildrenWrapperPropertyDescriptor(PlaceholderArgumentsCollectionMetadata.CollectionIndex, "PlaceholderArguments"),
 
                             };
 //#TAGS#SpecificProperties#ChildProperties#END

@@ -242,7 +242,7 @@ namespace ServiceStudio.Model
                     // three declared here.
                     if (properties == null)
                     {
-                        properties = base.Properties.Concat(new[]
+                        properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]
                         {
                         SourceWebBlockPropertyDescriptor,
                         PreviousSourceWebBlockValuePropertyDescriptor,

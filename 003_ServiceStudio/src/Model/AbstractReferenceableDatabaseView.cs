@@ -595,6 +595,19 @@ namespace ServiceStudio.Model
         {
 			_metadata = Collections.EmptySequence<AbstractMetadata>();
         }
+
+        protected internal AbstractReferenceableDatabaseView(IParent<AbstractReferenceableDatabaseView> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
         #endregion
 
         #region Constructor for deserialization

@@ -145,7 +145,7 @@ namespace ServiceStudio.Model {
                 // loop.
                 if (hasRecordCycleVisitor.IsStructureRecursive(this)) {
                     AbstractAttribute attr = hasRecordCycleVisitor.Attribute;
-                    PropertyDescriptor typeProperty = (PropertyDescriptor)attr.TypePropertyDescriptor;
+                    PropertyDescriptor typeProperty = (PropertyDescriptor)((IObjectWithTypeProperty)attr).TypePropertyDescriptor;
                     addMessage(new VerifyMessage(attr, typeProperty, VerifyMessageId.InvalidAttribute_RefCycle, this.Name, attr.Name));
                 }
                 hasRecordCycleVisitor.OnVisitComplete();
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
                 this.Accept(hasRecordCycleVisitor);
                 if (hasRecordCycleVisitor.StructureIsRecursive) {
                     AbstractAttribute attr = hasRecordCycleVisitor.Attribute;
-                    PropertyDescriptor typeProperty = (PropertyDescriptor)attr.TypePropertyDescriptor;
+                    PropertyDescriptor typeProperty = (PropertyDescriptor)((IObjectWithTypeProperty)attr).TypePropertyDescriptor;
                     addMessage(new VerifyMessage(attr, typeProperty, VerifyMessageId.InvalidAttribute_RefCycle, this.Name, attr.Name));
                 }
             }

@@ -879,7 +879,7 @@ namespace ServiceStudio.Model
 
             // Cleanup writes _folder without recording undo, which is why change tracking must be
             // off here.
-            this.MustBeFalse(OwnerESpace.TrackChanges);
+            DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 
             if (_folder is { } one && previousObject == one)
             {

@@ -307,7 +307,7 @@ namespace ServiceStudio.Model
 
         #region Metadata
 
-        public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", nameof(Description), true, string.Empty, true, false, false, false, true);
+        public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", nameof(Description), true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
         #endregion //--- Metadata ---
 
         #region Descriptor
@@ -390,7 +390,7 @@ namespace ServiceStudio.Model
 
         #region Metadata
 
-        public static readonly PropertyMetadata IsPersistentPropertyMetadata = new PropertyMetadata("IsPersistent", nameof(IsPersistent), false, "true", true, false, false, false, false, false, false, false, false, false, false, false, false);
+        public static readonly PropertyMetadata IsPersistentPropertyMetadata = new PropertyMetadata("IsPersistent", nameof(IsPersistent), false, "true", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         #endregion //--- Metadata ---
 
         #region Descriptor

@@ -199,7 +199,7 @@ namespace ServiceStudio.Model
                     }
                     else
                     {
-                        _extendedProperties.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                        DebugExtensions.MustBeTrue(_extendedProperties.IsReadOnly || collectionIndex.MayContainSystemObjects());
                     }
                     // An empty collection is replaced by a new sequence sized to the expected
                     // count.
@@ -514,7 +514,7 @@ namespace ServiceStudio.Model
                 {
                     if(reason == UpdateReason.ChildCreated || reason == UpdateReason.ChildDeleted || reason == UpdateReason.ChildMoved)
                     {
-                        GetParentTable().OnTableLayoutChange();
+                        ((AbstractTable)GetParentTable()).OnTableLayoutChange();
                     }
                 }
             }

@@ -44,15 +44,6 @@ namespace ServiceStudio.Model
 			private static List<IPropertyDescriptor> specificProperties;
 			private static List<IPropertyDescriptor> inheritedProperties;
 			private static List<IPropertyDescriptor> propertyCollection;
-
-			/// <summary>
-			/// The properties a screen action flow adds to those of action flows: its name and description.
-			/// </summary>
-			public static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetAssignablePropertyDescriptors()
-			{
-				yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-				yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-			}
 			/// <summary>
 			/// Runs once per type. It wires the field accessors, metadata and descriptors that the
 			/// serializer, merge and property grid share, so these must exist before any instance

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents a row of a single record widget.
         /// </summary>
-        public abstract partial class AbstractSingleRecordRow : AbstractRow, IWidget, ICompositeWidgetRow, global::ServiceStudio.Model.Interfaces.IAjaxRefreshTarget, global::ServiceStudio.Model.Interfaces.IReferableWidget, IAbstractSingleRecordRow, global::ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName
+        public abstract partial class AbstractSingleRecordRow : AbstractRow, global::ServiceStudio.Model.Interfaces.IWidget, ICompositeWidgetRow, global::ServiceStudio.Model.Interfaces.IAjaxRefreshTarget, global::ServiceStudio.Model.Interfaces.IReferableWidget, IAbstractSingleRecordRow, global::ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, global::ServiceStudio.Model.Interfaces.IObjectWithWritableName
         {
             private static readonly Func<AbstractSingleRecordRow, string> _nameGetter;
             private static readonly Func<AbstractSingleRecordRow, string> _styleGetter;

@@ -45,6 +45,32 @@ namespace ServiceStudio.Model
 			private static readonly Action<AbstractSingleRecordTable, EffectiveWidthType> _effectiveCaptionWidthSetter;
 			private static readonly Action<AbstractSingleRecordTable, string> _valueWidthSetter;
 			private static readonly Action<AbstractSingleRecordTable, EffectiveWidthType> _effectiveValueWidthSetter;
+			/// <summary>
+			/// The amount of horizontal space maintained between the left and right edges of the content. In the 
+			/// case of indented label/value layout, the width of the captions column
+			/// </summary>
+			private string _captionWidth;
+
+			/// <summary>
+			/// Effective caption width
+			/// </summary>
+			private EffectiveWidthType _effectiveCaptionWidth;
+
+			/// <summary>
+			/// The amount of horizontal space maintained between the left and right edges of the content. In the 
+			/// case of indented label/value layout, the width of the captions column
+			/// </summary>
+			private string _valueWidth;
+
+			/// <summary>
+			/// Effective value width
+			/// </summary>
+			private EffectiveWidthType _effectiveValueWidth;
+
+			/// <summary>
+			/// Display number of columns on a form
+			/// </summary>
+			private DisplayColumns _displayColumns;
 			public static readonly PropertyMetadata NamePropertyMetadata;
 			public static readonly PropertyMetadata DisplayColumnsPropertyMetadata;
 			public static readonly PropertyMetadata CaptionWidthPropertyMetadata;

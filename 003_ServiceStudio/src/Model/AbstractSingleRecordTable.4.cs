@@ -35,36 +35,10 @@ namespace ServiceStudio.Model
             #region Common to AbstractSingleRecordTable instances
 
             /// <summary>
-            /// The amount of horizontal space maintained between the left and right edges of the content. In the 
-            /// case of indented label/value layout, the width of the captions column
-            /// </summary>
-            private string _captionWidth;
-
-            /// <summary>
-            /// Effective caption width
-            /// </summary>
-            private ModelEnum.EffectiveWidthType _effectiveCaptionWidth = (ModelEnum.EffectiveWidthType)_effectiveWidthDefaultValue.EnumValue;
-
-            /// <summary>
             /// Layout of a widget: Two columns (default layout) or Region between caption and value containing the five regions (advanced layout)
             /// </summary>
             private WidgetLayout _layout;
 
-            /// <summary>
-            /// The amount of horizontal space maintained between the left and right edges of the content. In the 
-            /// case of indented label/value layout, the width of the captions column
-            /// </summary>
-            private string _valueWidth;
-
-            /// <summary>
-            /// Effective value width
-            /// </summary>
-            private ModelEnum.EffectiveWidthType _effectiveValueWidth = (ModelEnum.EffectiveWidthType)_effectiveWidthDefaultValue.EnumValue;
-
-            /// <summary>
-            /// Display number of columns on a form
-            /// </summary>
-            private ModelEnum.DisplayColumns _displayColumns;
 
             /// <summary>
             /// Layout of a widget: Two columns (default layout) or Region between caption and value containing the five regions (advanced layout)

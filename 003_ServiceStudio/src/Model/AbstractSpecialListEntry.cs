@@ -139,10 +139,10 @@ namespace ServiceStudio.Model
         #region Properties All metadata usages in module
 
         public static readonly PropertyMetadata ValuePropertyMetadata =
-            new PropertyMetadata("Value", "Value", false, String.Empty);
+            new PropertyMetadata("Value", "Value", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly PropertyMetadata LabelPropertyMetadata =
-            new PropertyMetadata("Label", "Label", false, String.Empty);
+            new PropertyMetadata("Label", "Label", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         #endregion
 

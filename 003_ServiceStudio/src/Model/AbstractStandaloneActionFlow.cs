@@ -17,22 +17,6 @@ namespace ServiceStudio.Model
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
-
-            /// <summary>
-            /// A standalone action flow adds no assignable property of its own to those of action flows.
-            /// </summary>
-            public static IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetAssignablePropertyDescriptors()
-            {
-                yield break;
-            }
-
-            /// <summary>
-            /// The child collection a standalone action flow adds to those of flows: its local variables.
-            /// </summary>
-            public static IEnumerable<CollectionMetadata> GetCollectionMetadatasOfAbstractStandaloneActionFlow()
-            {
-                yield return LocalVariablesCollectionMetadata;
-            }
             /// <summary>
             /// Writes the base flow's children first, then this flow's local variables, so the
             /// saved output keeps the inherited children ahead of the local variables.

@@ -44,19 +44,6 @@ namespace ServiceStudio.Model
             protected bool _isDefault;
 
             // Auxiliar methods
-
-            /// <summary>
-            /// Resets properties to their default values.
-            /// </summary>
-            public override void ResetToDefault()
-            {
-                // The base reset runs first, then this class puts its own fields back to the
-                // defaults declared in their property metadata.
-                base.ResetToDefault();
-                _name = (string)NamePropertyMetadata.DefaultValue;
-                _isDefault = (bool)IsDefaultPropertyMetadata.DefaultValue;
-            }
-
             /// <summary>
             /// Scope cache for submit widgets; it adds no entries beyond those of its base.
             /// </summary>
@@ -86,52 +73,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            /// <summary>
-            /// Function usages are collected only from the widget's event relations; the base
-            /// implementation is not called.
-            /// </summary>
-            public override void AddFunctionUsageInExpression(IExpressionFunction expressionFunction)
-            {
-                foreach (global::BridaNia.Model.Plugins.AbstractEvent aEvent in this.EventRelations)
-                {
-                    aEvent.AddFunctionUsageInExpression(expressionFunction);
-                }
-            }
-
-            protected override void SetDefaultCaption()
-            {
-                // The plain default caption; RefreshDefaultCaption treats "Submit" and "Submit1"
-                // as untouched defaults.
-                this.Caption = "Submit";
-            }
-
-            /// <summary>
-            /// Renames the caption along with the widget only while the caption still holds the old
-            /// default built from OldName, so a caption the user edited is kept.
-            /// </summary>
-            protected override void RefreshDefaultCaption()
-            {
-                var currentCaption = this.Caption;
-                // A caption of "Submit" or "Submit1" counts as still generic and is never
-                // rewritten here.
-                bool hasDefaultCaption = currentCaption == "Submit" || currentCaption == "Submit1";
-
-                // Rebuilds the default caption for the old name, e.g. OldName "Save" gives
-                // "Submit" plus a space and the formatted name; an empty OldName gives just
-                // "Submit".
-                var oldWidgetName = "Submit" + (OldName.Length > 0 ? " " + Util.FormatObjectName(OldName) : "");
-                bool hadDefaultCaption = currentCaption == oldWidgetName;
-                    
-                // Only a caption equal to the old name's default and not already generic is
-                // replaced, so user captions survive renames.
-                if (!hasDefaultCaption && hadDefaultCaption)
-                {
-                    // The new caption follows the same pattern as the old one, using the current
-                    // Name, and becomes just "Submit" when Name is empty.
-                    var caption = "Submit" + (Name.Length > 0 ? " " + Util.FormatObjectName(Name) : "");
-                    this.Caption = caption;
-                }
-            }
             #endregion
         }
         #endregion

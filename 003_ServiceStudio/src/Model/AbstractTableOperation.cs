@@ -38,6 +38,12 @@ namespace ServiceStudio.Model
     {
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractTableOperation.FieldInformation> GetFieldsForType();
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AttributeReference> PreviewAttributes { get; }
+
+        /// <summary>
+        /// Result of the last preview run of this step, set by the data set editor; it is not part
+        /// of the model and is not saved.
+        /// </summary>
+        public QueryResult PreviewData { get; set; }
         private static readonly Func<AbstractTableOperation, AbstractType> _resultingTypeGetter =
             (AbstractTableOperation obj) => { return obj._resultingType; };
 
@@ -1052,6 +1058,10 @@ namespace ServiceStudio.Model
         #region Helper methods
         public partial class FieldInformation
         {
+            public string Name { get; }
+            public AbstractType Type { get; }
+            public AbstractObject Owner { get; }
+
             public FieldInformation(string name, AbstractType type, AbstractObject owner)
             {
                 DebugExtensions.MustBeSet(owner);
@@ -1196,7 +1206,7 @@ namespace ServiceStudio.Model
             {
                 localCombineSources = new DataSetOperations.CombineSources(localScopeRoot.Parent) {PreviewData = localScopeRoot.PreviewData};
 
-                var localCombineSourcesDataSource = new DataSource(localCombineSources) { SourceOperation = localScopeRoot };
+                var localCombineSourcesDataSource = new DataSource(localCombineSources, null) { SourceOperation = localScopeRoot };
                 DataTable.ReplaceInInternalConsumers(localScopeRoot, localCombineSources);
                 DataTable.ReplaceInInternalExpressions(localScopeRoot, localCombineSourcesDataSource);
             }

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
     {
         #region Interfaces.ITheme Implementation
 
-        PluginAPI.Model.UI.IWebBlock PluginAPI.Model.UI.ITheme.LayoutBlock => GetLayout();
+        PluginAPI.Model.UI.IWebBlock PluginAPI.Model.UI.ITheme.LayoutBlock => (PluginAPI.Model.UI.IWebBlock)GetLayout();
 
         bool PluginAPI.Model.UI.ITheme.IsMobile => Mobile;
 

@@ -58,6 +58,20 @@ namespace ServiceStudio.Model
 
         int IThemeSignature.TotalWidth => GridWidth;
 
+        // The audit fields and the style sheet are held by the concrete themes, so these hand on
+        // to Theme or ReferenceTheme.
+        string IThemeSignature.CreatedBy => this is Theme theme ? theme.CreatedBy : ((ReferenceTheme)this).CreatedBy;
+
+        string IThemeSignature.LastMergedBy => this is Theme theme ? theme.LastMergedBy : ((ReferenceTheme)this).LastMergedBy;
+
+        DateTime IThemeSignature.LastMergedDate => this is Theme theme ? theme.LastMergedDate : ((ReferenceTheme)this).LastMergedDate;
+
+        string IThemeSignature.LastModifiedBy => this is Theme theme ? theme.LastModifiedBy : ((ReferenceTheme)this).LastModifiedBy;
+
+        DateTime IThemeSignature.LastModifiedDate => this is Theme theme ? theme.LastModifiedDate : ((ReferenceTheme)this).LastModifiedDate;
+
+        string IThemeSignature.StyleSheet => this is Theme theme ? theme.StyleSheet.CssSource?.GetText() : ((ReferenceTheme)this).StyleSheet.EffectiveValue;
+
         #endregion
 
         #region IWebThemeSignature Explicit Implementation
@@ -84,6 +98,8 @@ namespace ServiceStudio.Model
         IWebBlockSignature IWebThemeSignature.PopUpEditor => PopupEditorPageLayout;
 
         IImageSignature IWebThemeSignature.TrueImage => TrueImage;
+
+        IOnExceptionActionSignature IWebThemeSignature.OnExceptionHandler => this is Theme theme ? (IOnExceptionActionSignature)theme.OnExceptionHandler : ((ReferenceTheme)this).OnExceptionHandler;
 
         #endregion
 

@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
 
             // The Visible expression descriptor defaults to VisibleDefaultValue and is stored in
             // the Widget_Visible collection index.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor VisiblePropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Expression,
@@ -457,7 +457,7 @@ namespace ServiceStudio.Model
 
             // The Enabled expression descriptor defaults to EnabledDefaultValue and is stored in
             // the Widget_Enabled collection index.
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor EnabledPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
+            public static readonly global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord> EnabledPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<WebWidgets.AbstractTopLevelWidgetWithParentEditRecord>(
                 //PropertythisInfo
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                     PropertyType.Expression,

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -14,6 +15,56 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecordAndValidation : AbstractTopLevelWidgetWithParentEditRecord, IWidgetThatCanSubmit
         {
+            /// <summary>
+            /// Adds no scope entries beyond the parent-edit-record widget's cache.
+            /// </summary>
+            protected class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache: AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeCache
+            {
+                private AbstractTopLevelWidgetWithParentEditRecordAndValidation Owner { get { return (AbstractTopLevelWidgetWithParentEditRecordAndValidation) owner; } }
+                public AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache(AbstractTopLevelWidgetWithParentEditRecordAndValidation owner) : base(owner)
+                {
+                }
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            /// <summary>
+            /// Scope entry for widgets that can validate; it adds "Valid" and "ValidationMessage"
+            /// after the inherited entries, including "Id".
+            /// </summary>
+            protected partial class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeEntry
+            {
+                private AbstractTopLevelWidgetWithParentEditRecordAndValidation Owner { get { return (AbstractTopLevelWidgetWithParentEditRecordAndValidation)OwnerObject; } }
+                public AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractTopLevelWidgetWithParentEditRecordAndValidation owner): base(parent, context, owner)
+                {
+                }
+                protected override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetChildren()
+                {
+                    return base.GetChildren().Concat(GetRuntimeProperties());
+                }
+                private IEnumerable<ServiceStudio.Scope.ScopeEntry> GetRuntimeProperties()
+                {
+                    // Boolean runtime property for the widget's validation result; the flag is
+                    // false here, unlike "Id".
+                    yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Valid", false, TypeKind.Boolean);
+                    yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "ValidationMessage", false, TypeKind.Text);
+                }
+            }
+            /// <summary>
+            /// Holds the single change event; it has no property metadata, so it is set only
+            /// through the property or Internal_SetOnChange.
+            /// </summary>
+            private WebWidgetEvents.OnChange _onChange;
+            /// <summary>
+            /// The debug check asserts that OnChange is still unset, so only one change event is
+            /// attached per widget.
+            /// </summary>
+            protected void Internal_SetOnChange(WebWidgetEvents.OnChange child)
+            {
+                DebugExtensions.MustNotBeSet(OnChange);
+                OnChange = child;
+            }
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -29,8 +80,8 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>
                         {
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)AbstractTopLevelWidgetWithParentEditRecordAndValidationWidget.Metadata.AbstractTopLevelWidgetWithParentEditRecordAndValidationKind.Indexes.OnChange, "OnChange"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)AbstractTopLevelWidgetWithParentEditRecordAndValidationWidget.Metadata.AbstractTopLevelWidgetWithParentEditRecordAndValidationKind.Indexes.ExtendedProperties, "ExtendedProperties")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnChange, "OnChange"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
                     }
 
@@ -90,8 +141,8 @@ namespace ServiceStudio.Model
                 base.CustomizePropertiesOrder(properties);
 
                 // Move OnChange and ExtendedProperties to the end.
-                properties.MoveToEnd(GetChildPropertyDescriptor((CollectionIndex)AbstractTopLevelWidgetWithParentEditRecordAndValidationWidget.Metadata.AbstractTopLevelWidgetWithParentEditRecordAndValidationKind.Indexes.OnChange));
-                properties.MoveToEnd(GetChildPropertyDescriptor((CollectionIndex)AbstractTopLevelWidgetWithParentEditRecordAndValidationWidget.Metadata.AbstractTopLevelWidgetWithParentEditRecordAndValidationKind.Indexes.ExtendedProperties));
+                properties.MoveToEnd(GetChildPropertyDescriptor(CollectionIndex.OnChange));
+                properties.MoveToEnd(GetChildPropertyDescriptor(CollectionIndex.ExtendedProperties));
             }
         }
     }

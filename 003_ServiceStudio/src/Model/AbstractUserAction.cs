@@ -84,7 +84,7 @@ namespace ServiceStudio.Model {
 
             #region Implementing IAction
 
-            BridaNia.Model.ISequence<BridaNia.Model.IInputParameter> BridaNia.Model.Logic.IAction.InputParameters { get { return new SequenceOfModelObjects<IInputParameter, Variables.GenericInputParameter>(() => InputParameters, (c) => c); } }
+            BridaNia.Model.ISequence<BridaNia.Model.IInputParameter> BridaNia.Model.Logic.IAction.InputParameters { get { return new SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, Variables.GenericInputParameter>(() => InputParameters, (c) => c); } }
 
             BridaNia.Model.ISequence<BridaNia.Model.ILocalVariable> BridaNia.Model.Logic.IAction.LocalVariables { get { return new SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, (c) => c); } }
 

@@ -30,7 +30,150 @@ public static partial class WebWidgets
 {
 public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IWidgetSignature, IWebBlockInstanceWidget, IParent<Argument>, IParent<PlaceholderArgument>
 {
+            /// <summary>
+            /// Block instances reuse the top-level widget cache without extra entries.
+            /// </summary>
+            protected class AbstractWebBlockInstanceScopeCache: AbstractTopLevelWidget.AbstractTopLevelWidgetScopeCache
+            {
+                private AbstractWebBlockInstance Owner { get { return (AbstractWebBlockInstance) owner; } }
+                public AbstractWebBlockInstanceScopeCache(AbstractWebBlockInstance owner) : base(owner)
+                {
+                }
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            /// <summary>
+            /// Expression scope for a block instance: "Id", plus runtime properties supplied by the
+            /// source block.
+            /// </summary>
+            protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            {
+                private AbstractWebBlockInstance Owner { get { return (AbstractWebBlockInstance)OwnerObject; } }
+                public AbstractWebBlockInstanceScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractWebBlockInstance owner): base(parent, context, owner)
+                {
+                }
+                protected override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetChildren()
+                {
+                    return base.GetChildren().Concat(GetRuntimeProperties());
+                }
+                private IEnumerable<ServiceStudio.Scope.ScopeEntry> GetRuntimeProperties()
+                {
+                    yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+                }
+                /// <summary>
+                /// Extra children depend on the source block; with no source block set, only the
+                /// base extra children are returned.
+                /// </summary>
+                protected override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetExtraChildren()
+                {
+                    IEnumerable<ServiceStudio.Scope.ScopeEntry> result = base.GetExtraChildren();
+                    if (Owner.SourceWebBlock != null)
+                    {
+                        // Only the source block's custom runtime properties that are visible for
+                        // this entry and context are added.
+                        result = result.Concat(Owner.SourceWebBlock.CustomRuntimeProperties.VisibleScopeEntries(this, context));
+                        // "Valid" is exposed only when the source block has validation behavior,
+                        // so expressions on other blocks cannot see it.
+                        if (Owner.SourceWebBlock.HasValidationBehavior) result = result.Concat(new ServiceStudio.Scope.ScopeEntry[] {Owner.SourceWebBlock.ValidRuntimeProperty.AsScopeEntry(this, context)});
+                    }
+                    return result;
+                }
+            }
     private IEnumerable<PropertyDescriptor> properties;
+            #region Private fields
+            private System.String _name;
+            private ServiceStudio.Model.Interfaces.IServerWebBlock _sourceWebBlock;
+            private PreviousValue _previousSourceWebBlockValue;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private System.String _customName;
+            private System.Boolean _customNameIsSuffix;
+            #endregion // Private fields
+
+            private ISSCollection<Argument> _arguments;
+
+            private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments;
+
+            private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments;
+
+            #region Collection Helpers
+
+            #region Argument
+
+            /// <summary>
+            /// ArgumentExists: checks whether a key exists on the collection
+            /// </summary>
+            /// <param name="key">the key of the object</param>
+            /// <returns></returns>
+            internal bool ArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
+                // The check compares keys rather than references, so a different object with an
+                // equal key counts as present; it throws if the arguments collection has not been
+                // created yet.
+                return _arguments.Select((Argument o) => {
+                    return o.Key;
+                }).Contains(key);
+            }
+
+            #endregion // Argument
+
+            #region ReferenceParameterArgument
+
+            /// <summary>
+            /// ReferenceParameterArgumentExists: checks whether a key exists on the collection
+            /// </summary>
+            /// <param name="key">the key of the object</param>
+            /// <returns></returns>
+            internal bool ReferenceParameterArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
+                // This throws NullReferenceException when no reference parameter argument has ever
+                // been added, because the collection is still null.
+                return _referenceParameterArguments.Select((ReferenceParameterArgument o) => {
+                    return o.Key;
+                }).Contains(key);
+            }
+
+            #endregion // ReferenceParameterArgument
+ 
+            #endregion // Collection Helpers
+
+            #region DesignMode
+            /// <summary>
+            /// Available DesignModes
+            /// </summary>
+            public static IEnumerable<BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModes {
+                get {
+                    // The order fixes how the modes are listed, with DesignTime first.
+                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.DesignTime;
+                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.RunTime;
+                    yield break;
+                }
+            }
+            #endregion
+
+            /// <summary>
+            /// Invalidate verify-cache
+            /// </summary>
+            public override void InvalidateSelfVerifyCache() {
+                // The base cache is cleared first and then each child's, so a change to this
+                // instance also forces its arguments to be verified again.
+                base.InvalidateSelfVerifyCache();
+                if ((_arguments != null)) {
+                    foreach (Argument child in _arguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+                if ((_placeholderArguments != null)) {
+                    foreach (WebWidgets.PlaceholderArgument child in _placeholderArguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+                if ((_referenceParameterArguments != null)) {
+                    foreach (ReferenceParameterArgument child in _referenceParameterArguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+            }
+
     #region IWidget
 
     ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, c => c);

@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
                 get {
                 if (properties == null) {
                     // Built once and cached; later calls return the same array.
-                    properties = base.Properties.Concat(new[] { LinkOutcomePropertyDescriptor, PreviousLinkOutcomeValuePropertyDescriptor}).ToArray();;
+                    properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { LinkOutcomePropertyDescriptor, PreviousLinkOutcomeValuePropertyDescriptor}).ToArray();;
                 }
                 return properties;
             }

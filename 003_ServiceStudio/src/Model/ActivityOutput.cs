@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
                 get { return Type; }
                 // TryCast takes the property name, so a value of the wrong type can be reported
                 // against the DataType property.
-                set { Type = this.TryCast<AbstractConstantDBType>(value, nameof(IParameter.DataType)); }
+                set { Type = this.TryCast<AbstractConstantDBType>(value, "DataType"); }
             }
 
             string global::BridaNia.Model.IParameter.Name
@@ -160,7 +160,7 @@ namespace ServiceStudio.Model
             /// array on first use.
             /// </summary>
             public override IEnumerable<PropertyDescriptor> Properties =>
-                properties ??= base.Properties.Concat(new[]
+                properties ??= base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]
                 {
                     CreatedByPropertyDescriptor,
                     LastModifiedByPropertyDescriptor,

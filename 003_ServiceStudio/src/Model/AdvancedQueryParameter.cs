@@ -56,6 +56,22 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AdvancedQueryParameter : AbstractQueryParameter
         {
+        public sealed partial class Kind : AbstractQueryParameterKind<Kind>
+        {
+            #region Kind Enumerations
+
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    // The child collection metadata comes from the shared AbstractQueryParameter
+                    // definition rather than from this class.
+                    yield return AbstractQueryParameter.MetadataCollectionMetadata;
+                }
+            }
+
+            #endregion
+        }
 
 		#region Constructors
 

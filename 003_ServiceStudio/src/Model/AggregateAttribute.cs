@@ -650,6 +650,26 @@ namespace ServiceStudio.Model {
           }
       }
 
+      /// <summary>
+      /// Same setup as the constructor above but with a supplied key, used by the model API.
+      /// </summary>
+      internal AggregateAttribute(IParent<AggregateAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+      {
+          _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+          _metadata = Collections.EmptySequence<AbstractMetadata>();
+          EnterWriteLock();
+          try
+          {
+              SetName(name);
+              InitializeDefaultValues();
+              OnAfterInit();
+          }
+          finally
+          {
+              ExitWriteLock();
+          }
+      }
+
       private AggregateAttribute(ObjectKey key) : base(key) {
          _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
          _metadata = Collections.EmptySequence<AbstractMetadata>();

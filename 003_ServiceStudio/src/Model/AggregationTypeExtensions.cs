@@ -16,6 +16,33 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class AggregationTypeExtensions
     {
+        /// <summary>
+        /// Whether the aggregation can be applied to values of the type: COUNT to any type, SUM to numbers
+        /// and booleans, AVG to numbers, MIN and MAX to single (scalar) values; NONE to nothing.
+        /// </summary>
+        public static bool SupportsArgumentType(this AggregationType aggrType, AbstractType argType)
+        {
+            if (argType == null)
+            {
+                return false;
+            }
+            var kind = argType.UnderlyingType;
+            switch (aggrType)
+            {
+                case AggregationType.Count:
+                    return true;
+                case AggregationType.Sum:
+                    return kind.IsOneOf(TypeKind.Integer, TypeKind.LongInteger, TypeKind.Decimal, TypeKind.Currency, TypeKind.Boolean);
+                case AggregationType.Avg:
+                    return kind.IsOneOf(TypeKind.Integer, TypeKind.LongInteger, TypeKind.Decimal, TypeKind.Currency);
+                case AggregationType.Min:
+                case AggregationType.Max:
+                    return AbstractType.ScalarTypeKinds.Contains(kind);
+                default:
+                    return false;
+            }
+        }
+
         // Interpret function result type from aggregation and argument types.
         // Return null when aggregation type is not supported for given argument type.
         public static AbstractType TryGetOutputType(this AggregationType aggrType, AbstractType argType)

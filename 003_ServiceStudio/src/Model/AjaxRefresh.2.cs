@@ -402,7 +402,7 @@ namespace ServiceStudio.Model
             _metadata = Collections.EmptySequence<AbstractMetadata>();
         }
 
-            [global::ServiceStudio.CopyPaste.ClipboardManager.Serializer.ModelAPIConstructorAttribute]
+            [global::ServiceStudio.Model.ModelAPIConstructor]
             internal AjaxRefresh(IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key) : base(parent, key)
             {
                 _metadata = Collections.EmptySequence<AbstractMetadata>();
@@ -623,7 +623,7 @@ namespace ServiceStudio.Model
 
             public static readonly AjaxRefreshTargetPropertyDescriptor WidgetOrWebBlockPropertyDescriptor = new AjaxRefreshTargetPropertyDescriptor
             (
-                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshTarget, "WidgetOrWebBlock", "Widget or Web Block", "ServiceStudio.Framework/Images/AjaxRefresh.ico", null, false, false, false, true, true, false, false, obj => { return null; }, null),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyType.AjaxRefreshTarget, "WidgetOrWebBlock", "Widget or Web Block", "ServiceStudio.Framework/Images/AjaxRefresh.ico", null, false, false, false, true, true, false, false, obj => { return null; }, null),
                 o => WidgetOrWebBlockPropertyMetadata,
                 obj => obj.WidgetOrWebBlock,
                 (obj, val) => obj.WidgetOrWebBlock = val,
@@ -640,7 +640,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PreviousValuePropertyDescriptor<AjaxRefresh> PreviousWidgetOrWebBlockValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AjaxRefresh>
             (
-                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.PreviousValue, "PreviousWidgetOrWebBlockValue", "PreviousWidgetOrWebBlockValue", null, null, true, false, false, false, false, false, false, obj => { return null; }, null),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousWidgetOrWebBlockValue", "PreviousWidgetOrWebBlockValue", null, null, true, false, false, false, false, false, false, obj => { return null; }, null),
                 o => PreviousWidgetOrWebBlockValuePropertyMetadata,
                 obj => obj.PreviousWidgetOrWebBlockValue,
                 WidgetOrWebBlockPropertyDescriptor
@@ -651,18 +651,21 @@ namespace ServiceStudio.Model
 
             public static readonly ExpressionPropertyDescriptor<AjaxRefresh> RowNumberPropertyDescriptor = new ExpressionPropertyDescriptor<AjaxRefresh>
             (
-                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.Expression, "RowNumber", "Row Number", null, null, false, false, false, true, true, true, false, obj => { return null; }, null),
-                propertyMetadata: o => RowNumberPropertyMetadata,
-                getter: obj => obj.RowNumber,
-                collectionIndex: (CollectionIndex)215,
-                explicitPropertyMetadata: RowNumberPropertyMetadata
+                new PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyType.Expression, "RowNumber", "Row Number", null, null, false, false, false, true, true, true, false, obj => { return null; }, null),
+                o => RowNumberPropertyMetadata,
+                obj => obj.RowNumber,
+                null,
+                null,
+                (CollectionIndex)215,
+                RowNumberPropertyMetadata,
+                false
             );
             #endregion
             #region AnimationEffect
 
             public static readonly EnumPropertyDescriptor<AjaxRefresh, AjaxRefreshAnimationEffectType> AnimationEffectPropertyDescriptor = new EnumPropertyDescriptor<AjaxRefresh, AjaxRefreshAnimationEffectType>
             (
-                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.PropertyTypes.AjaxRefreshAnimationEffectType, "AnimationEffect", "Animation Effect", null, null, false, false, false, true, true, false, false, obj => ((AjaxRefresh)obj).AnimationEffectDefaultValue, null),
+                info: new PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyType.AnimationEffect, "AnimationEffect", "Animation Effect", null, null, false, false, false, true, true, false, false, obj => ((AjaxRefresh)obj).AnimationEffectDefaultValue, null),
                 o => AnimationEffectPropertyMetadata,
                 obj => obj.AnimationEffect,
                 (obj, val) => obj.AnimationEffect = val

@@ -27,6 +27,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Enumerations;
 using ModelProperties = ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation.Enumerations;
+using AjaxRefreshAnimationEffectType = BridaNia.Model.Implementation.Enumerations.AjaxRefreshAnimationEffectType;
 using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
@@ -405,7 +406,7 @@ namespace ServiceStudio.Model
                 {
                     // Switches the animation automatically so the node does not end up in the
                     // combination that verification reports below.
-                    AnimationEffect = AjaxRefreshAnimationEffectType.FadeInOut;
+                    AnimationEffect = AjaxRefreshAnimationEffectType.Fade;
                 }
 
                 if (wasSet(WidgetOrWebBlockPropertyMetadata))

@@ -1063,6 +1063,13 @@ namespace ServiceStudio.Model
         ////////////////////////
         static AnonymousStructure() { _attributesGetter = (AnonymousStructure obj) => obj._attributes; _attributesSetter = (AnonymousStructure obj, ISSCollection<AnonymousStructureAttribute> val) => { obj._attributes = val; }; _metadataGetter = (AnonymousStructure obj) => obj._metadata; _metadataSetter = (AnonymousStructure obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; }; AttributesCollectionMetadata = new CollectionMetadata(CollectionIndex.Attributes, "Attributes", true, false, false, false, true, true, false, null, "All", false, typeof(AnonymousStructureAttribute.Kind), false, false, false, true, false, true, false, false, false, false); MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false); }
         public AnonymousStructure( ESpace parent) : this(parent as IParent<AnonymousStructure>) { }
+        public AnonymousStructure(IParent<AnonymousStructure> parent) : base(parent.AsAbstractObject)
+        {
+            this.SerialNumber = NextSerialNumber++;
+            this._attributes = Collections.EmptyCollection<AnonymousStructureAttribute>();
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            OnAfterInit();
+        }
         private AnonymousStructure( BridaNia.ObjectKeys.ObjectKey key) : base(key /* must always add to differentiate from other constructors */)
         {
             this.SerialNumber = NextSerialNumber++;

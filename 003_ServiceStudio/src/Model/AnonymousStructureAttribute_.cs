@@ -584,6 +584,58 @@ namespace ServiceStudio.Model
         {
         }
 
+        public AnonymousStructureAttribute(IParent<AnonymousStructureAttribute> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        [ModelAPIConstructor]
+        internal AnonymousStructureAttribute(IParent<AnonymousStructureAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Same as the type constructor, with a fixed key (a system structure's anonymous
+        /// attribute key); a null key lets the base create one.
+        /// </summary>
+        internal AnonymousStructureAttribute(IParent<AnonymousStructureAttribute> parent, AbstractType type, ObjectKey key) : this(parent, key, (string)null)
+        {
+            this.Type = type;
+            this.SetName(type.Name);
+        }
+
+        /// <summary>
+        /// Builds the field that a spec describes: its previous type, its type and its name
+        /// configuration (custom part and suffix flag).
+        /// </summary>
+        internal AnonymousStructureAttribute(IParent<AnonymousStructureAttribute> parent, Spec spec, ObjectKey key) : this(parent, key, (string)null)
+        {
+            this.PreviousTypeValue = spec.PreviousType;
+            this.Type = spec.Type;
+            RefreshName(spec.CustomName, spec.CustomNameIsSuffix);
+        }
+
         private AnonymousStructureAttribute(ObjectKey key) : base(key)
         {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

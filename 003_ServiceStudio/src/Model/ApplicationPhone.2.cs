@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
 
                 protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) { return new ApplicationPhone(key); }
 
-                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent) { return new ApplicationPhone(parent); }
+                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent) { return new ApplicationPhone(parent, (string)null); }
 
                 /// <summary>
                 /// This node is allowed only directly inside an SMS flow, and only when the base

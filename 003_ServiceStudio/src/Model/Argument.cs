@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
         IReferenceableElement,
         IObjectWithCustomRebind,
         IObjectWithPropertiesReferedByName,
-        IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>, IArgument<IInputParameter>
+        IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>, IArgument<IInputParameter>, IObjectWithTypeConversions
     {
         private bool isChangingGenericType;
         private ISSSequence<AbstractMetadata> _metadata;
@@ -678,7 +678,7 @@ namespace ServiceStudio.Model
                             }
                         }
                     }
-                    else if (action.ParentReference.ReferenceKey == FixedKeys.AuthenticationExtensionKey) // Authentication(with LDAP) Extension
+                    else if (action.ParentReference.ReferenceKey == BridaNia.RuntimeCommon.Constants.AuthenticationExtensionKey) // Authentication(with LDAP) Extension
                     {
                         // Each LDAP action has one filter parameter. The check fires only when
                         // this argument's generic parameter is that filter.
@@ -1207,7 +1207,7 @@ namespace ServiceStudio.Model
             get
             {
                 // The property list is built once and cached, then reused on later calls.
-                return properties ?? (properties = base.Properties.Concat(new[] { ParameterPropertyDescriptor, PreviousParameterValuePropertyDescriptor, ValuePropertyDescriptor, ConcreteParameterTypePropertyDescriptor, PreviousConcreteParameterTypeValuePropertyDescriptor, ConcreteLambdaParameterTypePropertyDescriptor, PreviousConcreteLambdaParameterTypeValuePropertyDescriptor }).ToArray());
+                return properties ?? (properties = base.Properties.Concat(new PropertyDescriptor[] { ParameterPropertyDescriptor, PreviousParameterValuePropertyDescriptor, ValuePropertyDescriptor, ConcreteParameterTypePropertyDescriptor, PreviousConcreteParameterTypeValuePropertyDescriptor, ConcreteLambdaParameterTypePropertyDescriptor, PreviousConcreteLambdaParameterTypeValuePropertyDescriptor }).ToArray());
             }
         }
 

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
                 {
                     // Loaded once per kind type and shared by every node of that kind through the
                     // Icon property.
-                    _icon = ServiceStudio.PluginAPI.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Assign.ico");
+                    _icon = ServiceStudio.Model.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Assign.ico");
                 }
 
                 /// <summary>
@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
                         // the cached one. Every other object gets the base icon, and the
                         // isForObjectKind flag is not passed on, so the base call sees its default
                         // value.
-                        return ServiceStudio.PluginAPI.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/AssignClient.ico");
+                        return ServiceStudio.Model.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/AssignClient.ico");
                     }
 
                     return base.GetIconForObject(sourceObject);
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model
                 private static readonly Icon _icon;
                 static Kind()
                 {
-                    _icon = ServiceStudio.PluginAPI.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/AttachEmailContent.ico");
+                    _icon = ServiceStudio.Model.ModelExtensions.ToIcon("ServiceStudio.Framework/Images/AttachEmailContent.ico");
                 }
 
                 public override string TagName { get { return "Nodes.AttachEmailContent"; } }

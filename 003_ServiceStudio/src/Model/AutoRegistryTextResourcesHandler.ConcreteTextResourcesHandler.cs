@@ -10,6 +10,12 @@ namespace ServiceStudio.Model {
         #region Nested Types
 
         protected partial struct ResourceToExport {
+            public readonly AbstractObject OwnerObject;
+            public readonly string FullResourceName;
+            public readonly string Comment;
+            public readonly string DefaultLanguageValue;
+            public readonly IEnumerable<Translation> Translations;
+
             /// <summary>
             /// Every field is assigned here, as a struct constructor must; the translations
             /// sequence is stored as given and not enumerated.

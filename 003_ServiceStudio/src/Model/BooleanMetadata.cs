@@ -75,7 +75,7 @@ namespace ServiceStudio.Model
 
             public override bool IsSoftwareUnit => true;
             public override string DocName => "Metadata";
-            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Metadata;
+            public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => global::BridaNia.Model.Implementation.SoftwareUnitClass.Metadata;
             /// <summary>
             /// The value descriptor is yielded last, after the shared metadata properties, and this
             /// order is the order in which the properties are listed.

@@ -321,7 +321,7 @@ public static partial class WebWidgets
             {
                 // Any visible property change has to refresh this preview and the previews of
                 // elements that refer to this button.
-                IncreasePreviewGeneration();
+                IncreasePreviewGeneration(ContentObjectChangeType.Self);
                 IncreaseReferersPreviewGeneration();
             }
 
@@ -427,7 +427,7 @@ public static partial class WebWidgets
             // With no example text the preview shows the label, so a label change needs a preview
             // refresh.
             if (wasSet(LabelPropertyMetadata) && StringUtils.IsEmpty(Example))
-                IncreasePreviewGeneration();
+                IncreasePreviewGeneration(ContentObjectChangeType.Self);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
                 // First throws if no children wrapper for the button's events collection is
                 // present, so that descriptor must always be in the list.
                 var childrenWrapperPropertyDescriptor = properties.OfType<ChildrenWrapperPropertyDescriptor>()
-                    .First(p => p.CollectionIndex == CollectionIndex.Events_Button_1);
+                    .First(p => p.CollectionIndex == CollectionIndex.OnClick);
                 properties.MoveAfter(DestinationPropertyDescriptor, ConfirmationMessagePropertyDescriptor);
                 // Order matters: Destination must be placed after the confirmation message before
                 // the wrapper can be placed after Destination.

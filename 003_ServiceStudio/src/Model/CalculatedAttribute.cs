@@ -531,10 +531,10 @@ namespace ServiceStudio.Model
             }
         }
         public static readonly CollectionMetadata
-            AttributesInPreviewCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributesInPreview, null, false, false, false, false, false, false, false, (Type)null, "All", false, typeof(AttributeReference.Kind), false, false, false, false, false, false, false, false, false, false);
+            AttributesInPreviewCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributesInPreview, null, false, false, false, false, false, false, false, null, "All", false, typeof(AttributeReference.Kind), false, false, false, false, false, false, false, false, false, false);
 
         public static readonly CollectionMetadata
-            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, (Type)null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         // Indicates if a certain collection allows children of a certain kind
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
@@ -974,7 +974,7 @@ namespace ServiceStudio.Model
         #region Metadata
 
         public static readonly CollectionMetadata
-            ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, (Type)null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
         #endregion
 
         #endregion
@@ -1198,6 +1198,22 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal CalculatedAttribute(IParent<CalculatedAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+        {
+            _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private CalculatedAttribute(ObjectKey key)
             : base(key)
@@ -1279,7 +1295,7 @@ namespace ServiceStudio.Model
             if (saver.ShouldSave(this, NamePropertyMetadata))
                 saver.AddAttribute(NamePropertyMetadata, _name);
             if (saver.ShouldSave(this, TypePropertyMetadata))
-                saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type == null ? null : (IReferedByName)_type);
+                saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type);
             else
                 saver.AddAttribute(TypeWasSkippedPropertyMetadata, true);
             // Added to support revert type functionality.

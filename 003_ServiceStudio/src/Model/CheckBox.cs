@@ -73,7 +73,7 @@ public static partial class WebWidgets
         string ModelApi.UI.Web.Widgets.ICheckBoxWidget.StyleClasses { get => Style; set => Style = value; }
         ModelApi.IObject ModelApi.UI.Web.Widgets.ICheckBoxWidget.ValidationParent
         {
-            get => ParentEditRecord;
+            get => (ModelApi.IObject)ParentEditRecord;
             // Rejects any value that is not a validation widget; the string names the property in
             // the error.
             set => ParentEditRecord = this.TryCast<IValidationWidget>(value, "ValidationParent");

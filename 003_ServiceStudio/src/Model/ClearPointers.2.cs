@@ -34,75 +34,6 @@ namespace ServiceStudio.Model
         public sealed partial class ClearPointers : AbstractNode
         {
             
-            #region Kind
-            public sealed partial class Kind : AbstractNodeKind<ClearPointers.Kind>
-            {
-                private static readonly Icon _icon;
-                public override string TagName => "ScriptNodes.ClearPointers";
-                public override string DisplayName => "Clear Pointers";
-				public override Icon Icon => _icon;
-                
-                                public override bool ExcludeFromAutoDoc => true;
-
-                static Kind()
-                {
-                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ClearPointers.ico");
-                }
-
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-                {
-                    return new ClearPointers(key);
-                }
-
-                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
-                {
-                    return new ClearPointers(key);
-                }
-                
-                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent)
-                {
-                    return new ClearPointers(parent);
-                }
-
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-                    return (
-                                 this.BaseIsAllowedInKind(parentKind)
-                                 && ((parentKind == ScriptFlows.TaskPreparation.Kind.Instance)
-                                  || (parentKind == ScriptFlows.TaskValidations.Kind.Instance)
-                                 )
-                            );
-                }
-
-                public override bool IsShownInESpaceTree => true;
-
-                public override bool GenerateScriptingMetadata => false;
-
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.ClearPointers;
-                
-                
-                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-                    }
-                }
-                
-                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<SSString, bool, SSString>> RuntimeProperties {
-                    get {
-                        return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<SSString, bool, SSString>>();
-                    }
-                }
-                
-                public override IEnumerable<CollectionMetadata> Children {
-                    get {
-                        yield return AbstractNode.LinksCollectionMetadata;
-                        yield return ScriptNodes.ClearPointers.MetadataCollectionMetadata;
-                    }
-                }
-            }
-            #endregion
             
             internal ClearPointers(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, AbstractObjectKind kind = null, bool allowIncrement = true) : 
                     base(parent, kind, true)
@@ -112,7 +43,7 @@ namespace ServiceStudio.Model
                 SSString genericName = "";
                 var objectName = this.Name;
                 var parentName = parent.Name;
-                var parentparentName = parent.Parent != null ? parent.Parent.Name : "";
+                var parentparentName = parent.AsAbstractObject.GetParent() != null ? parent.AsAbstractObject.GetParent().Name : "";
                 // Second, select the first non-empty string in this list
                 if (!string.IsNullOrEmpty(objectName))
                 {
@@ -136,55 +67,6 @@ namespace ServiceStudio.Model
             {
             }
             
-            #region MetadataCollectionMetadata
-            #endregion
-            
-            #region Collections
-            
-            
-            internal new IEnumerable<CollectionMetadata> OwnedAndReferenceChildrenCollectionsForCommandListEnabledState<Type>() {
-                if (typeof(Type) == typeof(Interfaces.IIntermediateObject)) {
-                    yield return ClearPointers.MetadataCollectionMetadata;
-                }
-                else if (typeof(Type) == typeof(Interfaces.IObjectWithMetadata)) {
-                    yield return AbstractNode.LinksCollectionMetadata;
-                }
-                else {
-                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-                }
-            }
-            #endregion
-            
-            private class ClearPointersScopeCache : AbstractNode.AbstractNodeScopeCache
-            {
-                
-                private new ClearPointers Owner {
-                    get { return ((ClearPointers) this.owner); }
-                }
-                
-                public ClearPointersScopeCache(ClearPointers owner) : 
-                        base(owner)
-                {
-                }
-                
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-            
-            private class ClearPointersScopeEntry : AbstractNode.AbstractNodeScopeEntry
-            {
-                
-                private new ClearPointers Owner {
-                    get { return ((ClearPointers) this.OwnerObject); }
-                }
-                
-                public ClearPointersScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ClearPointers owner) : 
-                        base(parent, context, owner)
-                {
-                }
-            }
         }
     }
 }

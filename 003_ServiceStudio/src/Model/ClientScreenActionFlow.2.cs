@@ -561,6 +561,40 @@ namespace ServiceStudio.Model
             {
             }
             
+            public ClientScreenActionFlow(
+                IParent<ClientScreenActionFlow> parent,
+                System.String name) : 
+                    base(parent.AsAbstractObject, name)
+            {
+                _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+            [ModelAPIConstructor]
+            internal ClientScreenActionFlow(
+                IParent<ClientScreenActionFlow> parent, ObjectKey key,
+                System.String name) : 
+                    base(parent.AsAbstractObject, key, name)
+            {
+                _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+            
             // Starts with the empty placeholder so later code never has to handle a null sequence.
             private ClientScreenActionFlow(ObjectKey key) : base(key)
             {

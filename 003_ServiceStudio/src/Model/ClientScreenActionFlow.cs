@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new SequenceOfModelObjects<IInputParameter, Variables.GenericInputParameter>(
+                    return new SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, Variables.GenericInputParameter>(
                         () => { return InputParameters; },
                         c => c
                         );
@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new SequenceOfModelObjects<ILocalVariable, Variables.LocalVariable>(
+                    return new SequenceOfModelObjects<global::BridaNia.Model.ILocalVariable, Variables.LocalVariable>(
                         () => { return LocalVariables; },
                         c => c
                         );

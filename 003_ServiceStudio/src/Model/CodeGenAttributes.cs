@@ -4,7 +4,8 @@ namespace ServiceStudio.Model
 {
     // Annotations that the model code generator reads from the model classes (CodeGen*, OSEPInclude,
     // NotSerialized, PartialSerialization, PartialCommandManager, ImageResource, IconResourceKey,
-    // OriginalNameCode, OriginalTypeName, SimpleCommandTarget). At run time they only describe the
+    // OriginalNameCode, OriginalTypeName, SimpleCommandTarget, ScopeEntryInfo, ModelObject,
+    // BridaNiaExtension, Cached, XmlSerializeElement, Index). At run time they only describe the
     // class or member they sit on; they hold the values given to them.
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -166,4 +167,48 @@ namespace ServiceStudio.Model
 
     [AttributeUsage(AttributeTargets.Class)]
     internal sealed class SimpleCommandTargetAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    internal sealed class ScopeEntryInfoAttribute : Attribute
+    {
+        public ScopeEntryInfoAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    internal sealed class ModelObjectAttribute : Attribute
+    {
+        public ModelObjectAttribute(int id, params Type[] interfaces)
+        {
+            Id = id;
+            Interfaces = interfaces;
+        }
+
+        public int Id { get; }
+        public Type[] Interfaces { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    internal sealed class BridaNiaExtensionAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    internal sealed class CachedAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    internal sealed class XmlSerializeElementAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    internal sealed class IndexAttribute : Attribute
+    {
+        public IndexAttribute(BridaNia.Model.Implementation.CollectionIndex index)
+        {
+            Index = index;
+        }
+
+        public BridaNia.Model.Implementation.CollectionIndex Index { get; }
+    }
 }

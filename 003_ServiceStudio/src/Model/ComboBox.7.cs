@@ -80,7 +80,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override WebWidgets.AbstractTopLevelWidget CreateInstanceInParent(IParent<WebWidgets.AbstractTopLevelWidget> parent)
                 {
-                    return new WebWidgets.ComboBox(parent);
+                    return new WebWidgets.ComboBox(parent, null);
                 }
 
                 /// <inheritdoc />
@@ -183,8 +183,8 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.ComboBox.MarginLeftPropertyDescriptor, WebWidgets.ComboBox.MarginLeftPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.ComboBox.MarginTopPropertyDescriptor, WebWidgets.ComboBox.MarginTopPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
                         yield return Pair.Create(WebWidgets.ComboBox.EffectiveWidthPropertyDescriptor, WebWidgets.ComboBox.EffectiveWidthPropertyMetadata);
                         yield return Pair.Create(WebWidgets.ComboBox.EffectiveMarginLeftPropertyDescriptor, WebWidgets.ComboBox.EffectiveMarginLeftPropertyMetadata);
                     }

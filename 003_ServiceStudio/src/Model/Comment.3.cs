@@ -17,6 +17,44 @@ namespace ServiceStudio.Model
 		public sealed partial class Comment : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget, ICommentWidget, IWidgetWithEditableText,
 			IObjectWithChangeTracking, IWidgetWithDesignMode, IExpandableWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComment
 		{
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, IDraggableType
+			{
+				private static readonly Icon _icon;
+				public override string TagName => "WebWidgets.Comment";
+
+				public override string DisplayName => "Comment";
+
+				public override Icon Icon => _icon;
+
+				public override bool IsAdvanced => true;
+
+				/// <summary>
+				/// Loading and merging both build the comment from its key, while placing it in the
+				/// designer builds it from the parent.
+				/// </summary>
+				protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+				{
+					return new Comment(key);
+				}
+
+				protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+				{
+					return new Comment(key);
+				}
+
+				public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
+				{
+					return new Comment(parent);
+				}
+
+				public override int PropertyHelpId => 30083;
+
+				public override string DocName => "Comment";
+
+				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass =>
+					BridaNia.Model.Implementation.SoftwareUnitClass.Comment;
+			}
+			private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
 			private static readonly Func<Comment, string> _createdByGetter = obj => obj._createdBy;
 			private static readonly Func<Comment, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter = obj => obj._designMode;
 			private static readonly Func<Comment, bool> _isReminderGetter = obj => obj._isReminder;

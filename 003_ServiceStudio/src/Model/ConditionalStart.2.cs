@@ -13,6 +13,7 @@ using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
+using Trigger = BridaNia.Model.Implementation.Enumerations.Trigger;
 using ServiceStudio.Undo;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
@@ -50,7 +51,7 @@ namespace ServiceStudio.Model
             public static readonly CollectionMetadata ActivityActionsCollectionMetadata;
             public static readonly CollectionMetadata EventFiltersCollectionMetadata;
             public static readonly NamePropertyDescriptor<ConditionalStart> NamePropertyDescriptor;
-            internal static readonly global::ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<global::ServiceStudio.Model.ProcessNodes.ConditionalStart, global::ServiceStudio.Model.API.V1.Trigger> EventTriggerPropertyDescriptor;
+            internal static readonly global::ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<global::ServiceStudio.Model.ProcessNodes.ConditionalStart, global::BridaNia.Model.Implementation.Enumerations.Trigger> EventTriggerPropertyDescriptor;
             public static readonly EventProviderPropertyDescriptor<ConditionalStart> EventProviderPropertyDescriptor;
             public static readonly PreviousValuePropertyDescriptor<ConditionalStart> PreviousEventProviderValuePropertyDescriptor;
             public static readonly BooleanPropertyDescriptor<ConditionalStart> PublicPropertyDescriptor;
@@ -182,7 +183,7 @@ namespace ServiceStudio.Model
                     obj => obj.Name,
                     (obj, val) => obj.SetName(val)
                 );
-                EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<ConditionalStart, Trigger>(
+                EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<ConditionalStart, global::BridaNia.Model.Implementation.Enumerations.Trigger>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Trigger, @"EventTrigger", @"Event Trigger", null, null, false, false, false, true, true, false, false, obj => ((ConditionalStart)obj).EventTriggerDefaultValue),
                     o => EventTriggerPropertyMetadata,
                     obj => obj.EventTrigger,
@@ -192,13 +193,13 @@ namespace ServiceStudio.Model
                 // trigger descriptor, so provider edits can update the previous value and the
                 // trigger together.
                 EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<ConditionalStart>(
-                    propertyInfo: new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EntityReference, @"EventProvider", @"Start On", null, null, false, false, false, true, true, false, false, null),
-                    propertyMetadataProvider: o => EventProviderPropertyMetadata,
-                    getValue: obj => obj.EventProvider,
-                    setValue: (obj, val) => obj.EventProvider = val,
-                    getPreviousValue: obj => obj.PreviousEventProviderValue,
-                    setPreviousValue: (obj, val) => obj.PreviousEventProviderValue = val,
-                    eventTriggerPropertyDescriptor: EventTriggerPropertyDescriptor
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EntityReference, @"EventProvider", @"Start On", null, null, false, false, false, true, true, false, false, null),
+                    o => EventProviderPropertyMetadata,
+                    obj => obj.EventProvider,
+                    (obj, val) => obj.EventProvider = val,
+                    obj => obj.PreviousEventProviderValue,
+                    (obj, val) => obj.PreviousEventProviderValue = val,
+                    EventTriggerPropertyDescriptor
                 );
                 // The previous-value descriptor has no setter; it is changed only through the
                 // event provider descriptor it is tied to.

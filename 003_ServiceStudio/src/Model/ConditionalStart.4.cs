@@ -227,6 +227,26 @@ namespace ServiceStudio.Model {
         return outDependencies;
       }
     #endregion
+
+      public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
+        /// <summary>
+        /// Lists ConditionalStart's editable properties in the order they are
+        /// enumerated: position, disabled flag, audit fields, then description and
+        /// label.
+        /// </summary>
+        public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
+        }
+      }
     }
   }
 }

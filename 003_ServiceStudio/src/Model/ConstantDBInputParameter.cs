@@ -302,6 +302,23 @@ namespace ServiceStudio.Model
 			}
 
 			/// <summary>
+			/// Same setup as the constructor above but with a supplied key, used by the model API.
+			/// </summary>
+			internal ConstantDBInputParameter(IParent<ConstantDBInputParameter> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+			{
+			    _metadata = Collections.EmptySequence<AbstractMetadata>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
+			/// <summary>
 			/// Objects made from a key start with an empty metadata sequence, never null.
 			/// </summary>
 			private ConstantDBInputParameter(BridaNia.ObjectKeys.ObjectKey key)

@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
                 {
                     // For intermediate objects the child widget collection is left out and
                     // metadata, extended properties and OnClick are searched instead.
-                    yield return global::ServiceStudio.Model.Impl.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return global::ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return global::ServiceStudio.Model.WebWidgets.AbstractContainer.ExtendedPropertiesCollectionMetadata;
                     yield return global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata;
                     yield break;
@@ -382,7 +382,7 @@ namespace ServiceStudio.Model
                     yield return global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata;
                     yield return global::ServiceStudio.Model.WebWidgets.AbstractContainer.ChildWidgetsCollectionMetadata;
                     yield return global::ServiceStudio.Model.WebWidgets.AbstractContainer.ExtendedPropertiesCollectionMetadata;
-                    yield return global::ServiceStudio.Model.Impl.AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return global::ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return global::ServiceStudio.Model.WebWidgets.AbstractContainer.DisplayCollectionMetadata;
                 }
             }
@@ -475,7 +475,7 @@ namespace ServiceStudio.Model
             {
                 // Kinds are compared by reference, which relies on each kind being a single shared
                 // instance.
-                if (ReferenceEquals(kind, ServiceStudio.Model.WebWidgets.WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.ContainerOnClick.Kind>.Instance))
+                if (ReferenceEquals(kind, ServiceStudio.Model.WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.ContainerOnClick.Kind>.Instance))
                 {
                     return global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata;
                 }

@@ -238,13 +238,13 @@ namespace ServiceStudio.Model
         visitor.Visit(this);
       }
       [System.Diagnostics.DebuggerNonUserCode]
-      protected sealed override VisitorResult CallOnEnterOfVisitor(ServiceStudio.Model.This.RecursiveVisitor visitor)
+      protected sealed override VisitorResult CallOnEnterOfVisitor(ServiceStudio.Model.RecursiveVisitor visitor)
       {
         return visitor.OnEnter(this);
       }
 
       [System.Diagnostics.DebuggerNonUserCode]
-      protected sealed override void CallOnExitOfVisitor(ServiceStudio.Model.This.RecursiveVisitor visitor)
+      protected sealed override void CallOnExitOfVisitor(ServiceStudio.Model.RecursiveVisitor visitor)
       {
         visitor.OnExit(this);
       }

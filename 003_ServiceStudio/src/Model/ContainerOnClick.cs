@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
 
             BridaNia.Model.IObject IOnClick.Destination
             {
-                get { return Destination; }
+                get { return (BridaNia.Model.IObject)Destination; }
                 // TryCast checks the incoming object against IExecutableWebDestination, using the
                 // "Destination" label for that check.
                 set { Destination = this.TryCast<IExecutableWebDestination>(value, "Destination"); }

@@ -216,6 +216,23 @@ namespace ServiceStudio.Model {
             }
         }
 
+        [ModelAPIConstructor]
+        internal CustomAction(Interfaces.IParent<CustomAction> parent, ObjectKey key, string name, Guid customObjectImplKey) : base(parent.AsAbstractObject, key) {
+            _customProperties = Collections.EmptySequence<CustomProperty>();
+            _inputParameters = Collections.EmptySequence<CustomActionInput>();
+            _outputParameters = Collections.EmptySequence<CustomActionOutput>();
+            _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                _customObjectImplKey = customObjectImplKey;
+                SetName(name);
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         public CustomAction(IUndoDeserializer reader) : base(reader) {
             IBinaryDeserializer deserializer = (IBinaryDeserializer)reader;
             deserializer.Read(out _name);
@@ -1559,9 +1576,9 @@ namespace ServiceStudio.Model {
         DateTime IConsumedAction.LastModifiedDate { get => LastModifiedDate; set => LastModifiedDate = value; }
         IEnumerable<string> IConsumedAction.TextResourcesIds => GetTextResourcesIds();
         ISequence<global::BridaNia.Model.IExtendedProperty> IConsumedAction.ExtendedProperties =>
-            new SequenceOfModelObjects<IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
+            new SequenceOfModelObjects<global::BridaNia.Model.IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
         ISequence<global::BridaNia.Model.IInputParameter> IConsumedAction.InputParameters =>
-            new SequenceOfModelObjects<IInputParameter, CustomActionInput>(() => InputParameters, c => c);
+            new SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, CustomActionInput>(() => InputParameters, c => c);
         ISequence<IMetadata> IConsumedAction.Metadata =>
             new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
         ISequence<IOutputParameter> IConsumedAction.OutputParameters =>

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
             private static readonly GetterValue<CustomActionInput, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly SetterValue<CustomActionInput, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-            public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata = new PropertyMetadata("CustomObjectImplKey", AbstractMetadata.Keys.CustomObjectImplKey, false, string.Empty, false, false, false, false, false, false, true, false, false, false, false, false, false, true);
+            public static readonly PropertyMetadata CustomObjectImplKeyPropertyMetadata = new PropertyMetadata("CustomObjectImplKey", "CustomObjectImplKey", false, string.Empty, false, false, false, false, false, false, true, false, false, false, false, false, false, true);
             public static PropertyDescriptor<CustomActionInput, Guid> CustomObjectImplKeyPropertyDescriptor = new PropertyDescriptor<CustomActionInput, Guid>(
                                     new PropertyDescriptorInfo(PropertyType.CustomObjectImplKey, "CustomObjectImplKey", "CustomObjectImplKey", null, null, true, false, false, false, false, false, false, obj => default(Guid)),
                                             o => CustomObjectImplKeyPropertyMetadata,
@@ -82,8 +82,8 @@ namespace ServiceStudio.Model
                                     new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
                                             o => LastMergedDatePropertyMetadata,
                                             obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val);
-            private readonly static CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(AbstractMetadata.Keys.CustomActionInput_Properties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false);
-            private readonly static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(AbstractMetadata.Keys.AbstractTypedObject_Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true);
+            private readonly static CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false);
+            private readonly static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true);
 
             /// <summary>
             /// A merge leaves the object fully built, so it is marked initialized here too, without

@@ -113,6 +113,30 @@ namespace ServiceStudio.Model {
             }
         }
         /// <summary>
+        /// Creates a new client in the given parent, with the given key, name and implementation
+        /// key.
+        /// </summary>
+        [global::ServiceStudio.Model.ModelAPIConstructor]
+        internal CustomClient(global::ServiceStudio.Model.Interfaces.IParent<CustomClient> parent, global::BridaNia.ObjectKeys.ObjectKey key, string name, global::System.Guid customObjectImplKey) : 
+                base(parent.AsAbstractObject, key) {
+            this.icon = global::ServiceStudio.Model.Icon.Empty;
+            this._customProperties = global::ServiceStudio.Model.Collections.EmptySequence<global::ServiceStudio.Model.CustomProperty>();
+            this._customActions = global::ServiceStudio.Model.Collections.EmptyCollection<global::ServiceStudio.Model.CustomAction>();
+            this._customCallbackFlows = global::ServiceStudio.Model.Collections.EmptyCollection<global::ServiceStudio.Model.Flows.CustomCallbackFlow>();
+            this._customStructures = global::ServiceStudio.Model.Collections.EmptyCollection<global::ServiceStudio.Model.CustomStructure>();
+            this._customEntities = global::ServiceStudio.Model.Collections.EmptyCollection<global::ServiceStudio.Model.CustomEntity>();
+            this._extendedProperties = global::ServiceStudio.Model.Collections.EmptySequence<global::ServiceStudio.Model.ExtendedProperty>();
+            this._metadata = global::ServiceStudio.Model.Collections.EmptySequence<global::ServiceStudio.Model.AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                this._customObjectImplKey = customObjectImplKey;
+                SetName(name);
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+        /// <summary>
         /// Restores the client from an undo snapshot. The defaults below come first so the object
         /// stays consistent if a read leaves a field unset.
         /// </summary>

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
         /// Orders custom objects by the tree order index their descriptors assign. Both arguments
         /// must implement ICustomObject or the casts throw.
         /// </summary>
-        public sealed partial class ActionsComparer
+        public sealed partial class ActionsComparer : System.Collections.Generic.IComparer<AbstractObject>
         {
             public static readonly ActionsComparer Instance = new ActionsComparer();
 

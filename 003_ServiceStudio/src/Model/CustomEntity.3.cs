@@ -38,6 +38,22 @@ namespace ServiceStudio.Model {
                 this._customObjectImplKey = customObjectDescriptor.GetGuid();
             }
         }
+
+        [ModelAPIConstructor]
+        internal CustomEntity(ServiceStudio.Model.Interfaces.IParent<CustomEntity> parent, BridaNia.ObjectKeys.ObjectKey key, string name, System.Guid customObjectImplKey, bool isStaticEntity, bool isClientEntity) :
+                base(parent.AsAbstractObject, key, name, isStaticEntity, isClientEntity) {
+            _customProperties = Collections.EmptySequence<ServiceStudio.Model.CustomProperty>();
+            _attributes = Collections.EmptySequence<ServiceStudio.Model.CustomEntityAttribute>();
+            _staticRecords = Collections.EmptyCollection<ServiceStudio.Model.CustomStaticRecord>();
+            EnterWriteLock();
+            try {
+                this._customObjectImplKey = customObjectImplKey;
+                SetName(name);
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
         
         // Lists every child collection in a fixed order, including those that the base class
         // stores.

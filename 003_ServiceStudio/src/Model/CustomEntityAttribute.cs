@@ -60,6 +60,28 @@ namespace ServiceStudio.Model
         { }
 
         /// <summary>
+        /// Create a new CustomEntityAttribute in the given parent, with the implementation key of
+        /// its descriptor.
+        /// </summary>
+        [ModelAPIConstructor]
+        internal CustomEntityAttribute(IParent<CustomEntityAttribute> parent, ObjectKey key, string name, Guid customObjectImplKey)
+            : base(parent.AsAbstractObject, key, name)
+        {
+            _customProperties = Collections.EmptySequence<CustomProperty>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                this._customObjectImplKey = customObjectImplKey;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
         /// Create a new CustomEntityAttribute.
         /// </summary>
         public CustomEntityAttribute(IUndoDeserializer reader) : base(reader)
@@ -884,8 +906,8 @@ namespace ServiceStudio.Model
 
         public static readonly PropertyDescriptor<CustomEntityAttribute, Guid> CustomObjectImplKeyPropertyDescriptor = new PropertyDescriptor<CustomEntityAttribute, Guid>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, @"CustomObjectImplKey", @"CustomObjectImplKey", null, null, false, false, false, true, true, false, false, obj => default(Guid)),
-                getPropertyMetadata: o => CustomObjectImplKeyPropertyMetadata,
-                defaultValue: _customObjectImplKeyGetter
+                o => CustomObjectImplKeyPropertyMetadata,
+                _customObjectImplKeyGetter, null
             );
 
         #endregion

@@ -202,9 +202,9 @@ namespace ServiceStudio.Model {
         case CustomObjectType.CustomCallbackFlow:
           return global::ServiceStudio.Model.Flows.CustomCallbackFlow.Kind.Instance;
         case CustomObjectType.CustomActionInput:
-          return CustomActionInput.Kind.Instance;
+          return Variables.CustomActionInput.Kind.Instance;
         case CustomObjectType.CustomActionOutput:
-          return CustomActionOutput.Kind.Instance;
+          return Variables.CustomActionOutput.Kind.Instance;
         case CustomObjectType.CustomStructure:
           return CustomStructure.Kind.Instance;
         case CustomObjectType.CustomStructureAttribute:
@@ -214,7 +214,7 @@ namespace ServiceStudio.Model {
         case CustomObjectType.CustomEntityAttribute:
           return CustomEntityAttribute.Kind.Instance;
         case CustomObjectType.CustomWidget:
-          return CustomWidget.Kind.Instance;
+          return WebWidgets.CustomWidget.Kind.Instance;
         case CustomObjectType.NRCustomWidget:
           return NRWebWidgets.CustomWidget.Kind.Instance;
         default:
@@ -325,7 +325,7 @@ namespace ServiceStudio.Model {
     /// Runs only for elements inside a CustomClient. Anonymous structure usages are always reported
     /// first. After that, entity identifiers and named records must belong to the same client.
     /// </summary>
-    public static void ValidateRecordDefinition(ICustomObject obj, AbstractType type, PropertyDescriptor typePropertyDescriptor,
+    public static void ValidateRecordDefinition(this ICustomObject obj, AbstractType type, PropertyDescriptor typePropertyDescriptor,
                                                  Action<VerifyMessage> addMessage) {
 
       var customClient = CustomClient.GetCustomClientParent(obj);

@@ -452,6 +452,18 @@ namespace ServiceStudio.Model {
               this(((ServiceStudio.Model.Interfaces.IParent<CustomPlaceholderWidget>)(parent))) {
       }
       
+      public CustomPlaceholderWidget(ServiceStudio.Model.Interfaces.IParent<CustomPlaceholderWidget> parent) : 
+              base(parent.AsAbstractObject) {
+        _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
+        EnterWriteLock();
+        try {
+          OnAfterInit();
+        }
+        finally {
+          ExitWriteLock();
+        }
+      }
+      
       // Undo deserialization reads fields in the same order Serialize writes them: template name,
       // then child widgets.
       public CustomPlaceholderWidget(ServiceStudio.Undo.IUndoDeserializer reader) : 

@@ -863,6 +863,32 @@ true				, // isCompressed
 				_customObjectImplKey = customObjectDescriptor.GetGuid();
 			}
         }
+
+		[ModelAPIConstructor]
+		internal CustomService(IParent<CustomService> parent, ObjectKey key, string name, Guid customObjectImplKey)
+			: base(parent.AsAbstractObject, key)
+		{
+			icon = Icon.Empty;
+
+			_customProperties = Collections.EmptySequence<CustomProperty>();
+			_customActions = Collections.EmptyCollection<CustomAction>();
+			_customActionFlows = Collections.EmptyCollection<CustomActionFlow>();
+			_customCallbackFlows = Collections.EmptyCollection<CustomCallbackFlow>();
+			_customStructures = Collections.EmptyCollection<CustomStructure>();
+			_extendedProperties = Collections.EmptySequence<ExtendedProperty>();
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				_customObjectImplKey = customObjectImplKey;
+				SetName(name);
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
+		}
 		#endregion
 
 		#region Constructors with Undo

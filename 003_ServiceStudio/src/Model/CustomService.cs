@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
     public partial class CustomService : AbstractObject,
         ICustomObject,
         IIntegration,
-        IService,
+        BridaNia.Model.Logic.Integrations.IService,
         ServiceStudio.PluginAPI.Model.Integration.ICustomService
     {
         private Icon icon;

@@ -646,6 +646,20 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal CustomStaticRecord(IParent<CustomStaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _attributeValues = Collections.EmptyCollection<CustomStaticRecordAttributeValue>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         /// <summary>Initializes a new object, from a <c>ObjectKey</c>.</summary>
         /// <param name="key">The object key.</param>

@@ -93,6 +93,21 @@ namespace ServiceStudio.Model
             : this((IParent<CustomStaticRecordAttributeValue>)parent, attribute) {
         }
 
+        public CustomStaticRecordAttributeValue(IParent<CustomStaticRecordAttributeValue> parent, CustomEntityAttribute attribute) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                Attribute = attribute;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private CustomStaticRecordAttributeValue(BridaNia.ObjectKeys.ObjectKey key) : base(key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();
         }

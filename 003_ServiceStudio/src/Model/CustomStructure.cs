@@ -736,6 +736,18 @@ namespace ServiceStudio.Model {
 			}
 		}
 
+		[ModelAPIConstructor]
+		internal CustomStructure(IParent<CustomStructure> parent, ObjectKey key, String name, Guid customObjectImplKey)
+			: base(parent.AsAbstractObject, key, name) {
+			EnterWriteLock();
+			try {
+				_customObjectImplKey = customObjectImplKey;
+				OnAfterInit();
+			} finally {
+				ExitWriteLock();
+			}
+		}
+
 		// Reads fields in the same order Serialize writes them: name, key, properties, attributes.
 		// Null collections are replaced by empty placeholders, so the rest of the class never sees
 		// null.

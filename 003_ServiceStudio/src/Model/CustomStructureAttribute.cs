@@ -522,6 +522,20 @@ namespace ServiceStudio.Model {
 			}
 		}
 
+		[ModelAPIConstructor]
+		internal CustomStructureAttribute(IParent<CustomStructureAttribute> parent, ObjectKey key, string name, Guid customObjectImplKey)
+			: base(parent.AsAbstractObject, key, name) {
+
+			this._customProperties = Collections.EmptySequence<CustomProperty>();
+			EnterWriteLock();
+			try {
+				_customObjectImplKey = customObjectImplKey;
+				OnAfterInit();
+			} finally {
+				ExitWriteLock();
+			}
+		}
+
 		/// <summary>
 		/// The read order here must match the write order in Serialize: first the implementation
 		/// key, then the properties. A null sequence is replaced by the non-addable empty

@@ -22,7 +22,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
 
-        public partial class CustomWidget : AbstractTopLevelWidget<CustomWidget, CustomWidget.Kind, ICustomWidget, ICustomWidgetSignature>, ICustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, global::ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting
+        public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, global::ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting
         {
             public partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
@@ -44,11 +44,11 @@ namespace ServiceStudio.Model {
                 /// The resolved type of each runtime property is listed in declaration order, one
                 /// entry per property; read-only flags pass through unchanged.
                 /// </summary>
-                public override IEnumerable<ScopeEntry> GetScope()
+                private IEnumerable<ScopeEntry> GetCustomRuntimeProperties()
                 {
                     // The owner is always cast to CustomWidget, so this entry must only be
                     // attached to custom widgets.
-                    var customWidget = (CustomWidget)GetOwnerObject();
+                    var customWidget = (CustomWidget)OwnerObject;
                     foreach (var runtimeProperty in customWidget.RuntimeProperties)
                     {
                         AbstractType type = null;
@@ -70,7 +70,7 @@ namespace ServiceStudio.Model {
                 }
 
                 /// <summary>
-                /// Offered separately from GetScope, so the Id entry is not part of the runtime
+                /// Offered separately from GetCustomRuntimeProperties, so the Id entry is not part of the runtime
                 /// property list; it is always read-only Text.
                 /// </summary>
                 public IEnumerable<ScopeEntry> GetIdScope()

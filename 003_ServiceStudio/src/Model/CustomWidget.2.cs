@@ -372,12 +372,12 @@ public static partial class NRWebWidgets
                     {
                         // For a list-of-structure kind, the stored type is wrapped in a list type,
                         // with the same fallback to the plain type.
-                        typeDependentPropertyValue = OwnerESpace.GetListType(type.AsAbstractType);
+                        typeDependentPropertyValue = OwnerESpace.GetListType(type.AsAbstractType());
                     }
 
                     if (typeDependentPropertyValue == null || typeDependentPropertyValue is Model.BasicTypes.UnknownRecordList)
                     {
-                        typeDependentPropertyValue = type.AsAbstractType;
+                        typeDependentPropertyValue = type.AsAbstractType();
                     }
                 }
             }
@@ -579,8 +579,8 @@ public static partial class NRWebWidgets
             // skipping the placeholder level.
             if (ChildPlaceholders.IsSingle())
             {
-                return this.ChildPlaceholders
-                    .Single().GetChildWidgets()
+                return ((AbstractWidget)this.ChildPlaceholders
+                    .Single()).GetChildWidgets()
                     .Cast<AbstractObject>();
             }
             return base.CustomViewChildren(groupByOwner, folderName, MergeContext.None);

@@ -188,13 +188,13 @@ namespace ServiceStudio.Model
                         // RecordList the list type is built from it within the owning eSpace.
                         if (typeKind == TypeKind.RecordList)
                         {
-                            listType = OwnerESpace.GetListType(expressionDependingWrapper.AsAbstractType);
+                            listType = OwnerESpace.GetListType(expressionDependingWrapper.AsAbstractType());
                         }
 
                         // If not RecordList, or if a List could not be determined, use type defined in the scope
                         if (listType == null || listType is global::ServiceStudio.Model.BasicTypes.UnknownRecordList)
                         {
-                            listType = expressionDependingWrapper.AsAbstractType;
+                            listType = expressionDependingWrapper.AsAbstractType();
                         }
                     }
                 }
@@ -202,7 +202,7 @@ namespace ServiceStudio.Model
                 return listType;
             }
 
-            private AbstractType GetRuntimePropertyType(RuntimeProperty runtimeProperty)
+            private AbstractType GetRuntimePropertyType(ServiceStudio.PluginAPI.Descriptors.RuntimeProperty runtimeProperty)
             {
                 AbstractType type = null;
 
@@ -224,7 +224,7 @@ namespace ServiceStudio.Model
                 return type;
             }
 
-            private IEnumerable<RuntimeProperty> RuntimeProperties => CustomWidgetDescriptor.RuntimeProperties;
+            private IEnumerable<ServiceStudio.PluginAPI.Descriptors.RuntimeProperty> RuntimeProperties => CustomWidgetDescriptor.RuntimeProperties;
             #endregion
 
             #region ICustomObject
@@ -432,7 +432,7 @@ namespace ServiceStudio.Model
                 // With one placeholder, the tree shows that placeholder's children directly and
                 // skips the placeholder level.
                 if (ChildPlaceholders.IsSingle())
-                    return ChildPlaceholders.Single().GetChildWidgets().Cast<AbstractObject>();
+                    return ((AbstractWidget)ChildPlaceholders.Single()).GetChildWidgets().Cast<AbstractObject>();
 
                 return base.CustomViewChildren(groupByOwner, folderName, MergeContext.None);
             }

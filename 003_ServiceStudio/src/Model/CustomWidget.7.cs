@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
 
             public new partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind
             {
-                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.CustomWidget; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidgets_CustomWidget; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
                 {

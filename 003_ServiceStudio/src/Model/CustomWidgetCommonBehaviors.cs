@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Exact, case-sensitive comparison with no trimming, unlike HasGridColsWidth.
         /// </summary>
-        public bool HasFillParentWidth { get { return (OwnerCustomWidget as ICustomWidget).Width == "(fill parent)"; } }
+        public bool HasFillParentWidth { get { return (OwnerCustomWidget as Interfaces.NRWebWidgetInterfaces.ICustomWidget).Width == "(fill parent)"; } }
         
         public bool HasGridColsWidth
         {
@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
             {
                 // Trimmed first so surrounding whitespace does not stop the unit check from
                 // recognising "col".
-                var width = (OwnerCustomWidget as ICustomWidget).Width?.Trim();
+                var width = (OwnerCustomWidget as Interfaces.NRWebWidgetInterfaces.ICustomWidget).Width?.Trim();
                 return !width.IsNullOrEmpty() && AbstractGridLayoutHelper.IsMeasureInSpecifiedUnit(width, "col");
             }
         }

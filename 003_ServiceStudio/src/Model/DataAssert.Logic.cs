@@ -223,7 +223,7 @@ namespace ServiceStudio.Model
                     if (properties == null)
                     {
                         properties = CollectionsExtensions.Concat(base.Properties,
-                            new[]
+                            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]
                             {
                                 ObtainedPropertyDescriptor, 
                                 RecordDefinitionPropertyDescriptor, 

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/DataAssert.ico");
                 }
 
-                public override string TagName { get { return typeof(DataAssert).ToTagName(); } }
+                public override string TagName { get { return "TestNodes.DataAssert"; } }
 
                 public override string DisplayName { get { return "Data Assert"; } }
                 public override Icon Icon { get { return _icon; } }
@@ -138,53 +138,6 @@ namespace ServiceStudio.Model
 
             #endregion
 
-            #region Cloning
-
-            public new TestNodes.DataAssert Clone()
-            {
-                // Clones under the same parent key as this node, so the copy starts out as a
-                // sibling of the original.
-                return (TestNodes.DataAssert)CloneImpl(new AbstractObject.CloneState(GetKey().GetParent()));
-            }
-
-            public override object Clone(AbstractObject.CloneState state)
-            {
-                // The double cast goes through IObject because CloneImpl's declared result does
-                // not convert directly to DataAssert.
-                return (TestNodes.DataAssert)(IObject)CloneImpl(state);
-            }
-
-            #endregion
-
-            public override IEnumerable<AbstractObject> GetEnumerator()
-            {
-                foreach (AbstractObject child in base.GetEnumerator())
-                {
-                    yield return child;
-                }
-
-                // The record definition is yielded after the base children and only when one is
-                // set, so walkers see it as a child without meeting a null.
-                if (_recordDefinition != null)
-                {
-                    yield return _recordDefinition;
-                }
-            }
-
-            #region Persistence
-
-            #region Loading
-
-            protected override void LoadProperties(ILoader loader)
-            {
-                // Only Obtained is read here; the other listed properties are loaded elsewhere, so
-                // adding a persisted property may need code in this method.
-                SetObtained(loader.GetString(ObtainedPropertyMetadata));
-            }
-
-            #endregion
-
-            #endregion
 
             #region Properties
 
@@ -206,19 +159,6 @@ namespace ServiceStudio.Model
             #region Collections
 
             #region ExpectedRecords
-
-            public void AddExpectedRecord(AbstractRecord record, IEnumerable<Pair<AbstractAttribute, int>> possibleAttributes, bool isNew)
-            {
-                // The collection must exist before ExpectedRecords.Count is read on the next line,
-                // or the new record's index would be computed against a null field.
-                _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
-
-                // The new record's index is the current count, so records are numbered 0, 1, 2 in
-                // the order they are added; with three records already present the next one gets
-                // index 3.
-                var child = new ExpectedRecord(this, this.ExpectedRecords.Count, record, possibleAttributes, isNew);
-                _expectedRecords.Add(child).AndCheckResult();
-            }
 
             /// <summary>
             /// Reads the field rather than the ExpectedRecords getter, so asking for the count

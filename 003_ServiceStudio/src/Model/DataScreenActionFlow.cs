@@ -48,12 +48,12 @@ namespace ServiceStudio.Model
             /// </summary>
             public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
             {
-                if (kind == Variables.GenericOutputParameter.AbstractKind.Instance)
+                if (kind == Variables.GenericOutputParameter.Kind.Instance)
                 {
                     return OutputParametersCollectionMetadata;
                 }
 
-                if (kind == NREvents.OnAfterFetch.AbstractKind.Instance)
+                if (kind == NREvents.OnAfterFetch.Kind.Instance)
                 {
                     return OnAfterFetchCollectionMetadata;
                 }
@@ -230,6 +230,22 @@ namespace ServiceStudio.Model
 
             #region Setup the root object
             public DataScreenActionFlow(IParent<DataScreenActionFlow> parent, string name) : base(parent.AsAbstractObject, name)
+            {
+                _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
+                _viewDataDependencies = Collections.EmptyCollection<ViewDataSourceDependency>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+            [ModelAPIConstructor]
+            internal DataScreenActionFlow(IParent<DataScreenActionFlow> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
             {
                 _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
                 _viewDataDependencies = Collections.EmptyCollection<ViewDataSourceDependency>();

@@ -177,7 +177,7 @@ namespace ServiceStudio.Model {
 					var elem = elemsCompared.Single();
 					// if datasource has a single data set let's not add the data source name to the parameter name
 					if (Parent.Table.TableOperations.OfType<DataSetOperations.AddSource>().IsSingle()) return elem.Name;
-					return elem.GetNameUsedInReference().FixName();
+					return elem.GetNameUsedInReference(this).FixName();
 				}
 
 				// Otherwise the name comes from the expression shape. Compound identifiers use

@@ -274,7 +274,7 @@ public static partial class DataSetOperations
                 {
                     if (shouldUpdateName)
                     {
-                        base.UpdateName(newSourceOp, joinCondition, true);
+                        this.UpdateName(newSourceOp, joinCondition, true);
                     }
                     return newSourceOp;
                 }
@@ -284,7 +284,7 @@ public static partial class DataSetOperations
             {
                 if (shouldUpdateName)
                 {
-                    base.UpdateName(newSourceOp, joinCondition, false);
+                    this.UpdateName(newSourceOp, joinCondition, false);
                 }
                 return newSourceOp;
             }
@@ -316,7 +316,7 @@ public static partial class DataSetOperations
             DataSource dataSource = this.AddDataSource(newSourceOp.Name, newSourceOp);
             if (shouldUpdateName)
             {
-                base.UpdateName(newSourceOp, null, false);
+                this.UpdateName(newSourceOp, null, false);
             }
             // Extension entities are considered only for a source added without a join.
             this.TryAddExtensionEntities(dataSource, null);

@@ -580,7 +580,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return SoftwareUnitClass.ATTRIBUTE_SORT;
+                    return SoftwareUnitClass.AttributeSort;
                 }
             }
 

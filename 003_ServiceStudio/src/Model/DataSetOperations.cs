@@ -202,7 +202,7 @@ namespace ServiceStudio.Model
                     if (entity != null)
                         return entity.PrettyNamePlural;
                     else
-                        return Name.ToPlural();
+                        return Pluralizer.ToPlural(Name);
                 }
             }
 

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model {
 			/// would be created.
 			/// </summary>
 			public override Pair<AbstractLinkKind, string> GetNextLinkKindAndDisplayName() { 
-                return Pair.Create<AbstractLinkKind,string>(Links.Named.Kind.Instance,GetLinkName()); 
+                return Pair.Create<AbstractLinkKind,string>(ServiceStudio.Model.Links.Named.Kind.Instance,GetLinkName()); 
             }
 
 			AbstractFlow INodeWithFlow.Flow { get { return Flow; }}

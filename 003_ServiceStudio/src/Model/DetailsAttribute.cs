@@ -305,7 +305,7 @@ namespace ServiceStudio.Model {
 
         /// <exclude />
         [UsedImplicitly]
-        [return: NotNull]
+        [return: System.Diagnostics.CodeAnalysis.NotNull]
         ISSCollection<AbstractMetadata> IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child) {
             return Metadata;
         }

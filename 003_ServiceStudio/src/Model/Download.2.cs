@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
 				{
 					get
 					{
-						return RuntimeKind.Download;
+						return BridaNia.MetaModel.Enumerations.RuntimeKind.DownloadNode;
 					}
 				}
 				

@@ -45,56 +45,6 @@ namespace ServiceStudio.Model
 			private static List<IPropertyDescriptor> specificProperties;
 			private static List<IPropertyDescriptor> inheritedProperties;
 			private static List<IPropertyDescriptor> propertyCollection;
-			#region Helper Classes
-			/// <summary>
-			/// Scope entry for a download node; it exposes the node's output parameter as its only
-			/// scope property.
-			/// </summary>
-			private partial class DownloadScopeEntry
-			{
-				#region Construction and Destruction
-
-				#endregion
-
-				#region Properties
-
-				protected override IEnumerable<ScopeEntryProperty> Properties
-				{
-					get
-					{
-						// The entry yields one property, built from the output parameter with this
-						// entry as its parent.
-						return OutputParameter.AsScopeEntry(this).AsEnumerable();
-					}
-				}
-
-				#endregion
-			}
-
-			/// <summary>
-			/// Scope cache whose single root entry is the download node's own scope entry.
-			/// </summary>
-			private partial class DownloadScopeCache
-			{
-				#region Construction and Destruction
-
-				#endregion
-
-				#region ScopeCache
-
-				protected override void InnerCreateEntries()
-				{
-				    Download node = (Download)Node;
-				    // No parent is passed, so this entry is the root of the cached tree; the
-				    // closest enclosing ActionDefinition is used as context so its declarations
-				    // are visible inside the node.
-				    ScopeEntry = node.AsScopeEntry(null, node.Closest<ActionDefinition>());
-				}
-
-				#endregion
-			}
-
-			#endregion
 
 			/// <summary>
 			/// Loads Content, Filename and MimeType in that order after the base children; each is

@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
             // far.
             System.Collections.Generic.HashSet<BridaNia.Model.IObjectSignature> unusedElements = new System.Collections.Generic.HashSet<BridaNia.Model.IObjectSignature>();
 
-            var commandServices = ServicesProvider.Instance.GetService<ICommandServices>();
+            var commandServices = BridaNia.Model.ServicesProvider.Instance.GetService<ICommandServices>();
             Func<Interfaces.ITopLevelReferenceElement[]> findUnusedReferenceElements = () =>
                 References.SelectMany(r => r.GetUnusedElements(t => commandServices.FindUnusedElements(t, unusedElements))).ToArray();
 
@@ -208,9 +208,9 @@ namespace ServiceStudio.Model
             StructureAttribute fileContent = new StructureAttribute(attachment, FixedKeys.AttachmentFileContent, "FileContent");
             StructureAttribute mimeType = new StructureAttribute(attachment, FixedKeys.AttachmentMimeType, "MimeType");
 
-            filename.Type = BasicTypes.GetTextType(this);
-            fileContent.Type = BasicTypes.GetBinaryDataType(this);
-            mimeType.Type = BasicTypes.GetTextType(this);
+            filename.Type = global::ServiceStudio.Model.BasicTypes.GetTextType(this);
+            fileContent.Type = global::ServiceStudio.Model.BasicTypes.GetBinaryDataType(this);
+            mimeType.Type = global::ServiceStudio.Model.BasicTypes.GetTextType(this);
 
             filename.IsMandatory = true;
             fileContent.IsMandatory = true;
@@ -266,6 +266,8 @@ namespace ServiceStudio.Model
                 return this.widgetsToolbarCache;
             }
         }
+
+        private bool isUpgrading;
 
         internal bool IsUpgrading
         {

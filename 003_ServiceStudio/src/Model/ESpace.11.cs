@@ -87,7 +87,7 @@ namespace ServiceStudio.Model {
             if (dataSet.Table == null)
                 return;
 
-            BasicTypes.Integer integerType = BasicTypes.GetIntegerType(dataSet.OwnerESpace);
+            BasicTypes.Integer integerType = global::ServiceStudio.Model.BasicTypes.GetIntegerType(dataSet.OwnerESpace);
             // This query is lazy and is evaluated later, after the group-by types have been
             // invalidated; the filter only uses the original attribute's type, so the result is
             // the same.

@@ -215,7 +215,7 @@ namespace ServiceStudio.Model
                 // still runs afterwards and adds only versions not yet returned.
                 if (FeaturesProvider.Values.Merge_CalculateCommonVersionsConsideringDates)
                 {
-                    var commonVersionWithDatesService = new CommonVersionWithDatesService();
+                    var commonVersionWithDatesService = new CommonVersionWithDatesService(Logger);
                     versions = commonVersionWithDatesService.GetCommonVersions(def, foreign);
 
                     foreach (var version in versions)
@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
                 if (!FeaturesProvider.Values.Merge_FixWrongBaseVersionCalculatedAfterReverts)
                     commonVersionService = new BasicCommonVersionService();
                 else
-                    commonVersionService = new LowestForeignCommonVersionService();
+                    commonVersionService = new LowestForeignCommonVersionService(Logger);
 
                 // ToDictionary throws on duplicate keys, so this relies on the date-aware service
                 // never returning the same version twice.

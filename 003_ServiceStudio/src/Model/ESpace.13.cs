@@ -804,6 +804,12 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
     }
 
     /// <summary>
+    /// Set when a user edit changes IsInIsolated; the command that switches the references reads
+    /// it and clears it.
+    /// </summary>
+    public bool IsInIsolatedChanged { get; set; }
+
+    /// <summary>
     /// Records whether the requested value differs from the current one. It reads IsInIsolated
     /// before the field is written, so the comparison is against the old value.
     /// </summary>

@@ -311,7 +311,7 @@ namespace ServiceStudio.Model {
                 // properties always first. A descriptor added to the class must be added here and
                 // to GetPropertyByName, or it will be listed but not found by name, or found but
                 // not listed.
-                return properties ?? (properties = base.Properties.Concat(new[] {
+                return properties ?? (properties = base.Properties.Concat(new PropertyDescriptor[] {
                     NamePropertyDescriptor,
                     DescriptionPropertyDescriptor,
                     DBMSPropertyDescriptor,

@@ -357,7 +357,7 @@ namespace ServiceStudio.Model
                 case CollectionIndex.SystemRoles: return childKind == SystemRole.Kind.Instance && childKind.IsAllowedIn(this);
                 case CollectionIndex.UserExceptions: return childKind == UserException.Kind.Instance && childKind.IsAllowedIn(this);
                 case CollectionIndex.RoleExceptions: return childKind == RoleException.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.Images: return childKind == Image.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Images: return childKind == global::ServiceStudio.Model.Image.Kind.Instance && childKind.IsAllowedIn(this);
                 case CollectionIndex.Locales: return childKind == Locale.Kind.Instance && childKind.IsAllowedIn(this);
                 case CollectionIndex.Resources: return childKind == Resource.Kind.Instance && childKind.IsAllowedIn(this);
                 case CollectionIndex.Scripts: return childKind == Script.Kind.Instance && childKind.IsAllowedIn(this);

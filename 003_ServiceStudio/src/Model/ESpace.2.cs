@@ -74,6 +74,7 @@ namespace ServiceStudio.Model
         private IModelLock _verifyCachesReaderWriterLock;
         private IModelLock _scopeModelCollectionIterationLock;
         private IModelLock _signatureManagerWriterLock;
+        private IModelLock _commmandReaderWriterLock;
         internal GlobalHasRecordCycleVisitor HasRecordCycleVisitor
         {
             // Lazily built on first access and then reused for the life of the module; the

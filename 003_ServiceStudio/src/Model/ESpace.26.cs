@@ -463,7 +463,7 @@ namespace ServiceStudio.Model
         /// flags, and the order must match the PropertyMetadata constructor.
         /// </summary>
         public static readonly PropertyMetadata NamePropertyMetadata =
-        new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true);
+        new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false, null);
         /// <summary>
         /// The descriptor's setter also calls SetName, so edits made through the property grid
         /// follow the same path as code assignments.
@@ -481,7 +481,7 @@ namespace ServiceStudio.Model
         /// The description defaults to an empty string.
         /// </summary>
         public static readonly PropertyMetadata DescriptionPropertyMetadata =
-        new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true);
+        new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
         public static readonly DescriptionPropertyDescriptor<ESpace> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, false, false, null),
             (ESpace o) => DescriptionPropertyMetadata,
@@ -492,7 +492,7 @@ namespace ServiceStudio.Model
 
         #region Property DBMS
         public static readonly PropertyMetadata DBMSPropertyMetadata =
-        new PropertyMetadata("DBMS", "DBMS", false);
+        new PropertyMetadata("DBMS", "DBMS", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// The default shown for DBMS is computed per instance by DBMSDefaultValue, not taken from
         /// a constant.
@@ -507,7 +507,7 @@ namespace ServiceStudio.Model
 
         #region Property IsUserProvider
         public static readonly PropertyMetadata IsUserProviderPropertyMetadata =
-        new PropertyMetadata("IsUserProvider", "IsUserProvider", true);
+        new PropertyMetadata("IsUserProvider", "IsUserProvider", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// The descriptor reports false as the default for IsUserProvider.
         /// </summary>
@@ -521,7 +521,7 @@ namespace ServiceStudio.Model
 
         #region Property UserProviderESpaceName
         public static readonly PropertyMetadata UserProviderESpaceNamePropertyMetadata =
-        new PropertyMetadata("UserProviderESpaceName", "UserProviderEspace", true, string.Empty, false);
+        new PropertyMetadata("UserProviderESpaceName", "UserProviderEspace", true, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// Shown to the user as a foreign-key pick labelled "User Provider module". It holds a
         /// name, while the matching key is kept separately in UserProviderESpaceKey.
@@ -582,7 +582,7 @@ namespace ServiceStudio.Model
 
         #region Property Image
         public static readonly PropertyMetadata ImagePropertyMetadata =
-        new PropertyMetadata("Image", "Icon", false, string.Empty, false, false, false, false, true);
+        new PropertyMetadata("Image", "Icon", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// The last two arguments are the labels for the default-icon and custom-icon choices.
         /// </summary>
@@ -602,7 +602,7 @@ namespace ServiceStudio.Model
         /// below reads and writes both, so a change to the theme can record what it replaced.
         /// </summary>
         public static readonly PropertyMetadata DefaultThemePropertyMetadata =
-        new PropertyMetadata("DefaultTheme", "DefaultTheme", true);
+        new PropertyMetadata("DefaultTheme", "DefaultTheme", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// Belongs to the "Web" category. The last two delegates tie this descriptor to the
         /// matching previous-value property.
@@ -642,7 +642,7 @@ namespace ServiceStudio.Model
         /// the two theme settings do not overwrite each other's history.
         /// </summary>
         public static readonly PropertyMetadata DefaultThemeNewRuntimePropertyMetadata =
-        new PropertyMetadata("DefaultThemeNewRuntime", "DefaultThemeNewRuntime", true);
+        new PropertyMetadata("DefaultThemeNewRuntime", "DefaultThemeNewRuntime", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// This has the same display name, "Default Theme", as DefaultThemePropertyDescriptor, but
         /// it points to a different field and type.
@@ -674,7 +674,7 @@ namespace ServiceStudio.Model
         /// asks JQueryVersionDefaultValue for the default it reports.
         /// </summary>
         public static readonly PropertyMetadata JQueryVersionPropertyMetadata =
-        new PropertyMetadata("JQueryVersion", "JQueryVersion", false, "JQueryVersion.JQuery183");
+        new PropertyMetadata("JQueryVersion", "JQueryVersion", false, "JQueryVersion.JQuery183", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly EnumPropertyDescriptor<ESpace, JQueryVersion> JQueryVersionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, JQueryVersion>(
             new PropertyDescriptorInfo(PropertyType.Enum, "JQueryVersion", "jQuery Version", null, "Web", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).JQueryVersionDefaultValue),
             (ESpace o) => JQueryVersionPropertyMetadata,
@@ -688,7 +688,7 @@ namespace ServiceStudio.Model
         /// The default screen has a previous-value companion, the same as the themes.
         /// </summary>
         public static readonly PropertyMetadata DefaultScreenPropertyMetadata =
-        new PropertyMetadata("DefaultScreen", "DefaultScreen", true);
+        new PropertyMetadata("DefaultScreen", "DefaultScreen", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// The screen type is left open through the second generic argument. This instance fixes it
         /// to IWebDestinationWithUrl, and it uses a module-based screen picker.
@@ -719,7 +719,7 @@ namespace ServiceStudio.Model
         /// Follows the same pattern as DefaultScreen, with its own previous-value slot.
         /// </summary>
         public static readonly PropertyMetadata SplashScreenPropertyMetadata =
-        new PropertyMetadata("SplashScreen", "SplashScreen", true);
+        new PropertyMetadata("SplashScreen", "SplashScreen", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl> SplashScreenPropertyDescriptor = new SplashScreenPropertyDescriptor<ESpace, global::ServiceStudio.Model.Interfaces.IWebDestinationWithUrl>(
                     new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "SplashScreen", "Splash Screen", null, "Web", false, false, false, true, true, false, false, null),
                     (ESpace o) => SplashScreenPropertyMetadata,
@@ -746,7 +746,7 @@ namespace ServiceStudio.Model
         /// Global error handler, with a previous-value companion.
         /// </summary>
         public static readonly PropertyMetadata GlobalErrorHandlerPropertyMetadata =
-        new PropertyMetadata("GlobalErrorHandler", "GlobalErrorHandler", true);
+        new PropertyMetadata("GlobalErrorHandler", "GlobalErrorHandler", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// Shown as a web-flow foreign key labelled "Global Exception Handler".
         /// </summary>
@@ -791,7 +791,7 @@ namespace ServiceStudio.Model
 
         #region Property DefaultTransition
         public static readonly PropertyMetadata DefaultTransitionPropertyMetadata =
-        new PropertyMetadata("DefaultTransition", "DefaultTransition", true);
+        new PropertyMetadata("DefaultTransition", "DefaultTransition", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly EnumPropertyDescriptor<ESpace, TransitionType> DefaultTransitionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, TransitionType>(
             new PropertyDescriptorInfo(PropertyType.Enum, "DefaultTransition", "Default Transition", null, null, false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DefaultTransitionDefaultValue),
             (ESpace o) => DefaultTransitionPropertyMetadata,
@@ -802,7 +802,7 @@ namespace ServiceStudio.Model
 
         #region Property Timeout
         public static readonly PropertyMetadata TimeoutPropertyMetadata =
-        new PropertyMetadata("Timeout", "Timeout", true);
+        new PropertyMetadata("Timeout", "Timeout", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// Edited as an integer and labelled "Server Request Timeout". Nulls pass through the
         /// NullableIntegerPropertyDescriptor unchanged.
@@ -821,7 +821,7 @@ namespace ServiceStudio.Model
         /// a plain string. The other validation and upgrade messages below follow the same form.
         /// </summary>
         public static readonly PropertyMetadata MandatoryValidatorMsgPropertyMetadata =
-        new PropertyMetadata("MandatoryValidatorMsg", "MandatoryInput", false, "\"Required field!\"", false);
+        new PropertyMetadata("MandatoryValidatorMsg", "MandatoryInput", false, "\"Required field!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// The default is computed per instance through MandatoryValidatorMsgDefaultValue. The
         /// final false is passed on to StringPropertyDescriptor, as it is for every message
@@ -837,7 +837,7 @@ namespace ServiceStudio.Model
 
         #region Property IntegerValidatorMsg
         public static readonly PropertyMetadata IntegerValidatorMsgPropertyMetadata =
-        new PropertyMetadata("IntegerValidatorMsg", "InvalidInteger", false, "\"Integer expected!\"", false);
+        new PropertyMetadata("IntegerValidatorMsg", "InvalidInteger", false, "\"Integer expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> IntegerValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "IntegerValidatorMsg", "Invalid Integer", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).IntegerValidatorMsgDefaultValue),
             (ESpace o) => IntegerValidatorMsgPropertyMetadata,
@@ -848,7 +848,7 @@ namespace ServiceStudio.Model
 
         #region Property DecimalValidatorMsg
         public static readonly PropertyMetadata DecimalValidatorMsgPropertyMetadata =
-        new PropertyMetadata("DecimalValidatorMsg", "InvalidDecimal", false, "\"Decimal expected!\"", false);
+        new PropertyMetadata("DecimalValidatorMsg", "InvalidDecimal", false, "\"Decimal expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> DecimalValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DecimalValidatorMsg", "Invalid Decimal", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DecimalValidatorMsgDefaultValue),
             (ESpace o) => DecimalValidatorMsgPropertyMetadata,
@@ -859,7 +859,7 @@ namespace ServiceStudio.Model
 
         #region Property CurrencyValidatorMsg
         public static readonly PropertyMetadata CurrencyValidatorMsgPropertyMetadata =
-        new PropertyMetadata("CurrencyValidatorMsg", "InvalidCurrency", false, "\"Currency expected!\"", false);
+        new PropertyMetadata("CurrencyValidatorMsg", "InvalidCurrency", false, "\"Currency expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> CurrencyValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "CurrencyValidatorMsg", "Invalid Currency", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).CurrencyValidatorMsgDefaultValue),
             (ESpace o) => CurrencyValidatorMsgPropertyMetadata,
@@ -870,7 +870,7 @@ namespace ServiceStudio.Model
 
         #region Property DateValidatorMsg
         public static readonly PropertyMetadata DateValidatorMsgPropertyMetadata =
-        new PropertyMetadata("DateValidatorMsg", "InvalidDate", false, "\"Date expected!\"", false);
+        new PropertyMetadata("DateValidatorMsg", "InvalidDate", false, "\"Date expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> DateValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DateValidatorMsg", "Invalid Date", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DateValidatorMsgDefaultValue),
             (ESpace o) => DateValidatorMsgPropertyMetadata,
@@ -881,7 +881,7 @@ namespace ServiceStudio.Model
 
         #region Property TimeValidatorMsg
         public static readonly PropertyMetadata TimeValidatorMsgPropertyMetadata =
-        new PropertyMetadata("TimeValidatorMsg", "InvalidTime", false, "\"Time expected!\"", false);
+        new PropertyMetadata("TimeValidatorMsg", "InvalidTime", false, "\"Time expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> TimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "TimeValidatorMsg", "Invalid Time", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).TimeValidatorMsgDefaultValue),
             (ESpace o) => TimeValidatorMsgPropertyMetadata,
@@ -892,7 +892,7 @@ namespace ServiceStudio.Model
 
         #region Property DateTimeValidatorMsg
         public static readonly PropertyMetadata DateTimeValidatorMsgPropertyMetadata =
-        new PropertyMetadata("DateTimeValidatorMsg", "InvalidDateTime", false, "\"DateTime expected!\"", false);
+        new PropertyMetadata("DateTimeValidatorMsg", "InvalidDateTime", false, "\"DateTime expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> DateTimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DateTimeValidatorMsg", "Invalid DateTime", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).DateTimeValidatorMsgDefaultValue),
             (ESpace o) => DateTimeValidatorMsgPropertyMetadata,
@@ -903,7 +903,7 @@ namespace ServiceStudio.Model
 
         #region Property TextValidatorMsg
         public static readonly PropertyMetadata TextValidatorMsgPropertyMetadata =
-        new PropertyMetadata("TextValidatorMsg", "InvalidText", false, "\"Text expected!\"", false);
+        new PropertyMetadata("TextValidatorMsg", "InvalidText", false, "\"Text expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> TextValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "TextValidatorMsg", "Invalid Text", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).TextValidatorMsgDefaultValue),
             (ESpace o) => TextValidatorMsgPropertyMetadata,
@@ -914,7 +914,7 @@ namespace ServiceStudio.Model
 
         #region Property PhoneNumberValidatorMsg
         public static readonly PropertyMetadata PhoneNumberValidatorMsgPropertyMetadata =
-        new PropertyMetadata("PhoneNumberValidatorMsg", "InvalidPhone", false, "\"Phone Number expected!\"", false);
+        new PropertyMetadata("PhoneNumberValidatorMsg", "InvalidPhone", false, "\"Phone Number expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> PhoneNumberValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "PhoneNumberValidatorMsg", "Invalid Phone", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).PhoneNumberValidatorMsgDefaultValue),
             (ESpace o) => PhoneNumberValidatorMsgPropertyMetadata,
@@ -925,7 +925,7 @@ namespace ServiceStudio.Model
 
         #region Property NumericPasswordValidatorMsg
         public static readonly PropertyMetadata NumericPasswordValidatorMsgPropertyMetadata =
-        new PropertyMetadata("NumericPasswordValidatorMsg", "InvalidNumericPassword", false, "\"Numeric Password expected!\"", false);
+        new PropertyMetadata("NumericPasswordValidatorMsg", "InvalidNumericPassword", false, "\"Numeric Password expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> NumericPasswordValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "NumericPasswordValidatorMsg", "Invalid Numeric Password", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).NumericPasswordValidatorMsgDefaultValue),
             (ESpace o) => NumericPasswordValidatorMsgPropertyMetadata,
@@ -936,7 +936,7 @@ namespace ServiceStudio.Model
 
         #region Property EmailValidatorMsg
         public static readonly PropertyMetadata EmailValidatorMsgPropertyMetadata =
-        new PropertyMetadata("EmailValidatorMsg", "InvalidEmail", false, "\"Email expected!\"", false);
+        new PropertyMetadata("EmailValidatorMsg", "InvalidEmail", false, "\"Email expected!\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> EmailValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "EmailValidatorMsg", "Invalid Email", null, "Validation Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).EmailValidatorMsgDefaultValue),
             (ESpace o) => EmailValidatorMsgPropertyMetadata,
@@ -951,7 +951,7 @@ namespace ServiceStudio.Model
         /// expressions, the same as the validation messages.
         /// </summary>
         public static readonly PropertyMetadata UpgradeCompleteMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeCompleteMsg", "UpgradeComplete", false, "\"Your application has been updated to the latest version.\"", false);
+        new PropertyMetadata("UpgradeCompleteMsg", "UpgradeComplete", false, "\"Your application has been updated to the latest version.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeCompleteMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeCompleteMsg", "Upgrade Complete", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeCompleteMsgDefaultValue),
             (ESpace o) => UpgradeCompleteMsgPropertyMetadata,
@@ -962,7 +962,7 @@ namespace ServiceStudio.Model
 
         #region Property UpgradeFailedMsg
         public static readonly PropertyMetadata UpgradeFailedMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeFailedMsg", "UpgradeFailed", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
+        new PropertyMetadata("UpgradeFailedMsg", "UpgradeFailed", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedMsg", "Upgrade Failed", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedMsgDefaultValue),
             (ESpace o) => UpgradeFailedMsgPropertyMetadata,
@@ -977,7 +977,7 @@ namespace ServiceStudio.Model
         /// can be changed on its own.
         /// </summary>
         public static readonly PropertyMetadata UpgradeFailedOnResourcesMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeFailedOnResourcesMsg", "UpgradeFailedOnResources", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
+        new PropertyMetadata("UpgradeFailedOnResourcesMsg", "UpgradeFailedOnResources", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnResourcesMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnResourcesMsg", "Upgrade Failed on Resources", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedOnResourcesMsgDefaultValue),
             (ESpace o) => UpgradeFailedOnResourcesMsgPropertyMetadata,
@@ -988,7 +988,7 @@ namespace ServiceStudio.Model
 
         #region Property UpgradeFailedOnDataModelMsg
         public static readonly PropertyMetadata UpgradeFailedOnDataModelMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeFailedOnDataModelMsg", "UpgradeFailedOnDataModel", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app. If the problem persists you can reinstall, but all local data will be lost.\"", false);
+        new PropertyMetadata("UpgradeFailedOnDataModelMsg", "UpgradeFailedOnDataModel", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app. If the problem persists you can reinstall, but all local data will be lost.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnDataModelMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnDataModelMsg", "Upgrade Failed on Data Model", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeFailedOnDataModelMsgDefaultValue),
             (ESpace o) => UpgradeFailedOnDataModelMsgPropertyMetadata,
@@ -999,7 +999,7 @@ namespace ServiceStudio.Model
 
         #region Property UpgradeRequiredMsg
         public static readonly PropertyMetadata UpgradeRequiredMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeRequiredMsg", "UpgradeRequired", false, "\"Your application needs to be updated. Tap here to update.\"", false);
+        new PropertyMetadata("UpgradeRequiredMsg", "UpgradeRequired", false, "\"Your application needs to be updated. Tap here to update.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredMsg", "Upgrade Required", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeRequiredMsgDefaultValue),
             (ESpace o) => UpgradeRequiredMsgPropertyMetadata,
@@ -1010,7 +1010,7 @@ namespace ServiceStudio.Model
 
         #region Property UpgradeRequiredDataLossMsg
         public static readonly PropertyMetadata UpgradeRequiredDataLossMsgPropertyMetadata =
-        new PropertyMetadata("UpgradeRequiredDataLossMsg", "UpgradeRequiredDataLoss", false, "\"Your application needs to be updated. Unsaved data will be lost. Tap here to update.\"", false);
+        new PropertyMetadata("UpgradeRequiredDataLossMsg", "UpgradeRequiredDataLoss", false, "\"Your application needs to be updated. Unsaved data will be lost. Tap here to update.\"", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredDataLossMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredDataLossMsg", "Upgrade Required with Data Loss", null, "Upgrade Messages", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UpgradeRequiredDataLossMsgDefaultValue),
             (ESpace o) => UpgradeRequiredDataLossMsgPropertyMetadata,
@@ -1065,7 +1065,7 @@ namespace ServiceStudio.Model
         /// UseCookiesDefaultValue.
         /// </summary>
         public static readonly PropertyMetadata UseCookiesPropertyMetadata =
-        new PropertyMetadata("UseCookies", "UseCookies", true, "true");
+        new PropertyMetadata("UseCookies", "UseCookies", true, "true", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly BooleanPropertyDescriptor<ESpace> UseCookiesPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.Boolean, "UseCookies", "Use Cookies", null, "Advanced", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).UseCookiesDefaultValue),
             (ESpace o) => UseCookiesPropertyMetadata,
@@ -1076,7 +1076,7 @@ namespace ServiceStudio.Model
 
         #region Property IsMultitenant
         public static readonly PropertyMetadata IsMultitenantPropertyMetadata =
-        new PropertyMetadata("IsMultitenant", "IsMultitenant", true);
+        new PropertyMetadata("IsMultitenant", "IsMultitenant", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         /// <summary>
         /// Shown only when the MultiTenant model feature is active.
         /// </summary>
@@ -1090,7 +1090,7 @@ namespace ServiceStudio.Model
 
         #region Property WebScreenRenderingMode
         public static readonly PropertyMetadata WebScreenRenderingModePropertyMetadata =
-        new PropertyMetadata("WebScreenRenderingMode", "WebScreenRenderingMode", true);
+        new PropertyMetadata("WebScreenRenderingMode", "WebScreenRenderingMode", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly EnumPropertyDescriptor<ESpace, WebScreenRenderingMode> WebScreenRenderingModePropertyDescriptor = new EnumPropertyDescriptor<ESpace, WebScreenRenderingMode>(
             new PropertyDescriptorInfo(PropertyType.Enum, "WebScreenRenderingMode", "Web Screen Rendering Mode", null, "Advanced", false, false, false, true, true, false, false, (obj) => ((ESpace)obj).WebScreenRenderingModeDefaultValue),
             (ESpace o) => WebScreenRenderingModePropertyMetadata,
@@ -1101,7 +1101,7 @@ namespace ServiceStudio.Model
 
         #region Property WebServicesNamespace
         public static readonly PropertyMetadata WebServicesNamespacePropertyMetadata =
-        new PropertyMetadata("WebServicesNamespace", "WebServicesNamespace", false, string.Empty, false);
+        new PropertyMetadata("WebServicesNamespace", "WebServicesNamespace", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         public static readonly StringPropertyDescriptor<ESpace> WebServicesNamespacePropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "WebServicesNamespace", "Web Services Namespace", null, "Advanced", false, false, false, true, true, false, false, null),
             (ESpace o) => WebServicesNamespacePropertyMetadata,

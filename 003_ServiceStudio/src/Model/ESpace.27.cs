@@ -37,6 +37,9 @@ namespace ServiceStudio.Model
         private ISSCollection<NewRuntime.Theme> _NRThemes;
         #region Constructors
 
+        partial void InitializeDefaultValues();
+        partial void ExtraOnAfterInit();
+
         // Fills in any setting still at its "unset" value (None, NoVersion or null) with the
         // module's default, so it only replaces values that were never given. A null message gets
         // the default text, but an empty string counts as set and is kept as it is.

@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
 
 				using (var stream = new MemoryStream())
 				{
-					WriteTo(stream, filesInServer, saveMode, lockingTimeoutValue: lockingTimeout);
+					WriteTo(stream, filesInServer, saveMode, lockingTimeout: lockingTimeout);
 					return stream.ToArray();
 				}
 			}

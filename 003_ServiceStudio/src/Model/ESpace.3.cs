@@ -578,7 +578,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        public static ESpace LoadUnregisteredAndReadOnly(byte[] bytes, string initialLastSavePath, string productKey, IInformationForESpaceUpgrade informationForUpgrader,
+        public static ESpace LoadUnregisteredAndReadOnly(byte[] bytes, string initialLastSavePath = null, string productKey = null, IInformationForESpaceUpgrade informationForUpgrader = null,
                             Predicate<ModelFeature> isAvailable = null, bool? isIsolated = null, CancellationToken? cancellationToken = null)
         {
             using (var memoryStream = new MemoryStream(bytes))

@@ -142,6 +142,8 @@ namespace ServiceStudio.Model {
         }
 
         private partial class ExtensionTypeMapper {
+            private readonly Dictionary<BridaNia.Model.Extensions.IType, BridaNia.Model.Types.IType> mapper;
+
             /// <summary>
             /// Each basic data type of the extension maps to the module's type of the same meaning.
             /// A duplicate key among the extension types would make this initializer throw.

@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
             {
                 CollectSoftwareUnits();
                 // Ordered by the enum name with string.Compare, which follows the current culture.
-                return softwareUnits.OrderBy(kvp => Enum.GetName(typeof(SoftwareUnitClass), kvp.Key), (key1, key2) => string.Compare(key1, key2));
+                return softwareUnits.OrderBy(kvp => Enum.GetName(typeof(SoftwareUnitClass), kvp.Key), Comparer<string>.Create((key1, key2) => string.Compare(key1, key2)));
             }
 
             public int GetCount()
@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
                     if (lastSortOrderedObjectsForToolbarGeneration != orderedObjectsForToolbarGeneration)
                     {
                         // Orders the list
-                        orderedObjectsForToolbar.QuickSort<AbstractObject>(this.CompareObjectsForToolbar);
+                        orderedObjectsForToolbar.Sort(this.CompareObjectsForToolbar);
                         // Sorting reorders the list, so the public generation moves too, letting
                         // asynchronous readers notice the new order; the sort marker is then set
                         // equal to it.

@@ -44,6 +44,8 @@ namespace ServiceStudio.Model
 
         private sealed partial class RebindManager
         {
+            public ESpace OwnerESpace { get; }
+
             public RebindManager(ESpace ownerESpace)
             {
                 // Reference names are matched case-insensitively, so "Foo" and "foo" share one
@@ -157,6 +159,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// ignoreRefererType is accepted but not stored here.
             /// </summary>
+            public ESpace OwnerESpace { get; }
+
             public ReferersManager(ESpace ownerESpace, bool ignoreRefererType)
             {
                 OwnerESpace = ownerESpace;
@@ -199,8 +203,17 @@ namespace ServiceStudio.Model
 
         #region ESpaceRuntimeProperties
 
+        /// <summary>
+        /// Links to the running IDE, handed in by the aggregator presenter that opens the module;
+        /// null for a module that no presenter has opened.
+        /// </summary>
+        public ESpaceRuntimeProperties RuntimeProperties { get; set; }
+
         public partial class ESpaceRuntimeProperties
         {
+            public Func<ServiceStudio.ServerCommunications.IServerCommunicationsProvider> CommunicationsProviderGetter { get; }
+            public Func<AbstractObject> ObjectInEditionGetter { get; }
+
             public ESpaceRuntimeProperties(Func<ServiceStudio.ServerCommunications.IServerCommunicationsProvider> communicationsProviderGetter, Func<AbstractObject> objectInEditionGetter)
             {
                 CommunicationsProviderGetter = communicationsProviderGetter;
@@ -238,83 +251,6 @@ namespace ServiceStudio.Model
                     oml = eSpace.Oml;
                 }
                 this.isForClone = isForClone;
-            }
-
-            public static void WriteTo(ESpace eSpace, System.IO.Stream stream, Oml.FileFilter fileFilter, bool isForClone = false, TimeSpan? eSpaceLockingTimeout = null)
-            {
-                WriteTo(eSpace, stream, fileFilter, null, null, isForClone, eSpaceLockingTimeout);
-            }
-
-            /// <summary>
-            /// Serializes concurrent saves of the same module. Writers share one lock object per
-            /// module hash code, reference-counted so the entry is removed when the last writer
-            /// leaves. A null timeout waits forever (-1 ms); on timeout nothing is written and no
-            /// exception is raised.
-            /// </summary>
-            public static void WriteTo(ESpace eSpace, System.IO.Stream stream, Oml.FileFilter fileFilter, ServiceStudio.Model.Interfaces.IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave, bool isForClone = false, TimeSpan? eSpaceLockingTimeout = null)
-            {
-                if (Runtime.Instance.SubmittingFeedback)
-                {
-                    // While feedback is being submitted, the written file is flagged to load in
-                    // recover mode. The flag is reset in finally even if saving fails.
-                    eSpace.oml.ForceRecoverModeOnNextLoad();
-                }
-                Pair<object, int> writerLock = null;
-
-                string operationDesc = "Save eSpace: " + eSpace.Name;
-                bool isLocked = false;
-                try
-                {
-                    // The dictionary itself is guarded by its own lock. Only the count changes
-                    // here; the per-module monitor is taken outside it so a long save does not
-                    // block other modules.
-                    lock (LockedWriters)
-                    {
-                        writerLock = LockedWriters.GetValueOrDefault(eSpace.GetHashCode());
-                        if (writerLock == null)
-                        {
-                            writerLock = Pair.Create(new object(), 1);
-                            LockedWriters.Add(eSpace.GetHashCode(), writerLock);
-                        }
-                        else
-                        {
-                            writerLock.Second++;
-                        }
-                    }
-                    TimeSpan timeout = eSpaceLockingTimeout.HasValue ? eSpaceLockingTimeout.Value : TimeSpan.FromMilliseconds(-1);
-                    // isLocked records whether the monitor was really taken, so finally exits it
-                    // only in that case.
-                    if (isLocked = Monitor.TryEnter(writerLock.First, timeout))
-                    {
-                        saverTraceSwitch.StartOperation(operationDesc);
-
-                        if (query == null)
-                        {
-                            eSpace.OnSave();
-                        }
-
-                        SaveToStream(eSpace, stream, fileFilter, query, objsToSave, isForClone);
-                    }
-                }
-                finally
-                {
-                    if (Runtime.Instance.SubmittingFeedback)
-                    {
-                        eSpace.oml.ResetForceRecoverModeOnNextLoad();
-                    }
-                    // The count is decremented even when TryEnter timed out, because it was
-                    // incremented before. This keeps the entry's lifetime tied to the writers
-                    // present.
-                    lock (LockedWriters)
-                    {
-                        writerLock.Second--;
-                        if (writerLock.Second == 0)
-                            LockedWriters.Remove(eSpace.GetHashCode()).AndCheckResult("lock not present");
-                    }
-                    saverTraceSwitch.EndOperation(operationDesc);
-                    if (isLocked)
-                        Monitor.Exit(writerLock.First);
-                }
             }
 
             /// <summary>

@@ -323,7 +323,7 @@ namespace ServiceStudio.Model
                     // kind that is still in use.
                     var runtimeKindEntity = new ReferenceEntity(eSpace.ServiceCenterReference, "RuntimeKind", FixedKeys.RuntimeKind, "RuntimeKind", false);
                     runtimeKindEntity.Hidden = true;
-                    runtimeKindEntity.Identifier.Type = BasicTypes.GetTextType(eSpace);
+                    runtimeKindEntity.Identifier.Type = global::ServiceStudio.Model.BasicTypes.GetTextType(eSpace);
                     runtimeKindEntity.Identifier.DeleteRule = DeleteRule.Restrict;
 
                     runtimeKindEntity.IsStaticEntity = true;

@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
                 private Type type;
                 private CompoundKey refererCompoundKey;
                 private CompoundKeyPart referedObj;
-                private AddRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type, CompoundKeyPart referedObj,
+                internal AddRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type, CompoundKeyPart referedObj,
                     CompoundKey refererCompoundKey)
                 {
                     this.referersManager = referersManager;
@@ -140,7 +140,7 @@ namespace ServiceStudio.Model
                 private Type type;
                 private CompoundKey refererCompoundKey;
                 private CompoundKeyPart referedObj;
-                private RemoveRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type,
+                internal RemoveRefererOperation(ReferersManager<RefererType, ReferredType> referersManager, Type type,
                     CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
                 {
                     this.referersManager = referersManager;

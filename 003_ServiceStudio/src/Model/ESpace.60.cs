@@ -94,9 +94,11 @@ namespace ServiceStudio.Model
 								assign.LinkTo(abstractLink.TargetNode);
 								abstractLink.TargetNode = assign;
 							}
-							// The source list expression text is assigned to "<caller>.<output>",
-							// for example "ListFilter1.List".
-							new Assignment(assign, value.GetText(), item.NameForScope + "." + referenceGenericOutputParameter.NameForScope);
+							// The caller's new output "<caller>.<output>", for example
+							// "ListFilter1.List", is assigned back to the source list expression.
+							Assignment assignment = new Assignment(assign);
+							assignment.SetVariable(value.GetText());
+							assignment.SetValue(item.NameForScope + "." + referenceGenericOutputParameter.NameForScope);
 						}
 					}
 				}

@@ -146,10 +146,10 @@ public sealed partial class ESpace : AbstractObject, IModule, IDisposable, Brida
 				clientActionFlow.IsFunction = true;
 				clientActionFlow.CreateStandardNodes();
 				global::ServiceStudio.Model.Variables.GenericOutputParameter genericOutputParameter = new global::ServiceStudio.Model.Variables.GenericOutputParameter(clientActionFlow, "ReachedFromHistory");
-				genericOutputParameter.Type = BasicTypes.GetBooleanType(eSpace);
+				genericOutputParameter.Type = global::ServiceStudio.Model.BasicTypes.GetBooleanType(eSpace);
 				global::ServiceStudio.Model.NRNodes.JavascriptNode javascriptNode = new global::ServiceStudio.Model.NRNodes.JavascriptNode(clientActionFlow, "NavigatedFromHistory");
 				global::ServiceStudio.Model.Variables.JSOutputParameter jSOutputParameter = new global::ServiceStudio.Model.Variables.JSOutputParameter(javascriptNode, "result");
-				jSOutputParameter.Type = BasicTypes.GetBooleanType(eSpace);
+				jSOutputParameter.Type = global::ServiceStudio.Model.BasicTypes.GetBooleanType(eSpace);
 				javascriptNode.SetJavascriptSource("$parameters." + jSOutputParameter.Name + "= $public." + JsInternalModules.Navigation.ToString() + ".navigatedFromHistory();");
 				global::ServiceStudio.Model.Nodes.Assign assign = new global::ServiceStudio.Model.Nodes.Assign(clientActionFlow);
 				Assignment assignment = new Assignment(assign);

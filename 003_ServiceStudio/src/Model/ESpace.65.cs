@@ -210,7 +210,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
                             var destinationNode = linkToDestination == null ? null : linkToDestination.TargetNode;
                             // The clone gets the generated key through the import data instead of
                             // keeping the original's key.
-                            var clonedErrorHandler = ObjectCloner.CloneObject(errorHandler, onExceptionFlow, null, Pair.Create(errorHandler.Key, (IImportAdditionalData)new ImportedObjectNewKeyAdditionalData(GenerateNewKey(errorHandler, ref generatedKeysCounter))).ToEnumerable()) as AbstractNode;
+                            var clonedErrorHandler = ObjectCloner.CloneObject(errorHandler, onExceptionFlow, null, Pair.Create(errorHandler.Key, (IImportAdditionalData)new ImportedObjectNewKeyAdditionalData(GenerateNewKey(errorHandler, ref generatedKeysCounter))).ToEnumerable(), null) as AbstractNode;
                             clonedErrorHandler.X = positionX;
                             clonedErrorHandler.Y = positionY;
                             // The link and its target were captured before this point, since
@@ -252,7 +252,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
 
                                 // The old GoTo is removed only when nothing but comments still
                                 // refers to it; other links may still use it.
-                                var hasOnlyCommentReferers = destinationNode.Referers.All(referer => referer is Comment);
+                                var hasOnlyCommentReferers = destinationNode.Referers.All(referer => referer is Links.Comment);
                                 if (destinationNode is GoToWebDestination && hasOnlyCommentReferers)
                                 {
                                     destinationNode.Delete();

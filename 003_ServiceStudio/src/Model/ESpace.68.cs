@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
         {
             private sealed partial class ValidSignaturesCollection : ISignaturesCollection<ObjectKey>
             {
-                public override IEnumerator<KeyValuePair<ObjectKey, SignatureInfo>> GetEnumerator()
+                public IEnumerator<KeyValuePair<ObjectKey, SignatureInfo>> GetEnumerator()
                 {
                     // The valid entries are copied into a new dictionary of key to Info on every
                     // call, so the enumerator walks a snapshot. Changing the signatures map while
@@ -130,29 +130,14 @@ namespace ServiceStudio.Model
 
             private sealed partial class AddSignatureOperation : Operation
             {
-                /// <summary>
-                /// Undoing an add removes by compound key. The inverse therefore relies on the
-                /// element's CompoundKey being the same at undo time as it was when the add ran.
-                /// </summary>
-                public override Operation GetInverse() => new RemoveSignatureOperation(eSpace, referenceableElement.CompoundKey);
             }
 
             private sealed partial class RemoveSignatureOperation : Operation
             {
-                /// <summary>
-                /// Rebuilds the add from the compound key alone, so redo has to be able to find the
-                /// element again through that key.
-                /// </summary>
-                public override Operation GetInverse() => new AddSignatureOperation(eSpace, referenceableElementCompoundKey);
             }
 
             private sealed partial class InvalidateSignatureOperation : InvalidateCacheOperation
             {
-                /// <summary>
-                /// Invalidation is its own inverse: undoing it invalidates the same top-level
-                /// element again, and nothing restores the previous cached signature.
-                /// </summary>
-                public override InvalidateCacheOperation GetInverse() => new InvalidateSignatureOperation(eSpace, topLevelReferenceableElement);
             }
 
             private sealed partial class SignatureSerializer : BaseXmlSerializer
@@ -164,12 +149,10 @@ namespace ServiceStudio.Model
         {
             private partial class AddCompilationUnitOperation : Operation
             {
-                public override Operation GetInverse() => new RemoveCompilationUnitOperation(compilationUnitManager, compUnit);
             }
 
             private partial class RemoveCompilationUnitOperation : Operation
             {
-                public override Operation GetInverse() => new AddCompilationUnitOperation(compilationUnitManager, compUnit);
             }
         }
 

@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
 			{
 				// Only entities that inherit the multitenant setting change their effective value.
 				// Their dependents are refreshed, and their diagram entries are redrawn.
-				this.Entities.Where(entity => entity.IsMultitenant == BooleanWithInheritance.Inherit).Apply(entity =>
+				this.Entities.Where(entity => entity.IsMultitenant == BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited).Apply(entity =>
 				{
 					var dependentElements = new HashSet<ITopLevelReferenceableElement>();
 					OnTopLevelReferenceableElementChanged(entity, dependentElements);

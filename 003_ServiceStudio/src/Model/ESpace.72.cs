@@ -130,6 +130,66 @@ namespace ServiceStudio.Model
             return space;
         }
 
+        /// <summary>
+        /// Module read from a file (Load): the Oml already holds the header, and the key is the one
+        /// read from it or the clone's new key. The loader fills in the content afterwards. A module
+        /// whose header lists model features that isAvailable rejects is refused before anything
+        /// is registered.
+        /// </summary>
+        private ESpace(BridaNia.Model.Implementation.Oml.Oml oml, ObjectKey key, bool isUnregisteredESpace,
+            Predicate<ModelFeature> isAvailable, bool needsDeterministicKeys)
+            : base(null, key, obj => ((ESpace)obj).SetUpBeforeKey(oml, needsDeterministicKeys, isAvailable), null)
+        {
+            ESpaceInstances.AddEspace(this, isUnregisteredESpace);
+            CommonInit(false);
+        }
+
+        /// <summary>
+        /// New module of the given type (Create, CreateUnregistered, CreateForSignatureCalculation);
+        /// appKey, when given, becomes its key. The module used to calculate signatures gets no
+        /// initial objects, as only the elements copied into it may count.
+        /// </summary>
+        private ESpace(bool isUnregisteredESpace, IInformationForESpaceUpgrade informationForUpgrader = null,
+            SegmentationKind espaceType = default(SegmentationKind), bool isTemplatesBundleESpace = false, bool needsDeterministicKeys = false,
+            PlatformServerVersion targetPlatform = default(PlatformServerVersion), ObjectKey appKey = null, bool isSignatureCalculationEspace = false)
+            : base(null, appKey, obj => ((ESpace)obj).SetUpBeforeKey(new BridaNia.Model.Implementation.Oml.Oml(), needsDeterministicKeys, null), null)
+        {
+            // Written to the header directly: the ESpaceType setter recalculates model feature
+            // usages, which needs the managers CommonInit creates.
+            oml.Header.ESpaceType = espaceType;
+            oml.Header.IsTemplatesBundle = isTemplatesBundleESpace;
+            ESpaceInstances.AddEspace(this, isUnregisteredESpace);
+            CommonInit(true, isSignatureCalculationEspace, targetPlatform);
+        }
+
+        /// <summary>
+        /// New registered module created through the model API with the key the caller chose.
+        /// </summary>
+        private ESpace(ObjectKey key, BridaNia.Model.Enumerations.SegmentationKind eSpaceType, bool isTemplatesBundleESpace,
+            bool needsDeterministicKeys, PlatformServerVersion targetPlatform)
+            : this(false, null, (SegmentationKind)eSpaceType, isTemplatesBundleESpace, needsDeterministicKeys, targetPlatform, key)
+        {
+        }
+
+        /// <summary>
+        /// Runs inside the base constructor before the key is made and the object registered with
+        /// undo, which already read the Oml (instance id) and the key mode.
+        /// </summary>
+        private void SetUpBeforeKey(BridaNia.Model.Implementation.Oml.Oml oml, bool needsDeterministicKeys, Predicate<ModelFeature> isAvailable)
+        {
+            if (isAvailable != null)
+            {
+                var unsupportedFeatures = oml.Header.GetUnsupportedFeatures(isAvailable).ToArray();
+                if (unsupportedFeatures.Length > 0)
+                {
+                    throw new UnsupportedModelFeaturesException(oml.Header.Name, oml.Header.Version, unsupportedFeatures);
+                }
+            }
+
+            this.oml = oml;
+            this.needsDeterministicKeys = needsDeterministicKeys;
+        }
+
         private void CommonInit(bool isNew, bool skipInitialObjectsCreation = false, PlatformServerVersion targetPlatform = default(PlatformServerVersion))
         {
             //Set the object key on the OML since both are independently done
@@ -167,29 +227,6 @@ namespace ServiceStudio.Model
                 EndCommandCleanup(false);
                 this.Verify();
                 WasModifiedSinceLastSave = false;
-            }
-        }
-
-        public static ESpace Load(byte[] bytes, string initialLastSavePath, string productKey, bool? forceModifiedFlag, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool skipUpgradesForForge = false, bool? isIsolated = null)
-        {
-            using (var stream = new MemoryStream(bytes))
-            {
-                var espace = ESpace.Load(stream, initialLastSavePath, false, false, false, null, productKey, forceModifiedFlag, informationForUpgrader, isAvailable, skipUpgradesForForge, isIsolated);
-                // The original bytes are kept as the last full save only after a successful load;
-                // a failed load throws before this point.
-                espace.SetLastFullSave(bytes);
-
-                return espace;
-            }
-        }
-
-        public static ESpace LoadUnregisteredAndReadOnly(byte[] bytes, string initialLastSavePath, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool? isIsolated = null)
-        {
-            using (var stream = new MemoryStream(bytes))
-            {
-                // Loads only the minimal structure, with the modified flag forced to false and no
-                // skipping of upgrades.
-                return ESpace.Load(stream, initialLastSavePath, true, true, false, null, productKey, false, informationForUpgrader, isAvailable, false, isIsolated);
             }
         }
     }

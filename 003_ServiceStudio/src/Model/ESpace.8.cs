@@ -65,14 +65,14 @@ namespace ServiceStudio.Model
 
 		IImage IEspace.AddImage(string name, byte[] content)
 		{
-            return Image.Create(this, content, name);
+            return global::ServiceStudio.Model.Image.Create(this, content, name);
 		}
 
         IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IWebFlow> IEspace.Flows
         {
             get
             {
-                return NRWebFlows.Concat<IWebFlow>(WebFlows);
+                return NRWebFlows.Concat<global::ServiceStudio.PluginAPI.Model.UI.IWebFlow>(WebFlows);
             }
         }
 

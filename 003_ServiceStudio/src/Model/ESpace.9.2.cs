@@ -226,9 +226,9 @@ namespace ServiceStudio.Model {
             /// signatures.
             /// </summary>
             public void AddReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
-                invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)
+                invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey))
                     .AndCheckResult("Could not add top referenceable element '" + topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName + "' to invalid signatures collection.");
-                validSignatures.ContainsKey(topLevelReferenceableElement.AsAbstractObject.Key)
+                validSignatures.Contains(topLevelReferenceableElement.AsAbstractObject.Key)
                     .MustBeFalse("Top referenceable element '" + topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName + "' was not properly added to the valida signatures collection.");
             }
 
@@ -238,15 +238,15 @@ namespace ServiceStudio.Model {
             /// If it is in none of the three, the final check fails.
             /// </summary>
             public void UpdateReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
-                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
-                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
-                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key, null, true)) {
+                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
                 }
-                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
-                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true)) {
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
                 }
                 else {
-                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true).AndCheckResult();
                 }
             }
 
@@ -255,15 +255,15 @@ namespace ServiceStudio.Model {
             /// checks as the update above.
             /// </summary>
             public void RemoveReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
-                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
-                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
-                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key, null, true)) {
+                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
                 }
-                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
-                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true)) {
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
                 }
                 else {
-                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true).AndCheckResult();
                 }
             }
 
@@ -273,10 +273,10 @@ namespace ServiceStudio.Model {
             /// added to validSignatures.
             /// </summary>
             public FullElementSignature GetSignature(CompoundKey compoundKey, ITopLevelReferenceableElement topLevelReferenceableElement) {
-                if (invalidSignaturesCompoundKeys.Contains(compoundKey)) {
+                if (invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, compoundKey))) {
                     UpdateSignatures(compoundKey.ToEnumerable());
                 }
-                SignatureInfo elementSignatureInfo = validSignatures[topLevelReferenceableElement.AsAbstractObject.Key];
+                SignatureInfo elementSignatureInfo = validSignatures.GetAllWithSignatureInfos()[topLevelReferenceableElement.AsAbstractObject.Key];
                 return elementSignatureInfo.FullElementSignature;
             }
 
@@ -287,14 +287,14 @@ namespace ServiceStudio.Model {
             /// all signatures.
             /// </summary>
             public void MarkDirty(ITopLevelReferenceableElement topLevelReferenceableElement) {
-                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
-                    invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key, null, true)) {
+                    invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey))
                         .AndCheckResult();
                 }
-                else if (invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
+                else if (invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey))) {
                     ExecutionExtensions.ExecuteWithSilentErrorHandling(Safe.Action(() => {
                         try {
-                            notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                            notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true).AndCheckResult();
                         }
                         catch (InvalidOperationException e) {
                             throw new RecoverableException("Object with compound key " + topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey + " was not saved as an element that doesn't require a signature", e, () => {
@@ -304,7 +304,7 @@ namespace ServiceStudio.Model {
                     }), "Object with compound key " + topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey + " was not saved as an element that doesn't require a signature", ExceptionType.InvalidOperation, null);
                 }
                 else {
-                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).MustBeFalse();
                 }
             }
         }

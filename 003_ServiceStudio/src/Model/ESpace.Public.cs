@@ -202,8 +202,8 @@ namespace ServiceStudio.Model
 
         JQueryVersion IESpace.JQueryVersion
         {
-            get { return JQueryVersion; }
-            set { JQueryVersion = value; }
+            get { return (BridaNia.Model.Enumerations.JQueryVersion)this.JQueryVersion; }
+            set { this.JQueryVersion = (BridaNia.RuntimeCommon.JQueryVersion)value; }
         }
 
         string IESpace.MandatoryInput
@@ -295,7 +295,7 @@ namespace ServiceStudio.Model
 
         IEnumerable<global::BridaNia.Model.Logic.IClientAction> IESpace.ClientActions
         {
-            get { return ClientActionFlows.OfType<IClientAction>(); }
+            get { return ClientActionFlows.OfType<global::BridaNia.Model.Logic.IClientAction>(); }
         }
 
         IEnumerable<IClientVariable> IESpace.ClientVariables
@@ -308,9 +308,9 @@ namespace ServiceStudio.Model
             get { return Entities.OfType<IEntity>(); }
         }
 
-        IEnumerable<IFolder> IESpace.Folders
+        IEnumerable<global::BridaNia.Model.IFolder> IESpace.Folders
         {
-            get { return Folders.OfType<IFolder>(); }
+            get { return Folders.OfType<global::BridaNia.Model.IFolder>(); }
         }
 
         IEnumerable<IImage> IESpace.Images
@@ -354,7 +354,7 @@ namespace ServiceStudio.Model
 
         IEnumerable<global::BridaNia.Model.Processes.IProcess> IESpace.Processes
         {
-            get { return Processes.OfType<IProcess>(); }
+            get { return Processes.OfType<global::BridaNia.Model.Processes.IProcess>(); }
         }
 
         IEnumerable<BridaNia.Model.IReference> IESpace.References

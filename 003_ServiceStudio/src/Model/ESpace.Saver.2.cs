@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
 				}
 
 				var header = saver.Oml.Header;
-				header.LastUpgradeVersion = LastUpgradeVersion.Value;
+				header.LastUpgradeVersion = BridaNia.MetaModel.LastUpgradeVersion.Value;
 				header.Version = Common.Versioning.Version;
 				header.HashAlgorithmVersion = ModelConstants.HashAlgorithmVersion;
 				header.SUVersion = ModelConstants.SUVersion;
@@ -72,13 +72,13 @@ namespace ServiceStudio.Model
 				header.DefaultThemeIsMobile = (eSpace.DefaultTheme != null) && eSpace.DefaultTheme.Mobile;
 				// Only features that are not also listed as obsolete are recorded, so a reader
 				// never expects an upgrade step that no longer exists.
-				header.LuvLyFeatures = new HashSet<string>(Enum.GetNames(typeof(Upgrader.LuvlyFeatures)).Except(Enum.GetNames(typeof(Upgrader.ObsoleteFeatures))));
+				header.LuvLyFeatures = new HashSet<string>(Enum.GetNames(typeof(BridaNia.Model.Implementation.Oml.Upgrader.LuvlyFeatures)).Except(Enum.GetNames(typeof(BridaNia.Model.Implementation.Oml.Upgrader.ObsoleteFeatures))));
 				// Upgrader features that are currently disabled are left out as well, so they can
 				// run on a later load.
-				header.UpgraderFeatures = new HashSet<string>(Enum.GetNames(typeof(Upgrader.UpgraderFeatures)).Except(Enum.GetNames(typeof(Upgrader.ObsoleteFeatures))).Where(e => !FlexibleUpgraders.IsDisabled(e)));
+				header.UpgraderFeatures = new HashSet<string>(Enum.GetNames(typeof(BridaNia.Model.Implementation.Oml.Upgrader.UpgraderFeatures)).Except(Enum.GetNames(typeof(BridaNia.Model.Implementation.Oml.Upgrader.ObsoleteFeatures))).Where(e => !FlexibleUpgraders.IsDisabled(e)));
 				header.PluginsVersionHashes = ESpace.ExistingPluginHashes;
 				header.PluginsNames = ESpace.BuildPluginsNames(header.PluginsNames);
-				header.SystemReferenceDefinitionHash = References.SystemReferenceDefinitionHash;
+				header.SystemReferenceDefinitionHash = Signatures.References.SystemReferenceDefinitionHash;
 				header.ESpaceType = eSpace.ESpaceType;
 
 				eSpace.ModelFeaturesManager.Store(header);

@@ -102,7 +102,7 @@ namespace ServiceStudio.Model {
                             isEmptyAuxParamsDict.TryGetValue(queryParam, out isEmptyAuxParam);
                             if (isEmptyAuxParam == null) {
                                 isEmptyAuxParam = new Variables.SimpleQueryParameter(query, $"{queryParam.Name}_IsEmpty");
-                                isEmptyAuxParam.Type = BasicTypes.GetBooleanType(query.OwnerESpace);
+                                isEmptyAuxParam.Type = global::ServiceStudio.Model.BasicTypes.GetBooleanType(query.OwnerESpace);
                                 isEmptyAuxParamsDict.Add(queryParam, isEmptyAuxParam);
 
                                 // Set corresponding arguments to search-param-empty check
@@ -172,7 +172,9 @@ namespace ServiceStudio.Model {
                             }
                         }
 
-                        var newAssign = new Assignment(auxAssign, auxLocalVar.NameForScope, queryParamExpressionText);
+                        var newAssign = new Assignment(auxAssign);
+                        newAssign.SetVariable(auxLocalVar.NameForScope);
+                        newAssign.SetValue(queryParamExpressionText);
                         // If the old argument did have translations, move those to the new assignment
                         if (argument.TextResources != null)
                             ObjectCloner.MoveObject(argument.TextResources, newAssign);
@@ -314,12 +316,14 @@ namespace ServiceStudio.Model {
                     if (query.Referers.Contains(query.MaxRecords)) {
                         // not a literal => create an auxiliary local var
                         var maxRecordDescription = $"Created by the upgrade of '{query.Name}' to an {Nodes.DataSet.Kind.Instance.DisplayName}. Stores the value of the Max Records property.";
-                        var auxLocalVar = CreateAuxiliaryVariableFor(query, "MaxRecords", BasicTypes.GetIntegerType(query.OwnerESpace), maxRecordDescription);
+                        var auxLocalVar = CreateAuxiliaryVariableFor(query, "MaxRecords", global::ServiceStudio.Model.BasicTypes.GetIntegerType(query.OwnerESpace), maxRecordDescription);
                         if (auxAssign == null) {
                             var assignDescription = $"Created by the upgrade of '{query.Name}' to an {Nodes.DataSet.Kind.Instance.DisplayName}.";
                             auxAssign = CreateAuxiliaryAssignFor(query, dataset, assignDescription);
                         }
-                        new Assignment(auxAssign, auxLocalVar.NameForScope, maxRecordsArgExtText);
+                        var maxRecordsAssignment = new Assignment(auxAssign);
+                        maxRecordsAssignment.SetVariable(auxLocalVar.NameForScope);
+                        maxRecordsAssignment.SetValue(maxRecordsArgExtText);
                         maxRecordsArgExtText = auxLocalVar.NameForScope;
                     }
 

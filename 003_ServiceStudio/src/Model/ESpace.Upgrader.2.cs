@@ -477,7 +477,7 @@ namespace ServiceStudio.Model
                     
                     // Only reactive web modules get session token upgrades, and only on resources
                     // stored in the usual location.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ReactiveDownloadResourcesSessionToken, new Version(11, 99)) && eSpace.RuntimeKind == RuntimeKind.ReactiveWeb)
+                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ReactiveDownloadResourcesSessionToken, new Version(11, 99)) && eSpace.RuntimeKind == BridaNia.MetaModel.Enumerations.RuntimeKind.ReactiveWeb)
                     {
                         eSpace.Resources.Where(r => r.Location == ResourceLocation.Usual).Apply(r => r.UpgradeSessionToken());
                     }
@@ -485,7 +485,7 @@ namespace ServiceStudio.Model
                     // This block and the ones after it are checked against 11.999.
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateSchedulerActionToPublic, new Version(11, 999)))
                     {
-                        foreach (var actionSignature in eSpace.GetAllDescendantsOfType<IActionSignature>())
+                        foreach (var actionSignature in eSpace.GetAllChildrenOfType<IActionSignature>())
                         {
                             UpdateSchedulePublicProperty(actionSignature);
                         }
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateUniqueReferenceDataTypeConcatenatedName, new Version(11, 999)))
                     {
-                        foreach (var actionSignature in eSpace.GetAllDescendantsOfType<IActionSignature>())
+                        foreach (var actionSignature in eSpace.GetAllChildrenOfType<IActionSignature>())
                         {
                             UpdateUniqueConcatenatedReferenceDataType(actionSignature);
                         }
@@ -525,7 +525,7 @@ namespace ServiceStudio.Model
                         // the later migrations still run.
                         Safe.Action(() =>
                         {
-                            eSpace.GetAllDescendantsOfType<RecordLiteralExpression>().Apply(x => x.UpdateExpressionType(true));
+                            eSpace.GetAllChildrenOfType<RecordLiteralExpression>().Apply(x => x.UpdateExpressionType(true));
                         }).ExecuteWithSilentErrorHandling("Upgrader - UpdateExpressionType");
                     }
 

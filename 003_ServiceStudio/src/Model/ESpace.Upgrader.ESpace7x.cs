@@ -6,6 +6,7 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 
 using OM = BridaNia.Model.Implementation;
 using OMCommon = BridaNia.RuntimeCommon;
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.Nodes;
 using System.Linq;
 
@@ -125,7 +126,7 @@ namespace ServiceStudio.Model
                         eSpace.GetAllChildrenOfType<Entity>().Where(ent => !ent.IsStaticEntity).Where(ent => eSpace.IsMultitenant
                                 && ent.IsMultitenant == OM.Enumerations.BooleanWithInheritance.Yes
                                 || !eSpace.IsMultitenant
-                                && ent.IsMultitenant == OM.Enumerations.BooleanWithInheritance.No).ToArray().Apply(ent => ent.IsMultitenant = OM.Enumerations.BooleanWithInheritance.Inherit);
+                                && ent.IsMultitenant == OM.Enumerations.BooleanWithInheritance.No).ToArray().Apply(ent => ent.IsMultitenant = OM.Enumerations.BooleanWithInheritance.Inherited);
                         // The changes to multi-tenancy and parameters alter signatures, so
                         // regeneration is flagged rather than done here.
                         eSpace.oml.SetNeedsSignatureRegeneration();

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 		private CollectionOfModelObjects<ScriptDependency, IScriptSignature> requiredScriptsWrapper;
 		#region BridaNia.Model.IESpace Members
 
-		BridaNia.Model.Enumerations.SegmentationKind IESpace.Kind => ESpaceType;
+		BridaNia.Model.Enumerations.SegmentationKind IESpace.Kind => (BridaNia.Model.Enumerations.SegmentationKind)ESpaceType;
 
 		bool IESpace.IsTemplateBundle
 		{
@@ -134,7 +134,7 @@ namespace ServiceStudio.Model
 			if (ServiceStudio.Model.Flows.WebFlow.Kind.Instance.IsAllowedInRuntimeKind(this))
 				return new ServiceStudio.Model.Flows.WebFlow(this, AbstractObject.ToObjectKey(key), name);
 			else if (NRFlows.WebFlow.Kind.Instance.IsAllowedInRuntimeKind(this))
-				return new ServiceStudio.Model.Flows.ReactiveWebFlow.WebFlow(this, AbstractObject.ToObjectKey(key), name);
+				return new NRFlows.WebFlow(this, AbstractObject.ToObjectKey(key), name);
 			else
 				throw new System.InvalidOperationException($"UI flows are not supported by {ESpaceType} eSpaces");
 		}
@@ -476,7 +476,7 @@ namespace ServiceStudio.Model
 			var extRef = References.FirstOrDefault(r => r.ReferenceKey == extKey);
 			if (extRef == null)
 			{
-				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = ReferenceKind.DataExtension, CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = JQueryVersion.LessThanOrEqualTo1_7_4 };
+				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = BridaNia.MetaModel.Enumerations.ReferenceKind.Extension, CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = JQueryVersion.LessThanOrEqualTo1_7_4 };
 			}
 
 			ReferenceAction result = extRef.ReferenceActions.FirstOrDefault(a => a.OriginalKey == actionKey);

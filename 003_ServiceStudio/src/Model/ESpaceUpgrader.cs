@@ -211,7 +211,7 @@ namespace ServiceStudio.Model
 
                 ReferenceEntityAttribute refEntityIdentifier = new(dbCatalogEntity, "Id", FixedKeys.DbCatalog_Id)
                 {
-                    Type = BasicTypes.GetIntegerType(serviceCenterReference.Parent)
+                    Type = global::ServiceStudio.Model.BasicTypes.GetIntegerType(serviceCenterReference.Parent)
                 };
 
                 // Id of DbCatalog is auto-number

@@ -30,14 +30,14 @@ namespace ServiceStudio.Model
             ESpace eSpaceClone = null;
             try
             {
-                // Passing newKey ?? Kind.NewKey() gives the clone its own identity, so it never
+                // Passing newKey ?? a new module key gives the clone its own identity, so it never
                 // shares a key with the module it was copied from.
                 eSpaceClone = Load(stream, 
                     initialLastSavePath, 
                     isUnregisteredESpace, 
                     false, 
                     false, 
-                    newKey ?? Kind.NewKey(), 
+                    newKey ?? Kind.Instance.NewKey(null, (CollectionIndex)0), 
                     productKey, 
                     forceModifiedFlag, 
                     informationForESpaceUpgrade,

@@ -61,7 +61,7 @@ public static partial class WebWidgets
             public sealed override PropertyDescriptor DefaultPropertyForKind => SourceRecordPropertyDescriptor;
             public override int PropertyHelpId => 4021;
             public override int HelpId => 17081;
-            public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebBlock;
+            public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WEBBLOCK;
 
             #endregion
 

@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
                 {
                     // Creation from the toolbox or editor goes through the parent constructor
                     // instead of a key.
-                    return new EmailContainer(parent);
+                    return new EmailContainer(parent, (string)null);
                 }
                 /// <seealso cref="AbstractObjectKind.OnlyAllowedInEmail"/>
                 public override bool OnlyAllowedInEmail

@@ -1,5 +1,3 @@
-using ScopeCache = ServiceStudio.Model.Nodes.AbstractWebContentNode.AbstractWebContentNodeScopeCache;
-using ScopeEntry = ServiceStudio.Model.Nodes.AbstractWebContentNode.AbstractWebContentNodeScopeEntry;
 
 
 namespace ServiceStudio.Model
@@ -19,7 +17,7 @@ namespace ServiceStudio.Model
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/EmailScreen.ico");
                 }
             }
-            private class EmailScreenScopeCache : ScopeCache
+            private class EmailScreenScopeCache : AbstractWebContentNode.AbstractWebContentNodeScopeCache
             {
 
                 /// <summary>
@@ -58,7 +56,7 @@ namespace ServiceStudio.Model
             /// This scope entry adds no entries of its own. It exposes the owner typed as an
             /// EmailScreen.
             /// </summary>
-            private class EmailScreenScopeEntry : ScopeEntry
+            private class EmailScreenScopeEntry : AbstractWebContentNode.AbstractWebContentNodeScopeEntry
             {
                 public EmailScreenScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, EmailScreen owner) : base(parent, context, (EmailScreen)owner)
                 {

@@ -475,7 +475,7 @@ namespace ServiceStudio.Model {
 				// EmailScreen; any other foreign type throws InvalidCastException.
 				EmailScreen currentMatch = (EmailScreen)Match.ForeignObject;
 
-				if (!Match.SkipProperty(InputParameters)) {
+				if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.InputParameters)) {
 					// A null local sequence is skipped; a ChildMoved update is raised only when
 					// MergeOrderWith reports that the order actually changed.
 					if (InputParameters != null && InputParameters.MergeOrderWith(currentMatch.InputParameters)) {

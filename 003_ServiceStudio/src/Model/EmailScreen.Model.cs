@@ -27,6 +27,12 @@ namespace ServiceStudio.Model
 			}
 
 			
+			public sealed partial class Kind : AbstractWebContentNodeKind<Nodes.EmailScreen.Kind>
+			{
+				// WebFlow flow
+				protected override IEnumerable<Flow> GetFlows(AbstractSystem system, Module module)
+				{ return (from flow in system.Flows where (flow is Flows.WebFlow flow_ && flow_.Name != "Common") select flow); }
+			}
 		}
 	}
 }

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model
 
 			ISequence<ILocalVariable> IEmail.LocalVariables => new global::ServiceStudio.Model.API.SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, c => c);
 
-			ISequence<global::BridaNia.Model.UI.IWidget> IEmail.Widgets => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
+			ISequence<global::BridaNia.Model.UI.IWidget> IEmail.Widgets => new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.UI.IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
 
 			/// <summary>
 			/// The new object is created with this email as its owner and the key converted to an

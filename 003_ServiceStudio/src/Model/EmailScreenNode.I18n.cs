@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
                 base.ApplyToTextResources(action);
                 // Subject text is visited only when it exists and this kind declares translation
                 // resources for the Subject expression.
-                if (Subject != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, SubjectPropertyMetadata.PropertyName, Subject))
+                if (Subject != null && this.AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, SubjectPropertyMetadata.Name, Subject))
                 {
                     Subject.ApplyToTextResources(action);
                 }

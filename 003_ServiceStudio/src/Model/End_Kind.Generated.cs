@@ -50,6 +50,15 @@ namespace ServiceStudio.Model
 					// The end kind declares no run-time attributes, so expressions read none here.
 					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.End.TerminateProcessPropertyDescriptor, ProcessNodes.End.TerminateProcessPropertyMetadata);
 				}
+
+				public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+				// Yields the base kind's descriptors unchanged and adds none of its own, so
+				// End exposes exactly the base set and no Name, unlike Decision.
+				using (var entries = base.GetEnumerator()) {
+				while (entries.MoveNext())
+				yield return entries.Current;
+				}
+				}
 			}
 		}
 	}

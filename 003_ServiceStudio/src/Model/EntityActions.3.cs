@@ -81,7 +81,7 @@ namespace ServiceStudio.Model
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
             {
                 global::System.Type thisElementType = typeof(Type);
-                if (thisElementType == typeof(global::ServiceStudio.Model.Expressions.DataTypeProperties.AbstractVariable))
+                if (thisElementType == typeof(global::ServiceStudio.Model.AbstractVariable))
                 {
                     yield return InputParametersCollectionMetadata;
                     yield return OutputParametersCollectionMetadata;
@@ -184,7 +184,7 @@ namespace ServiceStudio.Model
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
                 global::System.Type thisElementType = typeof(Type);
-                if (thisElementType == typeof(global::ServiceStudio.Model.Expressions.DataTypeProperties.AbstractVariable))
+                if (thisElementType == typeof(global::ServiceStudio.Model.AbstractVariable))
                 {
                     yield return InputParametersCollectionMetadata;
                     yield return OutputParametersCollectionMetadata;
@@ -448,7 +448,7 @@ namespace ServiceStudio.Model
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
             {
                 global::System.Type thisElementType = typeof(Type);
-                if (thisElementType == typeof(global::ServiceStudio.Model.Expressions.DataTypeProperties.AbstractVariable))
+                if (thisElementType == typeof(global::ServiceStudio.Model.AbstractVariable))
                 {
                     yield return InputParametersCollectionMetadata;
                     yield return OutputParametersCollectionMetadata;
@@ -548,7 +548,7 @@ namespace ServiceStudio.Model
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {
                 global::System.Type thisElementType = typeof(Type);
-                if (thisElementType == typeof(global::ServiceStudio.Model.Expressions.DataTypeProperties.AbstractVariable))
+                if (thisElementType == typeof(global::ServiceStudio.Model.AbstractVariable))
                 {
                     yield return InputParametersCollectionMetadata;
                     yield return OutputParametersCollectionMetadata;

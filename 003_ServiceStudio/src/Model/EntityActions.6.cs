@@ -113,7 +113,7 @@ public static partial class EntityActions
 
             public override SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.CreateOrUpdateAllEntity; }
+                get { return SoftwareUnitClass.EntityActions_CreateOrUpdateAllEntity; }
             }
 
             public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 			public sealed partial class Kind : AbstractCreateEntityKind<Kind>
 			{
 
-				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.CreateOrUpdateEntity;
+				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.EntityActions_CreateOrUpdateEntity;
 
 				/// <summary>
 				/// No own properties or runtime properties are declared; both lists are empty

@@ -86,7 +86,7 @@ namespace ServiceStudio.Model
 
                 public override string DocName { get { return "DeleteEntity"; } }
 
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.EntityAction; } }
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.EntityAction; } }
 
                 /// <summary>
                 /// Empty on purpose: the action has no editable or runtime properties, only the

@@ -254,6 +254,20 @@ namespace ServiceStudio.Model {
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal EntityAttribute(IParent<EntityAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private EntityAttribute(ObjectKey key) : base(key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -127,7 +127,7 @@ namespace ServiceStudio.Model
 						}
 						// The undo record is written before the field changes, so it captures the
 						// old value. Every setter below follows the same order.
-						Undo.Operations.CreateChangeField(x: this, getter: _nameGetter, setter: _nameSetter, cSharpType: NamePropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _nameGetter, fieldSetter: _nameSetter, concreteType: NamePropertyDescriptor.PropertyCSharpType);
 						_name = value;
 						OnPropertyUpdate(NamePropertyMetadata);
 					}
@@ -145,7 +145,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _descriptionGetter, setter: _descriptionSetter, cSharpType: DescriptionPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _descriptionGetter, fieldSetter: _descriptionSetter, concreteType: DescriptionPropertyDescriptor.PropertyCSharpType);
 						_description = value;
 						OnPropertyUpdate(DescriptionPropertyMetadata);
 					}
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _createdByGetter, setter: _createdBySetter, cSharpType: CreatedByPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _createdByGetter, fieldSetter: _createdBySetter, concreteType: CreatedByPropertyDescriptor.PropertyCSharpType);
 						_createdBy = value;
 						OnPropertyUpdate(CreatedByPropertyMetadata);
 					}
@@ -181,7 +181,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _lastModifiedByGetter, setter: _lastModifiedBySetter, cSharpType: LastModifiedByPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _lastModifiedByGetter, fieldSetter: _lastModifiedBySetter, concreteType: LastModifiedByPropertyDescriptor.PropertyCSharpType);
 						_lastModifiedBy = value;
 						OnPropertyUpdate(LastModifiedByPropertyMetadata);
 					}
@@ -198,7 +198,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _lastModifiedDateGetter, setter: _lastModifiedDateSetter, cSharpType: LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _lastModifiedDateGetter, fieldSetter: _lastModifiedDateSetter, concreteType: LastModifiedDatePropertyDescriptor.PropertyCSharpType);
 						_lastModifiedDate = value;
 						OnPropertyUpdate(LastModifiedDatePropertyMetadata);
 					}
@@ -216,7 +216,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _lastMergedByGetter, setter: _lastMergedBySetter, cSharpType: LastMergedByPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _lastMergedByGetter, fieldSetter: _lastMergedBySetter, concreteType: LastMergedByPropertyDescriptor.PropertyCSharpType);
 						_lastMergedBy = value;
 						OnPropertyUpdate(LastMergedByPropertyMetadata);
 					}
@@ -233,7 +233,7 @@ namespace ServiceStudio.Model
 					EnterWriteLock();
 					try
 					{
-						Undo.Operations.CreateChangeField(x: this, getter: _lastMergedDateGetter, setter: _lastMergedDateSetter, cSharpType: LastMergedDatePropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _lastMergedDateGetter, fieldSetter: _lastMergedDateSetter, concreteType: LastMergedDatePropertyDescriptor.PropertyCSharpType);
 						_lastMergedDate = value;
 						OnPropertyUpdate(LastMergedDatePropertyMetadata);
 					}
@@ -259,7 +259,7 @@ namespace ServiceStudio.Model
 							ValidateFolderChange(folder: ref value);
 						}
 						AbstractModelFolder oldfolder = _folder;
-						Undo.Operations.CreateChangeField(x: this, getter: _folderGetter, setter: _folderSetter, cSharpType: FolderPropertyDescriptor.PropertyCSharpType);
+						Undo.Operations.CreateChangeField(obj: this, fieldGetter: _folderGetter, fieldSetter: _folderSetter, concreteType: FolderPropertyDescriptor.PropertyCSharpType);
 						_folder = value;
 						// The new folder gains its referer before the old one loses it. A null on
 						// either side is skipped.

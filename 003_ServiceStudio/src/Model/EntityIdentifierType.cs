@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 	{
 		IEntitySignature IIdentifierType.Entity { get
 		{
-			return Parent;
+			return (IEntitySignature) Parent;
 		}}
 
         #region IType Members
@@ -343,7 +343,7 @@ namespace ServiceStudio.Model
 
             public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.DOMAIN | SoftwareUnitClass.INTERNAL_PROD; }
+                get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.DOMAIN | global::BridaNia.Model.Implementation.SoftwareUnitClass.INTERNAL_PROD; }
             }
 
             public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

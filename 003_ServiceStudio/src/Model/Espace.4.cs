@@ -21,6 +21,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Common.Versioning;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Framework.Model;
@@ -79,8 +80,8 @@ namespace ServiceStudio.Model
 
                         // This has to happen before we set IsLoading to true (otherwise we computeUniqueIds and rebind properties
                         // and that will cause things like justifier to be nulled afterwards because object default value doesn't work in that case).
-                        isUpgrade = oml.Header.HasMissingFeatures(FlexibleUpgraders.IsDisabled) ||
-                                    espace.oml.Header.Version != FrameworkVersions.Version ||
+                        isUpgrade = oml.Header.HasMissingFeatures ||
+                                    espace.oml.Header.Version != Common.Versioning.Version ||
                                     !espace.oml.Header.LastUpgradeVersion.IsEqualToLUV() ||
                                     espace.oml.Header.HashAlgorithmVersion != ModelConstants.HashAlgorithmVersion;
 
@@ -572,8 +573,8 @@ namespace ServiceStudio.Model
         /// <returns>The ESpace loaded</returns>
         public static ESpace LoadUnregistered(
             byte[] bytes,
-            string productKey,
-            IInformationForESpaceUpgrade informationForUpgrader,
+            string productKey = null,
+            IInformationForESpaceUpgrade informationForUpgrader = null,
             Predicate<BridaNia.MetaModel.ModelFeatures.ModelFeature> isAvailable = null,
             bool skipUpgradesForForge = false)
         {
@@ -643,6 +644,67 @@ namespace ServiceStudio.Model
             }
 
             lastFullSave.Write(s => s.Write(file, 0, file.Length));
+        }
+
+        public static ESpace LoadUnregisteredAndReadOnly(string path, string productKey = null, IInformationForESpaceUpgrade informationForUpgrader = null, Predicate<BridaNia.MetaModel.ModelFeatures.ModelFeature> isAvailable = null)
+        {
+            return LoadUnregisteredAndReadOnly(path, path, productKey, informationForUpgrader, isAvailable, default);
+        }
+
+        /// <summary>
+        /// Returns a byte[] with the latest oml version loaded or saved to/loaded from disk.
+        /// </summary>
+        public byte[] GetLastFullSave()
+        {
+            // Returns null when no full save was ever stored.
+            if (lastFullSave == null)
+            {
+                return null;
+            }
+
+            byte[] lastFullSaveBytes = null;
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.OmlStorageReadProtection)
+            {
+                // With read protection enabled, a missing temp file or directory is reported to
+                // telemetry, along with the temp directory's contents, and the method returns null
+                // instead of throwing.
+                try {
+                    lastFullSave.Read(s => {
+                        lastFullSaveBytes = new byte[s.Length];
+                        // The cast to int assumes the stored copy is under 2 GB. A single Read
+                        // call is relied on to fill the buffer.
+                        s.Read(lastFullSaveBytes, 0, (int)s.Length);
+                    });
+                }
+                catch(Exception e) when (e is DirectoryNotFoundException || e is FileNotFoundException) {
+                    var dirExists = Directory.Exists(Common.Storage.TempDir);
+                    var dirFiles = dirExists ? string.Join(", ", Directory.GetFiles(Common.Storage.TempDir)) : string.Empty;
+                    
+                    ServiceStudio.Telemetry.SSTelemetry.SystemEvent.Generic(nameof(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.OmlStorageReadProtection), parameters: new ServiceStudio.Telemetry.Data.TelemetryParameters
+                    {
+                        { "appKey", Key },
+                        { "exceptionMessage", e.Message },
+                        { "stackTrace", e.StackTrace },
+                        { "tempDirectory", Common.Storage.TempDir },
+                        { "tempDirectoryExists", dirExists },
+                        { "tempDirectoryContents", dirFiles }
+                    });
+                }
+            }
+            else
+            { 
+                lastFullSave.Read(s => {
+                    lastFullSaveBytes = new byte[s.Length];
+                    s.Read(lastFullSaveBytes, 0, (int)s.Length);
+                });
+            }
+            return lastFullSaveBytes;
+        }
+
+        private void WriteTo(Stream stream, IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave)
+        {
+            BridaNia.Model.Implementation.Oml.Oml.FileFilter filter = (filename, guid) => filesToSkipForTestQuery.Contains(filename) || additionalFilesToSkipForTestQuery.Contains(filename);
+            Saver.WriteTo(this, stream, filter, query, objsToSave, false);
         }
 
         private static ESpace Load(string path, bool isUnregisteredESpace, bool readOnlyMode,
@@ -778,7 +840,7 @@ namespace ServiceStudio.Model
 
         public void DocSave(TextWriter writer, bool indent, bool includeActivationCode = false)
         {
-            DocSaver.WriteTo(this, writer, indent, docSummary: true, includeActivationCode: includeActivationCode);
+            DocSaver.WriteTo(this, writer, indent, addReferers: false, addGeneralHash: false, docSummary: true, includeActivationCode: includeActivationCode);
         }
 
         private bool WriteTo(Stream stream, HashSet<Guid> filesInServer, SaveMode saveMode,

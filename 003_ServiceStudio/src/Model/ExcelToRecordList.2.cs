@@ -33,6 +33,18 @@ namespace ServiceStudio.Model
             IActionNode,
             IExcelToRecordListNode, IParent<AbstractMetadata>
         {
+            // The metadata collection and the previous type names (ExcelToRecordList.3.cs holds them beside members of another
+            // generator).
+            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+
+            public override IEnumerable<string> GetPreviousNames() {
+                // With no previous type value the sequence is empty rather than holding a null
+                // name.
+                if (PreviousTypeValue != null) {
+                    yield return PreviousTypeValue.PreviousName;
+                }
+            }
+
             private AbstractExpression _file;
             private AbstractExpression _sheetName;
             /// <summary>
@@ -58,11 +70,11 @@ namespace ServiceStudio.Model
                         // read-only empty placeholder at this point.
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
-                            _metadata.MustBeTrue(_metadata.IsReadOnly);
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         }
                         else
                         {
-                            _metadata.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
                         }
 
                         // The constructors leave a shared read-only empty sequence here, so a real
@@ -77,7 +89,7 @@ namespace ServiceStudio.Model
                             // came from the system structure. The collection is rebuilt with room
                             // for both groups, and those items are copied in first so loaded
                             // children are appended after them rather than replacing them.
-                            _metadata.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                             ISSSequence<AbstractMetadata> previousValue = _metadata;
                             // The capacity covers the loaded items plus the ones carried over, so
                             // with 3 existing and 5 to load it is 8.

@@ -41,7 +41,7 @@ public static partial class NRNodes
             /// </summary>
             protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) => new ExecuteClientAction(key);
             protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) => new ExecuteClientAction(key);
-            public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent) => new ExecuteClientAction(parent);
+            public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent) => new ExecuteClientAction(parent, (string)null);
             /// <summary>
             /// Both checks must pass: the base rules, and a parent that is one of the client-side
             /// flow kinds. So this node can never be placed in a flow kind that is not listed here.

@@ -54,7 +54,8 @@ namespace ServiceStudio.Model
                 // records no undo step and raises no update.
                 if (!object.ReferenceEquals(_previousProcessValue, value))
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         // The old value is unregistered before the field changes and the new one
                         // registered after, so the espace's named-reference registry never holds a
@@ -73,6 +74,10 @@ namespace ServiceStudio.Model
                         }
                         OnPropertyUpdate(PreviousProcessValuePropertyMetadata);
                     }
+                    finally
+                    {
+                        ExitWriteLock();
+                    }
                 }
             }
 
@@ -83,11 +88,16 @@ namespace ServiceStudio.Model
                 value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
                 if (_customName != value)
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         Operations.CreateChangeField(this, _customNameGetter, _customNameSetter, CustomNamePropertyDescriptor.PropertyCSharpType);
                         _customName = value;
                         OnPropertyUpdate(CustomNamePropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
                     }
                 }
             }
@@ -96,11 +106,16 @@ namespace ServiceStudio.Model
             {
                 if (_customNameIsSuffix != value)
                 {
-                    using (EnterWriteLock())
+                    EnterWriteLock();
+                    try
                     {
                         Operations.CreateChangeField(this, _customNameIsSuffixGetter, _customNameIsSuffixSetter, CustomNameIsSuffixPropertyDescriptor.PropertyCSharpType);
                         _customNameIsSuffix = value;
                         OnPropertyUpdate(CustomNameIsSuffixPropertyMetadata);
+                    }
+                    finally
+                    {
+                        ExitWriteLock();
                     }
                 }
             }
@@ -620,10 +635,15 @@ namespace ServiceStudio.Model
 
                 // Setting the name and running OnAfterInit inside one write lock means other
                 // readers never see a half-initialised node.
-                using (EnterWriteLock())
+                EnterWriteLock();
+                try
                 {
                     SetName(name);
                     OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 
@@ -643,10 +663,15 @@ namespace ServiceStudio.Model
             {
                 _arguments = Collections.EmptyCollection<Argument>();
 
-                using (EnterWriteLock())
+                EnterWriteLock();
+                try
                 {
                     SetName(name);
                     OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 

@@ -53,6 +53,15 @@ namespace ServiceStudio.Model
         }
         
         /// <summary>
+        /// Limits a literal value must respect unless a descriptor works them out per object; null means no limit.
+        /// </summary>
+        public int? RequiredDefaultMaxLength { get; set; }
+        
+        public int? RequiredDefaultMinValue { get; set; }
+        
+        public int? RequiredDefaultMaxValue { get; set; }
+        
+        /// <summary>
         /// Every kind of input is accepted, because SetValue below falls back to the value's text
         /// for any type it does not recognise.
         /// </summary>

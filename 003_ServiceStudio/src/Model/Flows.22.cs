@@ -196,23 +196,23 @@ namespace ServiceStudio.Model
             /// stay declared above this line or the read fails at type load.
             /// </summary>
             private static readonly ExpressionPropertyDescriptor<Process> InboxDetailPropertyDescriptor = new ExpressionPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(PropertyType.RichDescription, "InboxDetail", "Detail", null, "End-User Information", false, false, false, true, true, false, false, null),
-                getMetadata: (o) => InboxDetailPropertyMetadata,
-                getter: (Process obj) => obj.InboxDetail,
-                setter: null,
-                hasReferences: null,
+                new PropertyDescriptorInfo(PropertyType.RichDescription, "InboxDetail", "Detail", null, "End-User Information", false, false, false, true, true, false, false, null),
+                (o) => InboxDetailPropertyMetadata,
+                (Process obj) => obj.InboxDetail,
+                null,
+                null,
                 InboxDetailCollectionMetadata.Index,
-                InboxDetailPropertyMetadata);
+                InboxDetailPropertyMetadata,
+                false);
             /// <summary>
             /// The default is taken from the instance's EventTriggerDefaultValue, not from the
             /// empty metadata default.
             /// </summary>
             private static readonly EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger>(
-                descriptionInfo: new PropertyDescriptorInfo(PropertyType.Trigger, "EventTrigger", "Event Trigger", null, null, false, false, false, true, true, false, false, null),
-                getMetadata: (o) => EventTriggerPropertyMetadata,
-                getter: (Process obj) => obj.EventTrigger,
-                setter: (Process obj, BridaNia.Model.Implementation.Enumerations.Trigger val) => obj.EventTrigger = val,
-                defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).EventTriggerDefaultValue);
+                new PropertyDescriptorInfo(PropertyType.Trigger, "EventTrigger", "Event Trigger", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).EventTriggerDefaultValue),
+                (o) => EventTriggerPropertyMetadata,
+                (Process obj) => obj.EventTrigger,
+                (Process obj, BridaNia.Model.Implementation.Enumerations.Trigger val) => obj.EventTrigger = val);
             /// <summary>
             /// Takes EventTriggerPropertyDescriptor as a constructor argument, so launch-on-entity
             /// editing is tied to the trigger descriptor. Static fields initialize top to bottom:
@@ -242,11 +242,10 @@ namespace ServiceStudio.Model
             /// The default comes per instance from ExposeEntityDefaultValue.
             /// </summary>
             private static readonly BooleanPropertyDescriptor<Process> ExposeEntityPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
-                descriptionInfo: new PropertyDescriptorInfo(PropertyType.ExposeEntity, "ExposeEntity", "Expose Process Entity", null, "Advanced", false, false, false, true, true, false, false, null),
-                getMetadata: (o) => ExposeEntityPropertyMetadata,
-                getter: (Process obj) => obj.ExposeEntity,
-                setter: (Process obj, Boolean val) => obj.ExposeEntity = val,
-                defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).ExposeEntityDefaultValue);
+                new PropertyDescriptorInfo(PropertyType.ExposeEntity, "ExposeEntity", "Expose Process Entity", null, "Advanced", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).ExposeEntityDefaultValue),
+                (o) => ExposeEntityPropertyMetadata,
+                (Process obj) => obj.ExposeEntity,
+                (Process obj, Boolean val) => obj.ExposeEntity = val);
             /// <summary>
             /// A null or empty Image shows "Default Icon", and a set one shows "Custom Icon".
             /// </summary>

@@ -120,7 +120,7 @@ namespace ServiceStudio.Model
                 {
                     // A null theme is passed as a typed null so that SaveReference still runs and
                     // can record the empty reference.
-                    saver.SaveReference(this, ThemePropertyMetadata, PreviousThemeValuePropertyMetadata, _theme == null ? null : (IReferedByName)_theme);
+                    saver.SaveReference(this, ThemePropertyMetadata, PreviousThemeValuePropertyMetadata, _theme);
                 }
 
                 // The previous theme value is written as its own attribute only while no theme is

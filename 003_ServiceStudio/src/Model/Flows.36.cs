@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 			/// This overload is the one marked for the model API, so API callers reach the same
 			/// locked init as studio code.
 			/// </summary>
-			[global::BridaNia.Model.ModelAPIConstructor]
+			[global::ServiceStudio.Model.ModelAPIConstructor]
 			public OnStart(ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Flows.AbstractActivityCallback> parent) : base(parent)
 			{
 				// The write lock is held only around OnAfterInit, so the init hook runs as one

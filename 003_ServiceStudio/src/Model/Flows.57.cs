@@ -59,11 +59,6 @@ namespace ServiceStudio.Model
             public static readonly CollectionMetadata OutputParametersCollectionMetadata;
             public static readonly CollectionMetadata InputParametersCollectionMetadata;
 
-            public override AbstractObject Scope { get { return this; } }
-            public SkiaImageCache SkiaImageProvider
-            {
-                get { return SkiaExtensions.ProcessImageProvider; }
-            }
 
             public sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Kind>
             {
@@ -77,7 +72,6 @@ namespace ServiceStudio.Model
                     return new Process(key);
                 }
 
-                public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.ProcessFlowGoToDestination.Kind.Instance; } }
 
                 public override Boolean IsLicensedFeature { get { return true; } }
                 public override String DocName { get { return "ServerFlow"; } }
@@ -101,24 +95,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public override IEnumerable<AbstractObject> ChildrenBeingPartOfParentScope
-            {
-                get
-                {
-                    foreach (AbstractObject child in ComputeScopeEntries())
-                    {
-                        yield return child;
-                    }
-                    if (_eventProvider != null)
-                    {
-                        yield return _eventProvider;
-                    }
-                    if (_folder != null)
-                    {
-                        yield return _folder;
-                    }
-                }
-            }
         }
 
 

@@ -66,8 +66,8 @@ namespace ServiceStudio.Model
                         // directly inside the scope the target defines (a link back out to it),
                         // or, for the scope-defining link kind, the target sits directly inside
                         // the scope the source defines.
-                        System.Collections.Generic.IEnumerable<BridaNia.ObjectKeys.ObjectKey> nodeParentScope = this.flow.GetParentScopeForNode(target);
-                        System.Collections.Generic.IEnumerable<BridaNia.ObjectKeys.ObjectKey> parentScope = this.flow.GetParentScopeForNode(node);
+                        System.Collections.Generic.IEnumerable<BridaNia.ObjectKeys.ObjectKey> nodeParentScope = ((Flows.AbstractFlowWithScope)this.flow).GetParentScopeForNode(target);
+                        System.Collections.Generic.IEnumerable<BridaNia.ObjectKeys.ObjectKey> parentScope = ((Flows.AbstractFlowWithScope)this.flow).GetParentScopeForNode(node);
                         bool isMalformed = false;
                         bool parentSameAsNodeParent = parentScope.SequenceEqual(nodeParentScope);
                         // Example: if the target has path [A] and key B, this holds only when the
@@ -164,7 +164,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override void AfterIteration() {
                     base.AfterIteration();
-                    if (!this.flow.IsStartNodeMandatory) {
+                    if (!((Flows.AbstractFlowWithScope)this.flow).IsStartNodeMandatory) {
                         return;
                     }
 

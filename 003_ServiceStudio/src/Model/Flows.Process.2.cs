@@ -36,6 +36,29 @@ namespace ServiceStudio.Model
     {
        
         public sealed partial class Process : AbstractFlowWithScope, ITriggerOwner {
+            public override AbstractObject Scope { get { return this; } }
+            public SkiaImageCache SkiaImageProvider
+            {
+                get { return SkiaExtensions.ProcessImageProvider; }
+            }
+            public override IEnumerable<AbstractObject> ChildrenBeingPartOfParentScope
+            {
+                get
+                {
+                    foreach (AbstractObject child in ComputeScopeEntries())
+                    {
+                        yield return child;
+                    }
+                    if (_eventProvider != null)
+                    {
+                        yield return _eventProvider;
+                    }
+                    if (_folder != null)
+                    {
+                        yield return _folder;
+                    }
+                }
+            }
             #region Actions
 
             private void AddInputParameter(Variables.ProcessInput child, int indexInParent, object indexToken)

@@ -358,7 +358,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override void InnerVerifyNode(Action<Verify.VerifyMessage> addMessage)
+            protected override void InnerVerifyNode(Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.InnerVerifyNode(addMessage);
 
@@ -366,7 +366,7 @@ namespace ServiceStudio.Model
                 // node; a loop with just one link is not checked here.
                 if (Links != null && Links.Count > 1 && !((Flows.AbstractFlowWithScope)Parent).IsNodeClosedCycle(this))
                 {
-                    addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.InvalidFlow_BadForEach, new[] { Parent.DisplayNameWithKind() }));
+                    addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.InvalidFlow_BadForEach, new[] { Parent.DisplayNameWithKind() }));
                 }
 
                 // The bounds check runs only when start and maximum are absent or already parsed,
@@ -408,11 +408,11 @@ namespace ServiceStudio.Model
             {
                 if (CycleLink == null)
                 {
-                    return Pair.Create((AbstractLinkKind)Links.Cycle.Kind.Instance, Links.Cycle.Kind.Instance.LinkLabel);
+                    return Pair.Create((AbstractLinkKind)ServiceStudio.Model.Links.Cycle.Kind.Instance, ServiceStudio.Model.Links.Cycle.Kind.Instance.LinkLabel);
                 }
                 else
                 {
-                    return Pair.Create((AbstractLinkKind)Links.Sequence.Kind.Instance, Links.Sequence.Kind.Instance.LinkLabel);
+                    return Pair.Create((AbstractLinkKind)ServiceStudio.Model.Links.Sequence.Kind.Instance, ServiceStudio.Model.Links.Sequence.Kind.Instance.LinkLabel);
                 }
             }
 

@@ -717,6 +717,21 @@ namespace ServiceStudio.Model {
             }
         }
 
+        /// <summary>
+        /// Same setup as the constructor above but with a supplied key, used by the model API.
+        /// </summary>
+        internal GroupByAttribute(IParent<GroupByAttribute> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key) {
+            this._attributesInPreview = Collections.EmptyCollection<AttributeReference>();
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                SetName(name);
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         GroupByAttribute(ObjectKey key) : base(key) {
             this._attributesInPreview = Collections.EmptyCollection<AttributeReference>();
             this._metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -661,7 +661,7 @@ namespace ServiceStudio.Model{
                 /// <param name="parent">The node representing the containing object.</param>
                 /// <param name="self">The node representing the object itself.</param>
                 /// <param name="context">The AbstractObject that requested this entry.</param>
-                public HighlightContainerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, HighlightContainer self) : base(parent, context)
+                public HighlightContainerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, HighlightContainer self) : base(parent, context, self)
                 {
                     this.Self = self;
                 }

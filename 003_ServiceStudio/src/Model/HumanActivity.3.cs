@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class ProcessNodes
 	{
-		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, global::ServiceStudio.Model.API.V1.ITriggerWithFiltersOwner, IEventConsumer, IParentProvider<Interfaces.Permissions.IPermission>, IArgumentParametersConsumer<IInputParameter>
+		public sealed partial class HumanActivity : AbstractNamedProcessActivity, IHumanActivityNode, global::ServiceStudio.Model.API.V1.ITriggerWithFiltersOwner, IEventConsumer, IArgumentParametersConsumer<IInputParameter>
 		{
 			private void InitializeDefaultValues()
 			{

@@ -226,21 +226,12 @@ namespace ServiceStudio.Model
             #endregion
 
             #region PreviousEventProviderValue
-            /// <summary>
-            /// Holds the provider that was set before the current one; it has a descriptor but is
-            /// absent from the Kind's property list.
-            /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor PreviousEventProviderValueDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, PreviousValue>("PreviousEventProviderValue", PreviousEventProviderValuePropertyMetadata);
             #endregion
 
             #region ActivityScreen
             #endregion
 
             #region PreviousActivityScreenValue
-            /// <summary>
-            /// Same pattern as PreviousEventProviderValue, for the activity screen.
-            /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor PreviousActivityScreenValueDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, PreviousValue>("PreviousActivityScreenValue", PreviousActivityScreenValuePropertyMetadata);
             #endregion
 
             #region InboxLabel
@@ -259,7 +250,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Public defaults to false for every instance.
             /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor PublicPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, bool>("Public", PublicPropertyMetadata, (o) => false);
+            public static readonly PropertyDescriptors.PropertyDescriptor PublicPropertyDescriptor = new PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Bool, "Public", "Public", null, null, false, false, false, true, true, false, false, (o) => false, null), (o) => PublicPropertyMetadata, (obj) => obj.Public, (obj, val) => obj.Public = (bool)val);
             #endregion
 
             #region Public
@@ -304,22 +295,6 @@ namespace ServiceStudio.Model
 
             #endregion
 
-            #region Collections
-            public static readonly CollectionExportDescriptor ActivityOutputParametersCollectionDescriptor = CollectionExportDescriptor.NewVariablesDescriptor<HumanActivity, Variables.ActivityOutput>(o => ((HumanActivity)o).ActivityOutputParameters, metadata: ActivityOutputParametersCollectionMetadata);
-            /// <summary>
-            /// Callbacks and actions are exported with precedence descriptors that include the key
-            /// map component.
-            /// </summary>
-            public static readonly CollectionExportDescriptor ActivityCallbacksCollectionDescriptor = CollectionExportDescriptor.NewPrecedenceDescriptor<HumanActivity, Flows.AbstractActivityCallback>(o => ((HumanActivity)o).ActivityCallbacks, metadata: ActivityCallbacksCollectionMetadata, includeKeyMapComponent: true);
-            public static readonly CollectionExportDescriptor ActivityActionsCollectionDescriptor = CollectionExportDescriptor.NewPrecedenceDescriptor<HumanActivity, AbstractActivityElementAction>(o => ((HumanActivity)o).ActivityActions, metadata: ActivityActionsCollectionMetadata, includeKeyMapComponent: true);
-            public static readonly CollectionExportDescriptor PermissionsCollectionDescriptor = CollectionExportDescriptor.NewPermissionsDescriptor<HumanActivity>(o => ((HumanActivity)o).Permissions, metadata: PermissionsCollectionMetadata);
-            /// <summary>
-            /// An event filter passes verification only if it has an attribute, that attribute is
-            /// an identifier attribute, and it has a value; a null attribute or null value fails.
-            /// </summary>
-            public static readonly CollectionExportDescriptor EventFiltersCollectionDescriptor = CollectionExportDescriptor.NewKeyFilters<HumanActivity, EventFilter>(o => ((HumanActivity)o).EventFilters, verifyFilters: i => i.Attribute != null && i.Attribute.IsIdentifierAttribute && i.Value != null, metadata: EventFiltersCollectionMetadata);
-            public static readonly CollectionExportDescriptor ArgumentsCollectionDescriptor = CollectionExportDescriptor.NewParameterDescriptor<HumanActivity, Argument>(o => ((HumanActivity)o).Arguments, metadata: ArgumentsCollectionMetadata);
-            #endregion
         }
     }
 }

@@ -134,7 +134,7 @@ namespace ServiceStudio.Model
                         {
 				            // Output parameters use a sequence, which keeps order; the other five
 				            // collections use a plain collection.
-				            this._activityOutputParameters = Collections.CreateSSSequence(this, ActivityOutputParametersCollectionMetadata, capacity);
+				            this._activityOutputParameters = Collections.CreateSSSequence<Variables.ActivityOutput>(this, ActivityOutputParametersCollectionMetadata, capacity);
                         }
                         else
                         {
@@ -144,7 +144,7 @@ namespace ServiceStudio.Model
                             // The old reference is kept because the field is overwritten on the
                             // next line, before its items are copied back.
                             var outputParameters = _activityOutputParameters;
-                            this._activityOutputParameters = Collections.CreateSSSequence(this, ActivityOutputParametersCollectionMetadata, capacity + outputParameters.Count);
+                            this._activityOutputParameters = Collections.CreateSSSequence<Variables.ActivityOutput>(this, ActivityOutputParametersCollectionMetadata, capacity + outputParameters.Count);
 				            this._activityOutputParameters.AddAll(outputParameters);
                         }
 						// Each case returns early so the base class never initialises a collection
@@ -161,13 +161,13 @@ namespace ServiceStudio.Model
                         }
                         if (Collections.IsEmpty(_activityCallbacks))
                         {
-				            this._activityCallbacks = Collections.CreateSSCollection(this, ActivityCallbacksCollectionMetadata, capacity);
+				            this._activityCallbacks = Collections.CreateSSCollection<Flows.AbstractActivityCallback>(this, ActivityCallbacksCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_activityCallbacks.Any(x => !x.FromSystemStructure));
                             var callbacks = _activityCallbacks;
-                            this._activityCallbacks = Collections.CreateSSCollection(this, ActivityCallbacksCollectionMetadata, capacity + callbacks.Count);
+                            this._activityCallbacks = Collections.CreateSSCollection<Flows.AbstractActivityCallback>(this, ActivityCallbacksCollectionMetadata, capacity + callbacks.Count);
 				            this._activityCallbacks.AddAll(callbacks);
                         }
 						return;
@@ -182,13 +182,13 @@ namespace ServiceStudio.Model
                         }
                         if (Collections.IsEmpty(_activityActions))
                         {
-				            this._activityActions = Collections.CreateSSCollection(this, ActivityActionsCollectionMetadata, capacity);
+				            this._activityActions = Collections.CreateSSCollection<AbstractActivityElementAction>(this, ActivityActionsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_activityActions.Any(x => !x.FromSystemStructure));
                             var actions = _activityActions;
-                            this._activityActions = Collections.CreateSSCollection(this, ActivityActionsCollectionMetadata, capacity + actions.Count);
+                            this._activityActions = Collections.CreateSSCollection<AbstractActivityElementAction>(this, ActivityActionsCollectionMetadata, capacity + actions.Count);
 				            this._activityActions.AddAll(actions);
                         }
 						return;
@@ -203,13 +203,13 @@ namespace ServiceStudio.Model
                         }
                         if (Collections.IsEmpty(_permissions))
                         {
-				            this._permissions = Collections.CreateSSCollection(this, PermissionsCollectionMetadata, capacity);
+				            this._permissions = Collections.CreateSSCollection<Model.Permission>(this, PermissionsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_permissions.Any(x => !x.FromSystemStructure));
                             var permissions = _permissions;
-                            this._permissions = Collections.CreateSSCollection(this, PermissionsCollectionMetadata, capacity + permissions.Count);
+                            this._permissions = Collections.CreateSSCollection<Model.Permission>(this, PermissionsCollectionMetadata, capacity + permissions.Count);
 				            this._permissions.AddAll(permissions);
                         }
 						return;
@@ -224,13 +224,13 @@ namespace ServiceStudio.Model
                         }
                         if (Collections.IsEmpty(_eventFilters))
                         {
-				            this._eventFilters = Collections.CreateSSCollection(this, EventFiltersCollectionMetadata, capacity);
+				            this._eventFilters = Collections.CreateSSCollection<EventFilter>(this, EventFiltersCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_eventFilters.Any(x => !x.FromSystemStructure));
                             var eventFilters = _eventFilters;
-                            this._eventFilters = Collections.CreateSSCollection(this, EventFiltersCollectionMetadata, capacity + eventFilters.Count);
+                            this._eventFilters = Collections.CreateSSCollection<EventFilter>(this, EventFiltersCollectionMetadata, capacity + eventFilters.Count);
 				            this._eventFilters.AddAll(eventFilters);
                         }
 						return;
@@ -245,13 +245,13 @@ namespace ServiceStudio.Model
                         }
                         if (Collections.IsEmpty(_arguments))
                         {
-				            this._arguments = Collections.CreateSSCollection(this, ArgumentsCollectionMetadata, capacity);
+				            this._arguments = Collections.CreateSSCollection<Argument>(this, ArgumentsCollectionMetadata, capacity);
                         }
                         else
                         {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!_arguments.Any(x => !x.FromSystemStructure));
                             var arguments = _arguments;
-                            this._arguments = Collections.CreateSSCollection(this, ArgumentsCollectionMetadata, capacity + arguments.Count);
+                            this._arguments = Collections.CreateSSCollection<Argument>(this, ArgumentsCollectionMetadata, capacity + arguments.Count);
 				            this._arguments.AddAll(arguments);
                         }
 						return;

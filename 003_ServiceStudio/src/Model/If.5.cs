@@ -463,7 +463,7 @@ namespace ServiceStudio.Model
 
                 Func<If, ServiceStudio.Expressions.AbstractExpression>  conditionDelegate        = (If obj) => (obj.Condition);
                 Func<If, BridaNia.Model.Implementation.Enumerations.DesignMode>  designModeGetter = (If obj) => (obj.DesignMode);
-                Action<If, BridaNia.Model.Implementation.Enumerations.DesignMode> designModeSetter = (If obj, BridaNia.Model.Implementation.Enumerations.DesignMode val) => (obj.DesignMode = val);
+                Action<If, BridaNia.Model.Implementation.Enumerations.DesignMode> designModeSetter = (If obj, BridaNia.Model.Implementation.Enumerations.DesignMode val) => obj.DesignMode = val;
 
                 ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null),

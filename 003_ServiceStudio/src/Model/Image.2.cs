@@ -687,12 +687,12 @@ namespace ServiceStudio.Model
                 visitor.Visit(this);
             }
             
-            protected override global::BridaNia.Model.UI.Common.Generated.VisitorResult CallOnEnterOfVisitor(global::BridaNia.Model.UI.Common.Generated.RecursiveWidgetVisitor visitor) 
+            protected override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(global::ServiceStudio.Model.RecursiveWidgetVisitor visitor) 
             {
                 return visitor.OnEnter(this);
             }
             
-            protected override void CallOnExitOfVisitor(global::BridaNia.Model.UI.Common.Generated.RecursiveWidgetVisitor visitor)
+            protected override void CallOnExitOfVisitor(global::ServiceStudio.Model.RecursiveWidgetVisitor visitor)
             {
                 visitor.OnExit(this);
             }

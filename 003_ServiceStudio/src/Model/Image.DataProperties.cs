@@ -37,18 +37,6 @@ namespace ServiceStudio.Model
             {
                 _actualImage = val;
             }
-            /// <summary>
-            /// Casts ActualImageImplementation to ImageImplementation with a hard cast, so any
-            /// other implementation type throws InvalidCastException here rather than returning
-            /// null.
-            /// </summary>
-            public override BridaNia.Model.Implementation.Keys.ImageKey ActualImageKey
-            {
-                get
-                {
-                    return ((ImageImplementation)ActualImageImplementation).Key;
-                }
-            }
             private BridaNia.Model.Implementation.Enumerations.ImageType _type;
             public void SetType(BridaNia.Model.Implementation.Enumerations.ImageType val)
             {
@@ -84,17 +72,6 @@ namespace ServiceStudio.Model
             public void SetAttribute(AbstractEntityAttribute val)
             {
                 _attribute = val;
-            }
-            /// <summary>
-            /// Hard cast of AttributeImplementation to EntityAttributeImplementation; a different
-            /// implementation type throws instead of yielding a key.
-            /// </summary>
-            public override BridaNia.Model.Implementation.Keys.EntityAttributeKey AttributeKey
-            {
-                get
-                {
-                    return ((EntityAttributeImplementation)AttributeImplementation).Key;
-                }
             }
             private AbstractExpression _entityIdentifier;
             public void SetEntityIdentifier(AbstractExpression val)

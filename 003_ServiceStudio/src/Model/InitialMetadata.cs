@@ -76,6 +76,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public InitialMetadata(IParent<InitialMetadata> parent, string typeName)
+            : base(parent.AsAbstractObject)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                TypeName = typeName;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by the loader and by merge through Kind. TypeName stays unset until properties are
         /// loaded or merged.

@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
                 // Only user edits resolve name clashes; a merge (SetReason.Merge) keeps the
                 // incoming name as it is, even if it collides.
                 if (reason == SetReason.PropertyChanged)
-                    value = NameClash(value);
+                    value = NameClash(this, value);
                 // Setting the same name again returns before the lock is taken, so no undo entry
                 // and no update event are produced.
                 if (_name != value)

@@ -303,7 +303,7 @@ namespace ServiceStudio.Model
             /// </summary>
             /// <param name="visitor"> The visitor to accept. </param>
             [System.Diagnostics.DebuggerNonUserCode]
-            public override sealed void Accept(ServiceStudio.Visitors.Visitor visitor)
+            public override sealed void Accept(ServiceStudio.Model.Visitor visitor)
             {
                 visitor.Visit(this);
             }

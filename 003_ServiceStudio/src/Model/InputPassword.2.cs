@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
 				/// </summary>
 				protected sealed override AbstractObject CreateInstanceFromLoader(ObjectKey key) { return new InputPassword(key); }
 				protected sealed override AbstractObject CreateInstanceOnMerge(ObjectKey key) { return new InputPassword(key); }
-				public sealed override WebWidgets.AbstractTopLevelWidget CreateInstanceInParent(IParent<WebWidgets.AbstractTopLevelWidget> parent) { return new InputPassword(parent); }
+				public sealed override WebWidgets.AbstractTopLevelWidget CreateInstanceInParent(IParent<WebWidgets.AbstractTopLevelWidget> parent) { return new InputPassword(parent, (string)null); }
 				
 				/// <summary>
 				/// Help topic identifiers for the properties pane and the widget itself; they must
@@ -94,8 +94,8 @@ namespace ServiceStudio.Model
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MarginLeftPropertyDescriptor, AbstractInput.MarginLeftPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractInput.MarginTopPropertyDescriptor, AbstractInput.MarginTopPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
 					}
 				}
 

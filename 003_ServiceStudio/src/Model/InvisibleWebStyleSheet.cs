@@ -553,7 +553,7 @@ namespace ServiceStudio.Model {
         public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties { get {
             if(properties == null) {
                 // Built on first read and cached per instance; base descriptors come first.
-                properties = base.Properties.Concat(new PropertyDescriptor[] {
+                properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] {
                 ValuePropertyDescriptor,
                 CreatedByPropertyDescriptor,
                 LastModifiedByPropertyDescriptor,

@@ -10,6 +10,18 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSInputParameter : AbstractInputParameter
         {
+
+            protected override IEnumerable<CollectionMetadata> OperationalAndValueOrReferenceCollectionMetadata<TType>()
+            {
+                if (typeof(TType) == typeof(IIntermediateObject)) yield return MetadataCollectionMetadata;
+                else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(TType));
+            }
+
+            protected override IEnumerable<CollectionMetadata> OperationalTreeCollectionMetadata<TType>()
+            {
+                if (typeof(TType) == typeof(IIntermediateObject)) yield return MetadataCollectionMetadata;
+                else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(TType));
+            }
             public sealed partial class Kind : AbstractInputParameterKind<JSInputParameter.Kind>, global::ServiceStudio.Model.Interfaces.IHasSiblingCreationCommandKind
             {
                 /// <summary>

@@ -566,6 +566,24 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
+            /// Same as the parent-and-name constructor, with the key given by the caller (the model API).
+            /// </summary>
+            internal JSInputParameter(IParent<JSInputParameter> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
             /// Builds an object from its key alone; only the metadata collection is set, so other
             /// fields keep their defaults until loaded.
             /// </summary>

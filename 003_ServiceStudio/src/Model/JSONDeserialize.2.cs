@@ -24,110 +24,29 @@ public static partial class Nodes {
 /// </summary>
 public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDeserializeNode, IReferedByName, IObjectWithPropertiesReferedByName, IReferer, IObjectWithTypeDependentOnRecordDefinition, IObjectWithTypeProperty {
   private static uint _externalStreamChecksum;
-  /// <summary>
-  /// Kind for a specific object.
-  /// Encapsulates some general information about the object, such as its display name, icon, and tag name
-  /// as well as information about its serialization properties, serializable properties, sequences and links
-  /// </summary>
-  public sealed partial class Kind : AbstractNodeKind<JSONDeserialize.Kind> {
-    static Kind() {
-      _icon = ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSON.ico");
-    }
 
-    /// <summary>
-    /// The order of these pairs is the order the properties are listed in. PreviousTypeValue is
-    /// left out, so it is never shown or edited through this list.
-    /// </summary>
-    public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties { 
-      get {
-        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
-        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
-        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-        yield return Pair.Create(JSONPropertyDescriptor, JSONPropertyMetadata);
-        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
-        yield return Pair.Create(DateFormatPropertyDescriptor, DateFormatPropertyMetadata);
-      }
-    }
-
-      
-    public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties { get {
-      // Data is not editable and is limited to the Record and RecordList type families, which
-      // matches a JSON object or array being parsed into a typed result.
-      yield return Triplet.Create("Data", false, "Record,RecordList");
-    }}
-
-    
-    public override IEnumerable<CollectionMetadata> Children { get {
-      yield return LinksCollectionMetadata;
-      yield return MetadataCollectionMetadata;
-    }}
-
-    public override Icon GetIconForObject(AbstractObject sourceObject, bool isForObjectKind = false) {
-      // Nodes inside client-side logic get a separate icon. In every other case the base icon is
-      // used, and isForObjectKind is always passed on as false.
-      return (sourceObject.IsInsideClientSide)? ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSONclient.ico"): base.GetIconForObject(sourceObject, false);
-    }
-  }
-
-  private class JSONDeserializeScopeCache: AbstractNodeScopeCache {
-    private JSONDeserialize Owner { get { return (JSONDeserialize) this.owner; } }
-    public JSONDeserializeScopeCache(JSONDeserialize owner): base(owner) { }
-    
-    protected override void AddEntries() {
-      base.AddEntries();
-    }
-    
-  }
-  private partial class JSONDeserializeScopeEntry: AbstractNodeScopeEntry {
-    private JSONDeserialize Owner { get { return (JSONDeserialize) this.OwnerObject; } }
-    public JSONDeserializeScopeEntry(ScopeEntry parent, AbstractObject context, JSONDeserialize owner):
-      base (parent, context, owner) {}
-    
-    // The tree folder to which this scope entry is shown.
-    public override string ScopeTreeFolder { get { return "Locals"; } }
-
-    protected override IEnumerable<ScopeEntry> GetChildren() {
-      // Runtime properties are appended after the base children, so Data always comes last under
-      // this node in the scope tree.
-      return base.GetChildren().Concat(GetRuntimeProperties());
-    }
-
-    private IEnumerable<ScopeEntry> GetRuntimeProperties() {
-      // The Data output takes its type lazily from Owner.Type, so changing the node's target type
-      // changes the type later steps see without rebuilding this entry.
-      yield return new RuntimeProperty(this, context, "Data", false, () => Owner.Type);
-    }
-  }
 #region Original Properties
-  private string _name;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
       name: "Node Name",
       getValue: (obj) => obj.Name,
       setValue: (obj, val) => obj.SetName(val),
       isEditable: true,
       isEditableForGeneratedProvider: (AbstractObject obj) => false);
-  private string _description;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
       name: LanguageUtils.GetString("PropertyDescriptorDescription"),
       getValue: (obj) => obj.Description,
       setValue: (obj, val) => obj.Description = val);
-  private ServiceStudio.Expressions.AbstractExpression _json;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> JSONPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression>(
       name: LanguageUtils.GetString("PropertyDescriptorJSON"),
       getValue: (obj) => obj.JSON,
       setValue: (obj, val) => obj.SetJSON(val));
-  private AbstractType _type;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType> TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType>(
       name: LanguageUtils.GetString("PropertyDescriptorType"),
       getValue: (obj) => obj.Type,
       setValue: (obj, val) => obj.Type = val);
-  private PreviousValue _previousTypeValue;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue> PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue>(
       getValue: (obj) => obj.PreviousTypeValue,
       setValue: (obj, val) => obj.PreviousTypeValue = val);
-  private BridaNia.Model.Implementation.Enumerations.JSONDateFormat _dateFormat;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> DateFormatPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat>(
       name: LanguageUtils.GetString("PropertyDescriptorDateFormat"),
       getValue: (obj) => obj.DateFormat,

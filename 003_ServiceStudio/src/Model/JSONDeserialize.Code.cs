@@ -93,6 +93,45 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override bool IsTopLevelScopeEntry { get { return true; } }
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.JsonDeserializeNode; } }
+                static Kind() {
+                  _icon = ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSON.ico");
+                }
+
+                /// <summary>
+                /// The order of these pairs is the order the properties are listed in. PreviousTypeValue is
+                /// left out, so it is never shown or edited through this list.
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties { 
+                  get {
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(JSONPropertyDescriptor, JSONPropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DateFormatPropertyDescriptor, DateFormatPropertyMetadata);
+                  }
+                }
+
+      
+                public override System.Collections.Generic.IEnumerable<Triplet<string, bool, string>> RuntimeProperties { get {
+                  // Data is not editable and is limited to the Record and RecordList type families, which
+                  // matches a JSON object or array being parsed into a typed result.
+                  yield return Triplet.Create("Data", false, "Record,RecordList");
+                }}
+
+    
+                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children { get {
+                  yield return LinksCollectionMetadata;
+                  yield return MetadataCollectionMetadata;
+                }}
+
+                public override Icon GetIconForObject(AbstractObject sourceObject, bool isForObjectKind = false) {
+                  // Nodes inside client-side logic get a separate icon. In every other case the base icon is
+                  // used, and isForObjectKind is always passed on as false.
+                  return (sourceObject.IsInsideClientSide)? ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSONclient.ico"): base.GetIconForObject(sourceObject, false);
+                }
             }
             } // class JSONDeserialize
         } // Nodes

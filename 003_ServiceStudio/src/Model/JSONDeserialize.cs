@@ -19,6 +19,7 @@ namespace ServiceStudio.Model
         public sealed partial class JSONDeserialize :
             global::BridaNia.Model.Logic.Nodes.IJSONDeserializeNode, 
             Interfaces.IWatchable,
+            Interfaces.IBreakpointable,
             Interfaces.IObjectWithTypeProperty,
             Interfaces.IObjectWithTypeDependentOnRecordDefinition
         {

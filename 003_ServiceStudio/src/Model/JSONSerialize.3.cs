@@ -53,7 +53,7 @@ namespace ServiceStudio.Model {
                 }
 
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent) {
-                    return new Nodes.JSONSerialize(parent);
+                    return new Nodes.JSONSerialize(parent, (string)null);
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) {

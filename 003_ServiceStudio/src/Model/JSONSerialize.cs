@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Returns an empty array instead of null when there are no text resources.
             /// </summary>
-            IEnumerable<ITextResource>? IFlowNode.TextResources => TextResources?.Resources ?? new ITextResource[] {};
+            IEnumerable<ITextResource>? IFlowNode.TextResources => (IEnumerable<ITextResource>)TextResources?.Resources ?? new ITextResource[] {};
             T IFlowNode.CreateMetadata<T>(string name, string managedBy) => API.ModelFactory.Create<T>(this, null, name, managedBy);
             void IFlowNode.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             void IFlowNode.SetTranslationBehavior(string id, TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);

@@ -31,6 +31,88 @@ namespace ServiceStudio.Model
     {
         public sealed partial class JSOutputParameter : AbstractOutputParameter, IParent<AbstractMetadata>
         {
+			
+			#region Type
+			private AbstractType _type;
+			
+			
+			/// <summary>
+			/// The default Type is read from the instance, unlike the other properties, whose
+			/// defaults are fixed constants.
+			/// </summary>
+			private static object get_TypeDefaultValue(Model.Interfaces.IObject obj) => ((global::ServiceStudio.Model.Variables.JSOutputParameter)obj).TypeDefaultValue;
+			
+			#endregion
+			
+			#region PreviousTypeValue
+			private PreviousValue _previousTypeValue;
+			
+			
+			/// <summary>
+			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="PreviousTypeValue"/>.
+			/// </summary>
+			public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+			
+			
+			private static object get_PreviousTypeValueDefaultValue(Model.Interfaces.IObject obj) => null;
+			
+			#endregion
+			
+			#region CreatedBy
+			private string _createdBy;
+			
+			
+			private static object get_CreatedByDefaultValue(Model.Interfaces.IObject obj) => null;
+			
+			#endregion
+			
+			#region LastModifiedBy
+			private string _lastModifiedBy;
+			
+			
+			private static object get_LastModifiedByDefaultValue(Model.Interfaces.IObject obj) => null;
+			
+			#endregion
+			
+			#region LastModifiedDate
+			private System.DateTime _lastModifiedDate;
+			
+			
+			/// <summary>
+			/// Dates default to DateTime.MinValue (default(DateTime)), not null, because DateTime
+			/// is a value type.
+			/// </summary>
+			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1804")]
+			private static object get_LastModifiedDateDefaultValue(Model.Interfaces.IObject obj) => default(System.DateTime);
+			
+			#endregion
+			
+			#region LastMergedBy
+			private string _lastMergedBy;
+			
+			
+			private static object get_LastMergedByDefaultValue(Model.Interfaces.IObject obj) => null;
+			
+			#endregion
+			
+			#region LastMergedDate
+			private System.DateTime _lastMergedDate;
+			
+			
+			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1804")]
+			private static object get_LastMergedDateDefaultValue(Model.Interfaces.IObject obj) => default(System.DateTime);
+			
+			#endregion
+			
+			#region Folder
+			private AbstractModelFolder _folder;
+			
+			
+			private static object get_FolderDefaultValue(Model.Interfaces.IObject obj) => null;
+			
+			#endregion
+			[OSEPInclude]
+			private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata; 
             /// <summary>
             /// Metadata can hold an empty sequence rather than null, so emptiness is checked
             /// through the shared helper.
@@ -175,6 +257,23 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
+            /// Same as the parent-and-name constructor, with the key given by the caller (the model API).
+            /// </summary>
+            internal JSOutputParameter(IParent<JSOutputParameter> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
             /// Every constructor starts with the shared empty metadata sequence, so Metadata is
             /// never null even before any child is added.
             /// </summary>
@@ -258,41 +357,41 @@ namespace ServiceStudio.Model
             // References are resolved through the loader against this object, while the previous
             // type value is read as plain data so rebinding by name can still work later when the
             // type cannot be found.
-            this._type = loader.LoadReference<AbstractType>((AbstractObject) this, Variables.JSOutputParameter.TypePropertyMetadata);
+            this._type = loader.LoadReference<AbstractType>(this, Variables.JSOutputParameter.TypePropertyMetadata);
             this._previousTypeValue = loader.GetPreviousValue(Variables.JSOutputParameter.PreviousTypeValuePropertyMetadata);
             this._createdBy = loader.GetString(Variables.JSOutputParameter.CreatedByPropertyMetadata);
             this._lastModifiedBy = loader.GetString(Variables.JSOutputParameter.LastModifiedByPropertyMetadata);
             this._lastModifiedDate = loader.GetDateTime(Variables.JSOutputParameter.LastModifiedDatePropertyMetadata);
             this._lastMergedBy = loader.GetString(Variables.JSOutputParameter.LastMergedByPropertyMetadata);
             this._lastMergedDate = loader.GetDateTime(Variables.JSOutputParameter.LastMergedDatePropertyMetadata);
-            this._folder = loader.LoadReference<AbstractModelFolder>((AbstractObject) this, Variables.JSOutputParameter.FolderPropertyMetadata);
+            this._folder = loader.LoadReference<AbstractModelFolder>(this, Variables.JSOutputParameter.FolderPropertyMetadata);
           }
 
           public override void SavePropertyAttributes(IXmlSerializer saver)
           {
             base.SavePropertyAttributes(saver);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.TypePropertyMetadata))
-              saver.SaveReference((IObject) this, Variables.JSOutputParameter.TypePropertyMetadata, Variables.JSOutputParameter.PreviousTypeValuePropertyMetadata, this._type == null ? (AbstractObject) null : (AbstractObject) this._type);
+              saver.SaveReference(this, Variables.JSOutputParameter.TypePropertyMetadata, Variables.JSOutputParameter.PreviousTypeValuePropertyMetadata, this._type == null ? (AbstractObject) null : (AbstractObject) this._type);
             // The previous type value is written only when the type reference is unset, so a bound
             // type and a leftover previous value are never both saved.
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.PreviousTypeValuePropertyMetadata) && this._previousTypeValue != null && this._type == null)
               saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.PreviousTypeValuePropertyMetadata, this._previousTypeValue);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.CreatedByPropertyMetadata))
-              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.CreatedByPropertyMetadata, (object) this._createdBy);
+              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.CreatedByPropertyMetadata, this._createdBy);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.LastModifiedByPropertyMetadata))
-              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastModifiedByPropertyMetadata, (object) this._lastModifiedBy);
+              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastModifiedByPropertyMetadata, this._lastModifiedBy);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.LastModifiedDatePropertyMetadata))
-              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastModifiedDatePropertyMetadata, (object) this._lastModifiedDate);
+              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastModifiedDatePropertyMetadata, this._lastModifiedDate);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.LastMergedByPropertyMetadata))
-              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastMergedByPropertyMetadata, (object) this._lastMergedBy);
+              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastMergedByPropertyMetadata, this._lastMergedBy);
             if (saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.LastMergedDatePropertyMetadata))
-              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastMergedDatePropertyMetadata, (object) this._lastMergedDate);
+              saver.AddAttribute((IPropertyMetadata) Variables.JSOutputParameter.LastMergedDatePropertyMetadata, this._lastMergedDate);
             // Folder is the last attribute, so an early return here skips nothing that follows.
             if (!saver.ShouldSave((AbstractObject) this, (IPropertyMetadata) Variables.JSOutputParameter.FolderPropertyMetadata))
               return;
             // No previous-value metadata is given for the folder, so a folder reference is not
             // kept for rebinding by name.
-            saver.SaveReference((IObject) this, Variables.JSOutputParameter.FolderPropertyMetadata, (PropertyMetadata) null, this._folder == null ? (AbstractObject) null : (AbstractObject) this._folder);
+            saver.SaveReference(this, Variables.JSOutputParameter.FolderPropertyMetadata, (PropertyMetadata) null, this._folder == null ? (AbstractObject) null : (AbstractObject) this._folder);
           }
 
           protected override void InnerLoadChildren(IXmlDeserializer loader)

@@ -2,6 +2,9 @@ using C5;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
@@ -417,6 +420,146 @@ namespace ServiceStudio.Model
                 {
                     saver.SaveChildren<TutorialWidgets.ListItem>(this, ItemsCollectionMetadata, this.Items, this.Items.Count);
                 }
+            }
+
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
+            {
+                public override string TagName {
+                    get {
+                        return "TutorialWidgets.List";
+                    }
+                }
+
+                public override string DisplayName {
+                    get {
+                        return "List";
+                    }
+                }
+
+                public override global::ServiceStudio.Model.Icon Icon {
+                    get {
+                        return _icon;
+                    }
+                }
+                static global::ServiceStudio.Model.Icon _icon;
+
+                /// <summary>
+                /// Kept out of the generated documentation.
+                /// </summary>
+                public override bool ExcludeFromAutoDoc {
+                    get {
+                        return true;
+                    }
+                }
+
+                protected override AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new TutorialWidgets.List(key);
+                }
+
+                /// <summary>
+                /// Merging builds the list from its key alone, just as loading does.
+                /// </summary>
+                protected override AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new TutorialWidgets.List(key);
+                }
+
+                /// <summary>
+                /// A list created in the designer gets its parent at construction, unlike loaded or
+                /// merged ones.
+                /// </summary>
+                public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
+                {
+                    return new TutorialWidgets.List(parent);
+                }
+
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // A list can sit only directly under a task node, and only where the base kind
+                    // rules also allow it.
+                    return BaseIsAllowedInKind(parentKind) && parentKind == Nodes.AbstractContentNodeKind<ScriptNodes.Task.Kind>.Instance;
+                }
+
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
+                    get {
+                        return global::BridaNia.Model.Implementation.SoftwareUnitClass.List;
+                    }
+                }
+
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        // The only designer property is the custom style shared with other
+                        // widgets.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield break;
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                    // No runtime properties are exposed, so this is always empty.
+                    get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children {
+                    get {
+                        // The metadata collection comes first and the items collection second; the
+                        // order here is the order in which the child collections are listed for
+                        // this kind.
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return TutorialWidgets.List.ItemsCollectionMetadata;
+                        yield break;
+                    }
+                }
+
+                public override bool IsAllowedIn(AbstractObject parent)
+                {
+                    if (!base.IsAllowedIn(parent)) return false;
+                    // The cast relies on IsAllowedInKind, which admits only task nodes as parents
+                    // of a list; any other parent would throw here.
+                    ScriptNodes.Task t = (ScriptNodes.Task) parent;
+                    // While loading or importing, a task may already hold several lists, so the
+                    // one-list rule is skipped to avoid rejecting saved or imported content;
+                    // otherwise a task accepts a list only when it has no direct List child yet.
+                    return t.IsLoadingOrImporting || t.GetDirectChildrenOfType<TutorialWidgets.List>().IsEmpty();
+                }
+
+                static Kind()
+                {
+                    // The icon is loaded once per kind by the static constructor and shared by
+                    // every list.
+                    _icon = ModelExtensions.ToIcon ("ServiceStudio.Framework/Images/List.ico");
+                }
+            }
+
+            private class ListScopeCache : AbstractTopLevelWidgetScopeCache
+            {
+                private TutorialWidgets.List Owner {
+                    get {
+                        return (TutorialWidgets.List) owner;
+                    }
+                }
+
+                public ListScopeCache (TutorialWidgets.List owner) : base(owner) {}
+
+                /// <summary>
+                /// No scope entries beyond those of the base cache.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            private class ListScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                private TutorialWidgets.List Owner {
+                    get {
+                        return (TutorialWidgets.List) OwnerObject;
+                    }
+                }
+
+                public ListScopeEntry(ScopeEntry parent, AbstractObject context, TutorialWidgets.List owner) : base(parent, context, owner) {}
             }
         } // List
     }

@@ -21,6 +21,10 @@ namespace ServiceStudio.Model
             /// descriptor.
             /// </summary>
             internal ServiceStudio.Model.PreviousValue _previousSourceAttributeValue = null;
+            // The start values of the fields below, the same as the instance defaults (SelectionModeDefaultValue, ...).
+            private const BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode ListBoxSelectionModeDefaultValue = BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode.SingleSelectReverseChoice;
+            private const BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthTypeDefaultValue = BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.NotApplicable;
+            private const BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftTypeDefaultValue = BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NotApplicable;
             internal BridaNia.Model.Implementation.Enumerations.ListBoxSelectionMode _selectionMode = ListBoxSelectionModeDefaultValue;
             internal ServiceStudio.Model.AbstractAttribute _selectionAttributeParent = null;
             internal ServiceStudio.Model.AbstractAttribute _selectionAttribute = null;

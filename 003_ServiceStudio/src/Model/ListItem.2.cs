@@ -554,6 +554,110 @@ namespace ServiceStudio.Model
                     addMessage(new VerifyMessage(this, VerifyMessageId.EmptyListItem, Array.Empty<string>()));
                 }
             }
+
+            public sealed partial class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
+            {
+                public override string TagName {
+                    get {
+                        return "TutorialWidgets.ListItem";
+                    }
+                }
+
+                public override string DisplayName {
+                    get {
+                        return "List Item";
+                    }
+                }
+
+                public override global::ServiceStudio.Model.Icon Icon {
+                    get {
+                        return _icon;
+                    }
+                }
+                static global::ServiceStudio.Model.Icon _icon;
+
+                public override bool ExcludeFromAutoDoc {
+                    get {
+                        return true;
+                    }
+                }
+
+                protected override AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new TutorialWidgets.ListItem(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new TutorialWidgets.ListItem(key);
+                }
+
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // List items are allowed only directly inside a List, never under a task or
+                    // another item.
+                    return BaseIsAllowedInKind(parentKind) && parentKind == TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>.Instance;
+                }
+
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
+                    get {
+                        return global::BridaNia.Model.Implementation.SoftwareUnitClass.ListItem;
+                    }
+                }
+
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield break;
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                    get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children {
+                    get {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        // An item holds top-level widgets as children, so a list can be nested
+                        // inside an item.
+                        yield return TutorialWidgets.ListItem.ChildWidgetsCollectionMetadata;
+                        yield break;
+                    }
+                }
+
+                static Kind()
+                {
+                    _icon = ModelExtensions.ToIcon ("ServiceStudio.Framework/Images/ListItem.ico");
+                }
+            }
+
+            private class ListItemScopeCache : AbstractTutorialWidgetScopeCache
+            {
+                private TutorialWidgets.ListItem Owner {
+                    get {
+                        return (TutorialWidgets.ListItem) owner;
+                    }
+                }
+
+                public ListItemScopeCache (TutorialWidgets.ListItem owner) : base(owner) {}
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            private class ListItemScopeEntry : AbstractTutorialWidgetScopeEntry
+            {
+                private TutorialWidgets.ListItem Owner {
+                    get {
+                        return (TutorialWidgets.ListItem) OwnerObject;
+                    }
+                }
+
+                public ListItemScopeEntry(ScopeEntry parent, AbstractObject context, TutorialWidgets.ListItem owner) : base(parent, context, owner) {}
+            }
         }
     }
 }

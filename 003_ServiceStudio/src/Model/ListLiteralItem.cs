@@ -124,7 +124,7 @@ namespace ServiceStudio.Model {
                 new PropertyDescriptorInfo(
                     global::BridaNia.MetaModel.Enumerations.PropertyType.List_Item,
                     ValuePropertyMetadata.Name,
-                    ValuePropertyMetadata.DisplayName,
+                    ValuePropertyMetadata.DocName,
                     null,
                     null,
                     false,

@@ -98,10 +98,10 @@ namespace ServiceStudio.Model {
 				_name = loader.GetString(NamePropertyMetadata);
 				_type = loader.LoadReference<ListType>(this, TypePropertyMetadata);
 				_masterEntity = loader.LoadReference<AbstractEntity>(this, MasterEntityPropertyMetadata);
-				_lineSeparator = loader.GetEnum<ListRecordsLineSeparator>(LineSeparatorPropertyMetadata);
+				_lineSeparator = loader.GetEnum<BridaNia.Model.Implementation.Enumerations.ListRecordsLineSeparator>(LineSeparatorPropertyMetadata);
 				_style = loader.GetString(StylePropertyMetadata);
 				_emptyMessageStyle = loader.GetString(EmptyMessageStylePropertyMetadata);
-				_designMode = loader.GetEnum<DesignMode>(DesignModePropertyMetadata);
+				_designMode = loader.GetEnum<BridaNia.Model.Implementation.Enumerations.DesignMode>(DesignModePropertyMetadata);
 
 				// These four properties may be stored either as child elements or as plain
 				// attributes. When they are not elements, the attribute text is parsed into an

@@ -606,6 +606,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ListType(IParent<ListType> parent, AbstractType elementType) : base(parent.AsAbstractObject)
+        {
+            SerialNumber = NextSerialNumber++;
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+
+            EnterWriteLock();
+            try
+            {
+                ElementType = elementType;
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         internal ListType(ESpace parent, AbstractType elementType, ObjectKey key) : base(parent, key)
         {
             SerialNumber = NextSerialNumber++;

@@ -517,7 +517,7 @@ namespace ServiceStudio.Model
                 InvalidateSelfVerifyCache();
             }
 
-            internal override void InnerVerify(Action<Verify.VerifyMessage> addMessage)
+            internal override void InnerVerify(Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.InnerVerify(addMessage);
 
@@ -525,15 +525,15 @@ namespace ServiceStudio.Model
                 // elements is still reported as unused.
                 if (!this.ReferersNotDisabled().Any())
                 {
-                    addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.UnusedElement, this.AbstractObjectKind.DisplayName, DisplayName, GetParent().AbstractObjectKind.DisplayName, GetParent().DisplayName));
+                    addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.UnusedElement, this.AbstractObjectKind.DisplayName, DisplayName, GetParent().AbstractObjectKind.DisplayName, GetParent().DisplayName));
                 }
                 AnonymousStructure variableType = Type as AnonymousStructure;
                 if (variableType != null && AnonymousStructure.HasAttributeOfObjectType(variableType))
                 {
-                    addMessage(new Verify.VerifyMessage(
+                    addMessage(new ServiceStudio.Verify.VerifyMessage(
                         this,
                         TypePropertyDescriptor,
-                        Verify.VerifyMessageId.InvalidAttribute_ObjectRecord,
+                        ServiceStudio.Verify.VerifyMessageId.InvalidAttribute_ObjectRecord,
                         Parent.AsAbstractObject().DisplayName,
                         this.Name
                     ));
@@ -546,7 +546,7 @@ namespace ServiceStudio.Model
                 get { return Type == null ? default : Type.UnderlyingType.AsPlugInTypeKind(); }
             }
 
-            internal override void VerifyVariableType(AbstractObject variableOwner, Action<Verify.VerifyMessage> addMessage)
+            internal override void VerifyVariableType(AbstractObject variableOwner, Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.VerifyVariableType(variableOwner, addMessage);
                 if (variableOwner is NRNodes.EmailScreen)
@@ -555,10 +555,10 @@ namespace ServiceStudio.Model
                     // type is not handled on this path.
                     if (!IsValidTypeForReactiveEmails(Type))
                     {
-                        addMessage(new Verify.VerifyMessage(
+                        addMessage(new ServiceStudio.Verify.VerifyMessage(
                             this,
                             TypePropertyDescriptor,
-                            Verify.VerifyMessageId.EmailScreen_UnsupportedLocalVariableType,
+                            ServiceStudio.Verify.VerifyMessageId.EmailScreen_UnsupportedLocalVariableType,
                             Type.DisplayName
                             ));
                     }

@@ -436,6 +436,29 @@ namespace ServiceStudio.Model {
         #region Constructors
         public LocalizedImage(Image parent, string originalFormat, byte[] binary) : this((IParent<LocalizedImage>)parent, originalFormat, binary) { }
 
+        public LocalizedImage(IParent<LocalizedImage> parent, string originalFormat, byte[] binary) : base(parent.AsAbstractObject, originalFormat, binary) {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Same setup with a supplied key (a null key gets a new one), used by Create.
+        /// </summary>
+        internal LocalizedImage(Image parent, ObjectKey key, string originalFormat, byte[] binary) : base(parent, key, originalFormat, binary) {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         private LocalizedImage(ObjectKey key) : base(key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();
         }

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model
 			{
 				// The base rule must hold and the parent must be the ESpace kind itself, so any
 				// other container is refused.
-				return BaseIsAllowedInKind(parentKind) && ReferenceEquals(parentKind, ESpace.KindInstance);
+				return BaseIsAllowedInKind(parentKind) && ReferenceEquals(parentKind, AbstractObjectKind<ESpace.Kind>.Instance);
 			}
 
 			public override bool IsCompilationUnit
@@ -1132,11 +1132,11 @@ namespace ServiceStudio.Model
 					// Attributes and static records accept exactly one kind, compared by instance.
 					// Metadata accepts any metadata kind. The kind's own IsAllowedIn rule must
 					// also hold.
-					return ReferenceEquals(childKind, MetaEntityAttribute.KindInstance) && childKind.IsAllowedIn(this);
+					return ReferenceEquals(childKind, MetaEntityAttribute.Kind.Instance) && childKind.IsAllowedIn(this);
 				}
 				case CollectionIndex.StaticRecords:
 				{
-					return ReferenceEquals(childKind, MetaStaticRecord.KindInstance) && childKind.IsAllowedIn(this);
+					return ReferenceEquals(childKind, MetaStaticRecord.Kind.Instance) && childKind.IsAllowedIn(this);
 				}
 				case CollectionIndex.Metadata:
 				{
@@ -1431,11 +1431,11 @@ namespace ServiceStudio.Model
 
 		public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
 		{
-			if (ReferenceEquals(kind, MetaEntityAttribute.KindInstance))
+			if (ReferenceEquals(kind, MetaEntityAttribute.Kind.Instance))
 			{
 				return AttributesCollectionMetadata;
 			}
-			if (ReferenceEquals(kind, MetaStaticRecord.KindInstance))
+			if (ReferenceEquals(kind, MetaStaticRecord.Kind.Instance))
 			{
 				return StaticRecordsCollectionMetadata;
 			}
@@ -1474,6 +1474,24 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public MetaEntity(ESpace parent, String name, Boolean isStaticEntity, Boolean isClientEntity) : this((IParent<MetaEntity>) parent, name, isStaticEntity, isClientEntity)
 		{
+		}
+
+		public MetaEntity(IParent<MetaEntity> parent, String name, Boolean isStaticEntity, Boolean isClientEntity) : base(parent.AsAbstractObject, isStaticEntity, isClientEntity)
+		{
+            _attributes = Collections.EmptySequence<MetaEntityAttribute>();
+            _staticRecords = Collections.EmptyCollection<MetaStaticRecord>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
 		}
 
 		private MetaEntity(ObjectKey key) : base(key)

@@ -487,11 +487,11 @@ namespace ServiceStudio.Model
 					// Depending on the feature flag, a collection may only be writable here when
 					// its index may contain system objects; otherwise it must still be the
 					// read-only empty placeholder.
-					this.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
+					DebugExtensions.MustBeTrue(_metadata.IsReadOnly || collectionIndex.MayContainSystemObjects());
 				}
 				else
 				{
-					this.MustBeTrue(_metadata.IsReadOnly);
+					DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
 				}
 				if (_metadata.IsEmpty())
 				{
@@ -499,7 +499,7 @@ namespace ServiceStudio.Model
 				}
 				else
 				{
-					this.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+					DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
 					var existingItems = _metadata;
 					_metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + existingItems.Count);
 					(_metadata).AddAll(existingItems);
@@ -690,7 +690,7 @@ namespace ServiceStudio.Model
 			{
 				// The type is saved together with the previous-value metadata, so a reference that
 				// cannot be resolved can fall back to its remembered name.
-				saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type == null ? null : (IReferedByName)_type);							// Type
+				saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type);							// Type
 			}
 			if (saver.ShouldSave(this, PreviousTypeValuePropertyMetadata))
 			{
@@ -745,7 +745,7 @@ namespace ServiceStudio.Model
 
 			// The field is cleared directly with no undo record, which requires change tracking to
 			// be off.
-			this.MustBeFalse(OwnerESpace.TrackChanges);
+			DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 			if (_type != null && previousObject == _type)
 			{
 				_type = null;

@@ -584,5 +584,20 @@ public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<Met
 
     public  MetaStaticRecord (AbstractReferenceableEntity parent, ObjectKey key, string name)
       : this((IParent<MetaStaticRecord>)parent, key, name) {}
+
+    internal MetaStaticRecord(IParent<MetaStaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+    {
+        _attributeValues = Collections.EmptyCollection<MetaStaticRecordAttributeValue>();
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
   }
 }

@@ -497,6 +497,21 @@ namespace ServiceStudio.Model
 
 		#region Creation
 
+		public MetaStaticRecordAttributeValue(IParent<MetaStaticRecordAttributeValue> parent, MetaEntityAttribute attribute) : base(parent.AsAbstractObject)
+		{
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				Attribute = attribute;
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
+		}
+
 		private MetaStaticRecordAttributeValue(ObjectKey key)
 		    : base(key)
 		{

@@ -291,7 +291,7 @@ namespace ServiceStudio.Model
                                     action.ParentReference.IsServiceCenterReference &&
                                     !AbstractExecuteAction.ActionPropertyDescriptor.IsValid( executeAction, action ) )
                                 {
-                                    ((IReferer)executeAction).ReplaceReferences( action );
+                                    ((IReferer)executeAction).ReplaceReferences( action, null );
                                 }
                             } );
 

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
-                var conditionMatch = (Condition) ((AbstractMatch)Match).ForeignObject;
+                var conditionMatch = (Condition) Match.ForeignObject;
 
                 if (Match.SkipProperty(IndexPropertyMetadata))
                 {
@@ -559,7 +559,7 @@ namespace ServiceStudio.Model
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
-                var namedMatch = (Named) ((AbstractMatch)Match).ForeignObject;
+                var namedMatch = (Named) Match.ForeignObject;
 
                 // A skipped Name leaves the current name unchanged and returns, since Name is the
                 // only property merged here.

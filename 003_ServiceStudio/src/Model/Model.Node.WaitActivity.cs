@@ -26,7 +26,7 @@ namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IWaitNode {
             public sealed partial class Kind : AbstractNamedProcessActivityKind<WaitActivity.Kind> {
-                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ProcessWait; } }
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.ProcessWait; } }
                 /// <summary>
                 /// The order of these pairs is the order the property descriptors are produced;
                 /// layout and position properties come first, the wait-specific trigger, provider,

@@ -243,6 +243,21 @@ namespace ServiceStudio.Model
 			
 		}
 
+		public CustomRuntimeProperty(IParent<Variables.CustomRuntimeProperty> parent, String name, AbstractConstantDBType type)
+			: base(parent.AsAbstractObject, name, type)
+		{
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
+		}
+
 		private CustomRuntimeProperty(ObjectKey key)
 			: base(key)
 		{

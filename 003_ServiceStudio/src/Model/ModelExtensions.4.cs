@@ -290,7 +290,7 @@ namespace ServiceStudio.Model
         /// ancestor sorts first. Placeholders that share a parent are ordered by their position in
         /// the parent, not by CompareTo.
         /// </summary>
-        public static int HierarchicalCompare(AbstractObject left, AbstractObject right)
+        public static int HierarchicalCompare(this AbstractObject left, AbstractObject right)
         {
             if (ReferenceEquals(left, right))
             {
@@ -472,7 +472,7 @@ namespace ServiceStudio.Model
                     {
                         // A model folder can be dropped onto a folder only when the names match.
                         // For any other target the normal checks below decide.
-                        if (targetFolder.Name != DisplayNames.DisplayName(sourceImportAdditionalData.ESpaceTreeFolder))
+                        if (targetFolder.Name != BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(sourceImportAdditionalData.ESpaceTreeFolder))
                         {
                             conversionToUse = null;
                             return false;

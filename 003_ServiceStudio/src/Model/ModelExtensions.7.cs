@@ -436,6 +436,24 @@ namespace ServiceStudio.Model
             return obj.IsOneOf(TypeKind.Integer, TypeKind.LongInteger);
         }
 
+        public static bool IsText(this TypeKind obj)
+        {
+            return obj == TypeKind.Text;
+        }
+
+        /// <summary>
+        /// Whether the kind is that of a constant database type (the basic types without Binary Data
+        /// and Object, and the identifiers): a value that a database column or a constant holds.
+        /// </summary>
+        public static bool IsConstantDbType(this TypeKind obj)
+        {
+            return obj.IsOneOf(TypeKind.Text, TypeKind.Integer, TypeKind.LongInteger, TypeKind.Decimal, TypeKind.Currency, TypeKind.Boolean,
+                TypeKind.Date, TypeKind.Time, TypeKind.DateTime, TypeKind.PhoneNumber, TypeKind.Email,
+                TypeKind.Identifier, TypeKind.EntityIdentifier, TypeKind.TextIdentifier, TypeKind.IntegerIdentifier, TypeKind.LongIntegerIdentifier,
+                TypeKind.TextEntityIdentifier, TypeKind.LongIntegerEntityIdentifier, TypeKind.EntityReference, TypeKind.EntityReferenceText,
+                TypeKind.EntityReferenceLongInteger, TypeKind.TextEntityReference, TypeKind.LongIntegerEntityReference, TypeKind.LongIntegerReference);
+        }
+
         /// <summary>
         /// Whether the kind is that of a basic type of the language (the eSpace has one basic type for it).
         /// </summary>

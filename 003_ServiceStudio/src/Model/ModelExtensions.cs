@@ -541,7 +541,7 @@ namespace ServiceStudio.Model {
         public static AncestorType FindParentOrSelf<AncestorType>(this AbstractObject obj) where AncestorType : class, IObject
         {
             if (obj is AncestorType)
-                return (AncestorType)obj;
+                return (AncestorType)(object)obj;
 
             return obj.FindParent<AncestorType>();
         }
@@ -565,7 +565,7 @@ namespace ServiceStudio.Model {
         public static AncestorType FindParentOrSelf<AncestorType>(this AbstractObject obj, IObject until) where AncestorType : class, IObject
         {
             if (obj is AncestorType)
-                return (AncestorType)obj;
+                return (AncestorType)(object)obj;
 
             return obj.FindParent<AncestorType>(until);
         }

@@ -390,7 +390,38 @@ namespace ServiceStudio.Model
         /// Instances made by the loader or by merge start with an empty, read-only metadata
         /// sequence, replaced when children are loaded.
         /// </summary>
+        public ModelFolder(IParent<ModelFolder> parent, string name, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder eSpaceTreeFolder)
+            : base(parent.AsAbstractObject, name, eSpaceTreeFolder)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private ModelFolder(ObjectKey key) : base(key) { _metadata = Collections.EmptySequence<AbstractMetadata>(); }
+
+        [ModelAPIConstructor]
+        internal ModelFolder(IParent<ModelFolder> parent, ObjectKey key, string name, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder eSpaceTreeFolder)
+            : base(parent.AsAbstractObject, key, name, eSpaceTreeFolder)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
         /// <summary>
         /// Fields are read back in the same order Serialize writes them for the undo stream;
         /// changing one side without the other corrupts the restored object.

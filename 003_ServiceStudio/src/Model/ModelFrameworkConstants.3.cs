@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.Model.Implementation;
+using BridaNia.ObjectKeys;
+
 namespace ServiceStudio.Model {
 	public static partial class ModelFrameworkConstants {
 		public static class LinkLabels {
@@ -129,6 +134,59 @@ namespace ServiceStudio.Model {
 			/// both if nodes must snap.
 			/// </summary>
 			public const int GridInterval = 228;
+		}
+
+		/// <summary>
+		/// The system exceptions in the order they are created and listed.
+		/// </summary>
+		public static readonly IList<ObjectKey> SystemExceptionsOrder = new[] {
+			FixedKeys.AllExceptions, FixedKeys.UserException, FixedKeys.DatabaseException, FixedKeys.SecurityException,
+			FixedKeys.InvalidLoginException, FixedKeys.NotRegisteredException, FixedKeys.CommunicationException,
+			FixedKeys.AbortActivityChangeException
+		};
+
+		/// <summary>
+		/// The parent of each system exception in the tree: All Exceptions, the catch-all, is the root
+		/// (null parent) and holds every other one.
+		/// </summary>
+		public static readonly IDictionary<ObjectKey, ObjectKey> SystemExceptionsParents =
+			SystemExceptionsOrder.ToDictionary(key => key, key => key == FixedKeys.AllExceptions ? null : FixedKeys.AllExceptions);
+
+		public static class ESpaceTreeTabsConstants {
+			public const string All = "All";
+			public const string Logic = "Logic";
+			public const string Interface = "Interface";
+		}
+
+		public static class ESpaceTreeFoldersConstants {
+			public const string Themes = "Themes";
+			public const string Records = "Records";
+		}
+
+		public static class ESpaceTreeFolders {
+			/// <summary>
+			/// The tree folder shown under the given caption ("UI Flows", "Entities / Structures",
+			/// "Built-in Script Actions"): its words joined, with "/" as "_"; Undefined for any other
+			/// name, such as a user folder.
+			/// </summary>
+			public static global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder GetESpaceTreeFolder(string caption) {
+				string memberName = (caption ?? string.Empty).Replace(" ", string.Empty).Replace("-", string.Empty).Replace("/", "_");
+				return global::System.Enum.TryParse(memberName, true, out global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder folder)
+					? folder
+					: global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Undefined;
+			}
+		}
+
+		public static class ESpaceTreeTabs {
+			/// <summary>
+			/// The tree tab of the given name ("Logic", "Interface", "Data", ...); All for any other
+			/// name.
+			/// </summary>
+			public static global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeTab GetESpaceTreeTab(string name) {
+				return global::System.Enum.TryParse((name ?? string.Empty).Replace(" ", string.Empty), true, out global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeTab tab)
+					? tab
+					: global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeTab.All;
+			}
 		}
 	}
 }

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model {
 
             static public readonly ServiceStudio.Model.PropertyDescriptors.DestinationPropertyDescriptor<AbstractClientSideEvent, Interfaces.IClientSideDestination> DestinationPropertyDescriptor =
                 new PropertyDescriptors.DestinationPropertyDescriptor<AbstractClientSideEvent, Interfaces.IClientSideDestination>(
-                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Destination, "Destination", "Destination", "ServiceStudio.Framework/Images/ClientAction.ico", null, false, false, false, true, true, true, false),
+                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Destination, "Destination", "Destination", "ServiceStudio.Framework/Images/ClientAction.ico", null, false, false, false, true, true, true, false, null),
                     o => DestinationPropertyMetadata,
                     a => a.Destination,
                     (a, val) => a.Destination = val,
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model {
 
             static public readonly PropertyDescriptors.PreviousValuePropertyDescriptor<AbstractClientSideEvent> PreviousDestinationValuePropertyDescriptor =
                 new PropertyDescriptors.PreviousValuePropertyDescriptor<AbstractClientSideEvent>(
-                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousDestinationValue", "PreviousDestinationValue", null, null, true, false, false, false, false, false, false),
+                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue, "PreviousDestinationValue", "PreviousDestinationValue", null, null, true, false, false, false, false, false, false, null),
                     o => PreviousDestinationValuePropertyMetadata,
                     a => a.PreviousDestinationValue,
                     DestinationPropertyDescriptor);
@@ -268,14 +268,14 @@ namespace ServiceStudio.Model {
 
             #region Validate
 
-            protected override void ValidateProperties(Action<Verify.VerifyMessage> addMessage) {
+            protected override void ValidateProperties(Action<ServiceStudio.Verify.VerifyMessage> addMessage) {
                 base.ValidateProperties(addMessage);
                 // A previous value with a visible destination means the reference was lost. The
                 // destination must be null then, and the user is shown the name that was used
                 // before.
                 if (PreviousDestinationValue != null && PropertyIsUserVisible(DestinationPropertyDescriptor)) {
                     global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Destination);
-                    addMessage(new Verify.VerifyMessage(this, DestinationPropertyDescriptor, Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious, DestinationPropertyDescriptor.GetDisplayName(this), PreviousDestinationValue.PreviousNameUsedInReference));
+                    addMessage(new ServiceStudio.Verify.VerifyMessage(this, DestinationPropertyDescriptor, ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious, DestinationPropertyDescriptor.GetDisplayName(this), PreviousDestinationValue.PreviousNameUsedInReference));
                     }
             }
             #endregion Validate

@@ -112,17 +112,13 @@ namespace ServiceStudio.Model
         {
             #region IsAsync
 
-            /// <summary>
-            /// Starting from the shared default means a freshly created flow matches what omitted
-            /// serialization implies.
-            /// </summary>
-            private bool _isAsync = IsAsyncDefaultValue;
+            private bool _isAsync;
 
             /// <summary>
-            /// A new flow starts at the shared default, so it matches a flow whose override was
-            /// never written.
+            /// A new flow gets IsAsyncOverrideDefaultValue from InitializeDefaultValues, so it
+            /// matches a flow whose override was never written.
             /// </summary>
-            private Enumerations.BooleanWithInheritance _isAsyncOverride = IsAsyncOverrideDefaultValue;
+            private Enumerations.BooleanWithInheritance _isAsyncOverride;
 
             private bool _isAsyncValueIsValid;
 

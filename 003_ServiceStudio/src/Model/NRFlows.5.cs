@@ -19,8 +19,8 @@ namespace ServiceStudio.Model {
       private static List<IPropertyDescriptor> specificProperties;
       private static List<IPropertyDescriptor> inheritedProperties;
       private static List<IPropertyDescriptor> propertyCollection;
-      // Horizontal and vertical step between the nodes that the generated actions lay out, the
-      // same 1500-unit step that the other generated flows use.
+      // Horizontal and vertical step between the nodes that the generated actions lay out (no
+      // other file names this step; the value is chosen).
       private readonly int xSpacing = 1500;
       private readonly int ySpacing = 1500;
 

@@ -374,7 +374,7 @@ namespace ServiceStudio.Model {
             /// descriptors come first, followed by this class's descriptors in a fixed order.
             /// </summary>
             public override IEnumerable<PropertyDescriptor> Properties
-                => properties ?? (properties = base.Properties.Concat(new[] {
+                => properties ?? (properties = base.Properties.Concat(new PropertyDescriptor[] {
                     NamePropertyDescriptor,
                     DescriptionPropertyDescriptor,
                     IsFunctionPropertyDescriptor,

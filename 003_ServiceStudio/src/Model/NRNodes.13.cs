@@ -29,7 +29,7 @@ using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 #pragma warning disable 162
 namespace ServiceStudio.Model {
   public static partial class NRNodes {
-    public sealed partial class WebScreen : AbstractWebInteractiveContentNode, IScreenFlowNode, IScreen, IPasteTarget, ServiceStudio.Model.Interfaces.IWebScreen, INodeWithFlowInNameUsedInReference, IWebDestination, IWebDestinationWithUrl, IWebScreenWithCustomURL, BridaNia.Model.UI.Mobile.IMobileScreen, IDestinationWithUrl {
+    public sealed partial class WebScreen : AbstractWebInteractiveContentNode, IScreenFlowNode, IScreen, IPasteTarget, ServiceStudio.Model.Interfaces.IWebScreen, INodeWithFlowInNameUsedInReference, IWebDestination, IWebDestinationWithUrl, IWebScreenWithCustomURL, BridaNia.Model.UI.Mobile.IMobileScreen, IDestinationWithUrl, INodeWithPermissions {
       public ISSCollection<Permission> Permissions {
         get { return _permissions; }
         // The setter is private; changes from outside go through the list's own operations.

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
 
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                 {
-                    return new TriggerEvent(parent);
+                    return new TriggerEvent(parent, null);
                 }
                 public override Boolean IsAllowedInKind(AbstractObjectKind parentKind)
                 {

@@ -83,7 +83,7 @@ namespace ServiceStudio.Model
 			ServiceStudio.Model.Interfaces.IObjectWithCustomCreateForProperty,
 			ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning
         {
-            public sealed partial class Kind : AbstractWebInteractiveContentNode.Kind
+            public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
             {
 				/// <summary>
 				/// Child collections of a screen, yielded in a fixed sequence. Anything that walks

@@ -77,9 +77,8 @@ namespace ServiceStudio.Model {
             /// Creates a new custom widget inside this content node
             /// </summary>
             PluginAPI.Model.UI.ICustomWidget PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget(PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) {
-                // The custom widget is created with this node as its owner and null as the second
-                // argument.
-                return customObjectDescriptor.CreateInstance<PluginAPI.Model.UI.ICustomWidget>(this, null);
+                // The custom widget is created with this node as its owner and no name.
+                return PluginExtensions.CreateWidget(this, customObjectDescriptor, null);
             }
 
             /// <summary>

@@ -25,10 +25,10 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using Action = ServiceStudio.Logic.Action;
 using BridaNia.Communication;
 using C5;
 using static BridaNia.Model.Enumerations.CultureExtensions;
+using FeedbackMessageType = BridaNia.Model.Implementation.Enumerations.FeedbackMessageType;
 
 namespace ServiceStudio.Model
 {
@@ -246,7 +246,7 @@ namespace ServiceStudio.Model
             {
                 // The target is whatever node the outgoing Sequence link points to. The cast
                 // assumes that node also implements IActionNode.
-                get { return (BridaNia.Model.Logic.Nodes.IActionNode)this.GetTarget<global::ServiceStudio.Logic.Links.Sequence>(); }
+                get { return (BridaNia.Model.Logic.Nodes.IActionNode)this.GetTarget<global::ServiceStudio.Model.Links.Sequence>(); }
                 set
                 {
                     // The factory runs only when a new Sequence link has to be built. It casts the

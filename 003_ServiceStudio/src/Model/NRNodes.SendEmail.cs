@@ -8,7 +8,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.UserSettings;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Expressions.ExpressionParser.Nodes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
@@ -222,7 +221,7 @@ namespace ServiceStudio.Model
             private void GetRequiredExpressionTypesOverride(IExpressionPropertyDescriptor exprProperty, ref RequiredTypes result)
             {
                 // Attachments property is dependent on Space/App
-                if (exprProperty == AttachmentsPropertyDescriptor && ModelFeatures.CanBeUsedInServiceStudio(ModelFeatures.ReactiveEmailAttachments, OwnerESpace))
+                if (exprProperty == AttachmentsPropertyDescriptor && ModelFeatures.ModelFeatures.CanBeUsedInServiceStudio(ModelFeatures.ModelFeatures.ReactiveEmailAttachments, OwnerESpace))
                 {
                     // SingleOrDefault yields null when no structure has that key, and that case is
                     // handled by the null check below. If two structures share the key, it throws

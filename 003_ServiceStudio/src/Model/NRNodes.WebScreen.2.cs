@@ -22,7 +22,9 @@ namespace ServiceStudio.Model
 		/// This element contains the properties needed to create a
 		/// web screen element.
 		/// </summary>
-		public sealed partial class WebScreen : AbstractWebInteractiveContentNode
+		public sealed partial class WebScreen : AbstractWebInteractiveContentNode,
+			// moved from the base list in Screen.cs: widget contracts whose members (Owner, AsAbstractWidget, MoveBefore, ...) no WebScreen part holds
+			global::ServiceStudio.Model.Interfaces.IWidget, global::ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput
 		{
 			#region SubType :: Kind
 			/// <summary>

@@ -136,7 +136,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Set the Current.Id parameters to DS rec.Id and list being iterated.
             /// </summary>
-            private void UpdateIdParametersFromExistingDataSource(IExpression list, NRWebWidgets.AbstractTopLevelWidget widget, bool setPrettyName)
+            private void UpdateIdParametersFromExistingDataSource(ServiceStudio.PluginAPI.Model.IExpression list, NRWebWidgets.AbstractTopLevelWidget widget, bool setPrettyName)
             {
                 // Every input typed as an entity identifier is wired, so a screen with two such
                 // inputs gets both filled from the same list.
@@ -156,7 +156,7 @@ namespace ServiceStudio.Model
             /// With a null inputVar a new optional input is made at position 0, named entity name
             /// plus id attribute name, for example "Customer" and "Id" give "CustomerId".
             /// </summary>
-            private void CreateOrUpdateIdParameter(AbstractEntity entity, Variables.SerializableInputParameter inputVar, IExpression list,  NRWebWidgets.AbstractTopLevelWidget widget, bool setPrettyName)
+            private void CreateOrUpdateIdParameter(AbstractEntity entity, Variables.SerializableInputParameter inputVar, ServiceStudio.PluginAPI.Model.IExpression list,  NRWebWidgets.AbstractTopLevelWidget widget, bool setPrettyName)
             {
                 if (entity != null)
                 {

@@ -85,7 +85,7 @@ namespace ServiceStudio.Model
 				if (saver.SaveExpressionOrSQLExpressionAsElement(TitleExpressionPropertyMetadata))
 				{
 					if (saver.ShouldSave(this, TitleExpressionPropertyMetadata))
-						saver.SaveChild(TitleExpressionPropertyMetadata, (ushort) TitleExpressionPropertyDescriptor.CollectionIndex, TitleExpression);
+						saver.SaveChild(TitleExpressionPropertyMetadata, TitleExpressionPropertyDescriptor.CollectionIndex, TitleExpression);
 				}
 				
 				if (saver.ShouldSave(this, NRNodes.WebScreen.PermissionsCollectionMetadata))
@@ -313,13 +313,13 @@ namespace ServiceStudio.Model
 				base.InnerAddModelFeaturesUsages(addUsage);
 				// Each SEO property is counted as a feature usage only when its value is actually
 				// saved, so default values do not require the feature.
-				if (_customURL.ValueIsSavedInOml())
+				if (BaseXmlSerializer.ValueIsSavedInOml(_customURL))
 					addUsage(ModelFeatures.ModelFeatures.SEOReactive, CustomURLPropertyDescriptor);
-				if (_pageName.ValueIsSavedInOml())
+				if (BaseXmlSerializer.ValueIsSavedInOml(_pageName))
 					addUsage(ModelFeatures.ModelFeatures.SEOReactive, PageNamePropertyDescriptor);
-				if (_urlStructure.ValueIsSavedInOml())
+				if (BaseXmlSerializer.ValueIsSavedInOml(_urlStructure))
 					addUsage(ModelFeatures.ModelFeatures.SEOReactive, URLStructurePropertyDescriptor);
-				if (_public.ValueIsSavedInOml())
+				if (BaseXmlSerializer.ValueIsSavedInOml(_public))
 					addUsage(ModelFeatures.ModelFeatures.PublicNRScreens, PublicPropertyDescriptor);
 			}
 			#region Interfaces
@@ -396,7 +396,7 @@ namespace ServiceStudio.Model
 														ModelExtensions.DisplayNameWithKind(this)));
 						}
 					}
-						if (URLStructure == URLStructure.WithParameters) {
+						if (URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.Path) {
 						// A mandatory parameter after an optional one cannot be placed in the URL
 						// path in order; e.g. mandatory at 0 and 2 with optional at 1 gives
 						// lastmandatory 2 > firstoptional 1 and is reported. With no optional

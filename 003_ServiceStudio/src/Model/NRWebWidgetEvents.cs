@@ -743,6 +743,20 @@ public static partial class NRWebWidgetEvents {
         public EventHandler(NRWebWidgets.CustomWidget parent, string eventName) : 
                 this(((IParent<NRWebWidgetEvents.EventHandler>)(parent)), eventName) {
         }
+        
+        public EventHandler(IParent<NRWebWidgetEvents.EventHandler> parent, string eventName) : 
+                base(parent.AsAbstractObject) {
+            this._inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            EnterWriteLock();
+            try {
+                SetEventName(eventName, SetReason.PropertyChanged);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally {
+                ExitWriteLock();
+            }
+        }
         /// <summary>
         /// Used by the loader and by merge. Children arrive later, so only an empty parameter
         /// sequence is set here.
@@ -967,7 +981,7 @@ public static partial class NRWebWidgetEvents {
                 {
                     this.specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> {
                             EventHandler.EventNamePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor(NREvents.AbstractClientSideEvent.ArgumentsCollectionIndex, "Arguments"),
+                            new ChildrenWrapperPropertyDescriptor(NREvents.AbstractClientSideEvent.ArgumentsCollectionMetadata.CollectionIndex, "Arguments"),
                             EventHandler.ValidationPropertyDescriptor,
                             EventHandler.TransitionPropertyDescriptor,
                             new ChildrenWrapperPropertyDescriptor(NRWebWidgetEvents.EventHandler.InputParametersCollectionIndex, "InputParameters")};

@@ -206,46 +206,6 @@ namespace ServiceStudio.Model {
             }
 
 
-        #region Static regenerate methods
-
-        /// <summary>
-        /// Regenerates the hard links inside the container that were lost.<br/>
-        /// </summary>
-        // NOTE: It is the caller's responsability to make sure the ownership of the objects is copied.
-        private void RegenerateWidgetHardLinks(BridaNia.Model.Implementation.Enumerations.DesignMode designMode) {
-            // A widget that uses a container must already have one; the assert checks this only in
-            // debug builds, and release builds fall through to the early return below.
-            System.Diagnostics.Debug.Assert(!this.UseContainer || this.Container != null);
-            // No container, nothing to do.
-            if (!this.UseContainer) return;
-            // Leaving the design mode unchanged is a no-op, so the system branch is only added or
-            // removed on an actual switch between server-side and client-side modes.
-            if (designMode == DesignMode) return;
-
-            switch (designMode ) {
-               case BridaNia.Model.Implementation.Enumerations.DesignMode.ServerSide:
-                  // Server-side mode needs exactly one branch that comes from the system
-                  // structure; it is added only when none exists, so repeated calls never add a
-                  // duplicate.
-                  if (ReferenceIfBranch.FindSingle(Branches, 
-                     (ReferenceIfBranch b) => b.FromSystemStructure) == null) {
-                     AddNewReferenceIfBranch(addFromSystem_: true );
-                  }
-               break;
-               // Client-side and any other mode share the removal path: the system-structure
-               // branch is taken out of Branches.
-               case BridaNia.Model.Implementation.Enumerations.DesignMode.ClientSide:
-               default:
-                  // FindSingle may find no system branch, so this passes whatever it returns,
-                  // possibly null, to RemoveReferenceIfBranch.
-                  RemoveReferenceIfBranch((ReferenceIfBranch)ReferenceIfBranch.FindSingle(Branches,
-                     (ReferenceIfBranch b) => b.FromSystemStructure ));
-               break;
-         }
-
-
-        }
-        #endregion
         }
     }
 }

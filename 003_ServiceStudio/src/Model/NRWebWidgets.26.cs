@@ -150,7 +150,156 @@ namespace ServiceStudio.Model
                 }
             }
             #endregion Kind
+
+            // moved from NRWebWidgets.18.cs: child verification keyed by ModelObjectKind over IModelObject, overriding
+            // InternalVerifyChildContained/NotContained, which no base of this design declares
+            protected override void InternalVerifyChildContained(global::ServiceStudio.PluginAPI.Model.IModelObject child, int indexInParent) {
+                // The child is dispatched by ObjectKind. The assertion in each case checks in
+                // debug builds that the runtime type matches the kind before the cast.
+                switch (child.ObjectKind) {
+                    case ModelObjectKind.NRWebWidgetProperty:
+                        DebugExtensions.AssertIsInstanceOf(typeof(CustomProperty), child);
+                        // Collections.Initialize creates the collection on the first child of this
+                        // kind and hands it back, so the result must be assigned. Until then the
+                        // collection stays null, which is why the cache invalidation below checks
+                        // for null.
+                        this.CustomProperties = Collections.Initialize(this.CustomProperties, (AbstractObject)this, CustomPropertiesCollectionMetadata);
+                        // The Add result goes to a debug check, so a failed insert shows up in
+                        // debug builds while the switch still carries on.
+                        DebugExtensions.AndCheckResult(this.CustomProperties.Add((CustomProperty)child));
+                        break;
+                    case ModelObjectKind.NRWebWidgetPlaceholder:
+                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.CustomPlaceholderWidget), child);
+                        this.ChildPlaceholders = Collections.Initialize(this.ChildPlaceholders, (AbstractObject)this, ChildPlaceholdersCollectionMetadata);
+                        DebugExtensions.AndCheckResult(this.ChildPlaceholders.Add((NRWebWidgets.CustomPlaceholderWidget)child));
+                        break;
+                    case ModelObjectKind.NRWebWidgetEventHandler:
+                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgetEvents.EventHandler), child);
+                        this.EventHandlers = Collections.Initialize(this.EventHandlers, (AbstractObject)this, EventHandlersCollectionMetadata);
+                        DebugExtensions.AndCheckResult(this.EventHandlers.Add((NRWebWidgetEvents.EventHandler)child));
+                        break;
+                    case ModelObjectKind.ExtendedEvent:
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedEvent), child);
+                        this.ExtendedEvents = Collections.Initialize(this.ExtendedEvents, (AbstractObject)this, ExtendedEventsCollectionMetadata);
+                        DebugExtensions.AndCheckResult(this.ExtendedEvents.Add((ExtendedEvent)child));
+                        break;
+                    case ModelObjectKind.ExtendedProperty:
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedProperty), child);
+                        this.ExtendedProperties = Collections.Initialize(this.ExtendedProperties, (AbstractObject)this, ExtendedPropertiesCollectionMetadata);
+                        DebugExtensions.AndCheckResult(this.ExtendedProperties.Add((ExtendedProperty)child));
+                        break;
+                    default:
+                        base.InternalVerifyChildContained(child, indexInParent);
+                        break;
+                }
+
+                // Always invalidate the verify during child contained.
+                this.InvalidateChildrenVerifyCache();
+            }
+
+            protected override void InternalVerifyChildNotContained(global::ServiceStudio.PluginAPI.Model.IModelObject child, int indexInParent) {
+
+                // This must mirror the kinds handled in InternalVerifyChildContained, so each kind
+                // is removed from the collection it was added to.
+                switch (child.ObjectKind) {
+                    case ModelObjectKind.NRWebWidgetProperty:
+                        DebugExtensions.AssertIsInstanceOf(typeof(CustomProperty), child);
+                        // Removal is by indexInParent, not by reference. The index must match the
+                        // child's position in this collection, and the collection must already
+                        // exist because the child was added earlier.
+                        this.CustomProperties.RemoveAt(indexInParent);
+                        break;
+                    case ModelObjectKind.NRWebWidgetPlaceholder:
+                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgets.CustomPlaceholderWidget), child);
+                        this.ChildPlaceholders.RemoveAt(indexInParent);
+                        break;
+                    case ModelObjectKind.NRWebWidgetEventHandler:
+                        DebugExtensions.AssertIsInstanceOf(typeof(NRWebWidgetEvents.EventHandler), child);
+                        this.EventHandlers.RemoveAt(indexInParent);
+                        break;
+                    case ModelObjectKind.ExtendedEvent:
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedEvent), child);
+                        this.ExtendedEvents.RemoveAt(indexInParent);
+                        break;
+                    case ModelObjectKind.ExtendedProperty:
+                        DebugExtensions.AssertIsInstanceOf(typeof(ExtendedProperty), child);
+                        this.ExtendedProperties.RemoveAt(indexInParent);
+                        break;
+                    default:
+                        base.InternalVerifyChildNotContained(child, indexInParent);
+                        break;
+                }
+
+                // Same as on add: every removal invalidates the cached verification of the
+                // dependent children, whatever kind was removed.
+                this.InvalidateChildrenVerifyCache();
+            }
+
+            /// <summary>
+            /// Clears the cached self-verification of extended properties, extended events and
+            /// custom properties so it is recomputed against the current set of children.
+            /// </summary>
+            private void InvalidateChildrenVerifyCache() {
+                // A null collection means no child of that kind has been added yet, so there is
+                // nothing to invalidate.
+                if (this.ExtendedProperties != null) {
+                    this.ExtendedProperties.Each(extProp => extProp.InvalidateSelfVerifyCache());
+                }
+                if (this.ExtendedEvents != null) {
+                    this.ExtendedEvents.Each(extEvent => extEvent.InvalidateSelfVerifyCache());
+                }
+                if (this.CustomProperties != null) {
+                    this.CustomProperties.Each(prop => prop.InvalidateSelfVerifyCache());
+                    this.CustomProperties.Where((p) => p.IsBuiltInProperty).Apply((o) => o.InvalidateSelfVerifyCache());
+                }
+            }
         }
         #endregion
+
+        // moved from NRWebWidgets.24.cs: ReferenceIf's container/system-branch regeneration of this design (UseContainer,
+        // Container, ReferenceIfBranch.FindSingle, Add/RemoveReferenceIfBranch exist nowhere; nothing calls it)
+        public sealed partial class ReferenceIf
+        {
+        #region Static regenerate methods
+
+        /// <summary>
+        /// Regenerates the hard links inside the container that were lost.<br/>
+        /// </summary>
+        // NOTE: It is the caller's responsability to make sure the ownership of the objects is copied.
+        private void RegenerateWidgetHardLinks(BridaNia.Model.Implementation.Enumerations.DesignMode designMode) {
+            // A widget that uses a container must already have one; the assert checks this only in
+            // debug builds, and release builds fall through to the early return below.
+            System.Diagnostics.Debug.Assert(!this.UseContainer || this.Container != null);
+            // No container, nothing to do.
+            if (!this.UseContainer) return;
+            // Leaving the design mode unchanged is a no-op, so the system branch is only added or
+            // removed on an actual switch between server-side and client-side modes.
+            if (designMode == DesignMode) return;
+
+            switch (designMode ) {
+               case BridaNia.Model.Implementation.Enumerations.DesignMode.ServerSide:
+                  // Server-side mode needs exactly one branch that comes from the system
+                  // structure; it is added only when none exists, so repeated calls never add a
+                  // duplicate.
+                  if (ReferenceIfBranch.FindSingle(Branches, 
+                     (ReferenceIfBranch b) => b.FromSystemStructure) == null) {
+                     AddNewReferenceIfBranch(addFromSystem_: true );
+                  }
+               break;
+               // Client-side and any other mode share the removal path: the system-structure
+               // branch is taken out of Branches.
+               case BridaNia.Model.Implementation.Enumerations.DesignMode.ClientSide:
+               default:
+                  // FindSingle may find no system branch, so this passes whatever it returns,
+                  // possibly null, to RemoveReferenceIfBranch.
+                  RemoveReferenceIfBranch((ReferenceIfBranch)ReferenceIfBranch.FindSingle(Branches,
+                     (ReferenceIfBranch b) => b.FromSystemStructure ));
+               break;
+         }
+
+
+        }
+        #endregion
+        }
     }
 }

@@ -507,10 +507,10 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="Name">the property</see></param>
         /// <param name="value">The new value for <see cref="Name">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<NRWebWidgets.CustomWidget> NamePropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), 
-            getMD: (o) => NamePropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.Name,
-            set: (NRWebWidgets.CustomWidget obj, string val) => obj.SetName(val));
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), 
+            (o) => NamePropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.Name,
+            (NRWebWidgets.CustomWidget obj, string val) => obj.SetName(val));
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.Visible">Visible</see> <br/>
         /// <p>
@@ -520,73 +520,74 @@ namespace ServiceStudio.Model {
         /// <param name="entity">The entity containing <see cref="Visible">the property</see></param>
         /// <param name="value">The new value for <see cref="Visible">the property</see></param>
         public static ExpressionPropertyDescriptor<NRWebWidgets.CustomWidget> VisiblePropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BooleanExpression, "Visible", "Visible", null, null, false, false, false, true, true, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).VisibleDefaultValue, null), 
-            getMD: (o) => VisiblePropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.Visible, 
-            set: null,
-            remove: null,
-            embracingModelTypeToken: BridaNia.Model.Implementation.CollectionIndex.Visible,
-            embracingCollectionMD: VisiblePropertyMetadata);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BooleanExpression, "Visible", "Visible", null, null, false, false, false, true, true, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).VisibleDefaultValue, null), 
+            (o) => VisiblePropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.Visible, 
+            null,
+            null,
+            BridaNia.Model.Implementation.CollectionIndex.Visible,
+            VisiblePropertyMetadata,
+            false);
         /// <summary>
         /// Represents a PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.CustomObjectImplKey">CustomObjectImplKey</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="CustomObjectImplKey">the property</see></param>
         /// <param name="value">The new value for <see cref="CustomObjectImplKey">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor<NRWebWidgets.CustomWidget, System.Guid> CustomObjectImplKeyPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "CustomObjectImplKey", "CustomObjectImplKey", null, null, true, false, false, false, false, false, false, obj => default(System.Guid), null), 
-            getMD: (o) => CustomObjectImplKeyPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.CustomObjectImplKey,
-            set: null);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "CustomObjectImplKey", "CustomObjectImplKey", null, null, true, false, false, false, false, false, false, obj => default(System.Guid), null), 
+            (o) => CustomObjectImplKeyPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.CustomObjectImplKey,
+            null);
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.Width">Width</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="Width">the property</see></param>
         /// <param name="value">The new value for <see cref="Width">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<NRWebWidgets.CustomWidget> WidthPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, true, false, true, false, false, obj => null, null), 
-            getMD: (o) => WidthPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.Width,
-            set: (NRWebWidgets.CustomWidget obj, string val) => obj.Width = val);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, true, false, true, false, false, obj => null, null), 
+            (o) => WidthPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.Width,
+            (NRWebWidgets.CustomWidget obj, string val) => obj.Width = val);
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.MarginLeft">MarginLeft</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="MarginLeft">the property</see></param>
         /// <param name="value">The new value for <see cref="MarginLeft">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.HorizontalMarginPropertyDescriptor<NRWebWidgets.CustomWidget> MarginLeftPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin, "MarginLeft", "Margin Left", null, null, false, false, true, false, true, false, false, obj => null, null), 
-            getMD: (o) => MarginLeftPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.MarginLeft,
-            set: (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginLeft = val);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin, "MarginLeft", "Margin Left", null, null, false, false, true, false, true, false, false, obj => null, null), 
+            (o) => MarginLeftPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.MarginLeft,
+            (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginLeft = val);
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.MarginTop">MarginTop</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="MarginTop">the property</see></param>
         /// <param name="value">The new value for <see cref="MarginTop">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.VerticalMarginPropertyDescriptor<NRWebWidgets.CustomWidget> MarginTopPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin, "MarginTop", "Margin Top", null, null, false, false, true, false, true, false, false, obj => null, null), 
-            getMD: (o) => MarginTopPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.MarginTop,
-            set: (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginTop = val);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin, "MarginTop", "Margin Top", null, null, false, false, true, false, true, false, false, obj => null, null), 
+            (o) => MarginTopPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.MarginTop,
+            (NRWebWidgets.CustomWidget obj, string? val) => obj.MarginTop = val);
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.EffectiveWidth">EffectiveWidth</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="EffectiveWidth">the property</see></param>
         /// <param name="value">The new value for <see cref="EffectiveWidth">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<NRWebWidgets.CustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveWidthDefaultValue, null), 
-            getMD: (o) => EffectiveWidthPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.EffectiveWidth,
-            set: (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType val) => obj.EffectiveWidth = val);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveWidthDefaultValue, null), 
+            (o) => EffectiveWidthPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.EffectiveWidth,
+            (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType val) => obj.EffectiveWidth = val);
         /// <summary>
         /// PropertyDescriptor for the CustomWidget's <see cref="CustomWidget.EffectiveMarginLeft">EffectiveMarginLeft</see>
         /// </summary>
         /// <param name="entity">The entity containing <see cref="EffectiveMarginLeft">the property</see></param>
         /// <param name="value">The new value for <see cref="EffectiveMarginLeft">the property</see></param>
         public static ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<NRWebWidgets.CustomWidget, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor = new(
-            ds: new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveMarginLeftDefaultValue, null), 
-            getMD: (o) => EffectiveMarginLeftPropertyMetadata, 
-            get: (NRWebWidgets.CustomWidget obj) => obj.EffectiveMarginLeft,
-            set: (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType val) => obj.EffectiveMarginLeft = val);
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((NRWebWidgets.CustomWidget)(obj)).EffectiveMarginLeftDefaultValue, null), 
+            (o) => EffectiveMarginLeftPropertyMetadata, 
+            (NRWebWidgets.CustomWidget obj) => obj.EffectiveMarginLeft,
+            (NRWebWidgets.CustomWidget obj, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType val) => obj.EffectiveMarginLeft = val);
         #endregion
         }
     }

@@ -29,12 +29,12 @@ namespace ServiceStudio.Model
 			// An update inside a child widget is reported as a change to the ChildWidgets
 			// collection, passing on the metadata and owner of the original change so tracking can
 			// point back to it.
-			this.OnCollectionUpdate(AbstractReferenceTopLevelWidget.ChildWidgetsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+			this.OnCollectionUpdate(ReferencePlaceholder.ChildWidgetsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 			OnAfterChildUpdated(child);
 		}
 		CollectionMetadata IParent<AbstractReferenceTopLevelWidget>.GetChildCollectionMetadata(AbstractReferenceTopLevelWidget child) // interface version: IParent<AbstractReferenceTopLevelWidget>
 			{
-			return AbstractReferenceTopLevelWidget.ChildWidgetsCollectionMetadata;
+			return ReferencePlaceholder.ChildWidgetsCollectionMetadata;
 		}
 		ISSCollection<AbstractReferenceTopLevelWidget> IParent<AbstractReferenceTopLevelWidget>.GetChildCollection(AbstractReferenceTopLevelWidget child) // interface version: IParent<AbstractReferenceTopLevelWidget>
 		{
@@ -98,7 +98,7 @@ namespace ServiceStudio.Model
 			// the base class.
 			if (kind is AbstractReferenceTopLevelWidgetKind)
 			{
-				return AbstractReferenceTopLevelWidget.ChildWidgetsCollectionMetadata;
+				return ReferencePlaceholder.ChildWidgetsCollectionMetadata;
 			}
 			else if (kind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance)
 			{

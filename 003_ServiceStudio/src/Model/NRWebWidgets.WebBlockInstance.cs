@@ -321,7 +321,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private static IEnumerable<IWidgetDataSource> GetDataSourcesFromExpressions(WebBlockInstance widget)
             {
-                foreach (var expression in widget.Arguments.Select(argument => argument.GetExpression()))
+                foreach (var expression in widget.Arguments.Select(argument => argument.Value))
                 {
                     // The expression is cast directly to IExpression, so enumeration throws if
                     // GetExpression returns an object that does not implement it.
@@ -374,6 +374,8 @@ namespace ServiceStudio.Model
         #region WebBlockInstance
         public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, global::BridaNia.Model.UI.Mobile.Widgets.IMobileBlockInstanceWidget
         {
+
+            #region Variables
 
             // Assigned in the static constructor in WebBlockInstance.cs.
             public readonly static ReferedByNamePropertyDescriptor<WebBlockInstance, IClientWebBlock> SourceWebBlockPropertyDescriptor;

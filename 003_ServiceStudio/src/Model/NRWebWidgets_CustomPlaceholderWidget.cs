@@ -175,7 +175,7 @@ namespace ServiceStudio.Model
 
         // Bumping the parent's preview generation after the delete makes the parent's preview
         // reflect the removed placeholder.
-        Parent.IncreasePreviewGeneration();
+        Parent.IncreasePreviewGeneration(ContentObjectChangeType.Children);
       }
       
       // A placeholder behaves as whatever its parent behaves as.

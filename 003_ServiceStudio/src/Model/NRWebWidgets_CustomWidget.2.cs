@@ -230,13 +230,13 @@ namespace ServiceStudio.Model
             }
             [DebuggerNonUserCodeAttribute]
             public override sealed void Accept(WidgetVisitor visitor) {
-                visitor.Visit(this);
+                visitor.Visit((global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget)this);
             }
             protected override VisitorResult CallOnEnterOfVisitor(RecursiveWidgetVisitor visitor) {
-                return visitor.OnEnter(this);
+                return visitor.OnEnter((global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget)this);
             }
             protected override void CallOnExitOfVisitor(RecursiveWidgetVisitor visitor) {
-                visitor.OnExit(this);
+                visitor.OnExit((global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget)this);
             }
             private void ExtraOnStartingToDelete() {
                 this.InvalidateWidgetCss();

@@ -151,12 +151,12 @@ namespace ServiceStudio.Model {
       return names;
     }
 
-    public static IEnumerable<string> GetAllNamesInsideObj(AbstractObject obj, AbstractObject exception) {
+    public static IEnumerable<string> GetAllNamesInsideObj(this AbstractObject obj, AbstractObject exception = null) {
       return NameClashHandler.GetAllNamesInsideObjOfType<IObjectWithWritableName>(obj, exception);
     }
 
 
-    public static IEnumerable<string> GetAllNamesInsideObjOfType<Type>(AbstractObject obj, AbstractObject exception)
+    public static IEnumerable<string> GetAllNamesInsideObjOfType<Type>(this AbstractObject obj, AbstractObject exception)
       where Type : IObjectWithWritableName {
 
       // Only direct children that have writable names are considered; the excepted object, usually

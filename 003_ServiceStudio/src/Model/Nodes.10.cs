@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
             {
                 base.MergeSequencesOrder();
                 Comment foreignComment = (Comment)Match.ForeignObject;
-                if( !Match.SkipProperty(AbstractMetadata.Statics.MetadataCollectionIndex) )
+                if( !Match.SkipProperty(CollectionIndex.Metadata) )
                 {
                     if ( this.Metadata != null && this.Metadata.MergeOrderWith(foreignComment.Metadata) )
                         OnCollectionUpdate( MetadataCollectionMetadata, UpdateReason.ChildMoved );
@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case AbstractMetadata.Statics.MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection( collectionIndex, childKind );
@@ -314,7 +314,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case AbstractMetadata.Statics.MetadataCollectionIndex: return _metadata;
+                    case CollectionIndex.Metadata: return _metadata;
                 
                     default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
                 }
@@ -323,7 +323,7 @@ namespace ServiceStudio.Model
             {
                 switch(collectionIndex)
                 {
-                    case AbstractMetadata.Statics.MetadataCollectionIndex:
+                    case CollectionIndex.Metadata:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
@@ -353,7 +353,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex) 
                 {
-                  case AbstractMetadata.Statics.MetadataCollectionIndex: return this.Metadata.IsEmpty();
+                  case CollectionIndex.Metadata: return this.Metadata.IsEmpty();
                   default: return base.ChildCollectionIsEmpty(collectionIndex);
                 }
             }
@@ -506,7 +506,7 @@ namespace ServiceStudio.Model
     		    (obj, val) => { obj._metadata = val; };
     		#endregion _metadataSetter
     		#region MetadataCollectionMetadata
-    		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(AbstractMetadata.Statics.MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+    		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
     		#endregion MetadataCollectionMetadata
     		#endregion Static fields
             #region PropertyDescriptors

@@ -13,14 +13,13 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NRAction = BridaNia.Model.Logic.Action;
 using NRNodes = BridaNia.Model.Logic.Nodes;
 
 namespace ServiceStudio.Model
 {
 	public static partial class Nodes
 	{
-		public sealed partial class JSONDeserialize : AbstractNode, NRNodes.IJSONDeserializeNode, IObjectWithTypeProperty, IObjectWithTypeDependentOnRecordDefinition, IReferedInScope, IReferedByName, IObjectWithDescription, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer
+		public sealed partial class JSONDeserialize : AbstractNode, global::BridaNia.Model.Logic.Nodes.IJSONDeserializeNode, IObjectWithTypeProperty, IObjectWithTypeDependentOnRecordDefinition, IReferedInScope, IReferedByName, IObjectWithDescription, IObjectWithWritableName, IObjectWithPropertiesReferedByName, IReferer
 		{
 			internal static readonly Func<Nodes.JSONDeserialize, string> _nameGetter = obj => obj._name;
 			internal static readonly Action<Nodes.JSONDeserialize, string> _nameSetter = (obj, val) => { obj._name = val; };
@@ -49,9 +48,9 @@ namespace ServiceStudio.Model
 			internal static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false, null);
 
 #pragma warning disable 618
-			internal static readonly Func<Nodes.JSONDeserialize, ISSSequence<NRAction.AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
-			internal static readonly Action<Nodes.JSONDeserialize, ISSSequence<NRAction.AbstractMetadata>> _metadataSetter = ((obj, val) => { obj._metadata = val; });
-			internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(NRAction.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			internal static readonly Func<Nodes.JSONDeserialize, ISSSequence<AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
+			internal static readonly Action<Nodes.JSONDeserialize, ISSSequence<AbstractMetadata>> _metadataSetter = ((obj, val) => { obj._metadata = val; });
+			internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 #pragma warning restore 618
 
 			internal static readonly Func<Nodes.JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> _jsonGetter = obj => obj._json;
@@ -60,6 +59,20 @@ namespace ServiceStudio.Model
 #pragma warning disable 618
 			internal static readonly CollectionMetadata JSONCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.JSON, "JSONString", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 #pragma warning restore 618
+
+			private string _name;
+			private string _description;
+			private ServiceStudio.Expressions.AbstractExpression _json;
+			private AbstractType _type;
+			private PreviousValue _previousTypeValue;
+			private BridaNia.Model.Implementation.Enumerations.JSONDateFormat _dateFormat;
+			private ISSSequence<AbstractMetadata> _metadata;
+			internal static readonly NamePropertyDescriptor<Nodes.JSONDeserialize> NamePropertyDescriptor;
+			internal static readonly DescriptionPropertyDescriptor<Nodes.JSONDeserialize> DescriptionPropertyDescriptor;
+			internal static readonly ExpressionPropertyDescriptor<Nodes.JSONDeserialize> JSONPropertyDescriptor;
+			internal static readonly TypePropertyDescriptor<Nodes.JSONDeserialize, AbstractType> TypePropertyDescriptor;
+			internal static readonly PreviousValuePropertyDescriptor<Nodes.JSONDeserialize> PreviousTypeValuePropertyDescriptor;
+			internal static readonly EnumPropertyDescriptor<Nodes.JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> DateFormatPropertyDescriptor;
 
 			static JSONDeserialize()
 			{
@@ -218,7 +231,7 @@ private void InitializeDefaultValues()
 			public JSONDeserialize(IParent<AbstractNode> parent, string name) : base(parent)
 			{
 				// Metadata starts empty, never null, in every constructor.
-				_metadata = Collections.EmptySequence<NRAction.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<AbstractMetadata>();
 
 				EnterWriteLock();
 				try
@@ -241,13 +254,13 @@ private void InitializeDefaultValues()
 			/// </summary>
 			private JSONDeserialize(BridaNia.ObjectKeys.ObjectKey key) : base(key)
 			{
-				_metadata = Collections.EmptySequence<NRAction.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<AbstractMetadata>();
 			}
 
 			[ModelAPIConstructorAttribute]
 			internal JSONDeserialize(IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent, key)
 			{
-				_metadata = Collections.EmptySequence<NRAction.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<AbstractMetadata>();
 
 				EnterWriteLock();
 				try
@@ -271,7 +284,7 @@ private void InitializeDefaultValues()
 			/// </summary>
 			public JSONDeserialize(IUndoDeserializer reader) : base(reader)
 			{
-				_metadata = Collections.EmptySequence<NRAction.AbstractMetadata>();
+				_metadata = Collections.EmptySequence<AbstractMetadata>();
 
 				reader.Read(out _name);
 				reader.Read(out _description);
@@ -285,7 +298,7 @@ private void InitializeDefaultValues()
 				// empty sequence so that callers such as SaveChildren can use Metadata.Count.
 				if (_metadata == null)
 				{
-					_metadata = Collections.EmptySequence<NRAction.AbstractMetadata>();
+					_metadata = Collections.EmptySequence<AbstractMetadata>();
 				}
 			}
 			#endregion
@@ -375,7 +388,7 @@ private void InitializeDefaultValues()
 
 				if (saver.ShouldSave((AbstractObject)this, TypePropertyMetadata))
 				{
-					saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type is null ? null : (IReferedByName)_type);
+					saver.SaveReference(this, TypePropertyMetadata, PreviousTypeValuePropertyMetadata, _type);
 				}
 
 				// The previous name is written as its own attribute only when no type is bound.
@@ -425,7 +438,7 @@ private void InitializeDefaultValues()
 
 				if (saver.ShouldSave((AbstractObject)this, MetadataCollectionMetadata))
 				{
-					saver.SaveChildren<NRAction.AbstractMetadata>(this, MetadataCollectionMetadata, Metadata, Metadata.Count);
+					saver.SaveChildren<AbstractMetadata>(this, MetadataCollectionMetadata, Metadata, Metadata.Count);
 				}
 			}
 			#endregion Save
@@ -679,6 +692,36 @@ private void InitializeDefaultValues()
 			{
 				return false;
 			}
+
+		  private class JSONDeserializeScopeCache: AbstractNodeScopeCache {
+		    private JSONDeserialize Owner { get { return (JSONDeserialize) this.owner; } }
+		    public JSONDeserializeScopeCache(JSONDeserialize owner): base(owner) { }
+    
+		    protected override void AddEntries() {
+		      base.AddEntries();
+		    }
+    
+		  }
+		  private partial class JSONDeserializeScopeEntry: AbstractNodeScopeEntry {
+		    private JSONDeserialize Owner { get { return (JSONDeserialize) this.OwnerObject; } }
+		    public JSONDeserializeScopeEntry(ScopeEntry parent, AbstractObject context, JSONDeserialize owner):
+		      base (parent, context, owner) {}
+    
+		    // The tree folder to which this scope entry is shown.
+		    public override string ScopeTreeFolder { get { return "Locals"; } }
+
+		    protected override IEnumerable<ScopeEntry> GetChildren() {
+		      // Runtime properties are appended after the base children, so Data always comes last under
+		      // this node in the scope tree.
+		      return base.GetChildren().Concat(GetRuntimeProperties());
+		    }
+
+		    private IEnumerable<ScopeEntry> GetRuntimeProperties() {
+		      // The Data output takes its type lazily from Owner.Type, so changing the node's target type
+		      // changes the type later steps see without rebuilding this entry.
+		      yield return new RuntimeProperty(this, context, "Data", false, () => Owner.Type);
+		    }
+		  }
 
 			public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
 			{

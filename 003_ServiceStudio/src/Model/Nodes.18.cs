@@ -39,9 +39,9 @@ namespace ServiceStudio.Model
                         // still be the read-only placeholder; with it on, a writable collection is
                         // accepted only for a collection index that may hold system objects.
                         if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                            _inputParameters.MustBeTrue(_inputParameters.IsReadOnly);
+                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly);
                         else
-                            _inputParameters.MustBeTrue(_inputParameters.IsReadOnly || CollectionIndex.InputParameters.MayContainSystemObjects());
+                            DebugExtensions.MustBeTrue(_inputParameters.IsReadOnly || CollectionIndex.InputParameters.MayContainSystemObjects());
                         // An empty placeholder is simply replaced by a real sequence of the
                         // requested capacity.
                         if(_inputParameters.IsEmpty())
@@ -51,7 +51,7 @@ namespace ServiceStudio.Model
                             // A non-empty collection at this point can only hold system-structure
                             // parameters added before load; the check enforces that before they
                             // are carried over.
-                            _inputParameters.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
+                            DebugExtensions.MustBeTrue(_inputParameters.All(x => x.FromSystemStructure));
                             var oldCollection = _inputParameters;
                             // The replacement is sized for the incoming items plus the ones
                             // already present, so copying the old entries does not force a regrow.
@@ -63,16 +63,16 @@ namespace ServiceStudio.Model
                         break;
                     case CollectionIndex.Metadata:
                         if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
-                            _metadata.MustBeTrue(_metadata.IsReadOnly);
+                            DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
                         else
-                            _metadata.MustBeTrue(_metadata.IsReadOnly || CollectionIndex.Metadata.MayContainSystemObjects());
+                            DebugExtensions.MustBeTrue(_metadata.IsReadOnly || CollectionIndex.Metadata.MayContainSystemObjects());
                         if(_metadata.IsEmpty())
                             _metadata = this.CreateSSSequence<AbstractMetadata>(MetadataCollectionMetadata, capacity);
                         else
                         {
                             // Same rule as for input parameters: only system-structure metadata
                             // may already be present before load fills this collection.
-                            _metadata.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
+                            DebugExtensions.MustBeTrue(_metadata.All(x => x.FromSystemStructure));
                             var oldCollection = _metadata;
                             // Capacity covers the expected loaded count plus the preserved
                             // entries.

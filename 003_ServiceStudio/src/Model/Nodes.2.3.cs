@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ServiceStudio.Scope;
 using System.Linq;
 
 using BridaNia.ObjectKeys;
@@ -23,6 +24,54 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractQueueSMSContentNode : AbstractSMSContentNode, IObjectWithPropertiesReferedByName, IReferer
 		{
+            // Scope cache and entry (Nodes.2.5.cs holds them beside another generator's Children override).
+            protected class AbstractQueueSMSContentNodeScopeCache : AbstractSMSContentNodeScopeCache
+            {
+                private AbstractQueueSMSContentNode Owner
+                {
+                    get { return (AbstractQueueSMSContentNode)owner; }
+                }
+
+                public AbstractQueueSMSContentNodeScopeCache(AbstractQueueSMSContentNode owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+
+                /// <summary>
+                /// Returning null cuts the lookup chain, so names from enclosing scopes never
+                /// resolve inside queue SMS content.
+                /// </summary>
+                public override ScopeCache GetParent(AbstractObject context, PropertyDescriptor property)
+                {
+                    return null;
+                }
+
+                /// <summary>
+                /// Rejects every collection, so the input parameter check in the SMS content cache
+                /// always skips adding parameters here.
+                /// </summary>
+                protected override bool AvoidEntry(CollectionMetadata metadata)
+                {
+                    return true;
+                }
+            }
+
+            protected class AbstractQueueSMSContentNodeScopeEntry : AbstractSMSContentNodeScopeEntry
+            {
+                private AbstractQueueSMSContentNode Owner
+                {
+                    get { return (AbstractQueueSMSContentNode)OwnerObject; }
+                }
+
+                public AbstractQueueSMSContentNodeScopeEntry(ScopeEntry parent, AbstractObject context, AbstractQueueSMSContentNode owner) : base(parent, context, owner)
+                {
+                }
+            }
+
 			private ApplicationPhone _largeAccount;
 			private PreviousValue _previousLargeAccountValue;
 			private IEnumerable<PropertyDescriptor> properties;

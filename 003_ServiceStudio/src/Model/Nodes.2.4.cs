@@ -158,7 +158,7 @@ namespace ServiceStudio.Model
 									{
 										get
 											{
-												return SoftwareUnitClass.RecordListToExcel;
+												return SoftwareUnitClass.Nodes_RecordListToExcel;
 											}
 									}
 

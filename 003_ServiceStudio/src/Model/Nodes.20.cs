@@ -4,7 +4,7 @@ using ServiceStudio.Merge;
 namespace ServiceStudio.Model {
 
     public static partial class Nodes {
-        public sealed partial class WebScreen : AbstractWebInteractiveContentNode, BridaNia.Model.UI.Web.IWebScreen, ServiceStudio.Model.Interfaces.IWebScreen, ServiceStudio.PluginAPI.Model.UI.IWebScreen {
+        public sealed partial class WebScreen : AbstractWebInteractiveContentNode, BridaNia.Model.UI.Web.IWebScreen, ServiceStudio.Model.Interfaces.IWebScreen, ServiceStudio.PluginAPI.Model.UI.IWebScreen, Interfaces.INodeWithPermissions {
             public static readonly PropertyMetadata PermissionsPropertyMetadata; // assigned nowhere in the first commit
             public static readonly PropertyMetadata ScreenExtendedPropertiesPropertyMetadata; // assigned nowhere in the first commit
             private bool _screenExtendedPropertiesIsLoaded;

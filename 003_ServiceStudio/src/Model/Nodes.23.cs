@@ -200,7 +200,7 @@ namespace ServiceStudio.Model {
 			}
 
 			public static PropertyMetadata LargeAccountPropertyMetadata {get; } = 
-					new PropertyMetadata("LargeAccount", "LargeAccount", false, String.Empty, true, false);
+					new PropertyMetadata("LargeAccount", "LargeAccount", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
 			public static PropertyMetadata PreviousLargeAccountValuePropertyMetadata {get; } = 
 					new PropertyMetadata("PreviousLargeAccountValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);

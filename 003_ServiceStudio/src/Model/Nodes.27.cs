@@ -208,7 +208,7 @@ namespace ServiceStudio.Model
                 {
                     yield return Nodes.AbstractContentNode.MetadataCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;
-                    yield return AbstractObject.PermissionsCollectionMetadata;
+                    yield return SMSScreen.PermissionsCollectionMetadata;
                     yield return ServiceStudio.Model.AbstractNode.LinksCollectionMetadata;
                     yield return Nodes.AbstractContentNode.LocalVariablesCollectionMetadata;
                     yield return Nodes.AbstractSMSContentNode.InputParametersCollectionMetadata;
@@ -269,7 +269,7 @@ namespace ServiceStudio.Model
                     yield return Nodes.AbstractNonQueueSMSContentNode.PreparationCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.ScreenActionsCollectionMetadata;
                     yield return Nodes.AbstractNonQueueSMSContentNode.SMSPatternsCollectionMetadata;
-                    yield return AbstractObject.PermissionsCollectionMetadata;
+                    yield return SMSScreen.PermissionsCollectionMetadata;
                     yield break;
                 }
                 // Objects whose properties are referred to by name include SMS patterns. The

@@ -107,7 +107,7 @@ ServiceStudio.Model.Interfaces.IReferer
         {
             #region Scope
 
-            protected internal class AbstractWebContentNodeScopeCache : AbstractContentNodeScopeCache
+            protected class AbstractWebContentNodeScopeCache : AbstractContentNodeScopeCache
             {
                 private AbstractWebContentNode Owner
                 {
@@ -133,7 +133,7 @@ ServiceStudio.Model.Interfaces.IReferer
                 }
             }
 
-            protected internal class AbstractWebContentNodeScopeEntry : AbstractContentNodeScopeEntry
+            protected class AbstractWebContentNodeScopeEntry : AbstractContentNodeScopeEntry
             {
                 private AbstractWebContentNode Owner
                 {

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
 
                 public override string DocName => "Start";
 
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Start;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Nodes_Start;
 
                 /// <summary>
                 /// Start exposes only position and the disabled flag, and has no label, unlike
@@ -249,7 +249,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 /// <value>SoftwareUnitClass enum value.</value>
 
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Switch;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.Nodes_Switch;
             }
             public sealed partial class Kind
             {

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
             {
                 #region Singleton
 
-                private static System.Drawing.Image _icon;
+                private static Icon _icon;
 
                 #endregion
 
@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
                 {
                     // The constructor inserts the new block into the parent itself, so callers
                     // must not add the returned node to the parent again or it would appear twice.
-                    return new WebBlock((AbstractFlow)parent); // Does automatic insert in parent!
+                    return new WebBlock((AbstractFlow)parent, null); // Does automatic insert in parent!
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind)
@@ -146,7 +146,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return SoftwareUnitClass.WebBlock;
+                        return SoftwareUnitClass.Nodes_WebBlock;
                     }
                 }
 

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
     public static partial class Nodes
     {
 #pragma warning disable 1591
-        public sealed partial class SendEmail : AbstractNode, global::ServiceStudio.Model.Interfaces.IReferedInScope, global::ServiceStudio.Model.Interfaces.IReferedByName, ISendEmailNode
+        public sealed partial class SendEmail : AbstractNode, global::ServiceStudio.Model.Interfaces.IReferedInScope, global::ServiceStudio.Model.Interfaces.IReferedByName, BridaNia.Model.Logic.Nodes.ISendEmailNode
         {
             public sealed partial class Kind : AbstractNodeKind<Nodes.SendEmail.Kind>
             {
@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed partial class Start : AbstractNode, IStartNode
+        public sealed partial class Start : AbstractNode, BridaNia.Model.Logic.Nodes.IStartNode
         {
             public sealed partial class Kind : AbstractNodeKind<Nodes.Start.Kind>
             {

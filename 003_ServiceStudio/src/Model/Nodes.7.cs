@@ -35,9 +35,9 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractWebContentNode : Nodes.AbstractContentNode, IServerWebContentNode, IWidgetOwner, ITopLevelWidgetParent, IContentObject, IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, IServerScreenFlowNodeWithNavigationLinks, IContentNode
         {
             private CombinedWebStyleSheet applicableStyleSheet;
-            internal bool submitableWidgetFound;
-            internal bool submitWidgetFound;
-            internal bool locallyBoundSubmitableWidgetFound;
+            internal bool? submitableWidgetFound;
+            internal bool? submitWidgetFound;
+            internal bool? locallyBoundSubmitableWidgetFound;
         public abstract global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetCachePropertyDescriptor();
         public abstract int? GetCache();
             private static List<IPropertyDescriptor> specificProperties;
@@ -379,7 +379,7 @@ namespace ServiceStudio.Model
 
             public override Pair<AbstractLinkKind, string> GetNextLinkKindAndDisplayName()
             {
-                return Pair.Create((AbstractLinkKind)Links.Navigation.Kind.Instance, Links.Navigation.Kind.Instance.LinkLabel);
+                return Pair.Create((AbstractLinkKind)ServiceStudio.Model.Links.Navigation.Kind.Instance, ServiceStudio.Model.Links.Navigation.Kind.Instance.LinkLabel);
             }
 
             public NavigationLinkStatus GetNavigationLinkStatus(AbstractNode targetNode)
@@ -456,6 +456,15 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.GridType IContentNode.GridType => AbstractGridLayoutHelper.GetGridType(this).AsPlugInGridType();
 
             IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> IObjectWithWidgets.Widgets => this.AllWidgets.Cast<ServiceStudio.PluginAPI.Model.UI.IWidget>();
+
+            ServiceStudio.PluginAPI.Model.UI.ICustomWidget IObjectWithWidgets.CreateWidget(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) => PluginExtensions.CreateWidget(this, customObjectDescriptor, null);
+
+            WidgetType IObjectWithWidgets.CreateWidget<WidgetType>() => LegacyWidgetFactory.CreateWidget<WidgetType>(this);
+
+            /// <summary>
+            /// An index outside the top-level widgets gives null instead of throwing.
+            /// </summary>
+            ServiceStudio.PluginAPI.Model.UI.IWidget IObjectWithWidgets.GetChildAtIndex(int index) => index < 0 || index >= Widgets.Count ? null : (ServiceStudio.PluginAPI.Model.UI.IWidget)Widgets[index];
 
             /// <summary>
             /// When there is no combined style sheet, the class list is empty.

@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
             T BridaNia.Model.IFlowNode.CreateMetadata<T>(string name, string managedBy) {
                 // managedBy is passed to the created metadata as its only extra constructor
                 // argument.
-                return ModelFactory.Create<T>(this, name: name, args: new object[]{managedBy});
+                return ModelFactory.Create<T>(this, null, name, managedBy);
             }
 
             void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)

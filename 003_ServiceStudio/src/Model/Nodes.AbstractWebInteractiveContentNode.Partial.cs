@@ -19,6 +19,7 @@ using C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
+using BridaNia.MetaModel.Enumerations;
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 
@@ -256,7 +257,7 @@ namespace ServiceStudio.Model
                     OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, action: () =>
                     {
                         // Removing requires the JavaScript child to be set.
-                        Debug.MustBeSet(JavaScript);
+                        DebugExtensions.MustBeSet(JavaScript);
                         JavaScript = null;
                     });
                     OnCollectionUpdate(JavaScriptCollectionMetadata, UpdateReason.ChildDeleted);
@@ -298,7 +299,7 @@ namespace ServiceStudio.Model
                     const int indexInParent = -1;
                     OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, action: () =>
                     {
-                        Debug.MustBeSet(Preparation);
+                        DebugExtensions.MustBeSet(Preparation);
                         Preparation = null;
                     });
                     OnCollectionUpdate(PreparationCollectionMetadata, UpdateReason.ChildDeleted);

@@ -113,7 +113,7 @@ namespace ServiceStudio.Model
 
                 public sealed override PropertyDescriptor NavigationProperty { get { return WidgetOrWebBlockPropertyDescriptor; } }
 
-                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.AjaxRefreshElement; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.Nodes_AjaxRefresh; } }
 
                 /// <summary>
                 /// Order of this sequence is the order the properties are enumerated; position and

@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>
             {
-                private static readonly Model.Icon? _icon;
+                private static readonly Model.Icon _icon;
                 static Kind()
                 {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Comment.ico");
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override global::ServiceStudio.Model.Icon? Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get
                     {

@@ -35,10 +35,6 @@ namespace ServiceStudio.Model {
 		public sealed partial class EmailScreen: AbstractWebContentNode {
 		public sealed partial class Kind: AbstractWebContentNodeKind<Nodes.EmailScreen.Kind> {
 
-			// WebFlow flow
-			protected override IEnumerable<Flow> GetFlows(AbstractSystem system, Module module)
-			{ return (from flow in system.Flows where (flow is Flows.WebFlow flow_ && flow_.Name != "Common") select flow); }
-			
 			/// <summary>
 			/// Collections an EmailScreen node exposes, yielded lazily in a fixed order: the link
 			/// collection from AbstractNode first, then the ones from AbstractContentNode and

@@ -14,9 +14,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Data;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Logic;
-    using BridaNia.Model.Service.Rest;
-    using BridaNia.Model.Service.Soap;
-    using BridaNia.Model.Service.BusinessComponents;
     using BridaNia.Model.Extensions;
     using ServiceStudio.Import;
     using ServiceStudio.Properties;

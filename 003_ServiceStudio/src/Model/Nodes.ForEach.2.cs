@@ -18,9 +18,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Data;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Logic;
-    using BridaNia.Model.Service.Rest;
-    using BridaNia.Model.Service.Soap;
-    using BridaNia.Model.Service.BusinessComponents;
     using BridaNia.Model.Extensions;
     using ServiceStudio.Import;
     using ServiceStudio.Properties;
@@ -72,7 +69,7 @@ namespace ServiceStudio.Model
 				#region DefinesParentScopeLinkKind
 				public override AbstractLinkKind DefinesParentScopeLinkKind
 				{
-					get { return Links.Cycle.Kind.Instance; }
+					get { return global::ServiceStudio.Model.Links.Cycle.Kind.Instance; }
 				}
 				#endregion
 				////////////////////// Naming occurrence

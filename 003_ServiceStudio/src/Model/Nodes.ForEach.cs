@@ -46,7 +46,8 @@ namespace ServiceStudio.Model {
 
             if (_startIndex != value) {
 
-                using(EnterWriteLock()) {
+                EnterWriteLock();
+                try {
                     // The getter and setter delegates let the undo operation restore this field
                     // later without reflection.
                     Operations.CreateChangeField<ForEach, AbstractExpression>(this,
@@ -58,7 +59,7 @@ namespace ServiceStudio.Model {
                     if (!SkipPropertyUpdate(value)) {
                         OnPropertyUpdate(StartIndexPropertyMetadata);
                     }
-				}
+				} finally { ExitWriteLock(); }
 			}
 		}
 
@@ -72,7 +73,8 @@ namespace ServiceStudio.Model {
 
             if (_maximum != value) {
 
-                using(EnterWriteLock()) {
+                EnterWriteLock();
+                try {
                     Operations.CreateChangeField<ForEach, AbstractExpression>(this,
                              _maximumGetter, _maximumSetter, MaximumPropertyDescriptor.PropertyCSharpType);
                     _maximum = value;
@@ -80,7 +82,7 @@ namespace ServiceStudio.Model {
                     if (!SkipPropertyUpdate(value)) {
                         OnPropertyUpdate(MaximumPropertyMetadata);
                     }
-				}
+				} finally { ExitWriteLock(); }
 			}
 		}
 
@@ -600,18 +602,15 @@ namespace ServiceStudio.Model {
 		private static readonly Action<ForEach, string> _labelSetter  = (obj, val) => obj._label = val;
 
 		public static  PropertyMetadata LabelPropertyMetadata { get; }
-			= new PropertyMetadata ("Label", "Label", /* IsTranslatable */ true, /* apiString */ string.Empty
-		, false, /* nonSerializable */ false, /* isSimpleProperty */ false, false, /* mayContainSystemObject */ true);
+			= new PropertyMetadata("Label", "Label", true, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 		#endregion //Label PropertyMetadata
 		#region RecordList PropertyMetadata
         public static PropertyMetadata RecordListPropertyMetadata { get; }
-            = new PropertyMetadata("RecordList", "RecordList", false, string.Empty
-        , true, /* nonSerializable */ false, /* isSimpleProperty */ false, false, /* mayContainSystemObject */ false);
+            = new PropertyMetadata("RecordList", "RecordList", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion //RecordList PropertyMetadata
 		#region StartIndex PropertyMetadata
         public static PropertyMetadata StartIndexPropertyMetadata { get; }
-            = new PropertyMetadata("StartIndex", "StartIndex", false, string.Empty
-        , true, /* nonSerializable */ false, /* isSimpleProperty */ false, false, /* mayContainSystemObject */ false);
+            = new PropertyMetadata("StartIndex", "StartIndex", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion //StartIndex PropertyMetadata
 		#region Maximum PropertyMetadata
         /// <summary>
@@ -619,8 +618,7 @@ namespace ServiceStudio.Model {
         /// Keep both in step with persisted models.
         /// </summary>
         public static PropertyMetadata MaximumPropertyMetadata { get; }
-            = new PropertyMetadata("Maximum", "MaximumIterations", false, string.Empty
-        , true, /* nonSerializable */ false, /* isSimpleProperty */ false, false, /* mayContainSystemObject */ false);
+            = new PropertyMetadata("Maximum", "MaximumIterations", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		#endregion //Maximum PropertyMetadata
 		#endregion // PropertyMetadata
 
@@ -749,9 +747,10 @@ namespace ServiceStudio.Model {
             // or during load.
             _metadata = Collections.EmptySequence<AbstractMetadata>();
 			// OnAfterInit runs under the write lock.
-			using(EnterWriteLock()) {
+			EnterWriteLock();
+			try {
 				OnAfterInit();
-			}
+			} finally { ExitWriteLock(); }
 		}
 		/// <summary>
 		/// This key-only constructor does not call OnAfterInit.
@@ -762,9 +761,10 @@ namespace ServiceStudio.Model {
 		[ModelAPIConstructor]
 		internal ForEach(IParent<AbstractNode> parent, ObjectKey key) : base(parent, key) {
             _metadata = Collections.EmptySequence<AbstractMetadata>();
-			using(EnterWriteLock()) {
+			EnterWriteLock();
+			try {
 				OnAfterInit();
-			}
+			} finally { ExitWriteLock(); }
 		}
 		#endregion // Constructors
 		#endregion // Initializations

@@ -36,8 +36,10 @@ namespace ServiceStudio.Model {
                 private readonly bool hasDynamicSorts;
                 private readonly Dictionary<DataSetOperations.AddSource, List<DataSetOperations.AddSource>> oldToNewSources;
                 private readonly Dictionary<string, List<string>> oldToNewSourcesNames;
+                private readonly AnonymousStructure oldElementType;
                 private AnonymousStructure newElementType;
                 internal HashSet<string> attributesWithoutMapping;
+                private const string DefaultIdName = "Id";
                 public Dictionary<AbstractObject, HashSet<PropertyDescriptor>> Execute()
                 {
                     // Type refresh stays deferred while sources are swapped, so the type is
@@ -135,7 +137,7 @@ namespace ServiceStudio.Model {
 
                                 // Remove all joins and filter conditions that make use of these entities
                                 dataSet.Table.TableOperations.OfType<DataSetOperations.CombineSources>()
-                                    .SelectMany(op => op.Joins.Where(j => j.LeftSource.In(oldSourcesToDelete) || j.RightSource.In(oldSourcesToDelete)).ToArray()).Apply(j => j.Delete());
+                                    .SelectMany(op => op.Joins.Where(j => j.LeftSource.IsOneOf(oldSourcesToDelete) || j.RightSource.IsOneOf(oldSourcesToDelete)).ToArray()).Apply(j => j.Delete());
 
                                 dataSet.Table.TableOperations.OfType<DataSetOperations.CombineSources>()
                                     .SelectMany(op => op.Filters.Where(f => f.Condition.ReferencesDataSources(oldSourcesToDelete)).ToArray()).Apply(j => j.Delete());

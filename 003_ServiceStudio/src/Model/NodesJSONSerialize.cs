@@ -235,7 +235,7 @@ namespace ServiceStudio.Model
 			/// This constructor is the same as the public parent constructor, but it keeps the
 			/// given object key instead of generating one.
 			/// </summary>
-			[ServiceStudio.Identifiers.ModelAPIConstructor]
+			[global::ServiceStudio.Model.ModelAPIConstructor]
 			internal JSONSerialize(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key, string name) :
                 base(parent, key)
 			{

@@ -36,6 +36,8 @@ namespace ServiceStudio.Model
         /// to something that is not an OnActivitySkip.
         /// </summary>
         private new OnActivitySkip Owner { get { return (OnActivitySkip) OwnerObject; } }
+
+        public OnActivitySkipScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, OnActivitySkip owner) : base(parent, context, owner) { }
       }
       public sealed class Kind : AbstractProcessCallbackKind<Kind>
       {

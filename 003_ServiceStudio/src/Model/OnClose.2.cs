@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
                         // Boolean runtime property named "Expired"; the last argument lets the
                         // eSpace's duplicate-entry setting decide whether a clash with an existing
                         // name is tolerated.
-                        Add("Expired", ScopeLookupKind.NotFunction, (parent,context) => new RuntimeProperty(null, context, "Expired", true, (BridaNia.RuntimeCommon.TypeKind)TypeKind.BooleanId), Owner.OwnerESpace.IsIgnoringDuplicateScopeEntries);
+                        Add("Expired", ScopeLookupKind.NotFunction, (parent,context) => new RuntimeProperty(null, context, "Expired", true, (BridaNia.RuntimeCommon.TypeKind)BridaNia.RuntimeCommon.TypeKind.Boolean), Owner.OwnerESpace.IsIgnoringDuplicateScopeEntries);
                     }
                 }
             }

@@ -28,6 +28,16 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
             }
+
+            /// <summary>
+            /// Called by both public constructors, so every instance gets all three collections
+            /// whichever way it is created.
+            /// </summary>
+            private void Constructor() {
+                ConstructorForTextResources();
+                ConstructorForArguments();
+                ConstructorForMetadata();
+            } 
         }
     }
 }

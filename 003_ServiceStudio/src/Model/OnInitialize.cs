@@ -97,25 +97,14 @@ namespace ServiceStudio.Model {
 			
 			#region "Constructors"
 
-			/// <summary>
-			/// Called by both public constructors, so every instance gets all three collections
-			/// whichever way it is created.
-			/// </summary>
-			private void Constructor() {
-				ConstructorForTextResources();
-				ConstructorForArguments();
-				ConstructorForMetadata();
-			} 
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "key", Justification = "Generated names.")]
 			public OnInitialize(ObjectKey key) : base(key) {
-				Constructor();
 			}
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
 			public OnInitialize(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
-				Constructor();
 			}
 			#endregion
 

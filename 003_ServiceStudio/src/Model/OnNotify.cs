@@ -82,7 +82,7 @@ namespace ServiceStudio.Model {
 				get { return (BridaNia.Model.IObject)Destination; }
 				// TryCast takes the property name, so a value of the wrong kind is reported
 				// against Destination.
-				set { Destination = ModelExtensions.TryCast<IExecutableWebDestination>(this, value, nameof(Destination)); }
+				set { Destination = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<IExecutableWebDestination>(this, value, nameof(Destination)); }
 			}
 
 			public sealed override AbstractBuiltinAjaxEventKind AbstractBuiltinAjaxEventKind => AbstractBuiltinAjaxEventKind<Kind>.Instance;

@@ -27,6 +27,16 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
             }
+
+            /// <summary>
+            /// Shared by both public constructors, so the three collections exist however the
+            /// instance is built.
+            /// </summary>
+            private void Constructor() {
+                ConstructorForTextResources();
+                ConstructorForArguments();
+                ConstructorForMetadata();
+            } 
         }
     }
 }

@@ -140,25 +140,14 @@ namespace ServiceStudio.Model {
 			
 			#region "Constructors"
 
-			/// <summary>
-			/// Shared by both public constructors, so the three collections exist however the
-			/// instance is built.
-			/// </summary>
-			private void Constructor() {
-				ConstructorForTextResources();
-				ConstructorForArguments();
-				ConstructorForMetadata();
-			} 
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "key", Justification = "Generated names.")]
 			public OnParametersChanged(ObjectKey key) : base(key) {
-				Constructor();
 			}
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
 			public OnParametersChanged(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
-				Constructor();
 			}
 			#endregion
 

@@ -123,25 +123,14 @@ namespace ServiceStudio.Model {
 			
 			#region "Constructors"
 
-			/// <summary>
-			/// Text resources are still constructed even though no collections list is declared
-			/// here.
-			/// </summary>
-			private void Constructor() {
-				ConstructorForTextResources();
-				ConstructorForArguments();
-				ConstructorForMetadata();
-			} 
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "key", Justification = "Generated names.")]
 			public OnReady(ObjectKey key) : base(key) {
-				Constructor();
 			}
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
 			public OnReady(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
-				Constructor();
 			}
 			#endregion
 

@@ -27,6 +27,16 @@ namespace ServiceStudio.Model
                     yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
                 }
             }
+
+            /// <summary>
+            /// Text resources are still constructed even though no collections list is declared
+            /// here.
+            /// </summary>
+            private void Constructor() {
+                ConstructorForTextResources();
+                ConstructorForArguments();
+                ConstructorForMetadata();
+            } 
         }
     }
 }

@@ -12,6 +12,31 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class OnSessionStart : AbstractSystemServerAction, BridaNia.Model.Logic.ISystemEvent
         {
+            public OnSessionStart(ESpace parent) : this((IParent<AbstractSystemServerAction>)parent)
+            {
+            }
+
+            [ModelAPIConstructor]
+            public OnSessionStart(IParent<AbstractSystemServerAction> parent) : base(parent)
+            {
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            private OnSessionStart(BridaNia.ObjectKeys.ObjectKey key) : base(key)
+            {
+            }
+
+            public OnSessionStart(ServiceStudio.Undo.IUndoDeserializer reader) : base(reader)
+            {
+            }
         }
     }
 }

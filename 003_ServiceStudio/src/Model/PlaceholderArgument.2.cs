@@ -535,7 +535,7 @@ namespace ServiceStudio.Model {
 				}));
 			
 			public static readonly PropertyDescriptor PreviousPlaceholderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<NRWebWidgets.PlaceholderArgument>(
-				propertyDescriptor: new PropertyDescriptorInfo(
+				new PropertyDescriptorInfo(
 					PropertyType.PreviousReference,
 					"PreviousPlaceholderValue",
 					"PreviousPlaceholderValue",
@@ -546,11 +546,11 @@ namespace ServiceStudio.Model {
 							return null;
 						},
 					null),
-				propertyMetadataGetter: o => PreviousPlaceholderValuePropertyMetadata,
-				getter: ((Func<NRWebWidgets.PlaceholderArgument, PreviousValue>) delegate(NRWebWidgets.PlaceholderArgument obj) {
+				o => PreviousPlaceholderValuePropertyMetadata,
+				((Func<NRWebWidgets.PlaceholderArgument, PreviousValue>) delegate(NRWebWidgets.PlaceholderArgument obj) {
 					return obj.PreviousPlaceholderValue;
 				}),
-				referenceDescriptor: PlaceholderPropertyDescriptor);
+				PlaceholderPropertyDescriptor);
 
 			#region IPlaceholderArgumentWidget
 			

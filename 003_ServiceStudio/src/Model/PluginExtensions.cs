@@ -14,6 +14,7 @@ using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 using PlugInTypeKind = BridaNia.Model.Plugins.TypeKind;
 using PlugInPropertyType = BridaNia.Model.Plugins.PropertyType;
 using PlugInSegmentationKind = BridaNia.Model.Plugins.SegmentationKind;
+using InteractionType = ServiceStudio.Presenter.InteractionType;
 using Property = ServiceStudio.PluginAPI.Descriptors.Properties.Property;
 using CustomObjectDescriptor = ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor;
 using ICustomWidget = ServiceStudio.PluginAPI.Model.UI.ICustomWidget;

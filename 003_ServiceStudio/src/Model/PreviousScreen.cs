@@ -612,7 +612,7 @@ namespace ServiceStudio.Model {
 #endregion Collection Metadata
 		
     	public PreviousScreen (ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.PreviousScreen> parent)
-        : base() {
+        : base(parent.AsAbstractObject) {
             _inputParameters = Collections.EmptyCollection<ServiceStudio.Model.Variables.GenericInputParameter>();
             _metadata = Collections.EmptySequence<ServiceStudio.Model.AbstractMetadata>();
     	}

@@ -32,9 +32,9 @@ namespace ServiceStudio.Model
         {
         private void InitializeDefaultValues()
         {
-            // Defaults are applied only where the value is still at its unset state: NotSet for
+            // Defaults are applied only where the value is still at its unset state: None for
             // the trigger, and false for ExposeEntity.
-            if (EventTrigger == Trigger.NotSet)
+            if (EventTrigger == Trigger.None)
                 EventTrigger = EventTriggerDefaultValue;
             if (!ExposeEntity)
                 ExposeEntity = ExposeEntityDefaultValue;
@@ -45,6 +45,26 @@ namespace ServiceStudio.Model
         }
 
         public Process(IParent<Process> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.ProcessInput>();
+            _outputParameters = Collections.EmptySequence<Variables.ProcessOutput>();
+            _processCallbacks = Collections.EmptyCollection<AbstractProcessCallback>();
+            _processActions = Collections.EmptyCollection<AbstractProcessAction>();
+            _processEntities = Collections.EmptyCollection<SyntheticEntity>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+        [ModelAPIConstructor]
+        internal Process(IParent<Process> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
         {
             _inputParameters = Collections.EmptySequence<Variables.ProcessInput>();
             _outputParameters = Collections.EmptySequence<Variables.ProcessOutput>();

@@ -385,7 +385,7 @@ namespace ServiceStudio.Model
                 }
                 // Start nodes are only looked for among nodes not shown in the tree, while
                 // ConditionalStart is only looked for among shown ones.
-                if (typeof(Type) == typeof(Start))
+                if (typeof(Type) == typeof(ProcessNodes.Start))
                 {
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield break;

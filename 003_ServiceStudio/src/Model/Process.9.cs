@@ -35,6 +35,7 @@ namespace ServiceStudio.Model
 
             public new sealed partial class Kind : AbstractFlowWithScopeKind<Kind>
             {
+                public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.ProcessFlowGoToDestination.Kind.Instance; } }
                 /// <summary>
                 /// A process lists eight child collections. Unlike the web method and web flow, it
                 /// adds parameters, callbacks, actions and entities and leaves out the flow

@@ -288,7 +288,7 @@ namespace ServiceStudio.Model {
                     // fields in a fixed order.
                     if (properties == null)
                     {
-                        properties = base.Properties.Concat(new[] { CreatedByPropertyDescriptor,
+                        properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { CreatedByPropertyDescriptor,
                                                                   LastModifiedByPropertyDescriptor,
                                                                   LastModifiedDatePropertyDescriptor,
                                                                   LastMergedByPropertyDescriptor,

@@ -21,23 +21,6 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, ITriggerWithFiltersOwner {
 			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
-                    /// <summary>
-                    /// Lists ConditionalStart's editable properties in the order they are
-                    /// enumerated: position, disabled flag, audit fields, then description and
-                    /// label.
-                    /// </summary>
-                    public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
-                    }
 
 			}
 
@@ -105,14 +88,6 @@ namespace ServiceStudio.Model {
 					}
 				}
 
-				public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
-					// Yields the base kind's descriptors unchanged and adds none of its own, so
-					// End exposes exactly the base set and no Name, unlike Decision.
-					using (var entries = base.GetEnumerator()) {
-						while (entries.MoveNext())
-							yield return entries.Current;
-					}
-				}
 			}
 		}
 	}

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 	public static partial class ProcessNodes
 	{
 
-		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, IConditionalStartNodeSignature, ITriggerWithFiltersOwner
+		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, IConditionalStartNodeSignature, ITriggerWithFiltersOwner, IEventFiltersConsumer
 		{
 			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
 			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;

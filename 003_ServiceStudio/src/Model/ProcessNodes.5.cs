@@ -18,7 +18,8 @@ namespace ServiceStudio.Model
         [DebuggerNonUserCode]
         public sealed partial class WaitActivity :AbstractNamedProcessActivity,
             ITriggerWithFiltersOwner,
-            BridaNia.Model.Processes.Nodes.IWaitNode
+            BridaNia.Model.Processes.Nodes.IWaitNode,
+            IEventFiltersConsumer
         {
             #region CollectionMetadata methods.
             /// <summary>

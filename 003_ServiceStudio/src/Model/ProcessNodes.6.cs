@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
                 { return new ConditionalStart(key); }
 
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
-                { return new ConditionalStart(parent); }
+                { return new ConditionalStart(parent, null); }
 
                 /// <summary>
                 /// The base lookup is tried first. Only when it returns null does import fall back

@@ -231,7 +231,7 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
-                    get { return SoftwareUnitClass.ProcessStartNode; }
+                    get { return SoftwareUnitClass.ProcessNodes_Start; }
                 }
                 #endregion
 

@@ -43,7 +43,7 @@ namespace ServiceStudio.Model {
 					return new Activity(key);
 				}
 				public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent) {
-					return new Activity(parent);
+					return new Activity(parent, null);
 				}
 				public override bool IsShownInESpaceTree {
 					get {

@@ -77,7 +77,7 @@ public static partial class ProcessNodes
 				// Passed as the factory, used only when a new event input has to be created. The
 				// created input is typed as EventOutput and moved to index 0, so it always comes
 				// before user-defined inputs.
-				var activityInput = ActivityOutput.CreateActivityOutput(this, LocalKeyValue.UInt64Value(365), name);
+				var activityInput = ActivityOutput.CreateActivityOutput(this, (LocalKeyValue)365UL, name);
 				activityInput.ActivityInput = BridaNia.Model.Implementation.Enumerations.ActivityInputType.EventOutput;
 				activityInput.MoveToNewAbsoluteIndex(0);
 

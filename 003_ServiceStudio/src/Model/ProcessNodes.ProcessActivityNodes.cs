@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
 {
     public static partial class ProcessNodes
     {
-        public sealed partial class HumanActivity
+        public sealed partial class HumanActivity : Interfaces.INodeWithPermissions, Interfaces.IEventFiltersConsumer
         {
             /// <summary>
             /// Answers which of this activity's child collections may hold an element of type Type,

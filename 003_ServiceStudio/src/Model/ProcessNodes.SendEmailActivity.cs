@@ -130,6 +130,8 @@ public sealed partial class SendEmailActivity : BridaNia.Model.Processes.Nodes.I
 	string BridaNia.Model.Processes.Nodes.ISendEmailNode.Name
 	{ get { return Name; } set { SetName(value); } }
 	
+	private API.CollectionOfModelObjects<AbstractLink, BridaNia.Model.Processes.Nodes.IProcessNode> targetsWrapper;
+
 	System.Collections.Generic.ICollection<BridaNia.Model.Processes.Nodes.IProcessNode> BridaNia.Model.Processes.Nodes.ISendEmailNode.Targets
 	{ get { return this.GetTargets<BridaNia.Model.Processes.Nodes.IProcessNode>(ref this.targetsWrapper); } }
 	

@@ -623,8 +623,8 @@ namespace ServiceStudio.Model
             {
                 base.InnerVerifyNode(addMessage);
 
-                WaitActivity.VerifyEventFilter(addMessage, this.EventProvider, this.EventFilters, EventProviderPropertyDescriptor);
-                WaitActivity.VerifyPublic(addMessage, this.Public, PublicPropertyDescriptor);
+                VerifyEventFilter(addMessage, this.EventProvider, this.EventFilters, EventProviderPropertyDescriptor);
+                VerifyPublic(addMessage, this.Public, PublicPropertyDescriptor);
             }
 
             internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
@@ -711,7 +711,7 @@ namespace ServiceStudio.Model
 
             #region WaitActivityScopeEntry
 
-            private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry<WaitActivity>
+            private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
             {
                 public WaitActivityScopeEntry(ScopeEntry parent, AbstractObject context, WaitActivity activity) 
                     : base(parent, context, activity)

@@ -128,11 +128,11 @@ namespace ServiceStudio.Model
       protected override void InnerLoadChildren(IXmlDeserializer loader)
       {
         base.InnerLoadChildren(loader);
-        // Metadata is loaded through the children loader under CollectionIndexMetadata, not as
+        // Metadata is loaded through the children loader under CollectionIndex.Metadata, not as
         // attributes.
         if (loader.ShouldLoad(MetadataCollectionMetadata))
         {
-          loader.LoadChildren(this, CollectionIndexMetadata);
+          loader.LoadChildren(this, CollectionIndex.Metadata);
         }
       }
 
@@ -252,7 +252,7 @@ namespace ServiceStudio.Model
                                       LastModifiedDatePropertyDescriptor,
                                       LastMergedByPropertyDescriptor,
                                       LastMergedDatePropertyDescriptor,
-                                      new ChildrenWrapperPropertyDescriptor(CollectionIndexMetadata, "Metadata")
+                                      new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                                     };
           }
           return specificProperties;

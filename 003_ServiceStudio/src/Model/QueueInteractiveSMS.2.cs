@@ -108,6 +108,13 @@ namespace ServiceStudio.Model
 			public static readonly ExpressionPropertyDescriptor<QueueInteractiveSMS> MSISDNPropertyDescriptor =
 				new ExpressionPropertyDescriptor<QueueInteractiveSMS>(new PropertyDescriptorInfo(PropertyType.Expression, "MSISDN", "MSISDN", null, null, false, false, false, true, true, false, false, o => null, null), o => MSISDNPropertyMetadata, (QueueInteractiveSMS obj) => obj.MSISDN, null, null, (CollectionIndex)339, MSISDNPropertyMetadata, false);
 
+			/// <summary>
+			/// The text is parsed into an expression in the context of this node before being
+			/// stored.
+			/// </summary>
+			public void SetMSISDN(string val)
+				=> ServiceStudio.Expressions.AbstractExpression.SetExpression((AbstractObject)this, MSISDNPropertyDescriptor, val);
+
 			public static readonly ReferedByNamePropertyDescriptor<QueueInteractiveSMS, Nodes.InteractiveSMS> InteractiveSMSPropertyDescriptor =
 				new ReferedByNamePropertyDescriptor<QueueInteractiveSMS, Nodes.InteractiveSMS>(new PropertyDescriptorInfo(PropertyType.Reference, "InteractiveSMS", "Interactive SMS", "ServiceStudio.Framework/Images/InteractiveSMSLink.ico", null, false, false, false, true, true, false, false, o => null, null), o => InteractiveSMSPropertyMetadata, (QueueInteractiveSMS obj) => obj.InteractiveSMS, (QueueInteractiveSMS obj, Nodes.InteractiveSMS val) => { obj.InteractiveSMS = val; }, (QueueInteractiveSMS obj) => obj.PreviousInteractiveSMSValue, (QueueInteractiveSMS obj, PreviousValue val) => { obj.PreviousInteractiveSMSValue = val; });
 

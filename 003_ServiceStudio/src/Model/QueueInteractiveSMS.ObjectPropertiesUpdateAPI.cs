@@ -49,14 +49,6 @@ namespace ServiceStudio.Model
                     yield return subDep;
                 }
             }
-
-            public void SetMSISDN(string val)
-            {
-                // The text is parsed into an expression in the context of this node before being
-                // stored.
-                Expressions.AbstractExpression msisdn = ServiceStudio.Expressions.AbstractExpression.FromString(val, this);
-                this.MSISDN = msisdn;
-            }
         }
     }
 }

@@ -455,7 +455,7 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Metadata
-            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>.Instance;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             public ISSSequence<AbstractMetadata> Metadata
             {

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                 {
-                    return new QueueSMS(parent);
+                    return new QueueSMS(parent, (string)null);
                 }
 
                 /// <summary>

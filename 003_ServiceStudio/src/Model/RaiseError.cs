@@ -198,54 +198,9 @@ namespace ServiceStudio.Model {
             /// </summary>
             public bool IsBpCondition() { return false; }
 
-            #region MESSAGE
-
-            public static readonly PropertyGenerator<Nodes.RaiseError, AbstractObject, ServiceStudio.Expressions.AbstractExpression> MessageDescriptorRef =
-                PropertyGenerator.Create(delegate(Nodes.RaiseError o){ return MessagePropertyMetadata; });
-            #endregion
-
             #region MODEL SPECIFIC CODE
             #endregion
 
-            #region GET TARGETS
-
-            public static readonly PropertyGenerator<Nodes.RaiseError, AbstractObject, ServiceStudio.Model.Interfaces.IUserRaisableException> ExceptionDescriptorRef =
-                PropertyGenerator.Create(delegate(Nodes.RaiseError o){ return ExceptionPropertyMetadata; });
-            #endregion
-
-            #region CLEANUP
-
-            public override void Cleanup(ref Dictionary<string, Tuple<PropertyDescriptor, Referer>> refsNotFound, RemoveForcedType removeType = RemoveForcedType.None) {
-                // A stored key that no longer resolves to an exception is reported as not found
-                // rather than cleaned. In that case base cleanup is skipped. An empty or null key
-                // goes straight to base cleanup.
-                if ((!String.IsNullOrEmpty(_exceptionKey.Value)) && (Exception == null)) {
-                    AddRefNotFoundEntries(refsNotFound, _exceptionKey.Value, ExceptionPropertyDescriptor);
-                } else {
-                    base.Cleanup(ref refsNotFound, removeType);
-                }
-            }
-            #endregion
-
-            #region RUNTIME TYPE
-            public override void ParseProperty(ParserSession session, PropertyMetadata metadata, String value, FileVersions fileVersion, TKeyedCollection<String, AbstractObject> AllTargetObjects) {
-                PropertyMetadata p = metadata;
-                if ((p == MessagePropertyMetadata)) {
-                    // The expression is parsed now, but it is applied only in post-processing,
-                    // after loading. This lets references to objects that load later resolve
-                    // first.
-                    var loader = new ServiceStudio.Model.ExpressionLoader(ParseExpression(session, value, AllTargetObjects));
-                    session.PostProcessing(delegate () {
-                        this.SetMessage(loader.GetString(MessagePropertyMetadata));
-                    });
-                } else if ((p == ExceptionPropertyMetadata)) {
-                    // GetIfExists can return no object for an unknown key. The setter then stores
-                    // null, and Cleanup later reports that key as not found.
-                    this.Exception = ((ServiceStudio.Model.Interfaces.IUserRaisableException)(AllTargetObjects.GetIfExists(value)));
-                } else
-                    base.ParseProperty(session, metadata, value, fileVersion, AllTargetObjects);
-            }
-            #endregion
         }
     }
 }

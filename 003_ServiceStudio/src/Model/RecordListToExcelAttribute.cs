@@ -596,6 +596,22 @@ namespace ServiceStudio.Model
         {
         }
 
+        public RecordListToExcelAttribute(IParent<RecordListToExcelAttribute> parent, AbstractAttribute attribute)
+        : base(parent.AsAbstractObject)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                this.Attribute = attribute;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         #endregion
 
         #region Constructors for importer

@@ -141,32 +141,32 @@ namespace ServiceStudio.Model
         /// These keys are created in memory, so they are unique within one process and are not
         /// meant to be persisted.
         /// </summary>
-        public static readonly ObjectKey ReferenceWebFlowsPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceWebFlowsPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceNRWebFlowsPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceNRWebFlowsPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceActionsPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceActionsPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceServiceAPIMethodsPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceServiceAPIMethodsPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceClientActionsPath = MemoryObjectKey.CreateKey();
-        public static readonly ObjectKey ReferenceEntitiesPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceClientActionsPath = ObjectKey.NewKey();
+        public static readonly ObjectKey ReferenceEntitiesPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceStructuresPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceStructuresPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceRolesPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceRolesPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceImagesPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceImagesPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceExtensionContentPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceExtensionContentPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceThemesPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceThemesPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceScriptsPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceScriptsPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceResourcesPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceResourcesPath = ObjectKey.NewKey();
 
-        public static readonly ObjectKey ReferenceFoldersPath = MemoryObjectKey.CreateKey();
+        public static readonly ObjectKey ReferenceFoldersPath = ObjectKey.NewKey();
 
         /// <summary>
         /// True only when the reference kind is System; the WithSystemStructure filters below test
@@ -187,7 +187,7 @@ namespace ServiceStudio.Model
             get { return ReferenceWebFlows.Where(x => x.FromSystemStructure); }
         }
 
-        public IEnumerable<ReferenceWebFlow> ExtensionsNRWithSystemStructure
+        public IEnumerable<NewRuntime.ReferenceWebFlow> ExtensionsNRWithSystemStructure
         {
             get { return ReferenceNRWebFlows.Where(x => x.FromSystemStructure); }
         }
@@ -434,7 +434,7 @@ namespace ServiceStudio.Model
 
         #region Comparer
 
-        private sealed class Comparer
+        private sealed class Comparer : IComparer<AbstractObject>
         {
             internal static readonly Comparer Instance = new Comparer();
 

@@ -31,7 +31,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using System.Collections;
-using Action = ServiceStudio.Model.NewRuntime.Action;
 using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model {

@@ -49,7 +49,6 @@ namespace ServiceStudio.Model
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
         public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
-            where Type : class, IObject
         {
             // A type that is listed in several branches' results, such as the action collections
             // here, is one that more than one of these collections can hold. Each collection

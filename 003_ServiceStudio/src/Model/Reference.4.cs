@@ -102,6 +102,24 @@ namespace ServiceStudio.Model {
         ISSCollection<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow> IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow>.GetChildCollection(global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow child) {
             return ReferenceNRWebFlows;
         }
+
+        // The legacy web flows follow the same pattern (AddChild and OnChildUpdate are in Reference.14.cs).
+        void IParent<ReferenceWebFlow>.RemoveChild(ReferenceWebFlow child) {
+            int originalIndex = -1;
+            OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
+                ReferenceWebFlows.Remove(child).AndCheckResult();
+            });
+            this.OnCollectionUpdate(ReferenceWebFlowsCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
+            OnAfterChildRemoved(child, originalIndex);
+        }
+
+        CollectionMetadata IParent<ReferenceWebFlow>.GetChildCollectionMetadata(ReferenceWebFlow child) {
+            return ReferenceWebFlowsCollectionMetadata;
+        }
+
+        ISSCollection<ReferenceWebFlow> IParent<ReferenceWebFlow>.GetChildCollection(ReferenceWebFlow child) {
+            return ReferenceWebFlows;
+        }
         /// <summary>
         /// Actions follow the shared add pattern; only the collection and its metadata differ.
         /// </summary>

@@ -78,6 +78,37 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
             ExitWriteLock();
         }
     }
+    [ModelAPIConstructor]
+    internal Reference(ServiceStudio.Model.Interfaces.IParent<Reference> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+    {
+        _referenceProcesses = Collections.EmptyCollection<ReferenceProcess>();
+        _referenceWebFlows = Collections.EmptyCollection<ReferenceWebFlow>();
+        _referenceNRWebFlows = Collections.EmptyCollection<NewRuntime.ReferenceWebFlow>();
+        _referenceActions = Collections.EmptyCollection<ReferenceAction>();
+        _referenceServiceAPIMethods = Collections.EmptyCollection<ReferenceServiceAPIMethod>();
+        _referenceClientActions = Collections.EmptyCollection<ReferenceClientAction>();
+        _referenceEntities = Collections.EmptyCollection<ReferenceEntity>();
+        _referenceStructures = Collections.EmptyCollection<ReferenceStructure>();
+        _referenceRoles = Collections.EmptyCollection<ReferenceRole>();
+        _referenceImages = Collections.EmptyCollection<ReferenceImage>();
+        _referenceThemes = Collections.EmptyCollection<ReferenceTheme>();
+        _nrReferenceThemes = Collections.EmptyCollection<NewRuntime.ReferenceTheme>();
+        _referenceScripts = Collections.EmptyCollection<ReferenceScript>();
+        _referenceResources = Collections.EmptyCollection<ReferenceResource>();
+        _referenceFolders = Collections.EmptyCollection<ReferenceModelFolder>();
+        _referenceDatabaseViews = Collections.EmptyCollection<ReferenceDatabaseView>();
+        EnterWriteLock();
+        try
+        {
+            SetName(name);
+            InitializeDefaultValues();
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
 
     /// <summary>
     /// Constructor for in-memory objects
@@ -372,13 +403,13 @@ public sealed partial class Reference : AbstractObject, BridaNia.Model.IReferenc
         base.LoadPropertyAttributes(loader);
         _name = loader.GetString(NamePropertyMetadata);
         _description = loader.GetString(DescriptionPropertyMetadata);
-        _referenceKind = loader.GetEnum<ReferenceKind>(ReferenceKindPropertyMetadata);
+        _referenceKind = loader.GetEnum<BridaNia.MetaModel.Enumerations.ReferenceKind>(ReferenceKindPropertyMetadata);
         _referenceHash = loader.GetGuid(ReferenceHashPropertyMetadata);
-        _jQueryVersion = loader.GetEnum<JQueryVersion>(JQueryVersionPropertyMetadata);
-        _espaceType = loader.GetEnum<SegmentationKind>(EspaceTypePropertyMetadata);
+        _jQueryVersion = loader.GetEnum<BridaNia.RuntimeCommon.JQueryVersion>(JQueryVersionPropertyMetadata);
+        _espaceType = loader.GetEnum<BridaNia.MetaModel.Enumerations.SegmentationKind>(EspaceTypePropertyMetadata);
         // ReferenceType falls back to SegmentationKind.Perceptive when the value is not available
         // from the loader, while EspaceType just above it is read with no fallback.
-        _referenceType = loader.GetEnumWithFallback<SegmentationKind>(ReferenceTypePropertyMetadata, SegmentationKind.Perceptive);
+        _referenceType = loader.GetEnumWithFallback<BridaNia.MetaModel.Enumerations.SegmentationKind>(ReferenceTypePropertyMetadata, BridaNia.MetaModel.Enumerations.SegmentationKind.Perceptive);
         _isMobilePlugin = loader.GetBoolean(IsMobilePluginPropertyMetadata);
         _createdByTool = loader.GetEnum<BridaNia.Model.Implementation.Enumerations.CreatedByTool>(CreatedByToolPropertyMetadata);
         _createdBy = loader.GetString(CreatedByPropertyMetadata);

@@ -95,7 +95,7 @@ namespace ServiceStudio.Model {
 
 			// Writing the field directly is only valid while the owning module is not tracking
 			// changes.
-			DEBUG.MustBeFalse(OwnerESpace.TrackChanges);
+			BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(OwnerESpace.TrackChanges);
 			if (_folder != null && previousObject == _folder)
 				_folder = null;
 		}

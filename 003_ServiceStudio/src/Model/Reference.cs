@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
         /// ESpaceType maps to EspaceType, while ModuleType below maps to ReferenceType. The two are
         /// separate fields and are not interchangeable.
         /// </summary>
-        BridaNia.Model.Enumerations.SegmentationKind IReference.ESpaceType { get => EspaceType; set => EspaceType = value; }
+        BridaNia.Model.Enumerations.SegmentationKind IReference.ESpaceType { get => (BridaNia.Model.Enumerations.SegmentationKind)EspaceType; set => EspaceType = (BridaNia.MetaModel.Enumerations.SegmentationKind)value; }
 
         
         /// <summary>
@@ -80,10 +80,10 @@ namespace ServiceStudio.Model
         bool IReference.IsMobilePlugin { get => IsMobilePlugin; set => IsMobilePlugin = value; }
 
         
-        BridaNia.Model.Enumerations.JQueryVersion IReference.JQueryVersion { get => JQueryVersion; set => JQueryVersion = value; }
+        BridaNia.Model.Enumerations.JQueryVersion IReference.JQueryVersion { get => (BridaNia.Model.Enumerations.JQueryVersion)JQueryVersion; set => JQueryVersion = (BridaNia.RuntimeCommon.JQueryVersion)value; }
 
         
-        BridaNia.Model.Enumerations.ReferenceKind IReference.Kind { get => ReferenceKind; set => ReferenceKind = value; }
+        BridaNia.Model.Enumerations.ReferenceKind IReference.Kind { get => (BridaNia.Model.Enumerations.ReferenceKind)ReferenceKind; set => ReferenceKind = (BridaNia.MetaModel.Enumerations.ReferenceKind)value; }
 
         
         string IReference.LastMergedBy { get => LastMergedBy; set => LastMergedBy = value; }
@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
         DateTime IReference.LastModifiedDate { get => LastModifiedDate; set => LastModifiedDate = value; }
 
         
-        BridaNia.Model.Enumerations.SegmentationKind IReference.ModuleType { get => ReferenceType; set => ReferenceType = value; }
+        BridaNia.Model.Enumerations.SegmentationKind IReference.ModuleType { get => (BridaNia.Model.Enumerations.SegmentationKind)ReferenceType; set => ReferenceType = (BridaNia.MetaModel.Enumerations.SegmentationKind)value; }
 
         
         /// <summary>

@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public void InvalidateLayoutCacheProperties()
             {
-                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == Merge.MergeStepEnum.Finished)
+                if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging)
                     throw new InvalidOperationException();
 
                 this.EffectiveWidth = GridLayout.ComputeEffectiveWidth();

@@ -23,7 +23,7 @@ public static partial class WebWidgets
     /// Reference button widget; its Kind lists the extended property collection and layout
     /// properties shown for it.
     /// </summary>
-    public sealed partial class ReferenceButton : AbstractReferenceSubmitWidget, IButtonWidget {
+    public sealed partial class ReferenceButton : AbstractReferenceSubmitWidget, IButtonWidgetSignature {
         public sealed class Kind : AbstractReferenceSubmitWidgetKind<Kind> {
             public override string TagName {
                 get { return "WebWidgets.ReferenceButton"; }

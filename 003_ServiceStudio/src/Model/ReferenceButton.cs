@@ -589,7 +589,7 @@ namespace ServiceStudio.Model
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
-            protected override BridaNia.RuntimeCommon.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
                 // Label is held in a single field and exposed as a sequence. The sequence holds
                 // zero or one items, matching the null check in ChildCollectionIsEmpty.

@@ -26,5 +26,18 @@ public static partial class WebWidgets
     public sealed partial class ReferenceCheckBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ICheckBoxWidget {
         public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind> {
         }
+
+        // moved from ReferenceCheckBox.cs with the mutable model API (ICheckBoxWidget) that only this part lists
+        BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveWidth
+        {
+            get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
+            set { EffectiveWidth = (EffectiveWidthType)value; }
+        }
+
+        BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveMarginLeft
+        {
+            get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
+            set { EffectiveMarginLeft = (EffectiveMarginLeftType)value; }
+        }
     }
 }

@@ -303,16 +303,19 @@ namespace ServiceStudio.Model
                 get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
             }
 
-            BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveWidth
+            string BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature.StyleClasses
             {
-                get { return (BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; }
-                set { EffectiveWidth = (EffectiveWidthType)value; }
+                get { return Style; }
             }
 
-            BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget.EffectiveMarginLeft
+            BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature.Visible
             {
-                get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
-                set { EffectiveMarginLeft = (EffectiveMarginLeftType)value; }
+                get { return Visible; }
+            }
+
+            IEnumerable<BridaNia.Model.IExtendedPropertySignature> BridaNia.Model.UI.Web.Widgets.ICheckBoxWidgetSignature.ExtendedProperties
+            {
+                get { return System.Linq.Enumerable.OfType<BridaNia.Model.IExtendedPropertySignature>(ExtendedProperties); }
             }
             #endregion
 
@@ -338,10 +341,15 @@ namespace ServiceStudio.Model
             /// </summary>
             public ReferenceCheckBox(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent) 
             { 
-                using (WriteLock())
+                EnterWriteLock();
+                try
                 {
                     InitializeDefaultValues(this);
                     OnAfterInit(); 
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
             /// <summary>
@@ -356,13 +364,18 @@ namespace ServiceStudio.Model
             /// Same initialization as the public parent constructor, but with a caller-supplied
             /// key.
             /// </summary>
-            [BridaNia.Internal.Db.ModelAPIConstructor]
+            [ModelAPIConstructor]
             internal ReferenceCheckBox(IParent<AbstractReferenceTopLevelWidget> parent, ObjectKey key) : base(parent, key)
             {
-                using (WriteLock())
+                EnterWriteLock();
+                try
                 {
                     InitializeDefaultValues(this);
                     OnAfterInit(); 
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
             #endregion

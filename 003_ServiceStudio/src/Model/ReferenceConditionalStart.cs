@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
             }
             public override int HelpId { get { return 17011; } }
             public override string DocName { get { return "ConditionalStartReference"; } }
-            public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ConditionalStart; } }
+            public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ProcessNodes_ConditionalStart; } }
 
             public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
             {

@@ -15,7 +15,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Undo.Operations.WebWidgets;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
 

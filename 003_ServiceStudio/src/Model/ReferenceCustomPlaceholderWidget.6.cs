@@ -15,7 +15,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Undo.Operations.WebWidgets;
 using System.Collections;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomPlaceholderWidget;
 using BridaNia.Model.UI.Web.Widgets;

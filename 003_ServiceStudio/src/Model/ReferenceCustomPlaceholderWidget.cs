@@ -316,3 +316,197 @@ namespace ServiceStudio.Model
                     ServiceStudio.PluginAPI.Model.UI.ICustomWidget global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget.Parent { get { return (ServiceStudio.PluginAPI.Model.UI.ICustomWidget)GetParent(); } }        }
     }
 }
+
+// The members of ReferenceCustomPlaceholderWidget.2.cs that build here (that file is left out: the rest of it belongs to another generator design).
+namespace ServiceStudio.Model
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Linq;
+    using C5;
+    using ServiceStudio.Commands;
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.Model.Interfaces;
+    using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.Undo;
+    using ServiceStudio.WeakReferences;
+    using BridaNia.ObjectKeys;
+    using JetBrains.Annotations;
+    using BridaNia.Model.Implementation;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.PluginAPI.Commands;
+    using ServiceStudio.UserSettings;
+    using BridaNia.Model.UI;
+    using System.IO;
+    using ServiceStudio.Import;
+    using BridaNia.Model.UI.Mobile;
+    using BridaNia.Model.UI.Mobile.Widgets;
+    using System.Reflection.Metadata.Ecma335;
+    using System.Collections.Immutable;
+
+    public static partial class NRWebWidgets
+    {
+        public sealed partial class ReferenceCustomPlaceholderWidget : AbstractReferenceNRWebWidget, IWebCustomPlaceholderWidget
+        {
+            #region Kind
+
+            public sealed new partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
+            {
+                private static readonly Icon _icon;
+                static Kind()
+                {
+                    // The icon is loaded once per kind type, when the static constructor runs, and
+                    // then shared by every instance.
+                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/PlaceholderArgument.ico");
+                }
+
+                public override string TagName
+                {
+                    get { return "NRWebWidgets.ReferenceCustomPlaceholderWidget"; }
+                }
+
+                public override string DisplayName
+                {
+                    get { return "CustomPlaceholderWidget"; }
+                }
+
+                public override Icon Icon
+                {
+                    get { return _icon; }
+                }
+
+                public override bool ExcludeFromAutoDoc
+                {
+                    get { return true; }
+                }
+
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                {
+                    return new ReferenceCustomPlaceholderWidget(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                {
+                    return new ReferenceCustomPlaceholderWidget(key);
+                }
+
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // This widget is only accepted directly under a ReferenceCustomWidget, and
+                    // BaseIsAllowedInKind must also pass.
+                    return BaseIsAllowedInKind(parentKind) && parentKind is ReferenceCustomWidget.Kind;
+                }
+
+                public override bool AllowedInReactiveEmails
+                {
+                    get { return true; }
+                }
+
+                public override string DocName
+                {
+                    get
+                    {
+                        return "Placeholder";
+                    }
+                }
+
+                public override SoftwareUnitClass SoftwareUnitClass
+                {
+                    get
+                    {
+                        return SoftwareUnitClass.NRWebWidgets_CustomPlaceholderWidget;
+                    }
+                }
+
+                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // No runtime properties are exposed, so the sequence is always empty.
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return ChildWidgetsCollectionMetadata;
+                    }
+                }
+            }
+            #endregion
+
+            #region ReferenceCustomPlaceholderWidgetScopeCache
+
+            private class ReferenceCustomPlaceholderWidgetScopeCache : AbstractReferenceNRWebWidgetScopeCache
+            {
+                private new ReferenceCustomPlaceholderWidget Owner
+                {
+                    get { return (ReferenceCustomPlaceholderWidget)owner; }
+                }
+
+                public ReferenceCustomPlaceholderWidgetScopeCache(ReferenceCustomPlaceholderWidget owner)
+                    : base(owner)
+                {
+                }
+
+                /// <summary>
+                /// No entries beyond those of the base reference cache are added here.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            #endregion
+
+            #region ReferenceCustomPlaceholderWidgetScopeEntry
+
+            private class ReferenceCustomPlaceholderWidgetScopeEntry : AbstractReferenceNRWebWidgetScopeEntry
+            {
+                private new ReferenceCustomPlaceholderWidget Owner
+                {
+                    get { return (ReferenceCustomPlaceholderWidget)OwnerObject; }
+                }
+
+                public ReferenceCustomPlaceholderWidgetScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceCustomPlaceholderWidget owner)
+                    : base(parent, context, owner)
+                {
+                }
+            }
+            #endregion
+
+            #region TemplateName
+
+            private string _templateName = null;
+
+            #endregion
+            #region CustomReferenceVersion
+            public static PropertyMetadata CustomReferenceVersionMetadata { get; private set; }
+
+            #endregion
+            #region ChildWidgets
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = null;
+
+            public new static CollectionMetadata ChildWidgetsCollectionMetadata { get; private set; }
+
+            #endregion
+            #region Children
+
+            #endregion
+        }
+    }
+}

@@ -20,18 +20,12 @@ using System.Linq;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using static ServiceStudio.Model.ModelExtensions;
-using static ServiceStudio.CopyPaste.CopyPasteUtil;
-using static ServiceStudio.RawCodeLabelFormmaters;
 using System.Collections;
 using BridaNia.RuntimeCommon;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 using BridaNia.ObjectKeys;
-using static ServiceStudio.Common.TextResourcesManager;
-using static ServiceStudio.Common.TemplatesUtil;
 using ServiceStudio.Common.FeatureManagement;
 using static ServiceStudio.Common.FeatureManagement.FeaturesProvider;
-using static ServiceStudio.Forms.Util.ToolTipProvider;
-using static ServiceStudio.WeakReferences.ObjectReferenceExtensions;
 
 namespace ServiceStudio.Model
 {

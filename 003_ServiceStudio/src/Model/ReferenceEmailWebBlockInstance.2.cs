@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
             {
-                private Kind()
+                public Kind()
                     : base("ReferenceEmailWebBlockInstance", RenderKind.Web)
                 {
                     // PropertiesPerParentKind is not overridden here, so this loop registers

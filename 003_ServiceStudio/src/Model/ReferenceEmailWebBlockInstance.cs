@@ -401,5 +401,112 @@ namespace ServiceStudio.Model {
 			#endregion
 
 		}
+public sealed partial class ReferenceEmailWebBlockInstance : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailWebBlockInstance, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractWebBlockInstance, ServiceStudio.Model.Interfaces.IServerWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget, ServiceStudio.Model.Interfaces.IPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IServerPlaceholdersConsumer, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget
+{
+/// <summary>
+/// This is the scope cache for the email block instance. It adds no entries of its own beyond those
+/// from the base block-instance cache.
+/// </summary>
+private class ReferenceEmailWebBlockInstanceScopeCache : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance.AbstractReferenceWebBlockInstanceScopeCache {
+private new ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance Owner {
+get {
+// The owner is cast through object to the concrete type. An owner of any other type would throw
+// InvalidCastException here.
+return (ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance)(object) owner;
+}
+}
+public ReferenceEmailWebBlockInstanceScopeCache(ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance owner) : base(owner) {
+}
+/// <summary>
+/// The override only delegates to the base. New entries for this widget would go after the base
+/// call.
+/// </summary>
+protected override void AddEntries() {
+base.AddEntries();
+}
+}
+private class ReferenceEmailWebBlockInstanceScopeEntry : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance.AbstractReferenceWebBlockInstanceScopeEntry {
+private new ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance Owner {
+get {
+// The same cast-through-object pattern as the cache, here applied to OwnerObject.
+return (ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance)(object) OwnerObject;
+}
+}
+public ReferenceEmailWebBlockInstanceScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ServiceStudio.Model.WebWidgets.ReferenceEmailWebBlockInstance owner) : base(parent, context, owner) {
+}
+}
+/// <summary>
+/// This describes the email web block instance kind: its tag, its display name, how instances are
+/// built, and which properties and child collections it exposes.
+/// </summary>
+public sealed partial class Kind : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstanceKind<WebWidgets.ReferenceEmailWebBlockInstance.Kind> {
+public override string TagName {
+get {
+return "WebWidgets.ReferenceEmailWebBlockInstance";
+}
+}
+public override string DisplayName {
+get {
+return "Web Block";
+}
+}
+/// <summary>
+/// Loading and merging both build the instance from a key only. An instance created in a parent
+/// goes through the parent constructor instead.
+/// </summary>
+protected override ServiceStudio.Model.AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
+return new ReferenceEmailWebBlockInstance(key);
+}
+protected override ServiceStudio.Model.AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
+return new ReferenceEmailWebBlockInstance(key);
+}
+public override ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidget CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidget> parent) {
+return new ReferenceEmailWebBlockInstance(parent);
+}
+/// <summary>
+/// This kind is restricted to emails. It always reports true.
+/// </summary>
+public override bool OnlyAllowedInEmail {
+get {
+return true;
+}
+}
+public override string DocName {
+get {
+return "WebBlockWidget";
+}
+}
+public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
+get {
+return BridaNia.Model.Implementation.SoftwareUnitClass.Widget;
+}
+}
+/// <summary>
+/// The only designer property exposed is the custom style inherited from AbstractWidget.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties {
+get {
+yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+}
+}
+/// <summary>
+/// This returns an empty sequence rather than null, so callers can enumerate it directly.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
+get {
+return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+}
+}
+/// <summary>
+/// The child collections are listed in this order: arguments, then placeholder arguments.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> Children {
+get {
+yield return ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance.ArgumentsCollectionMetadata;
+yield return ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstance.PlaceholderArgumentsCollectionMetadata;
+}
+}
+}
+}
 	}
 }

@@ -49,6 +49,22 @@ namespace ServiceStudio.Model {
             _staticRecords = Collections.EmptyCollection<ReferenceStaticRecord>();
         }
 
+        public ReferenceEntity(IParent<ReferenceEntity> parent, string name, ObjectKey originalKey, string originalName, bool isStaticEntity, bool isClientEntity)
+            : base(parent.AsAbstractObject, isStaticEntity, isClientEntity) {
+            _attributes = Collections.EmptySequence<ReferenceEntityAttribute>();
+            _entityIndices = Collections.EmptyCollection<ReferenceEntityIndex>();
+            _staticRecords = Collections.EmptyCollection<ReferenceStaticRecord>();
+            EnterWriteLock();
+            try {
+                SetName(name);
+                OriginalKey = originalKey;
+                OriginalName = originalName;
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         #endregion
 
         #region Undo/Redo serialization

@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
                 // Hidden identifiers are not software units, so they report Undefined instead of
                 // the kind class.
                 return IsHiddenIdentifier
-                    ? SoftwareUnitClass.Undefined
+                    ? global::BridaNia.Model.Implementation.SoftwareUnitClass.Undefined
                     : AbstractObjectKind.SoftwareUnitClass;
             }
         }

@@ -462,7 +462,7 @@ namespace ServiceStudio.Model
             #endregion
             public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.EntityAttribute; }
+                get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.EntityAttribute; }
             }
             
             public override IEnumerable<CollectionMetadata> Children

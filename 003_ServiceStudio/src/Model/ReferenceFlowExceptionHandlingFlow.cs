@@ -33,6 +33,30 @@ namespace ServiceStudio.Model
         /// </summary>
         string IOnExceptionActionSignature.Name { get => Name; set => SetName(value); }
 
+        // The top-level reference members are handed on as ReferenceWebScreen, its sibling under a reference flow, holds them.
+        public IList<ObjectKey> UnavailableReferences { get; set; }
+        public bool? PendingHiddenStatus { get; set; }
+
+        /// <summary>
+        /// Unavailable only when at least one unavailable reference is recorded.
+        /// </summary>
+        public bool Unavailable {
+            get { return UnavailableReferences != null && !UnavailableReferences.IsEmpty(); }
+        }
+
+        /// <summary>
+        /// Reference exception handlers are never hidden, and trying to change that always throws.
+        /// </summary>
+        public bool Hidden { get { return false; } set { throw new InvalidOperationException(); } }
+
+        bool ITopLevelReferenceElement.HiddenWhenIndirectlyReferenced { get { return false; } }
+
+        bool IObjectWithWritableName.NameIsOptional { get { return false; } }
+
+        string IObjectWithDescription.CompleteDescription {
+            get { return Description; }
+        }
+
         public sealed override AbstractReferenceFlowExceptionHandlingFlowKind AbstractReferenceFlowExceptionHandlingFlowKind { get { return ReferenceFlowExceptionHandlingFlow.Kind.Instance; } }
 
         /// <summary>

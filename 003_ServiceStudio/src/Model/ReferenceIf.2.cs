@@ -128,7 +128,7 @@ namespace ServiceStudio.Model
 
 			public static readonly ExpressionPropertyDescriptor<ReferenceIf> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceIf>(
 				new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, false, false, false, obj => null, null),
-				 o => ConditionPropertyMetadata, obj=>obj.Condition, null, null, 200, ConditionPropertyMetadata);
+				 o => ConditionPropertyMetadata, obj=>obj.Condition, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
 
 			public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ReferenceIf, DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ReferenceIf, DesignMode>(
 				new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.RenderType, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, obj=>((ReferenceIf) obj).DesignModeDefaultValue, null),

@@ -63,8 +63,8 @@ namespace ServiceStudio.Model
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
            BridaNia.Model.IExpression BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.Condition => Condition;
            BridaNia.Model.Enumerations.DesignMode BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.DesignMode => (BridaNia.Model.Enumerations.DesignMode)DesignMode;
-           BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.TrueBranch => TrueBranch;
-           BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.FalseBranch => FalseBranch;
+           BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.TrueBranch => (BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature)TrueBranch;
+           BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature BridaNia.Model.UI.Mobile.Widgets.IIfWidgetSignature.FalseBranch => (BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature)FalseBranch;
             public sealed override AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind { get { return ReferenceIf.Kind.Instance; } }
             #region Properties
 

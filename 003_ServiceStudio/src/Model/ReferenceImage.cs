@@ -856,6 +856,18 @@ namespace ServiceStudio.Model {
             : this((IParent<ReferenceImage>)parent, name, originalKey, width, height, originalFilename, originalFormat, binary) {
         }
 
+        public ReferenceImage(IParent<ReferenceImage> parent, string name, ObjectKey originalKey, int width, int height, string originalFilename, string originalFormat, byte[] binary)
+            : base(parent.AsAbstractObject, name, width, height, originalFilename, originalFormat, binary) {
+            _localizedImages = Collections.EmptyCollection<ReferenceLocalizedImage>();
+            EnterWriteLock();
+            try {
+                OriginalKey = originalKey;
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Used by loading and merge, which fill in the fields after construction.
         /// </summary>

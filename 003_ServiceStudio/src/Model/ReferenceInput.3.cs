@@ -192,7 +192,7 @@ namespace ServiceStudio.Model {
 
 				public override string DocName => "InputFilename";
 
-				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.InputFilename;
+				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebWidgets_InputFilename;
 
 				/// <summary>
 				/// Properties are yielded in this order: the custom style first, then the size and

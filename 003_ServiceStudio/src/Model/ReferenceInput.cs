@@ -37,10 +37,439 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class ReferenceInput : AbstractReferenceInput, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput {
 
+			public ReferenceInput(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent)
+			{
+				EnterWriteLock();
+				try
+				{
+					OnAfterInit();
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private ReferenceInput(BridaNia.ObjectKeys.ObjectKey key) : base(key)
+			{
+			}
+
+			public ReferenceInput(IUndoDeserializer reader) : base(reader)
+			{
+			}
+
+			#region Height and Prompt
+
+			private static readonly Func<ReferenceInput, int?> _heightGetter = (ReferenceInput obj) => obj._height;
+			private static readonly Action<ReferenceInput, int?> _heightSetter = (ReferenceInput obj, int? val) => { obj._height = val; };
+			public static readonly PropertyMetadata HeightPropertyMetadata = new PropertyMetadata("Height", "Height", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+			public static readonly NullableIntegerPropertyDescriptor<ReferenceInput> HeightPropertyDescriptor = new NullableIntegerPropertyDescriptor<ReferenceInput>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Integer, "Height", "Text Lines", null, null, false, false, false, true, false, true, false, (IObject obj) => null, null), (ReferenceInput o) => HeightPropertyMetadata, (ReferenceInput obj) => obj.Height, (ReferenceInput obj, int? val) => obj.SetHeight(val, SetReason.PropertyChanged));
+
+			private static readonly Func<ReferenceInput, AbstractExpression> _promptGetter = (ReferenceInput obj) => obj._prompt;
+			private static readonly Action<ReferenceInput, AbstractExpression> _promptSetter = (ReferenceInput obj, AbstractExpression val) => { obj._prompt = val; };
+			public static readonly PropertyMetadata PromptPropertyMetadata = new PropertyMetadata("Prompt", "Prompt", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+			public static readonly CollectionMetadata PromptCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Prompt, "Prompt", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly ExpressionPropertyDescriptor<ReferenceInput> PromptPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceInput>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ShortText, "Prompt", "Prompt", null, null, false, false, false, true, false, true, false, (IObject obj) => null, null), (ReferenceInput o) => PromptPropertyMetadata, (ReferenceInput obj) => obj.Prompt, null, null, BridaNia.Model.Implementation.CollectionIndex.Prompt, PromptPropertyMetadata, true);
+
+			private void SetHeight(int? value, SetReason reason) {
+				if (_height != value) {
+					EnterWriteLock();
+					try {
+						Operations.CreateChangeField(this, _heightGetter, _heightSetter, HeightPropertyDescriptor.PropertyCSharpType);
+						_height = value;
+						OnPropertyUpdate(HeightPropertyMetadata);
+					} finally { ExitWriteLock(); }
+				}
+			}
+
+			private void SetPrompt(AbstractExpression value, SetReason reason) {
+				if (!object.ReferenceEquals(_prompt, value)) {
+					EnterWriteLock();
+					try {
+						Operations.CreateChangeField(this, _promptGetter, _promptSetter, PromptPropertyDescriptor.PropertyCSharpType);
+						_prompt = value;
+						if (!SkipPropertyUpdate(value)) OnPropertyUpdate(PromptPropertyMetadata);
+					} finally { ExitWriteLock(); }
+				}
+			}
+
+			// Prompt is a single optional expression, held and handed on like Mandatory in AbstractReferenceInput.
+			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
+				if (collectionIndex == PromptPropertyDescriptor.CollectionIndex)
+					return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
+				return base.AcceptsKindInCollection(collectionIndex, childKind);
+			}
+
+			protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
+				if (collectionIndex == PromptPropertyDescriptor.CollectionIndex)
+					return _prompt.ToSSSequence();
+				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+			}
+
+			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
+				if (collectionIndex == PromptPropertyDescriptor.CollectionIndex)
+					return _prompt == null;
+				return base.ChildCollectionIsEmpty(collectionIndex);
+			}
+
+			public override IEnumerable<CollectionMetadata> Expressions {
+				get {
+					yield return PromptCollectionMetadata;
+					foreach (var expression in base.Expressions) yield return expression;
+				}
+			}
+
+			public override AbstractExpression GetExpression(BridaNia.Model.Implementation.CollectionIndex expressionIndex) {
+				if (expressionIndex == PromptPropertyDescriptor.CollectionIndex)
+					return Prompt;
+				return base.GetExpression(expressionIndex);
+			}
+
+			protected override void AddExpression(AbstractExpression child) {
+				if (child.AssociatedProperty.AsPropertyDescriptor == PromptPropertyDescriptor) {
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(Prompt);
+					SetPrompt(child, SetReason.PropertyChanged);
+					OnAfterChildAdded(child);
+					return;
+				}
+				base.AddExpression(child);
+			}
+
+			protected override void RemoveExpression(AbstractExpression child) {
+				if (child.AssociatedProperty.AsPropertyDescriptor == PromptPropertyDescriptor) {
+					global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(Prompt);
+					SetPrompt((AbstractExpression)null, SetReason.PropertyChanged);
+					return;
+				}
+				base.RemoveExpression(child);
+			}
+
+			protected override CollectionMetadata GetExpressionCollectionId(AbstractExpression child) {
+				if (child.AssociatedProperty.AsPropertyDescriptor == PromptPropertyDescriptor)
+					return PromptCollectionMetadata;
+				return base.GetExpressionCollectionId(child);
+			}
+
+			#endregion
+
+			// moved from ReferenceInput.2.cs (its other-design metadata and Set/Unset(ObjectSetOptions) stay there, left out)
+            public sealed override WebWidgets.AbstractReferenceInputKind AbstractReferenceInputKind => WebWidgets.AbstractReferenceInputKind<WebWidgets.ReferenceInput.Kind>.Instance;
+            /// <summary>
+            /// It's a nullable int.
+            ///
+            /// </summary>
+            private global::System.Nullable<int> _height;
+
+            /// <summary>
+            /// It's a expression.
+            ///
+            /// </summary>
+            private ServiceStudio.Expressions.AbstractExpression _prompt;
+            #region Kind
+
+            /// <summary>
+            /// The expandable kinds
+            /// </summary>
+            public sealed partial class Kind : AbstractReferenceInputKind<ReferenceInput.Kind>
+            {
+                private static readonly Icon _icon;
+
+                public override string TagName
+                {
+                    get { return "WebWidgets.ReferenceInput"; }
+                }
+
+                public override string DisplayName
+                {
+                    get { return "Input"; }
+                }
+
+                public override Icon Icon
+                {
+                    get { return _icon; }
+                }
+
+                static Kind()
+                {
+                    // Loaded once, in the static constructor, and shared by every Kind instance
+                    // through the Icon property.
+                    _icon = "ServiceStudio.Framework/Images/Input.ico".ToIcon();
+                }
+
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    // Load and merge both build the instance from an ObjectKey; only
+                    // CreateInstanceInParent builds it under a parent.
+                    return new ReferenceInput(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new ReferenceInput(key);
+                }
+
+                public override AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent)
+                {
+                    return new ReferenceInput(parent);
+                }
+
+                /// <summary>
+                /// Retrieves a value indicating whether this object can change the html tag on model.
+                /// </summary>
+                public override bool CanChangeTagName
+                {
+                    get { return true; }
+                }
+
+                /// <summary>
+                /// Retrieves a value indicating whether this instance is a software unit
+                /// </summary>
+                public override bool IsSoftwareUnit
+                {
+                    get { return true; }
+                }
+
+                /// <summary>
+                /// Retrieves the help identifier for the widget.
+                /// </summary>
+                public override int HelpId
+                {
+                    get
+                    {
+                        // Help lookup key for the widget itself. It is separate from
+                        // PropertyHelpId, which is used for the property panel.
+                        return 17072;
+                    }
+                }
+
+                /// <summary>
+                /// Retrieves the document name for this object in the help viewer
+                /// </summary>
+                public override string DocName
+                {
+                    get { return "Input"; }
+                }
+
+                /// <summary>
+                /// Retrieves the keywords for the help documentation for this object.
+                /// </summary>
+                public override string Keywords
+                {
+                    get
+                    {
+                        // Comma-separated search terms for help lookup; the text-area terms let
+                        // searches for a text area find this Input widget.
+                        return "textarea, text area";
+                    }
+                }
+
+                /// <summary>
+                /// Retrieves the software unit class for this object
+                /// </summary>
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                    get
+                    {
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidget;
+                    }
+                }
+
+                public override int PropertyHelpId => 4024;
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        // Yield order is the order the property pairs reach callers. Height and
+                        // Prompt are not in this list; every entry comes from AbstractWidget or
+                        // AbstractReferenceInput.
+                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.WidthPropertyDescriptor, AbstractReferenceInput.WidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.MarginLeftPropertyDescriptor, AbstractReferenceInput.MarginLeftPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.MarginTopPropertyDescriptor, AbstractReferenceInput.MarginTopPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.EffectiveWidthPropertyDescriptor, AbstractReferenceInput.EffectiveWidthPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // This widget declares no runtime properties; the result is empty rather
+                        // than null.
+                        return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        // The extended-properties collection is the shared one from
+                        // AbstractReferenceTopLevelWidgetWithParentEditRecord, not one declared on
+                        // this class.
+                        yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+
+            }
+            #endregion
+            #region get_Height
+
+            /// <summary>
+            /// Gets the value for the @Height property, Height
+            /// </summary>
+            public global::System.Nullable<int> Height
+            {
+                get
+                {
+                    return _height;
+                }
+            }
+
+            #endregion
+            #region HasHeight
+
+            /// <summary>
+            /// Indicates if the property @Height is set.
+            /// </summary>
+            public bool HasHeight
+            {
+                // Set means the nullable holds a value; zero still counts as set.
+                get { return _height != null; }
+            }
+
+            #endregion
+            #region get_Prompt
+
+            /// <summary>
+            /// Gets the expression for the @Prompt property, a StringExpression
+            /// </summary>
+            public ServiceStudio.Expressions.AbstractExpression Prompt
+            {
+                get
+                {
+                    return _prompt;
+                }
+            }
+
+            #endregion
+            #region HasPrompt
+
+            /// <summary>
+            /// Indicates if the property @Prompt is set.
+            /// </summary>
+            public bool HasPrompt
+            {
+                get { return _prompt != null; }
+            }
+
+            #endregion
+            #region CollectionMetadatas
+
+            /// <summary>
+            /// The metadata collection for the given element type, on load from source.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CollectionMetadatasOnLoadSource<T>()
+            {
+                // Same type rule as ReferenceInlineExpression, but with the inherited
+                // extended-properties metadata.
+                if (typeof(T) == typeof(IIntermediateObject))
+                    yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                else if (typeof(T) == typeof(IReferenceElement))
+                    yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                else
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
+            }
+
+            /// <summary>
+            /// The metadata collection for the given element type, on merge from source.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CollectionMetadatasOnMergeSource<T>()
+            {
+                // Must stay in step with CollectionMetadatasOnLoadSource so that load and merge
+                // see the same children.
+                if (typeof(T) == typeof(IIntermediateObject))
+                    yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                else if (typeof(T) == typeof(IReferenceElement))
+                    yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                else
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
+            }
+
+            #endregion
+            #region ScopeCaches
+
+            /// <summary>
+            /// The scope cache for this custom view.
+            /// </summary>
+            private class ReferenceInputScopeCache : AbstractReferenceInputScopeCache
+            {
+                private ReferenceInput Owner
+                {
+                    // The cast is valid because the only constructor takes a ReferenceInput.
+                    get { return (ReferenceInput)owner; }
+                }
+
+                public ReferenceInputScopeCache(ReferenceInput owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    // Adds no entries of its own; this widget's scope holds only what the base
+                    // provides.
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry for this custom view type.
+            /// </summary>
+            private class ReferenceInputScopeEntry : AbstractReferenceInputScopeEntry
+            {
+                /// <summary>
+                /// The typed owner object.
+                /// </summary>
+                private ReferenceInput Owner
+                {
+                    // The cast holds because the constructor only accepts a ReferenceInput as
+                    // owner.
+                    get { return (ReferenceInput)OwnerObject; }
+                }
+
+                /// <summary>
+                /// Constructor of Scope entry
+                /// </summary>
+                /// <param name="parent">Parent ScopeEntry</param>
+                /// <param name="context">Context of entry</param>
+                /// <param name="owner">Object Owner of this entry</param>
+                public ReferenceInputScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceInput owner)
+                    : base(parent, context, owner)
+                {
+                }
+            }
+
+            #endregion
+
 			string BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.StyleClasses { get { return Style; } }
 
 			// The line count is stored in Height, as in Input.
 			global::System.Nullable<int> BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.TextLines { get { return Height; } }
+
+			// The layout enumerations and expressions are handed on as their signature types, as in Input.
+			global::BridaNia.Model.Enumerations.EffectiveMarginLeftType BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.EffectiveMarginLeft { get { return (global::BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; } }
+
+			global::BridaNia.Model.Enumerations.EffectiveWidthType BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.EffectiveWidth { get { return (global::BridaNia.Model.Enumerations.EffectiveWidthType)EffectiveWidth; } }
+
+			global::BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.Mandatory { get { return Mandatory; } }
+
+			global::BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.Prompt { get { return Prompt; } }
+
+			global::BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.Visible { get { return Visible; } }
+
+			global::System.Collections.Generic.IEnumerable<global::BridaNia.Model.IExtendedPropertySignature> BridaNia.Model.UI.Web.Widgets.IInputWidgetSignature.ExtendedProperties { get { return global::System.Linq.Enumerable.OfType<global::BridaNia.Model.IExtendedPropertySignature>(ExtendedProperties); } }
 
 			public override void SavePropertyAttributes(IXmlSerializer saver) {
 				base.SavePropertyAttributes(saver);

@@ -42,14 +42,14 @@ namespace ServiceStudio.Model
                     _effectiveWidthSetter = (obj, val) => obj._effectiveWidth = val;
                     _effectiveMarginLeftGetter = obj => obj._effectiveMarginLeft;
                     _effectiveMarginLeftSetter = (obj, val) => obj._effectiveMarginLeft = val;
-                    WidthPropertyMetadata = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
-                    MarginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
-                    MarginTopPropertyMetadata = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+                    _widthPropertyMetadata = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+                    _marginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+                    _marginTopPropertyMetadata = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
                     // These two metadata entries pass null as the second name and true as the last
                     // flag, unlike Width and the margins, which marks them as the computed layout
                     // values rather than user-edited ones.
-                    EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
-                    EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
+                    _effectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
+                    _effectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
                     WidthPropertyDescriptor = new WidthPropertyDescriptor<ReferenceInputFilename>(new PropertyDescriptorInfo(PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, (obj) => null, null), o => WidthPropertyMetadata, obj => obj.Width, (obj, val) => obj.Width = val);
                     MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferenceInputFilename>(new PropertyDescriptorInfo(PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, (obj) => null, null), o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) => obj.MarginLeft = val);
                     MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferenceInputFilename>(new PropertyDescriptorInfo(PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, (obj) => null, null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);

@@ -90,7 +90,7 @@ namespace ServiceStudio.Model {
                 }
 
                 public override SoftwareUnitClass SoftwareUnitClass {
-                    get { return SoftwareUnitClass.ReferenceInputPassword; }
+                    get { return SoftwareUnitClass.WebWidgets_ReferenceInputPassword; }
                 }
 
                 /// <summary>

@@ -77,7 +77,7 @@ namespace ServiceStudio.Model {
                 }
 
                 public override SoftwareUnitClass SoftwareUnitClass {
-                    get { return SoftwareUnitClass.ReferenceLink; }
+                    get { return SoftwareUnitClass.WebWidgets_ReferenceLink; }
                 }
 
                 /// <summary>

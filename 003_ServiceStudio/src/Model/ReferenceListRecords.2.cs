@@ -515,17 +515,17 @@ namespace ServiceStudio.Model
             private static readonly Action<ReferenceListRecords, DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
 
             public static readonly PropertyMetadata LineSeparatorPropertyMetadata =
-                new PropertyMetadata("LineSeparator", "LineSeparator", false, string.Empty)
+                new PropertyMetadata("LineSeparator", "LineSeparator", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null)
             {
             };
 
             public static readonly PropertyMetadata LineCountPropertyMetadata =
-                new PropertyMetadata("LineCount", "LineCount", false, string.Empty, true)
+                new PropertyMetadata("LineCount", "LineCount", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null)
             {
             };
 
             public static readonly PropertyMetadata StylePropertyMetadata =
-                new PropertyMetadata("Style", "Style", false, string.Empty, true)
+                new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null)
             {
             };
 
@@ -534,7 +534,7 @@ namespace ServiceStudio.Model
             /// there.
             /// </summary>
             public static readonly PropertyMetadata DesignModePropertyMetadata =
-                new PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true)
+                new PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null)
             {
             };
 
@@ -598,8 +598,11 @@ namespace ServiceStudio.Model
                                 null),
                             (o) => LineCountPropertyMetadata,
                             (obj) => obj.LineCount,
-                            expressionIndex: BridaNia.Model.Implementation.CollectionIndex.LineCount,
-                            exprCollectionMetadata: LineCountPropertyMetadata);
+                            null,
+                            null,
+                            BridaNia.Model.Implementation.CollectionIndex.LineCount,
+                            LineCountPropertyMetadata,
+                            false);
 
             public static readonly StylePropertyDescriptor<ReferenceListRecords> StylePropertyDescriptor =
                 new StylePropertyDescriptor<ReferenceListRecords>(

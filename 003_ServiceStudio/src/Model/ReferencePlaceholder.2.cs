@@ -329,7 +329,7 @@ namespace ServiceStudio.Model {
 			  /// </summary>
 			  public void InvalidateLayoutCacheProperties() {
 			    // If the owner is neither upgrading nor merging, this method shouldn't be getting called.
-			    if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == MergeStepEnum.None) {
+			    if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging) {
 			      throw new System.InvalidOperationException();
 			    }
 			    
@@ -508,6 +508,41 @@ namespace ServiceStudio.Model {
 					SetOriginalKey(foreignObject.OriginalKey, SetReason.Merge);
 				}
 			}
+
+            // Scope classes from WebWidgets_03_Placeholder.partial.cs (left out of the build).
+            private class ReferencePlaceholderScopeCache : WebWidgets.AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeCache
+            {
+                /// <summary>
+                /// This cast always succeeds, because the only constructor takes a
+                /// ReferencePlaceholder as its owner.
+                /// </summary>
+                private WebWidgets.ReferencePlaceholder Owner
+                { [System.Diagnostics.DebuggerStepThrough] get { return (WebWidgets.ReferencePlaceholder)owner; } }
+
+                public ReferencePlaceholderScopeCache(WebWidgets.ReferencePlaceholder owner) : base(owner) { }
+
+                /// <summary>
+                /// This adds no entries of its own. It is kept as an override point.
+                /// </summary>
+                override protected void AddEntries()
+                {
+                    base.AddEntries();
+                }
+
+            }
+
+            private class ReferencePlaceholderScopeEntry : WebWidgets.AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeEntry
+            {
+                /// <summary>
+                /// This cast holds for the same reason: the only constructor is given a
+                /// ReferencePlaceholder.
+                /// </summary>
+                private WebWidgets.ReferencePlaceholder Owner
+                { [System.Diagnostics.DebuggerStepThrough] get { return (WebWidgets.ReferencePlaceholder)OwnerObject; } }
+
+                public ReferencePlaceholderScopeEntry(ScopeEntry parent, AbstractObject context, WebWidgets.ReferencePlaceholder owner) : base(parent, context, owner) { }
+
+            }
 
 		   /// <summary>
 		   /// Gets a ReferencePlaceholderScopeEntry that represents this object.

@@ -683,7 +683,7 @@ namespace ServiceStudio.Model
                 {
                     // Empty means no child widgets; the placeholder binding plays no part in this
                     // check.
-                    return ModelExtensions.GetChildWidgets(this).IsEmpty();
+                    return ModelExtensions.GetChildWidgets((ServiceStudio.Model.AbstractWidget)this).IsEmpty();
                 }
             }
 

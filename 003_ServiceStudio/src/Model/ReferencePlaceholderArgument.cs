@@ -514,7 +514,7 @@ namespace ServiceStudio.Model
                 {
                     // Emptiness is judged by child widgets, since this argument has no value
                     // expression of its own.
-                    return ModelExtensions.GetChildWidgets(this).IsEmpty();
+                    return ModelExtensions.GetChildWidgets((ServiceStudio.Model.AbstractWidget)this).IsEmpty();
                 }
             }
 

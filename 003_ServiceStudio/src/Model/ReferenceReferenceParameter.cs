@@ -155,7 +155,7 @@ namespace ServiceStudio.Model
                     BridaNia.MetaModel.Enumerations.PropertyType.OriginalKey,
                     name: nameof(OriginalKey),
                     displayName: "OriginalKey",
-                    default,
+                    null,
                     default,
                     false,
                     false,

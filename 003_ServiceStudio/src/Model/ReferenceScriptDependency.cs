@@ -209,7 +209,7 @@ namespace ServiceStudio.Model
             
             public override SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.REFERENCESCRIPTDEPENDENCY; }
+                get { return SoftwareUnitClass.ReferenceScriptDependency; }
             }
             
             public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

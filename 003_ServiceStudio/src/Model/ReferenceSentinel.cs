@@ -266,7 +266,7 @@ namespace ServiceStudio.Model
             
             public override SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.REFERENCESENTINEL; }
+                get { return SoftwareUnitClass.ReferenceSentinel; }
             }
             
             public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
             get { return Attribute; }
         }
 
-        IExpression IRecordAttributeValueSignature.Value
+        BridaNia.Model.IExpression IRecordAttributeValueSignature.Value
         {
             get { return Value; }
         }

@@ -832,6 +832,24 @@ namespace ServiceStudio.Model
         {
         }
 
+        public ReferenceStructure(IParent<ReferenceStructure> parent, string name, ObjectKey originalKey, string originalName)
+            : base(parent.AsAbstractObject)
+        {
+            _attributes = Collections.EmptySequence<ReferenceStructureAttribute>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalKey = originalKey;
+                OriginalName = originalName;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// For loading and merging only.
         /// </summary>

@@ -11,7 +11,6 @@ using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Editors;
-using Action= ServiceStudio.Model.Actions.Action;
 using ServiceStudio.Import;
 
 using ServiceStudio.Commands;

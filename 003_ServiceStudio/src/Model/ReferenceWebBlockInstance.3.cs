@@ -113,7 +113,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// The type of meta class
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebBlock;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WEBBLOCK;
                 #endregion
             }
         }

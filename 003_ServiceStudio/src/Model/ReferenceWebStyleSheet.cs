@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
                     // number of children about to be loaded.
                     if (_referenceStyleSheetImages.IsEmpty())
                     {
-                        _referenceStyleSheetImages = Collections.CreateSSSequence(this, ReferenceStyleSheetImagesCollectionMetadata, capacity);
+                        _referenceStyleSheetImages = Collections.CreateSSSequence<ReferenceStyleSheetImage>(this, ReferenceStyleSheetImagesCollectionMetadata, capacity);
                     }
                     else
                     {
@@ -436,7 +436,7 @@ namespace ServiceStudio.Model
                         _referenceStyleSheetImages.All(x => x.FromSystemStructure).MustBeTrue();
 
                         var oldCollection = _referenceStyleSheetImages;
-                        _referenceStyleSheetImages = Collections.CreateSSSequence(this, ReferenceStyleSheetImagesCollectionMetadata, capacity + oldCollection.Count);
+                        _referenceStyleSheetImages = Collections.CreateSSSequence<ReferenceStyleSheetImage>(this, ReferenceStyleSheetImagesCollectionMetadata, capacity + oldCollection.Count);
                         _referenceStyleSheetImages.AddAll(oldCollection);
                     }
                     break;
@@ -453,14 +453,14 @@ namespace ServiceStudio.Model
 
                     if (_referenceStyleSheetResources.IsEmpty())
                     {
-                        _referenceStyleSheetResources = Collections.CreateSSSequence(this, ReferenceStyleSheetResourcesCollectionMetadata, capacity);
+                        _referenceStyleSheetResources = Collections.CreateSSSequence<ReferenceStyleSheetResource>(this, ReferenceStyleSheetResourcesCollectionMetadata, capacity);
                     }
                     else
                     {
                         _referenceStyleSheetResources.All(x => x.FromSystemStructure).MustBeTrue();
 
                         var oldCollection = _referenceStyleSheetResources;
-                        _referenceStyleSheetResources = Collections.CreateSSSequence(this, ReferenceStyleSheetResourcesCollectionMetadata, capacity + oldCollection.Count);
+                        _referenceStyleSheetResources = Collections.CreateSSSequence<ReferenceStyleSheetResource>(this, ReferenceStyleSheetResourcesCollectionMetadata, capacity + oldCollection.Count);
                         _referenceStyleSheetResources.AddAll(oldCollection);
                     }
                     break;
@@ -599,7 +599,7 @@ namespace ServiceStudio.Model
             _userValueSetter = (obj, val) => obj._userValue = val;
             _generatedValueGetter = obj => obj._generatedValue;
             _generatedValueSetter = (obj, val) => obj._generatedValue = val;
-            ValuePropertyMetadata = new PropertyMetadata(nameof(Value), nameof(Value), false, string.Empty);
+            ValuePropertyMetadata = new PropertyMetadata(nameof(Value), nameof(Value), false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
             // UserValue and GeneratedValue are shown in merge, while the sheet object itself is
             // not, as IsUserVisibleInMerge shows.
             UserValuePropertyMetadata = new PropertyMetadata(nameof(UserValue), null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
@@ -621,17 +621,17 @@ namespace ServiceStudio.Model
                     }, (obj, val) =>
                     {
                         obj.Value = val;
-                    });
+                    }, false);
             UserValuePropertyDescriptor =
                 new StyleSheetPropertyDescriptor<ReferenceWebStyleSheet>(
                     new PropertyDescriptorInfo(PropertyType.Css, nameof(UserValue), "Style Sheet", "ServiceStudio.Framework/Images/CSS.ico", null, false, false, false, false, false, true, false, obj => null, ModelFeatures.ThemeEditor),
-                    o => UserValuePropertyMetadata, obj => obj.UserValue, (obj, val) => obj.UserValue = val);
+                    o => UserValuePropertyMetadata, obj => obj.UserValue, (obj, val) => obj.UserValue = val, false);
             // This descriptor has no setter, so the generated text cannot be set through property
             // editing.
             GeneratedValuePropertyDescriptor =
                 new StyleSheetPropertyDescriptor<ReferenceWebStyleSheet>(
                     new PropertyDescriptorInfo(PropertyType.Css, nameof(GeneratedValue), @"(Theme Editor)", "ServiceStudio.Framework/Images/CSS.ico", null, true, false, false, false, false, true, false, obj => null, ModelFeatures.ThemeEditor),
-                    o => GeneratedValuePropertyMetadata, obj => obj.GeneratedValue, null);
+                    o => GeneratedValuePropertyMetadata, obj => obj.GeneratedValue, null, false);
         }
         
         /// <summary>

@@ -862,10 +862,41 @@ namespace ServiceStudio.Model
 		
 		#region CTORS
 		public Resource(ESpace parent, String name, byte[] binary) : this((IParent<Resource>)parent, name, binary){}
+
+		public Resource(IParent<Resource> parent, String name, byte[] binary) : base(parent.AsAbstractObject, binary)
+		{
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				SetName(name);
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
+		}
 		
 		private Resource(global::BridaNia.ObjectKeys.ObjectKey key) : base(key)
 		{
 			_metadata = Collections.EmptySequence<AbstractMetadata>();
+		}
+
+		[ModelAPIConstructor]
+		internal Resource(IParent<Resource> parent, global::BridaNia.ObjectKeys.ObjectKey key, String name, byte[] binary) : base(parent.AsAbstractObject, key, binary)
+		{
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				SetName(name);
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
 		}
 		
 		/// <summary>

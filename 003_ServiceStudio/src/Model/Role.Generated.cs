@@ -140,6 +140,20 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Role(IParent<Role> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         /// <summary>
         /// Used by loading and merging; starts with the shared empty sequence so Metadata is never

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 
     public static partial class Nodes
     {
-        public sealed partial class SMSScreen : ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IParent<Permission>
+        public sealed partial class SMSScreen : ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IParent<Permission>, ServiceStudio.Model.Interfaces.INodeWithPermissions
         {
             private ISSCollection<Permission> _permissions;
             private static readonly Func<SMSScreen, bool> _isFrequentDestinationGetter;

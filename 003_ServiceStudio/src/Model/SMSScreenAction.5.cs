@@ -12,6 +12,20 @@ namespace ServiceStudio.Model {
 		/// <summary>
 		/// Represents a SMS screen action flow in BridaNia
 		/// </summary>
+		/// <summary>
+		/// Registers SMSScreenAction as a designer element whose root name defaults to
+		/// "SendSMS_Action"; the same root name is used by the element selector below, so the two
+		/// lists have to change together.
+		/// </summary>
+		[ServiceComponentToBeRenamed(Name = SMSScreenActionMetadata.Name,
+		    Supertype = AbstractScreenActionFlowMetadata.Name,
+		    Interfaces = new Type[] { typeof(ISMSDestination) },
+		    Category = typeof(ActionsCategory),
+		    HasPropertiesEditor = typeof(SMSScreenAction),
+		    DefaultRootNames = new string[] {"SendSMS_Action"}
+		   )]
+		[ESpaceElementSelector(Category = "Actions", RootNames = new string[] { "SendSMS_Action" })]
+		[CanBePrimaryKey(Yes = true)]
 		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination {
 
 			/// <summary>

@@ -8,20 +8,6 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        /// <summary>
-        /// Registers SMSScreenAction as a designer element whose root name defaults to
-        /// "SendSMS_Action"; the same root name is used by the element selector below, so the two
-        /// lists have to change together.
-        /// </summary>
-        [ServiceComponentToBeRenamed(Name = SMSScreenActionMetadata.Name,
-            Supertype = AbstractScreenActionFlowMetadata.Name,
-            Interfaces = new Type[] { typeof(ISMSDestination) },
-            Category = typeof(ActionsCategory),
-            HasPropertiesEditor = typeof(SMSScreenAction),
-            DefaultRootNames = new string[] {"SendSMS_Action"}
-           )]
-        [ESpaceElementSelector(Category = "Actions", RootNames = new string[] { "SendSMS_Action" })]
-        [CanBePrimaryKey(Yes = true)]
         public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination
         {
             // Maps a requested child type to the collections of this action that may hold it,

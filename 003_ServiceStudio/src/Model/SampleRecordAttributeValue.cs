@@ -363,6 +363,21 @@ namespace ServiceStudio.Model
 		{
 		}
 
+		public SampleRecordAttributeValue(ServiceStudio.Model.Interfaces.IParent<SampleRecordAttributeValue> parent, EntityAttribute attribute) : base(parent.AsAbstractObject)
+		{
+			_metadata = Collections.EmptySequence<AbstractMetadata>();
+			EnterWriteLock();
+			try
+			{
+				Attribute = attribute;
+				OnAfterInit();
+			}
+			finally
+			{
+				ExitWriteLock();
+			}
+		}
+
 		private SampleRecordAttributeValue(BridaNia.ObjectKeys.ObjectKey key) : base(key)
 		{
 			// Every constructor starts from an empty sequence, so Metadata is never null. Members

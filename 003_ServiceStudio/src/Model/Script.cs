@@ -659,6 +659,22 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Script(IParent<Script> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+        {
+            _scriptDependencies = Collections.EmptySequence<ScriptDependency>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private Script(ObjectKey key)
             : base(key)

@@ -40,7 +40,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTutorialKind<Kind>
             {
-                private Icon _icon;
                 #region Constructors
 
                 /// <summary>
@@ -63,10 +62,6 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override String DisplayName { get { return "Tutorial"; } }
 
-                /// <summary>
-                /// The icon associated with the data model object kind
-                /// </summary>
-                public override Icon Icon { get { return _icon; } }
 
                 /// <summary>
                 /// States if the Kind should not be part of the AutoDoc for the Kind of Model being documented
@@ -159,191 +154,9 @@ namespace ServiceStudio.Model
             #region Virtual Methods
 
             #region IObject Overrides
-            /// <summary>
-            /// Returns the collections that may hold children of the given type.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> GetChildrenCollectionsOfType<T>()
-            {
-                // Types are matched by exact identity, not by assignability, so a subclass of a
-                // listed node type gets no collections unless it has its own branch. The order of
-                // branches does not matter for that reason.
-                if (typeof(T) == typeof(AbstractNode))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IAction))
-                {
-                    // Actions are reached only through the applies-to collection, never through
-                    // the node collections, so an action search over a tutorial does not walk its
-                    // flow nodes.
-                    yield return AppliesToCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IDestination))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IDownloadAndOpenTarget))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IInputParametersConsumer))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IInputParametersProvider))
-                {
-                    // Types that can appear both as tree nodes and as hidden flow nodes must yield
-                    // both collections, shown first; callers that take the first match rely on
-                    // that order staying the same as ChildrenCollections.
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IIntermediateObject))
-                {
-                    // Intermediate objects live only in the metadata collection, which is the one
-                    // child collection no other branch returns.
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.INodeWithFlowInNameUsedInReference))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithCalculatedName))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithChangeTracking))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithDestinationProperty))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithMetadata))
-                {
-                    // Metadata holders can sit in both node collections and in the applies-to
-                    // collection; if one of these three is dropped, searches for such objects miss
-                    // part of the tutorial.
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AppliesToCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithPropertiesReferedByName))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithWritableLabel))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IObjectWithWritableName))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Interfaces.IReferedByName))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.AbstractContentNode))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.AbstractGoToDestinationNode))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.AbstractSMSContentNode))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.AbstractWebContentNode))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.AbstractWebInteractiveContentNode))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.Assign))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.Comment))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.End))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.ForEach))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.If))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.Start))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(Nodes.Switch))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(ScriptNodes.ExecuteScriptAction))
-                {
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(ScriptNodes.ExecuteTutorialBlock))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else if (typeof(T) == typeof(ScriptNodes.Task))
-                {
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                }
-                else
-                {
-                    // Any other requested type falls through to this check and yields no
-                    // collection; an empty sequence means the tutorial never holds children of
-                    // that type.
-                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
-                }
-            }
             #endregion
 
             #region ITrackableObject Implementation
-            /// <summary>
-            /// Includes the model folder so that change tracking treats a move between folders as a
-            /// change of this tutorial.
-            /// </summary>
-            public override IEnumerable<AbstractObject> ImplementationObjects
-            {
-                get
-                {
-                    // Base objects are yielded before the folder, keeping the folder as the last
-                    // implementation object.
-                    foreach (AbstractObject element in base.ImplementationObjects)
-                    {
-                        yield return element;
-                    }
-
-                    // The folder is optional; a tutorial outside any folder contributes only the
-                    // base implementation objects, so no null is ever yielded.
-                    if (_folder != null)
-                    {
-                        yield return _folder;
-                    }
-                }
-            }
             #endregion
 
             #endregion

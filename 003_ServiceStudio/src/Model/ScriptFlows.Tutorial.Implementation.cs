@@ -30,6 +30,15 @@ namespace ServiceStudio.Model
 			    {
 			        return this._appliesTo;
 			    }
+			    // The change is recorded for undo before the slot is written.
+			    private set
+			    {
+			        if (!ReferenceEquals(_appliesTo, value))
+			        {
+			            Operations.CreateChangeField<Tutorial, AppliesTo>(this, _appliesToGetter, _appliesToSetter);
+			            _appliesTo = value;
+			        }
+			    }
 			}
 
 			#endregion

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
 
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
-                    get { return SoftwareUnitClass.UserScriptAction; }
+                    get { return SoftwareUnitClass.ScriptFlows_UserScriptAction; }
                 }
 
                 /// <summary>

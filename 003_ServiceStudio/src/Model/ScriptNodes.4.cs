@@ -581,16 +581,16 @@ namespace ServiceStudio.Model
                     obj => obj.ShowAsInfoTask,
                     (obj, val) => obj.ShowAsInfoTask = val);
             }
-            public static readonly PropertyMetadata ShowAsInfoTaskPropertyMetadata = new PropertyMetadata("ShowAsInfoTask", null, /*read-only = */ false, "false", /*needsOwnerToBeOnline = */ true);
-            public static readonly PropertyMetadata ShowInTaskListPropertyMetadata = new PropertyMetadata("ShowInTaskList", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
-            public static readonly PropertyMetadata AutoAdvancePropertyMetadata = new PropertyMetadata("AutoAdvance", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
+            public static readonly PropertyMetadata ShowAsInfoTaskPropertyMetadata = new PropertyMetadata("ShowAsInfoTask", null, false, "false", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            public static readonly PropertyMetadata ShowInTaskListPropertyMetadata = new PropertyMetadata("ShowInTaskList", null, false, "true", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            public static readonly PropertyMetadata AutoAdvancePropertyMetadata = new PropertyMetadata("AutoAdvance", null, false, "true", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
                         
             /// <summary>
             /// The default texts in these metadata entries are strings and must match the
             /// DefaultValue properties above.
             /// </summary>
-            public static readonly PropertyMetadata TitlePropertyMetadata = new PropertyMetadata("Title", null, /*read-only = */ false, "", /*needsOwnerToBeOnline = */ true);
+            public static readonly PropertyMetadata TitlePropertyMetadata = new PropertyMetadata("Title", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             #endregion
             #region Metadata

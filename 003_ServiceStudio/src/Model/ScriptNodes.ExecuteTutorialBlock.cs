@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
 			#region INTERNAL_CONSTRUCTORS
 			/// This constructor is basically the same as the programmatic constructor, but also sets the new instance's key. 
 			/// This should only be used for creating the root object with a specific key
-			[global::ServiceStudio.Model.API.ModelAPI.ModelAPIConstructor]
+			[global::ServiceStudio.Model.ModelAPIConstructor]
 			internal ExecuteTutorialBlock(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, BridaNia.ObjectKeys.ObjectKey key) : base(parent, key)
 			{
 				_metadata = Collections.EmptySequence<AbstractMetadata>();

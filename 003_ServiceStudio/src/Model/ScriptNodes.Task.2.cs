@@ -17,33 +17,8 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Task : AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithTaskValidations, ITaskNode, IObjectWithPreparation
 		{
-			public static readonly PropertyMetadata WidgetsPropertyMetadata; // assigned nowhere in the first commit
-			public static readonly PropertyDescriptors.PropertyDescriptor<Task, IEnumerable<TutorialWidgets.AbstractTopLevelWidget>> WidgetsPropertyDescriptor; // assigned nowhere in the first commit
-			private bool _showInTaskList;
-			private bool _showAsInfoTask;
-			private bool _widgetsIsLoaded;
 
-			public bool ShowAsInfoTask
-			{
-				get { return ShowAsInfoTaskPropertyMetadata.Get(this); }
-				set { ShowAsInfoTaskPropertyMetadata.Set(this, value); }
-			}
-			public bool ShowInTaskList
-			{
-				get { return ShowInTaskListPropertyMetadata.Get(this); }
-				set { ShowInTaskListPropertyMetadata.Set(this, value); }
-			}
 
-			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters = SSSequence<Variables.ScriptTaskOutputParameter>.CreateIsSet(null, false, true);
-			internal ScriptFlows.TaskPreparation _preparation = null;
-			internal ScriptFlows.TaskValidations _taskValidations = null;
-			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets = SSSequence<TutorialWidgets.AbstractTopLevelWidget>.CreateIsSet(null, false, true);
-			internal InteractionScript _interactionScript = null;
-			/// <summary>
-			/// Exposed read-only; changes go through the add and remove methods so they pass
-			/// through the collection metadata.
-			/// </summary>
-			public IEnumerable<TutorialWidgets.AbstractTopLevelWidget> Widgets {get {return _widgets;}}
 			internal static readonly ReadOnlyCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget> WidgetsCollection = new ReadOnlyCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget>(false, false, "Widgets", Ressources.Model.Task.WidgetsProperty, o => (o)._widgets);
 			public void AddWidgetInBatch(TutorialWidgets.AbstractTopLevelWidget child)
 			{

@@ -18,6 +18,11 @@ namespace ServiceStudio.Model
 		public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes.ISendEmailNode, IParent<AbstractMetadata>, IParent<Argument>
 		{
 			/// <summary>
+			/// Collection index of the node's metadata (the MetadataCollectionMetadata collection).
+			/// </summary>
+			internal const BridaNia.Model.Implementation.CollectionIndex MetadataNodeLabelCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.Metadata;
+
+			/// <summary>
 			/// Lists the collections in which children of the given type may be found, including
 			/// through nested objects. For IIntermediateObject, this also yields the links
 			/// collection, which the direct variant below does not.

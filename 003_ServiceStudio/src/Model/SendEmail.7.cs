@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
                 }
                 
                 if (saver.ShouldSave (this, EmailScreenPropertyMetadata)) {
-                    saver.SaveReference (this, EmailScreenPropertyMetadata, PreviousEmailScreenValuePropertyMetadata, _emailScreen == null ? null : (IReferedByName)_emailScreen);
+                    saver.SaveReference (this, EmailScreenPropertyMetadata, PreviousEmailScreenValuePropertyMetadata, _emailScreen);
                 }
                 if (saver.ShouldSave (this, PreviousEmailScreenValuePropertyMetadata) && _previousEmailScreenValue != null && _emailScreen == null) {
                     saver.AddAttribute (PreviousEmailScreenValuePropertyMetadata, _previousEmailScreenValue);

@@ -216,18 +216,10 @@ public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes
   /// If CustomName is used as prefix or suffix.
   /// </summary>
   [Category(PropertyDescriptor.BridaNiaCategory)]
-  [PropertyDescriptor("CustomNameIsSuffix", IsCriterionForFindUsages = false, IsReferenceToObjectType = false, IsReference = false, ExternalSerialization = false, IsWritable = true, DefaultValueMetadata = "True", QualifiesAsReference = false, IsTranslatable = false, AlsoNeedsContainerUpdate = false, HasExceptionsForOneInstance = false, IsRequired = false, OnlyUpdateAffectedObjects = false, ReferenceToVariableType = PropertyDescriptor.ReferenceToVariableTypes.No, IsUsageInformationProperty = false, IsInverseSerializationProperty = false, HasRestrictedExpressions = false, AllowsVariableLengthCharacters = true, RequiresContainerUpdateToAddOrRemoveReference = false, IsReferenceWithUniqueTarget = false)]
   [DefaultValue(true)]
   public bool CustomNameIsSuffixDefaultValue {
     get {
-      SetupDefaultValues();
-      return (bool) cachedDefaultValues[SendEmail.CustomNameIsSuffixPropertyDescriptor];
-    }
-    set {
-      if(value != CustomNameIsSuffixDefaultValue) {
-        SetupDefaultValues();
-        cachedDefaultValues[SendEmail.CustomNameIsSuffixPropertyDescriptor] = value;
-      }
+      return true;
     }
   }
   #endregion

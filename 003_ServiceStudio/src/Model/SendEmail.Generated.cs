@@ -83,6 +83,13 @@ namespace ServiceStudio.Model
             private bool _customNameIsSuffix;
             private ISSCollection<Argument> _arguments;
             private ISSSequence<AbstractMetadata> _metadata;
+            /// <summary>
+            /// True when the property holds the value its descriptor gives as default for this node.
+            /// </summary>
+            private bool HasDefaultValue(ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor descriptor)
+            {
+                return Equals(descriptor.GetValue(this), descriptor.GetDefaultValue(this));
+            }
             public static PropertyMetadata StoreContentPropertyMetadata = 
                 new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.StoreContent), "LogContent", false, 
                                      "false", true, false, false, false, false, false, false, false, false, false, false, false, false, 

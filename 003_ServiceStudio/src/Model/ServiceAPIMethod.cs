@@ -176,5 +176,83 @@ namespace ServiceStudio.Model
                 }            
             }
         }
+
+		/// <summary>
+		/// A service action element that also acts as IServiceAction. Its Kind supplies the tag,
+		/// display name, creation and paste rules, and the nested conversion handles import from
+		/// another module.
+		/// </summary>
+		public sealed partial class ServiceAPIMethod : Flows.AbstractServiceAPIMethod, BridaNia.Model.Logic.IServiceAction {
+
+			#region FromServiceAPIMethodToReferenceConversion definition
+
+			public sealed class FromServiceAPIMethodToReferenceConversion : FromTopLevelReferenceableElementToReferenceConversion<FromServiceAPIMethodToReferenceConversion> {
+
+
+				/// <summary>
+				/// Decides whether an imported service action may be turned into a reference
+				/// instead of being copied.
+				/// </summary>
+				public override bool IsAllowed(IImportTarget target, Func<string, IImportAdditionalData> sourceAdditionalData) {
+					var osRemoteData = ReferenceOriginAdditionalData.Get(sourceAdditionalData);
+					// All three conditions must hold: origin data must exist for the source, it
+					// must resolve to a source module, and the target's owning module must not be
+					// a library module. A missing origin or source module refuses the conversion
+					// instead of throwing.
+					return osRemoteData != null && osRemoteData.GetSourceESpace() != null && !target.Object.OwnerESpace.IsLibraryEspace;
+				}
+
+				/// <summary>
+				/// The source is the concrete service action kind. TargetKind is the generic
+				/// Reference kind that is actually created, while PerceivedTargetKind is the
+				/// service action reference signature the element is presented as.
+				/// </summary>
+				public override AbstractObjectKind SourceKind { get { return Flows.AbstractServiceAPIMethodKind<Flows.ServiceAPIMethod.Kind>.Instance; } }
+				public override AbstractObjectKind TargetKind { get { return ServiceStudio.Model.AbstractObjectKind<Reference.Kind>.Instance; } }
+				public override AbstractObjectKind PerceivedTargetKind { get { return AbstractActionSignatureKind<ReferenceServiceAPIMethod.Kind>.Instance; } }
+			}
+
+			#endregion
+
+
+			#region Kind definition
+
+			public sealed partial class Kind : Flows.AbstractServiceAPIMethodKind<Flows.ServiceAPIMethod.Kind> {
+
+				/// <summary>
+				/// A module is a valid paste target only when it is a service module. Every other
+				/// target, including non-module objects, falls back to the base rules.
+				/// </summary>
+				public override bool IsPasteSupported(AbstractObject pasteTarget) {
+					if (pasteTarget is ESpace) {
+						return ((ESpace)pasteTarget).IsServiceEspace;
+					} else {
+						return base.IsPasteSupported(pasteTarget);
+					}
+				}
+
+			/// <summary>
+			/// The tag name is the key the element kind is identified by, so changing it breaks
+			/// matching against data already stored under the old name.
+			/// </summary>
+			public override String TagName { get { return "Flows.ServiceAPIMethod"; } }
+			public override String DisplayName { get { return "Service Action"; } }
+
+			/// <summary>
+			/// Loading and merging both build the element from its existing key, which keeps the
+			/// identity it already had.
+			/// </summary>
+			override protected AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
+				return new Flows.ServiceAPIMethod(key);
+			}
+
+			override protected AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
+				return new Flows.ServiceAPIMethod(key);
+			}
+		}
+
+			#endregion
+
+		}
     }        
 }

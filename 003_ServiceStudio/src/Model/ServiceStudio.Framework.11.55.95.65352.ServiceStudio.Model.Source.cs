@@ -300,7 +300,7 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					return properties ?? (properties = base.Properties.Concat(new []{PlaceholderPropertyDescriptor, PreviousPlaceholderValuePropertyDescriptor}).ToArray());
+					return properties ?? (properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[]{PlaceholderPropertyDescriptor, PreviousPlaceholderValuePropertyDescriptor}).ToArray());
 				}
 			}
 

@@ -667,8 +667,8 @@ namespace ServiceStudio.Model
       public override void LoadPropertyAttributes(IObjectAttributeReader loader)
       {
         base.LoadPropertyAttributes(loader);
-        _msisdnAttributeParent = loader.LoadReference<AbstractAttribute>((AbstractObject)this, MSISDNAttributeParentPropertyMetadata);
-        _msisdnAttribute = loader.LoadReference<AbstractAttribute>((AbstractObject)this, MSISDNAttributePropertyMetadata);
+        _msisdnAttributeParent = loader.LoadReference<AbstractAttribute>(this, MSISDNAttributeParentPropertyMetadata);
+        _msisdnAttribute = loader.LoadReference<AbstractAttribute>(this, MSISDNAttributePropertyMetadata);
         _previousMSISDNAttributeValue = loader.GetPreviousValue(PreviousMSISDNAttributeValuePropertyMetadata);
         _deliveryReport = loader.GetEnum<SMSDeliveryReportWithInheritance>(DeliveryReportPropertyMetadata);
         _priority = loader.GetEnum<Priority>(PriorityPropertyMetadata);

@@ -498,6 +498,20 @@ public DateTime  LastMergedDate
     public EntityIndex (AbstractReferenceableEntity parent, string name) : this((global::ServiceStudio.Model.Interfaces.IParent<EntityIndex>) parent, name)
     {
     }
+    public EntityIndex (global::ServiceStudio.Model.Interfaces.IParent<EntityIndex> parent, string name) : base(parent.AsAbstractObject, name)
+    {
+        _indexAttributes = Collections.EmptySequence<EntityIndexAttribute>();
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+            OnAfterInit();
+        }
+        finally
+        {
+            ExitWriteLock();
+        }
+    }
     /// <summary>
     /// This constructor is used by the loader and by merging. Both child collections start as empty
     /// placeholders and are replaced on first add or during load.

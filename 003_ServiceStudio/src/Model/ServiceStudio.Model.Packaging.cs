@@ -371,7 +371,7 @@ namespace ServiceStudio.Model
 
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
-                    get { return SoftwareUnitClass.ListBox; }
+                    get { return SoftwareUnitClass.WebWidgets_ListBox; }
                 }
             }
             #endregion

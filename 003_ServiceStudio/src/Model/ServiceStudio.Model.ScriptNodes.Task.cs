@@ -29,6 +29,39 @@ namespace ServiceStudio.Model
 			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ISSSequence<Variables.ScriptTaskOutputParameter>> OutputParametersPropertyDescriptor; // assigned nowhere in the first commit
 			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ScriptFlows.TaskPreparation> PreparationPropertyDescriptor; // assigned nowhere in the first commit
 			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ScriptFlows.TaskValidations> TaskValidationsPropertyDescriptor; // assigned nowhere in the first commit
+			public static readonly PropertyMetadata WidgetsPropertyMetadata; // assigned nowhere in the first commit
+			public static readonly PropertyDescriptors.PropertyDescriptor<Task, ISSSequence<TutorialWidgets.AbstractTopLevelWidget>> WidgetsPropertyDescriptor; // assigned nowhere in the first commit
+			private bool _showInTaskList;
+			private bool _showAsInfoTask;
+			private bool _widgetsIsLoaded;
+			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters;
+			internal ScriptFlows.TaskPreparation _preparation = null;
+			internal ScriptFlows.TaskValidations _taskValidations = null;
+			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets;
+			internal InteractionScript _interactionScript = null;
+
+			public bool ShowAsInfoTask
+			{
+				get { return _showAsInfoTask; }
+				set { SetShowAsInfoTask(value, SetReason.PropertyChanged); }
+			}
+
+			public bool ShowInTaskList
+			{
+				get { return _showInTaskList; }
+				set { SetShowInTaskList(value, SetReason.PropertyChanged); }
+			}
+
+			/// <summary>
+			/// Exposed read-only; changes go through the add and remove methods so they pass
+			/// through the collection metadata.
+			/// </summary>
+			public ISSSequence<TutorialWidgets.AbstractTopLevelWidget> Widgets
+			{
+				get { return _widgets; }
+				private set { if (_widgets != value) { Operations.CreateChangeField(this, _widgetsGetter, _widgetsSetter); _widgets = value; } }
+			}
+
 			// OutputParameters
 			public ISSSequence<ServiceStudio.Model.Variables.ScriptTaskOutputParameter> OutputParameters
 			{

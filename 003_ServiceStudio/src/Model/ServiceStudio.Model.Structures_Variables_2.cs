@@ -66,6 +66,25 @@ namespace ServiceStudio.Model {
             }
             
             /// <summary>
+            /// Creates the parameter under its parent and records the names and description that
+            /// the web reference gave it, as the input parameter does.
+            /// </summary>
+            public WebReferenceGenericOutputParameter(IParent<Variables.WebReferenceGenericOutputParameter> parent, string name, string originalDescription, string originalName, string originalNameSpace) :
+                    base(parent.AsAbstractObject, name) {
+                this._metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try {
+                    OriginalDescription = originalDescription;
+                    OriginalName = originalName;
+                    OriginalNameSpace = originalNameSpace;
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                } finally {
+                    ExitWriteLock();
+                }
+            }
+            
+            /// <summary>
             /// Starts with the shared empty sequence so Metadata is never null before loading.
             /// </summary>
             private WebReferenceGenericOutputParameter(ObjectKey key) : base(key) {

@@ -15,6 +15,21 @@ namespace ServiceStudio.Model
                 return null;
             }
         }
+        // As for ReferenceRole: the role's actions and name. A system role is built in, so it has
+        // no creation, change or merge record, like it has no folder.
+        BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.IRoleSignature.CheckRoleAction => RoleActions.OfType<ServiceStudio.Model.RoleActions.CheckRole>().FirstOrDefault();
+        BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.IRoleSignature.GrantRoleAction => RoleActions.OfType<ServiceStudio.Model.RoleActions.GrantRole>().FirstOrDefault();
+        BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.IRoleSignature.RevokeRoleAction => RoleActions.OfType<ServiceStudio.Model.RoleActions.RevokeRole>().FirstOrDefault();
+        string BridaNia.Model.Logic.IRoleSignature.Name
+        {
+            get { return Name; }
+            set { SetName(value); }
+        }
+        string BridaNia.Model.Logic.IRoleSignature.CreatedBy => null;
+        string BridaNia.Model.Logic.IRoleSignature.LastMergedBy => null;
+        global::System.DateTime BridaNia.Model.Logic.IRoleSignature.LastMergedDate => default(global::System.DateTime);
+        string BridaNia.Model.Logic.IRoleSignature.LastModifiedBy => null;
+        global::System.DateTime BridaNia.Model.Logic.IRoleSignature.LastModifiedDate => default(global::System.DateTime);
         /// <summary>
         /// Represents the metadata of <see cref="SystemRole"/>'s Metadata collection.
         /// </summary>
@@ -422,6 +437,20 @@ namespace ServiceStudio.Model
         }
 
         public SystemRole(ServiceStudio.Model.Interfaces.IParent<SystemRole> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+        [ModelAPIConstructor]
+        internal SystemRole(ServiceStudio.Model.Interfaces.IParent<SystemRole> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
         {
             this._metadata = Collections.EmptySequence<AbstractMetadata>();
             EnterWriteLock();

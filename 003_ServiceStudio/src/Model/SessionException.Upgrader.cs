@@ -119,7 +119,7 @@ namespace ServiceStudio.Model
 					else
 					{
 						sessionExceptionMessage.Delete();
-						sessionExceptionMessage = new Variables.SessionVariable(eSpace, FixedKeys.Session_ExceptionMessage, "ExceptionMessage");
+						sessionExceptionMessage = new Variables.SessionVariable(eSpace, FixedKeys.Session_ExceptionMessage, "ExceptionMessage", false);
 					}
 				}
 

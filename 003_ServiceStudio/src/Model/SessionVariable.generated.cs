@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
 				get => Type;
 				// The interface accepts any basic type, but the stored Type must be an
 				// AbstractConstantDBType. TryCast is given the "DataType" name for reporting.
-				set => Type = ModelExtensions.TryCast<AbstractConstantDBType>(this, value, "DataType");
+				set => Type = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<AbstractConstantDBType>(this, value, "DataType");
 			}
 			BridaNia.Model.IExpression ISiteProperty.DefaultValue => DefaultValue;
 			void ISiteProperty.SetDefaultValue(string value) => SetDefaultValue(value);
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model
 			/// As with DataType, the incoming folder is cast to AbstractModelFolder under the
 			/// "Folder" name.
 			/// </summary>
-			BridaNia.Model.IFolder ISiteProperty.Folder { get => (BridaNia.Model.IFolder)Folder; set => Folder = ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder"); }
+			BridaNia.Model.IFolder ISiteProperty.Folder { get => (BridaNia.Model.IFolder)Folder; set => Folder = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<AbstractModelFolder>(this, value, "Folder"); }
 			BridaNia.Model.Enumerations.BooleanWithInheritance ISiteProperty.IsMultiTenant { get => (BridaNia.Model.Enumerations.BooleanWithInheritance)IsMultitenant; set => IsMultitenant = (BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance)value; }
 			bool ISiteProperty.IsReadOnly => IsReadOnlySiteProperty;
 			bool ISiteProperty.IsSecret { get => IsSecret; set => IsSecret = value; }

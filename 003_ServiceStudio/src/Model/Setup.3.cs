@@ -52,7 +52,7 @@ namespace ServiceStudio.Model {
 
                 public override string DocName => "Setup";
 
-                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.TestFlow;
+                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => global::BridaNia.Model.Implementation.SoftwareUnitClass.TestFlow;
                 
                 /// <summary>
                 /// The authorship, modification, merge and description properties are yielded in

@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
       private static readonly Func<ShowRecord, AbstractEntity> _masterEntityGetter = obj => obj._masterEntity;
       private static readonly Action<ShowRecord, AbstractEntity> _masterEntitySetter = (obj,val) => obj._masterEntity = val;
       public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false);
-      public static readonly PropertyMetadata SourceRecordPropertyMetadata = new PropertyMetadata("SourceRecord", "SourceRecord", false, string.Empty, true, false, false, false, false, true, false, false, false, false, false, false, false);
+      public static readonly PropertyMetadata SourceRecordPropertyMetadata = new PropertyMetadata("SourceRecord", "SourceRecord", false, string.Empty, true, false, false, false, false, true, false, false, false, false, false, false, false, false, null);
       public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "", false, string.Empty, true, true, true, true, true, false, false, false, false, false, false, false, false, true);
       public static readonly PropertyMetadata MasterEntityPropertyMetadata = new PropertyMetadata("MasterEntity", "", false, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, true);
       private static readonly Func<ShowRecord, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;

@@ -27,14 +27,14 @@ public static partial class SMSWidgets
         /// </summary>
         public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
         {
-            private static readonly Icons.Icon _icon = "ServiceStudio.Framework/Images/ShowRecord.ico"
+            private static readonly Icon _icon = "ServiceStudio.Framework/Images/ShowRecord.ico"
                 .ToIcon();
                         
             public override string TagName => "SMSWidgets.ShowRecord";
 
             public override string DisplayName => "Show Record";
 
-            public override Icons.Icon Icon => _icon;
+            public override Icon Icon => _icon;
 
             /// <summary>
             /// Loading and merging both build the widget from an existing key, so the two factories
@@ -53,7 +53,7 @@ public static partial class SMSWidgets
             public override AbstractTopLevelWidget CreateInstanceInParent(
                 IParent<AbstractTopLevelWidget> parent)
             {
-                return new ShowRecord(parent);
+                return new ShowRecord(parent, null);
             }
 
             /// <summary>

@@ -188,6 +188,11 @@ namespace ServiceStudio.Model
 				AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(type);
 			}
 
+			/// <summary>
+			/// Created lazily on first access to Rows; it stays null until then.
+			/// </summary>
+			private ISSSequence<ShowRecordRow> _rows = null;
+
 			public ISSSequence<ShowRecordRow> Rows
 			{
 				get {

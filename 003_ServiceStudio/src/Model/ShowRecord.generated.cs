@@ -27,10 +27,6 @@ namespace ServiceStudio.Model
             #region Collection Properties
 
             #region Row
-            /// <summary>
-            /// Created lazily on first access to Rows; it stays null until then.
-            /// </summary>
-            private ISSSequence<ShowRecordRow> _rows = null;
             #endregion
 
             #endregion

@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
 					// Records are added lazily under their NameForScope as non-function entries;
 					// the QueryRecordScopeEntry is built only when a lookup reaches it, with the
 					// parent and context of that lookup.
-					ownerNode.Records.Apply((elem) => Add(elem.NameForScope, ScopeLookupKind.NotFunction, (parent, context) => new QueryRecordScopeEntry(parent, context, elem)));
+					ownerNode.Records.Apply((elem) => Add(elem.NameForScope, ScopeLookupKind.NotFunction, (parent, context) => new QueryRecordScopeEntry(parent, context, elem), ownerNode.OwnerESpace.IsIgnoringDuplicateScopeEntries));
 				} 
 
 				#endregion

@@ -220,23 +220,23 @@ namespace ServiceStudio.Model
                 // XML children load in the same collection order used by SaveChildren.
                 if (loader.ShouldLoad(QueryParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.Collections.QueryParameters);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.QueryParameters);
                 }
                 if (loader.ShouldLoad(QueryRecordsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.Collections.QueryRecords);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.QueryRecords);
                 }
                 if (loader.ShouldLoad(QueryConditionsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.Collections.QueryConditions);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.QueryConditions);
                 }
                 if (loader.ShouldLoad(QueryOrderItemsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.Collections.QueryOrderItems);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.QueryOrderItems);
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, ServiceStudio.Model.Collections.Arguments);
+                    loader.LoadChildren(this, global::BridaNia.Model.Implementation.CollectionIndex.Arguments);
                 }
             }
 

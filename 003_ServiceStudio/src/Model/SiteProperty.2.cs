@@ -32,6 +32,9 @@ namespace ServiceStudio.Model
 /// </summary>
     public sealed partial class SiteProperty : AbstractGlobalVariable, BridaNia.Model.Data.ISiteProperty, IWatchable
     {
+      // The longest default value (in characters) a site property may have.
+      private const int DefaultValueMaxLength = 2000;
+
       public SiteProperty(ESpace parent, string name) : this(parent, name, false)
       {
       }

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model {
 		/// and identifier field; it never changes the object and may report several messages for
 		/// one widget.
 		/// </summary>
-		public static void VerifyComboBox(ComboBox obj, Action<VerifyMessage> addMessage) {
+		public static void VerifyComboBox(this ComboBox obj, Action<VerifyMessage> addMessage) {
 			ExpressionPropertyDescriptor <ComboBox> variablePropertyDescriptor = ComboBox.VariablePropertyDescriptor;
 			ExpressionPropertyDescriptor <ComboBox> sourceRecordListPropertyDescriptor = ComboBox.SourceRecordListPropertyDescriptor;
 			ModelObjectPropertyDescriptor <ComboBox, AbstractAttribute> sourceAttributeParentPropertyDescriptor = ComboBox.SourceAttributeParentPropertyDescriptor;
@@ -240,7 +240,7 @@ namespace ServiceStudio.Model {
 		/// Restores a lost field selection by finding a field with the previous name; names are
 		/// compared case-insensitively.
 		/// </summary>
-		internal static void RebindSourceAttribute<ObjectType>(ObjectType obj, AbstractAttribute sourceAttribute, AbstractNamedRecord sourceAttributeRecord, PreviousValue previousValue, ModelObjectPropertyDescriptor<WebWidgets.ComboBox, AbstractAttribute> propertyDescriptor, Boolean isParent) where ObjectType : AbstractObject, IReferer {
+		internal static void RebindSourceAttribute<ObjectType>(this ObjectType obj, AbstractAttribute sourceAttribute, AbstractNamedRecord sourceAttributeRecord, PreviousValue previousValue, ModelObjectPropertyDescriptor<WebWidgets.ComboBox, AbstractAttribute> propertyDescriptor, Boolean isParent) where ObjectType : AbstractObject, IReferer {
 			// Acts only when the field is unset but a previous name was recorded; an existing
 			// selection is never overwritten.
 			if (sourceAttribute == null && previousValue != null) {

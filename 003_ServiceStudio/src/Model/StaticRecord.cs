@@ -432,6 +432,20 @@ namespace ServiceStudio.Model
 		        ExitWriteLock();
 		    }
 		}
+		[ModelAPIConstructor]
+		internal StaticRecord(IParent<StaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+		{
+		    _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
+		    EnterWriteLock();
+		    try
+		    {
+		        OnAfterInit();
+		    }
+		    finally
+		    {
+		        ExitWriteLock();
+		    }
+		}
 
 		private StaticRecord(ObjectKey key)
 			: base(key)

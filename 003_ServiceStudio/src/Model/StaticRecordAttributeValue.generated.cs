@@ -493,6 +493,21 @@ namespace ServiceStudio.Model
         {
         }
 
+        public StaticRecordAttributeValue(global::ServiceStudio.Model.Interfaces.IParent<StaticRecordAttributeValue> parent, EntityAttribute attribute) : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                Attribute = attribute;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private StaticRecordAttributeValue(ObjectKey key) : base(key)
         {
             // Objects made from a key start with the empty read-only sequence, so Metadata is

@@ -606,6 +606,21 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Structure(IParent<Structure> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _attributes = Collections.EmptySequence<StructureAttribute>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         /// <summary>
         /// A new instance starts with the shared empty sequence rather than null. That lets IsEmpty

@@ -529,7 +529,7 @@ namespace ServiceStudio.Model
 
 			public override bool StoresTextResources { get { return false; } }
 
-			public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ClientEntities; } }
+			public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return global::BridaNia.Model.Implementation.SoftwareUnitClass.ClientEntities; } }
 
 			#endregion
 

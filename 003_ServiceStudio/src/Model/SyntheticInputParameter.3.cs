@@ -61,7 +61,7 @@ namespace ServiceStudio.Model {
             /// Starts as a shared empty sequence and is only replaced by a real collection on the
             /// first add in InitializeMetadataWithElement.
             /// </summary>
-            private ISSSequence<AbstractMetadata> _metadata = Collections.Empty<AbstractMetadata>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             public static readonly CollectionMetadata MetadataCollectionMetadata =
                 new ModelMetadata((SyntheticInputParameter obj) => obj._metadata,

@@ -430,6 +430,21 @@ namespace ServiceStudio.Model
         }
       }
 
+      public SyntheticInputParameter(IParent<SyntheticInputParameter> parent, string name, Interfaces.IInputParameter concreteInputParameter) : base(parent.AsAbstractObject, name)
+      {
+        _metadata = Collections.EmptySequence<AbstractMetadata>();
+        EnterWriteLock();
+        try
+        {
+          ConcreteInputParameter = concreteInputParameter;
+          OnAfterInit();
+        }
+        finally
+        {
+          ExitWriteLock();
+        }
+      }
+
       private SyntheticInputParameter(BridaNia.ObjectKeys.ObjectKey key) : base(key)
       {
         // Starts with an empty placeholder so Metadata is never null.

@@ -478,6 +478,40 @@ namespace ServiceStudio.Model
             this(parent as IParent<SystemActionStructure>, name)
         { }
 
+        // Constructor for new objects; the typed constructor above routes through here.
+        public SystemActionStructure(IParent<SystemActionStructure> parent, string name) : base(parent.AsAbstractObject)
+        {
+            _attributes = Collections.EmptySequence<SystemActionStructureAttribute>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        // Constructor for new objects whose key is already known (the signature elements of system actions).
+        internal SystemActionStructure(Flows.AbstractSystemAction parent, ObjectKey key, string name) : base(parent, key)
+        {
+            _attributes = Collections.EmptySequence<SystemActionStructureAttribute>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         private SystemActionStructure(ObjectKey key)
             : base(key)
         {

@@ -1104,6 +1104,14 @@ namespace ServiceStudio.Model
         #region Constructors
 
         /// <summary>
+        /// The fixed keys of the anonymous structure that stands for this structure, of its attribute
+        /// and of its list (null when the structure was not created with them).
+        /// </summary>
+        internal ObjectKeys.ObjectKey AnonymousKey { get; private set; }
+        internal ObjectKeys.ObjectKey AnonymousAttributeKey { get; private set; }
+        internal ObjectKeys.ObjectKey AnonymousListKey { get; private set; }
+
+        /// <summary>
         /// Same as the other ESpace constructor, but the anonymous keys are stored before naming
         /// and initialisation run.
         /// </summary>

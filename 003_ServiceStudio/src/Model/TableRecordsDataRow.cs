@@ -176,17 +176,17 @@ namespace ServiceStudio.Model {
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				// Accepts only the data-cell kind, compared by reference against the singleton,
 				// and only if that kind also allows this row as its parent.
-				if (collectionIndex==(ushort)115) return ((object) childKind == (object) WebWidgets.AbstractTableRecordsCellKind<TableRecordsDataCell.Kind>.Instance) && childKind.IsAllowedIn(this);
+				if (collectionIndex==(CollectionIndex)115) return ((object) childKind == (object) WebWidgets.AbstractTableRecordsCellKind<TableRecordsDataCell.Kind>.Instance) && childKind.IsAllowedIn(this);
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
 			protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-				if (collectionIndex==(ushort)115) return _cells;
+				if (collectionIndex==(CollectionIndex)115) return _cells;
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 			}
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
 				// Before loading, the placeholder collection must be read-only, unless the feature
 				// flag allows a collection that may contain system objects.
-				if (collectionIndex==(ushort)115) { if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) { _cells.IsReadOnly.MustBeTrue();} else { (_cells.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); } 
+				if (collectionIndex==(CollectionIndex)115) { if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) { _cells.IsReadOnly.MustBeTrue();} else { (_cells.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); } 
 					// An empty collection is replaced by a real one sized to the expected count.
 					// Otherwise the existing items must all come from the system structure. They
 					// are kept first, and the capacity grows by their count. For example, with 2
@@ -200,7 +200,7 @@ namespace ServiceStudio.Model {
 				} else base.InitializeCollectionDuringLoad(collectionIndex, capacity);
 			}
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-				if (collectionIndex==(ushort)115) return _cells.IsEmpty();
+				if (collectionIndex==(CollectionIndex)115) return _cells.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
 

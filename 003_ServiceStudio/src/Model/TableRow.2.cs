@@ -223,6 +223,42 @@ namespace ServiceStudio.Model
                     name
                 ) { }
 
+            /// <summary>
+            /// The general constructor the typed one forwards to: the row starts with no cells and
+            /// takes the given name.
+            /// </summary>
+            public TableRow(IParent<Model.WebWidgets.TableRow> parent, string name)
+                : base(parent.AsAbstractObject)
+            {
+                _cells = Collections.EmptySequence<Model.WebWidgets.TableCell>();
+                EnterWriteLock();
+                try
+                {
+                    SetName(name);
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+            [ModelAPIConstructor]
+            internal TableRow(IParent<Model.WebWidgets.TableRow> parent, ObjectKey key, string name)
+                : base(parent.AsAbstractObject, key)
+            {
+                _cells = Collections.EmptySequence<Model.WebWidgets.TableCell>();
+                EnterWriteLock();
+                try
+                {
+                    SetName(name);
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             // Starts with an empty cell sequence so a row made from a key alone never exposes a
             // null Cells collection.
             private TableRow(ObjectKey key)
@@ -501,7 +537,7 @@ namespace ServiceStudio.Model
             {
                 // The TableCell constructor attaches the new cell to this row, so no separate add
                 // is needed.
-                return new TableCell(this);
+                return new TableCell(this, null);
             }
 
             public override IEnumerable<AbstractCell> AllCells
@@ -516,7 +552,7 @@ namespace ServiceStudio.Model
             {
                 // A new row starts with one cell; the created cell is kept only through its
                 // parent.
-                new TableCell(this);
+                new TableCell(this, null);
             }
         }
     }

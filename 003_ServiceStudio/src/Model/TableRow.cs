@@ -781,7 +781,7 @@ namespace ServiceStudio.Model
 
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
-            private ISSSequence<TableCell> _cells = Collections.SSSequenceEmpty;
+            private ISSSequence<TableCell> _cells = Collections.EmptySequence<TableCell>();
 
             /// <summary>
             /// Gets the collection of Cells. This method should never be called by custom code, and no changes should be made to the collection returned by this method 

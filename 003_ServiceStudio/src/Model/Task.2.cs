@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
 
             public override SoftwareUnitClass SoftwareUnitClass
             {
-                get { return SoftwareUnitClass.TutorialTask; }
+                get { return SoftwareUnitClass.ScriptNodes_Task; }
             }
 
             public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties

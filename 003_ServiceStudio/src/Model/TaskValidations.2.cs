@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
                     // Both the base rule and a parent check must pass. Parents are compared by
                     // reference to the single kind instances, so only a task node or a tutorial
                     // subtask is accepted; subclasses of those kinds are rejected.
-                    return BaseIsAllowedInKind(parentKind) && ((object)parentKind == (object)Nodes.AbstractContentNodeKind<ScriptNodes.Task.Kind>.Instance || (object)parentKind == (object)AbstractTutorialWidgetKind<TutorialWidgets.SubTask.Kind>.Instance);
+                    return BaseIsAllowedInKind(parentKind) && ((object)parentKind == (object)global::ServiceStudio.Model.Nodes.AbstractContentNodeKind<ScriptNodes.Task.Kind>.Instance || (object)parentKind == (object)AbstractTutorialWidgetKind<TutorialWidgets.SubTask.Kind>.Instance);
                 }
 
                 public sealed override PropertyDescriptor DefaultPropertyForKind

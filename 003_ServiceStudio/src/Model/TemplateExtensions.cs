@@ -32,12 +32,12 @@ namespace ServiceStudio.Model {
             return screen.AllWidgets.OfType<IWebBlockInstanceWidget>().Where(w => w.SourceWebBlock == block);
         }
 
-        public static IWebScreen Instantiate(IWebScreen templateScreen, IWebFlow targetFlow, TemplateInstantiationHelper helper) {
+        public static IWebScreen Instantiate(this IWebScreen templateScreen, IWebFlow targetFlow, TemplateInstantiationHelper helper) {
             return Instantiate(templateScreen.ToEnumerable(), targetFlow, helper).FirstOrDefault();
         }
 
         public static IEnumerable<IWebScreen> Instantiate(
-            IEnumerable<IWebScreen> templateScreens,
+            this IEnumerable<IWebScreen> templateScreens,
             IWebFlow targetFlow,
             TemplateInstantiationHelper helper) {
             // Duplicate templates would add two entries for the same source object to the shared
@@ -131,12 +131,12 @@ namespace ServiceStudio.Model {
         #endregion
 
         #region Email
-        public static IEmail Instantiate(IEmail templateEmail, IWebFlow targetFlow, TemplateInstantiationHelper helper) {
+        public static IEmail Instantiate(this IEmail templateEmail, IWebFlow targetFlow, TemplateInstantiationHelper helper) {
             return Instantiate(templateEmail.ToEnumerable(), targetFlow, helper).FirstOrDefault();
         }
 
         public static IEnumerable<IEmail> Instantiate(
-            IEnumerable<IEmail> templateEmails,
+            this IEnumerable<IEmail> templateEmails,
             IWebFlow targetFlow,
             TemplateInstantiationHelper helper) {
             DebugExtensions.MustBeFalse(templateEmails.Select(template => template.ObjectKey).ToList().HasDuplicates(), "Duplicated templates detected.");

@@ -51,7 +51,7 @@ namespace ServiceStudio.Model {
 			// key.
 			templateKeyToInstanceKey?.TryGetValue(template.AsAbstractObject.Key, out instanceKey);
 			
-			return (T) createInstance(parent, instanceKey);
+			return (T)(object) createInstance(parent, instanceKey);
 		}
 	}
 	

@@ -22,6 +22,28 @@ using static ServiceStudio.Model.Nodes;
 namespace ServiceStudio.Model {
     public static partial class TestFlows {
         public sealed partial class TestStub : AbstractTestFlow {
+            /// <summary>
+            /// Lists what a stub refers to, so references can be tracked. Inherited references come
+            /// first; the stubbed action and the model folder are appended only when set, so a stub
+            /// with neither yields just the base set.
+            /// </summary>
+            protected override IEnumerable<AbstractObject> GetReferencedObjects()
+            {
+                foreach (AbstractObject referencedObject in base.GetReferencedObjects())
+                {
+                    yield return referencedObject;
+                }
+                if (_action != null)
+                {
+                    // The action field is reached through IObject and converted with
+                    // AsAbstractObject before it is yielded.
+                    yield return ((IObject)_action).AsAbstractObject;
+                }
+                if (_folder != null)
+                {
+                    yield return _folder;
+                }
+            }
 
             public TestStub(Action action, TestStub previousTestStub, Target target)
                 : base(action, previousTestStub, target) {}

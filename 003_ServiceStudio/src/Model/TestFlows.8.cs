@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.TearDown; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.TestFlows_TearDown; } }
                 /// <summary>
                 /// The order of these pairs is the order in which the properties are listed for a
                 /// tear-down step.

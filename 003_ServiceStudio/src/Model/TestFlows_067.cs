@@ -86,7 +86,7 @@ namespace ServiceStudio.Model {
                 /// Classes this kind as a test-case unit, separate from what its base kind might
                 /// report.
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.TestCase;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.TestFlows_TestCase;
             }
         }
     }

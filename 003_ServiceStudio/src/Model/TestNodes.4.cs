@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
 							CustomName = _name;
 							// A default-looking name with a query set is replaced by the name
 							// based on the query, so the node follows its query.
-							if (this.Query != null && !StringUtils.IsEmpty(CustomName) && AbstractObject.IsDefaultName(CustomName))
+							if (this.Query != null && !StringUtils.IsEmpty(CustomName) && IsDefaultName(CustomName))
 								SetName(ModelExtensions.GetBaseNameForCalculatedName(Query, this));
 						}
 					}
@@ -178,7 +178,7 @@ namespace ServiceStudio.Model
 				{
 					if (this.Query != null)
 					{
-						if (!CustomNameIsSuffix && (StringUtils.IsEmpty(CustomName) || AbstractObject.IsDefaultName(CustomName)))
+						if (!CustomNameIsSuffix && (StringUtils.IsEmpty(CustomName) || IsDefaultName(CustomName)))
 							SetName(ModelExtensions.GetBaseNameForCalculatedName(Query, this));
 						else
 							RefreshName();
@@ -246,8 +246,8 @@ namespace ServiceStudio.Model
 							CustomNamePropertyDescriptor,
 							CustomNameIsSuffixPropertyDescriptor,
 							
-							new ChildrenWrapperPropertyDescriptor(AbstractObject.ArgumentsCollectionMetadata.CollectionIndex, AbstractObject.ArgumentsCollectionMetadata.CollectionName),
-							new ChildrenWrapperPropertyDescriptor(AbstractObject.MetadataCollectionMetadata.CollectionIndex, AbstractObject.MetadataCollectionMetadata.CollectionName),
+							new ChildrenWrapperPropertyDescriptor(ArgumentsCollectionMetadata.CollectionIndex, ArgumentsCollectionMetadata.Name),
+							new ChildrenWrapperPropertyDescriptor(MetadataCollectionMetadata.CollectionIndex, MetadataCollectionMetadata.Name),
 						};
 					return specificProperties;
 				}

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                 {
-                    return new ExecuteQuery(parent);
+                    return new ExecuteQuery(parent, null);
                 }
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind)
                 {

@@ -45,5 +45,71 @@ namespace ServiceStudio.Model {
 			#endregion
 		  }
 	      }
+
+        // Moved from DataAssert.cs: members of this generator design (CloneImpl/CloneState cloning, GetEnumerator and LoadProperties(ILoader) overrides, the ExpectedRecord(parent, index, record, attributes, isNew) constructor).
+        public sealed partial class DataAssert
+        {
+            #region Cloning
+
+            public new TestNodes.DataAssert Clone()
+            {
+                // Clones under the same parent key as this node, so the copy starts out as a
+                // sibling of the original.
+                return (TestNodes.DataAssert)CloneImpl(new AbstractObject.CloneState(GetKey().GetParent()));
+            }
+
+            public override object Clone(AbstractObject.CloneState state)
+            {
+                // The double cast goes through IObject because CloneImpl's declared result does
+                // not convert directly to DataAssert.
+                return (TestNodes.DataAssert)(IObject)CloneImpl(state);
+            }
+
+            #endregion
+
+            public override IEnumerable<AbstractObject> GetEnumerator()
+            {
+                foreach (AbstractObject child in base.GetEnumerator())
+                {
+                    yield return child;
+                }
+
+                // The record definition is yielded after the base children and only when one is
+                // set, so walkers see it as a child without meeting a null.
+                if (_recordDefinition != null)
+                {
+                    yield return _recordDefinition;
+                }
+            }
+
+            #region Persistence
+
+            #region Loading
+
+            protected override void LoadProperties(ILoader loader)
+            {
+                // Only Obtained is read here; the other listed properties are loaded elsewhere, so
+                // adding a persisted property may need code in this method.
+                SetObtained(loader.GetString(ObtainedPropertyMetadata));
+            }
+
+            #endregion
+
+            #endregion
+
+            public void AddExpectedRecord(AbstractRecord record, IEnumerable<Pair<AbstractAttribute, int>> possibleAttributes, bool isNew)
+            {
+                // The collection must exist before ExpectedRecords.Count is read on the next line,
+                // or the new record's index would be computed against a null field.
+                _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
+
+                // The new record's index is the current count, so records are numbered 0, 1, 2 in
+                // the order they are added; with three records already present the next one gets
+                // index 3.
+                var child = new ExpectedRecord(this, this.ExpectedRecords.Count, record, possibleAttributes, isNew);
+                _expectedRecords.Add(child).AndCheckResult();
+            }
+
+        }
           }
 }

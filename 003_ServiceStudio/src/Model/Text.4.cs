@@ -145,7 +145,7 @@ public static partial class TutorialWidgets
         /// The typed constructors all funnel into the IParent constructor, so defaults and
         /// OnAfterInit run exactly once, whichever parent type is used.
         /// </summary>
-        public Text(global::ScriptNodes.Task parent) : this((ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>)parent) {}
+        public Text(global::ServiceStudio.Model.ScriptNodes.Task parent) : this((ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>)parent) {}
         /// <summary/>
         public Text(TutorialWidgets.IfBranch parent) : this((ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>)parent) {}
         /// <summary/>

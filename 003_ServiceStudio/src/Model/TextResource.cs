@@ -162,7 +162,7 @@ namespace ServiceStudio.Model {
 
         string ITextResource.Id => Name;
 
-        BridaNia.Model.Enumerations.TranslationBehavior ITextResource.TranslationBehavior => this.TranslationBehavior;
+        BridaNia.Model.Enumerations.TranslationBehavior ITextResource.TranslationBehavior => (BridaNia.Model.Enumerations.TranslationBehavior)this.TranslationBehavior;
 
         IEnumerable<ITranslation> ITextResource.Translations => Translations;
 

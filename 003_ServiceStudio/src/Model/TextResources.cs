@@ -19,6 +19,9 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class TextResources : AbstractObject
     {
+        // The metadata of the resources list as a whole; updates of any resource are reported
+        // under it. Built in the static constructor.
+        public static readonly PropertyMetadata ResourcesPropertyData;
         private List<TextResource> resources;
         private sealed partial class ChangeResourceNameOperation : Operation
         {

@@ -516,6 +516,21 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Theme(IParent<Theme> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            _themeValues = Collections.EmptyCollection<ThemeValues>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private Theme(ObjectKey key) : base(key)
         {

@@ -114,7 +114,7 @@ namespace ServiceStudio.Model
 
             public override ModelFeature ModelFeature => ModelFeatures.ModelFeatures.ThemeEditor;
 
-	        public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.ThemeValues;
+	        public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => global::BridaNia.Model.Implementation.SoftwareUnitClass.ThemeValues;
 
 	        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
             {

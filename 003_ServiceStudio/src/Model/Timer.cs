@@ -1786,6 +1786,24 @@ namespace ServiceStudio.Model
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Timer(IParent<Timer> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+        {
+            _timerActions = Collections.EmptyCollection<AbstractTimerAction>();
+            _arguments = Collections.EmptyCollection<Argument>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                InitializeDefaultValues();
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         private Timer(ObjectKey key) :
             base(key)

@@ -166,7 +166,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return SoftwareUnitClass.PDFLink;
+                        return SoftwareUnitClass.TutorialWidgets_PDFLink;
                     }
                 }
 
@@ -355,7 +355,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return SoftwareUnitClass.SubTask;
+                        return SoftwareUnitClass.TutorialWidgets_SubTask;
                     }
                 }
 

@@ -104,7 +104,7 @@ namespace ServiceStudio.Model
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
                     get {
-                        return SoftwareUnitClass.SubTasksContainer;
+                        return SoftwareUnitClass.TutorialWidgets_SubTasksContainer;
                     }
                 }
                 public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

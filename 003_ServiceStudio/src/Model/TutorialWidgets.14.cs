@@ -165,7 +165,7 @@ namespace ServiceStudio.Model
 
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
-                    get { return SoftwareUnitClass.TutorialWidgetsText; }
+                    get { return SoftwareUnitClass.TutorialWidgets_Text; }
                 }
 
                 /// <summary>

@@ -355,7 +355,7 @@ public static partial class TutorialWidgets
       PropertyDescriptor associatedProperty = child.AssociatedProperty.AsPropertyDescriptor;
       
       if (associatedProperty == WidthPropertyDescriptor) {
-        MustNotBeSet(Width);
+        DebugExtensions.MustNotBeSet(Width);
         SetWidth(child, SetReason.PropertyChanged);
         // The child-added hook runs only after the field is set, so handlers see the new
         // expression already in place.
@@ -363,7 +363,7 @@ public static partial class TutorialWidgets
         return;
       }
       if (associatedProperty == HeightPropertyDescriptor) {
-        MustNotBeSet(Height);
+        DebugExtensions.MustNotBeSet(Height);
         SetHeight(child, SetReason.PropertyChanged);
         OnAfterChildAdded(child);
         return;
@@ -381,12 +381,12 @@ public static partial class TutorialWidgets
       PropertyDescriptor associatedProperty = child.AssociatedProperty.AsPropertyDescriptor;
       
       if (associatedProperty == WidthPropertyDescriptor) {
-        MustBeSet(Width);
+        DebugExtensions.MustBeSet(Width);
         SetWidth(null, SetReason.PropertyChanged);
         return;
       }
       if (associatedProperty == HeightPropertyDescriptor) {
-        MustBeSet(Height);
+        DebugExtensions.MustBeSet(Height);
         SetHeight(null, SetReason.PropertyChanged);
         return;
       }
@@ -692,7 +692,7 @@ public static partial class TutorialWidgets
     #region Property Collection
     protected override List<IPropertyDescriptor> SpecificPropertyCollection { get {
       if (specificProperties == null) {
-        specificProperties  = new List<IPropertyDescriptor>() { (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(CollectionChildren, "ChildWidgets") };;
+        specificProperties  = new List<IPropertyDescriptor>() { (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(ChildWidgetsCollectionMetadata.CollectionIndex, "ChildWidgets") };;
       }
       return specificProperties;
     } }
@@ -739,7 +739,7 @@ public static partial class TutorialWidgets
         return Parent;
       }
     }
-    public override Icon Icon {
+    public override ServiceStudio.Model.Icon Icon {
       get {
         // The false icon is returned whenever the branch is not its parent's TrueBranch.
         if (!Branch) {

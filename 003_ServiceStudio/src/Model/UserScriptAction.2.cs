@@ -636,7 +636,7 @@ namespace ServiceStudio.Model
                     return (OutputParameters.Cast<Variables.AbstractOutputParameter>());
                 }
             }
-            internal override void InnerVerify(Action<Verify.VerifyMessage> addMessage)
+            internal override void InnerVerify(Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.InnerVerify(addMessage);
                 if (IsFunction)
@@ -647,7 +647,7 @@ namespace ServiceStudio.Model
                         !(Collections.IsSingle<Variables.GenericOutputParameter>(OutputParameters))
                     )
                     {
-                        addMessage(new Verify.VerifyMessage(this, ScriptFlows.UserScriptAction.IsFunctionPropertyDescriptor, Verify.VerifyMessageId.InvalidFunction_WrongOutputParameters,
+                        addMessage(new ServiceStudio.Verify.VerifyMessage(this, ScriptFlows.UserScriptAction.IsFunctionPropertyDescriptor, ServiceStudio.Verify.VerifyMessageId.InvalidFunction_WrongOutputParameters,
                             Name));
                     }
 
@@ -655,7 +655,7 @@ namespace ServiceStudio.Model
                     // is reported when it is marked as a function.
                     if (HasValidations)
                     {
-                        addMessage(new Verify.VerifyMessage(this, ScriptFlows.UserScriptAction.IsFunctionPropertyDescriptor, Verify.VerifyMessageId.ActionsWithValidationsCanNotBeUDFs,
+                        addMessage(new ServiceStudio.Verify.VerifyMessage(this, ScriptFlows.UserScriptAction.IsFunctionPropertyDescriptor, ServiceStudio.Verify.VerifyMessageId.ActionsWithValidationsCanNotBeUDFs,
                             DisplayName));
                     }
                 }

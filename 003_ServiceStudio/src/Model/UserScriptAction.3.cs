@@ -25,6 +25,26 @@ namespace ServiceStudio.Model
         public sealed partial class UserScriptAction : AbstractScriptActionFlow, IExecuteScriptActionTarget, IInputParametersProvider, IReferedByName, IReferedInScope,
             IObjectWithCustomizableIcon, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer
         {
+         /// <summary>
+         /// Walks the base children first and appends the folder last, so code that stops early
+         /// still sees every ordinary child before the folder.
+         /// </summary>
+         public override IEnumerable<AbstractObject> ChildrenObjects
+         {
+            get
+            {
+               foreach (AbstractObject child in base.ChildrenObjects)
+               {
+                  yield return child;
+               }
+               // The folder is optional; a missing folder adds nothing rather than a null entry,
+               // so consumers never see null from this sequence.
+               if (_folder != null)
+               {
+                  yield return _folder;
+               }
+            }
+         }
 
             #region Property Metadata
 

@@ -25,6 +25,79 @@ namespace ServiceStudio.Model
         public sealed partial class ValidRuntimeProperty : Variables.AbstractValidRuntimeProperty,
             IReferenceableElement, IParent<AbstractMetadata>
         {
+
+        static ValidRuntimeProperty()
+        {
+        }
+
+        /// <summary>
+        /// Contains metadata about the abstract object kind
+        /// </summary>
+        public sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind>
+        {
+            /// <summary>
+            /// The kind exposes a single child collection, the Metadata one. AddChild and
+            /// RemoveChild accept only AbstractMetadata as special children for the same reason.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    yield return ValidRuntimeProperty.MetadataCollectionMetadata;
+                }
+            }
+
+            public Kind()
+            {
+            }
+        }
+
+        /// <summary>
+        /// Registers the conversion of a runtime property into a reference runtime property. The
+        /// source and target kinds below must stay paired, or the conversion will target the wrong
+        /// element kind.
+        /// </summary>
+        public sealed class FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion : global::ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<
+            FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion>
+        {
+            public override AbstractObjectKind SourceKind =>
+                AbstractValidRuntimePropertyKind<ValidRuntimeProperty.Kind>.Instance;
+
+            public override AbstractObjectKind TargetKind =>
+                AbstractValidRuntimePropertyKind<ReferenceValidRuntimeProperty.Kind>.Instance;
+        }
+
+
+        private class ValidRuntimePropertyScopeCache : AbstractValidRuntimePropertyScopeCache
+        {
+            /// <summary>
+            /// Hides the base Owner with a typed view. The cast holds because the only constructor
+            /// takes a ValidRuntimeProperty.
+            /// </summary>
+            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.owner;
+
+            public ValidRuntimePropertyScopeCache(ValidRuntimeProperty owner) : base(owner)
+            {
+            }
+
+            protected override void AddEntries()
+            {
+                // Adds no entries of its own, so the scope contents are exactly those of the base
+                // cache.
+                base.AddEntries();
+            }
+        }
+
+        private class ValidRuntimePropertyScopeEntry : AbstractValidRuntimePropertyScopeEntry
+        {
+            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.OwnerObject;
+
+            public ValidRuntimePropertyScopeEntry(ScopeEntry parent, AbstractObject context, ValidRuntimeProperty owner)
+                : base(parent, context, owner)
+            {
+            }
+        }
+
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -80,6 +153,21 @@ namespace ServiceStudio.Model
             public ValidRuntimeProperty(Nodes.WebBlock parent, string name, AbstractConstantDBType type)
                 : this((IParent<ValidRuntimeProperty>)parent, name, type)
             {
+            }
+
+            public ValidRuntimeProperty(IParent<ValidRuntimeProperty> parent, string name, AbstractConstantDBType type)
+                : base(parent.AsAbstractObject, name, type)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
             }
 
             /// <summary>

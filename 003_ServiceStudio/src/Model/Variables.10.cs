@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
                     // message text shows to the user.
                     addMessage(new ServiceStudio.Verify.VerifyMessage(this,
                     TypePropertyDescriptor,
-                    Verify.VerifyMessageId.InvalidPropertyValue_UnsupportedOutputVariableType,
+                    ServiceStudio.Verify.VerifyMessageId.InvalidPropertyValue_UnsupportedOutputVariableType,
                     new string[] { type.GetType().Name }));
                 }
             }

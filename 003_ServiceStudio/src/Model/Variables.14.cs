@@ -286,7 +286,7 @@ namespace ServiceStudio.Model
             PropertyMetadata IReferenceElementWithUsage.IsUnusedPropertyMetadata => IsUnusedPropertyMetadata;
 
             // Functions
-            public sealed override void Execute(IAction<AbstractObject>.ParentDependentAction action)
+            public sealed override void Execute(ParentDependentAction action)
             {
                 action.Execute<ReferenceGenericOutputParameter>(Parent, this);
             }
@@ -715,7 +715,7 @@ namespace ServiceStudio.Model
             public ReferenceProcess Parent => (ReferenceProcess)GetParent();
 
             // Functions
-            public sealed override void Execute(IAction<AbstractObject>.ParentDependentAction action)
+            public sealed override void Execute(ParentDependentAction action)
             {
                 action.Execute<ReferenceProcessInput>(Parent, this);
             }

@@ -89,6 +89,25 @@ namespace ServiceStudio.Model {
             }
 
             /// <summary>
+            /// Creates the parameter under its parent and records the names and description that
+            /// the web reference gave it.
+            /// </summary>
+            public WebReferenceGenericInputParameter(IParent<WebReferenceGenericInputParameter> parent, string name, string originalDescription, string originalName, string originalNameSpace)
+                : base(parent.AsAbstractObject, name) {
+                this._testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
+                this._metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try {
+                    OriginalDescription = originalDescription;
+                    OriginalName = originalName;
+                    OriginalNameSpace = originalNameSpace;
+                    OnAfterInit();
+                } finally {
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
             /// Used for a key-only instance. The collections are set to empty so they are never
             /// null, as in the other constructors.
             /// </summary>
@@ -321,8 +340,8 @@ namespace ServiceStudio.Model {
                         obj => null,
                         null
                     ),
-                    propertyMetadata: o => OriginalDescriptionPropertyMetadata,
-                    getter: obj => obj.OriginalDescription
+                    o => OriginalDescriptionPropertyMetadata,
+                    obj => obj.OriginalDescription, null
                 );
 
                 // The test value is tied to CollectionIndex.TestValue and to
@@ -339,11 +358,12 @@ namespace ServiceStudio.Model {
                         obj => null,
                         null
                     ),
-                    propertyMetadata: o => TestValuePropertyMetadata,
-                    getter: obj => obj.TestValue,
-                    orderFinalizer: null,
-                    collectionIndex: BridaNia.Model.Implementation.CollectionIndex.TestValue,
-                    testValuePropertyMetadata: TestValuePropertyMetadata
+                    o => TestValuePropertyMetadata,
+                    obj => obj.TestValue,
+                    null,
+                    null,
+                    BridaNia.Model.Implementation.CollectionIndex.TestValue,
+                    TestValuePropertyMetadata
                 );
 
                 OriginalNamePropertyDescriptor = new StringPropertyDescriptor<WebReferenceGenericInputParameter>(
@@ -357,8 +377,8 @@ namespace ServiceStudio.Model {
                         obj => null,
                         null
                     ),
-                    propertyMetadata: o => OriginalNamePropertyMetadata,
-                    getter: obj => obj.OriginalName
+                    o => OriginalNamePropertyMetadata,
+                    obj => obj.OriginalName, null
                 );
 
                 // The enum default comes from the instance, so the value shown as default and the
@@ -393,10 +413,12 @@ namespace ServiceStudio.Model {
                         obj => null,
                         null
                     ),
-                    propertyMetadata: o => OriginalDefaultValuePropertyMetadata,
-                    getter: obj => obj.OriginalDefaultValue,
-                    collectionIndex: BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue,
-                    testValuePropertyMetadata: OriginalDefaultValuePropertyMetadata
+                    o => OriginalDefaultValuePropertyMetadata,
+                    obj => obj.OriginalDefaultValue,
+                    null,
+                    null,
+                    BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue,
+                    OriginalDefaultValuePropertyMetadata
                 );
 
                 // MinOccurs is edited as free text. No numeric range is enforced in this file.
@@ -461,8 +483,8 @@ namespace ServiceStudio.Model {
                         obj => null,
                         null
                     ),
-                    propertyMetadata: o => OriginalNameSpacePropertyMetadata,
-                    getter: obj => obj.OriginalNameSpace
+                    o => OriginalNameSpacePropertyMetadata,
+                    obj => obj.OriginalNameSpace, null
                 );
             }
 

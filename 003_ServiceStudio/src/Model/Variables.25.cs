@@ -583,7 +583,7 @@ namespace ServiceStudio.Model {
 					// object is the root of an import; other property changes and objects imported
 					// as children of a larger import are left alone.
 					if (reason == RefreshReason.ChangedProperty && wasSet(TypePropertyMetadata) ||
-						reason == RefreshReason.ImportedObject && additionalDataGetter("IsRootOfImport").IsNotNull())
+						reason == RefreshReason.ImportedObject && additionalDataGetter("IsRootOfImport") != null)
 					{
 						this.Parent.AddAutoJoin(this);
 					}

@@ -263,7 +263,7 @@ namespace ServiceStudio.Model {
           obj.AbstractObjectKind.MustBe(this);
           // The sibling is built under the original's parent, so it lands in the same external
           // site or email screen and passes the same parent check.
-          var sibling = new ConstantDBInputParameter((Interfaces.IParent<ConstantDBInputParameter>)obj.GetParent());
+          var sibling = new ConstantDBInputParameter((Interfaces.IParent<ConstantDBInputParameter>)obj.GetParent(), null);
           // Runs the shared post-creation step before the sibling is handed back to the command
           // that asked for it.
           OnAfterCreateSibling(sibling);
@@ -311,7 +311,7 @@ namespace ServiceStudio.Model {
         
         public override SoftwareUnitClass SoftwareUnitClass {
           get {
-            return SoftwareUnitClass.ConstantDBInputParameter;
+            return SoftwareUnitClass.Variables_ConstantDBInputParameter;
           }
         }
       }

@@ -47,18 +47,6 @@ namespace ServiceStudio.Model
 
                 public override string ScopeTreeFolder => "Locals";
             }
-
-            protected override IEnumerable<CollectionMetadata> OperationalAndValueOrReferenceCollectionMetadata<TType>()
-            {
-                if (typeof(TType) == typeof(IIntermediateObject)) yield return MetadataCollectionMetadata;
-                else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(TType));
-            }
-
-            protected override IEnumerable<CollectionMetadata> OperationalTreeCollectionMetadata<TType>()
-            {
-                if (typeof(TType) == typeof(IIntermediateObject)) yield return MetadataCollectionMetadata;
-                else CheckIfTypeIsInTypesForESpaceElementSelector(typeof(TType));
-            }
         }
         
         public sealed partial class JSOutputParameter : AbstractOutputParameter

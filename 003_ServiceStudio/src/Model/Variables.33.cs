@@ -96,7 +96,7 @@ namespace ServiceStudio.Model {
                 public override SoftwareUnitClass SoftwareUnitClass {
                     // Each kind maps to its own SoftwareUnitClass value, which must stay distinct
                     // per kind.
-                    get { return SoftwareUnitClass.ReferenceProcessOutput; }
+                    get { return SoftwareUnitClass.Variables_ReferenceProcessOutput; }
                 }
 
                 /// <summary>
@@ -284,7 +284,7 @@ namespace ServiceStudio.Model {
                 /// Gets the unique id of this class as used by the external DX analysis tool
                 /// </summary>
                 public override SoftwareUnitClass SoftwareUnitClass {
-                    get { return SoftwareUnitClass.ReferenceSerializableInputParameter; }
+                    get { return SoftwareUnitClass.Variables_ReferenceSerializableInputParameter; }
                 }
 
                 /// <summary>
@@ -451,7 +451,7 @@ namespace ServiceStudio.Model {
                 /// Gets the unique id of this class as used by the external DX analysis tool
                 /// </summary>
                 public override SoftwareUnitClass SoftwareUnitClass {
-                    get { return SoftwareUnitClass.ReferenceSerializableOutputParameter; }
+                    get { return SoftwareUnitClass.Variables_ReferenceSerializableOutputParameter; }
                 }
 
                 /// <summary>

@@ -161,40 +161,37 @@ namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public sealed partial class WebReferenceGenericOutputParameter : Variables.AbstractGenericOutputParameter {
 
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalDescriptionPropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("OriginalDescription", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).OriginalDescription);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalDescriptionPropertyDescriptor { get; }
 
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalNamePropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("OriginalName", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).OriginalName);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalNamePropertyDescriptor { get; }
 
 			/// <summary>
 			/// MinOccurs and MaxOccurs are stored as strings, so any text is accepted here; no
 			/// numeric range is enforced by this descriptor.
 			/// </summary>
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MinOccursPropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("MinOccurs", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).MinOccurs, (obj, val) => ((WebReferenceGenericOutputParameter)obj).MinOccurs = val);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MinOccursPropertyDescriptor { get; }
 
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MaxOccursPropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("MaxOccurs", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).MaxOccurs, (obj, val) => ((WebReferenceGenericOutputParameter)obj).MaxOccurs = val);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor MaxOccursPropertyDescriptor { get; }
 
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor NillablePropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.BoolPropertyDescriptor("Nillable", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).Nillable, (obj, val) => ((WebReferenceGenericOutputParameter)obj).Nillable = val);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor NillablePropertyDescriptor { get; }
 
-			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalNameSpacePropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("OriginalNameSpace", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).OriginalNameSpace);
-
-			/// <summary>
-			/// The original-value properties report a null default, unlike MinOccurs, MaxOccurs and
-			/// Nillable, which take their defaults from the instance.
-			/// </summary>
-			public static PropertyMetadata OriginalDescriptionPropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => null, o => WebReferenceGenericOutputParameter.OriginalDescriptionPropertyMetadata);
-
-			public static PropertyMetadata OriginalNamePropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => null, o => WebReferenceGenericOutputParameter.OriginalNamePropertyMetadata);
-
-			public static PropertyMetadata MinOccursPropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => ((WebReferenceGenericOutputParameter)obj).MinOccursDefaultValue, o => WebReferenceGenericOutputParameter.MinOccursPropertyMetadata);
-
-			public static PropertyMetadata MaxOccursPropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => ((WebReferenceGenericOutputParameter)obj).MaxOccursDefaultValue, o => WebReferenceGenericOutputParameter.MaxOccursPropertyMetadata);
+			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalNameSpacePropertyDescriptor { get; }
 
 			/// <summary>
-			/// The bool default is boxed to object because the metadata callback returns object.
+			/// The metadata values are set by the static constructor in
+			/// ServiceStudio.Model.Structures_Variables_4.cs.
 			/// </summary>
-			public static PropertyMetadata NillablePropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => (Object)((WebReferenceGenericOutputParameter)obj).NillableDefaultValue, o => WebReferenceGenericOutputParameter.NillablePropertyMetadata);
+			public static PropertyMetadata OriginalDescriptionPropertyMetadata { get; }
 
-			public static PropertyMetadata OriginalNameSpacePropertyMetadata { get; } = new PropertyMetadata((ServiceStudio.Model.Interfaces.IObject obj) => null, o => WebReferenceGenericOutputParameter.OriginalNameSpacePropertyMetadata);
+			public static PropertyMetadata OriginalNamePropertyMetadata { get; }
+
+			public static PropertyMetadata MinOccursPropertyMetadata { get; }
+
+			public static PropertyMetadata MaxOccursPropertyMetadata { get; }
+
+			public static PropertyMetadata NillablePropertyMetadata { get; }
+
+			public static PropertyMetadata OriginalNameSpacePropertyMetadata { get; }
 
 			internal override bool ShouldMergeTypeSpecificMetadata(AbstractMetadata c) {
                // Metadata whose kind belongs to the ElementsMetadata feature is excluded from

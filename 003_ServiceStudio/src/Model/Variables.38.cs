@@ -28,79 +28,6 @@ public static partial class Variables
     /// </summary>
     public sealed partial class ValidRuntimeProperty : AbstractValidRuntimeProperty
     {
-
-        static ValidRuntimeProperty()
-        {
-        }
-
-        /// <summary>
-        /// Contains metadata about the abstract object kind
-        /// </summary>
-        public sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind>
-        {
-            /// <summary>
-            /// The kind exposes a single child collection, the Metadata one. AddChild and
-            /// RemoveChild accept only AbstractMetadata as special children for the same reason.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                get
-                {
-                    yield return ValidRuntimeProperty.MetadataCollectionMetadata;
-                }
-            }
-
-            public Kind()
-            {
-            }
-        }
-
-        /// <summary>
-        /// Registers the conversion of a runtime property into a reference runtime property. The
-        /// source and target kinds below must stay paired, or the conversion will target the wrong
-        /// element kind.
-        /// </summary>
-        public sealed class FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion : global::ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<
-            FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion>
-        {
-            public override AbstractObjectKind SourceKind =>
-                AbstractValidRuntimePropertyKind<ValidRuntimeProperty.Kind>.Instance;
-
-            public override AbstractObjectKind TargetKind =>
-                AbstractValidRuntimePropertyKind<ReferenceValidRuntimeProperty.Kind>.Instance;
-        }
-
-
-        private class ValidRuntimePropertyScopeCache : AbstractValidRuntimePropertyScopeCache
-        {
-            /// <summary>
-            /// Hides the base Owner with a typed view. The cast holds because the only constructor
-            /// takes a ValidRuntimeProperty.
-            /// </summary>
-            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.owner;
-
-            public ValidRuntimePropertyScopeCache(ValidRuntimeProperty owner) : base(owner)
-            {
-            }
-
-            protected override void AddEntries()
-            {
-                // Adds no entries of its own, so the scope contents are exactly those of the base
-                // cache.
-                base.AddEntries();
-            }
-        }
-
-        private class ValidRuntimePropertyScopeEntry : AbstractValidRuntimePropertyScopeEntry
-        {
-            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.OwnerObject;
-
-            public ValidRuntimePropertyScopeEntry(ScopeEntry parent, AbstractObject context, ValidRuntimeProperty owner)
-                : base(parent, context, owner)
-            {
-            }
-        }
-
         /// <summary>
         /// Children AbstractObjects that have IsDetachable as false will not be copied through this method.
         /// </summary>
@@ -255,21 +182,43 @@ public static partial class Variables
         /// <summary>
         /// Contains metadata about the abstract object kind
         /// </summary>
-        public sealed partial class Kind : AbstractQueryParameterKind<Kind>
-        {
-            #region Kind Enumerations
+    }
 
-            public override IEnumerable<CollectionMetadata> Children
+        public sealed partial class AdvancedQueryParameter : Variables.AbstractQueryParameter, ISQLInputParameter
+        {
+            /// <summary>
+            /// This kind lists no collection descriptors of its own; only its properties are
+            /// overridden here.
+            /// </summary>
+            public sealed partial class Kind : Variables.AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
             {
-                get
+                /// <summary>
+                /// The properties are yielded lazily and in a fixed order: name first, then the
+                /// query-specific settings, and the default and test values last. Each call builds
+                /// a fresh sequence. Reordering these lines changes the order consumers see.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
                 {
-                    // The child collection metadata comes from the shared AbstractQueryParameter
-                    // definition rather than from this class.
-                    yield return AbstractQueryParameter.MetadataCollectionMetadata;
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                    // Public uses the query parameter's own metadata together with the descriptor
+                    // from AbstractVariable, not a default metadata for that descriptor.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.PublicPropertyDescriptor, Variables.AbstractQueryParameter.PublicPropertyMetadata);
+                    // Record is defined on this class, while its neighbours come from the shared
+                    // query or input parameter bases. It must stay in this position, between
+                    // Public and FilterType.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AdvancedQueryParameter.RecordPropertyDescriptor, Variables.AdvancedQueryParameter.RecordPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.FilterTypePropertyDescriptor, Variables.AbstractQueryParameter.FilterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractParameterWithSource.SourcePropertyDescriptor, Variables.AbstractParameterWithSource.SourcePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.CalculatedValuePropertyDescriptor, Variables.AbstractQueryParameter.CalculatedValuePropertyMetadata);
+                    // Lambda parameter type is shared with ConstantDBInputParameter through
+                    // AbstractInputParameter, so both kinds describe it with the same metadata.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.LambdaParameterTypePropertyDescriptor, Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DescriptionPropertyDescriptor, Variables.AbstractQueryParameter.DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.MandatoryPropertyDescriptor, Variables.AbstractQueryParameter.MandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TypePropertyDescriptor, Variables.AbstractQueryParameter.TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DefaultValuePropertyDescriptor, Variables.AbstractQueryParameter.DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TestValuePropertyDescriptor, Variables.AbstractQueryParameter.TestValuePropertyMetadata);
                 }
             }
-
-            #endregion
         }
-    }
 }

@@ -22,44 +22,6 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class Variables
     {
-        public sealed partial class AdvancedQueryParameter : Variables.AbstractQueryParameter, ISQLInputParameter
-        {
-            /// <summary>
-            /// This kind lists no collection descriptors of its own; only its properties are
-            /// overridden here.
-            /// </summary>
-            public sealed partial class Kind : Variables.AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
-            {
-                /// <summary>
-                /// The properties are yielded lazily and in a fixed order: name first, then the
-                /// query-specific settings, and the default and test values last. Each call builds
-                /// a fresh sequence. Reordering these lines changes the order consumers see.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                    // Public uses the query parameter's own metadata together with the descriptor
-                    // from AbstractVariable, not a default metadata for that descriptor.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.PublicPropertyDescriptor, Variables.AbstractQueryParameter.PublicPropertyMetadata);
-                    // Record is defined on this class, while its neighbours come from the shared
-                    // query or input parameter bases. It must stay in this position, between
-                    // Public and FilterType.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AdvancedQueryParameter.RecordPropertyDescriptor, Variables.AdvancedQueryParameter.RecordPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.FilterTypePropertyDescriptor, Variables.AbstractQueryParameter.FilterTypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractParameterWithSource.SourcePropertyDescriptor, Variables.AbstractParameterWithSource.SourcePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.CalculatedValuePropertyDescriptor, Variables.AbstractQueryParameter.CalculatedValuePropertyMetadata);
-                    // Lambda parameter type is shared with ConstantDBInputParameter through
-                    // AbstractInputParameter, so both kinds describe it with the same metadata.
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.LambdaParameterTypePropertyDescriptor, Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DescriptionPropertyDescriptor, Variables.AbstractQueryParameter.DescriptionPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.MandatoryPropertyDescriptor, Variables.AbstractQueryParameter.MandatoryPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TypePropertyDescriptor, Variables.AbstractQueryParameter.TypePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DefaultValuePropertyDescriptor, Variables.AbstractQueryParameter.DefaultValuePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TestValuePropertyDescriptor, Variables.AbstractQueryParameter.TestValuePropertyMetadata);
-                }
-            }
-        }
-
         public sealed partial class ClientVariable : Variables.AbstractGlobalClientVariable, BridaNia.Model.Data.IClientVariable, ServiceStudio.PluginAPI.IClientVariable, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.IClientVariable>
         {
             /// <summary>

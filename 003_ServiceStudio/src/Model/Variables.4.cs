@@ -195,6 +195,60 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
             /// </summary>
+            /// <param name="parent">The parent.</param>
+            /// <param name="key">The key.</param>
+            /// <param name="name">The name.</param>
+            internal ActivityOutput(ProcessNodes.Activity parent, ObjectKey key, string name) : this((Interfaces.IParent<ActivityOutput>)parent, key, name)
+            {
+            }
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
+            /// </summary>
+            /// <param name="parent">The parent.</param>
+            /// <param name="key">The key.</param>
+            /// <param name="name">The name.</param>
+            internal ActivityOutput(ProcessNodes.HumanActivity parent, ObjectKey key, string name) : this((Interfaces.IParent<ActivityOutput>)parent, key, name)
+            {
+            }
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
+            /// </summary>
+            /// <param name="parent">The parent.</param>
+            /// <param name="key">The key.</param>
+            /// <param name="name">The name.</param>
+            internal ActivityOutput(ProcessNodes.WaitActivity parent, ObjectKey key, string name) : this((Interfaces.IParent<ActivityOutput>)parent, key, name)
+            {
+            }
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
+            /// </summary>
+            /// <param name="parent">The parent.</param>
+            /// <param name="key">The key.</param>
+            /// <param name="name">The name.</param>
+            internal ActivityOutput(ProcessNodes.ConditionalStart parent, ObjectKey key, string name) : this((Interfaces.IParent<ActivityOutput>)parent, key, name)
+            {
+            }
+
+            internal ActivityOutput(ServiceStudio.Model.Interfaces.IParent<ActivityOutput> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="ActivityOutput" /> class.
+            /// </summary>
             /// <param name="key">The key.</param>
             private ActivityOutput(ObjectKey key) : base(key)
             {

@@ -15,12 +15,13 @@ namespace ServiceStudio.Model
         public sealed partial class SyntheticInputParameter : AbstractInputParameter
         {
             /// <summary>
-            /// The constructor is private, so no instance can be created from outside, and the
-            /// generic base is parameterized with this same Kind type.
+            /// The generic base is parameterized with this same Kind type and makes its single
+            /// instance through the parameterless constructor, which its new() constraint needs
+            /// to be public.
             /// </summary>
             public sealed partial class Kind : AbstractInputParameterKind<Kind>
             {
-                private Kind()
+                public Kind()
                 {
                 }
             }
@@ -35,7 +36,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractURLSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
-                private Kind()
+                public Kind()
                 {
                 }
             }
@@ -45,7 +46,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
             {
-                private Kind()
+                public Kind()
                 {
                 }
             }

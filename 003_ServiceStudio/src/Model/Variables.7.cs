@@ -102,7 +102,7 @@ namespace ServiceStudio.Model {
                         {
                             Variables.ConstantDBInputParameter.propertyCollection = new List<PropertyDescriptors.IPropertyDescriptor>();
                             Variables.ConstantDBInputParameter.propertyCollection.AddRange(Variables.ConstantDBInputParameter.inheritedProperties);
-                            Variables.ConstantDBInputParameter.propertyCollection.AddRange(Variables.ConstantDBInputParameter.SpecificPropertyCollection);
+                            Variables.ConstantDBInputParameter.propertyCollection.AddRange(SpecificPropertyCollection);
 
                             // The reorder runs on the combined list, so it can move inherited and
                             // specific descriptors relative to each other. It runs only once,
@@ -448,6 +448,19 @@ namespace ServiceStudio.Model {
             // Additional Constructors.
             protected CustomActionInput(AbstractObject parent, BridaNia.ObjectKeys.ObjectKey key, string name, ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) : 
                     this((Interfaces.IParent<CustomActionInput>)parent, key, name, customObjectDescriptor.GetGuid()) {
+            }
+            // Creates the input under its parent with the implementation key of its descriptor; a
+            // null key lets a new one be made.
+            internal CustomActionInput(Interfaces.IParent<CustomActionInput> parent, BridaNia.ObjectKeys.ObjectKey key, string name, System.Guid customObjectImplKey) : base(parent.AsAbstractObject, key, name) {
+                _customProperties = Collections.EmptySequence<CustomProperty>();
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try {
+                    CustomObjectImplKey = customObjectImplKey;
+                    OnAfterInit();
+                } finally {
+                    ExitWriteLock();
+                }
             }
             PropertyMetadata Model.Interfaces.ICustomObject.CustomObjectImplKeyPropertyMetadata {
                 get {

@@ -693,6 +693,25 @@ namespace ServiceStudio.Model
             {
             }
 
+            // Creates the output under its parent with the implementation key of its descriptor; a
+            // null key lets a new one be made.
+            internal CustomActionOutput(IParent<ServiceStudio.Model.Variables.CustomActionOutput> parent, BridaNia.ObjectKeys.ObjectKey key, string name, System.Guid customObjectImplKey)
+                : base(parent.AsAbstractObject, key, name)
+            {
+                _customProperties = Collections.EmptySequence<CustomProperty>();
+                _metadata = Collections.EmptySequence<AbstractMetadata>();
+                EnterWriteLock();
+                try
+                {
+                    CustomObjectImplKey = customObjectImplKey;
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             PropertyMetadata ServiceStudio.Model.Interfaces.ICustomObject.CustomObjectImplKeyPropertyMetadata
             {
                 get
@@ -756,7 +775,7 @@ namespace ServiceStudio.Model
 
             }
 
-            protected override ServiceStudio.Model.Interfaces.Icon InnerGetIcon()
+            protected override ServiceStudio.Model.Icon InnerGetIcon()
             {
                 // The plugin's icon takes precedence. If there is no descriptor or no icon, the
                 // base icon is used.

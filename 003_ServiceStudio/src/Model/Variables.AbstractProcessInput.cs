@@ -23,6 +23,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
@@ -180,7 +181,7 @@ static AbstractProcessInput()
                         attribute.SetDefaultValue(string.Empty);
                     }
 
-                    attribute.DeleteRule = DeleteRule.Ignore;
+                    attribute.DeleteRule = BridaNia.Model.Implementation.Enumerations.DeleteRule.Ignore;
 
                     return attribute;
                 }

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
             {
                 get => Type;
-                set => Type = this.TryCast<AbstractSerializableType>(value, nameof(((BridaNia.Model.IParameter)this).DataType));
+                set => Type = this.TryCast<AbstractSerializableType>(value, nameof(BridaNia.Model.IParameter.DataType));
             }
 
             /// <see cref="BridaNia.Model.IParameter.Name"/>
@@ -457,7 +457,7 @@ namespace ServiceStudio.Model
                     // An empty collection is replaced by one sized to the loaded count.
                     if (_metadata.IsEmpty())
                     {
-                        _metadata = Collections.CreateSSSequence(this, MetadataCollectionMetadata, capacity);
+                        _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
                     }
                     else
                     {
@@ -467,7 +467,7 @@ namespace ServiceStudio.Model
                         // 5.
                         _metadata.All(x => x.FromSystemStructure).MustBeTrue();
                         ISSSequence<AbstractMetadata> children = _metadata;
-                        _metadata = Collections.CreateSSSequence(this, MetadataCollectionMetadata, capacity + children.Count);
+                        _metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + children.Count);
                         _metadata.AddAll(children);
                     }
                     return;

@@ -557,7 +557,7 @@ namespace ServiceStudio.Model
             {
                 base.MergeSequencesOrder();
                 WebReferenceGenericInputParameter f = (WebReferenceGenericInputParameter) Match.ForeignObject;
-                if (!Match.SkipProperty(AbstractMetadata.MetadataCollectionMetadata) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
+                if (!Match.SkipProperty(MetadataCollectionMetadata.Index) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
 
@@ -584,9 +584,9 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == AbstractExternalAttributeValue.TestAttributeValuesCollectionMetadata.CollectionIndex)
+                if (collectionIndex == TestAttributeValuesCollectionMetadata.CollectionIndex)
                     return childKind == AbstractExternalAttributeValueKind<TestAttributeValue.Kind>.Instance && childKind.IsAllowedIn(this);
-                else if (collectionIndex == AbstractMetadata.MetadataCollectionMetadata.CollectionIndex)
+                else if (collectionIndex == MetadataCollectionMetadata.CollectionIndex)
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 else if (collectionIndex == TestValuePropertyDescriptor.CollectionIndex)
                     return childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -601,9 +601,9 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == AbstractExternalAttributeValue.TestAttributeValuesCollectionMetadata.CollectionIndex)
+                if (collectionIndex == TestAttributeValuesCollectionMetadata.CollectionIndex)
                     return _testAttributeValues;
-                else if (collectionIndex == AbstractMetadata.MetadataCollectionMetadata.CollectionIndex)
+                else if (collectionIndex == MetadataCollectionMetadata.CollectionIndex)
                     return _metadata;
                 else if (collectionIndex == TestValuePropertyDescriptor.CollectionIndex)
                     return TestValue.ToSSSequence();

@@ -15,6 +15,9 @@ namespace ServiceStudio.Model {
         #region AbstractSerializableOutputParameter
 
         public abstract partial class AbstractSerializableOutputParameter: Variables.AbstractOutputParameter {
+            // The Name metadata used under a service API method; built from the default Name
+            // metadata in the static constructor.
+            public static readonly PropertyMetadata NamePropertyMetadataOverrideForServiceAPIMethod;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
 
@@ -285,7 +288,7 @@ namespace ServiceStudio.Model {
                 }
                 private set {
                     if (_metadata != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField<Variables.AbstractURLSerializableInputParameter, ServiceStudio.WeakReferences.ISSSequence<ServiceStudio.Model.AbstractMetadata>>(this, _metadataGetter, _metadataSetter); 
+                        ServiceStudio.Undo.Operations.CreateChangeField<Variables.AbstractURLSerializableInputParameter, ServiceStudio.Model.ISSSequence<ServiceStudio.Model.AbstractMetadata>>(this, _metadataGetter, _metadataSetter); 
                         _metadata = value;
                     }
                 }

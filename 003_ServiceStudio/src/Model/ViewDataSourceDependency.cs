@@ -440,6 +440,22 @@ namespace ServiceStudio.Model
         public ViewDataSourceDependency(NRNodes.WebScreenDataSet parent, IViewDataSourceWithDataFetchStatus dependency)
             : this((IParent<ViewDataSourceDependency>)parent, dependency) { }
 
+        public ViewDataSourceDependency(IParent<ViewDataSourceDependency> parent, IViewDataSourceWithDataFetchStatus dependency)
+            : base(parent.AsAbstractObject)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                Dependency = dependency;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// Objects created by the loader or by merge start with the shared empty sequence. A real
         /// sequence is created only on load or when the first child is added.

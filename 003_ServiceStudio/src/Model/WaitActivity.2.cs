@@ -188,7 +188,7 @@ namespace ServiceStudio.Model
                             this.ActivityOutputParameters = Collections.Initialize<global::ServiceStudio.Model.Variables.ActivityOutput>(this.ActivityOutputParameters, this, ActivityOutputParametersCollectionMetadata, null);
                             // Add must report success. A failure, for example adding the same
                             // child twice, trips the debug check.
-                            global::ServiceStudio.Utility.DebugExtensions.AndCheckResult(this.ActivityOutputParameters.Add(child));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ActivityOutputParameters.Add(child));
                         });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ActivityOutputParametersCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -240,7 +240,7 @@ namespace ServiceStudio.Model
                         delegate
                         {
                             this.ActivityCallbacks = Collections.Initialize<global::ServiceStudio.Model.Flows.AbstractActivityCallback>(this.ActivityCallbacks, this, ActivityCallbacksCollectionMetadata, null);
-                            global::ServiceStudio.Utility.DebugExtensions.AndCheckResult(this.ActivityCallbacks.Add(child));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ActivityCallbacks.Add(child));
                         });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ActivityCallbacksCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -285,7 +285,7 @@ namespace ServiceStudio.Model
                         delegate
                         {
                             this.ActivityActions = Collections.Initialize<AbstractActivityElementAction>(this.ActivityActions, this, ActivityActionsCollectionMetadata, null);
-                            global::ServiceStudio.Utility.DebugExtensions.AndCheckResult(this.ActivityActions.Add(child));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.ActivityActions.Add(child));
                         });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(ActivityActionsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
                         delegate
                         {
                             this.EventFilters = Collections.Initialize<EventFilter>(this.EventFilters, this, EventFiltersCollectionMetadata, null);
-                            global::ServiceStudio.Utility.DebugExtensions.AndCheckResult(this.EventFilters.Add(child));
+                            global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(this.EventFilters.Add(child));
                         });
                 this.OnAfterChildAdded(child);
                 this.OnCollectionUpdate(EventFiltersCollectionMetadata, UpdateReason.ChildCreated, null, null, false);

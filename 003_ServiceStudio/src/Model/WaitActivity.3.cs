@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
 
             public static readonly PropertyDescriptor NamePropertyDescriptor = new NamePropertyDescriptor<WaitActivity>(new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (obj) => /*DefaultValue*/ null, null), (o) => NamePropertyMetadata, (obj) => obj.Name, (obj, val) => obj.SetName((string)val));
 
-            public static readonly PropertyDescriptor EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<WaitActivity, BridaNia.Model.Implementation.Enumerations.Trigger>(new PropertyDescriptorInfo(PropertyType.EventActivityTrigger, "EventTrigger", "Event Trigger", null, null, false, false, false, false, false, false, false, /*DefaultValue*/ (obj) => ((WaitActivity)obj).EventTriggerDefaultValue, null), (o) => EventTriggerPropertyMetadata, (obj) => obj.EventTrigger, (obj, val) => obj.EventTrigger = val);
+            public static readonly EnumPropertyDescriptor<WaitActivity, BridaNia.Model.Implementation.Enumerations.Trigger> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<WaitActivity, BridaNia.Model.Implementation.Enumerations.Trigger>(new PropertyDescriptorInfo(PropertyType.EventActivityTrigger, "EventTrigger", "Event Trigger", null, null, false, false, false, false, false, false, false, /*DefaultValue*/ (obj) => ((WaitActivity)obj).EventTriggerDefaultValue, null), (o) => EventTriggerPropertyMetadata, (obj) => obj.EventTrigger, (obj, val) => obj.EventTrigger = val);
 
             /// <summary>
             /// Editing the provider also updates PreviousEventProviderValue through the getter and

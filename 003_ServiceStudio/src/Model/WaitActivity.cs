@@ -567,7 +567,7 @@ namespace ServiceStudio.Model
                 return base.GetPropertyByName(name);
             }
             
-            protected override void ValidateProperties(Action<Verify.VerifyMessage> addMessage)
+            protected override void ValidateProperties(Action<ServiceStudio.Verify.VerifyMessage> addMessage)
             {
                 base.ValidateProperties(addMessage);
                 // This only runs when a replaced provider left a previous value and the provider
@@ -576,7 +576,7 @@ namespace ServiceStudio.Model
                 if (PreviousEventProviderValue != null && PropertyIsUserVisible(EventProviderPropertyDescriptor))
                 {
                     EventProvider.MustNotBeSet();
-                    addMessage(new Verify.VerifyMessage(this, EventProviderPropertyDescriptor, Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,  EventProviderPropertyDescriptor.GetDisplayName(this), PreviousEventProviderValue.PreviousNameUsedInReference));
+                    addMessage(new ServiceStudio.Verify.VerifyMessage(this, EventProviderPropertyDescriptor, ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,  EventProviderPropertyDescriptor.GetDisplayName(this), PreviousEventProviderValue.PreviousNameUsedInReference));
                 }
                 // Timeout is validated on every pass, whatever the event provider state.
                 TimeoutPropertyDescriptor.Validate(this, addMessage);

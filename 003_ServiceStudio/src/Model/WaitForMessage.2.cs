@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
 	public static partial class Nodes
 	{
 		public sealed partial class WaitForMessage
-		: AbstractNode, ISMSDestinationWithUrl, IServerScreenFlowNode
+		: AbstractNode, ISMSDestinationWithUrl, IServerScreenFlowNode, INodeWithPermissions
 		{
 			[System.Diagnostics.DebuggerNonUserCode]
 			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()

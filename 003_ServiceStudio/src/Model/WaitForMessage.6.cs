@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
 
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                 {
-                    return new WaitForMessage(parent);
+                    return new WaitForMessage(parent, null);
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) 

@@ -207,6 +207,10 @@ namespace ServiceStudio.Model
             {
                 private partial class Join
                 {
+                    public AbstractEntityAttribute LeftAttribute { get; }
+                    public AbstractEntityAttribute RightAttribute { get; }
+                    public JoinType JoinType { get; }
+
                     public Join(AbstractEntityAttribute leftAttribute, AbstractEntityAttribute rightAttribute, JoinType joinType)
                     {
                         this.LeftAttribute = leftAttribute;

@@ -284,7 +284,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetLastMergedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastMergedDate(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -296,7 +296,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetLastMergedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastMergedBy(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -308,7 +308,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetLastModifiedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastModifiedDate(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetLastModifiedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastModifiedBy(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -332,7 +332,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetCreatedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetCreatedBy(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -344,7 +344,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetIsFrequentDestination(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetIsFrequentDestination(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -356,7 +356,7 @@ namespace ServiceStudio.Model
                 }
                 set
                 {
-                    SetDescription(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetDescription(value, SetReason.PropertyChanged);
                 }
             }
 

@@ -398,7 +398,7 @@ namespace ServiceStudio.Model
                     // other code reads these members expecting them to exist. The JavaScript child
                     // is created only for these runtime kinds. The constructors attach the new
                     // nodes to this block.
-                    if (JavaScript == null && ((RuntimeKind & (RuntimeKind.Reactive | RuntimeKind.Mobile | RuntimeKind.None)) != RuntimeKind.None))
+                    if (JavaScript == null && ((OwnerESpace.RuntimeKind & (BridaNia.MetaModel.Enumerations.RuntimeKind.Reactive | BridaNia.MetaModel.Enumerations.RuntimeKind.Mobile | BridaNia.MetaModel.Enumerations.RuntimeKind.None)) != BridaNia.MetaModel.Enumerations.RuntimeKind.None))
                     {
                         new ServiceStudio.Model.JavaScript(this);
                     }

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
 
                     foreach (var customEvents in CustomEvents)
                     {
-                        foreach (var parameter in customEvents.Parameters)
+                        foreach (var parameter in customEvents.InputParameters)
                         {
                             // One message is added per non-public record found in a parameter
                             // type, so a parameter whose type uses several such records yields

@@ -34,7 +34,7 @@ using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class WebBlockCustomEvent : AbstractCustomEvent, IBlockEvent, IAction, IInputParametersProvider,
+    public sealed partial class WebBlockCustomEvent : AbstractCustomEvent, IBlockEvent, IAction, IInputParametersProvider, ICustomEvent,
                                               IClientSideActionDestination,
                                               IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs,
                                               IReferenceableElement, IUserVisibleReferenceableElement,
@@ -381,6 +381,26 @@ namespace ServiceStudio.Model
         {}
 
         public WebBlockCustomEvent(IParent<WebBlockCustomEvent> parent, string name) : base(parent.AsAbstractObject, name)
+        {
+            _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Model API construction with a caller-chosen key (IBlock.CreateEvent); otherwise the same
+        /// initialization as the public parent constructor.
+        /// </summary>
+        [ModelAPIConstructor]
+        internal WebBlockCustomEvent(IParent<WebBlockCustomEvent> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
         {
             _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
             _metadata = Collections.EmptySequence<AbstractMetadata>();

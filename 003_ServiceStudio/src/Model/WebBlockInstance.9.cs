@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>
             {
-                internal  Kind() { }
+                public Kind() { }
 
                 /// <summary>
                 /// Each descriptor is cast to PropertyDescriptor so every yielded pair has the same

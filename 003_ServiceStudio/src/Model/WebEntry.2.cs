@@ -263,7 +263,7 @@ AbstractNode
             public static readonly PropertyMetadata NamePropertyMetadata;
             public static readonly PropertyDescriptor NamePropertyDescriptor;
             public static readonly PropertyMetadata DescriptionPropertyMetadata;
-            public static readonly PropertyDescriptor DescriptionPropertyDescriptor;
+            public static readonly DescriptionPropertyDescriptor<Nodes.WebEntry> DescriptionPropertyDescriptor;
             public static readonly PropertyMetadata IsDefaultPropertyMetadata;
             public static readonly PropertyDescriptor IsDefaultPropertyDescriptor;
             #endregion Properties

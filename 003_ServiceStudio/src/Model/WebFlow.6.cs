@@ -10,7 +10,7 @@ namespace ServiceStudio.Model {
 	public static partial class NRFlows {
 		
 		public sealed partial class WebFlow : Flows.AbstractScreenFlow, BridaNia.Model.UI.IUIFlow, BridaNia.Model.UI.Mobile.IMobileFlow, ServiceStudio.Model.Interfaces.IWebFlow, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.UI.IWebFlow {
-			private AbstractTheme _theme;
+			private NewRuntime.AbstractTheme _theme;
 			private PreviousValue _previousThemeValue;
 			private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 			
@@ -22,7 +22,7 @@ namespace ServiceStudio.Model {
                 // Assigning a theme through the mobile interface must resolve to an AbstractTheme.
                 // The cast is attempted with the property name so a failure can be reported
                 // against "Theme".
-                set { Theme = ModelExtensions.TryCast<AbstractTheme>(this, value, "Theme"); }
+                set { Theme = this.TryCast<NewRuntime.AbstractTheme>(value, "Theme"); }
             }
             #region IUIFlowSignature Members
 
@@ -73,17 +73,17 @@ namespace ServiceStudio.Model {
 				return new NRNodes.EmailScreen(this, AbstractObject.ToObjectKey(key), name);
 			}
 			BridaNia.Model.UI.IScreen BridaNia.Model.UI.IUIFlow.Instantiate(BridaNia.Model.UI.IScreen templateScreen, BridaNia.Model.IKey newScreenKey) {
-				return (BridaNia.Model.UI.IScreen)templateScreen.InstantiateScreen(this, newScreenKey);
+				return (BridaNia.Model.UI.IScreen)ESpaceServicesImplementation.InstantiateScreen(templateScreen, this, newScreenKey);
 			}
 			BridaNia.Model.UI.IEmail BridaNia.Model.UI.IUIFlow.Instantiate(BridaNia.Model.UI.IEmail templateEmail, BridaNia.Model.IKey newEmailKey) {
-				return templateEmail.InstantiateEmail(this, newEmailKey);
+				return ESpaceServicesImplementation.InstantiateEmail(templateEmail, this, newEmailKey);
 			}
 			System.Collections.Generic.IEnumerable<BridaNia.Model.UI.IScreen> BridaNia.Model.UI.IUIFlow.Instantiate(System.Collections.Generic.IEnumerable<BridaNia.Model.UI.IScreen> templateScreens, System.Collections.Generic.IEnumerable<BridaNia.Model.IKey> newScreensKeys) {
 				// The results are cast one at a time, lazily, as they are enumerated.
-				return templateScreens.InstantiateScreens(this, newScreensKeys).Select(s => (BridaNia.Model.UI.IScreen)s);
+				return ESpaceServicesImplementation.InstantiateScreens(templateScreens, this, newScreensKeys).Select(s => (BridaNia.Model.UI.IScreen)s);
 			}
 			System.Collections.Generic.IEnumerable<BridaNia.Model.UI.IEmail> BridaNia.Model.UI.IUIFlow.Instantiate(System.Collections.Generic.IEnumerable<BridaNia.Model.UI.IEmail> templateEmails, System.Collections.Generic.IEnumerable<BridaNia.Model.IKey> newEmailsKeys) {
-				return templateEmails.InstantiateEmails(this, newEmailsKeys).Select(s => s);
+				return ESpaceServicesImplementation.InstantiateEmails(templateEmails, this, newEmailsKeys).Select(s => s);
 			}
 
 			#endregion
@@ -115,13 +115,13 @@ namespace ServiceStudio.Model {
 
             BridaNia.Model.UI.Mobile.IMobileScreen BridaNia.Model.UI.Mobile.IMobileFlow.Instantiate(BridaNia.Model.UI.Mobile.IMobileScreen templateScreen, BridaNia.Model.IKey newScreenKey)
             {
-                return (BridaNia.Model.UI.Mobile.IMobileScreen)templateScreen.InstantiateScreen(this, newScreenKey);
+                return (BridaNia.Model.UI.Mobile.IMobileScreen)ESpaceServicesImplementation.InstantiateScreen(templateScreen, this, newScreenKey);
             }
             
             #endregion
             
             System.Collections.Generic.IEnumerable<BridaNia.Model.UI.Mobile.IMobileScreen> BridaNia.Model.UI.Mobile.IMobileFlow.Instantiate(System.Collections.Generic.IEnumerable<BridaNia.Model.UI.Mobile.IMobileScreen> templateScreen, System.Collections.Generic.IEnumerable<BridaNia.Model.IKey> newScreensKeys) {
-				return templateScreen.InstantiateScreens(this, newScreensKeys).Select(s => (BridaNia.Model.UI.Mobile.IMobileScreen)s);
+				return ESpaceServicesImplementation.InstantiateScreens(templateScreen, this, newScreensKeys).Select(s => (BridaNia.Model.UI.Mobile.IMobileScreen)s);
 			}
 
 			public sealed override Flows.AbstractScreenFlowKind AbstractScreenFlowKind {
@@ -132,15 +132,15 @@ namespace ServiceStudio.Model {
 			/// Setting the same theme again does nothing, so no undo entry is recorded and referers
 			/// and the previous value stay as they are.
 			/// </summary>
-			private void SetTheme(AbstractTheme value, SetReason reason) {
+			private void SetTheme(NewRuntime.AbstractTheme value, SetReason reason) {
 				if (_theme != value) {
 					EnterWriteLock();
 					try {
-						AbstractTheme oldTheme = _theme;
+						NewRuntime.AbstractTheme oldTheme = _theme;
 						// The undo record is created before the field changes so that it captures
 						// the old theme; undoing restores it through the same getter and setter
 						// pair.
-						ServiceStudio.Undo.Operations.CreateChangeField<NRFlows.WebFlow, AbstractTheme>(this, _themeGetter, _themeSetter, ThemePropertyDescriptor.PropertyCSharpType);
+						ServiceStudio.Undo.Operations.CreateChangeField<NRFlows.WebFlow, NewRuntime.AbstractTheme>(this, _themeGetter, _themeSetter, ThemePropertyDescriptor.PropertyCSharpType);
 						_theme = value;
 						// The new theme gets this flow as a referer before the old theme drops it,
 						// so the theme's referer set is updated in both directions within one
@@ -199,7 +199,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public AbstractTheme Theme {
+			public NewRuntime.AbstractTheme Theme {
 				get { return _theme; }
 				set { SetTheme(value, SetReason.PropertyChanged); }
 			}

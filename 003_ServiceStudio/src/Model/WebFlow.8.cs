@@ -236,7 +236,7 @@ namespace ServiceStudio.Model
 				if (NodesShownInESpaceTree.OfType<NRNodes.EmailScreen>().Any() &&
 					NRNodes.EmailScreen.FlowThemeExceedsCssThreshold(this))
 				{
-					addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.FlowThemeTooBigForEmails, this.SafeDisplayName(), NRNodes.EmailScreen.MaxCssThresholdForMessage));
+					addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.FlowThemeTooBigForEmails, this.SafeDisplayName(), NRNodes.EmailScreen.MaxCssThresholdForMessage));
 				}
 
 				// The error-handling checks apply only to flows that contain web screens. Each
@@ -245,15 +245,15 @@ namespace ServiceStudio.Model
 				{
 					if (this.FlowExceptionHandler == null && this.OwnerESpace.GlobalErrorHandler == null)
 					{
-						addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.NoErrorHandlingInFlow, this.Name));
+						addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.NoErrorHandlingInFlow, this.Name));
 					}
 					else if (!HasAllExceptionsHandler(this.FlowExceptionHandler) && !HasAllExceptionsHandler(this.OwnerESpace.GlobalErrorHandler))
 					{
-						addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.NoErrorHandlingForAllExceptions, this.Name));
+						addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.NoErrorHandlingForAllExceptions, this.Name));
 					}
 					else if (this.FlowExceptionHandler != this.OwnerESpace.GlobalErrorHandler && HasAllExceptionsHandler(this.FlowExceptionHandler) && this.OwnerESpace.GlobalErrorHandler != null)
 					{
-						addMessage(new Verify.VerifyMessage(this, Verify.VerifyMessageId.AllExceptionsInNonGlobalFlow, this.Name));
+						addMessage(new ServiceStudio.Verify.VerifyMessage(this, ServiceStudio.Verify.VerifyMessageId.AllExceptionsInNonGlobalFlow, this.Name));
 					}
 				}
 			}

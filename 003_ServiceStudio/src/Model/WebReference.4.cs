@@ -107,6 +107,31 @@ namespace ServiceStudio.Model {
         {
         }
 
+        public WebReference(IParent<WebReference> parent, string name, string originalDescription, string url, string originalName, string wsdl, string endpoint) :
+            base(parent.AsAbstractObject)
+        {
+            _webReferenceMethods = Collections.EmptyCollection<WebReferenceMethod>();
+            _webReferenceStructures = Collections.EmptyCollection<WebReferenceStructure>();
+            _imports = Collections.EmptyCollection<WebReferenceImport>();
+            _externalSchemas = Collections.EmptyCollection<WebReferenceExternalSchema>();
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OriginalDescription = originalDescription;
+                URL = url;
+                OriginalName = originalName;
+                WSDL = wsdl;
+                Endpoint = endpoint;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
         /// <summary>
         /// This constructor takes only a key and sets no name, URL, WSDL or endpoint. Those string
         /// fields keep their null default until something assigns them.

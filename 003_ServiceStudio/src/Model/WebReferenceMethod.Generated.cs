@@ -103,6 +103,27 @@ public WebReferenceMethod(WebReference parent, string name, string originalDescr
 {
 }
 
+public WebReferenceMethod(IParent<WebReferenceMethod> parent, string name, string originalDescription, string originalName, string originalWSDLName)
+    : base(parent.AsAbstractObject)
+{
+    _inputParameters = Collections.EmptySequence<Variables.WebReferenceGenericInputParameter>();
+    _outputParameters = Collections.EmptySequence<Variables.WebReferenceGenericOutputParameter>();
+    _metadata = Collections.EmptySequence<AbstractMetadata>();
+    EnterWriteLock();
+    try
+    {
+        SetName(name);
+        OriginalDescription = originalDescription;
+        OriginalName = originalName;
+        OriginalWSDLName = originalWSDLName;
+        OnAfterInit();
+    }
+    finally
+    {
+        ExitWriteLock();
+    }
+}
+
 /// <summary>
 /// Used by the kind when loading or merging: only the key is known, so the three child sequences
 /// start as shared empty sequences and are replaced when children arrive.

@@ -864,6 +864,25 @@ namespace ServiceStudio.Model
             : this((ServiceStudio.Model.Interfaces.IParent<WebReferenceStructure>)parent, name, originalDescription, originalName, originalWSDLName, originalNamespace)
         {
         }
+
+        public WebReferenceStructure(ServiceStudio.Model.Interfaces.IParent<WebReferenceStructure> parent, String name, String originalDescription, String originalName, String originalWSDLName, String originalNamespace)
+            : base(parent.AsAbstractObject, name)
+        {
+            _attributes = Collections.EmptySequence<WebReferenceStructureAttribute>();
+            EnterWriteLock();
+            try
+            {
+                OriginalDescription = originalDescription;
+                OriginalName = originalName;
+                OriginalWSDLName = originalWSDLName;
+                OriginalNamespace = originalNamespace;
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
         
         /// <summary>
         /// This constructor is used when an instance is created by a loader or on merge.

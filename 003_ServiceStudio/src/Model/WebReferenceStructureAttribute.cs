@@ -213,7 +213,7 @@ namespace ServiceStudio.Model
 
         public static PropertyMetadata OriginalDefaultValuePropertyMetadata { get; } = new PropertyMetadata("OriginalDefaultValue", "OriginalDefaultValue", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
 
-        public static CollectionMetadata OriginalDefaultValueCollectionMetadata { get; } = new CollectionMetadata(OriginalDefaultValuePropertyMetadata.CollectionId, OriginalDefaultValuePropertyMetadata.Name, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+        public static CollectionMetadata OriginalDefaultValueCollectionMetadata { get; } = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue, OriginalDefaultValuePropertyMetadata.Name, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
         #region OriginalDefaultValue property
 
@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
                 obj => obj.OriginalDefaultValue,
                 null,
                 null,
-                OriginalDefaultValuePropertyMetadata.CollectionId,
+                BridaNia.Model.Implementation.CollectionIndex.OriginalDefaultValue,
                 OriginalDefaultValuePropertyMetadata);
 
         /// <summary>

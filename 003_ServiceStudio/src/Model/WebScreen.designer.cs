@@ -8,7 +8,7 @@ namespace ServiceStudio.Model {
     
     using System.Drawing;
     
-    using DebugExtensions = BridaNia.Model.DebugExtensions;
+    using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
     using IFlowNode = BridaNia.Model.IFlowNode;
     using IFlowNodeSignature = BridaNia.Model.IFlowNodeSignature;
@@ -38,7 +38,7 @@ namespace ServiceStudio.Model {
             public static readonly PropertyDescriptors.BooleanPropertyDescriptor<WebScreen> PublicPropertyDescriptor;
             void ServiceStudio.Model.Interfaces.IParent<Permission>.AddChild(Permission child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                    Permissions = Collections.Initialize(value: Permissions, owner: this, metadata: PermissionsCollectionMetadata);
+                    Permissions = Collections.Initialize(collection: Permissions, owner: this, collectionMetadata: PermissionsCollectionMetadata);
                     DebugExtensions.AndCheckResult(Permissions.Add(child));
                 });
                 OnAfterChildAdded(child);
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model {
             }
             void ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.AddChild(ExtendedProperty child, bool isLazyLoading) {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                    ScreenExtendedProperties = Collections.Initialize(value: ScreenExtendedProperties, owner: this, metadata: ScreenExtendedPropertiesCollectionMetadata);
+                    ScreenExtendedProperties = Collections.Initialize(collection: ScreenExtendedProperties, owner: this, collectionMetadata: ScreenExtendedPropertiesCollectionMetadata);
                     if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
                     { _screenExtendedPropertiesIsLoaded = true; }
                     DebugExtensions.AndCheckResult(ScreenExtendedProperties.Add(child));

@@ -69,6 +69,24 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
+            /// Same as the parent-and-name constructor, with the key given by the caller (the model API).
+            /// </summary>
+            internal WebScreenAction(IParent<WebScreenAction> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                this._inputParameters = Collections.EmptySequence<Variables.URLSerializableInputParameter>();
+                this._outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
             /// Builds an WebScreenAction with collections initialized
             /// </summary>
             private WebScreenAction(BridaNia.ObjectKeys.ObjectKey key)

@@ -97,6 +97,22 @@ namespace ServiceStudio.Model
             {
             }
 
+            public WebServiceMethod(ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Flows.WebServiceMethod> parent, string name) : base(parent.AsAbstractObject)
+            {
+                _inputParameters = Collections.EmptySequence<Variables.SerializableInputParameter>();
+                _outputParameters = Collections.EmptySequence<Variables.SerializableOutputParameter>();
+                EnterWriteLock();
+                try
+                {
+                    SetName(name);
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+
             /// <summary>
             /// Shared by the loader and merge paths; both parameter sequences start empty so a load
             /// that finds no parameter children still leaves non-null collections.

@@ -197,7 +197,7 @@ namespace ServiceStudio.Model
                         // The list is built on first access and then reused: base properties
                         // first, followed by Name and Description. Later changes to
                         // base.Properties are not picked up once this cache is filled.
-                        properties = base.Properties.Concat(new[] { NamePropertyDescriptor, DescriptionPropertyDescriptor }).ToArray();
+                        properties = base.Properties.Concat(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor[] { NamePropertyDescriptor, DescriptionPropertyDescriptor }).ToArray();
                     }
                     return properties;
                 }

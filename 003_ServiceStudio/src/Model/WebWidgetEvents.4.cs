@@ -7,6 +7,8 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Enumerations;
+using Method = BridaNia.Model.Implementation.Enumerations.Method;
+using Validation = BridaNia.Model.Implementation.Enumerations.Validation;
 using BridaNia.Model.UI.Web.Events;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -193,6 +195,8 @@ namespace ServiceStudio.Model
 
             #region Public members
 
+
+            partial void InitializeDefaultValues();
 
             /// <summary>
             /// This method is used to initialize all property values based on the property metadata.            
@@ -435,7 +439,7 @@ namespace ServiceStudio.Model
                         // applies.
                         if (destination is Flows.WebScreenAction localAction && localAction.HasAjaxRefreshes)
                         {
-                            Method = Method.Post;
+                            Method = Method.POST;
                         }
                         else if (Method == Method.ReplaceCurrent)
                         {

@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
                     return BaseIsAllowedInKind(parentKind) && parentKind == WebWidgets.AbstractSubmitWidgetKind<WebWidgets.Link.Kind>.Instance;
                 }
 
-                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.LinkOnClick; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidgetEvents_LinkOnClick; } }
 
                 /// <summary>
                 /// Order matters for display: Destination first, then Method, Validation and

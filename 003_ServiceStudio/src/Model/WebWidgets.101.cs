@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
         {
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {                     
-                internal Kind() { }
+                public Kind() { }
 
                 /// <summary>
                 /// Static rather than an override, so callers must reach it through Kind directly;

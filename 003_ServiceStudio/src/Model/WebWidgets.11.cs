@@ -246,8 +246,8 @@ namespace ServiceStudio.Model {
                                     this.ParentEditRecord))
                                 this.PreviousParentEditRecordValue = null;
                             else {
-                                this.ParentEditRecord = this
-                                    .ParentEditRecordPropertyDescriptor.GetValueByPreviousValue(this,
+                                this.ParentEditRecord = 
+                                    ParentEditRecordPropertyDescriptor.GetValueByPreviousValue(this,
                                         this.PreviousParentEditRecordValue);
                                 // A null result means no object with the remembered name exists
                                 // here yet; registering the named reference lets a later rename or
@@ -278,14 +278,14 @@ namespace ServiceStudio.Model {
                     // specific properties are listed in before CustomizePropertiesOrder.
                     if (this.specificProperties == null) {
                         this.specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> {
-                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)this
-                                .ParentEditRecordPropertyDescriptor,
-                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)this
-                                .StylePropertyDescriptor,
-                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)this
-                                .VisiblePropertyDescriptor,
-                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)this
-                                .EnabledPropertyDescriptor,
+                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)
+                                ParentEditRecordPropertyDescriptor,
+                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)
+                                StylePropertyDescriptor,
+                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)
+                                VisiblePropertyDescriptor,
+                            (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)
+                                EnabledPropertyDescriptor,
                             (ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor)new
                                 ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
                                     BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties,

@@ -86,7 +86,7 @@ namespace ServiceStudio.Model
                 if (wasSet(DesignModePropertyMetadata)) {
                     // Switching design mode changes which placeholders are shown, so every
                     // placeholder argument bumps its preview generation to force a redraw.
-                    PlaceholderArguments.Apply(p => p.IncreasePreviewGeneration());
+                    PlaceholderArguments.Apply(p => p.IncreasePreviewGeneration(ContentObjectChangeType.Self));
                 }
             }
 
@@ -151,19 +151,19 @@ namespace ServiceStudio.Model
 
             IEnumerable<DesignMode> IWidgetWithDesignMode.ModesAllowed {
                 get {
-                    yield return DesignMode.Debug;
-                    yield return DesignMode.Preview;
+                    yield return DesignMode.ShowAll;
+                    yield return DesignMode.ShowTrueOrPreview;
                 }
             }
             string IWidgetWithDesignMode.TooltipForMode(DesignMode? mode) {
-                // A null mode means placeholders are hidden. Only Debug and Preview are valid
+                // A null mode means placeholders are hidden. Only ShowAll and ShowTrueOrPreview are valid
                 // otherwise, matching ModesAllowed; any other value throws.
                 if (!mode.HasValue) {
                     return "hide placeholders";
                 } 
                 switch (mode) {
-                    case DesignMode.Debug: return "Show all placeholders";
-                    case DesignMode.Preview: return "Show visible placeholders";
+                    case DesignMode.ShowAll: return "Show all placeholders";
+                    case DesignMode.ShowTrueOrPreview: return "Show visible placeholders";
                     default: throw new InvalidOperationException("Unknown or invalid design mode: " + mode);
                 }
             }
@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
                 // Input dependents are skipped while the module is upgrading. The visited set
                 // starts empty to stop endless recursion through nested block instances.
                 if (child.CollectionMetadata == ArgumentsCollectionMetadata && !OwnerESpace.IsUpgrading) {
-                    WebBlockInstance.InvalidateSelfAndChildWebBlockInstancesDependentOnInputs((IWebBlockInstanceWidget)this, ((Argument)child).ToEnumerable(), new HashSet<IWebBlock>());
+                    ServiceStudio.Model.CrossRuntime.WebBlockInstance.InvalidateSelfAndChildWebBlockInstancesDependentOnInputs((IWebBlockInstanceWidget)this, ((Argument)child).ToEnumerable(), new HashSet<IWebBlock>());
                 }
             }
 
@@ -183,7 +183,9 @@ namespace ServiceStudio.Model
             }
 
             public void SynchronizeArguments() {
-               ArgumentUtils.SynchronizeArguments(this);
+               this.SynchronizeArguments<IInputParameter>();
+               this.SynchronizeArguments<IReferenceParameter>();
+               this.SynchronizeArguments<IServerPlaceholderWidget>();
             }
 
             PropertyDescriptors.PropertyDescriptor IWebBlockInstanceWidget.SourceWebBlockPropertyDescriptor => SourceWebBlockPropertyDescriptor;

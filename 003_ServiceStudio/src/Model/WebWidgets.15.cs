@@ -77,7 +77,7 @@ namespace ServiceStudio.Model
                         Operations.CreateChangeField<ancestorsAndDescendants.CheckBox, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(this
                             , _effectiveWidthGetter
                             , _effectiveWidthSetter
-                            , ServiceStudio.Model.PropertyDescriptors.EffectiveWidthPropertyDescriptor.PropertyCSharpType);
+                            , EffectiveWidthPropertyDescriptor.PropertyCSharpType);
                         _effectiveWidth = value;
                         // Listeners are notified while the write lock is still held and after the
                         // new value is stored, so they see the updated value.
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
                         Operations.CreateChangeField<ancestorsAndDescendants.CheckBox, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(this
                             , _effectiveMarginLeftGetter
                             , _effectiveMarginLeftSetter
-                            , ServiceStudio.Model.PropertyDescriptors.EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
+                            , EffectiveMarginLeftPropertyDescriptor.PropertyCSharpType);
                         _effectiveMarginLeft = value;
                         OnPropertyUpdate(EffectiveMarginLeftPropertyMetadata);
                     }

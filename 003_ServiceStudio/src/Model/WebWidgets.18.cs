@@ -864,6 +864,23 @@ namespace ServiceStudio.Model
 			}
 
 			/// <summary>
+			/// Same as the parent-and-name constructor, with the key given by the caller (the model API).
+			/// </summary>
+			internal EditRecordRow(IParent<EditRecordRow> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+			{
+			    this._cells = Collections.EmptySequence<WebWidgets.EditRecordCell>();
+			    EnterWriteLock();
+			    try
+			    {
+			        OnAfterInit();
+			    }
+			    finally
+			    {
+			        ExitWriteLock();
+			    }
+			}
+
+			/// <summary>
 			/// The row starts with the empty sequence so that Cells is never null; a real
 			/// collection is made on first add or on load.
 			/// </summary>

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using TranslationBehavior = BridaNia.Model.Enumerations.TranslationBehavior;
+using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
+using static BridaNia.Model.Enumerations.CultureExtensions;
+using System.Linq;
 namespace ServiceStudio.Model;
 #nullable enable
 public static partial class WebWidgets
@@ -14,7 +17,7 @@ public static partial class WebWidgets
         /// </summary>
         IEnumerable<global::BridaNia.Model.ITextResource?> IWidgetSignature.TextResources => TextResources?.Resources ?? global::System.Linq.Enumerable.Empty<global::BridaNia.Model.ITextResource>();
 
-        void IWidgetSignature.CreateOrUpdateTranslation(Model.Enumerations.Culture culture, string id, string value)
+        void IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
         {
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }

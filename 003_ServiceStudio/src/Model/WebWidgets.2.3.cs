@@ -73,7 +73,7 @@ namespace ServiceStudio.Model
 				// value.
 				StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_styleGetter = obj => (((AbstractReferenceSingleRecordRow)obj)._style);
-				_styleSetter = (obj, val) => (((AbstractReferenceSingleRecordRow)obj)._style = val);
+				_styleSetter = (obj, val) => ((AbstractReferenceSingleRecordRow)obj)._style = val;
 				StylePropertyDescriptor = new StylePropertyDescriptor<AbstractReferenceSingleRecordRow>(new PropertyDescriptorInfo(PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, false, true, false, obj => null, null), o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
 			}
 

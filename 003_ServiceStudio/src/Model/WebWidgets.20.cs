@@ -27,8 +27,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Extensions.Connector;
-using ServiceStudio.PluginAPI.Extensions.Theme;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;

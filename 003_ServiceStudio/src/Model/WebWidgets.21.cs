@@ -700,15 +700,15 @@ namespace ServiceStudio.Model
 					if (Type != ImageType.URL)
 					{
 						// non-URL images shouldn't have the URL property set
-						SetURL(null);
+						SetURL((string)null);
 					}
 					if (Type != ImageType.GeneratedImage)
 					{
 						// non-generated images shouldn't have the properties for generated images set
-						SetFilename(null);
+						SetFilename((string)null);
 						Cache = CacheDefaultValue;
 						Attribute = null;
-						SetEntityIdentifier(null);
+						SetEntityIdentifier((string)null);
 					}
 				}
 

@@ -241,7 +241,7 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
     // validation widget, with the property name passed along to name the property in the cast.
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.IObject BridaNia.Model.UI.Web.Widgets.IInputWidget.ValidationParent
-    { get { return this.ParentEditRecord; } set { this.ParentEditRecord = global::ServiceStudio.Model.API.V1.ModelExtensions.TryCast<Interfaces.IValidationWidget>(this, value, nameof(BridaNia.Model.UI.Web.Widgets.IInputWidget.ValidationParent)); } }
+    { get { return (BridaNia.Model.IObject)this.ParentEditRecord; } set { this.ParentEditRecord = global::ServiceStudio.Model.API.V1.ModelExtensions.TryCast<Interfaces.IValidationWidget>(this, value, nameof(BridaNia.Model.UI.Web.Widgets.IInputWidget.ValidationParent)); } }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     BridaNia.Model.IExpression BridaNia.Model.UI.Web.Widgets.IInputWidget.Variable
@@ -485,7 +485,7 @@ public sealed partial class Input : WebWidgets.AbstractInput, BridaNia.Model.UI.
     { visitor.Visit(this); }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
-    protected sealed override global::ServiceStudio.Visitors.VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
+    protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
     { return visitor.OnEnter(this); }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]

@@ -94,10 +94,10 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, TitlePropertyDescriptor.CollectionIndex);
 
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-                    loader.LoadChildren(this, CHILD_WIDGETS_COLLECTION_INDEX);
+                    loader.LoadChildren(this, ChildWidgetsIndex);
 
                 if (loader.ShouldLoad(OnClickCollectionMetadata))
-                    loader.LoadChildren(this, ON_CLICK_COLLECTION_INDEX);
+                    loader.LoadChildren(this, OnClickIndex);
             }
             
             public override void SaveChildren(IXmlSerializer saver)
@@ -232,9 +232,9 @@ namespace ServiceStudio.Model
                                     VisiblePropertyDescriptor,
                                     AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor,
                                     IsDefaultPropertyDescriptor,
-                                    new ChildrenWrapperPropertyDescriptor(ON_CLICK_COLLECTION_INDEX, "OnClick"),
-                                    new ChildrenWrapperPropertyDescriptor(WebWidgets.WidgetExtendedPropertiesPropertyDescriptor.CollectionIndex, "ExtendedProperties"), 
-                                    new ChildrenWrapperPropertyDescriptor(CHILD_WIDGETS_COLLECTION_INDEX,"ChildWidgets")
+                                    new ChildrenWrapperPropertyDescriptor(OnClickIndex, "OnClick"),
+                                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"), 
+                                    new ChildrenWrapperPropertyDescriptor(ChildWidgetsIndex,"ChildWidgets")
                                 };
                     }
                     return specificProperties;

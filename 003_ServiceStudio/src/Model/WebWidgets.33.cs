@@ -4,7 +4,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using static ServiceStudio.ARTHelpers.ArtHelperDefinitions;
 
 namespace ServiceStudio.Model
 {

@@ -458,7 +458,8 @@ namespace ServiceStudio.Model
 
       private static readonly System.Action<WebWidgets.ReferenceIf, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertySetter = (WebWidgets.ReferenceIf obj, BridaNia.Model.Implementation.Enumerations.DesignMode val) => obj.DesignMode = val;
 
-      public static readonly SSObjectPropertyDescriptor<WebWidgets.ReferenceIf, BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceIf, BridaNia.Model.Implementation.Enumerations.DesignMode>
+      public static readonly EnumPropertyDescriptor<WebWidgets.ReferenceIf, BridaNia.Model.Implementation.Enumerations.DesignMode>
+         DesignModePropertyDescriptor = new EnumPropertyDescriptor<WebWidgets.ReferenceIf, BridaNia.Model.Implementation.Enumerations.DesignMode>
         (new PropertyDescriptorInfo(
           BridaNia.MetaModel.Enumerations.PropertyType.DesignMode
         , "DesignMode"
@@ -483,6 +484,8 @@ namespace ServiceStudio.Model
       #endregion
 
       #endregion
+      partial void InitializeDefaultValues();
+
       /// <summary>
       /// Only a value still at Default is overwritten, so a design mode set earlier is kept.
       /// </summary>

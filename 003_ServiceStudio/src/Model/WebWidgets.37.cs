@@ -663,7 +663,7 @@ namespace ServiceStudio.Model
             {
                 // Outside an upgrade or merge, recomputing the cache is treated as a misuse of the
                 // call.
-                if (!OwnerESpace.IsUpgrading&& OwnerESpace.MergeStep == MergeStep.NotMerging)
+                if (!OwnerESpace.IsUpgrading&& OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.NotMerging)
                 {
                     throw new InvalidOperationException();
                 }

@@ -403,11 +403,11 @@ namespace ServiceStudio.Model
                 // Metadata objects are created before the descriptors, whose lambdas return them.
                 // The two Effective* entries differ from the others in their display name and
                 // their last flag.
-                WidthPropertyMetadata = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-                MarginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-                MarginTopPropertyMetadata = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-                EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
-                EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+                WidthPropertyMetadataField = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                MarginLeftPropertyMetadataField = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                MarginTopPropertyMetadataField = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                EffectiveWidthPropertyMetadataField = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+                EffectiveMarginLeftPropertyMetadataField = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
 
                 // These accessors go through the public properties. Edits made through a property
                 // descriptor therefore go through normalisation, locking and undo recording.
@@ -422,21 +422,21 @@ namespace ServiceStudio.Model
                 Func<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> effectiveMarginLeftGetter = obj => obj.EffectiveMarginLeft;
                 Action<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> effectiveMarginLeftSetter = (obj, val) => obj.EffectiveMarginLeft = val;
 
-                WidthPropertyDescriptor = new PropertyDescriptors.WidthPropertyDescriptor<ReferenceRadioButton>(
+                WidthPropertyDescriptorField = new PropertyDescriptors.WidthPropertyDescriptor<ReferenceRadioButton>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null, null),
                     o => WidthPropertyMetadata, widthGetter, widthSetter);
-                MarginLeftPropertyDescriptor = new PropertyDescriptors.HorizontalMarginPropertyDescriptor<ReferenceRadioButton>(
+                MarginLeftPropertyDescriptorField = new PropertyDescriptors.HorizontalMarginPropertyDescriptor<ReferenceRadioButton>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null, null),
                     o => MarginLeftPropertyMetadata, marginLeftGetter, marginLeftSetter);
-                MarginTopPropertyDescriptor = new PropertyDescriptors.VerticalMarginPropertyDescriptor<ReferenceRadioButton>(
+                MarginTopPropertyDescriptorField = new PropertyDescriptors.VerticalMarginPropertyDescriptor<ReferenceRadioButton>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null, null),
                     o => MarginTopPropertyMetadata, marginTopGetter, marginTopSetter);
                 // The default value is taken from the instance, which is always
                 // default(EffectiveWidthType).
-                EffectiveWidthPropertyDescriptor = new PropertyDescriptors.EnumPropertyDescriptor<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(
+                EffectiveWidthPropertyDescriptorField = new PropertyDescriptors.EnumPropertyDescriptor<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((ReferenceRadioButton)obj).EffectiveWidthDefaultValue, null),
                     o => EffectiveWidthPropertyMetadata, effectiveWidthGetter, effectiveWidthSetter);
-                EffectiveMarginLeftPropertyDescriptor = new PropertyDescriptors.EnumPropertyDescriptor<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(
+                EffectiveMarginLeftPropertyDescriptorField = new PropertyDescriptors.EnumPropertyDescriptor<ReferenceRadioButton, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((ReferenceRadioButton)obj).EffectiveMarginLeftDefaultValue, null),
                     o => EffectiveMarginLeftPropertyMetadata, effectiveMarginLeftGetter, effectiveMarginLeftSetter);
             }

@@ -302,7 +302,7 @@ namespace ServiceStudio.Model {
 				if(typeof(Type) == typeof(IWatchable)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
 				if(typeof(Type) == typeof(IWebBlockInstanceWidget)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
 				if(typeof(Type) == typeof(IWidget)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
-				if(typeof(Type) == typeof(WebWidgets.IAbstractTable)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
+				if(typeof(Type) == typeof(ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
 				if(typeof(Type) == typeof(WebWidgets.AbstractReferenceWebBlockInstance)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
 				if(typeof(Type) == typeof(WebWidgets.ReferenceImage)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }
 				if(typeof(Type) == typeof(WebWidgets.ReferencePlaceholder)) { yield return HeaderRowCollectionMetadata; yield return DataRowCollectionMetadata; yield break; }

@@ -261,7 +261,7 @@ namespace ServiceStudio.Model
 				set
 				{
 					// A value that is not a record type ends up as a null Type.
-					this.Type = (value as Records.AbstractRecord);
+					this.Type = (value as AbstractRecord);
 				}
 			}
 

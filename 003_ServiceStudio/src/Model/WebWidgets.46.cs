@@ -499,6 +499,20 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
+            [ModelAPIConstructor]
+            internal ShowRecordRow(IParent<ShowRecordRow> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+            {
+                _cells = Collections.EmptySequence<ServiceStudio.Model.WebWidgets.ShowRecordCell>();
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
 
             /// <summary>
             /// Starts with a shared empty sequence, and a real collection is only allocated once

@@ -77,7 +77,7 @@ namespace ServiceStudio.Model
                 {
                     // Unlike the key-based paths, this attaches the new Container to the given
                     // parent at creation.
-                    return new Container(parent);
+                    return new Container(parent, null);
                 }
                 
                 /// <summary>
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
                 {
                     // Feature reports count the widget under this class, so changing it moves
                     // Container usage to another category.
-                    get { return SoftwareUnitClass.Container; }
+                    get { return SoftwareUnitClass.WebWidgets_Container; }
                 }
 
                 /// <summary>

@@ -185,13 +185,13 @@ public static partial class WebWidgets
         #region Events
 
         /// <summary>
-        /// Recomputing during the Copying merge step is rejected unless the eSpace is upgrading,
+        /// Recomputing during the MergeProperties merge step is rejected unless the eSpace is upgrading,
         /// because the effective values are then taken from the foreign copy by
         /// MergeRegularProperties.
         /// </summary>
         public void InvalidateLayoutCacheProperties()
         {
-            if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ESpaceMergeStep.Copying)
+            if (!OwnerESpace.IsUpgrading && OwnerESpace.MergeStep == ServiceStudio.Merge.MergeStep.MergeProperties)
             {
                 throw new InvalidOperationException();
             }
@@ -375,7 +375,7 @@ public static partial class WebWidgets
             {
                 // References inside the expression are remapped from foreign objects to local ones
                 // while it is copied.
-                AbstractExpression.SetExpression(this, DisplayPropertyDescriptor, foreign!.Display, obj => MatchTree.ForeignToLocal(obj));
+                ServiceStudio.Expressions.AbstractExpression.SetExpression(this, DisplayPropertyDescriptor, foreign!.Display, obj => MatchTree.ForeignToLocal(obj));
                 if (foreign!.Display != null)
                 {
                     // The foreign match is adopted and pointed back at the new local expression,

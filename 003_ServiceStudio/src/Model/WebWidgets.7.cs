@@ -20,8 +20,64 @@ namespace ServiceStudio.Model
     {
 
         public abstract partial class AbstractReferenceInput : WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation,
-                                                               Interfaces.WebWidgetInterfaces.IAbstractInput
+                                                               Interfaces.WebWidgetInterfaces.IAbstractInput, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature
         {
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _width;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginTop;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::ServiceStudio.Expressions.AbstractExpression _mandatory;
+
+            /// <summary>
+            /// This cache adds no entries of its own. AddEntries only calls the base, so the scope
+            /// is the same as the parent widget's.
+            /// </summary>
+            protected class AbstractReferenceInputScopeCache : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeCache
+            {
+                private AbstractReferenceInput Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceInput) owner;
+                    }
+                }
+
+                public AbstractReferenceInputScopeCache(AbstractReferenceInput owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds no members beyond the base entry. The Owner property only casts
+            /// OwnerObject to this type.
+            /// </summary>
+            protected class AbstractReferenceInputScopeEntry : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
+            {
+                private AbstractReferenceInput Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceInput) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceInputScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractReferenceInput owner) : base(parent, context, owner)
+                {
+                }
+            }
+
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
@@ -211,8 +267,62 @@ namespace ServiceStudio.Model
                                                      Interfaces.WebWidgetInterfaces.IAbstractRow,
                                                      HtmlModel.IHtmlElement,
                                                      IObjectWithExtendedProperties,
-                                                     IParent<ReferenceExtendedProperty>
+                                                     IParent<ReferenceExtendedProperty>, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature
         {
+            /// <summary>
+            /// The filter is passed by name to the persistence attribute below. It marks extended
+            /// properties that come from the system structure.
+            /// </summary>
+            private static readonly Func<ReferenceExtendedProperty, bool> IsExtendedPropertyFromSystemStructure = x => x.FromSystemStructure;
+
+            /// <summary>
+            /// IgnoreFilterMembers with IsExtendedPropertyFromSystemStructure tells modification
+            /// tracking to skip extended properties the filter selects. The name in the string must
+            /// match the field above.
+            /// </summary>
+            [PersistPropertyAttribute(PropertyValueModificationTracking.IgnoreFilterMembers, "IsExtendedPropertyFromSystemStructure", Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+
+            /// <summary>
+            /// This cache adds no entries of its own; AddEntries only defers to the base.
+            /// </summary>
+            protected class AbstractReferenceRowScopeCache : AbstractReferenceServerWebWidgetScopeCache
+            {
+                private AbstractReferenceRow Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceRow) owner;
+                    }
+                }
+
+                public AbstractReferenceRowScopeCache(AbstractReferenceRow owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
+            /// </summary>
+            protected class AbstractReferenceRowScopeEntry : AbstractReferenceServerWebWidgetScopeEntry
+            {
+                private AbstractReferenceRow Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceRow) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceRowScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractReferenceRow owner) : base(parent, context, owner)
+                {
+                }
+            }
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
@@ -673,6 +783,49 @@ namespace ServiceStudio.Model
         }
         public abstract partial class AbstractReferenceSingleRecordCell : WebWidgets.AbstractReferenceCellWithColumnAndRowSpan, BridaNia.Model.UI.IWidgetSignature, Interfaces.WebWidgetInterfaces.IAbstractSingleRecordCell
         {
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected global::BridaNia.Model.Implementation.Enumerations.SingleRecordCellType _type;
+
+            /// <summary>
+            /// Like the other widgets, this cache adds no entries of its own.
+            /// </summary>
+            protected class AbstractReferenceSingleRecordCellScopeCache : AbstractReferenceCellWithColumnAndRowSpanScopeCache
+            {
+                private AbstractReferenceSingleRecordCell Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceSingleRecordCell) owner;
+                    }
+                }
+
+                public AbstractReferenceSingleRecordCellScopeCache(AbstractReferenceSingleRecordCell owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
+            /// </summary>
+            protected class AbstractReferenceSingleRecordCellScopeEntry : AbstractReferenceCellWithColumnAndRowSpanScopeEntry
+            {
+                private AbstractReferenceSingleRecordCell Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceSingleRecordCell) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceSingleRecordCellScopeEntry(global::ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractReferenceSingleRecordCell owner) : base(parent, context, owner)
+                {
+                }
+            }
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
             {

@@ -175,14 +175,6 @@ namespace ServiceStudio.Model
 			public Link(IParent<WebWidgets.AbstractTopLevelWidget> parent) : this (parent, (string) null) {}
 
 			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-			partial void PropertiesInitialize(string title)
-			{
-				// The title parameter is not used; the title always comes from the loader's stored
-				// value for TitlePropertyMetadata, so this path needs an active loader.
-				SetTitle(loader.GetString(TitlePropertyMetadata));
-			}
-
-			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
 			private static void AddChildUnsafe_relationship(WebWidgets.Link parent, WebWidgets.AbstractTopLevelWidget child)
 			{
 				// Creates the child list on first use, tying it to this parent and its collection

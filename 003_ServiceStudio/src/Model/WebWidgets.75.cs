@@ -86,7 +86,7 @@ namespace ServiceStudio.Model {
                 /// </summary>
                 public override SoftwareUnitClass SoftwareUnitClass {
                     get {
-                        return SoftwareUnitClass.Container;
+                        return SoftwareUnitClass.WebWidgets_Container;
                     }
                 }
 
@@ -100,18 +100,18 @@ namespace ServiceStudio.Model {
 				get {
                 
 				//CustomStyle first, because other properties may be interested it
-				yield return AbstractWidget.CustomStylePropertyDescriptor.Bind(AbstractWidget.CustomStylePropertyMetadata);
+				yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
 
                 // Dimension
-				yield return AbstractReferenceContainer.WidthPropertyDescriptor.Bind(AbstractReferenceContainer.WidthPropertyMetadata);
-                yield return AbstractReferenceContainer.MarginLeftPropertyDescriptor.Bind(AbstractReferenceContainer.MarginLeftPropertyMetadata);
-                yield return AbstractReferenceContainer.MarginTopPropertyDescriptor.Bind(AbstractReferenceContainer.MarginTopPropertyMetadata);
+				yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.WidthPropertyDescriptor, AbstractReferenceContainer.WidthPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.MarginLeftPropertyDescriptor, AbstractReferenceContainer.MarginLeftPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.MarginTopPropertyDescriptor, AbstractReferenceContainer.MarginTopPropertyMetadata);
                 
                 // The Effective values are listed after the raw Width and margins they are
                 // presumably derived from; keep that order if more dimension properties are added.
-                yield return AbstractReferenceContainer.EffectiveWidthPropertyDescriptor.Bind(AbstractReferenceContainer.EffectiveWidthPropertyMetadata);
-                yield return AbstractReferenceContainer.EffectiveMarginLeftPropertyDescriptor.Bind(AbstractReferenceContainer.EffectiveMarginLeftPropertyMetadata);
-                yield return AbstractReferenceContainer.HeightPropertyDescriptor.Bind(AbstractReferenceContainer.HeightPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.EffectiveWidthPropertyDescriptor, AbstractReferenceContainer.EffectiveWidthPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.EffectiveMarginLeftPropertyDescriptor, AbstractReferenceContainer.EffectiveMarginLeftPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractReferenceContainer.HeightPropertyDescriptor, AbstractReferenceContainer.HeightPropertyMetadata);
             }
 		}
 		

@@ -40,6 +40,17 @@ namespace ServiceStudio.Model
 			private static readonly Func<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> _typeGetter;
 			private static readonly Action<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> _typeSetter;
 			public static readonly EnumPropertyDescriptor<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType> TypePropertyDescriptor;
+			public static readonly PropertyMetadata TypePropertyMetadata;
+
+			/// <summary>
+			/// The default Type is Normal.
+			/// </summary>
+			public BridaNia.Model.Implementation.Enumerations.SingleRecordCellType TypeDefaultValue => BridaNia.Model.Implementation.Enumerations.SingleRecordCellType.Normal;
+
+			/// <summary>
+			/// The single-record table this cell belongs to; each cell kind gives its own table type.
+			/// </summary>
+			public abstract override AbstractReferenceSingleRecordTable GetParentTable();
 
 			#region Initialization
 
@@ -52,7 +63,7 @@ namespace ServiceStudio.Model
 				// The getter and setter touch the field directly, so undo can restore a value
 				// without going through SetType and its change events.
 				_typeGetter = obj => (((AbstractReferenceSingleRecordCell)obj)._type);
-				_typeSetter = (obj, val) => (((AbstractReferenceSingleRecordCell)obj)._type = val);
+				_typeSetter = (obj, val) => ((AbstractReferenceSingleRecordCell)obj)._type = val;
 				TypePropertyDescriptor = new EnumPropertyDescriptor<AbstractReferenceSingleRecordCell, BridaNia.Model.Implementation.Enumerations.SingleRecordCellType>(new PropertyDescriptorInfo(PropertyType.Enum, "Type", "Type", null, null, false, false, false, false, false, false, false, obj => ((AbstractReferenceSingleRecordCell)obj).TypeDefaultValue, null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val);
 			}
 

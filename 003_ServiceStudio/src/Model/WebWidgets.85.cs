@@ -110,44 +110,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Metadata for attribute: Cells
                 /// </summary>
-                public static CollectionMetadata<ReferenceTableRow, ReferenceTableCell> CellsCollectionMetadata = new CollectionMetadata<ReferenceTableRow, ReferenceTableCell>(NullReferencesProtectedCollectionType.DefaultInstance) {
-                    FilterPredicate = (ReferenceTableCell x) => { return x.FromSystemStructure; },
-                    FieldGetter = (ReferenceTableRow obj) => obj._cells,
-                    FieldSetter = (ReferenceTableRow obj, ISSSequence<ReferenceTableCell> val) => obj._cells = val
-                };
-                #region IRow Members
-
-                /// <summary>
-                /// IAbstractRow Members
-                /// </summary>
-                partial void BeforeInsertingChildAt(AbstractWidget child, string childName, int? indexInParent, CollectionMetadata collectionMetadata)
-                {
-                    // Children are routed by the element type's simple name, so only a collection
-                    // whose element type is named ReferenceTableCell reaches AddCell; any other
-                    // collection, such as the extended properties, passes through without side
-                    // effects here.
-                    switch (collectionMetadata.ElementType.Name)
-                    {
-                        case ("ReferenceTableCell"):
-                            // The cast cannot fail for a ReferenceTableCell collection, because
-                            // the element type name matched above.
-                            AddCell((ReferenceTableCell)child);
-                            break;
-                    }
-                }
-                partial void BeforeRemovingChildAt(AbstractWidget child, string childName, int indexInParent, CollectionMetadata collectionMetadata)
-                {
-                    switch (collectionMetadata.ElementType.Name)
-                    {
-                        case ("ReferenceTableCell"):
-                            // Removal goes by position, so indexInParent must be the cell's index
-                            // within Cells itself. An index outside the sequence is left to
-                            // RemoveAt to reject.
-                            RemoveCellAt(this, indexInParent);
-                            break;
-                    }
-                }
-                #endregion
+                public static CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceTableCell.Kind), false, false, false, false, false, false, false, false, false, false);
                 private class ReferenceTableRowScopeCache : AbstractReferenceRowScopeCache {
                     private new ReferenceTableRow Owner { get { return (ReferenceTableRow)base.owner; } }
                     public ReferenceTableRowScopeCache(ReferenceTableRow owner) : base(owner) { }
@@ -162,26 +125,6 @@ namespace ServiceStudio.Model
                     public ReferenceTableRowScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ReferenceTableRow owner) : base(parent, context, owner) { }
                 }
 
-                #region Cells
-
-            private void AddCell(ReferenceTableCell child)
-            {
-                // Cells may not have been created yet when the first cell arrives, so it is
-                // initialized against CellsCollectionMetadata before the add. Skipping this would
-                // make the first insert run on an empty field.
-                Cells = Collections.Initialize(Cells, this, CellsCollectionMetadata);
-                // The result of Add is passed to AndCheckResult rather than dropped, so an add
-                // that reports failure, such as a rejected duplicate, is surfaced instead of lost
-                // silently.
-                DebugExtensions.AndCheckResult(Cells.Add(child));
-            }
-
-            private void RemoveCellAt(ReferenceTableRow obj, int indexInParent)
-            {
-                obj.Cells.RemoveAt(indexInParent);
-            }
-
-            #endregion
 
         }
 

@@ -124,6 +124,14 @@ namespace ServiceStudio.Model
 
 		public sealed partial class Link : AbstractSubmitWidget, Interfaces.WebWidgetInterfaces.ILink
 		{
+			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
+			partial void PropertiesInitialize(string title)
+			{
+				// The title parameter is not used; the title always comes from the loader's stored
+				// value for TitlePropertyMetadata, so this path needs an active loader.
+				SetTitle(loader.GetString(TitlePropertyMetadata));
+			}
+
 
             public static implicit operator LinkInstanceData(Link widget)
             {

@@ -19,6 +19,59 @@ yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDesc
  ///          Reference table row widget
  /// </summary>
 public sealed partial class ReferenceTableRow : AbstractReferenceRow, Interfaces.WebWidgetInterfaces.ITableRow {
+                #region IRow Members
+
+                /// <summary>
+                /// IAbstractRow Members
+                /// </summary>
+                partial void BeforeInsertingChildAt(AbstractWidget child, string childName, int? indexInParent, CollectionMetadata collectionMetadata)
+                {
+                    // Children are routed by the element type's simple name, so only a collection
+                    // whose element type is named ReferenceTableCell reaches AddCell; any other
+                    // collection, such as the extended properties, passes through without side
+                    // effects here.
+                    switch (collectionMetadata.ElementType.Name)
+                    {
+                        case ("ReferenceTableCell"):
+                            // The cast cannot fail for a ReferenceTableCell collection, because
+                            // the element type name matched above.
+                            AddCell((ReferenceTableCell)child);
+                            break;
+                    }
+                }
+                partial void BeforeRemovingChildAt(AbstractWidget child, string childName, int indexInParent, CollectionMetadata collectionMetadata)
+                {
+                    switch (collectionMetadata.ElementType.Name)
+                    {
+                        case ("ReferenceTableCell"):
+                            // Removal goes by position, so indexInParent must be the cell's index
+                            // within Cells itself. An index outside the sequence is left to
+                            // RemoveAt to reject.
+                            RemoveCellAt(this, indexInParent);
+                            break;
+                    }
+                }
+                #endregion
+                #region Cells
+
+            private void AddCell(ReferenceTableCell child)
+            {
+                // Cells may not have been created yet when the first cell arrives, so it is
+                // initialized against CellsCollectionMetadata before the add. Skipping this would
+                // make the first insert run on an empty field.
+                Cells = Collections.Initialize(Cells, this, CellsCollectionMetadata);
+                // The result of Add is passed to AndCheckResult rather than dropped, so an add
+                // that reports failure, such as a rejected duplicate, is surfaced instead of lost
+                // silently.
+                DebugExtensions.AndCheckResult(Cells.Add(child));
+            }
+
+            private void RemoveCellAt(ReferenceTableRow obj, int indexInParent)
+            {
+                obj.Cells.RemoveAt(indexInParent);
+            }
+
+            #endregion
 
 public sealed partial class Kind : AbstractReferenceRowKind<Kind>
 {

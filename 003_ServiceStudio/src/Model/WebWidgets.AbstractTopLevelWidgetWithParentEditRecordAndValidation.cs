@@ -27,42 +27,6 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecordAndValidation: AbstractTopLevelWidgetWithParentEditRecord, IWidgetThatCanSubmit, IWidgetWithParentEditRecordAndValidation, IAbstractTopLevelWidgetWithParentEditRecordAndValidation
         {
-            /// <summary>
-            /// Adds no scope entries beyond the parent-edit-record widget's cache.
-            /// </summary>
-            protected class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache: AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeCache
-            {
-                private AbstractTopLevelWidgetWithParentEditRecordAndValidation Owner { get { return (AbstractTopLevelWidgetWithParentEditRecordAndValidation) owner; } }
-                public AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache(AbstractTopLevelWidgetWithParentEditRecordAndValidation owner) : base(owner)
-                {
-                }
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-            /// <summary>
-            /// Scope entry for widgets that can validate; it adds "Valid" and "ValidationMessage"
-            /// after the inherited entries, including "Id".
-            /// </summary>
-            protected partial class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeEntry
-            {
-                private AbstractTopLevelWidgetWithParentEditRecordAndValidation Owner { get { return (AbstractTopLevelWidgetWithParentEditRecordAndValidation)OwnerObject; } }
-                public AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry(ScopeEntry parent, AbstractObject context, AbstractTopLevelWidgetWithParentEditRecordAndValidation owner): base(parent, context, owner)
-                {
-                }
-                protected override IEnumerable<ScopeEntry> GetChildren()
-                {
-                    return base.GetChildren().Concat(GetRuntimeProperties());
-                }
-                private IEnumerable<ScopeEntry> GetRuntimeProperties()
-                {
-                    // Boolean runtime property for the widget's validation result; the flag is
-                    // false here, unlike "Id".
-                    yield return new RuntimeProperty(this, context, "Valid", false, TypeKind.Boolean);
-                    yield return new RuntimeProperty(this, context, "ValidationMessage", false, TypeKind.Text);
-                }
-            }
             #region Metadata
             #region Structure Metadata
             #endregion
@@ -76,11 +40,6 @@ namespace ServiceStudio.Model
             #endregion
             #endregion
             #region Fields
-            /// <summary>
-            /// Holds the single change event; it has no property metadata, so it is set only
-            /// through the property or Internal_SetOnChange.
-            /// </summary>
-            private WebWidgetEvents.OnChange _onChange;
             #endregion
             #region Constructors
             /// <summary>
@@ -102,15 +61,6 @@ namespace ServiceStudio.Model
                 #endregion
                 #region Load from Context
                 #endregion
-            }
-            /// <summary>
-            /// The debug check asserts that OnChange is still unset, so only one change event is
-            /// attached per widget.
-            /// </summary>
-            protected void Internal_SetOnChange(WebWidgetEvents.OnChange child)
-            {
-                DebugExtensions.MustNotBeSet(OnChange);
-                OnChange = child;
             }
             #endregion
         }

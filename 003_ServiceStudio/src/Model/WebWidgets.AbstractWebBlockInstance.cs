@@ -28,57 +28,6 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractWebBlockInstance: AbstractTopLevelWidget, IServerWebBlockInstanceWidget, IWebBlockInstanceWidget, IAbstractWebBlockInstance
         {
-            /// <summary>
-            /// Block instances reuse the top-level widget cache without extra entries.
-            /// </summary>
-            protected class AbstractWebBlockInstanceScopeCache: AbstractTopLevelWidget.AbstractTopLevelWidgetScopeCache
-            {
-                private AbstractWebBlockInstance Owner { get { return (AbstractWebBlockInstance) owner; } }
-                public AbstractWebBlockInstanceScopeCache(AbstractWebBlockInstance owner) : base(owner)
-                {
-                }
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-            /// <summary>
-            /// Expression scope for a block instance: "Id", plus runtime properties supplied by the
-            /// source block.
-            /// </summary>
-            protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
-            {
-                private AbstractWebBlockInstance Owner { get { return (AbstractWebBlockInstance)OwnerObject; } }
-                public AbstractWebBlockInstanceScopeEntry(ScopeEntry parent, AbstractObject context, AbstractWebBlockInstance owner): base(parent, context, owner)
-                {
-                }
-                protected override IEnumerable<ScopeEntry> GetChildren()
-                {
-                    return base.GetChildren().Concat(GetRuntimeProperties());
-                }
-                private IEnumerable<ScopeEntry> GetRuntimeProperties()
-                {
-                    yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
-                }
-                /// <summary>
-                /// Extra children depend on the source block; with no source block set, only the
-                /// base extra children are returned.
-                /// </summary>
-                protected override IEnumerable<ScopeEntry> GetExtraChildren()
-                {
-                    IEnumerable<ScopeEntry> result = base.GetExtraChildren();
-                    if (Owner.SourceWebBlock != null)
-                    {
-                        // Only the source block's custom runtime properties that are visible for
-                        // this entry and context are added.
-                        result = result.Concat(Owner.SourceWebBlock.CustomRuntimeProperties.VisibleScopeEntries(this, context));
-                        // "Valid" is exposed only when the source block has validation behavior,
-                        // so expressions on other blocks cannot see it.
-                        if (Owner.SourceWebBlock.HasValidationBehavior) result = result.Concat(new ScopeEntry[] {Owner.SourceWebBlock.ValidRuntimeProperty.AsScopeEntry(this, context)});
-                    }
-                    return result;
-                }
-            }
             #region Metadata
             #region Structure Metadata
             #endregion

@@ -854,7 +854,7 @@ namespace ServiceStudio.Model
 				{
 						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttributeParent);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributeParentPropertyDescriptor,
-								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
+								ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributeParentPropertyDescriptor.GetDisplayName(this),
 								PreviousSourceAttributeParentValue.PreviousNameUsedInReference));
 
@@ -865,7 +865,7 @@ namespace ServiceStudio.Model
 				{
 						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttribute);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributePropertyDescriptor,
-								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
+								ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributePropertyDescriptor.GetDisplayName(this),
 								PreviousSourceAttributeValue.PreviousNameUsedInReference));
 
@@ -874,7 +874,7 @@ namespace ServiceStudio.Model
 				{
 						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceAttributeRecord);
 						addMessage(new Verify.VerifyMessage(this, SourceAttributeRecordPropertyDescriptor,
-								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
+								ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceAttributeRecordPropertyDescriptor.GetDisplayName(this),
 								PreviousSourceAttributeRecordValue.PreviousNameUsedInReference));
 
@@ -883,7 +883,7 @@ namespace ServiceStudio.Model
 				{
 						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceIdentifierAttributeRecord);
 						addMessage(new Verify.VerifyMessage(this, SourceIdentifierAttributeRecordPropertyDescriptor,
-								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
+								ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceIdentifierAttributeRecordPropertyDescriptor.GetDisplayName(this),
 								PreviousSourceIdentifierAttributeRecordValue.PreviousNameUsedInReference));
 
@@ -892,7 +892,7 @@ namespace ServiceStudio.Model
 				{
 						global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(SourceIdentifierAttribute);
 						addMessage(new Verify.VerifyMessage(this, SourceIdentifierAttributePropertyDescriptor,
-								Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
+								ServiceStudio.Verify.VerifyMessageId.InvalidOptionalPropertyValue_PropertyIn_WithPrevious,
 								SourceIdentifierAttributePropertyDescriptor.GetDisplayName(this),
 								PreviousSourceIdentifierAttributeValue.PreviousNameUsedInReference));
 

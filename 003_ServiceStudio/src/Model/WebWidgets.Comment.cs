@@ -28,50 +28,12 @@ namespace ServiceStudio.Model {
 		{
 			#region Static members
 
-			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind, IWidgetKind, IDraggableType
-			{
-				private static readonly Icon _icon;
-				public override string TagName => "WebWidgets.Comment";
-
-				public override string DisplayName => "Comment";
-
-				public override Icon Icon => _icon;
-
-				public override bool IsAdvanced => true;
-
-				/// <summary>
-				/// Loading and merging both build the comment from its key, while placing it in the
-				/// designer builds it from the parent.
-				/// </summary>
-				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-				{
-					return new Comment(key);
-				}
-
-				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-				{
-					return new Comment(key);
-				}
-
-				public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
-				{
-					return new Comment(parent);
-				}
-
-				public override int PropertyHelpId => 30083;
-
-				public override string DocName => "Comment";
-
-				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass =>
-					BridaNia.Model.Implementation.SoftwareUnitClass.Comment;
-			}
 
 			#endregion
 			
 			
 			#region IWidgetWithDesignMode Implementation
 			
-			private int _designMode;
 
 			/// <summary>
 			/// Only the Rich mode counts as design mode; every other CommentDesignMode value

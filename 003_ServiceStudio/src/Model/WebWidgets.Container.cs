@@ -114,9 +114,9 @@ namespace ServiceStudio.Model
                 (obj, val) => obj.Align = val
             );
 
-            // Align.None is the default and also the value treated as unset in
+            // Align.Null is the default and also the value treated as unset in
             // InitializeDefaultValues.
-            public Align AlignDefaultValue { get { return Align.None; } }
+            public Align AlignDefaultValue { get { return Align.Null; } }
 
             private Align _align;
             private static readonly Func<AbstractContainer, Align> _alignGetter = obj => obj._align;
@@ -316,10 +316,10 @@ namespace ServiceStudio.Model
 
             private void InitializeDefaultValues()
             {
-                // Align only takes its default while it is still Align.None. AlignDefaultValue is
-                // itself Align.None, so this assignment changes nothing unless that default is
+                // Align only takes its default while it is still Align.Null. AlignDefaultValue is
+                // itself Align.Null, so this assignment changes nothing unless that default is
                 // changed.
-                if (Align == Align.None)
+                if (Align == Align.Null)
                     Align = AlignDefaultValue;
 
                 // Display is always reset to its default here, unlike the other properties, which

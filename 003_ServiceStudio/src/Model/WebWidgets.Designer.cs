@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
                 }
                 public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
                 {
-                    return new TableRecords(parent);
+                    return new TableRecords(parent, null);
                 }
                 public override bool EnclosedInAjaxSpan
                 {

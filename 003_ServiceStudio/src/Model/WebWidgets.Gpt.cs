@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
                 /// the kind reports a partial placeholder, so software-unit handling sees it as a
                 /// placeholder.
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.PartialPlaceholder;
+                public override SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.PartialPlaceholder;
             }
         }
         #endregion

@@ -30,16 +30,12 @@ namespace ServiceStudio.Model
 
 #pragma warning disable CS0414, CS0169, CS9264
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, string> _nameGetter = obj => obj._name;
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Action<If, string> _nameSetter = (obj, val) => obj._name = val;
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter = obj => obj._designMode;
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
@@ -51,46 +47,34 @@ namespace ServiceStudio.Model
 			[System.Diagnostics.DebuggerNonUserCode]
 			public static global::ServiceStudio.Model.PropertyMetadata DesignModePropertyMetadata { get; } = new global::ServiceStudio.Model.PropertyMetadata("DesignMode", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, true, null);
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, ISSSequence<IfBranch>> _branchesGetter = obj => obj._branches;
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Action<If, ISSSequence<IfBranch>> _branchesSetter = (obj, val) => obj._branches = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			public static global::ServiceStudio.Model.CollectionMetadata BranchesCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)114, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Func<If, AbstractExpression> _conditionGetter = obj => obj._condition;
 
-			[System.Diagnostics.DebuggerNonUserCode]
 			private static Action<If, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			public static global::ServiceStudio.Model.CollectionMetadata ConditionCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
-			[DebuggerNonUserCode]
 			private static readonly Func<If, string> NameGetter = (If @this) => @this.Name;
 
-			[DebuggerNonUserCode]
 			private static readonly Action<If, string> NameSetter = (If @this, string val) => @this.SetName(val);
 
-			[DebuggerNonUserCode]
 			public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<If> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<If>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", (string)null, (string)null, false, false, false, true, true, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)null), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => NamePropertyMetadata, NameGetter, NameSetter);
 
-			[DebuggerNonUserCode]
 			private static readonly Func<If, AbstractExpression> ConditionGetter = (If @this) => @this.Condition;
 
-			[DebuggerNonUserCode]
 			public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", (string)null, (string)null, false, false, false, true, true, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)null), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => ConditionPropertyMetadata, ConditionGetter, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
 
-			[DebuggerNonUserCode]
 			private static readonly Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeGetter = (If @this) => @this.DesignMode;
 
-			[DebuggerNonUserCode]
 			private static readonly Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeSetter = (If @this, global::BridaNia.Model.Implementation.Enumerations.DesignMode val) => @this.DesignMode = val;
 
-			[DebuggerNonUserCode]
 			public static readonly EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "DesignMode", "Design Mode", (string)null, (string)null, false, false, false, false, false, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)((If)obj).DesignModeDefaultValue), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => DesignModePropertyMetadata, DesignModeGetter, DesignModeSetter);
 
 			[System.Diagnostics.DebuggerNonUserCode]

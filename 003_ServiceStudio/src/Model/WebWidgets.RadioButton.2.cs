@@ -93,7 +93,7 @@ namespace ServiceStudio.Model
 
                 public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
                 {
-                    return new RadioButton(parent);
+                    return new RadioButton(parent, null);
                 }
 
                 /// <summary>

@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
                 {
                     // Creation in a parent gives the element a fresh identity, unlike the
                     // key-based constructors used for loading and merging.
-                    return new Text(parent);
+                    return new Text(parent, null);
                 }
 
                 /// <summary>

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                 {
                     // Only this path creates a new instance in a parent. It is not used for
                     // loading or merging.
-                    return new WebBlockInstance(parent);
+                    return new WebBlockInstance(parent, null);
                 }
 
                 /// <summary>

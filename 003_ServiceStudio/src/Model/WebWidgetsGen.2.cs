@@ -26,7 +26,7 @@ namespace ServiceStudio.Model {
 				protected override IEnumerable<ScopeEntry> GetScopeEntryChildren() {
 					// Block instances expose only their "Id" at runtime, so this is the one child
 					// of the scope entry.
-					yield return new RuntimeProperty(this, context, "Id", true);
+					yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
 				}
 			}
 		}

@@ -332,39 +332,9 @@ namespace ServiceStudio.Model {
 			/// Height and Style affect descendants, so changing them propagates to child widgets.
 			/// Vertical alignment doesn't.
 			/// </summary>
-			public new static readonly PropertyMetadata HeightPropertyMetadata = new PropertyMetadata(
-				"Height",
-				"Height",
-				/*isDynamic*/ false,
-				/*defaultValue*/ string.Empty,
-				/*hasImpactOnDescendants*/ true,
-				/*isLegacy*/ false,
-				/*isCompilationAndSynchAgnostic*/ false,
-				/*isHiddenForTemplateAndPatternWidget*/ false,
-				/*dependsOn*/ false,
-				/*isCompileTimeOnly*/ false);
-				public static readonly PropertyMetadata VerticalAlignmentPropertyMetadata = new PropertyMetadata(
-				"VerticalAlignment",
-				"VerticalAlignment",
-				/*isDynamic*/ false,
-				/*defaultValue*/ string.Empty,
-				/*hasImpactOnDescendants*/ false,
-				/*isLegacy*/ false,
-				/*isCompilationAndSynchAgnostic*/ false,
-				/*isHiddenForTemplateAndPatternWidget*/ false,
-				/*dependsOn*/ false,
-				/*isCompileTimeOnly*/ false);
-				public static readonly PropertyMetadata StylePropertyMetadata = new PropertyMetadata(
-				"Style",
-				"Style",
-				/*isDynamic*/ false,
-				/*defaultValue*/ string.Empty,
-				/*hasImpactOnDescendants*/ true,
-				/*isLegacy*/ false,
-				/*isCompilationAndSynchAgnostic*/ false,
-				/*isHiddenForTemplateAndPatternWidget*/ false,
-				/*dependsOn*/ false,
-				/*isCompileTimeOnly*/ false);
+			public new static readonly PropertyMetadata HeightPropertyMetadata = new PropertyMetadata("Height", "Height", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+				public static readonly PropertyMetadata VerticalAlignmentPropertyMetadata = new PropertyMetadata("VerticalAlignment", "VerticalAlignment", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+				public static readonly PropertyMetadata StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				#region ChildWidgets members
 			internal static Func<WebWidgets.AbstractReferenceCell, ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>> _childWidgetsGetter
 				= (obj => obj._childWidgets);

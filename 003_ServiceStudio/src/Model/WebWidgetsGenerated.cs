@@ -9,7 +9,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
-using DebugExtensions = ServiceStudio.Model.DebugExtensions;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 using Collections = ServiceStudio.Model.Collections;
 using AbstractExpression = ServiceStudio.Expressions.AbstractExpression;
 using RequiredTypes = ServiceStudio.Expressions.RequiredTypes;

@@ -170,7 +170,7 @@ namespace ServiceStudio.Model {
                     // undo step. A new instance records the old value through the getter/setter
                     // pair before the field is replaced, so undo can restore it.
                     if (this._childPlaceholders != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, _childPlaceholdersGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _childPlaceholdersGetter,
                                     _childPlaceholdersSetter);
                         this._childPlaceholders = value;
                     }
@@ -185,7 +185,7 @@ namespace ServiceStudio.Model {
                     // The same undo rule as ChildPlaceholders applies: an undo field change is
                     // recorded only when the instance actually differs.
                     if (this._customProperties != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, _customPropertiesGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _customPropertiesGetter,
                                     _customPropertiesSetter);
                         this._customProperties = value;
                     }
@@ -200,7 +200,7 @@ namespace ServiceStudio.Model {
                     // The same undo rule applies: the old sequence is captured for undo before it
                     // is overwritten.
                     if (this._extendedProperties != value) {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, _extendedPropertiesGetter, this.
+                        ServiceStudio.Undo.Operations.CreateChangeField(this, _extendedPropertiesGetter,
                                     _extendedPropertiesSetter);
                         this._extendedProperties = value;
                     }

@@ -33,7 +33,6 @@ namespace ServiceStudio.Model
     using global::System.Diagnostics;
     using global::System.Linq;
     using global::BridaNia.Model.Enumerations;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Button;
 
     /// <content>
     /// Contains generated methods and properties for <see cref="WebWidgets.ReferenceTableRecordsHeaderRow"/>

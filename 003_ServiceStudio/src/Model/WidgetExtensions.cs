@@ -1557,7 +1557,7 @@ namespace ServiceStudio.Model
             var style = widget.Style;
             if (style != null)
             {
-                return style.TryGetPreviewText().SafeSplit();
+                return style.TryGetPreviewText().SafeSplit(' ');
             }
             return new string[0];
         }
@@ -2387,7 +2387,7 @@ namespace ServiceStudio.Model
 
         public static T GetParentTable<T>(this Model.Interfaces.WebWidgetInterfaces.IAbstractCell cell) where T : Model.Interfaces.WebWidgetInterfaces.IAbstractTable
         {
-            return (T)((IWidget)cell).AsAbstractWidget.GetParent().GetParent();
+            return (T)(object)((IWidget)cell).AsAbstractWidget.GetParent().GetParent();
         }
 
         /// <summary>

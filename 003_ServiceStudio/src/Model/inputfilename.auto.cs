@@ -55,7 +55,7 @@ namespace ServiceStudio.Model {
 					return new InputFilename(key);
 				}
 				public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent) {
-					return new InputFilename(parent);
+					return new InputFilename(parent, (string)null);
 				}
 				/// <summary>
 				/// Always true, so the widget is wrapped in an Ajax span when rendered.
@@ -108,8 +108,8 @@ namespace ServiceStudio.Model {
 						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.MarginLeftPropertyDescriptor, InputFilename.MarginLeftPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.MarginTopPropertyDescriptor, InputFilename.MarginTopPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-						yield return Pair.Create(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.EffectiveWidthPropertyDescriptor, InputFilename.EffectiveWidthPropertyMetadata);
 						yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(InputFilename.EffectiveMarginLeftPropertyDescriptor, InputFilename.EffectiveMarginLeftPropertyMetadata);
 					}

@@ -105,7 +105,7 @@ namespace ServiceStudio.Presenter
                 if (icon != value)
                 {
                     icon = value;
-                    Notify(o => o.Icon);
+                    Notify(this, o => o.Icon);
                 }
             }
         }
@@ -125,7 +125,7 @@ namespace ServiceStudio.Presenter
                 if (isVisible != value)
                 {
                     isVisible = value;
-                    Notify(interactionItem => interactionItem.IsVisible);
+                    Notify(this, interactionItem => interactionItem.IsVisible);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace ServiceStudio.Presenter
                 if (isEnabled != value)
                 {
                     isEnabled = value;
-                    Notify(interactionItem => interactionItem.IsEnabled);
+                    Notify(this, interactionItem => interactionItem.IsEnabled);
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace ServiceStudio.Presenter
                 if (isChecked != value)
                 {
                     isChecked = value;
-                    Notify(interactionItem => interactionItem.IsChecked);
+                    Notify(this, interactionItem => interactionItem.IsChecked);
                 }
             }
         }

@@ -12,6 +12,10 @@ namespace ServiceStudio.Presenter {
         /// and All must grow with it.
         /// </summary>
         None = 0L,
+        /// <summary>
+        /// A surface with no plugin entry point (see PluginExtensions.AsPluginInteractionType); zero, like None.
+        /// </summary>
+        Other = None,
         ESpaceTreeContextMenu = 1L << 0,
         QueryTreeContextMenu = 1L << 1,
         FlowEditorContextMenu = 1L << 2,

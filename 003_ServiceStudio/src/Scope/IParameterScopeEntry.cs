@@ -8,6 +8,7 @@ namespace ServiceStudio.Scope {
         /// </summary>
         ScopeEntry AsScopeEntry { get; }
         bool IsMandatory { get; }
+        ServiceStudio.Model.AbstractType Type { get; }
         /// <summary>
         /// True when the argument is not evaluated before the call.
         /// </summary>

@@ -43,6 +43,13 @@ namespace ServiceStudio.Common.WeakReferences {
         /// <summary>
         /// The weak form of the action, as for <see cref="Weak(PropertyChangedEventHandler)"/>.
         /// </summary>
+        public static Action<T> Weak<T>(this Action<T> handler) {
+            return (Action<T>)GetWeak(handler, weak => new Action<T>(argument => weak.Call(argument)));
+        }
+
+        /// <summary>
+        /// The weak form of the action, as for <see cref="Weak(PropertyChangedEventHandler)"/>.
+        /// </summary>
         public static Action<T1, T2> Weak<T1, T2>(this Action<T1, T2> handler) {
             return (Action<T1, T2>)GetWeak(handler, weak => new Action<T1, T2>((first, second) => weak.Call(first, second)));
         }

@@ -21,7 +21,7 @@ namespace ServiceStudio.PluginAPI.Model
         /// Asks the host to verify the object again.
         /// </summary>
         void ForceValidate();
-        bool IsInside<T>();
+        bool IsInside<T>() where T : IModelObject;
         bool IsOrIsInside<T>() where T : IModelObject;
         bool IsOrIsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;
         bool IsInsideObjectWithDescriptor<T>() where T : Descriptors.ICustomObjectDescriptor;

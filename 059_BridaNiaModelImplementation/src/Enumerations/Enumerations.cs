@@ -126,6 +126,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		Classic = 4,
 		Unknown = 5,
+		None = 6,
 	}
 
 	public enum DataSourceFetch {
@@ -152,6 +153,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		OmitAndSuppressFaultIfNeeded = 14,
 		SendDefaultNilAsXsiNil = 15,
 		SendAsNil = 16,
+		Mutable = 17,
 	}
 
 	public enum DeleteRule {
@@ -214,6 +216,18 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Automatic = 33,
 		ForceVisible = 34,
 		ForceHidden = 35,
+		Basic = 36,
+		Branch = 37,
+		Detailed = 38,
+		HtmlClick = 39,
+		Layout = 40,
+		Logic = 41,
+		LogicAndLayout = 42,
+		None = 43,
+		Show = 44,
+		ShowAllWithFrame = 45,
+		ShowDefault = 46,
+		Undefined = 47,
 	}
 
 	public enum DisplayColumns {
@@ -339,6 +353,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		_0_px_ = 26,
 		Pixel = 27,
 		NotApplicable = 28,
+		NotDefined = 29,
+		NotSet = 30,
 	}
 
 	public enum EffectiveWidthType {
@@ -374,6 +390,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		_100_percent_ = 28,
 		Pixel = 29,
 		NotApplicable = 30,
+		Pixels = 31,
+		NotDefined = 32,
 	}
 
 	public enum ExecuteActionAnimationEffectType {
@@ -610,6 +628,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		Average = 4,
 		Unset = 5,
+		None = 6,
 	}
 
 	public enum SMSDeliveryReport {
@@ -893,5 +912,6 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Quirks,
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		AsynchronousRendering = 3,
+		None = 4,
 	}
 }

@@ -77,4 +77,16 @@ namespace BridaNia.Model.Implementation.Signatures
         RecordList = 5,
         ListTypeCompound = 6,
     }
+
+    public static class CompoundTypeKindExtensions
+    {
+        /// <summary>
+        /// The text an anonymous type referred to by a signature is saved as: its kind, ':' and
+        /// its unique id in base64 (the form the signatures' loader splits at the colon).
+        /// </summary>
+        public static string BuildAnonymousTypeKey(this BridaNia.RuntimeCommon.Pair<CompoundTypeKind, System.Guid> anonymousType)
+        {
+            return anonymousType.First + ":" + BridaNia.RuntimeCommon.Base64.ToBase64(anonymousType.Second);
+        }
+    }
 }

@@ -38,6 +38,10 @@ namespace BridaNia.RuntimeCommon {
             }
         }
 
+        public static bool IsNotEmpty<T>(this IEnumerable<T> collection) {
+            return !collection.IsEmpty();
+        }
+
         public static bool IsNullOrEmpty(this string str) {
             return string.IsNullOrEmpty(str);
         }
@@ -121,6 +125,18 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// Joins the string forms of the items with the separator, except the last two, which are
+        /// joined with lastSeparator (e.g. "a, b or c").
+        /// </summary>
+        public static string StrCat<T>(this IEnumerable<T> items, string separator, string lastSeparator) {
+            var list = items.ToList();
+            if (list.Count < 2) {
+                return list.StrCat(separator);
+            }
+            return list.Take(list.Count - 1).StrCat(separator) + lastSeparator + list[list.Count - 1];
+        }
+
+        /// <summary>
         /// Pairs the elements of both sequences in order, stopping at the end of the shorter one.
         /// </summary>
         public static IEnumerable<Pair<T1, T2>> ZipWith<T1, T2>(this IEnumerable<T1> first, IEnumerable<T2> second) {
@@ -181,6 +197,14 @@ namespace BridaNia.RuntimeCommon {
                 return collection == null && other == null;
             }
             return collection.SequenceEqual(other);
+        }
+
+        /// <summary>
+        /// True when some element occurs more than once in the sequence.
+        /// </summary>
+        public static bool HasDuplicates<T>(this IEnumerable<T> collection) {
+            var seen = new HashSet<T>();
+            return collection.Any(item => !seen.Add(item));
         }
 
         /// <summary>
@@ -272,6 +296,14 @@ namespace BridaNia.RuntimeCommon {
             return collection.Skip(2).First();
         }
 
+        public static T Fourth<T>(this IEnumerable<T> collection) {
+            return collection.Skip(3).First();
+        }
+
+        public static T Fifth<T>(this IEnumerable<T> collection) {
+            return collection.Skip(4).First();
+        }
+
         public static int IndexOf<T>(this IEnumerable<T> collection, T item) {
             var comparer = EqualityComparer<T>.Default;
             return collection.IndexOf(x => comparer.Equals(x, item));
@@ -341,6 +373,14 @@ namespace BridaNia.RuntimeCommon {
 
         public static TValue GetValueOrDefault<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) {
             return dictionary.TryGetValue(key, out TValue value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// The dictionary as a lookup function: the value of the key, or the default when the key
+        /// is not there.
+        /// </summary>
+        public static Func<TKey, TValue> ToFunc<TKey, TValue>(this IDictionary<TKey, TValue> dictionary) {
+            return key => dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
         }
 
         /// <summary>

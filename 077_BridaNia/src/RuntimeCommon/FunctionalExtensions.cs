@@ -11,6 +11,14 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// The function's result for the value, so a value can be passed on inside one expression
+        /// (e.g. name?.Let(n =&gt; ...)).
+        /// </summary>
+        public static R Let<T, R>(this T value, Func<T, R> func) {
+            return func(value);
+        }
+
+        /// <summary>
         /// A function that computes each argument's result once and then answers from a cache
         /// (thread-safe; a null argument is not cached).
         /// </summary>

@@ -27,7 +27,7 @@ namespace BridaNia.RuntimeCommon {
         /// <summary>
         /// The text shown for the version (the same table as the plugin API's DisplayNames).
         /// </summary>
-        public static string DisplayName(JQueryVersion version) {
+        public static string DisplayName(this JQueryVersion version) {
             switch (version) {
                 case JQueryVersion.JQuery183: return "1.8.3";
                 case JQueryVersion.JQuery142: return "1.4.2 OS";

@@ -29,6 +29,28 @@ namespace BridaNia.RuntimeCommon {
             return string.Equals(str, other, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// How many times the value occurs in the text, counting occurrences that do not overlap.
+        /// </summary>
+        public static int CountOccurrences(this string str, string value) {
+            return CountOccurrences(str, value, StringComparison.Ordinal);
+        }
+
+        public static int CountOccurrencesIgnoringCase(this string str, string value) {
+            return CountOccurrences(str, value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static int CountOccurrences(string str, string value, StringComparison comparison) {
+            if (string.IsNullOrEmpty(str) || string.IsNullOrEmpty(value)) {
+                return 0;
+            }
+            int count = 0;
+            for (int index = str.IndexOf(value, comparison); index >= 0; index = str.IndexOf(value, index + value.Length, comparison)) {
+                count++;
+            }
+            return count;
+        }
+
         public static bool ContainsIgnoreCase(this string str, string value) {
             return str != null && value != null && str.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
         }

@@ -46,7 +46,7 @@ namespace BridaNia.Model.Processes {
         ActivityInputType IsCloseActivityInput { get; }
     }
 
-    public partial interface IActivityTrigger {
+    public partial interface IActivityTrigger : ITrigger {
     }
 
     public partial interface IProcess : IFlow, IObject, IProcessSignature {
@@ -100,6 +100,17 @@ namespace BridaNia.Model.Processes {
         IEnumerable<IOutputParameterSignature> OutputParameters { get; }
     }
 
-    public partial interface IProcessTrigger {
+    public partial interface IProcessTrigger : ITrigger {
+    }
+
+    public partial interface ITrigger {
+        IEntitySignature Entity { get; set; }
+        EntityActionKind Action { get; set; }
+    }
+
+    public enum EntityActionKind {
+        Create,
+        Update,
+        Destroy
     }
 }

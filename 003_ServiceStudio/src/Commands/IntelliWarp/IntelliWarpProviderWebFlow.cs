@@ -692,7 +692,9 @@ namespace ServiceStudio.Commands.IntelliWarp
                 executeAction.Arguments.FirstOrDefault()?.SetValue(param.Name);
                 // The output Id is assigned from the result of the dropped action, so the wrapper
                 // returns the saved record's identifier.
-                _ = new Assignment(createOrUpdateAssignNode, idParam.Name, executeAction.Name + ".Id");
+                var idAssignment = new Assignment(createOrUpdateAssignNode);
+                idAssignment.SetVariable(idParam.Name);
+                idAssignment.SetValue(executeAction.Name + ".Id");
             }
             else
             {

@@ -126,7 +126,7 @@ public static partial class LegacyIntelliWarpModelExtensions
         // Width wins over left margin; only one of them is converted.
         if (gw.Width != "")
         {
-            double width = gw.Width.GetMeasureValueAndUnit(out units);
+            double width = AbstractGridLayoutHelper.GetMeasureValueAndUnit(gw.Width, out units);
             string fixedWidth = FixWidthInnerCalcWidth(toGridUnits, width, units, gw);
 
             if (fixedWidth != null)
@@ -137,7 +137,7 @@ public static partial class LegacyIntelliWarpModelExtensions
             // if is SRT with a Caption Width
             if (o is AbstractSingleRecordTable srt && !StringUtils.IsEmpty(srt.CaptionWidth))
             {
-                double captionWidth = srt.CaptionWidth.GetMeasureValueAndUnit(out units);
+                double captionWidth = AbstractGridLayoutHelper.GetMeasureValueAndUnit(srt.CaptionWidth, out units);
                 if (toGridUnits && !gw.GridLayout.IsFixed)
                 {
                     // Rescales caption width relative to the widget width, for example 3 of width
@@ -155,7 +155,7 @@ public static partial class LegacyIntelliWarpModelExtensions
         }
         else if (gw.MarginLeft != "")
         {
-            double width = gw.MarginLeft.GetMeasureValueAndUnit(out units);
+            double width = AbstractGridLayoutHelper.GetMeasureValueAndUnit(gw.MarginLeft, out units);
             string fixedWidth = FixWidthInnerCalcWidth(toGridUnits, width, units, gw);
 
             if (fixedWidth != null)
@@ -222,7 +222,7 @@ public static partial class LegacyIntelliWarpModelExtensions
     public static void RegisterIntelliwarpOperation(this IBaseAggregatorPresenter aggregator,
         LegacyIntelliWarpOperationType operationType, AbstractObjectKind kind)
     {
-        aggregator.RegisterIntelliwarpOperation(Pair.Create(operationType, kind));
+        UndoManager.RegisterIntelliwarpOperation(aggregator, Pair.Create(operationType, kind));
     }
 
     public static PlaceholderArgument GetActionsPlaceholder(this AbstractWebInteractiveContentNode screen)

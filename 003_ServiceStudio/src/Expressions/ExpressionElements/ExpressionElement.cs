@@ -516,5 +516,37 @@ namespace ServiceStudio.Expressions.ExpressionElements
         IEnumerable<IExpressionElement> IExpressionElement.Children => ChildElements.Select(e => e.AsModelAPIExpressionElement);
 
         internal virtual IExpressionElement AsModelAPIExpressionElement => this;
+
+        #region Model API object (through the owner expression)
+
+        IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObjectSignature.Children => ((IExpressionElement)this).Children;
+
+        IEnumerable<T> BridaNia.Model.IObjectSignature.GetAllDescendantsOfType<T>() =>
+            ((IExpressionElement)this).Children.OfType<T>().Concat(((IExpressionElement)this).Children.SelectMany(c => c.GetAllDescendantsOfType<T>()));
+
+        BridaNia.Model.IObjectSignature BridaNia.Model.IObjectSignature.Parent =>
+            (BridaNia.Model.IObjectSignature)ParentElement?.AsModelAPIExpressionElement ?? OwnerExpression;
+
+        BridaNia.Model.IESpace BridaNia.Model.IObjectSignature.GetESpace() => OwnerExpression.OwnerESpace;
+
+        Type BridaNia.Model.IObjectSignature.GetInterface() => ServiceStudio.Model.API.ModelFactory.GetModelAPIInterface<BridaNia.Model.IObjectSignature>(GetType());
+
+        bool BridaNia.Model.IObjectSignature.IsValid => ((BridaNia.Model.IObjectSignature)OwnerExpression).IsValid;
+
+        IEnumerable<BridaNia.Model.IValidationMessage> BridaNia.Model.IObjectSignature.GetValidationMessages(bool includeMessagesFromDescendants) =>
+            ((BridaNia.Model.IObjectSignature)OwnerExpression).GetValidationMessages(includeMessagesFromDescendants);
+
+        bool BridaNia.Model.IObjectSignature.WasDeleted => OwnerExpression.IsZombie;
+
+        // An element has no key, digest or translations of its own, and is not duplicated apart
+        // from its expression: as for AbstractType.PluginNoneType, these are not supported.
+        BridaNia.Model.IGlobalKey BridaNia.Model.IObjectSignature.GlobalKey => throw new InvalidOperationException();
+        BridaNia.Model.IKey BridaNia.Model.IObjectSignature.ObjectKey => throw new InvalidOperationException();
+        string BridaNia.Model.IObjectSignature.Digest => throw new InvalidOperationException();
+        void BridaNia.Model.IObject.DeleteTranslations(BridaNia.Model.Data.ILocale locale) => throw new InvalidOperationException();
+        BridaNia.Model.IObjectSignature BridaNia.Model.IObject.Duplicate(BridaNia.Model.IObjectSignature obj) => throw new InvalidOperationException();
+        IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObject.Duplicate(IEnumerable<BridaNia.Model.IObjectSignature> objects) => throw new InvalidOperationException();
+
+        #endregion
     }
 }

@@ -158,7 +158,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
             // In LDAP, the result of the authentication extension's LDAP filter encode action
             // counts as safe.
             if (lang == InlineLanguage.LDAP && Reference.AsLCSAtom.Value is AbstractExecuteAction extAction && extAction.Action is AbstractReferenceAction refAction &&
-                refAction.ParentReference.ReferenceKey == FixedKeys.AuthenticationExtensionKey && refAction.OriginalKey == FixedKeys.LdapFilterEncodeActionKey) {
+                refAction.ParentReference.ReferenceKey == BridaNia.RuntimeCommon.Constants.AuthenticationExtensionKey && refAction.OriginalKey == FixedKeys.LdapFilterEncodeActionKey) {
                 return false;
             }
 

@@ -246,7 +246,7 @@ namespace ServiceStudio.Expressions.Visitors
             // has no result for this pair.
             if (leftType != null && rightType != null && element.Type == null)
             {
-                AddTextualVerifyMessage(element, VerifyMessageId.OperatorIncompatibleTypes, operatorName, leftType.GetTypeDisplayName(), rightType.GetTypeDisplayName());
+                AddTextualVerifyMessage(element, VerifyMessageId.OperatorIncompatibleTypes, operatorName, leftType.GetTypeDisplayName(false), rightType.GetTypeDisplayName(false));
             }
 
             if (binaryOperator == BinaryOperator.Eq || binaryOperator == BinaryOperator.NEq)
@@ -625,7 +625,7 @@ namespace ServiceStudio.Expressions.Visitors
             // type.
             if (leftType != null && element.Type == null)
             {
-                AddTextualVerifyMessage(element, VerifyMessageId.UnaryOperatorIncompatibleType, ExpressionConstants.UnaryOperatorToString[unaryOperator], leftType.GetTypeDisplayName());
+                AddTextualVerifyMessage(element, VerifyMessageId.UnaryOperatorIncompatibleType, ExpressionConstants.UnaryOperatorToString[unaryOperator], leftType.GetTypeDisplayName(false));
             }
 
             return base.OnEnter(element);

@@ -9,6 +9,11 @@ namespace ServiceStudio.Expressions.Visitors
         private readonly string functionName;
         private readonly string parameterName;
 
+        /// <summary>
+        /// The type of the argument found, or null when none was found or it has no type.
+        /// </summary>
+        public AbstractType Result { get; private set; }
+
 
         public GetInvalidParameterTypeVisitor(string functionName, string parameterName)
         {

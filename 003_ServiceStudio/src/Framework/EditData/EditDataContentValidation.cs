@@ -82,7 +82,7 @@ namespace ServiceStudio.Framework.EditData
                         //if it is a long then its an integer type too
                         if (IsValidLong(value))
                         {
-                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, LongInteger.Instance.DisplayName);
+                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, attribute.OwnerESpace.GetLongIntegerType().DisplayName);
                             return isValid;
                         }
 
@@ -90,7 +90,7 @@ namespace ServiceStudio.Framework.EditData
                         // decimal check accepts, so Decimal is suggested.
                         if (IsValidDecimal(value))
                         {
-                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, Decimal.Instance.DisplayName);
+                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, attribute.OwnerESpace.GetDecimalType().DisplayName);
                             return isValid;
                         }
 
@@ -114,7 +114,7 @@ namespace ServiceStudio.Framework.EditData
                     {
                         if (IsValidDecimal(value))
                         {
-                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, Decimal.Instance.DisplayName);
+                            errorMessage = string.Format(NumberSizeExceedTemplateMessageWithSuggestion, attributeType.DisplayName, attribute.OwnerESpace.GetDecimalType().DisplayName);
                             return isValid;
                         }
 
@@ -322,7 +322,7 @@ namespace ServiceStudio.Framework.EditData
                         isValid = false;
                         // The example template already starts with a space, so this message holds
                         // two spaces before the parenthesis.
-                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, LongInteger.Instance.DisplayName) + " " +
+                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, attribute.OwnerESpace.GetLongIntegerType().DisplayName) + " " +
                                         string.Format(ExampleTemplateMessage, LongIntegerExample);
                     }
                     break;
@@ -330,7 +330,7 @@ namespace ServiceStudio.Framework.EditData
                     if (!IsValidInteger(value))
                     {
                         isValid = false;
-                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, Integer.Instance.DisplayName) + " " +
+                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, attribute.OwnerESpace.GetIntegerType().DisplayName) + " " +
                              string.Format(ExampleTemplateMessage, IntegerExample);
                     }
                     break;
@@ -338,7 +338,7 @@ namespace ServiceStudio.Framework.EditData
                     if (!IsValidText(value, attribute.IsMandatory))
                     {
                         isValid = false;
-                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, Text.Instance.DisplayName) + " " +
+                        errorMessage = string.Format(DataTypeRequiredTemplateMessage, attribute.OwnerESpace.GetTextType().DisplayName) + " " +
                              string.Format(ExampleTemplateMessage, TextExample);
 
                     }

@@ -37,7 +37,7 @@ namespace ServiceStudio.Framework.Merge
                 // The state is the bitwise union of the widget children's states, so one
                 // conflicting child marks the whole entry as conflicting; with no widget children
                 // it stays None.
-                MergeState mergeState = Merge.MergeState.None;
+                MergeState mergeState = MergeState.None;
                 foreach(Match match in GetMatches(Match))
                 {
                     mergeState |= match.MergeState;

@@ -29,7 +29,7 @@ namespace ServiceStudio.Framework.Merge
         {
             get
             {
-                MergeState mergeState = Merge.MergeState.None;
+                MergeState mergeState = MergeState.None;
                 // The state is the union of the states of all links found two levels down (flow,
                 // then node, then link); a flow with no links gives None.
                 foreach(Match match in GetMatches(Match))

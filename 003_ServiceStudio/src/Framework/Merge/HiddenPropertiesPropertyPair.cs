@@ -21,7 +21,7 @@ namespace ServiceStudio.Framework.Merge
         {
             get
             {
-                MergeState mergeState = Merge.MergeState.None;
+                MergeState mergeState = MergeState.None;
                 // The state is the union of the hidden properties' states; with none it stays
                 // None.
                 foreach(PropertyPair pair in GetProperties(Match))

@@ -32,9 +32,9 @@ namespace ServiceStudio.Framework.Merge
             {
                 if(!DifferenceTypeHelper.HasConflict(this.Difference))
                 {
-                    return Merge.MergeState.None;
+                    return MergeState.None;
                 }
-                return Merge.MergeState.Conflict;
+                return MergeState.Conflict;
             }
         }
     }

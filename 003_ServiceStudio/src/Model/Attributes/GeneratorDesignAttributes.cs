@@ -190,4 +190,177 @@ namespace ServiceStudio.Model
     public sealed class CustomFormattingPropertiesAttribute : Attribute
     {
     }
+
+    // Markers on the classes of Model/ToolTipContainer.cs, Assign.cs, DetailsAttribute.cs, OnInitialize.cs,
+    // OnParametersChanged.cs, OnReady.cs, OnSkip.cs, Switch.cs, InteractionScript.cs, PlaceholderArgument.3.cs,
+    // LocalVariable.cs, ProcessInput.cs, SerializableInputParameter.cs, ScriptTaskOutputParameter.cs, EmailScreen.11.cs,
+    // IfBranch.cs and OnBeginWebRequest.2.cs. They only carry the values written at the use site.
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ThemedIconResourceKeyAttribute : Attribute
+    {
+        public ThemedIconResourceKeyAttribute(string key)
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class BackwardsCompatibleAliasAttribute : Attribute
+    {
+        public string AliasName { get; set; }
+    }
+
+    /// <summary>
+    /// The object kind a model class conforms to, and the model API interface that stands for it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ConformsToAttribute : Attribute
+    {
+        public ConformsToAttribute(string objectKind, Type apiInterface)
+        {
+            ObjectKind = objectKind;
+            ApiInterface = apiInterface;
+        }
+
+        public string ObjectKind { get; }
+        public Type ApiInterface { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class CollectionGetterAndSetterAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class GetterAttribute : Attribute
+    {
+        public GetterAttribute(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
+        {
+            CollectionIndex = collectionIndex;
+        }
+
+        public BridaNia.Model.Implementation.CollectionIndex CollectionIndex { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class SetterAttribute : Attribute
+    {
+        public SetterAttribute(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
+        {
+            CollectionIndex = collectionIndex;
+        }
+
+        public BridaNia.Model.Implementation.CollectionIndex CollectionIndex { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class ProtectWithGetterAttribute : Attribute
+    {
+        public ProtectWithGetterAttribute(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
+        {
+            CollectionIndex = collectionIndex;
+        }
+
+        public BridaNia.Model.Implementation.CollectionIndex CollectionIndex { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property, Inherited = false)]
+    public sealed class DependenciesAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class LoadObjectsAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// The name of the model API kind a class stands for.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ModelAPIKindAttribute : Attribute
+    {
+        public ModelAPIKindAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = false)]
+    public sealed class PropertyMetadataMappingAttribute : Attribute
+    {
+        public PropertyMetadataMappingAttribute(Type ownerType, string metadataFieldName)
+        {
+            OwnerType = ownerType;
+            MetadataFieldName = metadataFieldName;
+        }
+
+        public Type OwnerType { get; }
+        public string MetadataFieldName { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, Inherited = false)]
+    public sealed class ScopeElementAttribute : Attribute
+    {
+        public ScopeElementAttribute(string tag, string category)
+        {
+            Tag = tag;
+            Category = category;
+        }
+
+        public string Tag { get; }
+        public string Category { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class SkyeAttribute : Attribute
+    {
+        public bool InstantiatedInCode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class SoftwareUnitClassSerializationAttribute : Attribute
+    {
+        public SoftwareUnitClassSerializationAttribute(BridaNia.Model.Implementation.SoftwareUnitClass softwareUnitClass)
+        {
+            SoftwareUnitClass = softwareUnitClass;
+        }
+
+        public BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class XmlExtendedTypeAttribute : Attribute
+    {
+        public XmlExtendedTypeAttribute(string typeName)
+        {
+            TypeName = typeName;
+        }
+
+        public string TypeName { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Interface | AttributeTargets.Class, Inherited = false)]
+    public sealed class ForESpaceElementSelectorAttribute : Attribute
+    {
+        public ForESpaceElementSelectorAttribute(string displayName, string group)
+        {
+            DisplayName = displayName;
+            Group = group;
+        }
+
+        public string DisplayName { get; }
+        public string Group { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class MetaClassAttribute : Attribute
+    {
+        public string Description { get; set; }
+    }
 }

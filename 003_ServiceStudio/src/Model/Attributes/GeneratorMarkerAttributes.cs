@@ -59,4 +59,26 @@ namespace ServiceStudio.Model
 
         public string Name { get; }
     }
+
+    /// <summary>
+    /// Kinds of model content that LocalizableInModelAttribute names.
+    /// </summary>
+    public enum LocalizableContentType
+    {
+        ObjectName,
+    }
+
+    /// <summary>
+    /// Marks a field whose content is localizable in the model (NewRuntime/AbstractTheme.cs).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = false)]
+    public sealed class LocalizableInModelAttribute : Attribute
+    {
+        public LocalizableInModelAttribute(LocalizableContentType contentType)
+        {
+            ContentType = contentType;
+        }
+
+        public LocalizableContentType ContentType { get; }
+    }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAjaxRefreshTarget : IObject
+    public interface IAjaxRefreshTarget : IReferedByName
     {
     }
 }

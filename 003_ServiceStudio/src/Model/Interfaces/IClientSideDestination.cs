@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IClientSideDestination : IObject
+    public interface IClientSideDestination : IDestination, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget
     {
     }
 }

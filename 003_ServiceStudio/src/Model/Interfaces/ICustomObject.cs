@@ -26,6 +26,8 @@ namespace ServiceStudio.Model.Interfaces
 
         PropertyDescriptor PropertyForCustomEditor { get; }
 
+        ServiceStudio.Model.CustomProperty DefaultCustomProperty { get; }
+
         /// <summary>
         /// Notification that one custom property changed, so the owner can react.
         /// </summary>

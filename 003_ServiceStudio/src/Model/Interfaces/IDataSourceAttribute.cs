@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IDataSourceAttribute : IObject
+    public interface IDataSourceAttribute : IReferedByName
     {
         AbstractType Type { get; }
     }

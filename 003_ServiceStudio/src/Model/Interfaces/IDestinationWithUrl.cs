@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IDestinationWithUrl : IObject
+    public interface IDestinationWithUrl : IDestination, IScreenFlowNode
     {
         bool IsFrequentDestination { get; }
     }

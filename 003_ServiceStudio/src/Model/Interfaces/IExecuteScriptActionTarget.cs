@@ -4,7 +4,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// Script action target whose callback predicate is named by name, input name and output name.
     /// </summary>
-    public interface IExecuteScriptActionTarget : IAction
+    public interface IExecuteScriptActionTarget : IAction, IReferedByName, IInputParametersProvider
     {
         public bool IsVisibleOnReferer(IReferer referer);
 

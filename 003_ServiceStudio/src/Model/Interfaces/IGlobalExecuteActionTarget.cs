@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IGlobalExecuteActionTarget : IObject
+    public interface IGlobalExecuteActionTarget : IExecuteActionTarget, IInputParametersProvider
     {
     }
 }

@@ -9,5 +9,9 @@ namespace ServiceStudio.Model.Interfaces
     public interface IInputArgument : IArgumentWithoutParameter, IIntermediateObject
     {
         PropertyDescriptor ParameterPropertyDescriptor { get; }
+        /// <summary>
+        /// The input parameter this argument gives a value to.
+        /// </summary>
+        IInputParameter Parameter { get; }
     }
 }

@@ -10,5 +10,10 @@ namespace ServiceStudio.Model.Interfaces
         string Name { get; }
         bool IsMandatory { get; set; }
         bool CanBeOptional { get; }
+        /// <summary>
+        /// The element type the parameter's lambda argument is evaluated for; null when the parameter takes no lambda.
+        /// </summary>
+        AbstractType LambdaParameterType { get; }
+        bool IsIndeedWatchable { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IIntermediateObjectWithCommands
+    public interface IIntermediateObjectWithCommands : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INonStubTestableAction : IObject
+    public interface INonStubTestableAction : IAction, IReferedByName
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IParameter
+    public interface IParameter : IReferedByName
     {
     }
 }

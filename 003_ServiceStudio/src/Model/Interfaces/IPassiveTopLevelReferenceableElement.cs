@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IPassiveTopLevelReferenceableElement
+    public interface IPassiveTopLevelReferenceableElement : ITopLevelReferenceableElement
     {
     }
 }

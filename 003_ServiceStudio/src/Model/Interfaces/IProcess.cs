@@ -12,6 +12,7 @@ namespace ServiceStudio.Model.Interfaces
         new System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractProcessInput> InputParameters { get; }
         string Name { get; }
         bool ExposeEntity { get; }
+        ISSCollection<SyntheticEntity> ProcessEntities { get; }
         /// <summary>
         /// These two methods maintain the attribute list of the exposed entity.
         /// </summary>

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferenceElement
+    public interface IReferenceElement : IObject
     {
     }
 }

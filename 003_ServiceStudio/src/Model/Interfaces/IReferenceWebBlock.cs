@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferenceWebBlock : IObject
+    public interface IReferenceWebBlock : ITopLevelReferenceElement
     {
     }
 }

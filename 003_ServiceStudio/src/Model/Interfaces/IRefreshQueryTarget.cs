@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IRefreshQueryTarget : IObject
+    public interface IRefreshQueryTarget : IInputParametersProvider
     {
     }
 }

@@ -1,7 +1,8 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ISMSDestination : IObject
+    public interface ISMSDestination : IDestination
     {
-        ISMSDestination Destination { get; }
+        // A destination leads to itself; a go-to node hands on the destination it points at.
+        ISMSDestination Destination => this;
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ISMSDestinationWithUrl : IObject
+    public interface ISMSDestinationWithUrl : ISMSDestination, IDestinationWithUrl
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ITaskNode
+    public interface ITaskNode : INode
     {
     }
 }

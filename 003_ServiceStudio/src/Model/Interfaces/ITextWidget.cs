@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
         /// The widget's text (the Value of the text widgets).
         /// </summary>
         string Text { get; set; }
+        string[] CssClasses { get; }
     }
 }

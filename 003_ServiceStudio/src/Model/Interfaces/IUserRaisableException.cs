@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IUserRaisableException
+    public interface IUserRaisableException : IReferedByName
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IViewDataSourceWithDataFetchStatus : IObject
+    public interface IViewDataSourceWithDataFetchStatus : IObjectWithWritableName
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IWebDestinationWithUrl : IObject, IReferedByName
+    public interface IWebDestinationWithUrl : IObject, IReferedByName, IWebDestination, IDestinationWithUrl
     {
     }
 }

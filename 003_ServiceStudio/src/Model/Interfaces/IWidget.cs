@@ -30,5 +30,9 @@ namespace ServiceStudio.Model.Interfaces
 		bool BehavesAs<T>();
 
 		AbstractWidget AsAbstractWidget { get; }
+		/// <summary>
+		/// The inline style written on the widget itself.
+		/// </summary>
+		string CustomStyle { get; }
 	}
 }

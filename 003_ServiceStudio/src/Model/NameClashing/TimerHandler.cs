@@ -9,7 +9,7 @@ namespace ServiceStudio.Model.NameClashing {
     public sealed class TimerHandler : ObjectWithAbstractElementActionSignaturesAbstractHandler<TimerHandler, Timer> {
         public override IEnumerable<string> GetNamesToNameClash(Timer clashAgainst, AbstractObject parent) {
             // Other timers under the same parent, excluding the timer being named.
-            List<string> ret = new List<string>(GetAllNamesInsideObjOfType<Timer>(parent, clashAgainst));
+            List<string> ret = new List<string>(NameClashHandler.GetAllNamesInsideObjOfType<Timer>(parent, clashAgainst));
             // Adds names formed from each timer action with the "Wake" prefix and empty suffix,
             // looked up across the owning module.
             ret.AddRange(GetAdditionalNamesToClash<AbstractTimerAction>(clashAgainst.OwnerESpace, AllTimerActionPrefixesAndSuffixes));

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model.NameClashing {
         where NodeType : AbstractNode {
         public override IEnumerable<string> GetNamesToNameClash(NodeType clashAgainst, AbstractFlow parent) {
             // Every name in the flow counts, not just nodes of the same type.
-            return GetAllNamesInsideObj(parent, clashAgainst);
+            return NameClashHandler.GetAllNamesInsideObj(parent, clashAgainst);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model.NameClashing {
         public override IEnumerable<string> GetNamesToNameClash(ObjectType clashAgainst, AbstractObject parent) {
             // Only objects of ObjectType inside parent are returned; the object being named is
             // passed along to be left out.
-            return GetAllNamesInsideObjOfType<ObjectType>(parent, clashAgainst);
+            return NameClashHandler.GetAllNamesInsideObjOfType<ObjectType>(parent, clashAgainst);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		global::BridaNia.Model.UI.IBlockSignature global::BridaNia.Model.UI.IThemeSignature.Layout {
 			get {
-				return NormalPageLayout;
+				return (global::BridaNia.Model.UI.IBlockSignature)NormalPageLayout;
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace ServiceStudio.Model.NewRuntime {
 
 		global::BridaNia.Model.UI.Mobile.IMobileBlockSignature global::BridaNia.Model.UI.Mobile.IMobileThemeSignature.Layout {
 			get {
-				return NormalPageLayout;
+				return (global::BridaNia.Model.UI.Mobile.IMobileBlockSignature)NormalPageLayout;
 			}
 		}
 
@@ -723,6 +723,22 @@ namespace ServiceStudio.Model.NewRuntime {
 		// Constructors
 
 		public ReferenceTheme(Reference parent, string name, global::BridaNia.ObjectKeys.ObjectKey originalKey) : this((global::ServiceStudio.Model.Interfaces.IParent<ReferenceTheme>)parent, name, originalKey) {
+		}
+
+		/// <summary>
+		/// The parent-interface form the constructor above forwards to (as ReferenceWebFlow's): the theme values
+		/// start as the shared empty collection and the original key is set under the write lock before OnAfterInit.
+		/// </summary>
+		public ReferenceTheme(global::ServiceStudio.Model.Interfaces.IParent<ReferenceTheme> parent, string name, global::BridaNia.ObjectKeys.ObjectKey originalKey) : base(parent.AsAbstractObject, name) {
+			_themeValues = Collections.EmptyCollection<ReferenceThemeValues>();
+			EnterWriteLock();
+			try {
+				OriginalKey = originalKey;
+				OnAfterInit();
+			}
+			finally {
+				ExitWriteLock();
+			}
 		}
 
 		/// <summary>

@@ -222,11 +222,11 @@ namespace ServiceStudio.Model.NewRuntime
             // Maps each child kind to the collection that holds it. Most kinds match by their
             // single instance; top-level widgets match by type, because several widget kinds share
             // one collection.
-            if (kind == Variables.ReferenceSerializableInputParameter.Instance)
+            if (kind == Variables.ReferenceSerializableInputParameter.Kind.Instance)
             {
                 return InputParametersCollectionMetadata;
             }
-            if (kind == ReferenceWebStyleSheet.Instance)
+            if (kind == ReferenceWebStyleSheet.Kind.Instance)
             {
                 return StyleSheetCollectionMetadata;
             }
@@ -236,15 +236,15 @@ namespace ServiceStudio.Model.NewRuntime
             {
                 return ReferenceWidgetsCollectionMetadata;
             }
-            if (kind == JavaScript.Instance)
+            if (kind == JavaScript.Kind.Instance)
             {
                 return JavaScriptCollectionMetadata;
             }
-            if (kind == RichJavaScript.Instance)
+            if (kind == RichJavaScript.Kind.Instance)
             {
                 return OnRenderJavascriptCollectionMetadata;
             }
-            if (kind == ReferenceWebBlockCustomEvent.Instance)
+            if (kind == ReferenceWebBlockCustomEvent.Kind.Instance)
             {
                 return CustomEventsCollectionMetadata;
             }

@@ -1709,7 +1709,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			true,
 			false,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => NamePropertyMetadata,
@@ -1731,7 +1731,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			true,
 			true,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => DescriptionPropertyMetadata,
@@ -1753,7 +1753,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			false,
 			true,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => CreatedByPropertyMetadata,
@@ -1776,7 +1776,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			false,
 			true,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => LastModifiedByPropertyMetadata,
@@ -1821,7 +1821,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			false,
 			true,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => LastMergedByPropertyMetadata,
@@ -1866,7 +1866,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			false,
 			false,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => OriginalKeyPropertyMetadata,
@@ -1888,7 +1888,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			true,
 			false,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => OriginalNamePropertyMetadata,
@@ -1955,7 +1955,7 @@ namespace ServiceStudio.Model.NewRuntime {
 			false,
 			true,
 			false,
-			_ => (ArgType)null,
+			_ => (object)null,
 			null
 			),
 			_ => FolderPropertyMetadata,

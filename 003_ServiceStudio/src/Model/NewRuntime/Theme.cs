@@ -52,6 +52,21 @@ namespace ServiceStudio.Model.NewRuntime
                 ExitWriteLock();
             }
         }
+        [ModelAPIConstructor]
+        internal Theme(ServiceStudio.Model.Interfaces.IParent<Theme> parent, BridaNia.ObjectKeys.ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+        {
+            this._themeValues = Collections.EmptyCollection<ThemeValues>();
+            this._metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
 
         /// <summary>
         /// Empty read-only placeholders stand in until loading or the first add replaces them, so
@@ -123,8 +138,8 @@ namespace ServiceStudio.Model.NewRuntime
 
         BridaNia.Model.Enumerations.GridType BridaNia.Model.UI.ITheme.GridType
         {
-            get { return UseGrid; }
-            set { UseGrid = value; }
+            get { return (BridaNia.Model.Enumerations.GridType)UseGrid; }
+            set { UseGrid = (BridaNia.Model.Implementation.Enumerations.GridType)value; }
         }
 
         int BridaNia.Model.UI.ITheme.GutterWidth

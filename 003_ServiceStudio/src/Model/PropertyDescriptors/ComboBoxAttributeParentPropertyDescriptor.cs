@@ -14,6 +14,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     public sealed partial class ComboBoxAttributeParentPropertyDescriptor : AttributeParentPropertyDescriptor<ComboBox>, IReferedByNamePropertyDescriptor
     {
         private readonly Func<ComboBox, PreviousValue> previousValueGetter;
+        private readonly Action<ComboBox, PreviousValue> previousValueSetter;
         /// <summary>
         /// The source record list is read through its own descriptor, so this descriptor follows
         /// any change to that expression.

@@ -12,6 +12,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
     {
         private readonly AbstractObject owner;
         private readonly string resourceName;
+        /// <summary>The properties group the translation properties are shown under.</summary>
+        private const string GroupName = "Translations";
 
         public AbstractObject Owner { get { return owner; } }
         public string ResourceName { get { return resourceName; } }

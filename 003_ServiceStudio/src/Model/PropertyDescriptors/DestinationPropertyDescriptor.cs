@@ -12,6 +12,14 @@ using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model.PropertyDescriptors {
 
     /// <summary>
+    /// What all destination descriptors share: the hook told of each link that picking a destination created
+    /// between the node and the destination.
+    /// </summary>
+    public static class DestinationPropertyDescriptor {
+        public static Action<AbstractLink> LinkIndirectlyCreated;
+    }
+
+    /// <summary>
     /// Property descriptor for destinations of screen events and flow nodes. It builds the picker
     /// list, links nodes when a destination is picked, and keeps the page transition consistent
     /// with that destination.

@@ -38,6 +38,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
         bool SupportsTypeConversion { get; }
 
         /// <summary>
+        /// The type conversion configured for the expression of the given owner, or null when there is none.
+        /// </summary>
+        TypeConversion GetTypeConversion(IObject obj);
+
+        /// <summary>
         /// Run the validations on the model object.
         /// </summary>
         /// <param name="owner">The object owning the expression.</param>

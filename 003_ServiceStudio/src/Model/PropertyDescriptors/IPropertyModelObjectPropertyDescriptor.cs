@@ -10,5 +10,10 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// property descriptor that implements this interface.
         /// </summary>
         PropertyDescriptor AsPropertyDescriptor { get; }
+
+        /// <summary>
+        /// The metadata of the property whose value is the model object.
+        /// </summary>
+        PropertyMetadata PropertyMetadata { get; }
     }
 }

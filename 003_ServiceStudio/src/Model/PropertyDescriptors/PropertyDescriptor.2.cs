@@ -24,7 +24,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 		where ObjectType : IObject
 	{
 		protected Func<ObjectType, PropType> propertyGetter;
-		protected readonly bool canSetValue;
+		protected bool canSetValue;
 		private readonly Action<ObjectType, PropType> propertySetter;
 		private static readonly Logger PropertyLogger;
 		/// <summary>
@@ -51,6 +51,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
 		/// <inheritdoc />
 		public override Type PropertyCSharpType => typeof(PropType);
+
+		/// <summary>
+		/// The default value when it does not depend on an object: the default-value function is called without one.
+		/// </summary>
+		public PropType DefaultValue => GetDefaultValue(null) is PropType value ? value : default(PropType);
 
 		/// <inheritdoc />
 		public override Object GetValue(IObject obj)

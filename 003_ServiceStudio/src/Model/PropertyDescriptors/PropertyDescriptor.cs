@@ -162,6 +162,15 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
         public bool IsSynthesized { get { return this.isSynthesized; } }
 
+        /// <summary>
+        /// A recording refers to a descriptor only to name a property; a descriptor is not a model object and
+        /// cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("Property descriptor '" + this.name + "' cannot be deleted.");
+        }
+
         public PropertyDescriptor(PropertyDescriptorInfo info, Func<IObject, PropertyMetadata> metadataGetter)
         {
             this.propertyType = info.PropertyType;
@@ -636,6 +645,15 @@ namespace ServiceStudio.Model.PropertyDescriptors
             "Data",
         };
 
+        /// <summary>
+        /// Only the runtime properties named in RuntimePropsThatShouldAppearInSuggestions are offered in a typed
+        /// context; the others are found by typing their name.
+        /// </summary>
+        private static bool ShouldShowRuntimePropertyInSuggestions(RuntimeProperty runtimeProperty, AbstractObject targetObject)
+        {
+            return RuntimePropsThatShouldAppearInSuggestions.Contains(runtimeProperty.Name);
+        }
+
         public sealed class PredefinedValue : ISuggestion
         {
             public readonly string StringRepresentation;
@@ -781,8 +799,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
                                 foreach (var pair in pairsToAssign)
                                 {
                                     var newAssignment = new Assignment(assign);
-                                    newAssignment.SetExpression(Assignment.VariablePropertyDescriptor, pair.First);
-                                    newAssignment.SetExpression(Assignment.ValuePropertyDescriptor, pair.Second);
+                                    AbstractExpression.SetExpression(newAssignment, Assignment.VariablePropertyDescriptor, pair.First);
+                                    AbstractExpression.SetExpression(newAssignment, Assignment.ValuePropertyDescriptor, pair.Second);
                                 }
                             };
                             string cachedStringRepresentation = AutoAssign + " '" + possibleVariableAncestor.FullName + "'";

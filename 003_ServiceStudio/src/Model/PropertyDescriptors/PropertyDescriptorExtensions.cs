@@ -24,9 +24,15 @@ namespace ServiceStudio.Model.PropertyDescriptors {
         public static Pair<PropertyDescriptor, PropertyMetadata> Pair(this PropertyDescriptor prop, PropertyMetadata metadata) =>
             BridaNia.RuntimeCommon.Pair.Create(prop, metadata);
 
-        public static PropertyDescriptor GetCustomWidgetStyleProperty(this WebWidgetInterfaces.ICustomWidget widget) => widget.GetStyleProperty();
+        /// <summary>
+        /// Whether the object is the one a previous value recorded: model names compare without case.
+        /// </summary>
+        public static bool IsMatchingPreviousValue(this IReferedByName referedObj, PreviousValue previousValue) =>
+            previousValue != null && referedObj.AsAbstractObject.Name.EqualsIgnoreCase(previousValue.PreviousName);
 
-        public static PropertyDescriptor GetCustomWidgetStyleProperty(this NRWebWidgetInterfaces.ICustomWidget widget) => widget.GetStyleProperty();
+        public static PropertyDescriptor GetCustomWidgetStyleProperty(this WebWidgetInterfaces.ICustomWidget widget) => ((ICustomObject)widget).GetStyleProperty();
+
+        public static PropertyDescriptor GetCustomWidgetStyleProperty(this NRWebWidgetInterfaces.ICustomWidget widget) => ((ICustomObject)widget).GetStyleProperty();
 
         private static PropertyDescriptor GetStyleProperty(this ICustomObject customObj) {
             // Only the first style-typed custom property is used; any further ones are ignored.

@@ -239,7 +239,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 		private PropertyType propertyTypeForSyntax;
 		private PropertyMetadata propertyMetadata;
 		private CollectionIndex collectionIndex;
-		public LightweightExpressionPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, AbstractLightweightExpression> propertyGetter, Action<ObjectType, AbstractLightweightExpression> propertySetter, Func<ObjectType, TypeConversion> typeConversionGetter, CollectionIndex collectionIndex, PropertyMetadata propertyMetadata, PropertyType PropertyTypeForSyntax = PropertyType.Undefined)
+		public LightweightExpressionPropertyDescriptor(PropertyDescriptorInfo info, Func<ObjectType, PropertyMetadata> metadataGetter, Func<ObjectType, AbstractLightweightExpression> propertyGetter, Action<ObjectType, AbstractLightweightExpression> propertySetter, Func<ObjectType, TypeConversion> typeConversionGetter, CollectionIndex collectionIndex, PropertyMetadata propertyMetadata, PropertyType PropertyTypeForSyntax = PropertyType.None)
 			: base(info, metadataGetter, propertyGetter, propertySetter) {
             // The descriptor name must match the collection index text, so the two cannot be set
             // independently.
@@ -269,7 +269,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             get {
                 // A syntax type passed to the constructor overrides the base one; Undefined means
                 // fall back to the base.
-                if (propertyTypeForSyntax != PropertyType.Undefined)
+                if (propertyTypeForSyntax != PropertyType.None)
                     return propertyTypeForSyntax;
                 return base.PropertyTypeForSyntax;
             }

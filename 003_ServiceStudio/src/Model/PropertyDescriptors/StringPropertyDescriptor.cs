@@ -33,7 +33,7 @@ public partial class StringPropertyDescriptor<ObjectType> : PropertyDescriptor<O
 	protected override string InnerGetStringRepresentation(ObjectType obj, string propValue, global::ServiceStudio.PluginAPI.Model.IContext context, bool forPredefinedValue, bool withExtraInfo) {
 		string value;
 		if (IsReadOnly(obj) && propValue != null && propValue.Length > 10000) {
-			if (PropertyType == PropertyType.Xml) {
+			if (PropertyType == PropertyType.XML) {
 				try {
 					value = XDocument.Parse(propValue).ToString(SaveOptions.None);
 				} catch {

@@ -9,6 +9,9 @@ using System.Linq;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {
+    // The new-runtime theme: ServiceStudio.Model.AbstractTheme (the legacy one) would otherwise shadow the using above.
+    using AbstractTheme = ServiceStudio.Model.NewRuntime.AbstractTheme;
+
     /// <summary>
     /// Property descriptor for a theme reference; besides storing the new theme, it moves image and
     /// layout references from the old theme's values to the new theme's values.

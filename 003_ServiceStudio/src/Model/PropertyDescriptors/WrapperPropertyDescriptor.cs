@@ -193,14 +193,14 @@ namespace ServiceStudio.Model.PropertyDescriptors {
             return wrappedObj != null ? wrappedProp.GetEntriesExcludedFromPredefinedValues(wrappedObj) : new HashSet<ScopeEntry>();
         }
 
-        public sealed override IEnumerable<(bool isStringExpression, string value)> GetLastFetchedPredefinedValues(IObject obj) {
+        public sealed override IEnumerable<(bool IsCategory, string StringRepresentation)> GetLastFetchedPredefinedValues(IObject obj) {
             // For ghost property descriptors, we ignore the "obj" parameter as with savable property descriptors, and "obj" cannot be trusted
             var objToUse = IsGhostPropertyDescriptor ? GhostCommonOwner : wrappedObj?.AsAbstractObject;
 
             return objToUse != null ? wrappedProp.GetLastFetchedPredefinedValues(objToUse) : null;
         }
 
-        internal sealed override void UpdateLastFetchedPredefinedValues(IObject obj, IEnumerable<(bool isStringExpression, string value)> predefinedValues) {
+        internal sealed override void UpdateLastFetchedPredefinedValues(IObject obj, IEnumerable<(bool IsCategory, string StringRepresentation)> predefinedValues) {
             // For ghost property descriptors, we ignore the "obj" parameter as with savable property descriptors, and "obj" cannot be trusted
             var objToUse = IsGhostPropertyDescriptor ? GhostCommonOwner : wrappedObj?.AsAbstractObject;
 
@@ -255,7 +255,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
         }
         public override PropertyDescriptor GetMatchingProperty(MergeSource source) {
             // A wrapped object with no counterpart in the merge source gives no matching property.
-            var matchWrappedObj = (WrappedObjectType)wrappedObj.AsAbstractObject.Match.GetObject(source);
+            var matchWrappedObj = (WrappedObjectType)(object)wrappedObj.AsAbstractObject.Match.GetObject(source);
             if (matchWrappedObj == null) {
                 return null;
             }

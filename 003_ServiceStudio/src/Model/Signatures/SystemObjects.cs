@@ -58,16 +58,16 @@ namespace ServiceStudio.Model.Signatures
             new GenericTypes.GenericType(eSpace, FixedKeys.SecondGenericType, 2);
             // "All Exceptions" is the catch-all entry registered alongside the specific system
             // exceptions.
-            new BridaNia.Model.Operation.Expression.ExceptionRef.SystemException(eSpace, FixedKeys.AllExceptions, "All Exceptions");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.SystemException(eSpace, FixedKeys.UserException, "User Exception");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.SystemException(eSpace, FixedKeys.DatabaseException, "Database Exception");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.SystemException(eSpace, FixedKeys.SecurityException, "Security Exception");
+            new ServiceStudio.Model.SystemException(eSpace, FixedKeys.AllExceptions, "All Exceptions");
+            new ServiceStudio.Model.SystemException(eSpace, FixedKeys.UserException, "User Exception");
+            new ServiceStudio.Model.SystemException(eSpace, FixedKeys.DatabaseException, "Database Exception");
+            new ServiceStudio.Model.SystemException(eSpace, FixedKeys.SecurityException, "Security Exception");
             // Invalid Login, Not Registered and Abort Activity Change are created as
             // UserRaisableSystemException, unlike the other system exceptions here.
-            new BridaNia.Model.Operation.Expression.ExceptionRef.UserRaisableSystemException(eSpace, FixedKeys.InvalidLoginException, "Invalid Login");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.UserRaisableSystemException(eSpace, FixedKeys.NotRegisteredException, "Not Registered");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.SystemException(eSpace, FixedKeys.CommunicationException, "Communication Exception");
-            new BridaNia.Model.Operation.Expression.ExceptionRef.UserRaisableSystemException(eSpace, FixedKeys.AbortActivityChangeException, "Abort Activity Change Exception");
+            new ServiceStudio.Model.UserRaisableSystemException(eSpace, FixedKeys.InvalidLoginException, "Invalid Login");
+            new ServiceStudio.Model.UserRaisableSystemException(eSpace, FixedKeys.NotRegisteredException, "Not Registered");
+            new ServiceStudio.Model.SystemException(eSpace, FixedKeys.CommunicationException, "Communication Exception");
+            new ServiceStudio.Model.UserRaisableSystemException(eSpace, FixedKeys.AbortActivityChangeException, "Abort Activity Change Exception");
         }
 
     }

@@ -144,7 +144,7 @@ public static partial class TestFlows
 
             // Only a compilation change affects the transitive hash; other hash kinds leave it as
             // it is.
-            if (invalidatedHashes.Includes(ServiceStudio.Hashes.HashType.Compilation))
+            if (ServiceStudio.Hashes.HashAggregator.Includes(invalidatedHashes, ServiceStudio.Hashes.HashType.Compilation))
             {
                 InvalidateTransitiveClosureCompilationHash();
             }

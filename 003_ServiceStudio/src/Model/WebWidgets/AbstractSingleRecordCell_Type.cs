@@ -24,6 +24,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ServiceStudio.Model
 {
@@ -32,9 +33,14 @@ public static partial class WebWidgets
 	public abstract partial class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, WidgetInterfaces.IAbstractSingleRecordCell
 	{
 		private IEnumerable<PropertyDescriptor> properties;
-		private static List specificProperties;
-		private static List inheritedProperties;
-		private static List propertyCollection;
+		private static List<IPropertyDescriptor> specificProperties;
+		private static List<IPropertyDescriptor> inheritedProperties;
+		private static List<IPropertyDescriptor> propertyCollection;
+
+		/// <summary>
+		/// The single-record table this cell belongs to; each cell kind gives its own table type.
+		/// </summary>
+		public abstract override AbstractSingleRecordTable GetParentTable();
 		/// <summary>
 		/// Records an undoable change and raises the update event only when the value actually
 		/// differs; setting the same type is a no-op.

@@ -55,7 +55,7 @@ namespace ServiceStudio.Model.API.V1
                 return typedValue;
             } 
 
-            string? valueName = value.DisplayName;
+            string? valueName = (value as AbstractObject)?.DisplayName;
 
             string? valueInitName = value.GetModelInterfaceName();
             string? objInitName = obj.GetModelInterfaceName();

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model.API.V1
 
         public IEntitySignature? Entity
         {
-            get => node.EventProvider;
+            get => (IEntitySignature) node.EventProvider;
             set
             {
                 // Static and client entities are rejected; null is allowed and clears the entity.
