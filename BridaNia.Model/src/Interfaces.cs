@@ -66,7 +66,9 @@ namespace BridaNia.Model {
     public partial interface IESpace : IModule, IObject {
         ISystemException AbortActivityChangeException { get; }
         IActionSignature AddDependency(BridaNia.Model.Extensions.IAction sourceAction);
-        SignatureT AddDependency<ConcreteT, SignatureT>(IShareable<ConcreteT, SignatureT> sourceObj);
+        SignatureT AddDependency<ConcreteT, SignatureT>(IShareable<ConcreteT, SignatureT> sourceObj)
+            where ConcreteT : SignatureT
+            where SignatureT : IObjectSignature;
         ISystemException AllExceptions { get; }
         IRoleSignature AnonymousRole { get; }
         IEnumerable<IAnonymousStructure> AnonymousStructures { get; }

@@ -54,6 +54,7 @@ namespace C5
         public bool Contains(T item) => inner.Contains(item);
         public int IndexOf(T item) => inner.IndexOf(item);
         public int FindIndex(Func<T, bool> predicate) => inner.FindIndex(predicate);
+        public int FindLastIndex(Func<T, bool> predicate) => inner.FindLastIndex(predicate);
         public void CopyTo(T[] array, int index) => inner.CopyTo(array, index);
         public SCG.IEnumerator<T> GetEnumerator() => inner.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

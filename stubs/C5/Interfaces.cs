@@ -65,6 +65,7 @@ namespace C5
         T this[int index] { get; }
         int IndexOf(T item);
         int FindIndex(Func<T, bool> predicate);
+        int FindLastIndex(Func<T, bool> predicate);
         T RemoveAt(int index);
     }
 

@@ -283,6 +283,14 @@ namespace C5
             return -1;
         }
 
+        public int FindLastIndex(Func<T, bool> predicate)
+        {
+            for (int i = entries.Count - 1; i >= 0; i--)
+                if (predicate(entries[i].Item))
+                    return i;
+            return -1;
+        }
+
         #endregion
 
         #region removing

@@ -10,7 +10,8 @@ namespace ServiceStudio.Commands
     /// </summary>
     public interface IWidgetCommandTarget : ICommandTargetWrapper, IHtmlElementContext
     {
-        AbstractWidget Widget { get; }
+        new AbstractWidget Widget { get; }
+        AbstractWidget IHtmlElementContext.Widget => Widget;
         IWidgetCommandTarget Parent { get; }
         IEnumerable<IWidgetCommandTarget> Children { get; }
         IEnumerable<IWidgetCommandTarget> GetChildrenInOrder();

@@ -6,7 +6,7 @@ namespace ServiceStudio.Commands
     /// <summary>
     /// Text editing inside a widget, with links back to both the widget and its command target.
     /// </summary>
-    public interface IWidgetWithEditableTextInEditModeCommandTarget : IManualTextSelectionCommandTarget
+    public interface IWidgetWithEditableTextInEditModeCommandTarget : IManualTextSelectionCommandTarget, ICommandTarget
     {
         IWidgetWithEditableText WidgetWithEditableText { get; }
         IWidgetCommandTarget WidgetCommandTarget { get; }

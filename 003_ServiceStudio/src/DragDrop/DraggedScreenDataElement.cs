@@ -32,7 +32,16 @@ namespace ServiceStudio.DragDrop
 
         public ITreeElementWithTypeHierarchyRoot Root => (ITreeElementWithTypeHierarchyRoot) elems[0];
 
-        private AbstractWebContentNode ContentNode => ((IObject)Root).AsAbstractObject.FindParent<AbstractWebContentNode>();
+        private NRNodes.AbstractWebContentNode ContentNode => ((IObject)Root).AsAbstractObject.FindParent<NRNodes.AbstractWebContentNode>();
+
+        /// <summary>
+        /// A recording refers to a dragged screen data path only to replay the drag; the path is not a model
+        /// object and cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("A dragged screen data element cannot be deleted.");
+        }
 
         internal DraggedScreenDataElement(ITreeElementWithTypeHierarchy elem) : this(elem.ToEnumerable()) { }
 

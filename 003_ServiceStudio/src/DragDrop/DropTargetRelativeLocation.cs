@@ -9,6 +9,14 @@ namespace ServiceStudio.DragDrop
     // If you need more complex structures of relative location (ex.: cell index) you can create subclasses of this.
     public abstract class DropTargetRelativeLocation : IRecordable
     {
+        /// <summary>
+        /// A recording refers to a relative location only to replay a drop; a location is not a model object
+        /// and cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new System.NotSupportedException("A drop location cannot be deleted.");
+        }
     }
 
     #endregion // Public

@@ -360,7 +360,7 @@ namespace ServiceStudio.Expressions
         /// <param name="newRootExpressionElement">The root expression element of the expression</param>
         public static void SetExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty, ExpressionElement newRootExpressionElement)
         {
-            SetExpressionToValue(parent, associatedProperty, newRootExpressionElement, expr => expr.ChangeRootElement(newRootExpressionElement), (obj, prop) => new ParsedExpression(obj, prop));
+            SetExpressionToValue(parent, associatedProperty, newRootExpressionElement, expr => expr.ChangeRootElement(newRootExpressionElement, false, false), (obj, prop) => new ParsedExpression(obj, prop));
             // Runs after the write lock is released so the runtime sees the final value.
             UpdateUserState(parent, associatedProperty);
         }

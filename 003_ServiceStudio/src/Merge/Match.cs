@@ -2630,7 +2630,7 @@ namespace ServiceStudio.Merge
             {
                 SetupAllChildren();
                 // Accessing children builds them on first use. Afterwards the list is never null.
-                return children ?? EmptyArray<Match>.Instance;
+                return (IEnumerable<Match>)children ?? EmptyArray<Match>.Instance;
             }
         }
 

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
             Interfaces.IClientActionFlowWithChildJsController,
             Interfaces.IAction,
             Interfaces.IGlobalClientAction,
+            Interfaces.ITopLevelReferenceableElement,
             Interfaces.IAsyncAction,
             Interfaces.IObjectWithCustomLocalsScopeFolder,
             ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction,

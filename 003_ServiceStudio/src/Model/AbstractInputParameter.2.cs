@@ -233,20 +233,6 @@ namespace ServiceStudio.Model
                         // Parameters whose parent is a content node, such as a screen, are shown
                         // under the screen data folder instead of the inherited one.
                         if (Owner.GetParent() is AbstractContentNode)
-                            return "Screen Data";
-
-                        return base.ScopeTreeFolder;
-                    }
-                }
-
-                public override bool IsReadOnly
-                {
-                    get
-                    {
-                        // A base read-only result is never overridden here; this class can only
-                        // make more entries read-only.
-                        if (base.IsReadOnly) 
-                            return true;
 
                         // Parameters of screen data actions are read-only, since they should only be set on the action
                         if (Owner.GetParent() is AbstractContentNode && Context.IsInside<DataScreenActionFlow>())
@@ -265,26 +251,6 @@ namespace ServiceStudio.Model
                 /// </summary>
                 IEnumerable<ExpressionTypeReference> ServiceStudio.Scope.IParameterScopeEntry.RequiredArgumentTypes { get { return new ExpressionTypeReference(Type).ToEnumerable<ExpressionTypeReference>(); } }
 
-                protected ServiceStudio.Model.Icon GetIconForCustomEvent()
-                {
-                    // Parameters of a custom event take the local-variable icon; for all other
-                    // parents the empty icon signals no override.
-                    if (OwnerObject.GetParent() is ICustomEvent)
-                    {
-                        return AbstractScopedVariableWithDefaultValueKind<LocalVariable.Kind>.Instance.Icon;
-                    }
-                    return ServiceStudio.Model.Icon.Empty;
-                }
-
-                protected string GetScopeTreeFolderForCustomEvent()
-                {
-                    // A null result means no custom-event folder applies, and the caller is
-                    // expected to fall back to another folder.
-                    if (Owner.GetParent() is ICustomEvent)
-                    {
-                        return "Event";
-                    }
-                    return null;
                 }
             }
         }

@@ -364,7 +364,7 @@ namespace ServiceStudio.Model {
         /// The check runs only in debug mode or with a debugger attached. Release runs accept any
         /// type.
         /// </summary>
-        protected static void CheckIfTypeIsInTypesForESpaceElementSelector(Type type) {
+        protected internal static void CheckIfTypeIsInTypesForESpaceElementSelector(Type type) {
             if (Runtime.Instance.DebugMode || Debugger.IsAttached) {
                 if (!TypesForESpaceElementSelector.Contains(type)) {
                     throw new InvalidOperationException($"The provided type ({type}) cannot be used because it is not included in the ModelDefinition.TypesForESpaceElementSelector list");

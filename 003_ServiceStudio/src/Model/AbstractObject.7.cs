@@ -367,7 +367,11 @@ namespace ServiceStudio.Model
         /// Loading without importing counts as loading; importing counts as not loading, so imports
         /// still take the model locks.
         /// </summary>
-        internal bool IsLoading => isLoadingOrImporting && !isImporting;
+        internal bool IsLoading {
+            get => isLoadingOrImporting && !isImporting;
+            // The eSpace loader marks the whole load with this (on at the start, off at the end).
+            set => isLoadingOrImporting = value;
+        }
 
         /// <summary>
         /// The feature flag picks the locking mechanism. It has to read the same value here and in

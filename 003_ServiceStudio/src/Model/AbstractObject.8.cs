@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
     ///         Base class for all model elements
     ///         
     /// </summary>
-    public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, System.IComparable, ServiceStudio.Framework.Recorder.IRecordable, ServiceStudio.Common.Observability.ILoggable, ServiceStudio.Telemetry.Data.IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget {
+    public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, System.IComparable, ServiceStudio.Framework.Recorder.IRecordable, ServiceStudio.Common.Observability.ILoggable, IObjectWithProxyForTelemetry, ServiceStudio.Framework.Commands.IObjectCommandTarget {
         
         #region Global Reference Verification
         
@@ -84,35 +84,6 @@ namespace ServiceStudio.Model {
             return ((ObjectType)((object)(ServiceStudio.WeakReferences.CompoundKeyResolver.TryGetObjectIfLoaded(refererCompoundKey, this))));
         }
         #endregion
-        #region IObjectWithProxyForTelemetryImplementation
-        ServiceStudio.Telemetry.Data.TelemetryParameters ServiceStudio.Telemetry.Data.IObjectWithProxyForTelemetry.GetTelemetryParameters() {
-            ServiceStudio.Telemetry.Data.TelemetryParameters telemetryParameters = new ServiceStudio.Telemetry.Data.TelemetryParameters();
-            telemetryParameters.Add("object", this);
-            return telemetryParameters;
-        }
-        #endregion
-        #region ILoggable implementation
-        
-        /// <summary>
-        /// Event name and property type share the same value, the serialized global compound key of
-        /// this object.
-        /// </summary>
-        string ServiceStudio.Common.Observability.ILoggable.AmplitudeEventName() {
-            return GlobalCompoundKey.Create(this).SerializeToString();
-        }
-        
-        string ServiceStudio.Common.Observability.ILoggable.AmplitudeEventPropertyType() {
-            return GlobalCompoundKey.Create(this).SerializeToString();
-        }
-        
-        /// <summary>
-        /// Returns a copy of the message that names this object as its subject and keeps the
-        /// properties, id and parameters from the original.
-        /// </summary>
-        ServiceStudio.Verify.VerifyMessage ServiceStudio.Common.Observability.ILoggable.FilterMessage(ServiceStudio.Verify.VerifyMessage msg) {
-            return new ServiceStudio.Verify.VerifyMessage(((ServiceStudio.Model.Interfaces.IObject)(this)), msg.PropertyNames, msg.MessageId, msg.MessageParameters);
-        }
-        #endregion
         #region IRecordable implementation
         
         /// <summary>
@@ -128,17 +99,6 @@ namespace ServiceStudio.Model {
 
         void BridaNia.Model.IObject.DeleteTranslations(BridaNia.Model.Data.ILocale locale) {
             this.DeleteTranslations(BridaNia.Model.Enumerations.CultureExtensions.ToCultureInfo(locale.Culture));
-        }
-        #endregion
-        #region IHasTelemetryParameters implementation
-        /// <summary>
-        /// This telemetry implementation and the other two all report only this object, under the
-        /// key "object".
-        /// </summary>
-        ServiceStudio.Telemetry.Data.TelemetryParameters ServiceStudio.PluginAPI.IHasTelemetryParameters.GetTelemetryParameters() {
-            ServiceStudio.Telemetry.Data.TelemetryParameters telemetryParameters = new ServiceStudio.Telemetry.Data.TelemetryParameters();
-            telemetryParameters.Add("object", this);
-            return telemetryParameters;
         }
         #endregion
         #region Custom Synchronizations
@@ -250,6 +210,7 @@ namespace ServiceStudio.Model {
         }
 
         private sealed partial class GetChildCollectionMetadataAction : ParentDependentAction {
+            private CollectionMetadata result;
             
             public GetChildCollectionMetadataAction() {
             }

@@ -38,7 +38,7 @@ using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
+	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITestableAction, ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
 		private static readonly Dictionary<ObjectKey, int> systemReferenceActionsHelpIds;
 		private static readonly Dictionary<ObjectKey, Icon> icons;
 		private Icon icon; // cached effective icon (see GetEffectiveIcon)
@@ -246,7 +246,7 @@ namespace ServiceStudio.Model {
 			get
 			{
 				//Makes sure messed up references with Service Center faulty Original Key always have an icon:
-				Icon? systemIcon;
+				Icon systemIcon;
 				if(ParentReference.IsServiceCenterReference && icons.TryGetValue(OriginalKey, out systemIcon)) {
 					return systemIcon;
 				}
@@ -1510,7 +1510,7 @@ namespace ServiceStudio.Model {
 		public IEnumerable<AbstractUserAction> GetDependentUserActions()
 		{
 			if (dependentUserActions == null) {
-				dependentUserActions = this.CalculateDependentUserActions();
+				dependentUserActions = this.CalculateDependentUserActions().ToList();
 			}
 
 			return dependentUserActions;
@@ -1524,7 +1524,7 @@ namespace ServiceStudio.Model {
 		public IEnumerable<AbstractTestCase> GetDependentTestCases()
 		{
 			if (dependentTestCases == null) {
-				dependentTestCases = this.CalculateDependentTestCases();
+				dependentTestCases = this.CalculateDependentTestCases().ToList();
 			}
 
 			return dependentTestCases;

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
             /// Creates the collection lazily on first add, so ExtendedProperties can stay null
             /// until a child exists.
             /// </summary>
-            private partial void AddExtendedProperty(ReferenceExtendedProperty child)
+            private void AddExtendedProperty(ReferenceExtendedProperty child)
             {
                 // Initialize is given the owner and metadata, so the list it returns is bound to
                 // this widget rather than being a plain list.
@@ -77,17 +77,9 @@ namespace ServiceStudio.Model
             /// current slot. The collection is assumed to exist, which holds once a child has been
             /// added.
             /// </summary>
-            private partial void RemoveExtendedPropertyAt(ReferenceExtendedProperty child, int indexInParent)
+            private void RemoveExtendedPropertyAt(ReferenceExtendedProperty child, int indexInParent)
             {
                 ExtendedProperties.RemoveAt(indexInParent);
-            }
-            /// <summary>
-            /// On load, the visible value is read as a string with the visible-property metadata
-            /// and handed to SetVisible.
-            /// </summary>
-            private partial void ApplyLoadParentEditRecord()
-            {
-                SetVisible(loader.GetString(VisiblePropertyMetadata));
             }
             /// <summary>
             /// Lists the collections this type persists. Only the visible collection is yielded;

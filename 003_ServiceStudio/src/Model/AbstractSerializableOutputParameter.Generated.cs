@@ -24,10 +24,10 @@ namespace ServiceStudio.Model {
             #region Property: Type
 
             /// <summary>
-            /// Shares its engine name with the Type descriptor of the URL input parameter, so both
-            /// kinds expose one property identity under that name.
+            /// Created in the static constructor (AbstractSerializableOutputParameter.cs), after the
+            /// type metadata it reads.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ReadWriteReferencePropertyDescriptor TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReadWriteReferencePropertyDescriptor(nameof(Type), engineName: "6237b07774c44e9894a206dbdd27117e");
+            public static readonly TypePropertyDescriptor<AbstractSerializableOutputParameter, AbstractSerializableType> TypePropertyDescriptor;
 
             /// <summary>
             /// The default comes from the virtual TypeDefaultValue of the instance, so a subclass
@@ -41,10 +41,10 @@ namespace ServiceStudio.Model {
             #region Property: PreviousTypeValue
 
             /// <summary>
-            /// Non-serializable and read-only by descriptor, so this value is not written out with
-            /// the element.
+            /// Created in the static constructor, tied to TypePropertyDescriptor; PreviousValue
+            /// descriptors are not written out with the element.
             /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor(nameof(PreviousTypeValue), engineName: "8dc5667bec49411a9048d92fd14c9875");
+            public static readonly PreviousValuePropertyDescriptor<AbstractSerializableOutputParameter> PreviousTypeValuePropertyDescriptor;
 
             public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "PreviousTypeValue", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 

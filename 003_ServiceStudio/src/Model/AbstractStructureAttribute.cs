@@ -749,11 +749,11 @@ namespace ServiceStudio.Model
                 if (oldName.IsEmpty()) {
                     
                     if (Label.IsEmpty()) {
-                        Label = newName.ToLabel();
+                        Label = BridaNia.RuntimeCommon.StringUtils.ToLabel(newName);
                     }
                 } 
-                else if (Label.IsEmpty() || Label == oldName.ToLabel()) {
-                    Label = newName.ToLabel();
+                else if (Label.IsEmpty() || Label == BridaNia.RuntimeCommon.StringUtils.ToLabel(oldName)) {
+                    Label = BridaNia.RuntimeCommon.StringUtils.ToLabel(newName);
                 }
 
                 // The feature flag decides whether being in an import alone also stops the type

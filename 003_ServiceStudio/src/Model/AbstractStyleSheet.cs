@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
             // definitions; all callers go through here before reading them.
             if (definitions == null)
             {
-                definitions = GetStyleDefinitions(out allCssClasses, out reallyAllCssClasses);
+                definitions = GetStyleDefinitions(out allCssClasses, out reallyAllCssClasses).ToHashSet();
                 // The sorted class arrays come from the sets just produced, so they are dropped
                 // here and rebuilt lazily from the new sets.
                 allCssClassesInOrder = null;
@@ -262,7 +262,7 @@ namespace ServiceStudio.Model
             // The text is keyed by its SHA-256 hash instead of being kept, so unchanged text
             // reuses the earlier regex matches. The 32-byte initial hash is never compared alone,
             // because the cached collection starts as null.
-            byte[] hash = HashSHA256Helper.HashToBytes(Encoding.UTF8.GetBytes(value));
+            byte[] hash = System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(value));
             if (cachedMatchCollection != null && hash.SequenceEqual(cachedMatchHash))
             {
                 return cachedMatchCollection;

@@ -229,44 +229,6 @@ namespace ServiceStudio.Model {
             #endregion
             #endregion // Children
 
-            #region Collection Helpers
-
-            #region Argument
-
-            /// <summary>
-            /// ArgumentExists: checks whether a key exists on the collection
-            /// </summary>
-            /// <param name="key">the key of the object</param>
-            /// <returns></returns>
-            internal bool ArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
-                // The check compares keys rather than references, so a different object with an
-                // equal key counts as present; it throws if the arguments collection has not been
-                // created yet.
-                return _arguments.Select((Argument o) => {
-                    return o.Key;
-                }).Contains(key);
-            }
-
-            #endregion // Argument
-
-            #region ReferenceParameterArgument
-
-            /// <summary>
-            /// ReferenceParameterArgumentExists: checks whether a key exists on the collection
-            /// </summary>
-            /// <param name="key">the key of the object</param>
-            /// <returns></returns>
-            internal bool ReferenceParameterArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
-                // This throws NullReferenceException when no reference parameter argument has ever
-                // been added, because the collection is still null.
-                return _referenceParameterArguments.Select((ReferenceParameterArgument o) => {
-                    return o.Key;
-                }).Contains(key);
-            }
-
-            #endregion // ReferenceParameterArgument
- 
-            #endregion // Collection Helpers
 
             #region Verify
 
@@ -294,19 +256,6 @@ namespace ServiceStudio.Model {
             #region Possible Actions
             #endregion
 
-            #region DesignMode
-            /// <summary>
-            /// Available DesignModes
-            /// </summary>
-            public static IEnumerable<BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModes {
-                get {
-                    // The order fixes how the modes are listed, with DesignTime first.
-                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.DesignTime;
-                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.RunTime;
-                    yield break;
-                }
-            }
-            #endregion
 
             #region CustomStyle/CustomClass
             #endregion
@@ -316,23 +265,6 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Invalidate verify-cache
             /// </summary>
-            public override void InvalidateSelfVerifyCache() {
-                // The base cache is cleared first and then each child's, so a change to this
-                // instance also forces its arguments to be verified again.
-                base.InvalidateSelfVerifyCache();
-                if ((_arguments != null)) {
-                    foreach (Argument child in _arguments) {
-                        child.InvalidateSelfVerifyCache();
-                    }
-                }
-                if ((_placeholderArguments != null)) {
-                    foreach (WebWidgets.PlaceholderArgument child in _placeholderArguments) {
-                        child.InvalidateSelfVerifyCache();
-                    }
-                }
-                if ((_referenceParameterArguments != null)) {
-                    foreach (ReferenceParameterArgument child in _referenceParameterArguments) {
-                        child.InvalidateSelfVerifyCache();
                     }
                 }
             }

@@ -19,6 +19,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using IWebBlockInstanceWidget = ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget;
 
 using ServiceStudio.Serialization;
+using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;

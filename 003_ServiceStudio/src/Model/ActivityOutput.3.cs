@@ -173,41 +173,6 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
             #region Properties
             
    #endregion Properties
-            /// <summary>
-            /// Copies this element. The base copies the inherited state, and this method adds the
-            /// audit fields and a separate metadata sequence.
-            /// </summary>
-            public override object Clone()
-            {
-                Variables.ActivityOutput obj = (Variables.ActivityOutput)base.Clone();
-                	            // Strings are immutable and DateTime is a value type, so assigning
-                	            // these fields gives the copy its own values.
-                	            obj._createdBy = _createdBy;
-	            obj._lastModifiedBy = _lastModifiedBy;
-	            obj._lastModifiedDate = _lastModifiedDate;
-	            obj._lastMergedBy = _lastMergedBy;
-	            obj._lastMergedDate = _lastMergedDate;
-	            
-                if (_metadata == null)
-                {
-                    obj._metadata = null;
-                }
-                else
-                {
-                    // The sequence is cloned and then re-parented to the copy. Without the next
-                    // two lines, the copy's metadata would still report this object and its
-                    // collection as its owner.
-                    obj._metadata = (ISSSequence<AbstractMetadata>)_metadata.Clone();
-                    obj._metadata.Parent = obj;
-                    obj._metadata.ParentCollectionMetadata = MetadataCollectionMetadata;
-                }
-
-                // This runs after every field is copied, so the copy does not start from
-                // enumeration state left over from this object.
-                obj.ClearEnumState();
-
-                return obj;
-            }
 
             #region Metadata
 

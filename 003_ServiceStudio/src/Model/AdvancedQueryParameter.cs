@@ -246,16 +246,6 @@ namespace ServiceStudio.Model
         #region Properties
         
   #endregion Properties
-		/// <summary>
-		/// The base clone handles the inherited state. ExpandInline is the only field added here,
-		/// and as a bool it is copied by value.
-		/// </summary>
-		public override object Clone()
-		{
-		    Variables.AdvancedQueryParameter obj = (Variables.AdvancedQueryParameter)base.Clone();
-			obj._expandInline = _expandInline;
-            return obj;
-		}
 
         #region Metadata
 

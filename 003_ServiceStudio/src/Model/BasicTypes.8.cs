@@ -51,13 +51,13 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get
                     {
                         // Returns an empty sequence rather than null, so callers can enumerate
                         // without a null check.
-                        return System.Linq.Enumerable.Empty<Triplet<String, Boolean, String>>();
+                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
                 public override IEnumerable<CollectionMetadata> Children
@@ -208,12 +208,12 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get
                     {
                         // Empty rather than null, so enumeration by callers always succeeds.
-                        return System.Linq.Enumerable.Empty<Triplet<String, Boolean, String>>();
+                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
                 public override IEnumerable<CollectionMetadata> Children
@@ -357,13 +357,13 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                     }
                 }
-                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get
                     {
                         // Empty at the kind level; the list's runtime properties come through the
                         // scope entry's GetChildren instead.
-                        return System.Linq.Enumerable.Empty<Triplet<String, Boolean, String>>();
+                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
                 public override IEnumerable<CollectionMetadata> Children

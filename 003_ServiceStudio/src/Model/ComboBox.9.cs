@@ -7,6 +7,12 @@ public static partial class WebWidgets
 {
     public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, WebWidgetInterfaces.IComboBox, ISubmittableWidget
     {
+        // The instance constructor does nothing, so every field starts at its type default
+        // until set through the accessors.
+        public ComboBox()
+        {
+        }
+
         /// <summary>
         /// Describes the legacy web drop-down widget kind: which properties it carries and which
         /// values it exposes to expressions.

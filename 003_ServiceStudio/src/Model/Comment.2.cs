@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, BuiltInChildrenCollection.COMMENT_METADATA);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
                 }
             }
 
@@ -230,7 +230,7 @@ namespace ServiceStudio.Model
                     LastModifiedDatePropertyDescriptor,
                     LastMergedByPropertyDescriptor,
                     LastMergedDatePropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor(BuiltInChildrenCollection.COMMENT_METADATA, nameof(Metadata)),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, nameof(Metadata)),
                 };
 
             /// <summary>

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ConstantDBInputParameter :
 			AbstractConstantDBInputParameter,
-			IParent<AbstractMetadata>
+			IParent<AbstractMetadata>, BridaNia.Model.IInputParameter
 		{
 			private ISSSequence<AbstractMetadata> _metadata;
 			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
             /// Only the elements that implement IArgument are exposed; any other entries in the
             /// collection are skipped.
             /// </summary>
-            IEnumerable<IArgument> IBuiltinEvent.Arguments => Arguments.OfType<IArgument>();
+            IEnumerable<BridaNia.Model.IArgument> IBuiltinEvent.Arguments => Arguments.OfType<BridaNia.Model.IArgument>();
 
             /// <summary>
             /// The sequence reads this.Metadata through a delegate, so it reflects the live

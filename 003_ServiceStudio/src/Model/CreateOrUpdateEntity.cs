@@ -20,20 +20,6 @@ namespace ServiceStudio.Model
                         /// Both the loader and merge paths build the same concrete type from the
                         /// given key.
                         /// </summary>
-                        protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
-                            return new CreateOrUpdateEntity(key);
-                        }
-
-                        protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
-                            return new CreateOrUpdateEntity(key);
-                        }
-                                
-                        
-                        public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex
-                        {
-                            // Fixed signature index for this action; it must differ from the one
-                            // used by other actions such as DeleteAllEntity.
-                            get { return (BridaNia.ObjectKeys.LocalKeyValue)287; }
                         }
                         #endregion
         

@@ -24,21 +24,11 @@ namespace ServiceStudio.Model
     {
         #region Abstract object members
 
-        public override IExpressionTypeResolver ExpressionTypeResolver { get; set; }
 
         #endregion
 
         #region ICustomClient
 
-        /// <summary>
-        /// The interface member routes through the public Folder, so any override of Folder applies
-        /// to it too.
-        /// </summary>
-        AbstractModelFolder ICustomClient.Folder
-        {
-            get { return Folder; }
-            set { Folder = value; }
-        }
         #endregion
 
         #region ICustomObject Members
@@ -105,9 +95,5 @@ namespace ServiceStudio.Model
         public IEnumerable<BridaNia.Model.IMetadata> MetadataEnumerable { get { return Metadata.Map(c => (BridaNia.Model.IMetadata)c); } }
         #endregion Metadata
 
-        /// <summary>
-        /// Client metrics use the non-conditional snapshot id.
-        /// </summary>
-        public override string DefaultMetricsId { get { return Metrics.Snapshot.NonConditionalMetricsId; } }
     } // class CustomClient
 } // namespace ServiceStudio.Model

@@ -252,13 +252,13 @@ namespace ServiceStudio.Model {
                 return;
             }
 
-            this.ArgumentRefreshState<ICustomEvent>(reason, wasSet(EventPropertyMetadata), wasSet(PreviousEventValuePropertyMetadata));
+            ArgumentUtils.ArgumentRefreshState<ICustomEvent>(this, reason, wasSet(EventPropertyMetadata), wasSet(PreviousEventValuePropertyMetadata));
         }
 
         protected override void OnStartingToDelete() {
             base.OnStartingToDelete();
 
-            this.OnArgumentStartingToDelete<ICustomEvent>();
+            ArgumentUtils.OnArgumentStartingToDelete<ICustomEvent>(this);
         }
 
         /// <summary>

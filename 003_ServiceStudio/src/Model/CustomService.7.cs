@@ -254,4 +254,25 @@ namespace ServiceStudio.Model
             }
         }
     }
+
+    // Moved from CustomClient.3.2.cs: members of another generator design (overrides with no base member, an ICustomClient.Folder the interface lacks).
+    public partial class CustomClient
+    {
+        public override IExpressionTypeResolver ExpressionTypeResolver { get; set; }
+
+        /// <summary>
+        /// The interface member routes through the public Folder, so any override of Folder applies
+        /// to it too.
+        /// </summary>
+        AbstractModelFolder ICustomClient.Folder
+        {
+            get { return Folder; }
+            set { Folder = value; }
+        }
+
+        /// <summary>
+        /// Client metrics use the non-conditional snapshot id.
+        /// </summary>
+        public override string DefaultMetricsId { get { return Metrics.Snapshot.NonConditionalMetricsId; } }
+    }
 }

@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
 
             private void InvalidateWidgetCss()
             {
-                Owner.InvalidateApplicableStyleSheetCache();
+                ((IWebWidgetOwner)Owner).InvalidateApplicableStyleSheetCache();
             }
             #endregion
 

@@ -49,32 +49,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public void ComputeSoftwareUnits(Dictionary<SoftwareUnitClass, int> DevelopmentUnits, Dictionary<SoftwareUnitClass, int> ProductionUnits)
-            {
-                List<AbstractObject> AllReferencingElements = new List<AbstractObject>();
-
-                ExpressionSUVisitor exprVisitor = new ExpressionSUVisitor(this);
-                // The visitor adds to this manager as a side effect while walking each action's
-                // expression tree.
-                OwnerEspace.Actions.Apply(obj =>
-                    {
-                        if (obj.IsSoftwareUnit)
-                            AllReferencingElements.Add(obj);
-                        // Only actions that are themselves parsed expressions are visited; a null
-                        // root is skipped through the null-conditional call, so an empty
-                        // expression adds nothing.
-                        ServiceStudio.Expressions.ParsedExpression expr = obj as ServiceStudio.Expressions.ParsedExpression;
-                        if (expr != null)
-                            expr.RootExpressionElement?.Accept(exprVisitor);
-                    });
-            }
-
-            public void ComputeSoftwareUnits()
-            {
-                // Runs the computation against this manager's own DevelopmentUnits and
-                // ProductionUnits dictionaries.
-                ComputeSoftwareUnits(DevelopmentUnits, ProductionUnits);
-            }
         }
     }
 
@@ -82,18 +56,6 @@ namespace ServiceStudio.Model
     {
         public partial class ToolbarCache<DesiredType> where DesiredType : class, ServiceStudio.Model.Interfaces.IObject
         {
-            public DesiredType SetWidgetToolbarObject(DesiredType obj)
-            {
-                // In DeltaMode the existing toolbar flags are cleared first, so after this call
-                // the given object is the only one marked.
-                if (DeltaMode)
-                    ClearAllToolbarObjects();
-                // The flag is set on the object itself and the same instance is returned, so
-                // callers can chain the call.
-                obj.AsAbstractObject.IsToolbarObject = true;
-
-                return obj;
-            }
         }
     }
 }

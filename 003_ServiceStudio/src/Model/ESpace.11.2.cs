@@ -39,7 +39,7 @@ namespace ServiceStudio.Model {
 
                         // Past the error check, the parser is expected to have produced a
                         // reference; a null here is treated as a broken invariant.
-                        CannotBeNull(parser.WebReference);
+                        parser.WebReference.MustBeSet();
 
                         // The flag becomes true if at least one parsed structure is a choice
                         // structure, and false when there are none.
@@ -79,7 +79,7 @@ namespace ServiceStudio.Model {
                         // if we have an error, we keep all values used in structure
                         if (parser.HasErrors) return;
 
-                        CannotBeNull(parser.WebReference);
+                        parser.WebReference.MustBeSet();
                     
                         // Merge the fresh parse into the existing reference instead of replacing
                         // it; properties and objects matched by the skip predicates keep their
@@ -89,7 +89,7 @@ namespace ServiceStudio.Model {
                                 // Mark every root as checked so that the whole difference set is
                                 // applied without user selection, as this runs as a programmatic
                                 // merge.
-                                mt.Roots.Apply(r => MergeUtils.SetIsChecked(r, true, true));
+                                mt.Roots.Apply(r => MergeUtils.SetIsChecked(r, true, true, true));
                                 mt.Merge();
                             }
                             // If no detection is needed, copy the value

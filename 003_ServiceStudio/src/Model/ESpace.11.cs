@@ -69,7 +69,7 @@ namespace ServiceStudio.Model {
                     // no refresh would fire on its own.
                     if (obj.Name == objName) {
                         // The Name here is only used for caching the icon selector, so we just need to refresh.
-                        obj.RefreshState(RefreshReason.ChangedProperty, _ => false);
+                        obj.RefreshState(RefreshReason.ChangedProperty, _ => false, null);
                     }
                 }
             });

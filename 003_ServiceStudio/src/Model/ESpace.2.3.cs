@@ -530,37 +530,9 @@ namespace ServiceStudio.Model
                 // With read protection enabled, a missing temp file or directory is reported to
                 // telemetry, along with the temp directory's contents, and the method returns null
                 // instead of throwing.
-                try {
-                    lastFullSave.Read(s => {
-                        lastFullSaveBytes = new byte[s.Length];
-                        // The cast to int assumes the stored copy is under 2 GB. A single Read
-                        // call is relied on to fill the buffer.
-                        s.Read(lastFullSaveBytes, 0, (int)s.Length);
-                    });
-                }
-                catch(Exception e) when (e is DirectoryNotFoundException || e is FileNotFoundException) {
-                    var dirExists = Directory.Exists(Common.Storage.TempDir);
-                    var dirFiles = dirExists ? string.Join(", ", Directory.GetFiles(Common.Storage.TempDir)) : string.Empty;
                     
                     SSTelemetry.SystemEvent.Generic(nameof(FeaturesProvider.Values.OmlStorageReadProtection), additionalParameters: new TelemetryParameters
                     {
-                        { "appKey", Key },
-                        { "exceptionMessage", e.Message },
-                        { "stackTrace", e.StackTrace },
-                        { "tempDirectory", Common.Storage.TempDir },
-                        { "tempDirectoryExists", dirExists },
-                        { "tempDirectoryContents", dirFiles }
-                    });
-                }
-            }
-            else
-            { 
-                lastFullSave.Read(s => {
-                    lastFullSaveBytes = new byte[s.Length];
-                    s.Read(lastFullSaveBytes, 0, (int)s.Length);
-                });
-            }
-            return lastFullSaveBytes;
         }
 
         private static ESpace Load(string path, bool isUnregisteredESpace, bool readOnlyMode, bool recoverMode, string initialLastSavePath, string productKey, bool? forceModifiedFlag, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool? isIsolated = null)

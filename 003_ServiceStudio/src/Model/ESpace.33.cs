@@ -216,6 +216,8 @@ namespace ServiceStudio.Model
 		[Serializable]
 		public partial class LazyLoadException : Exception
 		{
+			public string ESpaceName { get; }
+
 			/// <summary>
 			/// The message combines the collection index, the parent's compound key and the module
 			/// display name. For example: "Error lazy loading &lt;index&gt; of &lt;key&gt; in

@@ -28,7 +28,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Action = System.Action;
 
-using FrameworkConstants = ServiceStudio.Common.FrameworkConstants;
+using FrameworkConstants = ServiceStudio.FrameworkConstants;
 using IESpace = ServiceStudio.PluginAPI.Model.IEspace;
 
 namespace ServiceStudio.Model
@@ -653,7 +653,7 @@ namespace ServiceStudio.Model
 
             private void InitializeCollection(AbstractObject parent, CollectionIndex collectionIndex)
             {
-                var count = Oml.OmlAttrParser.GetInteger(InnerGetAttributeString(FrameworkConstants.Properties.Count));
+                var count = OmlAttrParser.GetInteger(InnerGetAttributeString(FrameworkConstants.Properties.Count));
                 // A count of zero skips pre-sizing, since some collections are saved with no Count
                 // and with no children.
                 if (count != 0)

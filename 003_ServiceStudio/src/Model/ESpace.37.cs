@@ -40,9 +40,9 @@ namespace ServiceStudio.Model
                         // The original key is used both to match the already-present anonymous
                         // type by UniqueId and to locate the deserialized top-level element
                         // afterwards.
-                        var originalKey = elementSignature.GetAttribute("OriginalKey").GetKey();
+                        var originalKey = OmlAttrParser.GetKey(elementSignature.GetAttribute("OriginalKey"));
                         AbstractObject parent = reference;
-                        var parentKey = elementSignature.GetAttribute("ParentOriginalKey").GetKey();
+                        var parentKey = OmlAttrParser.GetKey(elementSignature.GetAttribute("ParentOriginalKey"));
                         if (parentKey != null)
                         {
                             // Without ParentOriginalKey the element hangs directly off the
@@ -52,9 +52,9 @@ namespace ServiceStudio.Model
                             parent = parent.GetDirectChildrenOfType<ITopLevelReferenceElementParent>().Where(p => p.AsAbstractObject.Key == parentKey).Select(p => p.AsAbstractObject).SingleOrDefault();
                         }
 
-                        var hidden = elementSignature.GetAttribute("Hidden").GetBoolean();
-                        var compatibilityHash = elementSignature.GetAttribute("CompatibilitySignatureHash").GetGuid();
-                        var fullHash = elementSignature.GetAttribute("FullSignatureHash").GetGuid();
+                        var hidden = OmlAttrParser.GetBoolean(elementSignature.GetAttribute("Hidden"));
+                        var compatibilityHash = OmlAttrParser.GetGuid(elementSignature.GetAttribute("CompatibilitySignatureHash"));
+                        var fullHash = OmlAttrParser.GetGuid(elementSignature.GetAttribute("FullSignatureHash"));
 
                         var fullElementSignature = elementSignature.GetFullSignature();
                         var isAnonymousType = AbstractType.IsAnonymousType(fullElementSignature.Name.LocalName);

@@ -45,16 +45,6 @@ namespace ServiceStudio.Model
                 //NOTE: this has to be on a static constructor because of SignatureManager.SignatureSerializer.traceSwitch
                 // that is necessary to solve a bug in the debugger for Framework and Compiler.
                 traceSwitch = new OSTraceSwitch("SignatureManager", String.Empty);
-                // These properties are left out when signatures are serialized, including the
-                // signature bookkeeping itself, so they never change a signature.
-                dontSerialize = new HashSet<BridaNia.Model.Implementation.CollectionIndex>{
-                    global::ServiceStudio.Model.AbstractObject.Properties.SignatureSet,
-                    global::ServiceStudio.Model.AbstractObject.Properties.Reference,
-                    ESpace.Properties.SignatureGeneration,
-                    ESpace.Properties.ObsoleteSignatureGeneration,
-                    WebWidgets.Widget.Properties.ParsedDataSource,
-                    BridaNia.Model.Implementation.SoftwareUnitClass.Properties.SUType
-                };
 
             }
 
@@ -426,7 +416,7 @@ namespace ServiceStudio.Model
                 // clash, so the clash can be resolved before expressions are parsed again.
                 if (eSpace.Oml.NeedsGlobalNameClashing && eSpace.Oml.NeedsExpressionsReparse)
                 {
-                    HashSet<string> funcNames = eSpace.GetTopLevelScopeEntriesCache().GetChildren(null, eSpace).Where(scopeObj => !StringUtils.IsEmpty((scopeObj.Name)) && scopeObj.IsFunction).Select(scopeObj => scopeObj.Name).LegacyToHashSet();
+                    HashSet<string> funcNames = eSpace.GetTopLevelScopeEntriesCache(null, null).GetChildren(null, eSpace).Where(scopeObj => !StringUtils.IsEmpty((scopeObj.Name)) && scopeObj.IsFunction).Select(scopeObj => scopeObj.Name).LegacyToHashSet();
                     foreach (IAction action in eSpace.GetAllChildrenOfType<IAction>().Where(a => a.IsFunction))
                     {
                         if (funcNames.Contains(action.AsAbstractObject.Name))

@@ -28,7 +28,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
-using PluginExtensions = ServiceStudio.PluginAPI.PluginExtensions;
+using PluginExtensions = ServiceStudio.Model.PluginExtensions;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;

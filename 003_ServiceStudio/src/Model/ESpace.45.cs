@@ -29,7 +29,22 @@ namespace ServiceStudio.Model
         /// <summary>
         /// SMSFlows collection.
         /// </summary>
-        public ISSCollection<Flows.SMSFlow> SMSFlows { get => _smsFlows; }
+        public ISSCollection<Flows.SMSFlow> SMSFlows
+        {
+            get
+            {
+                EnsureCacheableCollectionIsLoaded(() => _smsFlows, BridaNia.Model.Implementation.CollectionIndex.SMSFlows, ref _smsFlowsIsLoaded);
+                return _smsFlows;
+            }
+            private set
+            {
+                if (_smsFlows != value)
+                {
+                    Operations.CreateChangeCacheableCollectionField(this, _smsFlowsGetter, _smsFlowsSetter, BridaNia.Model.Implementation.CollectionIndex.SMSFlows);
+                    _smsFlows = value;
+                }
+            }
+        }
     }
 
     public partial class ESpace {

@@ -15,7 +15,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Expressions;
 using Newtonsoft.Json;
 using static ServiceStudio.Model.Theme;
-using ServiceStudio.Model.WebWidgets.Runtime;
 using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Model

@@ -889,5 +889,360 @@ namespace ServiceStudio.Model
 
             private Dictionary<SoftwareUnitClass, int> softwareElemsReferences = new Dictionary<SoftwareUnitClass, int>();
         }
+
+        // Moved from ESpace.39.cs (G3c): the signature's excluded collections named through nested Properties
+        // classes that exist nowhere; the built set is SignatureManager.dontSerialize's initializer in ESpace.6.2.cs.
+        private sealed partial class SignatureManager
+        {
+            static SignatureManager()
+            {
+                // These properties are left out when signatures are serialized, including the
+                // signature bookkeeping itself, so they never change a signature.
+                dontSerialize = new HashSet<BridaNia.Model.Implementation.CollectionIndex>{
+                    global::ServiceStudio.Model.AbstractObject.Properties.SignatureSet,
+                    global::ServiceStudio.Model.AbstractObject.Properties.Reference,
+                    ESpace.Properties.SignatureGeneration,
+                    ESpace.Properties.ObsoleteSignatureGeneration,
+                    WebWidgets.Widget.Properties.ParsedDataSource,
+                    BridaNia.Model.Implementation.SoftwareUnitClass.Properties.SUType
+                };
+            }
+        }
+
+        // Moved from ESpace.10.2.cs (G3c): software-unit counting over OwnerEspace.Actions into Development/Production
+        // dictionaries, and a DeltaMode toolbar setter (Actions, DevelopmentUnits, ProductionUnits, DeltaMode and
+        // ClearAllToolbarObjects exist nowhere); nothing calls them. The built counting is CollectSoftwareUnits (ESpace.6.2.cs).
+        private sealed partial class SoftwareUnitsManager
+        {
+            public void ComputeSoftwareUnits(Dictionary<SoftwareUnitClass, int> DevelopmentUnits, Dictionary<SoftwareUnitClass, int> ProductionUnits)
+            {
+                List<AbstractObject> AllReferencingElements = new List<AbstractObject>();
+
+                ExpressionSUVisitor exprVisitor = new ExpressionSUVisitor(this);
+                // The visitor adds to this manager as a side effect while walking each action's
+                // expression tree.
+                OwnerEspace.Actions.Apply(obj =>
+                    {
+                        if (obj.IsSoftwareUnit)
+                            AllReferencingElements.Add(obj);
+                        // Only actions that are themselves parsed expressions are visited; a null
+                        // root is skipped through the null-conditional call, so an empty
+                        // expression adds nothing.
+                        ServiceStudio.Expressions.ParsedExpression expr = obj as ServiceStudio.Expressions.ParsedExpression;
+                        if (expr != null)
+                            expr.RootExpressionElement?.Accept(exprVisitor);
+                    });
+            }
+
+            public void ComputeSoftwareUnits()
+            {
+                // Runs the computation against this manager's own DevelopmentUnits and
+                // ProductionUnits dictionaries.
+                ComputeSoftwareUnits(DevelopmentUnits, ProductionUnits);
+            }
+        }
+
+        public partial class ToolbarCache<DesiredType> where DesiredType : class, ServiceStudio.Model.Interfaces.IObject
+        {
+            public DesiredType SetWidgetToolbarObject(DesiredType obj)
+            {
+                // In DeltaMode the existing toolbar flags are cleared first, so after this call
+                // the given object is the only one marked.
+                if (DeltaMode)
+                    ClearAllToolbarObjects();
+                // The flag is set on the object itself and the same instance is returned, so
+                // callers can chain the call.
+                obj.AsAbstractObject.IsToolbarObject = true;
+
+                return obj;
+            }
+        }
+
+        // Moved from ESpace.70.cs (G3c): upgrader steps of another design that nothing calls (GetNonObsoleteObjectsOfType,
+        // ParsedExpression.ExpressionElementsFlat, AbstractNode.LinksIn, EspaceGlobals, Session, FindReferenceableElement
+        // exist nowhere). The built session upgrader is SessionException.Upgrader.cs.
+        private static partial class Upgrader
+        {
+            private static partial class SecureInfo {
+
+                #region internal static bool ReplaceEncryptForEncryptPassword(ESpace eSpace)
+                /// <summary>
+                /// Returns true only when at least one expression was rewritten; expressions with
+                /// no matching call are left as they are.
+                /// </summary>
+                internal static bool ReplaceEncryptForEncryptPassword(ESpace eSpace)
+                {
+                    var wereExpressionsChanged = false;
+
+                    // Null expressions are filtered out before their elements are read.
+                    bool Predicate(ParsedExpression p) => p != null;
+
+                    // By-name references are excluded because only bound references are repointed
+                    // here; matching is on the display text "Encrypt".
+                    bool FunctionPred(CallFunction cf) =>
+                        cf.Reference.Type != ExpressionElementReferenceType.ByName &&
+                        cf.Reference.DisplayValue == "Encrypt";
+
+                    foreach (var expression in eSpace.GetNonObsoleteObjectsOfType<ParsedExpression>(Predicate, true))
+                    {
+                        var wasExpressionChanged = false;
+                        foreach (var item in expression.ExpressionElements.OfType<CallFunction>()
+                            .Where(FunctionPred))
+                        {
+                            wasExpressionChanged = true;
+                            // Looked up inside the loop for each matching call; the helper's name
+                            // says it gets or creates, so an expression without Encrypt never adds
+                            // the reference.
+                            var runtimePlatFormUtilsMD5Hash =
+                                GetOrCreateReferenceToRuntimePlatformUtilsMD5Hash(eSpace);
+                            item.Reference = new ObjectElementReference(runtimePlatFormUtilsMD5Hash, false);
+                            // Arguments whose reference reads "t" are renamed to the parameter
+                            // name PlainTextPassword, so the call binds against the new function's
+                            // signature after the rebind below.
+                            item.Arguments.Where(x => x.Reference.DisplayValue == "t")
+                                .Apply(x => x.Reference = new ExpressionElementReferenceByName("PlainTextPassword", false));
+                        }
+
+                        if (wasExpressionChanged)
+                        {
+                            // Rebind runs once per expression, after every matching call in it has
+                            // been repointed; skipping it leaves the expression bound to the old
+                            // Encrypt function.
+                            expression.Rebind(null);
+                            wereExpressionsChanged = true;
+                        }
+                    }
+
+                    return wereExpressionsChanged;
+                    #endregion
+                }
+
+            }
+
+            private static partial class SessionVariableExceptionMessage
+            {
+                #region internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(bool changedExpressions, IEnumerable<AbstractObject> allObjects)
+                internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(bool changedExpressions,
+                                                                                                      IEnumerable<AbstractObject> allObjects)
+                {
+                    // Matches by fixed key, not by display name, so a renamed variable still
+                    // matches.
+                    bool FindSessionInSessionNameSpace(Variables.SessionVariable sessionVar) => sessionVar.Key == FixedKeys.Session_ExceptionMessage;
+
+                    var session =
+                        EspaceGlobals.CoreModule.FindReferenceableElement(ExpressionElementReferenceByName.GenerateSystemNamespaceReference(Session.RuntimeName))
+                            as Session;
+
+                    // Lazy query; it is enumerated again at each later use.
+                    var sessionVarsWithSameRuntimeName = session.Variables
+                                                                .Where(FindSessionInSessionNameSpace);
+
+                    var refsInFlow = sessionVarsWithSameRuntimeName
+                                        .SelectMany(x => x.GetRefererList()
+                                                          .Where(referer =>
+                                                                 {
+                                                                     var ancestor = referer.FindParentOrSelf<AbstractNode>();
+                                                                     return ancestor != null && ancestor.FindParent<Flows.AbstractActionFlow>() != null;
+                                                                 }))
+                                        .Select(referer =>
+                                                {
+                                                    var errorHandlerAncestor =
+                                                        GetErrorHandlerAncestor(referer.FindParentOrSelf<AbstractNode>(),
+                                                                                new HashSet<AbstractNode>());
+                                                    return Pair.Create(referer, errorHandlerAncestor);
+                                                }).Where(pair =>
+                                                        pair.Second != null)
+                                                .ToList();
+
+                    foreach (var expr in allObjects.OfType<ParsedExpression>())
+                    {
+                        var compoundIds = expr.ExpressionElementsFlat
+                                              .Where(elem => elem is CompoundIdentifier compoundId &&
+                                                             compoundId.Reference.DisplayValue == "Session" &&
+                                                             compoundId.Rest.Reference.DisplayValue == "ExceptionMessage")
+                                              .Cast<CompoundIdentifier>()
+                                              .ToList();
+
+                        // If this is empty, there are no Session.ExceptionMessage expressions to fix, continue search
+                        if (!compoundIds.Any())
+                            continue;
+
+                        // For identifiers, we may have to travel the expression tree until we find the parent node to its expression
+
+                        // Start with base expr
+                        AbstractObject obj = expr;
+                        AbstractNode parentNode = null;
+                        // Climbs past non-node parents, for example nested expressions, up to the
+                        // first AbstractNode; an expression with no node ancestor is skipped.
+                        while (parentNode == null && obj.GetParent() != null)
+                        {
+                            // Move up the tree
+                            obj = obj.GetParent();
+                            parentNode = obj as AbstractNode;
+                        }
+
+                        if (parentNode == null)
+                            continue;
+
+                        var errorHandlerNode =
+                            GetErrorHandlerAncestor(parentNode, new HashSet<AbstractNode>());
+                        if (errorHandlerNode == null)
+                            continue;
+
+                        // Every Session.ExceptionMessage identifier in the expression is renamed
+                        // to the error handler node's name, turning it into a by-name reference.
+                        compoundIds.Apply(compoundId =>
+                            compoundId.Reference = new ExpressionElementReferenceByName(errorHandlerNode.Name, false));
+                        // This assigns a by-value parameter, so the caller never sees the change.
+                        changedExpressions = true;
+                    }
+
+                    // Every referer of the matched session variables drops its cached
+                    // verification, including those not rewritten.
+                    sessionVarsWithSameRuntimeName.SelectMany(x => x.GetRefererList())
+                                                  .Apply(referer => referer.InvalidateSelfVerifyCache());
+
+                    // With no in-flow referers that have an error handler ancestor, nothing else
+                    // is removed; only the cache invalidation above has run.
+                    if (!refsInFlow.Any())
+                        return;
+
+                    // Same as above: the assignment stays local to this method.
+                    changedExpressions = true;
+                    foreach (var pair in refsInFlow)
+                    {
+                        var initialNode = pair.First.FindParentOrSelf<AbstractNode>();
+
+                        var targetNode = pair.Second;
+
+                        // Queue with the steps that lead to the step using the session variable
+                        var queue = new Queue<AbstractNode>(initialNode.LinksIn.Select(link => link.SourceNode));
+
+                        // Steps that were already visited
+                        var visited = new HashSet<AbstractNode>();
+
+                        while (queue.Any())
+                        {
+                            var workingStep = queue.Dequeue();
+
+                            // The visited set stops cycles in the flow graph from looping forever.
+                            if (!visited.Add(workingStep))
+                            {
+                                continue;
+                            }
+
+                            if (workingStep == targetNode) // If the step is the error handler
+                            {
+                                var project = EspaceGlobals.MainEspace as ESpace;
+                                var mainSession = project.FindReferenceableElement(
+                                        ExpressionElementReferenceByName.GenerateSystemNamespaceReference(
+                                            Session.RuntimeName)) as Session;
+
+                                var sessionVar = mainSession.Variables.Find(FindSessionInSessionNameSpace);
+
+                                mainSession.Variables.Remove(sessionVar);
+                                // One removal per referer is enough, so the backward walk stops at
+                                // the first reach of the error handler.
+                                break;
+                            }
+
+                            // Add each source to queue
+                            workingStep.LinksIn.ForEach(n => queue.Enqueue(n.SourceNode));
+                        }
+                    }
+                }
+                #endregion
+            }
+        }
+
+        // Moved from ESpace.SignatureManager.2.cs (G3c): a signature save of another design (SignatureInfo.OriginalSignature,
+        // FullSignature.SignaturesInducingSignatures/CompoundKey exist nowhere); nothing calls SaveSignatures.
+        private sealed partial class SignatureManager
+        {
+            /// <summary>
+            /// Writes the Signature element with its attributes, the ordered element signatures,
+            /// and the ServiceStudioData bookkeeping lists, in that fixed order.
+            /// </summary>
+            public void SaveSignatures(Oml.Writer writer)
+            {
+                writer.StartElement("Signature");
+                writer.AddAttribute("ElementsOrderVersion", ModelConstants.CurrentElementsOrderVersion.ToString());
+                writer.AddAttribute("CreatedByTool", owner.CreatedByTool.ToString());
+                writer.AddAttribute("ESpaceType", owner.ESpaceType.ToString());
+                // Signatures are joined in OriginalKey order, so the same set of valid signatures
+                // always gives the same string whatever the dictionary order. An empty set gives
+                // an empty string and no hash attribute.
+                String validSignaturesString = ValidSignatureValues.OrderBy(s => s.OriginalKey).Select(sig => sig.OriginalSignature).StrCat("|");
+                if (!StringUtils.IsEmpty(validSignaturesString))
+                {
+                    // save previous signature - it's used in the upgrade mechanism - don't delete this attribute.
+                    Guid compatibilitySignature = MD5GuidHelper.ToGuidUsingDefaultEncoding(owner.ESpaceType.ToString() + "|" + validSignaturesString);
+                    // The hash covers the module type plus the joined signatures, so changing the
+                    // type or any signature changes the stored Guid.
+                    writer.AddAttribute("CompatibilitySignatureHash", Base64.ToBase64(compatibilitySignature));
+                }
+
+                // DONT DELETE THIS CODE - it will be removed in upcomming raps, just need to update the files out of inestable and service studio can't save signature element anymore, so it needs to be deleted
+                writer.StartElement("AnonymousTypesNames");
+                writer.EndElement();
+
+                writer.StartElement("ElementSignatures");
+                // order signatures by compound key
+                ValidSignatureValues.Select(sig => sig.FullSignature).Where(sig => !sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
+                // Signatures that induce other signatures are written first (line above), then the
+                // rest; each group is sorted by CompoundKey, so saving the same model twice gives
+                // identical output.
+                ValidSignatureValues.Select(sig => sig.FullSignature).Where(sig => sig.SignaturesInducingSignatures.IsEmpty()).OrderBy(sig => sig.CompoundKey).Apply(sig => writer.AddElement(sig.Save()));
+                // Anonymous types come after all element signatures, sorted by UniqueId, so the
+                // file order does not depend on the order signatures reference them.
+                AnonymousTypes.OrderBy(t => t.UniqueId).Select(t => GetSignature(t)).Apply(sig => writer.AddElement(sig.Save()));
+                writer.EndElement();
+
+                writer.StartElement("ServiceStudioData");
+
+                // <ReferedAnonymousTypesByObject><ReferedAnonymousTypes OriginalKey="1" Types="<type1><uniqueId1> <type2><uniqueId2>"/></ReferedAnonymousTypesByObject>
+                writer.StartElement("ReferedAnonymousTypesByObject");
+                // Only signatures that refer to at least one anonymous type get an element; the
+                // rest are skipped.
+                foreach (SignatureInfo signatureInfo in ValidSignatureValues.OrderBy(s => s.OriginalKey))
+                {
+                    IEnumerable<Pair<CompoundTypeKind, Guid>> objReferedAnonymousTypesSignature = signatureInfo.ReferedAnonymousTypes;
+                    if (!objReferedAnonymousTypesSignature.IsEmpty())
+                    {
+                        writer.StartElement("ReferedAnonymousTypes");
+                        writer.AddAttribute("OriginalKey", signatureInfo.OriginalKey.ToString());
+                        // Each entry is the kind name directly followed by the Guid with no
+                        // separator, and entries are separated by single spaces, e.g. "List" + a
+                        // Guid, then a space, then the next pair.
+                        writer.AddAttribute("Types", objReferedAnonymousTypesSignature.Select((ReferedElement) => ReferedElement.First.ToString() + ReferedElement.Second.ToString()).StrCat(" "));
+                        writer.EndElement();
+                    }
+                }
+                writer.EndElement();
+                writer.StartElement("TopLevelReferenceableElementsWithInvalidSignature");
+                // Keys are sorted as strings, not by key value, so the written order follows text
+                // comparison.
+                foreach (String compoundKey in InvalidSignatureCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
+                {
+                    writer.StartElement("TopLevelReferenceableElementWithInvalidSignature");
+                    writer.AddAttribute("CompoundKey", compoundKey);
+                    writer.EndElement();
+                }
+                writer.EndElement();
+                writer.StartElement("TopLevelReferenceableElementsThatDontNeedSignature");
+                foreach (String compoundKey in NotNeededSignaturesCompoundKeys.Select(key => key.ToString()).OrderBy(s => s))
+                {
+                    writer.StartElement("TopLevelReferenceableElementThatDoesntNeedSignature");
+                    writer.AddAttribute("CompoundKey", compoundKey);
+                    writer.EndElement();
+                }
+                writer.EndElement();
+                // These three closings end ServiceStudioData, ElementSignatures' sibling container
+                // and the Signature element opened at the start; the Start/End calls must stay
+                // balanced.
+                writer.EndElement();
+                writer.EndElement();
+            }
+        }
     }
 }

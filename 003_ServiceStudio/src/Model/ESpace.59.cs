@@ -128,7 +128,7 @@ Interfaces.IObjectWithEntities
                             // module in this step.
                             ESpace.Upgrader.UndoOldNotifyWidgetUpgrade(eSpace);   // Undo upgrades from previous Luvlies
                             
-                            foreach (var widgetInstance in eSpace.GetAllChildrenOfType<WebBlockInstance>()) {
+                            foreach (var widgetInstance in eSpace.GetAllChildrenOfType<WebWidgets.WebBlockInstance>()) {
                                 // Widget instances without an OnNotify handler are skipped.
                                 if (widgetInstance.OnNotify != null) {
                                     widgetInstance.OnNotify.InvalidateSelfVerifyCache();
@@ -245,7 +245,7 @@ Interfaces.IObjectWithEntities
                                 // this gives "a+" + R1's scoped name + ".Content".
                                 newExpressionText = newExpressionText.Substring(0, r.region.SelectionStart) + r.Replacement + newExpressionText.Substring(r.region.SelectionStart + r.region.SelectionLength);
                             }
-                            Expressions.AbstractExpression.SetExpression(exp.GetParent(), exp.AssociatedProperty, newExpressionText);
+                            global::ServiceStudio.Expressions.AbstractExpression.SetExpression(exp.GetParent(), exp.AssociatedProperty, newExpressionText);
                         }
                     }
 

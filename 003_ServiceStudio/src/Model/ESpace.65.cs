@@ -416,7 +416,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
                             // a parent, so the root is swapped directly.
                             if (expression.RootExpressionElement == callFunction)
                             {
-                                callFormatDateTime.OwnerExpression.ChangeRootElement(callFormatDateTime);
+                                callFormatDateTime.OwnerExpression.ChangeRootElement(callFormatDateTime, false, false);
                             }
                             else
                             {

@@ -80,6 +80,18 @@ public sealed partial class ESpace :
         /// In all cases the themes' error handling flows are migrated to the themes' exception handlers.
         private static partial class SetGlobalErrorHandlerOldRuntime
         {
+            /// <summary>
+            /// Old-runtime modules only; new-runtime modules are returned unchanged, matching
+            /// the guard in SessionVariableExceptionMessage.
+            /// </summary>
+            public static void Upgrade(ESpace eSpace)
+            {
+                if (eSpace.IsNewRuntime)
+                    return;
+
+                InnerUpgrade(eSpace);
+            }
+
             private static void InnerUpgrade(ESpace eSpace)
             {
                 var defaultTheme = eSpace.DefaultTheme as Theme;

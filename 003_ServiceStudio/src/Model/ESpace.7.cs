@@ -133,6 +133,8 @@ namespace ServiceStudio.Model
 		//This means that in other cases e.g. when renaming an AggregatorScopeEntry, we don't invalidate
 		//this cache and saved scope Entries can be returned with the old name of the AggregatorScopeEntry.
 		
+		private readonly Dictionary<string, long> aggregatorScopeEntriesChildrenGeneration = new Dictionary<string, long>();
+
 		internal long GetAggregatorScopeEntryChildrenGeneration(string aggregatorScopeEntryName)
 		{
 			// The indexer throws if the name was never registered in the generation map. Callers

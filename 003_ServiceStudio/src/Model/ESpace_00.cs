@@ -5,6 +5,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 
 namespace ServiceStudio.Model
 {

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
             /// Only the elements that implement IArgument are exposed; any other entries in the
             /// collection are skipped.
             /// </summary>
-            IEnumerable<IArgument> IBuiltinEvent.Arguments => Arguments.OfType<IArgument>();
+            IEnumerable<BridaNia.Model.IArgument> IBuiltinEvent.Arguments => Arguments.OfType<BridaNia.Model.IArgument>();
 
             /// <summary>
             /// The delegate reads this.Metadata on each use, so the sequence follows the live

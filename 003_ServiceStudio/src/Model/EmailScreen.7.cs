@@ -19,8 +19,6 @@ namespace ServiceStudio.Model {
 
         public sealed partial class EmailScreen : AbstractWebContentNode, IEmail, IWebEmail {
 
-            public EmailScreen() {}
-
             /// <summary>
             /// Compares exact types only, so a subtype or an implementing class of a listed type
             /// does not count as a match, and an empty candidate list never matches.

@@ -16,6 +16,8 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class EmailScreen : AbstractWebContentNode, IWebEmail
 		{
+			public EmailScreen() {}
+
 			public override IEnumerable<CollectionMetadata> Children
 			{
 				get

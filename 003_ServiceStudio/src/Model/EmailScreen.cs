@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 			/// Each call returns a fresh wrapper over the live collection, so the result reflects
 			/// later changes. The same applies to the other sequence properties below.
 			/// </summary>
-			ISequence<global::BridaNia.Model.IInputParameter> IEmail.InputParameters => new global::ServiceStudio.Model.API.SequenceOfModelObjects<IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
+			ISequence<global::BridaNia.Model.IInputParameter> IEmail.InputParameters => new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
 
 			ISequence<ILocalVariable> IEmail.LocalVariables => new global::ServiceStudio.Model.API.SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, c => c);
 
@@ -84,11 +84,11 @@ namespace ServiceStudio.Model
 			/// The new object is created with this email as its owner and the key converted to an
 			/// object key.
 			/// </summary>
-			BridaNia.Model.IInputParameter IEmail.CreateInputParameter(string name, IKey key) => new ConstantDBInput(this, key.ToObjectKey(), name);
+			BridaNia.Model.IInputParameter IEmail.CreateInputParameter(string name, IKey key) => new ConstantDBInput(this, ToObjectKey(key), name);
 
-			ILocalVariable IEmail.CreateLocalVariable(string name, IKey key) => new LocalVariable(this, key.ToObjectKey(), name);
+			ILocalVariable IEmail.CreateLocalVariable(string name, IKey key) => new LocalVariable(this, ToObjectKey(key), name);
 
-			T IEmail.CreateWidget<T>(string name, IKey key) => API.ModelFactory.Create<T>(this, key.ToObjectKey(), name, Array.Empty<object>());
+			T IEmail.CreateWidget<T>(string name, IKey key) => API.ModelFactory.Create<T>(this, ToObjectKey(key), name, Array.Empty<object>());
 			
 			/// <summary>
 			/// The wrapper is cached in targetsWrapper by reference, so it is not rebuilt on every
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
 
 			IPreparation IWebEmail.CreatePreparation() => new EmailPreparation(this);
 
-			T IWebEmail.CreateWidget<T>(string name, IKey key) => API.ModelFactory.Create<T>(this, key.ToObjectKey(), name, Array.Empty<object>());
+			T IWebEmail.CreateWidget<T>(string name, IKey key) => API.ModelFactory.Create<T>(this, ToObjectKey(key), name, Array.Empty<object>());
 
 			public sealed override AbstractWebContentNodeKind AbstractWebContentNodeKind
 			{

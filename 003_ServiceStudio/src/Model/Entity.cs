@@ -306,7 +306,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return Folder;
+                return (BridaNia.Model.IFolder)Folder;
             }
             set
             {

@@ -303,7 +303,7 @@ namespace ServiceStudio.Model {
         /// attribute; the same number under a non-local key does not.
         /// </summary>
         public override bool IsTenantIdAttribute {
-            get { return Key.IsLocal && Key.LocalPart == TenantIdLocalKey; }
+            get { return Key.IsLocal && Key.LocalPart == (BridaNia.ObjectKeys.LocalKeyValue)TenantIdLocalKey; }
         }
 
         public bool IsSynthetic {

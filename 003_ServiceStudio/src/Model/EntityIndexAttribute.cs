@@ -51,6 +51,18 @@ namespace ServiceStudio.Model {
             Attribute = attribute;
         }
 
+        public EntityIndexAttribute(ServiceStudio.Model.Interfaces.IParent<EntityIndexAttribute> parent)
+            : base(parent.AsAbstractObject) {
+
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try {
+                OnAfterInit();
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
         EntityIndexAttribute(BridaNia.ObjectKeys.ObjectKey key)
             : base(key) {
 

@@ -26,7 +26,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.ExpressionParser;
 using BridaNia.SOAP.Introspection;
 using C5;
-using Type = BridaNia.Internal.Db.Type;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Keys;
 using JetBrains.Annotations;
@@ -180,31 +179,6 @@ namespace ServiceStudio.Model {
                 yield return CallbackCollectionMetadata;
                 yield return MetadataCollectionMetadata;
                 yield return AbstractNode.LinksCollectionMetadata;
-            }
-
-            /// <summary>
-            /// This yields at most one name. A null previous value yields nothing; a non-null value
-            /// yields its PreviousName even when that name is null or empty.
-            /// </summary>
-            internal override System.Collections.Generic.IEnumerable<string> GetCustomPreviousNames() {
-                if (PreviousScriptActionValue != null) {
-                    yield return PreviousScriptActionValue.PreviousName;
-                }
-            }
-
-            /// <summary>
-            /// The base referrers come first and the script action last. When no script action is
-            /// set, only the base referrers are returned.
-            /// </summary>
-            internal override System.Collections.Generic.IEnumerable<AbstractObject> GetObjectsThatCanReferenceThis() {
-                foreach (var obj in base.GetObjectsThatCanReferenceThis()) {
-                    yield return obj;
-                }
-                // The field is read directly, so no accessor logic runs while referrers are
-                // gathered.
-                if (_scriptAction != null) {
-                    yield return _scriptAction.AsAbstractObject;
-                }
             }
         }
         public sealed partial class ExecuteTutorialBlock : AbstractNode, ServiceStudio.Model.Interfaces.ITaskNode

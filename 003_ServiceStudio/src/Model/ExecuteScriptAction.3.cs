@@ -36,6 +36,32 @@ namespace ServiceStudio.Model {
             }
 
             #endregion
+
+            // Moved from ExecuteScriptAction.2.cs: overrides of this design (no base member).
+            /// <summary>
+            /// This yields at most one name. A null previous value yields nothing; a non-null value
+            /// yields its PreviousName even when that name is null or empty.
+            /// </summary>
+            internal override System.Collections.Generic.IEnumerable<string> GetCustomPreviousNames() {
+                if (PreviousScriptActionValue != null) {
+                    yield return PreviousScriptActionValue.PreviousName;
+                }
+            }
+
+            /// <summary>
+            /// The base referrers come first and the script action last. When no script action is
+            /// set, only the base referrers are returned.
+            /// </summary>
+            internal override System.Collections.Generic.IEnumerable<AbstractObject> GetObjectsThatCanReferenceThis() {
+                foreach (var obj in base.GetObjectsThatCanReferenceThis()) {
+                    yield return obj;
+                }
+                // The field is read directly, so no accessor logic runs while referrers are
+                // gathered.
+                if (_scriptAction != null) {
+                    yield return _scriptAction.AsAbstractObject;
+                }
+            }
         }
     }
 }

@@ -145,8 +145,12 @@ namespace ServiceStudio.Model
         ) {
             // OnAfterInit runs inside a write scope, so any changes it makes happen under the same
             // write rules as other edits.
-            using (this.NewEnterWriteScope()) {
+            EnterWriteLock();
+            try {
                     OnAfterInit();
+            }
+            finally {
+                ExitWriteLock();
             }
         }
 
@@ -494,7 +498,8 @@ namespace ServiceStudio.Model
         /// </summary>
         private void SetValue(AbstractExpression value, SetReason reason)
         {
-            using (this.NewEnterWriteScope())
+            EnterWriteLock();
+            try {
                 if (!ReferenceEquals(_value, value))
                 {
                     Undo.Operations.CreateChangeField(this, _valueGetter, _valueSetter, ValuePropertyDescriptor.PropertyCSharpType);
@@ -504,6 +509,10 @@ namespace ServiceStudio.Model
                         OnPropertyUpdate(ValuePropertyMetadata);
                     }
                 }
+            }
+            finally {
+                ExitWriteLock();
+            }
         }
                 // Fields **************************************************************
         private AbstractExpression _value;

@@ -185,7 +185,7 @@ namespace ServiceStudio.Model {
                 }
                 // Content nodes are only looked up among the nodes shown in the tree; the hidden
                 // collection is skipped for them.
-                if ((typeof(Type) == typeof(AbstractContentNode))) {
+                if ((typeof(Type) == typeof(Nodes.AbstractContentNode))) {
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
@@ -211,11 +211,11 @@ namespace ServiceStudio.Model {
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if ((typeof(Type) == typeof(AbstractWebContentNode))) {
+                if ((typeof(Type) == typeof(Nodes.AbstractWebContentNode))) {
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }
-                if ((typeof(Type) == typeof(AbstractWebInteractiveContentNode))) {
+                if ((typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))) {
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield break;
                 }

@@ -3,6 +3,7 @@ using System.Text;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;
 using Model = BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.RuntimeCommon;
 using System.Linq;

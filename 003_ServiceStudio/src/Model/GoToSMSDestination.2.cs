@@ -40,112 +40,11 @@ namespace ServiceStudio.Model
                 /// Properties exposed by a Link Destination, in the order they are enumerated:
                 /// position, disabled flag, then the destination.
                 /// </summary>
-                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
-                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
-                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
-                    }
-                }
-
-                /// <summary>
-                /// A Link Destination contributes no runtime properties, so this is always an empty
-                /// sequence.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
-                    }
-                }
-
-                /// <summary>
-                /// Child collections of a Link Destination: its links first, then its metadata.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return LinksCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
-
-                /// <summary>
-                /// This node kind never accepts any destination through this check; the node's own
-                /// destination is set through its Destination property instead.
-                /// </summary>
-                public override bool IsValidDestination(IDestination destination)
-                {
-                    return false;
-                }
-
-                /// <summary>
-                /// The icon is loaded once per kind, when the Kind type is first used.
-                /// </summary>
-                static Kind()
-                {
-                    _icon = "ServiceStudio.Framework/Images/SMSLink.ico".ToIcon();
                 }
 
             }
             #endregion
 
-            #region Scope
-
-            /// <summary>
-            /// Scope cache of a Link Destination
-            /// </summary>
-            private class GoToSMSDestinationScopeCache : AbstractGoToDestinationNodeScopeCache
-            {
-                /// <summary>
-                /// The cast assumes the cache was always built with a GoToSMSDestination, as the
-                /// constructor enforces.
-                /// </summary>
-                private GoToSMSDestination Owner
-                {
-                    get
-                    {
-                        return (GoToSMSDestination)owner;
-                    }
-                }
-
-                public GoToSMSDestinationScopeCache(GoToSMSDestination owner) : base(owner) { }
-
-                /// <summary>
-                /// Adds nothing beyond the base entries.
-                /// </summary>
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-
-            private class GoToSMSDestinationScopeEntry : AbstractGoToDestinationNodeScopeEntry
-            {
-                /// <summary>
-                /// The cast assumes the owner object is always a GoToSMSDestination, as the
-                /// constructor enforces.
-                /// </summary>
-                private GoToSMSDestination Owner
-                {
-                    get
-                    {
-                        return (GoToSMSDestination)OwnerObject;
-                    }
-                }
-
-                public GoToSMSDestinationScopeEntry(ScopeEntry parent, AbstractObject context, GoToSMSDestination owner) :
-                    base(parent, context, owner)
-                {
-                }
-
-            }
-            #endregion
 
             #region Properties
 
@@ -299,35 +198,6 @@ namespace ServiceStudio.Model
 
             #endregion
 
-            #region IGoToHelper
-
-            /// <summary>
-            /// Previous names
-            /// </summary>
-            public override IEnumerable<string> GetPreviousNames()
-            {
-                // Yields at most one name, the one recorded when the destination was last set.
-                if(PreviousDestinationValue is not null)
-                    yield return PreviousDestinationValue.PreviousName;
-            }
-
-            #endregion
-
-            #region ISMSDestination
-
-            /// <summary>
-            /// SMS Destination
-            /// </summary>
-            ISMSDestination ISMSDestination.Destination
-            {
-                // Explicit interface member, so callers using ISMSDestination get the typed
-                // Destination.
-                get
-                {
-                    return Destination;
-                }
-            }
-            #endregion
 
             #endregion
 

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model{
             
             #region Constructors
 
-            partial void InitializeDefaultValues() {
+            private void InitializeDefaultValues() {
                 if( this.Location == default(BridaNia.Model.Implementation.Enumerations.PointerLocation) ) { 
                     this.Location=this.LocationDefaultValue;
                 }
@@ -663,15 +663,6 @@ namespace ServiceStudio.Model{
                 /// <param name="context">The AbstractObject that requested this entry.</param>
                 public HighlightContainerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, HighlightContainer self) : base(parent, context, self)
                 {
-                    this.Self = self;
-                }
-
-                /// <summary>
-                /// Converts the object into an Entry structure.
-                /// </summary>
-                public override ServiceStudio.Scope.ScopeEntryStructure GetScopeEntryStructure() 
-                {
-                    return new ServiceStudio.Scope.ScopeEntryStructure(this.Self, "HighlightContainer");
                 }
             }
             #endregion

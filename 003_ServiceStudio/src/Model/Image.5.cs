@@ -33,6 +33,21 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class TutorialWidgets
     {
+        // Moved from HighlightContainer.generated.cs: a scope-entry override of this design (ScopeEntryStructure over a Self property, declared nowhere).
+        public sealed partial class HighlightContainer
+        {
+            private new partial class HighlightContainerScopeEntry
+            {
+                /// <summary>
+                /// Converts the object into an Entry structure.
+                /// </summary>
+                public override ServiceStudio.Scope.ScopeEntryStructure GetScopeEntryStructure() 
+                {
+                    return new ServiceStudio.Scope.ScopeEntryStructure(this.Self, "HighlightContainer");
+                }
+            }
+        }
+
         /// <summary>
         /// An image.
         /// </summary>

@@ -25,19 +25,6 @@ namespace ServiceStudio.Model {
 
     public static partial class WebWidgets {
 		public sealed partial class InlineExpression : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, WebWidgetInterfaces.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.Legacy.IInlineExpression, INonReferenceInlineExpressionWidget, IObjectThatMayContainJavaScript, IObjectWithWritableName {
-                /// <summary>
-                /// Scope entry for an inline expression. It yields only the runtime Id property.
-                /// </summary>
-                private partial class InlineExpressionScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
-                    public override IEnumerable<ScopeEntry> AllEntries {
-                        get {
-                            // Id is created with motionProperty set to true, the same as
-                            // TypedValue on the input.
-                            yield return new RuntimeProperty(this, context, "Id", motionProperty: true);
-                        }
-                    }
-
-                }
         }
 
 		public sealed partial class Input : AbstractInput, IInputWidget, IInputWidgetSignature, WebWidgetInterfaces.IInput, ILegacyWidgetWithFormatting {
@@ -46,21 +33,6 @@ namespace ServiceStudio.Model {
                 /// atom properties in display order, and its output variables.
                 /// </summary>
                 public sealed partial class Kind : AbstractInputKind<Input.Kind> {
-
-                }
-                /// <summary>
-                /// Scope entry for a text input. It adds TypedValue as a runtime property on top of
-                /// whatever AbstractInputScopeEntry supplies.
-                /// </summary>
-                private partial class InputScopeEntry : AbstractInput.AbstractInputScopeEntry {
-                        public override IEnumerable<ScopeEntry> AllEntries {
-                            get {
-                                // TypedValue is created with motionProperty set to true, the same
-                                // as Id on the inline expression.
-                                yield return new RuntimeProperty(this, context, "TypedValue", motionProperty: true);
-                            }
-
-                        }
 
                 }
         }

@@ -119,6 +119,15 @@ namespace ServiceStudio.Model
 
     public abstract partial class AbstractObjectKind : AutoRegistryType, ServiceStudio.Framework.Recorder.IRecordable
     {
+        /// <summary>
+        /// A recording refers to a kind only to name what was created; a kind is not a model object and
+        /// cannot be deleted.
+        /// </summary>
+        void ServiceStudio.Framework.Recorder.IRecordable.Delete()
+        {
+            throw new NotSupportedException("Object kind '" + TagName + "' cannot be deleted.");
+        }
+
         public partial struct PropertyCustomImplementation
         {
             public PropertyCustomImplementation(Func<AbstractObject> constructor, string displayName, Icon icon)
@@ -127,6 +136,11 @@ namespace ServiceStudio.Model
                 DisplayName = displayName;
                 Icon = icon;
             }
+
+            /// <summary>Creates the object that implements the empty property.</summary>
+            public Func<AbstractObject> Constructor { get; }
+            public string DisplayName { get; }
+            public Icon Icon { get; }
         }
     }
 }

@@ -259,7 +259,7 @@ namespace ServiceStudio.Model
                     // An image counts as used when something behaving as an image, or a widget
                     // whose parent behaves as an image widget, refers to it, or when a style sheet
                     // image points at it.
-                    return refImage.Referers.Where(r => r.BehavesAs<IImage>() || (r.GetParent().BehavesAs<IImageWidgetDescriptor>())).Any() ||
+                    return refImage.Referers.Where(r => r.BehavesAs<WebWidgetInterfaces.IImage>() || (r.GetParent().BehavesAs<IImageWidgetDescriptor>())).Any() ||
                            refImage.ReferersOfType<ReferenceStyleSheetImage>().Any();
                 }
 

@@ -19,7 +19,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using ServiceStudio.Verify;
 
-using PlgModelExtensions = ServiceStudio.PluginAPI.Model.UI.UIProviders.ModelExtensions;
+using PlgModelExtensions = ServiceStudio.PluginAPI.Model.UI.ModelExtensions;
 
 namespace ServiceStudio.Model {
     public static partial class ModelExtensions {

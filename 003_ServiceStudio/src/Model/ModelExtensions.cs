@@ -275,6 +275,30 @@ namespace ServiceStudio.Model {
             return obj.IsInside(out _);
         }
 
+        /// <summary>
+        /// Like IsInside&lt;AncestorType&gt;(), and hands back the innermost ancestor of that type (default when there is none).
+        /// </summary>
+        [DebuggerNonUserCode]
+        public static bool IsInside<AncestorType>(this AbstractObject obj, out AncestorType ancestor)
+            where AncestorType : ServiceStudio.Model.Interfaces.IObject
+        {
+            var parent = obj.GetParent();
+
+            while (parent != null)
+            {
+                if (parent is AncestorType typedParent)
+                {
+                    ancestor = typedParent;
+                    return true;
+                }
+
+                parent = parent.GetParent();
+            }
+
+            ancestor = default;
+            return false;
+        }
+
         [DebuggerNonUserCode]
         public static bool IsInside(this AbstractObject obj, Predicate<AbstractObject> pred)
         {
@@ -301,8 +325,7 @@ namespace ServiceStudio.Model {
         /// inside any object that behaves as the type parameter type.
         /// </summary>
         [DebuggerNonUserCode]
-        public static bool IsInsideObjThatBehavesAs<AncestorType>(this AbstractObject obj)
-            where AncestorType : ServiceStudio.PluginAPI.Model.IModelObject {
+        public static bool IsInsideObjThatBehavesAs<AncestorType>(this AbstractObject obj) {
             var parent = obj.GetParent();
 
             if (parent == null)
@@ -319,8 +342,7 @@ namespace ServiceStudio.Model {
         /// inside any object that behaves as the type parameter type.
         /// </summary>
         [DebuggerNonUserCode]
-        public static bool IsOrIsInsideObjThatBehavesAs<AncestorType>(this AbstractObject obj)
-            where AncestorType : ServiceStudio.PluginAPI.Model.IModelObject {
+        public static bool IsOrIsInsideObjThatBehavesAs<AncestorType>(this AbstractObject obj) {
             // A null object is never inside anything, so it returns false.
             return obj != null && (obj.BehavesAs<AncestorType>() || obj.IsInsideObjThatBehavesAs<AncestorType>());
         }
@@ -414,7 +436,7 @@ namespace ServiceStudio.Model {
                 if (obj is IPlaceholderArgumentWidget aPlaceholderArgument) {
                     var placeholderWidget = aPlaceholderArgument.GetPlaceholderParameter();
                     if (placeholderWidget != null) {
-                        var possibleAncestor = placeholderWidget.FindParentOrSelf<AncestorType>(findInsidePlaceholders: true);
+                        var possibleAncestor = ((ServiceStudio.Model.Interfaces.IWidget)placeholderWidget).FindParentOrSelf<AncestorType>(findInsidePlaceholders: true);
                         if (possibleAncestor != null) {
                             return possibleAncestor;
                         }

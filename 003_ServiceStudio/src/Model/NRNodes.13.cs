@@ -370,7 +370,7 @@ namespace ServiceStudio.Model {
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
         // Reference equality means only the permission kind itself is accepted, not a kind derived
         // from it.
-        if (collectionIndex == _permissionsGetter.CollectionIndex) { return ReferenceEquals(childKind,Permission.Kind.Instance) && childKind.IsAllowedIn(this); }
+        if (collectionIndex == PermissionsCollectionMetadata.Index) { return ReferenceEquals(childKind,Permission.Kind.Instance) && childKind.IsAllowedIn(this); }
         if (collectionIndex == TitleExpressionPropertyDescriptor.CollectionIndex) { return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this); }
         return base.AcceptsKindInCollection(collectionIndex, childKind);
       }
@@ -379,7 +379,7 @@ namespace ServiceStudio.Model {
       /// of at most one item; any other index falls through to the base class.
       /// </summary>
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-        if (collectionIndex == _permissionsGetter.CollectionIndex) { return _permissions; }
+        if (collectionIndex == PermissionsCollectionMetadata.Index) { return _permissions; }
         // The title is a single expression property rather than a list, so it is exposed through a
         // sequence to fit the collection interface.
         if (collectionIndex == TitleExpressionPropertyDescriptor.CollectionIndex) { return TitleExpression.ToSSSequence(); }
@@ -394,7 +394,7 @@ namespace ServiceStudio.Model {
         // flag lets collections holding system objects be writable, either read-only or an index
         // that may hold system objects; this is only asserted in debug, the loop below does not
         // rely on it.
-        if (collectionIndex == _permissionsGetter.CollectionIndex) { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _permissions.IsReadOnly : _permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
+        if (collectionIndex == PermissionsCollectionMetadata.Index) { global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly ? _permissions.IsReadOnly : _permissions.IsReadOnly || collectionIndex.MayContainSystemObjects());
           // An empty list is simply replaced by a new writable one sized to the count being
           // loaded, so nothing held before is lost.
           if (Collections.IsEmpty(_permissions)) {
@@ -426,7 +426,7 @@ namespace ServiceStudio.Model {
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
         // This reads through the property, so it sees whatever list is current at the time,
         // including one replaced during load.
-        if (collectionIndex == _permissionsGetter.CollectionIndex) { return Collections.IsEmpty(Permissions); }
+        if (collectionIndex == PermissionsCollectionMetadata.Index) { return Collections.IsEmpty(Permissions); }
         if (collectionIndex == TitleExpressionPropertyDescriptor.CollectionIndex) { return TitleExpression == null; }
         return base.ChildCollectionIsEmpty(collectionIndex);
       }

@@ -416,7 +416,7 @@ namespace ServiceStudio.Model {
 				// Only updates from the expression this node owns are forwarded as this node's own
 				// property updates.
 				originalChangeMetadataOwner.MustBe(child); //The owner must be the "javascript expression" I added myself as the parent for, otherwise the owner class has a bug
-				OnPropertyUpdate(originalChangeMetadata);
+				OnPropertyUpdate((PropertyMetadata)originalChangeMetadata);
 			}
 
 			CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.JavascriptExpressions.JavascriptExpression>.GetChildCollectionMetadata(ServiceStudio.JavascriptExpressions.JavascriptExpression child) {

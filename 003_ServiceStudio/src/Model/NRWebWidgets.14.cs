@@ -13,7 +13,6 @@ using KeyManagement = BridaNia.Model.Implementation.Keys;
     using System.Diagnostics.CodeAnalysis;
     using System.Web;
     
-    using Properties = ServiceStudio.Model.Properties;
    using ServiceStudio.Model.API;
 
 using ServiceStudio.Model.API.V1;  

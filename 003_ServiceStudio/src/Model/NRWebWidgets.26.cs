@@ -97,18 +97,6 @@ namespace ServiceStudio.Model
 
                 }
             }
-            #endregion
-
-            #region Widget
-            #endregion
-        }
-        #endregion WebBlockInstance
-
-        #region AbstractTopLevelWidget
-        public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget
-        {
-            #region AbstractTopLevelWidgetScopeEntry
-            protected partial class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, IScopeEntryWithCustomParent
             {
                 /// <summary>
                 /// The custom parent is the widget's ScopeParent rather than its structural parent,
@@ -117,27 +105,6 @@ namespace ServiceStudio.Model
                 IScopeEntry IScopeEntryWithCustomParent.CustomParent { get { return ((AbstractWidget)AbstractObject).ScopeParent; } }
             }
         }
-        #endregion AbstractTopLevelWidgetScopeEntry
-        #endregion AbstractTopLevelWidget
-
-        #region CustomPlaceholderWidget
-        public sealed partial class CustomPlaceholderWidget : AbstractNRWebWidget, ICustomPlaceholderWidget
-        {
-            #region Kind
-
-            public new sealed partial class Kind : AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>
-            {
-            }
-            #endregion Kind
-        }
-        #endregion CustomPlaceholderWidget
-
-        #region CustomWidget
-        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IWebCustomWidget, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon
-        {
-            #region Kind
-
-            public new partial class Kind : AbstractTopLevelWidgetKind<CustomWidget.Kind>, ICustomObjectKind, IDiscoverable
             {
                 /// <summary>
                 /// Reports exactly the collections of the base kind, in the same order, and adds

@@ -259,6 +259,9 @@ namespace ServiceStudio.Model {
             #endregion Members
             #region Contructors and Initialization logic
 
+            // Set by the static constructor below and read by TryHandleDrop (CustomWidget.2.cs).
+            private static readonly ServiceStudio.DragDrop.UIDropDispatcher DropDispatcher;
+
             /// <summary>
             /// The drop dispatcher is built once per type, when the type is first used, and is
             /// shared by all CustomWidget instances.
@@ -449,7 +452,7 @@ namespace ServiceStudio.Model {
             /// <param name="key">OID to be assigned to the new object</param>
             /// <param name="name">Custom Name</param>
             /// <param name="customObjectImplKey">Custom Implementation Key</param>
-            [BridaNia.Model.Implementation.ModelAPIConstructor]
+            [ModelAPIConstructor]
             internal CustomWidget(ServiceStudio.Model.Interfaces.IParent<NRWebWidgets.AbstractTopLevelWidget> parent, BridaNia.ObjectKeys.ObjectKey key, 
                 string name, System.Guid customObjectImplKey):
                 base(parent, key)

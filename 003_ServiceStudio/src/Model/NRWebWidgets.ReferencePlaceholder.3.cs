@@ -336,89 +336,11 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferencePlaceholder.Kind>, IReferencePlaceholderKind
                 {
-                    private static readonly Icon _icon;
-
-                    /// <summary>
-                    /// The icon is loaded once per process, in the static constructor, and shared
-                    /// by every Kind instance.
-                    /// </summary>
-                    static Kind()
-                    {
-                        _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Placeholder.ico");
-                    }
-
-                    public override string TagName
-                    {
-                        // The tag name is the serialized identity of this type; changing it breaks
-                        // loading of stored models that use the current tag.
-                        get { return "NRWebWidgets.ReferencePlaceholder"; }
-                    }
-
-                    public override string DisplayName
-                    {
-                        get { return "Placeholder"; }
-                    }
-
-                    public override Icon Icon
-                    {
-                        get { return _icon; }
-                    }
-
-                    protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
-                    {
-                        return new ReferencePlaceholder(key);
                     }
 
                     public override AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent)
                     {
                         // A new widget in a parent starts with no name and no key.
-                        return new ReferencePlaceholder(parent, (string)null, (BridaNia.ObjectKeys.ObjectKey)null);
-                    }
-
-                    public override bool OnlyAllowedInBlocks
-                    {
-                        // The designer lets this widget appear only inside blocks.
-                        get { return true; }
-                    }
-
-                    public override bool MustBeMatchedByKey
-                    {
-                        // When merging, instances pair up by key and not by name or position.
-                        get { return true; }
-                    }
-
-                    public override bool IsShownInESpaceTree
-                    {
-                        get { return true; }
-                    }
-
-                    /// <summary>
-                    /// The property-sheet help id and the general help id are fixed numbers and
-                    /// must stay in step with the help content.
-                    /// </summary>
-                    public override int PropertyHelpId
-                    {
-                        get { return 17142; }
-                    }
-
-                    public override int HelpId
-                    {
-                        get { return 17141; }
-                    }
-
-                    public override bool IsSoftwareUnit
-                    {
-                        get { return true; }
-                    }
-
-                    public override string DocName
-                    {
-                        get { return "Placeholder"; }
-                    }
-
-                    public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-                    {
-                        get { return BridaNia.Model.Implementation.SoftwareUnitClass.ReferencePlaceholder; }
                     }
 
                     /// <summary>
@@ -453,45 +375,6 @@ namespace ServiceStudio.Model
 
                     public override IEnumerable<CollectionMetadata> Children
                     {
-                        get
-                        {
-                            // Child widgets come before extended properties.
-                            yield return ReferencePlaceholder.ChildWidgetsCollectionMetadata;
-                            yield return ReferencePlaceholder.ExtendedPropertiesCollectionMetadata;
-                        }
-                    }
-                }
-
-                /// <summary>
-                /// Adds no scope entries beyond the base; AddEntries only defers to the base class.
-                /// </summary>
-                private class ReferencePlaceholderScopeCache : AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeCache
-                {
-                    private ReferencePlaceholder Owner
-                    {
-                        // Casts through object because the base stores the owner under a more
-                        // general type; it throws if the owner is not a ReferencePlaceholder.
-                        get { return (ReferencePlaceholder)(object)owner; }
-                    }
-
-                    public ReferencePlaceholderScopeCache(ReferencePlaceholder owner) : base(owner)
-                    {
-                    }
-
-                    protected override void AddEntries()
-                    {
-                        base.AddEntries();
-                    }
-                }
-
-                private class ReferencePlaceholderScopeEntry : AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeEntry
-                {
-                    private ReferencePlaceholder Owner
-                    {
-                        get { return (ReferencePlaceholder)(object)OwnerObject; }
-                    }
-
-                    public ReferencePlaceholderScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ReferencePlaceholder owner) : base(parent, context, owner)
                     {
                     }
                 }

@@ -161,7 +161,7 @@ namespace ServiceStudio.Model {
 
       // Only direct children that have writable names are considered; the excepted object, usually
       // the one being renamed, is left out so it does not clash with itself.
-      return obj.DirectChildren.OfType<Type>().Where(o => o != exception).Select(o => o.Name);
+      return obj.DirectChildren.OfType<Type>().Where(o => o.AsAbstractObject != exception).Select(o => o.Name);
 
     }
 

@@ -22,49 +22,6 @@ namespace ServiceStudio.Model
             /// Scope cache for queue SMS content, which is isolated from the surrounding scope and
             /// exposes no collection entries.
             /// </summary>
-            protected class AbstractQueueSMSContentNodeScopeCache : AbstractSMSContentNodeScopeCache
-            {
-                private AbstractQueueSMSContentNode Owner
-                {
-                    get { return (AbstractQueueSMSContentNode)owner; }
-                }
-
-                public AbstractQueueSMSContentNodeScopeCache(AbstractQueueSMSContentNode owner) : base(owner)
-                {
-                }
-
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-
-                /// <summary>
-                /// Returning null cuts the lookup chain, so names from enclosing scopes never
-                /// resolve inside queue SMS content.
-                /// </summary>
-                public override ScopeCache GetParent(AbstractObject context, PropertyDescriptor property)
-                {
-                    return null;
-                }
-
-                /// <summary>
-                /// Rejects every collection, so the input parameter check in the SMS content cache
-                /// always skips adding parameters here.
-                /// </summary>
-                protected override bool AvoidEntry(CollectionMetadata metadata)
-                {
-                    return true;
-                }
-            }
-
-            protected class AbstractQueueSMSContentNodeScopeEntry : AbstractSMSContentNodeScopeEntry
-            {
-                private AbstractQueueSMSContentNode Owner
-                {
-                    get { return (AbstractQueueSMSContentNode)OwnerObject; }
-                }
-
-                public AbstractQueueSMSContentNodeScopeEntry(ScopeEntry parent, AbstractObject context, AbstractQueueSMSContentNode owner) : base(parent, context, owner)
                 {
                 }
             }

@@ -26,10 +26,10 @@ namespace ServiceStudio.Model {
 			}
 			
 			/// <summary>
-			/// Starts at the metadata default. Because setDefaultValueOnCreation is true, a new
-			/// node begins at that value.
+			/// Starts at the metadata default, which is empty (string.Empty), so the enum's zero
+			/// value; InitializeDefaultValues then sets PriorityDefaultValue on a new node.
 			/// </summary>
-			private BridaNia.Model.Implementation.Enumerations.Priority _priority = InteractiveSMS.PriorityPropertyMetadata.DefaultValue;
+			private BridaNia.Model.Implementation.Enumerations.Priority _priority = default(BridaNia.Model.Implementation.Enumerations.Priority);
 
 			/// <summary>
 			/// Static field initializers run in textual order. This delegate must be created before
@@ -75,7 +75,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 			
-			private BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance _deliveryReport = InteractiveSMS.DeliveryReportPropertyMetadata.DefaultValue;
+			private BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance _deliveryReport = default(BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance);
 
 			/// <summary>
 			/// Must stay above DeliveryReportPropertyMetadata, for the same initializer-order
@@ -113,13 +113,13 @@ namespace ServiceStudio.Model {
 			}
 			
 			/// <summary>
-			/// Initialized from metadata whose DefaultValue the accessor below treats as null, so a
-			/// new node has no phone and no subscription.
+			/// The metadata DefaultValue is empty, which stands for null here (as in the accessor
+			/// below), so a new node has no phone and no subscription.
 			/// </summary>
-			private Nodes.ApplicationPhone _largeAccount = InteractiveSMS.LargeAccountPropertyMetadata.DefaultValue;
-			private PreviousValue _previousLargeAccountValue = InteractiveSMS.PreviousLargeAccountValuePropertyMetadata.DefaultValue;
+			private Nodes.ApplicationPhone _largeAccount = null;
+			private PreviousValue _previousLargeAccountValue = null;
 
-			public Nodes.ApplicationPhone LargeAccountDefaultValue => InteractiveSMS.LargeAccountPropertyMetadata.DefaultValue;
+			public Nodes.ApplicationPhone LargeAccountDefaultValue => null;
 
 			/// <summary>
 			/// Declared before LargeAccountPropertyMetadata so the delegate is non-null when

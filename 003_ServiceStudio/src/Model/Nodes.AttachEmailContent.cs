@@ -24,29 +24,6 @@ namespace ServiceStudio.Model
         public sealed partial class AttachEmailContent : AbstractNode, IActionNode, NodeSig, IObjectWithWritableName
         {
             /// <summary>
-            /// Runs before a metadata child leaves Metadata. It first drops the link metadata entry
-            /// that the child sits under, then removes the child itself. It stops after the first
-            /// match, so at most one link entry is removed per call.
-            /// </summary>
-            private static void Metadata_WillRemove(ISSSequence<AbstractMetadata> collection, int indexInParent, AbstractMetadata removedChild)
-            {
-                foreach (AbstractMetadata linkMetadata in Nodes.AttachEmailContent.LinksCollectionMetadata.GetList((Nodes.AttachEmailContent)collection.Parent))
-                {
-                    if (removedChild.ContainsParent(linkMetadata))
-                    {
-                        DebugExtensions.AndCheckResult(Nodes.AttachEmailContent.LinksCollectionMetadata.UnlimitedRemove((Nodes.AttachEmailContent)collection.Parent, linkMetadata));
-                        break;
-                    }
-                }
-
-                // Removal is by position, so indexInParent must still point at removedChild in
-                // parent.Metadata. The step above changes only the Links collection, not Metadata.
-                var parent = (Nodes.AttachEmailContent)collection.Parent;
-                System.Action removeMetadata = () => ((C5.IList<AbstractMetadata>)parent.Metadata).RemoveAt(indexInParent);
-                removeMetadata();
-            }
-
-            /// <summary>
             /// Maps a requested interface type to the child collections that hold objects of it.
             /// IIntermediateObject yields Metadata and Links, and IObjectWithMetadata yields Links
             /// only. Any other type is handed to the selector check and yields nothing.

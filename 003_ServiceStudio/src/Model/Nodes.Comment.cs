@@ -224,28 +224,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Same order as in AttachEmailContent: the matching link entry is dropped first, then
-            /// the child at indexInParent. The index must still be valid for Metadata when RemoveAt
-            /// runs.
-            /// </summary>
-            private static void Metadata_WillRemove(ISSSequence<AbstractMetadata> collection, int indexInParent, AbstractMetadata removedChild)
-            {
-                foreach (AbstractMetadata linkMetadata in Nodes.Comment.LinksCollectionMetadata.GetList((Nodes.Comment)collection.Parent))
-                {
-                    if (removedChild.ContainsParent(linkMetadata))
-                    {
-                        DebugExtensions.AndCheckResult(Nodes.Comment.LinksCollectionMetadata.UnlimitedRemove((Nodes.Comment)collection.Parent, linkMetadata));
-                        break;
-                    }
-                }
-                {
-                    var parent = (Nodes.Comment)collection.Parent;
-                    System.Action removeMetadata = () => ((C5.IList<AbstractMetadata>)parent.Metadata).RemoveAt(indexInParent);
-                    removeMetadata();
-                }
-            }
-
-            /// <summary>
             /// Like AttachEmailContentMetadata, plus IObjectWithWritableLabel, which also maps to
             /// Links only.
             /// </summary>

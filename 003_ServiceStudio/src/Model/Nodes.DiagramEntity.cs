@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents a node that points to an Entity, used in ERDs.
     /// </summary>
-    public sealed partial class DiagramEntity : AbstractNode<DiagramEntity, Flows.EntityDiagram.Kind, AbstractNodeKind<DiagramEntity.Kind>, Model.AllowedNodeLinkType.OnlyAssociationLinks>, IFlowNode, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
+    public sealed partial class DiagramEntity : AbstractNode, IFlowNode, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
         private static readonly Func<DiagramEntity, AbstractEntity> _entityGetter;
         private static readonly Func<DiagramEntity, ISSSequence<AbstractMetadata>> _metadataGetter;

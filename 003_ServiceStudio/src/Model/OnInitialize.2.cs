@@ -29,6 +29,12 @@ namespace ServiceStudio.Model
                 }
             }
 
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
+            public OnInitialize(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
+                Constructor();
+            }
+
             /// <summary>
             /// Called by both public constructors, so every instance gets all three collections
             /// whichever way it is created.

@@ -28,6 +28,12 @@ namespace ServiceStudio.Model
                 }
             }
 
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
+            public OnParametersChanged(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
+                Constructor();
+            }
+
             /// <summary>
             /// Shared by both public constructors, so the three collections exist however the
             /// instance is built.

@@ -144,11 +144,6 @@ namespace ServiceStudio.Model {
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "key", Justification = "Generated names.")]
 			public OnParametersChanged(ObjectKey key) : base(key) {
 			}
-			
-			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
-			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
-			public OnParametersChanged(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
-			}
 			#endregion
 
 

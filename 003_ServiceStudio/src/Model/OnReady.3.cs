@@ -28,6 +28,12 @@ namespace ServiceStudio.Model
                 }
             }
 
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
+            public OnReady(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
+                Constructor();
+            }
+
             /// <summary>
             /// Text resources are still constructed even though no collections list is declared
             /// here.

@@ -612,14 +612,14 @@ namespace ServiceStudio.Model {
 			#region IRefreshableObject
 			internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, ServiceStudio.Import.IImportAdditionalData> additionalDataGetter) {
 				base.RefreshState(reason, wasSet, additionalDataGetter);
-				this.ArgumentRefreshState(reason, wasSet.Invoke(PlaceholderPropertyMetadata), wasSet.Invoke(PreviousPlaceholderValuePropertyMetadata));
+				ArgumentUtils.ArgumentRefreshState(this, reason, wasSet.Invoke(PlaceholderPropertyMetadata), wasSet.Invoke(PreviousPlaceholderValuePropertyMetadata));
 			}
 			#endregion
 			#region IObject
 			
 			protected override void OnStartingToDelete() {
 				base.OnStartingToDelete();
-				this.OnArgumentStartingToDelete();
+				ArgumentUtils.OnArgumentStartingToDelete(this);
 			}
 			#endregion IObject
 			

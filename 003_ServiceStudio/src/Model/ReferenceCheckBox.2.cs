@@ -96,9 +96,6 @@ namespace ServiceStudio.Model {
 
             #region Model properties
 
-            public sealed override AbstractWidget.Kind WidgetKind {
-                get { return ReferenceCheckBox.WidgetKindSingleton; }
-            }
 
             #endregion
 

@@ -39,5 +39,10 @@ public static partial class WebWidgets
             get { return (BridaNia.Model.Enumerations.EffectiveMarginLeftType)EffectiveMarginLeft; }
             set { EffectiveMarginLeft = (EffectiveMarginLeftType)value; }
         }
+
+        // moved from ReferenceCheckBox.2.cs: the AbstractWidget.Kind/WidgetKindSingleton kind of another design (declared nowhere)
+        public sealed override AbstractWidget.Kind WidgetKind {
+            get { return ReferenceCheckBox.WidgetKindSingleton; }
+        }
     }
 }

@@ -168,16 +168,13 @@ namespace ServiceStudio.Model {
             private Enumerations.EffectiveWidthType _effectiveWidth;
             public Enumerations.EffectiveWidthType EffectiveWidth {
                 get { return _effectiveWidth; }
-                // Unlike the text layout properties, this one is passed an empty Guid instead of a
-                // numeric property id.
-                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveWidthType, Model.Entries.EffectiveWidthTypeEntry>(obj => obj._effectiveWidth, (obj, val) => obj._effectiveWidth = val, value, MetadataStorageType.Persistent, "EffectiveWidth", default(System.Guid), () => GetProperty(obj => obj.EffectiveWidth), () => EffectiveWidthPropertyMetadata); }
+                set { SetEffectiveWidth(value, SetReason.PropertyChanged); }
             }
 
             private Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
             public Enumerations.EffectiveMarginLeftType EffectiveMarginLeft {
                 get { return _effectiveMarginLeft; }
-                // Passed an empty Guid like EffectiveWidth rather than a numeric id.
-                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveMarginLeftType, Model.Entries.EffectiveMarginLeftTypeEntry>(obj => obj._effectiveMarginLeft, (obj, val) => obj._effectiveMarginLeft = val, value, MetadataStorageType.Persistent, "EffectiveMarginLeft", default(System.Guid), () => GetProperty(obj => obj.EffectiveMarginLeft), () => EffectiveMarginLeftPropertyMetadata); }
+                set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); }
             }
 
             #endregion
@@ -209,9 +206,6 @@ namespace ServiceStudio.Model {
 
             #region Model properties
 
-            public sealed override AbstractWidget.Kind WidgetKind {
-                get { return ReferenceComboBox.WidgetKindSingleton; }
-            }
 
             #endregion
 

@@ -36,6 +36,25 @@ namespace ServiceStudio.Model
                     }
                 }
             }
+
+            // moved from ReferenceComboBox.3.cs: setters through SetProperty with Entries/MetadataStorageType and the
+            // AbstractWidget.Kind/WidgetKindSingleton kind of another design (declared nowhere)
+            public Enumerations.EffectiveWidthType EffectiveWidth {
+                get { return _effectiveWidth; }
+                // Unlike the text layout properties, this one is passed an empty Guid instead of a
+                // numeric property id.
+                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveWidthType, Model.Entries.EffectiveWidthTypeEntry>(obj => obj._effectiveWidth, (obj, val) => obj._effectiveWidth = val, value, MetadataStorageType.Persistent, "EffectiveWidth", default(System.Guid), () => GetProperty(obj => obj.EffectiveWidth), () => EffectiveWidthPropertyMetadata); }
+            }
+
+            public Enumerations.EffectiveMarginLeftType EffectiveMarginLeft {
+                get { return _effectiveMarginLeft; }
+                // Passed an empty Guid like EffectiveWidth rather than a numeric id.
+                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveMarginLeftType, Model.Entries.EffectiveMarginLeftTypeEntry>(obj => obj._effectiveMarginLeft, (obj, val) => obj._effectiveMarginLeft = val, value, MetadataStorageType.Persistent, "EffectiveMarginLeft", default(System.Guid), () => GetProperty(obj => obj.EffectiveMarginLeft), () => EffectiveMarginLeftPropertyMetadata); }
+            }
+
+            public sealed override AbstractWidget.Kind WidgetKind {
+                get { return ReferenceComboBox.WidgetKindSingleton; }
+            }
         }
     }
 }

@@ -16,7 +16,7 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Collections;
-using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomPlaceholderWidget;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;
 using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;

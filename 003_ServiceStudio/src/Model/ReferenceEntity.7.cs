@@ -18,7 +18,6 @@ namespace ServiceStudio.Model {
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Key = BridaNia.Model.Data.Key;
 
     /// <summary>Reference entity is a compilation unit representing entities which are sourced from a remote server.</summary>
     /// <lifecycle reference="AbstractEntity.PartialObject"/>

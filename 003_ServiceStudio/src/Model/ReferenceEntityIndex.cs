@@ -17,7 +17,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using Type = BridaNia.RuntimeCommon.Type;
 
 namespace ServiceStudio.Model;
 

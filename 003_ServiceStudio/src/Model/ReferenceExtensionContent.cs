@@ -1045,6 +1045,16 @@ namespace ServiceStudio.Model {
             }
         }
 
+        // The extension content has no description of its own, like the two members above; it cannot be set.
+        string IObjectWithDescription.Description {
+            get {
+                return null;
+            }
+            set {
+                throw new System.InvalidOperationException();
+            }
+        }
+
         #endregion
 
         #endregion Custom code

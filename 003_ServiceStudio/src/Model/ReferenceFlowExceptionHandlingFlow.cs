@@ -52,6 +52,11 @@ namespace ServiceStudio.Model
         bool ITopLevelReferenceElement.HiddenWhenIndirectlyReferenced { get { return false; } }
 
         bool IObjectWithWritableName.NameIsOptional { get { return false; } }
+        PropertyDescriptors.PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor { get { return NamePropertyDescriptor; } }
+
+        PropertyMetadata IObjectWithDescription.DescriptionPropertyMetadata {
+            get { return DescriptionPropertyMetadata; }
+        }
 
         string IObjectWithDescription.CompleteDescription {
             get { return Description; }

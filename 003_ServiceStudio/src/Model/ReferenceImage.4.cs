@@ -51,48 +51,6 @@
              ServiceStudio.Model.Interfaces.IAbstractWebWidget,
              ServiceStudio.Model.Interfaces.IReferer
          {
-             // Lists the collections that hold runtime children of type R. Only intermediate and
-             // reference-element queries get a result, and both yield just the extended properties
-             // collection.
-             public override System.Collections.Generic.IEnumerable<CollectionMetadata> RuntimeChildren<R>()
-             {
-                 if (typeof(R) == typeof(IIntermediateObject))
-                 {
-                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
-                     yield break;
-                 }
-                 // The same collection is returned for both queries, so a change to one branch
-                 // usually belongs in the other as well.
-                 if (typeof(R) == typeof(IReferenceElement))
-                 {
-                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
-                     yield break;
-                 }
-                 // Any other R goes through the e-space element selector type check, and the
-                 // sequence ends empty.
-                 AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(R));
-                 yield break;
-             }
-
-             // Base children come first and the actual image comes last, so code that walks
-             // children sees the inner image after everything the base class yields.
-             public override global::System.Collections.Generic.IEnumerable<AbstractObject> Children
-             {
-                 get
-                 {
-                     foreach (AbstractObject child in base.Children)
-                     {
-                         yield return child;
-                     }
-                     // The inner image is optional. When it is null, nothing is yielded for it,
-                     // rather than a null entry.
-                     if (this._actualImage != null)
-                     {
-                         yield return this._actualImage;
-                     }
-                     yield break;
-                 }
-             }
 
              private Enumerations.ImageType _type;
 

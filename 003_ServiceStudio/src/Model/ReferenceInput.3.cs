@@ -250,8 +250,8 @@ namespace ServiceStudio.Model {
 
 			private delegate string WidthGetter(ReferenceInputFilename obj);
 			private delegate void WidthSetter(ReferenceInputFilename obj, string val);
-			private static WidthGetter _widthGetter;
-			private static WidthSetter _widthSetter;
+			private static Func<ReferenceInputFilename, string> _widthGetter;
+			private static Action<ReferenceInputFilename, string> _widthSetter;
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginLeft
@@ -265,8 +265,8 @@ namespace ServiceStudio.Model {
 
 			private delegate string MarginLeftGetter(ReferenceInputFilename obj);
 			private delegate void MarginLeftSetter(ReferenceInputFilename obj, string val);
-			private static MarginLeftGetter _marginLeftGetter;
-			private static MarginLeftSetter _marginLeftSetter;
+			private static Func<ReferenceInputFilename, string> _marginLeftGetter;
+			private static Action<ReferenceInputFilename, string> _marginLeftSetter;
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginTop
@@ -280,8 +280,8 @@ namespace ServiceStudio.Model {
 
 			private delegate string MarginTopGetter(ReferenceInputFilename obj);
 			private delegate void MarginTopSetter(ReferenceInputFilename obj, string val);
-			private static MarginTopGetter _marginTopGetter;
-			private static MarginTopSetter _marginTopSetter;
+			private static Func<ReferenceInputFilename, string> _marginTopGetter;
+			private static Action<ReferenceInputFilename, string> _marginTopSetter;
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.EffectiveWidth
@@ -295,8 +295,8 @@ namespace ServiceStudio.Model {
 
 			private delegate EffectiveWidthType EffectiveWidthGetter(ReferenceInputFilename obj);
 			private delegate void EffectiveWidthSetter(ReferenceInputFilename obj, EffectiveWidthType val);
-			private static EffectiveWidthGetter _effectiveWidthGetter;
-			private static EffectiveWidthSetter _effectiveWidthSetter;
+			private static Func<ReferenceInputFilename, EffectiveWidthType> _effectiveWidthGetter;
+			private static Action<ReferenceInputFilename, EffectiveWidthType> _effectiveWidthSetter;
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.EffectiveMarginLeft
@@ -310,8 +310,8 @@ namespace ServiceStudio.Model {
 
 			private delegate EffectiveMarginLeftType EffectiveMarginLeftGetter(ReferenceInputFilename obj);
 			private delegate void EffectiveMarginLeftSetter(ReferenceInputFilename obj, EffectiveMarginLeftType val);
-			private static EffectiveMarginLeftGetter _effectiveMarginLeftGetter;
-			private static EffectiveMarginLeftSetter _effectiveMarginLeftSetter;
+			private static Func<ReferenceInputFilename, EffectiveMarginLeftType> _effectiveMarginLeftGetter;
+			private static Action<ReferenceInputFilename, EffectiveMarginLeftType> _effectiveMarginLeftSetter;
 			#endregion
 
 			#endregion

@@ -29,6 +29,15 @@ namespace ServiceStudio.Model {
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractReferenceInput.EffectiveMarginLeftPropertyMetadata);
                     }
                 }
+                /// <summary>
+                /// The tracked collection is the one the kind lists as its child collection, the
+                /// extended properties, as for the reference list box.
+                /// </summary>
+                IEnumerable<CollectionMetadata> ITrackableType.TrackableCollections {
+                    get {
+                        yield return WebWidgets.AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
             }
         }
     }

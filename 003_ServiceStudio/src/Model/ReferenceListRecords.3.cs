@@ -11,14 +11,22 @@ namespace ServiceStudio.Model {
         public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, IListRecords, ITopLevelWidgetParent {
             public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceListRecords.Kind>, ITrackableType {
                 /// <summary>
-                /// The record list declares tracked collections only and yields no tracked
-                /// properties in this part of the class. Child widgets and extended properties both
-                /// use metadata taken from ReferenceListRecords itself.
+                /// Child widgets and extended properties both use metadata taken from
+                /// ReferenceListRecords itself.
                 /// </summary>
                 IEnumerable<CollectionMetadata> ITrackableType.TrackableCollections {
                     get {
                         yield return WebWidgets.ReferenceListRecords.ChildWidgetsCollectionMetadata;
                         yield return WebWidgets.ReferenceListRecords.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+                /// <summary>
+                /// The record list exposes only its custom style, so that is the one tracked
+                /// property, as for the reference link.
+                /// </summary>
+                IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> ITrackableType.TrackableProperties {
+                    get {
+                        yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
                     }
                 }
             }

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
                 ImageFormat format;
                 // Any format name missing from the lookup, including null or empty, falls back to
                 // PNG, so callers of the signature always get a defined format.
-                return ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out format) ? format : ImageFormat.PNG;
+                return AbstractImage.ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out format) ? format : ImageFormat.PNG;
             }
         }
 

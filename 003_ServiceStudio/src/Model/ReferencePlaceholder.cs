@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IPlaceholderWidgetSignature
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, Interfaces.WebWidgetInterfaces.IPlaceholder, IPlaceholderWidgetSignature
             
         {
             #region Interface IWidgetSignature

@@ -19,25 +19,6 @@ namespace ServiceStudio.Model
         /// through SetPropertyValue with the member's metadata, so each change is recorded there
         /// and not written straight to the field.
         /// </summary>
-        private string _name;
-        private string _description;
-        private string _label;
-        private bool _exposeEntity;
-        private byte[] _image;
-        private string _createdBy;
-        private string _lastModifiedBy;
-        private System.DateTime _lastModifiedDate;
-        private string _lastMergedBy;
-        private System.DateTime _lastMergedDate;
-        private BridaNia.ObjectKeys.ObjectKey _originalKey;
-        private string _originalName;
-        private System.Guid _fullSignatureHash;
-        private System.Guid _compatibilitySignatureHash;
-        private AbstractModelFolder _folder;
-        private ISSSequence<Variables.ReferenceProcessInput> _inputParameters;
-        private ISSSequence<Variables.ReferenceProcessOutput> _outputParameters;
-        private ISSCollection<AbstractProcessAction> _processActions;
-        private ISSCollection<AbstractReferenceActivity> _referenceActivities;
         /// <summary>
         /// Each read returns a new assistant instance, so callers should not compare these by
         /// reference or expect state kept between reads.

@@ -44,6 +44,38 @@ namespace ServiceStudio.Model
 			}
 
 			public override void FixInternalIds() { }
+
+			// moved from ReferenceShowRecord.2.cs: row maintenance overriding AdjustRows/RemoveRow/RemoveRowAt, which no base declares
+			/// <summary>
+			/// Re-creates Rows through the collection helper before touching it, so the call also
+			/// works when no rows collection exists yet. Each call appends exactly one
+			/// ReferenceShowRecordRow at the end of Rows.
+			/// </summary>
+			public override void AdjustRows(int limitIndex) 
+			{
+				// Initialize binds the collection to this widget and its RowsCollectionMetadata,
+				// so later edits go through the tracked collection.
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+#pragma warning disable 534 // C5.ICollection<T>.Add(T item) has a return value that is not used. Consider using the 'Func.AndCheckResult(bool)' extension method to check the return value.
+				Rows.Add(new ReferenceShowRecordRow(this));
+#pragma warning restore 534
+			}
+			
+			public override void RemoveRow(Interfaces.IWidget child, int indexInParent) 
+			{
+				// Rows is initialized first here too, so the cast child can be added even if the
+				// collection was never created.
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+				Rows.Add((ReferenceShowRecordRow)child).AndCheckResult();
+			}
+			
+			public override void RemoveRowAt(int childIndex, int indexInParent) 
+			{
+				// Rows is initialized before the removal. The row is picked by indexInParent, and
+				// an index outside Rows fails in RemoveAt.
+				Rows = global::ServiceStudio.Model.Collections.Initialize(Rows, this, RowsCollectionMetadata);
+				Rows.RemoveAt(indexInParent);
+			}
 		}
 	}
 }

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
                 // Only ReferenceTableRow children are accepted in the rows collection, and only if
                 // that kind also allows this table as its parent.
                 if (collectionIndex == CollectionIndex.Rows)
-                    return ReferenceTableRow.KindInstance == childKind && childKind.IsAllowedIn(this);
+                    return ReferenceTableRow.Kind.Instance == childKind && childKind.IsAllowedIn(this);
                 else
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
@@ -173,7 +173,7 @@ namespace ServiceStudio.Model
             #endregion
 
             public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind) {
-                if (kind == ReferenceTableRow.KindInstance)
+                if (kind == ReferenceTableRow.Kind.Instance)
                     return RowsCollectionMetadata;
                 return base.GetChildCollectionMetadataForKind(kind);
             }

@@ -18,7 +18,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Merge;
     using ServiceStudio.Model.PropertyDescriptors;
 
-    using Expression = ServiceStudio.Expressions.Expression;
 
 
     public static partial class WebWidgets

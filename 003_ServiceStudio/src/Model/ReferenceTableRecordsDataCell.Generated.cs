@@ -548,6 +548,7 @@ namespace ServiceStudio.Model
             IWidgetOwner IWidget.Owner => ((IWidget)Owner).Owner;
             bool IWidget.BehavesAs<T>() => ((IWidget)Owner).BehavesAs<T>();
             ServiceStudio.Model.AbstractWidget IWidget.AsAbstractWidget => ((IWidget)Owner).AsAbstractWidget;
+            string IWidget.CustomStyle => ((IWidget)Owner).CustomStyle;
             void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader) => ((IXmlSerializable)Owner).LoadPropertyAttributes(loader);
             void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader) => ((IXmlSerializable)Owner).LoadPropertyElements(loader);
             void IXmlSerializable.LoadChildren(IXmlDeserializer loader) => ((IXmlSerializable)Owner).LoadChildren(loader);

@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
 {
     // Element
     public sealed partial class Role :
-        AbstractRole, IParent<AbstractMetadata>
+        AbstractRole, IParent<AbstractMetadata>, ITopLevelReferenceableElement
     {
         private IEnumerable<PropertyDescriptor> properties;
         private ISSSequence<AbstractMetadata> _metadata;

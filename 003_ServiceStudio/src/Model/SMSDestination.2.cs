@@ -43,23 +43,6 @@ namespace ServiceStudio.Model
             public partial class Kind
             {
                 /// <summary>
-                /// Child collection metadata for a destination: text resources, arguments, metadata
-                /// and links, in that order.
-                /// </summary>
-                public override IEnumerable<PropertyMetadata> PropertiesMetadata
-                {
-                    get
-                    { 
-
-                        yield return AbstractObject.TextResourcesCollectionMetadata;
-                        yield return SMSDestination.ArgumentsCollectionMetadata;
-                        yield return AbstractTerminalNode.MetadataCollectionMetadata;
-                        yield return AbstractNode.LinksCollectionMetadata;
-
-                    }
-                }
-
-                /// <summary>
                 /// The destination reference is the only property descriptor this kind lists.
                 /// </summary>
                 public override IEnumerable<PropertyDescriptor> PropertyDescriptors

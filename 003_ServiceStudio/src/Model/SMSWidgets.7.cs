@@ -73,34 +73,6 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Defines text paragraph container
         /// </summary>
-        public sealed partial class Paragraph : AbstractTopLevelWidget
-        {
-            #region Serializable Properties
-
-            /// <summary>
-            /// The title of the widget
-            ///
-            /// The title is used for accessibility purposes,
-            /// and the title text is displayed in a popup when the mouse hovers over the widget that references this one.
-            /// </summary>
-            public static PropertyDescriptor TitlePropertyDescriptor;
-            public static PropertyMetadata TitlePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TitlePropertyDescriptor);
-            #endregion
-
-            #region Widget Kind
-
-            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
-            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
-            {
-            }
-
-            #endregion
-        }
-        
-        /// <summary>
-        /// Defines record details
-        /// </summary>
-        public sealed partial class ShowRecord : AbstractTopLevelWidget, IRecordCompositeWidget, IWidgetWithDataSource
         {
             #region Serializable Properties
 
@@ -198,39 +170,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #endregion
-        }
-        
-        /// <summary>
-        /// Defines text
-        /// </summary>
-        public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
-        {
-            #region Serializable Properties
-
-            /// <summary>
-            /// The text to be displayed.
-            /// </summary>
-            public static PropertyDescriptor ValuePropertyDescriptor;
-
-            /// <summary>
-            /// The property metadata for ValuePropertyDescriptor.
-            /// </summary>
-            public static PropertyMetadata ValuePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ValuePropertyDescriptor);
-
-            #endregion
-
-            #region Widget Kind
-
-            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
-            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
-            {
-                #region Promotions
-
-                #endregion
-            }
-
-            #endregion
         }
     }
 }

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model {
                 }
 
                 public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent) {
-                    return new ListRecords(parent);
+                    return new ListRecords(parent, (string)null);
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) {

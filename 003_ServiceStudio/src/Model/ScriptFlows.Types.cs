@@ -232,47 +232,9 @@ namespace ServiceStudio.Model
 
 			private Enumerations.TutorialColumn _tutorialColumn = Enumerations.TutorialColumn.Column_A;
 
-			private string _category = null;
-
-			private string _keywords = null;
-
-			private bool _isReadOnlyTutorial = false;
-
-			private string _pdfResourceName = null;
-
-			private string _forumTopic = null;
-
-			/// <summary>
-			/// Null means no component id was set; the attribute is read back as null when missing.
-			/// </summary>
-			private System.Nullable<int> _componentId = null;
-
-			private System.Nullable<int> _helpTopicId = null;
 
 			private Enumerations.BaselineType _baselineType = Enumerations.BaselineType.FullTextAndVideo;
 
-			private string _baselineResourceName = null;
-
-			private string _baselineESpaceName = null;
-
-			private string _baselineESpaceInitialObject = null;
-
-			private string _baselineSolutionName = null;
-
-			private string _baselineSolutionResourceName = null;
-
-			/// <summary>
-			/// Null means the tutorial sits in no folder.
-			/// </summary>
-			private AbstractModelFolder _folder = null;
-
-			/// <summary>
-			/// Only read through the AppliesTo property; nothing shown here assigns it, so it stays
-			/// null unless set elsewhere.
-			/// </summary>
-			private AppliesTo _appliesTo = null;
-
-			#endregion
 
 			#region Private Constructors
 

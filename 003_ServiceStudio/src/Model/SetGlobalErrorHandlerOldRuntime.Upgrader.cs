@@ -30,17 +30,51 @@ namespace ServiceStudio.Model
 		{
 			private static partial class SetGlobalErrorHandlerOldRuntime
 			{
-				/// <summary>
-				/// Old-runtime modules only; new-runtime modules are returned unchanged, matching
-				/// the guard in SessionVariableExceptionMessage.
-				/// </summary>
-				public static void Upgrade(ESpace eSpace)
-				{
-					if (eSpace.IsNewRuntime)
-						return;
+				// Moved from ESpace.70.cs (G3c): another design of this upgrader's entry (GetNonObsoleteObjectsOfType, ThemesManager
+				// exist nowhere). The built entry (moved to ESpace.66.cs, beside the InnerUpgrade it calls) came from here.
+                #region internal static void Upgrade(ESpace eSpace)
+                internal static void Upgrade(ESpace eSpace)
+                {
+                    // A flow without its own theme counts when the module's default theme is a
+                    // reference theme.
+                    var webFlows = from o in eSpace.GetNonObsoleteObjectsOfType<Flows.WebFlow>()
+                                   where o.Theme is ReferenceTheme || (o.Theme == null && eSpace.DefaultTheme is ReferenceTheme)
+                                   select o;
 
-					InnerUpgrade(eSpace);
-				}
+                    var defaultTheme = ThemesManager.Instance.GetDefaultTheme(eSpace);
+
+                    // Flows without a theme use the default theme; OfType drops nulls and
+                    // non-Theme values, and Distinct makes sure each theme is handled only once.
+                    var themes = webFlows.Select(flow => flow.Theme)
+                                         .Select(theme => theme ?? defaultTheme)
+                                         .OfType<Theme>()
+                                         .Distinct()
+                                         .ToList();
+
+                    var flowExceptionHandler = themes.Select(theme => theme.ErrorHandlingFlow)
+                                                     .Where(flow => flow != null && flow.FlowExceptionHandler != null)
+                                                     .Select(flow => flow.FlowExceptionHandler)
+                                                     .FirstOrDefault();
+
+                    // If no theme's error-handling flow has an exception handler, no theme is
+                    // changed, even those with an error-handling flow.
+                    if (flowExceptionHandler == null)
+                        return;
+
+                    themes.Apply(t =>
+                    {
+                        if (t.ErrorHandlingFlow != null)
+                        {
+                            // The handler is read before the flow is cleared, since clearing first
+                            // would make it unreachable. A theme whose flow has no handler still
+                            // ends with a null handler and no flow.
+                            t.OnExceptionHandler = t.ErrorHandlingFlow.FlowExceptionHandler;
+                            t.ErrorHandlingFlow = null;
+                        }
+                    });
+                    #endregion
+                }
+
 			}
 		}
 	}

@@ -173,13 +173,14 @@ namespace ServiceStudio.Model
 
 
                 /// <summary>
-                /// Only links, metadata and arguments are child collections here; an SMS
-                /// destination has none of the query collections.
+                /// Only text resources, links, metadata and arguments are child collections here; an
+                /// SMS destination has none of the query collections.
                 /// </summary>
                 public override IEnumerable<CollectionMetadata> Children
                 {
                     get
                     {
+                        yield return AbstractObject.TextResourcesCollectionMetadata;
                         yield return LinksCollectionMetadata;
                         yield return MetadataCollectionMetadata;
                         yield return ArgumentsCollectionMetadata;

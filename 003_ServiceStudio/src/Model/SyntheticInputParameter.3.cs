@@ -38,8 +38,9 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            // Concrete Input Parameter to which this object delegates (most) things to.
-            public readonly static PropertyMetadata ConcreteInputParameterPropertyMetadata = PropertyMetadata.CreateGetMember<SyntheticInputParameter, IInputParameter>(obj => obj.ConcreteInputParameter, (obj, val) => obj.ConcreteInputParameter = val, obj => null, o => ConcreteInputParameterPropertyMetadata, obj => obj._concreteInputParameter, (obj, val) => obj._concreteInputParameter = val, w => { w.InvalidateHashes(HashType.CompilationInterface); });
+            // Concrete Input Parameter to which this object delegates (most) things to. Created in the static constructor (SyntheticInputParameter.cs), which
+            // marks it as affecting the compilation interface.
+            public readonly static PropertyMetadata ConcreteInputParameterPropertyMetadata;
             private IInputParameter _concreteInputParameter;
             
             /// <summary>

@@ -784,11 +784,16 @@ namespace ServiceStudio.Model
             public TableRecordsDataCell(IParent<TableRecordsDataCell> parent, string name)
                   : base(parent.AsAbstractObject, name)
             {
-                // OnAfterInit runs inside ComponentContext, and the scope is disposed once
+                // OnAfterInit runs under the write lock, and the lock is released once
                 // initialisation finishes, even if OnAfterInit throws.
-                using (ComponentContext())
+                EnterWriteLock();
+                try
                 {
                      OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 
@@ -801,16 +806,21 @@ namespace ServiceStudio.Model
 
             /// <summary>
             /// This constructor takes an explicit ObjectKey in place of the one the name-only
-            /// constructor would get. Otherwise it follows the same ComponentContext and
+            /// constructor would get. Otherwise it follows the same write lock and
             /// OnAfterInit steps.
             /// </summary>
             [ModelAPIConstructor]
             internal TableRecordsDataCell(IParent<TableRecordsDataCell> parent, ObjectKey key, string name)
                 : base(parent.AsAbstractObject, key, name)
             {
-                using (ComponentContext())
+                EnterWriteLock();
+                try
                 {
                      OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
                 }
             }
 

@@ -51,26 +51,6 @@ namespace ServiceStudio.Model {
             {
                 yield return ExecuteQuery.QueryPropertyDescriptor;
             }
-
-            public override IEnumerable<AbstractObject> ReferencedObjects     
-            {
-
-                get
-                {
-                    // Base references come first, so those shared with every node keep their place
-                    // ahead of this node's own.
-                    foreach (AbstractObject referencedObject in base.ReferencedObjects)
-                        yield return referencedObject;
-                    // Yields the query only once it is set; with nothing assigned, no null entry
-                    // reaches callers walking the reference graph.
-                    if (this._query != null)
-                        yield return this._query;
-                    // The type is yielded after the query, and only when it is set, by the same
-                    // rule.
-                    if (this._type != null)
-                        yield return this._type;
-                }
-            }
         }
         public sealed partial class Assert : TestNodes.AbstractAssert
         {

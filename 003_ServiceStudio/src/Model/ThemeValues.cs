@@ -28,7 +28,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using CS = ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor;
+using CS = ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<ServiceStudio.Model.ThemeValues>;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
         #region Text
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget {
             private static readonly PropertyMetadata StylePropertyMetadata =
-                new PropertyMetadata(typeof(Text), "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             /// <summary>
             /// The type argument is tested by exact identity, so a subtype or implementing type of

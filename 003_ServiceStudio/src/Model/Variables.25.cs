@@ -118,8 +118,11 @@ namespace ServiceStudio.Model {
 
 			public ReferenceValidRuntimeProperty(IParent<ReferenceValidRuntimeProperty> parent, string name, AbstractConstantDBType type) : base(parent.AsAbstractObject, name, type)
 			{
-				using (this.WriteLock) {
+				this.EnterWriteLock();
+				try {
 					this.OnAfterInit();
+				} finally {
+					this.ExitWriteLock();
 				}
 			}
 
@@ -130,8 +133,11 @@ namespace ServiceStudio.Model {
 			[ModelAPIConstructor()]
 			internal ReferenceValidRuntimeProperty(IParent<ReferenceValidRuntimeProperty> parent, ObjectKey key, string name, AbstractConstantDBType type) : base(parent.AsAbstractObject, key, name, type)
 			{
-				using (this.WriteLock) {
+				this.EnterWriteLock();
+				try {
 					this.OnAfterInit();
+				} finally {
+					this.ExitWriteLock();
 				}
 			}
 
@@ -206,13 +212,18 @@ namespace ServiceStudio.Model {
 				// Setting the current value again records no undo step and raises no update event.
 				if (_isSearchParam != value)
 				{
-					using (WriteLock)
+					EnterWriteLock();
+					try
 					{
 						// The undo record is created before the field is overwritten so that it
 						// can capture the old value.
 						Operations.CreateChangeField<SimpleQueryParameter, System.Boolean>(this, _isSearchParamGetter, _isSearchParamSetter, IsSearchParamPropertyDescriptor.PropertyCSharpType);
 						this._isSearchParam = value;
 						this.OnPropertyUpdate(IsSearchParamPropertyMetadata);
+					}
+					finally
+					{
+						ExitWriteLock();
 					}
 				}
 			}
@@ -356,8 +367,11 @@ namespace ServiceStudio.Model {
 
 			public SimpleQueryParameter(IParent<SimpleQueryParameter> parent, string name) : base(parent.AsAbstractObject, name)
 			{
-				using (this.WriteLock) {
+				this.EnterWriteLock();
+				try {
 					this.OnAfterInit();
+				} finally {
+					this.ExitWriteLock();
 				}
 			}
 
@@ -368,8 +382,11 @@ namespace ServiceStudio.Model {
 			[ModelAPIConstructor()]
 			internal SimpleQueryParameter(IParent<SimpleQueryParameter> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
 			{
-				using (this.WriteLock) {
+				this.EnterWriteLock();
+				try {
 					this.OnAfterInit();
+				} finally {
+					this.ExitWriteLock();
 				}
 			}
 

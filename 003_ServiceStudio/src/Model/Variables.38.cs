@@ -221,4 +221,58 @@ public static partial class Variables
                 }
             }
         }
+
+    // Moved from ActivityOutput.3.cs and AdvancedQueryParameter.cs: Clone() overrides of this design (no base Clone() to override).
+    public sealed partial class ActivityOutput
+    {
+            /// <summary>
+            /// Copies this element. The base copies the inherited state, and this method adds the
+            /// audit fields and a separate metadata sequence.
+            /// </summary>
+            public override object Clone()
+            {
+                Variables.ActivityOutput obj = (Variables.ActivityOutput)base.Clone();
+                	            // Strings are immutable and DateTime is a value type, so assigning
+                	            // these fields gives the copy its own values.
+                	            obj._createdBy = _createdBy;
+	            obj._lastModifiedBy = _lastModifiedBy;
+	            obj._lastModifiedDate = _lastModifiedDate;
+	            obj._lastMergedBy = _lastMergedBy;
+	            obj._lastMergedDate = _lastMergedDate;
+	            
+                if (_metadata == null)
+                {
+                    obj._metadata = null;
+                }
+                else
+                {
+                    // The sequence is cloned and then re-parented to the copy. Without the next
+                    // two lines, the copy's metadata would still report this object and its
+                    // collection as its owner.
+                    obj._metadata = (ISSSequence<AbstractMetadata>)_metadata.Clone();
+                    obj._metadata.Parent = obj;
+                    obj._metadata.ParentCollectionMetadata = MetadataCollectionMetadata;
+                }
+
+                // This runs after every field is copied, so the copy does not start from
+                // enumeration state left over from this object.
+                obj.ClearEnumState();
+
+                return obj;
+            }
+    }
+
+    public sealed partial class AdvancedQueryParameter
+    {
+		/// <summary>
+		/// The base clone handles the inherited state. ExpandInline is the only field added here,
+		/// and as a bool it is copied by value.
+		/// </summary>
+		public override object Clone()
+		{
+		    Variables.AdvancedQueryParameter obj = (Variables.AdvancedQueryParameter)base.Clone();
+			obj._expandInline = _expandInline;
+            return obj;
+		}
+    }
 }

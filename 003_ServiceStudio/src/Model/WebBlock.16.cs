@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
 
                 public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                 {
-                    return new NRNodes.WebBlock(parent);
+                    return new NRNodes.WebBlock(parent, (string)null);
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind)

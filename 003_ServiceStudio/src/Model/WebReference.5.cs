@@ -319,7 +319,7 @@ namespace ServiceStudio.Model
             base.RefreshState(reason, wasSet, additionalDataGetter);
         }
 
-        public WSDLParser CreateWSDLParserForLocalRefresh(ESpace dummyESpace, WSDLParser.CompatibilityModes compatibilityMode, string proxyOutputDir)
+        public WSDLParser CreateWSDLParserForLocalRefresh(ESpace dummyESpace, WSDLParser.CompatibilityModes compatibilityMode, string proxyOutputDir = null)
         {
             return CreateWSDLParserForLocalRefresh(dummyESpace, compatibilityMode, proxyOutputDir, null);
         }

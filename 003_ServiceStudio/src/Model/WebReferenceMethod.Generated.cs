@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
     
     
     
-    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>, ITestableObject
+    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>, ITestableObject, ITestableAction
     {
          private IEnumerable<TestFlows.AbstractTestCase> dependentTestCases;
          private IEnumerable<Flows.AbstractUserAction> dependentUserActions;

@@ -21,19 +21,6 @@ namespace ServiceStudio.Model
 
 			private LocId? _moduleId;
 
-			private string _description;
-
-			private byte[] _image;
-
-			private BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance _httpSecurity = BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance.None;
-
-			private BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance _integratedAuthentication = BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited;
-
-			private int? _cache;
-
-			private bool _isFrequentDestination = false;
-
-			private bool _public = false;
 
 			private BridaNia.Model.Implementation.Enumerations.TransactionAttribute _transactionAttribute = BridaNia.Model.Implementation.Enumerations.TransactionAttribute.None;
 

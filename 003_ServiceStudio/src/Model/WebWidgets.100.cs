@@ -59,16 +59,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractTableRecordsRowKind<WebWidgets.TableRecordsHeaderRow.Kind>
       {
-
-        public override IEnumerable<CollectionMetadata> CollectionMetadata
-        {
-          get
-          {
-            yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-            yield return WebWidgets.AbstractRow.ExtendedPropertiesCollectionMetadata;
-            yield return WebWidgets.TableRecordsHeaderRow.CellsCollectionMetadata;
-          }
-        }
       }
     }
   }

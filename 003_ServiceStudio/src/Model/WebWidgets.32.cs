@@ -401,6 +401,15 @@ namespace ServiceStudio.Model {
             /// </summary>
             public ReferenceEditRecordRow(WebWidgets.ReferenceEditRecord parent) : this(parent: (IParent<WebWidgets.ReferenceEditRecordRow>)parent) {
             }
+            public ReferenceEditRecordRow(IParent<WebWidgets.ReferenceEditRecordRow> parent) : base(parent.AsAbstractObject) {
+                this._cells = Collections.EmptySequence<WebWidgets.ReferenceEditRecordCell>();
+                EnterWriteLock();
+                try {
+                    OnAfterInit();
+                } finally {
+                    ExitWriteLock();
+                }
+            }
             private ReferenceEditRecordRow(ObjectKey key) : base(key) {
                 // An empty placeholder sequence means Cells is never null, even before any child
                 // is added.

@@ -21,30 +21,27 @@ namespace ServiceStudio.Model
     /// <summary> Reference Widgets </summary>
     public static partial class WebWidgets
     {
+        // Moved from AbstractReferenceTopLevelWidgetWithParentEditRecord.3.cs: a load hook of this design (partial method with no defining declaration, reading a loader it does not have).
+        public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecord
+        {
+            /// <summary>
+            /// On load, the visible value is read as a string with the visible-property metadata
+            /// and handed to SetVisible.
+            /// </summary>
+            private partial void ApplyLoadParentEditRecord()
+            {
+                SetVisible(loader.GetString(VisiblePropertyMetadata));
+            }
+        }
+
         /// <summary>AbstractReferenceContainer (AbstractReferenceTopLevelWidget)</summary>
         public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractContainer
         {
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected Align _align;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected string _style;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected string _width;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected string _marginLeft;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected string _marginTop;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected EffectiveWidthType _effectiveWidth;
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected EffectiveMarginLeftType _effectiveMarginLeft;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected string _height;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
-            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected AbstractExpression _display;
 
             public override object EffectiveMarginLeftDefaultValue
@@ -163,37 +160,6 @@ namespace ServiceStudio.Model
             /// This cache adds no entries of its own. AddEntries only calls the base, so the scope
             /// is the same as the parent widget's.
             /// </summary>
-            protected class AbstractReferenceInputScopeCache : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeCache
-            {
-                private AbstractReferenceInput Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceInput) owner;
-                    }
-                }
-
-                public AbstractReferenceInputScopeCache(AbstractReferenceInput owner) : base(owner)
-                {
-                }
-
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-
-            /// <summary>
-            /// The scope entry adds no members beyond the base entry. The Owner property only casts
-            /// OwnerObject to this type.
-            /// </summary>
-            protected class AbstractReferenceInputScopeEntry : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
-            {
-                private AbstractReferenceInput Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceInput) OwnerObject;
                     }
                 }
 
@@ -258,36 +224,6 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This cache adds no entries of its own; AddEntries only defers to the base.
             /// </summary>
-            protected class AbstractReferenceRowScopeCache : AbstractReferenceServerWebWidgetScopeCache
-            {
-                private AbstractReferenceRow Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceRow) owner;
-                    }
-                }
-
-                public AbstractReferenceRowScopeCache(AbstractReferenceRow owner) : base(owner)
-                {
-                }
-
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-
-            /// <summary>
-            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
-            /// </summary>
-            protected class AbstractReferenceRowScopeEntry : AbstractReferenceServerWebWidgetScopeEntry
-            {
-                private AbstractReferenceRow Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceRow) OwnerObject;
                     }
                 }
 
@@ -325,36 +261,6 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Like the other widgets, this cache adds no entries of its own.
             /// </summary>
-            protected class AbstractReferenceSingleRecordCellScopeCache : AbstractReferenceCellWithColumnAndRowSpanScopeCache
-            {
-                private AbstractReferenceSingleRecordCell Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceSingleRecordCell) owner;
-                    }
-                }
-
-                public AbstractReferenceSingleRecordCellScopeCache(AbstractReferenceSingleRecordCell owner) : base(owner)
-                {
-                }
-
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
-            }
-
-            /// <summary>
-            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
-            /// </summary>
-            protected class AbstractReferenceSingleRecordCellScopeEntry : AbstractReferenceCellWithColumnAndRowSpanScopeEntry
-            {
-                private AbstractReferenceSingleRecordCell Owner
-                {
-                    get
-                    {
-                        return (AbstractReferenceSingleRecordCell) OwnerObject;
                     }
                 }
 

@@ -36,97 +36,9 @@ namespace ServiceStudio.Model
 				/// </summary>
 				public override IEnumerable<CollectionMetadata> Children
 				{
-					get
-					{
-						yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-						yield return AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-						yield return Button.OnClickCollectionMetadata;
-					}
-				}
-				
-				static Kind()
-				{
-					// The icon is loaded once, when the Kind type is first used, and is shared by
-					// all buttons.
-					_icon = "ServiceStudio.Framework/Images/Button.ico".ToIcon();
-				}
-			} // class Kind
 			#endregion // Meta-Model
 			
 			
-			#region Nested class: FromButtonToReferenceButtonConversion
-			
-			/// <summary>
-			/// This conversion turns a plain Button into a ReferenceButton.
-			/// FromReferenceButtonToButtonConversion below is its inverse, with the source and
-			/// target kinds swapped.
-			/// </summary>
-			public sealed class FromButtonToReferenceButtonConversion : ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<WebWidgets.Button.FromButtonToReferenceButtonConversion>
-			{
-				#region Kind Overridden Override
-				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
-				{
-					get { return Button.Kind.Instance; }
-				}
-			
-				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
-				{
-					get { return ReferenceButton.Kind.Instance; }
-				}
-				#endregion
-			} // class FromButtonToReferenceButtonConversion
-			#endregion // Nested class: FromButtonToReferenceButtonConversion
-			
-			#region Nested class: FromReferenceButtonToButtonConversion
-			
-			public sealed class FromReferenceButtonToButtonConversion : ServiceStudio.Import.AutoRegistryKindConversion<WebWidgets.Button.FromReferenceButtonToButtonConversion>
-			{
-				#region Kind Overridden Override
-				public override global::ServiceStudio.Model.AbstractObjectKind SourceKind
-				{
-					get { return ReferenceButton.Kind.Instance; }
-				}
-			
-				public override global::ServiceStudio.Model.AbstractObjectKind TargetKind
-				{
-					get { return Button.Kind.Instance; }
-				}
-				#endregion
-			} // class FromReferenceButtonToButtonConversion
-			#endregion // Nested class: FromReferenceButtonToButtonConversion
-			
-			#region Scope
-			
-			private class ButtonScopeCache : WebWidgets.AbstractSubmitWidget.AbstractSubmitWidgetScopeCache
-			{
-				private new Button Owner
-				{
-					get { return (Button)owner; }
-				}
-			
-				public ButtonScopeCache(Button owner) : base (owner) {}
-			
-				/// <summary>
-				/// Only the base entries are added; the button contributes no scope entries of its
-				/// own.
-				/// </summary>
-				protected override void AddEntries()
-				{
-					//Add entries from base class
-					base.AddEntries();
-				}
-			}
-			
-			private class ButtonScopeEntry : WebWidgets.AbstractSubmitWidget.AbstractSubmitWidgetScopeEntry
-			{
-				private new Button Owner
-				{
-					get { return (Button)OwnerObject; }
-				}
-			
-				public ButtonScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Button owner)  : base(parent, context, owner) {}
-			}
-			#endregion // Scope
 			
 			#region Collections
 			#region Collection: Standard Outputs

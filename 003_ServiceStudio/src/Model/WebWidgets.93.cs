@@ -248,5 +248,42 @@ namespace ServiceStudio.Model
 			 #endregion
 		}
 		
+
+        // Moved from InlineExpression.2.cs: AllEntries overrides of this design (RuntimeProperty(motionProperty:)); the built scope entries yield Id and TypedValue from GetRuntimeProperties.
+        public sealed partial class InlineExpression
+        {
+                /// <summary>
+                /// Scope entry for an inline expression. It yields only the runtime Id property.
+                /// </summary>
+                private partial class InlineExpressionScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+                    public override IEnumerable<ScopeEntry> AllEntries {
+                        get {
+                            // Id is created with motionProperty set to true, the same as
+                            // TypedValue on the input.
+                            yield return new RuntimeProperty(this, context, "Id", motionProperty: true);
+                        }
+                    }
+
+                }
+        }
+
+        public sealed partial class Input
+        {
+                /// <summary>
+                /// Scope entry for a text input. It adds TypedValue as a runtime property on top of
+                /// whatever AbstractInputScopeEntry supplies.
+                /// </summary>
+                private partial class InputScopeEntry : AbstractInput.AbstractInputScopeEntry {
+                        public override IEnumerable<ScopeEntry> AllEntries {
+                            get {
+                                // TypedValue is created with motionProperty set to true, the same
+                                // as Id on the inline expression.
+                                yield return new RuntimeProperty(this, context, "TypedValue", motionProperty: true);
+                            }
+
+                        }
+
+                }
+        }
     }
 }

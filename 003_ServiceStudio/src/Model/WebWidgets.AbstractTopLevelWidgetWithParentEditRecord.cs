@@ -107,14 +107,6 @@ namespace ServiceStudio.Model
             }
             #endregion
             #endregion
-            #region Fields
-            private IValidationWidget _parentEditRecord;
-            private PreviousValue _previousParentEditRecordValue;
-            private System.String _style;
-            private ISSSequence<ExtendedProperty> _extendedProperties;
-            private AbstractExpression _visible;
-            private AbstractExpression _enabled;
-            #endregion
             #region Constructors
             /// <summary>
             /// InitializeProperties runs inside the constructor, before any derived constructor

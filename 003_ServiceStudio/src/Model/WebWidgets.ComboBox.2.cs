@@ -205,11 +205,6 @@ namespace ServiceStudio.Model
             	EffectiveMarginLeftPropertyDescriptor = new Model.PropertyDescriptors.EnumPropertyDescriptor<ComboBox, EffectiveMarginLeftType>(new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Enumeration, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((ComboBox)obj).EffectiveMarginLeftDefaultValue, null), o => EffectiveMarginLeftPropertyMetadata, obj => obj.EffectiveMarginLeft, (obj, val) => obj.EffectiveMarginLeft = val);
             	#pragma warning restore
             }
-            // The instance constructor does nothing, so every field starts at its type default
-            // until set through the accessors.
-            public ComboBox()
-            {
-            }
             #endregion
 
             #region Metadata

@@ -30,23 +30,6 @@ namespace ServiceStudio.Model
             /// the base entries.
             /// </summary>
             override public ScopeCache scopeCacheReset() { return new WebWidgets.ReferencePlaceholder.ReferencePlaceholderScopeCache(this); }
-            private class ReferencePlaceholderScopeCache : WebWidgets.AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeCache
-            {
-                /// <summary>
-                /// This cast always succeeds, because the only constructor takes a
-                /// ReferencePlaceholder as its owner.
-                /// </summary>
-                private WebWidgets.ReferencePlaceholder Owner
-                { [System.Diagnostics.DebuggerStepThrough] get { return (WebWidgets.ReferencePlaceholder)owner; } }
-
-                public ReferencePlaceholderScopeCache(WebWidgets.ReferencePlaceholder owner) : base(owner) { }
-
-                /// <summary>
-                /// This adds no entries of its own. It is kept as an override point.
-                /// </summary>
-                override protected void AddEntries()
-                {
-                    base.AddEntries();
                 }
 
             }
@@ -131,47 +114,6 @@ namespace ServiceStudio.Model
                 set { SetDescription(value); }
             }
 
-            public string Name
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._name; }
-                set { SetName(value); }
-            }
-
-            private string _name;
-
-            private string _description;
-
-            private BridaNia.Model.Implementation.Enumerations.Align _align;
-
-            private string _style;
-
-            private bool _thisOrAncestorIsAjaxRefreshed;
-
-            private string _width;
-
-            private string _marginLeft;
-
-            private string _marginTop;
-
-            private BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
-
-            private BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
-
-            private string _height;
-
-            private BridaNia.ObjectKeys.ObjectKey _originalKey;
-
-            /// <summary>
-            /// This also stays null until the first extended property is added.
-            /// </summary>
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
-
-            /// <summary>
-            /// This stays null until the first child is added. See
-            /// AddChildWidgetToChildWidgetsActions.
-            /// </summary>
-            private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets;
 
             /// <summary>
             /// Types not handled in the switch fall through to the base class. A property added

@@ -816,7 +816,7 @@ namespace ServiceStudio.Model
             {
                 // Each child moves to the ancestor's parent and is placed before the ancestor,
                 // which keeps the original order of the children.
-                IWidget copyChild = (IWidget)ObjectCloner.MoveObject(child.AsAbstractObject, ownerWidget.GetParent().AsAbstractObject);
+                IWidget copyChild = (IWidget)ObjectCloner.MoveObject(child.AsAbstractObject(), ownerWidget.GetParent().AsAbstractObject);
                 copyChild.MoveBeforeSibling(ownerWidget);
 
                 copies.Add(copyChild);
@@ -1961,7 +1961,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            IInlineExpressionWidget inlineExpressionWidget = compositeWidget.GetAllChildrenOfType<IInlineExpressionWidget>().FirstIfSingleOrDefault();
+            IInlineExpressionWidget inlineExpressionWidget = compositeWidget.AsAbstractWidget.GetAllChildrenOfType<IInlineExpressionWidget>().FirstIfSingleOrDefault();
             if (inlineExpressionWidget != null)
             {
                 AbstractAttribute attr = inlineExpressionWidget.TryGetAttribute();
@@ -1973,7 +1973,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            IWidgetWithVariables variableWidget = compositeWidget.GetAllChildrenOfType<IWidgetWithVariables>().FirstIfSingleOrDefault();
+            IWidgetWithVariables variableWidget = compositeWidget.AsAbstractWidget.GetAllChildrenOfType<IWidgetWithVariables>().FirstIfSingleOrDefault();
             if (variableWidget != null)
             {
                 AbstractAttribute attr = variableWidget.TryGetAttribute();
@@ -2554,7 +2554,7 @@ namespace ServiceStudio.Model
             {
                 // a placeholder argument can be deleted it it has children
                 if (widget is IPlaceholderArgumentWidget placeholderArgument)
-                    return placeholderArgument.GetChildWidgets().Any();
+                    return placeholderArgument.AsAbstractWidget.GetChildWidgets().Any();
 
                 // placeholders only behave as widgets when they are within a custom widget definition
                 // children of placeholders can be deleted

@@ -88,7 +88,7 @@ namespace ServiceStudio.Scope
                 return false;
             }
 
-            if (context.IsOrIsInside<EmailScreen>() && !IsVisibleInNREmails)
+            if (context.IsOrIsInside<NRNodes.EmailScreen>() && !IsVisibleInNREmails)
             {
                 return true;
             }

@@ -49,7 +49,7 @@ namespace ServiceStudio.Scope {
                 }
             }
 
-            var aWIWC = flow.FindParent<AbstractWebInteractiveContentNode>();
+            var aWIWC = flow.FindParent<NRNodes.AbstractWebInteractiveContentNode>();
             if (aWIWC != null)
             {
                 // Data sets of the enclosing web content node count as visible unless they exclude

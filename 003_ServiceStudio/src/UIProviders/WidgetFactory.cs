@@ -149,7 +149,6 @@ namespace ServiceStudio.UIProviders
                 case TypeKind.Integer:
                 case TypeKind.Decimal:
                 case TypeKind.DateTime:
-                case TypeKind.Phone:
                 case TypeKind.EmailAddress:
                 case TypeKind.PhoneNumber:
                 case TypeKind.NullImage:

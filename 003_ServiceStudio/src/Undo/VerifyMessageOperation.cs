@@ -12,7 +12,7 @@ namespace ServiceStudio.Undo
     /// </summary>
     internal abstract class VerifyMessageOperation : Operation
     {
-        private readonly ValueHolder<AbstractObject> obj;
+        protected readonly ValueHolder<AbstractObject> obj;
         protected ValueHolder<VerifyMessage> msg;
         protected readonly Func<VerifyMessage, bool> fieldGetter;
         protected readonly Action<VerifyMessage, bool> fieldSetter;

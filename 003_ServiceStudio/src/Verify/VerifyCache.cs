@@ -440,7 +440,7 @@ namespace ServiceStudio.Verify
 
 		void IXmlSerializable.SavePropertyAttributes(IXmlSerializer saver)
 		{
-			saver.AddAttribute<ObjectKeys.ObjectKey>(FrameworkConstants.Properties.VerifyMessageObjectKey, ObjectKey, true);
+			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageObjectKey, ObjectKey, true);
 			saver.AddAttribute(FrameworkConstants.Properties.VerifyMessageBelongsToPropertyObject, BelongsToPropertyObject);
 		}
 
@@ -495,7 +495,7 @@ namespace ServiceStudio.Verify
 				childrenCachesWithMessages.Apply(delegate(VerifyCache childCache)
 				{
 					// Only child keys are saved; the child caches are saved on their own.
-					saver.AddElement<ObjectKeys.ObjectKey>(FrameworkConstants.Properties.ChildCache, childCache.ObjectKey, true);
+					saver.AddElement(FrameworkConstants.Properties.ChildCache, childCache.ObjectKey, true);
 				});
 			}
 		}

@@ -125,6 +125,17 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// Joins the string forms of the items with the separator; with skipEmpty, items whose string form is null or
+        /// empty are left out, so no separators stand side by side (e.g. a missing prefix gives "b", not ".b").
+        /// </summary>
+        public static string StrCat<T>(this IEnumerable<T> items, string separator, bool skipEmpty) {
+            if (!skipEmpty) {
+                return items.StrCat(separator);
+            }
+            return items.Select(item => item?.ToString()).Where(str => !string.IsNullOrEmpty(str)).StrCat(separator);
+        }
+
+        /// <summary>
         /// Joins the string forms of the items with the separator, except the last two, which are
         /// joined with lastSeparator (e.g. "a, b or c").
         /// </summary>
@@ -450,6 +461,19 @@ namespace BridaNia.RuntimeCommon {
             int referenceIndex = list.IndexOf(x => comparer.Equals(keyGetter(x), referenceKey));
             if (itemIndex >= 0 && referenceIndex >= 0) {
                 Move(list, list[itemIndex], list[referenceIndex], after: false);
+            }
+        }
+
+        /// <summary>
+        /// Moves the first element whose key is <paramref name="itemKey"/> to just after the first
+        /// element whose key is <paramref name="referenceKey"/>.
+        /// </summary>
+        public static void MoveAfter<T, TKey>(this IList<T> list, Func<T, TKey> keyGetter, TKey itemKey, TKey referenceKey) {
+            var comparer = EqualityComparer<TKey>.Default;
+            int itemIndex = list.IndexOf(x => comparer.Equals(keyGetter(x), itemKey));
+            int referenceIndex = list.IndexOf(x => comparer.Equals(keyGetter(x), referenceKey));
+            if (itemIndex >= 0 && referenceIndex >= 0) {
+                Move(list, list[itemIndex], list[referenceIndex], after: true);
             }
         }
 

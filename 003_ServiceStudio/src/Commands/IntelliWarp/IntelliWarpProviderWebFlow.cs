@@ -27,6 +27,9 @@ namespace ServiceStudio.Commands.IntelliWarp
     using EventHandler = ServiceStudio.Model.NRWebWidgetEvents.EventHandler;
     using RuntimeCommon = BridaNia.RuntimeCommon;
     using UserAction = ServiceStudio.Model.Flows.UserAction;
+    using DropFeedback = ServiceStudio.DragDrop.DropFeedback;
+    using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
+    using If = ServiceStudio.Model.Nodes.If;
     using BridaNia.RuntimeCommon;
 
     internal partial class IntelliWarpProviderWebFlow : IntelliWarpProvider<WebFlow>

@@ -4,6 +4,6 @@ namespace ServiceStudio.Framework.Commands
 {
     public interface IObjectCommandTarget
     {
-        AbstractObject Object { get; set; }
+        AbstractObject Object { get; }
     }
 }

@@ -191,6 +191,12 @@ namespace ServiceStudio.Model
     {
     }
 
+    // Named without the Attribute suffix at its only use ([ModelAttributeHandler(typeof(HasJavaScriptIdentifier))]).
+    [AttributeUsage(AttributeTargets.All, Inherited = false)]
+    public sealed class HasJavaScriptIdentifier : Attribute
+    {
+    }
+
     // Markers on the classes of Model/ToolTipContainer.cs, Assign.cs, DetailsAttribute.cs, OnInitialize.cs,
     // OnParametersChanged.cs, OnReady.cs, OnSkip.cs, Switch.cs, InteractionScript.cs, PlaceholderArgument.3.cs,
     // LocalVariable.cs, ProcessInput.cs, SerializableInputParameter.cs, ScriptTaskOutputParameter.cs, EmailScreen.11.cs,
@@ -362,5 +368,146 @@ namespace ServiceStudio.Model
     public sealed class MetaClassAttribute : Attribute
     {
         public string Description { get; set; }
+    }
+
+    // Kind markers (Model/SerializableInputParameter.cs, Model/ScriptTaskOutputParameter.cs): [Kind] on a model class
+    // or its Kind class, [Kind("InputParameter")] with the tag name it serializes as.
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class KindAttribute : Attribute
+    {
+        public KindAttribute()
+        {
+        }
+
+        public KindAttribute(string tagName)
+        {
+            TagName = tagName;
+        }
+
+        public string TagName { get; }
+    }
+
+    // Documentation markers (Model/SerializableInputParameter.cs).
+    public enum DocMode
+    {
+        ForModelWithDoc
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, Inherited = false)]
+    public sealed class DocVisibilityAttribute : Attribute
+    {
+        public DocVisibilityAttribute(DocMode mode)
+        {
+            Mode = mode;
+        }
+
+        public DocMode Mode { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, Inherited = false)]
+    public sealed class DocPropertyOrderAttribute : Attribute
+    {
+        public DocPropertyOrderAttribute(int order, DocMode mode)
+        {
+            Order = order;
+            Mode = mode;
+        }
+
+        public int Order { get; }
+        public DocMode Mode { get; }
+    }
+
+    // SDK text markers (Model/QueueBulkSMS.4.cs): the key of a node's SDK name or description and where it is looked up.
+    public enum LocalizationScope
+    {
+        Variable
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class SDKNameAttribute : Attribute
+    {
+        public SDKNameAttribute(string key)
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+        public string LocalizationScope { get; set; }
+        public bool SkipPhraseExtraction { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class SDKDescriptionAttribute : Attribute
+    {
+        public SDKDescriptionAttribute(string key)
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+        public LocalizationScope LocalizationScope { get; set; }
+    }
+
+    // Model feature markers (Model/ToolTipContainer.cs): the features a widget class depends on.
+    public enum ModelFeatureDependencyType
+    {
+        AllInList
+    }
+
+    [Flags]
+    public enum AllModelFeatureBitmask
+    {
+        ToolTip = 1,
+        Tutorials = 2
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = true)]
+    public sealed class ModelFeatureDependencyAttribute : Attribute
+    {
+        public ModelFeatureDependencyAttribute(ModelFeatureDependencyType type, AllModelFeatureBitmask features)
+        {
+            Type = type;
+            Features = features;
+        }
+
+        public ModelFeatureDependencyType Type { get; }
+        public AllModelFeatureBitmask Features { get; }
+    }
+
+    // Written on ESpace (Model/ESpace.12.cs) as [ChangeTrackingInfo(ChangeTracking.Both, NameChangeTracking.Both, true, false)].
+    public enum ChangeTracking
+    {
+        Both
+    }
+
+    public enum NameChangeTracking
+    {
+        Both
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ChangeTrackingInfoAttribute : Attribute
+    {
+        public ChangeTrackingInfoAttribute(ChangeTracking changeTracking, NameChangeTracking nameChangeTracking, bool first, bool second)
+        {
+            ChangeTracking = changeTracking;
+            NameChangeTracking = nameChangeTracking;
+        }
+
+        public ChangeTracking ChangeTracking { get; }
+        public NameChangeTracking NameChangeTracking { get; }
+    }
+
+    // Written on WebWidgets.TableRecordsDataCell (Model/TableRecordsDataCell.cs) as
+    // [XmlSerialization(codeGenData = XmlSerialization.CodeGenData.ExcludedElement)].
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class XmlSerialization : Attribute
+    {
+        public enum CodeGenData
+        {
+            ExcludedElement
+        }
+
+        public CodeGenData codeGenData;
     }
 }

@@ -81,4 +81,16 @@ namespace ServiceStudio.Model
 
         public LocalizableContentType ContentType { get; }
     }
+
+    /// <summary>
+    /// Marks a model class with its tag, display name, full-name property and the type name of its
+    /// details configuration in the model browser (Model/Reference.13.cs). Nothing reads it at run time.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class StudioModelAttribute : Attribute
+    {
+        public StudioModelAttribute(string tagName, string displayName, string fullNamePropertyName, string detailsConfigurationTypeName, bool isShownInBrowser)
+        {
+        }
+    }
 }

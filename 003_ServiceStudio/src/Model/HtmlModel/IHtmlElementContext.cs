@@ -7,5 +7,9 @@ namespace ServiceStudio.Model.HtmlModel
     {
         string HtmlId { get; }
         IHtmlContextProvider Provider { get; }
+        /// <summary>
+        /// The widget this element stands for.
+        /// </summary>
+        AbstractWidget Widget { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IClientAction
+    public interface IClientAction : IObject
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IExecuteActionClientSideTarget
+    public interface IExecuteActionClientSideTarget : IObject
     {
+        ESpace OwnerESpace { get; }
     }
 }

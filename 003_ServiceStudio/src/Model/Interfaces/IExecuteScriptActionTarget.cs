@@ -7,6 +7,10 @@ namespace ServiceStudio.Model.Interfaces
     public interface IExecuteScriptActionTarget : IAction, IReferedByName, IInputParametersProvider
     {
         public bool IsVisibleOnReferer(IReferer referer);
+        /// <summary>
+        /// The action's inputs (the IAction view; the provider view of the same inputs is Parameters).
+        /// </summary>
+        new System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractInputParameter> InputParameters => ((IAction)this).InputParameters;
 
         public string CallbackPredicateName { get; }
         public string CallbackPredicateInputName { get; }

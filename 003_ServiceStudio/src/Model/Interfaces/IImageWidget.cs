@@ -8,5 +8,7 @@ namespace ServiceStudio.Model.Interfaces
     public interface IImageWidget : IHtmlElementWidget
     {
         string Style { get; }
+        ServiceStudio.Expressions.AbstractExpression Width { get; }
+        ServiceStudio.Expressions.AbstractExpression Height { get; }
     }
 }

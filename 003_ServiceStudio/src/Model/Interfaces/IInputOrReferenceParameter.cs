@@ -2,5 +2,6 @@ namespace ServiceStudio.Model.Interfaces
 {
     public interface IInputOrReferenceParameter : IArgumentParameter, IObjectWithTypeProperty
     {
+        string Name { get; }
     }
 }

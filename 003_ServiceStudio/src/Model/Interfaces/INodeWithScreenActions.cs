@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INodeWithScreenActions
+    public interface INodeWithScreenActions : IObject
     {
         IEnumerable<Flows.AbstractScreenActionFlow> ScreenActions { get; }
     }

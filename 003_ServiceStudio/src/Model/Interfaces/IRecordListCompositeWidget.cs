@@ -9,6 +9,10 @@ namespace ServiceStudio.Model.Interfaces
     /// </summary>
     public interface IRecordListCompositeWidget : ICompositeWidget, IWidgetWithDataSource, IWidgetWithIterator
     {
+        /// <summary>
+        /// The model owner (the plugin widget view, reached through IWidgetWithIterator, has its own Owner).
+        /// </summary>
+        new IWidgetOwner Owner => ((IWidget)this).Owner;
         PropertyDescriptor SourceRecordListPropertyDescriptor { get; }
         void SetSourceRecordList(string value);
         PropertyDescriptor StartIndexPropertyDescriptor { get; }

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model.Interfaces
 	/// <summary>
 	/// An owner of web widgets that caches the style sheet applied to them.
 	/// </summary>
-	public interface IWebWidgetOwner:IWidgetOwner, ITopLevelWebWidgetParent
+	public interface IWebWidgetOwner:IWidgetOwner, ITopLevelWebWidgetParent, IObjectWithWebStyleSheet
 	{
 		/// <summary>
 		/// Clears the cached style sheet; call it when the theme or the style sheets change.

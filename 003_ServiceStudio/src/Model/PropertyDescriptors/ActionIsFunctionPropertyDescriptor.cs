@@ -27,10 +27,10 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 								// A function needs exactly one output. With none, the user is
 								// offered a default one to create.
 								if (obj.OutputParameters.IsEmpty()) {//There is no outputs.
-										MessageResult result = Runtime.Instance.ShowMessage(aggregator, ModelMessageId.UDFOutputRequiredWhenSetting);
+										ShowMessageResult result = Runtime.Instance.ShowMessage(aggregator, ModelMessageId.UDFOutputRequiredWhenSetting);
 
 										switch (result) {
-												case MessageResult.Yes:
+												case ShowMessageResult.Yes:
 														// The constructor adds the new output to obj itself,
 														// so the output count becomes one before the base
 														// SetValue runs.

@@ -46,9 +46,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
                     ? predefinedValue.DisplayName.Trim('(', ')')
                     : predefinedValue.CommandName;
                 commandName.MustNotBeEmpty("Predefined Value Command Name");
-                // The command runs through context.Execute under this name, so it is handled as a
+                // The command runs through Command.Execute under this name, so it is handled as a
                 // named command instead of a plain call.
-                Action<PresenterContext> action = (context) => context.Execute(commandName, () => predefinedValue.Command(context.SourceAggregator()));
+                Action<PresenterContext> action = (context) => Command.Execute(context, commandName, () => predefinedValue.Command(context.SourceAggregator()));
                 return new PredefinedValue(predefinedValue.DisplayName, GetIconForPredefinedValue(predefinedValue), action, false, false, null);
             }
             return new PredefinedValue(predefinedValue.DisplayName, GetIconForPredefinedValue(predefinedValue), predefinedValue.Value, true, false, null);

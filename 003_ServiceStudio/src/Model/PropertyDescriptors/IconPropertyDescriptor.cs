@@ -67,11 +67,11 @@ namespace ServiceStudio.Model.PropertyDescriptors
             ObjectType obj, global::ServiceStudio.PluginAPI.Model.IContext context)
         {
             // Offers the non-empty images of other providers as presets, labelled with the owner's
-            // name.
+            // name; the preview icon falls back to the owner's default icon (GetIconForValue).
             foreach (var otherObj1 in GetOtherIconProviders(obj))
             {
                 var iconOfOwner = ((IObject)otherObj1).AsAbstractObject;
-                yield return new PredefinedValue(iconOfOwner.Name, GetIconForValue(otherObj1.Image, otherObj1), otherObj1.Image, icon: iconOfOwner.DefaultIcon);
+                yield return new PredefinedValue(iconOfOwner.Name, GetIconForValue(otherObj1.Image, otherObj1), otherObj1.Image);
             }
         }
 

@@ -174,7 +174,7 @@ namespace ServiceStudio.Model.PropertyDescriptors {
 			// Compared by reference against the shared descriptor instances, so only those exact
 			// descriptors get placeholder filtering; every other layout property offers all
 			// blocks.
-			if (this == AbstractTheme.NormalPageLayoutPropertyDescriptor) {
+			if ((object)this == AbstractTheme.NormalPageLayoutPropertyDescriptor) {
 				// A normal page layout must expose both "Title" and "MainContent" placeholders,
 				// while the balloon, popup and email layouts below need only "MainContent".
 				return !value.HasPlaceholdersNamed("Title", "MainContent");

@@ -127,7 +127,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
                     {
                         // look for this expression's owner toplevel screen
 
-                        AbstractScreen parentScreen = ownerWid.Owner;
+                        IWidgetOwner parentScreen = ownerWid.Owner;
 
                         var compound = rootExpressionElement as CompoundIdentifier;
 

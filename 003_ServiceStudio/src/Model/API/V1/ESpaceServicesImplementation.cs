@@ -176,7 +176,7 @@ namespace ServiceStudio.Model.API.V1
 
         public static void ReplaceEntity(IScreen screen, IEntitySignature oldEntity, IEntitySignature newEntity)
         {
-            foreach (Nodes.AbstractDataSet dataSet in screen.GetAllChildrenOfType<Nodes.AbstractDataSet>())
+            foreach (Nodes.AbstractDataSet dataSet in ((AbstractObject)screen).GetAllChildrenOfType<Nodes.AbstractDataSet>())
             {
                 var replacement = new Nodes.AbstractDataSet.ReplacementPlan(dataSet);
                 replacement.MapEntity((AbstractEntity)oldEntity, (AbstractEntity)newEntity);
@@ -186,7 +186,7 @@ namespace ServiceStudio.Model.API.V1
             // Only execute actions that call an entity action are remapped, each to the new
             // entity's action of the same kind; those with no match keep their old action.
             foreach (var execAction in
-                screen.GetAllChildrenOfType<Nodes.AbstractExecuteAction>().Where(
+                ((AbstractObject)screen).GetAllChildrenOfType<Nodes.AbstractExecuteAction>().Where(
                     n =>
                     {
                         var iEntityAction = n.Action as IEntityAction;
@@ -299,7 +299,7 @@ namespace ServiceStudio.Model.API.V1
 
             ESpace GetSourceESpace(ITopLevelReferenceElement refElem)
             {
-                var trueRefererKey = refElem.FindParent<Reference>().ReferenceKey;
+                var trueRefererKey = refElem.AsAbstractObject.FindParent<Reference>().ReferenceKey;
                 sourceESpacesByKey.TryGetValue(trueRefererKey, out var sourceESpace);
                 return sourceESpace;
             }

@@ -164,6 +164,8 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations {
 
             public char UnicodeChar { get; }
             public string DisplayValue { get; }
+            public AbstractObject LeftAbstractObject { get; }
+            public AbstractObject RightAbstractObject { get; }
         }
     }
 }

@@ -1,7 +1,11 @@
-// Marker interfaces that the base list of NRNodes.WebScreen (Model/Screen.cs) names and that are
-// declared nowhere else; no code in this project reads them for members or tests for them.
+// Marker interfaces that base lists name and that are declared nowhere else (most of them in the base list of
+// NRNodes.WebScreen, Model/Screen.cs; the others say where); no code in this project reads them for members or
+// tests for them.
 namespace ServiceStudio.Model
 {
+    public interface IReferenceObjectReferredInLightweightExpressions { } // ReferenceImage.cs
+    public interface ICustomObjectWithEventHandlersAndTextResources { } // NRWebWidgets.ReferenceCustomWidget.cs
+    public interface IWidgetWithExtendedChildren<T> { } // NRWebWidgets.11.cs
     public interface IElementContainer { }
     public interface IOutlinedObject { }
     public interface IActivityListWithPropertyAffinity { }
@@ -33,6 +37,19 @@ namespace ServiceStudio.Model
     public interface ILogicWithAttachments { }
     public interface IExpressionTarget { }
     public interface ILocaleVariableProvider { }
+
+    // Marker interfaces that the base list of Nodes.Comment (Model/Comment.2.cs) names and that are declared nowhere else.
+    public interface ICommentNodeInternal { }
+    public interface IObjectWithChangeTrackingInternal { }
+    public interface IObjectWithIdentifierInternal { }
+}
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IReferenceParameterArgument { } // ReferenceParameterArgument.cs
+    public interface IActionWithProxy { } // ReferenceServiceAPIMethod.cs
+    public interface IObjectWithCustomScopeParent { } // NRWebWidgets.16.cs
+    public interface IGlobalClientAction { } // AbstractClientActionFlow.2.cs; tested with "is" in NRNodes.Email.cs and NameClashHandler.cs, like IGlobalServerAction
 }
 
 namespace ServiceStudio.Model.SuppressErrors
