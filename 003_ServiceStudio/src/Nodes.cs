@@ -50,7 +50,7 @@ namespace ServiceStudio
 
                     public override AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent)
                     {
-                        return new DataSet(parent);
+                        return new DataSet(parent, (string)null);
                     }
 
                     public override string DefaultName

@@ -1066,7 +1066,7 @@ namespace ServiceStudio
             PluginProvider.ModelServices = ModelServices;
             // Plug-ins obtain their context through the aggregator of the object's eSpace; this
             // can yield null when no aggregator owns that eSpace.
-            PluginProvider.GetContext = (obj) => GetAggregator(obj.GetESpace());
+            PluginProvider.GetContext = (obj) => GetAggregator((ESpace)obj.GetESpace());
         }
 
         protected virtual void Initialize()

@@ -541,7 +541,7 @@ namespace ServiceStudio.Commands
             var menuPlaceholder = webScreen.GetChildWidgets().OfType<WebBlockInstance>().Select(webBlockInstance => webBlockInstance.PlaceholderArguments.SingleOrDefault(placeholderArg => placeholderArg.Placeholder != null && placeholderArg.Placeholder.AsAbstractObject.Name.EqualsIgnoreCase("Menu"))).FirstOrDefault();
             if (menuPlaceholder != null && menuPlaceholder.ChildWidgets.IsEmpty())
             {   // Add the menu dummy widget (so that the users see the submenus placeholder widget that they can interact with it)
-                var menuInstance = new WebBlockInstance(menuPlaceholder);
+                var menuInstance = new WebBlockInstance(menuPlaceholder, null);
                 // Uses the proxy block when there is one. Otherwise it uses menuBlock, resolved
                 // into the placeholder's espace when that espace differs.
                 var sourceWebBlock = dummyMenu as IServerWebBlock

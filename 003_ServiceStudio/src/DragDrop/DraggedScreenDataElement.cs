@@ -171,7 +171,7 @@ namespace ServiceStudio.DragDrop
             return false;
         }
 
-        IModelObject IScreenDataElement.Root => Root;
+        IModelObject IScreenDataElement.Root => (IModelObject)Root;
 
         /// <summary>
         /// A one-entry path has no parent; otherwise the parent is the same path without its leaf.

@@ -466,7 +466,7 @@ namespace ServiceStudio.Expressions
 
             // Sends the property's string form of the value now stored, so it must run after the
             // expression has been written.
-            Runtime.Instance.SetUserState(parent, metadata.Name, prop.AsPropertyDescriptor.GetStringRepresentation(parent, prop.AsPropertyDescriptor.GetValue(parent)));
+            Runtime.Instance.SetUserState(parent, metadata.Name, prop.AsPropertyDescriptor.GetStringRepresentation(parent, prop.AsPropertyDescriptor.GetValue(parent), false));
         }
 
         protected static void SetReferenceableExpression(

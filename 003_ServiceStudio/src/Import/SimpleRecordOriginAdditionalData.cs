@@ -61,7 +61,7 @@ namespace ServiceStudio.Import {
             // The fallback counts only if the original still exists and can be referenced
             // directly, matching what GetSimpleRecord would need.
             var simpleRecord = this.simpleRecordId.TryGetAbstractObject();
-            return simpleRecord != null && simpleRecord.CanBeReferencedDirectly();
+            return simpleRecord != null && ImportExtensions.CanBeReferencedDirectly(simpleRecord);
         }
 
         public IImportAdditionalDataConfiguration Configuration {

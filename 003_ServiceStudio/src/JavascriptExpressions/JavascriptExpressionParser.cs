@@ -72,7 +72,7 @@ namespace ServiceStudio.JavascriptExpressions
 							// flagged in debug builds.
 							IAction[] actions = jsNode.GetAvailableActions().Where(act => act.AsAbstractObject.Name == referedElement).ToArray();
 							global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(actions.Count() <= 1, "Was not expecting more than one action with the same name.");
-							AbstractObject action = actions.SingleOrDefault().AsAbstractObject();
+							AbstractObject action = actions.SingleOrDefault()?.AsAbstractObject;
 
 							jsElements.Add(new ActionReferenceElement(referedElement, action == null ? null : action));
 						}

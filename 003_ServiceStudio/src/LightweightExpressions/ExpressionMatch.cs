@@ -6,6 +6,7 @@ namespace ServiceStudio.LightweightExpressions {
         public int Length { get; private set; }
         public string Match { get; private set; }
         public string Suffix { get; private set; }
+        public Model.AbstractObject ReferedObject { get; private set; }
 
         /// <summary>
         /// The suffix is passed through to the reference element unchanged.

@@ -72,7 +72,7 @@ namespace ServiceStudio.LightweightExpressions
                 // Last() throws when there is no direct reference child; the atom uses the last
                 // reference's object.
                 global::ServiceStudio.Expressions.ObjectElementReference referenceElement = ChildrenElements.OfType<LightweightReferenceElement>().Last().Reference as global::ServiceStudio.Expressions.ObjectElementReference;
-                return referenceElement != null ? new LCSAtom(Text, referenceElement.ReferedObject) : new LCSAtom(Text, null);
+                return referenceElement != null ? new LCSAtom(Text, referenceElement.ReferedObject) : new LCSAtom(Text, (AbstractObject)null);
             }
         }
 

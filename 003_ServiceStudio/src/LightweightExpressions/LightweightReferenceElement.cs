@@ -194,7 +194,7 @@ namespace ServiceStudio.LightweightExpressions
                 var referenceElement = Reference as ObjectElementReference;
                 // The atom carries the referred object when there is one, so merge comparison can
                 // match references by object and not only by text.
-                return referenceElement != null ? new LCSAtom(Text, referenceElement.ReferedObject) : new LCSAtom(Text, null);
+                return referenceElement != null ? new LCSAtom(Text, referenceElement.ReferedObject) : new LCSAtom(Text, (AbstractObject)null);
             }
         }
 

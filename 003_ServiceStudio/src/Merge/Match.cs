@@ -52,8 +52,8 @@ namespace ServiceStudio.Merge
 
         // The matched objects of the local, foreign and base modules; any of them may be null.
         private AbstractObject localObj;
-        private readonly AbstractObject foreignObj;
-        private readonly AbstractObject baseObj;
+        private AbstractObject foreignObj;
+        private AbstractObject baseObj;
 
         private MatchTree tree;
         public MatchTree Tree => tree;

@@ -64,7 +64,7 @@ namespace ServiceStudio.Merge {
 			}
 			// A stored match counts only if it is still in the target collection; otherwise no
 			// match is returned rather than the stale element.
-			if (matchingForeignElement != null && Contains(matcherData.TargetCollection, matchingForeignElement)) {
+			if (matchingForeignElement != null && global::ServiceStudio.Model.Collections.Contains(matcherData.TargetCollection, matchingForeignElement)) {
 				return matchingForeignElement;
 			}
 			return null;

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
 			{
 				// With no table there is no root operation, so this returns null. The setter has
 				// no such guard and needs Table to be set.
-				get => Table?.RootOperation;
+				get => (IOperation)Table?.RootOperation;
 				set => Table.RootOperation = (Interfaces.ITableOperation)value;
 			}
 			IAddSourceOperation IFullAggregate.CreateAddSourceOperation(global::BridaNia.Model.Logic.Aggregates.IDataSource dataSource) =>

@@ -1003,7 +1003,7 @@ namespace ServiceStudio.Model
             if (!IsReadOnly &&
                 OwnerESpace.IsInIsolated &&
                 IsMultitenant == BooleanWithInheritance.Yes)
-                addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant, IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant)));
+                addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant, IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant, false)));
         }
 
         public EntityKind EntityKind
@@ -1512,7 +1512,7 @@ namespace ServiceStudio.Model
 
         IStructureField IStructureType.Identifier
         {
-            get { return GetIdentifier(); }
+            get { return (IStructureField)GetIdentifier(); }
         }
 
         IStructureField IStructureType.LabelOrFirstAttribute
@@ -2211,9 +2211,9 @@ namespace ServiceStudio.Model
                 if (_entityActions != value)
                 {
                     Operations.CreateChangeField(
-                        container: this,
-                        getter: _entityActionsGetter,
-                        setter: _entityActionsSetter
+                        this,
+                        _entityActionsGetter,
+                        _entityActionsSetter
                     );
 
                     _entityActions = value;

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model
                 End end = new End(this) { X = 3196, Y = 5120 };
                 // The exception is looked up by fixed key in the owning eSpace. That eSpace must
                 // already be set when this runs.
-                RaiseError raiseAbortActivityChangeException = new RaiseError(this) { Exception = OwnerESpace.SystemExceptions[FixedKeys.AbortActivityChangeException], X = 5856, Y = 3460 };
+                RaiseError raiseAbortActivityChangeException = new RaiseError(this) { Exception = (IUserRaisableException)OwnerESpace.SystemExceptions[FixedKeys.AbortActivityChangeException], X = 5856, Y = 3460 };
 
                 // The message is stored as an expression text, so the display name is wrapped in
                 // quotes to make a string literal. For example, DisplayName "OnStart" gives "Abort

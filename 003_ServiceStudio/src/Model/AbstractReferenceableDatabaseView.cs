@@ -396,7 +396,7 @@ namespace ServiceStudio.Model
 				// real sequence owned by this view, sized for the number of children about to be
 				// read.
 				if (_metadata.IsEmpty()) {
-					_metadata = Collections.CreateSSSequence(this, MetadataCollectionMetadata, capacity);
+					_metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity);
 				} else {
 					// it is readonly but it is not something added on startup, this happens when there are OML errors (and there are inactive systemobjects)
 					_metadata.All(x => x.FromSystemStructure).MustBeTrue();
@@ -405,7 +405,7 @@ namespace ServiceStudio.Model
 					// held, so that re-adding the old entries and then loading does not force a
 					// regrow. For example, 3 preloaded system entries and a load capacity of 5
 					// give a capacity of 8.
-					_metadata = Collections.CreateSSSequence(this, MetadataCollectionMetadata, capacity + oldMetadata.Count);
+					_metadata = Collections.CreateSSSequence<AbstractMetadata>(this, MetadataCollectionMetadata, capacity + oldMetadata.Count);
 					_metadata.AddAll(oldMetadata);
 				}
 				return;

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
             #region IWidget Members
 
             ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>this.Metadata, c=>c);
-            T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, name: name, arguments: managedBy);
+            T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
 
             #endregion
 

@@ -35,7 +35,7 @@ using ServiceStudio.Hashes;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractSMSWidget : AbstractNonReferenceWidget
+    public abstract partial class AbstractSMSWidget : AbstractNonReferenceWidget, IBreakpointable
     {
 
         /// <summary>

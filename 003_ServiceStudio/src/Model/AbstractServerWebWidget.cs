@@ -25,7 +25,7 @@ using static BridaNia.Model.Enumerations.CultureExtensions;
 namespace ServiceStudio.Model
 {
     public  abstract partial class AbstractServerWebWidget : AbstractWebWidget,
-        ServiceStudio.Model.Interfaces.IAbstractServerWebWidget,
+        ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IBreakpointable,
 			BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature
     {
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;

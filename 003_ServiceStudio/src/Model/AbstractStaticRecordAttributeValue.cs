@@ -100,7 +100,7 @@ namespace ServiceStudio.Model {
             }
 
             AbstractStaticRecord staticRecord = (AbstractStaticRecord)GetParent();
-            AbstractEntity entity = staticRecord.GetParent();
+            AbstractEntity entity = (AbstractEntity) staticRecord.GetParent();
 
             staticRecord.ForceViewRefresh(true);
             entity.IncreaseScopeEntryChildrenGeneration();
@@ -204,7 +204,7 @@ namespace ServiceStudio.Model {
             base.OnStartingToDelete();
             // Done before deletion, while the record and its entity can still be reached through
             // the parents.
-            IncreasePreviewOnComboBoxesForStaticEntity(GetParent().GetParent());
+            IncreasePreviewOnComboBoxesForStaticEntity((AbstractEntity) GetParent().GetParent());
         }
 
 

@@ -1204,7 +1204,7 @@ namespace ServiceStudio.Model
             // pointed at it, so later local additions go into it.
             if (!(localScopeRoot is DataSetOperations.CombineSources localCombineSources))
             {
-                localCombineSources = new DataSetOperations.CombineSources(localScopeRoot.Parent) {PreviewData = localScopeRoot.PreviewData};
+                localCombineSources = new DataSetOperations.CombineSources((IParent<AbstractTableOperation>)localScopeRoot.Parent) {PreviewData = localScopeRoot.PreviewData};
 
                 var localCombineSourcesDataSource = new DataSource(localCombineSources, null) { SourceOperation = localScopeRoot };
                 DataTable.ReplaceInInternalConsumers(localScopeRoot, localCombineSources);

@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
 			return this.GetIndexInParentSequence();
 		}
 
-		global::ServiceStudio.PluginAPI.Model.UI.IContentNode IWidget.Owner { get { return Owner as IContentNode; } }
+		global::ServiceStudio.PluginAPI.Model.UI.IContentNode IWidget.Owner { get { return Owner as global::ServiceStudio.PluginAPI.Model.UI.IContentNode; } }
 		IEspace IWidget.OwnerESpace { get { return OwnerESpace; } }
 
 		void IWidget.ChangeParent(IObjectWithWidgets newParentWidget)

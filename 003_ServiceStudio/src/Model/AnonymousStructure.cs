@@ -148,6 +148,11 @@ namespace ServiceStudio.Model
             OnAfterInit();
         }
 
+        /// <summary>
+        /// Key of the list type built over this anonymous structure.
+        /// </summary>
+        internal BridaNia.ObjectKeys.ObjectKey ListKey { get; private set; }
+
 
         //==============================================================================
 

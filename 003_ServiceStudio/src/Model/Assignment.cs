@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
 
     #region Kind
 
-    public sealed partial class Assignment : AbstractObject, ApiAssignment, IIntermediateObject, IParent<TypeConversion>, IParent<AbstractMetadata>
+    public sealed partial class Assignment : AbstractObject, ApiAssignment, IIntermediateObject, IParent<TypeConversion>, IParent<AbstractMetadata>, IObjectWithTypeConversions
     {
         private AbstractExpression _variable;
         private AbstractExpression _value;

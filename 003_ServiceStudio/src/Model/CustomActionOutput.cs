@@ -350,7 +350,7 @@ namespace ServiceStudio.Model {
             /// supplies the structure.
             /// </summary>
             void ICustomObjectWithType.SetType(global::BridaNia.Model.Plugins.TypeKind type, IStructureType? elementType)
-                => Type = this.OwnerESpace.ToAbstractTypeType(Type, type, TypeKind.Structure, elementType);
+                => Type = this.OwnerESpace.ToAbstractTypeType(Type, type, global::BridaNia.Model.Plugins.TypeKind.Structure, elementType);
             /// <summary>
             /// Used for lists of a primitive element kind, so no structure element type is passed.
             /// </summary>

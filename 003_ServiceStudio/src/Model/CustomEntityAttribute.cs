@@ -780,7 +780,7 @@ namespace ServiceStudio.Model
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadataDefault);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
-                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LengthPropertyDescriptor, LengthPropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DecimalsPropertyDescriptor, DecimalsPropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsAutoNumberPropertyDescriptor, IsAutoNumberPropertyMetadata);

@@ -18,7 +18,6 @@ using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
 {
-    using PropertyChangingMetadata = Utils.Metadata;
 
     /*<seodoc>Service</seodoc>*/
     public partial class CustomService : AbstractObject,

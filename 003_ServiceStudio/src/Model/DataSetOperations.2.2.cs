@@ -31,8 +31,8 @@ namespace ServiceStudio.Model {
                         // Anonymous sources are combined from a nested operation, so its top-level
                         // names are pulled up here and can be resolved directly from this step as
                         // if they were its own.
-                        foreach (ScopeEntry subEntry in ((IImportTarget)source.SourceOperation).Object.GetTopLevelScopeEntriesCache(Owner, null).GetChildren(null, Owner)) {
-                            Add(subEntry.OwnerObject);
+                        foreach (ScopeEntry subEntry in ((IImportTarget)source.SourceOperation).Object.GetTopLevelScopeEntriesCache(Owner, null).GetChildren(null, Owner, null)) {
+                            Add((Interfaces.IReferedInScope)subEntry.OwnerObject);
                         }
                     }
                 }

@@ -20,7 +20,6 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Model.PropertyDescriptors;
     using global::System.Collections.Generic;
     using global::System.Collections.ObjectModel;
-    using global::Util.Specialized;
     
     #region NestedClasses
     public static partial class DataSetOperations {

@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
 
         T ISort.CreateMetadata<T>(string name, string managedBy)
         {
-            return ModelFactory.Create<T>(this, name: name, parameters: managedBy);
+            return ModelFactory.Create<T>(this, null, name, managedBy);
         }
 
         void ISort.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)

@@ -228,12 +228,12 @@ namespace ServiceStudio.Model
         /// Convenience overload for a data table parent; it only casts and forwards, so both paths
         /// share the same setup.
         /// </summary>
-        public CombineSources(DataTable parent, string name) : this((IParent<AbstractTableOperation>)parent, name)
+        public CombineSources(DataTable parent, string name = null) : this((IParent<AbstractTableOperation>)parent, name)
         {
         }
 
         [ModelAPIConstructor]
-        public CombineSources(IParent<AbstractTableOperation> parent, string name) : base(parent)
+        public CombineSources(IParent<AbstractTableOperation> parent, string name = null) : base(parent)
         {
             // Every collection starts as an empty placeholder so reads never meet null; the
             // AddChild handlers replace a placeholder on first insert.

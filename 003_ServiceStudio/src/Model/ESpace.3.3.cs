@@ -30,6 +30,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Interfaces;
+using BridaNia.Model.Presenter;
 
 
 namespace ServiceStudio.Model
@@ -249,7 +250,7 @@ namespace ServiceStudio.Model
 					}
 					
 				} catch (Exception exn) {
-					Runtime.Instance.LogException (exn);
+					this.GetGeneralLogger().LogException (exn);
 					oml.SetErrorOccurredDuringReferersLoad ();
 				}
 			}
@@ -402,7 +403,7 @@ namespace ServiceStudio.Model
 				// While feedback is being submitted, a signature failure is only logged so that
 				// the save can still finish. Otherwise it propagates.
 				if(Runtime.Instance.SubmittingFeedback)
-					Runtime.Instance.LogException(e);
+					this.GetGeneralLogger().LogException(e);
 				else
 					throw;
 			}

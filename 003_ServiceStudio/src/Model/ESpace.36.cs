@@ -112,7 +112,7 @@ namespace ServiceStudio.Model
 
                                 // The unresolved key's root identifies the module that owns the
                                 // missing object. That module's key is what gets requested.
-                                var gck = referedButNotLoadedData.UnresolvedKey.Root;
+                                var gck = referedButNotLoadedData.CompoundKey.Root;
                                 referenceKeysToLoad.Add(gck.GetObjectKey());
                             }
                         },

@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
                 // clash, so the clash can be resolved before expressions are parsed again.
                 if (eSpace.Oml.NeedsGlobalNameClashing && eSpace.Oml.NeedsExpressionsReparse)
                 {
-                    HashSet<string> funcNames = eSpace.GetTopLevelScopeEntriesCache(null, null).GetChildren(null, eSpace).Where(scopeObj => !StringUtils.IsEmpty((scopeObj.Name)) && scopeObj.IsFunction).Select(scopeObj => scopeObj.Name).LegacyToHashSet();
+                    HashSet<string> funcNames = eSpace.GetTopLevelScopeEntriesCache(null, null).GetChildren(null, eSpace, null).Where(scopeObj => !StringUtils.IsEmpty((scopeObj.Name)) && scopeObj.IsFunction).Select(scopeObj => scopeObj.Name).LegacyToHashSet();
                     foreach (IAction action in eSpace.GetAllChildrenOfType<IAction>().Where(a => a.IsFunction))
                     {
                         if (funcNames.Contains(action.AsAbstractObject.Name))

@@ -298,10 +298,10 @@ namespace ServiceStudio.Model {
                 // through unchanged.
                 eSpace.GetAllChildrenOfType<ICompositeWidget>().Apply(widget => {
                     if (widget is IRecordCompositeWidget compositeWidget) {
-                        Scope.ScopeUtils.SyncronizeType(compositeWidget);
+                        ServiceStudio.Scope.ScopeUtils.SyncronizeType(compositeWidget);
                     }
                     else if (widget is IRecordListCompositeWidget compositeListWidget) {
-                        Scope.ScopeUtils.SyncronizeType(compositeListWidget);
+                        ServiceStudio.Scope.ScopeUtils.SyncronizeType(compositeListWidget);
                     }
                 });
             }

@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
             /// </summary>
             /// <param name="str">Structure</param>
             /// <returns>True if the structure is known</returns>
-            public bool KnowsStructure(AbstractStructure str)
+            public bool KnowsStructure(AbstractRecord str)
             {
                 return knownStructures.Contains(str.Key);
             }

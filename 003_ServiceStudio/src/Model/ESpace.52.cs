@@ -110,6 +110,9 @@ namespace ServiceStudio.Model
             }
         }
 
+        private IEnumerable<AbstractMetadata> GetMetadataObjects()
+        { return this.Metadata; }
+
         #endregion
 
         #region Roles

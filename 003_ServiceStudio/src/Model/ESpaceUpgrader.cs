@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
                             // call below rebuild them with the current output set.
                             launch.Delete();
                             // This must be invoked because refreshing the action may introduce changes in its parent
-                            AbstractProcessAction.SynchronizeProcessActions(parent);
+                            AbstractProcessAction.SynchronizeProcessActions((IParent<AbstractProcessAction>)parent);
                         });
 
                 // Refresh the ActivityElementActions (ExternalActionRefs and LaunchProcess) of all the processes

@@ -293,7 +293,7 @@ namespace ServiceStudio.Model
                 // that is not loading or importing. The feature flag also excludes IsImporting. A
                 // candidate that fails the type filter leaves the current Type unchanged.
                 if (reason != SetReason.Merge && reason == SetReason.Propagation && !IsReadOnly && (FeaturesProvider.Values.UseExecuteDuringLoadOrImportForAcknowledgeNewChildOnImporter ? (!IsLoadingOrImporting && !IsImporting) : !IsLoadingOrImporting) && !PropertyIsReadOnly(TypePropertyDescriptor)) {
-                    Type = FilterValidType(this.GetTypeBasedOnName<AbstractRecord>(oldName, newName)) ?? Type;
+                    Type = (AbstractRecord)FilterValidType(this.GetTypeBasedOnName<AbstractRecord>(oldName, newName)) ?? Type;
                 }
             }
 
@@ -398,7 +398,7 @@ namespace ServiceStudio.Model
                 // A new or changed SourceRecord changes the record type this widget works on, so
                 // the type is synchronised after the base refresh.
                 if (wasSet(SourceRecordPropertyMetadata))
-                    Scope.ScopeUtils.SyncronizeType(this);
+                    ServiceStudio.Scope.ScopeUtils.SyncronizeType(this);
             }
 
             internal override bool PropertyIsReadOnly(PropertyDescriptor prop)

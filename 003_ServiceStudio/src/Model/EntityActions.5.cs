@@ -430,7 +430,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            internal class CreateEntityScopeCache : AbstractCreateEntity.AbstractCreateEntityScopeCache
+            protected class CreateEntityScopeCache : AbstractCreateEntity.AbstractCreateEntityScopeCache
             {
                 new CreateEntity Owner
                 {
@@ -450,7 +450,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            internal class CreateEntityScopeEntry : AbstractCreateEntity.AbstractCreateEntityScopeEntry
+            protected class CreateEntityScopeEntry : AbstractCreateEntity.AbstractCreateEntityScopeEntry
             {
                 new CreateEntity Owner
                 {

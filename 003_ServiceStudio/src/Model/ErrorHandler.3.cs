@@ -19,6 +19,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
+using BridaNia.RuntimeCommon;
 using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model

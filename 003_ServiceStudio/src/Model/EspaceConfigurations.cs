@@ -533,6 +533,12 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 	{
 	}
 
+	public EspaceConfigurations(IParent<EspaceConfigurations> parent)
+		: base(parent.AsAbstractObject)
+	{
+		_metadata = Collections.EmptySequence<AbstractMetadata>();
+	}
+
 	private EspaceConfigurations(ObjectKey key)
 		: base(key)
 	{

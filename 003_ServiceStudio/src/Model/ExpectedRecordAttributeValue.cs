@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
         public static readonly TestValuePropertyDescriptor<ExpectedRecordAttributeValue> ValuePropertyDescriptor = new TestValuePropertyDescriptor<ExpectedRecordAttributeValue>(
                 /* info                    */ new PropertyDescriptorInfo
                                               (
-                                                /* type           */ PropertyType.Expression,
+                                                /* type           */ BridaNia.MetaModel.Enumerations.PropertyType.Expression,
                                                 /* name           */ "Value",
                                                 /* csName         */ "Value",
                                                 /* metadataName   */ null,

@@ -198,7 +198,7 @@ public sealed partial class Filter : AbstractObject,
                     {
                         // A function call counts only when its text equals the null identifier of
                         // the referenced entity. Any other call is rejected.
-                        return RightSide.GetText() == argumentReferenceType.Parent.GetNullIdentifier();
+                        return RightSide.GetText() == ((AbstractEntity)argumentReferenceType.Parent).GetNullIdentifier();
                     }
                 }
                 return false;

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         /// Orders nodes so that those defining a parent scope come first. Ties, and nodes of the
         /// same group, are ordered by Key so that the order is deterministic.
         /// </summary>
-        private class AbstractNodeComparerForSecondPassVisibleNodeCacheCalculation
+        private class AbstractNodeComparerForSecondPassVisibleNodeCacheCalculation : System.Collections.Generic.IComparer<AbstractNode>
         {
             public int Compare(AbstractNode x, AbstractNode y)
             {

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
     /// <summary>Utility class that allows to infer types from generic types.</summary>
     public static partial class GenericTypeUtils
     {
-        private partial class TypeComparer
+        private partial class TypeComparer : IComparer<AbstractType>
         {
             internal static readonly TypeComparer Instance;
 

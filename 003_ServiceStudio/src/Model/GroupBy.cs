@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
             /// the same way.
             /// </summary>
             BridaNia.Model.Logic.Aggregates.Full.IOperation BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation.SourceOperation { 
-                get => SourceOperation;
+                get => (BridaNia.Model.Logic.Aggregates.Full.IOperation)SourceOperation;
                 set => SourceOperation = this.TryCast<ServiceStudio.Model.Interfaces.ITableOperation>(value, nameof(SourceOperation));
             }
             System.Collections.Generic.IEnumerable<BridaNia.Model.Logic.Aggregates.IAggregateAttribute> BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation.AggregateAttributes => AggregateAttributes.OfType<BridaNia.Model.Logic.Aggregates.IAggregateAttribute>();

@@ -970,7 +970,7 @@ namespace ServiceStudio.Model
 				shouldGuessTypeAlongNameChange && !PropertyIsReadOnly(TypePropertyDescriptor))
 			{
 				// If no valid type can be guessed from the new name, the current type is kept.
-				Type = FilterValidType(this.GetTypeBasedOnName<AbstractSerializableType>(oldName, newName)) ?? Type;
+				Type = (AbstractSerializableType)(FilterValidType(this.GetTypeBasedOnName<AbstractSerializableType>(oldName, newName)) ?? Type);
 			}
 		}
 

@@ -464,7 +464,7 @@ namespace ServiceStudio.Model
                         {
                             // Reorders query records with the old comparison so existing queries
                             // keep the record order they were saved with.
-                            query.QueryRecords.SetOrderTo( query.QueryRecords.OrderBy( rec => rec, OldQueryRecordCompare ) );
+                            query.QueryRecords.SetOrderTo( query.QueryRecords.OrderBy( rec => rec, Comparer<SimpleQueryRecord>.Create(OldQueryRecordCompare) ) );
                         }
                     }
 

@@ -504,7 +504,7 @@ namespace ServiceStudio.Model
 
             public ImageMetadata GetImageFormatAndMeasures(MemoryStream stream)
             {
-                using (var image = Image.FromStream(stream))
+                using (var image = global::System.Drawing.Image.FromStream(stream))
                 {
                     var imagemetadata = new ImageMetadata();
                     imagemetadata.Format = ImageFormats.Unknown;

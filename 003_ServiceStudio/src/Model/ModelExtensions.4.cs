@@ -355,7 +355,7 @@ namespace ServiceStudio.Model
         {
             foreach (IInputParameter param in from.Parameters)
             {
-                param.AsAbstractObject.CloneObject(to);
+                ObjectCloner.CloneObject(param.AsAbstractObject, (IImportTarget)to);
             }
         }
         

@@ -643,7 +643,7 @@ namespace ServiceStudio.Model
 		{
 			// MustBe enforces that the parent is a testable object, even though the result is not
 			// used here.
-			var testableObj = param.AsAbstractObject.GetParent().MustBe<ITestableObject>();
+			param.AsAbstractObject.GetParent().MustBe<ITestableObject>();
 
 			if (param.Type == null || !param.Type.IsConstantDbType())
 			{

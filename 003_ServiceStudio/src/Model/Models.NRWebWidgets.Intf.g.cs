@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
 
             public override CollectionMetadata? GetChildCollectionMetadataForKind(AbstractObjectKind? kind) {
                 return kind switch {
-                    AbstractTopLevelWidgetKind => ChildWidgetsCollectionMetadata,
+                    global::ServiceStudio.Model.NRWebWidgets.AbstractTopLevelWidgetKind => ChildWidgetsCollectionMetadata,
                     _ when kind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance => ExtendedPropertiesCollectionMetadata,
                     _ when kind == global::ServiceStudio.Model.AbstractObjectKind<ExtendedEvent.Kind>.Instance => ExtendedEventsCollectionMetadata,
                     _ => base.GetChildCollectionMetadataForKind(kind),

@@ -18,7 +18,7 @@ using ServiceStudio;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
-using ModelCollections = ServiceStudio.Model.Implementation.Collections;
+using ModelCollections = ServiceStudio.Model.Collections;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;

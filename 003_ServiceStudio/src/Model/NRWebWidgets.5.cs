@@ -375,7 +375,7 @@ namespace ServiceStudio.Model
                                 
                 // Condition may be null, and it is only visited when it holds translatable text
                 // resources.
-                if (Condition != null && AbstractObjectKind.HasTranslationResources(this, TextResourceType.None, "Condition", Condition))
+                if (Condition != null && AbstractObjectKind.HasTranslationResources(this, BridaNia.Model.Implementation.TextResourceType.Property, "Condition", Condition))
                 {
                     Condition.ApplyToTextResources(action);
                 }

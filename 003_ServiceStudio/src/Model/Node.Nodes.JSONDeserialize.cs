@@ -351,7 +351,7 @@ namespace ServiceStudio.Model
                 TypePropertyDescriptor.ValidateMandatory(this, addMessage);
                 if (IsUserVisible)
                 {
-                    TypePropertyDescriptor.Validate(this, addMessage, checkTypeVisibility: true);
+                    TypePropertyDescriptor.Validate(this, addMessage, true);
                 }
             }
 

@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 							/// </summary>
 							public string GetAttributeDisplayName(string attribute)
 								{
-									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.DefaultAttribute.Name;
+									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.Attribute.Name;
 								}
 
 							/// <summary>
@@ -82,7 +82,7 @@ namespace ServiceStudio.Model
 							/// </summary>
 							public string GetAttributeNameByDisplayName(string attribute)
 								{
-									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.DefaultAttribute.Name;
+									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.Attribute.Name;
 								}
 						}
 		}

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
                     // parent kind is rejected even when the base check passes.
                     return BaseIsAllowedInKind(parentKind)
                         && (parentKind is Nodes.AbstractNonQueueSMSContentNodeKind ||
-                            parentKind == Nodes.WaitForMessage.Kind.Instance);
+                            parentKind == ServiceStudio.Model.Nodes.WaitForMessage.Kind.Instance);
                 }
 
                 public override bool IsSoftwareUnit { get { return true; } }

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model {
         public override global::BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex {
           // Fixed index of this element in the signature; it must stay stable so that earlier
           // signatures keep matching.
-          get => BridaNia.ObjectKeys.LocalKeyValue.Int(341);
+          get => (BridaNia.ObjectKeys.LocalKeyValue)341;
         }
 
         /// <summary>

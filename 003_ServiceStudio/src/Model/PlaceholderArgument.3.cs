@@ -85,7 +85,7 @@ namespace ServiceStudio.Model
                 // scope.
                 foreach (var widget in ChildWidgets)
                 {
-                    yield return widget.AsAbstractObject;
+                    yield return widget.AsAbstractObject();
                 }
 
                 //Scoping the parent to allow to reference the parent placeholder and its arguments

@@ -75,7 +75,7 @@ public sealed partial class Reference : AbstractObject, global::BridaNia.Model.I
 	/// </summary>
 	private IEnumerable<AbstractObject> EnumerateChildrenAndFolder()
 	{
-		foreach (AbstractObject child in EnumerateChildren())
+		foreach (AbstractObject child in base.GetChildren())
 		{
 			yield return child;
 		}

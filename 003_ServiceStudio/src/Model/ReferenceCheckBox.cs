@@ -516,6 +516,16 @@ namespace ServiceStudio.Model
                 }
             }
 
+            /// <summary>
+            /// Only width, left margin and top margin take part in grid layout for this widget.
+            /// </summary>
+            public ServiceStudio.Model.Interfaces.Dimension SupportedGridDimensions { get { return ServiceStudio.Model.Interfaces.Dimension.Width | ServiceStudio.Model.Interfaces.Dimension.MarginLeft | ServiceStudio.Model.Interfaces.Dimension.MarginTop; } }
+
+            /// <summary>
+            /// This widget exposes no width default; any read throws.
+            /// </summary>
+            public string WidthDefaultValue { get { throw new System.InvalidOperationException(); } }
+
             private AbstractGridLayoutHelper gridLayout;
 
             public AbstractGridLayoutHelper GridLayout

@@ -97,7 +97,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     {
         base.SavePropertyAttributes(saver);
         if (saver.ShouldSave(this, OriginalKeyPropertyMetadata))
-            saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey);
+            saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey, true);
     }
 
     protected override void InnerLoadChildren(IXmlDeserializer loader)

@@ -493,7 +493,7 @@ namespace ServiceStudio.Model {
 				// Mirror of the attribute branch in SavePropertyAttributes: only when the prompt
 				// goes out as an element is it saved here as a child at its collection index.
 				if (saver.SaveExpressionOrSQLExpressionAsElement(PromptPropertyMetadata))
-					if (saver.ShouldSave(this, PromptPropertyMetadata)) saver.SaveChild(PromptPropertyMetadata, PromptPropertyDescriptor.CollectionIndex, PromptPropertyDescriptor.Get(this));
+					if (saver.ShouldSave(this, PromptPropertyMetadata)) saver.SaveChild(PromptPropertyMetadata, PromptPropertyDescriptor.CollectionIndex, Prompt);
 			}
 
 			[System.Diagnostics.DebuggerNonUserCode()]

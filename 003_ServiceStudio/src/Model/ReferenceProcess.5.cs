@@ -245,7 +245,7 @@ namespace ServiceStudio.Model
                     (InputParameters[i].Name !=
                     ProcessEntities.First().Attributes[i + 4].Name))
                 {
-                    ProcessEntities.First().Attributes.ChangeIndex(ProcessEntities.First().Attributes.First(att => att.Name == InputParameters[i].Name), i + 4);
+                    ProcessEntities.First().Attributes.ChangeIndex(ProcessEntities.First().Attributes.First(att => att.Name == InputParameters[i].Name), i + 4, false);
                 }
             }
         }

@@ -77,6 +77,21 @@ namespace ServiceStudio.Model
             get { return RecoverParentName(); }
         }
 
+        /// <summary>
+        /// As ESpaceSentinel does: the parent's name (fixed when the parent has an extended name);
+        /// the stored base name when that form is empty, and "Unknown" with no parent attached.
+        /// </summary>
+        private string RecoverParentName()
+        {
+            AbstractObject parent = GetParent();
+            if (parent == null)
+            {
+                return "Unknown";
+            }
+            string parentName = parent.AbstractObjectKind.HasExtendedName ? parent.Name.FixName() : parent.Name;
+            return StringUtils.IsEmpty(parentName) ? base.Name : parentName;
+        }
+
         public Reference Parent
         {
             // The cast throws unless the parent is a Reference, which Kind.IsAllowedInKind

@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
             base.SavePropertyAttributes(saver);
 
             if (saver.ShouldSave((Model.AbstractObject)this, OriginalKeyPropertyMetadata))
-                saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey);
+                saver.AddAttribute(OriginalKeyPropertyMetadata, _originalKey, true);
 
             // IsUnused is saved as a computed attribute. It is runtime-only and is not set through
             // a setter.

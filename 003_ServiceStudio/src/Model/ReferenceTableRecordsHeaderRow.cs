@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
                 CellsCollectionMetadata = new ServiceStudio.Model.CollectionMetadata(((BridaNia.Model.Implementation.CollectionIndex)115), "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell.Kind), false, false, false, false, false, false, false, false, false, false);
             }
 
-            public ReferenceTableRecordsHeaderRow(ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow> parent) : base(parent)
+            public ReferenceTableRecordsHeaderRow(ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow> parent) : base(parent.AsAbstractObject)
             {
             }
 

@@ -193,7 +193,7 @@ namespace ServiceStudio.Model
         /// </summary>
         private IEnumerable<AbstractObject> GetChildObjectsAndFolder()
         {
-            foreach (AbstractObject child in keb())
+            foreach (AbstractObject child in base.GetChildren())
             {
                 yield return child;
             }

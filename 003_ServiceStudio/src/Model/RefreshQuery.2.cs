@@ -242,7 +242,7 @@ namespace ServiceStudio.Model
             public override void LoadPropertyAttributes(IObjectAttributeReader loader)
             {
                 base.LoadPropertyAttributes(loader);
-                _target = loader.LoadReference(this, TargetPropertyMetadata);
+                _target = loader.LoadReference<IRefreshQueryTarget>(this, TargetPropertyMetadata);
                 _previousTargetValue = loader.GetPreviousValue(PreviousTargetValuePropertyMetadata);
                 // When the expression was saved as an attribute, it is parsed from its string
                 // form. This is deferred through ExecuteDuringLoadOrImport so it runs at the stage

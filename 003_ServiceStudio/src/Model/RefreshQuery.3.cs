@@ -188,7 +188,7 @@ namespace ServiceStudio.Model
                 ReorderUtils.ReorderStartIndexAndMaxRecords(properties, StartIndexPropertyDescriptor, MaxRecordsPropertyDescriptor);
             }
 
-            public override Graphics.Icon Icon
+            public override global::ServiceStudio.Model.Icon Icon
             {
                 get
                 {

@@ -611,7 +611,7 @@ public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject
 
         public override string DisplayName => "RichJavaScript";
 
-        public override global::ServiceStudio.Model.Icon? Icon => _icon;
+        public override global::ServiceStudio.Model.Icon Icon => _icon;
 
         public override bool ExcludeFromAutoDoc => true;
 

@@ -340,7 +340,7 @@ namespace ServiceStudio.Model
 
         public ESpace Parent
         {
-            get { return GetParent(); }
+            get { return (ESpace) GetParent(); }
         }
 
         #region Action dependent behaviors

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return Folder;
+                return (BridaNia.Model.IFolder)Folder;
             }
             set
             {

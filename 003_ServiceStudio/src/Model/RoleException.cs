@@ -174,7 +174,7 @@ public sealed class RoleException : AbstractException, BridaNia.Model.Logic.IExc
                     // The undo record is created before the field changes, so undoing restores the
                     // previous role through the raw getter and setter without going through
                     // SetRole again.
-                    _ = Undo.Operations.CreateChangeField<RoleException, AbstractRole>(this, _roleGetter!, _roleSetter!, RolePropertyDescriptor.PropertyCSharpType);
+                    Undo.Operations.CreateChangeField<RoleException, AbstractRole>(this, _roleGetter!, _roleSetter!, RolePropertyDescriptor.PropertyCSharpType);
                     _role = value;
                     // The new role gains this object as a referer before the old role drops it.
                     // When both are the same object the method never gets here, because the

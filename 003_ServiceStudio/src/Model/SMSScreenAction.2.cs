@@ -695,9 +695,7 @@ namespace ServiceStudio.Model
 				// not trigger this path.
 				if (reason == UpdateReason.ChildMoved && collection == InputParametersCollectionMetadata)
 				{
-					// The explicit null cast picks the Action overload of Rebind, which is
-					// otherwise ambiguous for a null argument.
-					ReferersOfType<ParsedExpression>().Apply(expr => expr.Rebind(null as Action<AbstractVariable, AbstractVariable>));
+					ReferersOfType<ParsedExpression>().Apply(expr => expr.Rebind(null));
 				}
 			}
 

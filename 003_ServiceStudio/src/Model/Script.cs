@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }
 
-        void IScript.SetTranslationBehavior(string id, TranslationBehavior behavior)
+        void IScript.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
         {
             CreateOrUpdateTranslationBehavior(id, behavior);
         }

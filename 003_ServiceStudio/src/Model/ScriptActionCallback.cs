@@ -1121,7 +1121,7 @@ namespace ServiceStudio.Model
                     // The callback acts as a predicate, so its first output must be Boolean. Any
                     // further outputs are ignored.
                     var requiredOutputType = new RequiredTypes(BasicTypes.GetBooleanType(OwnerESpace));
-                    if (!requiredOutputType.Matches(new ExpressionTypeReference(ScriptAction.OutputParameters.First().Type)))
+                    if (!requiredOutputType.Matches(new ExpressionTypeReference(ScriptAction.OutputParameters.First().VariableType)))
                     {
                         addMessage(new VerifyMessage(this, ScriptActionPropertyDescriptor, VerifyMessageId.CallbackWrongOutputType, ScriptAction.AsAbstractObject.DisplayName));
                     }

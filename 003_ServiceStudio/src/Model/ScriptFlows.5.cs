@@ -95,7 +95,7 @@ namespace ServiceStudio.Model
                 base.CleanupReferences(previousObject);
                 // Cleanup writes the field directly without undo, so it is only valid while change
                 // tracking is off.
-                InternalCheck(this.OwnerESpace.TrackChanges == false);
+                (this.OwnerESpace.TrackChanges == false).MustBeTrue();
                 if (_folder != null && previousObject == _folder)
                 {
                     _folder = null;

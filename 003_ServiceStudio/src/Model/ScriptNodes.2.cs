@@ -578,7 +578,7 @@ namespace ServiceStudio.Model {
 					return (childKind is global::ServiceStudio.Model.AbstractMetadataKind) && childKind.IsAllowedIn(this);
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
-			protected override global::ServiceStudio.Serialization.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::System.Boolean skipUnloadedObjects) {
+			protected override global::ServiceStudio.Model.ISSCollection TryGetChildCollection(global::BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::System.Boolean skipUnloadedObjects) {
 				if (collectionIndex == (global::BridaNia.Model.Implementation.CollectionIndex)398)
 					return _metadata;
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);

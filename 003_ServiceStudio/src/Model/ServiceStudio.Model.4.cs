@@ -507,7 +507,7 @@ namespace ServiceStudio.Model {
       /// </summary>
       void IParent<OnAfterFetch>.AddChild(OnAfterFetch child, bool isLazyLoading) {
         OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, delegate {
-          MustNotBeSet(OnAfterFetch);
+          DebugExtensions.MustNotBeSet(OnAfterFetch);
           OnAfterFetch = child;
         });
         OnAfterChildAdded(child);
@@ -518,7 +518,7 @@ namespace ServiceStudio.Model {
         int indexInParent = -1;
         OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading: false, delegate {
           // Removing the event when none is set fails the check.
-          MustBeSet(OnAfterFetch);
+          DebugExtensions.MustBeSet(OnAfterFetch);
           OnAfterFetch = null;
         });
         OnCollectionUpdate(OnAfterFetchCollectionMetadata, UpdateReason.ChildDeleted);

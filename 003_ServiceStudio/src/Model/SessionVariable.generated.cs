@@ -100,7 +100,7 @@ namespace ServiceStudio.Model
 					addMessage(new VerifyMessage(this, TypePropertyDescriptor, VerifyMessageId.RecordListSessionVariable));
 				if(Type.UnderlyingType == TypeKind.BinaryData)
 					addMessage(new VerifyMessage(this, TypePropertyDescriptor, VerifyMessageId.BinaryDataSessionVariable));
-				if(Type.UnderlyingType == TypeKind.Record && VerifyUtils.IsNonBasicRecord(Type))
+				if(Type.UnderlyingType == TypeKind.Record && VerifyUtils.IsNonBasicRecord((ServiceStudio.Model.Interfaces.IRecordType)Type))
 					addMessage(new VerifyMessage(this, TypePropertyDescriptor, VerifyMessageId.NonBasicRecordSessionVariable));
 			}
 			#endregion

@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
           // even if the module is multitenant.
           if (OwnerESpace.IsInIsolated && IsMultitenant == BooleanWithInheritance.Yes)
           {
-            addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant, IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant)));
+            addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant, IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant, false)));
           }
 
           // A null default value skips the length check; the limit compares character count, so a

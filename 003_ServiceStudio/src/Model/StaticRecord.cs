@@ -581,7 +581,7 @@ namespace ServiceStudio.Model
 			// auto-number. Any other shape of identifier leaves the id as it is.
 			if (entity == null || !entity.IsStaticEntity || entity.Identifier == null ||
 				!ModelExtensions.IsIntegerOrLong(entity.Identifier.AttributeType) ||
-				entity.Identifier.IsAutoNumber != default(AutoNumber))
+				entity.Identifier.IsAutoNumber != default(BridaNia.Model.Implementation.Enumerations.AutoNumber))
 			{
 				return;
 			}

@@ -475,7 +475,7 @@ namespace ServiceStudio.Model
                         true, // affectsModificationInfo
                         false, // hasVisibleValue
                         true, // affectsOtherProperties
-                        delegate(IObject obj)
+                        delegate(ServiceStudio.Model.Interfaces.IObject obj)
                         {
                             // This visible-value callback returns null for every object.
                             return null;

@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return Attributes.OfType<IAttribute>();
+                return Attributes.OfType<global::BridaNia.Model.Types.IAttribute>();
             }
         }
 

@@ -118,7 +118,7 @@ namespace ServiceStudio.Model
           {
             var oldValue = _concreteInputParameter;
 
-            var operation = Operations.CreateChangeField<SyntheticInputParameter, Interfaces.IInputParameter>(this, _concreteInputParameterGetter, _concreteInputParameterSetter, ConcreteInputParameterPropertyDescriptor.PropertyCSharpType);
+            Operations.CreateChangeField<SyntheticInputParameter, Interfaces.IInputParameter>(this, _concreteInputParameterGetter, _concreteInputParameterSetter, ConcreteInputParameterPropertyDescriptor.PropertyCSharpType);
 
             _concreteInputParameter = value;
 

@@ -778,7 +778,7 @@ namespace ServiceStudio.Model
             /// This overload only narrows the parameter type. The cast lets a row be passed where
             /// the interface-typed constructor is expected, so both paths share one initialisation.
             /// </summary>
-            public TableRecordsDataCell(TableRecordsDataRow parent, string name)
+            public TableRecordsDataCell(TableRecordsDataRow parent, string name = null)
                 : this((IParent<TableRecordsDataCell>)parent, name) {}
 
             public TableRecordsDataCell(IParent<TableRecordsDataCell> parent, string name)

@@ -313,13 +313,13 @@ namespace ServiceStudio.Model
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(Action.Def.Argument))
+                if (typeof(Type) == typeof(Argument))
                 {
                     yield return CellsCollectionMetadata;
                     yield break;
                 }
 
-                if (typeof(Type) == typeof(Action.Def.CustomEventHandler))
+                if (typeof(Type) == typeof(CustomEventHandler))
                 {
                     yield return CellsCollectionMetadata;
                     yield break;

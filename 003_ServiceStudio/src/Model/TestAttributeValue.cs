@@ -52,7 +52,7 @@ namespace ServiceStudio.Model {
                     // The change record captures the current field value through the getter before
                     // the assignment below, so undo can restore the previous expression. Moving it
                     // after the assignment would record the new value instead.
-                    new CreateChangeField<TestAttributeValue, AbstractExpression>(this, _testValueGetter, _testValueSetter, TestValuePropertyDescriptor.PropertyCSharpType);
+                    Operations.CreateChangeField<TestAttributeValue, AbstractExpression>(this, _testValueGetter, _testValueSetter, TestValuePropertyDescriptor.PropertyCSharpType);
                     _testValue = value;
                     // Property update events are raised only after the field holds the new value,
                     // so listeners read the updated expression.

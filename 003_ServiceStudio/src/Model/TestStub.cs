@@ -49,7 +49,7 @@ namespace ServiceStudio.Model {
                         // Outputs copy only name and type.
                         foreach (AbstractOutputParameter output in action.OutputParameters) {
                             GenericOutputParameter clone = new GenericOutputParameter(this, output.Name);
-                            clone.Type = output.Type;
+                            clone.Type = output.VariableType;
                         }
 
                         // The name check ignores case, so "ismock" and "IsMock" count as the same

@@ -3626,7 +3626,7 @@ namespace ServiceStudio.Model
             if (!IsReadOnly && OwnerESpace.IsInIsolated && IsMultitenant == BooleanWithInheritance.Yes)
             {
                 addMessage(new VerifyMessage(this, IsMultitenantPropertyDescriptor, VerifyMessageId.IsolatedModuleCannotUseMultitenant,
-                    IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant)));
+                    IsMultitenantPropertyDescriptor.DisplayName, IsMultitenantPropertyDescriptor.GetStringRepresentation(this, IsMultitenant, false)));
             }
         }
 

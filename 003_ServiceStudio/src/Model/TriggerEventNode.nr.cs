@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
 
 			IActionNode ITriggerNode.Target
 			{
-				get { return this.GetTarget<Links.Sequence>(); }
+				get { return (IActionNode)this.GetTarget<Links.Sequence>(); }
 				// The factory runs only when no sequence link exists yet; the cast assumes the
 				// target is an AbstractNode.
 				set { this.SetTarget<Links.Sequence>(value, () => new Links.Sequence(this, (AbstractNode)value)); }

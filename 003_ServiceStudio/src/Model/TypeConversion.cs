@@ -310,7 +310,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public IParent<TypeConversion> Parent { get { return GetParent(); } }
+        public IParent<TypeConversion> Parent { get { return (IParent<TypeConversion>)GetParent(); } }
 
         public override sealed void Execute(ParentDependentAction action) {
             action.Execute(Parent, this);

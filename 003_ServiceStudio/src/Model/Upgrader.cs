@@ -336,7 +336,7 @@ namespace ServiceStudio.Model
                     // Runs after the input step, so an input width already turned into "20char" no
                     // longer parses as a number and gets no "px". Images are skipped, keeping
                     // their dimensions as set elsewhere.
-                    if (widget is IGridChildWidget gridChildWidget && !(widget is IImage))
+                    if (widget is IGridChildWidget gridChildWidget && !(widget is ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage))
                     {
                         string origWidth = gridChildWidget.Width;
                         if (!origWidth.IsEmpty() && float.TryParse(origWidth, out numericResult))

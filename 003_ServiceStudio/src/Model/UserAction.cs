@@ -125,7 +125,7 @@ namespace ServiceStudio.Model
          {
             get
             {
-               return this.Folder;
+               return (BridaNia.Model.IFolder)this.Folder;
             }
             set
             {

@@ -288,7 +288,7 @@ namespace ServiceStudio.Model
 
             public Flows.Process Parent { get { return (Flows.Process)this.GetParent(); } }
 
-            public sealed override void Execute(ServiceStudio.Model.Actions.ParentDependentAction action)
+            public sealed override void Execute(ParentDependentAction action)
             {
                 action.Execute(Parent, this);
             }

@@ -423,7 +423,7 @@ namespace ServiceStudio.Model {
 
             // Distinct makes a block embedded several times in the same parent get checked and
             // reported once. Instances with no source block are skipped.
-            foreach (IWebBlock embeddedBlock in webBlock.GetAllChildrenOfType<IWebBlockInstanceWidget>().Select(webBlockInstance => webBlockInstance.SourceWebBlock).Where(childWebBlock => childWebBlock != null).Distinct())
+            foreach (IWebBlock embeddedBlock in webBlock.AsAbstractObject.GetAllChildrenOfType<IWebBlockInstanceWidget>().Select(webBlockInstance => webBlockInstance.SourceWebBlock).Where(childWebBlock => childWebBlock != null).Distinct())
             {
                 if (notAllowedBlocks.Contains(embeddedBlock.AsAbstractObject.Key))
                 {

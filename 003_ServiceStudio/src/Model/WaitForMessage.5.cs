@@ -189,7 +189,7 @@ namespace ServiceStudio.Model {
                 private List<ExpressionElement> externalElements;
                 private ParsedExpression expression;
                 private Action<VerifyMessage> addMessage;
-                private Dictionary<ExpressionElement, int[]> elementsPositions;
+                private ElementsPositions elementsPositions;
 
                 public IEnumerable<ExpressionElement> ExternalElements {
                     get {

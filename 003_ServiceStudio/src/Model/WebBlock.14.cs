@@ -725,7 +725,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return this.GetEffectiveIcon<WebBlock>(base.Icon, ref icon);
+                    return this.GetEffectiveIcon(base.Icon, ref icon);
                 }
             }
 

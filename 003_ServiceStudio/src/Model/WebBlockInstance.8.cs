@@ -170,7 +170,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public IEnumerable<AbstractObject> GetReferencedObjectsWithParent()
             {
-                foreach (AbstractObject referencedObject in GetReferencedObjects())
+                foreach (AbstractObject referencedObject in base.ReferedObjects)
                     yield return referencedObject;
 
                 if (_parentEditRecord != null)

@@ -430,7 +430,7 @@ namespace ServiceStudio.Model
                     .Select(asa => (AnonymousStructure)asa.GetParent()).SelectMany(o => o.Referers).Cast<IObject>();
 
                 IEnumerable<IObject> listTypesRefs = anonStructsRefs.Where(r => r is ListType)
-                    .SelectMany(lt => lt.Referers).Cast<IObject>();
+                    .SelectMany(lt => lt.AsAbstractObject.Referers).Cast<IObject>();
 
                 return GetUsages(webrefStructAttrRefs).
                     Concat(GetUsages(anonStructsRefs).

@@ -472,7 +472,7 @@ namespace ServiceStudio.Model
 					case DefaultValueBehavior.Nillable:
 						if(!this.Nillable)
 						{
-							addMessage(new VerifyMessage(this, DefaultValueBehaviorPropertyDescriptor, VerifyMessageId.InvalidPropertyValue_DefaultValueBehavior, new string[] { DefaultValueBehavior.Nillable.DisplayName(), NillablePropertyDescriptor.GetDisplayName(this), NillablePropertyDescriptor.GetStringRepresentation(this, this.Nillable) }));
+							addMessage(new VerifyMessage(this, DefaultValueBehaviorPropertyDescriptor, VerifyMessageId.InvalidPropertyValue_DefaultValueBehavior, new string[] { DefaultValueBehavior.Nillable.DisplayName(), NillablePropertyDescriptor.GetDisplayName(this), NillablePropertyDescriptor.GetStringRepresentation(this, this.Nillable, false) }));
 						}
 						break;
 					case DefaultValueBehavior.OmitAndSuppressFaultIfNeeded:

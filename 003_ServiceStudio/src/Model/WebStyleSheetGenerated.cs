@@ -36,7 +36,7 @@ namespace ServiceStudio.Model {
         private Dictionary<AbstractWidgetKind, Dictionary<string, System.Collections.Generic.HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>> styleClassSuggestions;
         private bool styleSuggestionsAreInvalid;
         private static Regex resourceRegex;
-        private AbstractObjectKind lastStyleSuggestionsConsumerKind;
+        private AbstractWidgetKind lastStyleSuggestionsConsumerKind;
         private BridaNia.ObjectKeys.ObjectKey lastStyleSuggestionsConsumer;
         private static Regex compoundIdentifierRegex;
         private bool _comesFromElsewhere;

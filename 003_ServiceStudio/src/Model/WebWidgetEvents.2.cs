@@ -57,7 +57,7 @@ namespace ServiceStudio.Model {
 								// The current destination is invalid in this context, so the
 								// descriptor tries to find a replacement that matches the
 								// remembered previous value.
-								Destination = (IWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, PreviousDestinationValue);
+								Destination = (IExecutableWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, PreviousDestinationValue);
 								// When no match is found the previous value is kept and registered
 								// as a named reference, so the destination can be resolved later
 								// once its target appears.
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model {
 						{
 							// With no destination at all, the remembered value is the only way to
 							// recover the reference.
-							Destination = (IWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, PreviousDestinationValue);
+							Destination = (IExecutableWebDestination)DestinationPropertyDescriptor.GetValueByPreviousValue(this, PreviousDestinationValue);
 							if (Destination == null)
 								OwnerESpace.RegisterNamedReference(this, PreviousDestinationValue);
 							else

@@ -116,7 +116,7 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     public global::System.Collections.Generic.IEnumerable<string> GetBasicExtendedPropertiesPredefinedValues()
-    { return global::ServiceStudio.Model.API.V1.ModelExtensions.InnerGetBasicExtendedPropertiesPredefinedValues(this); }
+    { return global::ServiceStudio.Model.ModelExtensions.InnerGetBasicExtendedPropertiesPredefinedValues(this); }
 
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget.Kind

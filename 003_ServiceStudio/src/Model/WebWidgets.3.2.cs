@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
 			/// persistence index yet. Not to be used by UI programmers.
 			/// </summary>
 			protected AbstractReferenceSingleRecordTable(AbstractObject parent)
-				:base(parent)
+				:base((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>)parent)
 			{
 				EnterWriteLock();
 				try
@@ -83,7 +83,7 @@ namespace ServiceStudio.Model
 			/// Copy will use it to create a new object, without register it into persistence.
 			/// </summary>
 			protected internal AbstractReferenceSingleRecordTable(AbstractObject parent, BridaNia.ObjectKeys.ObjectKey key):
-				base(parent, key)
+				base((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>)parent, key)
 			{
 				EnterWriteLock();
 				try

@@ -302,7 +302,7 @@ namespace ServiceStudio.Model {
             static ReferenceEditRecordRow() {
                 _cellsGetter = (obj) => ((WebWidgets.ReferenceEditRecordRow)obj)._cells;
                 _cellsSetter = (obj, val) => ((WebWidgets.ReferenceEditRecordRow)obj)._cells = val;
-                CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, (AbstractObjectKind)null, "All", false, typeof(ReferenceEditRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
+                CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceEditRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
             }
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
                 switch(collectionIndex) {

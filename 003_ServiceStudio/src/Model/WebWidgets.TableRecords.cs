@@ -192,7 +192,7 @@ namespace ServiceStudio.Model
                 }
 
                 if (wasSet(SourceRecordListPropertyMetadata)) {
-                    this.SyncronizeType();
+                    ServiceStudio.Scope.ScopeUtils.SyncronizeType(this);
                 }
                 if (wasSet(HeaderStylePropertyMetadata) && HeaderRow != null) {
                     foreach (WebWidgets.TableRecordsHeaderCell cell in HeaderRow.Cells) {

@@ -16,7 +16,6 @@ namespace ServiceStudio.Model
     using HtmlModel;
 
 
-    using Input;
 
     using Interfaces;
     using static Interfaces.WebWidgetInterfaces;

@@ -456,7 +456,7 @@ namespace ServiceStudio.Model
 			/// The value is cast to a validation widget, and the property name is supplied to
 			/// TryCast.
 			/// </summary>
-			BridaNia.Model.IObject IInputFilenameWidget.ValidationParent { get { return (BridaNia.Model.IObject)this.ParentEditRecord; } set {this.ParentEditRecord = ModelExtensions.TryCast<ServiceStudio.Model.Interfaces.IValidationWidget>(this, value, "ValidationParent");} }
+			BridaNia.Model.IObject IInputFilenameWidget.ValidationParent { get { return (BridaNia.Model.IObject)this.ParentEditRecord; } set {this.ParentEditRecord = ServiceStudio.Model.API.V1.ModelExtensions.TryCast<ServiceStudio.Model.Interfaces.IValidationWidget>(this, value, "ValidationParent");} }
 			BridaNia.Model.IExpression IInputFilenameWidget.Visible { get { return this.Visible; } }
 			void IInputFilenameWidget.SetVisible(string value) { this.SetVisible(value); }
 			string IInputFilenameWidget.Width { get { return this.Width; } set {this.Width = value;} }

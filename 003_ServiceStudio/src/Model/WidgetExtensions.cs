@@ -816,7 +816,7 @@ namespace ServiceStudio.Model
             {
                 // Each child moves to the ancestor's parent and is placed before the ancestor,
                 // which keeps the original order of the children.
-                IWidget copyChild = (IWidget)ObjectCloner.MoveObject(child.AsAbstractObject(), ownerWidget.GetParent().AsAbstractObject);
+                IWidget copyChild = (IWidget)ObjectCloner.MoveObject(child.AsAbstractObject(), ownerWidget.GetParent().AsAbstractObject());
                 copyChild.MoveBeforeSibling(ownerWidget);
 
                 copies.Add(copyChild);

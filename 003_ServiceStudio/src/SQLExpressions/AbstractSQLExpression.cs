@@ -128,7 +128,7 @@ namespace ServiceStudio.SQLExpressions {
         /// </summary>
         /// <param name="action">Some action to be done</param>
         public sealed override void Execute(ParentDependentAction action) {
-            action.Execute(GetParent(), this);
+            action.Execute((IParent<AbstractSQLExpression>)GetParent(), this);
         }
 
         public AbstractSQLExpression(AbstractObject parent, SQLExpressionPropertyDescriptor associatedProperty) : base(parent, sql => { 

@@ -66,8 +66,8 @@ namespace ServiceStudio.SQLExpressions {
 		[DebuggerNonUserCode]
 		protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) { visitor.OnExit(this); }
 
-		private static readonly TypedGetter<NotFullyParsedSQLExpression, Pair<string, int>> SQLErrorGetter = sql => sql.error;
-		private static readonly TypedSetter<NotFullyParsedSQLExpression, Pair<string, int>> SQLErrorSetter = (sql, value) => sql.error = value;
+		private static readonly Func<NotFullyParsedSQLExpression, Pair<string, int>> SQLErrorGetter = sql => sql.error;
+		private static readonly Action<NotFullyParsedSQLExpression, Pair<string, int>> SQLErrorSetter = (sql, value) => sql.error = value;
 
 		/// <summary>
 		/// Group 1 is the entity name in braces, group 2 the optional suffix, group 3 the attribute

@@ -68,7 +68,7 @@ namespace ServiceStudio.Scope
         {
             if (isFunction && outputParameters.IsSingle())
             {
-                return outputParameters.Single().Type;
+                return ((ServiceStudio.Model.Interfaces.IObjectWithTypeProperty)outputParameters.Single()).Type;
             }
             return null;
         }

@@ -28,7 +28,7 @@ namespace ServiceStudio.UIProviders
 
         public IStructureType GetIdentifierReferencedStructure(IType identifierType)
         {
-            return (identifierType as IEntityReferenceType)?.Parent;
+            return (IStructureType)(identifierType as IEntityReferenceType)?.Parent;
         }
 
 

@@ -257,6 +257,24 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// Removes the first element of the list and returns it; the list must not be empty.
+        /// </summary>
+        public static T RemoveFirst<T>(this IList<T> list) {
+            T item = list[0];
+            list.RemoveAt(0);
+            return item;
+        }
+
+        /// <summary>
+        /// Removes the last element of the list and returns it; the list must not be empty.
+        /// </summary>
+        public static T RemoveLast<T>(this IList<T> list) {
+            T item = list[list.Count - 1];
+            list.RemoveAt(list.Count - 1);
+            return item;
+        }
+
+        /// <summary>
         /// Adds the items to the set and tells how many were not in it yet.
         /// </summary>
         public static int AddRange<T>(this HashSet<T> set, IEnumerable<T> items) {

@@ -55,6 +55,10 @@ namespace BridaNia.RuntimeCommon {
             return str != null && value != null && str.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
+        public static int IndexOfIgnoreCase(this string str, string value) {
+            return str.IndexOf(value, StringComparison.OrdinalIgnoreCase);
+        }
+
         public static bool EndsWithIgnoreCase(this string str, string value) {
             return str != null && value != null && str.EndsWith(value, StringComparison.OrdinalIgnoreCase);
         }

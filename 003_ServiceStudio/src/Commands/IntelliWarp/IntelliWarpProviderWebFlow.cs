@@ -203,7 +203,7 @@ namespace ServiceStudio.Commands.IntelliWarp
                                     // is none yet, or when the current default is itself one of
                                     // the screens just created. A default chosen by the user
                                     // beforehand is kept.
-                                    if (defaultScreen == null || commandResult.NewObjects.Contains(defaultScreen))
+                                    if (defaultScreen == null || commandResult.NewObjects.Contains((ServiceStudio.PluginAPI.Model.IModelObject)defaultScreen))
                                     {
                                         IntelliWarpTrace.WriteLineVerbose("Setting '{0}' ({1}) screen as default screen", screen.Name, screen.Key);
                                         screen.OwnerESpace.DefaultScreen = screen;
@@ -393,7 +393,7 @@ namespace ServiceStudio.Commands.IntelliWarp
                             {
                                 IntelliWarpTrace.WriteLineVerbose("{0} to create a back button", "Able");
 
-                                closeButtonDescriptor.OnClickEvent.SetHandlerTarget(closeButtonWidget, clientScreenDestination);
+                                closeButtonDescriptor.OnClickEvent.SetHandlerTarget((ICustomObjectWithEventHandlers)closeButtonWidget, clientScreenDestination);
                                 var closeText = closeButtonDescriptor.ContentPlaceholder
                                     .Get(closeButtonWidget)
                                     .Widgets
@@ -477,12 +477,12 @@ namespace ServiceStudio.Commands.IntelliWarp
                             {
                                 if (linkDescriptor.OnClickEvent != null)
                                 {
-                                    linkDescriptor.OnClickEvent.SetHandlerTarget(linkCustomWidget, addButtonTargetScreen);
+                                    linkDescriptor.OnClickEvent.SetHandlerTarget((ICustomObjectWithEventHandlers)linkCustomWidget, addButtonTargetScreen);
                                     // The argument refers to the plural list data set, "Get" plus
                                     // the plural entity name plus ".List.Current", followed by the
                                     // entity and identifier names. It depends on the list screen's
                                     // data set keeping that generated name.
-                                    linkDescriptor.OnClickEvent.GetEventHandler(linkCustomWidget).SetArgument(addButtonArgument.DisplayName, $"Get{entity.GetPrettyNamePluralAllowingInvalidChars().WithoutInvalidChars()}.List.Current.{entity.Name}.{entity.GetIdentifier().Name}");
+                                    linkDescriptor.OnClickEvent.GetEventHandler((ICustomObjectWithEventHandlers)linkCustomWidget).SetArgument(addButtonArgument.DisplayName, $"Get{entity.GetPrettyNamePluralAllowingInvalidChars().WithoutInvalidChars()}.List.Current.{entity.Name}.{entity.GetIdentifier().Name}");
                                 }
 
 

@@ -67,8 +67,8 @@ public static partial class LegacyIntelliWarpModelExtensions
         // A non-null feedback message selects the template path rather than the standard nodes.
         if (intelliWarpProvider.TryGetFeedbackMessage() is not null)
         {
-            WebScreenAction action = (WebScreenAction)intelliWarpProvider.GetTemplateScreenAction("Blank")
-                .CloneObject(target);
+            WebScreenAction action = (WebScreenAction)ObjectCloner.CloneObject(intelliWarpProvider.GetTemplateScreenAction("Blank"),
+                (IImportTarget)target);
             action.SetName(name);
             return action;
         }

@@ -67,7 +67,7 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
                 // widgets, so the first entry gets no leading separator.
                 if (!recordsActionsContainer.ChildWidgets.IsEmpty())
                 {
-                    new Text(recordsActionsContainer) { Value = " | " };
+                    new Text(recordsActionsContainer, null) { Value = " | " };
                 }
 
                 var template = intelliWarpProvider.GetTemplateBlock(LegacyIntelliWarpContentSnippets.ExportToExcelInInlineActions);

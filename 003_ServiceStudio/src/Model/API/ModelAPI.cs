@@ -83,7 +83,7 @@ namespace ServiceStudio.Model.API
             }
             // The match tree is disposed at the end of the method, after the local objects have
             // been read from it.
-            using var mergeContext = new MatchTree(targetESpace, sourceESpace, isProgrammaticMerge: true);
+            using var mergeContext = new MatchTree(targetESpace, sourceESpace);
             mergeContext.IsProgrammaticMerge = true;
             // Treat this merge as a modification, so the merge performed on collections integrates the inserted objects on the local ESpace, instead of
             // directly incorporating the inserted object on a collection present on the merge source.

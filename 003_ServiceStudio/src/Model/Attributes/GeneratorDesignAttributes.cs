@@ -121,6 +121,12 @@ namespace ServiceStudio.Model
     {
     }
 
+    // [CheckInvariants] on Model/WebWidgets_Abstracts.cs (AbstractWebBlockInstance).
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class CheckInvariantsAttribute : Attribute
+    {
+    }
+
     [AttributeUsage(AttributeTargets.All, Inherited = false)]
     public sealed class CollectionMetadataGetterAttribute : Attribute
     {

@@ -10,5 +10,6 @@ namespace ServiceStudio.Model.Interfaces
 		ObjectKey EntityKey { get; }
 		ObjectKey EntityOwnerKey { get; }
 		AbstractType IdentifierType { get; }
+		AbstractEntity Parent { get; }
 	}
 }

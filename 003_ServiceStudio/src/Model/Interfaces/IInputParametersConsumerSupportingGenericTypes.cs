@@ -1,6 +1,7 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IInputParametersConsumerSupportingGenericTypes
+    public interface IInputParametersConsumerSupportingGenericTypes : IInputParametersConsumer
     {
+        System.Collections.Generic.IEnumerable<ServiceStudio.Model.Variables.AbstractGenericOutputParameter> GetOutputParameters();
     }
 }

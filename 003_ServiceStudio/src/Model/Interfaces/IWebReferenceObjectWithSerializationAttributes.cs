@@ -7,6 +7,7 @@ namespace ServiceStudio.Model.Interfaces
 	public interface IWebReferenceObjectWithSerializationAttributes: IObjectWithDefaultValue
 	{
 		void SetOriginalDefaultValue(string value);
+		ServiceStudio.Expressions.AbstractExpression OriginalDefaultValue { get; }
 		/// <summary>
 		/// Occurrence bounds are kept as strings exactly as they are serialized.
 		/// </summary>

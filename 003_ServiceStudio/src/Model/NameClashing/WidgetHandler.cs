@@ -15,7 +15,7 @@ namespace ServiceStudio.Model.NameClashing {
             // same owner.
             if (clashAgainst is WebWidgets.ReferencePlaceholder) {
                 //Reference placeholders can only be outside of references placeholders
-                return clashAgainst.Owner.GetAllChildrenOfType<ModelInterfaces.IPlaceholderWidget>().Where(obj => obj != clashAgainst).Select(obj => obj.AsAbstractObject.Name);
+                return clashAgainst.Owner.AsAbstractObject.GetAllChildrenOfType<ModelInterfaces.IPlaceholderWidget>().Where(obj => obj != clashAgainst).Select(obj => obj.AsAbstractObject.Name);
             }
 
             // Inside a block, the block's own name is reserved as well; screens add nothing extra.

@@ -17,7 +17,7 @@ using ITheme = ServiceStudio.Model.Interfaces.ITheme;
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public abstract class AbstractTheme : AbstractObject, ITheme, IThemeSignature, IMobileThemeSignature, IObjectWithPropertiesReferedByName, IReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, ServiceStudio.PluginAPI.Model.UI.ITheme, global::ServiceStudio.Model.Interfaces.ITheme
+    public abstract class AbstractTheme : AbstractObject, ITheme, IThemeSignature, IMobileThemeSignature, IObjectWithPropertiesReferedByName, IReferedByName, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, ServiceStudio.PluginAPI.Model.UI.ITheme
     {
         protected abstract void SetInvisibleStyleSheet(string value);
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractThemeValues> GetThemeValuesByProps(global::System.Collections.Generic.HashSet<string> props);

@@ -60,7 +60,7 @@ public static partial class Nodes
         /// The interface setter casts the value to IExecuteActionTarget by name; values of other
         /// types go through TryCast.
         /// </summary>
-        BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Action { get { return Action; } set { Action = this.TryCast<Model.Interfaces.IExecuteActionTarget>(value, "Action"); } }
+        BridaNia.Model.Logic.IActionSignature BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Action { get { return (BridaNia.Model.Logic.IActionSignature)Action; } set { Action = this.TryCast<Model.Interfaces.IExecuteActionTarget>(value, "Action"); } }
         BridaNia.Model.Enumerations.ExecuteActionAnimationEffectType BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.AnimationEffect { get { return (BridaNia.Model.Enumerations.ExecuteActionAnimationEffectType)AnimationEffect; } set { AnimationEffect = (BridaNia.Model.Implementation.Enumerations.ExecuteActionAnimationEffectType)value; } }
         string BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Name { get { return Name; } set { SetName(value); } }
 
@@ -74,7 +74,7 @@ public static partial class Nodes
         /// Setting a target creates a Sequence link to the given node when none exists. The value
         /// is cast to AbstractNode without a check.
         /// </summary>
-        BridaNia.Model.Logic.Nodes.IActionNode BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Target { get { return GetTarget<Model.Links.Sequence>(); } set { SetTarget<Model.Links.Sequence>(value, () => new Model.Links.Sequence(this, (AbstractNode)value)); } }
+        BridaNia.Model.Logic.Nodes.IActionNode BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Target { get { return (BridaNia.Model.Logic.Nodes.IActionNode)GetTarget<Model.Links.Sequence>(); } set { SetTarget<Model.Links.Sequence>(value, () => new Model.Links.Sequence(this, (AbstractNode)value)); } }
 
         IEnumerable<BridaNia.Model.IArgument> BridaNia.Model.Logic.Nodes.IExecuteServerActionNode.Arguments { get { return Arguments.OfType<BridaNia.Model.IArgument>(); } }
         #endregion

@@ -51,8 +51,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
             return  entityIdentifier != null &&
                     entityIdentifier.Parent != null &&
-                    entityIdentifier.Parent.IsStaticEntity && 
-                    !entityIdentifier.Parent.GetStaticRecords().IsEmpty();
+                    ((AbstractEntity)entityIdentifier.Parent).IsStaticEntity && 
+                    !((AbstractEntity)entityIdentifier.Parent).GetStaticRecords().IsEmpty();
         }
 
         /// <summary>

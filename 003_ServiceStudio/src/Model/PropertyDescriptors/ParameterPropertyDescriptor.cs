@@ -29,7 +29,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         public override bool ExcludeFromPicker(IObject obj, IObject value)
         {
             // The object's own parent is never offered as a choice, on top of the base exclusions.
-            return base.ExcludeFromPicker(obj, value) || obj.Parent.ObjectKey.Equals(value.Key);
+            return base.ExcludeFromPicker(obj, value) || obj.Parent.ObjectKey.Equals(value.AsAbstractObject.Key);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 				PropertyLogger.Log(LogLevel.Error, "SetValue Crash",
 								   () => new TelemetryParameters()
 								   {
-									   { "object", obj.ToLogInfo() },
+									   { "object", obj.AsAbstractObject.ToLogInfo() },
 									   { "property", ToLogInfo() }
 								   });
 

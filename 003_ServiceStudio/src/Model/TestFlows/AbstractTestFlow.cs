@@ -91,7 +91,7 @@ public static partial class TestFlows
         /// PropertyDescriptor object to Description property
         /// </summary>
         public static readonly DescriptionPropertyDescriptor<ServiceStudio.Model.TestFlows.AbstractTestFlow> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ServiceStudio.Model.TestFlows.AbstractTestFlow>(
-            new PropertyDescriptors.PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyTypeExtensions.GetPropertyType(ServiceStudio.Model.TestFlows.AbstractTestFlow.DescriptionPropertyMetadata), // Property Type
+            new PropertyDescriptors.PropertyDescriptorInfo(global::BridaNia.MetaModel.Enumerations.PropertyType.Description, // Property Type
                        "Description", // Name
                        "Description", // Friendly Name
                        null, // Category

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

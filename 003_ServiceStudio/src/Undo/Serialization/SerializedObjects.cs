@@ -95,7 +95,7 @@ namespace ServiceStudio.Undo.Serialization
         /// </summary>
         public bool CheckIfShouldEmbedAndHandleChildrenSerialization(ITrackableObject obj, ChildrenAddActionDelegate childrenAddAction)
         {
-            this.MustBeSet(serializedIds);
+            DebugExtensions.MustBeSet(serializedIds);
 
             bool embed;
             if (serializedIds.Contains(obj.Id))
@@ -183,7 +183,7 @@ namespace ServiceStudio.Undo.Serialization
         {
             // Only valid during GetObjects; objects register themselves so references back to them
             // resolve.
-            this.MustBeSet(deserializedObjects);
+            DebugExtensions.MustBeSet(deserializedObjects);
 
             deserializedObjects[obj.Id] = obj;
         }
