@@ -29,6 +29,43 @@ namespace ServiceStudio
             GhostUiPattern.Common.UiOtherInputCurrUrlEntityKey };
 
         /// <summary>
+        /// Local key of the identifier that Service Studio gives a protected or static reference
+        /// entity in place of its own attributes (see ReferenceEntity.StripAttributes).
+        /// </summary>
+        public static readonly LocalKeyValue IdLocalKey = LocalKeyValue.EntityAttribute; // chosen: the tree holds no value for this
+
+        /// <summary>
+        /// Maps a saved expression element tag to a factory for an empty element that is then
+        /// filled from the stored attributes. The keys are the elements' TagName values.
+        /// </summary>
+        public static readonly Dictionary<string, Func<ParsedExpression, ExpressionElement>> TagsToExpressionElements = new Dictionary<string, Func<ParsedExpression, ExpressionElement>>
+        {
+            { "Argument", e => new ArgumentWithValueExpression(e) },
+            { "BinaryOperation", e => new BinaryOperation(e) },
+            { "Boolean", e => new BooleanLiteral(e) },
+            { "Call", e => new CallFunction(e) },
+            { "CompoundCall", e => new CompoundCall(e) },
+            { "CompoundIdentifier", e => new CompoundIdentifier(e) },
+            { "Date", e => new DateLiteral(e) },
+            { "DateTime", e => new DateTimeLiteral(e) },
+            { "Decimal", e => new DecimalLiteral(e) },
+            { "EmptyArgument", e => new EmptyArgumentExpression(e) },
+            { "Identifier", e => new Identifier(e) },
+            { "Indexer", e => new Indexer(e) },
+            { "Integer", e => new IntegerLiteral(e) },
+            { "ListLiteral", e => new ListLiteralElement(e) },
+            { "RecordLiteral", e => new RecordLiteralElement(e) },
+            { "RecordLiteralField", e => new RecordLiteralFieldElement(e) },
+            { "Text", e => new TextLiteral(e) },
+            { "Time", e => new TimeLiteral(e) },
+            { "UnaryOperation", e => new UnaryOperation(e) }
+        };
+
+        /// <summary>Tree folder and tab of entities (the names the entity kinds use).</summary>
+        public const string E_SPACE_TREE_FOLDER_ENTITIES = "Entities";
+        public const string E_SPACE_TREE_TAB_DATA = "Data";
+
+        /// <summary>
         /// Tag names are compared exactly. Kinds such as LongInteger, Currency and Email are not in
         /// this list, so they do not count as literals.
         /// </summary>
@@ -343,8 +380,8 @@ namespace ServiceStudio
             public const string PreviousValueNameSuffix = ".Name";
             public const string PreviousValueNameUsedInReferenceSuffix = ".NameUsedInReference";
 
-            public static readonly IPropertyMetadata Key = new FrameworkPropertyMetadata("Key", "Key", true, true);
-            public static readonly IPropertyMetadata GeneralHash = new FrameworkPropertyMetadata("GeneralHash", "GeneralHash", true, true);
+            public static readonly IPropertyMetadata Key = new FrameworkPropertyMetadata("Key", "Key", true, true, false);
+            public static readonly IPropertyMetadata GeneralHash = new FrameworkPropertyMetadata("GeneralHash", "GeneralHash", true, true, false);
             public static readonly IPropertyMetadata CompilationHash = new FrameworkPropertyMetadata("CompilationHash", true, false);
             public static readonly IPropertyMetadata CompilationInterfaceHash = new FrameworkPropertyMetadata("CompilationInterfaceHash", true, false);
             public static readonly IPropertyMetadata DebuggerHash = new FrameworkPropertyMetadata("DebuggerHash", true, false);

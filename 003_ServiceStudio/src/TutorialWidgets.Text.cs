@@ -42,6 +42,18 @@ namespace ServiceStudio
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ValuePropertyDescriptor, ValuePropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
                     }
+
+                    // moved from Model/TutorialWidgets.17.cs: a DeclaredProperties override no base declares (the built
+                    // Kind lists the same custom style property in Properties, Model/TutorialWidgets.14.cs)
+                    public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> DeclaredProperties
+                    {
+                        get
+                        {
+                            // Text declares only the custom style property and no child collections,
+                            // so it cannot hold child widgets.
+                            yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        }
+                    }
                 }
             }
         }

@@ -263,6 +263,15 @@ namespace BridaNia.Model.Implementation {
         public readonly static ObjectKey SilkUIFrameworkScriptAction = ObjectKey.NewKey(new Guid("9fc39135-2860-42e1-996e-5ac6292a421a"));
         public readonly static ObjectKey SilkUIFrameworkReadyAction = ObjectKey.NewKey(new Guid("b44b5298-ad36-4f9f-b1f9-fa79c4a4aa9a"));
         #endregion
+        #region Authentication (LDAP) Extension
+        public readonly static ObjectKey LdapSearchActionKey = ObjectKey.NewKey(new Guid("9f4e5a08-5b0e-4b37-8d9a-93b2ae60292e")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapSearchFilterParameterKey = ObjectKey.NewKey(new Guid("1f4e5903-989c-4cbc-b924-73a9a0847fdc")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapSearchWithAuthenticationTypeActionKey = ObjectKey.NewKey(new Guid("0fa20c58-c71d-4f58-aeeb-a7fd1d4aa01d")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapSearchWithAuthenticationTypeFilterParameterKey = ObjectKey.NewKey(new Guid("71de50c4-ba39-445e-b21a-19a0dd2270b6")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapLoginActionKey = ObjectKey.NewKey(new Guid("a5c3c871-d32f-4cf5-9428-02528c791199")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapLoginFilterParameterKey = ObjectKey.NewKey(new Guid("7cd1ec9c-fee7-4a4f-a6a8-a3222e6fa226")); // chosen: the tree holds no value for this
+        public readonly static ObjectKey LdapFilterEncodeActionKey = ObjectKey.NewKey(new Guid("c4e760c2-bc32-422f-8c9e-34c8095e6fa3")); // chosen: the tree holds no value for this
+        #endregion
         #region Workflow Management
         /// <summary>
         /// The workflow actions in this region, apart from TenantSwitch further up, are all listed

@@ -21,6 +21,15 @@ namespace BridaNia.Model.Implementation
         public const string DATABASE_CATEGORY_NAME = "Database";
         public const string CLIENT_ENTITIES_CATEGORY_NAME = "Local Storage";
 
+        // Name of the site property that holds the application's name, and the suffixes of the
+        // elements named after the module (its user role, theme, data model and diagram), which
+        // follow a module rename (ESpace.OnBeforeNameChange).
+        public const string SITE_PROPERTY_APPLICATION_NAME = "ApplicationName"; // chosen: the tree holds no value for this
+        public const string USERROLE_SUFFIX = "User"; // chosen: the tree holds no value for this
+        public const string THEME_SUFFIX = "Theme"; // chosen: the tree holds no value for this
+        public const string DATAMODEL_SUFFIX = "DataModel"; // chosen: the tree holds no value for this
+        public const string DIAGRAM_SUFFIX = "Diagram"; // chosen: the tree holds no value for this
+
         public static class SystemActionsNames
         {
             public const string OnDeliveryReport = "OnDeliveryReport";

@@ -36,7 +36,7 @@ namespace BridaNia.Model.Implementation
             return sequenceChildCollections.Contains(Pair.Create<string, CollectionIndex> (parentTagName, index));
         }
 
-        public static bool IsSingletonChildCollection(string objectTagName, CollectionIndex collectionIndex){
+        public static bool IsSingletonChildCollection(this string objectTagName, CollectionIndex collectionIndex){
             // TextResources counts as a singleton collection for every tag, so it is tested before
             // the set lookup and needs no entry per tag in singletonChildCollections.
             return collectionIndex == CollectionIndex.TextResources || singletonChildCollections.Contains (new Pair<string,CollectionIndex> (objectTagName,collectionIndex));

@@ -1167,5 +1167,12 @@ namespace BridaNia.Model.Implementation {
         Window = 1050,
         saClientAction = 1051,
         version31 = 1052,
+        // The classes of a custom widget block (ServiceStudio.Model.SoftwareUnitClasses, used by
+        // NRWebWidgets.CustomWidget in 003); numbers past those in use.
+        COMM_BLOCK = 1053,
+        WEB_COMM_BLOCK = 1054,
+        WEB_LIST_BLOCK = 1055,
+        FORM_COMM_BLOCK = 1056,
+        GENERIC_INPUT_COMM_BLOCK = 1057,
     }
 }

@@ -17,5 +17,14 @@ namespace BridaNia.Model {
             node.VerticalPosition = reference.VerticalPosition + RowSpacing;
             return node;
         }
+
+        /// <summary>
+        /// Puts node one row over reference, in the same column, and returns node.
+        /// </summary>
+        public static T Above<T>(this T node, IFlowNode reference) where T : IFlowNode {
+            node.HorizontalPosition = reference.HorizontalPosition;
+            node.VerticalPosition = reference.VerticalPosition - RowSpacing;
+            return node;
+        }
     }
 }

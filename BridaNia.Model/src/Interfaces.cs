@@ -175,7 +175,7 @@ namespace BridaNia.Model {
         IEnumerable<IMobileFlow> MobileFlows { get; }
         IEnumerable<IMobileTheme> MobileThemes { get; }
         ISystemException NotRegisteredException { get; }
-        BridaNia.Model.Extensions.IType ObjectType { get; }
+        BridaNia.Model.Types.IType ObjectType { get; }
         ISystemEvent OnApplicationReady { get; }
         ISystemEvent OnApplicationResume { get; }
         ISystemEvent OnBeginWebRequest { get; }

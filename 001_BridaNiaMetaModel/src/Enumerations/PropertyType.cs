@@ -441,5 +441,7 @@ namespace BridaNia.MetaModel.Enumerations
         ExecutedSQL,
         AjaxRefreshTarget,
         Internal,
+        // Used by ServiceStudio.Framework (003) and missing here; appended after the members in use.
+        Format,
     }
 }

@@ -52,7 +52,7 @@ namespace ServiceStudio.Commands
 				// parent display name.
 				if (!MultipleTargetCommand.GetParentDisplayName(GetRealTarget(target, targetPresenter), targetPresenter).IsEmpty())
 				{
-					ChangeCurrentCommandDescription(targetPresenter.Aggregator, "Add " + GetCurrentCommandDescription(targetPresenter.Aggregator));
+					Command.ChangeCurrentCommandDescription(targetPresenter.Aggregator, "Add " + Command.GetCurrentCommandDescription(targetPresenter.Aggregator));
 				}
 
 				CommandResult result = base.InnerExecute(target, targetPresenter);

@@ -370,7 +370,8 @@ namespace ServiceStudio.CopyPaste
                               Func<AbstractObject, bool> isInClipboard,
                               AnonymousTypesInfo anonymousTypes,
                               IDictionary<AbstractObject, IList<XAttribute>> externalReferences,
-                              SourceSelection sourceSelection)
+                              SourceSelection sourceSelection,
+                              bool includeChildren = true)
             {
                 rootElem = new XStreamingElement(objToSerialize.TagName);
                 currElem = rootElem;
@@ -384,7 +385,10 @@ namespace ServiceStudio.CopyPaste
                 addToObjectsInClipboard(objToSerialize, objToSerialize.AbstractObjectKind.GetImportAdditionalDataDictionary(objToSerialize));
                 objToSerialize.SavePropertyAttributes(this);
                 objToSerialize.SavePropertyElements(this);
-                objToSerialize.SaveChildren(this);
+                if (includeChildren)
+                {
+                    objToSerialize.SaveChildren(this);
+                }
             }
 
             public override void AddElement(IPropertyMetadata property, string value)
@@ -1454,6 +1458,22 @@ namespace ServiceStudio.CopyPaste
                                                                                   LoadChildren));
             }
 
+            /// <summary>
+            /// Imports the element again under another parent, with the element's own additional
+            /// data so that the conversions into that parent apply; the source key was already
+            /// used by the first import, so the new object gets a fresh one.
+            /// </summary>
+            public AbstractObject CreateInParentAndConvert(XElement elem, IImportTarget parent, Func<string, IImportAdditionalData> sourceAdditionalData)
+            {
+                CurrentElement = elem;
+                return importer.ImportObject(null, sourceAdditionalData, AbstractObjectKind.WithTagName(CurrentElementTagName),
+                                             parent,
+                                             LoadCriticalData,
+                                             //No aggregated objects here, since widgets are not part of this pass
+                                             (AbstractObject obj) => {},
+                                             LoadChildren);
+            }
+
             protected override void InnerLoadObject(AbstractObject obj, AbstractObject parent, bool isLazyLoading)
             {
                 throw new InvalidOperationException();
@@ -1629,6 +1649,7 @@ namespace ServiceStudio.CopyPaste
 
             public IEnumerable<AbstractObject> Execute(IImportTarget realTarget, AbstractObject target, ICollection<string> conversionWarnings, CancellationToken cancellationToken = default)
             {
+                this.conversionWarnings = conversionWarnings;
                 // Snapshotted because loading can import more objects while iterating.
                 var importedObjs = importer.ImportedObjects.ToArray();
                 
@@ -1822,6 +1843,69 @@ namespace ServiceStudio.CopyPaste
             {
                 obj.LoadCriticalPropertyAttributes(this);
             }
+            // Only called (and only valid) from a conversion that skips children: the defaults of
+            // obj come from a live object of the source eSpace, whose attributes are written with
+            // this clipboard's serializer and read in place of the pasted element.
+            public void LoadDefaultDataFromDifferentSource(IKindConversion currentConversion, AbstractObject obj, AbstractObject source)
+            {
+                DebugExtensions.MustBeTrue(currentConversion.SkipChildren);
+
+                var pastedElement = CurrentElement;
+                try
+                {
+                    CurrentElement = SerializeAttributesOf(source);
+                    if (obj.AbstractObjectKind == source.AbstractObjectKind)
+                    {
+                        obj.LoadCriticalPropertyAttributes(this);
+                        obj.LoadPropertyAttributes(this);
+                    }
+                    else
+                    {
+                        var sourceAdditionalData = source.AbstractObjectKind.GetImportAdditionalData(source, false);
+                        // Exactly one allowed conversion must target obj's kind. Single throws
+                        // otherwise.
+                        var conversion = KindConversion.GetAllowedConversions((IImportTarget)obj.GetParent(), source.AbstractObjectKind, sourceAdditionalData)
+                            .Single(conv => conv.TargetKind == obj.AbstractObjectKind);
+                        conversion.ConvertCriticalPropertyAttributes(obj, this, sourceAdditionalData);
+                        conversion.Convert(obj, this, sourceAdditionalData, conversionWarnings);
+                    }
+                }
+                finally
+                {
+                    CurrentElement = pastedElement;
+                }
+            }
+
+            /// <summary>
+            /// The attributes and property elements of a live object (not its children), in the
+            /// clipboard format.
+            /// </summary>
+            private static XElement SerializeAttributesOf(AbstractObject source)
+            {
+                var serializer = new Serializer(source, (ao, additionalData) => { }, ao => false, new AnonymousTypesInfo(),
+                                                new Dictionary<AbstractObject, IList<XAttribute>>(), new SourceSelection(source.ToEnumerable<ServiceStudio.DragDrop.IDraggableObject>(), null),
+                                                includeChildren: false);
+                return XElement.Parse(serializer.XmlData.ToString());
+            }
+
+            // Only called (and only valid) from a conversion that skips children: the element being
+            // read is pasted again under newParent and loaded there.
+            public void ConvertAgainToNewParent(IKindConversion currentConversion, IImportTarget newParent)
+            {
+                DebugExtensions.MustBeTrue(currentConversion.SkipChildren);
+
+                var pastedElement = CurrentElement;
+                try
+                {
+                    var newObj = firstPassDeserializer.CreateInParentAndConvert(pastedElement, newParent, additionalDataGetter[GetOwnKey()]).AndCheckNotNull();
+                    RecursiveInnerLoad(newObj, conversionWarnings);
+                }
+                finally
+                {
+                    CurrentElement = pastedElement;
+                }
+            }
+
             public void ConvertAgainToNewChild(AbstractObject obj, CollectionIndex childCollectionIndex, ICollection<string> warnings)
             {
                 var tmpObj = firstPassDeserializer.CreateChildAndConvert(CurrentElement, obj, childCollectionIndex).AndCheckNotNull();
@@ -1873,6 +1957,7 @@ namespace ServiceStudio.CopyPaste
             private readonly FirstPassDeserializer firstPassDeserializer;
             private readonly Importer importer;
             private readonly ImportAdditionalDataGetter additionalDataGetter;
+            private ICollection<string> conversionWarnings;
             private readonly HashSet<string> propertiesToIgnore = new HashSet<string>();
             private readonly Dictionary<string, string> propertiesForcedValues = new Dictionary<string, string>();
             private readonly Dictionary<string, string> mappedProperties = new Dictionary<string, string>();

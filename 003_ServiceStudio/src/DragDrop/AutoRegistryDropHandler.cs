@@ -48,7 +48,7 @@ namespace ServiceStudio.DragDrop
 			{
 				// With testOnly the setter may not run, so the result only reports whether linking
 				// is possible.
-				if (dropTarget.AsAbstractObject.OwnerESpace.TryCreateReference(s =>
+				if (ModelExtensions.TryCreateReference(dropTarget.AsAbstractObject.OwnerESpace, s =>
 				   {
 					   setter(dropTarget, s);
 				   }, src, testOnly))
@@ -76,21 +76,21 @@ namespace ServiceStudio.DragDrop
 		{
 			// Both the new kind and the dragged object's kind must be allowed under the target
 			// before anything is created.
-			if (resultKind != null && AllowedDropTypes.LinkCreateOrLinkUpdate.IsSetIn(allowedDropTypes) && objectBeingDragged is SourceType src && resultKind.IsAllowedIn(dropTarget) &&
-				src.AsAbstractObject().AbstractObjectKind.IsAllowedInRuntimeKind(dropTarget) && isValid(src))
+			if (resultKind != null && AllowedDropTypes.LinkCreateOrLinkUpdate.IsSetIn(allowedDropTypes) && objectBeingDragged is SourceType src && resultKind.AsAbstractObjectKind.IsAllowedIn(dropTarget) &&
+				src.AsAbstractObject.AbstractObjectKind.IsAllowedInRuntimeKind(dropTarget) && isValid(src))
 			{
 				ResultType result = null;
-				if (dropTarget.OwnerESpace.TryCreateReference(s =>
+				if (ModelExtensions.TryCreateReference(dropTarget.OwnerESpace, s =>
 				{
 					// The new object is created inside the reference creation call, so result
 					// stays null when that call does not run the action.
-					result = (ResultType)resultKind.CreateInstanceInParent(dropTarget);
+					result = (ResultType)(object)resultKind.CreateInstanceInParent(dropTarget);
 					setter(result, s);
 				}, src, testOnly))
 				{
 					// The last argument is true, marking this as a creation, unlike the update
 					// path which passes false.
-					return new DropResult(new DropFeedback(DropType.LinkCreate, resultKind.GetIconForObject(src.AsAbstractObject, false), src.AsAbstractObject.DisplayName), resultKind.AsAbstractObjectKind, result?.AsAbstractObject, true);
+					return new DropResult(new DropFeedback(DropType.LinkCreate, resultKind.AsAbstractObjectKind.GetIconForObject(src.AsAbstractObject, false), src.AsAbstractObject.DisplayName), resultKind.AsAbstractObjectKind, result?.AsAbstractObject, true);
 				}
 			}
 			return null;

@@ -228,7 +228,7 @@ namespace ServiceStudio.DragDrop
                 return null;
             }
 
-            var attribute = UIProviders.PictureCommands.TryGetPictureAttribute(structureType, ContentNode);
+            var attribute = ServiceStudio.PluginAPI.Model.UI.UIProviders.PictureCommands.TryGetPictureAttribute(structureType, ContentNode);
             if (attribute == null)
             {
                 return null;
@@ -241,7 +241,7 @@ namespace ServiceStudio.DragDrop
         private IEnumerable<IScreenDataElement> InnerGetAllFields()
         {
             // If no widget can show the type, nothing is yielded, even for a structure.
-            if (Type != null && UIProviders.WidgetFactory.GetWidgetDescriptorForType(Type.TypeKind, ContentNode) == null)
+            if (Type != null && ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptorForType(Type.TypeKind, ContentNode) == null)
             {
                 yield break;
             }

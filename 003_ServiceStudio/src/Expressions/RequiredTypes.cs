@@ -145,6 +145,13 @@ namespace ServiceStudio.Expressions {
 			return false;
 		}
 
+		/// <summary>
+		/// Under subtyping, a type fits a required type when it is a subtype of it.
+		/// </summary>
+		private static Boolean IsTypeCompatible(ExpressionTypeReference requiredType, ExpressionTypeReference type) {
+			return TypeConversion.HasSubtypingConversionTo(type.Type, requiredType.Type);
+		}
+
 		public Boolean Matches(ScopeEntry scopeEntry) {
 			return this.Matches(scopeEntry, this.allowsSubtypingConversions);
 		}

@@ -78,7 +78,7 @@ namespace ServiceStudio.Merge {
 
 		private static string SequenceToString(ISSSequence seq) {
             var result = new StringBuilder();
-            foreach (var obj in seq) {
+            foreach (var obj in seq.AsAbstractObjectEnumerable) {
                 if (result.Length != 0) {
                     result.Append(", ");
                 }

@@ -15,6 +15,12 @@ namespace ServiceStudio.Merge
 	/// </summary>
 	internal sealed partial class FlowNodesMatcher : SpecificChildrenTypeMatcher<AbstractFlow, AbstractNode>
 	{
+		// The decay of the edge factor at each propagation step, the most steps run, and the least
+		// normalised sigma for a pair to be matched (0.5 is Match.GetSimilarity's neutral value).
+		// chosen: the tree holds no value for this
+		private const float Decay = 0.5f;
+		private readonly int MaxIterations = 10;
+		private readonly float MinSigma = 0.5f;
 		internal AbstractFlow localFlow;
 		internal AbstractFlow foreignFlow;
         private static Formula CreateFormula()

@@ -118,6 +118,38 @@ namespace ServiceStudio.Merge{
         {            
         }
 
+        /// <summary>
+        /// The tree of the compare and merge: the roots are matched at once; a base root makes it a
+        /// 3-way merge. The two-way trees import foreign text at once, the others postpone it.
+        /// </summary>
+        public MatchTree(AbstractObject localRoot, AbstractObject foreignRoot, AbstractObject baseRoot, bool matchByStructureInsteadOfIdentity, bool postponeImportFromForeign, IMergeMetricsContext mergeMetricsContext, bool automaticMerge)
+        {
+            MatchByStructureInsteadOfIdentity = matchByStructureInsteadOfIdentity;
+            PostponeImportFromForeign = postponeImportFromForeign;
+            MergeMetricsContext = mergeMetricsContext;
+            TryAutomaticMergeNonMergeUnitObjects = automaticMerge;
+            Is3Way = baseRoot != null;
+            AddRoot(localRoot, foreignRoot, baseRoot);
+            IsReady = true;
+        }
+
+        /// <summary>
+        /// A two-way tree whose diff leaves out the properties and objects that the filters name and
+        /// whose children are not set up where skipSetupChildren says so. keepMatches keeps the
+        /// matches by key and the ones given through OverrideMatch instead of running the specific
+        /// matchers; someSourceNodeMatchesAreDirty discards matches left on the roots by an earlier tree.
+        /// </summary>
+        public MatchTree(AbstractObject localRoot, AbstractObject foreignRoot, Func<PropertyPair, bool> skipProperty, Func<Match, bool> skipObject = null,
+            Func<Match, CollectionMetadata, bool> skipSetupChildren = null, bool keepMatches = false, bool someSourceNodeMatchesAreDirty = false)
+        {
+            this.skipProperty = skipProperty;
+            this.skipObject = skipObject;
+            this.skipSetupChildren = skipSetupChildren;
+            SkipSpecificMatchers = keepMatches;
+            AddRoot(localRoot, foreignRoot, null, someSourceNodeMatchesAreDirty);
+            IsReady = true;
+        }
+
         internal bool IsReady { get; }
 
         public bool CurrentMergeStateIsInitialized()

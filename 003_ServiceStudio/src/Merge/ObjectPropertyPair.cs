@@ -68,9 +68,9 @@ namespace ServiceStudio.Merge
                     ret.Add(structure.ListType.Match);
                 }
 
-                if (GetValue(MergeSource.Foreign) is IAnonymousType anonymousStructure)
+                if (GetValue(MergeSource.Foreign) is IAnonymousType and AbstractType anonymousStructure)
                 {
-                    ret.AddRange(anonymousStructure.NamedRecordsInUse.Select(rec => rec.Match));
+                    ret.AddRange(anonymousStructure.GetNamedRecordsInUse().Select(rec => rec.Match));
                 }
                 
                 // the property of type may not be the only way to get the (possible) new type

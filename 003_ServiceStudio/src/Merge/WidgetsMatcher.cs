@@ -12,6 +12,16 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Merge {
     sealed partial class WidgetsMatcher : SpecificChildrenTypeMatcher<AbstractContentNode, AbstractWidget> {
+        // The pair that marks a widget moved on the other side, shown in the merge view.
+        // chosen: the tree holds no value for this
+        internal const string MovedPropertyName = "Widget position";
+        internal const string MovedPropertyValue = "The widget was moved";
+        // Least similarity for two widgets to be paired, and the weights of an equal property and of
+        // a table row's position in the similarity sum (the other weights stand in GetSimilarity).
+        // chosen: the tree holds no value for this
+        private const double MinimumSimilarity = 0.2;
+        private const double WeightAttributes = 0.1;
+        private const double WeightIndexInParentTr = 0.01;
         private HashSet<AbstractWidget> widgetsWithKeyColision;
         private HashSet<AbstractWidget> movedLocalWidgets;
         internal AbstractContentNode localContentNode;
@@ -610,8 +620,7 @@ namespace ServiceStudio.Merge {
                     }
                 }
 
-                // Closeness in position adds a small bonus. For table rows WeightIndexInParentTr
-                // is used instead, so row order weighs differently.
+                // Closeness in position adds a small bonus; table rows take WeightIndexInParentTr.
                 sim += DistanceToSimilarity(indexInParent - node.indexInParent, (this is ITableRow) ? WeightIndexInParentTr : 0.01f);
 
                 return sim;

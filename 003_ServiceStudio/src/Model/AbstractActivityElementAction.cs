@@ -26,7 +26,7 @@ using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
 
 using Key = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
-using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; 
+using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using ActivityElementActions = global::ServiceStudio.Model.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; 
 using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model
 {

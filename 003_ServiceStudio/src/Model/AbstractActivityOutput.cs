@@ -671,7 +671,7 @@ namespace ServiceStudio.Model {
          get {
             // Event-generated outputs have a key derived from a fixed local key and the parent
             // key; without a parent this is always false.
-            return this.GetParent() != null && Key == BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey(BridaNia.ObjectKeys.LocalKeyValue.ID_9ifz3hviiux4mrghdchrbi3kw, this.GetParent().Key);
+            return this.GetParent() != null && Key == BridaNia.MetaModel.LocalKeyValueExtensions.ToObjectKey((BridaNia.ObjectKeys.LocalKeyValue)365, this.GetParent().Key);
           }
        }
 

@@ -43,31 +43,6 @@ namespace ServiceStudio.Model
 
 				public AbstractAjaxEventScopeEntry(ScopeEntry parent, AbstractObject context, AbstractAjaxEvent owner) : base(parent, context, owner) { }
 			}
-			/// <summary>
-			/// Only the previous name of a broken destination is reported; when no previous value
-			/// exists the sequence is empty.
-			/// </summary>
-			IEnumerable<string> IReferer.PreviousNamesUsedInReference {
-				get {
-					if (PreviousDestinationValue != null) {
-						yield return PreviousDestinationValue.PreviousName;
-					}
-				}
-			}
-			
-			/// <summary>
-			/// The base referees come first and the destination comes last, and only when it is
-			/// set.
-			/// </summary>
-			public IEnumerable<AbstractObject> Referees {
-				get {
-					foreach (var referee in base.Referees) {
-						yield return referee;
-					}
-					if (_destination != null)
-						yield return _destination.AsAbstractObject;
-				}
-			}
 		}
 	}
 }

@@ -112,6 +112,17 @@ namespace ServiceStudio.Model
 			CreateOrUpdateTranslationBehavior(id, behavior);
 		}
 
+		// Arguments and Destination are implemented by each event class that has them (AbstractAjaxEvent,
+		// EventHandler, LinkOnClick, ...); like the IReferer members below, they throw on this type.
+		IEnumerable<BridaNia.Model.IArgument> IBuiltinEvent.Arguments {
+			get { throw new System.InvalidOperationException(); }
+		}
+
+		BridaNia.Model.IObjectSignature IBuiltinEvent.Destination {
+			get { throw new System.InvalidOperationException(); }
+			set { throw new System.InvalidOperationException(); }
+		}
+
 		#endregion
 
 		bool IIntermediateObject.ContributesWithProperties(bool forceShowHiddenProperties) {
@@ -133,6 +144,10 @@ namespace ServiceStudio.Model
 		
 		#endregion
 		
+		IEnumerable<string> IObjectThatTriggersEvent.PreviousNames {
+			get { throw new System.InvalidOperationException(); }
+		}
+
 		#region IReferer
 		IEnumerable<AbstractObject> IReferer.ReferedObjects {
 			get { throw new System.InvalidOperationException(); }

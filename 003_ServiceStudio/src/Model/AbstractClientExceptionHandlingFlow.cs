@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
 
 		public static readonly PropertyMetadata IsAsyncOverridePropertyMetadata = new PropertyMetadata(
 				"IsAsyncOverride",
-				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncOverrideDescription,
+				ServiceStudio.Properties.Resources.ElementProperty_IsAsyncOverrideDescription,
 				false,
 				string.Empty,
 				true,
@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
 		
 				public static readonly PropertyMetadata IsAsyncPropertyMetadata = new PropertyMetadata(
 				"IsAsync",
-				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncDescription,
+				ServiceStudio.Properties.Resources.ElementProperty_IsAsyncDescription,
 				false,
 				string.Empty,
 				true,

@@ -129,16 +129,6 @@ namespace ServiceStudio.Model
             IReferer,
             BridaNia.Model.Logic.ISystemEvent
         {
-            /// <summary>
-            /// The base children come first; the folder is appended last and only when it exists,
-            /// so callers never receive a null entry.
-            /// </summary>
-            public IEnumerable<AbstractObject> GetEnumerator()
-            {
-                foreach (AbstractObject obj in base.GetEnumerator()) yield return obj;
-
-                if (_folder != null) yield return _folder;
-            }
 
             #region Classes
 

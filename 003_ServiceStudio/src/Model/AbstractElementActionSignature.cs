@@ -21,7 +21,7 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
+	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, ServiceStudio.Model.Interfaces.IReferedInScope, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
 		private ISSSequence<Variables.GenericInputParameter> _inputParameters;
 		private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
 		private ISSSequence<AbstractMetadata> _metadata;

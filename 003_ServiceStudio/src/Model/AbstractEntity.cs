@@ -34,7 +34,6 @@ using ServiceStudio.ExpressionParser;
 using ServiceStudio.Merge;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI.Commands;
-using ActionType = ServiceStudio.Model.EntityActions.ActionType;
 using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Presenter;

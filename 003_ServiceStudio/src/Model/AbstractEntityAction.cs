@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override AbstractType ParameterTypeResolver(ConstantTypeSignature typeSignature)
         {
-            if (typeSignature.Type == TypeSignatureType.Anonymous)
+            if (typeSignature.Type == ConstantTypeSignature.SignatureType.BasicType)
             {
                 switch (typeSignature.BasicType)
                 {

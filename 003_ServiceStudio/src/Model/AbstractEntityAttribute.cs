@@ -149,7 +149,7 @@ namespace ServiceStudio.Model
 
         string IAttributeSignature.Name { get { return Name; } }
 
-        IBasicType IEntityAttributeSignature.DataType { get { return Type; } }
+        IBasicType IEntityAttributeSignature.DataType { get { return (IBasicType)Type; } }
 
         BridaNia.Model.Enumerations.DeleteRule IEntityAttributeSignature.DeleteRule { get { return (BridaNia.Model.Enumerations.DeleteRule)DeleteRule; } }
 
@@ -594,9 +594,15 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return Key == Constants.AuditingUsernameKey.ToObjectKey(GetParent().Key);
+                return Key == FrameworkConstants.IdLocalKey.ToObjectKey(GetParent().Key);
             }
         }
+
+        /// <summary>
+        /// Whether the attribute may be picked for an aggregate's preview: neither a tenant
+        /// identifier nor the identifier that Service Studio makes up for a reference entity.
+        /// </summary>
+        public bool CanBeUsed => !IsTenantIdAttribute && !IsHiddenIdentifier;
 
         /// <summary>
         /// Checks if this attribute can appear in an "Order By" clause of a query...

@@ -17,6 +17,9 @@ namespace ServiceStudio.Model
         public static readonly PropertyMetadata NamePropertyMetadataDefault;
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractEntityIndexAttribute> GetIndexAttributes();
         public abstract global::ServiceStudio.Model.AbstractEntityIndexKind AbstractEntityIndexKind { get; }
+    // Text columns longer than this are long texts, which cannot be ordered or indexed (the same 2000 as
+    // AbstractEntityAttribute's ordering check).
+    private const int LongTextLength = 2000; // chosen: the tree holds no value for this
     private string _name;
     private string _description;
     private bool _unique;
@@ -79,7 +82,7 @@ namespace ServiceStudio.Model
       // Deleting the last indexed column deletes the index itself, so an index is never left with
       // no columns after such a delete. The check runs after the child is removed, so the removed
       // column no longer counts.
-      if (reason == UpdateReason.ChildDeleted && collection.Index == (CollectionIndex)AbstractObjectCollections.EntityIndex_IntermediateObjects)
+      if (reason == UpdateReason.ChildDeleted && collection.Index == CollectionIndex.IndexAttributes)
       {
         if (GetIndexAttributes().IsEmpty())
         {
@@ -103,7 +106,7 @@ namespace ServiceStudio.Model
 
     #region AbstractObjectKind
 
-    public sealed override AbstractObjectKind AbstractObjectKind { get { return ModelKinds.AbstractEntityIndex; } }
+    public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractEntityIndexKind; } }
 
     #endregion
 

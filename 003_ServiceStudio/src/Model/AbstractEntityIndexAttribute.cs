@@ -30,8 +30,8 @@ namespace ServiceStudio.Model
 
     #region AbstractObjectKind
 
-    public sealed override AbstractObjectKind AbstractObjectKind { get { return ModelKinds.AbstractEntityIndexAttribute; } }
-    IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind { get { return ModelKinds.AbstractEntityIndexAttribute; } }
+    public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractEntityIndexAttributeKind; } }
+    IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind { get { return AbstractEntityIndexAttributeKind; } }
 
     #endregion
 

@@ -18,7 +18,7 @@ using C5;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Merge;
 using Action = System.Action;
-using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
+using Interfaces = ServiceStudio.Model.Interfaces;
 using Argument = ServiceStudio.Model.Argument;
 using NRFlows = ServiceStudio.Model.NRFlows;
 

@@ -16,7 +16,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using static BridaNia.Model.Implementation.NodeImplementation;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Telemetry;
 using System;
@@ -29,7 +28,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public abstract partial class AbstractExecuteAction : AbstractNode, IDownloadAndOpenTarget, IArgumentParametersConsumer, ITypeSuggestionsProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IInputParametersConsumer
+        public abstract partial class AbstractExecuteAction : AbstractNode, IDownloadAndOpenTarget, IArgumentParametersConsumer<IInputParameter>, ITypeSuggestionsProvider, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IInputParametersConsumer
         {
             private bool settingName;
             private bool refreshingName; // set while the name is being refreshed
@@ -48,7 +47,7 @@ namespace ServiceStudio.Model
                 return new ServiceStudio.Model.Argument(this);
             }
 
-            IInputParametersProvider IInputParametersConsumer.ParametersProvider => Action;
+            IInputParametersProvider IInputParametersConsumer.ParametersProvider => (IInputParametersProvider)Action;
             #endregion IArgumentParametersConsumer Implementation
 
 
@@ -616,7 +615,7 @@ namespace ServiceStudio.Model
                     // Any other server-call node among this node's neighbours in the client flow
                     // triggers the consecutive-interactions message. In that case the iterated
                     // check is skipped.
-                    bool isConsecutiveServerInteraction = GetSelfAndPreviousOrNextNodes()
+                    bool isConsecutiveServerInteraction = GetSelfAndPreviousOrNextNodes(null, true)
                         .OfType<AbstractExecuteAction>()
                         .Where(n => n != this && n.Action.IsIServerExecuteActionClientSideTarget())
                         .Any();

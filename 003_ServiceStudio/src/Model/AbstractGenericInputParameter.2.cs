@@ -19,24 +19,6 @@ namespace ServiceStudio.Model
             public string PreviousGenericTypeName => PreviousTypeValue?.PreviousName;
 
 
-            /// <inheritdoc />
-            public override AbstractObject CastExpressionTypeAsAbstractObject(bool isImpliedType)
-            {
-                // Without a type there is nothing to cast, so null is returned.
-                if (Type == null)
-                    return null;
-                else if (IsList != null && isImpliedType)
-                {
-                    // Only an IsList explicitly persisted as false gives the bare type; an
-                    // unpersisted value wraps the type as a list when it is implied.
-                    if (IsList.PersistedValue is false)
-                        return Type;
-                    else
-                        return new ListType(Type);
-                }
-                else
-                    return Type;
-            }
 
             /// <inheritdoc />
             internal override IEnumerable<AbstractObject> YieldReferencedTypes()

@@ -606,6 +606,7 @@ namespace ServiceStudio.Model
             private IEnumerable<PropertyDescriptor> properties;
             #region IParameterSignature implementatiion
             string BridaNia.Model.IParameterSignature.Name { get { return Name; } }
+            BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType => VariableType;
             #endregion
 
             #region IInputParameterSignature implementation

@@ -350,14 +350,6 @@ namespace ServiceStudio.Model
 
             #endregion
 
-		    public override Icon Icon {
-		        get {
-                    // Without a destination the plain icon is shown. Otherwise the destination's
-                    // icon is shrunk to 12 and overlaid at offset 4,4.
-                    if ( GetDestination() == null || IsDisconnected( GetDestination()) ) return base.Icon;
-		            return base.Icon.OverlayIcon( GetDestination().GetDestinationIcon().Resize( 12 ), 4, 4  );
-		        }
-		    }
 
 		    /// <summary>
 		    /// Parameters come from the destination, so arguments follow whatever that destination

@@ -930,6 +930,14 @@ namespace ServiceStudio.Model
         #region Widget events
 
         /// <summary>
+        /// Reports the model features the widget's grid layout depends on. The layout uses none,
+        /// so nothing is reported; widgets forward here from their own report.
+        /// </summary>
+        public virtual void AddModelFeaturesUsages(Action<global::BridaNia.MetaModel.ModelFeatures.ModelFeature, global::ServiceStudio.PluginAPI.Descriptors.Properties.Property> addUsage)
+        {
+        }
+
+        /// <summary>
         /// This function explains all cases where we need to update the layout in the Grid in the new widget/template being added
         /// </summary>
         public void OnAfterWidgetInit()
@@ -1423,7 +1431,7 @@ namespace ServiceStudio.Model
 
             // A placeholder argument is judged by its placeholder parameter. A widget that merely
             // behaves as a container is judged by its own classes.
-            IHtmlElement container = widget as Model.Interfaces.WebWidgetInterfaces.IContainer ?? (widget as IPlaceholderArgumentWidget)?.GetPlaceholderParameter();
+            IHtmlElement container = (widget as Model.Interfaces.WebWidgetInterfaces.IContainer) as IHtmlElement ?? (widget as IPlaceholderArgumentWidget)?.GetPlaceholderParameter() as IHtmlElement;
 
             if (container == null && widget.BehavesAs<IContainerWidgetDescriptor>())
             {

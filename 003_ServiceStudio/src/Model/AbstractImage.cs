@@ -36,7 +36,7 @@ using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractImage : AbstractObject, IImage, IReferedInScope, IPasteTarget, IImportTarget, IDropTarget, IDraggableObject, IObjectWithURL, IObjectReferredInLightweightExpressions, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IImageSignature, ServiceStudio.Model.Interfaces.IReferer {
+	public abstract partial class AbstractImage : AbstractObject, ServiceStudio.PluginAPI.Model.IImage, IReferedInScope, IPasteTarget, IImportTarget, IDropTarget, IDraggableObject, IObjectWithURL, IObjectReferredInLightweightExpressions, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IImageSignature, ServiceStudio.Model.Interfaces.IReferer {
 		private ByteArrayValueHolder __binary;
 		private bool isInitialized;
 		private string _name;

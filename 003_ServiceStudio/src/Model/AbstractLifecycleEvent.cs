@@ -172,7 +172,7 @@ namespace ServiceStudio.Model {
                     // Only enabled Assign nodes count; an assignment is flagged when its target
                     // variable sits under a screen data variable, data set or data action.
                     if (this.ShouldShowWarningsWhenAssigningModel &&
-                            action.Nodes.NotDisabled<AbstractNode>().OfType<Nodes.Assign>().Any(node => node.Assignments.Any(assignment => assignment.Variable is not null && assignment.Variable.AsAbstractObject.HasParentWithTypeIn(typeof(AbstractScreenDataVariable), typeof(NRNodes.WebScreenDataSet), typeof(NRFlows.DataScreenActionFlow))))) {
+                            action.Nodes.NotDisabled<AbstractNode>().OfType<Nodes.Assign>().Any(node => node.Assignments.Any(assignment => assignment.Variable is not null && assignment.Variable.ReferedObjects.Any(target => target.IsOrIsInside(obj => obj is NRNodes.WebScreenDataSet || obj is NRFlows.DataScreenActionFlow))))) {
                         return BridaNia.Model.Implementation.Enumerations.ClientSideActionScalabilityWarning.AccessModelData;
                     } else {
                         // The screen-data checks run only when at least one of the three flags is
@@ -183,9 +183,10 @@ namespace ServiceStudio.Model {
                             // Variables used in screen data (the ones that are in the inputs, or local variables (those come from decisions))
                             System.Collections.Generic.IEnumerable<ServiceStudio.Model.Interfaces.IViewDataSourceWithDataFetchStatus> screenData = action.Parent.ScreenDataSets.Cast<ServiceStudio.Model.Interfaces.IViewDataSourceWithDataFetchStatus>().Concat(action.Parent.DataActions.Cast<ServiceStudio.Model.Interfaces.IViewDataSourceWithDataFetchStatus>());
                             System.Collections.Generic.IEnumerable<AbstractVariable> variablesUsedInScreen = action.Parent.InputParameters.Cast<AbstractVariable>().Concat(action.Parent.LocalVariables);
-                            // Collects the bound values of every query parameter across the
-                            // screen's data sets and data actions.
-                            System.Collections.Generic.IEnumerable<AbstractObject> screenModelReferences = screenData.SelectMany(dataSource => dataSource.QueryParameterValueBindings.Select(b => b.Value));
+                            // Collects what the query parameters of the screen's data sets are bound
+                            // to (the objects their value expressions refer to); data actions hold
+                            // no query parameters.
+                            System.Collections.Generic.IEnumerable<AbstractObject> screenModelReferences = screenData.OfType<Nodes.AbstractDataSet>().SelectMany(dataSet => dataSet.ImplicitParameters ?? Enumerable.Empty<DataSetImplicitParameter>()).Where(parameter => parameter.Value != null).SelectMany(parameter => parameter.Value.ReferedObjects);
 
                             // Model references
                             if (this.ShouldShowWarningsWhenAssigningModel) {
@@ -197,7 +198,7 @@ namespace ServiceStudio.Model {
 
                                 // Also flagged when a reference's parent is an argument assigned
                                 // within an after-fetch event.
-                                if (screenModelReferences.Concat(variablesUsedInScreenModelReferences).Select(r => r.GetParent()).OfType<Argument>().Any(arg => arg.AssignedTo?.HasParentWithType<NREvents.OnAfterFetch>() ?? false)) {
+                                if (screenModelReferences.Concat(variablesUsedInScreenModelReferences).Select(r => r.GetParent()).OfType<Argument>().Any(arg => arg.IsOrIsInside(obj => obj is NREvents.OnAfterFetch))) {
                                     return BridaNia.Model.Implementation.Enumerations.ClientSideActionScalabilityWarning.AccessModelData;
                                 }
                             }

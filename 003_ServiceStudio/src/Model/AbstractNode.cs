@@ -72,7 +72,7 @@ namespace ServiceStudio.Model {
         internal System.Collections.Generic.ICollection<T> GetTargets<T>(ref API.CollectionOfModelObjects<AbstractLink, T> targetsWrapper)
             where T : IFlowNode {
             if (targetsWrapper == null)
-                targetsWrapper = new API.CollectionOfModelObjects<AbstractLink, T>(() => Links, l => (T)l.TargetNode,
+                targetsWrapper = new API.CollectionOfModelObjects<AbstractLink, T>(() => Links, l => (T)(object)l.TargetNode,
                     item => LinkTo((AbstractNode)(object)item));
             return targetsWrapper;
         }
@@ -105,6 +105,10 @@ namespace ServiceStudio.Model {
 
         IEnumerable<ITextResource> IFlowNode.TextResources =>
             TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
+
+        // The node's metadata children, read from its direct children (CreateMetadata above adds them there).
+        BridaNia.Model.ISequence<BridaNia.Model.IMetadata> IFlowNode.Metadata =>
+            new API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => DirectChildren.OfType<AbstractMetadata>(), c => c);
 
         T IFlowNode.CreateMetadata<T>(string name, string managedBy) => API.ModelFactory.Create<T>(this, null, name, managedBy);
 

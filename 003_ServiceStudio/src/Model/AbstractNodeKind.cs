@@ -17,6 +17,12 @@ namespace ServiceStudio.Model
     /// </summary>
     public abstract class AbstractNodeKind : AbstractObjectKind, IDraggableKind, IDraggableObject
     {
+        /// <summary>
+        /// The hook told of each GoTo-destination node that picking a destination created (see
+        /// DestinationPropertyDescriptor.LinkIndirectlyCreated for the links).
+        /// </summary>
+        public static Action<Nodes.AbstractGoToDestinationNode> GoToDestinationIndirectlyCreated;
+
         public virtual string FriendlyName => null;
         /// <summary>
         /// A zero out-link limit means the node cannot start links. The default of 1 allows one

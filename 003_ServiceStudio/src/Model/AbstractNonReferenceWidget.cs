@@ -58,7 +58,7 @@ namespace ServiceStudio.Model {
         }
         
         T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) {
-            return ServiceStudio.Model.API.ModelFactory.Create<T>(this, default(AbstractObjectKey), name, managedBy);
+            return ServiceStudio.Model.API.ModelFactory.Create<T>(this, null, name, managedBy);
         }
         
         System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources {

@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
         {
         }
 
-        protected void OnPropertyUpdate(PropertyMetadata metadata)
+        protected internal void OnPropertyUpdate(PropertyMetadata metadata)
         {
             if (IsLoadingOrImporting || IsZombie || AbstractObjectKind.IsSystemObject || FromSystemStructure) return;
             EnterWriteLock();

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
                 {
                     // Each expression collection holds a single expression, read from the child
                     // collection at the metadata index.
-                    AbstractExpression expr = GetChildCollection(metadata.Index).Expression;
+                    AbstractExpression expr = GetExpression(metadata.Index);
                     {
                         // A plain parsed expression is returned as is; an object expression may
                         // hold several parsed expressions, and each one is returned.

@@ -682,7 +682,6 @@ namespace ServiceStudio.Model
         /// A cache that stores named references to objects in scope.
         /// This type must not be used directly. Use ScopeCache.&lt;NameOfCache&gt; instead.
         /// </summary>
-        [Scope.Scope.DoesNotNeedInterfaceForScopedEntries]
         protected class AbstractQueryOrderItemScopeCache : AbstractObjectScopeCache
         {
             private AbstractQueryOrderItem Owner { get { return (AbstractQueryOrderItem)owner; } }
@@ -704,7 +703,6 @@ namespace ServiceStudio.Model
         /// A parent for other layers in the hierarchy of EntryLayers of one ScopeCache.
         /// This type must not be used directly. Use ScopeCache.&lt;NameOfCache&gt;.&lt;NameOfLayer&gt; instead.
         /// </summary>
-        [Scope.Scope.DoesNotNeedInterfaceForScopedEntries]
         protected class AbstractQueryOrderItemScopeEntry : ServiceStudio.Scope.AbstractObjectScopeEntry
         {
             private AbstractQueryOrderItem Owner { get { return (AbstractQueryOrderItem)OwnerObject; } }

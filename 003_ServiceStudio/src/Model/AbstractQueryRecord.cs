@@ -291,6 +291,15 @@ namespace ServiceStudio.Model
             set { SetRecord(value, SetReason.PropertyChanged); }
         }
 
+        /// <summary>
+        /// The field this record gives the query's output structure: its name settings and its record type (the
+        /// previous record value when the record is unresolved).
+        /// </summary>
+        internal AnonymousStructureAttribute.Spec GetFieldSpec()
+        {
+            return AnonymousStructureAttribute.GetFieldSpec(OwnerESpace, CustomNameIsSuffix, CustomName, Record, PreviousRecordValue);
+        }
+
         private void SetPreviousRecordValue(PreviousValue value, SetReason reason)
         {
             if (_previousRecordValue != value)

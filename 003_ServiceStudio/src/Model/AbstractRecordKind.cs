@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 			var element = base.CreateReferenceOnImport(args);
 			// If the record cannot be resolved by key, it is fetched or created through the import
 			// arguments.
-			element = element ?? args.GetRecordObjectOnImport(true, false);
+			element = element ?? ImportExtensions.GetRecordObjectOnImport(args, true, false);
 			return element;
 		}
 

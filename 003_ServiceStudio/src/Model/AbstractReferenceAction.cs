@@ -38,7 +38,7 @@ using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITestableAction, ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
+	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, ServiceStudio.Model.Interfaces.IReferedInScope, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter>, IAction, IObjectWithCustomizableIcon, ITestableObject, ITestableAction, ITopLevelReferenceElement, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
 		private static readonly Dictionary<ObjectKey, int> systemReferenceActionsHelpIds;
 		private static readonly Dictionary<ObjectKey, Icon> icons;
 		private Icon icon; // cached effective icon (see GetEffectiveIcon)

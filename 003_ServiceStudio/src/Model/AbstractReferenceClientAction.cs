@@ -20,7 +20,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model {
-    public abstract partial class AbstractReferenceClientAction : AbstractReferenceAction, IAsyncAction, IGlobalClientSideAction {
+    public abstract partial class AbstractReferenceClientAction : AbstractReferenceAction, IAsyncAction, IGlobalClientSideAction, Interfaces.IExecuteActionClientSideTarget {
         private bool _isAsync;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

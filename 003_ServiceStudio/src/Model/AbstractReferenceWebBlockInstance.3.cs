@@ -57,6 +57,8 @@ namespace ServiceStudio.Model
             /// Arguments are created on first use, as with extended properties. Until an argument
             /// is added, Arguments can be null.
             /// </summary>
+            private partial void AddArgument(ReferenceArgument child);
+
             private partial void AddArgument(ReferenceArgument child)
             {
                 Arguments = Collections.Initialize(Arguments, this, ArgumentsCollectionMetadata);

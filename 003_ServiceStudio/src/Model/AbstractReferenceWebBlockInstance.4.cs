@@ -30,7 +30,6 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         #region AbstractReferenceWebBlockInstance
         public abstract partial class AbstractReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractWebBlockInstance, IServerWebBlockInstanceWidget, IServerWidget, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IWebBlockInstanceWidget, IPlaceholdersConsumer, IServerPlaceholdersConsumer, IHtmlElementWidget, IHtmlElement, IAbstractTopLevelWidget, IAbstractServerWebWidget, IAbstractWebWidget, IObjectWithPropertiesReferedByName, IReferer, IReferenceWebBlockInstance {
-            public AbstractReferenceWebBlockInstance() : base() {}
 
             /// <summary>
             /// Removes the argument by reference; the removal result is passed to the debug check,
@@ -58,22 +57,6 @@ namespace ServiceStudio.Model {
                 PlaceholderArguments.RemoveAt(indexInParent);
             }
 
-            /// <summary>
-            /// Lists the base children first, then the source web block when one is set, so walks
-            /// over this instance also reach the block it refers to. With no source block, only the
-            /// base children are returned.
-            /// </summary>
-            internal override IEnumerable<AbstractObject> _Children {
-                get {
-                    foreach (AbstractObject obj in base._Children) {
-                        yield return obj;
-                    }
-
-                    if (_sourceWebBlock != null) {
-                        yield return _sourceWebBlock.AsAbstractObject;
-                    }
-                }
-            }
 
             /// <summary>
             /// Returns the enumeration of all Widget names that directly referenced by this Web Block Instance.

@@ -289,6 +289,11 @@ namespace ServiceStudio.Model
             return this.GetReferenceableUrl();
         }
 
+        /// <summary>
+        /// Expressions refer to a resource by its relative URL path and name, for example "img/icons/logo.png".
+        /// </summary>
+        public virtual string NameForExpression => RelativeURLPath + Name;
+
         public string NameForResourceURL
         {
             get { return NameForExpression; }

@@ -46,6 +46,30 @@ namespace ServiceStudio.Model
         //WebWidgets.AbstractRow
         public abstract partial class AbstractRow : IHtmlElementWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature
         {
+            // Each concrete row (TableRow, TableRecordsDataRow, ...) implements these again for its own cell type; here
+            // they read the row's cells through AllCells and its extended properties.
+            global::BridaNia.Model.ISequence<global::BridaNia.Model.UI.Web.Widgets.ICellWidget> global::BridaNia.Model.UI.Web.Widgets.IRowWidget.Cells =>
+                new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.UI.Web.Widgets.ICellWidget, AbstractCell>(() => global::System.Linq.Enumerable.Where(AllCells, c => c is global::BridaNia.Model.UI.Web.Widgets.ICellWidget), c => (global::BridaNia.Model.UI.Web.Widgets.ICellWidget)(object)c);
+
+            global::System.Collections.Generic.IEnumerable<global::BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature> global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature.Cells =>
+                global::System.Linq.Enumerable.OfType<global::BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature>(AllCells);
+
+            /// <summary>
+            /// The cell kind depends on the concrete row, which implements this itself.
+            /// </summary>
+            global::BridaNia.Model.UI.Web.Widgets.ICellWidget global::BridaNia.Model.UI.Web.Widgets.IRowWidget.CreateCell(string name, global::BridaNia.Model.IKey key) {
+                throw new global::System.NotSupportedException();
+            }
+
+            global::BridaNia.Model.IExtendedProperty global::BridaNia.Model.UI.Web.Widgets.IRowWidget.CreateExtendedProperty() {
+                return new ExtendedProperty(this);
+            }
+
+            global::BridaNia.Model.ISequence<global::BridaNia.Model.IExtendedProperty> global::BridaNia.Model.UI.Web.Widgets.IRowWidget.ExtendedProperties =>
+                new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
+
+            global::System.Collections.Generic.IEnumerable<global::BridaNia.Model.IExtendedPropertySignature> global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature.ExtendedProperties =>
+                global::System.Linq.Enumerable.OfType<global::BridaNia.Model.IExtendedPropertySignature>(ExtendedProperties);
         }
     }
 }

@@ -22,7 +22,7 @@ public abstract partial class AbstractServerExceptionHandlingFlow : AbstractExce
 	/// <summary>
 	/// Terminal nodes added to this kind of flow are WebDestination nodes.
 	/// </summary>
-	public override AbstractNodeKind GetStandardTerminalNodeKind() => Nodes.WebDestination.Kind.Instance;
+	public override AbstractNodeKind GetStandardTerminalNodeKind() => global::ServiceStudio.Model.Nodes.WebDestination.Kind.Instance;
 
 	/// <summary>
 	/// A flow of this kind is valid without a start node.

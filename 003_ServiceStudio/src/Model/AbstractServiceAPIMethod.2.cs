@@ -53,14 +53,6 @@ namespace ServiceStudio.Model
                 public override string ScopeTreeFolder { get { return "User Functions"; } }
             }
 
-            /// <summary>
-            /// Yields the base children first and then the folder, which is skipped while it is
-            /// null, so a method without a folder lists only the base children.
-            /// </summary>
-            public IEnumerable<AbstractObject> Children
-            {
-                get { foreach (AbstractObject child in base.Children) { yield return child; } if (_folder != null) yield return _folder; }
-            }
         }
     }
 }

@@ -114,7 +114,7 @@ namespace ServiceStudio.Model
 
             public override bool IsInDualColumnDisplay
             {
-                get { return DisplayColumns == DisplayColumns.TwoColumns; }
+                get { return DisplayColumns == DisplayColumns.Two; }
             }
 
             public new ISingleRecordTableOperations TableOperations
@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
 
             protected override ITableOperations CreateTableOperations(TableLayoutView layoutView)
             {
-                if (DisplayColumns == DisplayColumns.OneColumn)
+                if (DisplayColumns == DisplayColumns.One)
                     return new SingleColumn(layoutView, this);
 
                 return new DualColumn(layoutView, this);
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model
                 // Caption width is taken from the first cell of the first row, so an empty table
                 // or first row leaves the previous values untouched.
                 EffectiveCaptionWidth = cell.GridLayout.ComputeEffectiveWidth();
-                if (DisplayColumns == DisplayColumns.TwoColumns)
+                if (DisplayColumns == DisplayColumns.Two)
                 {
                     ValueWidth = ComputeValueWidth();
                     // Value width is fixed only when a column measure could be computed; a null

@@ -417,7 +417,7 @@ namespace ServiceStudio.Model
             /// These defaults are two columns and a column width for both effective widths; the
             /// getters return them as constants, never from stored state.
             /// </summary>
-            public BridaNia.Model.Implementation.Enumerations.DisplayColumns DisplayColumnsDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.DisplayColumns.TwoColumns; } }
+            public BridaNia.Model.Implementation.Enumerations.DisplayColumns DisplayColumnsDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.DisplayColumns.Two; } }
             public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveCaptionWidthDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Column; } }
             public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveValueWidthDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Column; } }
 

@@ -358,22 +358,6 @@ namespace ServiceStudio.Model
 
             #endregion
 
-            #region Helpers
-            /// <summary>
-            /// Yields the text-resource members first and then the folder, which is skipped when
-            /// unset so callers never receive a null entry.
-            /// </summary>
-            protected override IEnumerable<AbstractObject> AllMembers
-            {
-                get
-                {
-                    foreach (AbstractObject obj in MembersInTextResources())
-                        yield return obj;
-                    if (_folder != null)
-                        yield return _folder;
-                }
-            }
-            #endregion
         }
     }
 }

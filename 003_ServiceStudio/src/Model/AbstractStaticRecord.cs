@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
     /// Base of the records of a static entity (StaticRecord, CustomStaticRecord, MetaStaticRecord,
     /// ReferenceStaticRecord): a named record (its identifier) that may sit in a model folder.
     /// </summary>
-    public abstract partial class AbstractStaticRecord : AbstractPredefinedRecord, IObjectWithModelFolder, IReferer
+    public abstract partial class AbstractStaticRecord : AbstractPredefinedRecord, IObjectWithModelFolder, IReferer, IObjectWithWritableName
     {
         private string _name;
         private AbstractModelFolder _folder;
@@ -76,6 +76,13 @@ namespace ServiceStudio.Model
         {
             SetName(value, SetReason.PropertyChanged);
         }
+
+        /// <summary>
+        /// A static record is referred to by its name, so it always has one.
+        /// </summary>
+        bool IObjectWithWritableName.NameIsOptional => false;
+
+        PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => NamePropertyDescriptor;
 
         #endregion
 

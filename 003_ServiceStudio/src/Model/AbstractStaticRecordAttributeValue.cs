@@ -476,7 +476,7 @@ namespace ServiceStudio.Model {
         internal override void ApplyToTextResources(global::BridaNia.Model.Implementation.VisitTextResource action) {
             base.ApplyToTextResources(action);
 
-            if (Value != null && this.AbstractObjectKind.HasTranslationResources(this, TextResourceType.Undefined, ValuePropertyMetadata.Name, Value)) {
+            if (Value != null && this.AbstractObjectKind.HasTranslationResources(this, global::BridaNia.Model.Implementation.TextResourceType.Property, ValuePropertyMetadata.Name, Value)) {
                 Value.ApplyToTextResources(action);
             }
         }

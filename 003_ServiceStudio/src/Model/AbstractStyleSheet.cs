@@ -334,7 +334,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return AbstractObjectKinds.AbstractStyleSheetKind;
+                return AbstractStyleSheetKind;
             }
         }
 
@@ -342,7 +342,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return AbstractObjectKinds.AbstractStyleSheetKind;
+                return AbstractStyleSheetKind;
             }
         }
 

@@ -64,12 +64,12 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Side that the widgets will be aligned on.
             /// </summary>
-            private ModelEnum.EffectiveWidthType _effectiveWidth = (ModelEnum.EffectiveWidthType)_effectiveWidthDefaultValue.EnumValue;
+            private ModelEnum.EffectiveWidthType _effectiveWidth = ModelEnum.EffectiveWidthType.None;
 
             /// <summary>
             /// Side that the widgets will be aligned on.
             /// </summary>
-            private ModelEnum.EffectiveMarginLeftType _effectiveMarginLeft = (ModelEnum.EffectiveMarginLeftType)_effectiveMarginLeftDefaultValue.EnumValue;
+            private ModelEnum.EffectiveMarginLeftType _effectiveMarginLeft = ModelEnum.EffectiveMarginLeftType.None;
 
             /// <summary>
             /// Additional properties defined edited in the 'Extended Properties' dialog.
@@ -136,26 +136,6 @@ namespace ServiceStudio.Model
                     // expressions.
                     yield return new RuntimeProperty(this, context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Text);
                 }
-            }
-
-            public override void AddExtendedProperty(ExtendedProperty child)
-            {
-                // Creates the collection lazily on the first add and keeps it if it already
-                // exists.
-                ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ExtendedPropertiesCollectionMetadata);
-                // The property records this table as its owner before it is added.
-                child.MyRemovableContent = this;
-
-                // The add result is checked in debug builds through AndCheckResult.
-                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(((C5.IList<ExtendedProperty>)ExtendedProperties).Add(child));
-            }
-
-            public override void RemoveExtendedProperty(ExtendedProperty extendedProperty)
-            {
-                // Removal is by the property's position in its parent, so IndexInParent must match
-                // its place in this table's collection.
-                int indexInParent = extendedProperty.IndexInParent;
-                ((C5.IList<ExtendedProperty>)ExtendedProperties).RemoveAt(indexInParent);
             }
             #endregion
         }

@@ -15,7 +15,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.API;
-using PropagationPurpose = ServiceStudio.Model.Implementation.PropertyBeanPropagationPurpose;
 using System.Collections;
 using System.Collections.Generic;
 using BridaNia.Model.Enumerations;
@@ -163,11 +162,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			/// <summary>
-			/// The effective width and left-margin values use PropagationPurpose.None, so they are
-			/// not copied along with the other properties.
-			/// </summary>
-			[PropertyDescriptor(EffectiveWidthPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.None)]
 			public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth {
 				get {
 					return _effectiveWidth;
@@ -177,11 +171,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			/// <summary>
-			/// Unlike the other size properties, MarginTop propagates with CancelAndApply rather
-			/// than Copy.
-			/// </summary>
-			[PropertyDescriptor(MarginTopPropertyDescriptor.Kind.Instance, MarginTopPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.CancelAndApply)]
 			public string MarginTop {
 				get {
 					return _marginTop;
@@ -191,7 +180,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			[PropertyDescriptor(MarginLeftPropertyDescriptor.Kind.Instance, MarginLeftPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
 			public string MarginLeft {
 				get {
 					return _marginLeft;
@@ -201,7 +189,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			[PropertyDescriptor(WidthPropertyDescriptor.Kind.Instance, WidthPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
 			public new string Width {
 				get {
 					return _width;
@@ -211,7 +198,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			[PropertyDescriptor(CellSpacingPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
 			public int? CellSpacing {
 				get {
 					return _cellSpacing;
@@ -221,7 +207,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			[PropertyDescriptor(CellHeightPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
 			public string CellHeight {
 				get {
 					return _cellHeight;

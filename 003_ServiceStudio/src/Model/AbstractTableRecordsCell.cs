@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
         /// * Table Records Cell (Client Side)
         /// </summary>
         /// <seealso cref="WebWidgets"/>
-        public abstract partial class AbstractTableRecordsCell : AbstractCellWithColumnSpan, ICompositeWidgetCell, IObjectWithWidgets
+        public abstract partial class AbstractTableRecordsCell : AbstractCellWithColumnSpan, ICompositeWidgetCell, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
         {
             #region Common to AbstractTableRecordsCell instances
 

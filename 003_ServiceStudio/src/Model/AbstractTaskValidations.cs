@@ -33,13 +33,12 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Returns the property descriptor of property HasValidations.
             /// </summary>
-            public static PropertyDescriptors.BooleanWriteablePropertyDescriptor HasValidationsPropertyDescriptor
+            public static PropertyDescriptors.BooleanPropertyDescriptor<AbstractTaskValidations> HasValidationsPropertyDescriptor
             {
+                // assigned in the static constructor (ScriptFlows.AbstractTaskValidations.cs)
                 [DebuggerStepThrough]
-                get
-                {
-                    return HasValidationsPropertyMetadata.BooleanWriteableDescriptor;
-                }
+                get;
+                private set;
             }
             /// <summary>
             /// Its getter reads the raw field, so persistence sees the cached value, never a fresh
@@ -51,34 +50,7 @@ namespace ServiceStudio.Model
             /// Collection of local variables, registered in scope and listed among AppliesTo's
             /// children. It is created lazily on the first added child.
             /// </summary>
-            public static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(LocalVariablesCollectionDescriptor,
-                                                                                                          delegate (AbstractTaskValidations owner, out ISSSequence<Variables.LocalVariable> seq, out bool isDefault, ref bool __invalid) {
-                                                                                                              isDefault = false;
-                                                                                                              seq = owner._localVariables;
-                                                                                                          },
-                                                                                                          delegate (AbstractTaskValidations owner, ISSSequence<Variables.LocalVariable> val) {
-                                                                                                              owner._localVariables = val;
-                                                                                                          },
-                                                                                                          delegate (Variables.LocalVariable x)
-                                                                                                          {
-                                                                                                              // Marks which local variables come from a system
-                                                                                                              // structure.
-                                                                                                              return x.FromSystemStructure;
-                                                                                                          },
-                                                                                                          delegate (AbstractObject owner, AbstractObject child)
-                                                                                                          {
-                                                                                                              AbstractTaskValidations obj = (AbstractTaskValidations)owner;
-                                                                                                              // Creates the sequence on first add, because the
-                                                                                                              // field may still be null before any child exists.
-                                                                                                              obj.LocalVariables = Collections.Initialize(obj.LocalVariables, obj, LocalVariablesCollectionMetadata);
-                                                                                                              // Add must succeed; a failed insert is reported by
-                                                                                                              // the debug check instead of passing silently.
-                                                                                                              DebugExtensions.AndCheckResult(obj.LocalVariables.Add((Variables.LocalVariable)child));
-                                                                                                          },
-                                                                                                          delegate (AbstractObject owner, int indexInParent)
-                                                                                                          {
-                                                                                                              ((AbstractTaskValidations)owner).LocalVariables.RemoveAt(indexInParent);
-                                                                                                          }, ModelPropertyDescriptors.PropertyOptions.OptimizePropertyDescriptorAdd | ModelPropertyDescriptors.PropertyOptions.OptimizePropertyDescriptorRemove);
+            public static readonly CollectionMetadata LocalVariablesCollectionMetadata; // set by the static constructor (ScriptFlows.AbstractTaskValidations.cs)
             #endregion
 
         }

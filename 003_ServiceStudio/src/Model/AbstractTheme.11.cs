@@ -25,6 +25,17 @@ namespace ServiceStudio.Model {
 
     public abstract partial class AbstractTheme : AbstractObject, ServiceStudio.Model.Interfaces.ITheme, IObjectWithModelFolder, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithPropertiesReferedByName, IObjectWithThemeValues, IObjectWithWebStyleSheet, IObjectWithWritableName, IThemeSignature, IWebThemeSignature {
 
+        /// <summary>
+        /// The name is assigned straight to the field and not through SetName. Whatever SetName
+        /// does on a change is skipped for the initial name.
+        /// </summary>
+        public AbstractTheme(IModel model, string name)
+            : base(model)
+        {
+            // A null name is stored as given; nothing here substitutes a default.
+            this._name = name;
+        }
+
         protected override AbstractModelFolder _folder {
             get {
                 return OwnerESpace.Themes;

@@ -59,17 +59,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static int MaxGridValue = 100;
 
-        /// <summary>
-        /// The name is assigned straight to the field and not through SetName. Whatever SetName
-        /// does on a change is skipped for the initial name.
-        /// </summary>
-        public AbstractTheme(IModel model, string name)
-            : base(model)
-        {
-            // A null name is stored as given; nothing here substitutes a default.
-            this._name = name;
-        }
-
         #region Fields
 
         // The raw storage of the persisted properties; the setters, the serializers and the

@@ -51,7 +51,7 @@ namespace ServiceStudio.Model {
             set { throw new InvalidOperationException("Property " + nameof(Name) + " is not writable"); }
         }
 
-        public sealed override AbstractElementActionSignatureKind AbstractElementActionSignatureKind => AbstractElementActionSignatureKind.AbstractTimerAction;
+        public sealed override AbstractElementActionSignatureKind AbstractElementActionSignatureKind => AbstractTimerActionKind;
 
         /// <summary>
         /// Hard cast: if GetParent returns something other than a Timer this throws

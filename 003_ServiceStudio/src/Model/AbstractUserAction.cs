@@ -29,7 +29,7 @@ using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public abstract partial class AbstractUserAction : BridaNia.Model.Logic.IAction, IAsyncAction, ITopLevelReferenceableElement {
+        public abstract partial class AbstractUserAction : BridaNia.Model.Logic.IAction, IAsyncAction, ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IReferedInScope {
             private IEnumerable<ITestableAction> testableActionDependencies;
             #region Implementing IFlow
 

@@ -21,9 +21,14 @@ using static ServiceStudio.Undo.Operations;
 
 namespace ServiceStudio.Model
 {
-    public abstract partial class AbstractVariable : AbstractObject, IReferedInScope, IReferedByName, IWatchable, IIdentifier, ITreeElementWithTypeHierarchyRoot, ITreeElementWithTypeHierarchy, IObjectCommandTarget, IObjectWithWritableName
+    public abstract partial class AbstractVariable : AbstractObject, IReferedInScope, IReferedByName, IWatchable, IIdentifier, IBinding, ITreeElementWithTypeHierarchyRoot, ITreeElementWithTypeHierarchy, IObjectCommandTarget, IObjectWithWritableName
     {
         public static readonly PropertyMetadata NamePropertyMetadataDefault;
+
+        /// <summary>
+        /// A variable is what identifiers bind to, so as an identifier it is bound to itself.
+        /// </summary>
+        IBinding IIdentifier.Binding => this;
         public virtual global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> GetNonEmptyCollections() => global::System.Linq.Enumerable.Empty<global::ServiceStudio.Model.CollectionMetadata>();
         public virtual void InvalidateTopLevelScopeEntriesCachesOfPossibleReferers() { }
         public abstract global::ServiceStudio.Model.AbstractVariableKind AbstractVariableKind { get; }
@@ -147,7 +152,7 @@ namespace ServiceStudio.Model
         {
             get
             {
-                return AbstractObjectKinds.AbstractVariableKind;
+                return AbstractVariableKind;
             }
         }
 

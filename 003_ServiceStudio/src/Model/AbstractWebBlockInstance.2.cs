@@ -47,7 +47,21 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.Model {
     #region WebWidgets
     public static partial class WebWidgets {
+        // Moved here from WebWidgets_Abstracts.cs: this design's serialization marker names a Kind
+        // member of the abstract class (there is none; its kind is AbstractWebBlockInstanceKind)
+        // as a non-constant attribute argument.
+        [SSSerializable(AbstractWebBlockInstance.Kind.InstanceSafe)]
         public abstract partial class AbstractWebBlockInstance {
+            // moved from WebWidgetsGen.2.cs: this design's scope children (an override of a member no scope entry
+            // declares); the built AbstractWebBlockInstanceScopeEntry (AbstractWebBlockInstance.cs) yields the same
+            // Id runtime property from GetChildren
+			protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry {
+				protected override IEnumerable<ScopeEntry> GetScopeEntryChildren() {
+					// Block instances expose only their "Id" at runtime, so this is the one child
+					// of the scope entry.
+					yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+				}
+			}
 
             #region Public properties
 

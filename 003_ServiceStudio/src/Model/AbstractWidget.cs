@@ -102,7 +102,7 @@ namespace ServiceStudio.Model
 
 				// When the context and this widget break the placeholder rules relative to each
 				// other, the widget is hidden from scope without consulting the base check.
-				if (!WidgetReferenceProperty.ObligesPlaceholderRules(isContextInsidePlaceholder, containerOfContext, isCurrentObjectInsidePlaceholder, currentObjectParentPlaceholder))
+				if (!ServiceStudio.PluginAPI.Descriptors.Properties.WidgetReferenceProperty.ObligesPlaceholderRules(isContextInsidePlaceholder, containerOfContext, isCurrentObjectInsidePlaceholder, currentObjectParentPlaceholder))
 				{
 					return true;
 				}

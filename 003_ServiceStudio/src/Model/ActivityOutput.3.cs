@@ -105,13 +105,14 @@ namespace ServiceStudio.Model
                     {
                         yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
                         yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.DescriptionPropertyDescriptor, AbstractOutputParameter.DescriptionPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.TypePropertyDescriptor, AbstractOutputParameter.TypePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.TestValuePropertyDescriptor, AbstractOutputParameter.TestValuePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.CreatedByPropertyDescriptor, AbstractOutputParameter.CreatedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastModifiedByPropertyDescriptor, AbstractOutputParameter.LastModifiedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastModifiedDatePropertyDescriptor, AbstractOutputParameter.LastModifiedDatePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastMergedByPropertyDescriptor, AbstractOutputParameter.LastMergedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastMergedDatePropertyDescriptor, AbstractOutputParameter.LastMergedDatePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractActivityOutput.TypePropertyDescriptor, AbstractActivityOutput.TypePropertyMetadata);
+                        // An output parameter holds no test value; the activity input stands in this place (as in this kind's list in Variables.38.cs).
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractActivityOutput.ActivityInputPropertyDescriptor, AbstractActivityOutput.ActivityInputPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)ActivityOutput.CreatedByPropertyDescriptor, ActivityOutput.CreatedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)ActivityOutput.LastModifiedByPropertyDescriptor, ActivityOutput.LastModifiedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)ActivityOutput.LastModifiedDatePropertyDescriptor, ActivityOutput.LastModifiedDatePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)ActivityOutput.LastMergedByPropertyDescriptor, ActivityOutput.LastMergedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)ActivityOutput.LastMergedDatePropertyDescriptor, ActivityOutput.LastMergedDatePropertyMetadata);
                     }
                 }
 

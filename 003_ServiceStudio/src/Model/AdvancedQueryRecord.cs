@@ -136,7 +136,7 @@ namespace ServiceStudio.Model
             // The incoming signature is cast to AbstractNamedRecord through TryCast, which is
             // given this object and the property name so that a value of another record type is
             // handled there and not assigned silently.
-            set { Record = API.V1.ModelExtensions.TryCast<AbstractNamedRecord>(this, value, nameof(ISQLOutput.EntityOrStructure)); }
+            set { Record = API.V1.ModelExtensions.TryCast<AbstractNamedRecord>(this, value, nameof(global::BridaNia.Model.Logic.Nodes.ISQLOutput.EntityOrStructure)); }
         }
 
         string global::BridaNia.Model.Logic.Nodes.ISQLOutput.LastMergedBy {

@@ -509,7 +509,7 @@ namespace ServiceStudio.Model
             // contribute that type's messages only once.
             return Attributes
                 .Where(attr => attr.Type != null || attr.PreviousTypeValue != null)
-                .Distinct(attr => (PreviousValue)attr.Type ?? attr.PreviousTypeValue)
+                .Distinct(attr => (object)attr.Type ?? attr.PreviousTypeValue)
                 .OrderBy(attr => attr)
                 .SelectMany(attr => attr.GetMandatoryMessagesForReferer(referer, property));
         }

@@ -32,6 +32,8 @@ namespace ServiceStudio.Model {
 
         protected abstract ResourcesToImport Import(IBaseAggregatorPresenter aggregator, string filename, string eSpaceName);
 
+        protected abstract void Export(IBaseAggregatorPresenter aggregator, string outputFolder, string eSpaceName, IList<CultureInfo> culturesToExport, IEnumerable<ResourceToExport> resources);
+
         /// <summary>
         /// Every concrete handler registers itself on construction; an unsupported handler is
         /// skipped by Register.

@@ -91,6 +91,16 @@ namespace ServiceStudio.Model
         #region Class
         public sealed partial class Object : AbstractType
         {
+            /// <see cref="AbstractObject.Children"/>
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    // The metadata collection is the object's only child collection, matching what
+                    // the basic type kinds above declare.
+                    yield return MetadataCollectionMetadata;
+                }
+            }
             public sealed partial class Kind : AbstractTypeKind<Object.Kind>
             {
                 #region Public Properties

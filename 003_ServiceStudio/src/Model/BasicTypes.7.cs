@@ -333,16 +333,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Object : AbstractType, IObject
         {
-            /// <see cref="AbstractObject.Children"/>
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                get
-                {
-                    // The metadata collection is the object's only child collection, matching what
-                    // the basic type kinds above declare.
-                    yield return MetadataCollectionMetadata;
-                }
-            }
         }
     }
 }

@@ -29,7 +29,7 @@ namespace ServiceStudio.Model {
     using ScopeEntry = ServiceStudio.Scope.ScopeEntry;
 
     /// <summary>An <see cref="ESpace" /> built-in script action.</summary>
-    public sealed partial class BuiltinScriptAction : AbstractActionSignature, IExecuteScriptActionTarget, IAction, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<AbstractMetadata>, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription, ServiceStudio.Model.Interfaces.IReferer {
+    public sealed partial class BuiltinScriptAction : AbstractActionSignature, IExecuteScriptActionTarget, ServiceStudio.Model.Interfaces.IReferedInScope, IAction, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<AbstractMetadata>, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription, ServiceStudio.Model.Interfaces.IReferer {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -61,9 +61,10 @@ namespace ServiceStudio.Model
                     return BaseIsAllowedInKind(parentKind) && parentKind == WebWidgets.Button.Kind.Instance;
                 }
                 
-                public override LocalKeyValue SignatureElementIndex { get { return WebWidgetEvents.ButtonOnClick.SignatureElementIndex; } }
+                // chosen: the tree holds no value for this (LinkOnClick, software unit 458, has 113; this is unit 460)
+                public override LocalKeyValue SignatureElementIndex { get { return (LocalKeyValue)115; } }
 
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return WebWidgetEvents.ButtonOnClick.SoftwareUnitClass; } }
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidgetEvents_ButtonOnClick; } }
 
                 /// <summary>
                 /// This kind has no runtime properties, so an empty sequence is returned.

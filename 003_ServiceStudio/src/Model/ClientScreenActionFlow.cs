@@ -138,6 +138,26 @@ namespace ServiceStudio.Model
             {
                 return ModelFactory.Create<T>(this, ToObjectKey(key), name).AtDefaultPosition();
             }
+
+            /// <summary>
+            /// A screen action has no outputs, so the sequence is always empty.
+            /// </summary>
+            ISequence<global::BridaNia.Model.IOutputParameter> Logic.IAction.OutputParameters
+            {
+                get
+                {
+                    return new SequenceOfModelObjects<global::BridaNia.Model.IOutputParameter, Variables.GenericOutputParameter>(
+                        () => { return Enumerable.Empty<Variables.GenericOutputParameter>(); },
+                        c => c
+                        );
+                }
+            }
+
+            global::BridaNia.Model.IOutputParameter Logic.IAction.CreateOutputParameter(string name, IKey key)
+            {
+                // Adding an output is not supported on a screen action.
+                throw new InvalidOperationException();
+            }
             #endregion
 
             #region ActionFlowSignature
@@ -151,6 +171,8 @@ namespace ServiceStudio.Model
                     return InputParameters.OfType<IInputParameterSignature>();
                 }
             }
+
+            IEnumerable<IOutputParameterSignature> IActionSignature.OutputParameters { get { return Enumerable.Empty<IOutputParameterSignature>(); } }
 
             string IFlowSignature.Name
             {

@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                 if (extensionSource == null)
                 {
                     var newSourceOp = new DataSetOperations.AddSource(Parent, extensionEntity);
-                    extensionSource = new DataSource(this)
+                    extensionSource = new DataSource(this, null)
                     {
                         SourceOperation = newSourceOp
                     };

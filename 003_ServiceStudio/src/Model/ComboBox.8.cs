@@ -92,18 +92,10 @@ namespace ServiceStudio.Model
             #region MetadataProperties
 
             /// <summary>
-            /// Unlike its siblings, this previous-value metadata carries empty name and description
-            /// strings.
+            /// Like its siblings, this previous-value metadata carries an empty doc name.
             /// </summary>
             public static readonly PropertyMetadata PreviousSourceAttributeRecordValuePropertyMetadata =
-                new PreviousValuePropertyMetadata(
-                    false,
-                    "",
-                    "",
-                    delegate(IObject obj)
-                    { return null; },
-                    delegate(ComboBox o) { return PreviousSourceAttributeRecordValuePropertyMetadata; }
-                );
+                new PropertyMetadata("PreviousSourceAttributeRecordValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
             #endregion
 
             #region Metadata

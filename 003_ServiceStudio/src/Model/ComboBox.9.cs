@@ -67,6 +67,23 @@ public static partial class WebWidgets
                     yield break;
                 }
             }
+
+            /// <summary>
+            /// This yields no counter types, so enumerating it gives an empty sequence and the
+            /// drop-down list contributes no enum name counters.
+            /// </summary>
+            [System.Diagnostics.DebuggerHidden]
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", Justification = "Legacy suppression...")]
+            [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Can prevent the VM from running the Service Studio")]
+            private static System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<CounterType, int>> __GetCounterTypesAndEnumNameCounters
+            {
+                get
+                {
+                    // Using yield break keeps this an iterator that returns an empty sequence
+                    // rather than null, so callers can enumerate it without a null check.
+                    yield break;
+                }
+            }
         }
     }
 }

@@ -228,6 +228,25 @@ namespace ServiceStudio.Model {
       }
     #endregion
 
+      /// <summary>
+      /// Base children always come first and the event provider is appended last, so callers
+      /// that walk the tree see inherited children before the event source.
+      /// </summary>
+      public override IEnumerable<AbstractObject> GetChildObjects()
+      {
+          foreach (AbstractObject child in base.GetChildObjects())
+          {
+              yield return child;
+          }
+
+          // The event provider is optional; when it is null the result is exactly the base
+          // children, with no null entry added.
+          if (_eventProvider != null)
+          {
+              yield return _eventProvider;
+          }
+      }
+
       public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
         /// <summary>
         /// Lists ConditionalStart's editable properties in the order they are

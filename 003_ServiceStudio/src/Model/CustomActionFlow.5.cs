@@ -38,6 +38,8 @@ namespace ServiceStudio.Model
     {
         /// <summary>
         /// Represents a custom action flow</summary>
+        [ObjectSerializableType1(typeof(V1.SerializerProxyForAbstractObjectGenerator))]
+        [ObjectSerializableType2(typeof(V2.SerializerProxyForAbstractObjectGenerator))]
         public partial class CustomActionFlow : Model.Flows.AbstractCustomActionFlow, ICallable, IExposedAction, IImportTarget, IDropTarget
         {
             #region IElement<CollectionMetadata>

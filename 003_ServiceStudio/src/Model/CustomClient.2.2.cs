@@ -26,21 +26,10 @@ namespace ServiceStudio.Model
     /// </summary>
     public partial class CustomClient : AbstractObject, BridaNia.Model.Logic.Integrations.IIntegration, BridaNia.Model.Logic.Integrations.IClient, ICustomClient
     {
-        /// <summary>
-        /// Clears the cached checks of each custom property and of that property's own nested
-        /// properties. Properties compute their hashes through the owning client, so those hashes
-        /// must be dropped whenever the client's cache is.
-        /// </summary>
-        private void InvalidatePropertiesHash()
-        {
-            CustomProperties.Apply(child =>
-                {
-                    child.AsAbstractObject.InvalidateSelfVerifyCache();
+        // The rest of InvalidatePropertiesHash (now in CustomClient.3.2.cs): the second level, the custom
+        // properties of each custom property, which a CustomProperty of the built design does not hold.
                     // Only two levels are cleared here, so deeper nested properties are not
                     // reached.
                     child.GetCustomProperties().Apply(property => property.AsAbstractObject.InvalidateSelfVerifyCache());
-                }
-            );
-        }
     } // class CustomClient
 } // namespace ServiceStudio.Model

@@ -81,6 +81,19 @@ namespace ServiceStudio.Model
             InvalidatePropertiesHash();
         }
 
+        /// <summary>
+        /// Clears the cached checks of each custom property. Properties compute their hashes
+        /// through the owning client, so those hashes must be dropped whenever the client's cache is.
+        /// </summary>
+        private void InvalidatePropertiesHash()
+        {
+            CustomProperties.Apply(child =>
+                {
+                    child.InvalidateSelfVerifyCache();
+                }
+            );
+        }
+
         #endregion Custom Properties
 
         #region ExtendedProperties

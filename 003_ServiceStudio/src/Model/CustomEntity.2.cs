@@ -868,7 +868,7 @@ namespace ServiceStudio.Model
 
             // A property the match marks as skipped keeps its local order, and a null sequence is
             // left alone. The same rule applies to Attributes below.
-            if (!Match.SkipProperty((ushort)CustomEntityIndexes.CustomProperties) && (CustomProperties != null))
+            if (!Match.SkipProperty(CollectionIndex.CustomProperties) && (CustomProperties != null))
             {
                 // MergeOrderWith returns true only when the local order actually changed. A
                 // ChildMoved update is raised only then, so unchanged sequences cause no
@@ -880,7 +880,7 @@ namespace ServiceStudio.Model
             }
             // StaticRecords is an ISSCollection rather than a sequence, so it has no order to
             // merge and is left out here.
-            if (!Match.SkipProperty((ushort)CustomEntityIndexes.Attributes) && (Attributes != null))
+            if (!Match.SkipProperty(CollectionIndex.Attributes) && (Attributes != null))
             {
                 if (Attributes.MergeOrderWith(match.Attributes))
                 {

@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
             {
                 // Registering in the constructor makes each concrete kind instance known as soon
                 // as it is created.
-                this.RegisterKind();
+                CustomObjectExtensions.RegisterKind(this);
             }
 
             public virtual CustomObjectDescriptor Descriptor => null;

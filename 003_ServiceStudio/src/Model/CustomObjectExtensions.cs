@@ -248,9 +248,9 @@ namespace ServiceStudio.Model {
         case CustomObjectType.CustomStructureAttribute:
           return ReferenceStructureAttribute.Kind.Instance;
         case CustomObjectType.CustomWidget:
-          return CustomWidget.Kind.Reference;
+          return WebWidgets.ReferenceCustomWidget.Kind.Instance;
         case CustomObjectType.NRCustomWidget:
-          return NRWebWidgets.CustomWidget.Kind.Reference;
+          return NRWebWidgets.ReferenceCustomWidget.Kind.Instance;
         default:
           throw new InvalidOperationException("There's a missing case in the switch: " + objectType);
       }

@@ -28,6 +28,7 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
+		[CodeGenSimpleObject(DiagramsKind = "DIAGRAM", VisionaryDesign = true, ModelFeature = ModelFeatures.ModelFeature.DESIGNER, PluginAPIVisible = true, EssentialForInstallationProject = true)]
 		public sealed partial class ReferenceCustomRuntimeProperty : AbstractCustomRuntimeProperty, global::ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement
 		{
 			public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Kind>
@@ -46,6 +47,7 @@ namespace ServiceStudio.Model
 			{
 			}
 		}
+		[CodeGenSimpleObject(MetaDataDataGuid = "58072c08-d194-4613-87ff-fcd117e4bfcc", PluginAPIVisible = true, SkipMetaVerificationValidation = true, SkipMetaDocumentation = BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_VERIFICATION_VALIDATION | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_DOCUMENTATION | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_FLOW_DIAGRAM | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_FLOW_DIAGRAM)]
 		public sealed partial class ReferenceParameter : AbstractReferenceParameter
 		{
 			public sealed partial class Kind : AbstractReferenceParameterKind<Kind>

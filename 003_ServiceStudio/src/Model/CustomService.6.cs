@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public Kind() : base()
             {
-                this.RegisterKind();
+                CustomObjectExtensions.RegisterKind(this);
             }
 
             #region ICustomObjectKind members

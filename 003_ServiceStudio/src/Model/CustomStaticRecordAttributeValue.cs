@@ -33,7 +33,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using Descriptors = ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
-using Properties = ServiceStudio.PluginAPI.Properties;
 using Telemetry = ServiceStudio.PluginAPI.Telemetry;
 using BridaNia.Model;
 using ICustomObject = global::ServiceStudio.PluginAPI.Model.ICustomObject;

@@ -169,7 +169,7 @@ public static partial class NRWebWidgets
         {
             // The plugin-aware dispatcher is asked first, and a non-null result ends the drop as
             // handled.
-            var result = DropDispatcher.Handle(CustomWidgetDescriptor, dropParameters, (IContentNode)Owner, this, realDropTarget, position);
+            var result = DropDispatcher.Handle((IUIDropHandler)CustomWidgetDescriptor, dropParameters, (ServiceStudio.PluginAPI.Model.UI.IContentNode)Owner, this, realDropTarget, position);
             if (result != null)
             {
                 handleType = DropHandleType.Handled;
@@ -307,7 +307,7 @@ public static partial class NRWebWidgets
                 // Handlers inside an object whose descriptor behaves as a popup get no transition.
                 if (handler.IsInsideObjectWithDescriptor<IPopupBehaviourDescriptor>())
                 {
-                    handler.Transition = TransitionTypeWithInheritance.None;
+                    handler.Transition = BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance.None;
                 }
 
                 // The handler already exists at this point, so an event without parameters still
@@ -510,9 +510,10 @@ public static partial class NRWebWidgets
 
         public override AbstractExpression? GetDataSource(out string? propName)
         {
-            // SingleOrDefault throws if more than one data source or image data source property
-            // exists. Null out values mean there is none.
-            var customProperty = GetCustomProperties().SingleOrDefault(p => ((global::BridaNia.Model.Plugins.AbstractProperty)p.Property).UnderlyingType.IsOneOf(BridaNia.MetaModel.Enumerations.PropertyType.DataSource, BridaNia.MetaModel.Enumerations.PropertyType.ImageDataSource));
+            // SingleOrDefault throws if more than one source record list or source record property
+            // (the plugin API's RecordListProperty and RecordProperty) exists. Null out values mean
+            // there is none.
+            var customProperty = GetCustomProperties().SingleOrDefault(p => ((global::BridaNia.Model.Plugins.AbstractProperty)p.Property).UnderlyingType.IsOneOf(global::BridaNia.Model.Plugins.PropertyType.SourceRecordList, global::BridaNia.Model.Plugins.PropertyType.SourceRecord));
             if (customProperty != null)
             {
                 propName = customProperty.Name;

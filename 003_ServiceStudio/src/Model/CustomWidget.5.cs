@@ -708,7 +708,7 @@ namespace ServiceStudio.Model
 
                 // Dragged widgets follow the same all-or-nothing rule. If even one widget is not
                 // allowed as a child of the real drop target, the drop is disallowed.
-                var widgets = dropParameters.ObjectBeingDragged.GetWrappedObjects<IWidget>();
+                var widgets = dropParameters.ObjectBeingDragged.GetWrappedObjects<global::ServiceStudio.PluginAPI.Model.UI.IWidget>();
                 if (widgets.Any())
                 {
                     handleType = widgets.All(

@@ -50,13 +50,13 @@ namespace ServiceStudio.Model
                     // The web flow is always passed as null here. The same parameters serve drops
                     // on the target and before or after it.
                     var uiDropParameters = new UIDropParameters<T>(
-                        contentOwner: Owner,
-                        customWidget: this,
-                        objectsBeingDragged: objectsBeingDragged,
-                        dropTarget: realDropTarget,
-                        position: position,
-                        aggregator: dropParameters.DropTargetPresenter.Aggregator,
-                        webFlow: null
+                        (global::ServiceStudio.PluginAPI.Model.UI.IContentNode)Owner,
+                        this,
+                        objectsBeingDragged,
+                        realDropTarget,
+                        position,
+                        dropParameters.DropTargetPresenter.Aggregator,
+                        null
                     );
                     
                     // A test-only pass asks CanHandleDrop, which lets the caller preview whether

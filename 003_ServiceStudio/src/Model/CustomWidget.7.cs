@@ -228,6 +228,8 @@ namespace ServiceStudio.Model
                 private const string DeleteNodeName = "Delete";
                 private const string SetRowIdNodeName = "Set Row Id";
                 private const string EditableTableListRef = "List";
+                // Text of the comment placed beside the "Set Row Id" assignment.
+                private const string CommentText = "The saved row gets the Id of the record just created or updated, so that later saves of the row update that record."; // chosen: the tree holds no value for this
 
                 /// <summary>
                 /// Vertical gap used when stacking inserted nodes above the end node, and halved to

@@ -24,7 +24,13 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model {
-	public sealed partial class DataSetImplicitParameter : AbstractObject, IQueryParameter, IObjectWithTestValue, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractMetadata> {
+	public sealed partial class DataSetImplicitParameter : AbstractObject, IQueryParameter, IBinding, IObjectWithTestValue, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractMetadata> {
+		/// <summary>
+		/// A query parameter is what identifiers in the query bind to, so as an identifier it is
+		/// bound to itself.
+		/// </summary>
+		IBinding IIdentifier.Binding => this;
+
 		public static readonly PropertyMetadata ValuePropertyMetadata;
 		public static readonly PropertyMetadata InferredNamePropertyMetadata;
 		public static readonly PropertyMetadata InferredNameWasSkippedPropertyMetadata;
@@ -124,7 +130,7 @@ namespace ServiceStudio.Model {
 
 		public string FixLiteral(string value) {
 			// Type must be set, because its underlying type picks the literal format.
-			return ExpressionElements.Literal.FixLiteral(Type.UnderlyingType, value);
+			return global::ServiceStudio.Expressions.ExpressionElements.Literal.FixLiteral(Type.UnderlyingType, value);
 		}
 		
 		protected override MergeId InnerGetMergeId() {
@@ -233,6 +239,18 @@ namespace ServiceStudio.Model {
 			return obj.Name.Split(new[] { '_' }, 2)[1];
 		}
 
+		/// <summary>
+		/// True when the parameter is compared to obj in the expressions that use it, so that its
+		/// inferred name comes from obj (see InferNameFromExpression).
+		/// </summary>
+		internal bool Implements(Interfaces.IReferedInScope obj) {
+			var getCompVisitor = new GetElementsComparedToParameterVisitor(this);
+			foreach (var referer in GetRefererExpressions().Distinct()) {
+				referer.RootExpressionElement.Accept(getCompVisitor);
+			}
+			return getCompVisitor.ComparedToElements.Any(elem => TryGetDataSetAttribute(elem) == obj.AsAbstractObject);
+		}
+
 		static AbstractObject TryGetDataSetAttribute(global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement elem) {
 			var id = elem as global::ServiceStudio.Expressions.ExpressionElements.Identifier;
 			if (id != null) {
@@ -258,6 +276,14 @@ namespace ServiceStudio.Model {
 				return null;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Whether the operation is an equality comparison (=), the one that ties a parameter to
+		/// the value it must match.
+		/// </summary>
+		static bool IsEqualityOperator(global::ServiceStudio.Expressions.ExpressionElements.BinaryOperation binOp) {
+			return binOp.Operator == global::BridaNia.Model.Implementation.Expressions.BinaryOperator.Eq;
 		}
 
 		static bool IsFunctionThatPreservesIdentity(global::ServiceStudio.Expressions.ExpressionElements.CallFunction callFun, out global::ServiceStudio.Expressions.ExpressionElements.ExpressionElement argWithIdentity) {

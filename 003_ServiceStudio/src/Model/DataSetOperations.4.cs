@@ -390,11 +390,11 @@ public static partial class DataSetOperations
             }
             // These are fields, reached through each joinable source's scope, that are typed with
             // the new entity's identifier. The primary key itself is left out, and external new
-            // entities never match.
+            // entities (from an extension or an external integration) never match.
             var enumerable = Enumerable.Where(Enumerable.Select(Enumerable.Where(Enumerable.OrderBy(this.Sources, (DataSource src) => src), (DataSource ds) => ds.IsAllowedInJoins), (DataSource dataSource) => new
             {
                 DataSource = dataSource,
-                FieldsReferingNewEntity = Enumerable.Where(ScopeEntryExtensions.ResolveFields(Enumerable.Reverse(dataSource.ResolveRecordDataSourceScope()), dataSource), (ScopeEntry field) => field.Type is AbstractEntity fieldEntity && fieldEntity.IdentifierType == newSource && field.ActualName != newSource.PrimaryKeyName && !newSource.IsExternalEntity)
+                FieldsReferingNewEntity = Enumerable.Where(dataSource.GetScopeEntriesReferring(newSource.IdentifierType), (ScopeEntry field) => field.Name != newSource.GetIdentifier().Name && !(newSource.IsFromExtension || newSource.IsFromExternalIntegration))
             }), sourceAndFields => !sourceAndFields.FieldsReferingNewEntity.IsEmpty());
             if (!enumerable.IsEmpty())
             {
@@ -431,25 +431,26 @@ public static partial class DataSetOperations
             var enumerable = Enumerable.Where(Enumerable.Select(Enumerable.Where(Enumerable.OrderBy(this.Sources, (DataSource src) => src), (DataSource ds) => ds.ElementType is AbstractEntity), delegate (DataSource referencedSource)
             {
                 AbstractEntity referencedEntity = (AbstractEntity)referencedSource.ElementType;
-                bool isClientEntity = recordType.IsClientEntity;
+                bool isClientEntity = recordType is AbstractEntity recordTypeEntity && recordTypeEntity.IsClientEntity;
                 return new
                 {
                     DataSource = referencedSource,
                     ExistingEntity = referencedEntity,
-                    FieldsReferingExistingEntity = Enumerable.Where(Enumerable.Where(Enumerable.OrderBy(recordType.GetAttributes(), (AbstractAttribute field) => field.Name), (AbstractAttribute referenceEntityField) => referenceEntityField.AttributeType == referencedEntity), delegate (AbstractAttribute refAttr)
+                    FieldsReferingExistingEntity = Enumerable.Where(Enumerable.Where(Enumerable.OrderBy(recordType.GetAttributes(), (AbstractAttribute field) => field.Name), (AbstractAttribute referenceEntityField) => referenceEntityField.AttributeType == referencedEntity.IdentifierType), delegate (AbstractAttribute refAttr)
                     {
                         AbstractEntity newEntity = newSource as AbstractEntity;
-                        // Inbound attributes are left out, and so is every field when the new
-                        // source is an external entity.
-                        if (refAttr.IsInbound || (newEntity != null && newEntity.IsExternalEntity))
+                        // Every field is left out when the new source is an external entity (from an
+                        // extension or an external integration). The attributes here are all the
+                        // record's own columns, so none is an inbound one to leave out as well.
+                        if (newEntity != null && (newEntity.IsFromExtension || newEntity.IsFromExternalIntegration))
                         {
                             return false;
                         }
                         // A reference field must match the new record's client-side flag. A
-                        // self-identified entity whose client flag differs from the field's
-                        // identifier type is also turned away when the field behaves as its own
-                        // identifier.
-                        return (!(refAttr.AttributeType is EntityIdentifierType entityIdentifierType) || !(recordType is AbstractEntity recordEntity) || !(recordEntity.IdentifierType == recordEntity) || entityIdentifierType.IsClientEntity == isClientEntity || (object)refAttr.BehavedAs != newEntity.GetIdentifier()) && EntityIdentifierTypeExtensions.IsClientEntityIdentifierType(refAttr.AttributeType) == isClientEntity;
+                        // self-identified entity (its identifier is not typed as another entity's
+                        // identifier) whose client flag differs from the field's identifier type is
+                        // also turned away when the field is its own identifier.
+                        return (!(refAttr.AttributeType is EntityIdentifierType entityIdentifierType) || !(recordType is AbstractEntity recordEntity) || (recordEntity.GetIdentifier()?.AttributeType is EntityIdentifierType borrowedIdentifierType && borrowedIdentifierType.Parent != recordEntity) || entityIdentifierType.Parent.IsClientEntity == isClientEntity || (object)refAttr != newEntity.GetIdentifier()) && (refAttr.AttributeType is EntityIdentifierType refIdentifierType && refIdentifierType.Parent.IsClientEntity) == isClientEntity;
                     })
                 };
             }), referencedSourceAndFields => !referencedSourceAndFields.FieldsReferingExistingEntity.IsEmpty());

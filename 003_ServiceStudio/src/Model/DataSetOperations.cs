@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
         public sealed partial class AddSource : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.IAddSourceOperation, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IParent<AttributeReference>
         {
             private bool sourceChanged;
-            private ShadowConstructorHelpers.AttributesInPreviewWrapper attributesInPreviewWrapper;
+            private AttributesInPreviewWrapper attributesInPreviewWrapper;
             private IDataSource _source;
             private PreviousValue _previousSourceValue;
             private ISSCollection<AttributeReference> _attributesInPreview;
@@ -80,7 +80,7 @@ namespace ServiceStudio.Model
                 get
                 {
                     if (attributesInPreviewWrapper == null)
-                        attributesInPreviewWrapper = new ShadowConstructorHelpers.AttributesInPreviewWrapper(() => AttributesInPreview);
+                        attributesInPreviewWrapper = new AttributesInPreviewWrapper(() => AttributesInPreview);
 
                     return attributesInPreviewWrapper;
                 }

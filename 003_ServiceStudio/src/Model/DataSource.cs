@@ -941,6 +941,24 @@ namespace ServiceStudio.Model
         }
 
         /// <summary>
+        /// Same as the (parent, name) constructor, with the key the model API hands in.
+        /// </summary>
+        public DataSource(IParent<DataSource> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key)
+        {
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+            EnterWriteLock();
+            try
+            {
+                SetName(name);
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
         /// Creates a new, empty instance.
         /// </summary>
         /// <param name="key">Key assigned during the parent's loading.</param>

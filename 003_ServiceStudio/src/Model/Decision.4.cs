@@ -63,12 +63,6 @@ namespace ServiceStudio.Model
             T Signature_BridaNiaModel_IDecisionNode.CreateNode<T>(string name, IKey key) => ModelFactory.Create<T>(Flow, ToObjectKey(key), name).AtDefaultPosition();
             IEnumerable<ILocalVariable> Signature_BridaNiaModel_IDecisionNode.LocalVariables => Flow.LocalVariables;
             ILocalVariable Signature_BridaNiaModel_IDecisionNode.CreateLocalVariable(string name, IKey key) => new Variables.LocalVariable(Flow, ToObjectKey(key), name);
-            IEnumerable<IDecisionConnector> Signature_BridaNiaModel_IDecisionNode.Connectors => Links.OfType<IDecisionConnector>();
-            /// <summary>
-            /// Connectors are named links from this node to the target, which must be an
-            /// AbstractNode.
-            /// </summary>
-            IDecisionConnector Signature_BridaNiaModel_IDecisionNode.CreateConnector(string name, IProcessNode target) => new Links.Named(this as AbstractNode, name, (AbstractNode)target);
             /// <summary>
             /// V1 children include the flow's children, so the decision's inner logic is visible as
             /// its own.

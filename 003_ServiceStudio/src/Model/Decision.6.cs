@@ -119,7 +119,7 @@ namespace ServiceStudio.Model {
                             propertyCollection = new System.Collections.Generic.List<IPropertyDescriptor>();
                             propertyCollection.AddRange(inheritedProperties);
                             propertyCollection.AddRange(this.SpecificPropertyCollection);
-                            AbstractObject.CustomizePropertiesOrder(propertyCollection);
+                            CustomizePropertiesOrder(propertyCollection);
                         }
                         return propertyCollection;
                     }
@@ -462,6 +462,7 @@ namespace ServiceStudio.Model {
 
 		}
 		public sealed partial class ExecuteProcess : AbstractNamedProcessActivity, BridaNia.Model.IFlowNode, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.IProcessNodeSignature, BridaNia.Model.Processes.Nodes.IExecuteProcessNode, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName, IReferer {
+			private global::ServiceStudio.Model.API.CollectionOfModelObjects<global::ServiceStudio.Model.AbstractLink, global::BridaNia.Model.Processes.Nodes.IProcessNode> targetsWrapper;
 
 			ISequence<IMetadata> IFlowNode.Metadata { get { return new SequenceOfModelObjects<IMetadata,AbstractMetadata>(delegate { return this.Metadata; }, delegate(AbstractMetadata c) { return c; }); } }
 			IEnumerable<ITextResource> IFlowNode.TextResources { get { return this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); } }

@@ -30,6 +30,16 @@ namespace ServiceStudio.Model
         public sealed partial class DiagramEntity : AbstractNode, ISyntheticObject
         {
             /// <summary>
+            /// A diagram entity stands for an entity (its ConcreteObject), never for an input
+            /// parameter: it has none, and none can be given to it.
+            /// </summary>
+            ServiceStudio.Model.Interfaces.IInputParameter ISyntheticObject.ConcreteInputParameter
+            {
+                get { return null; }
+                set { throw new NotSupportedException("A diagram entity stands for an entity, not for an input parameter."); }
+            }
+
+            /// <summary>
 			/// Get the definition of the node kind that corresponds to this type of flow.
 			/// </summary>
             public sealed partial class Kind : AbstractNodeKind<Kind>

@@ -40,7 +40,6 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents an entire Service Studio module (eSpace).
     /// </summary>
-    [DebuggerDisplay("Module: {" + Constants.KeyProperty + "}")]
     public sealed partial class ESpace : AbstractObject, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName,
         IObjectWithDescription,
         IObjectWithInvisibleWebStyleSheet, IReferer, IObjectWithCustomizableIcon,
@@ -146,9 +145,15 @@ namespace ServiceStudio.Model
             get { return this.versionsManager; }
         }
 
+        /// <summary>
+        /// The key of the application the module is to be published into, while that publication
+        /// is pending (set and cleared by the presenter); null otherwise.
+        /// </summary>
+        public BridaNia.ObjectKeys.ObjectKey PendingApplicationKey { get; set; }
+
         public IEnumerable<Guid> CommonVersion(ESpace foreign)
         {
-            return this.versionsManager.CommonVersion(foreign);
+            return this.versionsManager.GetCommonVersions(foreign);
         }
 
         public bool ContainsVersion(Guid hash)

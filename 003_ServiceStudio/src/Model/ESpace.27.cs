@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
                 _dbms = DBMSDefaultValue;
             }
 
-            if (_jQueryVersion == JQueryVersion.NoVersion)
+            if (_jQueryVersion == JQueryVersion.NotApplicable)
             {
                 _jQueryVersion = JQueryVersionDefaultValue;
             }

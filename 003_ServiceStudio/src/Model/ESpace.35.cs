@@ -33,22 +33,6 @@ using IESpace = ServiceStudio.PluginAPI.Model.IEspace;
 
 namespace ServiceStudio.Model
 {
-    [DebuggerDisplay("{this.GetTraceMessage()"
-            + "+\" v\"+this.ModuleVersion"
-            + "+((this.IsExtension)? \" extended\" : null)"
-            + "+((this.HasDevelopmentLicense)? \" dev\" : null)"
-            + "+((this.Key.Version!=0)?\" ksid: \" + this.Key.Version.ToString():null)"
-            + "+((this.InDevelopment)? ((this.IsInternal)? \" developing from prod\" : \" in development\") : ((!this.IsFromAnOlderEnvironment)? \" in prod\" : null))"
-            + "+((this.HasDevelopmentChangesNotDeployed)? \" (changed)\" : null)"
-            + "+((this.HasErrors)? \" W/Errors\" : null)"
-            + "+((this.HasConflicts)? \" W/Conflicts\" : null)"
-            + "+((this.MultipleDefinitionsRenamed.Count>0)? \" W/Duplicates\" : null)"
-            + "+((this.OutdatedSignature)? \" W/OutdatedSignature\" : null)"
-            + "+((this.Immutable)? \" Immutable\" : null)"
-            + "+((OwnerEspace.Loading || OwnerEspace.Immutable)? \" Readonly\" : null)"
-            + "+((!this.CachesLoaded)? \" Not Loaded\" : null)"
-            + ",nq}")]
-    [DebuggerTypeProxy(typeof(AbstractObjectDebugView))]
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, IESpace
     {
         #region Types
@@ -560,87 +544,18 @@ namespace ServiceStudio.Model
                     Execute((CollectionIndex) 0, oml.GetESpaceXmlReader(),
                         () => eSpaceConstructor(this, oml, newKeyForClone), () =>
                         {
-                            // The physical table properties are read once per loader and reused on
-                            // later Execute calls, because the ??= keeps any earlier value.
-                            _runtimeProperties = _runtimeProperties ?? ownerESpace.Database.GetPropertiesOfCurrentPhysicalTable();
-
-                            // No upgrade information means an import or export load. In that case
-                            // the after-load work runs in serialization scopes, and those scopes'
-                            // actions run at the end.
-                            if (informationForUpgrader == null)
-                            { //load by import or export
-
-                                ownerESpace.UsingSerializationScopes(scopes =>
-                                {
-                                    ownerESpace.OnAfterLoad(scopes);
-
-                                    // During OnAfterLoad some objects may be removed from eSpace so we clean them up from "objectsNeedingOnAfterLoadCall".
-                                    // We do this via a blacklist instead of a whitelist in order to call OnAfterLoad on the objects in the same order they appear
-                                    var removed = objectsNeedingOnAfterLoadCall.Where(x => x.OwnerESpace == null).ToArray();
-                                    objectsNeedingOnAfterLoadCall.RemoveArray(removed);
-
-
-                                    while (!objectsNeedingOnAfterLoadCall.IsEmpty())
-                                    {
-                                        var obj = objectsNeedingOnAfterLoadCall.First.Value;
-                                        objectsNeedingOnAfterLoadCall.RemoveFirst();
-                                        obj.ExecuteDuringLoadOrImport(() =>
-                                        {
-                                            obj.OnAfterLoad();
-                                            obj.OnAfterLoadInScopes(scopes);
-                                        });
-                                    }
-                                    scopes.ExecuteAllActions();
-                                });
-                            }
-                            else
-                            {
-                                ESpaceSignatureRegenerationPhases phaseToSimulate = ESpaceSignatureRegenerationPhases.NotRequired;
-                                // Only extensions simulate an index regeneration phase.
-                                // GlobalIndex is chosen when the global index was already
-                                // regenerated, and LocalIndex otherwise.
-                                if (ownerESpace.IsExtension)
-                                    phaseToSimulate = ownerESpace.GlobalIndexRegenerated ? ESpaceSignatureRegenerationPhases.GlobalIndex : ESpaceSignatureRegenerationPhases.LocalIndex;
-                                var upgraderContext = new UpgraderContext(_runtimeProperties, informationForUpgrader, phaseToSimulate);
-                                // The scopes collect actions, but this code never runs them
-                                // directly. They are handed to ExecuteAfterUpgradeScopes together
-                                // with the cleanup callback.
-                                var dummyScopes = new AfterLoadScopes();
-                                ownerESpace.OnAfterLoad(dummyScopes);
-
-                                // First pass: the upgrade context is passed to each object's
-                                // OnAfterLoad. Objects are dequeued as they go, so the later
-                                // OnAfterUpgrade pass only sees objects that were queued again.
-                                while (!objectsNeedingOnAfterLoadCall.IsEmpty())
-                                {
-                                    var obj = objectsNeedingOnAfterLoadCall.First.Value;
-                                    objectsNeedingOnAfterLoadCall.RemoveFirst();
-                                    obj.ExecuteDuringLoadOrImport(() =>
-                                    {
-                                        obj.OnAfterLoad(upgraderContext);
-                                        obj.OnAfterLoadInScopes(dummyScopes);
-                                    });
-                                }
-
-                                ownerESpace.OnAfterUpgrade(dummyScopes);
-                                upgraderContext.ExecuteAfterUpgradeScopes(() =>
-                                {
-                                    // During OnAfterUpgrade some objects may be removed from eSpace so we clean them up from "objectsNeedingOnAfterLoadCall".
-                                    // We do this via a blacklist instead of a whitelist in order to call OnAfterLoad on the objects in the same order they appear
-                                    var removed = objectsNeedingOnAfterLoadCall.Where(x => x.OwnerESpace == null).ToArray();
-                                    objectsNeedingOnAfterLoadCall.RemoveArray(removed);
-                                    while (!objectsNeedingOnAfterLoadCall.IsEmpty())
-                                    {
-                                        var obj = objectsNeedingOnAfterLoadCall.First.Value;
-                                        objectsNeedingOnAfterLoadCall.RemoveFirst();
-                                        obj.ExecuteDuringLoadOrImport(() =>
-                                        {
-                                            obj.OnAfterUpgrade(upgraderContext);
-                                            obj.OnAfterLoadInScopes(dummyScopes);
-                                        });
-                                    }
-                                }, dummyScopes);
-                            }
+                            // The module's own attributes, elements and children (as every object is loaded,
+                            // with no parent), then the module-wide data that the save writes to fragments
+                            // of their own, in the order Saver.Save writes them. The upgrades run afterwards
+                            // (Load, Upgrader.Upgrade); Execute calls OnAfterLoad on the loaded objects.
+                            InnerLoadObject(ownerESpace, null);
+                            ownerESpace.LoadReferers();
+                            ownerESpace.LoadVerifyCaches(this);
+                            ownerESpace.LoadRebindData(this);
+                            ownerESpace.LoadVersions(this);
+                            ownerESpace.LoadSignature();
+                            ownerESpace.LoadCompilationUnits();
+                            ownerESpace.LoadLicensedFeatures();
                         }, true);
                 }
                 finally

@@ -258,8 +258,10 @@ namespace ServiceStudio.Model
                 {
                     MeasureAndLogExecutionTime(() =>
                         {
-                            ownerESpace.Match.UnregisterCollectionSetup(Match.ANONSTRUCT_ATTRIBUTES_SETUP_INDEX);
-                            ownerESpace.Match.UnregisterCollectionSetup(Match.ANONSTRUCT_SETUP_INDEX);
+                            // The module's anonymous structure and list type collections, as the
+                            // operation's name says.
+                            ownerESpace.Match.UnregisterCollectionSetup(ESpace.ListTypesCollectionMetadata.Index);
+                            ownerESpace.Match.UnregisterCollectionSetup(ESpace.AnonymousStructuresCollectionMetadata.Index);
                         },
                         "UnregisterAnonStructsAndListTypes",
                         () => new TelemetryParameters());

@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
                         var compatibilityHash = OmlAttrParser.GetGuid(elementSignature.GetAttribute("CompatibilitySignatureHash"));
                         var fullHash = OmlAttrParser.GetGuid(elementSignature.GetAttribute("FullSignatureHash"));
 
-                        var fullElementSignature = elementSignature.GetFullSignature();
+                        var fullElementSignature = BridaNia.Model.Implementation.Oml.Signatures.FullElementSignature.GetFullSignature(elementSignature);
                         var isAnonymousType = AbstractType.IsAnonymousType(fullElementSignature.Name.LocalName);
                         // Anonymous types are shared structurally across modules, so they are
                         // always attached to the owning module instead of to the reference.
@@ -95,11 +95,14 @@ namespace ServiceStudio.Model
                             // The owner module is passed as context for the load; the element is
                             // then found in the parent collection, where Single requires exactly
                             // one match for the original key.
-                            Execute(collectionIndex, fullElementSignature, () => ownerESpace);
+                            // The element read is the object itself, loaded under the parent; the
+                            // reader belongs to the signature reader, which closes it.
+                            var parentOfElement = parent;
+                            Execute(collectionIndex, fullElementSignature, () => ownerESpace, () => LoadChildren(parentOfElement, elem => new[] { elem }), false);
 
                             if (!isAnonymousType)
                             {
-                                var topLevelReferenceableElement = parent.GetChildCollection(collectionIndex).AsAbstractObjectEnumerable.Cast<ITopLevelReferenceElement>().Single(o => o.Id.CompoundKey == originalKey.ToOriginalKey());
+                                var topLevelReferenceableElement = parent.GetChildCollection(collectionIndex).AsAbstractObjectEnumerable.Cast<ITopLevelReferenceElement>().Single(o => o.OriginalKey == originalKey);
                                 // Hidden flag and hashes are only collected here and applied after
                                 // the whole signature is read; Add throws if the same element
                                 // appears twice.

@@ -323,6 +323,12 @@ namespace ServiceStudio.Model
 
         public sealed partial class UnusedDependenciesManager
         {
+            // The names the UnusedDependencies fragment is written with (the fragment's name, one
+            // element per reference, its key).
+            private const string RootElement = "UnusedDependencies"; // chosen: the tree holds no value for this
+            private const string ReferenceElement = "Reference"; // chosen: the tree holds no value for this
+            private const string KeyAttribute = "Key"; // chosen: the tree holds no value for this
+
             internal ESpace ownerEspace;
             public UnusedDependenciesManager(ESpace ownerEspace)
             {

@@ -251,6 +251,9 @@ namespace ServiceStudio.Model
                     oml = eSpace.Oml;
                 }
                 this.isForClone = isForClone;
+                // The guard checks the fragments a save reuses from the save cache; saves for a
+                // query write a fresh Oml and reuse none.
+                missingFragmentGuardEnabled = !isForTestQuery && ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.OmlSaveMissingFragmentGuard;
             }
 
             /// <summary>

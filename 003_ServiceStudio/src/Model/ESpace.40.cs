@@ -116,14 +116,14 @@ namespace ServiceStudio.Model {
                     }) {
                         // The whole template flow is selected first, and individual blocks are
                         // then cleared, so only the blocks still selected are copied by the merge.
-                        oldStyleGuideFlow.Match.SetIsChecked(true);
+                        oldStyleGuideFlow.Match.SetIsChecked(true, true, true);
 
                         if (shouldRemoveWidgets) {
                             foreach (var flow in oldStyleGuideFlow.GetDirectChildrenOfType<WebBlock>()) {
                                 // "Layout_Popup" is always kept, because the info balloon and
                                 // popup editor layouts below are taken from it on every path.
                                 if (flow.Name != "Layout_Popup") {
-                                    flow.Match.SetIsChecked(false);
+                                    flow.Match.SetIsChecked(false, false, true);
                                 }
                             }
                         }

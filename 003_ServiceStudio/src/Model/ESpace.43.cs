@@ -177,40 +177,6 @@ namespace ServiceStudio.Model
                 this.isNew = true;
             }
 
-            internal IEnumerable<Guid> CommonVersion(ESpace foreignESpace)
-            {
-                ESpace localESpace = this.eSpace;
-                if (localESpace == null || foreignESpace == null)
-                {
-                    yield break;
-                }
-
-                // Common versions are looked for only when both copies have the same Version value
-                // and neither has warnings; otherwise nothing is yielded.
-                if (localESpace.Version != foreignESpace.Version || localESpace.WarningCount != 0 || foreignESpace.WarningCount != 0)
-                {
-                    yield break;
-                }
-
-                // Local versions go into a set keyed by VersionComparerByOrder, so a version
-                // matches by that comparer's rule and not by reference.
-                HashSet<IVersion> localESpaceVersions = new HashSet<IVersion>(this.Versions, new VersionComparerByOrder());
-                // The foreign stack is walked from its top, and the walk stops at the first
-                // version the local history lacks, so only an unbroken run of shared versions is
-                // yielded.
-                foreach (IVersion version in foreignESpace.versionsManager.Versions)
-                {
-                    if (localESpaceVersions.Contains(version))
-                    {
-                        yield return version.GeneralHash;
-                    }
-                    else
-                    {
-                        yield break;
-                    }
-                }
-            }
-
             private Stack<IVersion> versions;
             private Hash basedOnHash;
             private DateTime basedOnLastModifiedDate;

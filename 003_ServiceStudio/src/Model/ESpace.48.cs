@@ -25,11 +25,11 @@ namespace ServiceStudio.Model
     {
         #region RoleExceptions
         /// <summary>
-        /// While an import runs, a new ESpace starts with role exceptions marked as not loaded.
-        /// Outside an import the flag starts true. Only a non-null set or an add turns it on later,
-        /// and nothing here turns it off.
+        /// Starts false, as the loaded flags of the other collections do (ESpace.17); the load or a
+        /// non-null set or an add turns it on later, and nothing here turns it off. (Its first-commit
+        /// initializer read an importer state declared nowhere; it stands in ESpace.35.2.cs.)
         /// </summary>
-        private bool _roleExceptionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _roleExceptionsIsLoaded;
 
         /// <summary>
         /// This runs when a role exception is attached to this module. The collection is made to
@@ -66,10 +66,10 @@ namespace ServiceStudio.Model
 
         #region EntityDiagrams
         /// <summary>
-        /// Entity diagrams follow the same rule as role exceptions: the collection is not loaded
-        /// while importing, and a non-null set or an add marks it loaded.
+        /// Entity diagrams follow the same rule as role exceptions: a non-null set or an add marks
+        /// the collection loaded.
         /// </summary>
-        private bool _entityDiagramsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _entityDiagramsIsLoaded;
 
         private void AddEntityDiagramHandler(Flows.EntityDiagram child)
             {
@@ -91,9 +91,9 @@ namespace ServiceStudio.Model
 
         #region UserScriptActions
         /// <summary>
-        /// User script actions have the same import-dependent starting state.
+        /// User script actions have the same starting state.
         /// </summary>
-        private bool _userScriptActionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _userScriptActionsIsLoaded;
 
         private void AddUserScriptActionHandler(ScriptFlows.UserScriptAction child)
             {
@@ -115,9 +115,9 @@ namespace ServiceStudio.Model
 
         #region BuiltinScriptActions
         /// <summary>
-        /// Builtin script actions have the same import-dependent starting state.
+        /// Builtin script actions have the same starting state.
         /// </summary>
-        private bool _builtinScriptActionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _builtinScriptActionsIsLoaded;
 
         private void AddBuiltinScriptActionHandler(BuiltinScriptAction child)
             {
@@ -139,9 +139,9 @@ namespace ServiceStudio.Model
 
         #region MetaEntities
         /// <summary>
-        /// Meta entities have the same import-dependent starting state.
+        /// Meta entities have the same starting state.
         /// </summary>
-        private bool _metaEntitiesIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _metaEntitiesIsLoaded;
 
         private void AddMetaEntityHandler(MetaEntity child)
             {
@@ -163,9 +163,9 @@ namespace ServiceStudio.Model
 
         #region TutorialBlocks
         /// <summary>
-        /// Tutorial blocks have the same import-dependent starting state.
+        /// Tutorial blocks have the same starting state.
         /// </summary>
-        private bool _tutorialBlocksIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
+        private bool _tutorialBlocksIsLoaded;
 
         private void AddTutorialBlockHandler(ScriptFlows.TutorialBlock child)
             {

@@ -94,6 +94,7 @@ namespace ServiceStudio.Model
                     else
                     {
                         saverTraceSwitch.WriteLine(() => "Save cache used for fragment " + parent.GetTraceMessage(collection.Index));
+                        reusedSaveCacheFragments.Add(oml.GetFragmentName(parent.Key, collection.Index));
                     }
 
                     currentWriter.EndElement();

@@ -353,6 +353,11 @@ namespace ServiceStudio.Model
             }
         }
 
+        /// <summary>
+        /// Whether the module is being shown in preview mode; closing the module ends it.
+        /// </summary>
+        public bool IsPreviewModeActive { get; set; }
+
         public void Close()
         {
             // Closing twice is a no-op. The flag is set first so that code reached during teardown

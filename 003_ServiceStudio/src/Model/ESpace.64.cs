@@ -153,9 +153,9 @@ namespace ServiceStudio.Model {
                     }
                     if (NeedsVersionUpgrade(eSpace, new Version(7, 9, 0, 15)))
                     {
-                        eSpace.JQueryVersion = JQueryVersion.JQueryVersion_1;
+                        eSpace.JQueryVersion = JQueryVersion.JQuery142;
 
-                        eSpace.References.Apply(r => r.JQueryVersion = JQueryVersion.JQueryVersion_1);
+                        eSpace.References.Apply(r => r.JQueryVersion = JQueryVersion.JQuery142);
                     }
                     if (NeedsVersionUpgrade(eSpace, new Version(7, 9, 2, 2)))
                     {
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model {
                         Func<ObjectKey, bool> mustUseNewJQuery = (ObjectKey key) => Constants.IsProtectedESpace(key) || Constants.IsReadonlyESpace(key);
                         if (mustUseNewJQuery(eSpace.Key))
                         {
-                            eSpace.JQueryVersion = JQueryVersion.JQueryVersion_2;
+                            eSpace.JQueryVersion = JQueryVersion.jQuery20;
                         }
                         // apply the use of jquery 2 to: implementation references and references to references that depend on jquery 2 dependent references
                         foreach (Reference reference in eSpace.References)
@@ -173,7 +173,7 @@ namespace ServiceStudio.Model {
                             // readonly; the others keep the version 1 set at 7.9.0.15.
                             if (reference.ReferenceKind != BridaNia.MetaModel.Enumerations.ReferenceKind.API || mustUseNewJQuery(reference.ReferenceKey))
                             {
-                                reference.JQueryVersion = JQueryVersion.JQueryVersion_2;
+                                reference.JQueryVersion = JQueryVersion.jQuery20;
                             }
                         }
                     }

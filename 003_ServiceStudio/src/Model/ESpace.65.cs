@@ -358,7 +358,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
                     //1. Find all call functions in the expression which are also in the functionsToUpgrade array above.
                     //2. Call ToArray() to freeze this enumerator for the changes we will be making below.
                     var callFunctions = expression.ExpressionElements.OfType<CallFunction>()
-                        .Where(x => x.Reference.Type != ExpressionElementReference.ReferenceType.Null
+                        .Where(x => x.Reference.Type != ExpressionElementReferenceType.Invalid
                             && functionsToUpgrade.Contains(x.Reference.DisplayValue));
 
                     var changedExpression = false;

@@ -543,7 +543,7 @@ namespace ServiceStudio.Model {
                     // Calls whose reference is not defined are skipped, so unresolved names that
                     // happen to match a function name are left alone.
                     IEnumerable<ServiceStudio.Expressions.ExpressionElements.CallFunction> callingMethodsToUpgrade = 
-                        expr.ExpressionElements.OfType<ServiceStudio.Expressions.ExpressionElements.CallFunction>().Where(x => x.Reference.Type != DynamicExpressionReferenceType.NotDefined && functionsToUpgrade.Contains(x.Reference.DisplayValue));
+                        expr.ExpressionElements.OfType<ServiceStudio.Expressions.ExpressionElements.CallFunction>().Where(x => x.Reference.Type != ServiceStudio.Expressions.ExpressionElementReferenceType.Invalid && functionsToUpgrade.Contains(x.Reference.DisplayValue));
 
                     bool changed = false;
 
@@ -620,7 +620,7 @@ namespace ServiceStudio.Model {
                 /// are merged into one literal, for example "dd" and "/" become "dd/". Literals are
                 /// never merged when translations exist, so translated strings stay separate.
                 /// </summary>
-                private static ServiceStudio.Expressions.ExpressionElements.ExpressionElement fTest(ParsedExpression owner, ServiceStudio.Expressions.ExpressionElementReference plus, ServiceStudio.Expressions.ExpressionElements.ExpressionElement left, ServiceStudio.Expressions.ExpressionElements.ExpressionElement right){
+                private static ServiceStudio.Expressions.ExpressionElements.ExpressionElement fTest(ParsedExpression owner, BridaNia.Model.Implementation.Expressions.BinaryOperator plus, ServiceStudio.Expressions.ExpressionElements.ExpressionElement left, ServiceStudio.Expressions.ExpressionElements.ExpressionElement right){
                     ServiceStudio.Expressions.ExpressionElements.TextLiteral leftLit = left as ServiceStudio.Expressions.ExpressionElements.TextLiteral;
                     ServiceStudio.Expressions.ExpressionElements.TextLiteral rightLit = right as ServiceStudio.Expressions.ExpressionElements.TextLiteral;
 
@@ -641,7 +641,7 @@ namespace ServiceStudio.Model {
                 private static bool IsEncryptCallFunction(ServiceStudio.Expressions.ExpressionElements.CallFunction x)
                 {
                     // Only bound calls named Encrypt match; unresolved references are skipped.
-                    return x.Reference.Type != DynamicExpressionReferenceType.NotDefined && x.Reference.DisplayValue == "Encrypt";
+                    return x.Reference.Type != ServiceStudio.Expressions.ExpressionElementReferenceType.Invalid && x.Reference.DisplayValue == "Encrypt";
                 }
 
                 private static bool HasParameterT(ServiceStudio.Expressions.ExpressionElements.ArgumentExpression x)

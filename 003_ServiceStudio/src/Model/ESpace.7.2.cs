@@ -240,6 +240,11 @@ namespace ServiceStudio.Model
             /// instance can be reused across several structures, and its results accumulate until
             /// Reset.
             /// </summary>
+            /// <summary>
+            /// The module whose structures the visitor checks.
+            /// </summary>
+            public ESpace OwnerESpace { get; }
+
             public GlobalHasRecordCycleVisitor(ESpace espace)
             {
                 currentVisited = new HashSet<ObjectKey>();

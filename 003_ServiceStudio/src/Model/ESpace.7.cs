@@ -558,7 +558,7 @@ namespace ServiceStudio.Model
 		{
 			// The trailing false is passed through as a fixed argument, so callers of this
 			// overload cannot set it.
-			return AbstractObject.InnerClone(stream, initialLastSavePath, informationForESpaceUpgrade, productKey, forceModifiedFlag, extraAction, newKey, isUnregisteredESpace, isIsolated, false);
+			return InnerClone(stream, initialLastSavePath, informationForESpaceUpgrade, productKey, forceModifiedFlag, extraAction, newKey, isUnregisteredESpace, isIsolated, false);
 		}
 	}
 }

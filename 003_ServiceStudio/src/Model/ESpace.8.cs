@@ -279,6 +279,14 @@ namespace ServiceStudio.Model
 			return overrideValue ?? base.PropertyIsUserVisible(prop);
         }
 
+        // The module defaults that only new runtime modules show (the NEW RUNTIME entries of
+        // UserVisiblePropertiesOverride other than the upgrade messages, which have a group of their
+        // own), and the group they are shown in.
+        private static IEnumerable<PropertyDescriptor> NRDefaultProps => new PropertyDescriptor[] {
+            DefaultThemeNewRuntimePropertyDescriptor, DefaultTransitionPropertyDescriptor, TimeoutPropertyDescriptor,
+            DefaultScreenPropertyDescriptor, SplashScreenPropertyDescriptor };
+        private const string NRDefaultsPropertyGroup = "Defaults"; // chosen: the tree holds no value for this
+
         internal override string GetPropertyGroupOverride(PropertyDescriptor prop)
         {
             // New Runtime Defaults properties group
@@ -286,8 +294,8 @@ namespace ServiceStudio.Model
             {
                 return NRDefaultsPropertyGroup;
             }
-            // Let the descriptor or the default name property handle it
-            return base.GetPropertyDisplayNameOverride(prop);
+            // Let the descriptor or the default group handle it
+            return base.GetPropertyGroupOverride(prop);
         }
 
         /// <summary>

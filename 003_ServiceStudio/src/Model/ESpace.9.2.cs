@@ -205,7 +205,7 @@ namespace ServiceStudio.Model {
                         return;
                     }
 
-                    anonType.AsAbstractType.RefreshCacheProperties();
+                    ((ServiceStudio.Model.Interfaces.IType)anonType).AsAbstractType.RefreshCacheProperties();
 
                     AnonymousStructure anonStructure = anonType as AnonymousStructure;
                     if (anonStructure != null) {

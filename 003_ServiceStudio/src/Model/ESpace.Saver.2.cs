@@ -26,6 +26,8 @@ namespace ServiceStudio.Model
 		{
 			private AbstractObject currentObj;
 			private bool missingFragmentGuardEnabled;
+			// Names of the fragments that this save kept from the save cache instead of writing them.
+			private readonly HashSet<string> reusedSaveCacheFragments = new HashSet<string>();
 			private Oml.Writer currentWriter;
 			private static readonly Dictionary<int, Pair<object, int>> LockedWriters = new Dictionary<int, Pair<object, int>>();
 
@@ -121,7 +123,7 @@ namespace ServiceStudio.Model
 				Providers.Instance.GetTracer().DoWithContext(
 					"Oml.SaveMissingFragmentGuard",
 					() => { },
-					context: new Dictionary<string, object?>
+					extraParameters: new Dictionary<string, object?>
 					{
 						["fragmentName"] = missing.StrCat(","),
 						["stackTrace"] = Environment.StackTrace,

@@ -54,22 +54,9 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public static void UpgradesFor_11x(ESpace eSpace, IInformationForESpaceUpgrade informationForUpgrader)
                 {
-                    // Only the calendar date change, date time change and time change client
-                    // action flows get the reactive date time input type. Other client action
-                    // flows keep their input type.
-                    if (NeedsFeatureUpgrade(eSpace, LuvlyFeatures.DatePickerValueToReactiveDateTime, new Version(10, 99)))
-                    {
-                        eSpace.GetAllChildrenOfType<NRFlows.AbstractClientActionFlow>().Where(flow => { return flow is NRFlows.OnCalendarDateChange || flow is NRFlows.OnDateTimeChange || flow is NRFlows.OnTimeChange; }).Apply(flow => flow.ChangeInputTypeToReactiveDateTime());
-                    }
+                    // (LuvlyFeatures.DatePickerValueToReactiveDateTime: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, LuvlyFeatures.ReactiveTimeStamp, new Version(10, 99)))
-                    {
-                        // Picks a data set when its main entity is the Timestamp entity, or when
-                        // any filter's left-hand expression contains an expression whose type is a
-                        // timestamp. Data sets with a null filter still pass when their main
-                        // entity matches.
-                        eSpace.GetAllChildrenOfType<global::ServiceStudio.Model.Nodes.AbstractDataSet>().Where(ds => { return ds.MainEntity?.Value is Entities.Timestamp || ds.Filter?.Filters.Apply(filter => filter.LHSExpression.FindOccurrences(expression => expression.ExpressionType != null && expression.ExpressionType.IsTimestamp)).Count() > 0; }).Apply(ds => ds.UpgradeToReactiveTimeStamp());
-                    }
+                    // (LuvlyFeatures.ReactiveTimeStamp: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ScreenReachedFromHistory, new Version(10, 99)))
                     {
@@ -86,15 +73,7 @@ namespace ServiceStudio.Model
                         ForceIntegrationsSecurityOnMobile(eSpace);
                     }
 
-                    // Reference web blocks come from other modules, so their primitive type keys
-                    // and names are rewritten in place for every reference.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ReferenceWebFlows, new Version(10, 99)))
-                    {
-                        foreach (var reference in eSpace.References)
-                        {
-                            reference.ReferenceWebFlows.SelectMany(x => x.ReferenceWebBlocks).Apply(webBlock => { webBlock.AllLocalVariables.Apply(x => x.UpgradePrimitiveTypeKeyAndName()); webBlock.InboundParameters.Apply(x => x.UpgradePrimitiveTypeKeyAndName()); });
-                        }
-                    }
+                    // (UpgraderFeatures.ReferenceWebFlows: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.EverythingOptionalInAnonymousStructures, new Version(10, 99)))
                     {
@@ -107,12 +86,7 @@ namespace ServiceStudio.Model
                         });
                     }
 
-                    // This block and the ones after it are checked against 11.99, while the
-                    // earlier blocks use 10.99.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RemovedServiceActionCalledByApi, new Version(11, 99)))
-                    {
-                        eSpace.ServiceAPIMethods.Apply(x => x.UpdateProcessFlow());
-                    }
+                    // (UpgraderFeatures.RemovedServiceActionCalledByApi: step left out, see ESpace.Upgrader.2.2.cs)
 
                     // Both this log entity migration and the broken system entity update below
                     // skip the templates module and Service Center.
@@ -131,16 +105,7 @@ namespace ServiceStudio.Model
                         eSpace.InvalidateSelfVerifyCache();
                     }
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.AddedThemeColorsCheckings, new Version(11, 0, 0, 999)))
-                    {
-                        // This is checked before any widget is touched, so the same answer drives
-                        // both the widget step and the theme step below.
-                        var needsClearCustomStyles = NeedsFeatureUpgrade(eSpace, UpgraderFeatures.AddedThemeClearCustomStyleProperties, new Version(11, 0, 0, 999));
-                        eSpace.GetAllChildrenOfType<AbstractWidget>().Where(x => x.SectionIsNeedsVar).Apply(w => UpgradeWidgetLayoutProperties(w, needsClearCustomStyles));
-                        // Custom style divisions are cleared only after the widgets are upgraded,
-                        // and only when the clear-custom-style feature was still needed.
-                        if (needsClearCustomStyles) eSpace.AllThemes.Select(x => x.CustomStyles).Apply(x => x.ClearWebStyleDivisions());
-                    }
+                    // (UpgraderFeatures.AddedThemeColorsCheckings: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RecalculateStaticEntitiesUsage, new Version(11, 0, 0, 999)))
                     {
@@ -153,48 +118,18 @@ namespace ServiceStudio.Model
                         });
                     }
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.CustomEventHandlerEvents, new Version(11, 99)))
-                    {
-                        // Custom event handlers become local. The obsolete propagate-to-client
-                        // flag is switched off for every extended event.
-                        eSpace.GetAllChildrenOfType<CustomEventHandler>().Apply(x => x.EventType = EventHandlerTypeEnum.Local);
-                        eSpace.GetAllChildrenOfType<ExtendedEvent>().Apply(x => x.ObsoletePropagateToClient = false);
-                    }
+                    // (UpgraderFeatures.CustomEventHandlerEvents: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.MobileESpaceWithPlugins, new Version(11, 99)))
                     {
                         SetIsMobilePluginProperty(eSpace, informationForUpgrader);
                     }
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.VerifyCacheModificationChanged, new Version(11, 99)))
-                    {
-                        // Only caches whose stored modification hash differs from the module's
-                        // current hash are invalidated. Caches that match are kept.
-                        eSpace.AllVerifyCaches.Where(c => c.ModificationHash != eSpace.GetModificationHash()).Apply(c => c.Invalidate(eSpace));
-                    }
+                    // (UpgraderFeatures.VerifyCacheModificationChanged: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.OAuth, new Version(11, 99)))
-                    {
-                        eSpace.GetAllChildrenOfType<AbstractType>().Apply(x => x.CheckOAuthTypes());
-                    }
+                    // (UpgraderFeatures.OAuth: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.Tablets, new Version(11, 99)))
-                    {
-                        // Only composite references have their structure and entity signature
-                        // hashes regenerated.
-                        foreach (var reference in eSpace.References.Where(x => x.IsCompositeRef))
-                        {
-                            foreach (var item in reference.ReferenceStructures)
-                            {
-                                eSpace.RegenerateReferenceElementSignatureHash(item);
-                            }
-
-                            foreach (var item in reference.ReferenceEntities)
-                            {
-                                eSpace.RegenerateReferenceElementSignatureHash(item);
-                            }
-                        }
-                    }
+                    // (UpgraderFeatures.Tablets: step left out, see ESpace.Upgrader.2.2.cs)
 
                     // The upgrade stops here with an exception when any SMS flow or SMS element is
                     // left. No later migration runs on such a module.
@@ -211,10 +146,7 @@ namespace ServiceStudio.Model
                         eSpace.InvalidateDisabledTypesCache();
                     }
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ReplaceLogsNodesWithUSLogMessage, new Version(11, 99)))
-                    {
-                        eSpace.Entities.Apply(UpgradeEntityLogNodes);
-                    }
+                    // (UpgraderFeatures.ReplaceLogsNodesWithUSLogMessage: step left out, see ESpace.Upgrader.2.2.cs)
                     
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ChangedCacheValidationOfGetChildrenOfType, new Version(11, 99)))
                     {
@@ -242,22 +174,11 @@ namespace ServiceStudio.Model
                         }
                     }
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateOrderByOfAdvancedQueries, new Version(11, 99)))
-                    {
-                        eSpace.GetAllChildrenOfType<Nodes.AdvancedQuery>().Apply(x => x.UpdateOrderBy());
-                    }
+                    // (UpgraderFeatures.UpdateOrderByOfAdvancedQueries: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateGroupingOfActionInputsOutputsInAllReferences, new Version(11, 99)))
-                    {
-                        // The same regrouping runs again under the _V2 feature, so a module that
-                        // missed either flag still gets regrouped.
-                        eSpace.References.Where(x => x.IsCompositeRef && (x.ReferenceInputs.Count > 0 || x.ReferenceOutputs.Count > 0)).SelectMany(x => x.ReferenceActions).Apply(x => x.UpdateGroupingOfInputsOutputs());
-                    }
+                    // (UpgraderFeatures.UpdateGroupingOfActionInputsOutputsInAllReferences: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateGroupingOfActionInputsOutputsInAllReferences_V2, new Version(11, 99)))
-                    {
-                        eSpace.References.Where(x => x.IsCompositeRef && (x.ReferenceInputs.Count > 0 || x.ReferenceOutputs.Count > 0)).SelectMany(x => x.ReferenceActions).Apply(x => x.UpdateGroupingOfInputsOutputs());
-                    }
+                    // (UpgraderFeatures.UpdateGroupingOfActionInputsOutputsInAllReferences_V2: step left out, see ESpace.Upgrader.2.2.cs)
                     
                     // Don't clear if we're in Debug mode, because we need the the render javascript for the javascript debugger
                     // Don't execute when running unit tests as well so that we don't have to fix all the tests.
@@ -288,35 +209,15 @@ namespace ServiceStudio.Model
                         }
                     }
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.LoopBreakContinueEntityActions, new Version(11, 99)))
-                    {
-                        eSpace.Entities.SelectMany(x => x.EntityActions).Apply(x => x.DesignFlowWithBreakAndContinue.InvalidateHashesRecursively(HashType.Compilation));
-                    }
+                    // (UpgraderFeatures.LoopBreakContinueEntityActions: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.OracleLimit01424StringLengthUsingBytes, new Version(11, 99)))
-                    {
-                        // A full verify is forced when any cache has no checkings or
-                        // inconsistents, or already asks for a full verify.
-                        if (eSpace.AllVerifyCaches.Any(c => !c.HasCheckingOrInconsistents || c.NeedsFullVerify))
-                        {
-                            eSpace.Oml.SetNeedsFullVerify();
-                        }
-                    }
+                    // (UpgraderFeatures.OracleLimit01424StringLengthUsingBytes: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.DateTimeConvertToLocalTimezone, new Version(11, 99))) 
-                    {
-                        eSpace.GetAllChildrenOfType<Nodes.AbstractDataSet>().Apply(ds => ds.AddEntityAttributePropertiesToOrderBy());
-                    }
+                    // (UpgraderFeatures.DateTimeConvertToLocalTimezone: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ConvertComboBoxFromFixedShowOptions, new Version(11, 99)))
-                    {
-                        eSpace.GetAllChildrenOfType<WebWidgets.ComboBox>().Apply(HandleShowOptionsConversion);
-                    }
+                    // (UpgraderFeatures.ConvertComboBoxFromFixedShowOptions: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.NRIgnoreFetchResultInAdvancedQueryStructurePropertyInQueryCondition, new Version(11, 99)))
-                    {
-                        eSpace.GetAllChildrenOfType<Nodes.AbstractDataSet>().Where(x => x.Filter != null && x.Filter.Filters.Any()).Apply(ds => ds.UpdateIgnoreFetchResultInAdvancedQueryStructureProperty());
-                    }
+                    // (UpgraderFeatures.NRIgnoreFetchResultInAdvancedQueryStructurePropertyInQueryCondition: step left out, see ESpace.Upgrader.2.2.cs)
                     
                     // Only library modules get the fixed Users provider key and name.
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.MandatoryUserProviderKeyAndNameInLibrary, new Version(11, 99)) && eSpace.IsLibraryEspace)
@@ -329,7 +230,7 @@ namespace ServiceStudio.Model
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RecalculateRestrictedEntitiesVerifyMessages, new Version(11, 99)))
                     {
                         // The recalculation is skipped when no entity is restricted.
-                        if (eSpace.GetAllChildrenOfType<AbstractEntity>().Any(x => x.Restricted))
+                        if (eSpace.GetAllChildrenOfType<AbstractEntity>().Any(x => x.IsRestrictedInQueries))
                         {
                             RecalculateRestrictedEntitiesVerifyMessages(eSpace);
                         }
@@ -350,43 +251,18 @@ namespace ServiceStudio.Model
                         }
                     }
                     
-                    // REST parameter conversion applies only to new-runtime modules, covering both
-                    // screens and client action flows.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ConvertRestQueryParameter, new Version(11, 99)) && SegmentationUtil.IsNewRuntime(eSpace.ESpaceType))
-                    {
-                        eSpace.GetAllChildrenOfType<NRNodes.WebScreen>().Apply(screen => screen.UpgradeNRRestParametersOfURLDataSets());
-                        eSpace.ClientActionFlows.Apply(flow => flow.UpgradeNRRestParametersOfURLDataSets());
-                    }
+                    // (UpgraderFeatures.ConvertRestQueryParameter: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.WithDestroyBlockHavingVerificationMessage, new Version(11, 99)))
-                    {
-                        // Signature regeneration is only flagged here and is left for later.
-                        if (eSpace.Processes.Any(p => p.HasBlockHavingVerificationMessageButNoErrorExceptionExtensions))
-                        {
-                            eSpace.Oml.SetNeedsSignatureRegeneration();
-                        }
-                    }
+                    // (UpgraderFeatures.WithDestroyBlockHavingVerificationMessage: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpgradeWebBlocksAndScreensTypeToNRType, new Version(11, 99)))
-                    {
-                        // The NR and classic reference web blocks are joined through the shared
-                        // IReferenceWebBlock interface, so every input parameter of both kinds
-                        // becomes NRText.
-                        eSpace.References.SelectMany(r => r.ReferenceNRWebFlows.SelectMany(f => f.ReferenceWebBlocks)).Cast<IReferenceWebBlock>()
-                            .Concat(eSpace.References.SelectMany(r => r.ReferenceWebFlows.SelectMany(f => f.ReferenceWebBlocks)))
-                            .Apply(x => x.InputParameters.Apply(p => p.SetPrimitiveType(PrimitiveType.NRText)));
-                    }
+                    // (UpgraderFeatures.UpgradeWebBlocksAndScreensTypeToNRType: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ClearStartIndexAndMaxRecordsPropertiesInRefreshQueryNodesThatNeedClearing, new Version(11, 99)))
                     {
                         ClearStartIndexAndMaxRecordsPropertiesInRefreshQueryNodesThatNeedClearing(eSpace);
                     }
                     
-                    // This step is driven by a model feature with no version bound.
-                    if (NeedsFeatureUpgrade(eSpace, ModelFeatures.ModelFeatures.BulkEntityActions))
-                    {
-                        eSpace.GetAllChildrenOfType<AbstractEntity>().Apply(UpgradeRecordCountEntityActions);
-                    }
+                    // (ModelFeatures.ModelFeatures.BulkEntityActions: step left out, see ESpace.Upgrader.2.2.cs)
                     
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ForChildrenTypeOrNameValidation, new Version(11, 99)))
                     {
@@ -396,18 +272,9 @@ namespace ServiceStudio.Model
                         }
                     }
                     
-                    if (NeedsFeatureUpgrade(eSpace, ModelFeatures.ModelFeatures.ReactiveEmailAttachments))
-                    {
-                        var systemStructures = eSpace.SystemObjects.OfType<SystemStructure>();
-                        // A structure is marked as a system structure when its name matches a
-                        // system structure name, ignoring case.
-                        eSpace.GetAllChildrenOfType<AbstractStructure>().Where(x => systemStructures.Any(s => s.Name.Equals(x.Name, StringComparison.OrdinalIgnoreCase))).Apply(AddIsSystemStructureProperty);
-                    }
+                    // (ModelFeatures.ModelFeatures.ReactiveEmailAttachments: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.MoveUploadSecurityToServerSide, new Version(11, 99)))
-                    {
-                        eSpace.Folders.Where(f => f.IsUploadsFolder).Apply(f => f.SetSecurity(true));
-                    }
+                    // (UpgraderFeatures.MoveUploadSecurityToServerSide: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.MovePageTitleToExpression, new Version(11, 99)))
                     {
@@ -475,43 +342,16 @@ namespace ServiceStudio.Model
                         UpdateRecordLiteralFieldsExpressions(eSpace);
                     }
                     
-                    // Only reactive web modules get session token upgrades, and only on resources
-                    // stored in the usual location.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.ReactiveDownloadResourcesSessionToken, new Version(11, 99)) && eSpace.RuntimeKind == BridaNia.MetaModel.Enumerations.RuntimeKind.ReactiveWeb)
-                    {
-                        eSpace.Resources.Where(r => r.Location == ResourceLocation.Usual).Apply(r => r.UpgradeSessionToken());
-                    }
+                    // (UpgraderFeatures.ReactiveDownloadResourcesSessionToken: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    // This block and the ones after it are checked against 11.999.
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateSchedulerActionToPublic, new Version(11, 999)))
-                    {
-                        foreach (var actionSignature in eSpace.GetAllChildrenOfType<IActionSignature>())
-                        {
-                            UpdateSchedulePublicProperty(actionSignature);
-                        }
-                    }
+                    // (UpgraderFeatures.UpdateSchedulerActionToPublic: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateUniqueReferenceDataTypeConcatenatedName, new Version(11, 999)))
-                    {
-                        foreach (var actionSignature in eSpace.GetAllChildrenOfType<IActionSignature>())
-                        {
-                            UpdateUniqueConcatenatedReferenceDataType(actionSignature);
-                        }
-                    }
+                    // (UpgraderFeatures.UpdateUniqueReferenceDataTypeConcatenatedName: step left out, see ESpace.Upgrader.2.2.cs)
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.UpdateIsModified, new Version(11, 999)))
-                    {
-                        foreach (var screenActionFlow in eSpace.GetAllChildrenOfType<Flows.AbstractScreenActionFlow>())
-                        {
-                            UpdateIsModifiedFromDefaultBranch(screenActionFlow);
-                        }
-                    }
+                    // (UpgraderFeatures.UpdateIsModified: step left out, see ESpace.Upgrader.2.2.cs)
 
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.MergeBlockReferenceWebFlowInterfaceDependentOfTag, new Version(11, 999)))
-                    {
-                        eSpace.Resources.Where(r => r.Location == ResourceLocation.MergeCSSBlock || r.Location == ResourceLocation.MergeJSBlock).Apply(UpdateResourcesCSPName);
-                    }
+                    // (UpgraderFeatures.MergeBlockReferenceWebFlowInterfaceDependentOfTag: step left out, see ESpace.Upgrader.2.2.cs)
 
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.AddRestMultipartFormDataInputParameter, new Version(11, 999)))
                     {
@@ -529,15 +369,9 @@ namespace ServiceStudio.Model
                         }).ExecuteWithSilentErrorHandling("Upgrader - UpdateExpressionType");
                     }
 
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.EuInactivityTimeoutEqualsToSessionTimeout, new Version(11, 999)))
-                    {
-                        eSpace.GetAllChildrenOfType<Variables.SiteProperty>().Apply(variable => variable.SetInactivityTimeoutAsSameAsSessionTimeOut());
-                    }
+                    // (UpgraderFeatures.EuInactivityTimeoutEqualsToSessionTimeout: step left out, see ESpace.Upgrader.2.2.cs)
                     
-                    if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RestNotEnablingInputContentIsRawDefaultValueWhenExists, new Version(11, 999)))
-                    {
-                        eSpace.GetAllChildrenOfType<Assignment>().Apply(UpgradeNotEnablingInputContentIsRawDefaultValueOnAssign);
-                    }
+                    // (UpgraderFeatures.RestNotEnablingInputContentIsRawDefaultValueWhenExists: step left out, see ESpace.Upgrader.2.2.cs)
                     
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.FixStaticRecordDuplicatesDetection, new Version(11, 999)))
                     {

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
 		global::BridaNia.Model.Types.IBasicType IESpace.EmailType => ServiceStudio.Model.BasicTypes.GetEmailType(this);
 		global::BridaNia.Model.Types.IBasicType IESpace.BinaryDataType => ServiceStudio.Model.BasicTypes.GetBinaryDataType(this);
 		global::BridaNia.Model.Types.IBasicType IESpace.CurrencyType => ServiceStudio.Model.BasicTypes.GetCurrencyType(this);
-		global::BridaNia.Model.Extensions.IType IESpace.ObjectType => ServiceStudio.Model.BasicTypes.GetObjectType(this);
+		global::BridaNia.Model.Types.IType IESpace.ObjectType => ServiceStudio.Model.BasicTypes.GetObjectType(this);
 
 		global::BridaNia.Model.Types.IBasicType IESpace.TextIdentifierType => ServiceStudio.Model.BasicTypes.GetTextEntityReferenceType(this);
 		global::BridaNia.Model.Types.IBasicType IESpace.IntegerIdentifierType => ServiceStudio.Model.BasicTypes.GetEntityReferenceType(this);
@@ -406,9 +406,19 @@ namespace ServiceStudio.Model
 					return result;
 
 				IObjectSignature source = (IObjectSignature)obj;
-				var (existing, _) = this.SearchObject(obj, a => a is IObjectSignature s && s.Name == source.Name);
+				var (existing, _) = this.SearchObject(obj, a => a is IObjectSignature s && ((AbstractObject)s).Name == ((AbstractObject)source).Name);
 				return existing == null ? BridaNia.Model.MergeOption.Add : BridaNia.Model.MergeOption.Ignore;
 			}
+		}
+
+		/// <summary>
+		/// The first object of this module of the same class as obj that the predicate accepts,
+		/// with its parent; (null, null) when there is none.
+		/// </summary>
+		private (AbstractObject Found, AbstractObject Parent) SearchObject(AbstractObject obj, Func<AbstractObject, bool> predicate)
+		{
+			var found = this.GetAllChildrenOfType<AbstractObject>().FirstOrDefault(o => o != obj && o.GetType() == obj.GetType() && predicate(o));
+			return (found, found?.GetParent());
 		}
 
 		#endregion
@@ -445,6 +455,20 @@ namespace ServiceStudio.Model
 		/// Fills in metadata for the module first and then for every child object that carries
 		/// metadata.
 		/// </summary>
+		/// <summary>
+		/// The module's own part of CreateMissingMetadata (as ModelExtensions.CreateMissingMetadata
+		/// does for the objects with metadata): every initial metadata entry for the module's class
+		/// that the module does not hold yet, by name, is cloned into it.
+		/// </summary>
+		private void CreateMissingMetadata()
+		{
+			foreach (var metadata in GetInitialMetadataFor(GetType()))
+			{
+				if (!Metadata.Any(m => m.Name == metadata.Name))
+					ServiceStudio.Clone.ObjectCloner.CloneObject(metadata, this);
+			}
+		}
+
 		void IESpace.CreateMissingMetadata()
 		{
 			this.CreateMissingMetadata();
@@ -476,7 +500,7 @@ namespace ServiceStudio.Model
 			var extRef = References.FirstOrDefault(r => r.ReferenceKey == extKey);
 			if (extRef == null)
 			{
-				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = BridaNia.MetaModel.Enumerations.ReferenceKind.Extension, CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = JQueryVersion.LessThanOrEqualTo1_7_4 };
+				extRef = new Reference(this, ((IModule)ext).Name) { ReferenceKey = AbstractObject.ToObjectKey(((IModule)ext).Key), ReferenceKind = BridaNia.MetaModel.Enumerations.ReferenceKind.Extension, CreatedByTool = (BridaNia.Model.Implementation.Enumerations.CreatedByTool)ext.CreatedByTool, ReferenceType = BridaNia.MetaModel.Enumerations.SegmentationKind.Normal, JQueryVersion = global::BridaNia.RuntimeCommon.JQueryVersion.JQuery142 };
 			}
 
 			ReferenceAction result = extRef.ReferenceActions.FirstOrDefault(a => a.OriginalKey == actionKey);

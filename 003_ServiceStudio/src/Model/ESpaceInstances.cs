@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
         /// </summary>
         /// <param name="eSpace">The ESpace we want to know whether it is registered in ServiceStudio</param>
         /// <returns>true if it exists as an unregistered ESpace, false otherwise</returns>
-        public static bool IsUnregisteredESpace(ESpace eSpace)
+        public static bool IsUnregisteredESpace(this ESpace eSpace)
         {
             return IsUnregisteredESpace(eSpace.InstanceId);
         }

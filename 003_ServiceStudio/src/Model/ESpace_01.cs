@@ -25,6 +25,7 @@ namespace ServiceStudio.Model
         internal readonly Dictionary<IWebBlock, bool> webBlocksThatNeedSignatureCache = new Dictionary<IWebBlock, bool>();
         internal readonly Dictionary<AbstractReferenceableEntity, bool> entitiesThatNeedSignatureCache = new Dictionary<AbstractReferenceableEntity, bool>();
         internal readonly Dictionary<IObjectReferredInLightweightExpressions, bool> resourcesThatNeedSignatureCache = new Dictionary<IObjectReferredInLightweightExpressions, bool>();
+        internal readonly Dictionary<Image, bool> imagesThatNeedSignatureCache = new Dictionary<Image, bool>();
 
         // Scoped flags of the module, each set for the span of one Do... call and then restored
         // (see DoWithoutTrackingChanges, DisableReadOnlyModeIn, DoIgnoringDuplicateScopeEntries,

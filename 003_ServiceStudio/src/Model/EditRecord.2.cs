@@ -23,7 +23,7 @@ namespace ServiceStudio.Model {
         public sealed partial class EditRecord : AbstractSingleRecordTable, BridaNia.Model.UI.IWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IEditRecordWidget, BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature, IEditRecord, IHtmlElementWidget, IValidationWidget, IObjectWithTypeProperty, IObjectWithTypeDependentOnRecordDefinition, IReferedInScope, IObjectWithPropertiesReferedByName {
             private IEnumerable<PropertyDescriptor> properties;
 
-            public sealed override WebWidgets.AbstractSingleRecordTableKind AbstractSingleRecordTableKind => WebWidgets.AbstractSingleRecordTableKind<WebWidgets.EditRecordName>.Instance;
+            public sealed override WebWidgets.AbstractSingleRecordTableKind AbstractSingleRecordTableKind => WebWidgets.AbstractSingleRecordTableKind<WebWidgets.EditRecord.Kind>.Instance;
 
             [DebuggerNonUserCode]
             public sealed override void Accept(Visitor visitor) {

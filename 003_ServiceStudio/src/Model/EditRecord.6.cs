@@ -34,6 +34,60 @@ using XmlPropertyAccessor = global::BridaNia.Model.XmlPropertyAccessor;
 public static partial class WebWidgets {
 
 	public sealed partial class EditRecord: AbstractSingleRecordTable, IEditRecordWidget, IEditRecord {
+            // moved from WebWidgets.92.cs: the scope entry's runtime properties as a GetEnumerator that nothing calls (the built
+            // EditRecordScopeEntry in EditRecord.5.cs yields Record and Valid from GetChildren)
+			private partial class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
+			{
+				/// <summary>
+				/// Lazily yields the runtime properties a screen can read from this widget in
+				/// scope. Each access runs the iterator again, so the Record type is looked up
+				/// every time rather than cached.
+				/// </summary>
+				public IEnumerable<ScopeEntry> GetEnumerator()
+				{
+					// When the owner has no type yet, the unknown record type of the owner's
+					// eSpace is used, so the Record runtime property always resolves to a record
+					// type and never to null.
+					yield return new RuntimeProperty(this, context, "Record", false, delegate
+					{
+						AbstractRecord record = Owner.Type;
+						if(record == null)
+							record = BasicTypes.GetUnknownRecordType(OwnerESpace);
+						return record;
+					});
+					// Valid is a Boolean runtime property whose flag is true, matching the Valid
+					// entry in Kind.RuntimeProperties.
+					yield return new RuntimeProperty(this, context, "Valid", true, TypeKind.Boolean);
+				}
+			}
+
+            // moved from WebWidgets.63.cs: a private child list of this design, on AllOverridenChildren (declared nowhere); nothing reads it
+            /// <summary>
+            /// Enumerates every child this widget owns: first the overridden collection members,
+            /// then the type and master entity when they are set. A null type or master entity is
+            /// skipped instead of being yielded as null.
+            /// </summary>
+            private IEnumerable<AbstractObject> Children
+            {
+                get
+                {
+                    foreach (AbstractObject obj in this.AllOverridenChildren())
+                    {
+                        yield return obj;
+                    }
+
+                    if (this._type != null)
+                    {
+                        yield return this._type;
+                    }
+
+                    if (this._masterEntity != null)
+                    {
+                        yield return this._masterEntity;
+                    }
+                }
+            }
+
 
 		#region PropertyMetadatas
 		

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model {
       // Parameters of an e-mail screen are always constant-DB parameters. The cast throws
       // InvalidCastException when the given type is not an AbstractConstantDBType, so callers must
       // pass a type from that family.
-      public override IInputParameter CreateInputParameter(string name, IType type, bool isMandatory) {
+      public override ServiceStudio.PluginAPI.Model.IInputParameter CreateInputParameter(string name, IType type, bool isMandatory) {
         return new Variables.ConstantDBInputParameter(this, name) { Type = (AbstractConstantDBType) type, IsMandatory = isMandatory };
       }
 

@@ -1082,6 +1082,12 @@ namespace ServiceStudio.Model
         public Entity(ESpace eSpace, string name, bool isStaticEntity) : this(eSpace, name, 0, isStaticEntity, false) { }
 
         /// <summary>
+        /// Longest text length that is still stored and ordered as plain text (AbstractEntityAttribute
+        /// lets text up to 2000 be ordered).
+        /// </summary>
+        private const int MaxNonWarningTextLength = 2000; // chosen: the tree holds no value for this
+
+        /// <summary>
         /// This returns true when any attribute matches the length condition below. It feeds the
         /// partial-update suggestion in InnerVerify.
         /// </summary>

@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
             public sealed partial class Kind : AbstractEntityActionKind<Kind>
             {
 
-                public override string TagName { get { return AbstractObject.GetTagName(PlatformClass.DeleteEntity); } }
+                public override string TagName { get { return "EntityActions.DeleteEntity"; } }
 
                 public override string DisplayName { get { return "Delete Entity"; } }
 

@@ -76,7 +76,7 @@ namespace ServiceStudio.Model {
         }
 
         BridaNia.Model.Types.IBasicType BridaNia.Model.Data.IEntityAttribute.DataType {
-            get { return Type; }
+            get { return (BridaNia.Model.Types.IBasicType)Type; }
             set { Type = API.V1.ModelExtensions.TryCast<AbstractDatabaseType>(this, value, "DataType"); }
         }
 

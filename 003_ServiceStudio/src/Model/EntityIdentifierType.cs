@@ -305,7 +305,7 @@ namespace ServiceStudio.Model
                 AbstractObject ret = base.CreateReferenceOnImport(args);
                 if (ret == null)
                 {
-                    ret = args.GetEntityIdentifierTypeOnImport();
+                    ret = ServiceStudio.Import.ImportExtensions.GetEntityIdentifierTypeOnImport(args);
                 }
                 return ret;
             }

@@ -26,6 +26,11 @@ namespace ServiceStudio.Model;
 
 public sealed partial class EspaceConfigurations : AbstractObject, IIntermediateObject, IObjectWithSyntaxValidation, IParent<AbstractMetadata>
 {
+	// The top-level keys of the configuration text: a resource the module uses, by name, and the
+	// object of the installable web app's manifest settings.
+	private const string ResourceExtensibilityKey = "resource"; // chosen: the tree holds no value for this
+	private const string PWAManifestExtensibilityKey = "manifest"; // chosen: the tree holds no value for this
+
 	private string lastPWAKeysSent;
 	private IEnumerable<PropertyDescriptor> properties;
 	private static List<IPropertyDescriptor> specificProperties;

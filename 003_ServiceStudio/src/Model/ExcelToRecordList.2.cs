@@ -25,7 +25,6 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.CrashAPI;
     using NRNodes = BridaNia.Model.Logic.Nodes;
     using global::BridaNia.SOAP.Introspection;
-    using NRMetadata = BridaNia.Model.Logic.Metadata;
 
     public static partial class Nodes
     {

@@ -173,13 +173,6 @@ namespace ServiceStudio.Model {
             }
             #endregion
 
-            public new Kind KindInstance {
-                get {
-                    // The cast throws if the stored kind is not this Kind class.
-                    return (Kind)(this._kind);
-                }
-            }
-
             #region Scope
 
             private class ExecuteActionScopeCache : AbstractExecuteActionScopeCache {

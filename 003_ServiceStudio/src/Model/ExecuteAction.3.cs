@@ -21,6 +21,18 @@ namespace ServiceStudio.Model {
 	partial class Nodes {
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
 		public sealed partial class ExecuteAction : AbstractExecuteAction, global::ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, OsmmL::Nodes.IExecuteServerActionNode {
+            public new Kind KindInstance {
+                get {
+                    // The cast throws if the stored kind is not this Kind class.
+                    return (Kind)(this._kind);
+                }
+            }
+
+            IEnumerable<AbstractMetadata> PluginAPI.Commands.ICustomCommandTarget.GetCutableMetadataObjects()
+            {
+                return Metadata;
+            }
+
 
 			public sealed partial class Kind: AbstractExecuteActionKind<Kind> {
 				public override string FriendlyName { get { return "Server Action"; }}

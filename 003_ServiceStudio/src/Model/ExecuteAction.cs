@@ -553,10 +553,6 @@ namespace ServiceStudio.Model
 
             #region ICustomCommand
 
-            IEnumerable<AbstractMetadata> PluginAPI.Commands.ICustomCommandTarget.GetCutableMetadataObjects()
-            {
-                return Metadata;
-            }
 
             #endregion
         }

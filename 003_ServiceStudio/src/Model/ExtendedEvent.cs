@@ -275,5 +275,16 @@ namespace ServiceStudio.Model
         public ExtendedEventScopeEntry(ScopeEntry parent, AbstractObject context, ExtendedEvent owner) : base(parent, context, owner) { }
     }
     #endregion
+
+    bool IArgumentParameter.IsValidParameter {
+        get { return true; }
+    }
+
+    /// <summary>
+    /// The event triggers its handler, not another event by name, so it keeps no former event names.
+    /// </summary>
+    IEnumerable<string> IObjectThatTriggersEvent.PreviousNames {
+        get { throw new InvalidOperationException(); }
+    }
     }
 }

@@ -221,6 +221,11 @@ public sealed partial class Filter : AbstractObject,
     }
 
     /// <summary>
+    /// The equality and ordering comparisons, the operators that compare an attribute with a value.
+    /// </summary>
+    private static readonly BinaryOperator[] ComparisonOperators = { BinaryOperator.Eq, BinaryOperator.NEq, BinaryOperator.LT, BinaryOperator.LE, BinaryOperator.GT, BinaryOperator.GE };
+
+    /// <summary>
     /// Returns null unless the root element is a single comparison whose left operand refers to an
     /// object under Parent.Parent. A condition joined with "and" or "or" therefore has no
     /// representative attribute.

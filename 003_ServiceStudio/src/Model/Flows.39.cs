@@ -31,6 +31,7 @@ namespace ServiceStudio.Model
   {
     public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod
     {
+      private const string CommentText = "This service action is public: other modules call it, so its input and output parameters must use public types."; // chosen: the tree holds no value for this
       private string _name;
       private string _description;
       private bool _public;

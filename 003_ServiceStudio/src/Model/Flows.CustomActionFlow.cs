@@ -33,8 +33,6 @@ namespace ServiceStudio.Model
         /// Flow for custom actions
         /// </summary>
         [SimpleCommandTarget]
-        [ObjectSerializableType1(typeof(V1.SerializerProxyForAbstractObjectGenerator))]
-        [ObjectSerializableType2(typeof(V2.SerializerProxyForAbstractObjectGenerator))]
         [DebuggerDisplay("{RepresentationForDebugging}")]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public partial class CustomActionFlow : AbstractCustomActionFlow

@@ -115,7 +115,7 @@ namespace ServiceStudio.Model {
 			} else if (obj is NRWebWidgets.ReferencePlaceholder refToNRWebWidget) {
 				return new GlobalCompoundKey(refToNRWebWidget.OriginalKey, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(refToNRWebWidget.Owner.AsAbstractObject));
 			} else if (obj is IPlaceholderWidget refToWidget) {
-				return new GlobalCompoundKey(refToWidget.AsAbstractObject.Key, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(refToWidget.Owner.AsAbstractObject));
+				return new GlobalCompoundKey(refToWidget.AsAbstractObject.Key, global::BridaNia.Model.Implementation.CollectionIndex.ReferencePlaceholder, Create(((ServiceStudio.Model.Interfaces.IWidget)refToWidget).AsAbstractWidget.Owner.AsAbstractObject));
 			} else {
 				AbstractObject parentObj = obj.GetParentForGlobalKey().AndCheckNotNull();
 				ObjectKey key;

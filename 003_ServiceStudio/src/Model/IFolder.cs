@@ -10,5 +10,9 @@ namespace ServiceStudio.Model
     {
         string Name { get; }
         IEnumerable<CollectionMetadata> Collections { get; }
+        /// <summary>
+        /// The object the folder groups children of.
+        /// </summary>
+        AbstractObject Parent { get; }
     }
 }

@@ -180,7 +180,7 @@ public static partial class SMSWidgets
             // previewed, so both preview generations are increased.
             if (wasSet(DesignModePropertyMetadata))
             {
-                IncreasePreviewGeneration(PreviewGeneration.ContentObjectChangeType.Self);
+                IncreasePreviewGeneration(ContentObjectChangeType.Self);
                 IncreaseReferersPreviewGeneration();
             }
         }

@@ -103,7 +103,7 @@ namespace ServiceStudio.Model {
 			/// only when it is set.
 			/// </summary>
 			private IEnumerable<AbstractObject> GetReferencedObjects(){
-				foreach(AbstractObject referencedObject in GetBaseReferencedObjects()){
+				foreach(AbstractObject referencedObject in base.ReferedObjects){
 					yield return referencedObject;
 				}
 				if(_actualImage != null){

@@ -34,8 +34,10 @@ namespace ServiceStudio.Model {
                                    ITopLevelReferenceableElement,
                                    IShareable<BridaNia.Model.UI.IImage, BridaNia.Model.UI.IImageSignature>,
                                    BridaNia.Model.UI.IImage,
+                                   ServiceStudio.PluginAPI.Model.IImage,
                                    IParent<LocalizedImage>,
                                    IParent<AbstractMetadata> {
+        private const int IMAGE_SIZE_LIMIT = 1024 * 1024; // chosen: the tree holds no value for this
         private string _createdBy;
         private string _lastModifiedBy;
         private DateTime _lastModifiedDate;

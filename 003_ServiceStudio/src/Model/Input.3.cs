@@ -81,7 +81,6 @@ namespace ServiceStudio.Model
     // others.
     private partial class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry
     {
-      public InputFilenameScopeEntry(InputFilename owner, Context context) : base(owner, context) { }
     }
     #endregion
 
@@ -90,22 +89,6 @@ namespace ServiceStudio.Model
     new public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordKind<WebWidgets.InputFilename.Kind>
     {
 
-      /// <summary>
-      /// These are the collections the widget owns: metadata, extended properties and the OnChange
-      /// handlers.
-      /// </summary>
-      override public IEnumerable<CollectionMetadata> CollectionMetadataList
-      {
-        get
-        {
-          yield return AbstractWidget.MetadataCollectionMetadata;
-          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-          // OnChange is taken from AbstractTopLevelWidgetWithParentEditRecord, because
-          // InputFilename derives from that class. InputPassword takes its OnChange from the
-          // validation variant.
-          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.OnChangeCollectionMetadata;
-        }
-      }
     }
   }
   #endregion

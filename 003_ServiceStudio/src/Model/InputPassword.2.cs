@@ -57,12 +57,7 @@ namespace ServiceStudio.Model
                 public sealed override int HelpId { get { return 17073; } }
 				public sealed override bool IsSoftwareUnit { get { return true; }}
 				public sealed override string DocName { get { return "InputPassword"; } }
-				/// <summary>
-				/// The unit class is the generic web widget class offset by this widget's
-				/// enumeration value, so each widget kind gets a distinct class as long as the
-				/// enumeration values stay unique.
-				/// </summary>
-				public sealed override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidget + (int) EnumWidgetClassDifferenceValues.InputPassword;	} }
+				public sealed override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidgets_InputPassword; } }
 
 				static Kind() {
 					// Loaded once per type in the static constructor, so every instance of this

@@ -103,13 +103,9 @@ namespace ServiceStudio.Model
 
 		private static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", null, false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
-		[PropertyDescriptor(
-			Kind = PropertyType.Text,
-			Name = "Value",
-			DisplayName = "Interaction Script",
-			Icon = "ServiceStudio.Framework/Images/InteractionScript.ico")]
 		[PropertyMetadataMapping(typeof(InteractionScript), "ValuePropertyMetadata")]
 		public static readonly StringPropertyDescriptor<InteractionScript> ValuePropertyDescriptor = new StringPropertyDescriptor<InteractionScript>(
+			new PropertyDescriptorInfo(PropertyType.Text, "Value", "Interaction Script", "ServiceStudio.Framework/Images/InteractionScript.ico", null, false, false, false, true, false, true, false, obj => null, null),
 			o => ValuePropertyMetadata,
 			obj => obj.Value,
 			(obj, val) => obj.Value = val

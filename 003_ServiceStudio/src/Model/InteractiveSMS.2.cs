@@ -502,7 +502,7 @@ namespace ServiceStudio.Model {
             /// <param name="parent">Required parent of instance.</param>
             /// <param name="name">Required name of instance. Must not be null always.</param>
             [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-            public InteractiveSMS(ServiceStudio.Model.Nodes.APIs.AbstractWebInteractiveContentNode parent, string name) : this((ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent, name)
+            public InteractiveSMS(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode parent, string name) : this((ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent, name)
             {
             }
 

@@ -428,7 +428,7 @@ namespace ServiceStudio.Model
         /// Dispatches a parent-dependent action with the typed parent. GetParent must implement
         /// IParent of JavaScript, otherwise the cast throws.
         /// </summary>
-        public sealed override void Execute(Actions.ParentDependentAction action)
+        public sealed override void Execute(ParentDependentAction action)
         {
             action.Execute(Parent, this);
         }        

@@ -25,29 +25,29 @@ namespace ServiceStudio.Model
         private static readonly Dictionary<Type, Func<IParent, IWidget>> InterfaceToCreateActionMap;
 
         /// <summary>
-        /// Fills the built-in map from legacy widget interfaces to constructors of anonymous
-        /// widgets that get the given parent.
+        /// Fills the built-in map from legacy widget interfaces to constructors of the built
+        /// widgets, created unnamed (anonymous) in the given parent.
         /// </summary>
         static LegacyWidgetFactory()
         {
             var map = new Dictionary<Type, Func<IParent, IWidget>>();
 
             map.Add(typeof(Legacy.IInput), message =>
-                new AnonymousInput(){Parent = message});
+                new Input(message, null));
             map.Add(typeof(Legacy.ICheckBox), message =>
-                new AnonymousBooleanInput(){Parent = message});
+                new CheckBox(message, null));
             map.Add(typeof(Legacy.IComboBox), message =>
-                new AnonymousStaticSelectorInput() { Parent = message });
+                new ComboBox(message, null));
             map.Add(typeof(IText), message =>
-                new AnonymousText() { Parent = message });
+                new Text(message, null));
             map.Add(typeof(Legacy.IInlineExpression), message =>
-                new AnonymousExpression() { Parent = message });
+                new InlineExpression(message, null));
             map.Add(typeof(Legacy.IContainer), message =>
-                new AnonymousContainer() { Parent = message });
+                new Container(message, null));
             map.Add(typeof(Legacy.IImage), message =>
-                new AnonymousImage() { Parent = message });
+                new WebWidgets.Image(message, null));
             map.Add(typeof(IIf), message =>
-                new AnonymousIfWidget() { Parent = message });
+                new If(message, null));
 
             InterfaceToCreateActionMap = map;
         }

@@ -75,7 +75,7 @@ namespace ServiceStudio.Model
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
                     // The name follows the target node, so a named link shows both where it goes
                     // and what it is called.
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
                 }
                 }
                 
@@ -87,8 +87,9 @@ namespace ServiceStudio.Model
             /// Uses the shared Name identifier rather than a per-kind one, so this name matches
             /// other objects that are referred to by name.
             /// </summary>
-            public static readonly PropertyDescriptors.ModelPropertyDescriptor NamePropertyDescriptor = new ModelPropertyDescriptor(ModelPropertyDescriptor.PropertyId.Name,true);
-            public static readonly PropertyMetadata NamePropertyMetadata = new ModelPropertyMetadata(ModelPropertyMetadata.PropertyId.Name,true);
+            // assigned in the static constructor (Model.Links.cs)
+            public static readonly PropertyDescriptors.NamePropertyDescriptor<Named> NamePropertyDescriptor;
+            public static readonly PropertyMetadata NamePropertyMetadata;
 
         #endregion
         }

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    var textResourceCollection = TextResources;
+                    var textResourceCollection = base.TextResources;
                     return textResourceCollection?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
                 }
             }

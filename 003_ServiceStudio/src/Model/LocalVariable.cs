@@ -534,7 +534,7 @@ namespace ServiceStudio.Model
                         this,
                         TypePropertyDescriptor,
                         ServiceStudio.Verify.VerifyMessageId.InvalidAttribute_ObjectRecord,
-                        Parent.AsAbstractObject().DisplayName,
+                        Parent.AsAbstractObject.DisplayName,
                         this.Name
                     ));
                 }

@@ -207,7 +207,7 @@ namespace ServiceStudio.Model
                                             // Add a placeholder, otherwise the TableRecord will still throw a verification exception. Although
                                             // the columns will be empty and won't respect the TableLayout, they will display the needed text
                                             // resources to insert the desired columns
-                                            BaseXmlDeserializer<ESpace>.AddCorruptWidgetPlaceholder( dataRow.Cells.First,
+                                            BaseXmlDeserializer<ESpace>.AddCorruptWidgetPlaceholder( dataRow.Cells.First(),
                                                 tableRecords.Name ?? tableRecords.DisplayName );
                                         }
                                         else if( tableRecords.DataRow == null && tableRecords.HeaderRow == null )

@@ -30,14 +30,6 @@ namespace ServiceStudio.Model
             /// descriptors that the reference top-level widget kind supplies.
             /// </summary>
             public sealed partial class Kind : NRWebWidgets.AbstractReferenceTopLevelWidgetKind<Kind> {
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors {
-                    get {
-                        //Component properties
-                        foreach (Pair<PropertyDescriptor, PropertyMetadata> propertyDescriptor in base.PropertiesDescriptors) {
-                            yield return propertyDescriptor;
-                        }
-                    }
-                }
             }
         }
 

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
                         yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
                         yield return Pair.Create(PublicPropertyDescriptor, PublicPropertyMetadata);
-                        yield return Pair.Create(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TimeoutPropertyDescriptor, TimeoutPropertyMetadata);
                         yield return Pair.Create(SkippablePropertyDescriptor, SkippablePropertyMetadata);

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 {
     public static partial class ModelExtensions
     {
-        public static IEnumerable<ScriptNodes.Task> Tasks(this ScriptTutorial tutorial)
+        public static IEnumerable<ScriptNodes.Task> Tasks(this ScriptFlows.Tutorial tutorial)
         {
             // Single() throws unless there is exactly one Start with exactly one outgoing link.
             // Each Task below must also have exactly one link.
@@ -115,6 +115,22 @@ namespace ServiceStudio.Model
             }
         }
 
+        /// <summary>
+        /// The nodes of a preparation that the screen around it sees: those on every path from the start to an
+        /// end of the flow (visible at each End node), that can be referred to in scope. A preparation with no
+        /// End shows none.
+        /// </summary>
+        public static IEnumerable<ServiceStudio.Model.Interfaces.IReferedInScope> CalculateNodesVisibleFromOutside(this ServiceStudio.Model.Interfaces.IPreparationFlow preparation)
+        {
+            var flow = preparation.AsAbstractFlowWithScope;
+            AbstractNode[] visible = null;
+            foreach (var end in flow.Nodes.OfType<Nodes.End>())
+            {
+                var visibleAtEnd = flow.GetVisibleNodeListForNode(end);
+                visible = visible == null ? visibleAtEnd.ToArray() : visible.Intersect(visibleAtEnd).ToArray();
+            }
+            return (visible ?? new AbstractNode[0]).OfType<ServiceStudio.Model.Interfaces.IReferedInScope>();
+        }
     }
 
     public abstract partial class AbstractObjectKind : AutoRegistryType, ServiceStudio.Framework.Recorder.IRecordable
@@ -142,5 +158,6 @@ namespace ServiceStudio.Model
             public string DisplayName { get; }
             public Icon Icon { get; }
         }
+
     }
 }

@@ -20,6 +20,18 @@ namespace ServiceStudio.Model
 {
     public static partial class ModelExtensions
     {
+        extension(BridaNia.Model.Data.IEntitySignature entity)
+        {
+            /// <summary>
+            /// Server, static or client, as the entity's flags say (every entity signature is an
+            /// AbstractEntity).
+            /// </summary>
+            public BridaNia.Internal.Db.BridaniaIds.EntityKindEnum EntityKind =>
+                ((AbstractEntity)entity).IsStaticEntity ? BridaNia.Internal.Db.BridaniaIds.EntityKindEnum.STATIC
+                : ((AbstractEntity)entity).IsClientEntity ? BridaNia.Internal.Db.BridaniaIds.EntityKindEnum.CLIENT
+                : BridaNia.Internal.Db.BridaniaIds.EntityKindEnum.SERVER;
+        }
+
         public static void ValidateSpecialInput(this ParsedExpression exp, Action<VerifyMessage> addMessage)
         {
             var expParent = exp.GetParent();

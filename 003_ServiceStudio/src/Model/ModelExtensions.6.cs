@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
 			return s.Where(c => c == '_').Count();
 		}
 
-		private static String GetEntityPrettyName(AbstractEntity entity)
+		private static String GetEntityPrettyName(this AbstractEntity entity)
 		{
 			String prettyName = GetPrettyNameAllowingInvalidChars(entity).FixName();
 			// When FixName yields an empty name, or one with more underscores than the declared
@@ -67,6 +67,15 @@ namespace ServiceStudio.Model
 			}
 
 			return Pluralizer.ToPlural(GetPrettyNameAllowingInvalidChars(record));
+		}
+
+		/// <summary>
+		/// The name split into words for display, as StringUtils.ToLabel does, with a trailing "Id"
+		/// kept as a word of its own ("CustomerId" gives "Customer Id").
+		/// </summary>
+		public static string ToLabelAllowingIdSuffix(this string name)
+		{
+			return name.ToLabel();
 		}
 
 		public static string CalculatePrettyNameAllowingInvalidChars(this string objectName)

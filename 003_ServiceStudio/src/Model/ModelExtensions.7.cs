@@ -431,6 +431,12 @@ namespace ServiceStudio.Model
             return type != null && type.UnderlyingType.IsIntegerOrLong();
         }
 
+        /// <summary>Whether the type is a reference to an entity (an entity identifier type).</summary>
+        public static bool IsEntityReference(this AbstractType type)
+        {
+            return type is IEntityReferenceType;
+        }
+
         public static bool IsIntegerOrLong(this TypeKind obj)
         {
             return obj.IsOneOf(TypeKind.Integer, TypeKind.LongInteger);

@@ -245,7 +245,7 @@ namespace ServiceStudio.Model {
             // and nothing is added.
             if (((Interfaces.IWidget)newParentWidget).Owner != sourceWidget.Owner) {
                 if (sourceWidget is Interfaces.ICustomObject) {
-                    if (!((Interfaces.ICustomObject)sourceWidget).GetCustomObjectDescriptor().IsAllowedIn(newParentWidget, allowParentSelfEmbedding: true)) {
+                    if (!((Interfaces.ICustomObject)sourceWidget).GetCustomObjectDescriptor().IsAllowedIn(newParentWidget.AsAbstractObject, true)) {
                         return;
                     }
                 } else {

@@ -218,10 +218,10 @@ namespace ServiceStudio.Model {
                     referer = (IReferer)obj.Referers.FirstOrDefault(r => !r.ReferedObjects.Contains(toObject)) ?? referer;
                 }
                 // A referer listed by obj that no longer refers to obj means the referer list is
-                // outdated, so the list is cleared and any failure is only logged, letting the
-                // replace below still run for this referer.
+                // outdated, so that referer is removed from it and any failure is only logged,
+                // letting the replace below still run for this referer.
                 if (!referer.ReferedObjects.Contains(obj)) {
-                    Safe.Action(() => obj.Referers.Clear())
+                    Safe.Action(() => obj.RemoveReferer(referer))
                     .OnError(_ => {
                         TelemetryManager.LogDebug("Model", "ReferenceToObjectNotContained", 
                             $"Object: {obj.AbstractObjectKind.TagName}:{obj.Id?.ToString()}");

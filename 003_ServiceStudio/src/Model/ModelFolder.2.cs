@@ -367,6 +367,13 @@ namespace ServiceStudio.Model
 
         public ESpace Parent => (ESpace)GetParent();
 
+        AbstractObject IFolder.Parent => Parent;
+        /// <summary>
+        /// The collections a model folder offers are the ones it offers as an import target, so a
+        /// drop into it is checked the same way (see ModelExtensions.AcceptsKind).
+        /// </summary>
+        IEnumerable<CollectionMetadata> IFolder.Collections => ((ServiceStudio.Import.IImportTarget)this).Collections;
+
         #endregion Properties
 
         /// <summary>

@@ -137,6 +137,89 @@ namespace ServiceStudio.Model {
 		}
 
 		/// <summary>
+		/// The runtime properties of a screen data source with a fetch status (aggregates and data
+		/// actions): its fetch-status outputs, read only.
+		/// </summary>
+		public static class RuntimeProperties {
+			internal static readonly IEnumerable<global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor> ViewDataSourceRuntimeProperties = new[] {
+				new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.IsDataFetched, true, global::BridaNia.RuntimeCommon.TypeKind.Boolean),
+				new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.HasFetchError, true, global::BridaNia.RuntimeCommon.TypeKind.Boolean),
+			};
+		}
+
+		/// <summary>
+		/// The runtime properties of every list (ListType's runtime properties); the type of Current
+		/// is the list's element type, set where the entries are made.
+		/// </summary>
+		internal static readonly IEnumerable<global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor> ListsCommonRuntimeProperties = new[] {
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.Current, false, global::BridaNia.RuntimeCommon.TypeKind.Record),
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.CurrentRowNumber, true, global::BridaNia.RuntimeCommon.TypeKind.Integer),
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.Length, true, global::BridaNia.RuntimeCommon.TypeKind.Integer),
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.Empty, true, global::BridaNia.RuntimeCommon.TypeKind.Boolean),
+		};
+
+		/// <summary>
+		/// The list runtime properties that only the older runtime has (ListType's EOF and BOF).
+		/// </summary>
+		internal static readonly IEnumerable<global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor> ListsResponsiveRuntimeProperties = new[] {
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.EOF, true, global::BridaNia.RuntimeCommon.TypeKind.Boolean),
+			new global::ServiceStudio.Scope.ConstantRuntimePropertyDescriptor(RuntimePropertyNames.BOF, true, global::BridaNia.RuntimeCommon.TypeKind.Boolean),
+		}; // chosen: the tree holds no split of the list runtime properties between the runtimes
+
+		private static HashSet<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> expressionsThatHaveDependedRuntimeProperties;
+
+		/// <summary>
+		/// The source record and source record list expressions of the widgets whose runtime
+		/// properties (Record, List.Current) take their type from that expression.
+		/// </summary>
+		public static ICollection<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> ExpressionsThatHaveDependedRuntimeProperties =>
+			expressionsThatHaveDependedRuntimeProperties ??= new HashSet<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> {
+				WebWidgets.ListRecords.SourceRecordListPropertyDescriptor,
+				WebWidgets.TableRecords.SourceRecordListPropertyDescriptor,
+				WebWidgets.EditRecord.SourceRecordPropertyDescriptor,
+				WebWidgets.ShowRecord.SourceRecordPropertyDescriptor,
+				SMSWidgets.ListRecords.SourceRecordListPropertyDescriptor,
+				SMSWidgets.ShowRecord.SourceRecordPropertyDescriptor,
+			};
+
+		public static class NodeSizes {
+			/// <summary>
+			/// Width and height, in model units, of a flow node at its default size; flow arrange
+			/// lays nodes out on cells of a quarter of it.
+			/// </summary>
+			public static readonly global::BridaNia.RuntimeCommon.Pair<int, int> DefaultNodeSize = global::BridaNia.RuntimeCommon.Pair.Create(1024, 1024); // chosen: the tree holds no value for this
+		}
+
+		public static class ScopeTreeFolders {
+			/// <summary>
+			/// The names of the scope tree's top folders, as the scope entries spell them; a screen
+			/// may not take one of them as its name.
+			/// </summary>
+			public static readonly IEnumerable<string> AllScopeTreeFolders = new[] { "Locals", "Preparation", "Screen Data", "Widgets", "User Functions", "User Script Functions" }; // chosen: the tree holds no list of these
+		}
+
+		public static class JavaScriptSpecificTextToFindDuringVerify {
+			/// <summary>
+			/// The platform's internal jQuery and its internal JavaScript namespace, which user
+			/// JavaScript should not use. The jQuery text starts with the namespace text, so it is
+			/// searched first and its positions are skipped by the namespace search.
+			/// </summary>
+			public static readonly global::ServiceStudio.Verify.FindSpecificTextInJavascriptDuringVerify BridaNiaJQuery =
+				new global::ServiceStudio.Verify.FindSpecificTextInJavascriptDuringVerify(global::BridaNiaJavascript.BridaNiaInternalJQuery, global::ServiceStudio.Verify.VerifyMessageId.BridaNiaJQueryUsage);
+			public static readonly global::ServiceStudio.Verify.FindSpecificTextInJavascriptDuringVerify BridaNiaJavascript =
+				new global::ServiceStudio.Verify.FindSpecificTextInJavascriptDuringVerify(global::BridaNiaJavascript.BridaNiaInternalJavascriptNamespaceUsage, global::ServiceStudio.Verify.VerifyMessageId.BridaNiaJavascriptNamespaceUsage);
+		}
+
+		/// <summary>
+		/// Applied in order to the JavaScript of a system module that is copied into a user module:
+		/// the copy gets its own jQuery version (ESpace.TransformSystemESpaceIntoUserESpace), so the
+		/// platform's internal jQuery becomes the module's jQuery.
+		/// </summary>
+		public static readonly IEnumerable<global::BridaNia.RuntimeCommon.Pair<global::System.Text.RegularExpressions.Regex, string>> TransformSystemJavaScriptIntoUserJavaScript = new[] {
+			global::BridaNia.RuntimeCommon.Pair.Create(new global::System.Text.RegularExpressions.Regex(global::System.Text.RegularExpressions.Regex.Escape(global::BridaNiaJavascript.BridaNiaInternalJQuery)), "$$"),
+		}; // chosen: the tree holds no value for this
+
+		/// <summary>
 		/// The system exceptions in the order they are created and listed.
 		/// </summary>
 		public static readonly IList<ObjectKey> SystemExceptionsOrder = new[] {

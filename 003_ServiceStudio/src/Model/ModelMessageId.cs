@@ -213,6 +213,9 @@ namespace ServiceStudio.Model
         public static readonly ModelMessageId UnableToScaffoldEntityWithoutId = new ModelMessageId("UnableToScaffoldEntityWithoutId");
         public static readonly ModelMessageId UnableToScaffoldStaticEntities = new ModelMessageId("UnableToScaffoldStaticEntities");
         public static readonly ModelMessageId UnableToScaffoldEntitiesFromExtensions = new ModelMessageId("UnableToScaffoldEntitiesFromExtensions");
+        // The help topic linked from the scaffolding failure (a help id for Documentation.GetHelpUrl;
+        // 0 opens the help home page). chosen: the tree holds no value for this
+        public const int ErrorCreatingScaffoldScreen = 0;
 
         public static readonly ModelMessageId FileGenericReadError = new ModelMessageId("FileGenericReadError");
         public static readonly ModelMessageId FileLockedError = new ModelMessageId("FileLockedError");

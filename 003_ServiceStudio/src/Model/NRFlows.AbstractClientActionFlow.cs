@@ -155,6 +155,14 @@ namespace ServiceStudio.Model {
                 set => Public = value;
             }
 
+            // The folder belongs to the concrete client action (ClientActionFlow, which implements these again).
+            global::BridaNia.Model.IFolder global::BridaNia.Model.Logic.IClientAction.Folder {
+                get => (global::BridaNia.Model.IFolder)((IObjectWithModelFolder)this).Folder;
+                set => ((IObjectWithModelFolder)this).Folder = this.TryCast<AbstractModelFolder>(value, "Folder");
+            }
+
+            global::BridaNia.Model.IFolderSignature global::BridaNia.Model.Logic.IClientActionSignature.Folder => ((IObjectWithModelFolder)this).Folder;
+
             string global::BridaNia.Model.Logic.IClientActionSignature.CreatedBy => CreatedBy;
 
             string global::BridaNia.Model.Logic.IClientActionSignature.Description => Description;

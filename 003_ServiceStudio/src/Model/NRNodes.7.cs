@@ -298,6 +298,14 @@ namespace ServiceStudio.Model
                 throw new InvalidOperationException("Couldn't find collection metadata for this expression");
             }
 
+            /// <summary>
+            /// The JsSource expression stands in a property, not in a collection (as expressions do in AbstractObject).
+            /// </summary>
+            ISSCollection<AbstractLightweightExpression> IParent<AbstractLightweightExpression>.GetChildCollection(AbstractLightweightExpression child)
+            {
+                throw new InvalidOperationException();
+            }
+
             #endregion
 
             #region Code for supporting $parameters and $actions in JavaScript

@@ -201,6 +201,10 @@ namespace ServiceStudio.Model {
 
 			#region Verify
 
+			// The line count from which the size warning is raised (the average-length limit beside it is 500).
+			// chosen: the tree holds no value for this
+			private const int LineCountForWarning = 500;
+
 			protected override void InnerVerifyNode(Action<VerifyMessage> addMessage) {
 				base.InnerVerifyNode(addMessage);
 
@@ -269,7 +273,7 @@ namespace ServiceStudio.Model {
 
 			public bool ActionIsAllowedInsideJavascriptNode(ServiceStudio.Model.Interfaces.IExecuteActionClientSideTarget action) {
 				// Rebuilds the full available-action list on each call.
-				return this.GetAvailableActions().Contains(action);
+				return this.GetAvailableActions().Contains(action as ServiceStudio.Model.Interfaces.IAction);
 			}
 
 			/// <summary>
@@ -421,6 +425,11 @@ namespace ServiceStudio.Model {
 
 			CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.JavascriptExpressions.JavascriptExpression>.GetChildCollectionMetadata(ServiceStudio.JavascriptExpressions.JavascriptExpression child) {
 				return JavascriptSourceCollectionMetadata;
+			}
+
+			// The javascript expression stands in a property, not in a collection (as expressions do in AbstractObject).
+			ISSCollection<ServiceStudio.JavascriptExpressions.JavascriptExpression> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.JavascriptExpressions.JavascriptExpression>.GetChildCollection(ServiceStudio.JavascriptExpressions.JavascriptExpression child) {
+				throw new InvalidOperationException();
 			}
 
 			#endregion

@@ -34,6 +34,12 @@ public static partial class NRNodes
         {
             return new Variables.SerializableInputParameter(this, name) { Type = (AbstractSerializableType)type, IsMandatory = isMandatory };
         }
+        // The help pages behind the email links and the text of the themes link; zero is the help home page.
+        // chosen: the tree holds no value for this
+        private const int ReadMoreAboutThemesHelpId = 0;
+        private const int HowToUseDataHelpId = 0;
+        private const int HowToUseAttachmentsHelpId = 0;
+        private const string ReadMoreAboutThemesMessage = "Read more about themes.";
         private static Lazy<Uri> ReadMoreAboutThemesUri
         {
             get { return new Lazy<Uri>(() => new Uri(Framework.Documentation.GetHelpUrl(ReadMoreAboutThemesHelpId))); }
@@ -56,7 +62,7 @@ public static partial class NRNodes
             var result = Runtime.Instance.ShowPlatformServerMessage(aggregator, ModelMessageId.Move_Paste_EmailToFlowWithLargeTheme, flow.OwnerESpace, ReadMoreAboutThemesUri.Value, ReadMoreAboutThemesMessage, operationType, flow.SafeDisplayName());
             return ShowMessageResult.Cancel == result;
         }
-        public static bool ShouldCancelSetThemeValueOnFlow(NRFlows.WebFlow flow, AbstractTheme theme)
+        public static bool ShouldCancelSetThemeValueOnFlow(NRFlows.WebFlow flow, NewRuntime.AbstractTheme theme)
         {
 
             var selectedTheme = theme ?? flow.OwnerESpace.DefaultThemeNewRuntime;
@@ -65,7 +71,7 @@ public static partial class NRNodes
                    UserSelectsCancelOnThemeSetWarning(aggregator, flow, selectedTheme);
         }
 
-        private static bool UserSelectsCancelOnThemeSetWarning(IBaseAggregatorPresenter aggregator, NRFlows.WebFlow flow, AbstractTheme theme)
+        private static bool UserSelectsCancelOnThemeSetWarning(IBaseAggregatorPresenter aggregator, NRFlows.WebFlow flow, NewRuntime.AbstractTheme theme)
         {
             var result = Runtime.Instance.ShowPlatformServerMessage(aggregator, ModelMessageId.ChangeThemeOfFlowWithEmails_Incompatible, flow.OwnerESpace, ReadMoreAboutThemesUri.Value, ReadMoreAboutThemesMessage, theme.SafeDisplayName(), flow.SafeDisplayName());
             return ShowMessageResult.Cancel == result;
@@ -73,10 +79,10 @@ public static partial class NRNodes
 
         public static bool FlowThemeExceedsCssThreshold(NRFlows.WebFlow flow)
         {
-            return ThemeExceedsCssThreshold(flow.GetThemeBeingUsed() as AbstractTheme);
+            return ThemeExceedsCssThreshold(flow.GetThemeBeingUsed() as NewRuntime.AbstractTheme);
         }
 
-        private static bool ThemeExceedsCssThreshold(AbstractTheme theme)
+        private static bool ThemeExceedsCssThreshold(NewRuntime.AbstractTheme theme)
         {
             return (theme?.AggregatedStyleSheetLength ?? 0) > NRNodes.EmailScreen.MaxCssThreshold;
         }
@@ -374,7 +380,24 @@ public static partial class NRNodes
             get => (IActionNode)GetTarget<Links.Sequence>();
             set => SetTarget<Links.Sequence>(value, () => new Links.Sequence(this, (AbstractNode)value));
         }
-        BridaNia.Model.Enumerations.MessageType IMessageNode.Type { get => Type; set => Type = value; }
+        // The two enums order their members apart, so the values map by name.
+        BridaNia.Model.Enumerations.MessageType IMessageNode.Type
+        {
+            get => Type switch
+            {
+                FeedbackMessageType.Success => BridaNia.Model.Enumerations.MessageType.Success,
+                FeedbackMessageType.Warning => BridaNia.Model.Enumerations.MessageType.Warning,
+                FeedbackMessageType.Error => BridaNia.Model.Enumerations.MessageType.Error,
+                _ => BridaNia.Model.Enumerations.MessageType.Information,
+            };
+            set => Type = value switch
+            {
+                BridaNia.Model.Enumerations.MessageType.Success => FeedbackMessageType.Success,
+                BridaNia.Model.Enumerations.MessageType.Warning => FeedbackMessageType.Warning,
+                BridaNia.Model.Enumerations.MessageType.Error => FeedbackMessageType.Error,
+                _ => FeedbackMessageType.Info,
+            };
+        }
         public override AbstractNodeKind AbstractNodeKind => AbstractNodeKind<Kind>.Instance;
 
         private void SetLabel(string value, SetReason reason)

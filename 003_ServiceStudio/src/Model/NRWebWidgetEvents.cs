@@ -1087,7 +1087,7 @@ public static partial class NRWebWidgetEvents {
                         && ((this.Destination != null) 
                         && (((this.Destination is NRFlows.AbstractClientScreenActionFlow) == false) 
                         && (this.Destination != this.OwnerESpace.PreviousScreen))))) {
-                addMessage((new VerifyMessage(this, TransitionPropertyDescriptor, VerifyMessageId.InvalidTransition_Property, Transition.DisplayName(), this.Destination.DisplayNameWithKind(), this.AsAbstractObject().OwnerESpace.PreviousScreen.DisplayName)));
+                addMessage((new VerifyMessage(this, TransitionPropertyDescriptor, VerifyMessageId.InvalidTransition_Property, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(Transition), this.Destination.DisplayNameWithKind(), this.AsAbstractObject().OwnerESpace.PreviousScreen.DisplayName)));
             }
         }
         
@@ -1231,6 +1231,13 @@ public static partial class NRWebWidgetEvents {
             return base.InnerGetMergeId();
         }
         
+        /// <summary>
+        /// Like the built-in widget events, this handler keeps no former names of an event it triggers.
+        /// </summary>
+        IEnumerable<string> IObjectThatTriggersEvent.PreviousNames {
+            get { throw new System.InvalidOperationException(); }
+        }
+
         /// <summary>
         /// Adds the input parameters to the scope, so that expressions inside the handler can refer
         /// to them by name.

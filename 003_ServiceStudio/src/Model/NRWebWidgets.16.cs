@@ -160,7 +160,7 @@ public override Icon Icon {
         foreach (AbstractExpression exp in expressions) { 
             // Inputs whose expression gives no data source are skipped, so a block with no bound
             // inputs yields an empty sequence.
-            var dataSource = UIProviders.DataSourceOperations.TryGetDataSource(exp);
+            var dataSource = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource((IExpression)exp);
 
             if (dataSource != null) {
                 yield return dataSource;
@@ -216,6 +216,8 @@ public abstract partial class AbstractTopLevelWidget :
             : base(parent, context, owner)
         {
         }
+
+        private ServiceStudio.Scope.ScopeEntry[] viewChildrenCache;
 
         public IEnumerable<ServiceStudio.Scope.ScopeEntry> ViewChildren
         {

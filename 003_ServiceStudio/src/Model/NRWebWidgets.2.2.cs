@@ -75,7 +75,7 @@ namespace ServiceStudio.Model {
 				yield return StyleCollectionMetadata;
 			} }
 
-			public sealed override Expressions.AbstractExpression GetExpression(Implementation.CollectionIndex expressionIndex)
+			public sealed override Expressions.AbstractExpression GetExpression(BridaNia.Model.Implementation.CollectionIndex expressionIndex)
 			{
 				if (expressionIndex == StylePropertyDescriptor.CollectionIndex) return Style;
 				return base.GetExpression(expressionIndex);

@@ -73,7 +73,7 @@ public static partial class NRWebWidgets
         /// These overloads restrict the allowed parent kinds at compile time; all of them funnel
         /// into the IParent constructor.
         /// </summary>
-        protected AbstractReferenceTopLevelWidget(ReferenceWebBlock parent) : this((IParent<AbstractReferenceTopLevelWidget>) parent) {}
+        protected AbstractReferenceTopLevelWidget(NewRuntime.ReferenceWebBlock parent) : this((IParent<AbstractReferenceTopLevelWidget>) parent) {}
         protected AbstractReferenceTopLevelWidget(ReferenceCustomPlaceholderWidget parent) : this((IParent<AbstractReferenceTopLevelWidget>) parent) {}
         protected AbstractReferenceTopLevelWidget(ReferencePlaceholder parent) : this((IParent<AbstractReferenceTopLevelWidget>) parent) {}
         protected AbstractReferenceTopLevelWidget(ReferencePlaceholderArgument parent) : this((IParent<AbstractReferenceTopLevelWidget>) parent) {}

@@ -386,38 +386,7 @@ namespace ServiceStudio.Model
             }
             #endregion
 
-            #region StyleProperty
 
-            /// <summary>
-            /// Reads the stored style through the style property's metadata and applies it via
-            /// SetStyle, so whatever SetStyle does on a change also runs while loading.
-            /// </summary>
-            private void LoadStyle(SerializationLoader loader)
-            {
-                SetStyle(loader.GetString(StylePropertyMetadata));
-            }
-            #endregion
-
-            #region PlaceholderArguments
-            /// <summary>
-            /// Any change to this placeholder can alter how the widgets passed into it look, so
-            /// each argument that is a placeholder argument widget gets a new preview generation,
-            /// which makes its cached preview stale. Arguments of other kinds are skipped by the
-            /// filter.
-            /// </summary>
-            private void InvalidateArguments(AbstractChangeTracker.ChangeType changeType)
-            {
-                // The "is" test makes the "as" cast never null here, and the cast to
-                // IContentObject assumes every placeholder argument widget also implements
-                // IContentObject; one that did not would throw.
-                foreach (var placeholderArgument in from argument in PlaceholderArguments
-                                                    where argument is IPlaceholderArgumentWidget
-                                                    select argument as IPlaceholderArgumentWidget)
-                {
-                    ((IContentObject)placeholderArgument).IncreasePreviewGeneration(changeType);
-                }
-            }
-            #endregion
         }
     }
 }

@@ -18,6 +18,8 @@ namespace ServiceStudio.Model
       private List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       // Built once per instance and cached, so later changes to the descriptor fields are not seen
       // by this list.
+      // The placeholder's child widgets, as the sibling WebWidgets.CustomPlaceholderWidget lists them (CustomPlaceholderWidget.4.cs).
+      private static readonly ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor TemplateChildrenPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets");
       protected override System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
       {
         get
@@ -73,7 +75,7 @@ namespace ServiceStudio.Model
 
       // Passes this placeholder as the target so the new widget is created inside it, not in the
       // parent custom widget.
-      PluginAPI.Model.UI.ICustomWidget PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget( ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) => ((PluginAPI.Model.UI.IObjectWithWidgets)this).CreateWidget(customObjectDescriptor, this);
+      PluginAPI.Model.UI.ICustomWidget PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget( ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) => PluginExtensions.CreateWidget(this, customObjectDescriptor, null);
 
       WidgetType PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget<WidgetType>() => ServiceStudio.UIProviders.WidgetFactory.Instance.CreateBuiltinWidget<WidgetType>(this);
 

@@ -422,6 +422,13 @@ namespace ServiceStudio.Model
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
+            // IObjectWithMetadata asks for a public setter; the object's own one stays private and records the undo step.
+            ISSSequence<AbstractMetadata> IObjectWithMetadata.Metadata
+            {
+                get { return Metadata; }
+                set { Metadata = value; }
+            }
+
             public ISSSequence<AbstractMetadata> Metadata
             {
                 get

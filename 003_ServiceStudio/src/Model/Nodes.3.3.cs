@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
 							/// parent field match. The same attribute reached through a different
 							/// parent counts as a separate column.
 							/// </summary>
-							public bool IsAlreadyListed(RecordAttributePath possibleAttribute)
+							public bool IsAlreadyListed(RecordAttributeReference possibleAttribute)
 								{
 									return this.AttributeSelection.Any(attr => ((AbstractAttribute)attr.Attribute == (AbstractAttribute)possibleAttribute.Field && (AbstractObject)attr.AttributeParent == (AbstractObject)possibleAttribute.ParentField));
 								}

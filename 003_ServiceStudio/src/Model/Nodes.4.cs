@@ -416,7 +416,7 @@ public  static partial class Nodes {
     /// </summary>
     IArgumentParametersProvider<IInputParameter> IArgumentParametersConsumer<IInputParameter>.ParametersProvider {
       get {
-        return Action;
+        return (IArgumentParametersProvider<IInputParameter>)Action;
       }
     }
   }

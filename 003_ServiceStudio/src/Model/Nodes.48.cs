@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.NamePropertyDescriptor, WaitForMessage.NamePropertyMetadata);
-                        yield return Pair.Create(WaitForMessage.DescriptionPropertyDescriptor, WaitForMessage.DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WaitForMessage.DescriptionPropertyDescriptor, WaitForMessage.DescriptionPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.IsFrequentDestinationPropertyDescriptor, WaitForMessage.IsFrequentDestinationPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.CreatedByPropertyDescriptor, WaitForMessage.CreatedByPropertyMetadata);
                         yield return Pair.Create(WaitForMessage.LastModifiedByPropertyDescriptor, WaitForMessage.LastModifiedByPropertyMetadata);

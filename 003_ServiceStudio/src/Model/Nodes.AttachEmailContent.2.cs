@@ -1,4 +1,6 @@
 namespace ServiceStudio.Model {
+    using System.Collections.Generic;
+    using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model.Implementation;
 
@@ -8,6 +10,46 @@ namespace ServiceStudio.Model {
     /// built metadata classes do not have, and that nothing registers (left out of the build).
     /// </summary>
     public static partial class Nodes {
+        /// <summary>
+        /// The Kinds' property lists of Nodes.Assign and Nodes.AttachEmailContent in the same other generator design (cut from
+        /// ServiceStudio.Model.Nodes.Assign.cs): GetPropertiesMetadata overrides that no base kind declares; the built kinds
+        /// list the same properties in Properties (Assign.2.cs).
+        /// </summary>
+        public sealed partial class Assign {
+            public sealed partial class Kind {
+            /// <summary>
+            /// Assign contributes only its label after the shared position and disabled-state
+            /// properties.
+            /// </summary>
+            protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+            {
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Assign.LabelPropertyDescriptor, Assign.LabelPropertyMetadata);
+            }
+            }
+        }
+
+        public sealed partial class AttachEmailContent {
+            public sealed partial class Kind {
+            /// <summary>
+            /// Name, file name, content and MIME type are listed in this sequence after the three
+            /// shared AbstractNode properties.
+            /// </summary>
+            protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+            {
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.NamePropertyDescriptor, AttachEmailContent.NamePropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.FilenamePropertyDescriptor, AttachEmailContent.FilenamePropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.ContentPropertyDescriptor, AttachEmailContent.ContentPropertyMetadata);
+              yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.MimeTypePropertyDescriptor, AttachEmailContent.MimeTypePropertyMetadata);
+            }
+            }
+        }
+
         public sealed partial class AttachEmailContent {
             /// <summary>
             /// Runs before a metadata child leaves Metadata. It first drops the link metadata entry

@@ -25,6 +25,14 @@ using ServiceStudio.Verify;
 namespace ServiceStudio.Model {
     public static partial class Nodes
     {
+        /// <summary>
+        /// True when the expression refers to any of the data sources.
+        /// </summary>
+        internal static bool ReferencesDataSources(this ServiceStudio.Expressions.AbstractExpression expr, IEnumerable<DataSource> dataSources)
+        {
+            return expr != null && expr.ReferedObjects.Any(o => o is DataSource source && dataSources.Contains(source));
+        }
+
         public abstract partial class AbstractDataSet
         {
             public partial class ReplacementPlan
@@ -442,6 +450,24 @@ namespace ServiceStudio.Model {
                 /// Each custom-named attribute's old display name maps to its current one; several
                 /// attributes can share one old name, so the value is a list.
                 /// </summary>
+                /// <summary>
+                /// Points the expressions inside the aggregate (its attributes, filters and sorts) at the new sources
+                /// and attributes.
+                /// </summary>
+                private void RebindAggregateNodes()
+                {
+                    usages.OfType<EntityUsageInsideAggregate>().ToArray().Apply(u => u.Replace(this));
+                }
+
+                /// <summary>
+                /// Points every collected usage, inside the aggregate and on the screen around it, at the new sources
+                /// and attributes; usages already moved keep their new references.
+                /// </summary>
+                private void rebindTheWholeScreen()
+                {
+                    usages.ToArray().Apply(u => u.Replace(this));
+                }
+
                 private void AddAttributesWithCustomNameToSourceNames(Dictionary<AbstractObject, string> oldAttrsWithCustomName)
                 {
                     foreach (KeyValuePair<AbstractObject, string> oldAttrNameUsed in oldAttrsWithCustomName)

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IMetadata, global::ServiceStudio.Model.Metadatas.AbstractMetadata>(() => this.Metadata, c=> c);
+                    return new global::ServiceStudio.Model.API.SequenceOfModelObjects<global::BridaNia.Model.IMetadata, global::ServiceStudio.Model.AbstractMetadata>(() => this.Metadata, c=> c);
                 }
             }
         

@@ -49,15 +49,6 @@ namespace ServiceStudio.Model { public static partial class WebWidgets {
   }
 
   /// <summary>
-  /// Passes the kind of change through unchanged, so the argument can decide how far its preview
-  /// refresh must go.
-  /// </summary>
-  private static void IncreaseArgumentPreviewGeneration(ServiceStudio.Model.Interfaces.IPlaceholderArgumentWidget placeholderArgument, ServiceStudio.Model.PlaceholderArgumentWidget.BubbleChangeType changeType)
-  {
-   placeholderArgument.IncreasePreviewGeneration(changeType);
-  }
-
-  /// <summary>
   /// Reports which of this widget's collections may hold an element of the requested kind. Matching
   /// is by exact type equality, not assignability: a subclass or an implementing type of a listed
   /// entry matches none of the branches. The method is an iterator, so nothing here runs, including

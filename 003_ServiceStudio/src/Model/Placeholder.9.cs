@@ -22,6 +22,15 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Placeholder : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IServerPlaceholderWidget
 		{
+  /// <summary>
+  /// Passes the kind of change through unchanged, so the argument can decide how far its preview
+  /// refresh must go.
+  /// </summary>
+  private static void IncreaseArgumentPreviewGeneration(ServiceStudio.Model.Interfaces.IPlaceholderArgumentWidget placeholderArgument, ServiceStudio.Model.PlaceholderArgumentWidget.BubbleChangeType changeType)
+  {
+   placeholderArgument.IncreasePreviewGeneration(changeType);
+  }
+
 			public sealed new partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Placeholder.Kind>
 			{
 				/// <summary>

@@ -348,15 +348,15 @@ namespace ServiceStudio.Model {
 			#region Accept
 			[System.Diagnostics.DebuggerNonUserCode]
 			public sealed override void Accept(WidgetVisitor visitor) {
-				visitor.Visit(this);
+				visitor.Visit((ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument)this);
 			}
 			
 			protected override VisitorResult CallOnEnterOfVisitor(RecursiveWidgetVisitor visitor) {
-				return visitor.OnEnter(this);
+				return visitor.OnEnter((ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument)this);
 			}
 			
 			protected override void CallOnExitOfVisitor(RecursiveWidgetVisitor visitor) {
-				visitor.OnExit(this);
+				visitor.OnExit((ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument)this);
 			}
 			#endregion
 			
@@ -555,7 +555,7 @@ namespace ServiceStudio.Model {
 			#region IPlaceholderArgumentWidget
 			
 			public ServiceStudio.Model.Interfaces.IPlaceholderWidget GetPlaceholderParameter() {
-				return this.Placeholder;
+				return (ServiceStudio.Model.Interfaces.IPlaceholderWidget)this.Placeholder;
 			}
 			
 			public PreviousValue GetPreviousParameterValue() {
@@ -573,7 +573,7 @@ namespace ServiceStudio.Model {
 					// when there is no placeholder and no previous value. Rebinding or restoring
 					// never duplicates content.
 					if (PreviousPlaceholderValue == null && Placeholder == null && value != null) {
-						value.AsAbstractWidget.GetChildWidgets().Apply(widget => this.AddContent(widget));
+						((ServiceStudio.Model.Interfaces.IWidget)value).AsAbstractWidget.GetChildWidgets().Apply(widget => this.AddContent(widget));
 					}
 					// The content is added before the placeholder is assigned, so the copied
 					// widgets are already in place when the property change is raised.
@@ -604,7 +604,7 @@ namespace ServiceStudio.Model {
 			/// <summary>
 			/// Emptiness is judged by the nested widgets, not by whether a placeholder is bound.
 			/// </summary>
-			public bool ValueIsEmpty { get { return this.GetChildWidgets().IsEmpty(); } }
+			public bool ValueIsEmpty { get { return ((AbstractWidget)this).GetChildWidgets().IsEmpty(); } }
 			
 			public ServiceStudio.Verify.VerifyMessageId MessageIdIfUnused => VerifyMessageId.UnusedPlaceholderArgument;
 			#endregion IClientPlaceholderArgumentWidget

@@ -74,27 +74,6 @@ namespace ServiceStudio.Model
 
             }
             #endregion
-
-            #region IPlaceholderArgument
-
-            /// <exclude/>
-            [ScopeElement("WidgetFrmArgT", "Widget")]
-            public override IEnumerable<AbstractObject> Scope()
-            {
-                // Child widgets are yielded first, so they come before the parent placeholder in
-                // scope.
-                foreach (var widget in ChildWidgets)
-                {
-                    yield return widget.AsAbstractObject();
-                }
-
-                //Scoping the parent to allow to reference the parent placeholder and its arguments
-                if (this._placeholder != null)
-                {
-                    yield return ((IObject)_placeholder).AsAbstractObject;
-                }
-            }
-            #endregion
         }
     }
 }

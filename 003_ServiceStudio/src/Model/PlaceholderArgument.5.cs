@@ -46,21 +46,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			/// <summary>
-			/// Child widgets are previewed inside this argument, so a change here must also mark
-			/// each child's preview as stale with the same change type, or the children would keep
-			/// showing an outdated preview. The base step runs first so this argument is
-			/// invalidated before its children.
-			/// </summary>
-			protected override void InnerIncreasePreviewGeneration(ChangeType changeType=ChangeType.Generic) {
-				base.InnerIncreasePreviewGeneration(changeType);
-				// Each child is cast to AbstractTopLevelWidget by the foreach, so every element of
-				// the collection must be of that type, as AddChildWidget ensures.
-				foreach (AbstractTopLevelWidget c in ChildWidgets) {
-					c.InnerIncreasePreviewGeneration(changeType);
-				}
-			}
-
 			public void AddChildWidget(AbstractTopLevelWidget child)
 			{
 				// The child collection may not exist yet, so it is initialized with this argument

@@ -23,6 +23,21 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class PlaceholderArgument : AbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerPlaceholderArgumentWidget
 		{
+			/// <summary>
+			/// Child widgets are previewed inside this argument, so a change here must also mark
+			/// each child's preview as stale with the same change type, or the children would keep
+			/// showing an outdated preview. The base step runs first so this argument is
+			/// invalidated before its children.
+			/// </summary>
+			protected override void InnerIncreasePreviewGeneration(ChangeType changeType=ChangeType.Generic) {
+				base.InnerIncreasePreviewGeneration(changeType);
+				// Each child is cast to AbstractTopLevelWidget by the foreach, so every element of
+				// the collection must be of that type, as AddChildWidget ensures.
+				foreach (AbstractTopLevelWidget c in ChildWidgets) {
+					c.InnerIncreasePreviewGeneration(changeType);
+				}
+			}
+
 			public sealed new partial class Kind : AbstractServerWebWidgetKind<WebWidgets.PlaceholderArgument.Kind>
 			{
 				/// <summary>

@@ -236,7 +236,7 @@ namespace ServiceStudio.Model {
     /// passed as given and may be null.
     /// </summary>
     public static ICustomWidget CreateWidget(this ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets parent, CustomObjectDescriptor widgetDescriptor, string name = null) {
-      return widgetDescriptor.CreateInstance<ICustomWidget>((AbstractObject)parent, name);
+      return (ICustomWidget)widgetDescriptor.CreateInstance<ServiceStudio.Model.Interfaces.ICustomObject>((AbstractObject)parent, name);
     }
 
     /// <summary>

@@ -42,6 +42,29 @@ namespace ServiceStudio.Model
             return new PropertyMetadata(descriptor.Name, descriptor.Name, false, string.Empty, true, false, false, false, false, false, false, false, false, false, descriptor.IsUserState, false, false, false, null);
         }
         
+        /// <summary>
+        /// Sets the property this metadata describes on obj the way the generated setters do: nothing happens when
+        /// the value is unchanged; otherwise, under the object's write lock, the change is recorded for undo, the
+        /// field is written through setter and the object is told that this property was updated.
+        /// </summary>
+        public void SetValue<T>(AbstractObject obj, T value, Action<T> setter, T currentValue) {
+            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(currentValue, value)) {
+                return;
+            }
+            obj.EnterWriteLock();
+            try {
+                // Undo and redo swap the value through the same setter; the field's value is tracked here as it
+                // is only reachable through that setter.
+                var fieldValue = currentValue;
+                ServiceStudio.Undo.Operations.CreateChangeField<AbstractObject, T>(obj, o => fieldValue, (o, val) => { fieldValue = val; setter(val); });
+                fieldValue = value;
+                setter(value);
+                obj.OnPropertyUpdate(this);
+            } finally {
+                obj.ExitWriteLock();
+            }
+        }
+        
         public bool AffectsValidation {
             get {
                 return (this.SkipValidation == false);

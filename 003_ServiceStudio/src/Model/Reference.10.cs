@@ -138,5 +138,19 @@ namespace ServiceStudio.Model
 
             }
         }
+
+        // moved from Reference.9.cs: HasExtensionContent reads ReferenceExtensionContent.Attributes, which is declared
+        // nowhere; nothing calls it
+        #region ExtensionContent
+        public bool HasExtensionContent
+        {
+            get
+            {
+                // True when the extension content has no attributes, following the same negated
+                // pattern as the other Has flags.
+                return !this.ReferenceExtensionContent.Attributes.Any();
+            }
+        }
+        #endregion
     }
 }

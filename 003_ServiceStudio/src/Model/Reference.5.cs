@@ -525,8 +525,8 @@ namespace ServiceStudio.Model
 
         public JQueryVersion JQueryVersionDefaultValue
         {
-            // The jQuery version defaults to v1 when not set.
-            get { return JQueryVersion.v1; }
+            // The jQuery version defaults to version 1 (1.4.2) when not set.
+            get { return JQueryVersion.JQuery142; }
         }
 
         /// <summary>

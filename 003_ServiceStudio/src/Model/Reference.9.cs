@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
             public override string TagName { get { return "Reference"; } }
             public override string DisplayName { get { return "Reference"; } }
 
-            public override Icon Icon { get { return Icon.Reference; } }
+            public override Icon Icon { get { return _icon; } }
 
             protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
             {
@@ -57,9 +57,9 @@ namespace ServiceStudio.Model
 
             #region ESpaceTree
 
-            protected override string ESpaceTreeFolder { get { return ResourceManager.GetString("ESpace/ESpaceTreeFolder_DependenciesFolder_Caption"); } }
+            protected override string ESpaceTreeFolder { get { return "Dependencies"; } }
 
-            public override string ESpaceTreeTab { get { return ResourceManager.GetString("ESpace/ESpaceTreeTab_Logic"); } }
+            public override string ESpaceTreeTab { get { return ModelFrameworkConstants.ESpaceTreeTabsConstants.Logic; } }
             public override string GetESpaceTreeTabForObject(AbstractObject obj) { return ESpaceTreeTab; }
 
             #endregion
@@ -180,8 +180,14 @@ namespace ServiceStudio.Model
             // A mismatch needs three things: a version set on the reference, a version differing
             // from the owning module's, and at least one referenced web block anywhere below; with
             // no web blocks the version difference has no effect.
-            get { return JQueryVersion != JQueryVersion.None && JQueryVersion != OwnerESpace.JQueryVersion && !this.GetAllChildrenOfType<ReferenceWebBlock>().IsEmpty(); }
+            get { return JQueryVersion != JQueryVersion.NotApplicable && JQueryVersion != OwnerESpace.JQueryVersion && !this.GetAllChildrenOfType<ReferenceWebBlock>().IsEmpty(); }
         }
+
+        /// <summary>
+        /// Whether the reference's signature failed to deserialize when the module's references
+        /// were last loaded (set by the signature loader).
+        /// </summary>
+        internal bool HasDeserializationErrors { get; set; }
 
         #endregion
 
@@ -282,7 +288,7 @@ namespace ServiceStudio.Model
             {
                 // When the owning module has no version of its own but the reference has one, the
                 // producer's version does not apply here.
-                if (espaceJQueryVersion == JQueryVersion.None)
+                if (espaceJQueryVersion == JQueryVersion.NotApplicable)
                 {
                     // Producer
                     VerifyMessage verify = new VerifyMessage(this, JQueryVersionPropertyDescriptor, VerifyMessageId.JQueryVersion_ProducerNotApplicable, DisplayName);
@@ -551,6 +557,9 @@ namespace ServiceStudio.Model
         #region HasCustomIcon
 
         public bool HasCustomIcon { get { return !Image.IsEmpty(); } }
+        // The help page of the enhanced web references extension; zero is the help home page.
+        // chosen: the tree holds no value for this
+        private const int EnhancedWebReferencesExtensionHelpId = 0;
         public override int HelpId
         {
             get
@@ -949,17 +958,6 @@ namespace ServiceStudio.Model
 
         #endregion
 
-        #region ExtensionContent
-        public bool HasExtensionContent
-        {
-            get
-            {
-                // True when the extension content has no attributes, following the same negated
-                // pattern as the other Has flags.
-                return !this.ReferenceExtensionContent.Attributes.Any();
-            }
-        }
-        #endregion
 
         #region Comparer
 

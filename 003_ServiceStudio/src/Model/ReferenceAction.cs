@@ -232,7 +232,7 @@ namespace ServiceStudio.Model
 
             // After an import or a merge the folder may not fit the rules for this property, so it
             // is coerced here while the previous value is kept.
-            if (reason == AbstractObject.RefreshReason.ImportedObject || reason == AbstractObject.RefreshReason.MergedObject)
+            if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject)
             {
                 FolderPropertyDescriptor.CoerceValueAndKeepPrevious(this);
             }

@@ -115,8 +115,8 @@ namespace ServiceStudio.Model
             public void InvalidateLayoutCacheProperties()
             {
                 // Effective layout values may only be recomputed while the module is upgrading or
-                // when its merge step is Imported. Any other state throws.
-                if (!(this.OwnerESpace.IsUpgrading || this.OwnerESpace.MergeStep != MergeStep.Imported))
+                // merging (as in ReferenceCustomWidget.2.cs). Any other state throws.
+                if (!(this.OwnerESpace.IsUpgrading || this.OwnerESpace.MergeStep != ServiceStudio.Merge.MergeStep.NotMerging))
                     throw new InvalidOperationException();
 
                 // Width is computed before margin left, matching the order the grid layout

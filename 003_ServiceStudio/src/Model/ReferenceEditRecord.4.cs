@@ -21,7 +21,6 @@ namespace ServiceStudio.Model
 {
   public static partial class WebWidgets
     {
-        [TableCellRenderer(typeof(BridaNia.NssRenderers.Tables.WebWidgets.ReferenceEditRecordCellRenderer))]
         public sealed partial class ReferenceEditRecordCell : WebWidgets.AbstractReferenceSingleRecordCell, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecordCell
         {
               public sealed partial class Kind : WebWidgets.AbstractReferenceSingleRecordCellKind<WebWidgets.ReferenceEditRecordCell.Kind>
@@ -185,7 +184,7 @@ namespace ServiceStudio.Model
                                       // A row is accepted only under an edit-record body kind, on
                                       // top of the base rules, so rows cannot be placed straight
                                       // into the table or into another row.
-                                      return BaseIsAllowedInKind(parentKind) && parentKind == ReferenceEditRecordBody.Kind.Instance;
+                                      return BaseIsAllowedInKind(parentKind) && parentKind == AbstractReferenceSingleRecordTableKind<ReferenceEditRecord.Kind>.Instance;
                                   }
                 
                 
@@ -232,16 +231,8 @@ namespace ServiceStudio.Model
             #endregion            
         }
         
-        [TableRenderer(typeof(BridaNia.NssRenderers.Tables.WebWidgets.ReferenceEditRecordRenderer))]
         public sealed partial class ReferenceEditRecord : WebWidgets.AbstractReferenceSingleRecordTable, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecord
         {
-            /// <summary>
-            /// Empty array: no property change on this table can be handled by a partial re-render,
-            /// so every change redraws the whole widget. The one instance is shared by all tables.
-            /// </summary>
-            private static readonly string[] _supportPartialRendererPropertyNames = new string[] { }; 
-
-            public override string[] SupportPartialRendererPropertyNames { get { return _supportPartialRendererPropertyNames; } }
             
               public sealed partial class Kind : WebWidgets.AbstractReferenceSingleRecordTableKind<WebWidgets.ReferenceEditRecord.Kind>
 

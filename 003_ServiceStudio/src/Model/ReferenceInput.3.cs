@@ -240,7 +240,7 @@ namespace ServiceStudio.Model {
 			#region Generic Properties
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.Width
-			public static PropertyDescriptor WidthPropertyDescriptor
+			public static WidthPropertyDescriptor<ReferenceInputFilename> WidthPropertyDescriptor
 			{
 				get; private set;
 			}
@@ -255,7 +255,7 @@ namespace ServiceStudio.Model {
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginLeft
-			public static PropertyDescriptor MarginLeftPropertyDescriptor
+			public static HorizontalMarginPropertyDescriptor<ReferenceInputFilename> MarginLeftPropertyDescriptor
 			{
 				get; private set;
 			}
@@ -270,7 +270,7 @@ namespace ServiceStudio.Model {
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginTop
-			public static PropertyDescriptor MarginTopPropertyDescriptor
+			public static VerticalMarginPropertyDescriptor<ReferenceInputFilename> MarginTopPropertyDescriptor
 			{
 				get; private set;
 			}

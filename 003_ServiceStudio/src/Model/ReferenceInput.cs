@@ -473,12 +473,12 @@ namespace ServiceStudio.Model {
 
 			public override void SavePropertyAttributes(IXmlSerializer saver) {
 				base.SavePropertyAttributes(saver);
-				if (saver.ShouldSave(this, HeightPropertyMetadata)) saver.AddAttribute((ScalarPropertyMetadata<HeightType>)HeightPropertyMetadata, ((ScalarPropertyMetadata<HeightType>)HeightPropertyMetadata).CompileToString(_height));
+				if (saver.ShouldSave(this, HeightPropertyMetadata)) saver.AddAttribute(HeightPropertyMetadata, _height);
 				// Prompt is written either as a child element or as an attribute, never both;
 				// SaveChildren applies the same test with the opposite sense, so the two methods
 				// must stay in step.
 				if (!saver.SaveExpressionOrSQLExpressionAsElement(PromptPropertyMetadata))
-					if (saver.ShouldSave(this, PromptPropertyMetadata)) saver.AddAttribute((ITextPropertyMetadata)PromptPropertyMetadata, _prompt);
+					if (saver.ShouldSave(this, PromptPropertyMetadata)) saver.AddAttribute(PromptPropertyMetadata, _prompt);
 			}
 
 			protected override void InnerLoadChildren(IXmlDeserializer loader) {

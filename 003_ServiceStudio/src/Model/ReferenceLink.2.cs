@@ -145,10 +145,9 @@ namespace ServiceStudio.Model {
             #region Child widgets
 
             /// <summary>
-            /// Child sequence ordered by FromSystemStructure; the same key selector is reused in
-            /// the setter so both paths behave alike.
+            /// Child sequence; every constructor (ReferenceLink.cs) starts it as an empty sequence.
             /// </summary>
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = SSSequence<AbstractReferenceTopLevelWidget>.Create(c => c.FromSystemStructure);
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
 
             #endregion
 

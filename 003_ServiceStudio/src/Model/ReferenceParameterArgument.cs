@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
 		public ReferenceParameterArgument(Model.WebWidgets.AbstractWebBlockInstance parent) : this((ServiceStudio.Model.Interfaces.IParent<ReferenceParameterArgument>)parent)
 		{
 		}
-		[BridaNia.NodeCommunications.Hashing.ModelAPIConstructor]
+		[ModelAPIConstructor]
 		public ReferenceParameterArgument(ServiceStudio.Model.Interfaces.IParent<ReferenceParameterArgument> parent) : base(parent.AsAbstractObject)
 		{
 			// Initialisation runs under the write lock so no other thread sees the argument half

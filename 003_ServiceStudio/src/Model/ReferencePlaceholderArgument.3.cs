@@ -39,15 +39,6 @@ namespace ServiceStudio.Model
 
                 #region Methods
                 
-                /// <summary>
-                /// Reference Instantiation.
-                /// </summary>
-                public override AbstractReferenceNRWebWidget CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractReferenceNRWebWidget> parent)
-                {
-                    // Unlike the key-based paths, this places a new argument directly under a
-                    // parent that holds reference web widgets.
-                    return new ReferencePlaceholderArgument(parent);
-                }
                 #endregion
             }
         }

@@ -568,7 +568,7 @@ namespace ServiceStudio.Model
 
             #region IServerPlaceholderArgumentWidget properties
 
-            public global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget GetPlaceholderParameter()
+            public global::ServiceStudio.Model.Interfaces.IPlaceholderWidget GetPlaceholderParameter()
             {
                 return Placeholder;
             }
@@ -696,14 +696,14 @@ namespace ServiceStudio.Model
                 base.RefreshState(reason, wasSet, additionalDataGetter);
                 // Generic argument handling receives separate flags for changes to the placeholder
                 // and to its previous value.
-                this.ArgumentRefreshState(reason, wasSet(PlaceholderPropertyMetadata), wasSet(PreviousPlaceholderValuePropertyMetadata));
+                ArgumentUtils.ArgumentRefreshState<IServerPlaceholderWidget>(this, reason, wasSet(PlaceholderPropertyMetadata), wasSet(PreviousPlaceholderValuePropertyMetadata));
             }
 
             protected override void OnStartingToDelete()
             {
                 base.OnStartingToDelete();
                 // Argument-level cleanup runs after the base deletion hook.
-                this.OnArgumentStartingToDelete();
+                ArgumentUtils.OnArgumentStartingToDelete<IServerPlaceholderWidget>(this);
             }
 
             public override bool InnerIncreasePreviewGeneration(ContentObjectChangeType changeType)
@@ -745,6 +745,16 @@ namespace ServiceStudio.Model
                     }
                 }
             }
+
+            // As WebWidgets.PlaceholderArgument gives them (ServiceStudio.Framework.11.55.95.65352.ServiceStudio.Model.Source.cs).
+            BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidgetSignature.Placeholder => (BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature)Placeholder;
+
+            IEnumerable<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature> BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidgetSignature.Widgets => System.Linq.Enumerable.OfType<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature>(ChildWidgets);
+
+            /// <summary>
+            /// The reference web block instance that holds this argument (see the constructor).
+            /// </summary>
+            public AbstractReferenceWebBlockInstance Parent => (AbstractReferenceWebBlockInstance)GetParent();
 
             global::ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget IPlaceholderArgumentWidget.Parent { get { return Parent; } }
 

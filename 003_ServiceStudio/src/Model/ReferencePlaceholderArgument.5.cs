@@ -312,23 +312,6 @@ namespace ServiceStudio.Model
 				yield return ChildWidgetsCollectionMetadata;
 			}
 			
-			// Child objects are yielded before the placeholder, so a consumer that stops early
-			// sees the hierarchy first. Being an iterator, the hierarchy and the placeholder field
-			// are read lazily on enumeration, not when this method is called.
-			private IEnumerable<AbstractObject> GetReferencedObjects()
-			{
-				foreach (AbstractObject childrenObject in GetAllChildrenHierarchy())
-				{
-					yield return childrenObject;
-				}
-				
-				// With no placeholder set, only the children are yielded; an argument with no
-				// children and no placeholder gives an empty sequence.
-				if (_placeholder is not null)
-				{
-					yield return _placeholder.AsAbstractObject;
-				}
-			}
 		}
 
 		public sealed partial class ReferenceRadioButton : AbstractReferenceTopLevelWidgetWithParentEditRecord, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRadioButtonWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IRadioButton, ServiceStudio.Model.Interfaces.ISubmittableWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidgetWithVisibility, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget

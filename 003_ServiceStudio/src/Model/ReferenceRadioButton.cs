@@ -326,11 +326,14 @@ namespace ServiceStudio.Model
             #endregion
         }
 
-        public partial class ReferenceShowRecord
+        public partial class ReferenceShowRecord : IParent<ReferenceShowRecordRow>
         {
             private static readonly Func<ReferenceShowRecord, ISSSequence<ReferenceShowRecordRow>> _rowsGetter = obj => obj._rows;
             private static readonly Action<ReferenceShowRecord, ISSSequence<ReferenceShowRecordRow>> _rowsSetter = (obj, val) => obj._rows = val;
-            public static readonly CollectionMetadata RowsCollectionMetadata; // assigned nowhere in the first commit
+            // The rows collection, as ReferenceEditRecord declares its own (index 111, the one
+            // MergeSequencesOrder below skips by).
+            public static readonly CollectionMetadata RowsCollectionMetadata =
+                   new CollectionMetadata((CollectionIndex)111, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceShowRecordRow.Kind), false, false, false, false, false, false, false, false, false, false);
             private IEnumerable<PropertyDescriptor> properties;
             #region Signature
 
@@ -772,6 +775,52 @@ namespace ServiceStudio.Model
                         _rows = value;
                     }
                 }
+            }
+
+            #endregion
+
+            #region IParent<ReferenceShowRecordRow>
+
+            // The rows are kept as ReferenceEditRecord keeps its own: added and removed inside a
+            // scope-cache change, with the collection update and child callbacks in the same order.
+            void IParent<ReferenceShowRecordRow>.AddChild(ReferenceShowRecordRow child, bool isLazyLoading)
+            {
+                OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
+                {
+                    Rows = Rows.Initialize(this, RowsCollectionMetadata);
+                    Rows.Add(child).AndCheckResult();
+                });
+
+                OnAfterChildAdded(child);
+                OnCollectionUpdate(RowsCollectionMetadata, UpdateReason.ChildCreated);
+            }
+
+            void IParent<ReferenceShowRecordRow>.RemoveChild(ReferenceShowRecordRow child)
+            {
+                var indexInParent = Rows.IndexOf(child).AndCheckResult();
+                OwnerESpace.DoModelChangeAffectingScopeCaches(false, () =>
+                {
+                    Rows.RemoveAt(indexInParent);
+                });
+
+                OnCollectionUpdate(RowsCollectionMetadata, UpdateReason.ChildDeleted);
+                OnAfterChildRemoved(child, indexInParent);
+            }
+
+            void IParent<ReferenceShowRecordRow>.OnChildUpdate(ReferenceShowRecordRow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            {
+                this.OnCollectionUpdate(RowsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+                OnAfterChildUpdated(child);
+            }
+
+            CollectionMetadata IParent<ReferenceShowRecordRow>.GetChildCollectionMetadata(ReferenceShowRecordRow child)
+            {
+                return RowsCollectionMetadata;
+            }
+
+            ISSCollection<ReferenceShowRecordRow> IParent<ReferenceShowRecordRow>.GetChildCollection(ReferenceShowRecordRow child)
+            {
+                return Rows;
             }
 
             #endregion

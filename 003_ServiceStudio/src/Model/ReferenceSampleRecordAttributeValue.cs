@@ -156,7 +156,7 @@ namespace ServiceStudio.Model
         }
 
         // ReSharper disable InconsistentNaming
-        public static readonly OObjectPropertyDescriptorWithGetterAndSetter<
+        public static readonly AbstractAttributeValueAttributePropertyDescriptor<
             ReferenceSampleRecordAttributeValue,
             ReferenceEntityAttribute
         > AttributePropertyDescriptor =

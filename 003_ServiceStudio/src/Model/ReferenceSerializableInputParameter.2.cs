@@ -34,10 +34,10 @@ namespace ServiceStudio.Model {
                 public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadataDefault);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
-                    yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
                     // Hidden is exposed only by this kind among those shown.
                     yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HiddenPropertyDescriptor, HiddenPropertyMetadata);
                     // OriginalKey stays last, consistent with the other kinds.

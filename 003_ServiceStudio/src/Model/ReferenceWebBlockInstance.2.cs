@@ -353,7 +353,7 @@ namespace ServiceStudio.Model
             /// Placeholder parameters come from the source block. This is null while the block is
             /// unresolved.
             /// </summary>
-            ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget> ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>.ParametersProvider => SourceWebBlock;
+            ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget> ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>.ParametersProvider => (ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>)SourceWebBlock;
 
             ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IClientPlaceholderWidget>.ParametersProviderPropertyDescriptor => SourceWebBlockPropertyDescriptor;
 

@@ -18,6 +18,18 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance
         {
+            // Moved from Model.Elements.ezDSL.cs.
+            public sealed partial class Kind {
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors {
+                    get {
+                        //Component properties
+                        foreach (Pair<PropertyDescriptor, PropertyMetadata> propertyDescriptor in base.PropertiesDescriptors) {
+                            yield return propertyDescriptor;
+                        }
+                    }
+                }
+            }
+
             /// <summary>
             /// Merge walks the same collections as every other collection pass, so a collection
             /// added to CollectionsMetadata is merged with no change here.

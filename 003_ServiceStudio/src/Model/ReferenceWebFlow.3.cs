@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
                                                             IReferenceWebFlow,
                                                             IParent<ReferenceFlowExceptionHandlingFlow>,
                                                             IParent<ReferenceWebScreen>,
-                                                            IParent<ReferenceWebTemplate>,
                                                             IParent<ReferenceWebBlock>
     {
         /// <summary>
@@ -111,5 +110,15 @@ namespace ServiceStudio.Model
         {
             get { return ServerSettingsConstants.FlowRequestHTTPSecurityDefaultValue; }
         }
+    }
+
+    /// <summary>
+    /// Defaults of server settings that model elements start from.
+    /// </summary>
+    internal static class ServerSettingsConstants
+    {
+        // The HTTP security a flow starts with: the enum's zero value, as Flows.WebFlow gives (Flows.23.cs).
+        // chosen: the tree holds no value for this
+        internal const HTTPSecurityWithCertificates FlowRequestHTTPSecurityDefaultValue = HTTPSecurityWithCertificates.None;
     }
 }

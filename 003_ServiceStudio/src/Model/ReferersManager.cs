@@ -47,8 +47,17 @@ namespace ServiceStudio.Model
                 // A failure while removing is logged and swallowed, so deleting a referer does not
                 // abort the surrounding edit.
                 ExecutionExtensions
-                    .OnError(Safe.Action(() => base.RemoveReferer(referer.GetType(), new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj))), ex => { CreateRemoveRefererErrorLog(referedAbstractObj, referer, ex); })
+                    .OnError(Safe.Action(() => base.RemoveReferer(new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj))), ex => { CreateRemoveRefererErrorLog(referedAbstractObj, referer, ex); })
                     .ExecuteWithSilentErrorHandling("Remove Referer - ESpace.ReferersManager");
+            }
+
+            /// <summary>
+            /// Records which removal failed, naming the referred object, the referer and the reason.
+            /// </summary>
+            private static void CreateRemoveRefererErrorLog(AbstractObject referedObj, RefererType referer, Exception ex)
+            {
+                ServiceStudio.Telemetry.TelemetryManager.LogDebug("Model", "RemoveRefererFailed",
+                    $"Object: {referedObj.AbstractObjectKind.TagName}:{referedObj.Id?.ToString()} - Referer: {referer.AsAbstractObject.AbstractObjectKind.TagName}:{referer.AsAbstractObject.Id?.ToString()} - Reason: {ex.Message}");
             }
 
             public void OnDelete(ReferredType referedObj)

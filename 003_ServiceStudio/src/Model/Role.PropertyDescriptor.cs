@@ -18,7 +18,6 @@ using BridaNia.Model.Logic;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Serialization;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
-using Action = ServiceStudio.Model.Actions.Action;
 
 namespace ServiceStudio.Model
 {

@@ -42,16 +42,6 @@ namespace ServiceStudio.Model
 
             public partial class Kind
             {
-                /// <summary>
-                /// The destination reference is the only property descriptor this kind lists.
-                /// </summary>
-                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
-                {
-                    get
-                    {
-                        yield return DestinationPropertyDescriptor;
-                    }
-                }
             }
         }
     }

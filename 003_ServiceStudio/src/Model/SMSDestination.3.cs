@@ -3,7 +3,8 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
 
     /// <summary>
-    /// Member of Nodes.SMSDestination.Kind cut from SMSDestination.2.cs, of another generator design: the child
+    /// Members of Nodes.SMSDestination.Kind cut from SMSDestination.2.cs (also PropertyDescriptors, a name no kind
+    /// base declares either), of another generator design: the child
     /// collections listed as PropertiesMetadata (a name no kind base declares, typed PropertyMetadata), repeating
     /// Kind.Children of SimpleQuery.5.cs, into which its text resources entry was merged (left out of the build).
     /// </summary>
@@ -13,6 +14,16 @@ namespace ServiceStudio.Model
         {
             public partial class Kind
             {
+                /// <summary>
+                /// The destination reference is the only property descriptor this kind lists.
+                /// </summary>
+                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
+                {
+                    get
+                    {
+                        yield return DestinationPropertyDescriptor;
+                    }
+                }
                 /// <summary>
                 /// Child collection metadata for a destination: text resources, arguments, metadata
                 /// and links, in that order.

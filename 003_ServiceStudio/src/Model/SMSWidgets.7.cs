@@ -12,6 +12,51 @@ namespace ServiceStudio.Model
 {
     public static partial class SMSWidgets
     {
+        public sealed partial class Text
+        {
+            // moved from SMSWidgets.Text.cs: collection metadata by selector type, constrained to ESpaceElementSelector (declared nowhere); nothing calls it
+            /// <summary>
+            /// List of the owned collections' metadata.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CustomRuleCollectionsMetadata<Type>( ) where Type : ESpaceElementSelector, IObject
+            {
+                // Only the intermediate-object selector has a collection here: Metadata. Any other
+                // type is checked and yields nothing.
+                if ( typeof( Type ) == typeof( IIntermediateObject ) )
+                {
+                    yield return MetadataCollectionMetadata;
+                }
+                else
+                {
+                    // Validates that the requested type is one of the accepted selector types.
+                    // Afterwards the sequence ends with no items.
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector( typeof( Type ) );
+                    yield break;
+                }
+            }
+        }
+
+        public sealed partial class ShowRecord
+        {
+            // moved from SMSWidgets.ShowRecord.cs: a Contents override no base declares (AbstractTopLevelWidget has no Contents)
+            /// <summary>
+            /// Lists what this widget contains: everything the base class yields, then the Type and
+            /// MasterEntity objects when they are set. Anything that walks the contents sees the
+            /// base contents first.
+            /// </summary>
+            public override IEnumerable<AbstractObject> Contents
+            {
+                get
+                {
+                    foreach( AbstractObject o in base.Contents ) yield return o;
+                    // Null members are skipped, so an unset Type or MasterEntity never appears in
+                    // the sequence.
+                    if( Type != null ) yield return Type;
+                    if( MasterEntity != null ) yield return MasterEntity;
+                }
+            }
+        }
+
         /// <summary>
         /// Defines a record list.
         /// </summary>
@@ -44,6 +89,31 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
+                // moved from SMSWidgets.ListRecords.2.cs: a Properties enumerator no base declares (the built entry gives
+                // the same List/LineCount/StartIndex through GetRuntimeProperties, SMSWidgets.ListRecords.cs)
+                public override System.Collections.Generic.IEnumerator<ServiceStudio.Scope.ScopeEntry> Properties {
+                    get {
+                        // The List type is computed lazily in a delegate, so it reflects the
+                        // owner's current Type each time it is read rather than the type at entry
+                        // creation.
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "List", false, (System.Func<AbstractType>)(() => {
+                            ListType listType = this.Owner.Type;
+                            // A record list whose Type is not yet set still gets a list type, the
+                            // unknown record list type of the owner's eSpace, so the List property
+                            // never resolves to null.
+                            if (listType == null)
+                            {
+                                listType = BasicTypes.GetUnknownRecordListType(this.OwnerESpace);
+                            }
+                            return listType;
+                        }));
+                        // LineCount and StartIndex pass true where List passes false, and both are
+                        // fixed Integer types, unlike List, whose type depends on the source
+                        // records.
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "LineCount", true, BridaNia.RuntimeCommon.TypeKind.Integer);
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "StartIndex", true, BridaNia.RuntimeCommon.TypeKind.Integer);
+                    }
+                }
                 protected override IEnumerable<ScopeEntry> GetDerivedProperties()
                 {
                     // The four properties below are always exposed, whatever the record definition

@@ -10,29 +10,6 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class ListRecordsScopeEntry : SMSWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
             {
-                public override System.Collections.Generic.IEnumerator<ServiceStudio.Scope.ScopeEntry> Properties {
-                    get {
-                        // The List type is computed lazily in a delegate, so it reflects the
-                        // owner's current Type each time it is read rather than the type at entry
-                        // creation.
-                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "List", false, (System.Func<AbstractType>)(() => {
-                            ListType listType = this.Owner.Type;
-                            // A record list whose Type is not yet set still gets a list type, the
-                            // unknown record list type of the owner's eSpace, so the List property
-                            // never resolves to null.
-                            if (listType == null)
-                            {
-                                listType = BasicTypes.GetUnknownRecordListType(this.OwnerESpace);
-                            }
-                            return listType;
-                        }));
-                        // LineCount and StartIndex pass true where List passes false, and both are
-                        // fixed Integer types, unlike List, whose type depends on the source
-                        // records.
-                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "LineCount", true, BridaNia.RuntimeCommon.TypeKind.Integer);
-                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "StartIndex", true, BridaNia.RuntimeCommon.TypeKind.Integer);
-                    }
-                }
             }
             /// <summary>
             /// Kind metadata for the record list: the shared metadata collection plus its own child

@@ -32,22 +32,6 @@ namespace ServiceStudio.Model
 
 			#region Model State Interface
 
-			/// <summary>
-			/// Lists what this widget contains: everything the base class yields, then the Type and
-			/// MasterEntity objects when they are set. Anything that walks the contents sees the
-			/// base contents first.
-			/// </summary>
-			public override IEnumerable<AbstractObject> Contents
-			{
-				get
-				{
-					foreach( AbstractObject o in base.Contents ) yield return o;
-					// Null members are skipped, so an unset Type or MasterEntity never appears in
-					// the sequence.
-					if( Type != null ) yield return Type;
-					if( MasterEntity != null ) yield return MasterEntity;
-				}
-			}
 
 			#endregion Model State Interface
 

@@ -233,25 +233,6 @@ namespace ServiceStudio.Model
 		
 			#region Model State Interface
 
-			/// <summary>
-			/// List of the owned collections' metadata.
-			/// </summary>
-			public static IEnumerable<CollectionMetadata> CustomRuleCollectionsMetadata<Type>( ) where Type : ESpaceElementSelector, IObject
-			{
-				// Only the intermediate-object selector has a collection here: Metadata. Any other
-				// type is checked and yields nothing.
-				if ( typeof( Type ) == typeof( IIntermediateObject ) )
-				{
-					yield return MetadataCollectionMetadata;
-				}
-				else
-				{
-					// Validates that the requested type is one of the accepted selector types.
-					// Afterwards the sequence ends with no items.
-					AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector( typeof( Type ) );
-					yield break;
-				}
-			}
 
 			#endregion Model State Interface
 				

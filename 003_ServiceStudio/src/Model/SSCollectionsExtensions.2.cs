@@ -28,5 +28,14 @@ namespace ServiceStudio.Model
 
             return result;
         }
+
+        /// <summary>
+        /// True when the object is on the local side of the merge: it has no match, or its match's
+        /// local object is the object itself.
+        /// </summary>
+        private static bool IsLocal(this AbstractObject obj)
+        {
+            return obj.Match == null || obj.Match.IsLocalObject(obj);
+        }
     }
 }

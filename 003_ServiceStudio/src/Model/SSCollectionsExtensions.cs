@@ -20,6 +20,19 @@ namespace ServiceStudio.Model {
 			}
 		}
 
+		/// <summary>
+		/// Splits the collection, in its order, into the elements that satisfy the predicate (First)
+		/// and the others (Second). Both parts are taken at once, so the collection may change after.
+		/// </summary>
+		public static global::BridaNia.RuntimeCommon.Pair<IEnumerable<Type>, IEnumerable<Type>> Partition<Type>(this ISSCollection<Type> collection, Func<Type, bool> predicate) where Type : AbstractObject {
+			var matching = new System.Collections.Generic.List<Type>();
+			var others = new System.Collections.Generic.List<Type>();
+			foreach (Type element in collection) {
+				(predicate(element) ? matching : others).Add(element);
+			}
+			return global::BridaNia.RuntimeCommon.Pair.Create<IEnumerable<Type>, IEnumerable<Type>>(matching, others);
+		}
+
 		public static void Apply<Type>(this ISSCollection<Type> collection, Action<Type> action) where Type : AbstractObject {
 			if (collection != null) {
 				foreach (Type element in collection)

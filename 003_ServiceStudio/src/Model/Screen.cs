@@ -146,37 +146,6 @@ namespace ServiceStudio.Model
                 o => o.Title,
                 (o, val) => o.Title = val, true);
 
-        /// <summary>
-        /// Returns the alternative title for the screen (without HTM tags)
-        /// or the Title, if there isn't an AlternativeTitle.
-        /// </summary>
-        /// <returns></returns>
-        [global::JetBrains.Annotations.PublicAPI]
-        public string GetTitleWithoutHTML() {
-            // The expression's Description is preferred; the raw Title is returned only when there
-            // is no title expression or its description is null.
-            return TitleExpression? .Description ?? Title;
-        }
-
-        public string GetTitle() {
-            var titleExpression = TitleExpression;
-            
-            if (titleExpression != null) {
-                // The label shows the variable's name when the associated property is a local
-                // variable, and otherwise the property's own name.
-                global::ServiceStudio.Model.Variables.LocalVariable titleExpressionVar = titleExpression.AssociatedProperty.AsLocalVariable;
-                string titleExpressionVarName = titleExpressionVar == null
-                                                    ? titleExpression.AssociatedProperty.Name
-                                                    : titleExpressionVar.Name;
-                // A dynamic title is shown by filling the localized when-clause template with the
-                // variable name and the expression formatted as a variable assignment. A static
-                // title is returned unchanged.
-                return string.Format(Resources.TitleExprWhenClause, titleExpressionVarName, titleExpression.GetFormattedDescription(ExpressionContext.new_VariableAssignment(true)));
-            }
-            else {
-                return Title;
-            }
-        }
 
         // The setter is null here, so the title expression can only be changed through
         // SetTitleExpression or by adding and removing the expression child.

@@ -404,7 +404,7 @@ namespace ServiceStudio.Model
                 if (saver.ShouldSave(this, StoreContentPropertyMetadata)) { saver.AddAttribute(StoreContentPropertyMetadata, _storeContent); }
                 // The reference is saved together with the previous-value metadata, so the writer
                 // can record the screen's name along with the link.
-                if (saver.ShouldSave(this, EmailScreenPropertyMetadata)) { saver.SaveReference(this, EmailScreenPropertyMetadata, PreviousEmailScreenValuePropertyMetadata, _emailScreen == null ? (INameProvider)null : _emailScreen); }
+                if (saver.ShouldSave(this, EmailScreenPropertyMetadata)) { saver.SaveReference(this, EmailScreenPropertyMetadata, PreviousEmailScreenValuePropertyMetadata, _emailScreen == null ? (AbstractObject)null : _emailScreen); }
                 // The previous value is written on its own only when there is no resolved screen.
                 // This keeps an unresolved screen name in the file without duplicating a live
                 // reference.

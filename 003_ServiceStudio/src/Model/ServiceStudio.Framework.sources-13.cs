@@ -151,22 +151,6 @@ namespace ServiceStudio.Model
                     CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
                 }
             }
-            // Children of the base flow followed by the folder, if any.
-            public override System.Collections.Generic.IEnumerable<AbstractObject> GetChildrenForESpaceTreeWithEntryAsIntendedTarget()
-            {
-                // Base children come first so the folder always appears last in the tree.
-                foreach (var childObject in base.GetChildrenForESpaceTreeWithEntryAsIntendedTarget())
-                {
-                    yield return childObject;
-                }
-
-                // A tutorial without a folder adds nothing here, and the result is just the base
-                // children.
-                if (_folder != null)
-                {
-                    yield return _folder;
-                }
-            }
         }
         public sealed partial class TaskPreparation : AbstractScriptActionFlow, ServiceStudio.Model.Interfaces.IPreparationFlow
         {

@@ -26,18 +26,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractNodeKind<Assign.Kind>
       {
-
-        /// <summary>
-        /// Assign contributes only its label after the shared position and disabled-state
-        /// properties.
-        /// </summary>
-        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-        {
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Assign.LabelPropertyDescriptor, Assign.LabelPropertyMetadata);
-        }
       }
     }
 
@@ -51,21 +39,6 @@ namespace ServiceStudio.Model
       /// </summary>
       public sealed partial class Kind : AbstractNodeKind<AttachEmailContent.Kind>
       {
-
-        /// <summary>
-        /// Name, file name, content and MIME type are listed in this sequence after the three
-        /// shared AbstractNode properties.
-        /// </summary>
-        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
-        {
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.NamePropertyDescriptor, AttachEmailContent.NamePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.FilenamePropertyDescriptor, AttachEmailContent.FilenamePropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.ContentPropertyDescriptor, AttachEmailContent.ContentPropertyMetadata);
-          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.MimeTypePropertyDescriptor, AttachEmailContent.MimeTypePropertyMetadata);
-        }
       }
     }
 

@@ -428,7 +428,7 @@ namespace ServiceStudio.Model
 			/// Takes an existing key instead of a new one and, like the public parent constructor,
 			/// runs OnAfterInit under the write lock.
 			/// </summary>
-			[global::ServiceStudio.Attributes.ModelAPIConstructor]
+			[global::ServiceStudio.Model.ModelAPIConstructor]
 			internal Setup(global::ServiceStudio.Model.Interfaces.IParent<Setup> parent, global::BridaNia.ObjectKeys.ObjectKey key) :
 				base(parent.AsAbstractObject, key)
 			{

@@ -217,5 +217,22 @@ namespace ServiceStudio.Model
 
 		#endregion
 
+        // Moved from ShowRecordRow.2.cs: a collection list over IRowWidget's static collection metadata, which exist
+        // nowhere (this design); nothing calls it.
+        public sealed partial class ShowRecordRow
+        {
+            /// <summary>
+            /// Lists the child collections a ShowRecordRow holds, so each is metadata from the
+            /// IRowWidget set and nothing else.
+            /// </summary>
+            private static IEnumerable<CollectionMetadata> GetRowCollectionsMetadata()
+            {
+                // The yield order is the order callers enumerate the collections in; reordering
+                // these lines changes that order for every consumer.
+                yield return IRowWidget.ExtendedPropertiesCollectionMetadata;
+                yield return IRowWidget.WidgetsCollectionMetadata;
+                yield return IRowWidget.MetadataCollectionMetadata;
+            }
+        }
     }
 }

@@ -25,18 +25,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class ShowRecordRow : AbstractSingleRecordRow, IShowRecordRow, IWebWidget
         {
-            /// <summary>
-            /// Lists the child collections a ShowRecordRow holds, so each is metadata from the
-            /// IRowWidget set and nothing else.
-            /// </summary>
-            private static IEnumerable<CollectionMetadata> GetRowCollectionsMetadata()
-            {
-                // The yield order is the order callers enumerate the collections in; reordering
-                // these lines changes that order for every consumer.
-                yield return IRowWidget.ExtendedPropertiesCollectionMetadata;
-                yield return IRowWidget.WidgetsCollectionMetadata;
-                yield return IRowWidget.MetadataCollectionMetadata;
-            }
         }
     }
 }

@@ -11,7 +11,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using System.Collections;
-using static BridaNia.RuntimeCommon.CheckedDowncastExtensions;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 
 namespace ServiceStudio.Model
@@ -384,7 +383,7 @@ namespace ServiceStudio.Model
                 var oldPosition = -1;
                 // The removal runs inside DoModelChangeAffectingScopeCaches because removing an
                 // argument can change what name lookups resolve to.
-                OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => Arguments.RemoveNotNull(child));
+                OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => Arguments.Remove(child).AndCheckResult());
                 OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
                 OnAfterChildRemoved(child, oldPosition);
             }

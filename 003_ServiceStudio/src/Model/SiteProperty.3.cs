@@ -7,7 +7,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using Properties = ServiceStudio.Application.Properties;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;

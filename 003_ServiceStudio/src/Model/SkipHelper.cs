@@ -30,6 +30,13 @@ namespace ServiceStudio.Model {
             this.blockInstances = blockInstances;
         }
 
+        /// <summary>
+        /// A property change is left out when the object that holds it is left out by SkipObject.
+        /// </summary>
+        public bool SkipProperty(PropertyPair property) {
+            return SkipObject(property.Match);
+        }
+
         public bool SkipObject(Match m) {
             var localObject = m.LocalObject;
 

@@ -21,7 +21,6 @@ using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Extensions.ESCE;
 namespace ServiceStudio.Model
 {
 public static partial class Nodes

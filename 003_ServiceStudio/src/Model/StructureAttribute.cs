@@ -32,7 +32,7 @@ using ServiceStudio.Framework.Commands;
 // StructureAttribute
 public sealed class StructureAttribute : AbstractReferenceableStructureAttribute,
     IStructureAttribute,
-    ITreeElementWithTypeHierarchyRoot<StructureAttribute>,
+    ITreeElementWithTypeHierarchyRoot,
     IObjectWithIdentifier,
     ISSSerializable,
     ITrackableObject,
@@ -42,7 +42,7 @@ public sealed class StructureAttribute : AbstractReferenceableStructureAttribute
     IPasteTarget,
     IDropTarget,
     IDraggableObject,
-    IDraggableType<StructureAttribute>,
+    IDraggableType,
     ICustomCommandTarget,
     IObjectCommandTarget, global::BridaNia.Model.Types.IAttribute {
 

@@ -919,7 +919,7 @@ namespace ServiceStudio.Model {
       return new MergeId(this, "Unused" + c);
     }
 
-    internal override void RefreshState(ServiceStudio.Merge.Contexts.RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter) {
+    internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter) {
       base.RefreshState(reason, wasSet, additionalDataGetter);
       // We need to force the link to be refreshed so that the new label is displayed
       if (wasSet(ValuePropertyMetadata) && Link != null)

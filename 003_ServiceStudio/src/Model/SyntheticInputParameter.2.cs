@@ -6,7 +6,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Commands;
-using Properties = ServiceStudio.Application.Properties;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

@@ -64,9 +64,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
-            public static readonly CollectionMetadata MetadataCollectionMetadata =
-                new ModelMetadata((SyntheticInputParameter obj) => obj._metadata,
-                                  (SyntheticInputParameter obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val);
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
 
             public void InitializeMetadataWithElement(AbstractMetadata child) {
                 // Must run before Add, because the empty sequence is not an owned, tracked
@@ -93,15 +91,6 @@ namespace ServiceStudio.Model {
                     yield break;
                 }
                 AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-            }
-
-            protected override IEnumerable<AbstractObject> GetRootNodes() {
-                foreach (var child in base.GetRootNodes())
-                    yield return child;
-                // The concrete parameter is optional. When it is set, it is walked as an extra
-                // root after the base roots.
-                if (_concreteInputParameter != null)
-                    yield return _concreteInputParameter.AsAbstractObject;
             }
         }       
     }

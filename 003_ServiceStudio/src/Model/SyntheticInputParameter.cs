@@ -100,6 +100,18 @@ namespace ServiceStudio.Model
         }
       }
 
+      /// <summary>
+      /// The type mirrors the concrete parameter, so it is not set through a SyntheticInputParameter
+      /// </summary>
+      BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType
+      {
+        get { return Type; }
+        set
+        {
+          throw new InvalidOperationException("It is not possible to set the DataType property of a SyntheticInputParameter");
+        }
+      }
+
       public sealed override AbstractInputParameterKind AbstractInputParameterKind
       {
         get { return Kind.Instance; }

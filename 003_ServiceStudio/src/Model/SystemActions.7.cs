@@ -460,7 +460,7 @@ namespace ServiceStudio.Model
             /// path and the eSpace overload run the after-init step. The key and undo-reader
             /// constructors pass straight to the base class and skip it.
             /// </summary>
-            [global::ServiceStudio.Model.Implementations.ModelAPIConstructorAttribute()]
+            [global::ServiceStudio.Model.ModelAPIConstructorAttribute()]
             public OnMobileOriginatedMessage(global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Flows.AbstractSystemServerAction> parent): 
                     base(parent)
             {

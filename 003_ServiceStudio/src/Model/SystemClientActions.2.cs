@@ -22,27 +22,10 @@ namespace ServiceStudio.Model {
 					// contributes and the fallback check at the end never runs for a listed type.
 					yield break;
 				}
-				if (typeof(Type) == typeof(AbstractDataStructureUpdateFlow)) {
-					yield return Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield break;
-				}
-				if (typeof(Type) == typeof(AbstractDataType)) {
-					yield return Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield break;
-				}
-				if (typeof(Type) == typeof(AbstractDataTypeIndex)) {
-					yield return Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield break;
-				}
-				if (typeof(Type) == typeof(AbstractDataTypeIndexAttribute)) {
-					yield return Flows.AbstractSystemAction.StructuresCollectionMetadata;
-					yield break;
-				}
 				if (typeof(Type) == typeof(AbstractFlow)) {
-					// Flow kinds map to the four collections declared on AbstractFlow. A flow that
+					// Flow kinds map to the collections declared on AbstractFlow. A flow that
 					// also has local variables is listed separately below, because the exact match
 					// means those kinds do not inherit this list.
-					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
 					yield return AbstractFlow.MetadataCollectionMetadata;
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
@@ -74,12 +57,10 @@ namespace ServiceStudio.Model {
 					yield break;
 				}
 				if (typeof(Type) == typeof(global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlow)) {
-					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
 					yield return AbstractFlow.MetadataCollectionMetadata;
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					// Standalone action flows add LocalVariables to the four base flow
-					// collections, giving five in all.
+					// Standalone action flows add LocalVariables to the base flow collections.
 					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
 					yield break;
 				}
@@ -113,17 +94,6 @@ namespace ServiceStudio.Model {
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield break;
 				}
-				if (typeof(Type) == typeof(AbstractWidgetFlow)) {
-					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
-					yield return AbstractFlow.MetadataCollectionMetadata;
-					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-					// Widget flows add Records to the standalone action flow list, giving six
-					// collections.
-					yield return Flows.AbstractWidgetFlow.RecordsCollectionMetadata;
-					yield break;
-				}
 				if (typeof(Type) == typeof(Argument)) {
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
@@ -152,18 +122,6 @@ namespace ServiceStudio.Model {
 				if (typeof(Type) == typeof(DataSource)) {
 					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield break;
-				}
-				if (typeof(Type) == typeof(ExecuteServerActionRecordJavascriptFlow)) {
-					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
-					yield return AbstractFlow.MetadataCollectionMetadata;
-					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					// This flow kind has the widget flow's six collections plus Javascripts from
-					// Flows.AbstractPreparationFlow, giving seven.
-					yield return Flows.AbstractPreparationFlow.JavascriptsCollectionMetadata;
-					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-					yield return Flows.AbstractWidgetFlow.RecordsCollectionMetadata;
 					yield break;
 				}
 				if (typeof(Type) == typeof(Filter)) {
@@ -424,15 +382,6 @@ namespace ServiceStudio.Model {
 				}
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget)) {
 					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield break;
-				}
-				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidgetFlow)) {
-					yield return AbstractFlow.ErrorHandlersCollectionMetadata;
-					yield return AbstractFlow.MetadataCollectionMetadata;
-					yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-					yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-					yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
-					yield return Flows.AbstractWidgetFlow.RecordsCollectionMetadata;
 					yield break;
 				}
 				if (typeof(Type) == typeof(JoinCondition)) {

@@ -13,7 +13,6 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Logic;
 using Flows = ServiceStudio.Model.Flows;
 using Variables = ServiceStudio.Model.Variables;
-using Data = ServiceStudio.Model.Data;
 using Nodes = ServiceStudio.Model.Nodes;
 #endregion
 

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model {
             TemplateInstantiationHelper helper) {
             // Duplicate templates would add two entries for the same source object to the shared
             // match tree.
-            DebugExtensions.MustBeFalse(templateScreens.Select(template => template.Key).ToList().HasDuplicates(), "Duplicated templates detected.");
+            DebugExtensions.MustBeFalse(templateScreens.Select(template => template.ObjectKey).ToList().HasDuplicates(), "Duplicated templates detected.");
             
             const string nodeTypeForTrace = "screen";
             var screensToInstantiate = new List<(IWebScreen TemplateScreen, IWebScreen TargetScreen, IWebBlockInstanceWidget TargetLayoutBlockInstance, IWebBlockInstanceWidget TemplateLayoutBlockInstance, List<IObject> ContentToPreserve)>();

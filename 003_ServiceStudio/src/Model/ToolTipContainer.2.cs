@@ -293,9 +293,9 @@ public sealed partial class ToolTipContainer
 	    internal override void ApplyToTextResources (global::BridaNia.Model.Implementation.VisitTextResource action)
 	    {	
 	        base.ApplyToTextResources(action);
-		    // Text resources are visited only when a tooltip exists and is marked as carrying
-		    // message translations.
-		    if(ToolTip!=null && AbstractObjectKind.HasTranslationResources(this,TextResourceType.Message,"ToolTip",ToolTip))
+		    // Text resources are visited only when a tooltip exists and its property is marked as
+		    // carrying translations.
+		    if(ToolTip!=null && AbstractObjectKind.HasTranslationResources(this,global::BridaNia.Model.Implementation.TextResourceType.Property,"ToolTip",ToolTip))
 		    {
 	            ToolTip.ApplyToTextResources(action);
 		    }

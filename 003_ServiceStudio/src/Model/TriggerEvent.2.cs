@@ -25,16 +25,6 @@ namespace ServiceStudio.Model
         {
 
             /// <summary>
-            /// Base references come before the triggered event, which is added only when one is
-            /// set.
-            /// </summary>
-            public override IEnumerable<AbstractObject> GetReferencedObjects()
-            {
-                foreach (var baseResult in base.GetReferencedObjects()) yield return baseResult;
-                if (_event != null) yield return _event;
-            }
-
-            /// <summary>
             /// Yields at most one former name, taken from PreviousEventValue, and nothing when that
             /// value is null.
             /// </summary>

@@ -14,15 +14,6 @@ namespace ServiceStudio.Model
             [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
             public new sealed partial class Kind : AbstractTopLevelWidgetKind<Text.Kind>
             {
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> DeclaredProperties
-                {
-                    get
-                    {
-                        // Text declares only the custom style property and no child collections,
-                        // so it cannot hold child widgets.
-                        yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
             }
         }
 

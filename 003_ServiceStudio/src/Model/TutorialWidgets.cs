@@ -466,24 +466,8 @@ using ServiceStudio.UserSettings;
             private static readonly Func<AbstractLink, AbstractExpression> _valueGetter = obj => obj._value;
             private static readonly Action<AbstractLink, AbstractExpression> _valueSetter = (obj, val) => obj._value = val;
                                     /// <summary>Metadata for Value property</summary>
-            public static PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value",
-                /*MetaModelAssociationId*/ null,
-                /*isTranslatable*/ false, 
-                /*aggregateOwnerName*/ string.Empty,
-                /*isExpression*/ true,
-                /*isComputed*/ false,
-                /*isMaximized*/ false,
-                /*isWriteOnce*/ false,
-                /*isMandatory*/ false,
-                /*isCascadeDelete*/ false,
-                /*isPublic*/ false,
-                /*isOverridden*/ false,
-                /*hasSetter*/ false,
-                /*isShared*/ false,
-                /*isPropagatedPrimaryKey*/ false,
-                /*isAttribute*/ false,
-                /*isDisplayActive*/ false,
-                /*siblingProperties*/ null);
+            // Same form as the sibling InlineExpression.ValuePropertyMetadata (TutorialWidgets.6.cs).
+            public static PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                 
             private void SetValue(AbstractExpression value, SetReason reason)
             {

@@ -672,9 +672,12 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents a serializable input parameter of a specific object
         /// </summary>
-        public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, BridaNia.Model.IParameter
+        public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, BridaNia.Model.IParameter, BridaNia.Model.IInputParameter
         {
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
+            bool BridaNia.Model.IInputParameter.IsMandatory { get { return IsMandatory; } set { IsMandatory = value; } }
+            void BridaNia.Model.IInputParameter.SetDefaultValue(string value) { SetDefaultValue(value); }
+            string BridaNia.Model.IInputParameter.Description { get { return Description; } set { Description = value; } }
             #region IParameterSignature
 
             /// <summary>

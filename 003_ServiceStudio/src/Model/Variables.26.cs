@@ -152,17 +152,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Yields at most one item: the previous lambda parameter type value, when one is set.
-            /// </summary>
-            public IEnumerable<AbstractObject> GetReferencedItemsInternal()
-            {
-                if (PreviousLambdaParameterTypeValue != null)
-                {
-                    yield return PreviousLambdaParameterTypeValue;
-                }
-            }
-
-            /// <summary>
             /// Yields the previous name of the lambda parameter type value, or nothing when that
             /// value is null.
             /// </summary>
@@ -364,7 +353,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public IEnumerable<AbstractObject> GetReferencedItemsInternal()
             {
-                foreach (AbstractObject item in base.GetReferencedItemsInternal())
+                foreach (AbstractObject item in base.ReferedObjects)
                 {
                     yield return item;
                 }
@@ -435,22 +424,6 @@ namespace ServiceStudio.Model
             #endregion
             
 
-
-            /// <summary>
-            /// Base items come first, then the type. A null type is skipped.
-            /// </summary>
-            public IEnumerable<AbstractObject> GetReferencedItemsInternal()
-            {
-                foreach (AbstractObject item in base.GetReferencedItemsInternal())
-                {
-                    yield return item;
-                }
-
-                if (_type != null)
-                {
-                    yield return _type;
-                }
-            }
 
             /// <summary>
             /// Yields nothing when there is no previous type value.

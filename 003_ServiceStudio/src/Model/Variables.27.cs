@@ -204,45 +204,6 @@ namespace ServiceStudio.Model {
 
       #region Interfaces
         
-        /// <summary>
-        /// Children are listed in a fixed order: inherited children first, then the type, then the
-        /// folder. The type and folder are skipped while null, so a variable with neither yields
-        /// only the inherited children.
-        /// </summary>
-        IEnumerable<AbstractObject> global::ServiceStudio.Model.Interfaces.IObject.Children {
-          get {
-            foreach (AbstractObject child in base.Children) {
-              yield return child;
-            }
-            if (_type != null)
-              yield return _type;
-            if (_folder != null)
-              yield return _folder;
-          }
-        }
-
-        /// <summary>
-        /// Only intermediate-object queries get the metadata collection; any other requested type
-        /// goes to the element-selector type check and yields nothing here.
-        /// </summary>
-        IEnumerable<CollectionMetadata> global::ServiceStudio.Model.Interfaces.IObject.ChildCollectionMetadatas<Type>() {
-          if (typeof(Type) == typeof(Interfaces.IIntermediateObject))
-            yield return Variables.AbstractGlobalClientVariable.MetadataCollectionMetadata;
-          
-          else
-            AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-        }
-
-        /// <summary>
-        /// Yields at most one name, the one kept with the previous type value; with no previous
-        /// type value the sequence is empty.
-        /// </summary>
-        IEnumerable<String> IRenameTrackableObject.PreviousNames {
-          get {
-            if (PreviousTypeValue != null)
-              yield return PreviousTypeValue.PreviousName;
-          }
-        }
       #endregion
       }
 

@@ -32,20 +32,6 @@ namespace ServiceStudio.Model {
 namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public sealed partial class WebReferenceGenericInputParameter : Variables.AbstractGenericInputParameter {
-			/// <summary>
-			/// ShallowMembers lists every collection on the input parameter, including text
-			/// resources, test attribute values and metadata, while EnumerateChildCollections
-			/// returns only the three value collections. Keep the two lists consistent when adding
-			/// a collection. The type argument is not consulted.
-			/// </summary>
-			protected override IEnumerable<CollectionMetadata> ShallowMembers(System.Type type) {
-               yield return AbstractObject.TextResourcesCollectionMetadata;
-               yield return TestAttributeValuesCollectionMetadata;
-               yield return MetadataCollectionMetadata;
-               yield return TestValueCollectionMetadata;
-               yield return OriginalDefaultValueCollectionMetadata;
-               yield return AbstractScopedVariableWithDefaultValue.DefaultValueCollectionMetadata;
-			}
 		}
 	}
 }
@@ -53,16 +39,6 @@ namespace ServiceStudio.Model {
 namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public sealed partial class WebReferenceGenericInputParameter : Variables.AbstractGenericInputParameter {
-			/// <summary>
-			/// Only the test value, original default value and default value collections are
-			/// treated as child collections; text resources, test attribute values and metadata are
-			/// left out.
-			/// </summary>
-			protected override IEnumerable<CollectionMetadata> EnumerateChildCollections(System.Type type) {
-               yield return TestValueCollectionMetadata;
-               yield return OriginalDefaultValueCollectionMetadata;
-               yield return AbstractScopedVariableWithDefaultValue.DefaultValueCollectionMetadata;
-			}
 		}
 	}
 }
@@ -193,12 +169,6 @@ namespace ServiceStudio.Model {
 
 			public static PropertyMetadata OriginalNameSpacePropertyMetadata { get; }
 
-			internal override bool ShouldMergeTypeSpecificMetadata(AbstractMetadata c) {
-               // Metadata whose kind belongs to the ElementsMetadata feature is excluded from
-               // type-specific merging; any metadata with no model feature, or a different one, is
-               // merged.
-               return c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata;
-            }
 			
 			/// <summary>
 			/// Strings default to empty rather than null, so the getters never return null for a

@@ -275,4 +275,43 @@ public static partial class Variables
             return obj;
 		}
     }
+
+    // Moved from Variables.41.cs: ProcessInput.Kind's GetPropertiesMetadata of this design (no base kind declares it;
+    // RequireAuthorization/IsHttpBody/IsFileUpload and AbstractInputParameter's Description descriptor exist nowhere).
+    public sealed partial class ProcessInput
+    {
+        public sealed partial class Kind
+        {
+                /// <summary>
+                /// Yields the descriptor and metadata pairs in a fixed order. Property panels and
+                /// serialization walk each element in this order, so reordering the lines changes
+                /// what they see. The method is an iterator, so each enumeration yields the pairs
+                /// again from the start.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+                {
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractInputParameter.DescriptionPropertyDescriptor, AbstractInputParameter.DescriptionPropertyMetadata);
+                    // The first four entries (Name, DefaultValue, Description, Type) use the same
+                    // order as the process output kind. Keeping them aligned lets panels and
+                    // serializers show the shared properties in one order across kinds.
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.TypePropertyDescriptor, AbstractProcessInput.TypePropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.RequireAuthorizationPropertyDescriptor, AbstractProcessInput.RequireAuthorizationPropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.IsMandatoryPropertyDescriptor, AbstractProcessInput.IsMandatoryPropertyMetadata);
+                    // IsHttpBody and IsFileUpload are yielded only by the process input kind.
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.IsHttpBodyPropertyDescriptor, AbstractProcessInput.IsHttpBodyPropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.IsFileUploadPropertyDescriptor, AbstractProcessInput.IsFileUploadPropertyMetadata);
+                    // In the five audit properties (CreatedBy, LastModifiedBy, LastModifiedDate,
+                    // LastMergedBy, LastMergedDate), each descriptor comes from
+                    // AbstractProcessInput, but its metadata comes from Variables.ProcessInput.
+                    // That lets this kind carry its own metadata against a shared descriptor.
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.CreatedByPropertyDescriptor, Variables.ProcessInput.CreatedByPropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.LastModifiedByPropertyDescriptor, Variables.ProcessInput.LastModifiedByPropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.LastModifiedDatePropertyDescriptor, Variables.ProcessInput.LastModifiedDatePropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.LastMergedByPropertyDescriptor, Variables.ProcessInput.LastMergedByPropertyMetadata);
+                    yield return new Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractProcessInput.LastMergedDatePropertyDescriptor, Variables.ProcessInput.LastMergedDatePropertyMetadata);
+                }
+        }
+    }
 }

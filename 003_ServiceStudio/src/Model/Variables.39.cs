@@ -60,12 +60,6 @@ namespace ServiceStudio.Model
                     yield break;
                 }
 
-                public IEnumerable<IPluginPartAction> GetPluginPartActions()
-                {
-                    // This returns an empty, non-null sequence, just like the iterator above, even
-                    // though it is written as a plain return.
-                    return Enumerable.Empty<IPluginPartAction>();
-                }
             }
         }
     }

@@ -719,7 +719,7 @@ namespace ServiceStudio.Model {
             {
                 get
                 {
-                    return Type;
+                    return (BridaNia.Model.Types.IBasicType)Type;
                 }
                 set
                 {

@@ -53,6 +53,7 @@ namespace ServiceStudio.Model
                     return Description;
                 }
             }
+            BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType => VariableType;
             string BridaNia.Model.IParameterSignature.Name
             {
                 get

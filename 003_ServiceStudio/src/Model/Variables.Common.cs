@@ -127,23 +127,6 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			/// <summary>
-			/// Base dependencies come first, then the declared type if one is set, so an unset type
-			/// adds nothing rather than a null entry.
-			/// </summary>
-			protected override IEnumerable<AbstractObject> Dependencies
-			{
-				get
-				{
-					foreach(AbstractObject p in base.Dependencies)
-					{
-						yield return p;
-					}
-
-					if(_type != null)
-						yield return _type;
-				}
-			}
 
 			/// <summary>
 			/// Yields nothing unless a previous type value was recorded; then its previous name is

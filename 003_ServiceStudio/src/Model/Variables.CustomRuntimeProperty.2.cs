@@ -204,11 +204,11 @@ namespace ServiceStudio.Model
 			}
 
 			/// <summary>
-			/// Not serialized with the object; the sequence is rebuilt empty on construction and
-			/// filled by the loader.
+			/// Not serialized with the object; null until the first metadata child, when
+			/// Collections.Initialize creates the sequence (as the other generated classes do).
 			/// </summary>
 			[NonSerialized]
-			private ISSSequence<AbstractMetadata> _metadata = new global::ServiceStudio.Model.Collections.SSSequence<AbstractMetadata>(x => x.FromSystemStructure);
+			private ISSSequence<AbstractMetadata> _metadata;
 		}
 	}
 }

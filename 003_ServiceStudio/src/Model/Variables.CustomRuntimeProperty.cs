@@ -10,7 +10,8 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        [CodeGenSimpleObject(DiagramsKind = "DIAGRAM", VisionaryDesign = true, ModelFeature = ModelFeatures.ModelFeature.DESIGNER, PluginAPIVisible = true)]
+        // The ModelFeature = ModelFeatures.ModelFeature.DESIGNER argument (a feature object, not a constant) stands in CustomRuntimeProperty.cs.
+        [CodeGenSimpleObject(DiagramsKind = "DIAGRAM", VisionaryDesign = true, PluginAPIVisible = true)]
         [CodeGenImportFlags("ALLOW_BACKPROPAGATION")]
         [CodeGenHasVerificationMessages("4409")]
         [CodeGen(PropertyMetadataGenerationMode = PropertyMetadataGenerationModeAttribute.Mode.Partial)]

@@ -12,7 +12,6 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        [CodeGenSimpleObject(DiagramsKind = "DIAGRAM", VisionaryDesign = true, ModelFeature = ModelFeatures.ModelFeature.DESIGNER, PluginAPIVisible = true, EssentialForInstallationProject = true)]
         [CodeGenUsages]
         [CodeGenImportFlags("ALLOW_BACKPROPAGATION")]
         [CodeGenHasVerificationMessages("4409")]

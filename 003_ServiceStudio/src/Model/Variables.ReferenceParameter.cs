@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     public static partial class Variables
     {
         [CodeGenDiagramSettingsCopyTarget(PasteAsReferenceElement = true, Subfolder = "ClientVariable.ReferenceParameter")]
-        [CodeGenSimpleObject(MetaDataDataGuid = "58072c08-d194-4613-87ff-fcd117e4bfcc", PluginAPIVisible = true, SkipMetaVerificationValidation = true, SkipMetaDocumentation = BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_VERIFICATION_VALIDATION | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_DOCUMENTATION | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_FLOW_DIAGRAM | BridaNia.Shared.Enumerations.KindData.PropertiesToSkip.METADATA_FLOW_DIAGRAM)]
         [CodeGenUsages]
         [CodeGenCheckChangesForMerges]
         [CodeGenClientContext]

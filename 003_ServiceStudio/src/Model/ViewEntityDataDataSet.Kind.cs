@@ -35,7 +35,7 @@ namespace ServiceStudio.Model {
 
                 public override string DisplayName {
                     get {
-                        return Root.ResourcesAnalytics.Instance.ViewEntityDataDataSet_NodeName;
+                        return ModelFrameworkConstants.DisplayNames.Nodes_ViewEntityDataDataSet;
                     }
                 }
 

@@ -309,7 +309,7 @@ namespace ServiceStudio.Model
                 /// resolved lazily through the delegate, so the owner's current type is used
                 /// whenever the entry is read.
                 /// </summary>
-                protected IEnumerable<ScopeEntry> GetRuntimeProperties()
+                protected virtual IEnumerable<ScopeEntry> GetRuntimeProperties()
                 {
                     yield return new RuntimeProperty(this, context, "ActivityId", true, () => Owner.GetActivityIdType(context));
                 }

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                         yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return Pair.Create(IsFrequentDestinationPropertyDescriptor, IsFrequentDestinationPropertyMetadata);
                         yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
                         yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model {
                         /// <summary>
             /// Gets the property descriptor of the WaitForMessage.Description property.
             /// </summary>
-                        public static PropertyDescriptor DescriptionPropertyDescriptor { get; }
+                        public static StringPropertyDescriptor<WaitForMessage> DescriptionPropertyDescriptor { get; }
 #endregion
 
 #region Description

@@ -119,7 +119,7 @@ namespace ServiceStudio.Model
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
                 {
                     get {
-                        return BridaNia.Model.BasicSWUClass.ServerNative;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.Nodes_WaitForMessage;
                     }
                 }
             }

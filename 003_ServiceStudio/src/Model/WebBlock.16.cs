@@ -108,7 +108,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return Model.Constants.RuntimeKinds.WEB;
+                        return global::BridaNia.MetaModel.Enumerations.RuntimeKind.Web;
                     }
                 }
 

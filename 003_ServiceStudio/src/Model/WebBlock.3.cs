@@ -158,34 +158,34 @@ namespace ServiceStudio.Model
 				{
 					// Reference parameters keep their own order: the comparer sorts them
 					// intrinsically and children may not be reordered.
-					ReferenceParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceParameters, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceParameter.Kind), false, false, false, true, false, true, false, false, ObsoleteWarningLevel.Undefined, false);
+					ReferenceParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ReferenceParameters, null, false, false, true, false, true, true, false, null, "All", false, typeof(Variables.ReferenceParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 				}
 				{
 					// Custom runtime properties are transient and not editable, and they appear in
 					// the XML under the name "RuntimeProperties".
-					CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomRuntimeProperties, "RuntimeProperties", false, false, false, false, true, true, false, null, "All", false, typeof(Variables.CustomRuntimeProperty.Kind), true, false, false, true, false, true, false, false, ObsoleteWarningLevel.Undefined, false);
+					CustomRuntimePropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomRuntimeProperties, "RuntimeProperties", false, false, false, false, true, true, false, null, "All", false, typeof(Variables.CustomRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
 				}
 				{
 					// Valid runtime properties are both transient and read-only, and, unlike the
 					// other child lists, they are not marked as deartifact or as changed on
 					// customization.
-					ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(CollectionIndex.ValidRuntimeProperty, null, false, false, true, true, false, false, false, null, "All", false, typeof(Variables.ValidRuntimeProperty.Kind), true, false, false, true, false, true, false, false, ObsoleteWarningLevel.Undefined, false);
+					ValidRuntimePropertyCollectionMetadata = new CollectionMetadata(CollectionIndex.ValidRuntimeProperty, null, false, false, true, true, false, false, false, null, "All", false, typeof(Variables.ValidRuntimeProperty.Kind), true, false, false, true, false, true, false, false, false, false);
 				}
 				{
 					// The submit action list is not intrinsically sorted and is hidden from the
 					// dependency analyzer API, but it is allowed there when the block is
 					// read-only.
-					OnSubmitActionCollectionMetadata = new CollectionMetadata(CollectionIndex.OnSubmitAction, null, false, false, true, true, true, true, false, null, "All", false, typeof(Flows.OnSubmitAction.Kind), false, false, false, false, true, false, false, false, ObsoleteWarningLevel.Undefined, false);
+					OnSubmitActionCollectionMetadata = new CollectionMetadata(CollectionIndex.OnSubmitAction, null, false, false, true, true, true, true, false, null, "All", false, typeof(Flows.OnSubmitAction.Kind), false, false, false, false, true, false, false, false, false, false);
 				}
 				{
 					// The render script is a secondary object and is not shown to the dependency
 					// analyzer API; OnAfterInit creates its single entry.
-					OnRenderJavascriptCollectionMetadata = new CollectionMetadata(CollectionIndex.RichJavaScript_List, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, ObsoleteWarningLevel.Undefined, false);
+					OnRenderJavascriptCollectionMetadata = new CollectionMetadata(CollectionIndex.RichJavaScript_List, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, false, false);
 				}
 				{
 					// Custom events are written in the XML as "WebBlockEvents" and cannot be
 					// edited directly.
-					CustomEventsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomEvents, "WebBlockEvents", false, false, false, false, true, true, false, null, "All", false, typeof(WebBlockCustomEvent.Kind), false, false, false, true, false, true, false, false, ObsoleteWarningLevel.Undefined, false);
+					CustomEventsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomEvents, "WebBlockEvents", false, false, false, false, true, true, false, null, "All", false, typeof(WebBlockCustomEvent.Kind), false, false, false, true, false, true, false, false, false, false);
 				}
 				// Validity flags for the two read-only computed properties, stored apart from
 				// their values.

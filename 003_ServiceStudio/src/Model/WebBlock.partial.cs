@@ -190,7 +190,7 @@ namespace ServiceStudio.Model
                 {
                     // Each of these sequences wraps the live collection through a delegate, so
                     // added or removed items show up without rebuilding the wrapper.
-                    return new SequenceOfModelObjects<IInputParameter, Variables.SerializableInputParameter>(
+                    return new SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, Variables.SerializableInputParameter>(
                         new Func<IEnumerable<Variables.SerializableInputParameter>>(() => InputParameters),
                         c => c);
                  }
@@ -210,7 +210,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return new SequenceOfModelObjects<IWidget, WebWidgets.AbstractTopLevelWidget>(
+                    return new SequenceOfModelObjects<global::BridaNia.Model.UI.IWidget, WebWidgets.AbstractTopLevelWidget>(
                         new Func<IEnumerable<WebWidgets.AbstractTopLevelWidget>>(() => Widgets),
                         c => c);
                 }

@@ -79,7 +79,7 @@ namespace ServiceStudio.Model {
             }
 
             IArgumentParametersProvider<ICustomEvent> IArgumentParametersConsumer<ICustomEvent>.ParametersProvider {
-                get { return SourceWebBlock; }
+                get { return (IArgumentParametersProvider<ICustomEvent>)SourceWebBlock; }
             }
 
             ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor IArgumentParametersConsumer<ICustomEvent>.ParametersProviderPropertyDescriptor {
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model {
             }
 
             IArgumentParametersProvider<IClientPlaceholderWidget> IArgumentParametersConsumer<IClientPlaceholderWidget>.ParametersProvider {
-                get { return SourceWebBlock; }
+                get { return (IArgumentParametersProvider<IClientPlaceholderWidget>)SourceWebBlock; }
             }
 
             ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor IArgumentParametersConsumer<IClientPlaceholderWidget>.ParametersProviderPropertyDescriptor {

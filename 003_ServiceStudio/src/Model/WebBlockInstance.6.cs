@@ -336,7 +336,7 @@ namespace ServiceStudio.Model {
             IArgumentParametersProvider<ICustomEvent> IArgumentParametersConsumer<ICustomEvent>.ParametersProvider {
                 // The source web block provides the custom events that arguments are synchronized
                 // against.
-                get { return SourceWebBlock; }
+                get { return (IArgumentParametersProvider<ICustomEvent>)SourceWebBlock; }
             }
 
             PropertyDescriptor IArgumentParametersConsumer<ICustomEvent>.ParametersProviderPropertyDescriptor {

@@ -717,7 +717,7 @@ namespace ServiceStudio.Model
                 // any other non-null destination yields an invalid-transition message.
                 if (Transition == Enumerations.TransitionTypeWithInheritance.Replace && Destination != null && Destination != OwnerESpace.PreviousScreen)
                 {
-					addMessage(new VerifyMessage(this, TransitionPropertyDescriptor, VerifyMessageId.InvalidTransition_Property, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance.Replace), this.Destination.DisplayNameWithKind(), this.AsAbstractObject.OwnerESpace.PreviousScreen.DisplayName));
+					addMessage(new VerifyMessage(this, TransitionPropertyDescriptor, VerifyMessageId.InvalidTransition_Property, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance.Replace), this.Destination.DisplayNameWithKind(), this.OwnerESpace.PreviousScreen.DisplayName));
                 }
             }
 

@@ -509,7 +509,7 @@ namespace ServiceStudio.Model {
                 DebugExtensions.AndCheckResult(Arguments.Add(child));
             });
             this.OnAfterChildAdded(child);
-            this.OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildCreated, (AbstractObject)null, (AbstractObject)null, ignoreChangeTracking: false);
+            this.OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildCreated, (Metadata)null, (AbstractObject)null, ignoreChangeTracking: false);
         }
         /// <summary>
         /// The index stays -1 because the position is not looked up before removal.

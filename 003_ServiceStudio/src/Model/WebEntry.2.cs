@@ -204,7 +204,7 @@ AbstractNode
                         yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create(IsDefaultPropertyDescriptor, IsDefaultPropertyMetadata);
                     }
                 }

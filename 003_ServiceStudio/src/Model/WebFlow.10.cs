@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
             /// </summary>
             /// <typeparam name="Type">Type of the object that can be contained in the collection</typeparam>
             /// <returns>An enumerable of <see cref="ServiceStudio.CollectionMetadata"/></returns>
-            [ServiceStudio.Annotations.NotNull]
+            [JetBrains.Annotations.NotNull]
             [CollectionMetadataGetter]
             public static IEnumerable<CollectionMetadata> CollectionsMetadataGetter<Type>() {
                 // Matching uses exact type equality, not assignability. A subclass or implementer

@@ -276,24 +276,6 @@ namespace ServiceStudio.Model
 
             #region METHODS
 
-            /// <summary>
-            /// Children come first, then the theme. The theme is held in a field, not among the
-            /// children, so it has to be appended here to be visible to scope lookups.
-            /// includeAncestors is not read.
-            /// </summary>
-            public override IEnumerable<AbstractObject> GetAllChildrenInScope(bool includeAncestors)
-            {
-                foreach (AbstractObject child in GetChildren())
-                {
-                    yield return child;
-                }
-
-                // A flow without a theme yields only its children.
-                if (_theme != null)
-                {
-                    yield return _theme;
-                }
-            }
 
             #endregion
         }

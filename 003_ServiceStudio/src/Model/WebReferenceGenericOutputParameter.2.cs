@@ -239,7 +239,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public sealed override void Execute(BridaNia.Common.ParentDependentAction action)
+            public sealed override void Execute(ParentDependentAction action)
             {
                 // Passes the parent explicitly so the action can work without resolving it again.
                 action.Execute(Parent, this);

@@ -150,10 +150,7 @@ namespace ServiceStudio.Model
 			#region Implementation Specific
 
 
-			/// <summary>
-			/// The SOAP client unit kind is converted to the implementation's unit class.
-			/// </summary>
-			public override SoftwareUnitClass SoftwareUnitClass => (BridaNia.Model.Implementation.SoftwareUnitClass)SoftwareUnitKind.SOAPClient;
+			public override SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.WebReferenceImport;
 
 			#endregion Implementation Specific
 		}

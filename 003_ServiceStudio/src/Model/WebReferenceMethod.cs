@@ -25,7 +25,7 @@ using System.Runtime.CompilerServices;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class WebReferenceMethod : IAction, IAsyncAction, ServiceStudio.Model.Interfaces.IExecuteActionTarget
+    public sealed partial class WebReferenceMethod : IAction, IAsyncAction, ServiceStudio.Model.Interfaces.IExecuteActionTarget, ServiceStudio.Model.Interfaces.IReferedInScope
     {
         #region IAction
 

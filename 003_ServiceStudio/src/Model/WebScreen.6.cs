@@ -358,11 +358,11 @@ namespace ServiceStudio.Model
             /// These sequences are rebuilt on every access but read the live collections, so
             /// callers must not rely on getting the same instance back.
             /// </summary>
-            ISequence<global::BridaNia.Model.IInputParameter> IScreen.InputParameters => new API.SequenceOfModelObjects<IInputParameter, Variables.SerializableInputParameter>(() => InputParameters, c => c);
+            ISequence<global::BridaNia.Model.IInputParameter> IScreen.InputParameters => new API.SequenceOfModelObjects<global::BridaNia.Model.IInputParameter, Variables.SerializableInputParameter>(() => InputParameters, c => c);
 
             ISequence<ILocalVariable> IScreen.LocalVariables => new API.SequenceOfModelObjects<ILocalVariable, Variables.LocalVariable>(() => LocalVariables, c => c);
 
-            ISequence<global::BridaNia.Model.UI.IWidget> IScreen.Widgets => new API.SequenceOfModelObjects<IWidget, NRWebWidgets.AbstractTopLevelWidget>(() => Widgets, c => c);
+            ISequence<global::BridaNia.Model.UI.IWidget> IScreen.Widgets => new API.SequenceOfModelObjects<global::BridaNia.Model.UI.IWidget, NRWebWidgets.AbstractTopLevelWidget>(() => Widgets, c => c);
             
             /// <summary>
             /// The new parameter takes this screen as its owner; the public key is converted to the

@@ -531,7 +531,8 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IServiceAPIMethod,
             ServiceStudio.Model.Interfaces.IAction,
             ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon,
-            ServiceStudio.Model.Interfaces.IObjectWithCustomLocalsScopeFolder
+            ServiceStudio.Model.Interfaces.IObjectWithCustomLocalsScopeFolder,
+            ServiceStudio.Model.Interfaces.IReferedInScope
         {
         public abstract global::ServiceStudio.Model.Flows.AbstractServiceAPIMethodKind AbstractServiceAPIMethodKind { get; }
             private IEnumerable<PropertyDescriptor> properties;

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model {
         private bool styleSuggestionsAreInvalid;
         private static Regex resourceRegex;
         private AbstractWidgetKind lastStyleSuggestionsConsumerKind;
-        private BridaNia.ObjectKeys.ObjectKey lastStyleSuggestionsConsumer;
+        private BridaNia.ObjectKeys.GlobalObjectKey lastStyleSuggestionsConsumer;
         private static Regex compoundIdentifierRegex;
         private bool _comesFromElsewhere;
         private AbstractLightweightExpression _cssSource;
@@ -2444,25 +2444,10 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Describes the conversion from WebStyleSheet to ReferenceWebStyleSheet.
         /// </summary>
-        public sealed class FromWebStyleSheetToReferenceWebStyleSheetConversion : ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<FromWebStyleSheetToReferenceWebStyleSheetConversion> {
+        public sealed partial class FromWebStyleSheetToReferenceWebStyleSheetConversion : ServiceStudio.Import.FromReferenceableElementToReferenceElementConversion<FromWebStyleSheetToReferenceWebStyleSheetConversion> {
 
             public override AbstractObjectKind SourceKind { get { return WebStyleSheet.Kind.Instance; } }
             public override AbstractObjectKind TargetKind { get { return ReferenceWebStyleSheet.Kind.Instance; } }
-
-            protected override BridaNia.ObjectKeys.GlobalObjectKey GetReferenceKeyFromUsedObject (ServiceStudio.Model.Interfaces.IObjectReferredInLightweightExpressions usedObj){
-                return usedObj.AsAbstractObject.GetGlobalObjectKey();
-            }
-
-            /// <summary>
-            /// Neither style sheets nor styles are inlined when converting to a reference.
-            /// </summary>
-            protected override ServiceStudio.Import.IImportAdditionalData StyleSheetCanInlineSource(string a) {
-                return null;
-            }
-
-            protected override ServiceStudio.Import.IImportAdditionalData StyleCanInlineSource(string a) {
-                return null;
-            }
         }
         #endregion
 

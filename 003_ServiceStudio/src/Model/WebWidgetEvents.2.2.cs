@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
 
                 public override string DocName { get { return "OnClick"; } }
 
-                public override SoftwareUnitClass SoftwareUnitClass { get { return (SoftwareUnitClass)BridaNiaDefinedSoftwareUnitType.ContainerOnClick; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidgetEvents_ContainerOnClick; } }
 
                 public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
                 {

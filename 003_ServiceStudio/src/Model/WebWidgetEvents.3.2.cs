@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
 
 				public override LocalKeyValue SignatureElementIndex { get { return (LocalKeyValue)WebWidgetEvents.AbstractAjaxEvent.SignatureIndex.DESTINATION; } }
 
-				public override SoftwareUnitClass SoftwareUnitClass { get { return (SoftwareUnitClass)BridaNiaDefinedSoftwareUnitType.EmailLinkOnClick; } }
+				public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.WebWidgetEvents_EmailLinkOnClick; } }
 
 				public override IEnumerable<global::BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
 				{

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create(DestinationPropertyDescriptor, DestinationPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MethodPropertyDescriptor, MethodPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ValidationPropertyDescriptor, ValidationPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ConfirmationMessagePropertyDescriptor, ConfirmationMessagePropertyMetadata);
@@ -160,7 +160,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        yield return Pair.Create(DestinationPropertyDescriptor, DestinationPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventNamePropertyDescriptor, EventNamePropertyMetadata);
                     }
                 }

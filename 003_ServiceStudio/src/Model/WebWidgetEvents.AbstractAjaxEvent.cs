@@ -34,6 +34,17 @@ namespace ServiceStudio.Model
             public static readonly DestinationPropertyDescriptor<AbstractAjaxEvent, IExecutableWebDestination> DestinationPropertyDescriptor;
             public static readonly PreviousValuePropertyDescriptor<AbstractAjaxEvent> PreviousDestinationValuePropertyDescriptor;
             private IEnumerable<PropertyDescriptor> properties;
+
+            /// <summary>
+            /// Signature element indexes of the Ajax event kinds keyed by their destination (the
+            /// ContainerOnClick and EmailLinkOnClick kinds); the number is that of the OnClick
+            /// collection the events live in, as LinkOnClick's index is.
+            /// </summary>
+            public enum SignatureIndex : ulong
+            {
+                DESTINATION = 113, // chosen: the tree holds no value for this
+            }
+
             #region BridaNia.Model.UI.Web.Events.IBuiltinEvent Implementation
 
             global::BridaNia.Model.IObjectSignature BridaNia.Model.UI.Web.Events.IBuiltinEvent.Destination

@@ -250,7 +250,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget> ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>.ParametersProvider
 			{
-				get { return SourceWebBlock; }
+				get { return (ServiceStudio.Model.Interfaces.IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>)SourceWebBlock; }
 			}
 	
 			ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor ServiceStudio.Model.Interfaces.IArgumentParametersConsumer<ServiceStudio.Model.Interfaces.IServerPlaceholderWidget>.ParametersProviderPropertyDescriptor

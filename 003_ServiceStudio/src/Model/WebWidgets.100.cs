@@ -33,25 +33,9 @@ namespace ServiceStudio.Model
       {
       }
 
-      /// <summary>
-      /// Scope entry for a table row, which lets expressions refer to the row's runtime properties.
-      /// </summary>
-      private partial class TableRowScopeEntry : WebWidgets.AbstractRow.AbstractRowScopeEntry
-      {
-        public override IEnumerable<ScopeEntry> Properties
-        {
-          get
-          {
-            // The row id is exposed to expressions as a read-only-shaped runtime property of type
-            // Text, scoped to this row entry and its context; it is the only property this entry
-            // adds.
-            yield return (ScopeEntry) new RuntimeProperty((ScopeEntry) this, this.context, "Id", true, TypeKind.Text);
-          }
-        }
-      }
     }
 
-    public sealed partial class TableRecordsHeaderRow : WebWidgets.AbstractTableRecordsRow, ITableRecordsHeaderRow, IAbstractTableRecordsRow, IAbstractRow, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, IObjectWithWritableName
+    public sealed partial class TableRecordsHeaderRow : WebWidgets.AbstractTableRecordsRow, ITableRecordsHeaderRow, IAbstractTableRecordsRow, IAbstractRow, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
     {
       /// <summary>
       /// The header row offers only the custom style property, with no name or style of its own,

@@ -188,7 +188,7 @@ namespace ServiceStudio.Model {
 
             IArgumentParametersProvider<IReferenceParameter> IArgumentParametersConsumer<IReferenceParameter>.ParametersProvider {
                 get {
-                    return SourceWebBlock;
+                    return (IArgumentParametersProvider<IReferenceParameter>)SourceWebBlock;
                 }
             }
 
@@ -228,7 +228,7 @@ namespace ServiceStudio.Model {
 
             IArgumentParametersProvider<IServerPlaceholderWidget> IArgumentParametersConsumer<IServerPlaceholderWidget>.ParametersProvider {
                 get {
-                    return SourceWebBlock;
+                    return (IArgumentParametersProvider<IServerPlaceholderWidget>)SourceWebBlock;
                 }
             }
 

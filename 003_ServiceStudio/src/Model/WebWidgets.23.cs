@@ -118,6 +118,11 @@ public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget
     public global::System.Collections.Generic.IEnumerable<string> GetBasicExtendedPropertiesPredefinedValues()
     { return global::ServiceStudio.Model.ModelExtensions.InnerGetBasicExtendedPropertiesPredefinedValues(this); }
 
+    // The kind of a built-in widget, as the IBuiltinWidget.Kind below hands it to descriptors.
+    public sealed partial class Kind : global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+    {
+    }
+
     [global::System.Diagnostics.DebuggerNonUserCode()]
     global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind global::ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget.Kind
     {

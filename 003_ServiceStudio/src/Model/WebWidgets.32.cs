@@ -469,6 +469,30 @@ namespace ServiceStudio.Model {
                     this.OnWidgetCollectionUpdated(reason);
                 }
             }
+            // Scope cache and entry of the row, as ReferenceShowRecordRow has them: they add nothing to
+            // those of a single-record row and only narrow the owner's type.
+            private class ReferenceEditRecordRowScopeCache : AbstractReferenceSingleRecordRowScopeCache
+            {
+                private ReferenceEditRecordRow Owner { get { return (ReferenceEditRecordRow)this.owner; } }
+
+                public ReferenceEditRecordRowScopeCache(ReferenceEditRecordRow owner) : base(owner) { }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            private class ReferenceEditRecordRowScopeEntry : AbstractReferenceSingleRecordRowScopeEntry
+            {
+                private ReferenceEditRecordRow Owner
+                {
+                    get { return (ReferenceEditRecordRow)this.OwnerObject; }
+                }
+
+                public ReferenceEditRecordRowScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceEditRecordRow owner) : base(parent, context, owner) { }
+            }
+
             public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context) {
                 return new WebWidgets.ReferenceEditRecordRow.ReferenceEditRecordRowScopeEntry(parent, context, this);
             }

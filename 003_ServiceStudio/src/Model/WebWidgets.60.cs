@@ -415,9 +415,10 @@ namespace ServiceStudio.Model
             {
                 if (widget is AbstractWebWidget abstractWebWidget)
                 {
-                    // Expressions is a sequence of groups, and SelectMany flattens them. Example:
-                    // groups of 2, 0 and 3 expressions give 5 expressions tried, in group order.
-                    foreach (AbstractExpression abstractExpression in abstractWebWidget.Expressions.SelectMany(StandardValue => StandardValue))
+                    // Expressions lists the expression collections, and SelectMany flattens their
+                    // contents. Example: collections of 2, 0 and 3 expressions give 5 expressions
+                    // tried, in collection order.
+                    foreach (AbstractExpression abstractExpression in abstractWebWidget.Expressions.SelectMany(collection => collection.GetCollection(abstractWebWidget).Cast<AbstractExpression>()))
                     {
                         IWidgetDataSource widgetDataSource =
                             ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(abstractExpression);

@@ -78,32 +78,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Enumerates every child this widget owns: first the overridden collection members,
-            /// then the type and master entity when they are set. A null type or master entity is
-            /// skipped instead of being yielded as null.
-            /// </summary>
-            private IEnumerable<AbstractObject> Children
-            {
-                get
-                {
-                    foreach (AbstractObject obj in this.AllOverridenChildren())
-                    {
-                        yield return obj;
-                    }
-
-                    if (this._type != null)
-                    {
-                        yield return this._type;
-                    }
-
-                    if (this._masterEntity != null)
-                    {
-                        yield return this._masterEntity;
-                    }
-                }
-            }
-
-            /// <summary>
             /// Maps an element type to the collections of this widget that can hold elements of
             /// that type. Several interfaces map to Rows because rows carry the nested widgets. For
             /// IIntermediateObject, IObjectWithMetadata and IReferenceableElement more than one

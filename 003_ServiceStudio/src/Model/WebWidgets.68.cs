@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind of WebWidgets.IfBranch
             /// </summary>
-            public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
+            public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
             {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
 

@@ -307,7 +307,7 @@ namespace ServiceStudio.Model
 				if (Type == BridaNia.Model.Implementation.Enumerations.SingleRecordCellType.Value)
 				{
 					AbstractReferenceSingleRecordTable parentTable = GetParentTable();
-					return parentTable.DisplayColumns == BridaNia.Model.Implementation.Enumerations.DisplayColumns.OneColumn
+					return parentTable.DisplayColumns == BridaNia.Model.Implementation.Enumerations.DisplayColumns.One
 						&& parentTable.EffectiveValueWidth == BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Fixed
 						&& this.GetIndexInParentSequence() == 1;
 				}

@@ -303,46 +303,6 @@ namespace ServiceStudio.Model
 
             #region Properties
 
-            #region Metadata Collections
-            /// <summary>
-            /// As above, types are matched by exact identity. Unlike the placeholder version, these
-            /// branches have no yield break, so enumeration carries on after a match. Because a
-            /// type equals at most one listed type, at most one collection is yielded. For
-            /// IReferenceElement this yields child widgets only.
-            /// </summary>
-            internal static IEnumerable<CollectionMetadata> AvailableScopeMetadata<Type>()
-            {
-                if (typeof(Type) == typeof(ICustomObject)) yield return ChildWidgetsCollectionMetadata;
-
-
-                if (typeof(Type) == typeof(IHtmlElementWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IIfWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IInlineExpressionWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IIntermediateObject)) yield return ExtendedPropertiesCollectionMetadata;
-                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IObjectWithWritableName)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IPlaceholderWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IReferedByName)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IReferenceElement)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IServerPlaceholderWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IUserVisibleReferenceElement)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IWatchable)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IWebBlockInstanceWidget)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(IWidget)) yield return ChildWidgetsCollectionMetadata;
-
-                if (typeof(Type) == typeof(WebWidgetInterfaces.IAbstractTable)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(ReferenceImage)) yield return ChildWidgetsCollectionMetadata;
-                if (typeof(Type) == typeof(ReferencePlaceholder)) yield return ChildWidgetsCollectionMetadata;
-
-                // The check always runs once enumeration reaches the end, whether or not a branch
-                // matched.
-                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-            }
-
-            #endregion
 
             #endregion
         }

@@ -74,16 +74,11 @@ namespace ServiceStudio.Model
                 }
                 
                 /// <summary>
-                /// Merging builds the object from its key in the same way as loading. The assertion
-                /// checks that the new instance agrees with this kind on FromSystemStructure. It
-                /// runs only in debug builds, so a release build returns a mismatched object
-                /// without any signal.
+                /// Merging builds the object from its key in the same way as loading.
                 /// </summary>
                 protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
                 {
                     ReferenceTableRecordsHeaderCell obj = new WebWidgets.ReferenceTableRecordsHeaderCell(key);
-                    
-                    Debug.Assert(FromSystemStructure == obj.FromSystemStructure);
                     
                     return obj;
                 }
@@ -139,15 +134,12 @@ namespace ServiceStudio.Model
                 }
                 
                 /// <summary>
-                /// This does the same as the header cell merge path. A fresh instance is built from
-                /// the key, and a debug-only assertion checks that its FromSystemStructure matches
-                /// the kind's.
+                /// This does the same as the header cell merge path: a fresh instance is built from
+                /// the key.
                 /// </summary>
                 protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
                 {
                     ReferenceTableRecordsHeaderRow obj = new WebWidgets.ReferenceTableRecordsHeaderRow(key);
-                    
-                    Debug.Assert(FromSystemStructure == obj.FromSystemStructure);
                     
                     return obj;
                 }

@@ -95,31 +95,6 @@ namespace ServiceStudio.Model
 					}
 				}
 			}
-
-			private partial class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
-			{
-				/// <summary>
-				/// Lazily yields the runtime properties a screen can read from this widget in
-				/// scope. Each access runs the iterator again, so the Record type is looked up
-				/// every time rather than cached.
-				/// </summary>
-				public IEnumerable<ScopeEntry> GetEnumerator()
-				{
-					// When the owner has no type yet, the unknown record type of the owner's
-					// eSpace is used, so the Record runtime property always resolves to a record
-					// type and never to null.
-					yield return new RuntimeProperty(this, context, "Record", false, delegate
-					{
-						AbstractRecord record = Owner.Type;
-						if(record == null)
-							record = BasicTypes.GetUnknownRecordType(OwnerESpace);
-						return record;
-					});
-					// Valid is a Boolean runtime property whose flag is true, matching the Valid
-					// entry in Kind.RuntimeProperties.
-					yield return new RuntimeProperty(this, context, "Valid", true, TypeKind.Boolean);
-				}
-			}
         }
 		#endregion
 

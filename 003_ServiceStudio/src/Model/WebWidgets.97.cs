@@ -144,5 +144,30 @@ public sealed partial class ShowRecord : AbstractSingleRecordTable, Interfaces.W
 public sealed partial class Kind : AbstractSingleRecordTableKind<Kind>{
 }
 }
+
+// Moved from Input.3.cs: InputFilename.Kind's CollectionMetadataList of this design (no base kind declares it;
+// AbstractWidget.MetadataCollectionMetadata and AbstractTopLevelWidgetWithParentEditRecord.OnChangeCollectionMetadata exist nowhere).
+public sealed partial class InputFilename
+{
+new public sealed partial class Kind
+{
+      /// <summary>
+      /// These are the collections the widget owns: metadata, extended properties and the OnChange
+      /// handlers.
+      /// </summary>
+      override public IEnumerable<CollectionMetadata> CollectionMetadataList
+      {
+        get
+        {
+          yield return AbstractWidget.MetadataCollectionMetadata;
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+          // OnChange is taken from AbstractTopLevelWidgetWithParentEditRecord, because
+          // InputFilename derives from that class. InputPassword takes its OnChange from the
+          // validation variant.
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.OnChangeCollectionMetadata;
+        }
+      }
+}
+}
 }
 }

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
                 private static readonly Icon _icon;
                 public override string TagName { get { return "WebWidgets.TableRecords"; } }
                 public override string DisplayName { get { return "Table Records"; } }
-                public override Icon Icon { get { return Icon.TableRecords; } }
+                public override Icon Icon { get { return _icon; } }
                 protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
                 {
                     return new TableRecords(key);

@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
 		public sealed partial class EmailLink
 		: AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink
 		{
-			public sealed partial class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
 			{
 				private static Icon _icon;
 

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IPlaceholderArgumentWidget,
             ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
             ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget,
-            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholderArgument, Interfaces.IArgument<Interfaces.IServerPlaceholderWidget>, PluginAPI.Model.UI.IObjectWithWidgets {
+            ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholderArgument, Interfaces.IArgument<Interfaces.IServerPlaceholderWidget>, PluginAPI.Model.UI.IObjectWithWidgets, PluginAPI.Model.UI.IWidgetWithChildren {
             private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
             private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
@@ -555,6 +555,11 @@ namespace ServiceStudio.Model
 
             string[] Model.HtmlModel.IHtmlElement.CssClasses {
                 get { return BridaNia.RuntimeCommon.EmptyArray<string>.Instance; }
+            }
+
+            // The kind of a built-in widget, as the IBuiltinWidget.Kind below hands it to descriptors.
+            public sealed partial class Kind : ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+            {
             }
 
             ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget.Kind 

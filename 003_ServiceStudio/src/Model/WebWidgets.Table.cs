@@ -691,7 +691,7 @@ namespace ServiceStudio.Model
             public override bool CanDropInside()
             {
                 // If there are no columns on the row, then it is empty
-                return GetParentTable().ColumnCount == 0;
+                return ((AbstractTable)GetParentTable()).ColumnCount == 0;
             }
 
             #endregion

@@ -160,6 +160,23 @@ public static partial class WebWidgets
         }
 
         /// <summary>
+        /// Attaches the row to its parent, with no cells yet, as ReferenceEditRecordRow does.
+        /// </summary>
+        public ReferenceShowRecordRow(ServiceStudio.Model.Interfaces.IParent<ReferenceShowRecordRow> parent) : base(parent.AsAbstractObject)
+        {
+            _cells = Collections.EmptySequence<ReferenceShowRecordCell>();
+            EnterWriteLock();
+            try
+            {
+                OnAfterInit();
+            }
+            finally
+            {
+                ExitWriteLock();
+            }
+        }
+
+        /// <summary>
         /// Keyed construction starts from the shared empty sequence so Cells is never null before
         /// load fills it.
         /// </summary>

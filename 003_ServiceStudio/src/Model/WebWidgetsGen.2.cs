@@ -22,13 +22,6 @@ namespace ServiceStudio.Model {
 			}
 		}
 		public abstract partial class AbstractWebBlockInstance: AbstractTopLevelWidget, IAbstractWebBlockInstance {
-			protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry {
-				protected override IEnumerable<ScopeEntry> GetScopeEntryChildren() {
-					// Block instances expose only their "Id" at runtime, so this is the one child
-					// of the scope entry.
-					yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
-				}
-			}
 		}
 		public sealed partial class Button: AbstractSubmitWidget, IButton {
 			public sealed new partial class Kind: AbstractSubmitWidgetKind<Button.Kind> {

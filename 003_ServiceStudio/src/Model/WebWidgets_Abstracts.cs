@@ -28,7 +28,6 @@ namespace ServiceStudio.Model
     {
 
         [CheckInvariants]
-        [SSSerializable(AbstractWebBlockInstance.Kind.InstanceSafe)]
         public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IWebBlockInstanceWidget, IPlaceholdersConsumer, IWidgetWithVariables, IParent<PlaceholderArgument>, IParent<ReferenceParameterArgument>
         {
 

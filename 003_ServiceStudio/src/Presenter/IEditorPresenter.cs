@@ -8,6 +8,11 @@ namespace ServiceStudio.Presenter {
     /// </summary>
     public interface IEditorPresenter : IPresenter, IBasePresenter {
 
+        /// <summary>
+        /// The object this editor shows; null when it shows none.
+        /// </summary>
+        AbstractObject ObjectInEdition { get; }
+
         PropertyDescriptor PropertyInEdition { get; }
 
         void StartInPlaceTextEditingOnSelectedObject();

@@ -108,6 +108,11 @@ namespace ServiceStudio.Presenter {
         /// </summary>
         void OnAfterNewObjectChild(CommandResult cmdResult);
 
+        /// <summary>
+        /// Tells whether the object is a root of this presenter's tree.
+        /// </summary>
+        bool IsRoot(AbstractObject obj);
+
 
         /// <summary>
         /// Releases the presenter; it should not be used afterwards.

@@ -61,5 +61,7 @@ namespace ServiceStudio.Properties
         public static string PointerLocation_BottomRightValueDescription => Get(nameof(PointerLocation_BottomRightValueDescription));
         public static string PointerLocation_TopLeftValueDescription => Get(nameof(PointerLocation_TopLeftValueDescription));
         public static string PointerLocation_TopRightValueDescription => Get(nameof(PointerLocation_TopRightValueDescription));
+        public static string ElementProperty_IsAsyncDescription => Get(nameof(ElementProperty_IsAsyncDescription));
+        public static string ElementProperty_IsAsyncOverrideDescription => Get(nameof(ElementProperty_IsAsyncOverrideDescription));
     }
 }

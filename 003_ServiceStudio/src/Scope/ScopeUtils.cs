@@ -229,7 +229,7 @@ namespace ServiceStudio.Scope
             return iteratorWidget.AsAbstractWidget.Name != null && listIdentifier.StartsWith(iteratorWidget.AsAbstractWidget.Name);
         }
 
-        public static IWebCustomPlaceholderWidget FindClosestIterator(AbstractObject obj)
+        public static IWebCustomPlaceholderWidget FindClosestIterator(this AbstractObject obj)
         {
             return FindClosestIterator(obj, _ => true);
         }

@@ -221,5 +221,19 @@ namespace ServiceStudio.Serialization
         private const string CorruptedWidgetText = "Widget '{0}' was corrupted and could not be upgraded correctly";
         private const string CorruptedWidgetExtraText = "Replace this expression with a manually recreated widget following the original design on Service Studio {0}.";
         private const string CorruptedReferenceWidgetText = "Widget '{0}' could not be upgraded. Refresh this reference in order to properly see the preview.";
+
+        /// <summary>
+        /// Puts an expression widget where an upgrade step removed a corrupt widget, whose
+        /// text names that widget and tells how to recreate it: by hand, following the design of the Service Studio
+        /// version that last upgraded the module, or, inside a reference, by refreshing the reference.
+        /// </summary>
+        internal static void AddCorruptWidgetPlaceholder(AbstractObject parent, string widgetName)
+        {
+            var message = parent.IsOrIsInside<ServiceStudio.Model.Interfaces.ITopLevelReferenceElement>()
+                ? string.Format(CorruptedReferenceWidgetText, widgetName)
+                : string.Format(CorruptedWidgetText, widgetName) + ". " + string.Format(CorruptedWidgetExtraText, parent.OwnerESpace?.LastUpgradeVersion);
+            var placeholder = new WebWidgets.InlineExpression((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractTopLevelWidget>)parent, null);
+            ServiceStudio.Expressions.AbstractExpression.SetExpression(placeholder, WebWidgets.InlineExpression.ValuePropertyDescriptor, "\"" + message.Replace("\"", "\"\"") + "\"");
+        }
     }
 }

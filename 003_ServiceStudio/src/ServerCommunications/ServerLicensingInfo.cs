@@ -76,7 +76,7 @@ namespace ServiceStudio.ServerCommunications {
 			handshakeData.TryGetValue("LicenseType", out licenseType);
 			if (StringUtils.IsEmpty(licenseType))
 				licenseType = "None";
-			this.LicenseType = licenseType.TryParseLicenseType();
+			this.LicenseType = LicenseTypeExtensions.TryParseLicenseType(licenseType);
 
 			String sandboxMode;
 			handshakeData.TryGetValue("SandboxMode", out sandboxMode);
@@ -191,8 +191,8 @@ namespace ServiceStudio.ServerCommunications {
 		/// are never stamped.
 		/// </summary>
 		public static void MarkESpaceIPP(IBaseAggregatorPresenter aggregator, ESpace eSpace) {
-			PlatformAssert.ArgumentNotNull(eSpace, "eSpace");
-			CommonAssert.AssertArgumentIsTrue(!ESpaceInstances.IsUnregisteredESpace(eSpace));
+			DebugExtensions.MustBeSet(eSpace, "eSpace");
+			DebugExtensions.MustBeTrue(!ESpaceInstances.IsUnregisteredESpace(eSpace));
 
 			if (Constants.IsProtectedESpace(eSpace.Key) || Constants.IsContentESpace(eSpace.Key))
 				return;
@@ -222,7 +222,7 @@ namespace ServiceStudio.ServerCommunications {
 		public static Boolean CheckLocalForeignCodes(IBaseAggregatorPresenter aggregator, String localActivationCode, String foreignActivationCode, ServerLicensingInfoCheckType checkType, ESpace localESpace) {
 			// localESpace must be null exactly when checkType is Merge. A merge has no local
 			// eSpace to stamp with a code.
-			PlatformAssert.Assert(localESpace == null == (checkType == ServerLicensingInfoCheckType.Merge),
+			DebugExtensions.MustBeTrue(localESpace == null == (checkType == ServerLicensingInfoCheckType.Merge),
 				"localESpace should only be null in 'merge', but is outside of it!");
 			Action onError = null;
 

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using TypeKind = BridaNia.Model.Plugins.TypeKind;
-using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.UIProviders
 {
@@ -127,7 +127,7 @@ namespace ServiceStudio.UIProviders
             Type plugin = typeof(WidgetDescriptor);
             var implementation = Implementations.GetValueOrDefault(plugin);
             if (implementation != Guid.Empty)
-                return (WidgetDescriptor)PluginProvider.GetImplementation(implementation);
+                return (WidgetDescriptor)(object)PluginProvider.GetImplementation(implementation);
 
             throw new InvalidOperationException(@"No implementation found for " + plugin.FullName);
         }
@@ -183,8 +183,8 @@ namespace ServiceStudio.UIProviders
         // read-only at runtime
         private static readonly Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, global::ServiceStudio.PluginAPI.Model.UI.IWidget>> NRInterfaceToCreateActionMap = new Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, IWidget>>()
         {
-            { typeof(IText), p => p.NewText() },
-            { typeof(IIf), p => p.NewIf() }
+            { typeof(IText), p => (IWidget)new NRWebWidgets.Text(p, (string)null) },
+            { typeof(IIf), p => (IWidget)new NRWebWidgets.If(p, (string)null) }
         };
 
         /// <summary>

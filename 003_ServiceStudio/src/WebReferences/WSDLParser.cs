@@ -538,7 +538,13 @@ namespace ServiceStudio.WebReferences {
 
 
         #region Classes
-        public sealed class ExistingObjectsMapper { }
+        public sealed class ExistingObjectsMapper {
+            /// <summary>
+            /// The static entities of the existing web reference with the objects that use them, so
+            /// that a refresh keeps those usages; null when none are given.
+            /// </summary>
+            public IEnumerable<Pair<Entity, ServiceStudio.Model.Interfaces.IObject>> StaticEntitiesUsages { get; set; }
+        }
         #endregion Classes
     }
 }

@@ -256,7 +256,11 @@ namespace ServiceStudio.Common.FeatureManagement
             ReloadTemplateBundlesOnlyWhenChangedKey = "28d5a699-a59e-53f5-9f5e-8061472ab939" /* "ReloadTemplateBundlesOnlyWhenChanged" */,
             CacheSizePropertyValidationRegexesKey = "f8af556c-9c3e-552a-b662-d438a7a0ddcb" /* "CacheSizePropertyValidationRegexes" */,
             FixStackOverflowInTreeSiblingWalksKey = "20b94fbf-7dc1-526b-862d-d7d7b61597d7" /* "FixStackOverflowInTreeSiblingWalks" */,
-            FixStackOverflowInSelectionOrderingKey = "642ff7e2-5d1d-5d47-83bb-92cdd117b6fe" /* "FixStackOverflowInSelectionOrdering" */;
+            FixStackOverflowInSelectionOrderingKey = "642ff7e2-5d1d-5d47-83bb-92cdd117b6fe" /* "FixStackOverflowInSelectionOrdering" */,
+            Merge_CalculateCommonVersionsConsideringDatesKey = "43fdc2fd-0389-4188-a938-5ee145d30e27" /* "Merge_CalculateCommonVersionsConsideringDates" */ /* chosen: the tree holds no value for this */,
+            Merge_FixWrongBaseVersionCalculatedAfterRevertsKey = "a50249f2-5296-41b2-a6d1-cd6478627288" /* "Merge_FixWrongBaseVersionCalculatedAfterReverts" */ /* chosen: the tree holds no value for this */,
+            OmlStorageReadProtectionKey = "8eb8639b-6bd6-4cd0-acf4-e00f248400c3" /* "OmlStorageReadProtection" */ /* chosen: the tree holds no value for this */,
+            FixIdAttributeInEntityActionsKey = "4c56ea8b-1892-4956-a535-6b52ff79ad57" /* "FixIdAttributeInEntityActions" */ /* chosen: the tree holds no value for this */;
         #endregion
 
         /// <summary>
@@ -784,6 +788,10 @@ namespace ServiceStudio.Common.FeatureManagement
         public bool FixShortcutKeyReplayErrorHandling => GetValue<bool>(FixShortcutKeyReplayErrorHandlingKey);
 
         public bool Merge_SelectAll => GetValue<bool>(Merge_SelectAllKey);
+        public bool Merge_CalculateCommonVersionsConsideringDates => GetValue<bool>(Merge_CalculateCommonVersionsConsideringDatesKey);
+        public bool Merge_FixWrongBaseVersionCalculatedAfterReverts => GetValue<bool>(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey);
+        public bool OmlStorageReadProtection => GetValue<bool>(OmlStorageReadProtectionKey);
+        public bool FixIdAttributeInEntityActions => GetValue<bool>(FixIdAttributeInEntityActionsKey);
 
         public bool DeprecateServicePointManagerUsages => GetValue<bool>(DeprecateServicePointManagerUsagesKey);
 
@@ -1035,6 +1043,10 @@ namespace ServiceStudio.Common.FeatureManagement
             new Feature(UseNewSystemTrackedClipboardKey, false),
             new Feature(FixShortcutKeyReplayErrorHandlingKey, false),
             new Feature(Merge_SelectAllKey, false),
+            new Feature(Merge_CalculateCommonVersionsConsideringDatesKey, false),
+            new Feature(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey, false),
+            new Feature(OmlStorageReadProtectionKey, false),
+            new Feature(FixIdAttributeInEntityActionsKey, false),
             new Feature(DeprecateServicePointManagerUsagesKey, false),
             new Feature(FixNestedRecordsMarkingModuleAsModifiedOnLoadKey, false),
             new Feature(OpenMergeCommandResultsOnlyInMergeWindowKey, false),
@@ -1282,6 +1294,10 @@ namespace ServiceStudio.Common.FeatureManagement
             new FeatureToggle<bool>(UseNewSystemTrackedClipboardKey, false, null),
             new FeatureToggle<bool>(FixShortcutKeyReplayErrorHandlingKey, false, null),
             new FeatureToggle<bool>(Merge_SelectAllKey, false, null),
+            new FeatureToggle<bool>(Merge_CalculateCommonVersionsConsideringDatesKey, false, null),
+            new FeatureToggle<bool>(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey, false, null),
+            new FeatureToggle<bool>(OmlStorageReadProtectionKey, false, null),
+            new FeatureToggle<bool>(FixIdAttributeInEntityActionsKey, false, null),
             new FeatureToggle<bool>(DeprecateServicePointManagerUsagesKey, false, null),
             new FeatureToggle<bool>(FixNestedRecordsMarkingModuleAsModifiedOnLoadKey, true, null),
             new FeatureToggle<bool>(OpenMergeCommandResultsOnlyInMergeWindowKey, true, null),

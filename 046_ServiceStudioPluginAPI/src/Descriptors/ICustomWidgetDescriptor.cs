@@ -34,6 +34,10 @@ namespace ServiceStudio.PluginAPI.Descriptors
         string GetPlaceholderDisplayName(string placeholderName);
         string GetPlaceholderIcon(string placeholderName);
         IWidgetRenderingDefinition WidgetRenderingDefinition { get; }
+        /// <summary>
+        /// The property that switches the widget between its expanded and collapsed design modes, or null when it has none.
+        /// </summary>
+        ServiceStudio.PluginAPI.Descriptors.Properties.BooleanProperty DesignModeProperty { get; }
         void OnAfterChildWidgetAdded(IPlaceholderWidget placeholder);
         void OnAfterChildWidgetRemoved(IPlaceholderWidget placeholder);
         void FixOnImport(ICustomWidget widget);

@@ -5,7 +5,7 @@ namespace ServiceStudio.PluginAPI.Model
     /// <summary>
     /// A field (attribute) of a structure or entity.
     /// </summary>
-    public interface IStructureField : IModelObjectWithType, IReferenceableObject, IModelObjectWithName
+    public interface IStructureField : IModelObjectWithType, IReferenceableObject, IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType
     {
         IStructureType ParentStructure { get; }
         int? Length { get; set; }

@@ -233,9 +233,6 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum DisplayColumns {
 		One,
 		Two,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
-		TwoColumns = 2,
-		OneColumn = 3,
 	}
 
 	/// <summary>
@@ -370,6 +367,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Unset = 8,
 		Inherited = 9,
 		Automatic = 10,
+		Absolute = 11,
 		Fixed = 11,
 		Auto = 12,
 		Column = 13,

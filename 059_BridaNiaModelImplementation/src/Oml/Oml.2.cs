@@ -505,6 +505,13 @@ namespace BridaNia.Model.Implementation.Oml {
 		{
 			return GetFragmentFileName (key, collectionIndex.ToString ());
 		}
+		/// <summary>
+		/// The name of the fragment that holds the collection of the object with the given key.
+		/// </summary>
+		public String GetFragmentName(ObjectKey key, CollectionIndex collectionIndex)
+		{
+			return GetFragmentFileName (key, collectionIndex);
+		}
 		private String GetFragmentFileName(ObjectKey key, String collectionIndex)
 		{
 			DebugExtensions.MustBeSet(key);
@@ -578,6 +585,58 @@ namespace BridaNia.Model.Implementation.Oml {
 				fragInfo.Dispose();
 			}
 			files.Remove(fragmentName);
+			ClosureMayHaveHoleSinceLastVerifiedSave = true;
+		}
+
+		/// <summary>
+		/// Whether a fragment was deleted since the last save whose reused fragments were all found
+		/// (MarkClosureVerifiedClean); true until the first such save.
+		/// </summary>
+		public bool ClosureMayHaveHoleSinceLastVerifiedSave { get; private set; } = true;
+
+		/// <summary>
+		/// Records that the fragments a save reused were all found, so later saves may skip the
+		/// walk until a fragment is deleted again.
+		/// </summary>
+		public void MarkClosureVerifiedClean()
+		{
+			ClosureMayHaveHoleSinceLastVerifiedSave = false;
+		}
+
+		/// <summary>
+		/// The fragments, among the given ones and those their stubs point to (collections saved
+		/// with HasChildren in a fragment of their own, named after the collection and the key of
+		/// the object holding it), that the OML does not hold. A stub whose object has no Key
+		/// attribute (its key comes from its position) cannot be named here and is not followed.
+		/// </summary>
+		public List<String> FindMissingFragmentsInClosure(IEnumerable<String> fragmentNames)
+		{
+			var missing = new List<String>();
+			var visited = new HashSet<String>();
+			var pending = new Stack<String>(fragmentNames);
+			while (pending.Count > 0)
+			{
+				var fragmentName = pending.Pop();
+				if (!visited.Add(fragmentName))
+					continue;
+				if (!HasFragment(fragmentName))
+				{
+					missing.Add(fragmentName);
+					continue;
+				}
+				XElement root;
+				using (var reader = GetFragmentXmlReader(fragmentName))
+				{
+					root = reader.ToXElement();
+				}
+				foreach (var stub in root.Descendants().Where(e => OmlAttrParser.GetBoolean(e.GetAttribute(ModelAttributeNames.HasChildren))))
+				{
+					var ownerKey = stub.Parent?.GetAttribute(ModelAttributeNames.Key);
+					if (!ownerKey.IsEmpty())
+						pending.Push(GetFragmentFileName(ObjectKey.Parse(ownerKey), stub.Name.LocalName));
+				}
+			}
+			return missing;
 		}
 
 		public void DeleteAllFragments ()

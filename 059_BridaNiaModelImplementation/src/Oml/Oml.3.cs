@@ -667,6 +667,22 @@ namespace BridaNia.Model.Implementation.Oml
         }
 
         /// <summary>
+        /// Thrown when a save would write stubs that point to fragments the OML does not hold.
+        /// </summary>
+        public class MissingFragmentOnSaveException : Exception
+        {
+            /// <summary>
+            /// Names of the missing fragments
+            /// </summary>
+            public IReadOnlyList<string> FragmentNames { get; private set; }
+
+            public MissingFragmentOnSaveException(IEnumerable<string> fragmentNames) : base("The fragments \"" + string.Join("\", \"", fragmentNames) + "\" are referenced by the save but were not found!")
+            {
+                FragmentNames = fragmentNames.ToList();
+            }
+        }
+
+        /// <summary>
         /// Writes elements of an OML fragment.
         /// </summary>
         public class Writer : IDisposable

@@ -266,6 +266,19 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// Removes the first element that matches the predicate; tells whether one was found.
+        /// </summary>
+        public static bool RemoveFirst<T>(this IList<T> list, Func<T, bool> predicate) {
+            for (int i = 0; i < list.Count; i++) {
+                if (predicate(list[i])) {
+                    list.RemoveAt(i);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Removes the last element of the list and returns it; the list must not be empty.
         /// </summary>
         public static T RemoveLast<T>(this IList<T> list) {
@@ -349,6 +362,35 @@ namespace BridaNia.RuntimeCommon {
             return -1;
         }
 
+        /// <summary>
+        /// True when the sequence begins with the elements of prefix, in the same order (an empty prefix always matches).
+        /// </summary>
+        public static bool StartsWith<T>(this IEnumerable<T> collection, IEnumerable<T> prefix) {
+            var comparer = EqualityComparer<T>.Default;
+            using (var items = collection.GetEnumerator()) {
+                foreach (var expected in prefix) {
+                    if (!items.MoveNext() || !comparer.Equals(items.Current, expected)) {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The position and the element of the first element that matches, or null when none does.
+        /// </summary>
+        public static Pair<int, T> GetIndexOfAndObject<T>(this IEnumerable<T> collection, Predicate<T> predicate) {
+            int index = 0;
+            foreach (var x in collection) {
+                if (predicate(x)) {
+                    return Pair.Create(index, x);
+                }
+                index++;
+            }
+            return null;
+        }
+
         public static bool ArrayEquals<T>(this T[] array, T[] other) {
             if (ReferenceEquals(array, other)) {
                 return true;
@@ -402,6 +444,18 @@ namespace BridaNia.RuntimeCommon {
 
         public static TValue GetValueOrDefault<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) {
             return dictionary.TryGetValue(key, out TValue value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// The value of the key; when the key is not there, the value that valueFactory makes is
+        /// added under it first.
+        /// </summary>
+        public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, Func<TValue> valueFactory) {
+            if (!dictionary.TryGetValue(key, out TValue value)) {
+                value = valueFactory();
+                dictionary.Add(key, value);
+            }
+            return value;
         }
 
         /// <summary>

@@ -183,6 +183,8 @@ namespace BridaNia.RuntimeCommon {
         public static readonly ObjectKey SanitizationExtensionKey = ObjectKey.Parse("c36e9646-0caf-4510-ad35-28a8b97c28b8");
         public static readonly ObjectKey SAPDevServiceEspacekey = ObjectKey.Parse("262558c3-89cf-4784-9a16-caa89d8aa547");
         public static readonly ObjectKey SAPDevServiceExtensionExtensionKey = ObjectKey.Parse("F8023913-1B82-403E-9EA4-37C0D8F21146");
+        /// <summary>The plugin id of the SAP client descriptor (its CustomObject guid in the SAP plugin).</summary>
+        public static readonly Guid SAPClientPluginKey = new Guid("5F662C9F-4ABD-4B70-97DD-CDBC45BB8BE1");
         public static readonly ObjectKey SecurityUtilsEspaceKey = ObjectKey.Parse("8965217a-12ad-4119-a15b-3d4a434e9d67");
         public static readonly ObjectKey SOAPDevServiceEspacekey = ObjectKey.Parse("38eb1f7b-595a-4982-a6cc-55cbd7888afe");
         public static readonly ObjectKey SOAPDevServiceExtensionExtensionKey = ObjectKey.Parse("4989fc76-2b27-43fe-8608-34f5fd534eb8");

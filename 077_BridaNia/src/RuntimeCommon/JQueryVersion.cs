@@ -22,6 +22,27 @@ namespace BridaNia.RuntimeCommon {
         Latest = 10,
     }
 
+    public static class JQueryVersionUtils {
+
+        /// <summary>
+        /// The version that a text names, as the enum member's name or its display name (case is
+        /// ignored); NotApplicable for an empty text or one that names no version.
+        /// </summary>
+        public static JQueryVersion ParseFromString(string text) {
+            if (string.IsNullOrWhiteSpace(text)) {
+                return JQueryVersion.NotApplicable;
+            }
+            text = text.Trim();
+            foreach (JQueryVersion version in Enum.GetValues(typeof(JQueryVersion))) {
+                if (string.Equals(version.ToString(), text, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(version.DisplayName(), text, StringComparison.OrdinalIgnoreCase)) {
+                    return version;
+                }
+            }
+            return JQueryVersion.NotApplicable;
+        }
+    }
+
     public static class DisplayNames {
 
         /// <summary>

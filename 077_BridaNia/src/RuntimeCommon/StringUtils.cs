@@ -303,6 +303,44 @@ namespace BridaNia.RuntimeCommon {
 
         #endregion
 
+        #region Source text (JavaScript, CSS)
+
+        private static readonly Regex BlockCommentsRegex = new Regex(@"/\*.*?\*/", RegexOptions.Compiled | RegexOptions.Singleline);
+        private static readonly Regex LineCommentsRegex = new Regex(@"//[^\r\n]*", RegexOptions.Compiled);
+        private static readonly Regex StringLiteralsRegex = new Regex(@"""(?:[^""\\\r\n]|\\.)*""|'(?:[^'\\\r\n]|\\.)*'", RegexOptions.Compiled);
+
+        /// <summary>
+        /// The text with each /* ... */ comment replaced by what the replacer gives (removed when there is none).
+        /// </summary>
+        public static string WithoutBlockComments(this string str, MatchEvaluator replacer = null) {
+            return str == null ? string.Empty : BlockCommentsRegex.Replace(str, replacer ?? (m => string.Empty));
+        }
+
+        /// <summary>
+        /// Calls the action with each /* ... */ comment of the text, in order.
+        /// </summary>
+        public static void ForEachBlockComment(this string str, Action<Match> action) {
+            foreach (Match match in BlockCommentsRegex.Matches(str ?? string.Empty)) {
+                action(match);
+            }
+        }
+
+        /// <summary>
+        /// The text with each // comment, up to the end of its line, removed.
+        /// </summary>
+        public static string WithoutLineComments(this string str) {
+            return str == null ? string.Empty : LineCommentsRegex.Replace(str, string.Empty);
+        }
+
+        /// <summary>
+        /// The text with each single- or double-quoted string literal (escapes included) replaced by what the replacer gives.
+        /// </summary>
+        public static string ReplaceStringLiterals(this string str, MatchEvaluator replacer) {
+            return str == null ? string.Empty : StringLiteralsRegex.Replace(str, replacer);
+        }
+
+        #endregion
+
         #region Cutting
 
         public static string Left(this string str, int length) {

@@ -54,6 +54,14 @@ namespace BridaNia.Model.Expressions {
         ITypeSignature Type { get; }
     }
 
+    public partial interface IIntegerLiteral : IExpressionElement {
+        int Value { get; }
+    }
+
+    public partial interface ILongLiteral : IExpressionElement {
+        long Value { get; }
+    }
+
     public partial interface ITextLiteral : IObject {
         string Value { get; }
     }

@@ -37,6 +37,15 @@ namespace ServiceStudio.Commands.IntelliWarp
         static readonly UIDropDispatcher UIDropDispatcher;
         static readonly OSTraceSwitch IntelliWarpTrace;
 
+        // PluginProvider.GetCommand looks commands up by the full name of their type.
+        const string CreateScaffoldScreenFromTemplateCommand = "ServiceStudio.Plugin.ScreenTemplates.Commands.CreateScaffoldScreenFromTemplate";
+        // The smart assistant finds the wrapper under "EntityActions." + this entity action's name.
+        const string CreateOrUpdateEntityActionName = "CreateOrUpdateEntity";
+        // Horizontal and vertical step between the nodes laid out here, the same step as ClientScreenActionFlow's.
+        // chosen: the tree holds no value for this
+        private readonly int xSpacing = 1500;
+        private readonly int ySpacing = 1500;
+
         static IntelliWarpProviderWebFlow()
         {
             // The dispatcher registrations must happen before any drop, because
@@ -256,7 +265,7 @@ namespace ServiceStudio.Commands.IntelliWarp
 
         private Icon getIcon(IEspace espace)
         {
-            if (espace.IsMobileEspace)
+            if (BridaNia.Model.Plugins.SegmentationUtil.IsMobile(espace.ESpaceType))
             {
                 // Mobile and web modules show different base flow icons, both with the stars
                 // overlay.
@@ -294,7 +303,7 @@ namespace ServiceStudio.Commands.IntelliWarp
                     IntelliWarpTrace.WriteLineVerbose("Dropping entity to the widget");
                     // The entity is dropped as a fresh drop limited to no prior check, into the
                     // widget's best target inside its content placeholder.
-                    UIDropDispatcher.Handle(customWidgetTable.CustomWidgetDescriptor, new DropParameters(dropParameters.ObjectBeingDragged, dropParameters.DropTargetPresenter, AllowedDropTypes.All, false, dropParameters.OriginalDropTarget), screen, customWidgetTable, customWidgetTable.GetBestDropTarget(), DropRelativePosition.InsideContentPlaceholder);
+                    UIDropDispatcher.Handle((IUIDropHandler)customWidgetTable.CustomWidgetDescriptor, new DropParameters(dropParameters.ObjectBeingDragged, dropParameters.DropTargetPresenter, AllowedDropTypes.All, false, dropParameters.OriginalDropTarget), screen, customWidgetTable, customWidgetTable.GetBestDropTarget(), DropRelativePosition.InsideContentPlaceholder);
                 }
             }
             else

@@ -116,7 +116,7 @@ public static partial class LegacyIntelliWarpModelExtensions
 
         convertToGridProp.Delete();
 
-        if (gw.EffectiveWidth == EffectiveWidthType.Absolute)
+        if (gw.EffectiveWidth == BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Absolute)
         {
             // currently don't handle the case of widgets with absolute width
             return;
@@ -214,7 +214,7 @@ public static partial class LegacyIntelliWarpModelExtensions
     {
         Type clone = null;
         // Cloning runs inside this wrapper so healed objects created during cloning are ignored.
-        aggregator.IgnoreHealedObjectsIn(() => { clone = (Type)template.CloneObject(newParent); });
+        UndoManager.IgnoreHealedObjectsIn(aggregator, () => { clone = (Type)ObjectCloner.CloneObject(template, newParent); });
         return clone;
     }
 

@@ -75,9 +75,39 @@ namespace ServiceStudio.Expressions.ExpressionElements
                 : (IExpressionElement)new LongLiteral(this, (long) ActualValue);
 
         /// <summary>
+        /// The model API object members of the adapters below: they stand for the literal element,
+        /// so these are the literal's own; an adapter has no children.
+        /// </summary>
+        abstract class ModelAPILiteral : BridaNia.Model.IObject
+        {
+            private readonly BridaNia.Model.IObject literal;
+
+            protected ModelAPILiteral(IntegerLiteral literal)
+            {
+                this.literal = literal;
+            }
+
+            IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObjectSignature.Children => Enumerable.Empty<BridaNia.Model.IObjectSignature>();
+            IEnumerable<T> BridaNia.Model.IObjectSignature.GetAllDescendantsOfType<T>() => Enumerable.Empty<T>();
+            void BridaNia.Model.IObjectSignature.Delete() => literal.Delete();
+            string BridaNia.Model.IObjectSignature.Digest => literal.Digest;
+            BridaNia.Model.IESpace BridaNia.Model.IObjectSignature.GetESpace() => literal.GetESpace();
+            Type BridaNia.Model.IObjectSignature.GetInterface() => literal.GetInterface();
+            IEnumerable<BridaNia.Model.IValidationMessage> BridaNia.Model.IObjectSignature.GetValidationMessages(bool includeMessagesFromDescendants) => literal.GetValidationMessages(includeMessagesFromDescendants);
+            BridaNia.Model.IGlobalKey BridaNia.Model.IObjectSignature.GlobalKey => literal.GlobalKey;
+            bool BridaNia.Model.IObjectSignature.IsValid => literal.IsValid;
+            BridaNia.Model.IKey BridaNia.Model.IObjectSignature.ObjectKey => literal.ObjectKey;
+            BridaNia.Model.IObjectSignature BridaNia.Model.IObjectSignature.Parent => literal.Parent;
+            bool BridaNia.Model.IObjectSignature.WasDeleted => literal.WasDeleted;
+            void BridaNia.Model.IObject.DeleteTranslations(BridaNia.Model.Data.ILocale locale) => literal.DeleteTranslations(locale);
+            BridaNia.Model.IObjectSignature BridaNia.Model.IObject.Duplicate(BridaNia.Model.IObjectSignature obj) => literal.Duplicate(obj);
+            IEnumerable<BridaNia.Model.IObjectSignature> BridaNia.Model.IObject.Duplicate(IEnumerable<BridaNia.Model.IObjectSignature> objects) => literal.Duplicate(objects);
+        }
+
+        /// <summary>
         /// Leaf adapter exposing the value to the model API; it has no children.
         /// </summary>
-        class IntLiteral : IIntegerLiteral
+        class IntLiteral : ModelAPILiteral, IIntegerLiteral
         {
             public ITypeSignature Type { get; }
 
@@ -85,14 +115,14 @@ namespace ServiceStudio.Expressions.ExpressionElements
 
             public int Value { get; }
 
-            public IntLiteral(IntegerLiteral literal, int value)
+            public IntLiteral(IntegerLiteral literal, int value) : base(literal)
             {
                 Type = literal.Type?.Type;
                 Value = value;
             }
         }
 
-        class LongLiteral : ILongLiteral
+        class LongLiteral : ModelAPILiteral, ILongLiteral
         {
             public ITypeSignature Type { get; }
 
@@ -100,7 +130,7 @@ namespace ServiceStudio.Expressions.ExpressionElements
 
             public long Value { get; }
 
-            public LongLiteral(IntegerLiteral literal, long value)
+            public LongLiteral(IntegerLiteral literal, long value) : base(literal)
             {
                 Type = literal.Type?.Type;
                 Value = value;

@@ -133,6 +133,19 @@ namespace ServiceStudio.Expressions.ExpressionElements
         }
 
         /// <summary>
+        /// Writes a value in the form a literal of the given type takes in an expression: text
+        /// kinds between quotes, dates and times between '#'; other kinds are returned as they are.
+        /// </summary>
+        public static string FixLiteral(BridaNia.RuntimeCommon.TypeKind typeKind, string value)
+        {
+            if (typeKind.IsOneOf(BridaNia.RuntimeCommon.TypeKind.Text, BridaNia.RuntimeCommon.TypeKind.PhoneNumber, BridaNia.RuntimeCommon.TypeKind.Email))
+                return FixLiteral(value, "\"");
+            if (typeKind.IsOneOf(BridaNia.RuntimeCommon.TypeKind.Date, BridaNia.RuntimeCommon.TypeKind.Time, BridaNia.RuntimeCommon.TypeKind.DateTime))
+                return FixLiteral(value, "#");
+            return value;
+        }
+
+        /// <summary>
         /// Adds the delimiter only on the side missing it: with delimiter "x", "ab" becomes "xabx"
         /// and "xab" becomes "xabx". Empty input, or one already wrapped on both sides, is returned
         /// unchanged.

@@ -59,6 +59,8 @@ namespace ServiceStudio.Framework.Recorder
         IPresenter IPresenterSerializer.Decode(IBaseAggregatorPresenter aggregator, global::ServiceStudio.Model.ESpace activeESpace, string recorded)
         { return (IPresenter)Decode(aggregator, activeESpace, recorded); }
 
+        protected abstract IPresenterConcreteType Decode(IBaseAggregatorPresenter aggregator, global::ServiceStudio.Model.ESpace activeESpace, string recorded);
+
         #endregion
     }
 }

@@ -26,9 +26,9 @@ namespace ServiceStudio.Framework.Recorder
         
         public static string GetPathWithParent(AbstractObject recordable)
         {
-            // In Object mode the path is the absolute compound key, and TryGetObject parses it
+            // In ByKey mode the path is the absolute compound key, and TryGetObject parses it
             // directly because it does not start with ':'.
-            if (Runtime.Instance.Recorder.Type == RuntimeType.Object)
+            if (Runtime.Instance.Recorder.Type == EventRecordingType.ByKey)
             {
                 return recordable.GetAbsoluteKey().ToString();
             }

@@ -70,6 +70,11 @@ namespace ServiceStudio.Framework.Recorder
     private bool skipOpenInBrowser;
     private EventRecordingType type;
 
+    // Full names of the presenter layer's default serializers (ServiceStudio.Presenter.Recorder,
+    // built above this assembly): a recording names a decoder only when it is not the default one.
+    private const string DefaultPresenterDecoderName = "ServiceStudio.Presenter.Recorder.AbstractPresenterSerializer";
+    private const string DefaultPropertyDecoderName = "ServiceStudio.Presenter.Recorder.PropertyDescriptorSerializer";
+
     private static Regex errorLogRegex;
     private static Regex msisdnRegex;
     private static Regex tenantIdRegex;
@@ -261,7 +266,7 @@ namespace ServiceStudio.Framework.Recorder
           IPresenterSerializer targetPresenterSerializer = AutoRegistryPresenterSerializer.TryGetSerializerFor(targetPresenter);
           element.SetAttributeValue(Attributes.TargetPresenter, targetPresenterSerializer.Encode(targetPresenter));
           string targetPresenterDecoderName = targetPresenterSerializer.GetType().FullName;
-          if (targetPresenterDecoderName != typeof(AbstractPresenterSerializer).FullName)
+          if (targetPresenterDecoderName != DefaultPresenterDecoderName)
           {
             element.SetAttributeValue(Attributes.TargetPresenterDecoderName, targetPresenterDecoderName);
           }
@@ -350,7 +355,7 @@ namespace ServiceStudio.Framework.Recorder
               element.SetAttributeValue(Attributes.TargetPresenter, targetFinalPresenterSerializer.Encode(targetPresenterFinal));
               targetPresenterDecoderName = targetFinalPresenterSerializer.GetType().FullName;
             }
-            if (targetPresenterDecoderName != typeof(AbstractPresenterSerializer).FullName)
+            if (targetPresenterDecoderName != DefaultPresenterDecoderName)
             {
               element.SetAttributeValue(Attributes.TargetPresenterDecoderName, targetPresenterDecoderName);
             }
@@ -443,7 +448,7 @@ namespace ServiceStudio.Framework.Recorder
             IRecordableSerializer propSerializer = AutoRegistryRecordableSerializer.GetSerializerFor(propRecordable);
             element.SetAttributeValue(Attributes.Property, propSerializer.Encode(propRecordable));
             string propDecoderName = propSerializer.GetType().FullName;
-            if (propDecoderName != typeof(PropertyDescriptorSerializer).FullName)
+            if (propDecoderName != DefaultPropertyDecoderName)
             {
               element.SetAttributeValue(Attributes.PropertyDecoderName, propDecoderName);
             }
@@ -463,7 +468,7 @@ namespace ServiceStudio.Framework.Recorder
             IPresenterSerializer targetPresenterSerializer = AutoRegistryPresenterSerializer.TryGetSerializerFor(targetPresenter);
             element.SetAttributeValue(Attributes.TargetPresenter, targetPresenterSerializer.Encode(targetPresenter));
             string targetPresenterDecoderName = targetPresenterSerializer.GetType().FullName;
-            if (targetPresenterDecoderName != typeof(AbstractPresenterSerializer).FullName)
+            if (targetPresenterDecoderName != DefaultPresenterDecoderName)
             {
               element.SetAttributeValue(Attributes.TargetPresenterDecoderName, targetPresenterDecoderName);
             }
@@ -540,7 +545,7 @@ namespace ServiceStudio.Framework.Recorder
             IRecordableSerializer propSerializer = AutoRegistryRecordableSerializer.GetSerializerFor(propRecordable);
             element.SetAttributeValue(Attributes.Property, propSerializer.Encode(propRecordable));
             string propDecoderName = propSerializer.GetType().FullName;
-            if (propDecoderName != typeof(PropertyDescriptorSerializer).FullName)
+            if (propDecoderName != DefaultPropertyDecoderName)
             {
               element.SetAttributeValue(Attributes.PropertyDecoderName, propDecoderName);
             }
@@ -629,7 +634,7 @@ namespace ServiceStudio.Framework.Recorder
           {
             IPresenterSerializer targetPresenterSerializer = AutoRegistryPresenterSerializer.TryGetSerializerFor(targetPresenter);
             element.SetAttributeValue(Attributes.TargetPresenter, targetPresenterSerializer.Encode(targetPresenter));
-            if (targetPresenterSerializer.GetType().FullName != typeof(AbstractPresenterSerializer).FullName)
+            if (targetPresenterSerializer.GetType().FullName != DefaultPresenterDecoderName)
             {
               element.SetAttributeValue(Attributes.TargetPresenterDecoderName, targetPresenterSerializer.GetType().FullName);
             }

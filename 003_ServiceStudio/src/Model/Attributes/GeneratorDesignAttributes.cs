@@ -516,4 +516,28 @@ namespace ServiceStudio.Model
 
         public CodeGenData codeGenData;
     }
+
+    // Written on WebWidgets.AbstractTable.EffectiveMarginLeft (Model/AbstractTable.2.cs) as
+    // [EffectiveValueDefinition(DefaultValue = -1, DefaultEnumValue = ...)].
+    [AttributeUsage(AttributeTargets.Property, Inherited = false)]
+    public sealed class EffectiveValueDefinitionAttribute : Attribute
+    {
+        public int DefaultValue { get; set; }
+        public int DefaultEnumValue { get; set; }
+    }
+
+    // Written on Nodes.ForEach (Model/ForEach.cs) as [ModelFactory(typeof(IForEachNode), true)]; the model API
+    // factory (API/ModelFactory.cs) finds its constructors through [ModelAPIConstructor] instead.
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ModelFactoryAttribute : Attribute
+    {
+        public ModelFactoryAttribute(Type apiInterface, bool isDefault)
+        {
+            ApiInterface = apiInterface;
+            IsDefault = isDefault;
+        }
+
+        public Type ApiInterface { get; }
+        public bool IsDefault { get; }
+    }
 }

@@ -93,4 +93,13 @@ namespace ServiceStudio.Model
         {
         }
     }
+
+    /// <summary>
+    /// Marks a method, in debug builds only, as one whose exceptions the debugger should see unhandled by the
+    /// command exception handler (Model/Flows.57.cs). Nothing reads it at run time.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    public sealed class DebuggerDisableCommandExceptionHandlerAttribute : Attribute
+    {
+    }
 }

@@ -6,6 +6,7 @@ namespace ServiceStudio.Model
     public interface IReferenceObjectReferredInLightweightExpressions { } // ReferenceImage.cs
     public interface ICustomObjectWithEventHandlersAndTextResources { } // NRWebWidgets.ReferenceCustomWidget.cs
     public interface IWidgetWithExtendedChildren<T> { } // NRWebWidgets.11.cs
+    public interface ISSChildrenProvider<T> { } // AbstractDataTable.Generated.cs
     public interface IElementContainer { }
     public interface IOutlinedObject { }
     public interface IActivityListWithPropertyAffinity { }
@@ -42,6 +43,9 @@ namespace ServiceStudio.Model
     public interface ICommentNodeInternal { }
     public interface IObjectWithChangeTrackingInternal { }
     public interface IObjectWithIdentifierInternal { }
+
+    // Marker interface that the base list of Nodes.DataSet (Model/DataSet.cs, Model/Nodes.11.cs) names.
+    public interface IDataSetInternal { }
 }
 
 namespace ServiceStudio.Model.Interfaces
@@ -50,6 +54,11 @@ namespace ServiceStudio.Model.Interfaces
     public interface IActionWithProxy { } // ReferenceServiceAPIMethod.cs
     public interface IObjectWithCustomScopeParent { } // NRWebWidgets.16.cs
     public interface IGlobalClientAction { } // AbstractClientActionFlow.2.cs; tested with "is" in NRNodes.Email.cs and NameClashHandler.cs, like IGlobalServerAction
+    public interface ICustomEventHandler { } // CustomEventHandler.cs
+    public interface IExecuteScriptActionConsumerBehavior : IInputParametersConsumerSupportingGenericTypes { } // ExecuteScriptAction.cs: a script action call is the consumer whose generic outputs follow its arguments (ScriptActionCallback.cs, ScopeUtils)
+    public interface ISiblingCreationSource { } // GenericInputParameter.3.cs (parameter type of GetCopyablePropertiesOf, never read)
+    public interface IRecordListToExcelTarget { } // RecordListToExcel.3.cs (typeof test)
+    public interface ISMSPropertiesReferer { } // SMSPattern.cs
 }
 
 namespace ServiceStudio.Model.SuppressErrors

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model.CrossRuntime
             }
 
             // Arguments with no parameter, or with one that is not an input, are dropped.
-            var changedParameters = changedArguments.Select(arg => arg.Parameter).Where(param => param?.IsInput is true);
+            var changedParameters = changedArguments.Select(arg => arg.Parameter).Where(param => (param as IInputOrOutputParameter)?.IsInput is true);
 
             // We consider that a change to a top-level WB input can potentially influence Preview of the current instance
             var onRenderJavascript = webBlockInstance.SourceWebBlock.OnRenderJavascript.Value as ParsedExpression;

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IAjaxRefreshTarget : IReferedByName
+    public interface IAjaxRefreshTarget : IReferableWidget
     {
     }
 }

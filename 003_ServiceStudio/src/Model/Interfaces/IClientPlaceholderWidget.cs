@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IClientPlaceholderWidget : IObject, IArgumentParameter
+    public interface IClientPlaceholderWidget : IObject, IArgumentParameter, IPlaceholderWidget
     {
     }
 }

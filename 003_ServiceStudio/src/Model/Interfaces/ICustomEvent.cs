@@ -3,7 +3,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// Custom event declared by a provider; IsMandatory is the only settable member.
     /// </summary>
-    public interface ICustomEvent : IEvent
+    public interface ICustomEvent : IEvent, IArgumentParametersProvider<IInputParameter>
     {
         public bool IsMandatory { get; set; }
 

@@ -7,5 +7,10 @@ namespace ServiceStudio.Model.Interfaces
     public interface IExecuteActionTarget : IAction, IDownloadAndOpenTarget, IReferedByName
     {
         bool IsVisibleOnReferer(IReferer referer);
+
+        /// <summary>
+        /// Whether a call of the given kind placed in actionFlow may target this action.
+        /// </summary>
+        bool IsVisibleOnActionFlow(Flows.AbstractActionFlow actionFlow, Nodes.AbstractExecuteActionKind kindToMatch);
     }
 }

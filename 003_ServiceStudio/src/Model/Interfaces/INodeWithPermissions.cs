@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INodeWithPermissions : IObject
+    public interface INodeWithPermissions : IObject, IParent<Permission>
     {
         /// <summary>
         /// The roles allowed to reach this node.

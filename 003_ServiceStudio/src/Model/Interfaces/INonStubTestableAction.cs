@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INonStubTestableAction : IAction, IReferedByName
+    public interface INonStubTestableAction : ITestableAction, IAction, IReferedByName
     {
     }
 }

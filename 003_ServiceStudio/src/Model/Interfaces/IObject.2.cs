@@ -6,6 +6,8 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
+// The metadata children of an object with metadata, as every built object holds them (Metadata: ISSSequence<AbstractMetadata>).
+using ChildMetadataSequence = ServiceStudio.Model.ISSSequence<ServiceStudio.Model.AbstractMetadata>;
 
 namespace ServiceStudio.Model.Interfaces {
     /// <summary>
@@ -25,26 +27,11 @@ namespace ServiceStudio.Model.Interfaces {
         }
     }
 
-    public interface IObjectWithMetadata : IObject {
+    public partial interface IObjectWithMetadata : IObject {
         ChildMetadataSequence Metadata {
             get;
             set;
         }
-
-        /*
-         * There are implementors of this interface that are also IObjectWithObjectKind objects.
-         * If an object implements both IObjectWithMetadata and IObjectWithObjectKind but not IObjectWithInternalModel,
-         * then both the ChildFeatureMetadata and AbstractObjectFeatureMetadata will not be null.
-         * On the other hand, if it implements all three interfaces, the ChildFeatureMetadata should be null,
-         * and the AbstractObjectFeatureMetadata should be retrieved from the AbstractInternalModelKind.
-         */
-        global::BridaNia.MetaModel.ModelFeatures.ModelFeature? ChildFeatureMetadata {
-            get;
-        }
-
-        ChildMetadataWrapper AddMetadata(AbstractMetadata metadata);
-
-        bool IsMetadataApplicable(AbstractMetadata metadata);
     }
 
     public interface IObjectWithNoMetadata : IObject {

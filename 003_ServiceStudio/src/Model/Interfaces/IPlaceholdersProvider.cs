@@ -1,8 +1,12 @@
+using System.Collections.Generic;
+
 namespace ServiceStudio.Model.Interfaces
 {
+    /// <summary>
+    /// An element whose content declares placeholders that its instances fill with arguments.
+    /// </summary>
     public interface IPlaceholdersProvider
     {
-        ISSCollection<IClientPlaceholderWidget> Placeholders { get; }
-        ISSCollection<IPlaceholderWidget> PlaceholderReferences { get; }
+        IEnumerable<IPlaceholderWidget> Placeholders { get; }
     }
 }

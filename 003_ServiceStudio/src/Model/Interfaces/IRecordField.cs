@@ -9,5 +9,6 @@ namespace ServiceStudio.Model.Interfaces
     {
         PreviousValue AttributePreviousType { get; }
         string AttributeName { get; }
+        AbstractType AttributeType { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IReferableWidget
+    public interface IReferableWidget : IReferedByName
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IServerPlaceholderArgumentWidget
+    public interface IServerPlaceholderArgumentWidget : IArgument<IServerPlaceholderWidget>
     {
     }
 }

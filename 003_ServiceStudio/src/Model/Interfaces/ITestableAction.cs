@@ -30,5 +30,12 @@ namespace ServiceStudio.Model.Interfaces
         /// Marks the test cases built on this action as out of date so they are validated again.
         /// </summary>
         void InvalidateDependentTestCases();
+
+        /// <summary>
+        /// The user actions that call this action, directly or through other actions, and the test
+        /// cases that run them or this action.
+        /// </summary>
+        System.Collections.Generic.IEnumerable<Flows.AbstractUserAction> GetDependentUserActions();
+        System.Collections.Generic.IEnumerable<TestFlows.AbstractTestCase> GetDependentTestCases();
     }
 }

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model.Interfaces
 	/// A theme holds style sheets, a grid configuration and layout blocks, and it can inherit from
 	/// a base theme.
 	/// </summary>
-	public interface ITheme : IObjectWithPropertiesReferedByName, IReferer, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues
+	public interface ITheme : IObjectWithPropertiesReferedByName, IReferer, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IObjectWithThemeValues, ServiceStudio.PluginAPI.Model.UI.ITheme
 	{
 		/// <summary>
 		/// The theme this one inherits from; the chain of base themes can loop, which HasLoop

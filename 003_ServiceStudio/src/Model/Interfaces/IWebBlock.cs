@@ -31,5 +31,6 @@ namespace ServiceStudio.Model.Interfaces
 		/// </summary>
 		void SynchronizePlaceholderProviderArguments();
 		bool HasDesigntimeJavascript { get; }
+		RichJavaScript OnRenderJavascript { get; }
 	}
 }

@@ -7,5 +7,10 @@ namespace ServiceStudio.Model.Interfaces {
         /// The content kind used to decide what may be placed inside this node.
         /// </summary>
         ICommonWebContentNodeKind CommonWebContentNodeKind { get; }
+
+        /// <summary>
+        /// The links that leave this node in its flow.
+        /// </summary>
+        ISSCollection<AbstractLink> Links { get; }
     }
 }

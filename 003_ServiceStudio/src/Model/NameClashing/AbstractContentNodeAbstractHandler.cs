@@ -27,7 +27,7 @@ namespace ServiceStudio.Model.NameClashing{
         /// preparation names.
         /// </summary>
         private static IEnumerable<string> GetCommonNamesToNameClashAgainstChildObj(NRAbstractContentNode node, AbstractObject child){
-            return node.OwnerESpace.GetGlobalScopeNames(node)
+            return NameClashHandler.GetGlobalScopeNames(node.OwnerESpace, node, false, false, false)
                        .Concat(node.GetAllNamesInsideObjOfType<AbstractVariable>(child))
                        .Concat(node.GetAllNamesInsideObjOfType<IViewDataSourceWithDataFetchStatus>(child))
                        .Concat(node.AllWidgets.OfType<IObjectWithWritableName>().Where(namedWidget => namedWidget.AsAbstractObject != child
@@ -35,7 +35,7 @@ namespace ServiceStudio.Model.NameClashing{
         }
 
         private static IEnumerable<string> GetCommonNamesToNameClashAgainstChildObj(AbstractContentNode node, AbstractObject child){
-            var objectNames = node.OwnerESpace.GetGlobalScopeNames(node);
+            var objectNames = NameClashHandler.GetGlobalScopeNames(node.OwnerESpace, node, false, false, false);
             objectNames = objectNames.Concat(node.GetAllNamesInsideObjOfType<AbstractVariable>(child));
 
             // Only nodes with a preparation add its inner names, minus the child's.

@@ -2,6 +2,6 @@ namespace ServiceStudio.Model.NameClashing {
     /// <summary>
     /// External sites use the flow-wide node name rule.
     /// </summary>
-    public sealed class WebExternalSiteHandler : UniqueNodeNameAbstractHandler<WebExternalSiteHandler, WebExternalSite> {
+    public sealed class WebExternalSiteHandler : UniqueNodeNameAbstractHandler<WebExternalSiteHandler, Nodes.WebExternalSite> {
     }
 }

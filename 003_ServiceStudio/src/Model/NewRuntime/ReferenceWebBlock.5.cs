@@ -23,7 +23,6 @@ namespace ServiceStudio.Model.NewRuntime
 
     #region Object
 
-    [ServiceStudioObject(Icon = Icon.WebBlockReference, HiddenGeneric = true)]
     public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock,
         IClientWebBlock, ITopLevelReferenceElement, IWebBlock, IMobileBlockSignature,
         IInputParametersProvider, IReferedByName, IPlaceholdersProvider, IWebWidgetOwner,
@@ -428,7 +427,7 @@ namespace ServiceStudio.Model.NewRuntime
                                       changeType == ContentObjectChangeType.Children ? CacheType.WebBlockPreviewChildren : 
                                       CacheType.WebBlockPreviewChildCollections;
                 
-                this.CreateInvalidateCache(cacheType, obj => obj.IncreasePreviewGeneration(changeType));
+                CreateInvalidateCache(this, cacheType, obj => obj.IncreasePreviewGeneration(changeType));
             }
         }
 

@@ -1,3 +1,5 @@
+        // Class attribute of this design (moved here from ReferenceWebBlock.5.cs): ServiceStudioObject and Icon.WebBlockReference exist nowhere.
+        // [ServiceStudioObject(Icon = Icon.WebBlockReference, HiddenGeneric = true)]
 
         #region Interface Collections
         

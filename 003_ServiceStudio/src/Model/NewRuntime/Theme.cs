@@ -27,7 +27,7 @@ using static BridaNia.Model.Enumerations.CultureExtensions;
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>
+    public sealed partial class Theme : AbstractTheme, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.InvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.ThemeValues>, ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebStyleSheet>
     {
         // Set while the grid properties are being assigned, so the updates they raise don't re-enter.
         internal bool settingGridProperties;
@@ -2448,7 +2448,7 @@ namespace ServiceStudio.Model.NewRuntime
         private void InvalidateAffectedEmailScreens()
         {
             GetAllAffectedWebFlows()
-                .SelectMany(f => f.Nodes.OfType<EmailScreen>())
+                .SelectMany(f => f.Nodes.OfType<NRNodes.EmailScreen>())
                 .Apply(m => m.InvalidateSelfVerifyCache());
         }
 

@@ -100,6 +100,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
         public static PredefinedValue NoValue = new PredefinedValue("(None)", Icon.Empty, null, true);
 
         public const string SuggestionsDisplayValue = "Suggestions";
+        // chosen: the tree holds no value for this (the category of the platform's own designer properties, SendEmail.Designer.cs)
+        public const string BridaNiaCategory = "BridaNia";
         private static Icon FunctionIcon = new Icon("ServiceStudio.Framework/Images/Function.ico", true);
 
         public virtual string GetGroup(IObject obj)

@@ -20,6 +20,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
         private readonly Action<ObjectType, TypeClass> propertySetter;
         private TypePropertyDescriptor<ObjectType, TypeClass> typeProperty;
         private bool dataTypePropertyIsOmitted;
+        // chosen: the tree holds no value for this (GetDisplayName: for basic lists the edited value is an element type)
+        private const string DisplayNameForListTypes = "Element Type";
         /// <summary>
         /// The explicit interface member exposes the companion type descriptor so callers can reach
         /// the outer data type property from this record/list descriptor.

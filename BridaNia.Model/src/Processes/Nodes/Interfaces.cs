@@ -77,7 +77,7 @@ namespace BridaNia.Model.Processes.Nodes {
 
     public partial interface IDecisionNode : IFlowNode, IObject {
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
-        T CreateNode<T>(string name = null, IKey key = null);
+        T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
         string Description { get; set; }
         string Label { get; set; }
         IEnumerable<ILocalVariable> LocalVariables { get; }

@@ -50,7 +50,7 @@ namespace ServiceStudio.Framework.DependencyInjection.ServicesImplementation
                 // runs only when one exists.
                 var sucesorNodes = webFlow.NodesShownInESpaceTree.OfType<EmailScreen>();
                 // A new value that is not an AbstractTheme is passed on as null.
-                return sucesorNodes.IsEmpty() || !EmailScreen.ShouldCancelSetThemeValueOnFlow(webFlow, propValue as ServiceStudio.Model.AbstractTheme);
+                return sucesorNodes.IsEmpty() || !EmailScreen.ShouldCancelSetThemeValueOnFlow(webFlow, propValue as ServiceStudio.Model.NewRuntime.AbstractTheme);
             }
             return true;
         }

@@ -59,9 +59,8 @@ namespace ServiceStudio.Framework.ModelAPI.V1
         }
         public IObjectSignature Owner
         {
-            // Owner is null when the identifier does not come from a model element or when the
-            // lookup finds no object.
-            get { return (msg.ObjectIdentifier as ObjectIdentifierFromModelElement)?.TryGetAbstractObject(); }
+            // Owner is null when the message names no object or when the lookup finds none.
+            get { return msg.ObjectIdentifier?.TryGetAbstractObject(); }
         }
 
         /// <summary>

@@ -227,7 +227,8 @@ namespace ServiceStudio.Model.API.V1
 
         public IEnumerable<IFlowNode> GetTargets(IFlowNode node)
         {
-            return node.Links.Select(l => l.TargetNode);
+            // The model API's nodes are the model's nodes; their outgoing links give the targets.
+            return ((AbstractNode)node).Links.Select(l => (IFlowNode)l.TargetNode);
         }
 
         private static void CheckIsValidDependency(IESpace targetESpace, IShareable sourceObj)
@@ -372,8 +373,8 @@ namespace ServiceStudio.Model.API.V1
                 var source = sourceESpacesByKey[referenceSignature.ModuleKey.Convert()];
                 referenceSignature.Name = source.Name;
                 referenceSignature.Description = source.Description;
-                referenceSignature.Icon = source.Icon;
-                referenceSignature.JQueryVersion = source.JQueryVersion;
+                referenceSignature.Icon = source.Image; // the module's icon, as IESpace.Icon gives it
+                referenceSignature.JQueryVersion = (BridaNia.Model.Enumerations.JQueryVersion)source.JQueryVersion;
             }
         }
 

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {
 
         public IEnumerable<PropertyDescriptor.PredefinedValue> GetPredefinedValues(IObject obj, PropertyDescriptor prop, Func<IEnumerable<PropertyDescriptor.PredefinedValue>> getDefaultSuggestions) => this.GetPredefinedValues(obj as ObjectType, prop as PropertyDescriptorType, getDefaultSuggestions);
 
-        public Task PreparePredefinedValues(IObject obj, PropertyDescriptor prop) => this.PreparePredefinedValues(obj as ObjectType, prop as PropertyDescriptorType);
-        protected virtual Task PreparePredefinedValues(ObjectType obj, PropertyDescriptorType prop) => Task.CompletedTask;
+        public System.Threading.Tasks.Task PreparePredefinedValues(IObject obj, PropertyDescriptor prop) => this.PreparePredefinedValues(obj as ObjectType, prop as PropertyDescriptorType);
+        protected virtual System.Threading.Tasks.Task PreparePredefinedValues(ObjectType obj, PropertyDescriptorType prop) => System.Threading.Tasks.Task.CompletedTask;
     }
 }

@@ -10,21 +10,21 @@ namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {
     /// of a bigger entity. This class can also be expanded and used to provide actual name suggestions in Service Studio.
     /// </summary>
     public sealed class ImageAttributeSuggestionProvider :
-        AutoRegistrySuggestionProvider<ImageAttributeSuggestionProvider, Image, PropertyDescriptor> {
-        protected override bool AppliesTo(Image obj, PropertyDescriptor prop) {
+        AutoRegistrySuggestionProvider<ImageAttributeSuggestionProvider, WebWidgets.Image, PropertyDescriptor> {
+        protected override bool AppliesTo(WebWidgets.Image obj, PropertyDescriptor prop) {
             // This should apply to our Image Widget's Attribute Property
-            return prop == Image.AttributePropertyDescriptor;
+            return prop == WebWidgets.Image.AttributePropertyDescriptor;
         }
 
         /// <summary>
         /// No values are added beyond the filtered default suggestions.
         /// </summary>
-        protected override bool HasExtraPredefinedValues(Image obj, PropertyDescriptor prop) {
+        protected override bool HasExtraPredefinedValues(WebWidgets.Image obj, PropertyDescriptor prop) {
             return false;
         }
 
         protected override IEnumerable<PropertyDescriptor.PredefinedValue>
-            GetPredefinedValues(Image obj, PropertyDescriptor prop, System.Func<IEnumerable<PropertyDescriptor.PredefinedValue>> getDefaultSuggestions) {
+            GetPredefinedValues(WebWidgets.Image obj, PropertyDescriptor prop, System.Func<IEnumerable<PropertyDescriptor.PredefinedValue>> getDefaultSuggestions) {
 
             // Non-attribute values pass through unchanged; only entity attributes whose underlying
             // type is text are kept.

@@ -8,6 +8,8 @@ using System.Text.RegularExpressions;
 using System.Text;
 using BridaNia.FrameworkExtensions;
 using diff_match_patch = DiffMatchPatch.diff_match_patch;
+using Diff = DiffMatchPatch.Diff;
+using Operation = DiffMatchPatch.Operation;
 
 namespace ServiceStudio.Framework.Merge.LCS.Implementations
 {

@@ -4,6 +4,8 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge.LCS;
 using diff_match_patch = DiffMatchPatch.diff_match_patch;
+using Diff = DiffMatchPatch.Diff;
+using Patch = DiffMatchPatch.Patch;
 
 namespace ServiceStudio.Framework.Merge.LCS.Implementations
 {
@@ -185,7 +187,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations
         {
             // Running the diff in line mode leaves the diff uncleaned, so patch_make builds
             // patches straight from the raw line-level diff.
-            List<Diff> diffs = diff_main(text1, text2, lines: true);
+            List<Diff> diffs = diff_main(text1, text2, checklines: true);
             return patch_make(text1, diffs);
         }
 
@@ -226,7 +228,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations
             IEnumerable<DiffMapping> maps = diffMappingService.ComputeDiffMappings(leftDiffText.Get3WayDecoratedSequence(), rightDiffText.Get3WayDecoratedSequence());
             // A region counts as conflicting when both left and right differ from base in the same
             // mapping.
-            bool areLinesWithConflict = maps.Any(map => map.LeftRange.Diff != DiffType.Equal && map.RightRange.Diff != DiffType.Equal);
+            bool areLinesWithConflict = maps.Any(map => map.LeftRange.Diff != DiffMapping.TextDiff.Equal && map.RightRange.Diff != DiffMapping.TextDiff.Equal);
 
             // The left lines of all mappings, concatenated, form the text that right-only patches
             // are applied onto.
@@ -288,7 +290,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations
         /// <returns></returns>
         private IEnumerable<MergePatch> GetRightPatches(IEnumerable<DiffMapping> maps)
         {
-            return CreateRightPatchesByCondition(maps, m => m.RightRange.Diff != DiffType.Equal);
+            return CreateRightPatchesByCondition(maps, m => m.RightRange.Diff != DiffMapping.TextDiff.Equal);
         }
 
         /// <summary>
@@ -299,7 +301,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations
         /// <returns></returns>
         private IEnumerable<MergePatch> GetNonConflictingRightPatches(IEnumerable<DiffMapping> maps)
         {
-            return CreateRightPatchesByCondition(maps, m => m.LeftRange.Diff == DiffType.Equal && m.RightRange.Diff != DiffType.Equal);
+            return CreateRightPatchesByCondition(maps, m => m.LeftRange.Diff == DiffMapping.TextDiff.Equal && m.RightRange.Diff != DiffMapping.TextDiff.Equal);
         }
 
         /// <summary>
@@ -310,7 +312,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations
         /// <returns></returns>
         private IEnumerable<MergePatch> GetConflictingRightPatches(IEnumerable<DiffMapping> maps)
         {
-            return CreateRightPatchesByCondition(maps, m => m.LeftRange.Diff != DiffType.Equal && m.RightRange.Diff != DiffType.Equal);
+            return CreateRightPatchesByCondition(maps, m => m.LeftRange.Diff != DiffMapping.TextDiff.Equal && m.RightRange.Diff != DiffMapping.TextDiff.Equal);
         }
 
         /// <summary>
