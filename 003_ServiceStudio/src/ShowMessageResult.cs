@@ -21,6 +21,11 @@ namespace ServiceStudio
         /// </summary>
         Custom1,
         Custom2,
-        Custom3
+        Custom3,
+        // chosen: the tree holds no value for these; the answers of 044's resource-adding prompts (ResourceCommands)
+        // and of 045's MessagesProvider.
+        YesToAll,
+        NoToAll,
+        AddAsLocalizedImage
     }
 }

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Avalonia.Controls;
 
-using BridaNia.Internal.Common;
 using BridaNia.Internal.Db;
 
 

@@ -13,16 +13,16 @@ namespace ServiceStudio.View
     public enum DebuggerEditorTab
     {
         [LocalizableForUser]
-        [ResourcesKey("Widgets", typeof(Common))]
+        [ResourcesKey("Widgets", typeof(Properties.Common))]
         WidgetsTab,
         [LocalizableForUser]
-        [ResourcesKey("Session", typeof(Common))]
+        [ResourcesKey("Session", typeof(Properties.Common))]
         SessionTab,
         [LocalizableForUser]
-        [ResourcesKey("Start", typeof(Common))]
+        [ResourcesKey("Start", typeof(Properties.Common))]
         StartTab,
         [LocalizableForUser]
-        [ResourcesKey("Client", typeof(Common))]
+        [ResourcesKey("Client", typeof(Properties.Common))]
         ClientTab
     }
 }

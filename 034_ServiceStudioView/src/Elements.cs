@@ -5,7 +5,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Properties;
 using BridaNia.Telemetry;
 using BridaNia.MetaModel;
-using BridaNia.HubEdition.RuntimePlatform;
 
 
 namespace ServiceStudio.View

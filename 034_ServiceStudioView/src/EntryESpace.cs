@@ -36,5 +36,14 @@ namespace ServiceStudio.View
 
         #endregion //ICommandTarget
 
+        /// <summary>
+        /// A recording refers to an entry only to name the module chosen; an entry is not a model object and cannot be
+        /// deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new System.NotSupportedException("Module entry '" + Name + "' cannot be deleted.");
+        }
+
     }
 }

@@ -49,7 +49,7 @@ namespace ServiceStudio.View
         PresenterContext GetPresenterContext();
 
         // UIAutomation integration
-        PointerTarget? TryGetUIElementPointerTarget(string element, BridaNia.GuidedTour.Framework.PointerTargetType targetType = BridaNia.GuidedTour.Framework.PointerTargetType.Auto);
+        PointerTarget? TryGetUIElementPointerTarget(string element, BridaNia.GuidedTour.Framework.PointerTargetType targetType = BridaNia.GuidedTour.Framework.PointerTargetType.React);
         string TryGetUIElementValue(string element);
         /// <summary>
         /// Moves the input focus to the named element.

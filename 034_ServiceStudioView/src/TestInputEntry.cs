@@ -2,8 +2,6 @@ namespace ServiceStudio.View;
 
 using System;
 using ServiceStudio.Common;
-using BridaNia.Expressions;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using BridaNia.Model.Implementation;
 
-using BridaNia.Model.Common;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;

@@ -331,7 +331,7 @@ namespace ServiceStudio.Model
             return parametersConsumer.Arguments.Any(arg => AreObjectsEqual(arg.Parameter, param));
         }
 
-        public static IArgumentParametersConsumer<TParameter> GetConsumer<TParameter>(IArgument<TParameter> argument) where TParameter : IArgumentParameter {
+        public static IArgumentParametersConsumer<TParameter> GetConsumer<TParameter>(this IArgument<TParameter> argument) where TParameter : IArgumentParameter {
             // The consumer is taken to be the argument's parent. The cast throws if the parent is
             // not a consumer for the same parameter type.
             return (IArgumentParametersConsumer<TParameter>)argument.AsAbstractObject.GetParent();

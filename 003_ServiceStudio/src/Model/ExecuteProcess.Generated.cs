@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 				/// Only ClosedInstant is exposed here. ActivityId, which the kind lists as a
 				/// run-time attribute, is not yielded by this method.
 				/// </summary>
-				protected override IEnumerable<ScopeEntry> GetRuntimeProperties()
+				protected new IEnumerable<ScopeEntry> GetRuntimeProperties()
 				{
 					// The name string and the DateTime kind must stay in line with the
 					// ClosedInstant triplet in Kind.GetRuntimeAttributes.

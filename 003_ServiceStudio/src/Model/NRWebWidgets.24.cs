@@ -221,29 +221,5 @@ public static partial class NRWebWidgetInterfaces
     public partial interface ICustomWidget : ServiceStudio.Model.Interfaces.IWebCustomWidget, NRWebWidgetInterfaces.IAbstractTopLevelWidget {
     }
 
-    /// <summary>
-    /// Defines the methods that ReferenceIf must implement.
-    /// </summary>
-    public partial interface IIf : NRWebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget {
-        /// <summary>
-        /// Signature of the Branches (List Of <see cref="ReferenceIfBranch"/>).
-        /// This property resides on <see cref="ReferenceIf">.
-        /// </summary>
-        IList<ServiceStudio.Model.NRWebWidgets.ReferenceIfBranch> Branches {
-            // Branches holds the alternatives of the If, and in server-side design mode one of
-            // them is the system-structure branch.
-            get;
-            set;
-        }
-
-        /// <summary>
-        /// Signature of the Condition (<see cref="ServiceStudio.Expressions.AbstractExpression"/>).
-        /// This property resides on <see cref="ReferenceIf">.
-        /// </summary>
-        ServiceStudio.Expressions.AbstractExpression Condition {
-            get;
-            set;
-        }
-    }
 }
 }

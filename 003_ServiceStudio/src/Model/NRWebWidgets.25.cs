@@ -33,14 +33,12 @@ namespace ServiceStudio.Model {
 				}
 
 				/// <summary>
-				/// A placeholder may sit only under a web block instance or an interface web block
-				/// instance, and the base rules must also allow the parent.
+				/// A placeholder may sit only under a web block instance, and the base rules must also
+				/// allow the parent (the same rule as ReferencePlaceholderArgument.Kind below).
 				/// </summary>
 				public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
 					return (BaseIsAllowedInKind(parentKind) &&
-							((parentKind == AbstractReferenceTopLevelWidgetKind<ReferenceWebBlockInstance.Kind>.Instance) ||
-							 (parentKind ==
-							  AbstractReferenceTopLevelWidgetKind<ReferenceInterfaceWebBlockInstance.Kind>.Instance)));
+							(parentKind == AbstractReferenceTopLevelWidgetKind<ReferenceWebBlockInstance.Kind>.Instance));
 				}
 				public override bool GenerateScriptingMetadata { get { return true; } }
 			}
@@ -212,32 +210,13 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			/// <summary>
-			/// The getter resolves through the stored key's provider, so it always reflects the
-			/// object currently registered under that key; the setter keeps only the key, so a null
-			/// value throws rather than clearing it.
-			/// </summary>
-			public ReferencePlaceholderArgument OriginalPlaceholderArgument {
-				get {
-					return (ReferencePlaceholderArgument)_originalKey.ObjectProvider.Object;
-				}
-				set {
-					_originalKey = value.Key;
-				}
-			}
 
 			public ServiceStudio.Expressions.AbstractExpression Style {
 				get {
 					return _style;
 				}
 				set {
-					// Style is a single expression, not a sequence: the loader delegate rebuilds
-					// it from the stored string, and no remove delegate is given.
-					Collections.SetCollectionProperty(ref _style, value, this, StyleCollectionMetadata, null, 
-						loader => {
-							SetStyle(loader.GetString(StylePropertyMetadata));
-						}
-					, null);
+					SetStyle(value, SetReason.PropertyChanged);
 				}
 			}
 			#endregion

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model {
             /// present in ExtendedProperties.
             /// </summary>
             void ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>.RemoveChild(ReferenceExtendedProperty child) {
-            	global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(child.Index);
+            	global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(ExtendedProperties.IndexOf(child));
             	int? indexInParent = ExtendedProperties.IndexOf(child).AndCheckResult();
             	// The removal runs inside DoModelChangeAffectingScopeCaches so the owning eSpace's
             	// scope caches account for the changed collection.

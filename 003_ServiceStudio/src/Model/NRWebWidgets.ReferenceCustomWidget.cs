@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             /// descriptor itself.
             /// </summary>
             protected ReferenceCustomWidget(AbstractObject parent, ObjectKey key, CustomObjectDescriptor customObjectDescriptor)
-                : this(parent, key, customObjectDescriptor.GetGuid())
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, key, customObjectDescriptor.GetGuid())
             {}
 
             PropertyMetadata ICustomObject.CustomObjectImplKeyPropertyMetadata { get { return CustomObjectImplKeyPropertyMetadata; } }
@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected override Images.Icon InnerGetIcon()
+            protected override Icon InnerGetIcon()
             {
                 String? descriptorIcon = GetCustomObjectDescriptor()?.GetIcon();
                 // Falls back to the base icon when no descriptor is found or the descriptor
@@ -270,6 +270,19 @@ namespace ServiceStudio.Model
                 else
                 {
                     CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                }
+            }
+
+            /// <summary>
+            /// Replaces a child collection field, recording the old value for undo first (as the collection setters of
+            /// the other model classes do).
+            /// </summary>
+            private void SetChildCollectionReference<T>(ref T field, T value, Action<ReferenceCustomWidget, T> setter, Func<ReferenceCustomWidget, T> getter) where T : class
+            {
+                if (!ReferenceEquals(field, value))
+                {
+                    Undo.Operations.CreateChangeField(this, getter, setter);
+                    field = value;
                 }
             }
 

@@ -379,6 +379,50 @@ namespace ServiceStudio.Model
                     }
                 }
 
+
+            // moved from NRWebWidgets.25.cs, of another design: the Kind rule naming ReferenceInterfaceWebBlockInstance (declared
+            // nowhere; the built Kind keeps the web block instance rule), OriginalPlaceholderArgument over ObjectKey.ObjectProvider
+            // (declared nowhere; nothing calls it) and the Style setter over Collections.SetCollectionProperty (declared nowhere;
+            // the built setter goes through SetStyle)
+            public sealed partial class Kind
+            {
+                /// <summary>
+                /// A placeholder may sit only under a web block instance or an interface web block
+                /// instance, and the base rules must also allow the parent.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
+                    return (BaseIsAllowedInKind(parentKind) &&
+                            ((parentKind == AbstractReferenceTopLevelWidgetKind<ReferenceWebBlockInstance.Kind>.Instance) ||
+                             (parentKind ==
+                              AbstractReferenceTopLevelWidgetKind<ReferenceInterfaceWebBlockInstance.Kind>.Instance)));
+                }
+            }
+
+            /// <summary>
+            /// The getter resolves through the stored key's provider, so it always reflects the
+            /// object currently registered under that key; the setter keeps only the key, so a null
+            /// value throws rather than clearing it.
+            /// </summary>
+            public ReferencePlaceholderArgument OriginalPlaceholderArgument {
+                get {
+                    return (ReferencePlaceholderArgument)_originalKey.ObjectProvider.Object;
+                }
+                set {
+                    _originalKey = value.Key;
+                }
+            }
+
+            // public ServiceStudio.Expressions.AbstractExpression Style {
+            // set {
+            // // Style is a single expression, not a sequence: the loader delegate rebuilds
+            // // it from the stored string, and no remove delegate is given.
+            // Collections.SetCollectionProperty(ref _style, value, this, StyleCollectionMetadata, null,
+            // loader => {
+            // SetStyle(loader.GetString(StylePropertyMetadata));
+            // }
+            // , null);
+            // }
+            // }
         }
 
 

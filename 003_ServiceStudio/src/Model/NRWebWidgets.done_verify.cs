@@ -626,7 +626,7 @@ namespace ServiceStudio.Model
       }
       public override int PropertyHelpId
       {
-        get { return (int) HelpId.WNPlaceholderProperty; }
+        get { return (int) ServiceStudio.HelpWindow.HelpId.WNPlaceholderProperty; }
       }
       bool Interfaces.IArgumentParameter.IsValidParameter
       {

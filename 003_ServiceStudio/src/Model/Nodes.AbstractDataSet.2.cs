@@ -144,15 +144,13 @@ namespace ServiceStudio.Model
 						return;
 					}
 
-					// Only sorts in the dictionary are healed, and only the references whose
-					// dataset display name was recorded for that sort are mapped to the default
+					// Only sorts in the dictionary are healed, and only the attribute names that
+					// were recorded for that sort (GetDynamicSortsToRemove) are mapped to the default
 					// sort attribute. Any other references in the same expression stay as they
 					// are.
 					replacements.Select(r => r.Key)
-						.Where(s => HealDataSetDynamicSort(s, expr => DynamicSortReplacementHelpers.GetReplacementsInDynamicSort(expr, expr.ReferedObjects.OfType<DataSourceAttribute>()
-                                .Select(sourceAttr => sourceAttr.DataSetOperation)
-                                .Where(op => replacements.ContainsKey(s) && replacements[s].Contains(op.DisplayNameForDataSet))
-                                .ToDictionary(op => op.DisplayNameForDataSet, op => defaultSortAttrName))))
+						.Where(s => HealDataSetDynamicSort(s, expr => DynamicSortReplacementHelpers.GetReplacementsInDynamicSort(expr,
+                                replacements[s].ToDictionary(name => name, name => defaultSortAttrName))))
 						.Apply(s => AddModifiedObjectAndProperties(s, AttributeSort.OriginalAttributePropertyDescriptor));
 				}
 

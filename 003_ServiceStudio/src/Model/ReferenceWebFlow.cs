@@ -472,16 +472,11 @@ namespace ServiceStudio.Model
                 EnterWriteLock();
                 try
                 {
-                    // On undo/redo the stored folder is taken as is, but its dominant parent is
-                    // rebound to this workspace so a root folder from a referenced workspace is
-                    // made active again; any other reason runs ValidateFolderChange, which may
-                    // replace the value.
-                    if (reason == SetReason.UndoRedo)
-                    {
-                        // Revive inactive root folders from refworkspaces
-                        value?.GetDominantParent()?.SetWorkspace(Workspace);
-                    }
-                    else
+                    // On undo/redo the stored folder is taken as is (reviving the root folder of a
+                    // referenced workspace belongs to another folder design, see
+                    // ReferenceWebFlow.3.OtherDesign.cs); any other reason runs ValidateFolderChange,
+                    // which may replace the value.
+                    if (reason != SetReason.UndoRedo)
                     {
                         // ValidateFolderChange takes the value by ref, so the folder stored below
                         // can differ from the one passed in; the ReferenceEquals check above

@@ -464,6 +464,30 @@ namespace ServiceStudio.Model
 			/// For example, with relevant pairs {A0, B0} and a record holding {A0, C0}, C0 is
 			/// deleted and B0 is created.
 			/// </summary>
+			/// <summary>
+			/// The (attribute, index) pairs the assert checks: each attribute of every named record of the record
+			/// definition, the index counting from 1 the uses of the same record, so a record used twice gives its
+			/// attributes at 1 and at 2 (named Rec and Rec_2, see SimpleRecordRefererUtils). No record definition
+			/// gives none.
+			/// </summary>
+			private IEnumerable<Pair<AbstractAttribute, int>> GetRelevantAttributes()
+			{
+				if (RecordDefinition == null)
+				{
+					yield break;
+				}
+				var uses = new Dictionary<AbstractNamedRecord, int>();
+				foreach (var record in RecordDefinition.NamedRecordsInUse)
+				{
+					uses.TryGetValue(record, out int count);
+					uses[record] = count + 1;
+					foreach (var attribute in record.GetAttributes())
+					{
+						yield return Pair.Create(attribute, count + 1);
+					}
+				}
+			}
+
 			internal void RefreshAttributeValues()
 			{
 				var possibleAttributes = GetRelevantAttributes().ToArray();

@@ -309,7 +309,7 @@ namespace ServiceStudio.Model
                 /// resolved lazily through the delegate, so the owner's current type is used
                 /// whenever the entry is read.
                 /// </summary>
-                protected virtual IEnumerable<ScopeEntry> GetRuntimeProperties()
+                protected IEnumerable<ScopeEntry> GetRuntimeProperties()
                 {
                     yield return new RuntimeProperty(this, context, "ActivityId", true, () => Owner.GetActivityIdType(context));
                 }

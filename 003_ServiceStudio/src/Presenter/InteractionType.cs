@@ -96,6 +96,24 @@ namespace ServiceStudio.Presenter {
         /// <summary>
         /// Surfaces that appear inside modal dialogs.
         /// </summary>
-        NestedInModalDialog = MergeEditorToolBar | ReferenceTreeContextMenu | ReferenceListContextMenu | ReferenceTreeButton | ReferenceListButton | AddRemoveReferencesToolBar
+        NestedInModalDialog = MergeEditorToolBar | ReferenceTreeContextMenu | ReferenceListContextMenu | ReferenceTreeButton | ReferenceListButton | AddRemoveReferencesToolBar,
+        /// <summary>
+        /// Every context menu (a command tagged with it shows in whichever context menu its target appears).
+        /// </summary>
+        ContextMenu = ESpaceTreeContextMenu | QueryTreeContextMenu | FlowEditorContextMenu | UIEditorContextMenu | RecordEditorContextMenu
+            | BreakpointListContextMenu | ThreadTreeContextMenu | VariableContainersTreeContextMenu | TextEditorContextMenu | VerifyMessageContextMenu
+            | ExpressionEditorScopeTreeContextMenu | QueryTestOutputsDataGridContextMenu | ReferenceTreeContextMenu | ReferenceListContextMenu
+            | ServerMessagesPaneContextMenu | WindowContextMenu | CommitMessageContextMenu | DevelopersListContentMenu | DataSetEditorContextMenu
+            | ModuleTabContextMenu | FindUsagesInAllESpacesContextMenu,
+        /// <summary>
+        /// Every menu: the main menus and the context menus.
+        /// </summary>
+        Menu = AllMainMenus | ContextMenu,
+        /// <summary>
+        /// Every toolbar.
+        /// </summary>
+        Toolbar = MainToolBar | ServerToolBar | LearnToolBar | UIEditorToolBar | DebuggerToolBar | MergeEditorToolBar | EntityEditorAttributesToolBar
+            | EntityEditorIndicesToolBar | EntityEditorPredefinedRecordsToolBar | AddRemoveReferencesToolBar | BrowserToolBar | DataAssertExpectedRecordsToolBar
+            | BreadcrumbToolBar | ActivityToolBar | StructureEditorAttributesToolBar | DataSetEditorToolbar
     }
 }

@@ -515,6 +515,15 @@ public class VariableContainer : BindableObject, ICommandTarget, IRecordable, IV
 
     ESpace ICommandTarget.OwnerESpace => null;
 
+    /// <summary>
+    /// A recording refers to a variable only to name it; a debugger variable is not a model object and cannot be
+    /// deleted.
+    /// </summary>
+    void IRecordable.Delete()
+    {
+        throw new NotSupportedException("Debugger variable '" + FullName + "' cannot be deleted.");
+    }
+
     internal class ClientVariable : VariableContainer
     {
         public ClientVariable(IBaseAggregatorPresenter aggregator, ESpace eSpace, Icon icon, AbstractObject obj, string name) : base(aggregator, eSpace,

@@ -14,6 +14,7 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.DragDrop;
+using Comment = ServiceStudio.Model.Nodes.Comment;
 
 
 

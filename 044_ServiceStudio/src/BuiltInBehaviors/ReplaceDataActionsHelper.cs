@@ -7,6 +7,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.BuiltInBehaviors.ReplaceWidgetWithDataHelper;
+using IContentNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
 
 namespace ServiceStudio.BuiltInBehaviors
 {

@@ -93,12 +93,12 @@ public static class AbstractAttributeCommands
         }
     }
 
-    [Command(InteractionType.Keyboard, "Add Sibling")]
+    [Command(InteractionType.All, "Add Sibling")]
     public class AddSiblingAttribute : AbstractAddSiblingAttribute<AddSiblingAttribute, AbstractAttribute>
     {
     }
 
-    [Command(InteractionType.Keyboard, "Add Sibling")]
+    [Command(InteractionType.All, "Add Sibling")]
     public class AddSiblingAttributeText : AbstractAddSiblingAttribute<AddSiblingAttributeText, ITextSelectionCommandTarget>
     {
     }

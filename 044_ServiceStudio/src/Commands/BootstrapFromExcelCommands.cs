@@ -78,7 +78,7 @@ namespace ServiceStudio.Commands
         //
         // Menu Insert -> Entities -> From Excel
         //
-        [Command(InteractionType.NewModelItem, "New Entities from _Excel...", "ServiceStudio.Common/Images/Excel.ico", ParentDisplayName = "_Import")]
+        [Command(InteractionType.AllAbstractObjectTreesContextMenus, "New Entities from _Excel...", "ServiceStudio.Common/Images/Excel.ico", ParentDisplayName = "_Import")]
         public sealed class ImportEntitiesFromExcelFromInsertMenu : AutoRegistryCommand<ImportEntitiesFromExcelFromInsertMenu, IBaseAggregatorPresenter>
         {
             protected override bool InnerAppliesTo(IBaseAggregatorPresenter target)

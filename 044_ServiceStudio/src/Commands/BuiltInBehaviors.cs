@@ -359,7 +359,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [CommandAttribute(DisplayName = "Open Documentation", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", InteractionType = InteractionType.TreeContext, ShortcutGroup = ShortcutGroup.WindowNavigation)]
+        [CommandAttribute(DisplayName = "Open Documentation", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", InteractionType = InteractionType.ESpaceTreeContextMenu, ShortcutGroup = ShortcutGroup.WindowNavigation)]
         public sealed class OpenWebServiceDocumentation : AutoRegistryCommand<OpenWebServiceDocumentation, WebService>
         {
             protected override CommandResult InnerExecute(WebService target, IPresenter targetPresenter)

@@ -105,7 +105,7 @@ namespace ServiceStudio.Commands
             return screen;
         }
 
-        [Command(InteractionType.ListMenu, "Convert to Auto Complete")]
+        [Command(InteractionType.UIEditorContextMenu, "Convert to Auto Complete")]
         public class ConvertToAutoComplete : AutoRegistryCommand<CrudCommands.ConvertToAutoComplete, ComboBox>
         {
             /// <summary>

@@ -8,7 +8,7 @@ namespace ServiceStudio.Commands
     /// </summary>
     public static class DatabaseViewCommands
     {
-        [Command(InteractionType.Keyboard, "Create Database View from Entity",
+        [Command(InteractionType.All, "Create Database View from Entity",
             ParentDisplayName = "Advanced",
             ModelFeature = "ModelFeature_DataSetView")]
         public sealed class CreateDatabaseViewFromEntity : AutoRegistryCommand<CreateDatabaseViewFromEntity, AbstractEntity>

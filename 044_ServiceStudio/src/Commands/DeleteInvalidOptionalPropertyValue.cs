@@ -5,7 +5,7 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands;
 
-[Command(InteractionType.DataTree | InteractionType.CanShowInContextMenu)]
+[Command(InteractionType.ContextMenu)]
 public class DeleteInvalidOptionalPropertyValue : VerifyMessageCommand<DeleteInvalidOptionalPropertyValue, AbstractObject>
 {
     protected override VerifyMessageId VerifyMessageId =>

@@ -17,7 +17,7 @@ namespace ServiceStudio.Commands
             Runtime.Instance.Open((IBaseTopLevelPresenter)presenter.Aggregator, new Uri(Documentation.GetHelpUrl(helpId)));
         }
 
-        [Command(InteractionType.Dependable, "Learn How to Integrate with an External Database...", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", ModelFeature = "ModelFeature_ExternalDatabasesIntegration")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Learn How to Integrate with an External Database...", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", ModelFeature = "ModelFeature_ExternalDatabasesIntegration")]
         public sealed class OpenHowToIntegrateWithExternalDB : AutoRegistryCommand<OpenHowToIntegrateWithExternalDB, IFolder>
         {
             private const int HelpId = 30191;
@@ -38,7 +38,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Dependable, "Learn how to Test this action...", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Learn how to Test this action...", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico")]
         public sealed class HowToTestActionFlows : AutoRegistryCommand<HowToTestActionFlows, AbstractActionFlow>
         {
             /// <summary>

@@ -85,7 +85,7 @@ namespace ServiceStudio.Commands
             return InnerExecute(target.Where(obj => IsRealTarget(obj)), targetPresenter);
         }
 
-        [Command(AllInteractionTypes.FromObject)]
+        [Command(InteractionType.AllEditorContextMenus)]
         public sealed class FromObject : InnerCommand<FromObject, AbstractObject>
         {
             /// <summary>
@@ -106,7 +106,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.CommandHandler)]
+        [Command(InteractionType.All)]
         public sealed class FromObjectAlwaysShow : InnerCommand<FromObjectAlwaysShow, AbstractObject>
         {
             protected override IEnumerable<AbstractObject> GetRealTarget(AbstractObject target, IPresenter targetPresenter)
@@ -115,7 +115,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.CommandHandler)]
+        [Command(InteractionType.All)]
         public sealed class FromFolderAlwaysShow : InnerCommand<FromFolderAlwaysShow, IFolder>
         {
             protected override IEnumerable<AbstractObject> GetRealTarget(IFolder target, IPresenter targetPresenter)
@@ -126,7 +126,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(AllInteractionTypes.FromMultipleSelection)]
+        [Command(InteractionType.AllEditorContextMenus)]
         public sealed class FromMultipleSelection : InnerCommand<FromMultipleSelection, MultipleSelectionCommandTarget>
         {
             protected override IEnumerable<AbstractObject> GetRealTarget(MultipleSelectionCommandTarget target, IPresenter targetPresenter)
@@ -143,7 +143,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.CommandHandler)]
+        [Command(InteractionType.All)]
         public sealed class FromMultipleSelectionAlwaysShow : InnerCommand<FromMultipleSelectionAlwaysShow, MultipleSelectionCommandTarget>
         {
             protected override IEnumerable<AbstractObject> GetRealTarget(MultipleSelectionCommandTarget target, IPresenter targetPresenter)
@@ -152,7 +152,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.CommandHandler)]
+        [Command(InteractionType.All)]
         public sealed class FromNoSelectionAlwaysShow : InnerCommand<FromNoSelectionAlwaysShow, NoSelectionCommandTarget>
         {
             /// <summary>
@@ -167,7 +167,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.CommandHandler)]
+        [Command(InteractionType.All)]
         public sealed class FromCaretPositionAlwaysShow : InnerCommand<FromCaretPositionAlwaysShow, WidgetCaretPosition>
         {
             protected override IEnumerable<AbstractObject> GetRealTarget(WidgetCaretPosition target, IPresenter targetPresenter)

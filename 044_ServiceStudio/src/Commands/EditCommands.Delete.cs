@@ -76,7 +76,7 @@ namespace ServiceStudio.Commands
 
       protected override bool DisallowInteractionType(InteractionType interactionType)
       {
-        return interactionType == InteractionType.ClickInContextMenuThatShouldntClosePopupWindows;
+        return (interactionType & InteractionType.NestedInModalDialog) != 0;
       }
 
       protected override bool InnerAppliesTo(IEnumerable<AbstractObject> target, IPresenter targetPresenter)

@@ -42,7 +42,7 @@ namespace ServiceStudio.Commands
 
       protected override bool DisallowInteractionType(InteractionType interactionType)
       {
-        return interactionType == InteractionType.ClickInContextMenuThatShouldntClosePopupWindows;
+        return (interactionType & InteractionType.NestedInModalDialog) != 0;
       }
 
       /// <summary>

@@ -40,7 +40,7 @@ namespace ServiceStudio.Commands
         }
       }
 
-      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.EditorCanvas)]
+      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.AllEditorContextMenus)]
       public sealed class FromEditorCanvas : InnerCommand<Paste.FromEditorCanvas, NoSelectionCommandTarget>
       {
         protected override ExtendedPasteTarget GetRealTarget(NoSelectionCommandTarget target, IPresenter targetPresenter)
@@ -49,7 +49,7 @@ namespace ServiceStudio.Commands
         }
       }
 
-      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.ShortcutKey)]
+      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.All)]
       public sealed class FromSingleSelectionAlwaysShow : InnerCommand<Paste.FromSingleSelectionAlwaysShow, IPasteTarget>
       {
         protected override ExtendedPasteTarget GetRealTarget(IPasteTarget target, IPresenter targetPresenter)
@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands
         }
       }
 
-      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.ShortcutKey)]
+      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.All)]
       public sealed class FromNoSelectionAlwaysShow : InnerCommand<Paste.FromNoSelectionAlwaysShow, NoSelectionCommandTarget>
       {
         /// <summary>
@@ -96,7 +96,7 @@ namespace ServiceStudio.Commands
         }
       }
 
-      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.ContextMenu | InteractionType.ShortcutKey)]
+      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.ContextMenu)]
       public sealed class FromMultipleSelectionAlwaysShow : InnerCommand<Paste.FromMultipleSelectionAlwaysShow, MultipleSelectionCommandTarget>
       {
         private IPasteTarget? InnerGetRealTarget(MultipleSelectionCommandTarget target)

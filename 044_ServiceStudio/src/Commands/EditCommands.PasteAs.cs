@@ -28,7 +28,7 @@ namespace ServiceStudio.Commands
         }
       }
 
-      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.EditorCanvas)]
+      [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.AllEditorContextMenus)]
       public sealed class FromEditorCanvas : InnerCommand<PasteAs.FromEditorCanvas, NoSelectionCommandTarget>
       {
         protected override IPasteTarget GetRealTarget(NoSelectionCommandTarget target, IPresenter targetPresenter)

@@ -8,7 +8,7 @@ namespace ServiceStudio.Commands
 {
   public static partial class EditCommands
   {
-    [Command(DisplayName = "Paste", Icon = Images.Paste, ShortcutKey = ShortcutKey.Ctrl_V, InteractionType = InteractionType.Keyboard, ThrowExceptionOnAccessDenied = false)]
+    [Command(DisplayName = "Paste", Icon = Images.Paste, ShortcutKey = ShortcutKey.Ctrl_V, InteractionType = InteractionType.All, ThrowExceptionOnAccessDenied = false)]
     public class UserExceptionPaste : AutoRegistryCommand<UserExceptionPaste, ServiceStudio.Model.SystemException>
     {
       protected override bool InnerCanExecute(Model.SystemException target, IPresenter targetPresenter)

@@ -110,7 +110,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "Convert to Static Entity", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico", ParentDisplayName = "Advanced")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Static Entity", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico", ParentDisplayName = "Advanced")]
 		public sealed class ConvertToStaticEntity : AutoRegistryCommand<ConvertToStaticEntity, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				// Client entities cannot become static, and the command is hidden for entities
@@ -125,7 +125,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "Add Record", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add Record", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico")]
 		public sealed class AddStaticRecord : NewObjectChildWithFolderCommand<AddStaticRecord, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				return base.InnerAppliesTo(target) && target.IsStaticEntity;
@@ -157,7 +157,7 @@ namespace ServiceStudio.Commands {
 		}
 
 
-		[Command(InteractionType.Trigger, "Convert to Entity", IconPath = "ServiceStudio.Framework/Images/Entity.ico", ParentDisplayName = "Advanced")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Entity", IconPath = "ServiceStudio.Framework/Images/Entity.ico", ParentDisplayName = "Advanced")]
 		public sealed class ConvertToNonStaticEntity : AutoRegistryCommand<ConvertToNonStaticEntity, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				// Reverting to a regular entity is offered only where a regular entity kind is
@@ -172,7 +172,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "Create List Screen", IconPath = "ServiceStudio.Framework/Images/ListScreen.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create List Screen", IconPath = "ServiceStudio.Framework/Images/ListScreen.ico")]
 		public sealed class CreateListScreen : AutoRegistryCommand<CreateListScreen, AbstractEntity> {
 
 			protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter) {
@@ -233,7 +233,7 @@ namespace ServiceStudio.Commands {
 		}
 
 
-		[Command(InteractionType.Trigger, "Create Detail Screen", IconPath = "ServiceStudio.Framework/Images/EditScreen.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Detail Screen", IconPath = "ServiceStudio.Framework/Images/EditScreen.ico")]
 		public sealed class CreateEditScreen : AutoRegistryCommand<CreateEditScreen, AbstractEntity> {
 			protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter) {
 				return !target.IsStaticEntity && target.OwnerESpace.IsWebEspace;
@@ -308,7 +308,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "Edit Entity", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Edit Entity", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
 		public sealed class EditEntity : AutoRegistryCommand<EditEntity, ServiceStudio.Model.Entity> {
 
 			protected override CommandResult InnerExecute(ServiceStudio.Model.Entity entity, IPresenter presenter) {
@@ -317,7 +317,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "Entity details", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Entity details", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
 		public sealed class ViewRefEntityProperties : AutoRegistryCommand<ViewRefEntityProperties, ReferenceEntity> {
 			protected override bool InnerAppliesTo(ReferenceEntity target) {
 
@@ -331,7 +331,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.Trigger, "View Data", ShortcutKey = ShortcutKey.ShiftF11, AlternativeShortcutKey = ShortcutKey.F11, Icon="ServiceStudio.Framework/Images/DataSet.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "View Data", ShortcutKey = ShortcutKey.ShiftF11, AlternativeShortcutKey = ShortcutKey.F11, Icon="ServiceStudio.Framework/Images/DataSet.ico")]
 		public sealed class ViewEntityData : AutoRegistryCommand<ViewEntityData, AbstractEntity> {
 			protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter) {
 				// Data viewing is hidden for client entities and for entities that come from an
@@ -351,14 +351,14 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.Trigger, "Add to New Entity Diagram", ParentDisplayName = "Advanced", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", ParentDisplayName = "Advanced", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
 		public sealed class CreateEntityDiagramFromSingleEntity : AutoRegistryCommand<CreateEntityDiagramFromSingleEntity, AbstractEntity> {
 			protected override CommandResult InnerExecute(AbstractEntity target, IPresenter targetPresenter) {
 				return CommandResult.SelectNew(CreateEntityDiagramWithEntities(target.ToEnumerable()));
 			}
 		}
 
-		[Command(InteractionType.Trigger, "Add to New Entity Diagram", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
 		public sealed class CreateEntityDiagramFromMultipleEntities : AutoRegistryCommand<CreateEntityDiagramFromMultipleEntities, MultipleSelectionCommandTarget> {
 			protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target) {
 				// This applies only when every selected object is an entity, so the OfType filter
@@ -392,7 +392,7 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.Trigger, "Create Action to Sync Data (Read/Write)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read/Write)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
 		public sealed class CreateActionToSyncDataReadWrite : AbstractCreateActionToSyncData<CreateActionToSyncDataReadWrite> {
 			/// <summary>
 			/// On top of the base rules, the read/write sync needs a client entity that is not a
@@ -467,7 +467,7 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.Trigger, "Create Action to Sync Data (Read-Only)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read-Only)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
 		public sealed class CreateActionToSyncDataReadOnly : AbstractCreateActionToSyncData<CreateActionToSyncDataReadOnly> {
 			protected override CommandResult InnerExecute(AbstractEntity clientEntity, IPresenter targetPresenter) {
 				Model.Flows.AbstractUserAction findAction;

@@ -21,7 +21,7 @@ namespace ServiceStudio.Commands
         {
             // Applies whenever the context-menu flag is set, even when other interaction flags are
             // combined with it.
-            return ((interactionType & InteractionType.ContextMenu) == InteractionType.ContextMenu);
+            return ((interactionType & InteractionType.ContextMenu) != 0);
         }
 
         protected override System.Collections.Generic.IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)

@@ -13,7 +13,7 @@ namespace ServiceStudio.Commands
 {
     public static class EntityDiagramCommands
     {
-        [Command(InteractionType.OpenContextMenu, Icon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico")]
+        [Command(InteractionType.ContextMenu, Icon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico")]
         public class ShowReferedEntities : AutoRegistryCommand<ShowReferedEntities, DiagramEntity>
         {
             protected override string GetDisplayName(DiagramEntity target, IPresenter targetPresenter)
@@ -51,7 +51,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, Icon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico")]
+        [Command(InteractionType.ContextMenu, Icon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico")]
         public class ShowReferingEntities : AutoRegistryCommand<ShowReferingEntities, DiagramEntity>
         {
             protected override string GetDisplayName(DiagramEntity target, IPresenter targetPresenter)
@@ -113,7 +113,7 @@ namespace ServiceStudio.Commands
             return CommandResult.Select(source);
         }
 
-        [Command(InteractionType.OpenContextMenu, "Insert _Comment", "ServiceStudio.Framework/Images/Comment.ico")]
+        [Command(InteractionType.ContextMenu, "Insert _Comment", "ServiceStudio.Framework/Images/Comment.ico")]
         public class AddComment : AutoRegistryCommand<AddComment, NoSelectionCommandTarget>
         {
             protected override bool InnerAppliesTo(NoSelectionCommandTarget target)
@@ -135,7 +135,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "_Add Entity", "ServiceStudio.Framework/Images/Entity.ico")]
+        [Command(InteractionType.ContextMenu, "_Add Entity", "ServiceStudio.Framework/Images/Entity.ico")]
         public abstract class AbstractAddEntityFromEntityDiagram<ConcreteCommandType> : AutoRegistryCommand<ConcreteCommandType, NoSelectionCommandTarget> where ConcreteCommandType : AutoRegistryCommand<ConcreteCommandType, NoSelectionCommandTarget>, new()
         {
             protected override bool InnerAppliesTo(NoSelectionCommandTarget target)
@@ -171,7 +171,7 @@ namespace ServiceStudio.Commands
             protected abstract Entity CreateEntity(ESpace eSpace, IPresenter targetPresenter);
         }
 
-        [Command(InteractionType.OpenContextMenu, "_Add Entity", "ServiceStudio.Framework/Images/Entity.ico", ShortcutKey = ShortcutKey.InsertEntity)]
+        [Command(InteractionType.ContextMenu, "_Add Entity", "ServiceStudio.Framework/Images/Entity.ico", ShortcutKey = ShortcutKey.InsertEntity)]
         public class AddEntityFromEntityDiagram : AbstractAddEntityFromEntityDiagram<AddEntityFromEntityDiagram>
         {
             protected override string GetDisplayName(NoSelectionCommandTarget target, IPresenter targetPresenter)
@@ -225,7 +225,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "Add Static Entity", "ServiceStudio.Framework/Images/StaticEntity.ico")]
+        [Command(InteractionType.ContextMenu, "Add Static Entity", "ServiceStudio.Framework/Images/StaticEntity.ico")]
         public class AddStaticEntityFromEntityDiagram : AbstractAddEntityFromEntityDiagram<AddStaticEntityFromEntityDiagram>
         {
             protected override string GetDisplayName(NoSelectionCommandTarget target, IPresenter targetPresenter)
@@ -244,7 +244,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "Add Entity to Local Storage", "ServiceStudio.Framework/Images/ClientEntity.ico")]
+        [Command(InteractionType.ContextMenu, "Add Entity to Local Storage", "ServiceStudio.Framework/Images/ClientEntity.ico")]
         public class AddClientEntityFromEntityDiagram : AbstractAddEntityFromEntityDiagram<AddClientEntityFromEntityDiagram>
         {
             protected override bool InnerAppliesTo(NoSelectionCommandTarget target)
@@ -261,7 +261,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "Create List Screen", "ServiceStudio.Framework/Images/ListScreen.ico")]
+        [Command(InteractionType.ContextMenu, "Create List Screen", "ServiceStudio.Framework/Images/ListScreen.ico")]
         public sealed class CreateListScreen : AutoRegistryCommand<CreateListScreen, DiagramEntity>
         {
             /// <summary>
@@ -285,7 +285,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "Create Detail Screen", "ServiceStudio.Framework/Images/ListScreen.ico")]
+        [Command(InteractionType.ContextMenu, "Create Detail Screen", "ServiceStudio.Framework/Images/ListScreen.ico")]
         public sealed class CreateEditScreen : AutoRegistryCommand<CreateEditScreen, DiagramEntity>
         {
             protected override bool InnerAppliesTo(DiagramEntity target, IPresenter targetPresenter)
@@ -304,7 +304,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "Edit Entity", "ServiceStudio.Framework/Images/EditEntity.ico")]
+        [Command(InteractionType.ContextMenu, "Edit Entity", "ServiceStudio.Framework/Images/EditEntity.ico")]
         public sealed class EditEntity : AutoRegistryCommand<EditEntity, DiagramEntity>
         {
             protected override CommandResult InnerExecute(DiagramEntity target, IPresenter targetPresenter)
@@ -314,7 +314,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.OpenContextMenu, "View Data", "ServiceStudio.Framework/Images/DataSet.ico")]
+        [Command(InteractionType.ContextMenu, "View Data", "ServiceStudio.Framework/Images/DataSet.ico")]
         public sealed class ViewEntityData : AutoRegistryCommand<ViewEntityData, DiagramEntity>
         {
             protected override bool InnerAppliesTo(DiagramEntity target, IPresenter targetPresenter)

@@ -14,7 +14,7 @@ namespace ServiceStudio.Commands {
     /// </summary>
     public static class EntityEditorCommands {
 
-        [Command(InteractionType.ToolBarButtonOnly, "New", "ServiceStudio.Framework/Images/EntityAttribute.ico", ShortcutKey = Alt | Insert)]
+        [Command(InteractionType.EntityEditorAttributesToolBar, "New", "ServiceStudio.Framework/Images/EntityAttribute.ico", ShortcutKey = Alt | Insert)]
         public sealed class NewAttribute : AutoRegistryCommand<NewAttribute, IEntityEditorCommandTarget> {
 
             /// <summary>
@@ -34,7 +34,7 @@ namespace ServiceStudio.Commands {
                 interactionItem.AlwaysShowBothTextAndIcon = true;
         }
 
-        [Command(InteractionType.ToolBarButtonOnly, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.EntityEditorAttributesToolBar, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAttribute : AutoRegistryCommand<DeleteAttribute, IEntityEditorCommandTarget> {
 
             /// <summary>
@@ -51,7 +51,7 @@ namespace ServiceStudio.Commands {
                 interactionItem.AlwaysShowBothTextAndIcon = true;
         }
 
-        [Command(InteractionType.ToolBarButtonOnly, "Move _Up", "ServiceStudio.Common/Images/MoveUp.ico")]
+        [Command(InteractionType.EntityEditorAttributesToolBar, "Move _Up", "ServiceStudio.Common/Images/MoveUp.ico")]
         public sealed class MoveUp : AutoRegistryCommand<MoveUp, IEntityEditorCommandTarget> {
 
             /// <summary>
@@ -68,7 +68,7 @@ namespace ServiceStudio.Commands {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings) => mappings.MoveUpShortcutKey;
         }
 
-        [Command(InteractionType.ToolBarButtonOnly, "Move _Down", "ServiceStudio.Common/Images/MoveDown.ico")]
+        [Command(InteractionType.EntityEditorAttributesToolBar, "Move _Down", "ServiceStudio.Common/Images/MoveDown.ico")]
         public sealed class MoveDown : AutoRegistryCommand<MoveDown, IEntityEditorCommandTarget> {
 
             protected override bool InnerCanExecute(IEntityEditorCommandTarget target) => target.SelectedAttribute != null && target.SelectedAttribute.CanMoveAfter();
@@ -81,7 +81,7 @@ namespace ServiceStudio.Commands {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings) => mappings.MoveDownShortcutKey;
         }
 
-        [Command(InteractionType.SecondaryToolBarButtonOnly, "New", "ServiceStudio.Framework/Images/EntityIndex.ico")]
+        [Command(InteractionType.EntityEditorIndicesToolBar, "New", "ServiceStudio.Framework/Images/EntityIndex.ico")]
         public sealed class NewIndex : AutoRegistryCommand<NewIndex, IEntityEditorCommandTarget> {
 
             /// <summary>
@@ -99,7 +99,7 @@ namespace ServiceStudio.Commands {
                 interactionItem.AlwaysShowBothTextAndIcon = true;
         }
 
-        [Command(InteractionType.SecondaryToolBarButtonOnly, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.EntityEditorIndicesToolBar, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteIndex : AutoRegistryCommand<DeleteIndex, IEntityEditorCommandTarget> {
 
             protected override bool InnerCanExecute(IEntityEditorCommandTarget target) => target.SelectedIndex is EntityIndex;
@@ -113,7 +113,7 @@ namespace ServiceStudio.Commands {
                 interactionItem.AlwaysShowBothTextAndIcon = true;
         }
 
-        [Command(InteractionType.SelectionPanelButtonOnly, "New", "ServiceStudio.Framework/Images/Record.ico")]
+        [Command(InteractionType.EntityEditorPredefinedRecordsToolBar, "New", "ServiceStudio.Framework/Images/Record.ico")]
         public sealed class NewStaticRecord : AutoRegistryCommand<NewStaticRecord, IEntityEditorCommandTarget> {
 
             /// <summary>
@@ -137,7 +137,7 @@ namespace ServiceStudio.Commands {
                 interactionItem.AlwaysShowBothTextAndIcon = true;
         }
 
-        [Command(InteractionType.SelectionPanelButtonOnly, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.EntityEditorPredefinedRecordsToolBar, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteStaticRecord : AutoRegistryCommand<DeleteStaticRecord, IEntityEditorCommandTarget> {
 
             protected override bool InnerAppliesTo(IEntityEditorCommandTarget target) => target.Entity.IsStaticEntity;

@@ -20,12 +20,12 @@ namespace ServiceStudio.Commands
 		{
 		}
 
-		[Command(InteractionType.Properties, "Change Icon...")]
+		[Command(InteractionType.PropertySuggestions, "Change Icon...")]
 		public sealed class ChangeIconFromProperty : AbstractSetIconFromProperty<ChangeIconFromProperty>
 		{
 		}
 
-		[Command(InteractionType.Properties)]
+		[Command(InteractionType.PropertySuggestions)]
 		public sealed class ChangeIconMetaFromProperty : AbstractSetIconMetadataFromProperty<ChangeIconMetaFromProperty>
 		{
 			/// <summary>
@@ -83,7 +83,7 @@ namespace ServiceStudio.Commands
 			}
 		}
 
-		[Command(InteractionType.Properties, "Save Icon...", "ServiceStudio.Common/Images/Save.png")]
+		[Command(InteractionType.PropertySuggestions, "Save Icon...", "ServiceStudio.Common/Images/Save.png")]
 		public sealed class SaveIconFromProperty : PropertyCommand<SaveIconFromProperty, IObjectWithCustomizableIcon>
 		{
 			protected override Boolean InnerAppliesTo(IObjectWithCustomizableIcon target, PropertyDescriptors.PropertyDescriptor prop)

@@ -23,7 +23,7 @@ namespace ServiceStudio.Commands
         AutoRegistryCommandProvider<InsertWidgetCommandProvider, AnyRuntimeApplier>
     {
         public override bool AppliesTo(InteractionType interactionType)
-            => interactionType.HasFlag(InteractionType.Development);
+            => interactionType.HasFlag(InteractionType.UIEditorContextMenu);
 
         /// <summary>
         /// Sorts the kinds by their custom order, falling back to each kind's own Order, so the
@@ -268,7 +268,7 @@ namespace ServiceStudio.Commands
         /// Shared base for every insert command. The kind is fixed at construction, and the
         /// commands are grouped under "Insert Widget" in development interaction.
         /// </summary>
-        [Command(InteractionType.Development, ParentDisplayName = "Insert Widget")]
+        [Command(InteractionType.UIEditorContextMenu, ParentDisplayName = "Insert Widget")]
         public abstract class AbstractInsertWidget<TargetType> : ParameterizedCommand<TargetType>
             where TargetType : class, ICommandTarget
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using ServiceStudio.Utility;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Variables;
@@ -32,7 +31,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                ClientVariable clientVariable = new ClientVariable(target);
+                ClientVariable clientVariable = new ClientVariable(target, null);
                 return CommandResult.SelectNew(clientVariable);
             }
 
@@ -94,7 +93,7 @@ namespace ServiceStudio.Commands
                 Entity entity = new Entity(target, name, 0, false, isClientEntity);
                 // Local entities write back only changed attributes, server entities write back
                 // all attributes.
-                entity.UpdateBehavior = isClientEntity ? BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.ChangedAttributesOnly : BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.AllAttributes;
+                entity.UpdateBehavior = isClientEntity ? BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.Optimized : BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.AllAttributes;
                 // Every new entity gets a long integer Id marked as auto number and set as the
                 // identifier, so it can be referenced right away.
                 EntityAttribute id = new EntityAttribute(entity, "Id") { Type = BasicTypes.GetLongIntegerType(target) };
@@ -115,7 +114,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Adds a local entity from the Local Storage folder.
         /// </summary>
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity")]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity")]
         public class AddClientEntity : AutoRegistryCommand<AddClientEntity, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target)
@@ -141,13 +140,13 @@ namespace ServiceStudio.Commands
         /// Adds a local entity from a custom model folder of the Locals kind and places it in that
         /// folder.
         /// </summary>
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity")]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity")]
         public class AddClientEntityFromModelFolder : AutoRegistryCommand<AddClientEntityFromModelFolder, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)
             {
                 // Custom model folders are matched by their tree folder kind instead of by name.
-                return AddEntity.AbstractEntityKind.IsAllowedInRuntimeKind(target.OwnerESpace, false, true) && target.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Locals;
+                return AddEntity.AbstractEntityKind.IsAllowedInRuntimeKind(target.OwnerESpace, false, true) && target.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ClientEntities;
             }
 
             protected override CommandResult InnerExecute(ModelFolder target)
@@ -169,7 +168,7 @@ namespace ServiceStudio.Commands
         }
 
 
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity to Local Storage")]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity to Local Storage")]
         public sealed class AddClientEntityFromEntitiesFolder : AutoRegistryCommand<AddClientEntityFromEntitiesFolder, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target)
@@ -186,7 +185,7 @@ namespace ServiceStudio.Commands
         }
 
         //This command is needed so that the user has the option to add a new entity on the Entities folder. This command applies to classic and new runtime.
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/Entity.ico", DisplayName = "Add Entity", ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CreateNewElement)]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/Entity.ico", DisplayName = "Add Entity", ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CreateNewElement)]
         public sealed class AddServerEntityFromEntitiesFolder : AutoRegistryCommand<AddServerEntityFromEntitiesFolder, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target)
@@ -229,7 +228,7 @@ namespace ServiceStudio.Commands
         }
 
         //This command is needed so that the user has the option to add a new entity on the Entities folder created on new runtime apps when using custom folders.
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/Entity.ico", DisplayName = "Add Entity", ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CreateNewElement)]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/Entity.ico", DisplayName = "Add Entity", ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CreateNewElement)]
         public sealed class AddServerEntityFromModelFolder : AutoRegistryCommand<AddServerEntityFromModelFolder, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)
@@ -271,7 +270,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                EntityDiagram entityDiagram = new EntityDiagram(target);
+                EntityDiagram entityDiagram = new EntityDiagram(target, null);
                 // Flow-like elements are opened in an editor; simple elements are only selected in
                 // the tree.
                 return CommandResult.OpenNew(entityDiagram);
@@ -295,7 +294,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                Process process = new Process(target);                
+                Process process = new Process(target, null);                
                 // A new process starts with its standard nodes so it opens as a valid flow.
                 process.CreateStandardNodes();
                 return CommandResult.OpenNew(process);
@@ -319,7 +318,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                var role = new Model.Role(target);
+                var role = new Model.Role(target, null);
                 return CommandResult.SelectNew(role);
             }
 
@@ -341,7 +340,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                ServiceAPIMethod serviceAPIMethod = new ServiceAPIMethod(target);
+                ServiceAPIMethod serviceAPIMethod = new ServiceAPIMethod(target, null);
                 // The method's standard nodes are created before it opens in the editor.
                 serviceAPIMethod.CreateStandardNodes();
                 return CommandResult.OpenNew(serviceAPIMethod);
@@ -364,7 +363,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                var SessionVariable = new SessionVariable(target);
+                var SessionVariable = new SessionVariable(target, null);
                 return CommandResult.SelectNew(SessionVariable);
             }
 
@@ -385,7 +384,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                SiteProperty siteProperty = new SiteProperty(target);
+                SiteProperty siteProperty = new SiteProperty(target, null);
                 return CommandResult.SelectNew(siteProperty);
             }
 
@@ -484,7 +483,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Adds a static entity from the Entities or Database folder, depending on the runtime.
         /// </summary>
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/StaticEntity.ico", DisplayName = "Add Static Entity")]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/StaticEntity.ico", DisplayName = "Add Static Entity")]
         public sealed class AddStaticEntityFromEntitiesFolder : AutoRegistryCommand<AddStaticEntityFromEntitiesFolder, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target)
@@ -527,7 +526,7 @@ namespace ServiceStudio.Commands
         /// Adds a static entity from a new runtime Entities model folder and places it in that
         /// folder.
         /// </summary>
-        [ServiceStudio.Command(InteractionType = InteractionType.Model, Icon = "ServiceStudio.Framework/Images/StaticEntity.ico", DisplayName = "Add Static Entity")]
+        [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/StaticEntity.ico", DisplayName = "Add Static Entity")]
         public sealed class AddStaticEntityFromModelFolder : AutoRegistryCommand<AddStaticEntityFromModelFolder, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)
@@ -572,7 +571,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                Structure structure = new Structure(target);
+                Structure structure = new Structure(target, null);
                 return CommandResult.SelectNew(structure);
             }
 
@@ -615,7 +614,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// System event commands are grouped under the System Event parent entry.
         /// </summary>
-        [ServiceStudio.Command(ParentDisplayName= "System Event")]
+        [Command(ParentDisplayName= "System Event")]
         public sealed class AddOnSessionStart : AddSystemAction<AddOnSessionStart>
         {
             protected override AbstractObjectKind AbstractObjectKind
@@ -629,7 +628,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [ServiceStudio.Command(ParentDisplayName = "System Event" )]
+        [Command(ParentDisplayName = "System Event" )]
         public sealed class AddOnBeginWebRequest : AddSystemAction<AddOnBeginWebRequest>
         {
             protected override AbstractObjectKind AbstractObjectKind
@@ -657,7 +656,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target) 
             {
-                TestCase testCase = new TestCase(target);
+                TestCase testCase = new TestCase(target, null);
                 testCase.CreateStandardNodes();
                 return CommandResult.OpenNew(testCase);
             }
@@ -674,7 +673,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                TestCaseFolder testCaseFolder = new TestCaseFolder(target);
+                TestCaseFolder testCaseFolder = new TestCaseFolder(target, null);
                 return CommandResult.SelectNew(testCaseFolder);
             }
         }
@@ -694,7 +693,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(TestCaseFolder target) 
             {
-                TestCaseInsideFolder testCase = new TestCaseInsideFolder(target);
+                TestCaseInsideFolder testCase = new TestCaseInsideFolder(target, null);
                 testCase.CreateStandardNodes();
                 return CommandResult.OpenNew(testCase);
             }
@@ -733,7 +732,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                Theme theme = new Theme(target);
+                Theme theme = new Theme(target, null);
                 return CommandResult.SelectNew(theme);
             }
 
@@ -761,7 +760,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                Timer timer = new Timer(target);
+                Timer timer = new Timer(target, null);
                 return CommandResult.SelectNew(timer);
             }
 
@@ -786,7 +785,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target) 
             {
-                UserAction operation = new UserAction(target);
+                UserAction operation = new UserAction(target, null);
                 operation.CreateStandardNodes();
                 return CommandResult.OpenNew(operation);
             }
@@ -809,7 +808,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target) 
             {
-                var operation = new Model.UserException(target);
+                var operation = new Model.UserException(target, null);
                 return CommandResult.SelectNew(operation);
             }
 
@@ -819,7 +818,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [ServiceStudio.Command(InteractionType.View, "Add User Exception", "ServiceStudio.Framework/Images/Exception.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Add User Exception", "ServiceStudio.Framework/Images/Exception.ico")]
         public sealed class AddUserExceptionFromSystemException : AutoRegistryCommand<AddUserExceptionFromSystemException, Model.SystemException>
         {
             protected override bool InnerAppliesTo(Model.SystemException target)
@@ -833,7 +832,7 @@ namespace ServiceStudio.Commands
             {
                 // The new user exception is created in the system exception's parent rather than
                 // under the system exception itself.
-                var operation = new Model.UserException(target.Parent);
+                var operation = new Model.UserException(target.Parent, null);
                 return CommandResult.SelectNew(operation);
             }
         }
@@ -854,7 +853,7 @@ namespace ServiceStudio.Commands
             /// </summary>
             protected override CommandResult InnerExecute(ESpace target, ServiceStudio.Presenter.IPresenter targetPresenter)
             {
-                var flow = new Model.Flows.WebFlow(target);
+                var flow = new Model.Flows.WebFlow(target, null);
                 flow.CreateStandardNodes();
                 return CommandResult.OpenNew(flow);
             }
@@ -887,7 +886,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                var webService = new WebService(target);
+                var webService = new WebService(target, null);
                 return CommandResult.SelectNew(webService);
             }
         }

@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;

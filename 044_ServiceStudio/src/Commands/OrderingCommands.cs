@@ -11,7 +11,7 @@ namespace ServiceStudio.Commands
         /// Up and down share one rule: orderable, visible, editable, no special ordering, and a
         /// placeholder only where the presenter cannot show instances.
         /// </summary>
-        [Command(InteractionType.ContextMenu | InteractionType.Keyboard | InteractionType.Toolbar)]
+        [Command(InteractionType.ContextMenu | InteractionType.Toolbar)]
         public sealed class MoveUp : AutoRegistryCommand<MoveUp, IObject>
         {
             protected override bool InnerAppliesTo(IObject target, IPresenter targetPresenter)
@@ -57,7 +57,7 @@ namespace ServiceStudio.Commands
         /// Mirror of MoveUp; any change to the applicability rule must be made in both classes to
         /// keep the pair consistent.
         /// </summary>
-        [Command(InteractionType.ContextMenu | InteractionType.Keyboard | InteractionType.Toolbar)]
+        [Command(InteractionType.ContextMenu | InteractionType.Toolbar)]
         public sealed class MoveDown : AutoRegistryCommand<MoveDown, IObject>
         {
             protected override bool InnerAppliesTo(IObject target, IPresenter targetPresenter)

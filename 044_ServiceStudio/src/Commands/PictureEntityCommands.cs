@@ -18,14 +18,14 @@ using static ServiceStudio.Model.WebWidgetEvents;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using Image = ServiceStudio.Model.WebWidgets.Image;
 
 namespace ServiceStudio.Commands
 {
     public static class PictureEntityCommands
     {
-        [Command(InteractionType.TreeView, Icon=@"ServiceStudio.Framework/Images/Image.ico", ParentDisplayName = "Advanced")]
+        [Command(InteractionType.ESpaceTreeContextMenu, Icon=@"ServiceStudio.Framework/Images/Image.ico", ParentDisplayName = "Advanced")]
         public sealed class ImportImageFromEntityContextMenu : AutoRegistryCommand<ImportImageFromEntityContextMenu, AbstractEntity>
         {
             protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter)
@@ -78,7 +78,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.WebEditorTree, Icon = @"ServiceStudio.Framework/Images/Image.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, Icon = @"ServiceStudio.Framework/Images/Image.ico")]
         public sealed class ImportImageFromSingleRecordTableContextMenu : AutoRegistryCommand<ImportImageFromSingleRecordTableContextMenu, AbstractSingleRecordTable>
         {
             protected override bool InnerAppliesTo(AbstractSingleRecordTable target, IPresenter targetPresenter)
@@ -401,7 +401,7 @@ namespace ServiceStudio.Commands
                 // fails the check above.
                 createImage().SetName(GetPictureEntityDefaultImageName(entity));
 
-                pictureEntity = new Entity(entity.OwnerESpace, pictureEntityName) { UpdateBehavior = UpdateEntityBehaviorType.Always };
+                pictureEntity = new Entity(entity.OwnerESpace, pictureEntityName) { UpdateBehavior = UpdateEntityBehaviorType.Full };
                 aggregator.StartStarsAnimation(pictureEntity);
                 aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.AddObject, Entity.Kind.Instance);
 

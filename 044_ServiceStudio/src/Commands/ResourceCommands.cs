@@ -5,7 +5,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 
 namespace ServiceStudio.Commands {
     public static class ResourceCommands {
@@ -15,7 +15,7 @@ namespace ServiceStudio.Commands {
         private const int ResourceMessageNameMaxSize = 20;
 
         public static CommandResult AddResourceOrImage(IBaseAggregatorPresenter aggregator, ESpace eSpace, CollectionIndex targetCollection, string dialogTitle, LastUsedFolder lastUsedFolder, FileDialogFilter filter) {
-            var paths = Instance.ShowOpenMultipleFileDialog(aggregator, dialogTitle, lastUsedFolder, filter: filter);
+            var paths = Runtime.Instance.ShowOpenMultipleFileDialog(aggregator, dialogTitle, lastUsedFolder, filter: filter);
 
             if (paths.IsNullOrEmpty())
                 return null;
@@ -50,7 +50,7 @@ namespace ServiceStudio.Commands {
                             // chose that; otherwise it is stored as a plain resource under its
                             // file name.
                             if (valuePath.isValidImage &&
-                                (operation is ResourcesOperation.AddAllAsNewImages or ResourcesOperation.AddAsLocalizedImage)) {
+                                (operation is ResourcesOperation.AddAllResourcesAsImages or ResourcesOperation.AddAsLocalizedImage)) {
                                 result += CreateImage(operation, eSpace, valuePath.data, path);
                             }
                             else {
@@ -88,7 +88,7 @@ namespace ServiceStudio.Commands {
                     MessageDefinition.GetMessage(ModelMessageId.Image_UnsupportedFormat, "Add Image") : 
                     MessageDefinition.GetMessage(ModelMessageId.Image_MultipleImagesWithUnsupportedFormat, "Add Image", imageNamesWithUnsupportedFormat.StrCat("\n"));
 
-                Instance.ShowMessage(aggregator, message);
+                Runtime.Instance.ShowMessage(aggregator, message);
             }
             
             return result;
@@ -113,7 +113,7 @@ namespace ServiceStudio.Commands {
             ResourcesOperation? operation;
 
             foreach (var path in paths) {
-                var bytes = Instance.ReadBinary(aggregator, dialogTitle, path);
+                var bytes = Runtime.Instance.ReadBinary(aggregator, dialogTitle, path);
 
                 // An unreadable file keeps an entry with null data so the caller can skip it
                 // without failing the lookup.
@@ -122,7 +122,7 @@ namespace ServiceStudio.Commands {
                     continue;
                 }
 
-                var isValidImage = Instance.GetImageMetadata(bytes, path).IsValidImage;
+                var isValidImage = Runtime.Instance.GetImageMetadata(bytes, path).IsValidImage;
                 files.Add(path, (bytes, isValidImage));
                 var filename = System.IO.Path.GetFileName(path);
                 // A clash counts only against resources whose Path is empty, the same test the add
@@ -203,7 +203,7 @@ namespace ServiceStudio.Commands {
                     break;
             }
             if (message != null) {
-                var result = Instance.ShowMessage(aggregator, message);
+                var result = Runtime.Instance.ShowMessage(aggregator, message);
 
                 switch (result) {
                     case ShowMessageResult.Cancel:
@@ -216,7 +216,7 @@ namespace ServiceStudio.Commands {
                         // NoToAll sets the operation from the name recorded during reading; that
                         // name may have come from a clashing valid image as well as from a
                         // non-image file.
-                        operation = repeatedNonImagesName != null && notValidImagesNumber > 0 ? ResourcesOperation.ReplaceExistingAndAddOtherImages : ResourcesOperation.AddAllAsNewImages;
+                        operation = repeatedNonImagesName != null && notValidImagesNumber > 0 ? ResourcesOperation.ReplaceExistingAndAddOtherImages : ResourcesOperation.AddAllResourcesAsImages;
                         break;
                     case ShowMessageResult.YesToAll:
                         // Choosing to add images as resources can still clash with existing names,
@@ -227,7 +227,7 @@ namespace ServiceStudio.Commands {
                                 MessageDefinition.GetMessage(CommandMessageId.Resource_AddingMultipleRepeatedFile) : 
                                 MessageDefinition.GetMessage(CommandMessageId.Resource_AddingRepeatedFileWithName, repeatedNonImagesName.TrimWithEllipsis(ResourceMessageNameMaxSize));
 
-                            switch (Instance.ShowMessage(aggregator, dialogMessage)) {
+                            switch (Runtime.Instance.ShowMessage(aggregator, dialogMessage)) {
                                 case ShowMessageResult.Cancel:
                                     operation = ResourcesOperation.Cancel;
                                     break;
@@ -265,12 +265,12 @@ namespace ServiceStudio.Commands {
         public sealed class ChangeResource : AutoRegistryCommand<ChangeResource, Resource> {
             protected override CommandResult InnerExecute(Resource target, IPresenter targetPresenter) {
                 var newResourcePath =
-                    Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Resource", LastUsedFolder.ImagesOrResources, target.Name);
+                    Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Resource", LastUsedFolder.ImagesOrResources, target.Name);
 
                 // A cancelled dialog gives an empty path, and a failed read leaves the resource
                 // unchanged.
                 if (!newResourcePath.IsEmpty()) {
-                    var binary = Instance.ReadBinary(targetPresenter.Aggregator, "Change Resource", newResourcePath);
+                    var binary = Runtime.Instance.ReadBinary(targetPresenter.Aggregator, "Change Resource", newResourcePath);
                     if (binary != null)
                         target.ChangeResource(binary);
                 }
@@ -294,9 +294,9 @@ namespace ServiceStudio.Commands {
             }
 
             protected override CommandResult InnerExecute(Resource target, IPresenter targetPresenter) {
-                var path = Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Resource", LastUsedFolder.ResourceOrStyleSheetSaving, GetRealResourceName(target.Name));
+                var path = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Resource", LastUsedFolder.ResourceOrStyleSheetSaving, GetRealResourceName(target.Name));
                 if (!path.IsEmpty())
-                    Instance.WriteBinary(targetPresenter.Aggregator, "Save Resource", path, target.Binary);
+                    Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Resource", path, target.Binary);
 
                 return null;
             }
@@ -307,7 +307,7 @@ namespace ServiceStudio.Commands {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter) => target.Objects.All(obj => obj is Resource);
 
             protected override CommandResult InnerExecute(MultipleSelectionCommandTarget targets, IPresenter targetPresenter) {
-                var folderPath = Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Resources", LastUsedFolder.ResourceOrStyleSheetSaving);
+                var folderPath = Runtime.Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Resources", LastUsedFolder.ResourceOrStyleSheetSaving);
                 // The cast is valid because the command only applies when every selected object is
                 // a Resource.
                 foreach (Resource resource in targets.Objects) {
@@ -315,7 +315,7 @@ namespace ServiceStudio.Commands {
                         // GetClashedFileName picks a free name, so files in the folder are not
                         // overwritten and duplicate resource names in one batch both survive.
                         var nameToSave = FileSystemUtils.GetClashedFileName(folderPath + "/" + SaveResourceAs.GetRealResourceName(resource.Name));
-                        Instance.WriteBinary(targetPresenter.Aggregator, "Save Resources", nameToSave, resource.Binary);
+                        Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Resources", nameToSave, resource.Binary);
                     }
                 }
                 return null;

@@ -9,6 +9,7 @@ namespace ServiceStudio.Commands
         AddAllAsNewResources,
         ReplaceExistingAndAddOtherResources,
         AddAllResourcesAsImages,
-        AddAsLocalizedImage
+        AddAsLocalizedImage,
+        ReplaceExistingAndAddOtherImages
     }
 }

@@ -1,6 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;

@@ -16,7 +16,7 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.UIProviders;
 using System;
 using ServiceStudio.Common.FeatureManagement;
@@ -57,7 +57,7 @@ namespace ServiceStudio.Commands
 
                 // Reuses the flow's first entry node when one exists, otherwise creates one, so
                 // the first screen always has an entry leading to it.
-                var entryNode = webFlow.GetAllChildrenOfType<WebEntry>().FirstOrDefault() ?? new WebEntry(webFlow);
+                var entryNode = webFlow.GetAllChildrenOfType<WebEntry>().FirstOrDefault() ?? new WebEntry(webFlow, null);
                 // An entry that already has links keeps its position and targets; only an unlinked
                 // entry is moved and linked to the new screen.
                 if(entryNode.Links.IsEmpty())
@@ -85,17 +85,17 @@ namespace ServiceStudio.Commands
             {
                 // The cast holds only if the template command, when installed, creates a screen of
                 // this same type for this flow.
-                return (WebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new WebScreen(flow));
+                return (WebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new WebScreen(flow, null));
             }
 
             public NRWebScreen CreateWebScreen(NRWebFlow webFlow, IPresenter targetPresenter)
             {
-                return (NRWebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new NRWebScreen(flow));
+                return (NRWebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new NRWebScreen(flow, null));
             }
 
             public NRWebScreen CreateWebScreen(NRWebFlow webFlow, IPresenter targetPresenter, IWidgetWithReplaceableDataDescriptor widgetDescriptor = null)
             {
-                return (NRWebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new NRWebScreen(flow), widgetDescriptor);
+                return (NRWebScreen)CreateWebScreen(webFlow, targetPresenter, flow => new NRWebScreen(flow, null), widgetDescriptor);
             }
 
 
@@ -445,7 +445,7 @@ namespace ServiceStudio.Commands
             {
                 // Unlike the e-mail service, this adds a bare e-mail screen with no template and
                 // no default layout.
-                return CommandResult.OpenNew(AddNode(() => new EmailScreen(target)));
+                return CommandResult.OpenNew(AddNode(() => new EmailScreen(target, null)));
             }
             protected override CommandResult InnerExecute(WebFlow target, IPresenter targetPresenter)
             {
@@ -458,7 +458,7 @@ namespace ServiceStudio.Commands
             protected override AbstractObjectKind AbstractObjectKind => AbstractWebInteractiveContentNodeKind<WebBlock.Kind>.Instance;
             protected override CommandResult InnerExecute(WebFlow target)
             {
-                return CommandResult.OpenNew(AddNode(() => new WebBlock(target)));
+                return CommandResult.OpenNew(AddNode(() => new WebBlock(target, null)));
             }
         }
 
@@ -469,7 +469,7 @@ namespace ServiceStudio.Commands
             {
                 // Entry points and external sites are selected instead of opened, since they have
                 // no editor of their own.
-                return CommandResult.SelectNew(AddNode(() => new WebEntry(target)));
+                return CommandResult.SelectNew(AddNode(() => new WebEntry(target, null)));
             }
         }
 
@@ -478,7 +478,7 @@ namespace ServiceStudio.Commands
             protected override AbstractObjectKind AbstractObjectKind => AbstractNodeKind<WebExternalSite.Kind>.Instance;
             protected override CommandResult InnerExecute(WebFlow target)
             {
-                return CommandResult.SelectNew(AddNode(() => new WebExternalSite(target)));
+                return CommandResult.SelectNew(AddNode(() => new WebExternalSite(target, null)));
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;

@@ -1,9 +1,13 @@
+using System;
+using System.IO;
+using System.Linq;
 using BridaNia.Model.Implementation;
+using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 
 namespace ServiceStudio.Commands;
 
@@ -15,7 +19,7 @@ public static class ScriptCommands
     /// </summary>
     public static CommandResult ImportScriptFromFileSystem(IPresenter presenter, ESpace eSpace, string displayName)
     {
-        return ImportScriptFromFileSystem(presenter.Aggregator, eSpace, CollectionIndex.Scripts_Info, displayName,
+        return ImportScriptFromFileSystem(presenter.Aggregator, eSpace, CollectionIndex.Scripts, displayName,
             LastUsedFolder.Scripts, FileDialogFilter.Js);
     }
 
@@ -24,7 +28,7 @@ public static class ScriptCommands
     {
         // Returns null when the dialog is cancelled or the chosen file no longer exists, so
         // callers must handle a null result.
-        string filePath = Instance.ShowOpenFileDialog(aggregator, dialogTitle, lastUsedFolder, null, filter);
+        string filePath = Runtime.Instance.ShowOpenFileDialog(aggregator, dialogTitle, lastUsedFolder, null, filter);
 
         if (StringUtils.IsEmpty(filePath) || !File.Exists(filePath))
         {
@@ -33,7 +37,7 @@ public static class ScriptCommands
 
         // Only the scripts collection is supported; any other target throws, and this is checked
         // only after a file has been picked.
-        if (targetCollection != CollectionIndex.Scripts_Info)
+        if (targetCollection != CollectionIndex.Scripts)
         {
             throw new InvalidOperationException();
         }
@@ -51,7 +55,7 @@ public static class ScriptCommands
     /// </summary>
     public static CommandResult CreateScript(ESpace targetESpace) => CommandResult.SelectNew(new Script(targetESpace, null));
 
-    [Command(InteractionType.ModelTree, "Import Script", "ServiceStudio.Framework/Images/JavaScript.png")]
+    [Command(InteractionType.ESpaceTreeContextMenu, "Import Script", "ServiceStudio.Framework/Images/JavaScript.png")]
     public sealed class ImportScript : AutoRegistryCommand<ImportScript, IFolder>
     {
         /// <summary>
@@ -67,7 +71,7 @@ public static class ScriptCommands
         }
     }
 
-    [Command(InteractionType.ModelTree, "Import Script", "ServiceStudio.Framework/Images/JavaScript.png")]
+    [Command(InteractionType.ESpaceTreeContextMenu, "Import Script", "ServiceStudio.Framework/Images/JavaScript.png")]
     public sealed class ImportScriptFromModelFolder : AutoRegistryCommand<ImportScriptFromModelFolder, ModelFolder>
     {
         /// <summary>

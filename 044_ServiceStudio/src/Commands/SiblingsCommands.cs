@@ -67,11 +67,11 @@ namespace ServiceStudio.Commands
                 return target.Object.AbstractObjectKind.Icon;
             }
         }
-        [Command(InteractionType.Mouse, "Add Sibling")]
+        [Command(InteractionType.All, "Add Sibling")]
         public class AddSibling : AbstractAddSibling<AddSibling, AbstractObject>
         {
         }
-        [Command(InteractionType.Mouse, "Add Sibling")]
+        [Command(InteractionType.All, "Add Sibling")]
         public class TextAddSibling : AbstractAddSibling<TextAddSibling, ITextSelectionCommandTarget>
         {
         }

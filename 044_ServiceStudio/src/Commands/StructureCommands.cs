@@ -18,7 +18,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(Structure target)
             {
-                return CommandResult.SelectNew(new StructureAttribute(target));
+                return CommandResult.SelectNew(new StructureAttribute(target, null));
             }
 
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)

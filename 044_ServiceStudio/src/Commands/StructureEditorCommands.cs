@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Buttons for the structure editor act on its currently selected attribute.
         /// </summary>
-        [Command(InteractionType.Button, "New", "ServiceStudio.Framework/Images/StructureAttribute.ico")]
+        [Command(InteractionType.StructureEditorAttributesToolBar, "New", "ServiceStudio.Framework/Images/StructureAttribute.ico")]
         public sealed class NewAttribute : AutoRegistryCommand<NewAttribute, IStructureEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IStructureEditorCommandTarget target)
@@ -27,7 +27,7 @@ namespace ServiceStudio.Commands
                 // generic command.
                 Command.ChangeCurrentCommandDescription((IBaseTopLevelPresenter)targetPresenter.Aggregator,
                     "New " + AbstractReferenceableStructureAttributeKind<StructureAttribute.Kind>.Instance.DisplayName);
-                return CommandResult.SelectNew(target.Structure.CreateAttribute());
+                return CommandResult.SelectNew(((BridaNia.Model.Data.IStructure)target.Structure).CreateAttribute());
             }
 
             protected override void CustomizeInteractionItem(InteractionItem interactionItem, IStructureEditorCommandTarget target, IPresenter targetPresenter, InteractionType interactionType)
@@ -36,7 +36,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Button, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.StructureEditorAttributesToolBar, "Delete", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAttribute : AutoRegistryCommand<DeleteAttribute, IStructureEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IStructureEditorCommandTarget target)
@@ -59,7 +59,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Button, "Move _Up", "ServiceStudio.Common/Images/MoveUp.ico")]
+        [Command(InteractionType.StructureEditorAttributesToolBar, "Move _Up", "ServiceStudio.Common/Images/MoveUp.ico")]
         public sealed class MoveUp : AutoRegistryCommand<MoveUp, IStructureEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IStructureEditorCommandTarget target)
@@ -82,7 +82,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Button, "Move _Down", "ServiceStudio.Common/Images/MoveDown.ico")]
+        [Command(InteractionType.StructureEditorAttributesToolBar, "Move _Down", "ServiceStudio.Common/Images/MoveDown.ico")]
         public sealed class MoveDown : AutoRegistryCommand<MoveDown, IStructureEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IStructureEditorCommandTarget target)

@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.TestFlows;
 

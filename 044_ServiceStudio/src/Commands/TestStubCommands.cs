@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands
 {
     public static class TestStubCommands
     {
-        [Command(InteractionType.Mouse)]
+        [Command(InteractionType.All)]
         public sealed class CreateTestStub : AutoRegistryCommand<CreateTestStub, INonStubTestableAction>
         {
             /// <summary>

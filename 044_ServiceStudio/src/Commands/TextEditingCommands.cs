@@ -8,12 +8,12 @@ namespace ServiceStudio.Commands
     public static class TextEditingCommands
     {
         [Command(
-            InteractionType.ContextMenu | InteractionType.ContextMenuOnly | InteractionType.Keyboard,
+            InteractionType.ContextMenu,
             "_Copy", 
             "ServiceStudio.Common/Images/Copy.ico", 
             BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CopyCtrlC,
              IsReadOnly = true,
-             ShortcutGroup = ShortcutGroup.Edit,
+             ShortcutGroup = ShortcutGroup.BasicShortcuts,
              ShortcutPosition = 1,
              ShortcutDescription = "Copy")
          ]
@@ -53,11 +53,11 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.ContextMenu | InteractionType.ContextMenuOnly | InteractionType.Keyboard,
+        [Command(InteractionType.ContextMenu,
             "Cu_t",
             "ServiceStudio.Common/Images/Cut.ico",
             BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CutCtrlX,
-            ShortcutGroup = ShortcutGroup.Edit,
+            ShortcutGroup = ShortcutGroup.BasicShortcuts,
             ShortcutPosition = 4,
             ShortcutDescription = "Cut")]
         public sealed class CutText : AutoRegistryCommand<CutText, ITextSelectionCommandTarget>
@@ -96,11 +96,11 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.ContextMenu | InteractionType.ContextMenuOnly | InteractionType.Keyboard,
+        [Command(InteractionType.ContextMenu,
             "_Paste",
             "ServiceStudio.Common/Images/Paste.ico",
             BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.Paste,
-            ShortcutGroup = ShortcutGroup.Edit,
+            ShortcutGroup = ShortcutGroup.BasicShortcuts,
             ShortcutPosition = 2,
             ShortcutDescription = "Paste",
              ThrowExceptionOnAccessDenied = false)]

@@ -23,6 +23,10 @@ namespace ServiceStudio.DragDrop
     using static ServiceStudio.Model.ScriptNodes;
     using ServiceStudio.Presenter;
     using ServiceStudio.Serialization;
+    using EmailScreen = ServiceStudio.Model.NRNodes.EmailScreen;
+    using SendEmail = ServiceStudio.Model.NRNodes.SendEmail;
+    using WebScreen = ServiceStudio.Model.Nodes.WebScreen;
+    using AbstractWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
 
     /// <summary>
     /// Behavior to drop objects into an abstract flow.

@@ -11,6 +11,7 @@ using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using BridaNia.Model;
+using CustomWidget = ServiceStudio.Model.NRWebWidgets.CustomWidget;
 
 namespace ServiceStudio.DragDrop;
 

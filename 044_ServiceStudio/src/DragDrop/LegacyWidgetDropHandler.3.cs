@@ -1,3 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.RuntimeCommon;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using static ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using ServiceStudio.Presenter;
+
 namespace ServiceStudio.DragDrop 
 {
     public sealed partial class LegacyWidgetDropHandler : OverDropTargetAbstractDropHandler<LegacyWidgetDropHandler, AbstractWidget >

@@ -18,6 +18,9 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation.Enumerations;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using ImageType = BridaNia.Model.Implementation.Enumerations.ImageType;
 
 namespace ServiceStudio.DragDrop
 {

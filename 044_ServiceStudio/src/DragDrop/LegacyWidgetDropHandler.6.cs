@@ -20,6 +20,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IContentNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
 
 namespace ServiceStudio.DragDrop {
     public sealed partial class LegacyWidgetDropHandler : OverDropTargetAbstractDropHandler<LegacyWidgetDropHandler, AbstractWidget> {

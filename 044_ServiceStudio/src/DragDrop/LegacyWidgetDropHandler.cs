@@ -10,6 +10,9 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using ServiceStudio.PluginAPI.Model;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using Image = ServiceStudio.Model.WebWidgets.Image;
 
 namespace ServiceStudio.DragDrop
 {

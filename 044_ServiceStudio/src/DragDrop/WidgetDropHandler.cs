@@ -10,6 +10,8 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
+using AbstractWebContentNode = ServiceStudio.Model.NRNodes.AbstractWebContentNode;
+using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
 
 namespace ServiceStudio.DragDrop
 {

@@ -49,6 +49,8 @@ namespace BridaNia.Model.Implementation.Expressions {
 		Or,
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		Modulo = 13,
+		// chosen: the tree holds no value for this (044's IncompatibleTypes fixes assignments the way it fixes Eq)
+		Assignment = 14,
 	}
 
 	public enum UnaryOperator {

@@ -2,7 +2,7 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.Framework.Commands
 {
-    public interface IObjectCommandTarget
+    public interface IObjectCommandTarget : ServiceStudio.Commands.ICommandTarget
     {
         AbstractObject Object { get; }
     }

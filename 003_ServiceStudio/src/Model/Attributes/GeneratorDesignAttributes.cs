@@ -454,6 +454,21 @@ namespace ServiceStudio.Model
         public LocalizationScope LocalizationScope { get; set; }
     }
 
+    // Description of a model class for the generated documentation (Model/NRWebWidgets.ReferencePlaceholder.cs), with
+    // whether its text goes to localization, as SDKDescription's phrase extraction.
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class DescriptionAttribute : Attribute
+    {
+        public DescriptionAttribute(string text, bool localizable)
+        {
+            Text = text;
+            Localizable = localizable;
+        }
+
+        public string Text { get; }
+        public bool Localizable { get; }
+    }
+
     // Model feature markers (Model/ToolTipContainer.cs): the features a widget class depends on.
     public enum ModelFeatureDependencyType
     {

@@ -27,10 +27,14 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
-using static BridaNia.Model.ModelExtensions;
+using static BridaNia.Model.FlowNodeExtensions;
 using IExpression = ServiceStudio.PluginAPI.Model.IExpression;
 using IIcon = ServiceStudio.PluginAPI.Commands.IIcon;
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
+using IContentNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
+using IType = ServiceStudio.PluginAPI.Model.IType;
+using IInputParameter = ServiceStudio.PluginAPI.Model.IInputParameter;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
 
 namespace ServiceStudio.BuiltInBehaviors.Providers
 {
@@ -38,14 +42,14 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
     {
         private const string AcceleratorMetaName = "AcceleratorName";
 
-        public bool TestCreateQuery(IContentNode contentNode, IType masterEntity, out string queryName, QueryById withIdFilter = QueryById.None)
+        public bool TestCreateQuery(IContentNode contentNode, IType masterEntity, out string queryName, QueryById withIdFilter = QueryById.No)
         {
             string operationTypeName;
             IIcon operationIcon;
             return TestCreateQuery(contentNode, null, masterEntity, masterEntity, out queryName, out operationTypeName, out operationIcon, withIdFilter);
         }
 
-        public bool TestCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, out string queryName, out string operationTypeName, out IIcon operationIcon, QueryById withIdFilter = QueryById.None)
+        public bool TestCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, out string queryName, out string operationTypeName, out IIcon operationIcon, QueryById withIdFilter = QueryById.No)
         {
             AbstractEntity masterEntityAbstract = masterEntity as AbstractEntity;
             if (masterEntityAbstract == null)
@@ -66,7 +70,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             return createdQuery;
         }
 
-        public IWidgetDataSource TryCreateQuery(IContentNode contentNode, IType masterEntity, QueryById withIdFilter = QueryById.None)
+        public IWidgetDataSource TryCreateQuery(IContentNode contentNode, IType masterEntity, QueryById withIdFilter = QueryById.No)
         {
             var query = InnerTryCreateQuery(contentNode, null, masterEntity, masterEntity, null, out _, withIdFilter);
             if (query != null)
@@ -76,12 +80,12 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             return null;
         }
 
-        public bool TryCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, IContext context, out string queryName, QueryById withIdFilter = QueryById.None)
+        public bool TryCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, IContext context, out string queryName, QueryById withIdFilter = QueryById.No)
         {
             return InnerTryCreateQuery(contentNode, widget, masterEntity, type, context, out queryName, withIdFilter) != null;
         }
 
-        private AbstractDataSet InnerTryCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, IContext context, out string queryName, QueryById withIdFilter = QueryById.None)
+        private AbstractDataSet InnerTryCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, IContext context, out string queryName, QueryById withIdFilter = QueryById.No)
         {
             _ = CreateDataSetCommands.TryCreateDataSet(withIdFilter, null, (IWidgetOwner) contentNode, (ServiceStudio.Model.Interfaces.IWidget) widget, (IBaseAggregatorPresenter) context, false, false, out var query, out queryName,
             masterEntity: masterEntity as AbstractEntity, masterType: type.AsAbstractType());
@@ -162,7 +166,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
 
         public bool TryReplaceOnDataSource(IWidgetWithReplaceableDataDescriptor widget, IContentNode contentNode, IWidgetDataSource source, IStructureType type, bool testOnly, bool showVerifyMessages)
         {
-            IWidgetDataSource dataSourceForType = GetDataSourceForType(contentNode, source.ToEnumerable(), type, DataSourceMultiplicity.None, out _, out _);
+            IWidgetDataSource dataSourceForType = GetDataSourceForType(contentNode, source.ToEnumerable(), type, DataSourceMultiplicity.Any, out _, out _);
             // A data action output that holds a list is treated as already replaced, and true is
             // returned without changing anything.
             if (IsDataAction(dataSourceForType))
@@ -312,7 +316,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
                 }
 
                 case IStructureType structureType:
-                    return TryCreateOrUpdateDataSource(contentNode, Enumerable.Empty<IWidgetDataSource>(), structureType, DataSourceMultiplicity.Multiple, testOnly, out _, out _, out createdOrUpdatedSource);
+                    return TryCreateOrUpdateDataSource(contentNode, Enumerable.Empty<IWidgetDataSource>(), structureType, DataSourceMultiplicity.MultipleRows, testOnly, out _, out _, out createdOrUpdatedSource);
             }
 
             return false;
@@ -396,11 +400,11 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             BridaNia.Model.Logic.IActionSignature referenceAction,
             ReferenceGenericOutputParameter outputParam)
         {
-            var outputParamSignature = (BridaNia.Model.IOutputParameterSignature) outputParam;
+            var outputParamSignature = (BridaNia.Model.IParameterSignature) outputParam;
             // The new data action is expected to come with at least one output parameter; First
             // throws if it has none. That output is renamed and retyped to mirror the referenced
             // action's list output.
-            var dataActionOutput = (BridaNia.Model.IOutputParameter) dataAction.OutputParameters.First();
+            var dataActionOutput = (BridaNia.Model.IParameter) dataAction.OutputParameters.First();
             dataActionOutput.Name = outputParam.Name;
             dataActionOutput.DataType = outputParamSignature.DataType;
 
@@ -996,17 +1000,17 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         {
             switch (multiplicity)
             {
-                case DataSourceMultiplicity.Single:
-                    return TryCreateQuery(contentNode, masterType, QueryById.Single, testOnly, out queryName, out returnsSingleRow, out query);
+                case DataSourceMultiplicity.SingleRow:
+                    return TryCreateQuery(contentNode, masterType, QueryById.Yes, testOnly, out queryName, out returnsSingleRow, out query);
 
-                case DataSourceMultiplicity.Multiple:
-                    return TryCreateQuery(contentNode, masterType, QueryById.None, testOnly, out queryName, out returnsSingleRow, out query);
+                case DataSourceMultiplicity.MultipleRows:
+                    return TryCreateQuery(contentNode, masterType, QueryById.No, testOnly, out queryName, out returnsSingleRow, out query);
                 
-                case DataSourceMultiplicity.None:
+                case DataSourceMultiplicity.Any:
                     // With no multiplicity given, a query filtered on all ids is tried first, and
                     // an unfiltered one is the fallback.
-                    return TryCreateQuery(contentNode, masterType, QueryById.All, testOnly, out queryName, out returnsSingleRow, out query)
-                        || TryCreateQuery(contentNode, masterType, QueryById.None, testOnly, out queryName, out returnsSingleRow, out query);
+                    return TryCreateQuery(contentNode, masterType, QueryById.YesIfIdAvailable, testOnly, out queryName, out returnsSingleRow, out query)
+                        || TryCreateQuery(contentNode, masterType, QueryById.No, testOnly, out queryName, out returnsSingleRow, out query);
 
                 default:
                     throw new InvalidOperationException("Unknown case in switch: " + multiplicity);
@@ -1018,14 +1022,14 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             query = null;
             queryName = null;
             // Any id filter other than None means a single row.
-            returnsSingleRow = queryById != QueryById.None;
+            returnsSingleRow = queryById != QueryById.No;
 
             if (testOnly)
             {
-                return UIProviders.DataSourceOperations.TestCreateQuery(contentNode, masterType, out queryName, queryById);
+                return PluginAPI.Model.UI.UIProviders.DataSourceOperations.TestCreateQuery(contentNode, masterType, out queryName, queryById);
             }
 
-            query = UIProviders.DataSourceOperations.TryCreateQuery(contentNode, masterType, queryById);
+            query = PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateQuery(contentNode, masterType, queryById);
             return query != null;
         }
 
@@ -1061,7 +1065,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             if (widgetSources.Any())
             {
                 // Sources already bound to the widget are tried first, ignoring multiplicity.
-                IWidgetDataSource dataSourceNone = GetDataSourceForType(widgetSources, type, DataSourceMultiplicity.None, out typeElement, out allowToCreateSource);
+                IWidgetDataSource dataSourceNone = GetDataSourceForType(widgetSources, type, DataSourceMultiplicity.Any, out typeElement, out allowToCreateSource);
                 if (dataSourceNone != null)
                 {
                     return dataSourceNone;
@@ -1083,7 +1087,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
                 }
             }
 
-            return GetDataSourceForType(UIProviders.DataSourceOperations.GetDataSources(contentNode), type, multiplicity, out typeElement, out allowToCreateSource);
+            return GetDataSourceForType(PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSources(contentNode), type, multiplicity, out typeElement, out allowToCreateSource);
         }
 
         private static IWidgetDataSource GetDataSourceForType(IEnumerable<IWidgetDataSource> dataSources, IStructureType type, DataSourceMultiplicity multiplicity, out IScreenDataElement typeElement, out bool allowToCreateSource)
@@ -1122,15 +1126,15 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         {
             switch (multiplicity)
             {
-                case DataSourceMultiplicity.None:
+                case DataSourceMultiplicity.Any:
                     return true;
 
-                case DataSourceMultiplicity.Multiple:
+                case DataSourceMultiplicity.MultipleRows:
                     // Multiple and Single are opposite: a source matches Multiple only when it
                     // does not return a single child.
                     return !dataSource.AsScreenDataElement.ReturnsSingleChild();
 
-                case DataSourceMultiplicity.Single:
+                case DataSourceMultiplicity.SingleRow:
                     return dataSource.AsScreenDataElement.ReturnsSingleChild();
 
                 default:

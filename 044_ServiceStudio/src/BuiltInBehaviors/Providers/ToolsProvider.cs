@@ -10,6 +10,9 @@ namespace ServiceStudio.BuiltInBehaviors.Providers {
     using Button = ServiceStudio.Model.WebWidgets.Button;
     using ListRecords = ServiceStudio.Model.WebWidgets.ListRecords;
     using WebPlaceholder = ServiceStudio.Model.WebWidgets.Placeholder;
+    using Placeholder = ServiceStudio.Model.NRWebWidgets.Placeholder;
+    using If = ServiceStudio.Model.NRWebWidgets.If;
+    using EmailScreen = ServiceStudio.Model.NRNodes.EmailScreen;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Presenter;
     using ServiceStudio.PluginAPI;

@@ -6,6 +6,7 @@ using ServiceStudio.UIProviders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
 
 namespace ServiceStudio.BuiltInBehaviors.Styles
 {

@@ -15,6 +15,8 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.UIProviders;
 using PluginExtensions = ServiceStudio.Model.PluginExtensions;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
+using ICustomWidget = ServiceStudio.PluginAPI.Model.UI.ICustomWidget;
 
 namespace ServiceStudio.BuiltInBehaviors.Styles
 {

@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands.ContentEditor
             return targetChildren.All(c => c.AbstractWidgetKind.IsAllowedInKind(parent.AbstractWidgetKind));
         }
         
-        [Command(InteractionType.Edition, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
         public sealed class RemoveEnclosingContainerFromChildWidget : AutoRegistryCommand<RemoveEnclosingContainerFromChildWidget, AbstractWidget, WebResponsiveRuntimeApplier>
         {
             /// <summary>
@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }                
         
-        [Command(InteractionType.Edition, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
         public sealed class RemoveEnclosingContainerFromTextWidgetInEditMode : AutoRegistryCommand<RemoveEnclosingContainerFromTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target) {
@@ -119,7 +119,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
         
-        [Command(InteractionType.Edition, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
         public sealed class RemoveEnclosingContainerFromMultipleSelection : AutoRegistryCommand<RemoveEnclosingContainerFromMultipleSelection, MultipleSelectionCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target) {
@@ -151,7 +151,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
         
-        [Command(InteractionType.Edition, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
         public sealed class RemoveContainerFromCaretPosition : AutoRegistryCommand<RemoveContainerFromCaretPosition, WidgetCaretPosition, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target) {
@@ -187,7 +187,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
         
-        [Command(InteractionType.Edition, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveContainer.ico")]
         public sealed class RemoveContainerFromContainer : AutoRegistryCommand<RemoveContainerFromContainer, IContainerWidget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IContainerWidget target) {
@@ -208,7 +208,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
 
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseWidgetInContainer : AutoRegistryCommand<EncloseWidgetInContainer, AbstractWidget, WebResponsiveRuntimeApplier>
         {
             /// <summary>
@@ -258,7 +258,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
 
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseTextWidgetInEditModeInContainer : AutoRegistryCommand<EncloseTextWidgetInEditModeInContainer, IWidgetWithEditableTextInEditModeCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter)
@@ -313,7 +313,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
         
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseMultipleSelectionInContainer : AutoRegistryCommand<EncloseMultipleSelectionInContainer, MultipleSelectionCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter)
@@ -353,7 +353,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
 
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseWidgetInAlternativeContainer : AutoRegistryCommand<EncloseWidgetInAlternativeContainer, AbstractWidget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(AbstractWidget target, IPresenter targetPresenter)
@@ -384,7 +384,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
 
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseTextWidgetInEditModeInAlternativeContainer : AutoRegistryCommand<EncloseTextWidgetInEditModeInAlternativeContainer, IWidgetWithEditableTextInEditModeCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter)
@@ -422,7 +422,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
         
-        [Command(InteractionType.Edition)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseMultipleSelectionInAlternativeContainer : AutoRegistryCommand<EncloseMultipleSelectionInAlternativeContainer, MultipleSelectionCommandTarget, WebResponsiveRuntimeApplier>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter)

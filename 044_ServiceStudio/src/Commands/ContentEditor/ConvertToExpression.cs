@@ -11,7 +11,7 @@ namespace ServiceStudio.Commands.ContentEditor
     /// </summary>
     public static class ConvertToExpression
     {
-        [Command(InteractionType.GuiInteraction)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class ConvertTextToExpression : AbstractConvertTextToExpression<ConvertTextToExpression, ITextWidget, WebResponsiveRuntimeApplier>
         {
             protected override CommandResult InnerExecute(ITextWidget target)
@@ -30,7 +30,7 @@ namespace ServiceStudio.Commands.ContentEditor
             }
         }
 
-        [Command(InteractionType.GuiInteraction)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class ConvertTextInEditModeToExpression : AbstractConvertTextToExpression<ConvertTextInEditModeToExpression, IWidgetWithEditableTextInEditModeCommandTarget, WebResponsiveRuntimeApplier>
         {
             /// <summary>

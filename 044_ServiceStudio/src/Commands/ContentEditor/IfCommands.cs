@@ -26,7 +26,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region SwapBranches_Command
 
-		[Command(InteractionType.Cell, "_Swap Content", "ServiceStudio.Framework/Images/If.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Swap Content", "ServiceStudio.Framework/Images/If.ico")]
 		public sealed class SwapBranches : AutoRegistryCommand<SwapBranches, IIfWidget> {
 
 			protected override CommandResult InnerExecute(IIfWidget target) {
@@ -46,7 +46,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region RemoveEnclosingIfFromChildWidget_Command
 
-		[Command(InteractionType.Cell, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
 		public sealed class RemoveEnclosingIfFromChildWidget : AutoRegistryCommand<RemoveEnclosingIfFromChildWidget, AbstractWidget> {
 			protected override bool InnerAppliesTo(AbstractWidget target) {
 				if (target is ICommentWidget || target is IIfWidget) {
@@ -81,7 +81,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region RemoveEnclosingIfFromTextWidgetInEditMode_Command
 
-		[Command(InteractionType.Cell, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
 		public sealed class RemoveEnclosingIfFromTextWidgetInEditMode : AutoRegistryCommand<RemoveEnclosingIfFromTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget> {
 			protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target) {
 				if (target.WidgetWithEditableText is ICommentWidget) {
@@ -130,7 +130,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region RemoveEnclosingIfFromMultipleSelection_Command
 
-		[Command(InteractionType.Cell, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
 		public sealed class RemoveEnclosingIfFromMultipleSelection : AutoRegistryCommand<RemoveEnclosingIfFromMultipleSelection, MultipleSelectionCommandTarget> {
 			protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target) {
 				var widgets = target.Objects.TryGetContiguousWidgets();
@@ -165,7 +165,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region RemoveIfFromCaretPosition_Command
 
-		[Command(InteractionType.Cell, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Remove Enclosing If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
 		public sealed class RemoveIfFromCaretPosition : AutoRegistryCommand<RemoveIfFromCaretPosition, WidgetCaretPosition> {
 
 			protected override bool InnerAppliesTo(WidgetCaretPosition target) {
@@ -207,7 +207,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region RemoveIfFromIf_Command
 
-		[Command(InteractionType.Cell, "_Remove If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Remove If", "ServiceStudio.BuiltInBehaviors/Images/RemoveIf.ico")]
 		public sealed class RemoveIfFromIf : AutoRegistryCommand<RemoveIfFromIf, IIfWidget> {
 			protected override bool InnerAppliesTo(IIfWidget target) {
 				// Offered only when at least one branch has content, since removing an If leaves
@@ -228,7 +228,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region EncloseWidgetIn_Command
 
-		[Command(InteractionType.Cell, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
 		public sealed class EncloseWidgetInIf : AutoRegistryCommand<EncloseWidgetInIf, AbstractWidget> {
 			protected override bool InnerAppliesTo(AbstractWidget target, IPresenter targetPresenter) {
 				if (target is ICommentWidget || target is IIfWidget) {
@@ -275,7 +275,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region EncloseTextWidgetInEditModeInIf_Command
 
-		[Command(InteractionType.Cell, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
 		public sealed class EncloseTextWidgetInEditModeInIf : AutoRegistryCommand<EncloseTextWidgetInEditModeInIf, IWidgetWithEditableTextInEditModeCommandTarget> {
 			protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter) {
 				if (!(target.WidgetWithEditableText.Owner is IContentNode owner)) {
@@ -334,7 +334,7 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 		#region EncloseMultipleSelectionInIf_Command
 
-		[Command(InteractionType.Cell, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
+		[Command(InteractionType.UIEditorContextMenu, "_Enclose in If", "ServiceStudio.Framework/Images/If.ico")]
 		public sealed class EncloseMultipleSelectionInIf : AutoRegistryCommand<EncloseMultipleSelectionInIf, MultipleSelectionCommandTarget> {
 			protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter) {
 				var widget = target.Objects.First() as AbstractWidget;

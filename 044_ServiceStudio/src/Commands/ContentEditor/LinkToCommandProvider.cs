@@ -759,7 +759,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// A property context-menu command, on F5, that links a destination property to a new
         /// screen.
         /// </summary>
-        [CommandAttribute(InteractionType.PropertyContextMenu,
+        [CommandAttribute(InteractionType.PropertySuggestions,
             ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.F5,
             ShortcutDescription = "Link to another destination",
             ShortcutGroup = ShortcutGroup.LogicEditing,

@@ -54,8 +54,8 @@ namespace ServiceStudio.Commands.ContentEditor
         /// </summary>
         public override bool AppliesTo(InteractionType interactionType)
         {
-            return (interactionType & InteractionType.ContextMenu) == InteractionType.ContextMenu ||
-                   (interactionType & InteractionType.ToolbarFeature) == InteractionType.ToolbarFeature;
+            return (interactionType & InteractionType.ContextMenu) != 0 ||
+                   (interactionType & InteractionType.UIEditorToolBar) == InteractionType.UIEditorToolBar;
         }
 
         protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -143,7 +143,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// Toolbar form of the split; all sizes are grouped under one parent button whose default
         /// is the two-part split.
         /// </summary>
-        [Command(InteractionType.ToolbarFeature)]
+        [Command(InteractionType.UIEditorToolBar)]
         public class AbstractToolbarSplit : ParameterizedCommand<Container>
         {
             protected virtual int NumberOfSplits
@@ -175,7 +175,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// <summary>
         /// Toolbar form that acts on the container holding the widget at the caret.
         /// </summary>
-        [Command(InteractionType.ToolbarFeature)]
+        [Command(InteractionType.UIEditorToolBar)]
         public class AbstractToolbarSplitFromCaret : ParameterizedCommand<WidgetCaretPosition>
         {
             protected virtual int NumberOfSplits

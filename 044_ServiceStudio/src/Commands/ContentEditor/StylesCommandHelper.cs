@@ -321,7 +321,7 @@ namespace ServiceStudio.Commands.ContentEditor
 			public override IEnumerable<AbstractObject> SelectedObjects => Enumerable.Empty<AbstractObject>();
 		}
 
-		[Command(InteractionType.DesignTree)]
+		[Command(InteractionType.UIEditorContextMenu)]
 		public sealed class FromWebWidgetAlwaysShow :
 			InnerCommand<FromWebWidgetAlwaysShow, AbstractWebWidget>
 		{
@@ -373,7 +373,7 @@ namespace ServiceStudio.Commands.ContentEditor
 			}
 		}
 
-		[Command(InteractionType.DesignTree)]
+		[Command(InteractionType.UIEditorContextMenu)]
 		public sealed class FromCaretPositionAlwaysShow : InnerCommand<FromCaretPositionAlwaysShow,WidgetCaretPosition>
 		{
 			protected override TableCommandTarget GetRealTarget(
@@ -410,7 +410,7 @@ namespace ServiceStudio.Commands.ContentEditor
 			}
 		}
 
-		[Command(InteractionType.DesignTree)]
+		[Command(InteractionType.UIEditorContextMenu)]
 		public sealed class FromTextWidgetInEditModeAlwaysShow :
 			InnerCommand<FromTextWidgetInEditModeAlwaysShow, IWidgetWithEditableTextInEditModeCommandTarget>
 		{
@@ -429,7 +429,7 @@ namespace ServiceStudio.Commands.ContentEditor
 			}
 		}
 
-		[Command(InteractionType.DesignTree)]
+		[Command(InteractionType.UIEditorContextMenu)]
 		public sealed class FromMultipleSelectionAlwaysShow :
 			InnerCommand<FromMultipleSelectionAlwaysShow, MultipleSelectionCommandTarget>
 		{
@@ -472,7 +472,7 @@ namespace ServiceStudio.Commands.ContentEditor
 			}
 		}
 
-		[Command(InteractionType.DesignTree)]
+		[Command(InteractionType.UIEditorContextMenu)]
 		public sealed class NoSelectionAlwaysShow : InnerCommand<NoSelectionAlwaysShow, NoSelectionCommandTarget>
 		{
 			protected override TableCommandTarget GetRealTarget(

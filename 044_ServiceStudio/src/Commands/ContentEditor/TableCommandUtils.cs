@@ -19,7 +19,7 @@ public static class TableCommandUtils
     public static void CustomizeTableCommandInteractionItem(ITableCommand command, bool forSingleRecordTable, InteractionItem interactionItem, TableCommandTarget target, IPresenter targetPresenter, InteractionType interactionType)
     {
 
-        if (interactionType == InteractionType.CommandBarItem)
+        if (interactionType == InteractionType.UIEditorToolBar)
         {
 
             ITableCommand defaultCommand = GetDefaultTableCommand(command, forSingleRecordTable, target, targetPresenter);

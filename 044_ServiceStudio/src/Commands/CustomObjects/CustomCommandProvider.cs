@@ -358,7 +358,7 @@ namespace ServiceStudio.Commands.CustomObjects
 
         public override bool AppliesTo(InteractionType interactionType)
         {
-            return (interactionType & InteractionType.ContextMenu) == InteractionType.ContextMenu;
+            return (interactionType & InteractionType.ContextMenu) != 0;
         }
 
         private Model.Interfaces.ICustomObject CreateNewObject(AbstractObject parent, CustomObjectDescriptor pluginObject)

@@ -26,7 +26,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, Icon = "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.DataSetEditorContextMenu, Icon = "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteDataTableAttribute : AutoRegistryCommand<DeleteDataTableAttribute, AttributeReference>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)
@@ -62,7 +62,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject)]
+        [Command(InteractionType.DataSetEditorContextMenu)]
         public sealed class GroupByDataTableAttribute : AutoRegistryCommand<GroupByDataTableAttribute, AttributeReference>
         {
             protected override string GetDisplayName(AttributeReference target, IPresenter targetPresenter)
@@ -83,7 +83,7 @@ namespace ServiceStudio.Commands.DataSets
 
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject)]
+        [Command(InteractionType.DataSetEditorContextMenu)]
         public sealed class GroupByDataTableAttributes : AutoRegistryCommand<GroupByDataTableAttributes, MultipleSelectionCommandTarget>
         {
 
@@ -143,7 +143,7 @@ namespace ServiceStudio.Commands.DataSets
 
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, "Hide")]
+        [Command(InteractionType.DataSetEditorContextMenu, "Hide")]
         public sealed class HideDataTableAttribute : AutoRegistryCommand<HideDataTableAttribute, AttributeReference>
         {
             protected override string GetDescription(AttributeReference target, IPresenter targetPresenter)
@@ -160,7 +160,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, "Hide")]
+        [Command(InteractionType.DataSetEditorContextMenu, "Hide")]
         public sealed class HideDataTableAttributes : AutoRegistryCommand<HideDataTableAttributes, MultipleSelectionCommandTarget>
         {
 
@@ -189,7 +189,7 @@ namespace ServiceStudio.Commands.DataSets
             }
         }
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, "Condition...",
+        [Command(InteractionType.DataSetEditorContextMenu, "Condition...",
             ParentDisplayName = "Filter by", ParentIcon = "ServiceStudio.Framework/Images/Filter.png")]
         public sealed class FilterDataTableAttribute : AutoRegistryCommand<FilterDataTableAttribute, AttributeReference>
         {
@@ -238,7 +238,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, "Edit Formula...")]
+        [Command(InteractionType.DataSetEditorContextMenu, "Edit Formula...")]
         public sealed class EditDataTableAttributeFormula : AutoRegistryCommand<EditDataTableAttributeFormula, AttributeReference>
         {
 
@@ -266,7 +266,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.RegularGridObject | InteractionType.CategoryParametersGridObject, "New Attribute...", "ServiceStudio.Framework/Images/StructureAttribute.ico")]
+        [Command(InteractionType.DataSetEditorContextMenu, "New Attribute...", "ServiceStudio.Framework/Images/StructureAttribute.ico")]
         public sealed class AddDataTableAttributeToTheRight : AutoRegistryCommand<AddDataTableAttributeToTheRight, AttributeReference>
         {
 
@@ -288,7 +288,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.Regular, "Add Filter")]
+        [Command(InteractionType.DataSetEditorToolbar, "Add Filter")]
         public sealed class AddFilter : AutoRegistryCommand<AddFilter, AbstractDataSet>
         {
 
@@ -299,7 +299,7 @@ namespace ServiceStudio.Commands.DataSets
         }
 
 
-        [Command(InteractionType.Regular, "Add Source")]
+        [Command(InteractionType.DataSetEditorToolbar, "Add Source")]
         public sealed class AddSource : AutoRegistryCommand<AddSource, AbstractDataSet>
         {
 
@@ -351,7 +351,7 @@ namespace ServiceStudio.Commands.DataSets
             }
         }
 
-        [Command(InteractionType.Regular, "Add Dynamic Sort")]
+        [Command(InteractionType.DataSetEditorToolbar, "Add Dynamic Sort")]
         public sealed class AddDynamicSort : AutoRegistryCommand<AddDynamicSort, AbstractDataSet>
         {
 

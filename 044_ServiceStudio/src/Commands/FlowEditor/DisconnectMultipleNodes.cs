@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace ServiceStudio.Commands.FlowEditor
 {
-    [Command(InteractionType.MouseOrKeyboard, "Disconnect")]
+    [Command(InteractionType.All, "Disconnect")]
     public sealed class DisconnectMultipleNodes : AutoRegistryCommand<DisconnectMultipleNodes, MultipleSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target)

@@ -16,7 +16,7 @@ namespace ServiceStudio.Commands.FlowEditor
     /// Merges a chain of linked assigns into the first one and deletes the rest; applies only when
     /// every selected node is an assign in one connected chain.
     /// </summary>
-    [Command(InteractionType.Browse, "Merge Assigns")]
+    [Command(InteractionType.FlowEditorContextMenu, "Merge Assigns")]
     public sealed class MergeAssignsCommand : AutoRegistryCommand<MergeAssignsCommand, MultipleSelectionCommandTarget>
     {
         internal static readonly Icon ClientSideIcon = "ServiceStudio.Framework/Images/AssignClient.ico".ToIcon();

@@ -9,7 +9,7 @@ namespace ServiceStudio.Commands.NewRuntime
     /// </summary>
     public static class EmailScreenCommands
     {
-        [Command(InteractionType.ModelTreeContextMenu, "Send Email and Fill With Data")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Send Email and Fill With Data")]
         public sealed class CreateSendEmailServerAction : AutoRegistryCommand<CreateSendEmailServerAction, EmailScreen>
         {
             protected override CommandResult InnerExecute(EmailScreen target)

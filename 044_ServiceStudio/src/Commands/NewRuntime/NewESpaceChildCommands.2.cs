@@ -19,7 +19,7 @@ namespace ServiceStudio.Commands.NewRuntime
             protected override CommandResult InnerExecute(ESpace target)
             {
                 // Scripts have no standard nodes, so the new object is selected as is.
-                return CommandResult.SelectNew(new Script(target));
+                return CommandResult.SelectNew(new Script(target, null));
             }
             protected override ShortcutKey GetShortcutKey(ICommandTarget target, IPresenter targetPresenter, ShortcutKeysMappings mappings)
             {

@@ -2,6 +2,7 @@ using ServiceStudio.Model;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model.NewRuntime;
+using Theme = ServiceStudio.Model.NewRuntime.Theme;
 
 namespace ServiceStudio.Commands.NewRuntime
 {
@@ -14,12 +15,12 @@ namespace ServiceStudio.Commands.NewRuntime
         {
             protected override AbstractObjectKind AbstractObjectKind
             {
-                get => AbstractThemeKind<Theme.Kind>.Instance;
+                get => global::ServiceStudio.Model.NewRuntime.AbstractThemeKind<Theme.Kind>.Instance;
             }
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                return CommandResult.SelectNew(new Theme(target));
+                return CommandResult.SelectNew(new Theme(target, null));
             }
             
             protected override ShortcutKey GetShortcutKey(ICommandTarget target, IPresenter targetPresenter, ShortcutKeysMappings mappings)

@@ -5,6 +5,7 @@ using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.NRFlows;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
+using WebFlow = ServiceStudio.Model.NRFlows.WebFlow;
 
 
 namespace ServiceStudio.Commands.NewRuntime
@@ -27,7 +28,7 @@ namespace ServiceStudio.Commands.NewRuntime
             /// </summary>
             protected override CommandResult InnerExecute(ESpace target, IPresenter targetPresenter)
             {
-                WebFlow newTarget = new WebFlow(target);
+                WebFlow newTarget = new WebFlow(target, null);
                 // Standard nodes are created first so the opened flow is never empty.
                 newTarget.CreateStandardNodes();
                 return CommandResult.OpenNew(newTarget);

@@ -30,7 +30,7 @@ namespace ServiceStudio.Commands.NewRuntime
 
             protected override CommandResult InnerExecute(ESpace target)
             {
-                ClientActionFlow newTarget = new ClientActionFlow(target);
+                ClientActionFlow newTarget = new ClientActionFlow(target, null);
                 // Standard nodes are created before the flow is opened so the editor never shows
                 // an empty flow.
                 newTarget.CreateStandardNodes();

@@ -18,7 +18,7 @@ namespace ServiceStudio.Commands.NewRuntime
             return flow;
         }
 
-        [Command(InteractionType.AllViews)]
+        [Command(InteractionType.All)]
         public sealed class AddWebBlockEvent : NewObjectChildCommand<AddWebBlockEvent, IParent<WebBlockCustomEvent>>
         {
             protected override AbstractObjectKind AbstractObjectKind
@@ -27,7 +27,7 @@ namespace ServiceStudio.Commands.NewRuntime
                 get { return AbstractCustomEventKind<WebBlockCustomEvent.Kind>.Instance; }
             }
             protected override CommandResult InnerExecute(IParent<WebBlockCustomEvent> target) =>
-                CommandResult.SelectNew(new WebBlockCustomEvent(target));
+                CommandResult.SelectNew(new WebBlockCustomEvent(target, null));
 
             protected override Icon GetIcon(IParent<Model.WebBlockCustomEvent> target, IPresenter targetPresenter)
             {

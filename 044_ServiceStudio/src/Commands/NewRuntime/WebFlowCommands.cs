@@ -103,7 +103,7 @@ namespace ServiceStudio.Commands.NewRuntime
 
             protected override CommandResult InnerExecute(WebFlow target)
             {
-                return CommandResult.OpenNew(AddNode(() => new Model.NRNodes.WebBlock(target)));
+                return CommandResult.OpenNew(AddNode(() => new Model.NRNodes.WebBlock(target, null)));
             }
         }
         
@@ -151,7 +151,7 @@ namespace ServiceStudio.Commands.NewRuntime
             protected override CommandResult InnerExecute(WebFlow target)
             {
                 // External sites are selected rather than opened.
-                return CommandResult.SelectNew(AddNode(() => new WebExternalSite(target)));
+                return CommandResult.SelectNew(AddNode(() => new WebExternalSite(target, null)));
             }
         }
     }

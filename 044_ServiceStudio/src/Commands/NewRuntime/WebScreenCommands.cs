@@ -6,6 +6,7 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.NRNodes;
 using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Commands.Auxiliar;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
 
 namespace ServiceStudio.Commands.NewRuntime
 {
@@ -18,7 +19,7 @@ namespace ServiceStudio.Commands.NewRuntime
             return flow;
         }
 
-        [Command(InteractionType.AllViews, DisplayName = "Mark as Default Screen")]
+        [Command(InteractionType.All, DisplayName = "Mark as Default Screen")]
         public sealed class MarkScreenAsDefaultScreen : AutoRegistryCommand<MarkScreenAsDefaultScreen, Model.NRNodes.WebScreen>
         {
             protected override bool InnerCanExecute(Model.NRNodes.WebScreen target, IPresenter targetPresenter)

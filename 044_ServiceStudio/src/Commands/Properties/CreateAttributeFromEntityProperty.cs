@@ -7,7 +7,7 @@ namespace ServiceStudio.Commands.Properties {
   ///<summary>
   /// Create local attribute for special entity properties
   ///</summary>
-  [Command(InteractionType.Form, Icon = "ServiceStudio.Framework/Images/EntityAttribute.ico")]
+  [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Framework/Images/EntityAttribute.ico")]
   public sealed class CreateAttributeFromEntityProperty : PropertyCommand<CreateAttributeFromEntityProperty, Entity> {
 
     protected override bool InnerAppliesTo(Entity obj, PropertyDescriptor prop) {

@@ -21,6 +21,8 @@ using System.Collections.Generic;
 using System.Linq;
 using IInputParameter = ServiceStudio.PluginAPI.Model.IInputParameter;
 using IObjectWithInputParameters = ServiceStudio.PluginAPI.Model.IObjectWithInputParameters;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
 
 namespace ServiceStudio.Commands.Properties
 {
@@ -46,7 +48,7 @@ namespace ServiceStudio.Commands.Properties
 		{
 			// A foreign-key filter and an id filter exclude each other; any filter other than
 			// NoFilter requires foreignIdParam to be null.
-			if (byId != QueryById.NoFilter) foreignIdParam.MustNotBeSet();
+			if (byId != QueryById.No) foreignIdParam.MustNotBeSet();
 
 			dataset = null;
 			datasetName = null;
@@ -55,13 +57,13 @@ namespace ServiceStudio.Commands.Properties
 			{
 				// Without an entity, only a filtered query on a widget with no element type can go
 				// on, because the entity may still be inferred from an identifier input parameter.
-				if (byId == QueryById.NoFilter || elementType != null)
+				if (byId == QueryById.No || elementType != null)
 				{
 					return false;
 				}
 			}
 			var idVarName = GetOrCreateIdInputParameter(widgetOwner, ref entity, byId, testOnly, out var createdInputParam);
-			if (byId != QueryById.NoFilter && idVarName == null)
+			if (byId != QueryById.No && idVarName == null)
 			{
 				return false;
 			}
@@ -89,7 +91,7 @@ namespace ServiceStudio.Commands.Properties
 			{
 				// Undo the input parameter created above so a failed attempt leaves the owner
 				// unchanged.
-				createdInputParam?.Delete();
+				(createdInputParam as AbstractObject)?.Delete();
 				return false;
 			}
 
@@ -192,7 +194,7 @@ namespace ServiceStudio.Commands.Properties
 		{
 			createdInputParam = null;
 
-			if (byId == QueryById.NoFilter)
+			if (byId == QueryById.No)
 			{
 				return null;
 			}
@@ -202,7 +204,7 @@ namespace ServiceStudio.Commands.Properties
 				return foundIdParam.Name;
 			}
 
-			if (byId == QueryById.ById || ownerEntity == null || ownerEntity.GetIdentifier() == null)
+			if (byId == QueryById.YesIfIdAvailable || ownerEntity == null || ownerEntity.GetIdentifier() == null)
 			{
 				return null;
 			}
@@ -269,7 +271,7 @@ namespace ServiceStudio.Commands.Properties
 			// Single() throws when the entity lacks exactly one attribute of the parameter's type;
 			// callers check this first.
 			var otherEntity = entity.EntityAttributes.Single(attr => attr.Type == foreignIdParam.VariableType);
-			return "Get" + entity.GetPrettyName().ToPlural() + "By" + otherEntity.Name.ToPascalCase();
+			return "Get" + Pluralizer.ToPlural(entity.GetPrettyName()) + "By" + otherEntity.Name.ToPascalCase();
 		}
 
 		/// <summary>
@@ -525,7 +527,7 @@ namespace ServiceStudio.Commands.Properties
 			}
 		}
 
-		[Command(InteractionType.ANYTIME_INTERACTION, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
+		[Command(InteractionType.All, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
 		public sealed class CreateDataSetFromSourceRecordListProperty :
 			PropertyCommand<CreateDataSetFromSourceRecordListProperty, IRecordListCompositeWidget>
 		{
@@ -533,7 +535,7 @@ namespace ServiceStudio.Commands.Properties
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				return prop == obj.SourceRecordListPropertyDescriptor &&
-				       TryCreateDataSet(QueryById.NoFilter,
+				       TryCreateDataSet(QueryById.No,
 					       null,
 					       obj.Owner,
 					       obj,
@@ -543,7 +545,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override CommandResult InnerExecute(IRecordListCompositeWidget obj,
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
 			{
-				TryCreateDataSet(QueryById.NoFilter,
+				TryCreateDataSet(QueryById.No,
 					null,
 					obj.Owner,
 					obj,
@@ -557,7 +559,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override string GetDisplayName(IRecordListCompositeWidget obj,
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
-				TryCreateDataSet(QueryById.NoFilter,
+				TryCreateDataSet(QueryById.No,
 					null,
 					obj.Owner,
 					obj,
@@ -567,7 +569,7 @@ namespace ServiceStudio.Commands.Properties
 			}
 		}
 
-		[Command(InteractionType.ANYTIME_INTERACTION, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
+		[Command(InteractionType.All, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
 		public sealed class CreateDataSetFromSourceRecordProperty :
 			PropertyCommand<CreateDataSetFromSourceRecordProperty, IRecordCompositeWidget>
 		{
@@ -575,7 +577,7 @@ namespace ServiceStudio.Commands.Properties
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				return prop == obj.SourceRecordPropertyDescriptor &&
-				       CreateDataSetCommands.TryCreateDataSet(QueryById.ById, null,
+				       CreateDataSetCommands.TryCreateDataSet(QueryById.YesIfIdAvailable, null,
 					       obj.Owner,
 					       obj,
 					       null, true, true, out _, out _);
@@ -584,7 +586,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override CommandResult InnerExecute(IRecordCompositeWidget obj,
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
 			{
-				TryCreateDataSet(QueryById.ById, null,
+				TryCreateDataSet(QueryById.YesIfIdAvailable, null,
 					obj.Owner,
 					obj,
 					targetPresenter.Aggregator, true, false, out _, out var dsName).AndCheckResult();
@@ -597,7 +599,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override string GetDisplayName(IRecordCompositeWidget obj,
 				ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
-				TryCreateDataSet(QueryById.ById,
+				TryCreateDataSet(QueryById.YesIfIdAvailable,
 					null,
 					obj.Owner,
 					obj,
@@ -613,7 +615,7 @@ namespace ServiceStudio.Commands.Properties
 
 			public override bool AppliesTo(InteractionType interactionType)
 			{
-				return interactionType.HasFlag(InteractionType.ANYTIME_INTERACTION);
+				return (interactionType & InteractionType.All) != 0;
 			}
 
 			protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -636,14 +638,14 @@ namespace ServiceStudio.Commands.Properties
 				// Offers one filtered command for each input parameter of the owner that passes a
 				// dry run.
 				return ((IWidget) recordListCompositeWidget).Owner.AsAbstractObject.GetDirectChildrenOfType<AbstractInputParameter>()
-					.Where(inputParam => CreateDataSetCommands.TryCreateDataSet(QueryById.NoFilter,
+					.Where(inputParam => CreateDataSetCommands.TryCreateDataSet(QueryById.No,
 						inputParam, ((IWidget) recordListCompositeWidget).Owner,
 						recordListCompositeWidget, targetPresenter.Aggregator, true, true, out _, out string _))
 					.Select(inputParam => new CreateDataSetWithFilterFromSourceRecordListProperty(inputParam));
 			}
 		}
 
-		[Command(InteractionType.ANYTIME_INTERACTION, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
+		[Command(InteractionType.All, Icon = "ServiceStudio.Framework/Images/DataSet.ico")]
 		sealed class CreateDataSetWithFilterFromSourceRecordListProperty :
 			ParameterizedCommand<IPropertyCommandTarget>
 		{
@@ -657,7 +659,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override CommandResult InnerExecute(IPropertyCommandTarget prop, IPresenter targetPresenter)
 			{
 				var recordListCompositeWidget = (IRecordListCompositeWidget) prop.RealPropertyOwner;
-				TryCreateDataSet(QueryById.NoFilter, this.inputParameter,
+				TryCreateDataSet(QueryById.No, this.inputParameter,
 					((IWidget) recordListCompositeWidget).Owner,
 					recordListCompositeWidget,
 					targetPresenter.Aggregator, true, false, out _, out var dsName).AndCheckResult();
@@ -669,7 +671,7 @@ namespace ServiceStudio.Commands.Properties
 			protected override string GetDisplayName(IPropertyCommandTarget prop, IPresenter targetPresenter)
 			{
 				var recordListCompositeWidget = (IRecordListCompositeWidget) prop.RealPropertyOwner;
-				TryCreateDataSet(QueryById.NoFilter, inputParameter,
+				TryCreateDataSet(QueryById.No, inputParameter,
 					((IWidget) recordListCompositeWidget).Owner,
 					recordListCompositeWidget, null, true, true, out _, out var dsName);
 

@@ -2,6 +2,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ServiceStudio.ShortcutKeys;
+using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.Properties
 {
@@ -11,7 +12,7 @@ namespace ServiceStudio.Commands.Properties
     /// </summary>
     public static class OrderingCommands
     {
-        [Command(PresentationLayers.Properties,
+        [Command(InteractionType.PropertySuggestions,
             Icon = "ServiceStudio.Common/Images/MoveUp.ico")]
         public sealed class MoveUpFromProperty : PropertyCommand<MoveUpFromProperty, IObject>
         {
@@ -46,7 +47,7 @@ namespace ServiceStudio.Commands.Properties
             }
         }
 
-        [Command(PresentationLayers.Properties,
+        [Command(InteractionType.PropertySuggestions,
             Icon = "ServiceStudio.Common/Images/MoveDown.ico")]
         public sealed class MoveDownFromProperty : PropertyCommand<MoveDownFromProperty, IObject>
         {

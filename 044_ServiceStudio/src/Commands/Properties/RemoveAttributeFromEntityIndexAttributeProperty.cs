@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands.Properties
     /// Property command shown on the index attribute's "Attribute" property; executing it clears
     /// that property instead of deleting the index entry itself.
     /// </summary>
-    [Command(InteractionType.AllViewsProperties, Icon = "ServiceStudio.Common/Images/Delete.ico", DisplayName = @"Remove from Index")]
+    [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/Delete.ico", DisplayName = @"Remove from Index")]
     public sealed class RemoveAttributeFromEntityIndexAttributeProperty : PropertyCommand<RemoveAttributeFromEntityIndexAttributeProperty, EntityIndexAttribute>
     {
         protected override bool InnerAppliesTo(EntityIndexAttribute obj, PropertyDescriptor prop)

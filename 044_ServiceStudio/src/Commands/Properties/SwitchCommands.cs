@@ -33,7 +33,7 @@ namespace ServiceStudio.Commands.Properties
             return otherCondition;
         }
 
-        [Command(InteractionType.AllViewsProperties, Icon = "ServiceStudio.Common/Images/MoveUp.ico", ShortcutDescription = @"Move Assignment up within an Assign", ShortcutGroup = ShortcutGroup.DefaultGroup, ShortcutPosition = 4)]
+        [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/MoveUp.ico", ShortcutDescription = @"Move Assignment up within an Assign", ShortcutGroup = ShortcutGroup.General, ShortcutPosition = 4)]
         public sealed class MoveUpFromProperty : PropertyCommand<MoveUpFromProperty, SwitchCondition>
         {
             #region Overriden Methods
@@ -66,7 +66,7 @@ namespace ServiceStudio.Commands.Properties
             #endregion
         }
 
-        [Command(InteractionType.AllViewsProperties, Icon = "ServiceStudio.Common/Images/MoveDown.ico", ShortcutDescription = @"Move Assignment down within an Assign", ShortcutGroup = ShortcutGroup.DefaultGroup, ShortcutPosition = 5)]
+        [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/MoveDown.ico", ShortcutDescription = @"Move Assignment down within an Assign", ShortcutGroup = ShortcutGroup.General, ShortcutPosition = 5)]
         public sealed class MoveDownFromProperty : PropertyCommand<MoveDownFromProperty, SwitchCondition>
         {
             #region Overriden Methods

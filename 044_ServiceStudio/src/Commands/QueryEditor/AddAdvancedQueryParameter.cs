@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
@@ -27,7 +26,7 @@ namespace ServiceStudio.Commands.QueryEditor {
       /// The new parameter is only selected, as for simple queries.
       /// </summary>
       protected override CommandResult InnerExecute(AdvancedQuery target) {
-        return CommandResult.SelectNew(new AdvancedQueryParameter(target));
+        return CommandResult.SelectNew(new AdvancedQueryParameter(target, null));
       }
 
       /// <summary>

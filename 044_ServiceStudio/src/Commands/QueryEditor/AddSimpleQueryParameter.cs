@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
@@ -27,7 +26,7 @@ namespace ServiceStudio.Commands.QueryEditor {
       /// The new parameter is selected but not opened for editing.
       /// </summary>
       protected override CommandResult InnerExecute(SimpleQuery target) {
-        return CommandResult.SelectNew(new SimpleQueryParameter(target));
+        return CommandResult.SelectNew(new SimpleQueryParameter(target, null));
       }
     }
   }

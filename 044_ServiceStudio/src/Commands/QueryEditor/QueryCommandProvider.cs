@@ -7,7 +7,7 @@ namespace ServiceStudio.Commands.QueryEditor
 
     using global::ServiceStudio.Model;
     using global::ServiceStudio.Model.Variables;
-    using global::ServiceStudio.Model.Nodes;
+    using static global::ServiceStudio.Model.Nodes;
     using global::ServiceStudio.Presenter;
 
     /// <summary>
@@ -21,7 +21,7 @@ namespace ServiceStudio.Commands.QueryEditor
         {
             // Bit test: applies whenever the ContextMenu flag is set, even if other interaction
             // flags are combined with it.
-            return (interactionType & InteractionType.ContextMenu) == InteractionType.ContextMenu;
+            return (interactionType & InteractionType.ContextMenu) != 0;
         }
 
         protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -184,7 +184,7 @@ namespace ServiceStudio.Commands.QueryEditor
             return CommandResult.Select(queryRecord);
         }
 
-        [Command(InteractionType.Default)]
+        [Command(InteractionType.QueryTreeContextMenu)]
         public sealed class AddQueryRecord : ParameterizedCommand<AbstractQuery>
         {
             private readonly AbstractNamedRecord recordObject;

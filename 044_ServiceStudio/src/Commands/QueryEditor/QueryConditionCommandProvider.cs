@@ -11,7 +11,7 @@ namespace ServiceStudio.Commands.QueryEditor {
     /// Applies whenever the Menu flag is set, even if other interaction flags are set with it.
     /// </summary>
     public override bool AppliesTo(InteractionType interactionType) {
-      return (interactionType & InteractionType.Menu) == InteractionType.Menu;
+      return (interactionType & InteractionType.Menu) != 0;
     }
 
     protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter) {

@@ -9,7 +9,7 @@ namespace ServiceStudio.Commands.QueryEditor
     /// </summary>
     public static class QueryOrderByCommands
     {
-        [Command(InteractionType.EditorContextMenu, "Sort _Ascending", "ServiceStudio.Common/Images/SortAscending.ico")]
+        [Command(InteractionType.AllEditorContextMenus, "Sort _Ascending", "ServiceStudio.Common/Images/SortAscending.ico")]
         public sealed class SortAscending : AutoRegistryCommand<SortAscending, QueryOrderByAttribute>
         {
             /// <summary>
@@ -18,18 +18,18 @@ namespace ServiceStudio.Commands.QueryEditor
             /// </summary>
             protected override bool InnerCanExecute(QueryOrderByAttribute target)
             {
-                return (target.Sort == BridaNia.Model.Implementation.Enumerations.Sort.DESCENDING);
+                return (target.Sort == BridaNia.Model.Implementation.Enumerations.Sort.Descending);
             }
 
             protected override CommandResult InnerExecute(QueryOrderByAttribute target)
             {
                 QueryOrderByAttribute qo = target;
-                qo.Sort = BridaNia.Model.Implementation.Enumerations.Sort.ASCENDING;
+                qo.Sort = BridaNia.Model.Implementation.Enumerations.Sort.Ascending;
                 return CommandResult.Select(qo);
             }
         }
 
-        [Command(InteractionType.EditorContextMenu, "Sort _Descending", "ServiceStudio.Common/Images/SortDescending.ico")]
+        [Command(InteractionType.AllEditorContextMenus, "Sort _Descending", "ServiceStudio.Common/Images/SortDescending.ico")]
         public sealed class SortDescending : AutoRegistryCommand<SortDescending, QueryOrderByAttribute>
         {
             /// <summary>
@@ -38,13 +38,13 @@ namespace ServiceStudio.Commands.QueryEditor
             /// </summary>
             protected override bool InnerCanExecute(QueryOrderByAttribute target)
             {
-                return (target.Sort == BridaNia.Model.Implementation.Enumerations.Sort.ASCENDING);
+                return (target.Sort == BridaNia.Model.Implementation.Enumerations.Sort.Ascending);
             }
 
             protected override CommandResult InnerExecute(QueryOrderByAttribute target)
             {
                 QueryOrderByAttribute qo = target;
-                qo.Sort = BridaNia.Model.Implementation.Enumerations.Sort.DESCENDING;
+                qo.Sort = BridaNia.Model.Implementation.Enumerations.Sort.Descending;
                 return CommandResult.Select(qo);
             }
         }

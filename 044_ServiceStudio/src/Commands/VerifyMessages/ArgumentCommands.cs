@@ -23,7 +23,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Removes every unused input-parameter argument that carries the same UnusedArgument
         /// message, not only the selected one.
         /// </summary>
-        [Command(InteractionType.RunVerification, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnusedArgumentsFromInputParametersConsumer : BaseDeleteAllSimilarUnusedArgumentsFromConsumerCommand<DeleteAllSimilarUnusedArgumentsFromInputParametersConsumer, Argument, IInputParameter>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Delete All Similar Placeholder Contents", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Placeholder Contents", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnusedPlaceholderArgumentsFromWebBlockInstance : BaseDeleteAllSimilarUnusedArgumentsFromConsumerCommand<DeleteAllSimilarUnusedPlaceholderArgumentsFromWebBlockInstance, Model.WebWidgets.PlaceholderArgument, IServerPlaceholderWidget>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -47,7 +47,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Delete All Similar Placeholder Contents", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Placeholder Contents", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnusedPlaceholderArgumentsFromNRWebBlockInstance : BaseDeleteAllSimilarUnusedArgumentsFromConsumerCommand<DeleteAllSimilarUnusedPlaceholderArgumentsFromNRWebBlockInstance, Model.NRWebWidgets.PlaceholderArgument, IClientPlaceholderWidget>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -59,7 +59,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnusedReferenceParameterArgumentsFromConsumer : BaseDeleteAllSimilarUnusedArgumentsFromConsumerCommand<DeleteAllSimilarUnusedReferenceParameterArgumentsFromConsumer, ReferenceParameterArgument, IReferenceParameter>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands.VerifyMessages
 
         // Argument commands
 
-        [Command(InteractionType.RunVerification, Icon = "ServiceStudio.Framework/Images/InputParameter.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, Icon = "ServiceStudio.Framework/Images/InputParameter.ico")]
         public sealed class CreateParameterFromInputParametersConsumer : BaseCreateParameterFromConsumer<CreateParameterFromInputParametersConsumer, Argument, IInputParameter>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -94,7 +94,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, Icon = "ServiceStudio.Framework/Images/ReferenceParameter.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, Icon = "ServiceStudio.Framework/Images/ReferenceParameter.ico")]
         public sealed class CreateParameterFromReferenceParametersConsumer : BaseCreateParameterFromConsumer<CreateParameterFromReferenceParametersConsumer, ReferenceParameterArgument, IReferenceParameter>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -115,7 +115,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Set Parameter Optional", "ServiceStudio.Framework/Images/InputParameter.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Set Parameter Optional", "ServiceStudio.Framework/Images/InputParameter.ico")]
         public sealed class SetParameterOptionalFromInputParametersConsumer : VerifyMessageCommand<SetParameterOptionalFromInputParametersConsumer, Argument>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -151,7 +151,7 @@ namespace ServiceStudio.Commands.VerifyMessages
 
         // Expression commands
 
-        [Command(InteractionType.RunVerification, "Delete Argument", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete Argument", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteUnexpectedArgumentFromCallFunctionExpressionElement : VerifyMessageCommand<DeleteUnexpectedArgumentFromCallFunctionExpressionElement, AbstractObject>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)
@@ -184,7 +184,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Arguments", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnexpectedArgumentsFromCallFunctionExpressionElement : VerifyMessageCommand<DeleteAllSimilarUnexpectedArgumentsFromCallFunctionExpressionElement, AbstractObject>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -243,7 +243,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, Icon = "ServiceStudio.Framework/Images/InputParameter.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, Icon = "ServiceStudio.Framework/Images/InputParameter.ico")]
         public sealed class CreateParameterFromCallFunctionExpressionElement : VerifyMessageCommand<CreateParameterFromCallFunctionExpressionElement, AbstractObject>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -305,7 +305,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Set Parameter Optional", "ServiceStudio.Framework/Images/InputParameter.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Set Parameter Optional", "ServiceStudio.Framework/Images/InputParameter.ico")]
         public sealed class SetParameterOptionalFromArgumentExpressionElement : VerifyMessageCommand<SetParameterOptionalFromArgumentExpressionElement, AbstractObject>
         {
             protected override VerifyMessageId VerifyMessageId

@@ -19,7 +19,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Reuses the argument-deletion base, with event handlers as the arguments and custom
         /// events as the parameters.
         /// </summary>
-        [Command(InteractionType.RunVerification, "Delete All Similar Event Handlers", "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Delete All Similar Event Handlers", "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAllSimilarUnusedCustomEventHandlersFromCustomEventsConsumer : BaseDeleteAllSimilarUnusedArgumentsFromConsumerCommand<DeleteAllSimilarUnusedCustomEventHandlersFromCustomEventsConsumer, CustomEventHandler, ICustomEvent>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -31,7 +31,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Set Event Optional")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Set Event Optional")]
         public sealed class SetCustomEventOptionalFromCustomEventsConsumer : VerifyMessageCommand<SetCustomEventOptionalFromCustomEventsConsumer, CustomEventHandler>
         {
             protected override VerifyMessageId VerifyMessageId

@@ -9,7 +9,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     /// </summary>
     public static class ExpressionWidgetCommands
     {
-        [Command(InteractionType.RunVerification, "Set 'Escape Content' property to 'No'")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Set 'Escape Content' property to 'No'")]
         public sealed class ExpressionEscapeContent : VerifyMessageCommand<ExpressionEscapeContent, InlineExpression>
         {
             protected override VerifyMessageId VerifyMessageId

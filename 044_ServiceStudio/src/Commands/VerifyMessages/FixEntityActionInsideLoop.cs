@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands.VerifyMessages
                 {
                     // The primary key argument must read like "List.Current"; trimming and null
                     // checks make a missing or empty argument fail the check.
-                    string primaryKey = GetCorrespondingArgumentByKey(node, InputParameterDescriptor.SetPrimaryKeyKey)?.Value?.GetText()?.Trim();
+                    string primaryKey = GetCorrespondingArgumentByKey(node, SourceRecordKey)?.Value?.GetText()?.Trim();
                     // The text has to be longer than the suffix so at least a list name remains
                     // once ".Current" is cut off.
                     if (primaryKey?.Length > CurrentSuffix.Length)
@@ -102,7 +102,7 @@ namespace ServiceStudio.Commands.VerifyMessages
                 // Only the create-or-update bulk action takes the record list; it receives the
                 // same list expression the ForEach iterated.
                 if (equivalentAction.AbstractEntityActionKind is ServiceStudio.Model.EntityActions.CreateOrUpdateAllEntity.Kind)
-                    GetCorrespondingArgumentByKey(bulkNode, InputParameterDescriptor.RecordEntityListKey)?.SetValue(forEach.RecordList.GetText());
+                    GetCorrespondingArgumentByKey(bulkNode, SourceListKey)?.SetValue(forEach.RecordList.GetText());
 
                 // The ForEach's incoming link from the looped node is the cycle return, so it is
                 // skipped; the remaining one is the flow entry.
@@ -124,7 +124,7 @@ namespace ServiceStudio.Commands.VerifyMessages
                 targetPresenter.GetPresenterContext().TargetAggregator()?.StartStarsAnimation(bulkNode);
 
                 // Gather some telemetry data
-                SSTelemetry.SystemEvent.Generic(AutoFixAppliedEventTableName, telemetryParameters: new Telemetry.Data.TelemetryParameters()
+                SSTelemetry.SystemEvent.Generic(AutoFixAppliedEventTableName, parameters: new Telemetry.Data.TelemetryParameters()
                     {
                         { "eventName", BulkEntityActionsEventName },
                         { "entityActionKind", nodeAction.AbstractEntityActionKind.TagName }
@@ -137,10 +137,15 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// </summary>
         private static Argument GetCorrespondingArgumentByKey(AbstractExecuteAction node, BridaNia.ObjectKeys.LocalKeyValue key)
         {
-            return node.GetCorrespondingArgument(
+            return (Argument)node.GetCorrespondingArgument(
                 node.Action.InputParameters.FirstIfSingleOrDefault(c => c.Key.EqualsIgnoringParent(key.ToObjectKey())));
         }
 
         internal static readonly string CurrentSuffix = ".Current";
+
+        // The keys 003's entity actions give their "Source" record input (Create, Update, CreateOrUpdate) and the
+        // "SourceList" input of CreateOrUpdateAll (EntityActions*.cs).
+        private const BridaNia.ObjectKeys.LocalKeyValue SourceRecordKey = (BridaNia.ObjectKeys.LocalKeyValue)314;
+        private const BridaNia.ObjectKeys.LocalKeyValue SourceListKey = (BridaNia.ObjectKeys.LocalKeyValue)315;
     }
 }

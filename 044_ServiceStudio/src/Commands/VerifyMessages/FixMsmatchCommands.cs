@@ -13,7 +13,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     /// </summary>
     public static class FixMsmatchCommands
     {
-        [Command(InteractionType.RunVerification, "Change Max. Records")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Change Max. Records")]
         public sealed class FixMaxRecordsMismatch : VerifyMessageCommand<FixMaxRecordsMismatch, AbstractQuery>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification, "Change Start Index and Maximum Iterations")]
+        [Command(InteractionType.VerifyMessageContextMenu, "Change Start Index and Maximum Iterations")]
         public sealed class FixForEachMismatch : VerifyMessageCommand<FixForEachMismatch, ForEach>
         {
             protected override VerifyMessageId VerifyMessageId

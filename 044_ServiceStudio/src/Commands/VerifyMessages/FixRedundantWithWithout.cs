@@ -25,7 +25,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         {
             // Underscores are doubled so the menu shows them literally instead of treating them as
             // access-key markers.
-            return "Set " + QueryCondition.JoinTypePropertyDescriptor.GetDisplayName(cond) + " to '" + QueryCondition.JoinTypePropertyDescriptor.GetStringRepresentation(cond, JoinType.With).Replace("_", "__") + "'";
+            return "Set " + QueryCondition.JoinTypePropertyDescriptor.GetDisplayName(cond) + " to '" + QueryCondition.JoinTypePropertyDescriptor.GetStringRepresentation(cond, JoinType.With, false).Replace("_", "__") + "'";
         }
 
         protected override Icon GetIcon(QueryCondition cond)

@@ -13,7 +13,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     public static class FunctionCommands
     {
 
-        [Command(InteractionType.RunVerification)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class UnsetAsFunction : VerifyMessageCommand<UnsetAsFunction, AbstractNode>
         {
             /// <summary>
@@ -51,7 +51,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
         }
 
-        [Command(InteractionType.RunVerification)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class SetAsFunction : VerifyMessageCommand<SetAsFunction, AbstractExecuteAction>
         {
             protected override VerifyMessageId VerifyMessageId

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using BridaNia.Model.Implementation.Expressions;
 using ServiceStudio.Expressions;
@@ -54,7 +55,7 @@ public static class IncompatibleTypes
         // Only assignment and equality are fixable, where making both sides the same type resolves
         // the mismatch.
         if (!@operator.IsOneOf(BinaryOperator.Assignment,
-            BinaryOperator.EqualTo))
+            BinaryOperator.Eq))
         {
             return false;
         }

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model;
@@ -19,7 +20,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Offers the input-side fix: copy the bound attribute's length into the input's max
         /// length.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixInputMaxLength : VerifyMessageCommand<FixInputMaxLength, AbstractInput>
         {
             protected override IEnumerable<VerifyMessageId> VerifyMessageIds
@@ -66,7 +67,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Attribute-side counterpart of FixInputMaxLength, listening to the same two messages so
         /// both fixes appear together.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixAttributeMaxLength : VerifyMessageCommand<FixAttributeMaxLength, AbstractInput>
         {
             protected override IEnumerable<VerifyMessageId> VerifyMessageIds
@@ -116,7 +117,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Resolves a mandatory mismatch by making the input mandatory; the value is passed as the
         /// expression text "True", not a boolean.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixInputMandatory : VerifyMessageCommand<FixInputMandatory, AbstractInput>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -145,7 +146,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Same fix as FixInputMandatory for combo boxes, which are handled by a separate command
         /// type from AbstractInput.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixInputMandatoryComboBox : VerifyMessageCommand<FixInputMandatoryComboBox, ComboBox>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -174,7 +175,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Resolves the same mismatch from the other side by clearing the attribute's mandatory
         /// flag instead of changing the input.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixAttributeMandatory : VerifyMessageCommand<FixAttributeMandatory, AbstractInput>
         {
             protected override VerifyMessageId VerifyMessageId
@@ -216,7 +217,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Combo box variant of FixAttributeMandatory; same read-only guard and same direction of
         /// change.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class FixAttributeMandatoryComboBox : VerifyMessageCommand<FixAttributeMandatoryComboBox, ComboBox>
         {
             protected override VerifyMessageId VerifyMessageId

@@ -15,7 +15,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     /// </summary>
     public static class InvalidAjaxCommands
     {
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class SetMethodToAjax : VerifyMessageCommand<SetMethodToAjax, AbstractSubmitWidgetOnClickEvent>
         {
             protected override IEnumerable<VerifyMessageId> VerifyMessageIds {
@@ -31,13 +31,13 @@ namespace ServiceStudio.Commands.VerifyMessages
             {
                 // Goes through the property descriptor rather than a direct setter so the change
                 // is applied like an edit made in the properties panel.
-                target.GetMethodPropertyDescriptor().SetValue(target, Method.AJAX);
+                target.GetMethodPropertyDescriptor().SetValue(target, Method.Ajax);
                 return CommandResult.Select(target, target.GetMethodPropertyDescriptor());
             }
 
             protected override string GetDisplayName(AbstractSubmitWidgetOnClickEvent target)
             {
-                return String.Concat("Set Method to '", DisplayNames.DisplayName(Method.AJAX), "'");
+                return String.Concat("Set Method to '", DisplayNames.DisplayName(Method.Ajax), "'");
             }
         }
 
@@ -45,7 +45,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Offered when file input content would be ignored, which switching the method to Submit
         /// resolves.
         /// </summary>
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class SetMethodToSubmit : VerifyMessageCommand<SetMethodToSubmit, AbstractSubmitWidgetOnClickEvent>
         {
             protected override IEnumerable<VerifyMessageId> VerifyMessageIds {
@@ -57,13 +57,13 @@ namespace ServiceStudio.Commands.VerifyMessages
 
             protected override CommandResult InnerExecute(AbstractSubmitWidgetOnClickEvent target, PropertyDescriptor prop, string[] parameters, IPresenter targetPresenter)
             {
-                target.GetMethodPropertyDescriptor().SetValue(target, Method.SUBMIT);
+                target.GetMethodPropertyDescriptor().SetValue(target, Method.Submit);
                 return CommandResult.Select(target, target.GetMethodPropertyDescriptor());
             }
 
             protected override string GetDisplayName(AbstractSubmitWidgetOnClickEvent target)
             {
-                return String.Concat("Set Method to '", DisplayNames.DisplayName(Method.SUBMIT), "'");
+                return String.Concat("Set Method to '", DisplayNames.DisplayName(Method.Submit), "'");
             }
         }
     }

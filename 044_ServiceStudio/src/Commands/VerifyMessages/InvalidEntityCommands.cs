@@ -9,7 +9,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     /// </summary>
     public static class InvalidEntityCommands
     {
-        [Command(InteractionType.ValidationMessage, DisplayName = "Create new Entity Attribute")]
+        [Command(InteractionType.VerifyMessageContextMenu, DisplayName = "Create new Entity Attribute")]
         public sealed class AddAnotherEntityAttribute : VerifyMessageCommand<AddAnotherEntityAttribute, Entity>
         {
             protected override VerifyMessageId VerifyMessageId { get { return VerifyMessageId.InvalidEntity_OnlyAuto; } }
@@ -18,7 +18,7 @@ namespace ServiceStudio.Commands.VerifyMessages
             {
                 // The new attribute is created under the entity from the message and selected,
                 // leaving its name and type for the user to fill in.
-                return CommandResult.SelectNew(new EntityAttribute(GetObject(target)));
+                return CommandResult.SelectNew(new EntityAttribute(GetObject(target), null));
             }
         }
     }

@@ -7,7 +7,7 @@ namespace ServiceStudio.Commands.VerifyMessages;
 /// Rebuilds and re-verifies the whole module, run as a slow operation that reports progress to the
 /// presenter.
 /// </summary>
-[Command(InteractionType.BuiltInBehaviors, "Rebuild eSpace Verify Caches")]
+[Command(InteractionType.ModuleMenu, "Rebuild eSpace Verify Caches")]
 public sealed class RebuildVerifyCaches : AutoRegistryCommand<RebuildVerifyCaches, ESpace>
 {
     protected override CommandResult InnerExecute(ESpace target, IPresenter targetPresenter)

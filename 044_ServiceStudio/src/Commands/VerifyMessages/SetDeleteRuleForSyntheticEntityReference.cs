@@ -1,3 +1,5 @@
+using ServiceStudio.Model;
+using ServiceStudio.Presenter;
 using BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.Commands.VerifyMessages;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
+using ServiceStudio.Model;
+using ServiceStudio.Presenter;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages;
@@ -21,7 +23,7 @@ public sealed class SetUpdateBehaviorToChangedAttributes : VerifyMessageCommand<
 
     protected override CommandResult InnerExecute(Entity entity)
     {
-        entity.UpdateBehavior = UpdateEntityBehaviorType.ChangedAttributes;
+        entity.UpdateBehavior = UpdateEntityBehaviorType.Optimized;
         return CommandResult.Select(entity, AbstractEntity.UpdateBehaviorPropertyDescriptor);
     }
 

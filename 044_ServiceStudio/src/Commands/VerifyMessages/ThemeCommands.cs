@@ -15,7 +15,7 @@ namespace ServiceStudio.Commands.VerifyMessages
     /// </summary>
     public static class ThemeCommands
     {
-        [Command(InteractionType.ValidationMessage)]
+        [Command(InteractionType.VerifyMessageContextMenu)]
         public sealed class SetAsPublic : VerifyMessageCommand<SetAsPublic, Theme>
         {
             /// <summary>
@@ -59,7 +59,7 @@ namespace ServiceStudio.Commands.VerifyMessages
         /// Properties-panel command that creates a new image and assigns it to an image-typed theme
         /// property.
         /// </summary>
-        [Command(PresentationLayers.Properties)]
+        [Command(InteractionType.PropertySuggestions)]
         public sealed class CreateNewImageFromProperty : PropertyCommand<CreateNewImageFromProperty, Theme>
         {
             protected override bool InnerAppliesTo(Theme obj, PropertyDescriptor prop)

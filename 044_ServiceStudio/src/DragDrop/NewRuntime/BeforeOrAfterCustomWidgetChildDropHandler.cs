@@ -11,6 +11,7 @@ using ServiceStudio.Expressions;
 using IStructureField = ServiceStudio.PluginAPI.Model.IStructureField;
 using IStructureType = ServiceStudio.PluginAPI.Model.IStructureType;
 using Interfaces = ServiceStudio.Model.Interfaces;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.DragDrop.NewRuntime
 {

@@ -13,6 +13,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Properties;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using Interfaces = ServiceStudio.Model.Interfaces;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.DragDrop.NewRuntime
 {

@@ -24,6 +24,8 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
+using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
+using ReferenceWebBlock = ServiceStudio.Model.NewRuntime.ReferenceWebBlock;
 
 namespace ServiceStudio.DragDrop.NewRuntime
 {

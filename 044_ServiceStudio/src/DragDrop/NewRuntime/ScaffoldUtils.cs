@@ -6,6 +6,7 @@ using static ServiceStudio.Model.DataSetOperations;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.NRNodes;
 using static ServiceStudio.Model.Variables;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
 
 namespace ServiceStudio.DragDrop.NewRuntime;
 

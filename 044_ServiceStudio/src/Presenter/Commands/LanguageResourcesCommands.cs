@@ -15,6 +15,7 @@ using BridaNia.Model;
 using ServiceStudio.CrashAPI;
 using BridaNia.Internal.Db;
 using static ServiceStudio.Model.ModelCore;
+using IFolder = ServiceStudio.Model.IFolder;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -60,7 +61,7 @@ namespace ServiceStudio.Presenter.Commands
 			/// </summary>
 			public override bool AppliesTo(InteractionType interactionType)
 			{
-				return (interactionType & InteractionType.Menu) == InteractionType.Menu || (interactionType & InteractionType.Command) == InteractionType.Command;
+				return (interactionType & InteractionType.Menu) != 0 || (interactionType & InteractionType.ModuleMenu) == InteractionType.ModuleMenu;
 			}
 
 			protected override IEnumerable<ICommand> GetCommands(ICommandTarget commandTarget, IPresenter targetPresenter)
@@ -125,7 +126,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			[CommandAttribute(InteractionType.Command, ParentDisplayName = "E_xport Language Resources", IsReadOnly = true)]
+			[CommandAttribute(InteractionType.ModuleMenu, ParentDisplayName = "E_xport Language Resources", IsReadOnly = true)]
 			public sealed class ExportLanguageResourcesFromContextMenu : ParameterizedCommand<IFolder>
 			{
 				private readonly ITextResourcesHandler handler;
@@ -195,7 +196,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[CommandAttribute(InteractionType.Command, "_Import Language Resources...")]
+		[CommandAttribute(InteractionType.ModuleMenu, "_Import Language Resources...")]
 		public sealed class ImportLanguageResourcesFromContextMenu : AutoRegistryCommand<LanguageResourcesCommands.ImportLanguageResourcesFromContextMenu, IFolder>
 		{
 			protected override bool InnerAppliesTo(IFolder folder)

@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             return target is PluginAPI.Model.UI.IWidget self && self.BehavesAs<PluginAPI.Descriptors.Builtin.IContainerWidgetDescriptor>();
         }
 
-        [Command(InteractionType.AST, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
         public sealed class RemoveEnclosingContainerFromChildWidget : AutoRegistryCommand<RemoveEnclosingContainerFromChildWidget, IWidget, NewRuntimeApplier>
         {
             /// <summary>
@@ -52,7 +52,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override string GetDisplayName(IWidget target, IPresenter targetPresenter) => "_Remove Enclosing " + ContainerDisplayName;
         }
 
-        [Command(InteractionType.AST, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
         public sealed class RemoveEnclosingContainerFromTextWidgetInEditMode : AutoRegistryCommand<RemoveEnclosingContainerFromTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target)
@@ -72,7 +72,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override string GetDisplayName(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter) => "_Remove Enclosing " + ContainerDisplayName;
         }
 
-        [Command(InteractionType.AST, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
         public sealed class RemoveEnclosingContainerFromMultipleSelection : AutoRegistryCommand<RemoveEnclosingContainerFromMultipleSelection, MultipleSelectionCommandTarget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target)
@@ -102,7 +102,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override string GetDisplayName(MultipleSelectionCommandTarget target, IPresenter targetPresenter) => "_Remove Enclosing " + ContainerDisplayName;
         }
 
-        [Command(InteractionType.AST, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
         public sealed class RemoveContainerFromCaretPosition : AutoRegistryCommand<RemoveContainerFromCaretPosition, WidgetCaretPosition, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target) => CanRemoveContainer(target.Widget.GetParent() as PluginAPI.Model.UI.IObjectWithWidgets);
@@ -121,7 +121,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override string GetDisplayName(WidgetCaretPosition target, IPresenter targetPresenter) => "_Remove " + ContainerDisplayName;
         }
 
-        [Command(InteractionType.AST, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
+        [Command(InteractionType.UIEditorContextMenu, Icon = "ServiceStudio.BuiltInBehaviors/Images/RemoveNRContainer.ico")]
         public sealed class RemoveContainerFromContainer : AutoRegistryCommand<RemoveContainerFromContainer, AbstractTopLevelWidget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(AbstractTopLevelWidget target)
@@ -137,7 +137,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override string GetDisplayName(AbstractTopLevelWidget target, IPresenter targetPresenter) => "_Remove " + ContainerDisplayName;
         }
 
-        [Command(InteractionType.AST)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseWidgetInContainer : AutoRegistryCommand<EncloseWidgetInContainer, AbstractTopLevelWidget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(AbstractTopLevelWidget target, IPresenter targetPresenter)
@@ -164,7 +164,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override Icon GetIcon(AbstractTopLevelWidget target, IPresenter targetPresenter) => Icon;
         }
 
-        [Command(InteractionType.AST)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseTextWidgetInEditModeInContainer : AutoRegistryCommand<EncloseTextWidgetInEditModeInContainer, IWidgetWithEditableTextInEditModeCommandTarget, NewRuntimeApplier>
         {
             /// <summary>
@@ -199,7 +199,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override Icon GetIcon(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter) => Icon;
         }
 
-        [Command(InteractionType.AST)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class EncloseMultipleSelectionInContainer : AutoRegistryCommand<EncloseMultipleSelectionInContainer, MultipleSelectionCommandTarget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter)

@@ -16,7 +16,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
     /// Turns an expression widget back into a plain text widget, keeping its example text, style
     /// and position.
     /// </summary>
-    [Command(InteractionType.AST)]
+    [Command(InteractionType.UIEditorContextMenu)]
     public class ConvertExpressionToText : AbstractConvertTextToExpression<ConvertExpressionToText, CustomWidget, NewRuntimeApplier>
     {
         protected override bool InnerAppliesTo(CustomWidget target)

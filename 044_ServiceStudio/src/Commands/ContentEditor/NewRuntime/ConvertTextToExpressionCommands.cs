@@ -46,7 +46,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             return CommandResult.Open(defaultUserProperty.AsAbstractObject, defaultUserProperty.EffectiveValuePropertyDescriptor);
         }
 
-        [Command(InteractionType.AST)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public class ConvertTextToExpression : AbstractConvertTextToExpression<ConvertTextToExpression, ITextWidget, NewRuntimeApplier>
         {
             protected override CommandResult InnerExecute(ITextWidget target)
@@ -67,7 +67,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             }
         }
 
-        [Command(InteractionType.AST)]
+        [Command(InteractionType.UIEditorContextMenu)]
         public sealed class ConvertTextInEditModeToExpression : AbstractConvertTextToExpression<ConvertTextInEditModeToExpression, IWidgetWithEditableTextInEditModeCommandTarget, NewRuntimeApplier>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target)

@@ -30,7 +30,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
 
         public sealed class LinkToCommandProvider : AutoRegistryCommandProvider<LinkToCommandProvider, NewRuntimeApplier> {
             public override bool AppliesTo(InteractionType interactionType) {
-                return (interactionType & InteractionType.ConvertTo) == InteractionType.ConvertTo;
+                return (interactionType & InteractionType.UIEditorContextMenu) == InteractionType.UIEditorContextMenu;
             }
 
             /// <summary>
@@ -156,7 +156,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Wraps the target widget in a new link and points that link at the chosen
             /// destination.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.ConvertTo)]
+            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkWidgetTo : ParameterizedCommand<AbstractTopLevelWidget> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -244,7 +244,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// <summary>
             /// Sets the destination of an event handler directly, with no enclosing link.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.ConvertTo)]
+            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkWidgetEventWithDestinationTo : ParameterizedCommand<EventHandler, NewRuntimeApplier> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -324,7 +324,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Links the selected text, or the whole text widget when nothing is selected, unless
             /// the widget is already inside a link.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.ConvertTo)]
+            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkTextSelectionTo : ParameterizedCommand<IWidgetWithEditableTextInEditModeCommandTarget> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -468,7 +468,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Property-level "New Screen" command for a destination property that belongs to an
             /// object placed under a widget.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.Open | InteractionType.Advanced)]
+            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.PropertySuggestions)]
             public sealed class LinkToNewScreenFromProperty : PropertyCommand<LinkToNewScreenFromProperty, IObjectWithDestinationProperty, NewRuntimeApplier> {
                 protected override bool InnerAppliesTo(IObjectWithDestinationProperty obj, PropertyDescriptor prop) {
                     // Libraries are excluded because they cannot hold screens.

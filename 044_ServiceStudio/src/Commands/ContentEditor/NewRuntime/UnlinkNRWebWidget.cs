@@ -17,7 +17,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
         /// </summary>
         static ILinkWidgetDescriptor LinkDescriptor = WidgetFactory.Instance.GetWidgetDescriptor<ILinkWidgetDescriptor>();
 
-        [Command(Presenter.InteractionType.ClickOrDragAndDrop, "_Remove Link", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
+        [Command(Presenter.InteractionType.UIEditorContextMenu, "_Remove Link", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
         public sealed class RemoveLink : AutoRegistryCommand<RemoveLink, AbstractTopLevelWidget>
         {
             /// <summary>
@@ -48,7 +48,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             }
         }
 
-        [Command(Presenter.InteractionType.ClickOrDragAndDrop, "_Unlink", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
+        [Command(Presenter.InteractionType.UIEditorContextMenu, "_Unlink", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
         public sealed class UnlinkWidget : AutoRegistryCommand<UnlinkWidget, AbstractTopLevelWidget>
         {
             /// <summary>
@@ -69,7 +69,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             }
         }
         
-        [Command(Presenter.InteractionType.ClickOrDragAndDrop, "_Unlink", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
+        [Command(Presenter.InteractionType.UIEditorContextMenu, "_Unlink", "ServiceStudio.BuiltInBehaviors/Images/RemoveNRLink.ico")]
         public sealed class UnlinkWidgetFromTextSelection : AutoRegistryCommand<UnlinkWidgetFromTextSelection, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             /// <summary>

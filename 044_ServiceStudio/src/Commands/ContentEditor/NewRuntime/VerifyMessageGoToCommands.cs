@@ -17,11 +17,8 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
         {
             public override bool AppliesTo(InteractionType interactionType)
             {
-                // Masks out all but the presentation bits so other flags do not block the match.
-                var presentationType = interactionType & InteractionType.Presentation;
-
-                return presentationType == InteractionType.CollapsedContextMenu
-                    || presentationType == InteractionType.ExtendedContextMenu;
+                // Only the verification message context menu; other flags do not block the match.
+                return (interactionType & InteractionType.VerifyMessageContextMenu) != 0;
             }
 
             protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -54,7 +51,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
                 return Enumerable.Empty<ICommand>();
             }
 
-            [Command(InteractionType.CollapsedContextMenu | InteractionType.ExtendedContextMenu)]
+            [Command(InteractionType.VerifyMessageContextMenu)]
             public sealed class GoToObject : ParameterizedCommand<Verify.VerifyMessage>
             {
                 private readonly AbstractObject destination;

@@ -1,0 +1,14 @@
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Commands
+{
+    /// <summary>
+    /// The structure editor as a command target: the structure it shows and the attribute selected in it (null when
+    /// none is), for 044's StructureEditorCommands (New, Delete, Move Up, Move Down).
+    /// </summary>
+    public interface IStructureEditorCommandTarget : ICommandTarget
+    {
+        AbstractReferenceableStructure Structure { get; }
+        AbstractReferenceableStructureAttribute SelectedAttribute { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// A notice shown over a data grid.
+    /// </summary>
+    public struct DataGridNotice
+    {
+        public string icon { get; set; }
+        public string message { get; set; }
+    }
+}
